@@ -1,0 +1,7 @@
+namespace A {
+	/// <summary>
+	/// Parameterless callback with no result, so any work it signals must report back through
+	/// shared state.
+	/// </summary>
+	internal delegate void VUI();
+}

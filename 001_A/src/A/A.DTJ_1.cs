@@ -1,0 +1,116 @@
+using System;
+using System.Web;
+using Android.Graphics;
+using Android.Runtime;
+using Android.Webkit;
+using Android.Widget;
+using Pelvedor;
+
+namespace A
+{
+	internal partial class DTJ<TItemView> : HO<YBI, LinearLayout, TItemView> where TItemView : Java.Lang.Object, CS<YBI>
+	{
+		private WebView headerWebView;
+
+		private static Func<YBI, string> captionSelector;
+
+		private static Func<YBI, string> imageSelector;
+
+		private static Func<YBI, bool> widgetFilter;
+
+		private static Func<YBI, object> captionKeySelector;
+
+		private static Func<YBI, object> orderKeySelector;
+
+		public DTJ(int resourceId)
+			: this(resourceId, 2130903118)
+		{
+		}
+
+		public DTJ(IntPtr javaReference, JniHandleOwnership transfer)
+			: base(javaReference, transfer)
+		{
+		}
+
+		/// <summary>
+		/// Header is added before the children are loaded, so it appears above the list items.
+		/// </summary>
+		protected override void VGI()
+		{
+			base.VGI();
+			AddHeaderText();
+			if (ApplicationItem != null)
+			{
+				if (ApplicationItem.Children != null)
+				{
+					LRI(ApplicationItem.Children);
+				}
+			}
+		}
+
+		private void AddHeaderText()
+		{
+			// Header HTML is built only when the item has header text.
+			string headerText = this[UXG.I(197886)];
+			if (!string.IsNullOrEmpty(headerText))
+			{
+				WebView webView = new WebView(((RA)this).NNI);
+				webView.LayoutParameters = new AbsListView.LayoutParams(-1, -2);
+				headerWebView = webView;
+				headerWebView.SetBackgroundColor(Color.Transparent);
+				// The header text is HTML-decoded, has one substring replaced, and is then placed
+				// into the page template with body colour, link colour and a colour that falls
+				// back to black when its stored value is 0.
+				string html = string.Format(UXG.I(197897), AndroidExtensions.ToHtmlString(ApplicationItem.IW.BodyColor, false), AndroidExtensions.ToHtmlString(ApplicationItem.IW.LinkColor, false), HttpUtility.HtmlDecode(headerText).Replace(UXG.I(96067), UXG.I(133972)), AndroidExtensions.ToHtmlString(((int)ApplicationItem.IW.C[UXG.I(198593)] == 0) ? Color.Black : ApplicationItem.IW.C[UXG.I(198593)], false));
+				headerWebView.LoadDataWithBaseURL(null, html, UXG.I(117500), UXG.I(117568), null);
+				base.NNI.AddHeaderView(headerWebView);
+			}
+		}
+
+		protected override void ILI(TItemView view)
+		{
+			base.ILI(view);
+			YBI item = view.DataObject;
+			((RA)this).NNI(item);
+		}
+
+		public static void PreInitializeWidget(YBI item)
+		{
+			HQI.atp(item);
+		}
+
+		/// <summary>
+		/// A null caption becomes an empty string before formatting.
+		/// </summary>
+		private static string FormattedCaptionOf(YBI item)
+		{
+			string caption = item.Caption;
+			if (caption == null)
+			{
+				caption = string.Empty;
+			}
+			return NCI.N(caption);
+		}
+
+		private static string ImageOf(YBI item)
+		{
+			return item.Image;
+		}
+
+		private static bool IsContentWidget(YBI item)
+		{
+			// Items whose widget matches this key are left out.
+			return item.Widget != UXG.I(91097);
+		}
+
+		private static object CaptionKeyOf(YBI item)
+		{
+			return item.Caption;
+		}
+
+		private static object OrderKeyOf(YBI item)
+		{
+			return item.Order;
+		}
+	}
+}

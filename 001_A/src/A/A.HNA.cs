@@ -1,0 +1,12 @@
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Implementers apply the given style to themselves.
+	/// </summary>
+	internal interface IStyleable
+	{
+		void ApplyStyle(Style style);
+	}
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// Handler for downloaded image data.
+	/// </summary>
+	internal delegate TResult FileResultHandler<TId, TResult>(string filepath, IRequest<TId> request);
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using Android.Graphics;
+using Android.OS;
+using Android.Runtime;
+using Android.Webkit;
+using Android.Widget;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// List menu; keeps the scroll position across leaving and returning.
+	/// </summary>
+	[HSJ("Menu", 0, "default")]
+	[HSJ("Menu", 3, "infinity")]
+	[HSJ("TableWithHeader")]
+	internal sealed class OTJ : HP<YBI>
+	{
+		private int firstVisiblePosition;
+
+		private static Func<YBI, string> captionSelector;
+
+		private static Func<YBI, string> idSelector;
+
+		private static Func<YBI, bool> visibleItemFilter;
+
+		private static Func<YBI, int?> orderSelector;
+
+		private static Func<YBI, string> captionSortSelector;
+
+		private static Func<YBI, bool> hasImageFilter;
+
+		private static Func<YBI, string> imageSelector;
+
+		public OTJ(IntPtr javaReference, JniHandleOwnership transfer)
+			: base(javaReference, transfer)
+		{
+		}
+
+		public override void OnCreate(Bundle bundle)
+		{
+			base.OnCreate(bundle);
+			XXI();
+		}
+
+		public override void OnResume()
+		{
+			// Restores the first visible row saved when an item was clicked.
+			base.OnResume();
+			((AdapterView)NNI).SetSelection(firstVisiblePosition);
+		}
+
+		private void XXI()
+		{
+			string text = ApplicationItem[UXG.I(197886)];
+			if (!string.IsNullOrEmpty(text))
+			{
+				WebView webView = new WebView(((RA)this).NNI);
+				webView.LayoutParameters = new AbsListView.LayoutParams(-1, -2);
+				webView.SetBackgroundColor(Color.Transparent);
+				string html = string.Format(UXG.I(197897), AndroidExtensions.ToHtmlString(ApplicationItem.IW.BodyColor, false), AndroidExtensions.ToHtmlString(ApplicationItem.IW.LinkColor, false), HttpUtility.HtmlDecode(text).Replace(UXG.I(96067), UXG.I(133972)), AndroidExtensions.ToHtmlString(((int)ApplicationItem.IW.C[UXG.I(198593)] == 0) ? Color.Black : ApplicationItem.IW.C[UXG.I(198593)], false));
+				webView.LoadDataWithBaseURL(null, html, UXG.I(117500), UXG.I(117568), null);
+				NNI.AddHeaderView(webView);
+			}
+			QVI();
+			SVI();
+			List<YBI> source = ApplicationItem.Children;
+			if (visibleItemFilter == null)
+			{
+				// Selectors are created once and cached in static fields shared by all instances.
+				visibleItemFilter = (YBI child) => child.Widget != UXG.I(91097) && child.Visible;
+			}
+			IEnumerable<YBI> source2 = source.Where(visibleItemFilter);
+			if (orderSelector == null)
+			{
+				orderSelector = (YBI child) => child.Order;
+			}
+			// Items sort by Order, then by caption for equal orders.
+			IOrderedEnumerable<YBI> orderedEnumerable = source2.OrderBy(orderSelector);
+			if (captionSortSelector == null)
+			{
+				captionSortSelector = (YBI child) => child.Caption;
+			}
+			ZRI(orderedEnumerable.ThenBy(captionSortSelector).ToList());
+			List<YBI> loadedItems = NNI;
+			if (hasImageFilter == null)
+			{
+				hasImageFilter = (YBI child) => !string.IsNullOrEmpty(child.Image);
+			}
+			// The image column is turned on only if at least one item has an image.
+			if (loadedItems.Count(hasImageFilter) > 0)
+			{
+				if (imageSelector == null)
+				{
+					imageSelector = (YBI child) => (!string.IsNullOrEmpty(child.Image)) ? child.Image : string.Empty;
+				}
+				GetImage = imageSelector;
+			}
+			PVI();
+		}
+
+		public override void ILI(object sender, AdapterView.ItemClickEventArgs e)
+		{
+			firstVisiblePosition = ((AdapterView)NNI).FirstVisiblePosition;
+			// Matches the clicked row by the id stored in its tag; a missing match gives null to
+			// HX.QJ.
+			YBI clickedItem = ApplicationItem.Children.FirstOrDefault((YBI child) => child.Id.ToString() == (e.View.Tag as HJJ).Tag.ToString());
+			StartActivity(HX.QJ(((RA)this).NNI, clickedItem));
+		}
+
+		public static void PreInitializeWidget(YBI item)
+		{
+			HQI.atp(item);
+		}
+
+		private static string CaptionOf(YBI item)
+		{
+			return item.Caption;
+		}
+
+		private static string IdOf(YBI item)
+		{
+			return item.Id.ToString();
+		}
+	}
+}

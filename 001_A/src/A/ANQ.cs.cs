@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+namespace A
+{
+    [RZQ(AllMembers = true)]
+    internal interface IMonitoringService
+    {
+        void Initialize(TZC context);
+        void Configure(MSC item);
+        void Start();
+        void Stop();
+        void Remove(SKC entry);
+        /// <summary>
+        /// Settable, so implementations may change it after Initialize as well as before Start.
+        /// </summary>
+        bool Allowed { get; set; }
+        void Resume();
+        void Pause();
+        /// <summary>
+        /// Exposes a List, so callers get a mutable collection rather than a read-only view.
+        /// </summary>
+        List<SKC> Entries { get; }
+        event System.Action Changed;
+        /// <summary>
+        /// Raised with the whole set of entries, whereas EntryFound is raised for one entry at a
+        /// time.
+        /// </summary>
+        event System.Action<IEnumerable<SKC>> EntriesUpdated;
+        event System.Action<SKC> EntryFound;
+    }
+}

@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+
+namespace A
+{
+	/// <summary>
+	/// List of items with two events, an item list and one action.
+	/// </summary>
+	[HW(AllMembers = true)]
+	internal interface AQC<TItem> where TItem : GQC
+	{
+		event RLC WJ;
+
+		event SLC XJ;
+
+		List<TItem> OK
+		{
+			get;
+		}
+
+		void OE();
+	}
+}

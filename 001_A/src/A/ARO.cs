@@ -1,0 +1,10 @@
+namespace A
+{
+    /// <summary>
+    /// Receives a single item of type UYJ.
+    /// </summary>
+    internal interface ARO
+    {
+        void O(UYJ item);
+    }
+}

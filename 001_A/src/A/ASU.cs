@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// Callback handing back the SSU that raised it.
+	/// </summary>
+	internal delegate void ASU(SSU sender);
+}

@@ -1,0 +1,30 @@
+namespace A
+{
+	/// <summary>
+	/// Provider for message categories; the cache key is derived from the item's Id, so each
+	/// category list is cached separately.
+	/// </summary>
+	[RCU("MessagesCategories")]
+	internal sealed class ApplicationMessagesCategoriesContentModuleProvider: GIU<WJI>, HD
+	{
+		public ApplicationMessagesCategoriesContentModuleProvider ()
+		{
+		}
+		public XNI ApplicationItem {
+			get ;
+			set;
+		}
+		protected override string YVI (XNI item)
+		{
+			return string.Format(WEB.U(565609), item.Id.ToString(WEB.U(224498)));
+		}
+		protected override WJI TVI (XNI item)
+		{
+			return new IPI(VisualDataSourceCacheIdHandler, WEB.U(565638), WEB.U(565683));
+		}
+		private string VisualDataSourceCacheIdHandler()
+		{
+			return WEB.U(565774);
+		}
+	}
+}

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using Pelvedor;
+namespace A
+{
+	[RCU("Muziek", 3, "AudioRSS")]
+	internal sealed class AudioRssContentModuleProvider: GIU<WJI>
+	{
+		/// <summary>
+		/// Shared across instances: entries keyed by the request URL's hash and kept for one hour.
+		/// </summary>
+		internal static SHU<string, string> FeedCache = new SHU<string, string>(10, WEB.U(566208), string.Empty, (request) => {
+			return ((object)request.Url).GetHashCode().ToString();
+		}, new TimeSpan(1, 0, 0), 8, null);
+		public AudioRssContentModuleProvider ()
+		{
+		}
+		protected override string YVI (XNI config)
+		{
+			string url = config[WEB.U(228550)];
+			if (url == null)
+			{
+				url = "";
+			}
+			return url;
+		}
+		protected override WJI TVI (XNI config)
+		{
+			string url;
+			// A null or unusable URL makes this return null, so no data source is created.
+			if (ZGI.R(YVI(config), out url, false, true))
+			{
+				VHU request = new VHU(url, url.GetHashCode().ToString(), WEB.U(566177), null, null);
+				SHU<string, string> cache = AudioRssContentModuleProvider.FeedCache;
+				// The downloaded stream is read as text and the reader is disposed even if reading
+				// throws.
+				return new DFI<BaseRssFeed<MediaRssChannel>, string, string>(request, cache, (MemoryStream stream) => {
+					StreamReader reader = new StreamReader(stream);
+					try
+					{
+						return reader.ReadToEnd();
+					}
+					finally
+					{
+						reader.Dispose();
+					}
+				});
+			}
+			return null;
+		}
+	}
+}

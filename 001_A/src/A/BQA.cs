@@ -1,0 +1,39 @@
+using System;
+
+namespace A
+{
+    /// <summary>
+    /// Lets a component take a typed request from outside rather than build its own.
+    /// </summary>
+    internal interface IRequestHolder<T>
+    {
+        VEJ<T> Request { get; set; }
+    }
+
+    internal enum SwitchState
+    {
+        Off,
+        On
+    }
+
+    internal enum LayoutOrientation
+    {
+        Horizontal,
+        Vertical
+    }
+
+    /// <summary>
+    /// Validate and Apply both take the same DataSet, so one data set can be checked before it is
+    /// applied.
+    /// </summary>
+    internal interface IApplicationDataHandler
+    {
+        bool Validate(System.Data.DataSet dataSet, global::Pelvedor.ApplicationInfo application);
+        bool Apply(System.Data.DataSet dataSet, global::Pelvedor.ApplicationInfo application);
+        void Update(global::Pelvedor.ApplicationInfo application, System.Action onCompleted);
+        /// <summary>
+        /// The loaded data comes back through the out parameter, not as a return value.
+        /// </summary>
+        void Load(global::Pelvedor.ApplicationInfo application, out ZRJ result);
+    }
+}

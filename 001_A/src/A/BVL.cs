@@ -1,0 +1,11 @@
+namespace A
+{
+    /// <summary>
+    /// Two-valued option.
+    /// </summary>
+    internal enum BVL
+    {
+        H,
+        O
+    }
+}

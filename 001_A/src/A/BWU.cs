@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Views;
+using Android.Widget;
+using Pelvedor;
+
+namespace A
+{
+    /// <summary>
+    /// View holder for one list row with title, description, date, extra information and a bordered
+    /// thumbnail, all themed from QQI.
+    /// </summary>
+    internal sealed class BWU<N> : TH<N>, IDisposable
+    {
+        private TextView title;
+        private TextView description;
+        private TextView date;
+        private TextView additionalInformation;
+        private DWImageView imageView;
+        private XC view;
+        private N dataObject;
+        private object tag;
+
+        public BWU(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        {
+        }
+
+        public BWU(Pelvedor.Style style) : base(style)
+        {
+        }
+
+        public BWU(XC itemView, Pelvedor.Style style) : base(itemView, style)
+        {
+            Title = itemView.G<TextView>(2131427560);
+            Description = itemView.G<TextView>(2131427561);
+            AdditionalInformation = itemView.G<TextView>(2131427577);
+            ImageView = itemView.G<DWImageView>(2131427559);
+            Date = itemView.G<TextView>(2131427659);
+
+            ImageView.ShowDefaultImage = true;
+        }
+
+        public TextView Title
+        {
+            get { return title; }
+            private set { title = value; }
+        }
+
+        public TextView Description
+        {
+            get { return description; }
+            private set { description = value; }
+        }
+
+        public TextView Date
+        {
+            get { return date; }
+            private set { date = value; }
+        }
+
+        public TextView AdditionalInformation
+        {
+            get { return additionalInformation; }
+            private set { additionalInformation = value; }
+        }
+
+        public DWImageView ImageView
+        {
+            get { return imageView; }
+            private set { imageView = value; }
+        }
+
+        public override XC View
+        {
+            get { return view; }
+            set { view = value; }
+        }
+
+        public override N DataObject
+        {
+            get { return dataObject; }
+            set { dataObject = value; }
+        }
+
+        public override object Tag
+        {
+            get { return tag; }
+            set { tag = value; }
+        }
+
+        public override void DQI()
+        {
+            ZWI log = ZWI.UU(WEB.U(208274));
+
+            if (ImageView != null)
+            {
+                // The image view gets X() before its reference is cleared. After DQI the view
+                // properties are null, so the setters and ApplyTheme must not run again.
+                ImageView.X();
+            }
+
+            ImageView = null;
+            Title = null;
+            Description = null;
+            AdditionalInformation = null;
+            Tag = null;
+
+            base.DQI();
+        }
+
+	public override void ApplyTheme()
+	{
+		var a = new List<KeyValuePair<int, int>>();
+		// Style-specific entries are added only when the style has that color. They come before
+		// the state-0 entry, which is always appended last.
+		if (this.QQI.Y(WEB.U(83835), true))
+		{
+			a.Add(new KeyValuePair<int, int>(16842913, (int)this.QQI.Z[WEB.U(83835)]));
+			a.Add(new KeyValuePair<int, int>(16842919, (int)this.QQI.Z[WEB.U(83835)]));
+		}
+
+		a.Add(new KeyValuePair<int, int>(0, (int)JV.H));
+
+		this.Title.SetTextColor(VRU.I(a.ToArray()));
+		this.Title.Z(this.QQI, "");
+			
+		Description.SetTextColor(this.QQI.BodyColor);
+		Description.Z(this.QQI, "");
+		this.Description.SetTextColor(this.QQI.BodyColor);
+
+		this.Description.Z(this.QQI, "");
+
+		this.AdditionalInformation.SetTextColor(Color.Black);
+		this.AdditionalInformation.Z(this.QQI, "");
+		// Extra information starts invisible, keeping its space, until TZI shows it or collapses
+		// it.
+		this.AdditionalInformation.Visibility = ViewStates.Invisible;
+
+
+		this.Date.SetTextColor(this.QQI.SubscriptColor);
+		this.Date.Z(this.QQI, "");
+		// The border uses the body color passed through VRU.I with 0.2f, with a 2 px stroke and 7
+		// px padding.
+		ApplyImageBorder(VRU.I(this.QQI.BodyColor, 0.2f), 2, 7);
+	}
+
+        public override void VQI(string a)
+        {
+            TextView textView = Title.abc(a, true);
+        }
+
+        public override void EQI(string a)
+        {
+            TextView textView = Description.abc(a, true);
+        }
+
+        public override void GQI(string a)
+        {
+            ImageView.ImageUrl = a;
+        }
+
+        public void TZI(string a)
+        {
+            TextView textView = AdditionalInformation.abc(a, false);
+            // Null or empty text sets Gone, so the view no longer takes space in the row.
+            AdditionalInformation.Visibility = ((!string.IsNullOrEmpty(a)) ? ViewStates.Visible : ViewStates.Gone);
+        }
+
+        /// <summary>
+        /// Paints a white rectangle with a colored stroke, sized to the current drawing rect.
+        /// Before layout that size is 0 by 0.
+        /// </summary>
+        void ApplyImageBorder(Color color, int strokeWidth = 1, int padding = 0)
+        {
+            if (ImageView.aay())
+            {
+                return;
+            }
+
+            var bounds = new Rect();
+            ImageView.GetDrawingRect(bounds);
+
+            var background = new GradientDrawable();
+            background.SetColor(Android.Graphics.Color.White);
+            background.SetSize(bounds.Width(), bounds.Height());
+            background.SetStroke(strokeWidth, color);
+
+            // Padding is set only when positive, so the default of 0 leaves existing padding
+            // unchanged.
+            if (padding > 0)
+            {
+                ImageView.SetPadding(padding, padding, padding, padding);
+            }
+
+            ImageView.SetBackgroundDrawable(background);
+
+            ImageView.Invalidate();
+        }
+
+        public void Dispose()
+        {
+            DQI();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace A{
+	internal interface BZZ
+	{
+		void C(Pelvedor.CMSListContent content);
+	}
+}

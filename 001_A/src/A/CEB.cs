@@ -1,0 +1,166 @@
+using System;
+using Android.Graphics;
+using Android.Views;
+using Android.Widget;
+using NineOldAndroids.View;
+using Object = Java.Lang.Object;
+using Pelvedor;
+using NineOldAndroids.Animation;
+using System.Linq;
+using System.Collections.Generic;
+using Android.Graphics.Drawables;
+namespace A {
+	sealed class CEB<T0>: IM<T0>, IDisposable {
+		// Title
+		Android.Widget.TextView title;
+		public Android.Widget.TextView Title {
+			get => title;
+			private set => title = value;
+		}
+		// Description
+		Android.Widget.TextView description;
+		public Android.Widget.TextView Description {
+			get => description;
+			private set => description = value;
+		}
+		// Date
+		Android.Widget.TextView date;
+		public Android.Widget.TextView Date {
+			get => date;
+			private set => date = value;
+		}
+		// AdditionalInformation
+		Android.Widget.TextView additionalInformation;
+		public Android.Widget.TextView AdditionalInformation {
+			get => additionalInformation;
+			private set => additionalInformation = value;
+		}
+		// ImageView
+		DWImageView imageView;
+		public DWImageView ImageView {
+			get => imageView;
+			private set => imageView = value;
+		}
+		// View
+		IN view;
+		public override IN View {
+			get => view;
+			set => view = value;
+		}
+		// DataObject
+		T0 dataObject;
+		public override T0 DataObject {
+			get => dataObject;
+			set => dataObject = value;
+		}
+		// Tag
+		object tag;
+		public override object Tag {
+			get => tag;
+			set => tag = value;
+		}
+		// CEB
+		public CEB () {}
+		public CEB (IN itemView) : base (itemView)
+		{
+			// These resource ids must exist in the row layout; a missing id leaves the matching
+			// property null and H or the setters would fail on it.
+			Title = itemView.A<TextView> (2131099765);
+			Description = itemView.A<TextView> (2131099766);
+			AdditionalInformation = itemView.A<TextView> (2131099818);
+			ImageView = itemView.A<DWImageView> (2131099764);
+			Date = itemView.A<TextView> (2131099902);
+		}
+		// CD
+		public override void CD ()
+		{
+			NDC context = NDC.D (ZQC.A (147500));
+			// The image view is released only when present, then all references are dropped so the
+			// row holds no views after cleanup.
+			if(ImageView != null) AndroidExtensions.B (ImageView, true, true);
+			ImageView = null;
+			Title = null;
+			Description = null;
+			AdditionalInformation = null;
+			Tag = null;
+			base.CD ();
+		}
+		// H
+		public override void H ()
+		{
+			var colors = new List<KeyValuePair<int, int>>();
+			// Selected and pressed states get their own colour only when that theme entry is
+			// present; the entry with state 0 is the fallback for every other state and must stay
+			// last.
+			if (OD.B(ZQC.A(40259), true))
+			{
+				colors.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected, (int)OD.A[ZQC.A(40259)]));
+				colors.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StatePressed, (int)OD.A[ZQC.A(40259)]));
+			}
+			colors.Add(new KeyValuePair<int, int>(0, (int)OD.A));
+			Title.SetTextColor(DR.A(colors.ToArray()));
+			Title.A("");
+
+			Description.SetTextColor(OD.D);
+			Description.A("");
+
+			Description.SetTextColor(OD.D);
+			Description.A("");
+
+			AdditionalInformation.SetTextColor(Android.Graphics.Color.Black);
+			AdditionalInformation.A("");
+			// Reset hides the extra text while keeping its space; RH later switches it to Gone or
+			// Visible.
+			AdditionalInformation.Visibility = ViewStates.Invisible;
+			Date.SetTextColor(OD.E);
+			Date.A("");
+
+			// The border colour is the description colour at 0.2 alpha, drawn 2 pixels wide with 7
+			// pixels of padding on each side.
+			ApplyImageBorder(DR.A(OD.D, 0.2f), 2, 7);
+		}
+		// ZC
+		public override void ZC (string text)
+		{
+			var a = AndroidExtensions.hdo(Title, text, true);
+		}
+		// AD
+		public override void AD (string text)
+		{
+			var a = AndroidExtensions.hdo(Description, text, true);
+		}
+		// BD
+		public override void BD (string url)
+		{
+			ImageView.ImageUrl = url;
+		}
+		public void RH(string text){
+			var a = AndroidExtensions.hdo(AdditionalInformation, text, false);
+			// Empty or null text collapses the row so the extra line takes no space.
+			AdditionalInformation.Visibility = string.IsNullOrEmpty(text) ? ViewStates.Gone : ViewStates.Visible;
+		}
+
+		void ApplyImageBorder (Android.Graphics.Color borderColor, int strokeWidth = 1, int padding = 0)
+		{
+			Rect bounds = new Rect ();
+			// The drawing rect reflects the current measured size; before layout it may be 0 by 0,
+			// giving a zero-size shape.
+			ImageView.GetDrawingRect (bounds);
+			var Shape = new Android.Graphics.Drawables.GradientDrawable ();
+			Shape.SetColor ((int)Color.White);
+			Shape.SetSize (bounds.Width (), bounds.Height ());
+			Shape.SetStroke (strokeWidth, borderColor);
+			if (padding > 0) {
+				ImageView.SetPadding (padding, padding, padding, padding);
+			}
+			ImageView.SetBackgroundDrawable (Shape);
+			ImageView.Invalidate ();
+		}
+
+		public void Dispose()
+		{
+			// Dispose only runs CD, so it clears the same references as explicit cleanup.
+			this.CD ();
+		}
+	}
+}

@@ -1,0 +1,171 @@
+namespace A {
+using Pelvedor;
+using Pelvedor.Components.Animation;
+using Pelvedor.DataModel;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+[BK(AllMembers = true)]
+internal interface ITweet {
+	long Id { get; }
+	string Text { get; }
+	string UserName { get; }
+	string ScreenName { get; }
+	string ProfileImageUrl { get; }
+	string FormattedText { get; set; }
+	string Source { get; }
+	DateTime CreatedAt { get; }
+	bool IsSelected { get; set; }
+	bool IsReply { get; }
+	TwitterEntity Entities { get; }
+	TwitterExtendedEntity ExtendedEntities { get; }
+	bool IsRetweet { get; }
+	string RetweeterUserName { get; }
+	string PermaLink { get; }
+}
+
+internal interface IItemNavigator<T> {
+	T Next(T item);
+	T Previous(T item);
+	/// <summary>
+	/// Settable, so callers can reposition the navigator directly instead of stepping with Next or
+	/// Previous.
+	/// </summary>
+	T Current { get; set; }
+	int Count { get; }
+	int CurrentIndex { get; }
+	void Reload();
+}
+
+internal interface IAnimatedTransition {
+	void Animate(Transition.TransitionInfo info);
+}
+
+/// <summary>
+/// The argument is typed as object, so a handler cannot assume it is an Exception and has to check
+/// its type.
+/// </summary>
+internal delegate void ExceptionHandler(object exceptionObject);
+
+internal interface IDeviceRecordCallback {
+	void Received(FOL record);
+	void Completed();
+	void Reset();
+	void DeviceDenied();
+	void Redirect(string url);
+	void Unknown();
+}
+
+internal interface IHttpTransfer {
+	void SetServer(string address);
+	DataSet Logon(string userName, string password, string device);
+	DataSet Logon(Guid id, string device);
+	DataSet GetData(Guid id, ulong version, bool full);
+	DataSet GetFile(ulong id);
+	DataSet Execute(string command);
+	DataSet Upload(string data, ulong version);
+	DataSet Download(string name, ulong version);
+	event TransferProgressDelegate TransferProgress;
+	event ProgressCallback Progress;
+}
+
+internal interface ISyncStore {
+	/// <summary>
+	/// Callers that omit merge pass true.
+	/// </summary>
+	void Save(DataSet data, NTN source, bool merge = true);
+	DataSet FromJson(NTN source, JToken json);
+	DataSet FromText(NTN source, string text);
+	DataSet FromXml(NTN source, System.Xml.Linq.XDocument document);
+	void Clear(NTN source);
+	DataSet Load(NTN source);
+	DataSet Load(NTN source, bool allowEmpty);
+	DateTime GetTimestamp(NTN source);
+	string GetVersion(NTN source);
+	bool Exists(NTN source);
+}
+
+/// <summary>
+/// Implementations get the raw input bytes and the request, return a result, and must assign the
+/// compressed bytes to the out parameter on every path that returns normally.
+/// </summary>
+internal delegate TResult CompressHandler<TRequest, TResult>(byte[] input, NAL<TRequest> request, out byte[] compressed);
+
+internal enum ListViewMode {
+	Default,
+	Compact,
+	Detailed,
+	Grid,
+	Custom
+}
+
+internal interface IListFragment {
+	Func<CMSListContent, bool> Filter { get; }
+	bool IsFiltered { get; }
+	LJL ListDefinition { get; }
+}
+
+internal interface ISessionStorage {
+	bool IsLoaded();
+	Dictionary<string, object> GetValues(GPL scope);
+	bool Load();
+	object GetValue(string key, object defaultValue);
+	object GetValue(string key, object defaultValue, GPL scope);
+	object GetValue(string key, object defaultValue, GPL scope, JL kind);
+	ApplicationUser GetUser();
+	ApplicationUser GetUser(Guid id);
+	Dictionary<string, BFN> GetItems();
+	void Save();
+	void Clear();
+	void Reset();
+	void SetValue(string key, object value);
+	void SetValue(string key, object value, GPL scope);
+	void SetValue(string key, object value, GPL scope, JL kind);
+	void SetUser(ApplicationUser user);
+}
+
+internal enum CalcResultKind {
+	Number,
+	Text
+}
+
+internal enum CommandState {
+	Pending,
+	Running,
+	Succeeded,
+	Failed,
+	Cancelled
+}
+
+internal interface IPlatformServices {
+	void HideProgress();
+	void ShowProgress(string title, string message);
+	string Localize(string key);
+	string Localize(string key, string locale);
+	string DeviceID { get; }
+	string OSRelease { get; }
+	string SdkVersion { get; }
+	/// <summary>
+	/// Both out values must be assigned by every implementation before it returns.
+	/// </summary>
+	void GetDisplaySize(out int width, out int height);
+}
+
+internal interface IUnwireEvents {
+	void DoUnwireEvents();
+}
+
+internal enum PhoneNumberKind {
+	Mobile,
+	Home,
+	Work
+}
+
+/// <summary>
+/// Receives the fallback value together with the request and returns the result to use in its
+/// place, which may be the fallback itself.
+/// </summary>
+internal delegate TResult FallbackHandler<TRequest, TResult>(TResult fallback, NAL<TRequest> request);
+}

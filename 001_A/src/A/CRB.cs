@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// Turns input bytes and a request into a result.
+	/// </summary>
+	internal delegate TResult CRB<TRequest, TResult>(byte[] input, QRB<TRequest> request);
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// Parses downloaded bytes and also hands back a compressed copy through the out parameter.
+	/// </summary>
+	internal delegate TResult CompressingResultParser<TId, TResult>(byte[] input, IDownloadRequest<TId> request, out byte[] compressed);
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+namespace A
+{
+    /// <summary>
+    /// A question with its answer options and question type.
+    /// </summary>
+    internal interface CTE
+    {
+        RMO Question
+        {
+            get;
+            set;
+        }
+
+        List<AMO> AnswerOptions
+        {
+            get;
+            set;
+        }
+
+        TMO QuestionType
+        {
+            get;
+            set;
+        }
+
+        IEnumerable<XMO> YWL ();
+        void EPL ();
+    }
+}

@@ -1,0 +1,12 @@
+namespace A
+{
+	/// <summary>
+	/// Data and Images clear separately, while All covers both.
+	/// </summary>
+	internal enum CacheEndpoint : int
+	{
+		Data,
+		Images,
+		All,
+	}
+}

@@ -1,0 +1,6 @@
+namespace A
+{
+    sealed class CacheSentinel
+    {
+    }
+}

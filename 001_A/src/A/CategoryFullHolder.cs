@@ -1,0 +1,25 @@
+using Android.Graphics;
+using Android.Widget;
+using static Android.Widget.TextView;
+
+namespace A {
+	sealed class CategoryFullHolder<X>:VK<X> {
+		
+		/// <summary>
+		/// Colours are set once here; ApplyTheme only runs the base version, so these views keep
+		/// their constructor colours.
+		/// </summary>
+		public CategoryFullHolder (GP a,Pelvedor.Style D) : base(a,D) {
+			DateView = a.N<TextView> (2131427583);
+			UserView = a.N<TextView> (2131427579);
+			UserView.SetTextColor (D.TitleColor);
+			Title.SetLinkTextColor (D.LinkColor);
+			DateView.SetTextColor (D.SubscriptColor);
+		}
+		public TextView DateView { get; set; }
+		public TextView UserView { get; set; }
+		public override void ApplyTheme() {
+			base.ApplyTheme ();
+			}
+		}
+	}

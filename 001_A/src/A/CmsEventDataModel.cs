@@ -1,0 +1,39 @@
+using System;
+
+/// <summary>
+/// This file holds code for the CMS generic model for the Pelvedor Client
+/// </summary>
+namespace A
+{
+    /// <summary>
+    /// This data model is designed for the CM6 event source
+    /// </summary>
+	[VLJ("Events", 1, "Pelvedor CMS")]
+	internal sealed class CmsEventDataModel : WTJ<QRT>
+	{
+		/// <summary>
+		/// Construction
+		/// </summary>
+		public CmsEventDataModel()
+		{
+	    }
+		
+
+		/// <summary>
+		/// The CMS record id, formatted as text, identifies the source.
+		/// </summary>
+		protected override String FPT(XGT r)
+		{
+			return String.Format("{0}", r.Id);
+		}
+		
+
+	
+		protected override QRT EPT(XGT r)
+		{
+            // Each record is wrapped with a fixed optional Guid and a true flag.
+            return new YRT(r, new Guid?(JD.XC.NJ), true);
+		}
+	}
+
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using Android.App;
+using A;
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// The attribute keeps every member of this interface, as it is also set on IMH and MMH.
+	/// </summary>
+	[PO(AllMembers = true)]
+	internal interface DCT
+	{
+		void VXT(FAH H);
+		void JXT(OZH H);
+		void PXT();
+		void RXT();
+		void NXT(ECT H);
+		bool Allowed { get; set; }
+		void ZXT();
+		void LXT();
+		/// <summary>
+		/// Getter only, so callers cannot swap the list itself; they can still change its contents.
+		/// </summary>
+		List<ECT> SXT {
+			get;
+		}
+		event Action PGH;
+		/// <summary>
+		/// Handlers get a sequence, so one change can report several ECT items at once.
+		/// </summary>
+		event Action<IEnumerable<ECT>> LGH;
+		event Action<ECT> NGH;
+	}
+}

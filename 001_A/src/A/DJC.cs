@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Linq;
+using Pelvedor;
+using Pelvedor.DataModel;
+using Java.Security;
+using Java.Security.Spec;
+using Javax.Crypto;
+using Javax.Crypto.Spec;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Bson;
+using Newtonsoft.Json.Converters;
+using Android.Support.V4.App;
+using Android.Graphics;
+
+namespace A
+{
+    interface DJC
+    {
+        CMSListContent Y { get; }
+
+        event EventHandler<BJC> G;
+        
+        /// <summary>
+        /// The key and the abstract parent are passed together, and the result is a list rather
+        /// than a single item.
+        /// </summary>
+        List<CMSListContent> I(ZLC key, CMSListContent abstractParent);
+        
+        LIT J(Guid objectID);
+        
+        /// <summary>
+        /// Only AMObject-derived types can be passed through GIT&lt;T&gt; here.
+        /// </summary>
+        List<WLC> N<T>(GIT<T> type) where T : AMObject;
+        
+        ULC X<T>(GIT<T> type) where T : AMObject;
+        
+        object U(string childName, CMSListContent dataObject);
+        
+        bool W(object cmsItem);
+        
+        /// <summary>
+        /// One overload takes a single item and one takes a type. H below splits the same way.
+        /// </summary>
+        System.Collections.ObjectModel.ReadOnlyCollection<ZLC> Z(LIT cmsItem);
+        
+        /// <summary>
+        /// The same type constraint as N and X applies.
+        /// </summary>
+        System.Collections.ObjectModel.ReadOnlyCollection<ZLC> Z<T>(GIT<T> type) where T : AMObject;
+        
+        System.Collections.ObjectModel.ReadOnlyCollection<ZLC> H(LIT cmsItem);
+        
+        System.Collections.ObjectModel.ReadOnlyCollection<ZLC> H<T>(GIT<T> type) where T : AMObject;
+        
+        void Q(LIT amObject);
+        
+        void O(CMSListContent cmsItem);
+    }
+}

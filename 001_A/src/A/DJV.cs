@@ -1,0 +1,10 @@
+namespace A
+{
+  /// <summary>
+  /// Implementers detach the event handlers they attached.
+  /// </summary>
+  interface DJV 
+  {
+    void DoUnwireEvents();
+  }
+}

@@ -1,0 +1,57 @@
+namespace A
+{
+    using System;
+
+    using Android.Graphics;
+    using Android.OS;
+    using Android.Runtime;
+    using Android.Views;
+
+    using Pelvedor;
+    using Pelvedor.Widgets;
+
+    using Fragment = Android.Support.V4.App.Fragment;
+    using LinearLayout = Android.Widget.LinearLayout;
+    using View = Android.Views.View;
+
+    internal sealed class DYJ : PN
+    {
+        private FR contentView;
+
+        public DYJ()
+        {
+        }
+
+        public DYJ(IntPtr javaReference, JniHandleOwnership transfer)
+            : base(javaReference, transfer)
+        {
+        }
+
+        public DDU Feature => ApplicationItem.DataObject as DDU;
+
+        public override void OnDestroyView()
+        {
+            // The feature's CleanUp runs before the base teardown, while the hosted view still
+            // exists.
+            Feature.CleanUp?.Invoke();
+            base.OnDestroyView();
+        }
+
+        protected override void NUT()
+        {
+            base.NUT();
+            contentView = new FR(((PN)this).YKT);
+            var fragment = Feature.O(contentView, ApplicationItem.DP);
+            YKT<ViewGroup>(false).AddView(contentView);
+        }
+
+        internal static XGT YKT(XGT applicationItem, string context, DDU specialContentFeature)
+        {
+            // The feature travels on the new item's DataObject, which Feature reads back when the
+            // screen is built.
+            XGT result = applicationItem.CP(context, typeof(DYJ));
+            result.DataObject = specialContentFeature;
+            return result;
+        }
+    }
+}

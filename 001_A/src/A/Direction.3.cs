@@ -1,0 +1,11 @@
+namespace A
+{
+    /// <summary>
+    /// Forward is 0 and Backward is 1.
+    /// </summary>
+    enum Direction
+    {
+        Forward,
+        Backward,
+    }
+}

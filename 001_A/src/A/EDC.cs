@@ -1,0 +1,8 @@
+namespace A {
+
+	/// <summary>
+	/// The compressed bytes come back through an out parameter, separately from the returned
+	/// result.
+	/// </summary>
+	internal delegate TResult CompressedResultHandler<TRequest, TResult>(byte[] input, AIO<TRequest> request, out byte[] compressed);
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System;
+using System.Collections.ObjectModel;
+using Android.Content;
+using System;
+using Java.IO;
+using System.Collections.Generic;
+using Android.Graphics;
+using Android.Provider;
+using Android.Content;
+using Pelvedor;
+namespace A
+{
+	/// <summary>
+	/// List data source: raises J on changes and turns load requests into list content.
+	/// </summary>
+	internal interface EDW
+	{
+		event EventHandler<CRW> J;
+		CMSListContent Q { get; }
+		List<CMSListContent> R(TJW I, CMSListContent W);
+		VRE D(Guid I);
+		/// <summary>
+		/// The generic overloads accept only AMObject-derived load types, per the where clause.
+		/// </summary>
+		List<DJW> Z<I>(KRE<I> dataObjectLoad)
+			where I : Pelvedor.DataModel.AMObject;
+		ZJW O<I>(KRE<I> dataObjectLoad)
+			where I : Pelvedor.DataModel.AMObject;
+		object H(string I, CMSListContent W);
+		bool T(object I);
+		/// <summary>
+		/// Each reader comes as a pair: one takes a list definition (VRE), the other a typed load
+		/// request.
+		/// </summary>
+		ReadOnlyCollection<TJW> N(VRE I);
+		ReadOnlyCollection<TJW> N<I>(KRE<I> dataObjectLoad)
+			where I : Pelvedor.DataModel.AMObject;
+		ReadOnlyCollection<TJW> U(VRE I);
+		ReadOnlyCollection<TJW> U<I>(KRE<I> dataObjectLoad)
+			where I : Pelvedor.DataModel.AMObject;
+		void X(VRE I);
+		void C(CMSListContent I);
+	}
+}

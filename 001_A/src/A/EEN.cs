@@ -1,0 +1,58 @@
+using Android.Support.V7.Widget;
+using Android.Views;
+using Android.Widget;
+using Pelvedor;
+using UBL.MitaDex;
+
+namespace A
+{
+    /// <summary>
+    /// List cell that adds a date line and a user line to the base cell. The user uses the title
+    /// color, the date uses the subscript color, and links in the title use the link color.
+    /// </summary>
+    internal sealed class EEN<T> : YR<T> where T : global::A.MW
+    {
+        private TextView dateView;
+        private TextView userView;
+
+        public TextView DateView
+        {
+            get
+            {
+                return this.dateView;
+            }
+            set
+            {
+                this.dateView = value;
+            }
+        }
+
+        public TextView UserView
+        {
+            get
+            {
+                return this.userView;
+            }
+            set
+            {
+                this.userView = value;
+            }
+        }
+
+        public EEN(MW cell, Pelvedor.Style style) : base(cell, style)
+        {
+            // The cell layout must contain both of these views. Otherwise UserView is null when
+            // its color is set and the constructor fails.
+            this.DateView = cell.Y<TextView>(2131493119);
+            this.UserView = cell.Y<TextView>(2131493115);
+            this.UserView.SetTextColor(style.TitleColor);
+            this.Title.SetLinkTextColor(style.LinkColor);
+            this.DateView.SetTextColor(style.SubscriptColor);
+        }
+
+        public override void ApplyTheme()
+        {
+            base.ApplyTheme();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace A
+{
+    /// <summary>
+    /// Exposes a settable download request keyed by T.
+    /// </summary>
+    internal interface EIJ<T>
+    {
+        REO<T> JH
+        {
+            get;
+            set;
+        }
+    }
+}

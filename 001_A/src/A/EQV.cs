@@ -1,0 +1,6 @@
+namespace A {
+	internal enum EQV {
+		I = 1,
+		W = -1
+	}
+}

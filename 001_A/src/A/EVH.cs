@@ -1,0 +1,9 @@
+namespace A
+{
+	internal interface EVH
+	{
+		void UHT();
+		void YHT();
+		void CHT();
+	}
+}

@@ -1,0 +1,196 @@
+using Android.App;
+using Android.Graphics;
+using Android.Views;
+using Android.Views.InputMethods;
+using Android.Widget;
+using Pelvedor;
+using Pelvedor.DataModel;
+using System;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+
+namespace A
+{
+    using N = OJK;
+
+    [MAN(2130903075)]
+    [YAN(2131493003)]
+    sealed class EWN : OO
+    {
+        Pelvedor.DWWebView contentWebView;
+        Android.Widget.EditText confirmationCodeEdit;
+        Pelvedor.DWButton nextButton;
+
+        QIN session;
+        XMN registration;
+
+        public EWN()
+        {
+            InitializeSession();
+        }
+
+        protected EWN(System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+
+        [XAN(2131493019)]
+        protected Pelvedor.DWWebView wvContent
+        {
+            get { return contentWebView; }
+            set { contentWebView = value; }
+
+        }
+
+        [XAN(2131493029)]
+        protected Android.Widget.EditText editConfirmationCode
+        {
+            get { return confirmationCodeEdit; }
+            set { confirmationCodeEdit = value; }
+        }
+
+        [XAN(2131493028)]
+        protected Pelvedor.DWButton btnNext
+        {
+            get { return nextButton; }
+            set { nextButton = value; }
+        }
+
+        protected override void ELN()
+        {
+            base.ELN();
+
+            wvContent.YIN = N.N(15252);
+            wvContent.YIN(ContentHtml, false);
+
+            editConfirmationCode.SetBorder(Color.Black, 1);
+            editConfirmationCode.Hint = AK.J[N.N(246693)];
+
+            btnNext.ajh(AK.J[N.N(246762)], false);
+            btnNext.KHL += OnNextClick;
+        }
+
+        public override void EVL()
+        {
+            base.EVL();
+            // Subscribed while the screen is active and removed in UVL, so a hidden screen never
+            // handles back.
+            BX.N += OnBackRequested;
+        }
+
+        public override void UVL()
+        {
+            base.UVL();
+            BX.N -= OnBackRequested;
+        }
+
+        /// <summary>
+        /// Back discards the pending registration; returning false leaves the back navigation
+        /// itself to go ahead.
+        /// </summary>
+        bool OnBackRequested()
+        {
+            CancelConfirmation();
+
+            return false;
+        }
+
+        /// <summary>
+        /// Hides the keyboard before confirming, so the activity indicator and any message are not
+        /// covered.
+        /// </summary>
+        void OnNextClick(object sender, System.EventArgs e)
+        {
+            var inputManager = (InputMethodManager)YIN.GetSystemService(N.N(22473));
+            var hidden = inputManager.HideSoftInputFromWindow(editConfirmationCode.WindowToken, HideSoftInputFlags.None);
+
+            ConfirmCode(editConfirmationCode.Text);
+        }
+
+        protected string ContentHtml
+        {
+            get { return Regex.Replace(GSL.Q(this[N.N(246805)], DefaultContent), N.N(246874), N.N(3159)); }
+        }
+
+        protected string DefaultContent
+        {
+            get { return AK.J[N.N(246887)]; }
+        }
+
+        protected string ConfirmationCodeHint
+        {
+            get { return AK.J[N.N(246693)]; }
+        }
+
+        internal Action DPN
+        {
+            get { return CSL.Q<object>(ApplicationItem, N.N(247147)) as Action; }
+            set { ApplicationItem.Arguments[N.N(247147)] = value; }
+        }
+
+        /// <summary>
+        /// Runs from the constructor, so the screen cannot be built without a signed-in session;
+        /// registration is looked up by that session's id.
+        /// </summary>
+        void InitializeSession()
+        {
+            session = SNN.bc_.G<QIN>();
+
+            // Fails fast, because the pending registration and the user refresh both need the
+            // session.
+            if (session.G == null)
+                throw new InvalidOperationException(N.N(243587));
+
+            registration = SNN.bc_.G<XMN>(session.G.Id);
+        }
+
+        async void ConfirmCode(string code)
+        {
+            // A blank or whitespace-only code is rejected locally and never sent to the server.
+            if (string.IsNullOrWhiteSpace(code))
+            {
+                PKN(AK.J[N.N(0)], AK.J[N.N(577183)]);
+                return;
+            }
+
+            ShowActivityIndicator();
+
+            // The server check calls OnConfirmationError on failure; the user-facing message below
+            // is shown whenever the check returns false.
+            if (await UBL.ZBL.H.KL(code, OnConfirmationError))
+            {
+                // Refreshes the user's data before closing, so later screens see the confirmed
+                // state.
+                var user = await session.G.ApplicationUserInstance.OT();
+
+                HideActivityIndicator();
+
+                CloseScreen(true);
+            }
+            else
+            {
+                HideActivityIndicator();
+
+                PKN(AK.J[N.N(218745)], AK.J[N.N(577256)]);
+            }
+        }
+
+        void OnConfirmationError(int code, string message, string details)
+        {
+            var error = YK.H(N.N(247188), code, message, details);
+        }
+
+        void CancelConfirmation()
+        {
+            registration.W();
+
+            CloseScreen(false);
+        }
+
+        void CloseScreen(bool confirmed)
+        {
+            // Only a confirmed close calls NU.J; a cancelled one just closes.
+            if (confirmed)
+                NU.J(YIN);
+
+            CNN();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace A
+{
+    /// <summary>
+    /// Holds a settable request whose ID type is H.
+    /// </summary>
+    internal interface EXL<H>
+    {
+        CJE<H> ISL
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,156 @@
+namespace A {
+	using Android.Runtime;
+	using Android.Widget;
+	using Pelvedor;
+	using FacebookModel;
+	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+
+	[FLJ("Events")]
+	sealed class EventsPage : EY<CMSListContent, LinearLayout, EventViewHolder<CMSListContent>> {
+		XGT detailPage;
+		List<CMSListContent> regularGroupItems;
+		List<CMSListContent> reversedGroupItems;
+
+		public EventsPage(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+		/// <summary>
+		/// Chooses the load path from a setting: 0 shows no loaded items, 4 first resolves the
+		/// signed-in social-network user, any other value loads items in the background.
+		/// </summary>
+		protected override void KUT() {
+			YKT = IZT.U[BWU.J(192383)];
+			switch (A.DCT.ana(this[BWU.J(192446)])) {
+				case 0:
+					HideActivityIndicator();
+					ODT();
+					break;
+				case 4:
+					YVT.YKT.YKT(ApplicationItem[BWU.J(192467)], OnFacebookUserLoaded);
+					break;
+				default:
+					NDT<object>(LoadItems, false).ConfigureAwait(false);
+					break;
+			}
+			base.KUT();
+		}
+		/// <summary>
+		/// Rows flagged by the item setting use the time layout; all others show the day and month
+		/// block.
+		/// </summary>
+		protected override void ZAT(int position, EventViewHolder<CMSListContent> holder, CMSListContent item) {
+			base.ZAT(position, holder, item);
+			bool useTimeLayout = A.DCT.Q(item[BWU.J(192492)]);
+			bool hasEndTime;
+			if (item.PublishDateTime != null) {
+				DateTime? start = IUU.D(item, out hasEndTime);
+				// The same out variable is written by both calls, so the end-time call decides
+				// hasEndTime.
+				DateTime? end = IUU.C(item, out hasEndTime);
+				if (useTimeLayout) {
+					holder.ShowTime(start, end, hasEndTime);
+				} else {
+					holder.ShowDate(start);
+				}
+				holder.TextViewDateTime.abh(FZT.G(item), false);
+			} else {
+				holder.ShowDate(default(DateTime?));
+				holder.TextViewDateTime.abh(string.Empty, false);
+			}
+		}
+		protected override void HAT(EventViewHolder<CMSListContent> holder) {
+			base.HAT(holder);
+
+			if (detailPage == null) detailPage = IUU.C(ApplicationItem, typeof(LHJ));
+
+			List<CMSListContent> items = null;
+			// When no grouping has run, the detail page gets the full list; otherwise it gets the
+			// group the tapped item belongs to, in display order.
+			if (reversedGroupItems == null && regularGroupItems == null) items = YKT.ToList();
+			else items = IUU.avz(holder.DataObject) ? reversedGroupItems : regularGroupItems;
+			List<XOJ> pages = null;
+			if (A.DCT.ana(this[BWU.J(105034)]) == 1) pages = ((OGT<CMSListContent>)(ke.DataObject as CJT)).PJ;
+			detailPage[BWU.J(105034)] = this[BWU.J(105034)];
+			detailPage[BWU.J(104693)] = A.DCT.anb(VUT);
+			IUU.C(detailPage, holder.DataObject, items, pages);
+			((PN)this).YKT(detailPage);
+		}
+		/// <summary>
+		/// Keeps a copy of each known group so a tap can hand the detail page the same order the
+		/// list shows.
+		/// </summary>
+		protected override IList<CMSListContent> HDT(IEnumerable<CMSListContent> source) {
+			IList<CMSListContent> items = base.HDT(source);
+			if (items == null) return items;
+			IGrouping<string, CMSListContent> group = source as IGrouping<string, CMSListContent>;
+			if (group != null) {
+				if (group.Key.Equals(IZT.U[BWU.J(192517)])) {
+					regularGroupItems = items.ToList();
+					return regularGroupItems;
+				} else {
+					if (group.Key.Equals(IZT.U[BWU.J(192526)])) {
+						reversedGroupItems = items.ToList();
+						// The reversed group is stored after reversing, so taps index into the
+						// displayed order.
+						reversedGroupItems.Reverse();
+						return reversedGroupItems;
+					}
+				}
+			}
+			return items;
+		}
+		protected override void MDT(IList<CMSListContent> items) {
+			CJT pagedList = (object)items as CJT;
+			if (pagedList != null) items = pagedList.WJ();
+			foreach (var item in items) {
+				// Start and end are stored on each item before grouping so group logic and binding
+				// can read them.
+				item[BWU.J(124361)] = IUU.D(item, out bool hasEndTime);
+				item[BWU.J(125305)] = IUU.C(item, out hasEndTime);
+			}
+			if (items != null) {
+				if (GroupByExpression != null) {
+					IEnumerable<IGrouping<string, CMSListContent>> groups = items.GroupBy(GroupByExpression);
+					foreach (IGrouping<string, CMSListContent> group in groups) {
+						// Groups for which the check returns less than 1 flag all their members
+						// for the time layout; All is used only to visit every item and always
+						// returns true.
+						if (IUU.C(group.ToList()) < 1) group.All((groupItem) => {
+							CMSListContent match = items.FirstOrDefault((candidate) => candidate.Id == groupItem.Id);
+							if (match != null) match[BWU.J(192492)] = true;
+							return true;
+						});
+					}
+					// With a single group nothing is split, so the whole list is reversed when
+					// that group is the reversed kind.
+					if (groups.Count() == 1) {
+						List<CMSListContent> firstGroup = groups.First().ToList();
+						if (firstGroup.Count > 0) {
+							if (IUU.avz(firstGroup[0])) items = items.Reverse().ToList();
+						}
+					}
+				}
+			}
+			base.MDT(items);
+		}
+		static string TitleOf(CMSListContent item) => IUU.C(item);
+		static string SubtitleOf(CMSListContent item) => IUU.D(item);
+		static bool HasPublishDate(CMSListContent item) => item.PublishDateTime != null;
+		static string GroupKeyOf(CMSListContent item) => IUU.avz(item) ? IZT.U[BWU.J(192526)] : IZT.U[BWU.J(192517)];
+		static object GroupOrderOf(IGrouping<string, CMSListContent> group) => group.Key.Equals(IZT.U[BWU.J(192526)]) ? 0 : 1;
+		/// <summary>
+		/// Items load only when a user came back and no error was reported; otherwise nothing is
+		/// loaded.
+		/// </summary>
+		void OnFacebookUserLoaded(User user, string error) {
+			if (user != null) {
+				if (error == null) {
+					ApplicationItem[BWU.J(192467)] = user.id;
+					NDT<object>(LoadUserItems, false).ConfigureAwait(false);
+				}
+			}
+		}
+		IList<CMSListContent> LoadItems(object data) => IUU.C(data, ApplicationItem);
+		IList<CMSListContent> LoadUserItems(object data) => IUU.C(data, ApplicationItem);
+	}
+}

@@ -1,0 +1,11 @@
+using Android.Content;
+using Android.Provider;
+namespace A
+{
+	internal enum FDE
+	{
+		I,
+		W,
+		V
+	}
+}

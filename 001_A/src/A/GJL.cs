@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+
+namespace A
+{
+    /// <summary>
+    /// Reads and writes values by string key, optionally scoped to a BHL, and manages application
+    /// users.
+    /// </summary>
+    internal interface GJL
+    {
+        Dictionary<string, object> U (BHL H);
+        object R (string H, object O);
+        object R (string H, object O, BHL I);
+        object R (string H, object O, BHL I, H D);
+
+        Pelvedor.DataModel.ApplicationUser T ();
+        /// <summary>
+        /// Overload that takes a user Guid.
+        /// </summary>
+        Pelvedor.DataModel.ApplicationUser T (Guid H);
+        Dictionary<string, FZE> J ();
+        void G ();
+        void LE (Pelvedor.DataModel.ApplicationUser H);
+        bool Y ();
+
+        void Z ();
+        /// <summary>
+        /// Write counterparts of the R overloads, with the same optional scope arguments.
+        /// </summary>
+        void EE (string H, object O);
+        void EE (string H, object O, BHL I);
+        void EE (string H, object O, BHL I, H D);
+        bool X ();
+        void HE ();
+    }
+}

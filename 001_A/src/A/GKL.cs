@@ -1,0 +1,61 @@
+namespace A
+{
+	using System;
+	using System.Collections.Generic;
+	using Android.Graphics;
+	using Android.Graphics.Drawables;
+	using Android.Runtime;
+	using Android.Views;
+	using Android.Widget;
+	using Pelvedor;
+
+	internal sealed class GKL : OO
+	{
+		private PS contentView;
+
+		public GKL()
+		{ }
+
+		public GKL(IntPtr Q, JniHandleOwnership N):base(Q, N)
+		{ }
+
+		/// <summary>
+		/// Null when the item's data object is not an AQN, and the methods below then throw.
+		/// </summary>
+		public AQN DataItem
+		{
+			get
+			{
+				return ApplicationItem.DataObject as AQN;
+			}
+		}
+
+		public override void OnDestroyView()
+		{
+			// The data item's cleanup hook runs before the view is torn down.
+			if (DataItem.CleanUp != null)
+			{
+				DataItem.CleanUp();
+			}
+			base.OnDestroyView();
+		}
+
+		protected override void HVL()
+		{
+			base.HVL();
+			contentView = new PS(base.YIN);
+			var visualRoot = DataItem.V(contentView, ApplicationItem.OT);
+			base.YIN<ViewGroup>(false).AddView(contentView);
+		}
+
+		/// <summary>
+		/// Registers a GKL screen under the given name and attaches T as its data object.
+		/// </summary>
+		internal static GPL YIN(GPL Q, string N, AQN T)
+		{
+			var item = Q.BT(N, typeof(GKL), new KeyValuePair<string, string>[0]);
+			item.DataObject = T;
+			return item;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// Makes a result from a fallback value and a request.
+	/// </summary>
+	internal delegate TResult GRB<TRequest, TResult>(TResult fallback, QRB<TRequest> request);
+}

@@ -1,0 +1,10 @@
+using Pelvedor;
+
+namespace A {
+	/// <summary>
+	/// Receives one CMSListContent item.
+	/// </summary>
+	internal interface GRQ {
+	void R(CMSListContent content);
+	}
+}

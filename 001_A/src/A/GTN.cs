@@ -1,0 +1,16 @@
+using Pelvedor.DataModel;
+
+namespace A
+{
+    /// <summary>
+    /// Data field that also keeps a Path.
+    /// </summary>
+    internal sealed class GTN : XFN
+    {
+        public GTN() : base()
+        {
+        }
+
+        internal string Path { get; set; }
+    }
+}

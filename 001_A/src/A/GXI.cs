@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace A
+{
+	[PNU(AllMembers = true)]
+	internal interface GXI<N> where N : OXI
+	{
+		event UAI BXU;
+
+		event IAI RXU;
+
+		List<N> GZI { get; }
+
+		void AY();
+	}
+}

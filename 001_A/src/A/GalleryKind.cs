@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// The kinds of gallery content.
+    /// </summary>
+    internal enum GalleryKind { Picture, Video, Document }
+}

@@ -1,0 +1,1 @@
+namespace A{internal interface HGE{string I{get;}}}

@@ -1,0 +1,20 @@
+namespace A
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Implementations expose a list of T items and two events.
+    /// </summary>
+    [JP(AllMembers = true)]
+    interface HHC<T>
+        where T : NHC
+    {
+        List<T> RH { get; }
+
+        void ED();
+
+        event RCC BH;
+
+        event SCC CH;
+    }
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+	/// <summary>
+	/// Exposes a single read-only string.
+	/// </summary>
+	internal interface HHY
+	{
+		string H { get; }
+	}
+}

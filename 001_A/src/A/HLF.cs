@@ -1,0 +1,64 @@
+namespace A
+{
+  using System;
+  using Android.Animation;
+  using Android.App;
+  using Android.Content;
+  using Android.Graphics;
+  using Android.Graphics.Drawables;
+  using Android.OS;
+  using Android.Preferences;
+  using Android.Runtime;
+  using Android.Text;
+  using Android.Util;
+  using Android.Views;
+  using Android.Views.InputMethods;
+  using Android.Webkit;
+  using Android.Widget;
+  using Pelvedor;
+  using Java.Text;
+  using Java.Util;
+  using Newtonsoft.Json;
+  using Newtonsoft.Json.Linq;
+
+  /// <summary>
+  /// Placeholder screen that shows a fixed themed message.
+  /// </summary>
+  [QEF("Placeholder")]
+  class HLF : IP
+  {
+    public HLF(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+    {
+    }
+
+    public HLF() : base()
+    {
+    }
+
+    public override void OnCreate(Bundle bundle)
+    {
+      base.OnCreate(bundle);
+
+      ZP(2130903144);
+    }
+
+    public override void OnViewCreated(Android.Views.View view, Bundle savedInstanceState)
+    {
+      base.OnViewCreated(view, savedInstanceState);
+
+      // The container and text view are disposed right after styling; the styling itself stays on
+      // the views.
+      using (RelativeLayout container = JP<RelativeLayout>(2131427568))
+      {
+        container.SetBackgroundColor(KS.G[XVA.G(112051)]);
+      }
+
+      using (TextView messageView = JP<TextView>(2131427545))
+      {
+        messageView.SetTextColor(KS.I);
+        messageView.SetBackgroundColor(KS.G[XVA.G(124553)]);
+        messageView.jkr(MMN.G[XVA.G(202199)], false);
+      }
+    }
+  }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using Android.Graphics;
+using Android.OS;
+using Android.Views;
+using Android.Views.InputMethods;
+using Android.Widget;
+using Pelvedor;
+using Pelvedor.DataModel;
+using Pelvedor.Services;
+using CI= Android.Content.Intent;
+
+namespace A {
+  internal interface HOV {
+    void I(CMSListContent I);
+    void I(String I);
+    void I(GZI I);
+    void I(BTI I);
+    void I(List<string> I);
+    void I(List<GZI> I);
+    void V(String I);
+  }
+}

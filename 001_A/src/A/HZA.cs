@@ -1,0 +1,39 @@
+using System;
+using Pelvedor.Services;
+
+namespace A
+{
+	/// <summary>
+	/// Sign-in and account service; most operations come as a blocking call paired with a
+	/// Task-returning one.
+	/// </summary>
+	internal interface HZA
+	{
+		System.Collections.ObjectModel.ReadOnlyCollection<ApplicationUserAccountLoginProvider> H { get; }
+
+		UMA Y(string H, string Y);
+		System.Threading.Tasks.Task<bool> V(string H);
+		System.Threading.Tasks.Task<UMA> V(string H, string Y);
+		bool Q(BV.AuthorizationLevel H);
+		/// <summary>
+		/// Y defaults to true when the caller leaves it out.
+		/// </summary>
+		bool U(BV.AuthorizationLevel H, bool Y = true);
+		System.Threading.Tasks.Task<bool> R(BV.AuthorizationLevel H, bool Y = true);
+		BV.C I(string H, string Y);
+		System.Threading.Tasks.Task<BV.C> N(string H, string Y);
+		BV.C D(ApplicationUserAccountLoginProvider H, NJH Y);
+		System.Threading.Tasks.Task<BV.C> C(ApplicationUserAccountLoginProvider H, NJH Y);
+		BV.C O();
+		System.Threading.Tasks.Task<BV.C> X();
+		bool W(string H);
+		System.Threading.Tasks.Task<bool> G(string H);
+		/// <summary>
+		/// The callback takes an int and two strings.
+		/// </summary>
+		bool T(string H, string Y, string V, string Q, string U, string R, Action<int, string, string> I);
+		System.Threading.Tasks.Task<bool> Z(string H, string Y, string V, string Q, string U, string R, Action<int, string, string> I);
+		bool J(string H, Action<int, string, string> Y);
+		System.Threading.Tasks.Task<bool> SH(string H, Action<int, string, string> Y);
+	}
+}

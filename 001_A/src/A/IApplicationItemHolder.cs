@@ -1,0 +1,9 @@
+namespace A {
+    /// <summary>
+    /// Implemented by controls that carry the application item they display.
+    /// </summary>
+    internal interface IApplicationItemHolder {
+        // The ApplicationItem for the control.
+        GPL ApplicationItem { get; set; }
+    }
+}

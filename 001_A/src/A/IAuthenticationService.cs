@@ -1,0 +1,75 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using Android.Content;
+using Pelvedor;
+using Pelvedor.Services;
+using Android.Support.V7.App;
+using Android.Views;
+using Android.Widget;
+using Pelvedor.Activities;
+using Java.Interop;
+using A;
+using Android.Graphics.Drawables;
+using static Android.Views.View;
+using Android.Graphics;
+
+namespace A
+{
+	#region Interface
+	/// <summary>
+	/// Contract for sign-in, registration, authorization checks and password handling. Most
+	/// operations come as a blocking form and an async form.
+	/// </summary>
+	internal interface IAuthenticationService
+		{
+
+			ReadOnlyCollection<ApplicationUserAccountLoginProvider> LoginProviders { get; }
+
+			SZJ Login(string userName, string password);
+
+			Task<bool> LoginAsync(string token);
+
+			Task<SZJ> LoginAsync(string userName, string password);
+
+			bool IsAuthorized(XN.AuthorizationLevel level);
+
+			/// <summary>
+			/// The scope defaults to "application", and the login screen is shown by default when
+			/// the level is not met.
+			/// </summary>
+			bool Authorize(XN.AuthorizationLevel level, bool showLogin = true, string scope = "application");
+
+			Task<bool> AuthorizeAsync(XN.AuthorizationLevel level, bool showLogin = true, string scope = "application");
+
+			XN.WU Register(string userName, string password);
+
+			Task<XN.WU> RegisterAsync(string userName, string password);
+
+			XN.WU LoginWithProvider(ApplicationUserAccountLoginProvider provider, VND view);
+
+			Task<XN.WU> LoginWithProviderAsync(ApplicationUserAccountLoginProvider provider, VND view);
+
+			XN.WU Logout();
+
+			Task<XN.WU> LogoutAsync();
+
+			bool ResetPassword(string email);
+
+			Task<bool> ResetPasswordAsync(string email);
+
+			/// <summary>
+			/// The onError callback takes an int followed by two strings.
+			/// </summary>
+			bool SignUp(string userName, string password, string email, string displayName, Action<int, string, string> onError);
+
+			Task<bool> SignUpAsync(string userName, string password, string email, string displayName, Action<int, string, string> onError);
+
+			bool Verify(string code, Action<int, string, string> onError);
+
+			Task<bool> VerifyAsync(string code, Action<int, string, string> onError);
+
+			bool ChangePassword(string userName, string oldPassword, string newPassword);
+		} 
+		#endregion
+}

@@ -1,0 +1,13 @@
+namespace A
+{
+    using CLU;
+
+    /// <summary>
+    /// IsBusy is read-only, while callers can set IsActive.
+    /// </summary>
+    internal interface IBusyState
+    {
+        bool IsBusy { get; }
+        bool IsActive { get; set; }
+    }
+}

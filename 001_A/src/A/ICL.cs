@@ -1,0 +1,461 @@
+using System;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace A
+{
+	/// <summary>
+	/// Loads a TResult through a keyed cache: builds the request, asks the cache for fresh and
+	/// cached raw data, parses it and raises the loading, loaded, cache, failed and error events.
+	/// </summary>
+	internal class ICL<TResult, TKey, TRaw> : OAL<TKey>, MGL, TCL where TResult : class where TRaw : class where TKey : class
+	{
+		internal delegate TKey PCL(YAL request);
+		internal delegate TResult ACL(TRaw data, KCL onErrorHandler = null);
+		internal delegate object JCL(Type type, TResult DataObject);
+
+		/// <summary>
+		/// Set only by the factory constructor; when present, every QP call builds a new Request
+		/// from it.
+		/// </summary>
+		private Func<YAL> requestFactory;
+		private NPL<TKey, TRaw> cache;
+
+		private YAL request;
+		private ACL parseHandler;
+
+		private JCL parseDataAsListHandler;
+
+		private PCL createKeyDelegate;
+
+		private object dataObject;
+		private object cachedItems;
+		/// <summary>
+		/// True while cachedItems matches the current DataObject; any DataObject assignment clears
+		/// it so the list is rebuilt.
+		/// </summary>
+		protected bool YKL;
+
+		public NPL<TKey, TRaw> Cache {
+			get {
+				return this.cache;
+			}
+			private set {
+				this.cache = value;
+			}
+		}
+
+		public YAL Request {
+			get {
+				return this.request;
+			}
+			set {
+				this.request = value;
+			}
+		}
+
+		public ACL ParseHandler {
+			get {
+				return this.parseHandler;
+			}
+			set {
+				this.parseHandler = value;
+			}
+		}
+
+		public JCL ParseDataAsListHandler {
+			get {
+				return this.parseDataAsListHandler;
+			}
+			set {
+				this.parseDataAsListHandler = value;
+			}
+		}
+
+		public PCL CreateKeyDelegate {
+			get {
+				return this.createKeyDelegate;
+			}
+			set {
+				this.createKeyDelegate = value;
+			}
+		}
+
+		public object DataObject {
+			get {
+				return this.dataObject;
+			}
+			set {
+				this.dataObject = value;
+				this.YKL = false;
+			}
+		}
+
+		public TResult FTN {
+			get {
+				return (TResult)this.DataObject;
+			}
+		}
+
+		private LCL loadedHandlers;
+
+		/// <summary>
+		/// Each event accessor swaps the handler list with a CompareExchange loop, so concurrent
+		/// add or remove calls cannot drop one another's handlers.
+		/// </summary>
+		public event LCL VNL {
+			add {
+				LCL previous;
+				LCL current = this.loadedHandlers;
+				do {
+					previous = current;
+					LCL combined = (LCL)Delegate.Combine (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<LCL> (ref this.loadedHandlers, combined, previous);
+				} while (current != previous);
+			}
+			remove {
+				LCL previous;
+				LCL current = this.loadedHandlers;
+				do {
+					previous = current;
+					LCL combined = (LCL)Delegate.Remove (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<LCL> (ref this.loadedHandlers, combined, previous);
+				} while (current != previous);
+			}
+		}
+
+		private NWL failedHandlers;
+
+		public event NWL QKL {
+			add {
+				NWL previous;
+				NWL current = this.failedHandlers;
+				do {
+					previous = current;
+					NWL combined = (NWL)Delegate.Combine (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<NWL> (ref this.failedHandlers, combined, previous);
+				} while (current != previous);
+			}
+			remove {
+				NWL previous;
+				NWL current = this.failedHandlers;
+				do {
+					previous = current;
+					NWL combined = (NWL)Delegate.Remove (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<NWL> (ref this.failedHandlers, combined, previous);
+				} while (current != previous);
+			}
+		}
+
+		private NCL cacheHandlers;
+
+		public event NCL SKL {
+			add {
+				NCL previous;
+				NCL current = this.cacheHandlers;
+				do {
+					previous = current;
+					NCL combined = (NCL)Delegate.Combine (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<NCL> (ref this.cacheHandlers, combined, previous);
+				} while (current != previous);
+			}
+			remove {
+				NCL previous;
+				NCL current = this.cacheHandlers;
+				do {
+					previous = current;
+					NCL combined = (NCL)Delegate.Remove (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<NCL> (ref this.cacheHandlers, combined, previous);
+				} while (current != previous);
+			}
+		}
+
+		private KCL errorHandlers;
+
+		public event KCL DKL {
+			add {
+				KCL previous;
+				KCL current = this.errorHandlers;
+				do {
+					previous = current;
+					KCL combined = (KCL)Delegate.Combine (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<KCL> (ref this.errorHandlers, combined, previous);
+				} while (current != previous);
+			}
+			remove {
+				KCL previous;
+				KCL current = this.errorHandlers;
+				do {
+					previous = current;
+					KCL combined = (KCL)Delegate.Remove (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<KCL> (ref this.errorHandlers, combined, previous);
+				} while (current != previous);
+			}
+		}
+
+		private Action parsingHandlers;
+
+		public event Action LKL {
+			add {
+				Action previous;
+				Action current = this.parsingHandlers;
+				do {
+					previous = current;
+					Action combined = (Action)Delegate.Combine (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<Action> (ref this.parsingHandlers, combined, previous);
+				} while (current != previous);
+			}
+			remove {
+				Action previous;
+				Action current = this.parsingHandlers;
+				do {
+					previous = current;
+					Action combined = (Action)Delegate.Remove (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<Action> (ref this.parsingHandlers, combined, previous);
+				} while (current != previous);
+			}
+		}
+
+		private Action loadingHandlers;
+
+		public event Action NKL {
+			add {
+				Action previous;
+				Action current = this.loadingHandlers;
+				do {
+					previous = current;
+					Action combined = (Action)Delegate.Combine (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<Action> (ref this.loadingHandlers, combined, previous);
+				} while (current != previous);
+			}
+			remove {
+				Action previous;
+				Action current = this.loadingHandlers;
+				do {
+					previous = current;
+					Action combined = (Action)Delegate.Remove (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<Action> (ref this.loadingHandlers, combined, previous);
+				} while (current != previous);
+			}
+		}
+
+		public ICL (YAL request, NPL<TKey, TRaw> cache, PCL createKey)
+		{
+			this.Request = request;
+			this.Cache = cache;
+			this.CreateKeyDelegate = createKey;
+
+			this.DataObject = null;
+		}
+
+		/// <summary>
+		/// All three arguments pass through PEL.Q first, and the factory is called once here so
+		/// Request is set even before the first load.
+		/// </summary>
+		public ICL (Func<YAL> requestFactory, NPL<TKey, TRaw> cache, PCL createKey)
+		{
+			PEL.Q (OJK.N (116766), requestFactory);
+			PEL.Q (OJK.N (116809), cache);
+			PEL.Q (OJK.N (116836), createKey);
+
+			this.Request = requestFactory ();
+			this.requestFactory = requestFactory;
+			this.Cache = cache;
+			this.CreateKeyDelegate = createKey;
+
+			this.DataObject = null;
+		}
+
+		/// <summary>
+		/// Starts a load. Does nothing only when there is neither a Request nor a factory.
+		/// </summary>
+		public virtual void QP (bool forceRefresh = false)
+		{
+			if (this.Request == null) {
+				if (this.requestFactory == null) {
+					return;
+				}
+			}
+
+			if (this.requestFactory != null) {
+				this.Request = this.requestFactory ();
+			}
+
+			// Listeners hear that loading started before any cache call can report a result or a
+			// failure.
+			this.EFN ();
+
+			TKey key = this.CreateKeyDelegate (this.Request);
+			// Hands the request to the cache with HFN as the failure callback; forceRefresh is
+			// passed on to the cache.
+			this.Cache.W (key, this.Request, (OAL<TKey>)this, forceRefresh, new RAL (this.HFN));
+			TRaw cached = this.Cache.W (key, new WAL (this.UFN));
+
+			// Cached raw data is parsed right away only when no refresh is forced and nothing is
+			// loaded yet or the cached entry has expired.
+			if (!forceRefresh && (this.DataObject == null || this.YIN (this.Request))) {
+				this.QTN (cached);
+			}
+		}
+
+		protected virtual void EFN ()
+		{
+			if (this.loadingHandlers != null) {
+				this.loadingHandlers ();
+			}
+		}
+
+		/// <summary>
+		/// Expired means the age reached CacheTimeOut; an age equal to the timeout already counts
+		/// as expired.
+		/// </summary>
+		protected bool YIN (YAL request)
+		{
+			bool expired;
+			var age = DateTime.Now - this.Cache.W (request);
+			expired = age >= this.Cache.CacheTimeOut;
+			return expired;
+		}
+
+		protected virtual void UFN (object value)
+		{
+			if (this.cacheHandlers != null) {
+				this.cacheHandlers (value);
+			}
+		}
+
+		/// <summary>
+		/// Failed listeners run first. If the failed request names a fallback, that fallback
+		/// becomes Request and is loaded at once without forcing a refresh.
+		/// </summary>
+		protected virtual void HFN (object error, CAL failedRequest)
+		{
+			if (this.failedHandlers != null) {
+				this.failedHandlers (error);
+			}
+			YAL o = failedRequest as YAL;
+			if (o != null) {
+				if (o.ContinueWithOnFailed != null) {
+					if ((error as Exception) != null && (error as Exception).Message == OJK.N (27117)) {
+						YK.QL (OJK.N (116464), new object[] { failedRequest.Url });
+					} else {
+						YK.QL (OJK.N (116571), System.Array.Empty<object> ());
+					}
+					this.Request = o.ContinueWithOnFailed;
+					this.QP (false);
+				}
+			}
+			// Logging the failure must not throw out of the failure path.
+			try {
+				YK.V (OJK.N (116626), new object[] { failedRequest.Url, error });
+			} catch {
+			}
+		}
+
+		protected virtual void VFN ()
+		{
+			if (this.loadedHandlers != null) {
+				this.loadedHandlers ();
+			}
+		}
+
+		/// <summary>
+		/// Parses raw data. A ParseHandler, when set, takes over completely; a null result from it
+		/// ends quietly without failure events.
+		/// </summary>
+		public virtual void QTN (TRaw raw)
+		{
+			if (this.ParseHandler != null) {
+				this.DataObject = this.ParseHandler (raw, this.errorHandlers == null ? null : this.errorHandlers);
+				if (this.DataObject == null) {
+					return;
+				}
+				this.VFN ();
+				return;
+			}
+			if (this.parsingHandlers != null) {
+				this.parsingHandlers ();
+			}
+			// Only string input goes through the two parsers; a null or non-string raw value goes
+			// straight to the error and failure path.
+			if (raw as string != null) {
+				// An empty string ends the call without raising any event.
+				if (string.IsNullOrEmpty (raw as string)) {
+					return;
+				}
+
+				// The first parser is tried before Json.NET; Json.NET is used only when it yields
+				// null.
+				this.DataObject = EZL.Q<TResult> (raw as string ?? string.Empty);
+				if (this.DataObject != null) {
+					this.VFN ();
+					return;
+				}
+
+				try {
+					this.DataObject = JsonConvert.DeserializeObject<TResult> (raw as string ?? string.Empty);
+				} catch (Exception ex) {
+					YK.G (OJK.N (116673), new object[] { ex.ToString () });
+				}
+				if (this.DataObject != null) {
+					this.VFN ();
+					return;
+				}
+			}
+			// Reached when neither parser produced an object: error listeners get null, then the
+			// current request is handled as failed.
+			if (this.errorHandlers != null) {
+				this.errorHandlers (null);
+			}
+			this.HFN (null, this.Request);
+		}
+
+		public virtual void WFN (TKey key)
+		{
+			TRaw cached;
+			if (this.cacheHandlers != null) {
+				cached = this.Cache.W (key, new WAL (this.InvokeCacheHandlers));
+			} else {
+				cached = this.Cache.W (key, null);
+			}
+			this.QTN (cached);
+		}
+
+		public virtual bool CanRefresh {
+			get {
+				return true;
+			}
+		}
+
+		public virtual DateTime GFN {
+			get {
+				return this.Cache.W (this.Request);
+			}
+		}
+
+		/// <summary>
+		/// Converts the loaded object to a list once per DataObject and serves the stored list
+		/// until DataObject changes; a null from the converter is not stored.
+		/// </summary>
+		public virtual bool ZFN<TItem> (out IList<TItem> items)
+		{
+			if (!this.YKL || (items = (this.cachedItems as IList<TItem>)) == null) {
+				if (this.ParseDataAsListHandler == null || this.FTN == null) {
+					items = null;
+				} else {
+					items = (this.ParseDataAsListHandler (typeof(TItem), this.FTN) as IList<TItem>);
+					if (items != null) {
+						this.cachedItems = items;
+						this.YKL = true;
+					}
+				}
+			}
+			return items != null;
+		}
+
+		private void InvokeCacheHandlers (object value)
+		{
+			this.cacheHandlers (value);
+		}
+	}
+}

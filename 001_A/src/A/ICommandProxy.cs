@@ -1,0 +1,10 @@
+namespace A
+{
+    /// <summary>
+    /// Passes an OHW command on for execution.
+    /// </summary>
+    interface ICommandProxy
+    {
+        void Execute(OHW command);
+    }
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Receives content in any of several shapes to display, plus a title.
+	/// </summary>
+	internal interface IContentBinder
+	{
+		void Bind(CMSListContent content);
+
+		void Bind(string text);
+
+		void Bind(RET item);
+
+		void Bind(CJT value);
+
+		void Bind(List<string> texts);
+
+		void Bind(List<RET> items);
+
+		void SetTitle(string title);
+	}
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+using Pelvedor;
+
+namespace A
+{
+	#region interface
+	/// <summary>
+	/// Shares content, text or items, and opens URLs.
+	/// </summary>
+	internal interface IContentSharer
+	{
+		void Share(CMSListContent content);
+
+		void Share(string text);
+
+		void Share(MSD item);
+
+		void Share(XND content);
+
+		/// <summary>
+		/// Shares several texts at once.
+		/// </summary>
+		void Share(List<string> texts);
+
+		void Share(List<MSD> items);
+
+		void OpenUrl(string url);
+	}
+	#endregion
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+	internal interface IEventUnwirer
+	{
+		/// <summary>
+		/// Detaches the event handlers this object attached.
+		/// </summary>
+		void DoUnwireEvents();
+	}
+}

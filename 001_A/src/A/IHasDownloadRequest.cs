@@ -1,0 +1,12 @@
+namespace A
+{
+    using CLU;
+
+    internal interface IHasDownloadRequest<TId>
+    {
+        /// <summary>
+        /// The setter lets the request be assigned after construction.
+        /// </summary>
+        IDownloadRequest<TId> Request { get; set; }
+    }
+}

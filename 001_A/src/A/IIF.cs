@@ -1,0 +1,46 @@
+using System;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Registered under the "Placeholder" key, which is how this screen is picked by name.
+	/// </summary>
+	[MQF("Placeholder")]
+	class IIF : PS
+	{
+		public IIF(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) {}
+		
+		public IIF() : base() {}
+		
+		public override void OnCreate (Bundle bundle)
+		{
+			base.OnCreate (bundle);
+
+			// Layout is set here so the views looked up in OnViewCreated exist.
+			this.SS(Resource.Layout.CMSItem_Placeholder);
+		}
+		
+		public override void OnViewCreated(View view, Bundle savedInstanceState)
+		{
+			base.OnViewCreated (view, savedInstanceState);
+			
+			// Looked-up views are disposed after styling; only the managed wrapper is released,
+			// the Android view stays on screen.
+			using (var mainLayout = this.RS<RelativeLayout> (Resource.Id.CMSItemPlaceholder_Main)) {
+				mainLayout.SetBackgroundColor (MB.D ["containerBackground"]);
+			}	
+
+			using (var emptyContent = this.RS<TextView> (Resource.Id.TitleTextView)) {
+				emptyContent.SetTextColor (MB.G);
+				emptyContent.SetBackgroundColor (MB.D ["placeholderBackground"]);
+				// Shows the localized "no results" text.
+				AndroidExtensions.jkq (emptyContent, BEL.D ["TBL_NoResultsAvailable"], false);
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace A
+{
+    using CLU;
+
+    /// <summary>
+    /// Read-only string identifier that each implementer supplies.
+    /// </summary>
+    internal interface IIdentified
+    {
+        string Identifier { get; }
+    }
+}

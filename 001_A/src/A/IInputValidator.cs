@@ -1,0 +1,39 @@
+using Android.App;
+using Android.Content;
+using Android.Graphics;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+
+using Pelvedor;
+using Pelvedor.DataModel;
+using Pelvedor.Dialogs;
+using A;
+
+namespace A
+{
+	#region interface
+	/// <summary>
+	/// Checks values, email addresses, phone numbers and input parameters.
+	/// </summary>
+	internal interface IInputValidator
+
+	{
+		bool IsValid(object value);
+
+
+		bool IsValid(string value);
+
+
+		bool IsValidEmail(string value);
+
+
+		bool IsValidPhoneNumber(string value);
+
+		bool Validate(GKD input);
+
+
+		bool Validate(WSInputParameter input);
+	} 
+	#endregion
+}

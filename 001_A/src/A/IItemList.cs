@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace A
+{
+	[TDI(AllMembers = true)]
+	internal interface IItemList<TItem>
+	where TItem:NNH
+	{
+		/// <summary>
+		/// Items is read after Changed fires; Failed reports a load that did not complete.
+		/// </summary>
+		List<TItem> Items {get;}
+		void Load();
+		event ListChangedHandler Changed;
+		event XWH Failed;
+	}
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+    internal interface IItemSelectionListener
+    {
+        /// <summary>
+        /// Called with the item the user picked.
+        /// </summary>
+        void OnItemSelected(HXR item);
+    }
+}

@@ -1,0 +1,13 @@
+namespace A
+{
+    using Pelvedor;
+    using CLU;
+
+    /// <summary>
+    /// Hands a CMSListContent to the implementer in one call.
+    /// </summary>
+    internal interface IListContentReceiver
+    {
+        void SetListContent(CMSListContent content);
+    }
+}

@@ -1,0 +1,12 @@
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// A view that can display list content.
+	/// </summary>
+	internal interface IListContentView
+	{
+		void Bind(CMSListContent content);
+	}
+}

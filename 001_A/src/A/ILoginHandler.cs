@@ -1,0 +1,38 @@
+using System.Threading.Tasks;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Support.V7.App;
+using Android.Views;
+using Android.Widget;
+
+using Pelvedor.DataModel;
+using Pelvedor.OpenTK;
+using Pelvedor.Dialogs;
+using Pelvedor.Services;
+
+using Java.Interop;
+using Java.Text;
+
+using WU = System.Threading.Tasks.Task<Pelvedor.DataModel.WSResult>;
+using Java.Util;
+using System.Security.Cryptography;
+using A;
+
+namespace A
+{
+	#region interface
+	/// <summary>
+	/// Decides whether a view needs a login before it can be opened.
+	/// </summary>
+	internal interface ILoginHandler
+	{
+		bool RequiresLogin(VND view, bool showLogin);
+
+		/// <summary>
+		/// Returns false when the navigation did not happen.
+		/// </summary>
+		bool TryNavigate(VND view, bool animated);
+	} 
+	#endregion
+}

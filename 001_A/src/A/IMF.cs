@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using Android.Content;
+using Android.Support.V4.App;
+
+using Pelvedor;
+using Pelvedor.Controls;
+
+namespace A
+{
+    [MQF("Menu", 5, "Iconen 5 breed")]
+    [MQF("Menu", 6, "Iconen 4 breed")]
+    [MQF("Menu", 7, "Iconen 3 breed")]
+    [MQF("Menu", 9, "Iconen 2 breed")]
+    sealed class IMF : SN<LinearLayout>
+    {
+        /// <summary>
+        /// Each page holds two rows, so 3 columns means 6 icons on a page.
+        /// </summary>
+        const int RowCount = 2;
+
+        public HT<JAF> eme;
+        public Android.Support.V4.View.ViewPager emf;
+        public FJ emg;
+
+        int currentPage;
+        int columns;
+
+        public IMF(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public IMF() : base(Resource.Layout.pelvedor_tabhost, Resource.Id.pelvedor_master_activity)
+        {
+            // Three columns is the default until JF reads the layout setting.
+            columns = 3;
+        }
+
+        protected override void GL()
+        {
+            base.GL();
+
+            emf = RS<Android.Support.V4.View.ViewPager>(Resource.Id.viewpager_foreground);
+            emg = RS<CirclePageIndicator>(Resource.Id.indicator);
+        }
+
+        protected override void JF()
+        {
+            base.JF();
+
+            currentPage = 0;
+
+            // When ApplicationItem is null an empty item is used for the children, but the next
+            // line still reads from ApplicationItem itself.
+            var children = (ApplicationItem ?? new JAF()).Children.OrderBy(child => child.Order).ToList();
+            var layout = ApplicationItem[IPC.D(144435)];
+
+            // A layout value that is not recognised falls back to 3 columns.
+            if (layout == IPC.D(192952))
+                columns = 2;
+            else if (layout == IPC.D(164121))
+                columns = 4;
+            else if (layout == IPC.D(86268))
+                columns = 5;
+            else
+                columns = 3;
+
+            emf.Adapter = new HT<JAF>(ChildFragmentManager, children, CreatePage, GetPageCount);
+
+            emg.SetViewPager(emf);
+
+            // The page that is shown is recorded so OnResume can go back to it.
+            emg.SetOnPageChangeListener(new XT(RS, SetCurrentPage));
+        }
+
+        public override void OnResume()
+        {
+            base.OnResume();
+
+            if (emg == null) return;
+            emg.SetCurrentItem(currentPage);
+        }
+
+        public override void OnDestroyView()
+        {
+            eme.NotDisposed(adapter => adapter.Dispose());
+            emf.Destroy();
+            base.OnDestroyView();
+        }
+
+        Android.Support.V4.App.Fragment CreatePage(int page, IList<JAF> items)
+        {
+            // Page p shows items from p*columns*2 onward; with 4 columns, page 1 starts at item 8
+            // and holds up to 8 items.
+            var widgets = items.Skip(columns * page * RowCount).Take(columns * RowCount).ToList();
+
+            return new DQ(widgets, columns, RowCount, ApplicationItem.R);
+        }
+        int GetPageCount(IList<JAF> items)
+        {
+            // Rounded up, so 7 items with 3 columns give 2 pages, and 0 items give 0 pages.
+            return (int)Math.Ceiling(items.Count / (float)(RowCount * columns));
+        }
+        void SetCurrentPage(int page)
+        {
+            currentPage = page;
+        }
+
+        public static void PreInitializeWidget(JAF item)
+        {
+            BTL.kcg(item);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace A {
+    /// <summary>
+    ///     Handles an event of the Pelvedor.Views.Android.ModalView confirm and cancel buttons.
+    /// </summary>
+    internal interface IModalViewHandler {
+        /// <summary>
+        /// Called when the modal's confirm button is pressed.
+        /// </summary>
+        void OnConfirm(GPL item);
+    }
+}

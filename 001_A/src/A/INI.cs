@@ -1,0 +1,91 @@
+using System;
+namespace A
+{
+    /// <summary>
+    /// A stored value identified by StorageKey; Key and ApplicationItemId take no part in equality.
+    /// </summary>
+    internal sealed class INI
+    {
+        private string _key;
+
+        private string _storageKey;
+
+        private byte[] _value;
+
+        private Guid? _applicationItemId;
+
+        internal string Key
+        {
+            get
+            {
+                return _key;
+            }
+            set
+            {
+                _key = value;
+            }
+        }
+
+        internal string StorageKey
+        {
+            get
+            {
+                return _storageKey;
+            }
+            set
+            {
+                _storageKey = value;
+            }
+        }
+
+        internal byte[] Value
+        {
+            get
+            {
+                return _value;
+            }
+            set
+            {
+                _value = value;
+            }
+        }
+
+        internal Guid? ApplicationItemId
+        {
+            get
+            {
+                return _applicationItemId;
+            }
+            set
+            {
+                _applicationItemId = value;
+            }
+        }
+
+        public override string ToString()
+        {
+            return string.Format(WEB.U(225555), Key, Value);
+        }
+
+        /// <summary>
+        /// Throws NullReferenceException when StorageKey is null.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return StorageKey.GetHashCode();
+        }
+
+        /// <summary>
+        /// Two objects count as equal whenever their hash codes match, even if they are of another
+        /// type or their keys differ but collide.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+            return obj.GetHashCode() == GetHashCode();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace A
+{
+    using CLU;
+
+    internal interface INavigationHandler
+    {
+        /// <summary>
+        /// The call needs both the application data and the item to navigate to.
+        /// </summary>
+        void Navigate(YBI application, NMI item);
+    }
+}

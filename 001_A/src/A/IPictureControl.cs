@@ -1,0 +1,57 @@
+using System;
+using Pelvedor;
+namespace A
+{
+    /// <summary>
+    /// Shows an image from a URL and can take, select or remove a picture.
+    /// </summary>
+    interface IPictureControl
+    {
+        /// <summary>
+        /// The loading state can be checked through IsLoaded, IsLoading and HasImage.
+        /// </summary>
+        string Url {
+            get;
+        }
+        bool IsLoaded {
+            get;
+        }
+        bool IsLoading {
+            get;
+        }
+        bool HasImage {
+            get;
+        }
+        /// <summary>
+        /// The placeholder can be given as a string or as a Uri. A caption is optional.
+        /// </summary>
+        void SetImage(string url);
+        void SetImage(string url, string placeholder);
+        void SetImage(string url, Uri placeholder);
+        void SetImage(string url, string placeholder, string caption);
+        void SetImage(string url, Uri placeholder, string caption);
+        /// <summary>
+        /// Check CanTakePicture before calling TakePicture.
+        /// </summary>
+        bool CanTakePicture();
+        /// <summary>
+        /// The picture can target a list definition, a content or an MOL item. The result arrives
+        /// through completed as DSL.
+        /// </summary>
+        void TakePicture(LGW listDefinition, EventHandler<DSL> completed);
+        void TakePicture(CMSListContent content, EventHandler<DSL> completed);
+        void TakePicture(MOL item, EventHandler<DSL> completed);
+        /// <summary>
+        /// Check CanSelectPicture before calling SelectPicture. The selection overloads also take a
+        /// field name.
+        /// </summary>
+        bool CanSelectPicture();
+        void SelectPicture(LGW listDefinition, string field, EventHandler<DSL> completed);
+        void SelectPicture(CMSListContent content, string field, EventHandler<DSL> completed);
+        void SelectPicture(MOL item, string field, EventHandler<DSL> completed);
+        /// <summary>
+        /// Returns whether a picture was removed.
+        /// </summary>
+        bool RemovePicture();
+    }
+}

@@ -1,0 +1,9 @@
+namespace A {
+    /// <summary>
+    /// Interface for a popup
+    /// </summary>
+    internal interface IPopup {
+        // Present the popup.
+        void Present(GPL item, FOL url);
+    }
+}

@@ -1,0 +1,16 @@
+namespace A
+{
+    /// <summary>
+    /// Starts loading content ahead of use; Cancel stops a pending URL.
+    /// </summary>
+    interface IPrefetcher
+    {
+        void Prefetch(Pelvedor.CMSListContent content);
+        void Prefetch(string url);
+        void Prefetch(GYQ item);
+        void Prefetch(SAQ list);
+        void Prefetch(System.Collections.Generic.List<string> urls);
+        void Prefetch(System.Collections.Generic.List<GYQ> items);
+        void Cancel(string url);
+    }
+}

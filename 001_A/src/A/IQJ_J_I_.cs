@@ -1,0 +1,9 @@
+namespace A
+{
+    using CLU;
+
+    /// <summary>
+    /// Turns downloaded bytes into a result and is also given the request they came from.
+    /// </summary>
+    internal delegate TResult ResponseBytesHandler<TId, TResult>(byte[] input, IDownloadRequest<TId> request);
+}

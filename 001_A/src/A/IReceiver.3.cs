@@ -1,0 +1,10 @@
+namespace A
+{
+    /// <summary>
+    /// Accepts one item at a time.
+    /// </summary>
+    interface IReceiver<T>
+    {
+        void Receive(T item);
+    }
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+	/// <summary>
+	/// Something that can reload its contents on demand.
+	/// </summary>
+	internal interface IRefreshable
+	{
+		void Refresh();
+	}
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+    /// <summary>
+    /// Anything that can refresh itself on demand.
+    /// </summary>
+    interface IRefreshable
+    {
+        void Refresh();
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using Android.OS;
+
+namespace A
+{
+	/// <summary>
+	/// Schedules reminders by id.
+	/// </summary>
+	internal interface IReminderScheduler
+	{
+		void Schedule(Guid id, string title, string message, DateTime date, string data, RRT repeat);
+
+		/// <summary>
+		/// kind defaults to DGU.G.
+		/// </summary>
+		void Schedule(Guid id, string title, DateTime date, string data, RRT repeat, DGU kind = DGU.G);
+
+		/// <summary>
+		/// Cancels by the id used to schedule.
+		/// </summary>
+		void Cancel(Guid id);
+
+		/// <summary>
+		/// fromLaunch marks extras that arrive at app launch.
+		/// </summary>
+		void Handle(Bundle extras, bool fromLaunch);
+	}
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+	internal interface IRequestHolder
+	{
+		/// <summary>
+		/// Exposes the request this object holds; the property can be both read and replaced.
+		/// </summary>
+		SOH Request { get; set; }
+	}
+}

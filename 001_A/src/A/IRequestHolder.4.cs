@@ -1,0 +1,10 @@
+namespace A
+{
+    /// <summary>
+    /// Holds a settable request.
+    /// </summary>
+    interface IRequestHolder
+    {
+        YGJ Request { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+    internal interface ISourceHolder
+    {
+        /// <summary>
+        /// Lets a consumer swap its data source after it is built.
+        /// </summary>
+        ZKA Source { get; set; }
+    }
+}

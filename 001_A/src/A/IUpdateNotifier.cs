@@ -1,0 +1,14 @@
+namespace A
+{
+    using Pelvedor;
+    using CLU;
+    using System;
+
+    internal interface IUpdateNotifier
+    {
+        /// <summary>
+        /// Raises UWI data through the standard EventHandler pattern.
+        /// </summary>
+        event EventHandler<UWI> Updated;
+    }
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+    /// <summary>
+    /// Lets an object detach its event handlers.
+    /// </summary>
+    interface IWireUnwireable
+    {
+        void DoUnwireEvents();
+    }
+}

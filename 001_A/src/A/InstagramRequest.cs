@@ -1,0 +1,64 @@
+using System;
+
+namespace A
+{
+	sealed class InstagramRequest<U> : TFI<U, string>
+	{
+		ZRB dataProvider;
+		public InstagramRequest (VHU request, SHU<string, string> queue, ZRB dataProvider) : base (request, queue, null, null, null)
+		{
+			DataProvider = dataProvider;	
+		}
+
+		public ZRB DataProvider {
+			get {
+				return this.dataProvider;
+			}
+			set {
+				this.dataProvider = value;
+			}
+		}
+		
+		void RefreshData ()
+		{
+		}
+		
+		/// <summary>
+		/// With a usable token the fetch starts at once. Otherwise cached data, if any, is shown
+		/// first, and the download waits for the token callback.
+		/// </summary>
+		public override void AY (bool userInitiatedRequest = false)
+		{
+			if (DataProvider.Y ()) {
+				RefreshData ();
+				base.AY (userInitiatedRequest);
+				return;
+			}
+				
+			// A user-initiated refresh skips the cached copy and waits for fresh data.
+			if (!userInitiatedRequest) {
+				if (Cache.T ((LHU)Request) > DateTime.MinValue) {
+					base.AY (userInitiatedRequest);
+				}
+			}
+			
+			// When the token callback reports failure, no download happens.
+			DataProvider.Z (delegate (bool success) {
+				if (success) {
+					RefreshData ();
+					DownloadData (userInitiatedRequest);
+				}
+			});
+		}
+		
+		protected override void UZI (object result, LHU request)
+		{
+			base.UZI (result, request);
+		}
+		
+		void DownloadData (bool userInitiatedRequest)
+		{
+			base.AY (userInitiatedRequest);
+		}
+	}
+}

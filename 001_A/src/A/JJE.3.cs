@@ -1,0 +1,7 @@
+namespace A {
+	/// <summary>
+	/// Takes input bytes and a request, returns TResult, and must always assign the compressed
+	/// output.
+	/// </summary>
+	internal delegate TResult JJE<TRequest,TResult>(byte[] input,ZWE<TRequest> request,out byte[] compressed);
+}

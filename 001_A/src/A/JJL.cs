@@ -1,0 +1,14 @@
+namespace A
+{
+    /// <summary>
+    /// Holds a settable PML.
+    /// </summary>
+    internal interface JJL
+    {
+        PML H
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace A {
+    /// <summary>
+    /// Notification callback with no arguments.
+    /// </summary>
+    internal delegate void JLE();
+}

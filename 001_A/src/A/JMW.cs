@@ -1,0 +1,14 @@
+using Pelvedor;
+using Pelvedor.Services;
+using System.Threading.Tasks;
+namespace A
+{
+    /// <summary>
+    /// External web call, in both sync and async form.
+    /// </summary>
+    internal interface JMW
+    {
+        ExternalWebCallResult I(PAE I);
+        Task<ExternalWebCallResult> W(PAE I);
+    }
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// The error arrives typed as object.
+	/// </summary>
+	internal delegate void QXA(object ex);
+}

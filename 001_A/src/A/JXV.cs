@@ -1,0 +1,59 @@
+namespace A
+{
+  using System;
+  using System.Collections.ObjectModel;
+  using System.Threading.Tasks;
+  using Pelvedor;
+  using Pelvedor.Services;
+
+  /// <summary>
+  /// Most account members come in pairs, one synchronous and one returning a Task, with matching
+  /// parameters; H and N are one such pair.
+  /// </summary>
+  interface JXV
+  {
+    ReadOnlyCollection<ApplicationUserAccountLoginProvider> I { get; }
+
+    MQV V(string I, string V);
+
+    Task<bool> J(string I);
+
+    Task<MQV> J(string I, string V);
+
+    bool R(VY.AuthorizationLevel I);
+
+    /// <summary>
+    /// V defaults to true here and in G.
+    /// </summary>
+    bool Y(VY.AuthorizationLevel I, bool V = true);
+
+    Task<bool> G(VY.AuthorizationLevel I, bool V = true);
+
+    VY.O H(string I, string V);
+
+    Task<VY.O> N(string I, string V);
+
+    VY.O U(ApplicationUserAccountLoginProvider I, SEI V);
+
+    Task<VY.O> O(ApplicationUserAccountLoginProvider I, SEI V);
+
+    VY.O C();
+
+    Task<VY.O> W();
+
+    bool Z(string I);
+
+    Task<bool> D(string I);
+
+    /// <summary>
+    /// The callback gets an int and two strings.
+    /// </summary>
+    bool T(string I, string V, string J, string R, string Y, string G, Action<int, string, string> H);
+
+    Task<bool> X(string I, string V, string J, string R, string Y, string G, Action<int, string, string> H);
+
+    bool Q(string I, Action<int, string, string> V);
+
+    Task<bool> BI(string I, Action<int, string, string> V);
+  }
+}

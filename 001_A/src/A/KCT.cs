@@ -1,0 +1,16 @@
+namespace A
+{
+	internal interface KCT
+	{
+		void V(ZCT H);
+		void J(ZCT H);
+		/// <summary>
+		/// Overloaded on both ZCT and object, so a ZCT argument binds to the ZCT form at compile
+		/// time.
+		/// </summary>
+		bool R(ZCT H);
+		bool R(object H);
+		void N();
+		void Z();
+	}
+}

@@ -1,0 +1,79 @@
+using Pelvedor;
+
+namespace A
+{
+	internal sealed class KVL
+	{
+		private string textOne;
+
+		private string textTwo;
+
+		private string textThree;
+
+		internal string TextOne
+		{
+			get
+			{
+				return this.textOne;
+			}
+			set
+			{
+				this.textOne = value;
+			}
+		}
+
+		internal string TextTwo
+		{
+			get
+			{
+				return this.textTwo;
+			}
+			set
+			{
+				this.textTwo = value;
+			}
+		}
+
+		internal string TextThree
+		{
+			get
+			{
+				return this.textThree;
+			}
+			set
+			{
+				this.textThree = value;
+			}
+		}
+
+		/// <summary>
+		/// Kept private so instances are built only from a widget or a channel.
+		/// </summary>
+		private KVL()
+		{
+		}
+
+		public KVL(FEL sender)
+		{
+			string text;
+			string text2;
+			// The initial value is overwritten, since text3 is passed as out.
+			string text3 = string.Empty;
+			NDL.J(sender, out text, out text2, out text3);
+			this.TextOne = text;
+			this.TextTwo = text2;
+			this.TextThree = text3;
+		}
+
+		public KVL(MediaRssChannel sender)
+		{
+			string text;
+			string text2;
+			string text3 = string.Empty;
+			NDL.J(sender.Title, sender.ItunesAuthor, sender.Copyright, out text, out text2, out text3);
+			this.TextOne = NDL.J(NDL.I(text));
+			this.TextTwo = NDL.J(NDL.I(text2));
+			this.TextThree = NDL.J(NDL.I(text3));
+		}
+	}
+}

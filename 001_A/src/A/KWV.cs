@@ -1,0 +1,7 @@
+namespace A
+{
+  /// <summary>
+  /// The error argument is typed as object, not Exception.
+  /// </summary>
+  internal delegate void KWV(object ex);
+}

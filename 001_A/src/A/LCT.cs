@@ -1,0 +1,18 @@
+using Pelvedor;
+
+namespace A
+{
+	internal interface LCT
+	{
+		void H(CMSListContent H);
+		void H(string H);
+		void H(OZH H);
+		void H(TUH H);
+		/// <summary>
+		/// Takes System.Collections.Generic fully qualified, since the file has no using for it.
+		/// </summary>
+		void H(System.Collections.Generic.List<string> H);
+		void H(System.Collections.Generic.List<OZH> H);
+		void T(string H);
+	}
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Callback invoked with a single event argument.
+    /// </summary>
+    delegate void EventCallback(HGJ e);
+}

@@ -1,0 +1,3 @@
+namespace A {
+	internal delegate byte[] LSE<I>(I input);
+}

@@ -1,0 +1,72 @@
+using System;
+
+namespace A
+{
+	class LayoutTemplate
+	{
+		protected string layoutName;
+		private KLI layout;
+		private Action<KLI> onBindLayout;
+
+		private Action cleanUp;
+
+		protected LayoutTemplate ()
+		{
+		}
+		
+		public LayoutTemplate (string name)
+		{
+			this.layoutName = name;
+			
+		}
+		
+		public KLI Layout {
+			get {
+				return layout;
+			}
+			set {
+				layout = value;
+			}
+		}
+		
+		public Action<KLI> OnBindLayout {
+			get {
+				return onBindLayout;
+			}
+			set {
+				onBindLayout = value;
+			}
+		}
+		
+		public Action CleanUp {
+			get {
+				return cleanUp;
+			}
+			set {
+				cleanUp = value;
+			}
+		}
+		
+		/// <summary>
+		/// The layout is built once on the first call and reused after that, with binding run again
+		/// on every call. A different obj or style later has no effect.
+		/// </summary>
+		public KLI GetLayout (object obj, Pelvedor.Style style)
+		{
+			if (Layout == null) {
+				var layoutSpecification = KLI.GU (layoutName);
+				Layout = FQ.IU (layoutSpecification, obj as Android.Views.View, style, null);
+			}
+			BindLayout ();
+			return Layout;
+		}
+		
+		protected virtual void BindLayout ()
+		{
+			if (OnBindLayout != null) {
+				OnBindLayout (Layout);
+			}
+		}
+	}
+
+}

@@ -1,0 +1,18 @@
+namespace A
+{
+    /// <summary>
+    /// Turns a downloaded body into a result; the request is passed along so the parser can read
+    /// its settings.
+    /// </summary>
+    internal delegate TResult ByteResponseParser<TRequest, TResult>(byte[] input, VEJ<TRequest> request);
+
+    /// <summary>
+    /// Like the byte parser, but for a body already saved to a file at the given path.
+    /// </summary>
+    internal delegate TResult FileResponseParser<TRequest, TResult>(string filepath, VEJ<TRequest> request);
+
+    /// <summary>
+    /// Produces the bytes sent for a request built from the given input.
+    /// </summary>
+    internal delegate byte[] RequestSerializer<TInput>(TInput input);
+}

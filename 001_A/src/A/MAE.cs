@@ -1,0 +1,9 @@
+using Java.Util;
+namespace A
+{
+    internal enum MAE
+    {
+        I,
+        W
+    }
+}

@@ -1,0 +1,13 @@
+using System.Threading.Tasks;
+using Pelvedor.Services;
+
+namespace A{
+	internal interface MFZ
+	{
+		/// <summary>
+		/// C returns the result directly, while Z returns it as a Task.
+		/// </summary>
+		ExternalWebCallResult C(TVB request);
+		Task<ExternalWebCallResult> Z(TVB request);
+	}
+}

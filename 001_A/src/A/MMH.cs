@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using IBinder = Android.OS.IBinder;
+using System.Xml.Serialization;
+
+namespace A
+{
+	[PO(AllMembers = true)]
+	internal interface MMH<H> where H : IMH
+	{
+		/// <summary>
+		/// Getter-only list of the IMH-constrained items.
+		/// </summary>
+		List<H> UXT {
+			get;
+		}
+		void WG();
+		event BKH WTH;
+		event HKH ETH;
+	}
+}

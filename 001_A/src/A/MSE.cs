@@ -1,0 +1,7 @@
+using Android.Runtime;
+namespace A {
+	/// <summary>
+	/// Callback that gets a ZSE argument.
+	/// </summary>
+	internal delegate void MSE(ZSE e);
+}

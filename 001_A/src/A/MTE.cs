@@ -1,0 +1,5 @@
+namespace A {
+	internal enum MTE {
+		I, W
+	}
+}

@@ -1,0 +1,9 @@
+using Pelvedor;
+namespace A {
+	/// <summary>
+	/// Holds an HSE request that can be read and written.
+	/// </summary>
+	internal interface MXE {
+		HSE Request { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace A
+{
+    /// <summary>
+    /// Extracts a list of items from a data object.
+    /// </summary>
+    internal delegate IList<TItem> NBJ<TData, TItem>(TData dataObject);
+}

@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+namespace A
+{
+    /// <summary>
+    /// The part of a web call that a value goes into.
+    /// </summary>
+    enum WebCallComponentType { Header, Query, Template, Body, Local }
+
+    /// <summary>
+    /// The TGL attribute applies to all members. Items must be gallery items.
+    /// </summary>
+    [TGL(AllMembers = true)]
+    interface IGallery<TItem> where TItem : IGalleryItem
+    {
+        List<TItem> Items {
+            get;
+        }
+        void Refresh();
+        /// <summary>
+        /// Refreshed and Failed report the outcome of Refresh.
+        /// </summary>
+        event DataChangedHandler Refreshed;
+        event FailedHandler Failed;
+    }
+
+    /// <summary>
+    /// Values start at 1, so default(Priority) is 0 and matches no named member.
+    /// </summary>
+    enum Priority
+    {
+        Low = 1,
+        Normal = 2,
+        High = 3
+    }
+}

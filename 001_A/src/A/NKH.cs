@@ -1,0 +1,14 @@
+namespace A
+{
+	internal enum NKH
+	{
+		/// <summary>
+		/// The default(NKH) is H (0).
+		/// </summary>
+		H = 0,
+		T = 1,
+		O = 2,
+		Q = 3,
+		X = 4
+	}
+}

@@ -1,0 +1,2 @@
+using Pelvedor;
+namespace A{internal interface NME{void I(Style I);}}

@@ -1,0 +1,8 @@
+namespace A
+{
+    internal enum NOE
+    {
+        I,
+        W
+    }
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+    /// <summary>
+    /// Takes a ZXL.
+    /// </summary>
+    internal interface NPE
+    {
+        void H (ZXL H);
+    }
+}

@@ -1,0 +1,37 @@
+namespace A
+{
+    internal static class NRB
+    {
+        internal static string N(XNI item)
+        {
+            if (null == item)
+            {
+                return string.Empty;
+            }
+
+            // A missing or null NAME value yields an empty string after trimming, like a null
+            // item.
+            return ZRI.amv(item["NAME"]).Trim();
+        }
+
+        internal static string U(XNI item)
+        {
+            if (null == item)
+            {
+                return string.Empty;
+            }
+
+            return ZRI.amv(item["LogoutResponseAction"]).Trim();
+        }
+
+        internal static string I(XNI item)
+        {
+            if (null == item)
+            {
+                return string.Empty;
+            }
+
+            return ZRI.amv(item["IMAGE"]).Trim();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+	internal interface NTO
+	{
+		/// <summary>
+		/// Single refresh hook.
+		/// </summary>
+		void Refresh();
+	}
+}

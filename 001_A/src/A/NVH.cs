@@ -1,0 +1,10 @@
+namespace A
+{
+	internal interface NVH
+	{
+		/// <summary>
+		/// Single parameterless member.
+		/// </summary>
+		void H();
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace A
+{
+    /// <summary>
+    /// Delegate for the method to call on the main thread from background code.
+    /// </summary>
+    /// <param name="ex">An exception that occurred within the background thread, or null for no exception</param>
+    internal delegate void LoadFailedHandler(object ex);   
+}

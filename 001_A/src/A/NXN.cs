@@ -1,0 +1,13 @@
+namespace A
+{
+    internal sealed class NXN : EIN
+    {
+        /// <summary>
+        /// Passes zero values and an empty string to the EIN base.
+        /// </summary>
+        public NXN()
+            : base(0, 0, 0, string.Empty)
+        {
+        }
+    }
+}

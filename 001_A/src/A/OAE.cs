@@ -1,0 +1,8 @@
+using Android.Content;
+namespace A
+{
+    internal enum OAE
+    {
+        I, W
+    }
+}

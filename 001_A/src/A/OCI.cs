@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+
+namespace A {
+  /// <summary>
+  /// Attribute applies to all members.
+  /// </summary>
+  [PB(AllMembers= true)]
+  internal interface CLI<I> where I: XLI {
+    event BUI EBI;
+
+    event VUI DVI;
+
+    List<I> SGV { get;}
+    void DF();
+  }
+
+  /// <summary>
+  /// V passes a string; G carries no arguments.
+  /// </summary>
+  internal interface OCI {
+    string W { get;}
+    void Q(GZI I);
+    void Y();
+
+    event Action<string> V;
+
+    event Action G;
+    void H();
+  }
+}

@@ -1,0 +1,16 @@
+namespace A
+{
+  using System;
+
+  interface OKV
+  {
+    /// <summary>
+    /// Predicate over list content items.
+    /// </summary>
+    Func<Pelvedor.CMSListContent, bool> I { get; }
+
+    bool V { get; }
+
+    JBV ListDefinition { get; }
+  }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using Pelvedor;
+using Pelvedor.DataModel;
+using Pelvedor.Services;
+
+namespace A {
+  internal interface OOV {
+    bool H ();
+    /// <summary>
+    /// Returns a string-keyed dictionary for the given CMI.
+    /// </summary>
+    Dictionary<string,object> Y(CMI I);
+    Boolean U ();
+    /// <summary>
+    /// N and D overloads add CMI and MI context step by step.
+    /// </summary>
+    object N(string I,object V);
+    object N(string I,object V,CMI G);
+    object N(string I,object V,CMI G,MI T);
+    Pelvedor.DataModel.ApplicationUser EI();
+    Pelvedor.DataModel.ApplicationUser EI(Guid I);
+    Dictionary<string,QSV> Z ();
+    void X ();
+    void R ();
+    void C ();
+    void D (string I,object V);
+    void D (string I,object V,CMI G);
+    void D (string I,object V,CMI G,MI T);
+    void II(Pelvedor.DataModel.ApplicationUser I);
+  }
+}

@@ -1,0 +1,41 @@
+using Pelvedor.Services;
+using RR;
+using System;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+namespace A {
+	/// <summary>
+	/// Login and rights contract; most calls have a Task twin.
+	/// </summary>
+	internal interface OZW {
+		ReadOnlyCollection<ApplicationUserAccountLoginProvider> J { get; }
+		MZW Q(string I, string W);
+		Task<Boolean> R(string I);
+		Task<MZW> R(string I, string W);
+		Boolean Z(AuthorizationLevel I);
+		/// <summary>
+		/// By default W is true and V is "application".
+		/// </summary>
+		Boolean O(AuthorizationLevel I, Boolean W = true, string V = "application");
+		Task<Boolean> T(AuthorizationLevel I, Boolean W = true, string V = "application");
+		FV H(string I, string W);
+		Task<FV> N(string I, string W);
+		FV VE(ApplicationUserAccountLoginProvider I, FQE W);
+		Task<FV> JE(ApplicationUserAccountLoginProvider I, FQE W);
+		FV U();
+		Task<FV> X();
+		Boolean C(string I);
+		Task<bool> G(string I);
+		/// <summary>
+		/// The callback gets an int and two strings.
+		/// </summary>
+		Boolean Y(string I, string W, string V, string J, Action<int, string, string> Q);
+		Task<Boolean> IE(string I, string W, string V, string J, Action<int, string, string> Q);
+		Boolean EE(string I, Action<int, string, string> W);
+		Task<Boolean> WE(string I, Action<int, string, string> W);
+		/// <summary>
+		/// Takes three strings and returns a flag.
+		/// </summary>
+		Boolean D(string I, string W, string V);
+	}
+}

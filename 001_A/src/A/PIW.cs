@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Handler raised after a refresh. It has no arguments.
+    /// </summary>
+    internal delegate void RefreshedHandler();
+}

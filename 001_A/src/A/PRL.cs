@@ -1,0 +1,14 @@
+using System.Net;
+using Newtonsoft.Json.Linq;
+
+namespace A
+{
+    /// <summary>
+    /// Handles an HTTP listener context from either a string or a JSON token.
+    /// </summary>
+    internal interface PRL : UQL
+    {
+        bool HE (string H, HttpListenerContext O);
+        bool HE (JToken H, HttpListenerContext O);
+    }
+}

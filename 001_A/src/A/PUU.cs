@@ -1,0 +1,43 @@
+namespace A
+{
+    internal sealed class PUU : PD,
+                                HD
+    {
+        private XNI applicationItem;
+
+        public PUU(nint handle,
+                   Android.Runtime.JniHandleOwnership transfer) :
+                base(handle, transfer)
+        {
+            return;
+        }
+
+        internal PUU()
+        {
+            return;
+        }
+
+        internal PUU(XNI item)
+        {
+            ApplicationItem = item;
+            return;
+        }
+
+        public XNI ApplicationItem
+        {
+            get
+            {
+                return applicationItem;
+            }
+            set
+            {
+                applicationItem = value;
+                // Assigning a new application item replaces the hosted fragment, even when the
+                // value is null.
+                Fragment = WE.vq(value);
+                return;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,2 @@
+using Pelvedor;
+namespace A{internal interface PZW{void I(KBE I);}}

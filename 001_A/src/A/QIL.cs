@@ -1,0 +1,10 @@
+namespace A
+{
+    /// <summary>
+    /// Detaches event handlers.
+    /// </summary>
+    internal interface QIL
+    {
+        void DoUnwireEvents ();
+    }
+}

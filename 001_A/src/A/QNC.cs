@@ -1,0 +1,20 @@
+namespace A
+{
+    internal interface QNC
+    {
+        /// <summary>
+        /// W, U and Z all take an ONC.
+        /// </summary>
+        void W(ONC T);
+        void U(ONC T);
+        bool Z(ONC T);
+
+        /// <summary>
+        /// The object overload of Z is chosen when the argument is not statically an ONC.
+        /// </summary>
+        bool Z(object T);
+
+        void H();
+        void Q();
+    }
+}

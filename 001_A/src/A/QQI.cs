@@ -1,0 +1,14 @@
+using System;
+
+namespace A {
+  /// <summary>
+  /// Z returns a predicate over CMSListContent.
+  /// </summary>
+  internal interface QQI {
+    Func<Pelvedor.CMSListContent,bool> Z { get;}
+
+    bool N { get;}
+
+    BTI ListDefinition { get;}
+  }
+}

@@ -1,0 +1,50 @@
+using System;
+using Android.Content;
+using Android.Runtime;
+
+namespace A
+{
+    /// <summary>
+    /// Scanner page that returns the first non-empty scanned text to its caller as an OK result and
+    /// then closes.
+    /// </summary>
+    internal sealed class QRCodeScanForResultPage : BB
+    {
+        internal const string ScanResultKey = "scanresult";
+        private YWE scanner;
+        private bool hasResult;
+
+        public QRCodeScanForResultPage() : base(2130903105, 2131493137)
+        {
+        }
+
+        public QRCodeScanForResultPage(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        protected override void IIW()
+        {
+            base.IIW();
+
+            scanner = new YWE(OnScanResult, null, true);
+
+            YU.I(scanner, 2131493138, -1, -1, false, HRV.W(245329), null);
+        }
+
+        void OnScanResult(ZXing.Result result)
+        {
+            if (string.IsNullOrEmpty(result.Text))
+            {
+                return;
+            }
+
+            // Later frames can still arrive after the first result, so hasResult makes sure the
+            // result is set and the page closed only once.
+            if (hasResult) return;
+            hasResult = true;
+
+            TDW(Android.App.Result.Ok, new Intent().PutExtra(HRV.W(259371), result.Text));
+            NWW();
+        }
+    }
+}

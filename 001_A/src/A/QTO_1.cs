@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Converts an untyped input to TResult.
+    /// </summary>
+    internal delegate TResult QTO<TResult>(object input);
+}

@@ -1,0 +1,8 @@
+namespace A {
+  /// <summary>
+  /// Single member, Refresh.
+  /// </summary>
+  internal interface QVB {
+    void Refresh();
+  }
+}

@@ -1,0 +1,9 @@
+using Pelvedor;
+
+namespace A
+{
+	internal interface RCT
+	{
+		void H(OZH H);
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace A
+{
+    interface RNC
+    {
+        void T(string T, string C);
+
+        void T(string T, string C, VNC D);
+
+        void T(string T, string C, int D);
+
+        void T(string T, string C, VNC D, int G);
+        
+        /// <summary>
+        /// The params array must stay last. A callback with an int parameter comes before it.
+        /// </summary>
+        void T(string T, string C, System.Action<int> D, params string[] G);
+    }
+}

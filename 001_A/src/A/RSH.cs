@@ -1,0 +1,9 @@
+using Pelvedor;
+
+namespace A
+{
+	internal interface RSH
+	{
+		void H(Style H);
+	}
+}

@@ -1,0 +1,3 @@
+using System;
+using System.Collections.Generic;
+namespace A{internal interface RWW{bool EnableDependencyInjection{get;set;}bool D(params Type[]I);bool Z(Type I);bool Z(Type I,object W);bool O(Type I);bool O(Type I,object W);void T();void T(IEnumerable<Type>I);void H(Type I,object W,object V);void H(Type I,object W,object V,object J);void H<I>(I instance,object W);void N(Type I,Type W,object V,Pelvedor.IoC.RegistrationType J,bool Q,object R);void N<I,W>(object key,Pelvedor.IoC.RegistrationType registrationType)where W:I;void N<I,W>(object key,Pelvedor.IoC.RegistrationType registrationType,bool V)where W:I;void U(Type I);void U(Type I,object W);object X(Type I);object X(Type I,object W);IEnumerable<object>C(params Type[]I);I X<I>();I X<I>(object key);}}

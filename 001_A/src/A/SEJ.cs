@@ -1,0 +1,52 @@
+namespace A
+{
+    using System;
+
+    using Android.Runtime;
+
+    using ZXing.Mobile;
+
+    internal sealed class SEJ : PN
+    {
+        internal const string JFJ = "scanresult";
+        private OFJ scannerFragment;
+
+        private bool hasResult;
+
+        public SEJ()
+            : base(2130903105, 2131427583)
+        {
+        }
+
+        public SEJ(IntPtr javaReference, JniHandleOwnership transfer)
+            : base(javaReference, transfer)
+        {
+        }
+
+        protected override void NUT()
+        {
+            base.NUT();
+            scannerFragment = new OFJ(OnScanResult, null, true);
+            var v = CUJ.G<OFJ>(scannerFragment, 2131427584, -1, -1, false, BWU.J(176875), null);
+        }
+
+        private void OnScanResult(ZXing.Result result)
+        {
+            if (string.IsNullOrEmpty(result.Text))
+            {
+                return;
+            }
+
+            // The scanner can report several frames before the screen closes; only the first
+            // result is returned.
+            if (hasResult)
+            {
+                return;
+            }
+            hasResult = true;
+
+            YKT(Android.App.Result.Ok, new Android.Content.Intent().PutExtra(BWU.J(211636), result.Text));
+            IUT();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+namespace A
+{
+    /// <summary>
+    /// Overloads accept list content, text, items or lists of them.
+    /// </summary>
+    internal interface SRO
+    {
+        void O(Pelvedor.CMSListContent content);
+        void O(string value);
+        void O(UYJ item);
+        void O(ESO item);
+        void O(List<string> values);
+        void O(List<UYJ> items);
+        void J(string value);
+    }
+}

@@ -1,0 +1,26 @@
+using Pelvedor;
+using Pelvedor.DataModel;
+using System;
+using System.Linq;
+
+namespace A
+{
+    internal static class ServiceExtensions
+	{
+		/// <summary>
+		/// Sets the value on the first input parameter matching the name, ignoring case; an unknown
+		/// name is silently ignored. Returns the service for chaining.
+		/// </summary>
+		internal static NTN SetInputParameter(this NTN service, string name, object value)
+		{
+			PEL.Q("Item", service);
+			PEL.N("InputParameter", name);
+			WSInputParameter inputParameter = service.OT.FirstOrDefault((WSInputParameter x) => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
+			if (inputParameter != null)
+			{
+				inputParameter.I(value, false);
+			}
+			return service;
+		}
+    }
+}

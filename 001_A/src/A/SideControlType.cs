@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Whether a side control shows text or a date.
+    /// </summary>
+    enum SideControlType { Text, Date }
+}

@@ -1,0 +1,9 @@
+using System;
+using Pelvedor.Services.Rss;
+
+namespace A{
+	/// <summary>
+	/// Implementations must assign compressed before returning, as an out parameter requires.
+	/// </summary>
+	internal delegate Z TALRITEC<C, Z>(byte[] input, TLC<C> request, out Byte[] compressed);
+}

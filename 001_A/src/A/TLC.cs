@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using Pelvedor.DataModel;
+using SecretSquirrel;
+using Task = System.Threading.Tasks.Task;
+
+#pragma warning disable 67
+
+namespace A{
+	internal interface TLC<C>
+	{
+		String History { get; set; }
+		void FC(String entry);
+		C ID { get; set; }
+		Object Result { get; set; }
+		String CC { get; set; }
+		String OutputPath { get; set; }
+		String FallBackOutputPath { get; set; }
+		Boolean SaveEncrypted { get; set; }
+		String EncryptionToken { get; set; }
+		/// <summary>
+		/// Chains another request of the same C after this one.
+		/// </summary>
+		TLC<C> ContinueWith { get; set; }
+		Dictionary<String, Object> Arguments { get; set; }
+		WebHeaderCollection WebHeaderCollection { get; set; }
+		/// <summary>
+		/// O and G hand handlers a KLC&lt;C&gt; carrying the request's own type argument.
+		/// </summary>
+		event EventHandler<KLC<C>> O;
+		event EventHandler<KLC<C>> G;
+		void BC();
+		void ZC(Exception exception);
+		Boolean HC(String key, Boolean defaultValue);
+		/// <summary>
+		/// PC's type argument is chosen per call and is independent of C.
+		/// </summary>
+		T0 PC<T0>(String key, T0 defaultValue);
+	}
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// Parses downloaded bytes into a result.
+	/// </summary>
+	internal delegate TResult ResultParser<TId, TResult>(byte[] input, IDownloadRequest<TId> request);
+}

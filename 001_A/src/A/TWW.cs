@@ -1,0 +1,1 @@
+namespace A{internal interface TWW{object SE(object I);}}

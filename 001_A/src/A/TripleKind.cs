@@ -1,0 +1,14 @@
+namespace A
+{
+    using CLU;
+
+    /// <summary>
+    /// No values are given, so First is 0 and is the default.
+    /// </summary>
+    internal enum TripleKind
+    {
+        First,
+        Second,
+        Third
+    }
+}

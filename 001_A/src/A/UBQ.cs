@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Receives the exception as an untyped object.
+    /// </summary>
+    delegate void ExceptionCallback(object exception);
+}

@@ -1,0 +1,10 @@
+using Pelvedor;
+
+namespace A
+{
+  interface UQV
+  {
+    void I(ApplicationInfo I);
+    void V();
+  }
+}

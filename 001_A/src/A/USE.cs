@@ -1,0 +1,7 @@
+using System;
+namespace A {
+	/// <summary>
+	/// Handler that gets an untyped exception object.
+	/// </summary>
+	internal delegate void USE(Object exceptionObject);
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+
+namespace A
+{
+    /// <summary>
+    /// All members carry the TU attribute so every member of this contract is treated alike.
+    /// </summary>
+    [TU(AllMembers = true)]
+    internal interface YMJ
+    {
+
+        void CRJ( VND V );
+        void ORJ( MSD V );
+
+        void FRJ();
+        void SRJ();
+        void ERJ( XMJ V );
+
+        bool Allowed { get; set; }
+
+        void KRJ();
+        void BRJ();
+
+        event Action SXD;
+        /// <summary>
+        /// Subscribers receive the whole sequence in one call; LRJ gives the current list on
+        /// demand.
+        /// </summary>
+        event Action< IEnumerable< XMJ > > EXD;
+        event Action< XMJ > HXD;
+
+        List< XMJ > LRJ { get; }
+    }
+
+    /// <summary>
+    /// Explicit values keep zero as V, the default for an unset field of this enum.
+    /// </summary>
+    internal enum ZFD { V = 0, D = 1 }
+    
+}

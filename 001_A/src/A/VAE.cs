@@ -1,0 +1,1 @@
+namespace A{internal delegate void VAE(object ex);}

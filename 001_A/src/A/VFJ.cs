@@ -1,0 +1,47 @@
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Placeholder screen that shows only a colored header and a title text.
+	/// </summary>
+	[FLJ("Placeholder")]
+	class VFJ : PN
+	{
+		public VFJ(System.IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+		public VFJ() { }
+		public override void OnCreate(Bundle bundle)
+		{
+			base.OnCreate(bundle);
+			VKT(2130903146);
+		}
+
+        public override void OnViewCreated(View view, Bundle savedInstanceState)
+        {
+            base.OnViewCreated(view, savedInstanceState);
+			var headerView = YKT<RelativeLayout>(2131427583);
+			try
+			{
+				headerView.SetBackgroundColor(BP.V[BWU.J(110779)]);
+			}
+			finally
+			{
+				// The wrappers are disposed after styling; the views themselves remain in the
+				// layout.
+				headerView?.Dispose();
+			}
+			using (var titleTextView = YKT<TextView>(2131427560))
+			{
+				titleTextView.SetTextColor(BP.JJ);
+				titleTextView.SetBackgroundColor(BP.V[BWU.J(123281)]);
+				titleTextView.abh(IZT.U[BWU.J(208326)], false);
+			}
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Builds a result from raw bytes, with the request passed for context.
+    /// </summary>
+    delegate TResult VHB<T, TResult>(byte[] input, JIB<T> request);
+}

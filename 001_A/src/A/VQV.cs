@@ -1,0 +1,6 @@
+namespace A {
+	internal enum VQV {
+		I = 1,
+		W = -1
+	}
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// Callback with no arguments.
+	/// </summary>
+	internal delegate void SimpleCallback();
+}

@@ -1,0 +1,114 @@
+using A;
+using System;
+using System.Xml;
+using System.Xml.Linq;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Linq;
+
+namespace A {
+	class VZL {
+		internal delegate void HZL(XElement result);
+		internal delegate void UZL(Exception exception, XElement element);
+		/// <summary>
+		/// Forgiving parser: builds an XElement tree node by node and keeps whatever was read
+		/// before a fatal error.
+		/// </summary>
+		internal static XElement Q(String xml) {
+			return VZL.Q(xml, (VZL.UZL)null);
+		}
+		internal static XElement Q(String xml, VZL.UZL onError) {
+			if (String.IsNullOrWhiteSpace(xml))
+				return (XElement)null;
+			List<XElement> xelementList = new List<XElement>();
+			Stack<XElement> xelementStack = new Stack<XElement>();
+			using (XmlTextReader xmlTextReader = new XmlTextReader((Stream)new MemoryStream(Encoding.UTF8.GetBytes(xml)))) {
+				// No resolver, so external entities and DTDs are never fetched.
+				xmlTextReader.XmlResolver = null;
+				Boolean flag = false;
+				while (!flag) {
+					try {
+						xmlTextReader.WhitespaceHandling = WhitespaceHandling.All;
+						while (xmlTextReader.Read()) {
+							try {
+								if (xmlTextReader.IsEmptyElement) {
+									// Colons in names become underscores, since XName would reject
+									// prefixes without declared namespaces.
+									XElement xElement = new XElement(XName.Get(xmlTextReader.Name.Replace(':', '_')));
+									if (xmlTextReader.HasAttributes) {
+										while (xmlTextReader.MoveToNextAttribute())
+											xElement.SetAttributeValue(XName.Get(xmlTextReader.Name.Replace(':', '_')), (Object)xmlTextReader.Value);
+									}
+									// Empty elements are attached to the open parent immediately,
+									// as no end tag will arrive.
+									if (xelementStack.Count > 0)
+										xelementStack.Peek().Add((Object)xElement);
+									xelementList.Add(xElement);
+								} else {
+									switch (xmlTextReader.NodeType) {
+										case XmlNodeType.Attribute:
+											if (xelementStack.Count > 0) {
+												xelementStack.Peek().SetAttributeValue(XName.Get(xmlTextReader.Name.Replace(':', '_')), (Object)xmlTextReader.Value);
+												break;
+											}
+											break;
+										case XmlNodeType.Element:
+											XElement xElement1 = new XElement(XName.Get(xmlTextReader.Name.Replace(':', '_')));
+											xelementStack.Push(xElement1);
+											if (xmlTextReader.HasAttributes) {
+												while (xmlTextReader.MoveToNextAttribute())
+													xelementStack.Peek().SetAttributeValue(XName.Get(xmlTextReader.Name.Replace(':', '_')), (Object)xmlTextReader.Value);
+											}
+											break;
+										case XmlNodeType.EndElement:
+											XElement xElement2 = xelementStack.Pop();
+											if (xelementStack.Count > 0)
+												xelementStack.Peek().Add((Object)xElement2);
+											xelementList.Add(xElement2);
+											break;
+										case XmlNodeType.Text:
+											// Text replaces the element's value, so mixed content
+											// keeps only the last run.
+											xelementStack.Peek().Value = xmlTextReader.Value;
+											break;
+										case XmlNodeType.CDATA:
+											xelementStack.Peek().Value = xmlTextReader.Value;
+											break;
+									}
+								}
+							}
+							catch (XmlException ex) {
+								// Errors on a single node are logged and reading carries on.
+								YK.U(OJK.N(126630) + ex.Message);
+							}
+						}
+						flag = true;
+						return xelementList.Last<XElement>();
+					}
+					catch (XmlException ex1) {
+						YK.H(OJK.N(126665), (Object)ex1);
+						// On a fatal error the innermost open element goes to onError, then the
+						// remaining open elements are closed into their parents so the partial
+						// tree survives.
+						if (xelementStack.Count > 0) {
+							XElement xElement = xelementStack.Pop();
+							if (onError != null)
+								onError(ex1, xElement);
+							while (xelementStack.Count > 0) {
+								XElement xElement1 = xelementStack.Pop();
+								if (xelementStack.Count > 0)
+									xelementStack.Peek().Add((Object)xElement1);
+								xelementList.Add(xElement1);
+							}
+						} else if (onError != null)
+							onError(ex1, (XElement)null);
+						flag = true;
+					}
+				}
+			}
+			// The last element closed is the outermost one, i.e. the root.
+			return xelementList.Count <= 0 ? (XElement)null : xelementList.Last<XElement>();
+		}
+	}
+}

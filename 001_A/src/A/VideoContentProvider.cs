@@ -1,0 +1,48 @@
+namespace A
+{
+    using System;
+
+    /// <summary>
+    /// Video widget provider. Unlike the blog provider, it keys on the node's own Id with no parent
+    /// lookup.
+    /// </summary>
+    [VLJ(
+        "VideoNew"
+    )]
+    internal sealed class VideoContentProvider :
+        WTJ<QRT>
+    {
+        #region Methods (2)
+
+        // Protected Methods (2)
+
+        protected override string FPT(
+            XGT
+                node
+        )
+        {
+            return String
+                .Format(
+                    BWU.J(
+                        497094
+                    ),
+                    node.Id
+                );
+        }
+
+        protected override QRT EPT(
+            XGT
+                node
+        )
+        {
+            return new XRT(
+                node,
+                false,
+                false,
+                true
+            );
+        }
+
+        #endregion Methods
+    } /* class */
+} /* namespace */

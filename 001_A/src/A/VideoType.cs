@@ -1,0 +1,14 @@
+using RalraTia.Data;
+
+namespace A
+{
+    enum VideoType
+{
+    /// <summary>
+    /// None comes first, so it is the default of an unset VideoType.
+    /// </summary>
+    None,
+    Url,
+    Embedded
+}
+}

@@ -1,0 +1,41 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	internal interface WFH
+	{
+		string H {
+			get;
+		}
+		bool T {
+			get;
+		}
+		bool O {
+			get;
+		}
+		bool Q {
+			get;
+		}
+		void X(string H);
+		void X(string H, string T);
+		/// <summary>
+		/// The overloads differ by a string versus a Uri, and by an extra string.
+		/// </summary>
+		void X(string H, Uri T);
+		void X(string H, string T, string O);
+		void X(string H, Uri T, string O);
+		bool G();
+		/// <summary>
+		/// U and C each accept TUH, CMSListContent or FAH with a CAH handler.
+		/// </summary>
+		void U(TUH H, EventHandler<CAH> T);
+		void U(CMSListContent H, EventHandler<CAH> T);
+		void U(FAH H, EventHandler<CAH> T);
+		bool Y();
+		void C(TUH H, string T, EventHandler<CAH> O);
+		void C(CMSListContent H, string T, EventHandler<CAH> O);
+		void C(FAH H, string T, EventHandler<CAH> O);
+		bool V();
+	}
+}

@@ -1,0 +1,178 @@
+using System.Collections.Generic;
+using System.Linq;
+using A;
+
+namespace A
+{
+    [System.Diagnostics.DebuggerDisplay("{Name}")]
+    sealed class WID : JCD
+    {
+        /// <summary>
+        /// A range includes both its From and To bounds.
+        /// </summary>
+        private struct RangeEntry
+        {
+            public double From { get; set; }
+            public double To { get; set; }
+            public string Value { get; set; }
+
+            public bool I(double value)
+            {
+                return value >= From && value <= To;
+            }
+        }
+
+        private string path;
+
+        /// <summary>
+        /// Gets or sets the path.
+        /// </summary>
+        /// <value>The path.</value>
+        internal string Path
+        {
+            get { return path; }
+            set { path = value; }
+        }
+
+        private bool isMultilingual;
+
+        /// <summary>
+        /// Gets or sets a value indicating whether this instance is multilingual.
+        /// </summary>
+        /// <value><c>true</c> if is multilingual; otherwise, <c>false</c>.</value>
+        internal bool IsMultilingual
+        {
+            get { return isMultilingual; }
+            set { isMultilingual = value; }
+        }
+
+        private Dictionary<string, List<IYX>> extraProperties;
+
+        /// <summary>
+        /// Gets the extra properties.
+        /// </summary>
+        /// <value>The extra properties.</value>
+        internal Dictionary<string, List<IYX>> ExtraProperties { get { return extraProperties; } private set { extraProperties = value; } }
+
+        public WID()
+            : base
+                ()
+        {
+            ExtraProperties = new Dictionary<string, List<IYX>>();
+        }
+
+
+        /// <summary>
+        /// Gets a value indicating whether this instance is computed.
+        /// </summary>
+        /// <value>
+        /// <c>true</c> if this instance is computed; otherwise, <c>false</c>.
+        /// </value>
+        public override bool EI
+        {
+            // Only fields of data type ND count as computed.
+            get { return DataTypeId == VN.RI.ND; }
+        }
+
+        /// <summary>
+        /// Gets the computer.
+        /// </summary>
+        /// <value>The computer.</value>
+        public override VCD QI
+        {
+            get
+            {
+                if (DataTypeId == VN.RI.ND)
+                {
+                    List<IYX> ranges;
+                    // If the ranges property is missing, the base computer is used.
+                    if (ExtraProperties.TryGetValue(HNB.D(201584), out ranges))
+                    {
+                        return CreateRangeComputer(ranges);
+                    }
+
+                    return base.QI;
+                }
+                else
+                {
+                    return base.QI;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets a value indicating whether this instance has value ranges.
+        /// </summary>
+        /// <value><c>true</c> if it has value ranges; otherwise, <c>false</c>.</value>
+        public bool PI
+        {
+            get
+            {
+                return DataTypeId == VN.RI.ND
+                                        ? ExtraProperties.ContainsKey(HNB.D(201584))
+                                        : false;
+            }
+        }
+
+        /// <summary>
+        /// Converts the to number.
+        /// </summary>
+        /// <returns>The to number.</returns>
+        /// <param name="value">Object</param>
+        private double ToNumber(object value)
+        {
+            // Values that cannot be read as numbers map to 0 when their text is empty. Otherwise
+            // they map to their string hash code, which can vary between runtimes.
+            double? number = ED.aet(value);
+            if (number.HasValue)
+                return number.Value;
+            else
+            {
+                string text = ED.aen(value);
+                if (string.IsNullOrEmpty(text))
+                    return 0;
+                else
+                    return text.GetHashCode();
+            }
+        }
+
+        /// <summary>
+        /// Determines the value.
+        /// </summary>
+        /// <returns>The value.</returns>
+        /// <param name="rows">The range definitions.</param>
+        private VCD CreateRangeComputer(IReadOnlyList<IYX> rows)
+        {
+            // Ranges are sorted by upper bound so the lookup below can stop at the first range
+            // whose To is not below the number.
+            var ranges = rows.Select((IYX v) => new RangeEntry()
+            {
+                From = ToNumber(v[HNB.D(571228)]),
+                To = ToNumber(v[HNB.D(571237)]),
+                Value = ED.aen(v[HNB.D(85412)])
+            }).OrderBy(c => c.To).ToList();
+
+            System.Func<object, string> compute = (object v) =>
+            {
+                var number = ToNumber(v);
+
+                int index = 0;
+                // Example: with ranges [0,10] and [20,30], 15 skips the first range and stops at
+                // the second. Its From of 20 is above 15, so no label applies.
+                while (index < ranges.Count && number > ranges[index].To)
+                    index++;
+
+                // If ranges overlap, only the first range by upper bound that contains the number
+                // is chosen.
+                if (index < ranges.Count && ranges[index].From <= number)
+                {
+                    return ranges[index].Value;
+                }
+                else
+                    return ED.aen(v);
+            };
+
+            return new VCD(compute);
+        }
+    }
+}

@@ -1,0 +1,101 @@
+namespace A {
+    using Pelvedor;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    /// <summary>
+    /// Provides a generic sort class.
+    /// </summary>
+    /// <typeparam name="T0">Typed list to sort, so that a sort expression can be parsed on a supplied Type.</typeparam>
+    internal sealed class WSC<T0> {
+        /// <summary>
+        /// The Parser Expression used to identify key to sort list T0.
+        /// </summary>
+        internal System.Func<T0, object> Expression {
+            get { return this.expression; }
+            private set { this.expression = value; }
+        }
+        /// <summary>
+        /// The comparer to use when sorting.
+        /// When none is given, the default comparer is applied.
+        /// </summary>
+        internal System.Collections.Generic.IComparer<object> Comparer {
+            get { return this.comparer; }
+            private set { this.comparer = value; }
+        }
+
+        /// <summary>
+        /// Sorting direction of result.
+        /// </summary>
+        internal UOC Direction {
+            get { return this.direction; }
+            private set { this.direction = value; }
+        }
+        // Private
+
+        private Func<T0, object> expression;
+        private System.Collections.Generic.IComparer<object> comparer;
+        private UOC direction;
+        /// <summary>
+        /// Empty ctor, useless without a key parser.
+        /// </summary>
+        private WSC() { }
+        /// <summary>
+        /// Default ctor.
+        /// </summary>
+        /// <param name="expression">Key mapping expression to get data value from entity.</param>
+        public WSC(Func<T0, object> expression) : this(UOC.Z, expression) { }
+        /// <summary>
+        /// Ctor with known direction preference.
+        /// </summary>
+        /// <param name="direction">Direction.</param>
+        /// <param name="expression">Key mapping Expression to get data value from entity.</param>
+        public WSC(UOC direction, Func<T0, object> expression) : this(direction, expression, null) { }
+        /// <summary>
+        /// Ctor with known direction preference and comparer.
+        /// </summary>
+        /// <param name="direction">Direction.</param>
+        /// <param name="expression">Key mapping Expression to get data value from entity.</param>
+        /// <param name="comparer">Comparer for the keys.</param>
+        public WSC(UOC direction, Func<T0, object> expression, System.Collections.Generic.IComparer<object> comparer):this() {
+            // Only the key expression is required. A null comparer makes Enumerable use
+            // Comparer<object>.Default.
+            IAC.Z(MGB.Q(120856), expression);
+            Direction = direction;
+            Expression = expression;
+            Comparer = comparer;
+        }
+
+        /// <summary>
+        /// Sorts the list in the configured direction.
+        /// </summary>
+        internal System.Linq.IOrderedEnumerable<T0> N(System.Collections.Generic.IEnumerable<T0> source) {
+            IAC.Z(MGB.Q(120705), source);
+            switch (Direction) {
+                // Any value other than UOC.Q sorts ascending.
+                default:
+                case UOC.Z:
+                    return System.Linq.Enumerable.OrderBy(source, Expression,this.Comparer);
+                case UOC.Q:
+                    return System.Linq.Enumerable.OrderByDescending(source, Expression, this.Comparer);
+            }
+        }
+        /// <summary>
+        /// Method for ThenBy.
+        /// </summary>
+        internal System.Linq.IOrderedEnumerable<T0> N(System.Linq.IOrderedEnumerable<T0> source, bool thenBy = true) {
+            IAC.Z(MGB.Q(120705), source);
+            // A thenBy of false, or a direction that is neither Q nor Z, discards the existing
+            // ordering and starts a new primary sort.
+            if (thenBy)
+                switch (Direction) {
+                    case UOC.Q:
+                        return System.Linq.Enumerable.ThenByDescending(source, Expression,this.Comparer);
+                    case UOC.Z:
+                        return System.Linq.Enumerable.ThenBy(source, Expression,this.Comparer);
+                }
+            return N((System.Collections.Generic.IEnumerable<T0>)source);
+        }
+
+    }
+}

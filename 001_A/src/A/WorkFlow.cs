@@ -1,0 +1,105 @@
+namespace A
+{
+using System;
+using System.Security.Cryptography;
+using Android.Support.V4.App;
+using Android.Views;
+using UBL.MitaDex.Android;
+using UBL.MitaDex;
+using Pelvedor;
+using Pelvedor.DataModel;
+using Pelvedor.AdParameters;
+
+/// <summary>
+/// Layout template that inflates an XML resource once and reuses it afterwards.
+/// </summary>
+class AQN {
+	protected string Q; // XMLResource Name
+	BML layout; public BML Layout {
+		get {
+			return layout;
+		}
+		set {
+			layout = value;
+		}
+	} // Widgets
+	System.Action<BML> onBindLayout; public System.Action<BML> OnBindLayout {
+		get {
+			return onBindLayout;
+		}
+		set {
+			onBindLayout = value;
+		}
+	}
+	System.Action cleanUp; public System.Action CleanUp {
+		get {
+			return cleanUp;
+		}
+		set {
+			cleanUp = value;
+		}
+	}
+	protected AQN() { } // default layout template
+
+	public AQN(string resourceName) {
+		this.Q = resourceName; // initialize name
+	}
+
+
+	/// <summary>
+	/// Bind callback runs on every V call, including when the layout is reused.
+	/// </summary>
+	protected virtual void G() {
+		if(OnBindLayout != null) {
+			OnBindLayout(Layout);
+		}
+	}
+
+	/// <summary>
+	/// The first call inflates the layout; later calls return the same instance, ignoring new
+	/// parent and style values.
+	/// </summary>
+	public BML V(object parent, Pelvedor.Style style) {
+		if(Layout == null) {
+			QML template = BML.QL(this.Q);
+			Layout = HI.D(template, parent as Android.Views.View, style, null);
+		}
+		// Launch event
+		G();
+		return Layout;
+	}
+}
+
+sealed class IQN : PQN {
+	AQN template;
+	string name;
+	System.Action<BML> bindDetailLayout; public System.Action<BML> BindDetailLayout {
+		get {
+			return bindDetailLayout;
+		}
+		set {
+			bindDetailLayout = value;
+		}
+	}
+	public IQN(string id, AQN template, string name, string icon = null) : base(id, icon) {
+		this.template = template;
+		this.name = name;
+	}
+	public IQN(string name, string text, AQN template, string icon = null) : base(name, text, icon, true) {
+		this.name = name;
+		this.template = template;
+	}
+	/// <summary>
+	/// The detail screen opens only when the base handler accepts the action.
+	/// </summary>
+	public override Boolean H() {
+		if(base.H()) {
+			UBL.MitaDex.Android.BX.JL(GKL.YIN(UBL.MitaDex.Android.IL.V, name, template), null, null);
+			return true;
+		}
+		return false;
+	}
+	public override bool U { get { return true; } }
+}
+
+}

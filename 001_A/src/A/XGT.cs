@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Takes a single KGT argument.
+    /// </summary>
+    internal delegate void XGT(KGT e);
+}

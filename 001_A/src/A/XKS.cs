@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// A parameterless notification, for example ListRefreshed.
+	/// </summary>
+	internal delegate void NotificationHandler();
+}

@@ -1,0 +1,49 @@
+namespace A
+{
+  using Android.Support.V4.App;
+  using Pelvedor;
+  using System;
+
+  /// <summary>
+  /// Y has five overloads that add a string or Uri plus an optional string. H and U each take a
+  /// JBV, a list content or an SEI, with a YQI handler.
+  /// </summary>
+  interface XPV
+  {
+    string I { get; }
+
+    bool V { get; }
+
+    bool J { get; }
+
+    bool R { get; }
+
+    void Y(string I);
+
+    void Y(string I, string V);
+
+    void Y(string I, Uri V);
+
+    void Y(string I, string V, string J);
+
+    void Y(string I, Uri V, string J);
+
+    bool G();
+
+    void H(JBV I, EventHandler<YQI> V);
+
+    void H(Pelvedor.CMSListContent I, EventHandler<YQI> V);
+
+    void H(SEI I, EventHandler<YQI> V);
+
+    bool N();
+
+    void U(JBV I, string V, EventHandler<YQI> J);
+
+    void U(Pelvedor.CMSListContent I, string V, EventHandler<YQI> J);
+
+    void U(SEI I, string V, EventHandler<YQI> J);
+
+    bool O();
+  }
+}

@@ -1,0 +1,1 @@
+namespace A{internal interface XSE<I>{void BJW(I I);}}

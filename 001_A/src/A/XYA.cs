@@ -1,0 +1,10 @@
+namespace A
+{
+	/// <summary>
+	/// Single method for detaching event handlers.
+	/// </summary>
+	internal interface XYA
+	{
+		void DoUnwireEvents();
+	}
+}

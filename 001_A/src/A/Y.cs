@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+namespace A {
+	internal enum DefaultsKind : int {
+		Value0 = 0, Value1 = 1, Value2 = 2
+	}
+
+	/// <summary>
+	/// GetValue and SetValue can be narrowed by page, or by page and owner, with defaultValue
+	/// returned when a key is absent. Call Save to persist changes. HasChanges reports pending
+	/// edits.
+	/// </summary>
+	internal interface ISettingsStore {
+		bool IsLoaded();
+		Dictionary<string, object> GetValues(HPY page);
+		bool HasChanges();
+		object GetValue(string key, object defaultValue);
+		object GetValue(string key, object defaultValue, HPY page);
+		object GetValue(string key, object defaultValue, HPY page, O owner);
+		Pelvedor.DataModel.ApplicationUser GetCurrentUser();
+		Pelvedor.DataModel.ApplicationUser GetUser(Guid id);
+		Dictionary<string, KLO> GetDatabases();
+		void Load();
+		void Save();
+		void Reset();
+		void SetValue(string key, object value);
+		void SetValue(string key, object value, HPY page);
+		void SetValue(string key, object value, HPY page, O owner);
+		void SetCurrentUser(Pelvedor.DataModel.ApplicationUser user);
+	}
+}

@@ -1,0 +1,2 @@
+using Pelvedor.Services;
+namespace A{internal interface YAE{void LEW(FQE I);}}

@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Row holder with title, description, date, extra text and a framed image.
+	/// </summary>
+	sealed class YFJ<G> : ML<G>, IDisposable where G : CMSListContent
+	{
+		TextView title, description, date, additionalInformation;
+		DWImageView imageView;
+		VO view;
+		G dataObject;
+		object tag;
+
+		public YFJ(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+		public YFJ(Style style) : base(style) { }
+		public YFJ(VO itemView, Style style) : base(itemView, style)
+		{
+			Title = itemView.W<TextView>(2131427560);
+			Description = itemView.W<TextView>(2131427561);
+			// Views are found by resource id, so the row layout must contain all five.
+			AdditionalInformation = itemView.W<TextView>(2131427577);
+			ImageView = itemView.W<DWImageView>(2131427559);
+			Date = itemView.W<TextView>(2131427659);
+			// Rows without an image URL still show the default image.
+			ImageView.ShowDefaultImage = true;
+		}
+
+		public TextView Title { get { return title; } private set { title = value; } }
+
+		public TextView Description { get { return description; } private set { description = value; } }
+
+		public TextView Date { get { return date; } private set { date = value; } }
+
+		public TextView AdditionalInformation { get { return additionalInformation; } private set { additionalInformation = value; } }
+
+		public DWImageView ImageView { get { return imageView; } private set { imageView = value; } }
+		public override VO View { get { return view; } set { view = value; } }
+
+		public override G DataObject { get { return dataObject; } set { dataObject = value; } }
+
+		public override object Tag { get { return tag; } set { tag = value; } }
+
+		public override void RAT()
+		{
+			PET.JJ(BWU.J(208279));
+			if (ImageView != null)
+				ImageView.Y();
+
+			// Views are released so the holder keeps no references after recycling; Dispose runs
+			// this same cleanup.
+			ImageView = null;
+			Title = null;
+			Description = null;
+			AdditionalInformation = null;
+			Tag = null;
+			base.RAT();
+		}
+
+		public override void ApplyTheme()
+		{
+			var colors = new System.Collections.Generic.List<KeyValuePair<int, int>>();
+			// Selected and pressed states get the highlight color only when the theme defines it;
+			// the 0 state entry is the fallback for all others.
+			if (KAT.N(BWU.J(84273), true))
+			{
+				colors.Add(new KeyValuePair<int, int>(16842913, (int)KAT.H[BWU.J(84273)]));
+				colors.Add(new KeyValuePair<int, int>(16842919, (int)KAT.H[BWU.J(84273)]));
+			}
+			colors.Add(new KeyValuePair<int, int>(0, (int)BP.V));
+			Title.SetTextColor(DCJ.T(colors.ToArray()));
+			Title.H(KAT);
+			Description.SetTextColor(KAT.BodyColor);
+			Description.H(KAT);
+			Description.SetTextColor(KAT.BodyColor);
+			Description.H(KAT);
+			AdditionalInformation.SetTextColor(Color.Black);
+			AdditionalInformation.H(KAT);
+			// Hidden until SetAdditionalInformation sets it, which uses Gone for empty text so it
+			// takes no space.
+			AdditionalInformation.Visibility = ViewStates.Invisible;
+			Date.SetTextColor(KAT.SubscriptColor);
+			Date.H(KAT);
+			ApplyImageBorder(DCJ.T(KAT.BodyColor, 0.2f), 2, 7);
+		}
+
+		public override void MAT(String text)
+		{
+			Title.abh(text, true);
+		}
+
+		public override void QAT(String text)
+		{
+			Description.abh(text, true);
+		}
+
+		public override void XAT(String image)
+		{
+			ImageView.ImageUrl = image;
+		}
+
+		public void SetAdditionalInformation(String text)
+		{
+			AdditionalInformation.abh(text, false);
+			AdditionalInformation.Visibility = string.IsNullOrEmpty(text) ? ViewStates.Gone : ViewStates.Visible;
+		}
+
+		void ApplyImageBorder(global::Android.Graphics.Color color, int i = 1, int padding = 0)
+		{
+			// Skips the frame when abd() reports true, so the background and padding are left
+			// unchanged.
+			if (ImageView.abd()) return;
+			Rect imageViewRect = new Rect();
+			ImageView.GetDrawingRect(imageViewRect);
+			GradientDrawable drawable = new GradientDrawable();
+			drawable.SetColor(global::Android.Graphics.Color.White);
+			// Sized from the current drawing rectangle, which can be 0 by 0 before layout.
+			drawable.SetSize(imageViewRect.Width(), imageViewRect.Height());
+			drawable.SetStroke(i, color);
+			if (padding > 0) ImageView.SetPadding(padding, padding, padding, padding);
+			ImageView.SetBackgroundDrawable(drawable);
+			ImageView.Invalidate();
+		}
+
+		public void Dispose()
+		{
+			RAT();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Builds a result from a file path, with the request passed for context.
+    /// </summary>
+    delegate TResult YHB<T, TResult>(string filepath, JIB<T> request);
+}

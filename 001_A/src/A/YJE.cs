@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Callback receiving a QJE.
+    /// </summary>
+    internal delegate void YJE(QJE e);
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// Like SessionErrorHandler but without the sender.
+	/// </summary>
+	internal delegate void RequestExceptionHandler (object exceptionObject, ZOH request);
+}

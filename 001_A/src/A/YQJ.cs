@@ -1,0 +1,60 @@
+using System;
+
+namespace A
+{
+    internal interface YQJ
+    {
+        System.Collections.Generic.Dictionary< string, Pelvedor.ApplicationInfo > T { get; }
+        Pelvedor.ApplicationInfo C { get; }
+        VND O { get; }
+
+        /// <summary>
+        /// Set together with NextUpdateCheckInterval; the two are independent properties.
+        /// </summary>
+        DateTime NextUpdateCheck { get; set; }
+        TimeSpan NextUpdateCheckInterval { get; set; }
+
+        event EventHandler< JQJ > Q;
+        event EventHandler< UQJ > Z;
+
+        bool W( string V );
+        void VD( XQJ V );
+        /// <summary>
+        /// Overloads with a TimeSpan take an extra duration argument; the rest omit it.
+        /// </summary>
+        void VD( XQJ V, TimeSpan D );
+        void VD( Pelvedor.ApplicationInfo V, XQJ D );
+        void VD( Pelvedor.ApplicationInfo V, XQJ D, TimeSpan J );
+        void VD( string V, XQJ D );
+        void VD( string V, XQJ D, TimeSpan J );
+        void DD( string V );
+
+        long JD( XQJ V );
+        long JD( XQJ V, Pelvedor.ApplicationInfo D );
+        string UD( Pelvedor.ApplicationInfo V, XQJ D );
+
+        void GD();
+        void GD( bool V );
+        void GD( Action V );
+        /// <summary>
+        /// The four GD overloads differ only in an optional Action and an optional bool.
+        /// </summary>
+        void GD( Action V, bool D );
+
+        /// <summary>
+        /// J is an out parameter, so every implementation must assign it before returning, even on
+        /// failure.
+        /// </summary>
+        void RD( System.Data.DataSet V, Pelvedor.ApplicationInfo D, out Pelvedor.ApplicationInfo J, Pelvedor.ProgressCallback U );
+        void XD();
+
+        bool YD( string V );
+        void H( Pelvedor.ApplicationInfo V );
+        void ND( Action< YQJ > V );
+
+        void QD();
+        void ZD( Pelvedor.ApplicationInfo V );
+        void MD( VND V );
+        void MD( VND V, bool D );
+    }
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// Handles a download event.
+	/// </summary>
+	internal delegate void DownloadEventHandler(ESJ e);
+}

@@ -1,0 +1,20 @@
+namespace A
+{
+    using System;
+
+    static class YUL
+    {
+        internal static string Q(GPL widget)
+        {
+            // A null widget gives an empty string rather than throwing.
+            if (widget == null) return string.Empty;
+            string v;
+            if (LSL.T(
+                BN.aeo(widget[/*source*/OJK.N(137123)]), out v))
+            {
+                return v.Trim();
+            }
+            return string.Empty;
+        }
+    }
+}

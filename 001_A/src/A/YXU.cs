@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// Builds a U from a file path and the request.
+	/// </summary>
+	internal delegate U YXU<N, U>(string filepath, PXU<N> request);
+}

@@ -1,0 +1,10 @@
+namespace A
+{
+    interface ZCF
+    {
+        /// <summary>
+        /// Takes no arguments.
+        /// </summary>
+        void Refresh();
+    }
+}

@@ -1,0 +1,7 @@
+namespace A
+{
+    /// <summary>
+    /// Builds a result from a fallback value, with the request passed for context.
+    /// </summary>
+    delegate TResult ZHB<T, TResult>(TResult fallback, JIB<T> request);
+}

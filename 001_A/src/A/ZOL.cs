@@ -1,0 +1,12 @@
+namespace A
+{
+    /// <summary>
+    /// Three-valued option set.
+    /// </summary>
+    internal enum ZOL
+    {
+        H,
+        O,
+        I
+    }
+}

@@ -1,0 +1,35 @@
+using A;
+using A;
+using System;
+using FacebookModel;
+
+namespace A
+{
+	[ZAD(AllMembers = true)]
+	[ABD("Events", 4, "Facebook")]
+	internal sealed class ZRM : AMD<PLM>
+	{
+        /// <summary>
+        /// The cache key is the event-source value, or empty when it is absent.
+        /// </summary>
+        protected override string IUM(XCD D)
+        {
+          	return D[KHJ.J(193987)] ?? string.Empty;
+        }
+
+		protected override PLM NUM(XCD D)
+		{
+			if (string.IsNullOrEmpty(D[KHJ.J(193987)]))
+				return null;
+
+			// Events are asked for within a window of six months before and after now.
+			int months_future = (int)TYM.Z(DateTime.Now.AddMonths(6));
+			int months_past = (int)TYM.Z(DateTime.Now.AddMonths(-6));
+
+			string url = QRM.NZM.NZM(KHJ.J(501393) + D[KHJ.J(193987)] +
+				string.Format(KHJ.J(501404), months_future, months_past), false);
+			return new YRM<FacebookModel.RootObject<FacebookModel.Event>>(new JKD(url, url.GetHashCode().ToString(), KHJ.J(501608), null, null), QRM.NZM.RW, QRM.NZM);
+		}
+
+	}
+}

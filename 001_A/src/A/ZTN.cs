@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+
+namespace A
+{
+    /// <summary>
+    /// Shown in the debugger by its Name.
+    /// </summary>
+    [DebuggerDisplay("{Name}")]
+    internal sealed class ZTN : MFN
+    {
+        public ZTN()
+        {
+            // Starts empty so lookups never meet a null dictionary.
+            ExtraProperties = new Dictionary<string, List<FOL>>();
+        }
+
+        internal string Path { get; set; }
+
+        internal bool IsMultilingual { get; set; }
+
+        internal Dictionary<string, List<FOL>> ExtraProperties { get; private set; }
+
+        #region overrides
+        public override bool CT
+        {
+            get
+            {
+                // Only fields of data type MJ.MT.JN report CT as true.
+                return DataTypeId == MJ.MT.JN;
+            }
+        }
+
+        /// <summary>
+        /// Gets whether this field is numearic, and contains AT LEAST one value defined as discrete.
+        /// </summary>
+        public bool IsDiscrete
+        {
+            // A field is discrete only when it has that data type and an entry for the range list
+            // key.
+            get
+            {
+                if (DataTypeId == MJ.MT.JN)
+                {
+                    return ExtraProperties.ContainsKey(OJK.N(201012));
+                }
+                return false;
+            }
+        }
+
+        public override PFN RT
+        {
+            get
+            {
+                // Only fields of data type MJ.MT.JN with a range list get range mapping; all
+                // others use the base RT.
+                if (DataTypeId == MJ.MT.JN)
+                {
+                    List<FOL> values;
+                    if (ExtraProperties.TryGetValue(OJK.N(201012), out values))
+                    {
+                        return GetDiscreteColor(values);
+                    }
+                    return base.RT;
+                }
+                return base.RT;
+            }
+        }
+
+        /// <summary>
+        /// Numbers compare by value. Other text compares by its string hash, so equal text gives
+        /// equal numbers. Null or empty becomes 0.
+        /// </summary>
+        private double GetValue(object o)
+        {
+            var d = BN.aeu(o);
+            if (d != null)
+            {
+                return d.Value;
+            }
+
+            string s = BN.aeo(o);
+            if (string.IsNullOrEmpty(s))
+            {
+                return 0;
+            }
+
+            return s.GetHashCode();
+        }
+
+        private PFN GetDiscreteColor(List<FOL> values)
+        {
+            // Ranges are sorted by their upper bound, so the lookup below can stop at the first
+            // range whose To is not below the value.
+            var ranges = values.Select(v => new ValueRange { From = GetValue(v[OJK.N(569892)]), To = GetValue(v[OJK.N(569901)]), Value = BN.aeo(v[OJK.N(84679)]) }).OrderBy(r => r.To).ToList();
+            Func<object, string> func = delegate (object v)
+            {
+                var i = 0;
+                double num = GetValue(v);
+                // With ranges [0,10]->"Low" and [11,20]->"High", 15 passes the first range and is
+                // checked against the second, giving "High".
+                while (i < ranges.Count && num > ranges[i].To)
+                {
+                    i++;
+                }
+                // If the value lies in a gap, such as 10.5 in the example, or above every range,
+                // the value's own text is returned instead. Where ranges overlap, the one with the
+                // lower To wins.
+                if (i < ranges.Count && ranges[i].From <= num)
+                {
+                    return ranges[i].Value;
+                }
+                return BN.aeo(v);
+            };
+            return new PFN(func);
+        }
+        #endregion
+
+        private struct ValueRange
+        {
+            public double From { get; set; }
+
+            public double To { get; set; }
+
+            public string Value { get; set; }
+
+            public bool Contains(double value)
+            {
+                if (value >= From)
+                {
+                    return value <= To;
+                }
+                return false;
+            }
+        }
+    }
+
+}

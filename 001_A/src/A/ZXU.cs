@@ -1,0 +1,8 @@
+namespace A
+{
+	/// <summary>
+	/// Builds a U from input bytes and the request, and also returns a byte array through the out
+	/// parameter.
+	/// </summary>
+	internal delegate U ZXU<N, U>(byte[] input, PXU<N> request, out byte[] compressed);
+}

@@ -1,0 +1,1 @@
+namespace A{enum UCA:int{J=0,N=1}interface UEA{global::System.Guid V{get;}string T{get;}string Image{get;}string Description{get;}global::System.DateTime? Z{get;}string U{get;}string Q{get;}Pelvedor.CMSListContent D(string J);}}

@@ -1,0 +1,2 @@
+namespace A{interface ORA{void IJ(System.Data.DataSet J,LPA N,bool W=true);global::System.Data.DataSet CJ(LPA J,Newtonsoft.Json.Linq.JToken N);global::System.Data.DataSet MJ(LPA J,string N);global::System.Data.DataSet GJ(LPA J,System.Xml.Linq.XDocument N);void HJ(LPA J);global::System.Data.DataSet FJ(LPA J);global::System.Data.DataSet FJ(LPA J,bool N);global::System.DateTime VJ(LPA J);string BJ(LPA J);bool TJ(LPA J);}
+interface PKA{void DoUnwireEvents();}}

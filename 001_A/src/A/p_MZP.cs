@@ -1,0 +1,1 @@
+namespace A{interface PON{string Title{get;}string PlayerUrl{get;}string UploadDate{get;}string PreviewImageUrl{get;}string LargeImgUri{get;}string Description{get;}global::System.TimeSpan? Duration{get;}int Views{get;}int Likes{get;}int DisLikes{get;}string KJ();}}

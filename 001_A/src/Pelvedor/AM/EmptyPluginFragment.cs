@@ -1,0 +1,21 @@
+using System;
+
+using Android.Runtime;
+
+namespace Pelvedor.AM
+{
+	/// <summary>
+	/// Plugin page with no content of its own.
+	/// </summary>
+	sealed class EmptyPluginFragment : AMPluginFragment
+	{
+		public EmptyPluginFragment()
+		{
+		}
+
+		public EmptyPluginFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+			: base(handle, transfer)
+		{
+		}
+	}
+}

@@ -1,0 +1,16 @@
+namespace Pelvedor
+{
+  using Android.Content.PM;
+  using Android.OS;
+  using Android.Runtime;
+  using Android.Views;
+  using Pelvedor;
+  using Android.Support.V7.App;
+
+  /// <summary>
+  /// Adds nothing of its own, so the action bar comes from AppCompatActivity.
+  /// </summary>
+  internal class ActionBarActivity : AppCompatActivity
+  {
+  }
+}

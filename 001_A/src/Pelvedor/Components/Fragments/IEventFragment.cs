@@ -1,0 +1,14 @@
+using System;
+
+namespace Pelvedor.Components.Fragments
+{
+    /// <summary>
+    /// Its replacement raises plain EventHandler events, which carry no View argument.
+    /// </summary>
+    [Obsolete("Use IFragmentEvents")]
+    public interface IEventFragment
+    {
+        [Obsolete("Use IFragmentEvents")]
+        event EventHandler<DataEventArgs<Android.Views.View>> OnView;
+    }
+}

@@ -1,0 +1,111 @@
+using Android.Views;
+using Android.Support.V4.View;
+using Pelvedor.Core;
+using System;
+using System.Collections.Generic;
+
+namespace Pelvedor.Controls
+{
+	//Viewpager adapter
+	public sealed partial class ViewAdapter<T> : PagerAdapter
+	{
+		private Func<T, View> viewDelegate;
+		private int currentPosition;
+		private bool isDisposed;
+		private IList<T> data;
+
+		public ViewAdapter(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+			: base(handle, transfer){}
+
+		public ViewAdapter(IList<T> data, Func<T, View> viewDelegate)
+		{
+			this.Data = data;
+			this.viewDelegate = viewDelegate;
+		}
+
+		internal IList<T> Data { get { return this.data; } set { this.data = value; } }
+
+		public T CurrentItem { get { return this.GetItem(this.currentPosition); } }
+
+		#region View pager implementation
+
+		public override int Count
+		{
+			// Once disposed, the pager is told it has no pages, so it stops asking for views.
+			get { return !this.isDisposed ? this.Data?.Count ?? 0 : 0; }
+		}
+
+		public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
+		{
+			if (this.isDisposed)
+				return null;
+			// The view is added to the container here and the same object is returned as the page
+			// key; IsViewFromObject depends on that.
+			View view = Helpers.Invoke(this.viewDelegate, this.Data[position]);
+			container.AddView(view);
+			return view;
+		}
+
+		public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
+		{
+			try
+			{
+				View view = @object as View;
+				// Pages already released or of another type are skipped; any failure is logged,
+				// never rethrown.
+				if (!view.IsEmpty())
+				{
+					container.RemoveView(view);
+					view.Clean();
+				}
+			}
+			catch (System.Exception ex) { ExceptionLog.Write(ex); }
+		}
+
+		public override bool IsViewFromObject(View view, Java.Lang.Object @object)
+		{
+			return view == @object;
+		}
+
+		#endregion
+
+		#region Internal methods
+
+		public void SetData(IList<T> elements)
+		{
+			if (this.isDisposed)
+				return;
+			// The list is swapped inside UI.Build, not directly, so the pager does not see it
+			// change mid-layout.
+			UI.Build(delegate { this.Data = elements; });
+		}
+
+		public override void SetPrimaryItem(View container, int position, Java.Lang.Object @object)
+		{
+			if (!this.isDisposed)
+			{
+				// Tracks the page shown so CurrentItem can return its item.
+				this.currentPosition = position;
+				base.SetPrimaryItem(container, position, @object);
+			}
+		}
+
+		#endregion
+
+		#region Dispose
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && !this.isDisposed)
+			{
+				// Set first so later pager callbacks stop using the cleared list and delegate.
+				this.isDisposed = true;
+				this.Data = null;
+				this.viewDelegate = null;
+			}
+			base.Dispose(disposing);
+		}
+
+		#endregion
+	}
+}

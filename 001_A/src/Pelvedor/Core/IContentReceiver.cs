@@ -1,0 +1,10 @@
+namespace Pelvedor.Core
+{
+	/// <summary>
+	/// Receives the content it is given to show.
+	/// </summary>
+	internal interface IContentReceiver
+	{
+		void SetContent(CMSListContent content);
+	}
+}

@@ -1,0 +1,15 @@
+namespace Pelvedor.Core
+{
+    /// <summary>
+    /// Controls the lifetime of the host and its messages.
+    /// </summary>
+    internal interface IHostController
+    {
+        void Run(ZJG action);
+        void Start();
+        void Stop();
+        void Pause();
+        void ShowMessage(string message);
+        void Close();
+    }
+}

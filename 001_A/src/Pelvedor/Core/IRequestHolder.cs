@@ -1,0 +1,10 @@
+namespace Pelvedor.Core
+{
+	/// <summary>
+	/// Exposes the request held by its owner, which can be read and replaced.
+	/// </summary>
+	internal interface IRequestHolder
+	{
+		FQX Request { get; set; }
+	}
+}

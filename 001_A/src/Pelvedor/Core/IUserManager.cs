@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+
+using Pelvedor.DataModel;
+
+namespace Pelvedor.Core
+{
+	/// <summary>
+	/// User state; values can be scoped by settings and an extra scope.
+	/// </summary>
+	internal interface IUserManager
+	{
+		bool IsLoggedIn();
+
+		Dictionary<string, object> GetUserData(LZG settings);
+
+		bool HasChanges();
+		/// <summary>
+		/// The default is returned when the key is missing.
+		/// </summary>
+		object GetValue(string key, object defaultValue);
+		object GetValue(string key, object defaultValue, LZG settings);
+		object GetValue(string key, object defaultValue, LZG settings, Z scope);
+
+		ApplicationUser GetCurrentUser();
+		ApplicationUser GetUser(Guid id);
+
+		Dictionary<string, CNX> GetProperties();
+
+		/// <summary>
+		/// Load and Save persist the state, and HasChanges shows whether anything is still unsaved.
+		/// </summary>
+		void Load();
+		void Save();
+		void Logout();
+
+		void SetValue(string key, object value);
+		void SetValue(string key, object value, LZG settings);
+		void SetValue(string key, object value, LZG settings, Z scope);
+
+		void SetCurrentUser(ApplicationUser user);
+	}
+}

@@ -1,0 +1,315 @@
+using Pelvedor.Helpers;
+using Pelvedor.Diagnostics;
+using System;
+using System.Collections.Generic;
+using Pelvedor.Utils;
+using System.Collections;
+using System.Collections.Concurrent;
+using Newtonsoft.Json;
+
+namespace Pelvedor 
+{
+    /// <summary>
+    /// Web service data source: loads raw data through a keyed cache, parses it to TData and raises
+    /// the load, error and cache events.
+    /// </summary>
+    internal class DFI<TData, TKey, TRaw> : PSU<TKey>, QFI, WJI
+    {
+        public event IFI BXU;
+        public event IAI RXU;
+        public event BFI HXU;
+        public event RFI CXU;        
+
+        public event Action LXU;
+        public event Action QXU;
+
+
+        private Func<VHU> requestFactory;
+
+        private object dataObject;
+        private object parsedList;
+
+        protected bool XXU;
+
+        /// <summary>
+        /// With a factory, the request is rebuilt on every load. With neither a request nor a
+        /// factory, this does nothing.
+        /// </summary>
+        public virtual void AY(bool forceReload = false)
+        {
+            if (Request == null && requestFactory == null)
+                return;
+
+            if (requestFactory != null)
+                Request = requestFactory();
+
+            CKI();
+
+            TKey bvHashKey = CreateKeyDelegate(Request);
+            TRaw cached = Cache.T(bvHashKey, Request, this, forceReload, UZI);
+            TRaw tempCache = Cache.T(bvHashKey, new ZHU(NZI));
+
+
+            // On a forced reload, the data arrives later through the cache callback, so the
+            // temporary cached value is not parsed.
+            if (forceReload)
+                return;
+
+            // The cached value is parsed only when there is no data yet or the cache entry has
+            // expired.
+            if ((DataObject == null || TZI(Request)))
+                BZI(tempCache);
+        }
+
+        protected virtual void CKI()
+        {
+            if (QXU != null)
+                QXU();
+        }
+
+
+        protected bool TZI(VHU request)
+        {
+            return (DateTime.Now - Cache.T((LHU)request) >= Cache.CacheTimeOut);
+        }
+
+        protected virtual void NZI(object state)
+        {
+            var cacheHandler = HXU;
+
+            if (cacheHandler != null)
+                cacheHandler(state);
+        }
+
+
+        /// <summary>
+        /// When the failed request has a fallback, it becomes the current request and loading
+        /// starts again; the error event has already fired.
+        /// </summary>
+        protected virtual void UZI(object error, LHU request)
+        {
+            var startError = RXU;
+            if (startError != null)
+                startError(error);
+
+
+            // On error, continue with another request.
+            var failedRequest = request as VHU;            
+            if (failedRequest != null && failedRequest.ContinueWithOnFailed != null)
+            {
+                var exception = error as Exception;
+                if (exception != null && exception.Message == WEB.U(113106))
+                    ZWI.IU(WEB.U(484101), request.Url);
+                else
+                    ZWI.IU(WEB.U(484208));
+
+                Request = failedRequest.ContinueWithOnFailed;
+                AY(false);
+            }
+
+            try
+            {
+                ZWI.UU(WEB.U(484263), request.Url, error);
+            }
+            catch { }
+        }
+
+
+        protected virtual void IZI()
+        {
+            var bComplete = BXU;
+
+            if (bComplete != null)
+                bComplete();
+        }
+        internal delegate TData VFI(TRaw data, RFI onErrorHandler = null);
+        internal delegate TKey EFI(VHU request);
+        internal delegate object GFI(Type type, TData DataObject);
+
+        private VFI parseHandler;
+        private GFI parseDataAsListHandler;
+        private EFI createKeyDelegate;
+
+        private VHU request;
+        private SHU<TKey, TRaw> cache;
+
+
+        public DFI(VHU request, SHU<TKey, TRaw> cache, EFI createKey)
+        {
+            Request = request;
+            Cache = cache;
+            CreateKeyDelegate = createKey;
+
+            DataObject = null;
+        }
+
+        public DFI(Func<VHU> requestFactory, SHU<TKey, TRaw> cache, EFI createKey)
+        {
+            BHI.N(WEB.U(484403), requestFactory);
+            BHI.N(WEB.U(484446), cache);
+            BHI.N(WEB.U(484473), createKey);
+
+            Request = requestFactory();
+            this.requestFactory = requestFactory;
+
+            Cache = cache;
+            CreateKeyDelegate = createKey;
+
+            DataObject = null;
+        }
+
+
+        /// <summary>
+        /// Parse order: the custom handler, then the generic item serializer, then Json.NET. If all
+        /// fail, the error event fires and the failure path runs.
+        /// </summary>
+        public virtual void BZI(TRaw data)
+        {
+            if (ParseHandler != null)
+            {
+                DataObject = ParseHandler(data, CXU);
+                if (DataObject == null)
+                    return;
+
+                IZI();
+                return;
+            }
+
+            // OnParse
+            if (LXU != null)
+                LXU();
+
+
+            if (data is string)
+            {
+                // Empty string?
+                if (string.IsNullOrEmpty(data as string))
+                    return;
+
+
+                // Generic Item serialization
+                DataObject = ZPI.N<TData>(data as string);
+                if (DataObject != null)
+                {
+                    IZI();
+                    return;
+                }
+
+
+                // Newtonsoft serialization as last resort.
+                try
+                {
+                    DataObject = JsonConvert.DeserializeObject<TData>(data as string);
+                }
+                catch (Exception e)
+                {
+                    ZWI.H(WEB.U(484310), e.ToString());
+                }
+
+
+                if (DataObject != null)
+                {
+                    IZI();
+                    return;
+                }
+            }
+
+            if (CXU != null)
+                CXU(null);
+
+            UZI(null, Request);
+        }
+
+        
+        public virtual void AKI(TKey key)
+        {
+            TRaw priv;
+            if (HXU != null)
+                priv = Cache.T(key, new ZHU(ForwardCacheEvent));
+            else
+                priv = Cache.T(key, (ZHU)null);
+            BZI(priv);
+        }
+
+        public virtual bool CanRefresh { get { return true; } }
+        public virtual DateTime SKI
+        {
+            get
+            {
+                return Cache.T((LHU)Request);
+            }
+        }
+
+
+
+
+        public virtual bool PKI<TItem>(out IList<TItem> list)
+        {
+            // Reuses the parsed list while XXU is set; setting DataObject clears XXU.
+            if (!XXU || (list = parsedList as IList<TItem>) == null)
+            {
+                if (ParseDataAsListHandler == null || EZI == null)
+                {
+                    list = null;
+                    return false;
+                }
+
+                list = ParseDataAsListHandler(typeof(TItem), EZI) as IList<TItem>;
+
+                if (list != null)
+                {
+                    parsedList = list;
+                    XXU = true;
+                }
+            }
+
+            return list != null;
+        }
+
+
+        public TData EZI { get { return (TData) DataObject; } }
+        public object DataObject
+        {
+            get { return dataObject; }
+            // Any new data invalidates the cached parsed list.
+            set { dataObject = value; XXU = false; }
+        }
+        
+		
+        private void ForwardCacheEvent(object state)
+        {
+            HXU(state);
+        }
+
+        public VHU Request
+        {
+            get { return request; }
+            set { request = value; }
+        }
+
+        public SHU<TKey, TRaw> Cache
+        {
+            get { return cache; }
+            private set { cache = value; }
+        }
+
+
+        public VFI ParseHandler
+		{
+			get { return parseHandler; }
+			set { parseHandler = value; }
+		}
+
+        public GFI ParseDataAsListHandler
+        {
+            get { return parseDataAsListHandler; }
+            set { parseDataAsListHandler = value; }
+        }
+
+        public EFI CreateKeyDelegate
+        {
+            get { return createKeyDelegate; }
+            set { createKeyDelegate = value; }
+        }
+    }
+}

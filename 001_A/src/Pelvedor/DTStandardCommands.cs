@@ -1,0 +1,48 @@
+using Android.Content;
+using Android.Graphics;
+using Android.Runtime;
+using Android.Views;
+using Java.Lang;
+using Java.Nio;
+using Java.Nio.Channels;
+using Java.Security;
+using System;
+using System.Net.Http;
+
+namespace Pelvedor
+{
+    /// <summary>
+    /// Navigation commands exposed under the name "pelvedor", including non-public members.
+    /// </summary>
+    class DTStandardCommands : ICommandMethodLibrary
+    {
+        public Pelvedor.ExposureLevel LevelOfExposure => ExposureLevel.PublicAndNonPublic;
+
+        public string Name => "pelvedor";
+
+        public void Initialize()
+        { }
+
+        [InitUponWoke]
+        internal void openEntry(string entry)
+        {
+            BackdropController.OpenEntry(entry);
+        }
+
+        [InitUponWoke]
+        internal void selectEntryByControllerItem(System.Guid controllerItemID)
+        {
+            BackdropController.SelectEntry(controllerItemID, true, false);
+        }
+
+
+        /// <summary>
+        /// The select flag is passed through; the third argument is always false here.
+        /// </summary>
+        [InitUponWoke]
+        internal void openEntryByControllerItem(System.Guid controllerItemID, bool select)
+        {
+            BackdropController.SelectEntry(controllerItemID, select, false);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pelvedor.Droid {
+  using System;
+
+  internal sealed class ENL: UNL {
+    public ENL (IntPtr handle, Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) {}
+
+    public ENL() {}
+  }
+}

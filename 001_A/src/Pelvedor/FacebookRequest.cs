@@ -1,0 +1,73 @@
+namespace Pelvedor
+{
+  using System;
+
+  internal sealed class FacebookRequest<D> : ECD<D, string>
+  {
+    private VB authentication;
+
+    public FacebookRequest(OXD request, YYD<string, string> cache, VB authentication) : base(request, cache, null, null, null)
+    {
+      this.authentication = authentication;
+    }
+
+    private void InsertAccessToken()
+    {
+      // Replaces the placeholder left by BuildGraphUrl with the current token.
+      base.Request.Url = base.Request.Url.Replace(KNU.D(0x1F444), this.authentication.Q);
+    }
+
+    public override void KX(bool refresh = false)
+    {
+      if (this.authentication.Y)
+      {
+        this.InsertAccessToken();
+        base.KX(refresh);
+        return;
+      }
+      // Without sign-in, cached data or an empty result is shown first, and the sign-in attempt
+      // below then loads again with the token.
+      if (!refresh)
+      {
+        if (Cache.Z((EXD)base.Request) > DateTime.MinValue)
+        {
+          base.KX(refresh);
+        }
+        else
+        {
+          this.JRJ();
+        }
+      }
+      this.authentication.Y(delegate (bool status, object i) {
+        if (status)
+        {
+          this.InsertAccessToken();
+          base.KX(refresh);
+        }
+        else
+        {
+          this.GRJ(i, base.Request);
+        }
+      });
+    }
+
+    protected override void GRJ(object error, EXD request)
+    {
+      base.GRJ(error, request);
+      // Auth errors are only handled when the token was really inserted, meaning the placeholder
+      // is gone; a failing token is then cleared so that the next load signs in again.
+      if ((request != null) && !request.Url.Contains(KNU.D(0x1F444)))
+      {
+        string str;
+        if (VB.Y(error, out str))
+        {
+          IU.VD(KNU.D(0x1F461) + str, new object[0]);
+        }
+        if (this.authentication.N(error))
+        {
+          this.authentication.Q();
+        }
+      }
+    }
+  }
+}

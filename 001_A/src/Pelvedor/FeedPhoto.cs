@@ -1,0 +1,61 @@
+using System.Xml.Linq;
+
+namespace Pelvedor
+{
+    [AHE(AllMembers = true)]
+    internal sealed class FeedPhoto : RTL
+    {
+        /// <summary>
+        /// Each instance gets a new GUID. Elements are looked up by the literal name "media:group",
+        /// not a namespaced name. Missing elements leave the properties null. Any exception is
+        /// logged, and the values set so far are kept.
+        /// </summary>
+        public FeedPhoto(XElement entry)
+        {
+            InternalGuid = System.Guid.NewGuid().ToString();
+
+            try
+            {
+                Caption = LBL.Q(entry, "title", "", true);
+
+                if (entry.Element("media:group") != null && entry.Element("media:group").Element("media:thumbnail") != null && entry.Element("media:group").Element("media:thumbnail").Attribute("url") != null)
+                {
+                    ThumbUrl = entry.Element("media:group").Element("media:thumbnail").Attribute("url").Value;
+                }
+
+                if (entry.Element("link") != null && entry.Element("link").Attribute("href") != null)
+                {
+                    ImageUrl = entry.Element("link").Attribute("href").Value;
+                }
+            }
+            catch (System.Exception ex)
+            {
+                QXL.G(ex);
+            }
+        }
+
+        public string ImageUrl
+        {
+            get;
+            set;
+        }
+
+        public string ThumbUrl
+        {
+            get;
+            set;
+        }
+
+        public string Caption
+        {
+            get;
+            set;
+        }
+
+        public string InternalGuid
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System.Linq;
+using System.IO;
+using System.Web;
+using System;
+using System.Text.RegularExpressions;
+
+namespace Pelvedor
+{
+    [YGE("Foto", 1, "Flickr")]
+    [AHE(AllMembers = true)]
+    internal sealed class FlickrAction : PLE<ATL>
+    {
+        internal static VGE<string, string> ResponseCache;
+
+        static FlickrAction()
+        {
+            // Cached responses live for one hour (TimeSpan 1,0,0). The other arguments are as VGE
+            // defines them.
+            FlickrAction.ResponseCache = new VGE<string, string>(5, "flickr", string.Empty, FlickrAction.ReadStreamToString, new System.TimeSpan(1, 0, 0), 8, null);
+        }
+
+        private Pelvedor.FlickrSearchOption FlickrSearchOption
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Picks the search mode from "feedurl". A value with a comma is a group and is
+        /// URL-encoded. A single value that looks like a URL uses Url mode. Anything else is a user
+        /// name, returned unchanged.
+        /// </summary>
+        protected override string BPL(BHL node)
+        {
+            string googleMapsCoords = node["feedurl"];
+
+            var split = node["feedurl"].Split(new char[] { ',' });
+
+            var groups = Regex.Match(googleMapsCoords, @"(http(s)?:\/\/)(\w+(-\w+)*\.)+\w{2,7}((\/\w+)*\/?(\?\w+=\w+(&\w+=\w+)*)?)?", (RegexOptions.IgnoreCase | RegexOptions.Multiline)).Groups;
+
+            if (split.Count() < 2)
+            {
+                if (IsFlickrUrl(node["feedurl"]) || groups.Count > 1)
+                {
+                    FlickrSearchOption = Pelvedor.FlickrSearchOption.Url;
+                    return groups.Count > 1 ? groups[2].Value : groups[0].Value;
+                }
+            }
+
+            FlickrSearchOption = ((split.Length != 1) ? FlickrSearchOption.Group : FlickrSearchOption.User);
+
+            if (FlickrSearchOption != FlickrSearchOption.User)
+            {
+                return HttpUtility.UrlEncode(node["feedurl"]);
+            }
+
+            return node["feedurl"];
+        }
+
+        protected override ATL WPL(BHL node)
+        {
+            // BPL runs next and overwrites this value, so the option passed to ATL is the one BPL
+            // chose.
+            FlickrSearchOption = Pelvedor.FlickrSearchOption.Url;
+            return new ATL("FLICKR_API_KEY", this.BPL(node), FlickrSearchOption);
+        }
+
+        private bool IsFlickrUrl(string url)
+        {
+            var rx = new Regex(@"(http(s)?:\/\/)(\w+(-\w+)*\.)+\w{2,7}((\/\w+)*\/?(\?\w+=\w+(&\w+=\w+)*)?)?", (RegexOptions.IgnoreCase | RegexOptions.Multiline));
+
+            var matches = rx.Matches(url);
+
+            if (matches.Count > 0)
+            {
+                return true;
+            }
+
+            var strs = url.Split(new string[] { @"/" }, StringSplitOptions.None);
+            // Any value containing a slash also counts as a URL.
+            return strs.Count() > 1;
+        }
+
+        private static string ReadStreamToString(MemoryStream stream)
+        {
+            using (var sr = new StreamReader(stream))
+            {
+                return sr.ReadToEnd();
+            }
+        }
+    }
+}

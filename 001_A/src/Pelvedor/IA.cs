@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+
+namespace Pelvedor
+{
+    /// <summary>
+    /// Used to parse the albums of a Facebook photo item.
+    /// </summary>
+    [DK(AllMembers = true)]
+    [ON("Foto2", 2)]
+    [ON("FotoFacebookAlbumDataSource", 2, "Facebook")]
+    internal sealed class FotoToImage : YPL<TCL>
+    {
+        public FotoToImage()
+        {
+        }
+
+        protected override string CKN(GPL Item)
+        {
+            var title = Item["fb_fotoid"];
+            return title ?? string.Empty;
+        }
+
+        protected override TCL RKN(GPL Item)
+        {
+            if (string.IsNullOrEmpty(Item["fb_fotoid"]))
+                return null;
+
+            var uy = JGL.YIN.YIN(string.Concat(Item["fb_fotoid"], "?fields=picture"), false);
+            return new AGL<FacebookModel.RootObject<FacebookModel.Album>>(new YAL(uy, (uy).GetHashCode().ToString(), "FacebookToSyndication_a", null, null), JGL.YIN.IC, JGL.YIN)
+            {
+                // Empty albums (count 0) are skipped. A null reply gives null, not an empty list.
+                ParseDataAsListHandler = (type, result) =>
+                   result != null ? result.data.Where(a => a.count != 0).Select(a => a.ToCmsItem()).ToList() : null
+            };
+        }
+    }
+
+    [ON("FotoFacebookAlbumDataSource", 3, "Facebook")]
+    [ON("Foto2", 3, "facebook")]
+    [DK(AllMembers = true)]
+    internal sealed class Foto2ToListContent : YPL<TCL>
+    {
+        /// <summary>
+        /// The constant is not passed into the request, so the page size comes from the server's
+        /// paging.
+        /// </summary>
+        private const int PageSize = 40;
+
+        public Foto2ToListContent()
+        {
+        }
+
+        protected override string CKN(GPL Item)
+        {
+            return Item["fb_alb"] ?? string.Empty;
+        }
+
+        private string GetPhotos(GPL Item)
+        {
+            // The field list is joined with "&", so the built path depends on how the helper adds
+            // its own query.
+            return JGL.YIN.YIN(string.Concat(Item["fb_alb"], "/photos&fields=images,name,link"), false);
+        }
+
+        protected override TCL RKN(GPL Item)
+        {
+            if(string.IsNullOrEmpty(Item["fb_alb"]))
+            {
+                return null;
+            }
+
+            var uy = GetPhotos(Item);
+            return new AGL<FacebookModel.RootObject<FacebookModel.Photo>>(new YAL(uy, (uy).GetHashCode().ToString(), "FacebookToSyndication_b", null, null), JGL.YIN.IC, JGL.YIN)
+            {
+                HasNextPage = (result, request) =>
+                {
+                    // Another page is fetched only while the reply carries a next link that is not
+                    // empty.
+                    return result != null && result.paging != null && !String.IsNullOrEmpty(result.paging.next);
+                },
+                GetNextPage = (result, request) =>
+                {
+                    // Only called after HasNextPage is true, so paging.next is known to be present
+                    // here.
+                    return request.Z(result.paging.next);
+                },
+                ParseDataAsListHandler = (type, result) =>
+                {
+                    // A null reply gives null, the same as the albums parser.
+                    return result != null ? result.data.Select(a => a.ToCmsItem()).ToList() : null;
+                }
+            };
+        }
+    }
+}

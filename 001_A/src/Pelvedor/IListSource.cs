@@ -1,0 +1,23 @@
+using System.Collections;
+using Pelvedor.StaticResources;
+
+namespace Pelvedor
+{
+	internal interface IListSource : DS
+	{
+		System.Collections.IList Items
+		{
+			get;
+		}
+
+		object SelectedItem
+		{
+			get;
+		}
+
+		/// <summary>
+		/// Builds the view for one element of Items.
+		/// </summary>
+		TZC CreateView(object item);
+	}
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Reflection;
+
+namespace Pelvedor
+{
+	/// <summary>
+	/// Controller implementation for the Login widget.
+	/// </summary>
+	[WidgetAttribute("Login")]
+	class LoginController : WidgetBase
+	{
+		public LoginController ()
+		{
+		}
+		
+		/// <summary>
+		/// Constructor used by the Android runtime when it wraps an existing Java object.
+		/// </summary>
+		public LoginController (IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base (ptr, owner) 
+		{
+		}
+
+		/// <summary>
+		/// Found by name through reflection, so the name must not be renamed.
+		/// </summary>
+		[Obfuscation (Exclude = true)]
+		internal static ApplicationItem PreInitializeWidget (ApplicationItem item)
+		{
+            // The Login widget only redirects to the user login controller.
+            item.ControllerType = typeof (Pelvedor.Widgets.Login.UserLoginController);
+			return item;
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+using Android.Content;
+
+using static Pelvedor.AndroidExtensions;
+
+namespace Pelvedor
+{
+    /// <summary>
+    /// Page that opens an email composer from the application item's settings.
+    /// </summary>
+    [UCU("Mailen")]
+    internal sealed class MailenController : IntentController<Android.Widget.LinearLayout>
+    {
+        /// <summary>
+        /// Starts as true so the composer opens on the first resume only; after that it is reset so
+        /// returning from the mail app does not open it again.
+        /// </summary>
+        private bool m_ActivityLaunched = true;
+        public MailenController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        {
+        }
+        public MailenController() : base(2130903095, 2131427447) { }
+
+        public override void NBI()
+        {
+            base.NBI();
+            if (!m_ActivityLaunched)
+            {
+                return;
+            }
+            m_ActivityLaunched = false;
+            Intent intent = QLU.Q(NRB.U(ApplicationItem), NRB.N(ApplicationItem), NRB.I(ApplicationItem));
+            // When no intent can be built nothing is started and the page stays open.
+            if (intent != null)
+            {
+                StartActivity(intent);
+                YBI();
+            }
+        }
+    }
+}

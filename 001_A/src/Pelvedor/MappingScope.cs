@@ -1,0 +1,54 @@
+namespace Pelvedor
+{
+	using Android;
+	using Android.App;
+	using Android.Content;
+	using Android.Runtime;
+	using Android.Views;
+	using Android.OS;
+	using Android.Util;
+	using Android.Webkit;
+	using Pelvedor.Scripting;
+	using Pelvedor.Scripting.Internals;
+	using Android.Support.V4.Widget;
+	using static Helpers;
+	using static Android.Resource;
+	using System.Net.Http;
+	using Android.Support.V4.View;
+	using Android.Support.V4.App;
+	using Android.Content.PM;
+	using Android.Text;
+	using Android.Text.Method;
+	using Android.Net;
+	using static Android.Content.ClipData;
+
+	//==============================================================================================
+	internal sealed class MappingScope : Scope
+	{
+		private ControlBinder map;
+		//==========================================================================================
+		public MappingScope(Scope scope, ControlBinder map) : base(scope)
+		{
+			this.map = map;
+		}
+		//==========================================================================================
+		public override VariableSymbol GetVariable(string name)
+		{
+			// Named controls win over outer-scope variables of the same name; lookup ignores case,
+			// following SenderMap's comparer.
+			if (map != null && map.SenderMap.TryGetValue(name, out ControlProxy proxy))
+			{
+				return new VariableSymbol(name, proxy.GetType()) { Value = proxy };
+			}
+			return base.GetVariable(name);
+		}
+		//==========================================================================================
+		public override void DoUnwireEvents()
+		{
+			// Dropping the binder stops name lookups from reaching controls once the scope is
+			// unwired; later lookups fall through to the base scope.
+			map = null;
+			base.DoUnwireEvents();
+		}
+	}
+}

@@ -1,0 +1,169 @@
+using Pelvedor.Diagnostics;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Pelvedor.Utils;
+using Pelvedor.Helpers;
+using System.Collections;
+
+namespace Pelvedor
+{
+    /// <summary>
+    /// Paged data source that combines the pages already loaded into one list.
+    /// </summary>
+    internal class TFI<TData, TRaw> : DFI<TData, string, TRaw>, KFI
+    {
+        public delegate VHU YFI(TData DataObject, VHU currentRequest);
+        public delegate bool ZFI(TData DataObject, VHU currentRequest);
+
+        private VHU firstRequest;
+        private object previousPages;
+		private object combinedPages;
+
+        private bool reloadRequested;
+		private bool lastLoadFailed;
+
+		public event EventHandler EHU;
+
+        
+        public TFI(VHU request, SHU<string, TRaw> cache, ZFI hasNextPage, YFI getNextPage, DFI<TData, string, TRaw>.EFI createKey = null)
+            : base(request, cache, null)
+        {
+            firstRequest = request;
+            // The default key is the URL's hash code, so requests with equal URLs share a cache
+            // entry.
+            CreateKeyDelegate = createKey ?? new DFI<TData, string, TRaw>.EFI(QZI);
+
+            GetNextPage = getNextPage;
+            HasNextPage = hasNextPage;
+        }
+	    		
+		public ZFI HasNextPage { get; set; }
+		public YFI GetNextPage { get; set; }
+
+        public override void AY(bool forceReload = false)
+        {            
+			reloadRequested = forceReload;
+
+            // A forced reload or an expired first page restarts from the first page and drops the
+            // combined pages.
+            if (forceReload || base.TZI(firstRequest))
+			{
+                TZI(firstRequest);
+                combinedPages = null; // Delete the join of the data sets.
+                previousPages = null; // Delete last results.
+            }
+
+            base.AY(forceReload);
+        }
+
+
+        protected virtual string QZI(VHU request)
+        {
+            // The hash is text, so it can collide for different URLs.
+            return request.Url.GetHashCode().ToString();
+		}
+		
+		public override bool PKI<TItem>(out IList<TItem> list)
+        {
+            // Use existing dataset.
+			if (XXU && (list = combinedPages as IList<TItem>) != null)
+                return true;
+
+            if (ParseDataAsListHandler == null || EZI == null)
+			{
+				list = previousPages as IList<TItem>;
+                return list != null;
+            }
+
+
+            // Create a new dataset by combining pages
+            var page = ParseDataAsListHandler(typeof(TItem), EZI) as IList<TItem>;
+            if (previousPages != null)
+            {
+                if (page != null)
+                {
+                    // Example: with 20 previous items and a page of 10, the list holds 30,
+                    // previous items first.
+                    list = new List<TItem>((previousPages as IList<TItem>).Count + page.Count);
+                    (list as List<TItem>).AddRange(previousPages as IList<TItem>);
+                    (list as List<TItem>).AddRange(page);
+                }
+                else
+                    list = previousPages as IList<TItem>;
+            }
+            else
+                list = page;
+
+
+            combinedPages = list;
+            XXU = true;
+            return (list != null);
+        }
+
+		// Replace a Request - keep the old object.
+		public new void TZI(VHU request)
+		{
+			// Clear cached value, since we are about to load a new request.
+            DataObject = null;
+            
+            if (Request != null)
+                WDI.Z(Request, WEB.U(484518));
+
+			Request = request;
+		}
+
+		// Load more method. Downloads the next page.
+		public void LZI()
+		{
+            // Saved before loading, so the next PKI appends the new page to the pages already
+            // shown.
+            previousPages = combinedPages;
+
+            if (GetNextPage == null || !RZI)
+                return;
+
+            // The current page must have been combined by PKI first; otherwise its items would be
+            // lost from the join.
+            if (!XXU)
+            {
+                ZWI.C(WEB.U(484549));
+                return;
+            }
+
+            TZI(GetNextPage(EZI, Request));
+            base.AY(reloadRequested);
+		}
+
+      
+        // If we should attempt to load the next page or not.
+		public bool RZI
+		{
+			get
+			{
+                // A failed load stops paging until a load succeeds.
+                return HasNextPage != null && !lastLoadFailed && HasNextPage(EZI, Request);
+			}
+		}
+
+        protected override void IZI()
+        {
+            lastLoadFailed = false;
+            base.IZI();
+        }
+        protected override void UZI(object error, LHU request)
+        {
+            lastLoadFailed = true;
+			BDI.N(EHU, this, EventArgs.Empty);
+            base.UZI(error, request);
+        }
+
+        public override DateTime SKI
+        {
+            get
+            {
+                return Cache.T((LHU)firstRequest);
+            }
+        }
+    }
+}

@@ -1,0 +1,1 @@
+public delegate void TransferProgressDelegate(int current, int total, int bps, bool reading);

@@ -1,0 +1,1 @@
+using System;using Pelvedor;namespace A{internal delegate void STA(object exception);interface UOJ{void FLA(global::Android.Views.View J,global::Android.Views.ViewGroup.LayoutParams N);void FLA(global::Android.Views.View J);void FLA(int J);SlidingMenu VLA();void BLA();void TLA();void ZLA();void ULA();void QLA(bool J);}}
