@@ -1,0 +1,20 @@
+// Stand-in for Mono.Android's Android.Content.ContextWrapper.
+using System;
+using Android.Runtime;
+
+namespace Android.Content
+{
+	public partial class ContextWrapper : Context
+	{
+		public ContextWrapper(Context @base)
+		{
+			BaseContext = @base;
+		}
+
+		protected ContextWrapper(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
+		public virtual Context BaseContext { get; private set; }
+	}
+}
