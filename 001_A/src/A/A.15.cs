@@ -5,22 +5,6 @@ namespace A {
     using Pelvedor.Services;
     internal delegate void INA(object exceptionObject, NTA request);
     internal delegate I ITA<Z, I>(I fallback, BTA<Z> request);
-    internal interface IYA {
-        void Z();
-        void I(string Z, string I);
-        string D(string Z);
-        string D(string Z, string I);
-        string DeviceID {
-            get;
-        }
-        string Q {
-            get;
-        }
-        string O {
-            get;
-        }
-        void Y(out int Z, out int I);
-    }
     [GZA(AllMembers = true)]
     internal interface JCE<Z> where Z : TCE {
         System.Collections.Generic.List<Z> QW {

@@ -6,37 +6,9 @@ namespace A
     using System.Data;
     using System.Reflection;
 
-    /// <summary>
-    /// Off is 0, so a new or default value reads as Off.
-    /// </summary>
-    enum ToggleState
-    {
-        Off = 0,
-        On = 1,
-    }
 
-    /// <summary>
-    /// The argument is object, not Exception, so a handler must test its type before use.
-    /// ErrorHandler, UnhandledExceptionCallback and ExceptionCallback share this signature but are
-    /// distinct delegate types and do not convert into each other.
-    /// </summary>
-    delegate void ErrorHandler(object ex);
 
-    interface IApplicationItemHolder
-    {
-        CMI ApplicationItem { get; set; }
-    }
 
-    /// <summary>
-    /// Idle is 0, so default(LoadState) is Idle.
-    /// </summary>
-    enum LoadState
-    {
-        Idle = 0,
-        Loading = 1,
-        Loaded = 2,
-        Failed = 3,
-    }
 
     interface IItemInfo
     {
@@ -64,7 +36,6 @@ namespace A
         void Refresh();
     }
 
-    delegate void UnhandledExceptionCallback(object exceptionObject);
 
     /// <summary>
     /// Values are explicit and have gaps, so never renumber or reorder members. A cast from an int
@@ -233,30 +204,7 @@ namespace A
         DataSet GetItemData(Guid applicationItemId);
     }
 
-    delegate void ExceptionCallback(object exceptionObject);
 
-    interface IContentService
-    {
-        void SetEndpoint(string url);
-
-        DataSet GetData(string source, string name, string arguments);
-
-        DataSet GetData(Guid id, string name);
-
-        DataSet GetItems(Guid id, ulong modified, bool includeChildren);
-
-        DataSet GetChanges(ulong modified);
-
-        DataSet GetFeed(string url);
-
-        DataSet GetFeedItems(string url, ulong modified);
-
-        DataSet GetFeedChanges(string url, ulong modified);
-
-        event TransferProgressDelegate TransferProgress;
-
-        event Pelvedor.ProgressCallback Progress;
-    }
 
     interface ICommandModule
     {
@@ -337,16 +285,4 @@ namespace A
         void Bind(CMI item, GZI context);
     }
 
-    interface IPageIndicator
-    {
-        void SetViewPager(Android.Support.V4.View.ViewPager view);
-
-        void SetViewPager(Android.Support.V4.View.ViewPager view, int initialPosition);
-
-        void SetCurrentItem(int item);
-
-        void SetOnPageChangeListener(Android.Support.V4.View.ViewPager.IOnPageChangeListener listener);
-
-        void NotifyDataSetChanged();
-    }
 }

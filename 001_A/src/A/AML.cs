@@ -24,39 +24,4 @@ namespace A
 		}
 	}
 
-	internal sealed class MapLocationBinding : ControlBinding
-	{
-		private readonly BindingExpression _longitude;
-
-		private readonly BindingExpression _text;
-
-		/// <summary>
-		/// Latitude is stored as the base Expression, and longitude and text are kept separately.
-		/// </summary>
-		public MapLocationBinding(ControlProxy control, BindingExpression latitude, BindingExpression longitude, BindingExpression text) : base(control, latitude)
-		{
-			_longitude = longitude;
-			_text = text;
-		}
-
-		public override void Prepare(object owner)
-		{
-		}
-
-		public override void SetData(object owner)
-		{
-			var map = this.Control.View as MapControlView;
-			if (map != null)
-			{
-				var lat = this.Expression.Evaluate(owner).AsDouble();
-				var lng = this._longitude.Evaluate(owner).AsDouble();
-				// A marker is added only when both coordinates convert. Missing text becomes an
-				// empty title.
-				if (lat != null && lng != null)
-				{
-					map.AddMarker(lat.Value, lng.Value, this._text.Evaluate(owner).AsString().NormalizedText(String.Empty), String.Empty, true);
-				}
-			}
-		}
-	}
 }

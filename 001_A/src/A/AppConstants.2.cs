@@ -1,6 +1,6 @@
 namespace A
 {
-    internal static class AppConstants
+    internal static partial class AppConstants
     {
         /// <summary>
         /// Captures the image GUID in the "id" group from relative image paths; the applicationId

@@ -13,7 +13,7 @@ namespace A {
     /// <summary>
     /// Process-wide app state shared by the player; every member is static.
     /// </summary>
-    internal static class AppState {
+    internal static partial class AppState {
         /// <summary>
         /// 14 days × 24 hours × 60 minutes = 20160.
         /// </summary>
@@ -21,21 +21,14 @@ namespace A {
         internal const string AppInfoKey = "AppInfo";
         internal const string Code1000AA = "1000AA";
         internal const string Code1000AB = "1000AB";
-        internal static readonly long StartTicks;
         private static readonly TimeSpan UpdateCheckInterval;
         private static JAT itemStore;
         private static GPT listStore;
         internal static string DefaultText = BWU.J(483301);
         internal static string AlternateText = BWU.J(483402);
         private static DateTime nextUpdateCheck;
-        private static bool isFlagged;
-        private static AMEnvironment environment;
-        private static AMEnvironment? initialEnvironment;
         private static string[] specialImageKeys;
 
-        private static bool currentItemIsLocked;
-        private static CDT currentTemplate;
-        private static QUT mitaDex;
 
         static AppState() {
             var now = DateTime.UtcNow;
@@ -51,38 +44,8 @@ namespace A {
             };
         }
 
-        /// <summary>
-        /// Branding is read on each access rather than cached.
-        /// </summary>
-        public static string Branding => Pelvedor.RuntimeInfo.SD.Branding;
 
-        internal static bool CurrentItemIsLocked {
-            get => currentItemIsLocked;
-            set => currentItemIsLocked = value;
-        }
 
-        /// <summary>
-        /// The item store is fetched lazily so the service container does not need to be ready when
-        /// the type first loads.
-        /// </summary>
-        internal static XGT CurrentItem {
-            get {
-                if (itemStore == null) {
-                    itemStore = TET.cu_.O<JAT>();
-                }
-                return itemStore.LJ;
-            }
-            set {
-                // While locked, assignments are ignored without any error.
-                if (CurrentItemIsLocked) {
-                    return;
-                }
-                if (itemStore == null) {
-                    itemStore = TET.cu_.O<JAT>();
-                }
-                itemStore.KT(value);
-            }
-        }
 
         internal static CMSListContent CurrentList {
             get {
@@ -99,35 +62,12 @@ namespace A {
             }
         }
 
-        internal static CDT CurrentTemplate {
-            get => currentTemplate;
-            set => currentTemplate = value;
-        }
 
-        internal static QUT MitaDex {
-            get => mitaDex;
-            set => mitaDex = value;
-        }
 
-        internal static AMEnvironment CurrentEnvironment {
-            get => environment;
-            // Only the first assignment is kept as the initial environment; later switches do not
-            // change it.
-            set {
-                if (!initialEnvironment.HasValue) {
-                    initialEnvironment = value;
-                }
-                environment = value;
-            }
-        }
 
-        internal static AMEnvironment? InitialEnvironment => initialEnvironment;
 
-        internal static double? Latitude { get; set; }
 
-        internal static double? Longitude { get; set; }
 
-        internal static bool IsTablet { get; set; }
 
         internal static void SetIsTablet(bool value) {
             IsTablet = false;
@@ -137,22 +77,7 @@ namespace A {
 
         internal static bool IsExperimental => false;
 
-        /// <summary>
-        /// Dates after February 1, 2015 count as newer; with no application info this returns true.
-        /// </summary>
-        internal static bool IsCreatedAfterFebruary2015 {
-            get {
-                if (MitaDex.UT != null) {
-                    return MitaDex.UT.CreatedOn > new DateTime(2015, 2, 1);
-                }
-                return true;
-            }
-        }
 
-        internal static bool IsFlagged {
-            get => isFlagged;
-            set => isFlagged = value;
-        }
 
         internal static bool IsDebugLogging => false;
 
@@ -186,7 +111,6 @@ namespace A {
             }
         }
 
-        public static bool IsMultiAppMode => !QP.IU.SingleAppMode;
 
         public static bool HasProductSuffix => global::Android.OS.Build.Product.EndsWith(BWU.J(482757));
 
@@ -220,11 +144,8 @@ namespace A {
             }
         }
 
-        public static bool InLiveviewSession { get; set; }
 
-        public static bool IsAppExpired { get; set; }
 
-        public static bool IsStoreUpdateRequired { get; set; }
 
         /// <summary>
         /// A package name that cannot be read stays empty and falls through to the mode-based
@@ -249,161 +170,16 @@ namespace A {
             }
         }
 
-        /// <summary>
-        /// Returns null when the build configuration has no matching entry; a matching but badly
-        /// formed date throws from ParseExact.
-        /// </summary>
-        internal static DateTime? GetBuildDate() {
-            var match = Regex.Match(VET.BuildConfiguration, BWU.J(483021), RegexOptions.Multiline);
-            if (match.Success) {
-                if (match.Groups[BWU.J(483060)] != null) {
-                    string text = match.Groups[BWU.J(483060)].Value.Trim();
-                    return DateTime.ParseExact(text, BWU.J(483077), global::System.Globalization.CultureInfo.InvariantCulture);
-                }
-            }
 
-            return null;
-        }
 
-        /// <summary>
-        /// Clears the cached stores so they are fetched again, and makes the next update check run
-        /// at once.
-        /// </summary>
-        internal static void Reset() {
-            itemStore = null;
-            listStore = null;
-            nextUpdateCheck = DateTime.Now.AddHours(-1);
-        }
 
-        /// <summary>
-        /// Size -2, -3 and 0 each select a fixed variant, other sizes below 1 select a default
-        /// variant, and positive sizes are appended as a number, for example 120 gives a final
-        /// segment of "120".
-        /// </summary>
-        internal static string GetImageUrl(string imageId, int size = -1, Guid? applicationId = null, bool option = false) {
-            // Certain reserved keys always map to one fixed address before any id parsing happens.
-            if (XHT.G(specialImageKeys, imageId, StringComparison.OrdinalIgnoreCase) >= 0) {
-                return BWU.J(117756);
-            }
-            // Ids that do not parse to a non-empty Guid have no image address.
-            if (DCT.amy(imageId) == Guid.Empty) {
-                return null;
-            }
-            if (size == -2) {
-                return string.Join(BWU.J(87704), MitaDex.ImageUrl, 0, imageId);
-            }
-            if (size == -3) {
-                return string.Join(BWU.J(87704), MitaDex.ImageUrl, 0, imageId, BWU.J(483106));
-            }
-            if (size == 0) {
-                return string.Join(BWU.J(87704), MitaDex.ImageUrl, 0, imageId, BWU.J(483117));
-            }
-            if (size < 1) {
-                return string.Join(BWU.J(87704), MitaDex.ImageUrl, 0, imageId, BWU.J(483124));
-            }
-            return string.Join(BWU.J(87704), MitaDex.ImageUrl, 0, imageId, size.ToString());
-        }
 
-        /// <summary>
-        /// Runs at most once per hour unless ignoreInterval is set; the next check time is moved
-        /// forward before the request, so a failed check still waits for the full interval.
-        /// </summary>
-        internal static void CheckForUpdate(Action<string> callback, bool ignoreInterval = false) {
-            try {
-                if (!ignoreInterval) {
-                    if (nextUpdateCheck >= DateTime.Now) {
-                        return;
-                    }
-                }
-                nextUpdateCheck = DateTime.Now.Add(UpdateCheckInterval);
-                string updateUrl = Path.Combine(MitaDex.BaseUrl, UpdateInfoPath).Replace(BWU.J(239936), BWU.J(240516));
-                var updateUri = new Uri(updateUrl);
-                // Version and branding are added only when the URL has no query string yet.
-                if (updateUri != null && string.IsNullOrEmpty(updateUri.Query)) {
-                    updateUrl = string.Format(BWU.J(483137), updateUrl, VET.AppVersion, Branding ?? string.Empty);
-                }
-                string response = string.Empty;
-
-                var worker = new DOJ();
-                // The completion handler reads the response captured by the background work; an
-                // empty response, for example after a failed download, does nothing.
-                worker.H += (sender, args) => {
-                    if (string.IsNullOrEmpty(response)) {
-                        return;
-                    }
-                    try {
-                        int index = response.IndexOf(BWU.J(502455));
-                        // Any text before the marker is dropped so the XML parser starts at the
-                        // document.
-                        if (index > 0) {
-                            response = response.Substring(index);
-                        }
-                        XElement updateInfo = HVT.G(response).Element(XName.Get(BWU.J(242586)));
-                        Version latestVersion;
-                        if (Version.TryParse(updateInfo.Attribute(XName.Get(BWU.J(246432))).Value, out latestVersion)) {
-                            if (VET.AppVersion < latestVersion) {
-                                PET.TJ(BWU.J(596273), new object[] { latestVersion.ToString() });
-                                // Only multi-app mode can mark a store update as required.
-                                if (AppState.IsMultiAppMode) {
-                                    bool isRequired = DCT.Q(QHT.N(updateInfo, BWU.J(596364), BWU.J(120527), true));
-                                    if (isRequired) {
-                                        VET.NJ(BWU.J(87043), latestVersion.ToString());
-                                        AppState.IsStoreUpdateRequired = true;
-                                    }
-                                }
-                                if (callback != null) {
-                                    string updateMessage = updateInfo.Attribute(XName.Get(BWU.J(102289))).Value;
-                                    callback.Invoke(updateMessage);
-                                }
-                            }
-                        }
-                    }
-                    catch (Exception exception) {
-                        PET.V(exception);
-                        PET.O(BWU.J(596403), new object[0]);
-                    }
-                };
-
-                // The download runs on the worker; exceptions are logged and rethrown to the
-                // worker rather than handled here.
-                worker.X((progress, state) => {
-                    try {
-                        var webClient = new WebClient();
-                        response = webClient.DownloadString(updateUrl);
-                        webClient.Dispose();
-                    }
-                    catch (Exception exception) {
-                        PET.V(exception);
-                        throw;
-                    }
-                }, null);
-            }
-            catch {
-                PET.O(BWU.J(483228), new object[0]);
-            }
-        }
-
-        /// <summary>
-        /// Values that are empty, blank after trimming leading whitespace, or start with the given
-        /// prefix are returned without being turned into image addresses.
-        /// </summary>
-        internal static string ResolveImageUrl(string value, int size = 0, Guid? applicationId = null) {
-            if (string.IsNullOrEmpty(value)) {
-                return value;
-            }
-            string trimmed = value.TrimStart(' ', '\n', '\t');
-            string safeUrl = trimmed;
-            if (string.IsNullOrEmpty(safeUrl) || value.StartsWith(BWU.J(108445), StringComparison.OrdinalIgnoreCase)) {
-                return safeUrl;
-            }
-            return GetImageUrl(value, size, applicationId, false);
-        }
 
         /// <summary>
         /// Service accessors are lazy, so each service is resolved from the container on first use
         /// and then reused.
         /// </summary>
-        internal static class Services {
+        internal static partial class Services {
             #region static fields
 
             static Lazy<YAT> yatService;
@@ -426,9 +202,6 @@ namespace A {
 
             #region static ctor
 
-            static Services() {
-                Initialize();
-            }
 
             #endregion
             #region properties
@@ -468,7 +241,6 @@ namespace A {
 
             internal static ZOT ZotService => zotService.Value;
 
-            internal static IShareService ShareService => shareService.Value;
 
             internal static OAJ OajService => oajService.Value;
 
@@ -476,23 +248,6 @@ namespace A {
 
             #region static methods
 
-            internal static void Initialize() {
-                Register<JAT>(out itemStoreService);
-                Register<YAT>(out yatService);
-                Register<VDT>(out vdtService);
-                Register<BLT>(out bltService);
-                Register<XLJ>(out xljService);
-                Register<BLJ>(out bljService);
-                Register<GPT>(out listStoreService);
-                Register<ZOT>(out zotService);
-                Register<AGU>(out aguService);
-                Register<ZGU>(out zguService);
-                Register<HGU>(out hguService);
-                Register<IShareService>(out shareService);
-                Register<MWJ>(out mwjService);
-                Register<HWJ>(out hwjService);
-                Register<OAJ>(out oajService);
-            }
 
             /// <summary>
             /// The Lazy wrapper defers resolution, while the check below only logs, and breaks in

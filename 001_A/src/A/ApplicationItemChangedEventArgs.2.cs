@@ -6,7 +6,7 @@ namespace A
 	/// Carries both ends of a switch between app items. The old and new items are fixed at
 	/// construction, while named arguments can still be added afterwards.
 	/// </summary>
-	internal sealed class ApplicationItemChangedEventArgs : EventArgs
+	internal sealed partial class ApplicationItemChangedEventArgs : EventArgs
 	{
 	    private DKV oldApplicationItem;
 	    private DKV newApplicationItem;

@@ -1,13 +1,10 @@
 using System;
 namespace A
 {
-	internal sealed class ApplicationItemChangedEventArgs : EventArgs
+	internal sealed partial class ApplicationItemChangedEventArgs : EventArgs
 	{
-		private SXH oldApplicationItem;
 
-		private SXH newApplicationItem;
 
-		private ZLZ arguments;
 
 		public ApplicationItemChangedEventArgs(SXH oldApplicationItem, SXH newApplicationItem)
 		{
@@ -18,50 +15,8 @@ namespace A
 			Arguments = new ZLZ();
 		}
 
-		internal SXH OldApplicationItem
-		{
-			get
-			{
-				return oldApplicationItem;
-			}
-			private set
-			{
-				oldApplicationItem = value;
-			}
-		}
 
-		internal SXH NewApplicationItem
-		{
-			get
-			{
-				return newApplicationItem;
-			}
-			private set
-			{
-				newApplicationItem = value;
-			}
-		}
 
-		internal ZLZ Arguments
-		{
-			get
-			{
-				return arguments;
-			}
-			private set
-			{
-				arguments = value;
-			}
-		}
 
-		/// <summary>
-		/// Returns the same instance, so several arguments can be chained in one expression.
-		/// </summary>
-		internal ApplicationItemChangedEventArgs WithArgument(string name, object value)
-		{
-			GIZ.Z(YWC.H(141808), name);
-			Arguments.Z(name, value);
-			return this;
-		}
 	}
 }

@@ -4,7 +4,7 @@ using System.Reflection;
 
 namespace A
 {
-    internal static class AttributeExtensions
+    internal static partial class AttributeExtensions
     {
         internal static TAttribute GetAttribute<TAttribute>(this object element) where TAttribute : Attribute
         {

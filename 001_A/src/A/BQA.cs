@@ -2,13 +2,6 @@ using System;
 
 namespace A
 {
-    /// <summary>
-    /// Lets a component take a typed request from outside rather than build its own.
-    /// </summary>
-    internal interface IRequestHolder<T>
-    {
-        VEJ<T> Request { get; set; }
-    }
 
     internal enum SwitchState
     {
@@ -16,11 +9,6 @@ namespace A
         On
     }
 
-    internal enum LayoutOrientation
-    {
-        Horizontal,
-        Vertical
-    }
 
     /// <summary>
     /// Validate and Apply both take the same DataSet, so one data set can be checked before it is

@@ -24,30 +24,4 @@ namespace A
         void RegisterAssembly(Assembly assembly);
         void RegisterType(Type type);
     }
-    /// <summary>
-    /// The TGL attribute applies to all members of this interface.
-    /// </summary>
-    [TGL(AllMembers = true)]
-    interface IGalleryItem
-    {
-        string ImageUrl {
-            get;
-            set;
-        }
-        string ThumbUrl {
-            get;
-            set;
-        }
-        string Caption {
-            get;
-            set;
-        }
-        /// <summary>
-        /// The id is kept as a string, not as a Guid.
-        /// </summary>
-        string InternalGuid {
-            get;
-            set;
-        }
-    }
 }

@@ -7,24 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-[BK(AllMembers = true)]
-internal interface ITweet {
-	long Id { get; }
-	string Text { get; }
-	string UserName { get; }
-	string ScreenName { get; }
-	string ProfileImageUrl { get; }
-	string FormattedText { get; set; }
-	string Source { get; }
-	DateTime CreatedAt { get; }
-	bool IsSelected { get; set; }
-	bool IsReply { get; }
-	TwitterEntity Entities { get; }
-	TwitterExtendedEntity ExtendedEntities { get; }
-	bool IsRetweet { get; }
-	string RetweeterUserName { get; }
-	string PermaLink { get; }
-}
 
 internal interface IItemNavigator<T> {
 	T Next(T item);
@@ -43,11 +25,6 @@ internal interface IAnimatedTransition {
 	void Animate(Transition.TransitionInfo info);
 }
 
-/// <summary>
-/// The argument is typed as object, so a handler cannot assume it is an Exception and has to check
-/// its type.
-/// </summary>
-internal delegate void ExceptionHandler(object exceptionObject);
 
 internal interface IDeviceRecordCallback {
 	void Received(FOL record);
@@ -153,9 +130,6 @@ internal interface IPlatformServices {
 	void GetDisplaySize(out int width, out int height);
 }
 
-internal interface IUnwireEvents {
-	void DoUnwireEvents();
-}
 
 internal enum PhoneNumberKind {
 	Mobile,
@@ -163,9 +137,4 @@ internal enum PhoneNumberKind {
 	Work
 }
 
-/// <summary>
-/// Receives the fallback value together with the request and returns the result to use in its
-/// place, which may be the fallback itself.
-/// </summary>
-internal delegate TResult FallbackHandler<TRequest, TResult>(TResult fallback, NAL<TRequest> request);
 }

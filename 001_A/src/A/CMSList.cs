@@ -8,17 +8,6 @@ using System.Text.RegularExpressions;
 namespace A
 {
 	/// <summary>
-	/// Returns the zero-based position of the first string equal to value under the comparison, or
-	/// -1 when none is found. Enumerator.Reset can throw for iterator-based sequences.
-	/// </summary>
-	internal static class StringSequenceExtensions{internal static int IndexOf(this IEnumerable<string>source,string value,StringComparison comparison=StringComparison.OrdinalIgnoreCase){IEnumerator<string>enumerator=source.GetEnumerator();enumerator.Reset();if(enumerator.MoveNext()){int index=0;do{if(enumerator.Current.Equals(value,comparison))return index;index++;}while(enumerator.MoveNext());}return-1;}}
-	/// <summary>
-	/// FormD decomposition splits accents into separate non-spacing marks, which are dropped before
-	/// recomposing with FormC, so "é" becomes "e". On any exception the input is returned unchanged
-	/// after logging.
-	/// </summary>
-	internal static class DiacriticsExtensions{internal static string RemoveDiacritics(this string text){try{string decomposed=text.Normalize(NormalizationForm.FormD),result;var builder=new System.Text.StringBuilder();foreach(var character in decomposed){if(System.Globalization.CharUnicodeInfo.GetUnicodeCategory(character)!=System.Globalization.UnicodeCategory.NonSpacingMark)builder.Append(character);}result=builder.ToString().Normalize(NormalizationForm.FormC);return result;}catch(Exception ex){MV.X(ex);}return text;}}
-	/// <summary>
 	/// The lookup tries component-specific keys first, then widget-level keys when Widget is set,
 	/// then the plain keys. Both out values are null when no level resolves.
 	/// </summary>
@@ -44,51 +33,10 @@ namespace A
 			RegexOptions.Compiled);internal static readonly Regex StripPattern=new Regex(HRV.W(114022),RegexOptions.Compiled);internal static readonly Regex ReplacePattern=new Regex(HRV.W(114049),RegexOptions.Compiled);internal static string ToCleanKey(this string text){return RemovePattern.Replace(ReplacePattern.Replace(text,HRV.W(97638)),string.Empty).ToLowerInvariant();}internal static string ToStrippedKey(this string text){return StripPattern.Replace(text,string.Empty).ToLowerInvariant();}}
 	internal static class SequenceExtensions{public static void ForEach<T>(this IEnumerable<T>source,Action<T>action){using(var enumerator=source.GetEnumerator())while(enumerator.MoveNext())action.Invoke(enumerator.Current);}}
 	/// <summary>
-	/// In ParseGroup, operators of the same kind are merged into one WPE node. A change of operator
-	/// wraps the result so far in a new node, so "a and b or c" becomes or(and(a,b),c), evaluated
-	/// left to right with no precedence. When the operator word is absent, the group ends without
-	/// an error.
-	/// </summary>
-	internal sealed class FilterParser{private VRE listDefinition;public FilterParser(VRE listDefinition){this.listDefinition=listDefinition;}public static HHE Parse(VRE listDefinition,string expression){return new FilterParser(listDefinition).Parse(expression);}public bool TryReadGroupOperator(Tokenizer tokenizer,out WPE.IPE groupOperator){string word=tokenizer.ReadIdentifier();if(!string.IsNullOrEmpty(word)){if(string.Equals(word,HRV.W(114321),StringComparison.OrdinalIgnoreCase)){groupOperator=WPE.IPE.I;return true;}
-					// In ParseCondition, '(' starts a nested group and ')' ends it through
-					// ParseGroup. A leading keyword sets negation: before '(' it wraps the whole
-					// group in NotFilter, otherwise it applies to the single condition that
-					// follows. A missing field, an unknown operator or a missing value throws
-					// through Fail, and Parse catches the exception.
-					if(string.Equals(word,HRV.W(114328),StringComparison.OrdinalIgnoreCase)){groupOperator=WPE.IPE.W;return true;}tokenizer.Fail(HRV.W(114333),word);}groupOperator=WPE.IPE.I;return false;}public HHE ParseCondition(Tokenizer tokenizer){if(tokenizer.TryReadOpen())return ParseGroup(tokenizer);bool negate=false;string field=tokenizer.ReadIdentifier();if(string.Equals(field,HRV.W(114406),StringComparison.OrdinalIgnoreCase)){negate=true;if(tokenizer.TryReadOpen())return new NotFilter(ParseGroup(tokenizer));field=tokenizer.ReadIdentifier();}if(string.IsNullOrWhiteSpace(field))tokenizer.Fail(HRV.W(114413));WPE.YHE comparison;if(!tokenizer.TryReadComparison(out comparison))tokenizer.Fail(HRV.W(114454),tokenizer.ReadIdentifier());string value=tokenizer.ReadValue();if(value==null)tokenizer.Fail(HRV.W(114523));HHE filter=WPE.Y(this.listDefinition,field,comparison,value);if(negate)filter=new NotFilter(filter);return filter;}public HHE ParseGroup(Tokenizer tokenizer){HHE result=ParseCondition(tokenizer);while(true){if(tokenizer.TryReadClose())return result;WPE.IPE groupOperator;if(!this.TryReadGroupOperator(tokenizer,out groupOperator))return result;WPE group=result as WPE;if(group==null||group.Y!=groupOperator){group=new WPE(this.listDefinition,groupOperator);group.Add(result);result=group;}group.Add(this.ParseCondition(tokenizer));}}public HHE Parse(string expression){try{HHE result=ParseGroup(new Tokenizer(expression));if(result==null)return new WPE(this.listDefinition,WPE.IPE.I);return result;}catch(Exception){MV.IE(HRV.W(114552),expression);return new WPE(this.listDefinition,WPE.IPE.I);}}public sealed class Tokenizer{public string Text;public int Position;public Tokenizer(string text){this.Text=text;this.Position=0;}private static char[]Whitespace=new[]{' ','\t'};private static Dictionary<string,WPE.YHE>Comparisons=new Dictionary<string,WPE.YHE>{{HRV.W(230663),WPE.YHE.I},{HRV.W(5110),WPE.YHE.J},{HRV.W(97981),WPE.YHE.W},{HRV.W(114674),WPE.YHE.V},{HRV.W(114679),WPE.YHE.R},{HRV.W(114684),WPE.YHE.Z},{HRV.W(3758),WPE.YHE.Q
-				},{HRV.W(3755),WPE.YHE.D},{HRV.W(114689),WPE.YHE.I}};private bool IsIdentifierChar(char c){if(!char.IsLetterOrDigit(c))
-					if(c!='_'&&c!='.')return c=='!';return true;}public string ReadIdentifier(){if(SkipWhitespace()){int start=this.Position;while(this.Position<this.Text.Length&&IsIdentifierChar(this.Text[this.Position]))this.Position++;
-					if(this.Position-start<=0)return string.Empty;return this.Text.Substring(start,this.Position-start);}return null;}public string ReadValue(){char quote='\0';if(SkipWhitespace()){if(this.Text[this.Position]=='"')quote='"';if(this.Text[this.Position]=='\'')quote='\'';
-					// Quoted values run until a quote that does not follow a backslash. Each
-					// backslash toggles the escape flag, so "\\" followed by a quote still ends
-					// the value. Unquoted values are read as identifiers instead.
-					if(quote==0){string identifier=this.ReadIdentifier();return identifier;}this.Position++;int start=this.Position;bool escaped=false;while(this.Position<this.Text.Length&&(this.Text[this.Position]!=quote||(escaped&&this.Text[this.Position]==quote))){if(this.Text[this.Position]=='\\')escaped=!escaped;this.Position++;}
-					// After the scan, Position is pulled back to the last closing quote, so an
-					// unterminated value keeps only the text up to the final quote. An empty value
-					// like "" returns string.Empty and steps past the closing quote.
-					this.Position=Math.Min(this.Text.Length-1,this.Position);while(this.Text[this.Position]!=quote)this.Position--;if(this.Position-start<=0){if(this.Text[this.Position]==quote)this.Position++;return string.Empty;}string raw=this.Text.Substring(start,this.Position-start),value=raw;this.Position++;
-					// Both \" and doubled "" collapse to a single quote, but only when the quote
-					// character appears in the raw text. Other backslashes are kept as they are.
-					if(value.Contains(quote)){value=value.Replace(new string(new[]{'\\',quote}),new string(new[]{quote}));value=value.Replace(new string(new[]{quote,quote}),new string(new[]{quote}));}return value;}return null;}public bool TryReadComparison(out WPE.YHE comparison){comparison=WPE.YHE.I;
-					// An operator is the run of characters that are not whitespace, not identifier
-					// characters and not quotes, with '!' counted as an operator character here
-					// even though identifiers accept it. For "a!=b" this reads "!=", and the whole
-					// run must match a key in Comparisons exactly.
-					if(SkipWhitespace()){int start=this.Position;while(this.Position<this.Text.Length&&(!Whitespace.Contains(this.Text[this.Position])&&(!this.IsIdentifierChar(this.Text[this.Position])||this.Text[this.Position]=='!')&&(this.Text[this.Position]!='"'&&this.Text[this.Position]!='\'')))this.Position++;
-					if(this.Position-start<=0)return false;string symbol=this.Text.Substring(start,this.Position-start);return Comparisons.TryGetValue(symbol,out comparison);}return false;}public void Fail(string format,params object[]args)
-					{throw new System.InvalidOperationException(string.Format(HRV.W(568157),this.Text,string.Format(format,args),this.Position));}private bool SkipWhitespace(){while(this.Position<this.Text.Length&&Whitespace.Contains(this.Text[this.Position]))this.Position++;return this.Position<this.Text.Length;}public bool TryRead(char expected){if(SkipWhitespace())
-					{if(this.Text[this.Position]==expected){this.Position++;return true;}}return false;}public bool TryReadOpen(){return TryRead('(');}public bool TryReadClose(){return TryRead(')');}} }
-	/// <summary>
 	/// NotFilter delegates ListDefinition and X to the inner filter and negates only the evaluation
 	/// result.
 	/// </summary>
 	internal sealed class NotFilter:HHE{private HHE inner;public NotFilter(HHE inner){this.inner=inner;}public Func<CMSListContent,bool>U{get{return Evaluate;}}public VRE ListDefinition{get{return inner.ListDefinition;}}public bool X{get{return inner.X;}}public override string ToString(){return string.Format(HRV.W(114605),inner.ToString());}private bool Evaluate(CMSListContent item){return!this.inner.U(item);}}
-	/// <summary>
-	/// Keys of related items that match the inner filter are cached and rebuilt only when the
-	/// filter's text changes. When X holds, the set stays empty and nothing matches. Null keys
-	/// compare as empty strings on both sides.
-	/// </summary>
-	internal sealed class RelationFilter:HHE{private HashSet<string>matchingKeys;private TJW relation;private HHE filter;private string lastFilterText=string.Empty;public RelationFilter(TJW relation,HHE filter){RCE.I(relation);this.relation=relation;this.filter=filter;Refresh();}public ZJW RelatedList{get{return((KRE<CMSListContent>)relation.H).SE;}}public HHE Filter{get{return filter;}set{filter=value;}}public TJW Relation{get{return relation;}}public VRE ListDefinition{get{return relation.T;}}private void Refresh(){string text=filter.ToString();if(!string.Equals(text,lastFilterText)){lastFilterText=text;matchingKeys=new HashSet<string>();if(!filter.X)foreach(var item in((IEnumerable<CMSListContent>)relation.H).Where(filter.U))matchingKeys.Add((item.GetValue(relation.ForeignColumn.Name)??string.Empty).ToString());}}private bool Matches(CMSListContent item){return matchingKeys.Contains((item.GetValue(relation.LocalColumn.Name)??string.Empty).ToString());}Func<CMSListContent, bool>HHE.U{get{Refresh();return Matches;}}bool HHE.X{get{return filter.X;}}public override string ToString(){return string.Format(HRV.W(114620),relation.LocalColumn.Name,RelatedList.Name,filter);}}
 	/// <summary>
 	/// Equality and hashing use DataField.PK when a data field is present, otherwise the field
 	/// value as a string with null treated as empty, so that Distinct groups items consistently.

@@ -1,6 +1,6 @@
 namespace A
 {
-	internal static class Constants
+	internal static partial class Constants
 	{
 		/// <summary>
 		/// Captures the image GUID from img src attributes in the query-string URL form. The

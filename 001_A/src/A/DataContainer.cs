@@ -16,7 +16,6 @@ namespace A
 		,
 		Remote
 	}
-	internal delegate string FieldFormatter(object fieldValue); 
 
 	#region CompliantQuery
 	/// <summary>

@@ -27,39 +27,6 @@ namespace A
         #region Constants
 
 
-        internal const string ColumnsKey = "Columns";
-        /// <summary>
-        /// The string constants name settings keys; the code below reads its settings through
-        /// encoded lookups rather than through these constants.
-        /// </summary>
-        internal const string ShowParentItemInHeaderKey = "ShowParentItemInHeader";
-        internal const string HeaderTemplateKey = "HeaderTemplate";
-        internal const string HeaderDataProviderIdKey = "Header_DataProviderId";
-        internal const string HeaderDataProviderTableIdKey = "Header_DataProviderTableId";
-        internal const string ItemTemplateKey = "ItemTemplate";
-        internal const string SortFieldsKey = "SortFields";
-        internal const string DistinctFieldKey = "DistinctField";
-        internal const string GroupAlphabeticallyKey = "GroupAlphabetically";
-        internal const string IndexFieldKey = "IndexField";
-        internal const string HeaderFieldKey = "HeaderField";
-        internal const string EmptyTextKey = "EmptyText";
-        internal const string DataTableIdKey = "DataTableId";
-        internal const string FilterExpressionKey = "FilterExpression";
-        internal const string SearchFieldsKey = "SearchFields";
-        internal const string SearchLookupFieldsKey = "SearchLookupFields";
-        internal const string IsListViewEnabledKey = "IsListViewEnabled";
-        internal const string IsMapViewEnabledKey = "IsMapViewEnabled";
-        internal const string PinFieldKey = "PinField";
-        internal const string IsCoverFlowViewEnabledKey = "IsCoverFlowViewEnabled";
-        internal const string CoverflowTitleFieldKey = "Coverflow_TitleField";
-        internal const string CoverflowImageFieldKey = "Coverflow_ImageField";
-        internal const string DefaultViewKey = "DefaultView";
-        internal const string EnableFeaturedItemsKey = "EnableFeaturedItems";
-        internal const string FeaturedItemsTemplateKey = "FeaturedItemsTemplate";
-        internal const string FeaturedItemsFilterKey = "FeaturedItemsFilter";
-        internal const string SkipListWithOneItemKey = "SkipListWithOneItem";
-        internal const string TemplateLayoutKey = "TemplateLayout";
-        internal const string DetailTemplateKey = "DetailTemplate";
 
 
         #endregion
@@ -77,14 +44,6 @@ namespace A
         }
 
 
-        /// <summary>
-        /// Mono.Android uses this constructor to wrap an existing Java instance; it must stay even
-        /// though app code never calls it.
-        /// </summary>
-        protected DataListController(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-        }
 
 
         #endregion
@@ -738,20 +697,6 @@ namespace A
         }
 
 
-        internal PGT DataProvider
-        {
-            get
-            {
-                // The provider is found by the ID on the application item, not on this
-                // controller's settings; a missing or invalid ID gives null.
-                Guid? providerId = A.DCT.amz(ApplicationItem[BWU.J(157660)]);
-                if (providerId.HasValue)
-                {
-                    return MRT.MitaDex.UT.akn(providerId.Value);
-                }
-                return null;
-            }
-        }
 
 
         internal virtual ERT MVController
@@ -960,7 +905,6 @@ namespace A
         /// Knop om te wisselen tussen de beschikbare weergaven (lijst, kaart, grafiek, coverflow)
         /// </summary>
         private ImageButton layerButton;
-        private View mailButton;
         private int favoritesButtonPosition = -1;
         private int mailbuttonPosition = -1;
 
@@ -982,7 +926,6 @@ namespace A
         private bool busyReloading;
         private bool showFavoritesButton;
         private bool showInvertFavoritesButton;
-        private bool showMailButton;
         private bool viewInitialized;
         private bool firstLoadHandled;
         /// <summary>

@@ -8,7 +8,7 @@ namespace A
 	#region Nested
 
 	[DebuggerDisplay ("{" + nameof (TrackNr) + "}: {" + nameof (Title) + "}")]
-	class Track {
+	partial class Track {
 		internal enum MediaType {
 			Audio,
 			Video,
@@ -17,7 +17,6 @@ namespace A
 			Tv,
 		}
 
-		public MediaType TrackType { get; set; }
 
 		internal JCU JContentInfo {
 			get {
@@ -27,33 +26,12 @@ namespace A
 
 		JCU _jcu;
 
-		public string Title { get; set; }
-		public string Artists { get; set; }
 
-		public string StreamUrl { get; set; }
-		public string iTunesUrl { get; set; }
-		public string PurchaseUrl { get; set; }
-		public string ArtworkUrl { get; set; }
-		public System.Action<System.Action<string>> GetArtworkUrl { get; set; }
-		public string ExternalId { get; set; }
-		public double Offset { get; set; }
-		public int TrackNr { get; set; }
 
-		public int? DiscNr { get; set; }
-		public int? DiscNumber { get; set; }
-		public int? TrackNumber { get; set; }
-		public int Duration { get; set; }
-		public IST Album { get; set; }
 
-		public CMSListContent CMSListContent { get; set; }
 
-		public bool IsLikable { get; set; }
 
-		public bool IsSharable { get; set; }
 
-		public Guid SourceId { get; set; }
-		public string PublicationDateString { get; set; }
-		public DateTime PublicationDate { get; set; }
 
 		public Track()
 		{

@@ -10,46 +10,11 @@ using Pelvedor.Services;
 
 namespace A
 {
-	internal enum ToggleState
-	{
-		Off,
-		On
-	}
 
-	internal interface IObjectConverter
-	{
-		object Convert(object value);
-	}
 
-	internal interface IListFilter
-	{
-		Func<CMSListContent, bool> Predicate { get; }
-
-		bool IsActive { get; }
-
-		HHR ListDefinition { get; }
-	}
 
 	internal delegate void LoadedHandler();
 
-	internal interface IContentItem
-	{
-		Guid Id { get; }
-
-		string Title { get; }
-
-		string Image { get; }
-
-		string Description { get; }
-
-		DateTime? Date { get; }
-
-		string Author { get; }
-
-		string Link { get; }
-
-		CMSListContent GetContent(string key);
-	}
 	
 	internal enum ItemStatus
 	{
@@ -63,30 +28,9 @@ namespace A
 		Failed
 	}
 
-	internal interface IValueValidator
-	{
-		bool Validate(object value);
 
-		bool Validate(string value);
 
-		bool ValidateFormat(string value);
 
-		bool ValidateRequired(string value);
-
-		bool ValidateField(WZ field);
-
-		bool ValidateField(WSInputParameter parameter);
-	}
-
-	internal enum SortDirection
-	{
-		Ascending,
-		Descending
-	}
-
-	internal delegate void AsyncOperation<T>(XGH<T> completedHandler);
-
-	internal delegate string FieldFormatter(object fieldValue);
 
 	internal interface IDataLoader
 	{
@@ -105,40 +49,8 @@ namespace A
 		List<OSH> GetItems();
 	}
 
-	[VUH(AllMembers = true)]
-	internal interface IItemSource<TItem> where TItem : VJR
-	{
-		List<TItem> Items { get; }
-
-		void Load();
-
-		event LoadedHandler Loaded;
-
-		event KCR LoadFailed;
-	}
 	
-	internal enum RepeatInterval
-	{
-		/// <summary>
-		/// None is 0, so an unset RepeatInterval equals None. None is also the default repeat value
-		/// in ICommandScheduler.Schedule.
-		/// </summary>
-		None,
-		Second,
-		Minute,
-		Hour,
-		Day,
-		Week,
-		Month,
-		Year
-	}
 	
-	internal enum LoadState
-	{
-		Idle,
-		Loading,
-		Loaded
-	}
 	
 	internal enum Priority
 	{
@@ -153,61 +65,12 @@ namespace A
 		Highest
 	}
 
-	internal interface IIocContainer
-	{
-		bool EnableDependencyInjection { get; set; }
-
-		bool CanResolveAll(params Type[] types);
-
-		bool CanResolve(Type type);
-
-		bool CanResolve(Type type, object key);
-
-		bool IsRegistered(Type type);
-
-		bool IsRegistered(Type type, object key);
-
-		void Reset();
-
-		void Reset(IEnumerable<Type> types);
-
-		void RegisterInstance(Type type, object instance, object key);
-
-		void RegisterInstance(Type type, object instance, object key, object owner);
-
-		void RegisterInstance<T>(T instance, object key);
-
-		void Register(Type interfaceType, Type implementationType, object key, RegistrationType registrationType, bool overwrite, object owner);
-
-		/// <summary>
-		/// The constraint checks at compile time that the implementation is assignable to the
-		/// interface. The Type-based overload has no such check.
-		/// </summary>
-		void Register<TInterface, TImplementation>(object key, RegistrationType registrationType) where TImplementation : TInterface;
-
-		void Register<TInterface, TImplementation>(object key, RegistrationType registrationType, bool overwrite) where TImplementation : TInterface;
-
-		void Unregister(Type type);
-
-		void Unregister(Type type, object key);
-
-		object Resolve(Type type);
-
-		object Resolve(Type type, object key);
-
-		IEnumerable<object> ResolveAll(params Type[] types);
-
-		T Resolve<T>();
-
-		T Resolve<T>(object key);
-	}
 
 	/// <summary>
 	/// The completion callback receives a result and an exception together in a single call.
 	/// </summary>
 	internal delegate void CallbackOperation<T>(Action<T, System.Exception> onCompleted);
 
-	internal delegate T InputConverter<T>(object input);
 
 	internal interface IUserAccountService
 	{
@@ -254,12 +117,7 @@ namespace A
 		Task<bool> ConfirmRegistrationAsync(string code, Action<int, string, string> onError);
 	}
 
-	internal interface IRequestHolder<T>
-	{
-		TGH<T> Request { get; set; }
-	}
 
-	internal delegate TResult ResponseParser<TRequest, TResult>(byte[] input, TGH<TRequest> request);
 
 	internal delegate void VoidCallback();
 
@@ -273,19 +131,13 @@ namespace A
 		Large
 	}
 
-	internal delegate byte[] Serializer<T>(T input);
 
-	/// <summary>
-	/// The out parameter must be assigned on every return path, even when nothing is compressed.
-	/// </summary>
-	internal delegate TResult CompressingResponseParser<TRequest, TResult>(byte[] input, TGH<TRequest> request, out byte[] compressed);
 
 	internal interface IUnwireEvents
 	{
 		void DoUnwireEvents();
 	}
 
-	internal delegate TResult FileResponseParser<TRequest, TResult>(string filepath, TGH<TRequest> request);
 
 	internal static class ContentConstants
 	{
@@ -344,82 +196,10 @@ namespace A
 		}
 	}
 
-	internal interface ISocialService
-	{
-		string Name { get; }
 
-		bool IsAvailable { get; }
 
-		bool IsLoggedIn { get; }
-
-		bool CanPost { get; }
-
-		void Share(string text);
-
-		void Share(string text, string link);
-
-		void Share(string text, Uri link);
-
-		void Share(string text, string link, string image);
-
-		void Share(string text, Uri link, string image);
-
-		bool CanShare();
-
-		void Like(HHR listDefinition, EventHandler<RPH> completed);
-
-		void Like(CMSListContent content, EventHandler<RPH> completed);
-
-		void Like(AUR user, EventHandler<RPH> completed);
-
-		bool CanLike();
-
-		void Comment(HHR listDefinition, string text, EventHandler<RPH> completed);
-
-		void Comment(CMSListContent content, string text, EventHandler<RPH> completed);
-
-		void Comment(AUR user, string text, EventHandler<RPH> completed);
-
-		bool CanComment();
-	}
-
-	/// <summary>
-	/// This is a mutable struct, so it is copied on assignment and setting a field on a copy leaves
-	/// the stored value unchanged. A default instance has null strings, zero Type, Size and Order,
-	/// and both flags false.
-	/// </summary>
-	internal struct ColumnDefinition
-	{
-		internal string Name;
-
-		internal byte Type;
-
-		internal int Size;
-
-		internal string Format;
-
-		internal int Order;
-
-		internal bool IsRequired;
-
-		internal bool IsKey;
-
-		internal string DefaultValue;
-	}
-
-	internal delegate TResult FallbackProvider<TRequest, TResult>(TResult fallback, TGH<TRequest> request);
 	
-	internal enum Alignment
-	{
-		Left,
-		Center,
-		Right
-	}
 
-	internal interface IRefreshable
-	{
-		void Refresh();
-	}
 
 	internal enum ConnectionType
 	{
@@ -433,20 +213,6 @@ namespace A
 		Other
 	}
 
-	internal interface INavigator<T>
-	{
-		T Next(T item);
-
-		T Previous(T item);
-
-		T Current { get; set; }
-
-		int Count { get; }
-
-		int Index { get; }
-
-		void Reset();
-	}
 
 	internal interface IContentRepository
 	{
@@ -479,58 +245,8 @@ namespace A
 		void Refresh(CMSListContent content);
 	}
 
-	internal interface ICommandScheduler
-	{
-		bool IsEnabled { get; set; }
 
-		string Token { get; set; }
 
-		Task InitializeAsync(ApplicationInfo application = null);
-
-		Guid Schedule(string command, DateTime time, string message, UZR data, RepeatInterval repeat = RepeatInterval.None);
-
-		Guid Schedule(Guid id, string command, DateTime time, string message, UZR data, RepeatInterval repeat = RepeatInterval.None);
-
-		void Cancel(Guid id);
-
-		void Cancel(string command);
-
-		void RegisterLibrary(Type libraryType);
-
-		void RegisterLibrary<T>() where T : ICommandMethodLibrary;
-
-		bool Execute(Guid id);
-
-		Task<bool> ExecuteAsync(Guid id);
-
-		bool Remove(Guid id);
-
-		Task<bool> RemoveAsync(Guid id);
-
-		bool ExecuteAll();
-
-		Task<bool> ExecuteAllAsync();
-
-		bool ClearAll();
-
-		Task<bool> ClearAllAsync();
-	}
-
-	internal delegate IList<TChild> ChildSelector<TSource, TChild>(TSource dataObject);
-
-	internal interface IExternalWebCaller
-	{
-		ExternalWebCallResult Execute(UYR call);
-
-		Task<ExternalWebCallResult> ExecuteAsync(UYR call);
-
-		/// <summary>
-		/// Callers still compile but get a warning. Both callbacks are optional and default to
-		/// null.
-		/// </summary>
-		[Obsolete("Please use ExecuteAsync instead")]
-		void BeginExecute(UYR call, Action onSuccess = null, Action<System.Exception> onError = null);
-	}
 
 	internal interface IApplicationDataManager
 	{

@@ -8,7 +8,7 @@ using System.Text;
 
 namespace A
 {
-    internal static class EnumerableExtensions
+    internal static partial class EnumerableExtensions
     {
         private static readonly Random random = new Random();
 

@@ -25,31 +25,8 @@ namespace A
         Year = 7,
     }
 
-    internal enum MediaKind : int
-    {
-        Image = 1,
-        Video = 2,
-        Audio = 3,
-        Document = 4,
-        Link = 5,
-    }
 
-    internal enum ItemLayout : int
-    {
-        Default = 0,
-        List = 1,
-        Grid = 2,
-        Tiles = 3,
-        Cards = 4,
-        Fullscreen = 5,
-    }
 
-    internal enum LoadState : int
-    {
-        Idle = 0,
-        Loading = 1,
-        Loaded = 2,
-    }
 
     internal enum ConnectionState : int
     {
@@ -133,11 +110,6 @@ namespace A
         Critical = 4,
     }
 
-    internal enum ToggleState : int
-    {
-        Off = 0,
-        On = 1,
-    }
 
     internal enum ListDirection : int
     {

@@ -1,27 +1,7 @@
 namespace A
 {
 	#region enums
-	/// <summary>
-	/// None is 0 and is the default.
-	/// </summary>
-	internal enum MediaKind
-	{
-		None,
-		Image,
-		Video,
-		Audio,
-		Document,
-		Link
-	}
 
-	/// <summary>
-	/// Forward is 1 and Backward is -1, so the value can be used as a step sign.
-	/// </summary>
-	internal enum ScrollDirection
-	{
-		Forward = 1,
-		Backward = -1
-	}
 
 	/// <summary>
 	/// Right is 1 and Left is -1.

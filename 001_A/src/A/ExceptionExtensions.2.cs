@@ -3,7 +3,7 @@ using System.Net;
 
 namespace A
 {
-	internal static class ExceptionExtensions
+	internal static partial class ExceptionExtensions
 	{
 		public static string ToErrorCode(this Exception exception)
 		{

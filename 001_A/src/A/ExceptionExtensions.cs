@@ -3,7 +3,7 @@ using System.Net;
 
 namespace A
 {
-    public static class ExceptionExtensions
+    internal static partial class ExceptionExtensions
 	{
         /// <summary>
         /// Starts from the full exception text; known HTTP status codes and then transport statuses

@@ -31,47 +31,9 @@ namespace A
 	}
 	#endregion
 	#region Interfaces
-	internal interface ISequenceNavigator<T> {
-		T Next (T current);
-		T Previous (T current);
-		T Current {get;set;}
-		int Count {get;}
-		int Position {get;}
-		void Reset ();
-	}
-	/// <summary>
-	/// ContinueWith links a follow-up request, so requests can form a chain.
-	/// </summary>
-	internal interface IDownloadRequest<TId> {
-		TId ID {get;set;}
-		object Result {get;set;}
-		string URL {get;set;}
-		string OutputPath {get;set;}
-		string FallBackOutputPath {get;set;}
-		bool SaveEncrypted {get;set;}
-		string EncryptionToken {get;set;}
-		IDownloadRequest<TId> ContinueWith {get;set;}
-		System.Collections.Generic.Dictionary<string, object> Arguments {get;set;}
-		System.Net.WebHeaderCollection WebHeaderCollection {get;set;}
-		void Complete ();
-		void Fail (System.Exception error);
-		/// <summary>
-		/// Returns defaultValue when the flag is absent, letting callers read optional settings
-		/// without checks.
-		/// </summary>
-		bool GetFlag (string name, bool defaultValue);
-		T GetArgument<T>(string name, T defaultValue);
-	}
 	internal interface IDownloadRequestHolder<TId> {
 		IDownloadRequest<TId> Request {get;set;}
 
-	}
-	[QX(AllMembers = true)]
-	internal interface IItemSource<TItem> where TItem : FSC {
-		System.Collections.Generic.List<TItem> Items {get;}
-		void Reload ();
-		event QNC Changed;
-		event RNC Reloaded;
 	}
 	#endregion
 	#endregion

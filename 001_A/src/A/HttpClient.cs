@@ -10,15 +10,10 @@ using WebProxy = System.Net.WebProxy;
 
 namespace A
 {
-	/// <summary>
-	/// Builds a typed result from the raw response bytes and the request that produced them.
-	/// </summary>
-	internal delegate TResult ResponseParser<TRequest, TResult>(byte[] input, YXD<TRequest> request);
 
 	/// <summary>
 	/// Also hands back a compressed copy of the input through the out parameter.
 	/// </summary>
 	internal delegate TResult CompressingResponseParser<TRequest, TResult>(byte[] input, YXD<TRequest> request, out byte[] compressed);
 
-	internal delegate byte[] InputSerializer<T>(T input);
 }

@@ -1,9 +1,4 @@
 namespace A {
-	/// <summary>
-	/// Serializes one value to a byte array.
-	/// </summary>
-	internal delegate byte[]
-		SerializeHandler<T>(T input);
 
 	internal enum ElementType : int {
 

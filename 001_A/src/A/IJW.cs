@@ -43,12 +43,4 @@ namespace A
         /// </summary>
         void Invalidate(CMSListContent content);
     }
-    /// <summary>
-    /// The direction of a sort.
-    /// </summary>
-    enum SortDirection
-    {
-        Ascending,
-        Descending
-    }
 }

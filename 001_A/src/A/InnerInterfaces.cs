@@ -99,10 +99,6 @@ namespace A
 		bool IsCompleted();
 	}
 
-	interface IApplicationItemHolder
-	{
-		FQE ApplicationItem { get; set; }
-	}
 
 	interface IApplicationManager
 	{

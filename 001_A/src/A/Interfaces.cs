@@ -6,7 +6,6 @@ using Android.Views;
 using Newtonsoft.Json.Linq;
 namespace A
 {
-internal delegate byte[] RequestSerializer<TRequest>(TRequest input);
 /// <summary>
 /// Besides the deserialized result, the handler hands back a second byte array through the out
 /// parameter. It also receives the request it belongs to, so the result can depend on it.
@@ -16,13 +15,11 @@ internal interface IValueReceiver<T>
 {
 void Receive(T value);
 }
-internal delegate string FieldFormatter(object fieldValue);
 /// <summary>
 /// Starts an operation and reports back later through the handler it is given, not through a return
 /// value.
 /// </summary>
 internal delegate void AsyncRequestStarter<T>(RequestCompletedHandler<T> completedHandler);
-internal delegate void SimpleCallback();
 internal interface IModalPresenter
 {
 void Dismiss();
@@ -34,87 +31,9 @@ void ShowModal(LZG view,Pelvedor.Services.ModalViewOptions options);
 void ShowModal(object content);
 void ShowModal(object content,Pelvedor.Services.ModalViewOptions options);
 }
-internal interface IPageViewProvider
-{
-int PageCount{get;}
-int CurrentIndex{get;set;}
-/// <summary>
-/// The defaults let callers omit the container and the index. An index of -1 is the value used when
-/// no position is given.
-/// </summary>
-ViewGroup CreatePage(ViewGroup container=null,int index=-1);
-ViewGroup GetPage(int index);
-ViewGroup RemovePage(int index);
-/// <summary>
-/// Returns a list of pages for an index, unlike GetPage, which returns a single page.
-/// </summary>
-List<ViewGroup> GetPages(int index);
-}
-internal struct NamedItemGroup
-{
-public string Name;
-public List<WIM> Items;
-}
-internal interface IDataSetCache
-{
-void Save(System.Data.DataSet dataSet,GZG source,bool overwrite=true);
-System.Data.DataSet LoadFromJson(GZG source,JToken json);
-System.Data.DataSet LoadFromString(GZG source,string content);
-System.Data.DataSet LoadFromXml(GZG source,System.Xml.Linq.XDocument document);
-void Clear(GZG source);
-System.Data.DataSet Load(GZG source);
-System.Data.DataSet Load(GZG source,bool forceRefresh);
-System.DateTime GetLastUpdated(GZG source);
-string GetCacheKey(GZG source);
-bool Exists(GZG source);
-}
-internal interface IDownloadTarget
-{
-string OutputPath{get;}
-string Url{get;set;}
-}
-internal enum ScrollDirection
-{
-Horizontal,Vertical
-}
-internal interface IEventUnwirable
-{
-void DoUnwireEvents();
-}
 internal interface INotificationSource
 {
 event EventHandler<IRG> NotificationReceived;
-}
-internal interface ICommandScheduler
-{
-bool IsEnabled{get;set;}
-string Identifier{get;set;}
-Task InitializeAsync(Pelvedor.ApplicationInfo applicationInfo=null);
-/// <summary>
-/// Returns the Guid that identifies the command, for use with Cancel, Execute and Complete. The
-/// kind defaults to CNG.Z.
-/// </summary>
-Guid Schedule(string name,DateTime dueTime,string argument,XTG command,CNG kind=CNG.Z);
-/// <summary>
-/// Overload that takes the identifier from the caller instead of returning a new one.
-/// </summary>
-Guid Schedule(Guid id,string name,DateTime dueTime,string argument,XTG command,CNG kind=CNG.Z);
-void Cancel(Guid id);
-void CancelByName(string name);
-void RegisterLibrary(Type libraryType);
-/// <summary>
-/// Generic form of RegisterLibrary, limited by its constraint to types that implement
-/// ICommandMethodLibrary.
-/// </summary>
-void RegisterLibrary<TLibrary>() where TLibrary:Pelvedor.ICommandMethodLibrary;
-bool Execute(Guid id);
-Task<bool> ExecuteAsync(Guid id);
-bool Complete(Guid id);
-Task<bool> CompleteAsync(Guid id);
-bool ExecuteAll();
-Task<bool> ExecuteAllAsync();
-bool ExecutePending();
-Task<bool> ExecutePendingAsync();
 }
 internal interface IRefreshable
 {
@@ -122,38 +41,9 @@ event EventHandler Refreshed;
 bool IsRefreshing{get;}
 void Refresh();
 }
-internal interface IAudioPlayer:PY
-{
-LNG State{get;set;}
-PY CurrentSource{get;}
-IQG CurrentTrack{get;}
-IQG NextTrack{get;}
-string Title{get;}
-string Artist{get;}
-bool IsPlaying{get;}
-bool IsPaused{get;}
-bool CanPlayNext{get;}
-bool CanPlayPrevious{get;}
-bool IsBuffering{get;}
-string StatusText{get;}
-event EventHandler<Pelvedor.Services.CurrentAudioSourceChangedEventArgs> CurrentAudioSourceChanged;
-void SetTrack(IQG track,LNG state);
-void Play();
-void Pause();
-void Stop();
-void Next();
-void Previous();
-}
 internal interface IContextHolder
 {
 RHG Context{get;set;}
-}
-internal delegate void AsyncOperation<T>(Action<T,Exception> onCompleted);
-internal delegate T ObjectConverter<T>(object input);
-internal interface IRequestHandler:JTG
-{
-bool HandleRequest(string request,HttpListenerContext context);
-bool HandleRequest(JToken request,HttpListenerContext context);
 }
 internal interface IResponseInfo
 {
@@ -164,56 +54,9 @@ int ErrorCode{get;}
 string Content{get;}
 object GetValue(string key);
 }
-/// <summary>
-/// Completion callback that carries the typed result, the raw output bytes and any exception
-/// together.
-/// </summary>
-internal delegate void RequestCompletedHandler<T>(T result,byte[] output,Exception ex);
-internal interface IDependencyContainer
-{
-bool EnableDependencyInjection{get;set;}
-bool CanResolveAll(params System.Type[] types);
-bool CanResolve(Type type);
-bool CanResolve(Type type,object key);
-bool IsRegistered(Type type);
-bool IsRegistered(Type type,object key);
-void AutoRegister();
-void AutoRegister(System.Collections.Generic.IEnumerable<Type> types);
-/// <summary>
-/// The key tells apart several registrations of the same type. The overload with an owner also
-/// records which object the registration belongs to.
-/// </summary>
-void RegisterInstance(Type type,object instance,object key);
-void RegisterInstance(Type type,object instance,object key,object owner);
-void RegisterInstance<T>(T instance,object key);
-/// <summary>
-/// The overwrite flag decides whether an existing registration for the same service and key may be
-/// replaced.
-/// </summary>
-void Register(Type serviceType,Type implementationType,object key,Pelvedor.IoC.RegistrationType registrationType,bool overwrite,object owner);
-void Register<TService,TImplementation>(object key,Pelvedor.IoC.RegistrationType registrationType) where TImplementation:TService;
-void Register<TService,TImplementation>(object key,Pelvedor.IoC.RegistrationType registrationType,bool overwrite) where TImplementation:TService;
-void Unregister(Type type);
-void Unregister(Type type,object key);
-object Resolve(Type type);
-object Resolve(Type type,object key);
-System.Collections.Generic.IEnumerable<object> ResolveAll(params System.Type[] types);
-T Resolve<T>();
-T Resolve<T>(object key);
-}
-internal delegate void UnhandledExceptionCallback(object exceptionObject);
 internal enum MediaType
 {
 None,Image,Audio,Video,Document,Link
-}
-internal interface ISubscriptionManager
-{
-void Subscribe(YNG subscriber);
-void Unsubscribe(YNG subscriber);
-bool IsSubscribed(YNG subscriber);
-bool IsSubscribed(object subscriber);
-void Clear();
-void Flush();
 }
 internal interface IListSource:NJ
 {
@@ -221,7 +64,7 @@ System.Collections.IList Items{get;}
 object SelectedItem{get;}
 LZG GetDetail(object item);
 }
-internal static class Constants
+internal static partial class Constants
 {
 internal static class StyleNames
 {
@@ -266,38 +109,5 @@ internal static class FieldNames
 {
 internal const string ImageUrl="image_url";
 }
-}
-internal interface IAccountService
-{
-System.Collections.ObjectModel.ReadOnlyCollection<Pelvedor.Services.ApplicationUserAccountLoginProvider> LoginProviders{get;}
-ANG Login(string userName,string password);
-Task<bool> LoginAsync(string token);
-Task<ANG> LoginAsync(string userName,string password);
-bool IsAuthorized(GH.AuthorizationLevel level);
-/// <summary>
-/// Set prompt to false to check authorization without asking the user.
-/// </summary>
-bool EnsureAuthorized(GH.AuthorizationLevel level,bool prompt=true);
-Task<bool> EnsureAuthorizedAsync(GH.AuthorizationLevel level,bool prompt=true);
-GH.u SignIn(string userName,string password);
-Task<GH.u> SignInAsync(string userName,string password);
-GH.u SignInWith(Pelvedor.Services.ApplicationUserAccountLoginProvider provider,LZG view);
-Task<GH.u> SignInWithAsync(Pelvedor.Services.ApplicationUserAccountLoginProvider provider,LZG view);
-GH.u GetCurrentUser();
-Task<GH.u> GetCurrentUserAsync();
-bool ResetPassword(string email);
-Task<bool> ResetPasswordAsync(string email);
-/// <summary>
-/// The onError callback receives an integer and two strings describing the failure, alongside the
-/// boolean result.
-/// </summary>
-bool Register(string userName,string password,string email,string firstName,string lastName,string phone,System.Action<int,string,string> onError);
-Task<bool> RegisterAsync(string userName,string password,string email,string firstName,string lastName,string phone,System.Action<int,string,string> onError);
-bool ActivateAccount(string code,System.Action<int,string,string> onError);
-Task<bool> ActivateAccountAsync(string code,System.Action<int,string,string> onError);
-}
-internal enum SortOrder
-{
-Ascending,Descending
 }
 }

@@ -8,18 +8,4 @@ namespace A
         void Release();
     }
 
-    internal enum RepeatInterval
-    {
-        None,
-        Minute,
-        Hour,
-        Day,
-        Week,
-        Month,
-        Year,
-        /// <summary>
-        /// Custom marks a repeat that none of the fixed intervals above describes.
-        /// </summary>
-        Custom
-    }
 }

@@ -6,10 +6,6 @@ namespace A
     /// </summary>
     internal delegate TResult ByteResponseParser<TRequest, TResult>(byte[] input, VEJ<TRequest> request);
 
-    /// <summary>
-    /// Like the byte parser, but for a body already saved to a file at the given path.
-    /// </summary>
-    internal delegate TResult FileResponseParser<TRequest, TResult>(string filepath, VEJ<TRequest> request);
 
     /// <summary>
     /// Produces the bytes sent for a request built from the given input.

@@ -1,13 +1,4 @@
 namespace A {
-	/// <summary>
-	/// Exposes a replaceable UIO request.
-	/// </summary>
-	internal interface IRequestHolder {
-		UIO Request{
-			get;
-			set;
-		}
-	}
 
 	/// <summary>
 	/// Exposes a replaceable AIO payload.

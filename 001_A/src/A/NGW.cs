@@ -23,13 +23,4 @@ namespace A
         event FailedHandler Failed;
     }
 
-    /// <summary>
-    /// Values start at 1, so default(Priority) is 0 and matches no named member.
-    /// </summary>
-    enum Priority
-    {
-        Low = 1,
-        Normal = 2,
-        High = 3
-    }
 }

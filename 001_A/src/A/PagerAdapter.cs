@@ -8,54 +8,6 @@ using Pelvedor;
 
 namespace A
 {
-	internal sealed class PageSelectedListener : Java.Lang.Object, ViewPager.IOnPageChangeListener
-	{
-		internal delegate void PageSelectedHandler(int position);
-
-
-		GenericWeakReference<Context> contextReference;
-
-		public PageSelectedListener(Context context, PageSelectedHandler handler)
-		{
-			this.Context = context;
-
-			this.PageSelected = handler;
-		}
-
-		internal Context Context
-		{
-			get
-			{
-				return 
-				contextReference != null
-					? contextReference.TypedTarget
-					: null;
-			}
-
-			set 
-			{
-				if (this.contextReference == null)
-					this.contextReference = new GenericWeakReference<Context>(value);
-				else
-					this.contextReference.TypedTarget = value;
-			}
-		}
-
-		public event PageSelectedHandler PageSelected;
-
-		public void OnPageScrollStateChanged (int p0)
-		{
-		}
-
-		public void OnPageScrolled (int p0, float p1, int p2)
-		{
-		}
-
-		public void OnPageSelected (int position)
-		{
-			PageSelected(position);
-		}
-	}
 
 
 	internal sealed class ItemFragmentPagerAdapter<N> : KXK<Fragment>, ITitleProvider, REZ

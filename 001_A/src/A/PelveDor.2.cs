@@ -34,15 +34,6 @@ using Android.Support.V7.App;
 namespace A
 {
 	#region interface
-	/// <summary>
-	/// Severity of a message.
-	/// </summary>
-	internal enum MessageType
-	{
-		Info,
-		Warning,
-		Error
-	}
 
 	internal interface IMessageService
 

@@ -170,55 +170,8 @@ namespace A {
         #endregion
     }
 
-    /// <summary>
-    /// Values start at 1, so a default-initialized Priority (0) matches no member.
-    /// </summary>
-    internal enum Priority
-    {
-        Low = 1,
-        Normal = 2,
-        High = 3
-    }
     
-    internal interface IContentRepository
-    {
-        #region Properties
-
-        /// <summary>
-        ///     Represents the the main resource, which contains
-        ///     links to the user-visible content of the application.
-        /// </summary>
-        Pelvedor.CMSListContent MainList
-        {
-            get;
-        }
-        
-        #endregion
-
-        event System.EventHandler<QWZ> ContentChanged;
-        
-        /// <summary>
-        /// The fallback list is passed along with the id for use when no matching lists are found.
-        /// </summary>
-        System.Collections.Generic.List<Pelvedor.CMSListContent> GetLists(YKH listId, Pelvedor.CMSListContent fallback);
-        CFZ GetItem(System.Guid id);
-        System.Collections.Generic.List<SKH> GetRecords<T>(KXH<T> query) where T : Pelvedor.DataModel.AMObject;
-        LKH GetRecord<T>(KXH<T> query) where T : Pelvedor.DataModel.AMObject;
-        object GetValue(string name, Pelvedor.CMSListContent list);
-        bool IsLoaded(object item);
-        System.Collections.ObjectModel.ReadOnlyCollection<YKH> GetChildLists(CFZ item);
-        System.Collections.ObjectModel.ReadOnlyCollection<YKH> GetChildLists<T>(KXH<T> query) where T : Pelvedor.DataModel.AMObject;
-        System.Collections.ObjectModel.ReadOnlyCollection<YKH> GetParentLists(CFZ item);
-        System.Collections.ObjectModel.ReadOnlyCollection<YKH> GetParentLists<T>(KXH<T> query) where T : Pelvedor.DataModel.AMObject;
-        void Remove(CFZ item);
-        void Refresh(Pelvedor.CMSListContent list);
-    }
     
-    internal enum ScrollDirection
-    {
-        Vertical = 0,
-        Horizontal = 1
-    }
 
     internal interface IRecordWriter
     {
@@ -238,30 +191,7 @@ namespace A {
         void WriteVersion(int version);
     }
 
-    internal interface IDataSetCache
-    {
-        /// <summary>
-        /// overwrite defaults to true, so existing cached data for the source is replaced unless
-        /// false is passed.
-        /// </summary>
-        void Store(System.Data.DataSet dataSet, WXH source, bool overwrite = true);
-        System.Data.DataSet FromJson(WXH source, Newtonsoft.Json.Linq.JToken json);
-        System.Data.DataSet FromString(WXH source, string content);
-        System.Data.DataSet FromXml(WXH source, System.Xml.Linq.XDocument document);
-        void Remove(WXH source);
-        System.Data.DataSet Load(WXH source);
-        /// <summary>
-        /// Passing true for ignoreExpiry loads cached data even when it is considered expired.
-        /// </summary>
-        System.Data.DataSet Load(WXH source, bool ignoreExpiry);
-        System.DateTime GetTimestamp(WXH source);
-        string GetPath(WXH source);
-        bool Exists(WXH source);
-    }
     
-    /// <summary>Represents a function to be called when an operation has thrown an exception.</summary>
-    /// <param name="exception">The exception passed to the global exception handler.</param>
-    internal delegate void UnhandledExceptionCallback(object exception);
 
     internal enum ListOrder
     {
@@ -272,11 +202,6 @@ namespace A {
         Descending = 1
     }
 
-    internal enum ToggleState
-    {
-        Off = 0,
-        On = 1
-    }
 
     /// <summary>Exposes properties and methods that can be used by code initializing and handling web API requests.</summary>
     internal interface IWebApiRequest<T0>
@@ -494,114 +419,7 @@ namespace A {
         internal const string UrlKey = "__url";
     }
 
-    internal interface IApplicationManager
-    {
-        /// <summary>
-        ///     Gets a dictionary containing all applications available on the device.
-        /// </summary>
-        System.Collections.Generic.Dictionary<string, Pelvedor.ApplicationInfo> Applications
-        {
-            get;
-        }
 
-        /// <summary>
-        ///     Gets the application that is currently loaded, or null if no application is loaded.
-        /// </summary>
-        Pelvedor.ApplicationInfo CurrentApplication
-        {
-            get;
-        }
-
-        /// <summary>
-        ///     Gets the server currently selected, or null if no server is selected.
-        /// </summary>
-        SXH CurrentServer
-        {
-            get;
-        }
-
-        /// <summary>
-        ///     Specifies the time at which the next application update check will be executed.
-        /// </summary>
-        System.DateTime NextUpdateCheck
-        {
-            // Set together with NextUpdateCheckInterval, which gives the spacing between checks.
-            get;
-            set;
-        }
-
-        /// <summary>
-        ///     Specifies the interval between application update checks.
-        /// </summary>
-        System.TimeSpan NextUpdateCheckInterval
-        {
-            get;
-            set;
-        }
-
-        #region Public Events
-        /// <summary>
-        ///     Fires if a new application version is available.
-        /// </summary>
-        event System.EventHandler<WWZ> UpdateAvailable;
-
-        /// <summary>
-        ///     Fires if a payment has been received.
-        /// </summary>
-        event System.EventHandler<BWZ> PaymentReceived;
-        #endregion
-
-        #region Public Methods
-        bool IsInstalled(string applicationId);
-        void CheckForUpdates(GWZ updateType);
-        /// <summary>
-        /// The delay postpones the check instead of running it at once.
-        /// </summary>
-        void CheckForUpdates(GWZ updateType, System.TimeSpan delay);
-        void CheckForUpdates(Pelvedor.ApplicationInfo application, GWZ updateType);
-        void CheckForUpdates(Pelvedor.ApplicationInfo application, GWZ updateType, System.TimeSpan delay);
-        void CheckForUpdates(string applicationId, GWZ updateType);
-        void CheckForUpdates(string applicationId, GWZ updateType, System.TimeSpan delay);
-        void Remove(string applicationId);
-        /// <summary>
-        /// Sizes are longs, so packages larger than 2 GB are reported correctly.
-        /// </summary>
-        long GetDownloadSize(GWZ updateType);
-        long GetDownloadSize(GWZ updateType, Pelvedor.ApplicationInfo application);
-        string GetDownloadUrl(Pelvedor.ApplicationInfo application, GWZ updateType);
-        void Update();
-        /// <summary>
-        /// force requests an update even when one would otherwise be skipped.
-        /// </summary>
-        void Update(bool force);
-        void Update(System.Action completed);
-        void Update(System.Action completed, bool force);
-        /// <summary>
-        /// The installed application info is returned through the out parameter; progress is
-        /// reported through the callback.
-        /// </summary>
-        void Install(System.Data.DataSet dataSet, Pelvedor.ApplicationInfo application, out Pelvedor.ApplicationInfo installed, Pelvedor.ProgressCallback progress);
-        void Reset();
-        bool Load(string applicationId);
-        void Open(Pelvedor.ApplicationInfo application);
-        /// <summary>
-        /// Queued actions receive this manager, so they do not need to capture it.
-        /// </summary>
-        void Enqueue(System.Action<IApplicationManager> action);
-        void Close();
-        void Delete(Pelvedor.ApplicationInfo application);
-        void SelectServer(SXH server);
-        /// <summary>
-        /// reload controls whether content is loaded again after switching servers.
-        /// </summary>
-        void SelectServer(SXH server, bool reload);
-        #endregion
-    }
-
-    /// <summary>Represents a function that converts an input object into bytes.</summary>
-    /// <typeparam name="T">The type of the input.</typeparam>
-    /// <param name="input">The object to convert.</param>
-    internal delegate byte[] ByteSerializer<T>(T input);
 
     /// <summary>Represents a function to be called to process the data returned by a web API request.</summary>
     /// <typeparam name="T">The type of the request.</typeparam>

@@ -8,77 +8,19 @@ namespace A {
     using Newtonsoft.Json.Linq;
 #pragma warning disable
 
-internal delegate IList<TItem> ItemsSelector<TData, TItem>(TData dataObject);
 
-internal delegate void RequestCompletedHandler<TResult>(TResult result, byte[] output, Exception ex);
 
 internal delegate TResult ResponseDecoder<TRequest, TResult>(byte[] input, TPK<TRequest> request, out byte[] compressed);
 
 internal delegate byte[] RequestEncoder<TInput>(TInput input);
 
-internal delegate TResult FallbackProvider<TRequest, TResult>(TResult fallback, TPK<TRequest> request);
 
-internal delegate void RequestStarter<TResult>(RequestCompletedHandler<TResult> completedHandler);
 
 internal interface IValueSource
 {
 	object GetValue(object source);
 }
 
-internal interface IApplicationManager
-{
-	Dictionary<string, ApplicationInfo> Applications
-	{
-		get;
-		
-	}
-	ApplicationInfo CurrentApplication
-	{
-		get;
-		
-	}
-	WQK MainView
-	{
-		get;
-		
-	}
-	DateTime NextUpdateCheck
-	{
-		get;
-		set;
-	}
-	TimeSpan NextUpdateCheckInterval
-	{
-		get;
-		set;
-	}
-	event EventHandler<QTR> ApplicationChanged;
-	event EventHandler<SBR> UpdateAvailable;
-	bool IsInstalled(string applicationId);
-	void CheckForUpdates(RBR callback);
-	void CheckForUpdates(RBR callback,TimeSpan timeout);
-	void CheckForUpdates(ApplicationInfo application,RBR callback);
-	void CheckForUpdates(ApplicationInfo application,RBR callback,TimeSpan timeout);
-	void CheckForUpdates(string applicationId,RBR callback);
-	void CheckForUpdates(string applicationId,RBR callback,TimeSpan timeout);
-	void Remove(string applicationId);
-	long GetUpdateSize(RBR callback);
-	long GetUpdateSize(RBR callback,ApplicationInfo application);
-	string GetUpdateLocation(ApplicationInfo application,RBR callback);
-	void Refresh();
-	void Refresh(bool force);
-	void Refresh(Action completed);
-	void Refresh(Action completed,bool force);
-	void Import(DataSet dataSet,ApplicationInfo application,out ApplicationInfo imported,ProgressCallback progress);
-	void Reset();
-	bool Launch(string applicationId);
-	void Start(ApplicationInfo application);
-	void Run(Action<IApplicationManager> action);
-	void Close();
-	void Switch(ApplicationInfo application);
-	void ShowView(WQK view);
-	void ShowView(WQK view, bool animated);
-}
 
 internal interface IScheduledTaskManager
 {
@@ -121,47 +63,7 @@ internal interface IImageGallery<TImage> where TImage: IGalleryImage
 	event KUR Closed;
 }
 
-[ESK(AllMembers = true)]
-internal interface IGalleryImage
-{
-	string ImageUrl
-	{
-		get;
-		set;
-	}
-	string ThumbUrl
-	{
-		get;
-		set;
-	}
-	string Caption
-	{
-		get;
-		set;
-	}
-	string InternalGuid
-	{
-		get;
-		set;
-	}
-}
 
-internal interface IDataSetCache
-{
-	/// <summary>
-	/// By default, an entry already stored under the same key is replaced.
-	/// </summary>
-	void Add(DataSet dataSet,QZK key,bool replaceExisting = true);
-	DataSet LoadJson(QZK key,JToken source);
-	DataSet LoadText(QZK key,string source);
-	DataSet LoadXml(QZK key,XDocument source);
-	void Remove(QZK key);
-	DataSet Get(QZK key);
-	DataSet Get(QZK key,bool fullHierarchy);
-	DateTime GetTimestamp(QZK key);
-	string GetSource(QZK key);
-	bool Contains(QZK key);
-}
 
 internal interface IResultReceiver<TResult> {
 	void Receive(TResult result);
@@ -207,23 +109,6 @@ internal static class EmbeddedResources
 	}
 }
 
-internal interface ICommandLibrary
-{
-	string Name
-	{
-		get;
-		
-	}
-	Type CommandMethodAttributeType
-	{
-		get;
-		
-	}
-	bool Supports(string methodName);
-	void ReportError(string methodName,Exception exception);
-	void Register(System.Reflection.Assembly assembly);
-	void Register(Type type);
-}
 
 internal interface IDialogService
 {
@@ -285,71 +170,8 @@ internal sealed class MapPositionBinding : TIR
 	}
 }
 
-internal sealed class ValueBinding : TIR
-{
-	public ValueBinding(ControlProxy proxy,IValueSource valueSource):base(proxy,valueSource)
-	{}
-	public override void R(object source)
-	{
-		if(T.Visible)
-		{
-			Apply(source,false);
-		}
-	}
-	public override void I(object source)
-	{
-		if(T.Visible)
-		{
-			Apply(source,true);
-		}
-	}
-	public void Apply(object source,bool refresh)
-	{
-		ControlProxy proxy = T;
-		if(proxy == null)
-		{
-			return;
-		}
-		object value = gbg.GetValue(source);
-		// A list shows only its first item, and an empty list shows as empty text. For example,
-		// ["a", "b"] is shown as "a".
-		System.Collections.IList list = value as System.Collections.IList;
-		if(list != null)
-		{
-			value = list.Count > 0?list[0]:string.Empty;
-		}
-		// A null value becomes empty text, so the control never receives null.
-		proxy.Value = value == null?string.Empty:value.ToString();
-	}
-}
 
-internal sealed class VisibilityBinding : TIR
-{
-	public VisibilityBinding(ControlProxy proxy,IValueSource valueSource):base(proxy,valueSource)
-	{}
-	public override void R(object source)
-	{
-		Apply(source);
-	}
-	public override void I(object source)
-	{
-		Apply(source);
-	}
-	/// <summary>
-	/// This runs whether or not the control is currently visible. A visibility check here, as in
-	/// ValueBinding, would stop a hidden control from ever being shown again.
-	/// </summary>
-	public void Apply(object source)
-	{
-		base.T.Visible = ORR.I(gbg.GetValue(source));
-	}
-}
 
-internal enum Direction
-{
-	Vertical = 0,
-	Horizontal = 1
-}
 
 internal enum ShareType
 {

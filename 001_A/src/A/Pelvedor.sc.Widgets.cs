@@ -81,8 +81,6 @@ namespace A
 
 		private readonly List<AbsDataListControl> displayableListControls = new List<AbsDataListControl>();
 
-		public DataListController() : base( 2130903089, 2131493001 ) {
-		}
 
 		protected DataListController( IntPtr javaReference, JniHandleOwnership transfer ) : base( javaReference, transfer ) {
 		}
@@ -99,20 +97,6 @@ namespace A
 			}
 		}
 
-		public override void OnViewCreated( View view, Bundle savedInstanceState ) {
-			if ( AndroidExtensions.IsInvalid( view ) ) {
-				return;
-			}
-			ViewModeButton = ( (IWidgetView) this ).FindView<Android.Widget.ImageButton>( 2131493063 );
-			if ( !AndroidExtensions.IsInvalid( ViewModeButton ) ) {
-				ViewModeButton.Click += OnViewModeButtonClick;
-				ViewModeButton.SetBackgroundDrawable( DrawableCache.Get( 2130837628 ) );
-				ViewModeButton.SetPadding( 2, 2, 2, 2 );
-				ViewModeButton.SetScaleType( ImageView.ScaleType.CenterInside );
-				ViewModeButton.Visibility = ViewStates.Gone;
-			}
-			base.OnViewCreated( view, savedInstanceState );
-		}
 
 		public override void OnAppearing() {
 			base.OnAppearing();
@@ -1062,12 +1046,6 @@ namespace A
 			ViewModeButton.Visibility = ViewStates.Gone;
 		}
 
-		public override void ApplyTheme() {
-			base.ApplyTheme();
-			foreach (var control in displayableListControls) {
-				control.ApplyTheme();
-			}
-		}
 
 		public bool HasContentToDisplay {
 			get {

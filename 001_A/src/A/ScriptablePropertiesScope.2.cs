@@ -6,7 +6,7 @@ namespace A {
     /// Scope that exposes scriptable properties as variables, creating each symbol the first time
     /// its name is looked up.
     /// </summary>
-    internal sealed class ScriptablePropertiesScope : Scope {
+    internal sealed partial class ScriptablePropertiesScope : Scope {
         private IScriptableProperties properties;
         public ScriptablePropertiesScope(Scope parent, IScriptableProperties properties) : base(parent) {
             this.properties = properties;

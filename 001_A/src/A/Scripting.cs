@@ -11,10 +11,6 @@ namespace A
 		High = 3
 	}
 
-	internal interface IRefreshable
-	{
-		void Refresh ();
-	}
 
 	internal interface IAudioPlayerHost : DH
 	{
@@ -95,12 +91,6 @@ namespace A
 		void Show (string title, string message, Action<int> onSelected, params string[] options);
 	}
 
-	internal enum DisplayMode
-	{
-		Default = 0,
-		Compact = 1,
-		Full = 2
-	}
 
 	internal interface IQueryResult
 	{
@@ -148,133 +138,24 @@ namespace A
 		void RegisterType (Type type);
 	}
 
-	internal enum Priority
-	{
-		Lowest = 0,
-		Low = 1,
-		Normal = 2,
-		High = 3,
-		Highest = 4
-	}
 
 	internal delegate void DownloadProgressHandler (SXY e);
 
-	internal interface IDownloadRequest
-	{
-		string OutputPath {
-			get;
-		}
 
-		string Url {
-			get;
-			set;
-		}
-	}
 
-	internal interface IStepper<T>
-	{
-		T Next (T current);
-
-		T Previous (T current);
-
-		T Current {
-			get;
-			set;
-		}
-
-		int Index {
-			get;
-		}
-
-		int Count {
-			get;
-		}
-
-		void Reset ();
-	}
-
-	internal interface ITransitionAnimations
-	{
-		Com.NineOldAndroids.Animations.Animator ForwardIn {
-			get;
-		}
-
-		Com.NineOldAndroids.Animations.Animator ForwardOut {
-			get;
-		}
-
-		Com.NineOldAndroids.Animations.Animator BackwardIn {
-			get;
-		}
-
-		Com.NineOldAndroids.Animations.Animator BackwardOut {
-			get;
-		}
-	}
 
 	internal interface IResultReceiver
 	{
 		void Receive (LLR result);
 	}
 
-	internal delegate void ExceptionHandler (object exceptionObject);
 
-	internal interface ILocationService
-	{
-		bool IsEnabled {
-			get;
-		}
 
-		TZR LastLocation {
-			get;
-		}
 
-		event EventHandler<SAR> RegionEntered;
 
-		event EventHandler<SAR> RegionExited;
 
-		event EventHandler LocationUnavailable;
 
-		event EventHandler<Android.Gms.Location.LocationEventArgs> LocationChanged;
 
-		double DistanceTo (double latitude, double longitude);
-
-		bool IsWithinRadius (double latitude, double longitude, double otherLatitude, double otherLongitude, double radius);
-
-		bool IsNear (double latitude, double longitude);
-
-		void AddRegion (double latitude, double longitude, double radius, string identifier);
-
-		void RemoveRegion (string identifier);
-
-		void StartUpdates ();
-
-		void StopUpdates ();
-	}
-
-	internal delegate T InputConverter<T> (object input);
-
-	internal delegate void AsyncOperation<T> (Action<T, Exception> onCompleted);
-
-	internal delegate TResult CompressingDecoder<TId, TResult> (byte[] input, IDownloadTask<TId> request, out byte[] compressed);
-
-	internal delegate byte[] ByteEncoder<T> (T input);
-
-	internal enum ToggleState
-	{
-		Off = 0,
-		On = 1
-	}
-
-	internal enum MediaKind
-	{
-		None = 0,
-		Image = 1,
-		Audio = 2,
-		Video = 3,
-		Document = 4,
-		Link = 5
-	}
 
 	internal interface IApplicationUpdater
 	{
@@ -287,10 +168,6 @@ namespace A
 		void GetUpdateInfo (Pelvedor.ApplicationInfo application, out IZY info);
 	}
 
-	internal interface IItemHandler<T>
-	{
-		void Handle (T item);
-	}
 
 	internal interface IDownloadTask<TId>
 	{
@@ -371,85 +248,14 @@ namespace A
 		void Refresh (Pelvedor.ApplicationInfo current, out Pelvedor.ApplicationInfo updated);
 	}
 
-	internal static class ContentConstants
-	{
-		internal static class Styling
-		{
-			internal const string BackgroundStylingName = "SimpleBackgroundStyling";
-		}
-
-		internal static class Fields
-		{
-			internal const string ImageUrl = "image_url";
-		}
-
-		internal static class MediaTypes
-		{
-			internal const string Album = "album";
-		}
-
-		internal static class Html
-		{
-			internal const string Document = "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\"><meta name=\"viewport\" content=\"target-densitydpi=device-dpi, width=device-width\" />{0}</head><body><div id=\"divid\">{1}</div></body></html>";
-			internal const string ResponsiveDocument = "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\">{0}<style type='text/css'>body{{ word-wrap: break-word; }} img{{max-width:98%; margin-top:5px; margin-bottom:5px; border:0; }} </style></head><body><div id=\"divid\">{1}</div></body></html>";
-			internal const string FixedWidthDocument = "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\">{0}<style type='text/css'>body{{ word-wrap: break-word; }} img{{max-width:298px; margin-top:5px; margin-bottom:5px; border:0; }} </style></head><body><div id=\"divid\">{1}</div></body></html>";
-			internal const string TextStyle = "<style type='text/css'> body {{ word-wrap: break-word; color: {0}; margin: 0; padding:0; {2} }} p {{ color: {0}; {2} }} div {{ color: {0}; {2} }} a {{text-decoration: none; color: {1}; {2} }} h1{{ font-weight:normal; {4} }}  b{{ font-weight:bold; {3} }}  strong{{ font-weight:bold; {3} }}  </style>";
-			internal const string PaddedDocument = "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\"></head><body style=\"padding:10px; color:{0}; margin:0px;  font-size:14px;\"><div id=\"divid\">{2}</div><style type=\"text/css\">a {{ text-decoration: none; color:{1}; }} img{{max-width:298px; margin-top:5px; margin-bottom:5px; border:1px solid:{3};}} </style></body></html>";
-		}
-	}
 
 	internal interface IContextBinder
 	{
 		void Bind (MOY context, LLR result);
 	}
 
-	[SCY(AllMembers = true)]
-	internal interface INotificationCenter
-	{
-		void Attach (MOY context);
 
-		void Configure (LLR settings);
 
-		void Start ();
-
-		void Stop ();
-
-		void Remove (WZR item);
-
-		bool Allowed {
-			get;
-			set;
-		}
-
-		void Refresh ();
-
-		void Clear ();
-
-		List<WZR> Items {
-			get;
-		}
-
-		event Action Changed;
-
-		event Action<IEnumerable<WZR>> ItemsReceived;
-
-		event Action<WZR> ItemReceived;
-	}
-
-	internal interface ITweetFeed
-	{
-		void Load (bool refresh = false);
-
-		event YUY TweetsLoaded;
-
-		event RUY LoadFailed;
-
-		void Cancel ();
-
-		List<ITweet> GetTweets ();
-	}
-
-	internal delegate void DownloadCompletedHandler<TId> (TId result, byte[] output, Exception ex);
 
 	[TCY(AllMembers = true)]
 	internal interface ITweet
@@ -517,16 +323,6 @@ namespace A
 		}
 	}
 
-	internal interface ILocalNotificationScheduler
-	{
-		void Schedule (Guid id, string title, string message, DateTime fireDate, string sound, DGR repeat);
-
-		void Schedule (Guid id, string message, DateTime fireDate, string sound, DGR repeat, IZR kind = IZR.C);
-
-		void Cancel (Guid id);
-
-		void Handle (Android.Content.Intent intent, bool launched);
-	}
 
 	internal interface ICmsCategorization
 	{
@@ -561,46 +357,6 @@ namespace A
 		void Select (Pelvedor.CMSListContent content);
 	}
 
-	internal interface ICommandScheduler
-	{
-		bool Enabled {
-			get;
-			set;
-		}
-
-		string Token {
-			get;
-			set;
-		}
-
-		Guid Schedule (string message, DateTime fireDate, string sound, DGR repeat, IZR kind = IZR.C);
-
-		Guid Schedule (Guid id, string message, DateTime fireDate, string sound, DGR repeat, IZR kind = IZR.C);
-
-		void Cancel (Guid id);
-
-		void CancelAll (string group);
-
-		void RegisterLibrary (Type libraryType);
-
-		void RegisterLibrary<T> () where T : Pelvedor.ICommandMethodLibrary;
-
-		bool Exists (Guid id);
-
-		System.Threading.Tasks.Task<bool> ExistsAsync (Guid id);
-
-		bool Execute (Guid id);
-
-		System.Threading.Tasks.Task<bool> ExecuteAsync (Guid id);
-
-		bool ExecuteAll ();
-
-		System.Threading.Tasks.Task<bool> ExecuteAllAsync ();
-
-		bool Clear ();
-
-		System.Threading.Tasks.Task<bool> ClearAsync ();
-	}
 
 	[Obsolete("Was used by IntentFragment to pass UserVisibilityHint (Fragment Visibility) on to the back" +
 		   "ground Activities")]
@@ -614,7 +370,6 @@ namespace A
 		event EventHandler<Pelvedor.DataEventArgs<bool>> UserVisibleHintChanged;
 	}
 
-	internal delegate IList<TItem> ItemSelector<TSource, TItem> (TSource dataObject);
 
 	internal interface IKeyValueStore
 	{
@@ -688,36 +443,9 @@ namespace A
 		internal const double DefaultLongitude = -122.4376;
 	}
 
-	internal delegate void DownloadStarter<TId> (DownloadCompletedHandler<TId> completedHandler);
 
-	internal delegate string FieldFormatter (object fieldValue);
 
-	internal interface IValidator
-	{
-		bool IsValid (object value);
 
-		bool IsValid (string value);
-
-		bool IsRequired (string name);
-
-		bool IsVisible (string name);
-
-		bool Validate (IV input);
-
-		bool Validate (Pelvedor.DataModel.WSInputParameter parameter);
-	}
-
-	internal interface ISelectable
-	{
-		bool CanSelect {
-			get;
-		}
-
-		bool IsSelected {
-			get;
-			set;
-		}
-	}
 
 	internal enum DownloadState
 	{
@@ -726,7 +454,6 @@ namespace A
 		Finished = 2
 	}
 
-	internal delegate TResult FallbackProvider<TId, TResult> (TResult fallback, IDownloadTask<TId> request);
 
 	internal interface IDownloadTaskOwner<TId>
 	{
@@ -775,24 +502,6 @@ namespace A
 		void SetCurrentUser (Pelvedor.DataModel.ApplicationUser user);
 	}
 
-	internal interface ISearchBar
-	{
-		Android.Widget.LinearLayout Container {
-			get;
-		}
-
-		Android.Widget.EditText Input {
-			get;
-		}
-
-		Android.Widget.Button Button {
-			get;
-		}
-
-		void OnTextChanged (object sender, Android.Text.TextChangedEventArgs e);
-
-		void Clear ();
-	}
 
 	[System.CodeDom.Compiler.GeneratedCodeAttribute ("System.Web.Services", "4.0.30319.1")]
 	internal delegate void WebServiceCompletedEventHandler (object sender, RPY e);
@@ -817,13 +526,7 @@ namespace A
 		List<Android.Views.ViewGroup> GetPagesAround (int index);
 	}
 
-	internal enum Direction
-	{
-		Backward = -1,
-		Forward = 1
-	}
 
-	internal delegate void SimpleCallback ();
 }
 
 namespace A
@@ -857,24 +560,4 @@ namespace A
 		}
 	}
 
-	internal sealed class ActionBinding : NNR
-	{
-		private readonly Action<Pelvedor.Scripting.ControlProxy, object, bool> action;
-
-		public ActionBinding (Pelvedor.Scripting.ControlProxy control, MQR value, Action<Pelvedor.Scripting.ControlProxy, object, bool> action) : base (control, value)
-		{
-			YXR.C (action);
-			this.action = action;
-		}
-
-		public override void C (object dataContext)
-		{
-			action (R, gam.C (dataContext), false);
-		}
-
-		public override void Y (object dataContext)
-		{
-			action (R, gam.C (dataContext), true);
-		}
-	}
 }

@@ -2,25 +2,8 @@ namespace A {
     internal interface IItemAction {
         void Execute(HVX item, IYX context);
     }
-    /// <summary>
-    /// The members are +1 and -1, so a comparison result can be multiplied by the cast value to
-    /// flip ordering: compare(a, b) * (int)Descending reverses the sort.
-    /// </summary>
-    internal enum SortDirection { Ascending = 1, Descending = -1 }
     internal interface IIdentifiable {
         string Key { get; }
-    }
-    internal interface ISelectable {
-        bool CanSelect { get; }
-        bool IsSelected { get; set; }
-    }
-    internal interface INavigator<T> {
-        T Next(T item);
-        T Previous(T item);
-        T Current { get; set; }
-        int Count { get; }
-        int Index { get; }
-        void Reset();
     }
     internal interface ILifecycleAware {
         void OnResume();
@@ -33,16 +16,6 @@ namespace A {
         event DownloadFailedHandler Failed;
         void Cancel();
         System.Collections.Generic.List<DCX> GetItems();
-    }
-    /// <summary>
-    /// Failed is distinct from Idle, so after a failure a state check can tell "never loaded" from
-    /// "load attempted and failed".
-    /// </summary>
-    internal enum LoadState { Idle = 0, Loading = 1, Loaded = 2, Failed = 3 }
-    internal delegate void ErrorHandler(object exception);
-    internal interface IApplicationInfoListener {
-        void OnApplicationInfoLoaded(Pelvedor.ApplicationInfo info);
-        void OnApplicationInfoFailed();
     }
     internal interface IItemCollectionHost : IItemHost {
         System.Collections.IList Items { get; }
@@ -64,43 +37,6 @@ namespace A {
     /// tell which download failed.
     /// </summary>
     internal delegate void DownloadFailedHandler(IDownloadQueue sender, object exceptionObject, IDownloadRequest request);
-    /// <summary>
-    /// A generic request keyed by TId. Completed and Failed raise events that carry CGX&lt;TId&gt;.
-    /// </summary>
-    internal interface IRequest<TId> {
-        string History { get; set; }
-        void AddHistory(string entry);
-        TId ID { get; set; }
-        object Result { get; set; }
-        string Url { get; set; }
-        string OutputPath { get; set; }
-        /// <summary>
-        /// Alternative output location next to OutputPath.
-        /// </summary>
-        string FallBackOutputPath { get; set; }
-        bool SaveEncrypted { get; set; }
-        string EncryptionToken { get; set; }
-        /// <summary>
-        /// Another request linked to this one through the same interface, so requests can form a
-        /// chain.
-        /// </summary>
-        IRequest<TId> ContinueWith { get; set; }
-        System.Collections.Generic.Dictionary<string, object> Arguments { get; set; }
-        System.Net.WebHeaderCollection WebHeaderCollection { get; set; }
-        event System.EventHandler<CGX<TId>> Completed;
-        event System.EventHandler<CGX<TId>> Failed;
-        void Complete();
-        void Fail(System.Exception exception);
-        /// <summary>
-        /// The default is returned when the flag is not available to read.
-        /// </summary>
-        bool GetFlag(string key, bool defaultValue);
-        /// <summary>
-        /// Typed lookup in Arguments, with the default as the fallback. For example,
-        /// GetArgument("timeout", 30) gives 30 when no usable value is present.
-        /// </summary>
-        T GetArgument<T>(string key, T defaultValue);
-    }
     internal enum ScreenOrientation { Portrait = 0, Landscape = 1 }
     internal delegate void UnhandledErrorHandler(object exceptionObject);
     internal interface IAppEnvironment {
@@ -112,7 +48,6 @@ namespace A {
         object GetSetting(string key);
     }
     internal enum CacheMode { None = 0, Memory = 1, Disk = 2 }
-    internal enum ImageSize { Small = 1, Medium = 2, Large = 3 }
     internal interface IAuthenticationProvider {
         string ProviderName { get; }
         void Login(IYX context);
@@ -120,14 +55,6 @@ namespace A {
         event System.Action<string> LoggedIn;
         event System.Action LoggedOut;
         void Cancel();
-    }
-    /// <summary>
-    /// Turns a value into bytes. It is the opposite direction of Deserializer, which builds a
-    /// TResult from bytes and the request.
-    /// </summary>
-    internal delegate byte[] Serializer<T>(T input);
-    internal interface IStyleable {
-        void ApplyStyle(Pelvedor.Style style);
     }
     internal enum LayoutMode { List = 0, Grid = 1 }
     internal interface IScriptHost {
@@ -140,12 +67,6 @@ namespace A {
         System.Threading.Tasks.Task<string> EvaluateAsync(string script);
         void LoadScript(string url);
     }
-    internal interface IRequestOwner {
-        EGX Request { get; set; }
-    }
-    internal enum ConnectionState { Offline = 0, Online = 1 }
-    internal enum Alignment { Left = 0, Right = 1 }
-    internal delegate void ExceptionCallback(object exceptionObject);
     /// <summary>
     /// Like Deserializer, but it also hands back the compressed bytes through the out parameter, so
     /// the caller can keep them alongside the result.
@@ -171,25 +92,6 @@ namespace A {
         string GetPath(DID source);
         bool Exists(DID source);
     }
-    internal interface IApplicationService {
-        void SetEndpoint(string url);
-        System.Data.DataSet GetApplication(string appCode, string userName, string password);
-        System.Data.DataSet GetApplication(System.Guid applicationId, string token);
-        /// <summary>
-        /// "modified" is an unsigned stamp, so only changes after it are requested; 0 is the lowest
-        /// value it can take. "full" requests a complete set.
-        /// </summary>
-        System.Data.DataSet GetApplicationUpdates(System.Guid applicationId, ulong modified, bool full);
-        System.Data.DataSet GetUpdates(ulong modified);
-        System.Data.DataSet GetLanguage(string language);
-        System.Data.DataSet GetLanguageUpdates(string language, ulong modified);
-        System.Data.DataSet GetResources(string language, ulong modified);
-        event TransferProgressDelegate TransferProgress;
-        event Pelvedor.ProgressCallback Progress;
-    }
-    internal interface IEventWiring {
-        void DoUnwireEvents();
-    }
     internal enum DataSourceType { Cms = 0, Rss = 1, Json = 2, Xml = 3, WebService = 4, Spreadsheet = 5 }
     internal interface IDataProvider {
         EGX Request { get; set; }
@@ -206,16 +108,6 @@ namespace A {
         /// </summary>
         bool TryGetItems<T>(out System.Collections.Generic.IList<T> items);
     }
-    internal delegate void RequestEventHandler(LGX e);
-    internal enum ScrollDirection { Vertical = 0, Horizontal = 1 }
-    internal interface IThemeable {
-        void ApplyTheme();
-    }
-    /// <summary>
-    /// A single callback receives either a result or an exception, so a caller must check the
-    /// exception before using the result.
-    /// </summary>
-    internal delegate void AsyncOperation<T>(System.Action<T, System.Exception> onCompleted);
     internal static class Keys {
         /// <summary>
         /// Matches image tags whose src points at /Images/ with a 36-character applicationId and an
@@ -355,14 +247,6 @@ namespace A {
     /// </summary>
     internal enum RequestPriority { Lowest = 0, Low = 1, Normal = 2, High = 3, Highest = 4 }
     internal enum TransitionType { None = 0, Fade = 1, SlideLeft = 2, SlideRight = 3, SlideUp = 4, SlideDown = 5 }
-    internal interface IConsumer<T> {
-        void Accept(T item);
-    }
-    /// <summary>
-    /// Builds a TResult from a file path for a given request. It is the file-based counterpart of
-    /// Deserializer.
-    /// </summary>
-    internal delegate TResult FileLoader<TId, TResult>(string filepath, IRequest<TId> request);
     internal interface ISubscriptionManager {
         /// <summary>
         /// There are two IsSubscribed overloads. The one taking object accepts any value, so
@@ -374,16 +258,6 @@ namespace A {
         bool IsSubscribed(object subscriber);
         void Start();
         void Stop();
-    }
-    /// <summary>
-    /// Attribute from EB applied to all members of this interface.
-    /// </summary>
-    [EB(AllMembers = true)]
-    internal interface IGalleryImage {
-        string ImageUrl { get; set; }
-        string ThumbUrl { get; set; }
-        string Caption { get; set; }
-        string InternalGuid { get; set; }
     }
     internal interface IUserService {
         void SetEndpoint(string url);
@@ -447,33 +321,7 @@ namespace A {
         System.Data.DataSet DeletePushMessage(System.Guid applicationId, System.Guid pushMessageId);
         System.Data.DataSet GetRatings(System.Guid applicationItemId);
     }
-    internal interface IBoundControl {
-        Pelvedor.IControlDataBinding Binding { get; set; }
-        object Value { get; set; }
-        event System.Action OnDispose;
-    }
-    /// <summary>
-    /// Receives the fallback value together with the request and returns the result to use.
-    /// </summary>
-    internal delegate TResult FallbackProvider<TId, TResult>(TResult fallback, IRequest<TId> request);
-    [EB(AllMembers = true)]
-    internal interface IGallery<TImage> where TImage : IGalleryImage {
-        System.Collections.Generic.List<TImage> Items { get; }
-        void Refresh();
-        event DPX DataLoaded;
-        event BPX LoadFailed;
-    }
     internal enum RefreshMode { Never = 0, OnStart = 1, Always = 2 }
-    internal interface IListItem {
-        System.Guid Id { get; }
-        string Title { get; }
-        string Image { get; }
-        string Description { get; }
-        System.Nullable<System.DateTime> Date { get; }
-        string Url { get; }
-        string Author { get; }
-        Pelvedor.CMSListContent GetContent(string field);
-    }
     internal interface IInputControl {
         Pelvedor.IControlDataBinding Binding { get; set; }
         object Value { get; set; }
@@ -485,16 +333,6 @@ namespace A {
         event System.Action FocusGained;
         event System.Action FocusLost;
     }
-    internal interface IValidator {
-        bool IsEmpty(object value);
-        bool IsEmpty(string value);
-        bool IsNumeric(string value);
-        bool IsEmail(string value);
-        bool Validate(IInputParameterControl control);
-        bool Validate(Pelvedor.DataModel.WSInputParameter parameter);
-    }
-    internal enum SyncState { Pending = 0, Synced = 1, Failed = 2 }
-    internal delegate System.Collections.Generic.IList<TItem> ItemSelector<TSource, TItem>(TSource dataObject);
     internal interface IAnimatedTransition<T> {
         event System.EventHandler<Pelvedor.DataEventArgs<T>> AnimationStarting;
         event System.EventHandler<Pelvedor.DataEventArgs<T>> AnimationStarted;
@@ -516,8 +354,6 @@ namespace A {
         void Transition(T from = default(T), T to = default(T));
         void Transition(string animationId, T from = default(T), T to = default(T));
     }
-    internal delegate void RequestErrorHandler(object exceptionObject, IDownloadRequest request);
-    internal delegate T ObjectConverter<T>(object input);
     internal interface ICommandHandler {
         string Name { get; }
         System.Type CommandMethodAttributeType { get; }
@@ -557,13 +393,6 @@ namespace A {
         void Seek(int position);
         void Release();
     }
-    internal interface IRequestHolder<T> {
-        IRequest<T> Request { get; set; }
-    }
-    internal interface IDownloadRequest {
-        string OutputPath { get; }
-        string Url { get; set; }
-    }
     internal delegate TResult Deserializer<TId, TResult>(byte[] input, IRequest<TId> request);
     internal interface IContextInitializer {
         void Initialize(IYX context);
@@ -571,7 +400,6 @@ namespace A {
     internal interface IResettable {
         void Reset();
     }
-    internal enum MediaType { Unknown = 0, Image = 1, Audio = 2, Video = 3, Document = 4 }
     internal interface IPageLifecycle {
         void Attach(IYX context);
         void Show();
@@ -588,19 +416,5 @@ namespace A {
         event System.EventHandler Loaded;
         bool IsLoaded { get; }
         void Load();
-    }
-    internal interface IDeviceInfo {
-        void Initialize();
-        void SetValue(string key, string value);
-        string GetValue(string key);
-        string GetValue(string key, string defaultValue);
-        string DeviceID { get; }
-        string Model { get; }
-        string OsVersion { get; }
-        /// <summary>
-        /// Both values are returned through out parameters, so callers must pass variables to
-        /// receive them.
-        /// </summary>
-        void GetScreenSize(out int width, out int height);
     }
 }

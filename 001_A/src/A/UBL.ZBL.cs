@@ -8,7 +8,7 @@ namespace A
         /// Holds one Lazy per service. Each service is resolved from SNN.bc_ on first access and
         /// kept after that.
         /// </summary>
-        internal static class Services
+        internal static partial class Services
         {
             private static Lazy<LIN> lin;
             private static Lazy<HJN> hjn;

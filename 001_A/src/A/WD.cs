@@ -1,8 +1,4 @@
 namespace A {
-	/// <summary>
-	/// Converts an untyped input into T.
-	/// </summary>
-	internal delegate T ValueConverter<T>(object input);
 
 	internal interface IWebBridge {
 

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace A
 {
-    internal sealed class WidgetCatalog
+    internal sealed partial class WidgetCatalog
     {
         private Dictionary<string, Widget> widgets;
         internal Dictionary<int, XNI> ItemsByIndex;
@@ -305,7 +305,7 @@ namespace A
             return !property.IsInternal;
         }
 
-        internal sealed class WidgetListItem
+        internal sealed partial class WidgetListItem
         {
             private string display;
             private string name;
@@ -346,7 +346,7 @@ namespace A
 
         [PNU(AllMembers = true)]
         [DebuggerDisplay("[{Id}]{Name}")]
-        internal sealed class Widget
+        internal sealed partial class Widget
         {
             private string caption;
             private Guid id;
@@ -586,18 +586,6 @@ namespace A
                 return null != property;
             }
 
-            /// <summary>
-            /// Reads the global catalog at CVI.D.D rather than this instance, so the result depends
-            /// on that catalog being loaded.
-            /// </summary>
-            public List<Widget> Children
-            {
-                get
-                {
-                    IEnumerable<KeyValuePair<string, Widget>> entries = Enumerable.Where<KeyValuePair<string, Widget>>(CVI.D.D.Widgets, new Func<KeyValuePair<string, Widget>, bool>(this.IsChildEntry));
-                    return Enumerable.ToList<Widget>(Enumerable.Select<KeyValuePair<string, Widget>, Widget>(entries, new Func<KeyValuePair<string, Widget>, Widget>(Widget.GetEntryValue)));
-                }
-            }
 
             /// <summary>
             /// Only required, non-internal properties are checked, and an empty value counts the
@@ -992,7 +980,7 @@ namespace A
 
         [PNU(AllMembers = true)]
         [DebuggerDisplay("[{Id}]{Name}")]
-        internal sealed class DataTypeItem
+        internal sealed partial class DataTypeItem
         {
             private string caption;
             private Guid id;

@@ -6,74 +6,13 @@ using System.Linq;
 
 namespace A
 {
-	internal sealed class WidgetCatalog
+	internal sealed partial class WidgetCatalog
 	{
-		private Dictionary<string, Widget> widgets;
 
 		internal Dictionary<int, VYT> ApplicationItems;
 
-		internal Dictionary<string, Widget> Widgets { get { return widgets; } }
 
-		internal Widget this[string name]
-		{
-			get
-			{
-				// Unknown names return the shared static Default instead of throwing. Every caller
-				// gets the same object, so changes made to it are seen everywhere.
-				if (!this.widgets.ContainsKey(name)) return Widget.Default;
-				return this.widgets[name];
-			}
-		}
 
-		public void Load(DataSet dataSet)
-		{
-			var widgetList = GC.N<Widget>(dataSet.Tables[PIF.C(89195)]);
-			var attributes = GC.N<WidgetAttribute>(dataSet.Tables[PIF.C(89208)]);
-			var dataTypes = GC.N<DataTypeDefinition>(dataSet.Tables[PIF.C(89245)]);
-			var dataTypeItems = GC.N<DataTypeItem>(dataSet.Tables[PIF.C(89262)]);
-			if (dataSet.Tables.Contains(PIF.C(89287)))
-			{
-				var items = GC.N<VYT>(dataSet.Tables[PIF.C(89287)]);
-				var attributeValues = GC.N<ILC>(dataSet.Tables[PIF.C(10895)]);
-				foreach (var item in items)
-				{
-					var current = item;
-					// All() stops at the first false, so the lambda must return true for every
-					// value to be copied onto the item. If a key repeats for the same item, the
-					// last value read wins.
-					attributeValues.Where(V => V.ApplicationItemId == current.Id).All(V => { current[V.Key] = V.Value; return true; });
-				}
-				// Items whose key converts to 0 are dropped before indexing, so 0 is never a key
-				// in ApplicationItems.
-				items.RemoveAll(V => MC.aen(V[PIF.C(65971)]) == 0);
-				this.ApplicationItems = new Dictionary<int, VYT>();
-				// AddItem keeps the first item for each key. Later duplicates are only reported
-				// and are not stored.
-				items.ForEach(this.AddItem);
-			}
-			else this.ApplicationItems = new Dictionary<int, VYT>();
-			foreach (var dataType in dataTypes)
-			{
-				var current = dataType;
-				// Choice lists are sorted by Order here. DefaultValue relies on the first entry
-				// being the lowest Order.
-				current.Items = dataTypeItems.Where(V => V.DataTypeId == current.Id).OrderBy(V => V.Order).ToList();
-			}
-			foreach (var attribute in attributes)
-			{
-				var current = attribute;
-				// DataType stays null when no type matches DataTypeId.
-				current.DataType = dataTypes.FirstOrDefault(V => V.Id == current.DataTypeId);
-			}
-			foreach (var widget in widgetList)
-			{
-				var current = widget;
-				current.Attributes = attributes.Where(V => V.WidgetId == current.Id).OrderBy(V => V.Order).ToList();
-			}
-			// Widget names are matched ignoring case. Two names that differ only in case make
-			// ToDictionary throw, and the catalogue is then not replaced.
-			this.widgets = widgetList.ToDictionary(V => V.Name, R => R, StringComparer.OrdinalIgnoreCase);
-		}
 
 		public List<WidgetListItem> ListItems
 		{
@@ -159,75 +98,29 @@ namespace A
 			XF.O(PIF.C(89308), key, item.Caption, this.ApplicationItems[key].Caption);
 		}
 
-		internal sealed class WidgetListItem
+		internal sealed partial class WidgetListItem
 		{
-			private string display;
-			private string name;
 
-			public string Display { get { return display; } set { display = value; } }
-			public string Name { get { return name; } set { name = value; } }
-			/// <summary>
-			/// The display text is what list controls show for this entry.
-			/// </summary>
-			public override string ToString() { return Display; }
 		}
 
 		[UF(AllMembers = true), DebuggerDisplay("[{Id}]{Name}")]
-		internal sealed class Widget
+		internal sealed partial class Widget
 		{
-			private Guid id;
-			private string imageId;
-			private string name;
 			private string displayName;
-			private string description;
-			private bool isSystem;
-			private bool isVisible;
-			private bool isMenu;
-			private bool isObsolete;
-			private int order;
-			private Guid? parentId;
 			public List<WidgetAttribute> Attributes = new List<WidgetAttribute>();
 			internal static Widget Default = new Widget() { Id = Guid.Empty, Name = PIF.C(564665), IsSystem = true, IsMenu = false };
 
-			public Guid Id { get { return id; } set { id = value; } }
-			public string ImageId { get { return imageId; } set { imageId = value; } }
-			public string Name { get { return name; } set { name = value; } }
 			/// <summary>
 			/// Falls back from DisplayName to Name and then to an empty string, so it never returns
 			/// null.
 			/// </summary>
 			public string DisplayName { get { return displayName ?? Name ?? string.Empty; } set { displayName = value; } }
-			public string Description { get { return description; } set { description = value; } }
-			public bool IsSystem { get { return isSystem; } set { isSystem = value; } }
-			public bool IsVisible { get { return isVisible; } set { isVisible = value; } }
-			public bool IsMenu { get { return isMenu; } set { isMenu = value; } }
-			public bool IsObsolete { get { return isObsolete; } set { isObsolete = value; } }
-			public bool HasParent { get { return ParentId.HasValue; } }
-			public int Order { get { return order; } set { order = value; } }
-			public Guid? ParentId { get { return parentId; } set { parentId = value; } }
 			/// <summary>
 			/// A widget is top level only when it is visible and has no parent.
 			/// </summary>
 			public bool IsTopLevel { get { return IsVisible && !ParentId.HasValue; } }
-			public bool IsUserVisible { get { return !IsSystem && IsVisible; } }
 
-			public WidgetAttribute this[int index]
-			{
-				get
-				{
-					return Attributes[index];
-				}
-			}
 
-			public WidgetAttribute this[string name]
-			{
-				get
-				{
-					// Hidden attributes are skipped here, so HasAttribute with includeHidden false
-					// can miss a name that exists.
-					return Attributes.FirstOrDefault(V => V.Name.Equals(name, StringComparison.OrdinalIgnoreCase) && !V.IsHidden);
-				}
-			}
 
 			public bool HasAttribute(string name, bool includeHidden = true)
 			{
@@ -347,44 +240,11 @@ namespace A
 		}
 
 		[UF(AllMembers = true), DebuggerDisplay("[{Id}]{Name}")]
-		internal sealed class DataTypeItem
+		internal sealed partial class DataTypeItem
 		{
-			private Guid id;
-			private Guid dataTypeId;
-			private string name;
 			private string displayName;
-			private int value;
-			private int order;
-			private bool isVisible;
-			private string imageId;
-			private string imageSmallId;
-			public Guid Id { get { return id; } set { id = value; } }
-			public Guid DataTypeId { get { return dataTypeId; } set { dataTypeId = value; } }
-			public string Name { get { return name; } set { name = value; } }
 			public string DisplayName { get { return displayName ?? Name ?? string.Empty; } set { displayName = value; } }
-			public int Value { get { return this.value; } set { this.value = value; } }
-			public int Order { get { return order; } set { order = value; } }
-			public bool IsVisible { get { return isVisible; } set { isVisible = value; } }
-			public string ImageId { get { return imageId; } set { imageId = value; } }
-			public string ImageSmallId { get { return imageSmallId; } set { imageSmallId = value; } }
 		}
 
-		public enum EditorKind
-		{
-			Text = 0,
-			Number = 1,
-			Boolean = 2,
-			List = 3,
-			Color = 4,
-			Image = 5,
-			Date = 6,
-			Time = 7,
-			Url = 8,
-			Email = 9,
-			Phone = 10,
-			MultilineText = 11,
-			Icon = 12,
-			Custom = 13
-		}
 	}
 }

@@ -2,26 +2,7 @@ using System;
 using System.Collections.Generic;
 namespace A {
 
-	internal enum DisplayMode : int {
-		Value0 = 0, Value1 = 1, Value2 = 2
-	}
 
-	/// <summary>
-	/// The content can be set from a view, from a view with layout params, or from a resource id.
-	/// </summary>
-	internal interface ISlidingMenuHost {
-
-		void SetContent(Android.Views.View view, Android.Views.ViewGroup.LayoutParams layoutParams);
-		void SetContent(Android.Views.View view);
-		void SetContent(int resourceId);
-
-		Pelvedor.SlidingMenu GetSlidingMenu();
-		void Toggle();
-		void ShowMenu();
-		void ShowContent();
-		void DisableSliding();
-		void SetTouchEnabled(bool enabled);
-	}
 
 	internal interface IDataController {
 

@@ -5,9 +5,8 @@ using Pelvedor;
 namespace A
 {
 	[DebuggerDisplay("{TrackNr}: {Title}")]
-	class Track
+	partial class Track
 	{
-		public Track() { }
 
 		public Track(Pelvedor.CMSListContent cms, SLB album = null)
 		{

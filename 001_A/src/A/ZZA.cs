@@ -37,21 +37,4 @@ namespace A
 			}
 		}
 	}
-	internal sealed class ActionBinding:global::A.EMH
-	{
-		public ActionBinding(KPGH proxy,LCH valueBinding,Action<KPGH,object,bool>action):base(proxy,valueBinding)
-		{
-			QVH.D(action);
-			gcq=action;
-		}
-		public override void D(object data)
-		{
-			// The final flag tells the action which path ran: false from D, true from I.
-			gcq(H,gcm.D(data),false);
-		}
-		public override void I(object data)
-		{
-			gcq(H,gcm.D(data),true);
-		}
-	}
 }

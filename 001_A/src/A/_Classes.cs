@@ -259,46 +259,6 @@ namespace A {
 		}
 		protected T _V;
 	}
-	internal sealed class LayoutFragment<T> : PelvedorFragment<T> where T : View {
-		int _Layout;
-		public LayoutFragment(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-		public LayoutFragment(int LayoutId = 0) {
-			this.Layout = LayoutId;
-		}
-		public int Layout {
-			get { return _Layout; }
-			set { _Layout = value; }
-		}
-		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) {
-			// A layout id is required; 0 throws before anything is inflated.
-			if(Layout == 0)
-			{
-				throw new System.Exception(OJK.N(294718));
-			}
-			if(_V != null)
-			{
-				AndroidExtensions.C(_V);
-			}
-			var x = inflater.Inflate(Layout, container, false);
-			_V = x as T;
-			// The inflated root must be of type T, or an exception is thrown.
-			if(_V == null)
-			{
-				throw new System.Exception(string.Format(OJK.N(294747), x));
-			}
-			// An id is generated only when the layout did not assign one.
-			if(_V.Id == 0)
-			{
-				AndroidExtensions.GenerateId(_V, false);
-			}
-			IsViewAvailable = true;
-			AndroidExtensions.T(this, null);
-			return _V;
-		}
-	}
-	internal sealed class EmptyMarker {
-		public EmptyMarker() { }
-	}
 	internal sealed class NoPaddingLayerDrawable : LayerDrawable {
 		internal NoPaddingLayerDrawable(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 		internal NoPaddingLayerDrawable(Drawable[] layers) : base(layers) { }

@@ -176,33 +176,6 @@ namespace A
         }
     }
 
-    internal static class DiacriticsExtensions
-    {
-        internal static string RemoveDiacritics(this string val)
-        {
-            try
-            {
-                // FormD splits accented letters into base letter plus combining mark; the marks
-                // are dropped and the rest recomposed with FormC.
-                var normalized = val.Normalize(NormalizationForm.FormD);
-                var sb = new StringBuilder();
-                foreach (char c in normalized)
-                {
-                    if (CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark)
-                    {
-                        sb.Append(c);
-                    }
-                }
-                return sb.ToString().Normalize(NormalizationForm.FormC);
-            }
-            catch (Exception ex)
-            {
-                // Strings that cannot be normalized are logged and returned unchanged.
-                ZWI.H(ex);
-                return val;
-            }
-        }
-    }
 
     internal static class KeyNormalization
     {

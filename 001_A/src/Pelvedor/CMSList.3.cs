@@ -16,7 +16,7 @@ namespace Pelvedor
     /// thread-safe loaded flag that raises an event on change.
     /// </summary>
     [DebuggerDisplay("CMS List: {Name}")]
-    internal class CMSList<T> : List<T> where T : DataModel.AMObject
+    internal partial class CMSList<T> : List<T> where T : DataModel.AMObject
     {
         private Pelvedor.CMSListManager Data_Modell_Service;
 
@@ -283,26 +283,6 @@ namespace Pelvedor
         [XmlIgnore]
         public RelationCache RelationCache { get; protected set; }
 
-        /// <summary>
-        /// Gets the element with the guid provided. 'null' if guid is not in list
-        /// </summary>
-        /// <param name="id">Id of the item to retrieve</param>
-        /// <returns>The item matching the id</returns>
-        public T this[Guid? id]
-        {
-            // Returns null for a null id without loading; otherwise loads first, so lookups may
-            // block on data retrieval.
-            get
-            {
-                if (!id.HasValue)
-                {
-                    return null;
-                }
-
-                this.Load();
-                return this.FirstOrDefault(x => x.Id == id);
-            }
-        }
 
         /// <summary>
         /// This event is raised when the data has been loaded
@@ -317,29 +297,6 @@ namespace Pelvedor
             return this.Clone<T>();
         }
 
-        /// <summary>
-        /// Items, relations, RelationCache and DataLoadedChangedEvent subscribers are not copied;
-        /// Data and Metadata references are shared.
-        /// </summary>
-        public virtual CMSList<Q> Clone<Q>() where Q : DataModel.AMObject
-        {
-            CMSList<Q> clone = new CMSList<Q>();
-
-            clone.Id = this.Id;
-            clone.Name = this.Name;
-            clone.Description = this.Description;
-            clone.IsActive = this.IsActive;
-            clone.UserId = this.UserId;
-            clone.ApplicationItemId = this.ApplicationItemId;
-            clone.CmsListTypeId = this.CmsListTypeId;
-            clone.DataTableId = this.DataTableId;
-
-            clone.Data = this.Data;
-            clone.Metadata = this.Metadata;
-            clone.DataLoaded = this.DataLoaded;
-            clone.SortExpression = this.SortExpression;
-            return clone;
-        }
 
         /// <summary>
         /// Loads the data of this CMSList

@@ -5,7 +5,6 @@ namespace Pelvedor
 {
     internal delegate void ImageChangedEventHandler(object sender, bool isNotDefaultImage, Android.Graphics.Drawables.Drawable image);
 
-    internal delegate void NetworkChangedEventHandler(NetworkChangedEventArgs e);
 
     internal delegate void PerformRequestDelegate<TData>(Action<TData, Exception> onCompleted);
 

@@ -12,13 +12,6 @@ namespace Pelvedor
         Mobile = -1,
     }
 
-    internal enum ImageSize
-    {
-        Small = 57,
-        Thumb = 114,
-        Mobile = 960,
-        Raw = -1,
-    }
 
     internal enum MSSortField
     {

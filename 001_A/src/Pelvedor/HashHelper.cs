@@ -1,6 +1,6 @@
 namespace Pelvedor
 {
-    internal static class HashHelper
+    internal static partial class HashHelper
     {
         /*
          Specs about adding a hash code

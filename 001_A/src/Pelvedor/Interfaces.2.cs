@@ -58,18 +58,6 @@ namespace Pelvedor
 		bool Exists(DataSource source);
 	}
 
-	internal interface ICommandHandler
-	{
-		string Name { get; }
-		Type CommandMethodAttributeType { get; }
-		/// <summary>
-		/// Returns false when the command is not handled, so several handlers can be tried in turn.
-		/// </summary>
-		bool Execute(string command);
-		void OnCommandFailed(string command, Exception exception);
-		void RegisterAssembly(Assembly assembly);
-		void RegisterType(Type type);
-	}
 
 	internal interface IHttpCommandHandler : ICommandHandler
 	{

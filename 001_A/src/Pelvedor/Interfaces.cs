@@ -292,10 +292,6 @@ namespace Pelvedor
         bool IsMaster { get; set; }
     }
 
-    internal interface IStyleable
-    {
-        void SetStyle(Style style);
-    }
 
     internal interface ISupportSearch
     {

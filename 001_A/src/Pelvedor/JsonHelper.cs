@@ -7,7 +7,7 @@ using System.Runtime.Serialization.Json;
 
 namespace Pelvedor
 {
-    internal class JsonHelper
+    internal partial class JsonHelper
     {
         internal static object lockObj = new object();
 

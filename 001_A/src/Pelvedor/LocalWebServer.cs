@@ -405,8 +405,4 @@ namespace Pelvedor
 		}
 	}
 
-	public interface IWebCommandHandler
-	{
-		bool HandleCommand(string cmd, HttpListenerContext context);
-	}
 }

@@ -23,7 +23,7 @@ namespace Pelvedor
     /// Represents a collection of items coming from a datasource and a custom CMS List definition.
     /// </summary>
     [DebuggerDisplay("CMS List: {Name}")]
-    internal class CMSList<T> : List<T> where T : AMObject
+    internal partial class CMSList<T> : List<T> where T : AMObject
     {
         /// <summary>
         /// This is resolved when the list is constructed, so the service locator must be registered
@@ -38,28 +38,6 @@ namespace Pelvedor
         private object listsync;
         private LoadingState loadState = LoadingState.Default;
 
-        public CMSList() : base()
-        {
-            this.ApplicationItemId = Guid.Empty;
-            this.IsActive = true;
-            this.RelatedCmsLists = new ReadOnlyCollection<RelatedListsView>(new List<RelatedListsView>());
-            this.ExternalRelatedCmsLists = new ReadOnlyCollection<RelatedListsView>(new List<RelatedListsView>());
-
-            this.loadLock = new object();
-            this.listsync = new object();
-            this.LoadingState = LoadingState.Default;
-        }
-        public CMSList(IEnumerable<T> collection) : base(collection)
-        {
-            this.ApplicationItemId = Guid.Empty;
-            this.IsActive = true;
-            this.RelatedCmsLists = new ReadOnlyCollection<RelatedListsView>(new List<RelatedListsView>());
-            this.ExternalRelatedCmsLists = new ReadOnlyCollection<RelatedListsView>(new List<RelatedListsView>());
-
-            this.loadLock = new object();
-            this.listsync = new object();
-            this.LoadingState = LoadingState.Default;
-        }
         public CMSList(CMSContentList list, bool loadColumns) : this()
         {
             this.Id = list.Id;
@@ -81,42 +59,6 @@ namespace Pelvedor
             this.listsync = new object();
             this.LoadingState = LoadingState.Default;
         }
-        /// <summary>
-        /// Unique identifier. 
-        /// </summary>
-        public Guid Id { get; set; }
-        /// <summary>
-        /// List name. 
-        /// </summary>
-        public string Name { get; set; }
-        /// <summary>
-        /// List Description. 
-        /// </summary>
-        public string Description { get; set; }
-        /// <summary>
-        /// The list is active if it is fetchable at runtime. 
-        /// </summary>
-        public bool IsActive { get; set; }
-        /// <summary>
-        /// The user who own the list.
-        /// </summary>
-        public Guid UserId { get; set; }
-        /// <summary>
-        /// The application this list belongs too. 
-        /// </summary>
-        public Guid ApplicationItemId { get; set; }
-        /// <summary>
-        /// The cms list type. 
-        /// </summary>
-        public Guid CmsListTypeId { get; set; }
-        /// <summary>
-        /// The data table used by this console.
-        /// </summary>
-        public Guid? DataTableId { get; set; }
-        /// <summary>
-        /// The sort expression to use when listing the collection.
-        /// </summary>
-        public string SortExpression { get; set; }
 
         [XmlIgnore]
         public bool IsLoaded
@@ -222,23 +164,6 @@ namespace Pelvedor
             }
         }
         /// <summary>
-        /// Returns a collection of lighweight objects that represent cms lists that relates to this cms list.
-        /// </summary>
-        [XmlIgnore]
-        public ReadOnlyCollection<RelatedListsView> RelatedCmsLists { get; protected set; }
-        /// <summary>
-        /// Returns a collection of lighweight objects that represent cms lists that relates to this cms list from an external application. 
-        /// </summary>
-        [XmlIgnore]
-        public ReadOnlyCollection<RelatedListsView> ExternalRelatedCmsLists { get; protected set; }
-        [XmlIgnore]
-        internal Func<object, bool> LoadData { get; set; }
-        /// <summary>
-        /// Returns a collection of lightweight objects that represent relation objects attached to this console. 
-        /// </summary>
-        [XmlIgnore]
-        public Dictionary<string, DataRelationView> RelationCache { get; protected set; }
-        /// <summary>
         /// Fetch an item from the cms list using the specified identifier. May return null if no matching item are found.
         /// <example>
         /// // Contains a list of all items in the cms list.
@@ -268,10 +193,6 @@ namespace Pelvedor
 
         internal event EventHandler LoadingStateChanged;
 
-        public virtual CMSList<T> Clone()
-        {
-            return this.Clone<T>();
-        }
 
         /// <summary>
         /// Only the settings are copied. The clone starts with no items, columns, object map or
@@ -415,16 +336,6 @@ namespace Pelvedor
             }
         }
 
-        public override string ToString()
-        {
-            string name = Strings.CmsListToString;
-
-            // Reading ObjectMap can trigger a repository fetch the first time.
-            return string.Format(
-                name,
-                this.ObjectMap == null ? this.Name : this.ObjectMap.Name,
-                this.Count);
-        }
     }
     /// <summary>
     /// Represents a CMS list of content items. 

@@ -490,7 +490,7 @@ namespace Pelvedor
     /// <summary>
     /// Makes a hash out of the provided integers
     /// </summary>
-    internal static class HashHelper
+    internal static partial class HashHelper
     {
         /// <summary>
         /// Combines a set of integers into a single (pseudo unique)number.
@@ -520,7 +520,7 @@ namespace Pelvedor
     /// <summary>
     /// Small helper class that encapsulates deserialization statements
     /// </summary>
-    internal sealed class JsonHelper
+    internal sealed partial class JsonHelper
     {
         public JsonHelper()
         {
@@ -528,35 +528,5 @@ namespace Pelvedor
 
         internal static object SyncRoot = new object();
 
-        internal static T Deserialize<T>(string JSONString)
-        {
-            try
-            {
-                // Deserialization is serialized behind one shared lock.
-                lock (JsonHelper.SyncRoot)
-                {
-                    T result = NDL.J<T>(typeof(T));
-
-                    // The text is encoded as UTF-16, which the JSON serializer detects from the
-                    // stream.
-                    var jsonBytes = Encoding.Unicode.GetBytes(JSONString);
-                    using (var memoryStream = new MemoryStream(jsonBytes))
-                    {
-                        result = (T)new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(T)).ReadObject(memoryStream);
-                        memoryStream.Close();
-                    }
-
-                    return result;
-                }
-            }
-
-            catch (Exception E)
-            {
-                // Any failure, including null input, is reported and produces default(T).
-                YK t = YK.U(OJK.N(133318), E);
-            }
-
-            return default(T);
-        }
     }
 }

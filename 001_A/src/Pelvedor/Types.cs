@@ -38,9 +38,7 @@ namespace Pelvedor
 	/// </summary>
 	internal delegate void QueueFailedHandler(IRequestQueue sender, object exceptionObject, EAQ request);
 
-	internal delegate void AsyncOperation<TResult>(Action<TResult, Exception> onCompleted);
 
-	internal delegate string FieldFormatter(object fieldValue);
 
 	internal delegate TResult ValueConverter<TResult>(object input);
 

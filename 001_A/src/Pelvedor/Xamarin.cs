@@ -109,7 +109,6 @@ namespace Pelvedor
         string ImageUrl { set; }
     }
 
-    internal delegate string FieldFormatter(object fieldValue);
 
     internal enum SortOrder
     {
@@ -133,13 +132,6 @@ namespace Pelvedor
     internal delegate TResponse ResponseDecoder<TRequest, TResponse>(
         byte[] input, ServiceRequest<TRequest> request, out byte[] compressed);
 
-    /// <summary>
-    /// OnItem carries an int key paired with a Java object.
-    /// </summary>
-    internal interface IItemEventSource
-    {
-        event EventHandler<KeyValueEventArgs<int, Object>> OnItem;
-    }
 
     internal interface IDataService
     {

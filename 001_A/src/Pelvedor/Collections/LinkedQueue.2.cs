@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 namespace Pelvedor.Collections
 {
-    internal sealed class LinkedQueue<T0>
+    internal sealed partial class LinkedQueue<T0>
     {
         LinkedList<T0> items = new LinkedList<T0>();
         Dictionary<T0, LinkedListNode<T0>> nodes = new Dictionary<T0, LinkedListNode<T0>>();

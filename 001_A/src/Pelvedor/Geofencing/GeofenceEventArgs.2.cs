@@ -7,7 +7,7 @@ namespace Pelvedor.Geofencing {
     /// assembly can change the values after the event is raised. No value is range-checked and Name
     /// may be null.
     /// </summary>
-    internal class GeofenceEventArgs : EventArgs {
+    internal partial class GeofenceEventArgs : EventArgs {
         double latitude;
         double longitude;
         double radius;
