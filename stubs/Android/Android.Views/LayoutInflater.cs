@@ -1,0 +1,7 @@
+// Stand-in for Mono.Android's Android.Views.LayoutInflater (minimal: named by Fragment.OnCreateView).
+namespace Android.Views
+{
+	public abstract partial class LayoutInflater : Java.Lang.Object
+	{
+	}
+}

@@ -1,0 +1,15 @@
+// Stand-in for Firebase's Firebase.Messaging.FirebaseMessagingService: a service that receives push messages. The
+// stand-in push service delivers none, so its callbacks run only when the app's own code calls them.
+namespace Firebase.Messaging
+{
+	public partial class FirebaseMessagingService : global::Android.App.Service
+	{
+		public virtual void OnMessageReceived(RemoteMessage message)
+		{
+		}
+
+		public virtual void OnMessageSent(string msgId)
+		{
+		}
+	}
+}

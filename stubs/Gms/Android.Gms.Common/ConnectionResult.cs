@@ -1,0 +1,27 @@
+// Stand-in for Google Play services' Android.Gms.Common.ConnectionResult: the outcome of reaching Play services.
+using System;
+
+namespace Android.Gms.Common
+{
+	public sealed partial class ConnectionResult : Java.Lang.Object
+	{
+		public const int Success = 0;
+		public const int ServiceMissing = 1;
+		public const int ServiceVersionUpdateRequired = 2;
+		public const int ServiceDisabled = 3;
+
+		public ConnectionResult(int errorCode)
+		{
+			ErrorCode = errorCode;
+		}
+
+		public int ErrorCode { get; private set; }
+
+		public bool IsSuccess => ErrorCode == Success;
+
+		public override string ToString()
+		{
+			return "ConnectionResult{statusCode=" + ErrorCode + "}";
+		}
+	}
+}
