@@ -91,9 +91,19 @@ namespace Android.Runtime
 		{
 			if (value == null)
 				return IntPtr.Zero;
-			if (value is Java.Lang.Object jo)
-				return jo.Handle != IntPtr.Zero ? jo.Handle : jo.AttachHandle();
-			return value.Handle;
+			if (!(value is Java.Lang.Object jo))
+				return value.Handle;
+			if (jo.Handle == IntPtr.Zero)
+				return jo.AttachHandle();
+			// A peer made with the handle of an instance it started itself (StartCreateInstance, then
+			// the base constructor) is recorded the first time it is passed on.
+			lock (gate) {
+				if (refs.TryGetValue(jo.Handle, out var r) && r.Target == null) {
+					r.Target = r.Peer = jo;
+					handles[jo] = jo.Handle;
+				}
+			}
+			return jo.Handle;
 		}
 
 		// Called by Java.Lang.Object for an instance that reaches JNI before it has a handle: the object is
@@ -198,8 +208,7 @@ namespace Android.Runtime
 			lock (gate) {
 				if (classes.TryGetValue(name, out var c))
 					return c;
-				if (!registered.ContainsKey(name) && !implementations.ContainsKey(name))
-					Scan();
+				Scan();
 				implementations.TryGetValue(name, out var impl);
 				registered.TryGetValue(name, out var bindings);
 				bool builtin = name == "java/lang/Object" || name == "java/lang/String" || name == "java/lang/Class"
@@ -580,6 +589,16 @@ namespace Android.Runtime
 		public static unsafe IntPtr StartCreateInstance(Type type, string jniCtorSignature, params JValue[] constructorParameters)
 		{
 			return Allocate(ClassOf(type));
+		}
+
+		public static unsafe IntPtr StartCreateInstance(string jniClassName, string jniCtorSignature, JValue* constructorParameters)
+		{
+			return Allocate(ClassFor(jniClassName) ?? throw new Java.Lang.NoClassDefFoundError(jniClassName));
+		}
+
+		public static unsafe IntPtr StartCreateInstance(string jniClassName, string jniCtorSignature, params JValue[] constructorParameters)
+		{
+			return Allocate(ClassFor(jniClassName) ?? throw new Java.Lang.NoClassDefFoundError(jniClassName));
 		}
 
 		public static unsafe IntPtr StartCreateInstance(IntPtr jclass, IntPtr constructorId, JValue* constructorParameters)

@@ -1,0 +1,7 @@
+// Stand-in for Mono.Android's Android.Content.Res.Resources (minimal: named by the maps-extensions binding).
+namespace Android.Content.Res
+{
+	public partial class Resources : Java.Lang.Object
+	{
+	}
+}
