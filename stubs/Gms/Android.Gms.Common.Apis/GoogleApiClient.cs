@@ -22,6 +22,9 @@ namespace Android.Gms.Common.Apis
 
 		public bool IsConnected { get; private set; }
 
+		// The in-process connection completes inside Connect, so a client is never left connecting.
+		public bool IsConnecting => false;
+
 		internal bool Has(Api api) => apis.Contains(api);
 
 		public void Connect()
