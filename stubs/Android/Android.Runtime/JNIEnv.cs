@@ -373,10 +373,6 @@ namespace Android.Runtime
 			return IsAssignable(RefOf(obj).Class, ClassOfHandle(clazz));
 		}
 
-		public static bool IsSameObject(IntPtr ref1, IntPtr ref2)
-		{
-			return ReferenceEquals(TargetOf(ref1), TargetOf(ref2));
-		}
 
 		public static string GetClassNameFromInstance(IntPtr jobject)
 		{
@@ -391,7 +387,7 @@ namespace Android.Runtime
 			return NewLocalRef(jobject);
 		}
 
-		public static IntPtr NewLocalRef(IntPtr jobject)
+		internal static IntPtr NewLocalRef(IntPtr jobject)
 		{
 			if (jobject == IntPtr.Zero)
 				return jobject;
@@ -563,23 +559,8 @@ namespace Android.Runtime
 			InvokeUnwrapped(ctor, r.Target, ArgumentsFor(ctor, signature, args));
 		}
 
-		public static unsafe IntPtr AllocObject(IntPtr jclass)
-		{
-			return Allocate(ClassOfHandle(jclass));
-		}
 
-		public static unsafe IntPtr NewObject(IntPtr jclass, IntPtr jmethod, JValue* parms)
-		{
-			var h = Allocate(ClassOfHandle(jclass));
-			Construct(h, Member(jmethod).Signature, parms);
-			return h;
-		}
 
-		public static unsafe IntPtr NewObject(IntPtr jclass, IntPtr jmethod, params JValue[] parms)
-		{
-			fixed (JValue* p = parms)
-				return NewObject(jclass, jmethod, p);
-		}
 
 		public static unsafe IntPtr StartCreateInstance(Type type, string jniCtorSignature, JValue* constructorParameters)
 		{
@@ -982,27 +963,19 @@ namespace Android.Runtime
 
 		public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod) => Call(jobject, IntPtr.Zero, jmethod, null, false);
 		public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, IntPtr.Zero, jmethod, parms, false);
-		public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { fixed (JValue* p = parms) Call(jobject, IntPtr.Zero, jmethod, p, false); }
 		public static unsafe bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod) => Call(jobject, IntPtr.Zero, jmethod, null, false).z != 0;
 		public static unsafe bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, IntPtr.Zero, jmethod, parms, false).z != 0;
-		public static unsafe bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { fixed (JValue* p = parms) return Call(jobject, IntPtr.Zero, jmethod, p, false).z != 0; }
 		public static unsafe int CallIntMethod(IntPtr jobject, IntPtr jmethod) => Call(jobject, IntPtr.Zero, jmethod, null, false).i;
 		public static unsafe int CallIntMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, IntPtr.Zero, jmethod, parms, false).i;
-		public static unsafe int CallIntMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { fixed (JValue* p = parms) return Call(jobject, IntPtr.Zero, jmethod, p, false).i; }
-		public static unsafe long CallLongMethod(IntPtr jobject, IntPtr jmethod) => Call(jobject, IntPtr.Zero, jmethod, null, false).j;
-		public static unsafe long CallLongMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, IntPtr.Zero, jmethod, parms, false).j;
 		public static unsafe float CallFloatMethod(IntPtr jobject, IntPtr jmethod) => Call(jobject, IntPtr.Zero, jmethod, null, false).f;
 		public static unsafe float CallFloatMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, IntPtr.Zero, jmethod, parms, false).f;
-		public static unsafe float CallFloatMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { fixed (JValue* p = parms) return Call(jobject, IntPtr.Zero, jmethod, p, false).f; }
 		public static unsafe double CallDoubleMethod(IntPtr jobject, IntPtr jmethod) => Call(jobject, IntPtr.Zero, jmethod, null, false).d;
 		public static unsafe double CallDoubleMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, IntPtr.Zero, jmethod, parms, false).d;
 		public static unsafe IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod) => Call(jobject, IntPtr.Zero, jmethod, null, false).l;
 		public static unsafe IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, IntPtr.Zero, jmethod, parms, false).l;
-		public static unsafe IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { fixed (JValue* p = parms) return Call(jobject, IntPtr.Zero, jmethod, p, false).l; }
 
 		public static unsafe void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => Call(jobject, jclass, jmethod, null, true);
 		public static unsafe void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) => Call(jobject, jclass, jmethod, parms, true);
-		public static unsafe void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { fixed (JValue* p = parms) Call(jobject, jclass, jmethod, p, true); }
 		public static unsafe bool CallNonvirtualBooleanMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => Call(jobject, jclass, jmethod, null, true).z != 0;
 		public static unsafe bool CallNonvirtualBooleanMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) => Call(jobject, jclass, jmethod, parms, true).z != 0;
 		public static unsafe int CallNonvirtualIntMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => Call(jobject, jclass, jmethod, null, true).i;
@@ -1014,7 +987,6 @@ namespace Android.Runtime
 		public static unsafe IntPtr CallNonvirtualObjectMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => Call(jobject, jclass, jmethod, null, true).l;
 		public static unsafe IntPtr CallNonvirtualObjectMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) => Call(jobject, jclass, jmethod, parms, true).l;
 
-		public static unsafe void CallStaticVoidMethod(IntPtr jclass, IntPtr jmethod, JValue* parms) => Call(IntPtr.Zero, jclass, jmethod, parms, false);
 		public static unsafe float CallStaticFloatMethod(IntPtr jclass, IntPtr jmethod, JValue* parms) => Call(IntPtr.Zero, jclass, jmethod, parms, false).f;
 		public static unsafe double CallStaticDoubleMethod(IntPtr jclass, IntPtr jmethod, JValue* parms) => Call(IntPtr.Zero, jclass, jmethod, parms, false).d;
 		public static unsafe IntPtr CallStaticObjectMethod(IntPtr jclass, IntPtr jmethod) => Call(IntPtr.Zero, jclass, jmethod, null, false).l;

@@ -10,14 +10,12 @@ namespace Android.Gms.Common
 		public const int ServiceVersionUpdateRequired = 2;
 		public const int ServiceDisabled = 3;
 
-		public ConnectionResult(int errorCode)
+		internal ConnectionResult(int errorCode)
 		{
 			ErrorCode = errorCode;
 		}
 
-		public int ErrorCode { get; private set; }
-
-		public bool IsSuccess => ErrorCode == Success;
+		internal int ErrorCode { get; private set; }
 
 		public override string ToString()
 		{

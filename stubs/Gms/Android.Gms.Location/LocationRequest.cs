@@ -15,9 +15,9 @@ namespace Android.Gms.Location
 		{
 		}
 
-		public int Priority { get; private set; } = PriorityBalancedPowerAccuracy;
+		internal int Priority { get; private set; } = PriorityBalancedPowerAccuracy;
 
-		public long Interval { get; private set; } = 3600000;
+		internal long Interval { get; private set; } = 3600000;
 
 		public static LocationRequest Create()
 		{

@@ -56,18 +56,15 @@ namespace Android.Gms.Maps
 
 		public CameraPosition CameraPosition { get; private set; }
 
-		public float MinZoomLevel => 2f;
+		internal float MinZoomLevel => 2f;
 
-		public float MaxZoomLevel => 21f;
+		internal float MaxZoomLevel => 21f;
 
 		public UiSettings UiSettings { get; private set; }
 
-		public int MapType { get; set; }
+		internal int MapType { get; set; }
 
 		public bool MyLocationEnabled { get; set; }
-
-		// The device location of the location stand-in, while the my-location layer is on.
-		public global::Android.Locations.Location MyLocation => MyLocationEnabled ? Location.FusedLocationProviderApi.DeviceLocation : null;
 
 		public Marker AddMarker(MarkerOptions options)
 		{
@@ -100,20 +97,7 @@ namespace Android.Gms.Maps
 		// Nothing is drawn, so an animation ends as soon as it starts.
 		public void AnimateCamera(CameraUpdate update)
 		{
-			AnimateCamera(update, null);
-		}
-
-		public void AnimateCamera(CameraUpdate update, ICancelableCallback callback)
-		{
 			MoveCamera(update);
-			callback?.OnFinish();
-		}
-
-		public void AnimateCamera(CameraUpdate update, int durationMs, ICancelableCallback callback)
-		{
-			if (durationMs <= 0)
-				throw new ArgumentException("durationMs must be positive", nameof(durationMs));
-			AnimateCamera(update, callback);
 		}
 
 		internal float ClampZoom(float zoom)

@@ -13,7 +13,7 @@ namespace Android.Gms.Maps
 
 		public bool ZoomGesturesEnabled { get; set; } = true;
 
-		public bool ScrollGesturesEnabled { get; set; } = true;
+		internal bool ScrollGesturesEnabled { get; set; } = true;
 
 		public bool TiltGesturesEnabled { get; set; } = true;
 
