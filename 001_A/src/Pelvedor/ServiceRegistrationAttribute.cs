@@ -1,4 +1,5 @@
 using System;
+using A;
 
 namespace Pelvedor
 {
@@ -6,7 +7,7 @@ namespace Pelvedor
     /// provides a declarative means for self-registering types using the service containers Register functionality.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
-    sealed class ServiceRegistrationAttribute : Attribute
+    sealed class ServiceRegistrationAttribute : Pelvedor.IoC.ServiceRegistrationAttribute
     {
         /// <summary>
         /// Defaults to no tag and Singleton registration.
@@ -18,29 +19,18 @@ namespace Pelvedor
             : this(ServiceType, Pelvedor.IoC.RegistrationType.Singleton, Tag)
         { }
 
+        public ServiceRegistrationAttribute(Type ServiceType, Pelvedor.IoC.RegistrationType RegistrationType)
+            : this(ServiceType, RegistrationType, null)
+        { }
+
         /// <summary>
         /// AutoRegister registers the decorated class as the implementation of ServiceType under
         /// Tag. It always forces, replacing any existing entry for that key.
         /// </summary>
         public ServiceRegistrationAttribute(Type ServiceType, Pelvedor.IoC.RegistrationType RegistrationType, object Tag)
+            : base(ServiceType, RegistrationType, Tag)
         {
             VQG.Z(QRM.X(489841), (object)ServiceType);
-            this.ServiceType = ServiceType;
-            this.RegistrationType = RegistrationType;
-            this.Tag = Tag;
         }
-
-        /// <summary>
-        /// The ServiceType is the type that the IOC container will recognize, and constructed when asked.
-        /// </summary>
-        internal Type ServiceType { get; private set; }
-
-        internal Pelvedor.IoC.RegistrationType RegistrationType { get; private set; }
-
-        /// <summary>
-        /// The container supports assiging a Tag or Key to a type registration, so that the requests can be tailored.
-        /// </summary>
-        internal object Tag { get; private set; }
-       
     }
 }

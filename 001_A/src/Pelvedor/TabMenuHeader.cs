@@ -3,8 +3,8 @@ namespace Pelvedor
     /// <summary>
     /// Tabelitem met widget "Lijst"
     /// </summary>
-    [System.WidgetAttribute("Lijst", 2, "ButtonGroupHeader")]
-    [System.WidgetAttribute("Menu", 4, "buttongroepheader")]
+    [WidgetAttribute("Lijst", 2, "ButtonGroupHeader")]
+    [WidgetAttribute("Menu", 4, "buttongroepheader")]
     [System.AppmachineID("33474226-2310-42d6-8e25-3e5ac8e5362a", "Lijst met tabheader")]
     class TabMenuHeader : MenuTabbar
     {

@@ -6,7 +6,7 @@ namespace Pelvedor.IoC
 	/// One registration per class, and subclasses do not inherit it.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple=false, Inherited=false)]
-	internal sealed class ServiceRegistrationAttribute : Attribute
+	internal class ServiceRegistrationAttribute : Attribute
 	{
 		internal Type ServiceType { get; private set; }
 		internal RegistrationType RegistrationType { get; private set; }
@@ -20,6 +20,10 @@ namespace Pelvedor.IoC
 		/// Without an explicit RegistrationType the service is registered as a singleton.
 		/// </summary>
 		public ServiceRegistrationAttribute(Type serviceType, object tag) : this(serviceType, RegistrationType.Singleton, tag)
+		{
+		}
+
+		public ServiceRegistrationAttribute(Type serviceType, RegistrationType registrationType) : this(serviceType, registrationType, null)
 		{
 		}
 

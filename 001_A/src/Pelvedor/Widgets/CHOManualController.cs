@@ -9,7 +9,7 @@ using Pelvedor.Scripting;
 
 namespace Pelvedor.Widgets
 {
-    [System.Widget("InternalCheckoutManual")]
+    [Widget("InternalCheckoutManual")]
     [System.WidgetLayout("Widgets/Checkout/Templates/CHOManualTemplate.xml")]
     class CHOManualController : WidgetBase
     {

@@ -1,0 +1,19 @@
+namespace A
+{
+	/// <summary>
+	/// Look-up of a hidden string by its number in the string table; the number goes to
+	/// <see cref="UXG.I"/>.
+	/// </summary>
+	internal static class HRV
+	{
+		internal static string O(int offset)
+		{
+			return UXG.I(offset);
+		}
+
+		internal static string W(int offset)
+		{
+			return UXG.I(offset);
+		}
+	}
+}

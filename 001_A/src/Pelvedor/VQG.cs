@@ -1,0 +1,18 @@
+namespace Pelvedor
+{
+	/// <summary>
+	/// The argument checks of <see cref="Arg"/> under another name.
+	/// </summary>
+	internal static class VQG
+	{
+		internal static void Z(string argumentName, object arg)
+		{
+			Arg.NotNull(argumentName, arg);
+		}
+
+		internal static void Z(params object[] args)
+		{
+			Arg.NotNull(args);
+		}
+	}
+}
