@@ -2,7 +2,7 @@ namespace Pelvedor {
 	using System;
 	using Android.Widget;
 	using Android.OS;
-	using Android.Graphics;
+	using global::Android.Graphics;
 	using Android.Views;
 	using Android.Views.InputMethods;
 	using A;

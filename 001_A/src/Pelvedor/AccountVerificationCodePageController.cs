@@ -50,7 +50,7 @@ namespace Pelvedor
             wvContent.Text = "";
             wvContent.LoadDataWithBaseURL(BlankPageText, false);
 
-            editConfirmationCode.SetBorder(Android.Graphics.Color.Black, 1, 0f);
+            editConfirmationCode.SetBorder(global::Android.Graphics.Color.Black, 1, 0f);
             editConfirmationCode.Hint = ConfirmationCode;
 
             var submitButton = btnNext.SetTextAndVisibility(IZT.U[""], false);

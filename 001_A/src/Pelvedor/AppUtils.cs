@@ -27,12 +27,12 @@ using System.Net.Http;
 
 using Android.Content;
 using Android.App;
-using Android.Graphics;
+using global::Android.Graphics;
 using Android.Views;
 using Android.OS;
 using Android.Runtime;
 using Android.Widget;
-using Android.Graphics.Drawables;
+using global::Android.Graphics.Drawables;
 /// <summary>
 /// Preserve keeps every member through linking, because scripts reach these methods only by
 /// reflection.

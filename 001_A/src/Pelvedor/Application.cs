@@ -110,7 +110,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Drawable cache
 		/// </summary>
-		internal ImageCache<Android.Graphics.Drawables.Drawable> ImageCache { get; set; }
+		internal ImageCache<global::Android.Graphics.Drawables.Drawable> ImageCache { get; set; }
 
 		internal bool IsSDCardAvailable
 		{

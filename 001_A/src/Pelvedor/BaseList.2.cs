@@ -14,8 +14,8 @@ namespace Pelvedor
     using Android.OS;
     using Android.Views;
     using Android.Widget;
-    using Android.Graphics.Drawables;
-    using Android.Graphics;
+    using global::Android.Graphics.Drawables;
+    using global::Android.Graphics;
     using Pelvedor.Core.Interfaces;
     using Minoto.Core.Util;
     using Pelvedor.Core.Data;
@@ -1041,7 +1041,7 @@ namespace Pelvedor
                 {
                     // With no separator image, a transparent separator color hides the divider by
                     // setting its height to 0.
-                    if (Android.Graphics.Color.GetAlphaComponent(this.ApplicationItem.Style.Colors["CellSeperatorColor"]) > 0)
+                    if (global::Android.Graphics.Color.GetAlphaComponent(this.ApplicationItem.Style.Colors["CellSeperatorColor"]) > 0)
                     {
                         ListView.Divider = ImageHandler.GetColoredResource(this.ApplicationItem.Style, 2131165322, this.ApplicationItem.Style.Colors["CellSeperatorColor"]);
                         ListView.DividerHeight = 1;

@@ -13,8 +13,8 @@ namespace Pelvedor
   using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Graphics;
-using Android.Graphics.Drawables;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
 using Android.Runtime;
 using Java.Lang.Ref;
 
@@ -170,7 +170,7 @@ internal sealed class BitmapCache
     /// The URI of the Bitmap to remove.
     /// The Bitmap to remove.
     
-    public bool Remove (string uri, Android.Graphics.Drawables.Drawable value = null, Android.Graphics.Drawables.Drawable oldvalue = null)
+    public bool Remove (string uri, global::Android.Graphics.Drawables.Drawable value = null, global::Android.Graphics.Drawables.Drawable oldvalue = null)
     {
 	    uri.AssertParameterNotNull (50315.Lookup());
 

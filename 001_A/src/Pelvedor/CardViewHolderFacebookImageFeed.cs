@@ -174,7 +174,7 @@ namespace Pelvedor
             infoPane.SetBackgroundColor(Style.BackgroundColor);
             // The first caption colour is shared by the icons and the comment-area texts, so
             // CaptionColors needs at least one entry.
-            Android.Graphics.Color captionColor = Style.CaptionColors[0];
+            global::Android.Graphics.Color captionColor = Style.CaptionColors[0];
             Drawable cpr = AndroidExtensions.TintDrawable<Drawable>(View.Get<ImageView>(Resource.Id.RightArrowIconView).Drawable, captionColor, false);
             Drawable cp = AndroidExtensions.TintDrawable<Drawable>(View.Get<ImageView>(Resource.Id.CommentIconView).Drawable, captionColor, false);
 

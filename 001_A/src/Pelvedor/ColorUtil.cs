@@ -23,12 +23,12 @@ namespace Pelvedor
             {
                 // Any leading '#' is stripped and exactly one is re-added, so "ff0000" and
                 // "#ff0000" parse alike.
-                return Android.Graphics.Color.ParseColor((!string.IsNullOrEmpty(hex) ? "#" + hex.Trim().TrimStart('#') : "#ffffff"));
+                return global::Android.Graphics.Color.ParseColor((!string.IsNullOrEmpty(hex) ? "#" + hex.Trim().TrimStart('#') : "#ffffff"));
             }
             catch (Exception)
             {
                 System.Log.Info("not a valid color: '{0}'", hex);
-                return (Android.Graphics.Color.Black);
+                return (global::Android.Graphics.Color.Black);
             }
         }
 
@@ -51,7 +51,7 @@ namespace Pelvedor
                 case 3:
                     return item.Style.Colors[keys[0], keys[1], keys[2]];
                 default:
-                    return Android.Graphics.Color.Black;
+                    return global::Android.Graphics.Color.Black;
             }
         }
 
@@ -124,24 +124,24 @@ namespace Pelvedor
         {
             var hsv = new float[3];
 
-            Android.Graphics.Color.ColorToHSV(color, hsv);
+            global::Android.Graphics.Color.ColorToHSV(color, hsv);
 
             // Value in HSV is 0-1, so the upper bound of 100 never limits it; only the lower bound
             // of 0 takes effect.
             hsv[2] = Math.Min(100, Math.Max(0f, hsv[2] * factor));
 
-            return (Android.Graphics.Color.HSVToColor(hsv));
+            return (global::Android.Graphics.Color.HSVToColor(hsv));
         }
 
         internal static Color FromSaturation(this Color color, float factor)
         {
             var hsv = new float[3];
 
-            Android.Graphics.Color.ColorToHSV(color, hsv);
+            global::Android.Graphics.Color.ColorToHSV(color, hsv);
 
             hsv[1] = Math.Min(100, Math.Max(0f, hsv[1] * factor));
 
-            return (Android.Graphics.Color.HSVToColor(hsv));
+            return (global::Android.Graphics.Color.HSVToColor(hsv));
         }
 
         /// <summary>
@@ -151,11 +151,11 @@ namespace Pelvedor
         internal static Color GetPrimaryColor(Style style = null)
         {
             string[] keys = { "ThirdTextColor", "SelectionTextColor", "HeaderTextColor", "TextColor", "NavigationBarColor", "NavigationBarTextColor" };
-            var primaryColor = Android.Graphics.Color.Transparent;
+            var primaryColor = global::Android.Graphics.Color.Transparent;
             style = style ?? new Style();
             foreach (var key in keys)
             {
-                var color = style.ColorWithFallback(key, Android.Graphics.Color.Transparent);
+                var color = style.ColorWithFallback(key, global::Android.Graphics.Color.Transparent);
                 if (color.A > 0 && color.Luminance() < 170.0)
                 {
                     primaryColor = color;
@@ -163,7 +163,7 @@ namespace Pelvedor
                 }
             }
             if (primaryColor.A < 0)
-                primaryColor = Android.Graphics.Color.Transparent;
+                primaryColor = global::Android.Graphics.Color.Transparent;
             return primaryColor;
         }
 

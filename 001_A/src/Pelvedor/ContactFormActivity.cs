@@ -6,7 +6,7 @@ namespace Pelvedor
     using System.Data;
     using System.Linq;
     using Android.App;
-    using Android.Graphics;
+    using global::Android.Graphics;
     using Android.Views;
     using Android.Widget;
     using Pelvedor.Controls.ActionBar;

@@ -76,8 +76,8 @@ namespace Pelvedor
 
 				_jobTitle = new TextView (Activity);
 				_jobTitle.SetTextSize (ComplexUnitType.Sp, 17);
-				_jobTitle.SetBackgroundColor (Android.Graphics.Color.White.WithAlpha(0.6f));
-				_jobTitle.SetTextColor (Android.Graphics.Color.Black);
+				_jobTitle.SetBackgroundColor (global::Android.Graphics.Color.White.WithAlpha(0.6f));
+				_jobTitle.SetTextColor (global::Android.Graphics.Color.Black);
 				_jobTitle.SetPadding (20, 10, 20, 10);
 				_jobTitle.Gravity = GravityFlags.Center;
 				_jobTitle.LayoutParameters = new FrameLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent){ Gravity = GravityFlags.CenterHorizontal };

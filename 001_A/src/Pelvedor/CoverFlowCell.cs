@@ -20,15 +20,15 @@ namespace Pelvedor
 	/// </summary>
 	sealed class CoverFlowCell : ImageView
 	{
-		Android.Graphics.Bitmap _imageBitmap;
+		global::Android.Graphics.Bitmap _imageBitmap;
 		int _reflectionGap = 0;
 		int _reflectionHeight = 0;
 
-		static Android.Graphics.Color _reflectionColorTop = new Android.Graphics.Color (822083583);
-		static Android.Graphics.Color _reflectionColorBottom = new Android.Graphics.Color (16777215);
+		static global::Android.Graphics.Color _reflectionColorTop = new global::Android.Graphics.Color (822083583);
+		static global::Android.Graphics.Color _reflectionColorBottom = new global::Android.Graphics.Color (16777215);
 		EventHandler _clickHandler;
-		Android.Graphics.Matrix _flipMat;
-		Android.Graphics.Paint _gradientPaint;
+		global::Android.Graphics.Matrix _flipMat;
+		global::Android.Graphics.Paint _gradientPaint;
 
 		public CoverFlowCell (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
 		{
@@ -40,15 +40,15 @@ namespace Pelvedor
 			// arrives.
 			ReflectionHeight = -1;
 
-			_gradientPaint = new Android.Graphics.Paint ();
+			_gradientPaint = new global::Android.Graphics.Paint ();
 			// DstIn keeps the destination pixels only where the gradient is opaque, so drawing the
 			// gradient over the reflection fades it out.
-			var porterDuffXfermode = _gradientPaint.SetXfermode(new Android.Graphics.PorterDuffXfermode(Android.Graphics.PorterDuff.Mode.DstIn));
+			var porterDuffXfermode = _gradientPaint.SetXfermode(new global::Android.Graphics.PorterDuffXfermode(global::Android.Graphics.PorterDuff.Mode.DstIn));
 		}
 
 		internal CoverFlowCell (Context context, string imageURL, EventHandler clickHandler) : this(context)
 		{
-			_flipMat = new Android.Graphics.Matrix();
+			_flipMat = new global::Android.Graphics.Matrix();
 			// Mirrors the image vertically, turning the bottom slice into a reflection.
 			_flipMat.PreScale (1,-1);
 
@@ -86,13 +86,13 @@ namespace Pelvedor
 			}
 		}
 
-		public async void SetImage(Android.Graphics.Drawables.Drawable imageDrawable) 
+		public async void SetImage(global::Android.Graphics.Drawables.Drawable imageDrawable) 
 		{
 			try
 			{
 				// Building the reflection runs off the UI thread; a zero height or a drawable that
 				// is not a bitmap keeps the plain drawable.
-				if (ReflectionHeight != 0 && imageDrawable is Android.Graphics.Drawables.BitmapDrawable)
+				if (ReflectionHeight != 0 && imageDrawable is global::Android.Graphics.Drawables.BitmapDrawable)
 					_imageBitmap = await Task.Run (() => CreateReflectedBitmap ((imageDrawable as Android.Graphics.Drawables.BitmapDrawable).Bitmap));
 			} 
 			catch(Exception E) {
@@ -124,12 +124,12 @@ namespace Pelvedor
 		/// below it. Example: a 200x100 image with gap 4 and height 30 gives a 200x134 result.
 		/// Returns null if building it fails.
 		/// </summary>
-		Android.Graphics.Bitmap CreateReflectedBitmap (Android.Graphics.Bitmap bm)
+		global::Android.Graphics.Bitmap CreateReflectedBitmap (global::Android.Graphics.Bitmap bm)
 		{
-			Android.Graphics.Bitmap reflectionImage = null;
-			Android.Graphics.Bitmap bitmapWithReflection = null;
-			Android.Graphics.Canvas canvas = null;
-			Android.Graphics.LinearGradient shader = null;
+			global::Android.Graphics.Bitmap reflectionImage = null;
+			global::Android.Graphics.Bitmap bitmapWithReflection = null;
+			global::Android.Graphics.Canvas canvas = null;
+			global::Android.Graphics.LinearGradient shader = null;
 
 			try 
 			{
@@ -145,15 +145,15 @@ namespace Pelvedor
 				{
 					// A failure here is only logged; the result then has an empty area where the
 					// reflection would be.
-					reflectionImage =  Android.Graphics.Bitmap.CreateBitmap (bm, 0, bm.Height-ReflectionHeight, bm.Width, ReflectionHeight, _flipMat, false);
+					reflectionImage =  global::Android.Graphics.Bitmap.CreateBitmap (bm, 0, bm.Height-ReflectionHeight, bm.Width, ReflectionHeight, _flipMat, false);
 				}
 				catch(Exception E) {
 					D.Warn (E);
 				}
 
-				bitmapWithReflection = Android.Graphics.Bitmap.CreateBitmap (bm.Width, bm.Height + ReflectionGap + ReflectionHeight, Android.Graphics.Bitmap.Config.Argb8888);
+				bitmapWithReflection = global::Android.Graphics.Bitmap.CreateBitmap (bm.Width, bm.Height + ReflectionGap + ReflectionHeight, global::Android.Graphics.Bitmap.Config.Argb8888);
 
-				canvas = new Android.Graphics.Canvas (bitmapWithReflection);
+				canvas = new global::Android.Graphics.Canvas (bitmapWithReflection);
 				canvas.DrawBitmap (bm, 0f, 0f, null);
 
 				if(reflectionImage != null)
@@ -161,10 +161,10 @@ namespace Pelvedor
 
 				// The fade runs from the bottom of the original image down past the end of the
 				// combined bitmap, and Clamp holds the last colour beyond that point.
-				shader = new Android.Graphics.LinearGradient (
+				shader = new global::Android.Graphics.LinearGradient (
 					0f, bm.Height, 0f,
 					bitmapWithReflection.Height + ReflectionGap, _reflectionColorTop, _reflectionColorBottom,
-					Android.Graphics.Shader.TileMode.Clamp);
+					global::Android.Graphics.Shader.TileMode.Clamp);
 
 				var b = _gradientPaint.SetShader (shader);
 

@@ -323,7 +323,7 @@ namespace Pelvedor
 					{
 						// An alpha of 1 instead of fully transparent is used so the view can stay
 						// on the native layer on JellyBean and later.
-						this.webview.SetBackgroundColor(new Android.Graphics.Color(0, 0, 0, 1));
+						this.webview.SetBackgroundColor(new global::Android.Graphics.Color(0, 0, 0, 1));
 						if (this.webview.LayerType != Android.Views.LayerType.None)
 						{
 							this.webview.SetLayerType(Android.Views.LayerType.None, null);

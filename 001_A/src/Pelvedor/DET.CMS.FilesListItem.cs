@@ -5,7 +5,7 @@ namespace Pelvedor
 
     using Android.App;
     using Android.Content;
-    using Android.Graphics;
+    using global::Android.Graphics;
     using Android.OS;
     using Android.Util;
     using Android.Views;
@@ -191,7 +191,7 @@ namespace Pelvedor
             Description.SetTextColor(Style.BodyColor);
             Description.SetPelvedorFontFamilyFor(Style, "");
 
-            AdditionalInformation.SetTextColor(Android.Graphics.Color.Black);
+            AdditionalInformation.SetTextColor(global::Android.Graphics.Color.Black);
             AdditionalInformation.SetPelvedorFontFamilyFor(Style, "");
             // Hidden until SetAdditionalInformation sets it to Visible or Gone.
             AdditionalInformation.Visibility = ViewStates.Invisible;
@@ -224,16 +224,16 @@ namespace Pelvedor
             // Gone rather than Invisible, so an empty field takes no space.
             AdditionalInformation.Visibility = !string.IsNullOrEmpty(text) ? ViewStates.Visible : ViewStates.Gone;
         }
-        private void LayoutCardView(Android.Graphics.Color color, int strokeWidth = 1, int padding = 0)
+        private void LayoutCardView(global::Android.Graphics.Color color, int strokeWidth = 1, int padding = 0)
         {
             // Nothing is drawn once the image view reports itself recycled.
             if (this.ImageView.IsRecycled()) return;
 
-            var r = new Android.Graphics.Rect();
+            var r = new global::Android.Graphics.Rect();
             // The size comes from the current drawing rect, which is 0 by 0 before layout.
             ImageView.GetDrawingRect(r);
-            Android.Graphics.Drawables.GradientDrawable gd = new Android.Graphics.Drawables.GradientDrawable();
-            gd.SetColor((int)Android.Graphics.Color.White);
+            global::Android.Graphics.Drawables.GradientDrawable gd = new global::Android.Graphics.Drawables.GradientDrawable();
+            gd.SetColor((int)global::Android.Graphics.Color.White);
             gd.SetSize(r.Width(), r.Height());
             gd.SetStroke(strokeWidth, color);
             if (padding > 0)

@@ -47,7 +47,7 @@ namespace Pelvedor
                 {
                     LayoutParameters = new Android.Widget.AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
                 };
-                webView1.SetBackgroundColor(Android.Graphics.Color.Transparent);
+                webView1.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
 
                 // The body is HTML-decoded and its newlines become line breaks. Links take the
                 // link color and every other element the body color, and images are scaled to the
@@ -65,7 +65,7 @@ namespace Pelvedor
                     ApplicationItem.Style.BodyColor.ToHtmlString(false),
                     ApplicationItem.Style.LinkColor.ToHtmlString(false),
                     System.Web.HttpUtility.HtmlDecode(body).Replace("\n", "<br />"),
-                    ((int)ApplicationItem.Style[Strings1.BackgroundColor] == 0 ? Android.Graphics.Color.Black : ApplicationItem.Style[Strings1.BackgroundColor]).ToHtmlString(false));
+                    ((int)ApplicationItem.Style[Strings1.BackgroundColor] == 0 ? global::Android.Graphics.Color.Black : ApplicationItem.Style[Strings1.BackgroundColor]).ToHtmlString(false));
                 webView1.LoadDataWithBaseURL(null, result, "text/html", "UTF-8", null);
                 ListView.AddHeaderView(webView1);
             }

@@ -90,7 +90,7 @@ namespace Pelvedor
 			this.Style = style ?? Style.FetchByContext(Context);
 			Orientation = Orientation.Vertical;
 
-			this.SetBackgroundColor (ColorUtil.FromAlpha (Android.Graphics.Color.White, 0.8f));
+			this.SetBackgroundColor (ColorUtil.FromAlpha (global::Android.Graphics.Color.White, 0.8f));
 			imageFrame = new FrameLayout (Context);
 			imageFrame.LayoutParameters = new ViewGroup.LayoutParams (ViewGroup.LayoutParams.MatchParent, AndroidExtensions.Ios (80));
 

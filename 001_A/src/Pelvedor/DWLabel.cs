@@ -91,7 +91,7 @@ namespace Pelvedor
         /// <summary>
         /// Drawing is skipped once disposed, and draw errors are logged instead of thrown.
         /// </summary>
-        protected override void OnDraw(Android.Graphics.Canvas canvas)
+        protected override void OnDraw(global::Android.Graphics.Canvas canvas)
         {
             try
             {

@@ -73,7 +73,7 @@ namespace Pelvedor
 
 				_textField = new DWTextField(Context);
 				_textField.DestroyBackground(false);
-				_textField.SetBackgroundColor(Android.Graphics.Color.White);
+				_textField.SetBackgroundColor(global::Android.Graphics.Color.White);
 				_textField.AfterTextChanged += HandleEditingDidEnd;
                 _textField.Hint = SearchFieldPlaceholder.OrWhenNullOrEmpty(DefaultSearchFieldPlaceholder);
                 AddView(_textField);

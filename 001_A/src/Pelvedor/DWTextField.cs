@@ -46,7 +46,7 @@ namespace Pelvedor
 		/// </summary>
 		public DWTextField(Context context, IControlDataBinding dataBinding, Style style) : base(context)
 		{
-            SetBackgroundColor(Android.Graphics.Color.White);
+            SetBackgroundColor(global::Android.Graphics.Color.White);
             Binding = dataBinding;
             Setup(style);
 		}
@@ -174,7 +174,7 @@ namespace Pelvedor
         /// Drawing errors are logged and the frame is skipped, so a drawing failure does not crash
         /// the app.
         /// </summary>
-        protected override void OnDraw(Android.Graphics.Canvas canvas)
+        protected override void OnDraw(global::Android.Graphics.Canvas canvas)
         {
             try
             {

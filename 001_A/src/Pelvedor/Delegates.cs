@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Pelvedor
 {
-    internal delegate void ImageChangedEventHandler(object sender, bool isNotDefaultImage, Android.Graphics.Drawables.Drawable image);
+    internal delegate void ImageChangedEventHandler(object sender, bool isNotDefaultImage, global::Android.Graphics.Drawables.Drawable image);
 
     internal delegate void NetworkChangedEventHandler(NetworkChangedEventArgs e);
 

@@ -126,14 +126,14 @@
          
          private Drawable CreateCloseDrawable(Pelvedor.Style style, int width, int height)
          {
-             Android.Graphics.Color foreground = style.C["Foreground"];
-             Android.Graphics.Color background = style.C["Background"];
+             global::Android.Graphics.Color foreground = style.C["Foreground"];
+             global::Android.Graphics.Color background = style.C["Background"];
              // The threshold is half the value T gives for black against white. Backgrounds closer
              // to the foreground than that are replaced.
-             double minimumDistance = AndroidExtensions.T(Android.Graphics.Color.Black, Android.Graphics.Color.White) / 2d;
+             double minimumDistance = AndroidExtensions.T(global::Android.Graphics.Color.Black, global::Android.Graphics.Color.White) / 2d;
  
              // A foreground with alpha 10 or less is treated as invisible and becomes black.
-             foreground = foreground.A > 10 ? foreground : Android.Graphics.Color.Black;
+             foreground = foreground.A > 10 ? foreground : global::Android.Graphics.Color.Black;
  
              // A background is kept only if it differs from the foreground, is visible (alpha
              // above 10) and is at least the threshold away. Otherwise white is tried.
@@ -143,26 +143,26 @@
              }
              else
              {
-                 background = Android.Graphics.Color.White;
+                 background = global::Android.Graphics.Color.White;
              }
  
              // If white is still too close to the foreground, black is used instead.
              if (AndroidExtensions.T(background, foreground) < minimumDistance)
              {
-                 background = Android.Graphics.Color.Black;
+                 background = global::Android.Graphics.Color.Black;
              }
  
              var icon = Pelvedor.QE.I(null, Resource.Drawable.bubble_with_x, UG.Q(foreground, 0.5f), foreground);
  
-             Android.Graphics.Drawables.Shapes.Shape shape = new Android.Graphics.Drawables.Shapes.OvalShape();
-             Android.Graphics.Drawables.ShapeDrawable circle = new Android.Graphics.Drawables.ShapeDrawable(shape);
+             global::Android.Graphics.Drawables.Shapes.Shape shape = new global::Android.Graphics.Drawables.Shapes.OvalShape();
+             global::Android.Graphics.Drawables.ShapeDrawable circle = new global::Android.Graphics.Drawables.ShapeDrawable(shape);
              circle.SetIntrinsicWidth(width);
              circle.SetIntrinsicHeight(height);
              circle.SetBounds(0, 0, width, height);
              circle.Paint.Color = background;
  
-             Android.Graphics.Drawables.LayerDrawable layers = new Android.Graphics.Drawables.LayerDrawable(
-                 new Android.Graphics.Drawables.Drawable[]
+             global::Android.Graphics.Drawables.LayerDrawable layers = new global::Android.Graphics.Drawables.LayerDrawable(
+                 new global::Android.Graphics.Drawables.Drawable[]
                  {
                      circle, icon
                  });

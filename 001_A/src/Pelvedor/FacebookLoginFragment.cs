@@ -72,7 +72,7 @@ namespace Pelvedor
         {
             base.ApplyTheme();
             // Assumes IXD has already assigned webView.
-            webView.SetBackgroundColor(Android.Graphics.Color.Transparent);
+            webView.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
         }
         void OnTokenStored()
         {

@@ -454,7 +454,7 @@ namespace Pelvedor
 				if (this._surfaceView != null)
 				{
 					this._surfaceView.SetZOrderOnTop(true);
-					this._surfaceView.Holder.SetFormat(Android.Graphics.Format.Transparent);
+					this._surfaceView.Holder.SetFormat(global::Android.Graphics.Format.Transparent);
 
 					_surfaceView.SetOnClickListener(new ClickListener(OnSurfaceViewClicked));
 					_googleMap.UiSettings.MyLocationButtonEnabled = false;

@@ -41,7 +41,7 @@ namespace Pelvedor
 			base.ActivityDidWire();
 
 			mPager = this.FindViewById<ViewPager>(Resource.Id.pager);
-			mIndicator.SetBackgroundColor(ColorUtil.FromAlpha(Android.Graphics.Color.Black, 0.7f));
+			mIndicator.SetBackgroundColor(ColorUtil.FromAlpha(global::Android.Graphics.Color.Black, 0.7f));
 
 			SetupSortExpressions();
 			currentPagePosition = 0;

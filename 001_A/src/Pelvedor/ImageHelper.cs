@@ -32,7 +32,7 @@ namespace Pelvedor
 		/// </summary>
 		/// <param name="requiredSize">The required dimensions of the on-screen image</param>
 		/// <returns>The screenshot of the requested size, or the closest match</returns>
-		internal static Android.Graphics.Bitmap TakeScreenshot (System.Drawing.SizeF requiredSize)
+		internal static global::Android.Graphics.Bitmap TakeScreenshot (System.Drawing.SizeF requiredSize)
 		{
 			// must run on window layout thread...
 			UIManager.Execute(() =>
@@ -100,9 +100,9 @@ namespace Pelvedor
 		/// </summary>
 		/// <param name="requiredSize">The required dimensions of the on-screen image</param>
 		/// <returns>The screenshot of the requested size, or the closest match</returns>
-		internal static Android.Graphics.Bitmap TakeScreenshotFromScreen (System.Drawing.SizeF requiredSize)
+		internal static global::Android.Graphics.Bitmap TakeScreenshotFromScreen (System.Drawing.SizeF requiredSize)
 		{
-            Android.Graphics.Bitmap shot = null;
+            global::Android.Graphics.Bitmap shot = null;
 			try
 			{
                 // Retrieve the activity associated with the current application context

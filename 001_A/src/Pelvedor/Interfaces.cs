@@ -77,7 +77,7 @@ namespace Pelvedor
     /// </summary>
     internal interface IMultiDrawable
     {
-        Android.Graphics.Drawables.Drawable[] Drawables { get; }
+        global::Android.Graphics.Drawables.Drawable[] Drawables { get; }
 
         void Register(Android.Views.View view);
 

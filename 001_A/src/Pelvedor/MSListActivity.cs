@@ -2,7 +2,7 @@ namespace Pelvedor
 {
     using System;
     using System.Linq;
-    using Android.Graphics;
+    using global::Android.Graphics;
     using Android.OS;
     using Android.Support.V4.App;
     using Android.Support.V4.Widget;

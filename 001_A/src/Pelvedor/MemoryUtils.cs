@@ -96,7 +96,7 @@ namespace Pelvedor
 			}
 		}
 
-		internal static void DestroyBitmap(Android.Graphics.Bitmap bitmap, Android.Graphics.Drawables.Drawable drawable = null)
+		internal static void DestroyBitmap(global::Android.Graphics.Bitmap bitmap, global::Android.Graphics.Drawables.Drawable drawable = null)
 		{
 			if (IsDisposed(bitmap))
 			{

@@ -62,7 +62,7 @@ namespace Pelvedor
 		/// Combines two translucent colors: the result alpha is 1-(1-a)(1-b). Example: both at half
 		/// alpha gives 1-0.5*0.5 = 0.75, so opacity (int)(0.75*256) = 192, capped at 255.
 		/// </summary>
-		internal static Android.Graphics.Color ColorWithOverlayColor(Android.Graphics.Color c, Android.Graphics.Color overlay)
+		internal static global::Android.Graphics.Color ColorWithOverlayColor(global::Android.Graphics.Color c, global::Android.Graphics.Color overlay)
 		{
 			var fractionOne = (1 - (1 - c.A / 255.0f) * (1 - (overlay.A / 255.0f)));
 			var opacity = Math.Min(255, (int)(fractionOne * 256));

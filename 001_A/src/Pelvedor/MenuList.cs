@@ -61,7 +61,7 @@ namespace Pelvedor
                 {
                     LayoutParameters = new AbsListView.LayoutParams(AbsListView.LayoutParams.MatchParent, AbsListView.LayoutParams.WrapContent)
                 };
-                header.SetBackgroundColor(Android.Graphics.Color.Transparent);
+                header.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
                 // Placeholders: {0} body colour, {1} link colour, {2} the decoded text with
                 // newlines turned into <br />, {3} image border colour. Literal CSS braces are
                 // doubled so String.Format leaves them alone.
@@ -69,7 +69,7 @@ namespace Pelvedor
                     AndroidExtensions.ToHtmlString(ApplicationItem.Style.BodyColor),
                     AndroidExtensions.ToHtmlString(ApplicationItem.Style.LinkColor),
                     System.Web.HttpUtility.HtmlDecode(text).Replace("\n", "<br />"),
-                    AndroidExtensions.ToHtmlString(ApplicationItem.Style.Colors["ImageBorder"].ToArgb() == 0 ? Android.Graphics.Color.Black : ApplicationItem.Style.Colors["ImageBorder"]));
+                    AndroidExtensions.ToHtmlString(ApplicationItem.Style.Colors["ImageBorder"].ToArgb() == 0 ? global::Android.Graphics.Color.Black : ApplicationItem.Style.Colors["ImageBorder"]));
 
 
                 header.LoadDataWithBaseURL(null, data, "text/html", "UTF-8", null);

@@ -1,6 +1,6 @@
 namespace Pelvedor
 {
-    using Android.Graphics.Drawables;
+    using global::Android.Graphics.Drawables;
     using Android.OS;
     using Android.Webkit;
     using Android.Views;

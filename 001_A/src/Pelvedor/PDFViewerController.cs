@@ -2,7 +2,7 @@ namespace Pelvedor
 {
     using Android.Content;
     using Android.Content.PM;
-    using Android.Graphics;
+    using global::Android.Graphics;
     using Android.OS;
     using Android.Views;
     using Android.Widget;

@@ -205,7 +205,7 @@ namespace Pelvedor
 		/// </summary>
 		private Drawable SetDrawableByType(MJ.ChartType type)
 		{
-			Android.Graphics.Color color = UG.Q(XM.Z[OJK.N(98191), OJK.N(25337)], 0.8f);
+			global::Android.Graphics.Color color = UG.Q(XM.Z[OJK.N(98191), OJK.N(25337)], 0.8f);
 			switch (type)
 			{
 				case MJ.ChartType.Bar:

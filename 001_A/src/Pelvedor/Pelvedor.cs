@@ -632,7 +632,7 @@ namespace Pelvedor
 
     public interface ICanvasTransformer
     {
-        void TransformCanvas (Android.Graphics.Canvas canvas, float percentOpen);
+        void TransformCanvas (global::Android.Graphics.Canvas canvas, float percentOpen);
     }
 
 	internal interface ICommandHandler

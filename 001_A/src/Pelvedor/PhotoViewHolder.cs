@@ -100,7 +100,7 @@ namespace Pelvedor
 			Description.SetTextColor (Style.BodyColor);
 			Description.SetFont (Style);
 
-			AdditionalInformation.SetTextColor (Android.Graphics.Color.Black);
+			AdditionalInformation.SetTextColor (global::Android.Graphics.Color.Black);
 			AdditionalInformation.SetFont (Style);
 			// Stays invisible until SetAdditionInfo sets it to Visible or Gone.
 			AdditionalInformation.Visibility = ViewStates.Invisible;
@@ -141,13 +141,13 @@ namespace Pelvedor
 				return;
 
 			// work around - raw image needed to calculate the size to draw the border
-			var rect = new Android.Graphics.Rect ();
+			var rect = new global::Android.Graphics.Rect ();
 			// Before layout this rect is empty, which gives a 0x0 drawable size.
 			ImageView.GetDrawingRect (rect);
 
 			GradientDrawable gd = new GradientDrawable ();
 			// trick to remove additional black border
-			gd.SetColor ((int)Android.Graphics.Color.White);
+			gd.SetColor ((int)global::Android.Graphics.Color.White);
 			gd.SetSize (rect.Width (), rect.Height ());
 
 			gd.SetStroke (width, color);

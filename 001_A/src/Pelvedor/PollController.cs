@@ -4,8 +4,8 @@ namespace Pelvedor
     using System.Collections.Generic;
     using System.Linq;
 
-    using Android.Graphics;
-    using Android.Graphics.Drawables;
+    using global::Android.Graphics;
+    using global::Android.Graphics.Drawables;
     using Android.Runtime;
     using Android.Text.Method;
     using Android.Views;

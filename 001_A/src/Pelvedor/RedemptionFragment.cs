@@ -1,6 +1,6 @@
 namespace Pelvedor
 {
-	using Android.Graphics;
+	using global::Android.Graphics;
 	using Android.OS;
 	using Android.Runtime;
 	using Android.Support.V4.App;

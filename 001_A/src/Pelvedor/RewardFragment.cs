@@ -2,8 +2,8 @@ namespace Pelvedor
 {
 	using global::A;
 
-	using Android.Graphics;
-	using Android.Graphics.Drawables;
+	using global::Android.Graphics;
+	using global::Android.Graphics.Drawables;
 	using Android.OS;
 	using Android.Runtime;
 	using Android.Support.V4.App;
@@ -369,7 +369,7 @@ namespace Pelvedor
 			this.tvEmail.TextSize = 15;
 			this.tvEmail.SetTextColor(this.ApplicationItem.ApplicationValue.TitleColor);
 
-			AndroidExtensions.SetTextAppereance(this.tvValue,  this.ApplicationItem.ApplicationValue, Android.Graphics.TypefaceStyle.Bold, "");
+			AndroidExtensions.SetTextAppereance(this.tvValue,  this.ApplicationItem.ApplicationValue, global::Android.Graphics.TypefaceStyle.Bold, "");
 
 			this.tvValue.TextSize = 18;
 			this.tvValue.SetTextColor(this.ApplicationItem.ApplicationValue.BodyColor);

@@ -259,7 +259,7 @@ namespace Pelvedor
             AndroidExtensions.ApplyFont(tvEmail, ApplicationItem.Theme, "");
             tvEmail.TextSize = 15f;
             tvEmail.SetTextColor(ApplicationItem.Theme.TitleColor);
-            AndroidExtensions.ApplyFont(tvValue, ApplicationItem.Theme, Android.Graphics.TypefaceStyle.Bold, "");
+            AndroidExtensions.ApplyFont(tvValue, ApplicationItem.Theme, global::Android.Graphics.TypefaceStyle.Bold, "");
             tvValue.TextSize = 18f;
             tvValue.SetTextColor(ApplicationItem.Theme.BodyColor);
         }

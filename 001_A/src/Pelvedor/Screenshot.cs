@@ -6,7 +6,7 @@ namespace Pelvedor
 	using System.Linq;
 	using System.Threading;
 
-	using Android.Graphics;
+	using global::Android.Graphics;
 	using Android.Runtime;
 	
 	using Java.Interop;

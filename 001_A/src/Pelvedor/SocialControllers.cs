@@ -142,7 +142,7 @@ namespace Pelvedor
 			this.description.DestroyBackground ();
 			// A semi-transparent black layer keeps the description readable when it sits over a
 			// banner image.
-			this.description.SetBackgroundColor(new Android.Graphics.Color(0, 0, 0, 70));
+			this.description.SetBackgroundColor(new global::Android.Graphics.Color(0, 0, 0, 70));
 
 			var pager = new HeaderViewPager(this.Context);
 			pager.MatchParent (true, true);
@@ -154,7 +154,7 @@ namespace Pelvedor
 			var indicator = new Controls.CirclePageIndicator (this.Context);
 			indicator.LayoutParameters = new FrameLayout.LayoutParams (-2, -2) { Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom };
 			indicator.SetViewPager (pager);
-			indicator.SetRoundedBackground (new Android.Graphics.Color (0, 0, 0, 50), 12f);
+			indicator.SetRoundedBackground (new global::Android.Graphics.Color (0, 0, 0, 50), 12f);
 			indicator.SetPadding (10);
 			imgcontainer.AddView (indicator);
 
@@ -294,8 +294,8 @@ namespace Pelvedor
 						this.tvScreenname.SetTextColor (global::Android.Graphics.Color.White);
 						this.tvUsername.SetTextColor (global::Android.Graphics.Color.White);
 					} else {
-						this.tvScreenname.SetShadowLayer (0, 0, 0, Android.Graphics.Color.Transparent);
-						this.tvUsername.SetShadowLayer (0, 0, 0, Android.Graphics.Color.Transparent);
+						this.tvScreenname.SetShadowLayer (0, 0, 0, global::Android.Graphics.Color.Transparent);
+						this.tvUsername.SetShadowLayer (0, 0, 0, global::Android.Graphics.Color.Transparent);
 					}
 					this.linUserInfo.Visibility = ViewStates.Visible;
 					this.description.Text = user.Description;

@@ -41,9 +41,9 @@ namespace Pelvedor
             {
                 var webView = new Android.Webkit.WebView(this.Activity);
                 webView.LayoutParameters = new AbsListView.LayoutParams(-1, -2);
-                webView.SetBackgroundColor(Android.Graphics.Color.Transparent);
+                webView.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
                 // A text colour of zero counts as unset and falls back to black.
-                var _textColor = (int)ApplicationItem.Style.Colors[Literals.Get(66254)] == 0 ? Android.Graphics.Color.Black : ApplicationItem.Style.Colors[Literals.Get(66254)];
+                var _textColor = (int)ApplicationItem.Style.Colors[Literals.Get(66254)] == 0 ? global::Android.Graphics.Color.Black : ApplicationItem.Style.Colors[Literals.Get(66254)];
                 var _html = string.Format(Literals.Get(65558),
                     AndroidExtensions.ToHtmlString(ApplicationItem.Style.BodyColor, false),
                     AndroidExtensions.ToHtmlString(ApplicationItem.Style.LinkColor, false),

@@ -19,9 +19,9 @@ namespace Pelvedor
     {
         private string text;
 
-        private Android.Graphics.Drawables.Drawable drawable;
+        private global::Android.Graphics.Drawables.Drawable drawable;
 
-        public TextDrawableItem(string text, Android.Graphics.Drawables.Drawable drawable)
+        public TextDrawableItem(string text, global::Android.Graphics.Drawables.Drawable drawable)
         {
             Text = text;
             Drawable = drawable;
@@ -39,7 +39,7 @@ namespace Pelvedor
             }
         }
 
-        public Android.Graphics.Drawables.Drawable Drawable
+        public global::Android.Graphics.Drawables.Drawable Drawable
         {
             get
             {

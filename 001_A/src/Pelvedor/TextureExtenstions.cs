@@ -366,25 +366,25 @@ namespace Pelvedor
         /// <param name="highlightColor"></param>
         /// <param name="normalColor"></param>
         /// <returns></returns>
-        internal static Pelvedor.DWStateListDrawable GetSelectionTexture(Style style, int resourceId, Android.Graphics.Color highlightColor = default(Android.Graphics.Color),
-            Android.Graphics.Color normalColor = default(Android.Graphics.Color))
+        internal static Pelvedor.DWStateListDrawable GetSelectionTexture(Style style, int resourceId, global::Android.Graphics.Color highlightColor = default(global::Android.Graphics.Color),
+            global::Android.Graphics.Color normalColor = default(global::Android.Graphics.Color))
         {
 
-            Android.Graphics.Color actualHighlightColor = highlightColor;
+            global::Android.Graphics.Color actualHighlightColor = highlightColor;
             // default(Color) counts as "not given". The normal colour falls back to white, unless
             // the style supplies one.
-            Android.Graphics.Color actualNormalColor = normalColor == default(Android.Graphics.Color) ? Android.Graphics.Color.White : normalColor;
+            global::Android.Graphics.Color actualNormalColor = normalColor == default(global::Android.Graphics.Color) ? global::Android.Graphics.Color.White : normalColor;
 
             style = style ?? CurrentApp.Palette.Style;
 
-            if (highlightColor == default(Android.Graphics.Color))
+            if (highlightColor == default(global::Android.Graphics.Color))
             {
                 if (style.HasColor(StringTable.Get(84273), true))
                 {
                     actualHighlightColor = style.Colors[StringTable.Get(84273)];
                 }
             }
-            if (normalColor == default(Android.Graphics.Color))
+            if (normalColor == default(global::Android.Graphics.Color))
             {
                 if (style.HasColor(StringTable.Get(84345), true))
                 {
@@ -397,20 +397,20 @@ namespace Pelvedor
             // Selected and pressed are added before the empty default state because the first
             // matching state wins. Without a highlight colour, the normal colour at half alpha
             // marks those states.
-            if (actualHighlightColor != default(Android.Graphics.Color))
+            if (actualHighlightColor != default(global::Android.Graphics.Color))
             {
                 //enable selected state
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StateSelected }, resourceId, actualHighlightColor, default(Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StateSelected }, resourceId, actualHighlightColor, default(global::Android.Graphics.Color));
                 //add pressed state
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StatePressed }, resourceId, actualHighlightColor, default(Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StatePressed }, resourceId, actualHighlightColor, default(global::Android.Graphics.Color));
             }
             else
             {
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StateSelected }, resourceId, actualNormalColor.WithAlpha(0.5f), default(Android.Graphics.Color));
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StatePressed }, resourceId, actualNormalColor.WithAlpha(0.5f), default(Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StateSelected }, resourceId, actualNormalColor.WithAlpha(0.5f), default(global::Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StatePressed }, resourceId, actualNormalColor.WithAlpha(0.5f), default(global::Android.Graphics.Color));
             }
             //deafault
-            list.AddColoredResourceState(new int[] { }, resourceId, actualNormalColor, default(Android.Graphics.Color));
+            list.AddColoredResourceState(new int[] { }, resourceId, actualNormalColor, default(global::Android.Graphics.Color));
 
             return list;
         }

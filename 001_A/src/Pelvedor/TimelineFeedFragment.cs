@@ -399,20 +399,20 @@ namespace Pelvedor
 				tweetThreadAuthor.ProfileBannerURL + "/mobile_retina";
 				// With a banner, the name and handle turn white to sit on the image. Without one,
 				// their shadows are cleared instead.
-				_textViewPersonName.SetTextColor(Android.Graphics.Color.White);
-				_textViewUsername.SetTextColor(Android.Graphics.Color.White);
+				_textViewPersonName.SetTextColor(global::Android.Graphics.Color.White);
+				_textViewUsername.SetTextColor(global::Android.Graphics.Color.White);
 			}
 			else
 			{
-				_textViewPersonName.SetShadowLayer(0, 0, 0, Android.Graphics.Color.Transparent);
-				_textViewUsername.SetShadowLayer(0, 0, 0, Android.Graphics.Color.Transparent);
+				_textViewPersonName.SetShadowLayer(0, 0, 0, global::Android.Graphics.Color.Transparent);
+				_textViewUsername.SetShadowLayer(0, 0, 0, global::Android.Graphics.Color.Transparent);
 			}
 			this._linearLayoutFollowers.Visibility = ViewStates.Visible;
 
 			this._textViewTweetProfileDescription.RTD = tweetThreadAuthor.Description;
 			this._textViewTweetProfileDescription.SetTextColor
 				(string.IsNullOrEmpty(tweetThreadAuthor.ProfileBannerURL) ?
-				 Theme.BodyColor : Android.Graphics.Color.White);
+				 Theme.BodyColor : global::Android.Graphics.Color.White);
 
 			// The previous handler is removed before the new one is added, so repeated loads do
 			// not stack clicks that each open a browser. The new lambda captures this load's
@@ -512,7 +512,7 @@ namespace Pelvedor
 				// The follower strip and follow button take colors by key from the theme's color
 				// dictionary.
 				this._linearLayoutFollowers.SetBackgroundColor(ApplicationItem.Theme.ColorDictionary["cSEC"]);
-                _buttonFollow.SetBackgroundDrawable(new Android.Graphics.Drawables.ColorDrawable(this.ApplicationItem.GetColorSafe(("c10"))));
+                _buttonFollow.SetBackgroundDrawable(new global::Android.Graphics.Drawables.ColorDrawable(this.ApplicationItem.GetColorSafe(("c10"))));
 				this._buttonFollow.SetTextColor(ApplicationItem.Theme.ColorDictionary["cSECtxt"]);
 			}
 		}

@@ -8,8 +8,8 @@ namespace Pelvedor
 
     using Android.App;
     using Android.Content;
-    using Android.Graphics;
-    using Android.Graphics.Drawables;
+    using global::Android.Graphics;
+    using global::Android.Graphics.Drawables;
     using Android.Net;
     using Android.OS;
     using Android.Runtime;
@@ -147,19 +147,19 @@ namespace Pelvedor
             {
             }
 
-            public BorderDrawable(Style style, float[] radii) : base(new Android.Graphics.Drawables.Shapes.RoundRectShape(radii, null, null))
+            public BorderDrawable(Style style, float[] radii) : base(new global::Android.Graphics.Drawables.Shapes.RoundRectShape(radii, null, null))
             {
                 // Both paints copy the drawable's own paint so the base settings carry over while
                 // colour and style differ.
                 this.fillPaint = new Paint(this.Paint);
-                this.fillPaint.Color = style.GetColor("BackgroundColor", Android.Graphics.Color.Transparent);
+                this.fillPaint.Color = style.GetColor("BackgroundColor", global::Android.Graphics.Color.Transparent);
                 this.strokePaint = new Paint(this.Paint);
-                this.strokePaint.SetStyle(Android.Graphics.Paint.Style.Stroke);
+                this.strokePaint.SetStyle(global::Android.Graphics.Paint.Style.Stroke);
                 this.strokePaint.StrokeWidth = strokeWidth;
-                this.strokePaint.Color = ColorHelper.WithAlpha(style.GetColor("LineColor", Android.Graphics.Color.Transparent), 0.2f);
+                this.strokePaint.Color = ColorHelper.WithAlpha(style.GetColor("LineColor", global::Android.Graphics.Color.Transparent), 0.2f);
             }
 
-            protected override void OnDraw(Android.Graphics.Drawables.Shapes.Shape shape, Android.Graphics.Canvas canvas, Android.Graphics.Paint paint)
+            protected override void OnDraw(global::Android.Graphics.Drawables.Shapes.Shape shape, global::Android.Graphics.Canvas canvas, global::Android.Graphics.Paint paint)
             {
                 // Fill first, then stroke, so the outline is drawn on top of the background.
                 shape.Draw(canvas, fillPaint);

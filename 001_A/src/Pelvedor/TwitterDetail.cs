@@ -44,11 +44,11 @@ namespace Pelvedor
 				fillpaint = new Paint (Paint);
 				fillpaint.Color = style.ColorWithFallback ("CellAlternatingBackgroundColor", Color.Transparent);
 				strokepaint = new Paint (Paint);
-				strokepaint.SetStyle (Android.Graphics.Paint.Style.Stroke);
+				strokepaint.SetStyle (global::Android.Graphics.Paint.Style.Stroke);
 				strokepaint.StrokeWidth = WIDTH;
 				strokepaint.Color = ColorUtil.FromAlpha(style.ColorWithFallback ("TextColor", Color.Transparent), .2f);
 			}
-			protected override void OnDraw(Android.Graphics.Drawables.Shapes.Shape shape, Canvas canvas, Paint paint)
+			protected override void OnDraw(global::Android.Graphics.Drawables.Shapes.Shape shape, Canvas canvas, Paint paint)
 			{				
 				shape.Draw (canvas, fillpaint);
 				shape.Draw (canvas, strokepaint);

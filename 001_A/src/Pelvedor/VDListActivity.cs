@@ -430,7 +430,7 @@ namespace Pelvedor
 
 			
 			TextViewTitle.SetTextColor(ColorUtil.CreateColorStateList(stateColors.ToArray()));
-			TextViewTitle.SetFont(Style, Android.Graphics.TypefaceStyle.Bold);
+			TextViewTitle.SetFont(Style, global::Android.Graphics.TypefaceStyle.Bold);
 
 
 			TextViewPlacedAt.SetTextColor(Style.SubscriptColor);
@@ -444,8 +444,8 @@ namespace Pelvedor
 
 			if (VideoInformation != null)
 			{
-				Android.Graphics.Color background = Style.Colors["CellBackgroundColor"];
-				Android.Graphics.Color alternatingBackground = Style.Colors["CellAlternatingBackgroundColor"];
+				global::Android.Graphics.Color background = Style.Colors["CellBackgroundColor"];
+				global::Android.Graphics.Color alternatingBackground = Style.Colors["CellAlternatingBackgroundColor"];
 
 				// Uses whichever of the two cell colors is more opaque, so the info strip is not
 				// left transparent when only one is set.

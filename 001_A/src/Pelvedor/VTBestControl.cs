@@ -137,7 +137,7 @@ namespace Pelvedor
 		{
 			base.ApplyTheme();
 
-			listview.SetBackgroundColor(Android.Graphics.Color.Transparent);
+			listview.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
 		}
 	}
 }

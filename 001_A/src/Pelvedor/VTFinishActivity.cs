@@ -66,7 +66,7 @@ namespace Pelvedor
         {
             base.ApplyTheme();
 
-            imgFinish.SetBackgroundColor(Android.Graphics.Color.Transparent);
+            imgFinish.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
         }
     }
 }

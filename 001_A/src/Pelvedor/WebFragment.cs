@@ -393,7 +393,7 @@ namespace Pelvedor
 
             private void Init()
             {
-                this.SetBackgroundColor (is_phone ? ColorHelper.Blend (Android.Graphics.Color.White, 0.9f) : Style.Colors[StringTable.Get (93725)]);
+                this.SetBackgroundColor (is_phone ? ColorHelper.Blend (global::Android.Graphics.Color.White, 0.9f) : Style.Colors[StringTable.Get (93725)]);
                 this.SetBorderDimsEnabled (10);
                 var params2 = this.WeightParams(-1, -2);
             }

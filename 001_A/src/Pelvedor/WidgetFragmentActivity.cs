@@ -4,8 +4,8 @@ namespace Pelvedor
 	using System.Collections.Generic;
 	using Android.App;
 	using Android.Content.PM;
-	using Android.Graphics;
-	using Android.Graphics.Drawables;
+	using global::Android.Graphics;
+	using global::Android.Graphics.Drawables;
 	using Android.OS;
 	using Android.Runtime;
 	using Android.Support.V4.App;

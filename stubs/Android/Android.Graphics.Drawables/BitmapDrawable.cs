@@ -15,6 +15,11 @@ namespace Android.Graphics.Drawables
 			Bitmap = bitmap;
 		}
 
+		/// <summary>res gives the screen density on a device; bitmaps here are drawn at their own size.</summary>
+		public BitmapDrawable(Android.Content.Res.Resources res, Bitmap bitmap) : this(bitmap)
+		{
+		}
+
 		public Bitmap Bitmap { get; private set; }
 
 		public Paint Paint
@@ -52,6 +57,12 @@ namespace Android.Graphics.Drawables
 		{
 			get { return paint.Alpha; }
 			set { paint.Alpha = value; }
+		}
+
+		public override void SetColorFilter(ColorFilter colorFilter)
+		{
+			paint.SetColorFilter(colorFilter);
+			base.SetColorFilter(colorFilter);
 		}
 
 		public override void Draw(Canvas canvas)

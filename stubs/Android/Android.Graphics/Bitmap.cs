@@ -148,6 +148,13 @@ namespace Android.Graphics
 			return copy;
 		}
 
+		/// <summary>Only bitmaps decoded from compiled (aapt) nine-patch resources carry a chunk. There are none here,
+		/// so, as Android answers for every other bitmap, there is no chunk.</summary>
+		public byte[] GetNinePatchChunk()
+		{
+			return null;
+		}
+
 		/// <summary>The colour at x,y as a non-premultiplied ARGB int.</summary>
 		public int GetPixel(int x, int y)
 		{

@@ -2,6 +2,7 @@
 // through SkiaSharp's codecs. Data that can't be decoded gives null, as on Android.
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using SkiaSharp;
 
 namespace Android.Graphics
@@ -45,6 +46,11 @@ namespace Android.Graphics
 		public static Bitmap DecodeStream(Stream stream, Rect outPadding, Options opts)
 		{
 			return stream == null ? null : Decode(stream, opts);
+		}
+
+		public static Task<Bitmap> DecodeStreamAsync(Stream stream)
+		{
+			return Task.Run(() => DecodeStream(stream));
 		}
 
 		public static Bitmap DecodeFile(string pathName)

@@ -114,6 +114,22 @@ namespace Android.Graphics
 			set { native.SetMatrix(value == null ? SKMatrix.Identity : value.Native); }
 		}
 
+		/// <summary>The clip's bounds in the canvas's current coordinates.</summary>
+		public Rect ClipBounds
+		{
+			get
+			{
+				SKRect r = native.LocalClipBounds;
+				return new Rect((int)System.Math.Floor(r.Left), (int)System.Math.Floor(r.Top), (int)System.Math.Ceiling(r.Right), (int)System.Math.Ceiling(r.Bottom));
+			}
+		}
+
+		public bool GetClipBounds(Rect bounds)
+		{
+			bounds.Set(ClipBounds);
+			return !bounds.IsEmpty;
+		}
+
 		public bool ClipRect(Rect rect)
 		{
 			native.ClipRect(rect.ToSKRect());

@@ -39,6 +39,8 @@ namespace Android.Graphics
 		private PaintFlags flags;
 		private Typeface typeface;
 		private Shader shader;
+		private Xfermode xfermode;
+		private ColorFilter colorFilter;
 
 		public Paint() : this((PaintFlags)0)
 		{
@@ -64,8 +66,8 @@ namespace Android.Graphics
 			native.StrokeJoin = src.native.StrokeJoin;
 			native.StrokeCap = src.native.StrokeCap;
 			native.StrokeMiter = src.native.StrokeMiter;
-			native.BlendMode = src.native.BlendMode;
-			native.ColorFilter = src.native.ColorFilter;
+			xfermode = src.xfermode;
+			colorFilter = src.colorFilter;
 			TextSize = src.TextSize;
 			TextAlign = src.TextAlign;
 			typeface = src.typeface;
@@ -99,6 +101,12 @@ namespace Android.Graphics
 		{
 			get { return (flags & PaintFlags.FilterBitmap) != 0; }
 			set { SetFlag(PaintFlags.FilterBitmap, value); }
+		}
+
+		public bool LinearText
+		{
+			get { return (flags & PaintFlags.LinearText) != 0; }
+			set { SetFlag(PaintFlags.LinearText, value); }
 		}
 
 		public bool FakeBoldText
@@ -191,6 +199,18 @@ namespace Android.Graphics
 			return shader;
 		}
 
+		public Xfermode SetXfermode(Xfermode xfermode)
+		{
+			this.xfermode = xfermode;
+			return xfermode;
+		}
+
+		public ColorFilter SetColorFilter(ColorFilter filter)
+		{
+			colorFilter = filter;
+			return filter;
+		}
+
 		/// <summary>The width of the text in this paint's font and size.</summary>
 		public float MeasureText(string text)
 		{
@@ -236,12 +256,14 @@ namespace Android.Graphics
 			return font;
 		}
 
-		/// <summary>The SKPaint to draw with, its shader brought up to date.</summary>
+		/// <summary>The SKPaint to draw with, its shader, blend mode and colour filter brought up to date.</summary>
 		internal SKPaint Native
 		{
 			get
 			{
 				native.Shader = shader == null ? null : shader.Native;
+				native.BlendMode = xfermode == null ? SKBlendMode.SrcOver : xfermode.BlendMode;
+				native.ColorFilter = colorFilter == null ? null : colorFilter.CreateNative();
 				return native;
 			}
 		}

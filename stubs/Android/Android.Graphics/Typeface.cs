@@ -58,6 +58,17 @@ namespace Android.Graphics
 			return new Typeface(path, TypefaceStyle.Normal, face);
 		}
 
+		/// <summary>A font file that the app ships among its assets; throws when it is missing or no font.</summary>
+		public static Typeface CreateFromAsset(Android.Content.Res.AssetManager mgr, string path)
+		{
+			SKTypeface face;
+			using (Stream stream = mgr.Open(path))
+				face = SKTypeface.FromStream(stream);
+			if (face == null)
+				throw new ArgumentException("Font asset not found " + path);
+			return new Typeface(path, TypefaceStyle.Normal, face);
+		}
+
 		/// <summary>The SkiaSharp face for this family and style; the bold face where the family has one.</summary>
 		internal SKTypeface NativeFace
 		{

@@ -115,7 +115,7 @@ namespace Pelvedor.Behavior
 			
 			var color=style.GetColorBackgroundPrimaryFirst ();
 			// A transparent colour leaves the default spinner colours as they are.
-			if (color != Android.Graphics.Color.Transparent) 
+			if (color != global::Android.Graphics.Color.Transparent) 
 				Layout.SetColorSchemeColors (new int[] { (int)color });
 		}
 

@@ -15,7 +15,7 @@ using System.Linq;
 namespace Pelvedor.Controllers
 {
     using Android.Content;
-    using Android.Graphics.Drawables;
+    using global::Android.Graphics.Drawables;
     using Android.Text.Style;
     using System.ComponentModel;
 

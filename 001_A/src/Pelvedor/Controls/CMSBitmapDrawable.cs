@@ -11,7 +11,7 @@ namespace Pelvedor.Controls
     {
         protected CMSBitmapDrawable(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        internal CMSBitmapDrawable(DWBitmapDrawable drawable, string displayName = "", Android.Graphics.Bitmap.Config defaultConfig = null) : base(drawable.Bitmap, displayName, defaultConfig)
+        internal CMSBitmapDrawable(DWBitmapDrawable drawable, string displayName = "", global::Android.Graphics.Bitmap.Config defaultConfig = null) : base(drawable.Bitmap, displayName, defaultConfig)
         {
             Drawables = new Drawable[] { drawable };
         }
@@ -20,7 +20,7 @@ namespace Pelvedor.Controls
         /// Index 0 always holds the wrapped drawable set by the internal constructor. This gives
         /// null when Drawables is null or the item is not a DWBitmapDrawable.
         /// </summary>
-        internal Android.Graphics.Drawables.BitmapDrawable CMSBitmap => Drawables == null ? null : Drawables[0] as DWBitmapDrawable;
+        internal global::Android.Graphics.Drawables.BitmapDrawable CMSBitmap => Drawables == null ? null : Drawables[0] as DWBitmapDrawable;
 
         public Drawable[] Drawables { get; private set; }
 

@@ -80,8 +80,8 @@ namespace Pelvedor.Controls
 			// Gradient runs from transparent at the top to 60% black at the bottom so white
 			// caption text stays readable over bright images.
 			overlay.SetBackgroundDrawable(
-                new Android.Graphics.Drawables.GradientDrawable(
-                    Android.Graphics.Drawables.GradientDrawable.Orientation.TopBottom, 
+                new global::Android.Graphics.Drawables.GradientDrawable(
+                    global::Android.Graphics.Drawables.GradientDrawable.Orientation.TopBottom, 
                         new int[2]{ 
                             Color.Transparent.ToArgb(), 
                             Color.Black.FromAlpha(0.6f).ToArgb() 

@@ -43,9 +43,9 @@ namespace Pelvedor.Controls
         {
             // The pad is always white, so a white template colour would draw invisible strokes; in
             // that case the base stroke colour is kept.
-            this.SetBackgroundColor(Android.Graphics.Color.White);
+            this.SetBackgroundColor(global::Android.Graphics.Color.White);
             var strokeColor = _style.Colors[StyleKeys.Template];
-            if (strokeColor != Android.Graphics.Color.White)
+            if (strokeColor != global::Android.Graphics.Color.White)
                 this.StrokeColor = strokeColor;
         }
 

@@ -10,7 +10,7 @@ namespace Pelvedor.Droid {
   using Android.Views;
   using Android.Widget;
   using Pelvedor.Droid.Support;
-  using Android.Graphics;
+  using global::Android.Graphics;
   using Pelvedor.Droid;
   using ZXing.Common;
 
@@ -126,10 +126,10 @@ namespace Pelvedor.Droid {
       if (ImageView.aje()) {
         return;
       }
-      Rect bounds = new Android.Graphics.Rect();
+      Rect bounds = new global::Android.Graphics.Rect();
 
       ImageView.GetDrawingRect(bounds);
-      var drawable = new Android.Graphics.Drawables.GradientDrawable();
+      var drawable = new global::Android.Graphics.Drawables.GradientDrawable();
       drawable.SetColor(Color.White.ToArgb());
       // Background is sized from the current drawing rect, so a view not yet laid out gets a 0×0
       // frame.

@@ -2,7 +2,7 @@ namespace Pelvedor.Droid {
   using System;
   using System.Collections.Generic;
   using Android.Content;
-  using Android.Graphics;
+  using global::Android.Graphics;
   using Android.Runtime;
   using Android.Util;
   using Android.Views;
@@ -94,7 +94,7 @@ namespace Pelvedor.Droid {
     /// Fixed frame: 190 px square at (10,10), not scaled by density.
     /// </summary>
     Rect GetFramingRect() {
-      return new Android.Graphics.Rect(10, 10, 200, 200);
+      return new global::Android.Graphics.Rect(10, 10, 200, 200);
     }
 
     public string TopText {
@@ -126,7 +126,7 @@ namespace Pelvedor.Droid {
       canvas.DrawRect(0, r.Bottom + 1, width, height, framePaint);
 
       var paint = new Android.Text.TextPaint {
-        Color = Android.Graphics.Color.White,
+        Color = global::Android.Graphics.Color.White,
         TextSize = 16 * density
       };
 
@@ -134,7 +134,7 @@ namespace Pelvedor.Droid {
 
       int savedCanvasState = canvas.Save();
 
-      var topBounds = new Android.Graphics.Rect();
+      var topBounds = new global::Android.Graphics.Rect();
       // TopText and BottomText must be set before drawing; the length reads below need a non-null
       // string.
       paint.GetTextBounds(TopText, 0, TopText.Length, topBounds);
@@ -147,7 +147,7 @@ namespace Pelvedor.Droid {
 
       var bottomLayout = new Android.Text.StaticLayout(BottomText, paint, canvas.Width, Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
       int cState = canvas.Save();
-      var bottomBounds = new Android.Graphics.Rect();
+      var bottomBounds = new global::Android.Graphics.Rect();
       paint.GetTextBounds(BottomText, 0, BottomText.Length, bottomBounds);
 
       canvas.Translate(0, r.Bottom + (canvas.Height - r.Bottom)/2- bottomLayout.Height/2);
@@ -157,7 +157,7 @@ namespace Pelvedor.Droid {
 
       if (resultBitmap != null) {
         framePaint.Alpha = HNL.CurrentPointOpacity;
-        canvas.DrawBitmap(resultBitmap, null, new Android.Graphics.RectF(r.Left, r.Top, r.Right, r.Bottom), framePaint);
+        canvas.DrawBitmap(resultBitmap, null, new global::Android.Graphics.RectF(r.Left, r.Top, r.Right, r.Bottom), framePaint);
       } else {
         framePaint.Color = frameColor;
         framePaint.Color = laserColor;
@@ -174,7 +174,7 @@ namespace Pelvedor.Droid {
       base.OnDraw(canvas);
     }
 
-    public void LL(Android.Graphics.Bitmap bitmap) {
+    public void LL(global::Android.Graphics.Bitmap bitmap) {
       this.resultBitmap = bitmap;
       Invalidate();
     }

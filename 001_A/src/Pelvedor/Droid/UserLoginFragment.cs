@@ -257,7 +257,7 @@ namespace Pelvedor.Droid
                 m.LayoutParameters = new ViewGroup.LayoutParams(44.Ios(), 44.Ios());
                 var m1 = m.ScaleByRatio<DWButton>(5);
                 var visualState = new VisualState();
-                visualState.SetImageNormal(m, 0, accountLoginProvider.IconUrl, default(Android.Graphics.Color), default(Android.Graphics.Color), CacheMode.Lru, default(Android.Graphics.Color));
+                visualState.SetImageNormal(m, 0, accountLoginProvider.IconUrl, default(global::Android.Graphics.Color), default(global::Android.Graphics.Color), CacheMode.Lru, default(global::Android.Graphics.Color));
                 m.SetVisualStates(visualState);
                 v.AddView(m);
                 setAction(m);

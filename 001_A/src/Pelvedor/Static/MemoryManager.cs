@@ -59,7 +59,7 @@ namespace Pelvedor.Static
 				return _AllViews.ContainsKey(view.Handle);
 		}
 
-		internal static void Recycle(this Android.Graphics.Bitmap bmp, Drawable drawable = null)
+		internal static void Recycle(this global::Android.Graphics.Bitmap bmp, Drawable drawable = null)
 		{
 			if (IsTrulyInvalid(bmp))
 			{

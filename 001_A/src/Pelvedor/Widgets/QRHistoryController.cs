@@ -1,6 +1,6 @@
 namespace Pelvedor.Widgets
 {
-    using Android.Graphics;
+    using global::Android.Graphics;
     using Android.Views;
     using Pelvedor.Helpers;
     using Pelvedor.IoC;

@@ -77,7 +77,7 @@ namespace Pelvedor.Components.Fragments
             try
             {
                 // OpenStream does blocking network I/O, and it runs before the await starts.
-                var drawable = await Android.Graphics.Drawables.Drawable.CreateFromStreamAsync(new URL(url).OpenStream(), "src");
+                var drawable = await global::Android.Graphics.Drawables.Drawable.CreateFromStreamAsync(new URL(url).OpenStream(), "src");
 
                 ImageView.SetImageDrawable(drawable);
 

@@ -190,7 +190,7 @@ namespace Pelvedor.Components.Fragments
 
             var icon = ImageHandler.GetColoredIcon(null, Resource.Drawable.close, closeBg.FromAlpha(0.5f), closeBg);
 
-            ShapeDrawable bg = new ShapeDrawable(new Android.Graphics.Drawables.Shapes.OvalShape());
+            ShapeDrawable bg = new ShapeDrawable(new global::Android.Graphics.Drawables.Shapes.OvalShape());
             bg.SetIntrinsicWidth(width);
             bg.SetIntrinsicHeight(height);
             bg.SetBounds(0, 0, width, height);

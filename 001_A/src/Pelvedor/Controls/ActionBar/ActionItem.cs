@@ -1,7 +1,7 @@
 namespace Pelvedor.Controls.ActionBar {
     using Android.Views;
     using Com.NineOldAndroids.Animations;
-    using Android.Graphics.Drawables;
+    using global::Android.Graphics.Drawables;
     using Xamarin.Basic.Platform.Support;
     using Xamarin.Basic.Platform.Media;
 

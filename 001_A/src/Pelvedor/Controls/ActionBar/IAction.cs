@@ -9,7 +9,7 @@ namespace Pelvedor.Controls.ActionBar
 
         int DrawableDisabled { get; }
 
-        Android.Graphics.Drawables.Drawable ImageDrawable { get; }
+        global::Android.Graphics.Drawables.Drawable ImageDrawable { get; }
 
         void PerformAction();
     }

@@ -160,7 +160,7 @@ namespace Pelvedor.Helpers.ListView
             
             var color = ColorUtil.GetPrimaryColor(style);
             // Transparent primary colors are skipped, so the default spinner colors stay.
-            if(color != Android.Graphics.Color.Transparent)
+            if(color != global::Android.Graphics.Color.Transparent)
                 Layout.SetColorSchemeColors(new int[] { (int)color });
         }
 

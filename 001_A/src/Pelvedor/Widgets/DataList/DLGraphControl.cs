@@ -97,7 +97,7 @@ namespace Pelvedor.Widgets.DataList
 		/// <summary>
 		/// Bar and Column share the column icon; any type not listed gets no image (null).
 		/// </summary>
-		private Android.Graphics.Drawables.Drawable ImageForNextChartType (Environment.ChartType type)
+		private global::Android.Graphics.Drawables.Drawable ImageForNextChartType (Environment.ChartType type)
 		{
 			var color = Theme.Colors ["ButtonColor", "ControlBackgroundColor"].FromAlpha(0.8f);
 			switch (type) {

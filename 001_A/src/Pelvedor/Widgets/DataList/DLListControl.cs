@@ -4,8 +4,8 @@ namespace Pelvedor.Widgets.DataList
     #region Usings
 
     using Android.App;
-    using Android.Graphics;
-    using Android.Graphics.Drawables;
+    using global::Android.Graphics;
+    using global::Android.Graphics.Drawables;
     using Android.OS;
     using Android.Support.V4.View;
     using Android.Util;

@@ -20,9 +20,9 @@ namespace Pelvedor.Components.Animation.Transition
         /// These are shared by every instance and reused by every call, so calls to
         /// GetTranslationOffset must not overlap.
         /// </summary>
-        private static Android.Graphics.Matrix matrix = new Android.Graphics.Matrix();
+        private static global::Android.Graphics.Matrix matrix = new global::Android.Graphics.Matrix();
 
-        private static Android.Graphics.Camera camera = new Android.Graphics.Camera();
+        private static global::Android.Graphics.Camera camera = new global::Android.Graphics.Camera();
 
         private static float[] points = new float[2];
 

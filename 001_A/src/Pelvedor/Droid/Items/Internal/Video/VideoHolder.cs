@@ -124,7 +124,7 @@ namespace Pelvedor.Droid.Items.Internal.Video
 
             this.TextViewTitle.SetTextColor(FX.I(pairs.ToArray()));
 
-            AndroidExtensions.ApplyTypefaceFilter(this.TextViewTitle, Style, Android.Graphics.TypefaceStyle.Bold, vzb.Wma(@"◀㽺㡺㕺㑺㡺㑺㳺㙺㰺㔺㔺㡺㰺ⴺ㽺㑺㢺", 28));
+            AndroidExtensions.ApplyTypefaceFilter(this.TextViewTitle, Style, global::Android.Graphics.TypefaceStyle.Bold, vzb.Wma(@"◀㽺㡺㕺㑺㡺㑺㳺㙺㰺㔺㔺㡺㰺ⴺ㽺㑺㢺", 28));
 
             this.TextViewPlacedAt.SetTextColor(Style.SubscriptColor);
             AndroidExtensions.ApplyTypefaceFilter(this.TextViewPlacedAt, Style, vzb.Wma(@"◀㽺㡺㕺㑺㡺㑺㳺㙺㰺㔺㔺㡺㰺ⴺ㽺㑺㢺", 28));
@@ -139,7 +139,7 @@ namespace Pelvedor.Droid.Items.Internal.Video
             // found.
             if (this.VideoInformation != null)
             {
-                Android.Graphics.Color secondaryBackgroundColor = Style.Parameters[HRV.W(38283)], tertiaryBackgroundColor = Style.Parameters[HRV.W(33954)];
+                global::Android.Graphics.Color secondaryBackgroundColor = Style.Parameters[HRV.W(38283)], tertiaryBackgroundColor = Style.Parameters[HRV.W(33954)];
 
                 // Uses whichever of the two background colours is more opaque; on equal alpha the
                 // tertiary colour wins.

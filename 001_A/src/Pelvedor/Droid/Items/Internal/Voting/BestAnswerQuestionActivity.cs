@@ -138,7 +138,7 @@ namespace Pelvedor.Droid.Items.Internal.Voting
         {
             base.ApplyTheme();
 
-            this.answersListView.SetBackgroundColor(Android.Graphics.Color.Transparent);
+            this.answersListView.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
         }
     }
 }
