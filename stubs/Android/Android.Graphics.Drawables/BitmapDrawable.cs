@@ -37,16 +37,6 @@ namespace Android.Graphics.Drawables
 			get { return Bitmap == null ? -1 : Bitmap.Height; }
 		}
 
-		public Shader.TileMode? TileModeX
-		{
-			get { return tileModeX; }
-		}
-
-		public Shader.TileMode? TileModeY
-		{
-			get { return tileModeY; }
-		}
-
 		public void SetTileModeXY(Shader.TileMode? xmode, Shader.TileMode? ymode)
 		{
 			tileModeX = xmode;

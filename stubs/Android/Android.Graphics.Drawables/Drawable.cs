@@ -52,11 +52,6 @@ namespace Android.Graphics.Drawables
 			SetBounds(bounds.Left, bounds.Top, bounds.Right, bounds.Bottom);
 		}
 
-		public Rect CopyBounds()
-		{
-			return new Rect(bounds);
-		}
-
 		protected virtual void OnBoundsChange(Rect bounds)
 		{
 		}
@@ -123,11 +118,6 @@ namespace Android.Graphics.Drawables
 		public virtual void SetColorFilter(Color color, PorterDuff.Mode mode)
 		{
 			SetColorFilter(new PorterDuffColorFilter(color, mode));
-		}
-
-		public void ClearColorFilter()
-		{
-			SetColorFilter(null);
 		}
 
 		public bool Dither { get; private set; }

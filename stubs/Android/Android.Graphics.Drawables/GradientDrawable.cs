@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android's Android.Graphics.Drawables.GradientDrawable: a rectangle (with rounded corners), oval or
-// line, filled with one colour or a gradient, with an optional (dashed) stroke, drawn through SkiaSharp.
+// Stand-in for Mono.Android's Android.Graphics.Drawables.GradientDrawable: a rectangle (its corners rounded or not)
+// filled with one colour or a linear gradient, with an optional (dashed) stroke, drawn through SkiaSharp.
 using System;
 using System.Linq;
 using SkiaSharp;
@@ -23,10 +23,6 @@ namespace Android.Graphics.Drawables
 		private Orientation orientation;
 		private int[] colors;
 		private Color? solidColor;
-		private ShapeType shape = ShapeType.Rectangle;
-		private GradientType gradientType = GradientType.LinearGradient;
-		private float gradientRadius = 0.5f;
-		private float centerX = 0.5f, centerY = 0.5f;
 		private float cornerRadius;
 		private float[] cornerRadii;
 		private int strokeWidth = -1;
@@ -51,49 +47,11 @@ namespace Android.Graphics.Drawables
 			InvalidateSelf();
 		}
 
-		public Orientation GetOrientation()
-		{
-			return orientation;
-		}
-
-		/// <summary>The gradient's colours; setting them drops a solid colour set before.</summary>
-		public void SetColors(int[] colors)
-		{
-			this.colors = colors;
-			solidColor = null;
-			InvalidateSelf();
-		}
-
 		/// <summary>One colour for the whole fill; drops the gradient's colours.</summary>
 		public void SetColor(int argb)
 		{
 			solidColor = new Color(argb);
 			colors = null;
-			InvalidateSelf();
-		}
-
-		public void SetShape(ShapeType shape)
-		{
-			this.shape = shape;
-			InvalidateSelf();
-		}
-
-		public void SetGradientType(GradientType gradient)
-		{
-			gradientType = gradient;
-			InvalidateSelf();
-		}
-
-		public void SetGradientRadius(float gradientRadius)
-		{
-			this.gradientRadius = gradientRadius;
-			InvalidateSelf();
-		}
-
-		public void SetGradientCenter(float x, float y)
-		{
-			centerX = x;
-			centerY = y;
 			InvalidateSelf();
 		}
 
@@ -161,7 +119,7 @@ namespace Android.Graphics.Drawables
 			get
 			{
 				bool opaqueFill = solidColor.HasValue ? solidColor.Value.A == 255 : colors != null && colors.All(c => ((c >> 24) & 0xff) == 255);
-				return alpha == 255 && shape == ShapeType.Rectangle && cornerRadius == 0 && cornerRadii == null && opaqueFill
+				return alpha == 255 && cornerRadius == 0 && cornerRadii == null && opaqueFill
 					? (int)Format.Opaque : (int)Format.Translucent;
 			}
 		}
@@ -171,10 +129,6 @@ namespace Android.Graphics.Drawables
 			SKColor[] c = colors.Select(argb => new SKColor(unchecked((uint)argb))).ToArray();
 			if (c.Length == 1)
 				c = new[] { c[0], c[0] };
-			if (gradientType == GradientType.RadialGradient)
-				return SKShader.CreateRadialGradient(new SKPoint(r.Left + r.Width * centerX, r.Top + r.Height * centerY), Math.Max(gradientRadius, 0.001f), c, SKShaderTileMode.Clamp);
-			if (gradientType == GradientType.SweepGradient)
-				return SKShader.CreateSweepGradient(new SKPoint(r.Left + r.Width * centerX, r.Top + r.Height * centerY), c);
 			SKPoint start, end;
 			switch (orientation)
 			{
@@ -193,14 +147,7 @@ namespace Android.Graphics.Drawables
 		private SKPath Outline(SKRect r)
 		{
 			var path = new SKPath();
-			if (shape == ShapeType.Oval)
-				path.AddOval(r);
-			else if (shape == ShapeType.Line)
-			{
-				path.MoveTo(r.Left, r.MidY);
-				path.LineTo(r.Right, r.MidY);
-			}
-			else if (cornerRadii != null)
+			if (cornerRadii != null)
 			{
 				var rr = new SKRoundRect();
 				rr.SetRectRadii(r, new[]
@@ -229,7 +176,7 @@ namespace Android.Graphics.Drawables
 			SKColorFilter filter = ColorFilter == null ? null : ColorFilter.CreateNative();
 			using (SKPath path = Outline(r))
 			{
-				if (shape != ShapeType.Line && (solidColor.HasValue || colors != null))
+				if (solidColor.HasValue || colors != null)
 				{
 					using (var fill = new SKPaint { IsAntialias = true, Style = SKPaintStyle.Fill, ColorFilter = filter })
 					{

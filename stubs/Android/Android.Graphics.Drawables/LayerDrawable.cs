@@ -25,11 +25,6 @@ namespace Android.Graphics.Drawables
 				this.layers.Add(new Layer { Drawable = d });
 		}
 
-		public int NumberOfLayers
-		{
-			get { return layers.Count; }
-		}
-
 		public Drawable GetDrawable(int index)
 		{
 			return layers[index].Drawable;
@@ -38,14 +33,6 @@ namespace Android.Graphics.Drawables
 		public void SetId(int index, int id)
 		{
 			layers[index].Id = id;
-		}
-
-		public Drawable FindDrawableByLayerId(int id)
-		{
-			for (int i = layers.Count - 1; i >= 0; i--)
-				if (layers[i].Id == id)
-					return layers[i].Drawable;
-			return null;
 		}
 
 		/// <summary>Puts the drawable in the layer with the id; false when there is no such layer.</summary>

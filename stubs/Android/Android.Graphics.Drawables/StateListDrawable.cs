@@ -28,11 +28,6 @@ namespace Android.Graphics.Drawables
 			Select(GetState());
 		}
 
-		public int StateCount
-		{
-			get { return states.Count; }
-		}
-
 		public override bool IsStateful
 		{
 			get { return true; }

@@ -51,9 +51,6 @@ namespace Android.Graphics
 			IsMutable = false;
 		}
 		public bool IsRecycled { get { return native == null; } }
-		public bool HasAlpha { get { return Native.AlphaType != SKAlphaType.Opaque; } }
-		public int RowBytes { get { return Native.RowBytes; } }
-		public int ByteCount { get { return Native.ByteCount; } }
 		public int Density { get; set; }
 
 		public Config GetConfig()
@@ -162,25 +159,10 @@ namespace Android.Graphics
 			return unchecked((int)(uint)Native.GetPixel(x, y));
 		}
 
-		public void SetPixel(int x, int y, int color)
-		{
-			if (!IsMutable)
-				throw new InvalidOperationException("the bitmap is immutable");
-			CheckXY(x, y);
-			Native.SetPixel(x, y, new SKColor(unchecked((uint)color)));
-		}
-
 		private void CheckXY(int x, int y)
 		{
 			if (x < 0 || x >= Width || y < 0 || y >= Height)
 				throw new ArgumentException("x and y must lie inside the bitmap");
-		}
-
-		public void EraseColor(int color)
-		{
-			if (!IsMutable)
-				throw new InvalidOperationException("the bitmap is immutable");
-			Native.Erase(new SKColor(unchecked((uint)color)));
 		}
 
 		/// <summary>Writes the bitmap to the stream in the format; quality 0..100 counts for JPEG and WebP only.</summary>

@@ -14,7 +14,6 @@ namespace Android.Graphics
 			public bool InJustDecodeBounds { get; set; }
 			public int InSampleSize { get; set; }
 			public Bitmap.Config InPreferredConfig { get; set; } = Bitmap.Config.Argb8888;
-			public bool InMutable { get; set; }
 			public bool InDither { get; set; }
 			public bool InScaled { get; set; } = true;
 			public bool InPurgeable { get; set; }
@@ -120,8 +119,7 @@ namespace Android.Graphics
 					opts.OutWidth = w;
 					opts.OutHeight = h;
 				}
-				if (opts == null || !opts.InMutable)
-					result.MakeImmutable();
+				result.MakeImmutable();
 				return result;
 			}
 		}

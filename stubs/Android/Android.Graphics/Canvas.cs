@@ -50,11 +50,6 @@ namespace Android.Graphics
 			return native.Save();
 		}
 
-		public int SaveLayer(RectF bounds, Paint paint)
-		{
-			return bounds == null ? native.SaveLayer(paint == null ? null : paint.Native) : native.SaveLayer(bounds.ToSKRect(), paint == null ? null : paint.Native);
-		}
-
 		public void Restore()
 		{
 			if (native.SaveCount <= 1)
@@ -65,11 +60,6 @@ namespace Android.Graphics
 		public void RestoreToCount(int saveCount)
 		{
 			native.RestoreToCount(saveCount);
-		}
-
-		public int SaveCount
-		{
-			get { return native.SaveCount; }
 		}
 
 		public void Translate(float dx, float dy)
@@ -148,12 +138,6 @@ namespace Android.Graphics
 			return !native.IsClipEmpty;
 		}
 
-		public bool ClipPath(Path path)
-		{
-			native.ClipPath(path.Native, SKClipOperation.Intersect, true);
-			return !native.IsClipEmpty;
-		}
-
 		/// <summary>Fills the whole clip with the colour, replacing what is there (source-over for translucent colours).</summary>
 		public void DrawColor(Color color)
 		{
@@ -165,24 +149,9 @@ namespace Android.Graphics
 			native.DrawColor(color.ToSKColor(), PorterDuff.ToNative(mode));
 		}
 
-		public void DrawARGB(int a, int r, int g, int b)
-		{
-			DrawColor(Color.Argb(a, r, g, b));
-		}
-
-		public void DrawPaint(Paint paint)
-		{
-			native.DrawPaint(paint.Native);
-		}
-
 		public void DrawPath(Path path, Paint paint)
 		{
 			native.DrawPath(path.Native, paint.Native);
-		}
-
-		public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
-		{
-			native.DrawLine(startX, startY, stopX, stopY, paint.Native);
 		}
 
 		public void DrawRect(RectF rect, Paint paint)
@@ -208,16 +177,6 @@ namespace Android.Graphics
 		public void DrawOval(RectF oval, Paint paint)
 		{
 			native.DrawOval(oval.ToSKRect(), paint.Native);
-		}
-
-		public void DrawCircle(float cx, float cy, float radius, Paint paint)
-		{
-			native.DrawCircle(cx, cy, radius, paint.Native);
-		}
-
-		public void DrawArc(RectF oval, float startAngle, float sweepAngle, bool useCenter, Paint paint)
-		{
-			native.DrawArc(oval.ToSKRect(), startAngle, sweepAngle, useCenter, paint.Native);
 		}
 
 		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint)

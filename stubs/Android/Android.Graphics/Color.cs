@@ -42,11 +42,6 @@ namespace Android.Graphics
 			return argb;
 		}
 
-		public static Color Argb(int alpha, int red, int green, int blue)
-		{
-			return new Color(red, green, blue, alpha);
-		}
-
 		public static Color Rgb(int red, int green, int blue)
 		{
 			return new Color(red, green, blue, 255);
@@ -55,21 +50,6 @@ namespace Android.Graphics
 		public static int GetAlphaComponent(int color)
 		{
 			return (color >> 24) & 0xff;
-		}
-
-		public static int GetRedComponent(int color)
-		{
-			return (color >> 16) & 0xff;
-		}
-
-		public static int GetGreenComponent(int color)
-		{
-			return (color >> 8) & 0xff;
-		}
-
-		public static int GetBlueComponent(int color)
-		{
-			return color & 0xff;
 		}
 
 		// Android's colour names for ParseColor.

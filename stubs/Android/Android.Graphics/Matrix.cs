@@ -6,14 +6,6 @@ namespace Android.Graphics
 {
 	public partial class Matrix : Java.Lang.Object
 	{
-		public enum ScaleToFit
-		{
-			Fill,
-			Start,
-			Center,
-			End,
-		}
-
 		internal SKMatrix Native = SKMatrix.Identity;
 
 		public Matrix()
@@ -56,16 +48,6 @@ namespace Android.Graphics
 			Native = SKMatrix.CreateTranslation(dx, dy);
 		}
 
-		public void SetRotate(float degrees)
-		{
-			Native = SKMatrix.CreateRotationDegrees(degrees);
-		}
-
-		public void SetRotate(float degrees, float px, float py)
-		{
-			Native = SKMatrix.CreateRotationDegrees(degrees, px, py);
-		}
-
 		// Pre: the new transform applies first (M' = M * T); Post: it applies last (M' = T * M).
 		public bool PreScale(float sx, float sy)
 		{
@@ -97,12 +79,6 @@ namespace Android.Graphics
 			return true;
 		}
 
-		public bool PreRotate(float degrees)
-		{
-			Native = Native.PreConcat(SKMatrix.CreateRotationDegrees(degrees));
-			return true;
-		}
-
 		public bool PostRotate(float degrees)
 		{
 			Native = Native.PostConcat(SKMatrix.CreateRotationDegrees(degrees));
@@ -115,56 +91,9 @@ namespace Android.Graphics
 			return true;
 		}
 
-		public bool PostConcat(Matrix other)
-		{
-			Native = Native.PostConcat(other.Native);
-			return true;
-		}
-
 		public bool PreConcat(Matrix other)
 		{
 			Native = Native.PreConcat(other.Native);
-			return true;
-		}
-
-		public bool Invert(Matrix inverse)
-		{
-			SKMatrix inv;
-			if (!Native.TryInvert(out inv))
-				return false;
-			inverse.Native = inv;
-			return true;
-		}
-
-		/// <summary>Maps src onto dst keeping the aspect where asked; false (and identity) when src is empty.</summary>
-		public bool SetRectToRect(RectF src, RectF dst, ScaleToFit stf)
-		{
-			if (src.Width() <= 0 || src.Height() <= 0)
-			{
-				Native = SKMatrix.Identity;
-				return false;
-			}
-			float sx = dst.Width() / src.Width();
-			float sy = dst.Height() / src.Height();
-			float tx = dst.Left, ty = dst.Top;
-			if (stf != ScaleToFit.Fill)
-			{
-				float s = Math.Min(sx, sy);
-				float dx = dst.Width() - src.Width() * s;
-				float dy = dst.Height() - src.Height() * s;
-				if (stf == ScaleToFit.Center)
-				{
-					tx += dx / 2;
-					ty += dy / 2;
-				}
-				else if (stf == ScaleToFit.End)
-				{
-					tx += dx;
-					ty += dy;
-				}
-				sx = sy = s;
-			}
-			Native = new SKMatrix(sx, 0, tx - src.Left * sx, 0, sy, ty - src.Top * sy, 0, 0, 1);
 			return true;
 		}
 
@@ -193,21 +122,7 @@ namespace Android.Graphics
 			Native.GetValues(values);
 		}
 
-		public void SetValues(float[] values)
-		{
-			var m = new SKMatrix();
-			m.Values = values;
-			Native = m;
-		}
-
 		public const int MscaleX = 0;
-		public const int MskewX = 1;
-		public const int MtransX = 2;
-		public const int MskewY = 3;
 		public const int MscaleY = 4;
-		public const int MtransY = 5;
-		public const int Mpersp0 = 6;
-		public const int Mpersp1 = 7;
-		public const int Mpersp2 = 8;
 	}
 }

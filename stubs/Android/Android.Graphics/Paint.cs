@@ -133,31 +133,15 @@ namespace Android.Graphics
 			set { native.Color = native.Color.WithAlpha((byte)Math.Max(0, Math.Min(value, 255))); }
 		}
 
-		public void SetARGB(int a, int r, int g, int b)
-		{
-			Color = Color.Argb(a, r, g, b);
-		}
-
 		public void SetStyle(Style style)
 		{
 			native.Style = style == Style.Fill ? SKPaintStyle.Fill : style == Style.Stroke ? SKPaintStyle.Stroke : SKPaintStyle.StrokeAndFill;
-		}
-
-		public Style GetStyle()
-		{
-			return native.Style == SKPaintStyle.Fill ? Style.Fill : native.Style == SKPaintStyle.Stroke ? Style.Stroke : Style.FillAndStroke;
 		}
 
 		public float StrokeWidth
 		{
 			get { return native.StrokeWidth; }
 			set { native.StrokeWidth = value; }
-		}
-
-		public float StrokeMiter
-		{
-			get { return native.StrokeMiter; }
-			set { native.StrokeMiter = value; }
 		}
 
 		public Join StrokeJoin

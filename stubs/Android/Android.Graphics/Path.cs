@@ -53,16 +53,6 @@ namespace Android.Graphics
 			Native.QuadTo(x1, y1, x2, y2);
 		}
 
-		public void CubicTo(float x1, float y1, float x2, float y2, float x3, float y3)
-		{
-			Native.CubicTo(x1, y1, x2, y2, x3, y3);
-		}
-
-		public void ArcTo(RectF oval, float startAngle, float sweepAngle, bool forceMoveTo)
-		{
-			Native.ArcTo(oval.ToSKRect(), startAngle, sweepAngle, forceMoveTo);
-		}
-
 		public void Close()
 		{
 			Native.Close();

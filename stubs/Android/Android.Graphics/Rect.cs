@@ -57,16 +57,6 @@ namespace Android.Graphics
 			return (Top + Bottom) >> 1;
 		}
 
-		public float ExactCenterX()
-		{
-			return (Left + Right) * 0.5f;
-		}
-
-		public float ExactCenterY()
-		{
-			return (Top + Bottom) * 0.5f;
-		}
-
 		public bool IsEmpty
 		{
 			get { return Left >= Right || Top >= Bottom; }

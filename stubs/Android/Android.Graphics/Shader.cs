@@ -25,12 +25,6 @@ namespace Android.Graphics
 			localMatrix = localM == null || localM.IsIdentity ? null : new Matrix(localM);
 		}
 
-		public bool GetLocalMatrix(Matrix localM)
-		{
-			localM.Set(localMatrix);
-			return localMatrix != null;
-		}
-
 		/// <summary>The kind of shader; the base Shader fills nothing.</summary>
 		internal virtual SKShader CreateNative()
 		{

@@ -29,9 +29,6 @@ namespace Android.Graphics
 
 		public static Typeface Default { get; } = new Typeface("sans-serif", TypefaceStyle.Normal, null);
 		public static Typeface DefaultBold { get; } = new Typeface("sans-serif", TypefaceStyle.Bold, null);
-		public static Typeface SansSerif { get; } = new Typeface("sans-serif", TypefaceStyle.Normal, null);
-		public static Typeface Serif { get; } = new Typeface("serif", TypefaceStyle.Normal, null);
-		public static Typeface Monospace { get; } = new Typeface("monospace", TypefaceStyle.Normal, null);
 
 		public static Typeface Create(string familyName, TypefaceStyle style)
 		{
@@ -42,20 +39,6 @@ namespace Android.Graphics
 		{
 			family = family ?? Default;
 			return new Typeface(family.family, style, family.fileFace);
-		}
-
-		public static Typeface DefaultFromStyle(TypefaceStyle style)
-		{
-			return Create(Default, style);
-		}
-
-		/// <summary>A font file of the app's own; throws when it can't be read, as Android does.</summary>
-		public static Typeface CreateFromFile(string path)
-		{
-			SKTypeface face = File.Exists(path) ? SKTypeface.FromFile(path) : null;
-			if (face == null)
-				throw new ArgumentException("native typeface cannot be made: " + path);
-			return new Typeface(path, TypefaceStyle.Normal, face);
 		}
 
 		/// <summary>A font file that the app ships among its assets; throws when it is missing or no font.</summary>

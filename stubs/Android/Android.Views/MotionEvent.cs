@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android's Android.Views.MotionEvent: one pointer's touch with the action, position and time
-// that its creator gives it, and the earlier positions batched into it (its history), oldest first.
+// Stand-in for Mono.Android's Android.Views.MotionEvent: one pointer's touch with the action and position that
+// its creator gives it, and the earlier positions batched into it (its history), oldest first.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,6 @@ namespace Android.Views
 	{
 		private struct Sample
 		{
-			public long Time;
 			public float X;
 			public float Y;
 		}
@@ -25,10 +24,8 @@ namespace Android.Views
 		{
 			return new MotionEvent
 			{
-				DownTime = downTime,
 				Action = action,
-				MetaState = metaState,
-				current = new Sample { Time = eventTime, X = x, Y = y },
+				current = new Sample { X = x, Y = y },
 			};
 		}
 
@@ -36,8 +33,7 @@ namespace Android.Views
 		public void AddBatch(long eventTime, float x, float y, float pressure, float size, int metaState)
 		{
 			history.Add(current);
-			current = new Sample { Time = eventTime, X = x, Y = y };
-			MetaState = metaState;
+			current = new Sample { X = x, Y = y };
 		}
 
 		public MotionEventActions Action { get; set; }
@@ -47,11 +43,6 @@ namespace Android.Views
 		{
 			get { return Action & MotionEventActions.Mask; }
 		}
-
-		public long DownTime { get; private set; }
-		public long EventTime { get { return current.Time; } }
-		public int MetaState { get; private set; }
-		public int PointerCount { get { return 1; } }
 
 		public float GetX()
 		{
@@ -76,11 +67,6 @@ namespace Android.Views
 		public float GetHistoricalY(int pos)
 		{
 			return history[pos].Y;
-		}
-
-		public long GetHistoricalEventTime(int pos)
-		{
-			return history[pos].Time;
 		}
 	}
 }
