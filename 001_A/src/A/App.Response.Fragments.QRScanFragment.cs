@@ -24,7 +24,7 @@ namespace A
 
 		private bool _Is_Paused = false;
 		private Android.Widget.FrameLayout _MainLayout = null;
-		private Pelvedor.ZXingSurfaceView _ZxingSurfaceView = null;
+		private ZXingSurfaceView _ZxingSurfaceView = null;
 		private ImageView _LaserLine = null;
 		private TextView _TextView = null;
 		private TranslateAnimation _LaserAnimation = null;
@@ -66,7 +66,7 @@ namespace A
 			_MainLayout.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 			try
 			{
-				_ZxingSurfaceView = new Pelvedor.ZXingSurfaceView(Activity, ScanningOptions, Callback);
+				_ZxingSurfaceView = new ZXingSurfaceView(Activity, ScanningOptions, Callback);
 				_ZxingSurfaceView.LayoutParameters = new Android.Widget.FrameLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 				// The laser line and caption are created only when AddLaserImage is true.
 				if (AddLaserImage)

@@ -5,7 +5,7 @@ namespace Pelvedor
   using Android.Runtime;
   using Android.Views;
   using Pelvedor;
-  using Android.Support.V7.App;
+  using global::Android.Support.V7.App;
 
   /// <summary>
   /// Adds nothing of its own, so the action bar comes from AppCompatActivity.

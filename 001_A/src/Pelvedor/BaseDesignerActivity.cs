@@ -154,7 +154,7 @@ namespace Pelvedor
 		{
 		}
 
-		protected void AddFragment<TFragment>(TFragment instance, int id) where TFragment:Android.Support.V4.App.Fragment
+		protected void AddFragment<TFragment>(TFragment instance, int id) where TFragment:global::Android.Support.V4.App.Fragment
 		{
 			SupportFragmentManager.BeginTransaction ().Add (id, instance).Commit ();
 		}

@@ -9,7 +9,7 @@ using Pelvedor.Controls;
 
 namespace Pelvedor
 {
-    class BaseFragment : Android.Support.V4.App.Fragment, IFragmentEvents
+    class BaseFragment : global::Android.Support.V4.App.Fragment, IFragmentEvents
     {
         static int _count = 0;
         private string _identifier = null;

@@ -309,7 +309,7 @@ namespace Pelvedor
 			this.LayoutFields = datafields.Where(x => x.IsVisible && filtervalues.IndexOf(x.Name.ToLowerInvariant(), StringComparison.OrdinalIgnoreCase) == -1).OrderBy(x => x.Order).ThenBy(x => x.Name).ToList();
 		}
 
-		private Android.Support.V4.App.Fragment GetItem(int position, IList<CMSListContent> elements)
+		private global::Android.Support.V4.App.Fragment GetItem(int position, IList<CMSListContent> elements)
 		{
 			return new CMSFragment(elements[position], this.LayoutFields, this.ApplicationItem, Share);
 		}

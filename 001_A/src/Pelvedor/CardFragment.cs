@@ -10,7 +10,7 @@ namespace Pelvedor
 	using ZXing;
 	using ZXing.Common;
 	using ZXing.Rendering;
-	using Fragment = Android.Support.V4.App.Fragment;
+	using Fragment = global::Android.Support.V4.App.Fragment;
 
 	using Pelvedor.Configuration.Templating;
 

@@ -12,13 +12,13 @@ namespace Pelvedor
 	using System.Linq;
 	using System.Collections.Generic;
 	using Pelvedor.Scripting;
-	using Android.Support.V4.Widget;
+	using global::Android.Support.V4.Widget;
 	using static Helpers;
 	using System.Xml.Linq;
 	using System.Text.RegularExpressions;
 	using static Android.Resource;
 	using System.Net.Http;
-	using Android.Support.V4.App;
+	using global::Android.Support.V4.App;
 
 	//==============================================================================================
 	internal sealed class ControlBinder : IDisposable

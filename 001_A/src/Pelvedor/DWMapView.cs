@@ -23,7 +23,7 @@ namespace Pelvedor
     internal class DWMapView : FrameLayout, GoogleMap.IOnInfoWindowClickListener, GoogleMap.IOnMapClickListener, GoogleMap.IOnMapLongClickListener, GoogleMap.IOnMarkerDragListener, GoogleMap.IOnMyLocationButtonClickListener, ILayoutTemplateControl
     {
         internal bool _ShowsUserLocation;
-        private System.WeakReference<Android.Support.V4.App.Fragment> _parent;
+        private System.WeakReference<global::Android.Support.V4.App.Fragment> _parent;
 
         private Pelvedor.Controls.MapFragment _mapFragment;
         private List<Annotation> _annotations;
@@ -99,7 +99,7 @@ namespace Pelvedor
 
         internal bool Loaded { get; private set; }
 
-        internal Android.Support.V4.App.Fragment ParentFragment
+        internal global::Android.Support.V4.App.Fragment ParentFragment
         {
             get { return this._parent.GetTarget(); }
             set { this._parent = this._parent.SetTargetOrCreate(value); }
@@ -110,7 +110,7 @@ namespace Pelvedor
             this.Setup();
         }
 
-        public DWMapView(Context context, Android.Support.V4.App.Fragment parent) : base(context)
+        public DWMapView(Context context, global::Android.Support.V4.App.Fragment parent) : base(context)
         {
             this._parent = this._parent.SetTargetOrCreate(parent);
             this.Setup();

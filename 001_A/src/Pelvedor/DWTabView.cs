@@ -4,16 +4,16 @@ namespace Pelvedor
   using Android.Content;
   using Android.OS;
   using Android.Runtime;
-  using Android.Support.V4.View;
-  using Android.Support.V7.Widget;
+  using global::Android.Support.V4.View;
+  using global::Android.Support.V7.Widget;
   using Android.Util;
   using Android.Views;
   using Android.Widget;
   using System;
   using System.Collections.Generic;
   using Pelvedor;
-  using Android.Support.V7.App;
-  using Android.Support.V4.App;
+  using global::Android.Support.V7.App;
+  using global::Android.Support.V4.App;
 
   internal class DWTabView : TabPageIndicator, ILayoutTemplateControl
   {

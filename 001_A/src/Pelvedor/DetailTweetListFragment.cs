@@ -383,7 +383,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Pager adapter over a fixed list of existing views; each view is also its own page key.
 		/// </summary>
-		private sealed class ViewsPagerAdapter : Android.Support.V4.View.PagerAdapter
+		private sealed class ViewsPagerAdapter : global::Android.Support.V4.View.PagerAdapter
 		{
 			internal ViewsPagerAdapter(IList<View> views)
 			{

@@ -13,7 +13,7 @@
  
  namespace Pelvedor
  {
-     internal class DialogFragment : Android.Support.V4.App.DialogFragment, IStatefullWebControlApi
+     internal class DialogFragment : global::Android.Support.V4.App.DialogFragment, IStatefullWebControlApi
      {
          private static int instanceCount;
  
@@ -21,8 +21,8 @@
          private ViewGroup contentView;
          private Android.Widget.Button closeButton;
  
-         internal Android.Support.V4.App.Fragment Fragment { get; set; }
-         internal Android.Support.V4.App.FragmentManager FragmentManager { get; private set; }
+         internal global::Android.Support.V4.App.Fragment Fragment { get; set; }
+         internal global::Android.Support.V4.App.FragmentManager FragmentManager { get; private set; }
          internal AMActionBar Header { get; private set; }
  
          #region Fragment members
@@ -61,7 +61,7 @@
              Tag = $"DialogFragment #{instanceCount++}";
          }
          
-         internal DialogFragment(Android.Support.V4.App.Fragment fragment, Android.Support.V4.App.FragmentManager fragmentManager = null) : this()
+         internal DialogFragment(global::Android.Support.V4.App.Fragment fragment, global::Android.Support.V4.App.FragmentManager fragmentManager = null) : this()
          {
              Fragment = fragment;
              FragmentManager = fragmentManager;
@@ -230,7 +230,7 @@
  
          #region Javascript API
  
-         internal DialogFragment ShowDialog(Android.Support.V4.App.FragmentManager fragmentManager = null)
+         internal DialogFragment ShowDialog(global::Android.Support.V4.App.FragmentManager fragmentManager = null)
          {
              if (fragmentManager != null)
              {

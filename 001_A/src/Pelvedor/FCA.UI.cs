@@ -295,7 +295,7 @@ namespace Pelvedor
 		/// Pager over a fixed list of views; each page object is the view itself, which
 		/// IsViewFromObject relies on.
 		/// </summary>
-		private sealed class ProfilePagerAdapter : Android.Support.V4.View.PagerAdapter
+		private sealed class ProfilePagerAdapter : global::Android.Support.V4.View.PagerAdapter
 		{
 			private IList <View> views;
 

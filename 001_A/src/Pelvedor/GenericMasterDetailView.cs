@@ -3,7 +3,7 @@ namespace Pelvedor
     using System.Collections.Generic;
     using System.Linq;
     using Android.OS;
-    using Android.Support.V4.View;
+    using global::Android.Support.V4.View;
     using Android.Views;
     using System;
     using Android.Runtime;
@@ -244,7 +244,7 @@ namespace Pelvedor
                 .ToList();
         }
 
-        Android.Support.V4.App.Fragment CreatePage(int position, IList<CMSListContent> items)
+        global::Android.Support.V4.App.Fragment CreatePage(int position, IList<CMSListContent> items)
         {
             return new AC(items[position], detailFields, ApplicationItem, new Action(MN));
         }

@@ -73,7 +73,7 @@ namespace Pelvedor
 			}
 		}
 
-		private Android.Support.V4.App.Fragment GetItem(int position, IList<CMSListContent> elements)
+		private global::Android.Support.V4.App.Fragment GetItem(int position, IList<CMSListContent> elements)
 		{
 			return new global::Pelvedor.Widgets.INFragment(elements.FromIndex(position), this.ApplicationItem.Style);
 		}

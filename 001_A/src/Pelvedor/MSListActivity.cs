@@ -4,8 +4,8 @@ namespace Pelvedor
     using System.Linq;
     using Android.Graphics;
     using Android.OS;
-    using Android.Support.V4.App;
-    using Android.Support.V4.Widget;
+    using global::Android.Support.V4.App;
+    using global::Android.Support.V4.Widget;
     using Android.Util;
     using Android.Views;
     using Android.Views.Animations;

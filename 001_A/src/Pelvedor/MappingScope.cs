@@ -10,12 +10,12 @@ namespace Pelvedor
 	using Android.Webkit;
 	using Pelvedor.Scripting;
 	using Pelvedor.Scripting.Internals;
-	using Android.Support.V4.Widget;
+	using global::Android.Support.V4.Widget;
 	using static Helpers;
 	using static Android.Resource;
 	using System.Net.Http;
-	using Android.Support.V4.View;
-	using Android.Support.V4.App;
+	using global::Android.Support.V4.View;
+	using global::Android.Support.V4.App;
 	using Android.Content.PM;
 	using Android.Text;
 	using Android.Text.Method;

@@ -15,7 +15,7 @@ namespace Pelvedor
     internal sealed class Thumbnails : FragmentWithNavigationMenu<Android.Widget.LinearLayout>
     {
         public PagedFragmentAdapter<AppItem> PagerAdapter;
-        public Android.Support.V4.View.ViewPager Pager;
+        public global::Android.Support.V4.View.ViewPager Pager;
         public IPageIndicator PageIndicator;
 
         const int ThumbnailColumns = 2;
@@ -84,7 +84,7 @@ namespace Pelvedor
             base.OnDestroyView();
         }
 
-        Android.Support.V4.App.Fragment CreatePage(int page, IList<AppItem> items)
+        global::Android.Support.V4.App.Fragment CreatePage(int page, IList<AppItem> items)
         {
             // Page n takes the slice starting at rowsPerPage * 2 * n; with 3 rows, page 2 shows
             // items 12 to 17, and the last page may hold fewer.

@@ -11,7 +11,7 @@ namespace Pelvedor
 	/// Shows one page of the menu grid; its data is kept in a static cache across state saves,
 	/// since lists and layout data are not written to the bundle.
 	/// </summary>
-	internal class MenuLayoutFragment : Android.Support.V4.App.Fragment
+	internal class MenuLayoutFragment : global::Android.Support.V4.App.Fragment
 	{
 		private View view;
 

@@ -116,7 +116,7 @@ namespace Pelvedor
 		#endregion
 		#region Methods
 
-		private Android.Support.V4.App.Fragment GetItem (int position, IList<ApplicationItem> elements)
+		private global::Android.Support.V4.App.Fragment GetItem (int position, IList<ApplicationItem> elements)
 		{
 			// Page n holds items from n * Columns * 2 onward, up to Columns * 2 of them; with 4
 			// columns page 2 holds items 16 to 23.

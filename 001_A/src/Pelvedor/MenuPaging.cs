@@ -231,7 +231,7 @@ namespace Pelvedor
 
         #region Methods
 
-        private Android.Support.V4.App.Fragment GetItem(int position, IList<ApplicationItem> elements)
+        private global::Android.Support.V4.App.Fragment GetItem(int position, IList<ApplicationItem> elements)
         {
             // Page size is Columns * Rows, for example 4 * 3 = 12, so page 2 starts at item 24.
             int itemsInPage = (int)this.menuLayoutData.Columns * this.menuLayoutData.Rows;

@@ -433,7 +433,7 @@ namespace Pelvedor
             _contents = items.ToList();
         }
 
-        private Android.Support.V4.App.Fragment ViewPosition(int position, IList<CMSListContent> c)
+        private global::Android.Support.V4.App.Fragment ViewPosition(int position, IList<CMSListContent> c)
         {
             return new DetailScribePager(c.ElementPlace(position));
         }

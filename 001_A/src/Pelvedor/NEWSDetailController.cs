@@ -4,7 +4,7 @@ namespace Pelvedor
     using System.Collections;
     using System.Collections.ObjectModel;
     using System.Linq;
-    using Android.Support.V4.App;
+    using global::Android.Support.V4.App;
     using Android.Util;
     using Android.Views;
     using Android.Widget;

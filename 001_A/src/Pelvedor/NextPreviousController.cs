@@ -2,7 +2,7 @@ namespace Pelvedor
 {
 	using Android.Content;
 	using Android.Runtime;
-	using Android.Support.V7.Widget;
+	using global::Android.Support.V7.Widget;
 	using Android.Util;
 	using Android.Views;
 	using Pelvedor.Controls.ActionBar;

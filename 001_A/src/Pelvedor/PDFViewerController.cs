@@ -14,7 +14,7 @@ namespace Pelvedor
     using Java.IO;
     using Java.Net;
     using Java.Nio.Channels;
-    using Android.Support.V4.Content;
+    using global::Android.Support.V4.Content;
     using System;
     using Java.Nio.Channels.Spi;
     using AndroidOS = global::Android.OS;

@@ -207,9 +207,9 @@ namespace Pelvedor
 		/// and assign it to <paramref name="view"/>'s Id property.
 		/// </param>
 		/// <param name="parent">The parent fragment.</param>
-		public static TFragment AddFragment<TFragment>(this View view, Android.Support.V4.App.Fragment parent, TFragment fragment, int animationIn = -1,
+		public static TFragment AddFragment<TFragment>(this View view, global::Android.Support.V4.App.Fragment parent, TFragment fragment, int animationIn = -1,
 		int animationOut = -1, bool addToBackStack = false, string tag = null, FragmentActivity context = null)
-		where TFragment : Android.Support.V4.App.Fragment
+		where TFragment : global::Android.Support.V4.App.Fragment
 		{
 			// GenerateId gives the view an Id when it lacks a valid one, so the view itself
 			// becomes the fragment's container.
@@ -228,7 +228,7 @@ namespace Pelvedor
 		/// </param>
 		public static TFragment AddFragment<TFragment>(this View view, TFragment fragment, int animationIn = -1,
 		int animationOut = -1, bool addToBackStack = false, string tag = null, FragmentActivity context = null)
-		where TFragment : Android.Support.V4.App.Fragment
+		where TFragment : global::Android.Support.V4.App.Fragment
 		{
 			var id = view.GenerateId().Id;
 			// With no context given, the view's own Context is used, and only if it is a
@@ -241,7 +241,7 @@ namespace Pelvedor
 		/// Convenience method which displays the fragment in the given container view.
 		/// </summary>
 		public static TFragment DisplayAt<TFragment>(this TFragment fragment, Android.Views.View container,
-		int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : Android.Support.V4.App.Fragment
+		int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
 		{
 			return fragment.DisplayAt(container.GenerateId().Id, animationIn, animationOut, addToBackStack, tag,
 								  container.Context as FragmentActivity);
@@ -257,7 +257,7 @@ namespace Pelvedor
 		public static TFragment DisplayAt<TFragment>(this TFragment fragment, int containerId,
 		int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null,
 		FragmentActivity context = null)
-		where TFragment : Android.Support.V4.App.Fragment
+		where TFragment : global::Android.Support.V4.App.Fragment
 		{
 			// Fails fast when there is neither a given activity nor a current FragmentActivity,
 			// because a support fragment manager is needed.

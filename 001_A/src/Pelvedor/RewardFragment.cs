@@ -6,7 +6,7 @@ namespace Pelvedor
 	using Android.Graphics.Drawables;
 	using Android.OS;
 	using Android.Runtime;
-	using Android.Support.V4.App;
+	using global::Android.Support.V4.App;
 	using Android.Views;
 	using Android.Widget;
 

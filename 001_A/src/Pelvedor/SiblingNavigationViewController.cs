@@ -3,8 +3,8 @@ namespace Pelvedor
 	using Android.App;
 	using Android.Content.PM;
 	using Android.Runtime;
-	using Android.Support.V4.App;
-	using Android.Support.V4.View;
+	using global::Android.Support.V4.App;
+	using global::Android.Support.V4.View;
 	using Android.Views;
 	using Android.Widget;
 	using Pelvedor.Components.Animation.Transition;
@@ -19,7 +19,7 @@ namespace Pelvedor
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
 	using System.Linq;
-	using SupportFragment = Android.Support.V4.App.Fragment;
+	using SupportFragment = global::Android.Support.V4.App.Fragment;
 
 	[Activity(WindowSoftInputMode = (SoftInput.AdjustResize | SoftInput.StateHidden), ConfigurationChanges = (ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize))]
 	partial class SiblingNavigationViewController : BaseActionBarActivity, IAMNextPrevious, IAMUpdateable, ICustomNavigation

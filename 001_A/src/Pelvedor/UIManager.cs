@@ -24,7 +24,7 @@ namespace Pelvedor
         #region Fields
 
         internal static TaskScheduler MainScheduler;
-        private static BaseUIManager<Android.Support.V4.App.Fragment> ui =
+        private static BaseUIManager<global::Android.Support.V4.App.Fragment> ui =
             new(typeof (Placeholder));
         private static NavigationData _navigation;
         private static object _navigationLock = new();
@@ -810,7 +810,7 @@ namespace Pelvedor
             }
         }
 
-        internal static Android.Support.V4.App.Fragment CreateForm(ApplicationItem item)
+        internal static global::Android.Support.V4.App.Fragment CreateForm(ApplicationItem item)
         {
             return ui.CreateView(ref item);
         }

@@ -8,8 +8,8 @@ namespace Pelvedor
 	using Android.Graphics.Drawables;
 	using Android.OS;
 	using Android.Runtime;
-	using Android.Support.V4.App;
-	using Android.Support.V4.View;
+	using global::Android.Support.V4.App;
+	using global::Android.Support.V4.View;
 	using Android.Views;
 	using Android.Views.Animations;
 	using Android.Widget;
@@ -22,7 +22,7 @@ namespace Pelvedor
 
 	[Activity(WindowSoftInputMode = SoftInput.AdjustResize, ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
 	class WidgetFragmentActivity<TFragment> : WidgetFragmentActivity
-		where TFragment : Android.Support.V4.App.Fragment
+		where TFragment : global::Android.Support.V4.App.Fragment
 	{
 		/// <summary>
 		/// Hides the base property and casts, so it returns null when the stored fragment is not a
@@ -49,7 +49,7 @@ namespace Pelvedor
 	{
 		#region Events (1)
 
-		internal virtual event Action<Android.Support.V4.App.Fragment> OnFragment;
+		internal virtual event Action<global::Android.Support.V4.App.Fragment> OnFragment;
 
 		#endregion Events
 
@@ -58,7 +58,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Held weakly, so the activity does not keep the fragment alive on its own.
 		/// </summary>
-		private WeakReference<Android.Support.V4.App.Fragment> _fragment;
+		private WeakReference<global::Android.Support.V4.App.Fragment> _fragment;
 		private Type _fragmentType;
 		private object displayLock = new object();
 
@@ -81,7 +81,7 @@ namespace Pelvedor
 		protected bool AutoDisplay { get; set; }
 		protected FrameLayout FragmentContainer { get; private set; }
 
-		internal virtual Android.Support.V4.App.Fragment Fragment
+		internal virtual global::Android.Support.V4.App.Fragment Fragment
 		{
 			get { return _fragment.GetTarget(); }
 			set { _fragment = _fragment.SetTargetOrCreate(value); }
@@ -151,7 +151,7 @@ namespace Pelvedor
 			UIManager.OnNavigationGesturesChanged += OnNavigationGesturesChanged;
 		}
 
-		protected virtual Android.Support.V4.App.Fragment CreateFragment()
+		protected virtual global::Android.Support.V4.App.Fragment CreateFragment()
 		{
 			return FragmentType != null ? FragmentType.CreateInstance<Android.Support.V4.App.Fragment>() : null;
 		}
@@ -181,7 +181,7 @@ namespace Pelvedor
 			Display();
 		}
 
-		protected virtual void DisplayFragment(Android.Support.V4.App.Fragment fragment)
+		protected virtual void DisplayFragment(global::Android.Support.V4.App.Fragment fragment)
 		{
 			if (fragment == null) return;
 			// With no item there is nothing to show, so the activity closes.

@@ -6,8 +6,8 @@ namespace Pelvedor.Controllers
     using System.Threading.Tasks;
     using Android.OS;
     using Android.Runtime;
-    using Android.Support.V4.Content;
-    using Android.Support.V4.Graphics.Drawable;
+    using global::Android.Support.V4.Content;
+    using global::Android.Support.V4.Graphics.Drawable;
     using Android.Views;
     using Android.Widget;
     using Pelvedor;

@@ -22,7 +22,7 @@ namespace Pelvedor.Controllers
 {
     using System.Collections;
     using System.Linq;
-    using Android.Support.V7.Widget;
+    using global::Android.Support.V7.Widget;
 
     [ContentController("Video")]
     [ContentController("InternalVideo", 0)]

@@ -15,13 +15,13 @@ namespace Pelvedor.Controls
     /// </summary>
     internal interface IPageIndicator
     {
-        void SetViewPager(Android.Support.V4.View.ViewPager view);
+        void SetViewPager(global::Android.Support.V4.View.ViewPager view);
 
-        void SetViewPager(Android.Support.V4.View.ViewPager view, int initialPosition);
+        void SetViewPager(global::Android.Support.V4.View.ViewPager view, int initialPosition);
 
         void SetCurrentItem(int item);
 
-        void SetOnPageChangeListener(Android.Support.V4.View.ViewPager.IOnPageChangeListener listener);
+        void SetOnPageChangeListener(global::Android.Support.V4.View.ViewPager.IOnPageChangeListener listener);
 
         void NotifyDataSetChanged();
     }

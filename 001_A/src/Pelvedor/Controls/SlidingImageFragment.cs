@@ -12,7 +12,7 @@ namespace Pelvedor.Controls
 	/// Fragment showing one image with up to two lines of caption over a dark gradient; image URL
 	/// and caption survive recreation through the saved state.
 	/// </summary>
-	internal class SlidingImageFragment : Android.Support.V4.App.Fragment
+	internal class SlidingImageFragment : global::Android.Support.V4.App.Fragment
 	{
 		private string _imageUrl;
 		private string _text;

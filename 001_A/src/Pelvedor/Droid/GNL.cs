@@ -6,7 +6,7 @@ namespace Pelvedor.Droid {
   using Android.Content;
   using Android.OS;
   using Android.Runtime;
-  using Android.Support.V4.View;
+  using global::Android.Support.V4.View;
   using Android.Views;
   using Android.Widget;
   using Pelvedor.Droid.Support;

@@ -2,8 +2,8 @@ namespace Pelvedor.Droid {
   using Android.Content;
   using Android.OS;
   using Android.Runtime;
-  using Android.Support.V4.App;
-  using Android.Support.V4.View;
+  using global::Android.Support.V4.App;
+  using global::Android.Support.V4.View;
   using Android.Views;
   using Pelvedor;
   using Pelvedor.Controls;
@@ -101,7 +101,7 @@ namespace Pelvedor.Droid {
       }
     }
 
-    Android.Support.V4.App.Fragment CreateFragment(int position, IList<CMSListContent> contents) {
+    global::Android.Support.V4.App.Fragment CreateFragment(int position, IList<CMSListContent> contents) {
       return new NQK(NDL.J<CMSListContent>(contents, position)) as Android.Support.V4.App.Fragment;
     }
 

@@ -92,7 +92,7 @@ namespace Pelvedor.UI
             _fragmentsManager.DisplayAsStack(new ExternalActivityFragment(intent, ActivityLoader), animationIn, animationOut, addToBackStack, tag);
         }
 
-        internal static void Display(Android.Support.V4.App.Fragment fragment, int animationIn = -1, int animationOut = -1, string tag = null, bool addToBackStack = false)
+        internal static void Display(global::Android.Support.V4.App.Fragment fragment, int animationIn = -1, int animationOut = -1, string tag = null, bool addToBackStack = false)
         {
             _fragmentsManager.DisplayAsStack(fragment, animationIn, animationOut, addToBackStack, tag);
         }
@@ -248,7 +248,7 @@ namespace Pelvedor.UI
             return FragmentsContainer.Resolve(RetrieveFrament(fragment).Index);
         }
 
-        bool AnimationIdIsForward(BaseAnimationWrapper<Android.Support.V4.App.Fragment> sender)
+        bool AnimationIdIsForward(BaseAnimationWrapper<global::Android.Support.V4.App.Fragment> sender)
         {
             return sender.AnimationId == ForwardAnimationId;
         }

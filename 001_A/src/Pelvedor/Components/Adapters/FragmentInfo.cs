@@ -8,7 +8,7 @@ namespace Pelvedor.Components.Adapters
 	/// </summary>
 	internal class FragmentInfo
 	{
-		internal Android.Support.V4.App.Fragment Instance { get; set; }
+		internal global::Android.Support.V4.App.Fragment Instance { get; set; }
 		internal System.Type                     Fragment { get; set; }
 		internal Bundle                          Args { get; set; }
 		internal string                          Title { get; set; }

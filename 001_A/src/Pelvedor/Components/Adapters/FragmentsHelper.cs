@@ -9,7 +9,7 @@ namespace Pelvedor.Components.Adapters
 		/// <summary>
 		/// Returns null for a null info or on any failure, and the failure is logged.
 		/// </summary>
-		internal static Android.Support.V4.App.Fragment Instantiate(Context context,FragmentInfo info)
+		internal static global::Android.Support.V4.App.Fragment Instantiate(Context context,FragmentInfo info)
 		{
 			try
 			{

@@ -12,6 +12,6 @@ namespace Pelvedor.Components.Interfaces
 
     internal interface IViewPagerInstance
     {
-        Android.Support.V4.View.ViewPager ViewPager { get; }
+        global::Android.Support.V4.View.ViewPager ViewPager { get; }
     }
 }

@@ -29,7 +29,7 @@ namespace Pelvedor.Core.Adapters
 		public ApplicationItemsAdapter (IntPtr ptr, JniHandleOwnership owner) : base (ptr, owner) {
 		}
 
-		internal ApplicationItemsAdapter(Context context, Android.Support.V4.App.FragmentManager fm, IList<T> items = null) : base (fm) {
+		internal ApplicationItemsAdapter(Context context, global::Android.Support.V4.App.FragmentManager fm, IList<T> items = null) : base (fm) {
 			Context = context;
 
 			Items = items;
@@ -45,7 +45,7 @@ namespace Pelvedor.Core.Adapters
 			return GenerateItem.Dispatch (item);
 		}
 
-		internal virtual Android.Support.V4.App.Fragment CreateFragment(ApplicationItem item)
+		internal virtual global::Android.Support.V4.App.Fragment CreateFragment(ApplicationItem item)
 		{
 			// Controller types that are support fragments are created directly with a
 			// parameterless constructor; any other type is hosted inside a WidgetIntentFragment.
@@ -59,7 +59,7 @@ namespace Pelvedor.Core.Adapters
 			return new Fragments.WidgetIntentFragment(item, Context);
 		}
 
-		public override Android.Support.V4.App.Fragment GetItem (int position)
+		public override global::Android.Support.V4.App.Fragment GetItem (int position)
 		{
 			var item = GetApplicationItem (Items[position]);
 			var fragment = CreateFragment(item);

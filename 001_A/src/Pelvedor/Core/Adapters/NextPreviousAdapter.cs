@@ -53,7 +53,7 @@ namespace Pelvedor.Core.Adapters
 		public event EventHandler OnCollection;
 		internal NextPreviousAdapter(IntPtr ptr, JniHandleOwnership owner) : base(ptr, owner) {}
 
-		internal NextPreviousAdapter (Context context, Android.Support.V4.App.FragmentManager fm, ApplicationItem appItem, object activeObject, IList collection = null) 
+		internal NextPreviousAdapter (Context context, global::Android.Support.V4.App.FragmentManager fm, ApplicationItem appItem, object activeObject, IList collection = null) 
 			: base (context, null, null, fm, null, 0) 
 		{
 			_data = new NextPreviousAdapterData ();

@@ -26,13 +26,13 @@ namespace Pelvedor.Core.Adapters
 		internal IList<ApplicationItem> AppItems;
 		internal Queue<TWidgetFragment> Pool;
 	}
-	internal class WidgetsAdapter : WidgetsAdapter<Android.Support.V4.App.Fragment>
+	internal class WidgetsAdapter : WidgetsAdapter<global::Android.Support.V4.App.Fragment>
 	{
 		internal WidgetsAdapter(IntPtr ptr, JniHandleOwnership owner) : base(ptr, owner) {}
-		internal WidgetsAdapter (Context context, IList<ApplicationItem> items = null, ActivityLoader activityLoader = null, Android.Support.V4.App.FragmentManager fm = null, BaseFragment parent = null) 
+		internal WidgetsAdapter (Context context, IList<ApplicationItem> items = null, ActivityLoader activityLoader = null, global::Android.Support.V4.App.FragmentManager fm = null, BaseFragment parent = null) 
 			: base (context, items, activityLoader, fm, parent) 
 		{}
-		internal WidgetsAdapter(BaseFragment fragment, IList<ApplicationItem> items = null, ActivityLoader activityLoader = null, Android.Support.V4.App.FragmentManager fm = null) 
+		internal WidgetsAdapter(BaseFragment fragment, IList<ApplicationItem> items = null, ActivityLoader activityLoader = null, global::Android.Support.V4.App.FragmentManager fm = null) 
 			: base (fragment.Activity, items, activityLoader, fm, fragment) 
 		{}
 	}
@@ -41,7 +41,7 @@ namespace Pelvedor.Core.Adapters
 	/// Pager adapter over ApplicationItems that can reuse fragments through a pool when every item
 	/// has the same updatable widget type.
 	/// </summary>
-	internal class WidgetsAdapter<TWidgetFragment> : AMPagerAdapter<TWidgetFragment>, ITitleProvider, IApplicationItemProvider where TWidgetFragment : Android.Support.V4.App.Fragment, new() 
+	internal class WidgetsAdapter<TWidgetFragment> : AMPagerAdapter<TWidgetFragment>, ITitleProvider, IApplicationItemProvider where TWidgetFragment : global::Android.Support.V4.App.Fragment, new() 
 	{
 		private WidgetsAdapterData<TWidgetFragment> _data;
 		internal const int BACKGROUND_LOADING_DELAY = 2000;
@@ -75,7 +75,7 @@ namespace Pelvedor.Core.Adapters
 		internal WidgetsAdapter(IntPtr ptr, JniHandleOwnership owner) : base(ptr, owner) {}
 		internal WidgetsAdapter(Context context, 
 									IList<ApplicationItem> items = null, ActivityLoader activityLoader = null, 
-									Android.Support.V4.App.FragmentManager fm = null, 
+									global::Android.Support.V4.App.FragmentManager fm = null, 
 									BaseFragment parent = null,
 									int backgroundLoadingDelay = BACKGROUND_LOADING_DELAY
 								) 

@@ -7,7 +7,7 @@ namespace Pelvedor.Widgets.DataList
     using Android.Graphics;
     using Android.Graphics.Drawables;
     using Android.OS;
-    using Android.Support.V4.View;
+    using global::Android.Support.V4.View;
     using Android.Util;
     using Android.Views;
     using Android.Widget;

@@ -1,0 +1,9 @@
+// Members of the Android stand-in that the outside-library stand-ins (stubs/Support, NineOldAndroids, ZXing.Mobile,
+// PhotoView, MaterialRangeBar, UniversalImageLoader) call. The Android stand-in owns this type; this part only names
+// what they need and folds into the owner's file.
+namespace Android.App
+{
+	public sealed partial class PendingIntent : Java.Lang.Object
+	{
+	}
+}

@@ -1,0 +1,17 @@
+// Members of the Android stand-in that the outside-library stand-ins (stubs/Support, NineOldAndroids, ZXing.Mobile,
+// PhotoView, MaterialRangeBar, UniversalImageLoader) call. The Android stand-in owns this type; this part only names
+// what they need and folds into the owner's file.
+using Android.Content;
+using Android.Views;
+
+namespace Android.Widget
+{
+	public partial class ListView : ViewGroup
+	{
+		public ListView(Context context) : base(context)
+		{
+		}
+
+		public virtual IListAdapter Adapter { get; set; }
+	}
+}
