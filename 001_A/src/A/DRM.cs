@@ -28,7 +28,7 @@ namespace A {
 			{
 				// Code page 0 is set globally on every call, so it affects all later SharpZipLib
 				// use in the process.
-				ZipConstants.DefaultCodePage = 0;
+				ZipStrings.CodePage = 0;
 
 				using (var inStream = new ZipInputStream(compressedStream))
 				{
@@ -57,7 +57,7 @@ namespace A {
 			using (var resultStream = new MemoryStream())
 			using (var compressedStream = new MemoryStream(D))
 			{
-				ZipConstants.DefaultCodePage = 0;
+				ZipStrings.CodePage = 0;
 				using (var gzipStream = new GZipInputStream(compressedStream))
 				{
 					int size;
@@ -107,7 +107,7 @@ namespace A {
 					System.IO.Directory.CreateDirectory(J);
 
 				//specifying code page fixes other anomalies
-				ZipConstants.DefaultCodePage = 0;
+				ZipStrings.CodePage = 0;
 
 				using (ZipInputStream ZipInput = new ZipInputStream(D))
 				{

@@ -20,7 +20,7 @@ namespace A
             var output = new MemoryStream();
             using (var input = new MemoryStream(data))
             {
-                ZipConstants.DefaultCodePage = 0;
+                ZipStrings.CodePage = 0;
                 using (var zip = new ZipInputStream(input))
                 {
                     ZipEntry entry = zip.GetNextEntry();
@@ -41,7 +41,7 @@ namespace A
             {
                 using (var input = new MemoryStream(data))
                 {
-                    ZipConstants.DefaultCodePage = 0;
+                    ZipStrings.CodePage = 0;
                     using (var gzip = new GZipInputStream(input))
                     {
                         int read;
@@ -74,7 +74,7 @@ namespace A
                         new DirectoryInfo(targetDir).Delete(true);
                 }
                 if (!Directory.Exists(targetDir)) { Directory.CreateDirectory(targetDir); }
-                ZipConstants.DefaultCodePage = 0;
+                ZipStrings.CodePage = 0;
                 using (ZipInputStream zip = new ZipInputStream(stream))
                 {
                     if (4294967296L < totalBytes) throw new ApplicationException(MGB.Q(495674));

@@ -16,7 +16,7 @@ namespace A {
 			MemoryStream memoryStream1 = new MemoryStream();
 			using (MemoryStream memoryStream2 = new MemoryStream(data)) {
 				// Code page 0 makes entry names decode with the system default.
-				ZipConstants.DefaultCodePage = 0;
+				ZipStrings.CodePage = 0;
 				using (ZipInputStream zipInputStream = new ZipInputStream((Stream)memoryStream2)) {
 					zipInputStream.GetNextEntry();
 					Int32 count;
@@ -35,7 +35,7 @@ namespace A {
 			PEL.Q(OJK.N(126731), (Object)data);
 			using (MemoryStream memoryStream1 = new MemoryStream()) {
 				using (MemoryStream memoryStream2 = new MemoryStream(data)) {
-					ZipConstants.DefaultCodePage = 0;
+					ZipStrings.CodePage = 0;
 					using (GZipInputStream gzipInputStream = new GZipInputStream((Stream)memoryStream2)) {
 						Int32 count;
 						Byte[] numArray = new Byte[2048];
@@ -79,7 +79,7 @@ namespace A {
 				}
 				if (!Directory.Exists(destination))
 					Directory.CreateDirectory(destination);
-				ZipConstants.DefaultCodePage = 0;
+				ZipStrings.CodePage = 0;
 				using (ZipInputStream zipInputStream = new ZipInputStream(source)) {
 					if (totalBytes > 4294967296L)
 						throw new ApplicationException(OJK.N(126754));

@@ -47,7 +47,7 @@ namespace A
             {
                 // Code page 0 is set before the reader is created. This setting is static and
                 // shared, so it affects every zip opened afterwards anywhere in the process.
-                ZipConstants.DefaultCodePage = 0;
+                ZipStrings.CodePage = 0;
                 /* using */
 
                 using (ZipInputStream zip = new ZipInputStream(
@@ -114,7 +114,7 @@ namespace A
                 {
                     // Sets the same shared code page as the zip paths, although a gzip stream has
                     // no entry names to decode.
-                    ZipConstants.DefaultCodePage = 0;
+                    ZipStrings.CodePage = 0;
                     /* using */
 
                     using (GZipInputStream gzip = new GZipInputStream(
@@ -231,7 +231,7 @@ namespace A
                 } /* if */
 
                 // Shared static setting, applied before the reader decodes entry names.
-                ZipConstants.DefaultCodePage = 0;
+                ZipStrings.CodePage = 0;
 
                 /* using */
                 using (ZipInputStream zip =

@@ -23,7 +23,7 @@ namespace Pelvedor
             {
                 // Set before the ZipInputStream is created, so entry names are decoded with code
                 // page 0.
-                ZipConstants.DefaultCodePage = 0;
+                ZipStrings.CodePage = 0;
                 using (ZipInputStream s = new ZipInputStream(ms))
                 {
                     // Read then returns data for this entry only and ends at the entry's end, so
@@ -53,7 +53,7 @@ namespace Pelvedor
             {
                 using (MemoryStream ms = new MemoryStream(zippedContent))
                 {
-                    ZipConstants.DefaultCodePage = 0;
+                    ZipStrings.CodePage = 0;
                     using (GZipInputStream s = new GZipInputStream(ms))
                     {
                         int size;
@@ -114,7 +114,7 @@ namespace Pelvedor
                         basePath += Path.DirectorySeparatorChar;
                     }
 
-                    ZipConstants.DefaultCodePage = 0;
+                    ZipStrings.CodePage = 0;
                     using (ZipInputStream s = new ZipInputStream(zipStream))
                     {
                         if (totalBytes > fourGB)

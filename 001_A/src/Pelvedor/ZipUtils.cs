@@ -29,7 +29,7 @@ namespace Pelvedor
 			{
 				// Code page 0 makes SharpZipLib decode entry names with the system default code
 				// page. The setting is global and affects every later zip operation.
-				ZipConstants.DefaultCodePage = 0; // Important! Otherwise will fuck up filenames non english!
+				ZipStrings.CodePage = 0; // Important! Otherwise will fuck up filenames non english!
 				using (ZipInputStream zStream = new ZipInputStream(ms))
 				{
 					// Only the first entry of the deployment archive is copied out, and the
@@ -59,7 +59,7 @@ namespace Pelvedor
 			using (ms)
 			using (stream)
 			{
-				ZipConstants.DefaultCodePage = 0; // Important! Otherwise will fuck up filenames non english!
+				ZipStrings.CodePage = 0; // Important! Otherwise will fuck up filenames non english!
 				using (GZipInputStream zStream = new GZipInputStream(stream))
 				{
 
@@ -114,7 +114,7 @@ namespace Pelvedor
 				if (!Directory.Exists(extractDir))
 					Directory.CreateDirectory(extractDir);
 
-				ZipConstants.DefaultCodePage = 0; // Important! Otherwise will fuck up filenames non english!
+				ZipStrings.CodePage = 0; // Important! Otherwise will fuck up filenames non english!
 				using (ZipInputStream zStream = new ZipInputStream(stream))
 				{
 					if (bytesExtracted > 4294967296L)

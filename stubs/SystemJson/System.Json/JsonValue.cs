@@ -19,10 +19,17 @@ namespace System.Json
 			JsonLoadSettings settings = new JsonLoadSettings { CommentHandling = CommentHandling.Ignore };
 			using (JsonTextReader reader = new JsonTextReader(new IO.StringReader(jsonString)) { DateParseHandling = DateParseHandling.None, FloatParseHandling = FloatParseHandling.Decimal })
 			{
-				JToken token = JToken.ReadFrom(reader, settings);
-				if (reader.Read())
-					throw new ArgumentException("Extra characters after the JSON value at position " + reader.LinePosition);
-				return FromToken(token);
+				try
+				{
+					JToken token = JToken.ReadFrom(reader, settings);
+					if (reader.Read())
+						throw new ArgumentException("Extra characters after the JSON value at position " + reader.LinePosition, nameof(jsonString));
+					return FromToken(token);
+				}
+				catch (JsonReaderException e)
+				{
+					throw new ArgumentException(e.Message, nameof(jsonString), e);
+				}
 			}
 		}
 
@@ -47,6 +54,7 @@ namespace System.Json
 				case JTokenType.Boolean:
 					return new JsonPrimitive((bool)token);
 				case JTokenType.Integer:
+					return new JsonPrimitive(Convert.ToInt64(((JValue)token).Value, CultureInfo.InvariantCulture));
 				case JTokenType.Float:
 					return new JsonPrimitive(Convert.ToDecimal(((JValue)token).Value, CultureInfo.InvariantCulture));
 				default:

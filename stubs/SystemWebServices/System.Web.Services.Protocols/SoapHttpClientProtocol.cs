@@ -25,8 +25,6 @@ namespace System.Web.Services.Protocols
 		const string SoapNamespace = "http://schemas.xmlsoap.org/soap/envelope/";
 		const string DefaultNamespace = "http://tempuri.org/";
 
-		static readonly XmlSerializerNamespaces NoNamespaces = new XmlSerializerNamespaces(new[] { XmlQualifiedName.Empty });
-
 		public SoapHttpClientProtocol()
 		{
 		}
@@ -64,10 +62,12 @@ namespace System.Web.Services.Protocols
 			message.Stream = responseStream;
 			message.Stage = SoapMessageStage.BeforeDeserialize;
 			ProcessMessage(extensions, message);
+			MemoryStream payload = new MemoryStream();
+			responseStream.CopyTo(payload);
 			XDocument envelope;
 			try
 			{
-				envelope = XDocument.Load(responseStream);
+				envelope = XDocument.Load(new MemoryStream(payload.ToArray()));
 			}
 			catch (XmlException) when (status != HttpStatusCode.OK)
 			{
@@ -81,7 +81,7 @@ namespace System.Web.Services.Protocols
 				throw ReadFault(fault);
 			if (status != HttpStatusCode.OK)
 				throw new WebException("The request failed with HTTP status " + (int)status + ": " + reason + ".", WebExceptionStatus.ProtocolError);
-			object[] results = soapMethod.OneWay ? new object[0] : ReadResponse(body, method, soapMethod.ResponseElementName ?? methodName + "Response", responseNamespace, bare);
+			object[] results = soapMethod.OneWay ? new object[0] : ReadResponse(payload.ToArray(), method, soapMethod.ResponseElementName ?? methodName + "Response", responseNamespace, bare);
 			message.Stage = SoapMessageStage.AfterDeserialize;
 			ProcessMessage(extensions, message);
 			return results;
@@ -144,25 +144,11 @@ namespace System.Web.Services.Protocols
 				writer.WriteAttributeString("xmlns", "xsi", null, "http://www.w3.org/2001/XMLSchema-instance");
 				writer.WriteAttributeString("xmlns", "xsd", null, "http://www.w3.org/2001/XMLSchema");
 				writer.WriteStartElement("Body", SoapNamespace);
-				if (!bare)
-					writer.WriteStartElement(elementName, ns);
-				ParameterInfo[] parameters = method.GetParameters();
-				int next = 0;
-				foreach (ParameterInfo parameter in parameters)
-				{
-					if (parameter.IsOut)
-						continue;
-					object value = next < values.Length ? values[next] : null;
-					next++;
-					Type type = parameter.ParameterType.IsByRef ? parameter.ParameterType.GetElementType() : parameter.ParameterType;
-					XmlElementAttribute element = parameter.GetCustomAttribute<XmlElementAttribute>();
-					if (value == null && element?.IsNullable != true)
-						continue;
-					Serializer(type, element?.ElementName ?? parameter.Name, element?.Namespace ?? ns, element?.DataType, element?.IsNullable == true).Serialize(writer, value, NoNamespaces);
-				}
-				if (!bare)
-					writer.WriteEndElement();
-				writer.WriteEndElement();
+				ParameterInfo[] parameters = method.GetParameters().Where(p => !p.IsOut).ToArray();
+				XmlReflectionMember[] members = parameters.Select(p => Member(p.Name, p.ParameterType, p)).ToArray();
+				XmlMembersMapping mapping = new XmlReflectionImporter().ImportMembersMapping(elementName, ns, members, !bare);
+				object[] arguments = parameters.Select((p, i) => i < values.Length ? values[i] : null).ToArray();
+				XmlSerializer.FromMappings(new XmlMapping[] { mapping })[0].Serialize(writer, arguments);
 				writer.WriteEndElement();
 				writer.WriteEndDocument();
 			}
@@ -208,41 +194,35 @@ namespace System.Web.Services.Protocols
 			}
 		}
 
-		static object[] ReadResponse(XElement body, MethodInfo method, string elementName, string ns, bool bare)
+		static object[] ReadResponse(byte[] payload, MethodInfo method, string elementName, string ns, bool bare)
 		{
-			XElement container = bare ? body : body.Element(XName.Get(elementName, ns)) ?? body.Elements().FirstOrDefault();
-			List<object> results = new List<object>();
-			if (container == null)
-				return results.ToArray();
+			List<XmlReflectionMember> members = new List<XmlReflectionMember>();
 			if (method.ReturnType != typeof(void))
-			{
-				XmlElementAttribute element = method.ReturnParameter.GetCustomAttribute<XmlElementAttribute>();
-				string name = element?.ElementName ?? method.Name + "Result";
-				results.Add(ReadElement(container, method.ReturnType, name, element?.Namespace ?? ns, element?.DataType));
-			}
+				members.Add(Member(method.Name + "Result", method.ReturnType, method.ReturnParameter));
 			foreach (ParameterInfo parameter in method.GetParameters().Where(p => p.ParameterType.IsByRef))
+				members.Add(Member(parameter.Name, parameter.ParameterType, parameter));
+			if (members.Count == 0)
+				return new object[0];
+			XmlMembersMapping mapping = new XmlReflectionImporter().ImportMembersMapping(elementName, ns, members.ToArray(), !bare);
+			using (XmlReader reader = XmlReader.Create(new MemoryStream(payload)))
 			{
-				XmlElementAttribute element = parameter.GetCustomAttribute<XmlElementAttribute>();
-				results.Add(ReadElement(container, parameter.ParameterType.GetElementType(), element?.ElementName ?? parameter.Name, element?.Namespace ?? ns, element?.DataType));
+				reader.MoveToContent();
+				reader.ReadToDescendant("Body", SoapNamespace);
+				reader.ReadStartElement();
+				reader.MoveToContent();
+				return (object[])XmlSerializer.FromMappings(new XmlMapping[] { mapping })[0].Deserialize(reader);
 			}
-			return results.ToArray();
 		}
 
-		static object ReadElement(XElement container, Type type, string name, string ns, string dataType)
+		// A parameter or the return value as XmlSerializer writes it: its name, its type and its [XmlElement] and the like.
+		static XmlReflectionMember Member(string name, Type type, ParameterInfo parameter)
 		{
-			XElement element = container.Element(XName.Get(name, ns)) ?? container.Elements().FirstOrDefault(e => e.Name.LocalName == name);
-			if (element == null)
-				return type.IsValueType ? Activator.CreateInstance(type) : null;
-			using (XmlReader reader = element.CreateReader())
-				return Serializer(type, element.Name.LocalName, element.Name.NamespaceName, dataType, true).Deserialize(reader);
-		}
-
-		static XmlSerializer Serializer(Type type, string name, string ns, string dataType, bool nullable)
-		{
-			XmlRootAttribute root = new XmlRootAttribute(name) { Namespace = ns, IsNullable = nullable };
-			if (!string.IsNullOrEmpty(dataType))
-				root.DataType = dataType;
-			return new XmlSerializer(type, root);
+			return new XmlReflectionMember
+			{
+				MemberName = name,
+				MemberType = type.IsByRef ? type.GetElementType() : type,
+				XmlAttributes = new XmlAttributes(parameter),
+			};
 		}
 
 		static SoapException ReadFault(XElement fault)
