@@ -163,7 +163,7 @@ namespace Android.Support.V4.App
 		{
 			if (!allowStateLoss && stateSaved)
 				throw new Java.Lang.IllegalStateException("Can not perform this action after onSaveInstanceState");
-			if (IsDestroyed || Activity == null)
+			if (IsDestroyed)
 				throw new Java.Lang.IllegalStateException("Activity has been destroyed");
 			pending.Add(transaction);
 			int index = -1;
@@ -172,7 +172,7 @@ namespace Android.Support.V4.App
 				backStack.Add(transaction);
 				index = backStack.Count - 1;
 			}
-			if (!executing)
+			if (!executing && Activity != null)
 				ExecutePendingTransactions();
 			return index;
 		}
