@@ -159,6 +159,14 @@ namespace Android.Graphics
 			return unchecked((int)(uint)Native.GetPixel(x, y));
 		}
 
+		/// <summary>Copies rows of ARGB ints from pixels (stride ints a row, from offset) into the rectangle at x,y.</summary>
+		public void SetPixels(int[] pixels, int offset, int stride, int x, int y, int width, int height)
+		{
+			for (int row = 0; row < height; row++)
+				for (int col = 0; col < width; col++)
+					Native.SetPixel(x + col, y + row, new SKColor(unchecked((uint)pixels[offset + row * stride + col])));
+		}
+
 		private void CheckXY(int x, int y)
 		{
 			if (x < 0 || x >= Width || y < 0 || y >= Height)

@@ -117,6 +117,21 @@ namespace Android.OS
 			p.WriteToParcel(this, parcelableFlags);
 		}
 
+		/// <summary>Writes a value with its kind before it, as Android does; a kind it cannot marshal is refused.</summary>
+		public void WriteValue(Java.Lang.Object v)
+		{
+			if (v == null)
+			{
+				WriteInt(-1);
+				return;
+			}
+			var parcelable = v as IParcelable;
+			if (parcelable == null)
+				throw new InvalidOperationException("Parcel: unable to marshal value " + v);
+			WriteInt(4);
+			WriteParcelable(parcelable, ParcelableWriteFlags.None);
+		}
+
 		/// <summary>The next Parcelable, made by its class's CREATOR; null where a null was written.</summary>
 		public IParcelable ReadParcelable()
 		{
