@@ -1,10 +1,10 @@
 namespace Pelvedor {
 	using System;
-	using Android.Widget;
+	using global::Android.Widget;
 	using Android.OS;
 	using Android.Graphics;
-	using Android.Views;
-	using Android.Views.InputMethods;
+	using global::Android.Views;
+	using global::Android.Views.InputMethods;
 	using A;
 	using System.Diagnostics;
 	using System.Collections.Generic;

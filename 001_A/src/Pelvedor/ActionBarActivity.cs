@@ -3,7 +3,7 @@ namespace Pelvedor
   using Android.Content.PM;
   using Android.OS;
   using Android.Runtime;
-  using Android.Views;
+  using global::Android.Views;
   using Pelvedor;
   using Android.Support.V7.App;
 

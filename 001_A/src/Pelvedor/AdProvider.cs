@@ -3,7 +3,7 @@ namespace Pelvedor
     using System;
     using Android.App;
     using Android.Runtime;
-    using Android.Views;
+    using global::Android.Views;
 
     [OurTypeGuid( "398d5b3f-9734-4b96-960f-90cdf1f4951c", "AdProvider" )]
     [Preserve( AllMembers = true )]

@@ -28,10 +28,10 @@ using System.Net.Http;
 using Android.Content;
 using Android.App;
 using Android.Graphics;
-using Android.Views;
+using global::Android.Views;
 using Android.OS;
 using Android.Runtime;
-using Android.Widget;
+using global::Android.Widget;
 using Android.Graphics.Drawables;
 /// <summary>
 /// Preserve keeps every member through linking, because scripts reach these methods only by

@@ -8,8 +8,8 @@ namespace Pelvedor
 
     using Android.App;
     using Android.Content.PM;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Views;
+    using global::Android.Widget;
 
     using Java.Lang;
 

@@ -12,8 +12,8 @@ namespace Pelvedor
     using Android.App;
     using Android.Content;
     using Android.OS;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Views;
+    using global::Android.Widget;
     using Android.Graphics.Drawables;
     using Android.Graphics;
     using Pelvedor.Core.Interfaces;

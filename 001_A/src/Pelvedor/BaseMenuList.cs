@@ -39,7 +39,7 @@ namespace Pelvedor
 			}
 		}
 
-		Android.Webkit.WebView headerView;
+		global::Android.Webkit.WebView headerView;
 
 		void SetupHeader()
 		{

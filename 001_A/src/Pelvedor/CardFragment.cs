@@ -4,8 +4,8 @@ namespace Pelvedor
 
 	using Android.Graphics;
 	using Android.OS;
-	using Android.Views;
-	using Android.Widget;
+	using global::Android.Views;
+	using global::Android.Widget;
 
 	using ZXing;
 	using ZXing.Common;

@@ -7,8 +7,8 @@ namespace Pelvedor
     using System.Linq;
     using Android.App;
     using Android.Graphics;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Views;
+    using global::Android.Widget;
     using Pelvedor.Controls.ActionBar;
     using Pelvedor.DataModel;
 

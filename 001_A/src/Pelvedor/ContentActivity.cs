@@ -20,7 +20,7 @@ using Android.Support.V4.View;
 
 namespace Pelvedor
 {
-    [Activity(ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize, WindowSoftInputMode = Android.Views.SoftInput.AdjustResize | Android.Views.SoftInput.StateHidden)]
+    [Activity(ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize, WindowSoftInputMode = global::Android.Views.SoftInput.AdjustResize | global::Android.Views.SoftInput.StateHidden)]
     sealed partial class ContentActivity : MitaDexActivity, IContentRenderer, IContentRendererActions, IContentListRenderer
     {
         private StackedPagerFragment m_StackedPager;

@@ -5,10 +5,10 @@ namespace Pelvedor
 	using Android.App;
 	using Android.Content;
 	using Android.Runtime;
-	using Android.Views;
+	using global::Android.Views;
 	using Android.OS;
-	using Android.Util;
-	using Android.Webkit;
+	using global::Android.Util;
+	using global::Android.Webkit;
 	using System.Linq;
 	using System.Collections.Generic;
 	using Pelvedor.Scripting;
@@ -23,7 +23,7 @@ namespace Pelvedor
 	//==============================================================================================
 	internal sealed class ControlBinder : IDisposable
 	{
-		private Android.Views.View mVisualRoot = null;
+		private global::Android.Views.View mVisualRoot = null;
 		private CMSListContent mBoundObject = null;
 		private Style mStyle = null;
 		private bool mShowLayout = false;
@@ -68,7 +68,7 @@ namespace Pelvedor
 		private static object cacheLock = new object();
 
 		//==========================================================================================
-		public Android.Views.View VisualRoot
+		public global::Android.Views.View VisualRoot
 		{
 			get => mVisualRoot;
 			set => mVisualRoot = value;

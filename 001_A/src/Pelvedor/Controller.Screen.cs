@@ -43,9 +43,9 @@ namespace Pelvedor
 
         private DWButton _btnCheckout;
 
-        private Android.Widget.LinearLayout _linAdditionalButtons;
+        private global::Android.Widget.LinearLayout _linAdditionalButtons;
 
-        private Android.Widget.LinearLayout _linAdditionalButtonsContainer;
+        private global::Android.Widget.LinearLayout _linAdditionalButtonsContainer;
 
         private DWScrollView _scrollView;
 
@@ -146,7 +146,7 @@ namespace Pelvedor
         }
 
         [BindView(2131493291)]
-        private Android.Widget.LinearLayout LinAdditionalButtons
+        private global::Android.Widget.LinearLayout LinAdditionalButtons
         {
             get
             {
@@ -159,7 +159,7 @@ namespace Pelvedor
         }
 
         [BindView(2131493289)]
-        private Android.Widget.LinearLayout LinAdditionalButtonsContainer
+        private global::Android.Widget.LinearLayout LinAdditionalButtonsContainer
         {
             get
             {

@@ -46,7 +46,7 @@ namespace Pelvedor
 		private bool unparking;
 
 		[AMLayoutID(Resource.Id.WebViewRoot)]
-		protected Android.Webkit.WebView webview { get; set; }
+		protected global::Android.Webkit.WebView webview { get; set; }
 
 		public CustomJSViewController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
 			: base(ptr, ownership)
@@ -74,7 +74,7 @@ namespace Pelvedor
 			}
 		}
 
-		public override void OnViewCreated(Android.Views.View view, Bundle savedInstanceState)
+		public override void OnViewCreated(global::Android.Views.View view, Bundle savedInstanceState)
 		{
 			base.OnViewCreated(view, savedInstanceState);
 

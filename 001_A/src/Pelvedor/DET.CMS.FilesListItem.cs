@@ -7,9 +7,9 @@ namespace Pelvedor
     using Android.Content;
     using Android.Graphics;
     using Android.OS;
-    using Android.Util;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Util;
+    using global::Android.Views;
+    using global::Android.Widget;
 
     using MAbstract.ApplicationItems;
 
@@ -20,10 +20,10 @@ namespace Pelvedor
     sealed class FileViewItem<X> : AppKit2ViewItem<X>, IDisposable
     {
         #region Fields
-        private Android.Widget.TextView _title;
-        private Android.Widget.TextView _description;
-        private Android.Widget.TextView _date;
-        private Android.Widget.TextView _additionlInformation;
+        private global::Android.Widget.TextView _title;
+        private global::Android.Widget.TextView _description;
+        private global::Android.Widget.TextView _date;
+        private global::Android.Widget.TextView _additionlInformation;
         private DWImageView _imageView;
         private AppKit2View _view;
         private X _dataObject;
@@ -49,7 +49,7 @@ namespace Pelvedor
         #endregion
 
         #region Properties
-        public Android.Widget.TextView Title
+        public global::Android.Widget.TextView Title
         {
             get
             {
@@ -61,7 +61,7 @@ namespace Pelvedor
                 _title = value;
             }
         }
-        public Android.Widget.TextView Description
+        public global::Android.Widget.TextView Description
         {
             get
             {
@@ -73,7 +73,7 @@ namespace Pelvedor
                 _description = value;
             }
         }
-        public Android.Widget.TextView Date
+        public global::Android.Widget.TextView Date
         {
             get
             {
@@ -85,7 +85,7 @@ namespace Pelvedor
                 _date = value;
             }
         }
-        public Android.Widget.TextView AdditionalInformation
+        public global::Android.Widget.TextView AdditionalInformation
         {
             get
             {

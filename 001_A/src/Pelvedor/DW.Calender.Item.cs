@@ -16,20 +16,20 @@ namespace Pelvedor
     /// </summary>
     sealed class EventViewItem<X> : AppKit2ViewItem<X>
     {
-        private Android.Widget.TextView _textViewDay;
-        private Android.Widget.TextView _textViewMonth;
-        private Android.Widget.TextView _textViewTitle;
+        private global::Android.Widget.TextView _textViewDay;
+        private global::Android.Widget.TextView _textViewMonth;
+        private global::Android.Widget.TextView _textViewTitle;
 
-        private Android.Widget.TextView _textViewSubtitle;
+        private global::Android.Widget.TextView _textViewSubtitle;
 
-        private Android.Widget.TextView _textViewDateTime;
+        private global::Android.Widget.TextView _textViewDateTime;
 
 
         private Pelvedor.DWImageView _Calendar1;
-        private Android.Widget.LinearLayout _DateSector1;
-        private Android.Widget.LinearLayout _TimeSector;
-        private Android.Widget.TextView _TextViewStartTime;
-        private Android.Widget.TextView _TextViewEndTime;
+        private global::Android.Widget.LinearLayout _DateSector1;
+        private global::Android.Widget.LinearLayout _TimeSector;
+        private global::Android.Widget.TextView _TextViewStartTime;
+        private global::Android.Widget.TextView _TextViewEndTime;
 
         private AppKit2View _view;
         private X _dataObject;
@@ -130,7 +130,7 @@ namespace Pelvedor
                 _Calendar1 = value;
             }
         }
-        internal Android.Widget.LinearLayout DateSector
+        internal global::Android.Widget.LinearLayout DateSector
         {
             get
             {
@@ -142,7 +142,7 @@ namespace Pelvedor
                 _DateSector1 = value;
             }
         }
-        internal Android.Widget.LinearLayout TimeSector
+        internal global::Android.Widget.LinearLayout TimeSector
         {
             get
             {
@@ -154,7 +154,7 @@ namespace Pelvedor
                 _TimeSector = value;
             }
         }
-        internal Android.Widget.TextView TextViewStartTime
+        internal global::Android.Widget.TextView TextViewStartTime
         {
             get
             {
@@ -166,7 +166,7 @@ namespace Pelvedor
                 _TextViewStartTime = value;
             }
         }
-        internal Android.Widget.TextView TextViewEndTime
+        internal global::Android.Widget.TextView TextViewEndTime
         {
             get
             {

@@ -11,7 +11,7 @@ namespace Pelvedor
     /// arrives split into Future and Past groups, each group is kept for the details screen.
     /// </summary>
     [WidgetName("Events")]
-    sealed class EventsListFragment : AppKit2ListFragment<Pelvedor.CMSListContent, Android.Widget.LinearLayout, EventViewItem<Pelvedor.CMSListContent>>
+    sealed class EventsListFragment : AppKit2ListFragment<Pelvedor.CMSListContent, global::Android.Widget.LinearLayout, EventViewItem<Pelvedor.CMSListContent>>
     {
         private Pelvedor.APPModel_WidgetItem _detailItem;
         /// <summary>

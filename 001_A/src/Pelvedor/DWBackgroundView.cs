@@ -468,7 +468,7 @@ class DWBackgroundView : RelativeLayout, ISensorEventListener {
 		get { return _style ?? Pelvedor.Style.FetchByContext(this.Context); }
 		set { _style = value; }
 	}
-	Android.Views.ViewStates _visibility;
+	global::Android.Views.ViewStates _visibility;
 	/// <summary>
 	/// The set value is stored locally, so the getter returns it rather than asking the base view.
 	/// </summary>

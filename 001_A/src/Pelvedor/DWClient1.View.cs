@@ -3,18 +3,18 @@ namespace Pelvedor
 	using System;
 	using Android.Content;
 	using Android.OS;
-	using Android.Text;
-	using Android.Text.Style;
-	using Android.Util;
-	using Android.Views;
-	using Android.Widget;
+	using global::Android.Text;
+	using global::Android.Text.Style;
+	using global::Android.Util;
+	using global::Android.Views;
+	using global::Android.Widget;
 
 	partial class WidgetListFragment<X> : AppKit2ListFragment<Pelvedor.APPModel_WidgetItem, LinearLayout, X> where X : Java.Lang.Object, IAppKitViewItem<Pelvedor.APPModel_WidgetItem>
     {
         /// <summary>
         /// Created only when the widget has a body, and added to the list as a header.
         /// </summary>
-        private Android.Webkit.WebView webView1;
+        private global::Android.Webkit.WebView webView1;
 
         #region Construct
         public WidgetListFragment(int layoutResource) : this(layoutResource, Resource.Layout.DefaultWebContent) { }

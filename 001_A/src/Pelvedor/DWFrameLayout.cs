@@ -15,7 +15,7 @@ namespace Pelvedor
     /// </summary>
     internal class DWFrameLayout : FrameLayout, ILayoutTemplateControl
     {
-        private Android.Views.ViewStates _visibility;
+        private global::Android.Views.ViewStates _visibility;
         bool _disposed = false;
 
         internal Style Style { get; set; }

@@ -199,7 +199,7 @@ namespace Pelvedor
             inputView.ClearFocus();
         }
 
-        void SearchTextChanged(object sender, Android.Text.TextChangedEventArgs e)
+        void SearchTextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             CallUpdate();
         }

@@ -6,9 +6,9 @@ namespace Pelvedor
   using Android.Runtime;
   using Android.Support.V4.View;
   using Android.Support.V7.Widget;
-  using Android.Util;
-  using Android.Views;
-  using Android.Widget;
+  using global::Android.Util;
+  using global::Android.Views;
+  using global::Android.Widget;
   using System;
   using System.Collections.Generic;
   using Pelvedor;

@@ -59,7 +59,7 @@ namespace Pelvedor
         /// <summary>
         /// Every keystroke copies the text into Value and pushes it to the bound parameter.
         /// </summary>
-        void HandleTextChanged(object sender, Android.Text.TextChangedEventArgs e)
+        void HandleTextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             Value = Text;
             Bind();

@@ -225,7 +225,7 @@ namespace Pelvedor
         /// A numeric data type id takes priority over the type name; the name is only used when
         /// there is no parameter or no id. Unknown ids and names both give plain text.
         /// </summary>
-        static Android.Text.InputTypes GetUIKeyBoardTypeForDataType(DWTextField textField)
+        static global::Android.Text.InputTypes GetUIKeyBoardTypeForDataType(DWTextField textField)
         {
             if (textField.ParameterBinding != null)
             {
@@ -293,7 +293,7 @@ namespace Pelvedor
         /// Adds autocorrect for text-like ids and removes it for Email. Any other id, or no
         /// binding, also gets autocorrect added.
         /// </summary>
-        static Android.Text.InputTypes GetUITextAutocorrectionType(DWTextField textField)
+        static global::Android.Text.InputTypes GetUITextAutocorrectionType(DWTextField textField)
         {
             Arg.NotNull("textField", textField);
             if (textField.ParameterBinding != null)
@@ -319,7 +319,7 @@ namespace Pelvedor
         /// For Email this replaces the whole input type instead of adding to it, which drops flags
         /// set earlier.
         /// </summary>
-        static Android.Text.InputTypes GetUITextAutocapitalizationType(DWTextField textField)
+        static global::Android.Text.InputTypes GetUITextAutocapitalizationType(DWTextField textField)
         {
             Arg.NotNull("textField", textField);
             if (textField.ParameterBinding != null)

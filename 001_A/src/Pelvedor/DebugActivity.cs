@@ -7,9 +7,9 @@ namespace Pelvedor
 	using Android.Gms.Maps.Model;
 	using Android.OS;
 	using Android.Runtime;
-	using Android.Util;
-	using Android.Views;
-	using Android.Widget;
+	using global::Android.Util;
+	using global::Android.Views;
+	using global::Android.Widget;
 	using Android.Content.PM;
 
 	/// <summary>
@@ -184,7 +184,7 @@ namespace Pelvedor
 		/// Creates the horizontal layout.
 		/// </summary>
 		/// <returns>The buttton linear layout.</returns>
-        private Android.Widget.LinearLayout CreateHorizontalLayout(string title)
+        private global::Android.Widget.LinearLayout CreateHorizontalLayout(string title)
 		{
 			// The title argument is not shown on screen; the row is appended to the same container
 			// as the log, so call order sets the order of the rows.
@@ -199,7 +199,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Adds a button to the given layout.
 		/// </summary>
-		private Android.Widget.Button CreateButton(string text, System.Action action)
+		private global::Android.Widget.Button CreateButton(string text, System.Action action)
 		{
             var clickHandler = new DebugActivity.ButtonClickHandler() { action = action };
             // Every button has weight 1, so buttons in one row share its width equally.

@@ -19,7 +19,7 @@
  
          private ViewGroup containerView;
          private ViewGroup contentView;
-         private Android.Widget.Button closeButton;
+         private global::Android.Widget.Button closeButton;
  
          internal Android.Support.V4.App.Fragment Fragment { get; set; }
          internal Android.Support.V4.App.FragmentManager FragmentManager { get; private set; }
@@ -187,7 +187,7 @@
              }
          }
  
-         private Android.Views.View CreateHeader()
+         private global::Android.Views.View CreateHeader()
          {
              var applicationItem = (this.Fragment as IWidgetFragment)?.ApplicationItem;
              // Without an IWidgetFragment there is no header, and Header keeps its previous value.
@@ -216,7 +216,7 @@
              return Header;
          }
  
-         private void AddContent(Android.Views.View view)
+         private void AddContent(global::Android.Views.View view)
          {
              contentView.AddView(view);
          }
@@ -287,7 +287,7 @@
              this.Dispose();
          }
  
-         private void ReleaseCloseButton(Android.Widget.Button button)
+         private void ReleaseCloseButton(global::Android.Widget.Button button)
          {
              button.Click -= OnCloseButtonClick;
              AndroidExtensions.C(button);

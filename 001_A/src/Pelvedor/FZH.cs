@@ -15,8 +15,8 @@ namespace Pelvedor {
 
 		public FZH () : base (AppCompatActivity.Instance) {}
 		public FZH (Android.Content.Context contextP) : base (contextP) {}
-		public FZH (Android.Content.Context contextP, Android.Util.IAttributeSet attrsP) : base (contextP, attrsP) {}
-		public FZH (Android.Content.Context contextP, Android.Util.IAttributeSet attrsP, int defStyleAttr) : base (contextP, attrsP, defStyleAttr) {}
+		public FZH (Android.Content.Context contextP, global::Android.Util.IAttributeSet attrsP) : base (contextP, attrsP) {}
+		public FZH (Android.Content.Context contextP, global::Android.Util.IAttributeSet attrsP, int defStyleAttr) : base (contextP, attrsP, defStyleAttr) {}
 		/// <summary>
 		/// Xamarin.Android calls this when it wraps an existing Java instance; without it,
 		/// recreating the managed peer fails.

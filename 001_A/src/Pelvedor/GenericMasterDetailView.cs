@@ -4,7 +4,7 @@ namespace Pelvedor
     using System.Linq;
     using Android.OS;
     using Android.Support.V4.View;
-    using Android.Views;
+    using global::Android.Views;
     using System;
     using Android.Runtime;
 	using Pelvedor.Components.Animation.Transition;

@@ -17,7 +17,7 @@ namespace Pelvedor
         /// Views are held through weak references so this fragment does not keep the inflated
         /// layout alive by itself.
         /// </summary>
-        private GenericWeakReference<Android.Widget.TextView> m_Title = null;
+        private GenericWeakReference<global::Android.Widget.TextView> m_Title = null;
         private GenericWeakReference<DWImageView> m_ImageView = null;
         private GenericWeakReference<DWWebView> m_WebView = null;
         private readonly object m_SyncRoot;
@@ -33,7 +33,7 @@ namespace Pelvedor
 
         public HtmlController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 
-		public override View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
+		public override View OnCreateView(global::Android.Views.LayoutInflater inflater, global::Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
 		{
 			m_Root = XC.G(inflater.Inflate(2130903115, container, false));
 			m_Title = new GenericWeakReference<Android.Widget.TextView>(m_Root.G<Android.Widget.TextView>(2131427560));

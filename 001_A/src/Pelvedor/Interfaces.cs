@@ -79,9 +79,9 @@ namespace Pelvedor
     {
         Android.Graphics.Drawables.Drawable[] Drawables { get; }
 
-        void Register(Android.Views.View view);
+        void Register(global::Android.Views.View view);
 
-        void Release(Android.Views.View view);
+        void Release(global::Android.Views.View view);
     }
 
     internal interface IMusicPlayer
@@ -229,9 +229,9 @@ namespace Pelvedor
     {
         bool IsRestorable { get; }
 
-        void Release(Android.Views.View view);
+        void Release(global::Android.Views.View view);
 
-        void Restore(Android.Views.View view);
+        void Restore(global::Android.Views.View view);
     }
 
     internal interface IScrollObservable
@@ -299,13 +299,13 @@ namespace Pelvedor
 
     internal interface ISupportSearch
     {
-        Android.Widget.LinearLayout SearchBar { get; }
+        global::Android.Widget.LinearLayout SearchBar { get; }
 
-        Android.Widget.EditText EditTextBox { get; }
+        global::Android.Widget.EditText EditTextBox { get; }
 
-        Android.Widget.Button ButtonCancel { get; }
+        global::Android.Widget.Button ButtonCancel { get; }
 
-        void HandleSearch(object sender, Android.Text.TextChangedEventArgs e);
+        void HandleSearch(object sender, global::Android.Text.TextChangedEventArgs e);
 
         void WireSearchButton();
     }

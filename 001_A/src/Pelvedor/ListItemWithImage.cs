@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
 	using Android.Runtime;
-	using Android.Widget;
+	using global::Android.Widget;
 	using Pelvedor.Controls;
 	using System;
 

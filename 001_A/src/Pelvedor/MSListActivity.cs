@@ -6,10 +6,10 @@ namespace Pelvedor
     using Android.OS;
     using Android.Support.V4.App;
     using Android.Support.V4.Widget;
-    using Android.Util;
-    using Android.Views;
-    using Android.Views.Animations;
-    using Android.Widget;
+    using global::Android.Util;
+    using global::Android.Views;
+    using global::Android.Views.Animations;
+    using global::Android.Widget;
     using Pelvedor.Core.Interfaces;
     using Appmachine.Portable.UI;
     using Pelvedor.UI;

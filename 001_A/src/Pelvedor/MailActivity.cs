@@ -14,7 +14,7 @@ namespace Pelvedor
 	/// closes itself.
 	/// </summary>
 	[WidgetAttribute("Mailen")]
-	class MailActivity : DataWidgetBase<Android.Widget.LinearLayout> 
+	class MailActivity : DataWidgetBase<global::Android.Widget.LinearLayout> 
 	{
 		public MailActivity(System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{

@@ -9,7 +9,7 @@ namespace Pelvedor
     /// Page that opens an email composer from the application item's settings.
     /// </summary>
     [UCU("Mailen")]
-    internal sealed class MailenController : IntentController<Android.Widget.LinearLayout>
+    internal sealed class MailenController : IntentController<global::Android.Widget.LinearLayout>
     {
         /// <summary>
         /// Starts as true so the composer opens on the first resume only; after that it is reset so

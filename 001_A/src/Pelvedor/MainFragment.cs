@@ -29,7 +29,7 @@ namespace Pelvedor
 	[BindFL ("PhoneGap")]
 	internal sealed class MainFragment : BaseFragment, IWebHost, ICustomWebViewHost, IItemSupportMultiSelection, ICanGoBack
 	{
-		private Android.Webkit.WebView webview_;
+		private global::Android.Webkit.WebView webview_;
 		private string localImagesPath = string.Empty;
 
 		public MainFragment (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer)
@@ -43,7 +43,7 @@ namespace Pelvedor
 		#region Binding utilities
 
 		[BindSR (2131427465)]
-		protected Android.Webkit.WebView webview {
+		protected global::Android.Webkit.WebView webview {
 			get { return this.webview_; }
 			set { this.webview_ = value; }
 		}

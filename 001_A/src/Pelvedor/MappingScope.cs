@@ -4,10 +4,10 @@ namespace Pelvedor
 	using Android.App;
 	using Android.Content;
 	using Android.Runtime;
-	using Android.Views;
+	using global::Android.Views;
 	using Android.OS;
-	using Android.Util;
-	using Android.Webkit;
+	using global::Android.Util;
+	using global::Android.Webkit;
 	using Pelvedor.Scripting;
 	using Pelvedor.Scripting.Internals;
 	using Android.Support.V4.Widget;
@@ -17,8 +17,8 @@ namespace Pelvedor
 	using Android.Support.V4.View;
 	using Android.Support.V4.App;
 	using Android.Content.PM;
-	using Android.Text;
-	using Android.Text.Method;
+	using global::Android.Text;
+	using global::Android.Text.Method;
 	using Android.Net;
 	using static Android.Content.ClipData;
 

@@ -12,7 +12,7 @@ namespace Pelvedor
     [Widget("Menu", 7, "Iconen 3 breed")]
     [Widget("Menu", 9, "Iconen 2 breed")]
     [Widget("Menu", 5, "Iconen 5 breed")]
-    internal sealed class Thumbnails : FragmentWithNavigationMenu<Android.Widget.LinearLayout>
+    internal sealed class Thumbnails : FragmentWithNavigationMenu<global::Android.Widget.LinearLayout>
     {
         public PagedFragmentAdapter<AppItem> PagerAdapter;
         public Android.Support.V4.View.ViewPager Pager;

@@ -11,7 +11,7 @@ namespace Pelvedor
     /// Menu shown below an optional header image and description, built on the main thread inside a
     /// scroll view.
     /// </summary>
-    internal sealed class MenuIframe : FragmentWithNavigationMenu<Android.Widget.LinearLayout>, IAppOpenedEventNotifier
+    internal sealed class MenuIframe : FragmentWithNavigationMenu<global::Android.Widget.LinearLayout>, IAppOpenedEventNotifier
     {
         ScrollView scrollView;
         FrameLayout navigationFrame;

@@ -289,7 +289,7 @@ namespace Pelvedor
 		/// Selection follows the finger. Leaving the rect recorded on Down marks the touch as
 		/// outside, so releasing there gives no click.
 		/// </summary>
-		void OnTouchButton(object sender, Android.Views.View.TouchEventArgs e)
+		void OnTouchButton(object sender, global::Android.Views.View.TouchEventArgs e)
 		{
 			var view = (Android.Views.View)sender;
 			var action = e.Event.Action;

@@ -18,7 +18,7 @@ namespace Pelvedor
 	using Microsoft.AspNet.SignalR.Client;
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;
-    using Android.Webkit;
+    using global::Android.Webkit;
     using Environment = Pelvedor.Runtime.Environment;
     using Android.App;
     using Android.Content;

@@ -5,9 +5,9 @@ namespace Pelvedor
     using System.Collections.ObjectModel;
     using System.Linq;
     using Android.Support.V4.App;
-    using Android.Util;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Util;
+    using global::Android.Views;
+    using global::Android.Widget;
     using Pelvedor.IoC;
     using Pelvedor.Services;
     using Pelvedor.UI;

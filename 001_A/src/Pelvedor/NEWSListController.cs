@@ -5,9 +5,9 @@ namespace Pelvedor
     using System.ComponentModel;
     using System.Reflection;
     using Android.Content;
-    using Android.Text;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Text;
+    using global::Android.Views;
+    using global::Android.Widget;
     using Pelvedor.UI;
     using Pelvedor.IoC;
     using Pelvedor.Services;

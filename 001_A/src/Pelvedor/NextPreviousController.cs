@@ -3,8 +3,8 @@ namespace Pelvedor
 	using Android.Content;
 	using Android.Runtime;
 	using Android.Support.V7.Widget;
-	using Android.Util;
-	using Android.Views;
+	using global::Android.Util;
+	using global::Android.Views;
 	using Pelvedor.Controls.ActionBar;
 	using Pelvedor.Core.Interfaces;
 	using System;

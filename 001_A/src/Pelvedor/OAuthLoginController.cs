@@ -2,9 +2,9 @@ namespace Pelvedor
 {
     using Android.Graphics.Drawables;
     using Android.OS;
-    using Android.Webkit;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Webkit;
+    using global::Android.Views;
+    using global::Android.Widget;
     using Pelvedor.Controls.ActionBarItem;
     using Pelvedor.Core.Base;
     using Pelvedor.UI;

@@ -4,8 +4,8 @@ namespace Pelvedor
     using Android.Content.PM;
     using Android.Graphics;
     using Android.OS;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Views;
+    using global::Android.Widget;
     using Pelvedor.Controls.ActionBar;
     using Pelvedor.Controls.Pdf;
     using Pelvedor.Core.Base;

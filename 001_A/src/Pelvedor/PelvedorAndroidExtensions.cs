@@ -240,7 +240,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Convenience method which displays the fragment in the given container view.
 		/// </summary>
-		public static TFragment DisplayAt<TFragment>(this TFragment fragment, Android.Views.View container,
+		public static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Views.View container,
 		int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : Android.Support.V4.App.Fragment
 		{
 			return fragment.DisplayAt(container.GenerateId().Id, animationIn, animationOut, addToBackStack, tag,

@@ -69,7 +69,7 @@ namespace Pelvedor
 		/// </summary>
 		/// <param name="view"></param>
 		/// <param name="savedInstanceState"></param>
-		public override void OnViewCreated (Android.Views.View view, Android.OS.Bundle savedInstanceState)
+		public override void OnViewCreated (global::Android.Views.View view, Android.OS.Bundle savedInstanceState)
 		{
 			base.OnViewCreated (view, savedInstanceState);
 

@@ -35,7 +35,7 @@ namespace Pelvedor
 			SetContentView (Resource.Layout.StylePlaceholder);
 		}
 
-		public override void OnViewCreated (Android.Views.View view, Bundle savedInstanceState)
+		public override void OnViewCreated (global::Android.Views.View view, Bundle savedInstanceState)
 		{
 			base.OnViewCreated (view, savedInstanceState);
 

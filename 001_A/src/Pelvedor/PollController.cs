@@ -7,10 +7,10 @@ namespace Pelvedor
     using Android.Graphics;
     using Android.Graphics.Drawables;
     using Android.Runtime;
-    using Android.Text.Method;
-    using Android.Views;
-    using Android.Views.InputMethods;
-    using Android.Widget;
+    using global::Android.Text.Method;
+    using global::Android.Views;
+    using global::Android.Views.InputMethods;
+    using global::Android.Widget;
 
     using Pelvedor.IoC;
     using Pelvedor.Services;

@@ -2,7 +2,7 @@ namespace Pelvedor
 {
 	using global::A;
 
-	using Android.Widget;
+	using global::Android.Widget;
 
 	using Pelvedor.DataModel;
 
@@ -272,7 +272,7 @@ namespace Pelvedor
 		/// Gets or sets the title text view.
 		/// </summary>
 		[ZSW(2131492999)]
-		protected Android.Widget.TextView txtTitle { get; set; }
+		protected global::Android.Widget.TextView txtTitle { get; set; }
 
 		#endregion
 

@@ -51,7 +51,7 @@ namespace Pelvedor
             this._track = RDHelper.CreateStreamAudioTrack(this.ApplicationItem);
         }
 
-        public override void OnViewCreated(Android.Views.View view, Bundle savedInstanceState)
+        public override void OnViewCreated(global::Android.Views.View view, Bundle savedInstanceState)
         {
             if (this.ApplicationItem != null)
             {

@@ -7,8 +7,8 @@ namespace Pelvedor
 	using Android.OS;
 	using Android.Runtime;
 	using Android.Support.V4.App;
-	using Android.Views;
-	using Android.Widget;
+	using global::Android.Views;
+	using global::Android.Widget;
 
 	using Pelvedor.DataModel;
 	using Pelvedor.Resources;

@@ -5,8 +5,8 @@ namespace Pelvedor
 	using Android.Runtime;
 	using Android.Support.V4.App;
 	using Android.Support.V4.View;
-	using Android.Views;
-	using Android.Widget;
+	using global::Android.Views;
+	using global::Android.Widget;
 	using Pelvedor.Components.Animation.Transition;
 	using Pelvedor.Controls.ActionBar;
 	using Pelvedor.Core.Adapters;

@@ -110,9 +110,9 @@ namespace Pelvedor
         }
     }
 
-    internal partial class SubMenu<T> : ListViewFragment<AppItem, Android.Widget.LinearLayout, T> where T : Java.Lang.Object, IDataViewHolder<AppItem>
+    internal partial class SubMenu<T> : ListViewFragment<AppItem, global::Android.Widget.LinearLayout, T> where T : Java.Lang.Object, IDataViewHolder<AppItem>
     {
-        Android.Webkit.WebView descriptionView;
+        global::Android.Webkit.WebView descriptionView;
 
         public SubMenu(int layoutId)
             : this(layoutId, 2130903118)

@@ -8,7 +8,7 @@ namespace Pelvedor
 	internal class SubMenuItem : Java.Lang.Object, MR, JS
 	{
 		Pelvedor.Style style;
-		Android.Widget.TextView title;
+		global::Android.Widget.TextView title;
 		Pelvedor.DWImageView image;
 		object tag;
 		IJ view;

@@ -13,10 +13,10 @@ namespace Pelvedor
     using Android.Net;
     using Android.OS;
     using Android.Runtime;
-    using Android.Text;
-    using Android.Text.Method;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Text;
+    using global::Android.Text.Method;
+    using global::Android.Views;
+    using global::Android.Widget;
 
     using Pelvedor.Components.Views;
 

@@ -48,7 +48,7 @@ namespace Pelvedor
             }
         }
 
-        internal static Android.Views.Window Window => CurrentActivity.Window;
+        internal static global::Android.Views.Window Window => CurrentActivity.Window;
 
         public static int StatusBarHeight =>
             Android.App.Application.Context.Resources.GetIdentifier("status_bar_height", "dimen", "android") is var resourceId && resourceId > 0
@@ -658,7 +658,7 @@ namespace Pelvedor
         #pragma warning disable XA0004
         internal static event EventHandler<KeyboardChangedEventArgs> OnKeyboardChanged;
 
-        private static void DetectKeyboardChanges(Android.Views.View root)
+        private static void DetectKeyboardChanges(global::Android.Views.View root)
         {
             if (root.IsDestroyed())
                 return;
@@ -921,7 +921,7 @@ namespace Pelvedor
 
         #region Complex
 
-        internal static Android.Views.ViewGroup GetMainWindow(Android.App.Activity targetActivity = null)
+        internal static global::Android.Views.ViewGroup GetMainWindow(Android.App.Activity targetActivity = null)
         {
             return ((targetActivity ?? CurrentActivity) as BaseFragmentActivity)?
                 .NotDisposed(a => a
@@ -929,10 +929,10 @@ namespace Pelvedor
                     .GetParent());
         }
 
-        internal static Android.Views.IWindowManager WindowManager => Android.Runtime.Extensions.JavaCast<Android.Views.IWindowManager>(Android.App.Application.Context.GetSystemService(Android.Content.Context.WindowService));
+        internal static global::Android.Views.IWindowManager WindowManager => Android.Runtime.Extensions.JavaCast<Android.Views.IWindowManager>(Android.App.Application.Context.GetSystemService(Android.Content.Context.WindowService));
 
 
-        internal static Android.Views.View ContentView
+        internal static global::Android.Views.View ContentView
         {
             get
             {

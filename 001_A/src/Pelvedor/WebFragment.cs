@@ -8,7 +8,7 @@ namespace Pelvedor
     [WidgetType("WebPage")]
     [WidgetId("D131487F-A7D0-4F9A-A5DE-9E1D030036C6")]
     [WidgetType("WebshopUrl")]
-    sealed partial class WebFragment: BaseFragment<Android.Widget.LinearLayout>, Android.Views.View.IOnTouchListener
+    sealed partial class WebFragment: BaseFragment<global::Android.Widget.LinearLayout>, global::Android.Views.View.IOnTouchListener
     {
         public const string ShareKey = "Web.Share";
 
@@ -300,7 +300,7 @@ namespace Pelvedor
             HideActivityIndicator ();
         }
 
-        private sealed partial class NavigationView : Android.Widget.LinearLayout
+        private sealed partial class NavigationView : global::Android.Widget.LinearLayout
         {
             private Pelvedor.DWWebView web_view;
             private bool is_phone;
@@ -494,7 +494,7 @@ namespace Pelvedor
             }
         }
 
-        public bool OnTouch (Android.Views.View v, Android.Views.MotionEvent e)
+        public bool OnTouch (global::Android.Views.View v, global::Android.Views.MotionEvent e)
         {
             switch (e.Action) {
             case Android.Views.MotionEventActions.Up: 

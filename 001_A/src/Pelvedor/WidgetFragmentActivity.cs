@@ -10,9 +10,9 @@ namespace Pelvedor
 	using Android.Runtime;
 	using Android.Support.V4.App;
 	using Android.Support.V4.View;
-	using Android.Views;
-	using Android.Views.Animations;
-	using Android.Widget;
+	using global::Android.Views;
+	using global::Android.Views.Animations;
+	using global::Android.Widget;
 	using Pelvedor.Components.Animations;
 	using Pelvedor.Components.Fragments;
 	using Pelvedor.Components.Views;

@@ -14,16 +14,16 @@ namespace Pelvedor
     /// Forwards the detector's scale-begin and scale callbacks to the delegates given at
     /// construction. Either delegate may be null, and the gesture is still accepted.
     /// </summary>
-    public sealed class ZoomScaleListener : Android.Views.ScaleGestureDetector.SimpleOnScaleGestureListener
+    public sealed class ZoomScaleListener : global::Android.Views.ScaleGestureDetector.SimpleOnScaleGestureListener
     {
         Action onScaleBegin;
-        Action<Android.Views.ScaleGestureDetector> onScale;
+        Action<global::Android.Views.ScaleGestureDetector> onScale;
 
 
         #region constructor 
 
 
-        public ZoomScaleListener(Action onScaleBegin, Action<Android.Views.ScaleGestureDetector> onScale)
+        public ZoomScaleListener(Action onScaleBegin, Action<global::Android.Views.ScaleGestureDetector> onScale)
         {
 
             this.onScaleBegin = onScaleBegin;
@@ -32,7 +32,7 @@ namespace Pelvedor
         #endregion
         #region public methods 
 
-        public override bool OnScaleBegin(Android.Views.ScaleGestureDetector detector)
+        public override bool OnScaleBegin(global::Android.Views.ScaleGestureDetector detector)
         {
             if (onScaleBegin != null)
             { onScaleBegin(); }
@@ -42,7 +42,7 @@ namespace Pelvedor
             return true;
         }
 
-        public override bool OnScale(Android.Views.ScaleGestureDetector detector)
+        public override bool OnScale(global::Android.Views.ScaleGestureDetector detector)
         {
             if (onScale != null)
             {

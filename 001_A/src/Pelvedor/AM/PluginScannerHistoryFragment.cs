@@ -42,7 +42,7 @@ namespace Pelvedor.AM
 		/// </summary>
 		protected const string template = "<container direction=\"vertical\">\t    <label value=\"AM:FormatDateTime([{data:ScannedAt}])\" bold=\"1\" width=\"fill_parent\" height=\"wrap_content\" maxlines=\"1\" padding=\"10,10,0,10\" />     <label field=\"SafeText\" width=\"fill_parent\" height=\"wrap_content\" padding=\"10\" /></container>";
 
-		Android.Views.View clear_Button;
+		global::Android.Views.View clear_Button;
 		List<CMSListContent> scanningHistoryData;
 
 		public PluginScannerHistoryFragment()

@@ -27,7 +27,7 @@ namespace Pelvedor.AM
 	/// Short search list: shows at most five matches and opens a detail screen for the tapped item.
 	/// </summary>
 	[UseCacheUsage("RSS")]
-    sealed class QRSearchFragment : ListViewFragment<CMSListContent, Android.Widget.LinearLayout, ViewHolder<CMSListContent>>
+    sealed class QRSearchFragment : ListViewFragment<CMSListContent, global::Android.Widget.LinearLayout, ViewHolder<CMSListContent>>
     {
 		bool descriptionVisible;
 		bool typeVisible;

@@ -7,7 +7,7 @@ namespace Pelvedor.Behavior
 {
 	internal sealed partial class PullToRefreshManager
 	{
-		WeakReference<Android.Views.View> _parentWeakReference;
+		WeakReference<global::Android.Views.View> _parentWeakReference;
 		SwipeRefreshLayoutListener _swipeRefreshListener;
 		bool _isOn;
 		bool _enable;
@@ -17,7 +17,7 @@ namespace Pelvedor.Behavior
 		/// The refresh action first sets IsOn, which shows the spinner and disables the pull, then
 		/// runs the caller's action.
 		/// </summary>
-		internal PullToRefreshManager(Android.Views.View parentView, AbsListView absListView, System.Action action = null, Style style = null)
+		internal PullToRefreshManager(global::Android.Views.View parentView, AbsListView absListView, System.Action action = null, Style style = null)
 		{
 			_parentWeakReference = new WeakReference<Android.Views.View>(parentView);
 			_style = style;
@@ -99,7 +99,7 @@ namespace Pelvedor.Behavior
 			}
 		}
 
-		void InstallPullToRefresh(Android.Widget.AbsListView absListView)
+		void InstallPullToRefresh(global::Android.Widget.AbsListView absListView)
 		{
 			CreateLayout(absListView);
 			if (_style != null)

@@ -16,7 +16,7 @@ namespace Pelvedor.Controllers
 {
     using Android.Content;
     using Android.Graphics.Drawables;
-    using Android.Text.Style;
+    using global::Android.Text.Style;
     using System.ComponentModel;
 
     /// <summary>

@@ -8,8 +8,8 @@ namespace Pelvedor.Controllers
     using Android.Runtime;
     using Android.Support.V4.Content;
     using Android.Support.V4.Graphics.Drawable;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Views;
+    using global::Android.Widget;
     using Pelvedor;
 
     /// <summary>

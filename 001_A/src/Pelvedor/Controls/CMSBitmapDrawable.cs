@@ -24,7 +24,7 @@ namespace Pelvedor.Controls
 
         public Drawable[] Drawables { get; private set; }
 
-        public void Register(Android.Views.View view) => CMSBitmap.Let(bitmap => bitmap.WithCallback(view));
+        public void Register(global::Android.Views.View view) => CMSBitmap.Let(bitmap => bitmap.WithCallback(view));
 
         /// <summary>
         /// Emptiness is taken from the wrapped drawable, not from this wrapper's own bitmap.

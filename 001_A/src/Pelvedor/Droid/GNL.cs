@@ -7,8 +7,8 @@ namespace Pelvedor.Droid {
   using Android.OS;
   using Android.Runtime;
   using Android.Support.V4.View;
-  using Android.Views;
-  using Android.Widget;
+  using global::Android.Views;
+  using global::Android.Widget;
   using Pelvedor.Droid.Support;
   using Android.Graphics;
   using Pelvedor.Droid;

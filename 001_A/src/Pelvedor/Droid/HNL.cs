@@ -4,8 +4,8 @@ namespace Pelvedor.Droid {
   using Android.Content;
   using Android.Graphics;
   using Android.Runtime;
-  using Android.Util;
-  using Android.Views;
+  using global::Android.Util;
+  using global::Android.Views;
   using ZXing;
   using Pelvedor.Droid;
 
@@ -13,7 +13,7 @@ namespace Pelvedor.Droid {
   * This view is overlaid on top of the camera preview. It adds the viewfinder rectangle and partial
   * transparency outside it, as well as the laser scanner animation.
   */
-  internal sealed class HNL: Android.Views.View {
+  internal sealed class HNL: global::Android.Views.View {
     /// <summary>
     /// Laser redraws every 80 ms and steps through the eight alpha values, so one pulse lasts 640
     /// ms.

@@ -4,7 +4,7 @@ namespace Pelvedor.Droid {
   using Android.Runtime;
   using Android.Support.V4.App;
   using Android.Support.V4.View;
-  using Android.Views;
+  using global::Android.Views;
   using Pelvedor;
   using Pelvedor.Controls;
   using Pelvedor.Controls.ActionBar;
@@ -45,7 +45,7 @@ namespace Pelvedor.Droid {
        VZ.ajp(ApplicationItem, true);
     }
 
-    public override void OnViewCreated(Android.Views.View view, Android.OS.Bundle savedInstanceState) {
+    public override void OnViewCreated(global::Android.Views.View view, Android.OS.Bundle savedInstanceState) {
       base.OnViewCreated(view, savedInstanceState);
       if (items != null) {
         IQN();

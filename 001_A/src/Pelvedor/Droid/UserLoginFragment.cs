@@ -3,10 +3,10 @@ namespace Pelvedor.Droid
     using System;
     using System.Collections.Generic;
     using Android.App;
-    using Android.Text;
-    using Android.Text.Style;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Text;
+    using global::Android.Text.Style;
+    using global::Android.Views;
+    using global::Android.Widget;
     using Pelvedor.DataModel;
     using Pelvedor.Droid.Login;
     using Pelvedor.Scripting.Bindings;

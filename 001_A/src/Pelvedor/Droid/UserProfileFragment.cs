@@ -2,8 +2,8 @@ namespace Pelvedor.Droid
 {
     using System;
     using Android.App;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Views;
+    using global::Android.Widget;
 #pragma warning disable 649
     using Pelvedor.Scripting;
     using Pelvedor.Scripting.PackageDefinitions;

@@ -5,16 +5,16 @@ namespace Pelvedor.EditText
 	using Android.App;
 	using Android.Content;
 	using Android.Runtime;
-	using Android.Views;
-	using Android.Widget;
+	using global::Android.Views;
+	using global::Android.Widget;
 	using Android.OS;
-	using Android.Util;
+	using global::Android.Util;
 	using Pelvedor.Scripting;
 	using static Helpers;
 	using System.Linq.Expressions;
 	using Android.Net;
 	using static Android.Resource;
-	using Android.Text;
+	using global::Android.Text;
 
 	//==============================================================================================
 	internal sealed class EbMinMaxBinder : EbBinderBase

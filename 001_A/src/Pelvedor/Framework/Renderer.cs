@@ -48,7 +48,7 @@ namespace Pelvedor.Framework
 		/// placed in a ViewController.
 		/// </summary>
 		/// <value>The visual root.</value>
-		public Android.Views.View VisualRoot { get; set; }
+		public global::Android.Views.View VisualRoot { get; set; }
 
 		public event Action BindingUpdated
 		{

@@ -6,10 +6,10 @@ namespace Pelvedor.ListView
 	using Android.App;
 	using Android.Content;
 	using Android.Runtime;
-	using Android.Views;
-	using Android.Widget;
+	using global::Android.Views;
+	using global::Android.Widget;
 	using Android.OS;
-	using Android.Util;
+	using global::Android.Util;
 	using Pelvedor.Scripting;
 	using static Helpers;
 	using static Android.Resource;

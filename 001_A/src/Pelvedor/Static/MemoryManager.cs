@@ -19,7 +19,7 @@ namespace Pelvedor.Static
 		/// them.
 		/// </summary>
 		static HashSet<Java.Lang.Object> _KeepRefHandles = new HashSet<Java.Lang.Object>();
-		static Dictionary<IntPtr, WeakReference<Android.Views.View>> _AllViews =
+		static Dictionary<IntPtr, WeakReference<global::Android.Views.View>> _AllViews =
 			new Dictionary<IntPtr, WeakReference<Android.Views.View>>(new HandleEqualityComparer());
 
 		internal static T KeepHandleAlive<T>(this T self) where T : Java.Lang.Object
@@ -50,7 +50,7 @@ namespace Pelvedor.Static
 		/// A view also counts as invalid once RecycleChildrenOf has recorded its handle in
 		/// _AllViews.
 		/// </summary>
-		internal static bool IsTrulyInvalid(Android.Views.View view)
+		internal static bool IsTrulyInvalid(global::Android.Views.View view)
 		{
 			if (IsTrulyInvalid((Java.Lang.Object)view))
 				return true;

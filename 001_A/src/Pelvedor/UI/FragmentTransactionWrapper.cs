@@ -242,7 +242,7 @@ namespace Pelvedor.UI
 
         #region privates
 
-        Android.Views.ViewGroup GetFirstContainer()
+        global::Android.Views.ViewGroup GetFirstContainer()
         {
             return FragmentsContainer.Resolve();
         }

@@ -241,7 +241,7 @@ namespace Pelvedor.UI
         #endregion
 
         #region private methods
-        Android.Views.View GetView(Fragment fragment)
+        global::Android.Views.View GetView(Fragment fragment)
         {
             // Assumes the fragment is in history; a fragment never recorded there makes
             // RetrieveFrament return null here.

@@ -142,7 +142,7 @@ namespace Pelvedor.Widgets
             }
         }
 
-        private void UpdateCounter (object sender, Android.Text.TextChangedEventArgs e)
+        private void UpdateCounter (object sender, global::Android.Text.TextChangedEventArgs e)
         {
             UpdateCounter (e.Text.ToString ());
         }

@@ -1,7 +1,7 @@
 namespace Pelvedor.Widgets
 {
     using Android.Graphics;
-    using Android.Views;
+    using global::Android.Views;
     using Pelvedor.Helpers;
     using Pelvedor.IoC;
     using Pelvedor.Services;

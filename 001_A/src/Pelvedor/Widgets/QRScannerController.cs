@@ -12,7 +12,7 @@ namespace Pelvedor.Widgets
     using System.IO;
     using System.Text;
     using AppData;
-    using Android.Views;
+    using global::Android.Views;
     using System.Linq;
 
     [Widget("QRCode")]

@@ -36,7 +36,7 @@ namespace Pelvedor.Components.Animation
 		public event EventHandler<DataEventArgs<T>> AnimationShown;
 		#endregion
 		#region Properties
-		public Func<T, Android.Views.View> AnimationViewDelegate { get; set; }
+		public Func<T, global::Android.Views.View> AnimationViewDelegate { get; set; }
 		public string AnimationId { get; private set; }
 
 		/// <summary>
@@ -141,7 +141,7 @@ namespace Pelvedor.Components.Animation
 		/// </summary>
 		/// <returns>The animated view.</returns>
 		/// <param name="data">Data.</param>
-		protected virtual Android.Views.View GetAnimationView(T data)
+		protected virtual global::Android.Views.View GetAnimationView(T data)
 		{
 			if (data == null) return null;
 			// The delegate's result wins. When it gives null, the data itself is used if it is a
@@ -204,12 +204,12 @@ namespace Pelvedor.Components.Animation
 		/// <summary>
 		/// Reference to the shown view.
 		/// </summary>
-		protected WeakReference<Android.Views.View> ShownViewWeak;
+		protected WeakReference<global::Android.Views.View> ShownViewWeak;
 
 		/// <summary>
 		/// Reference to the hidden view.
 		/// </summary>
-		protected WeakReference<Android.Views.View> HiddenViewWeak;
+		protected WeakReference<global::Android.Views.View> HiddenViewWeak;
 		#endregion
 		#region Data Storage
 		/// <summary>
@@ -300,7 +300,7 @@ namespace Pelvedor.Components.Animation
 	/// <summary>
 	/// Animation controller for views.
 	/// </summary>
-	internal sealed class ViewAnimationController : AnimationController<Android.Views.View>
+	internal sealed class ViewAnimationController : AnimationController<global::Android.Views.View>
 	{
 		/// <summary>
 		/// With T as View, GetAnimationView falls back to the data itself when no

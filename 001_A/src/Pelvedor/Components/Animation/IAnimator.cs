@@ -14,7 +14,7 @@ namespace Pelvedor.Components.Animation
         event EventHandler<DataEventArgs<T>> OnHide;
         event EventHandler<DataEventArgs<T>> OnHidden;
 
-        Func<T, Android.Views.View> AnimationViewDelegate { get; set; }
+        Func<T, global::Android.Views.View> AnimationViewDelegate { get; set; }
 
         string AnimationId { get; }
 

@@ -9,6 +9,6 @@ namespace Pelvedor.Components.Fragments
     public interface IEventFragment
     {
         [Obsolete("Use IFragmentEvents")]
-        event EventHandler<DataEventArgs<Android.Views.View>> OnView;
+        event EventHandler<DataEventArgs<global::Android.Views.View>> OnView;
     }
 }

@@ -213,7 +213,7 @@ namespace Pelvedor.Components.Fragments
             }
         }
 		
-		Android.Views.View CreateHeader()
+		global::Android.Views.View CreateHeader()
         {
             var item = (Fragment as ISupportsApplicationItem).Is(wb => wb.ApplicationItem);
 

@@ -1,5 +1,5 @@
 namespace Pelvedor.Controls.ActionBar {
-    using Android.Views;
+    using global::Android.Views;
     using Com.NineOldAndroids.Animations;
     using Android.Graphics.Drawables;
     using Xamarin.Basic.Platform.Support;

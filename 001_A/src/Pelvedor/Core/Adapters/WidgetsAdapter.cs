@@ -187,7 +187,7 @@ namespace Pelvedor.Core.Adapters
 			}
 		}
 
-		public override Java.Lang.Object InstantiateItem (Android.Views.View container, int position)
+		public override Java.Lang.Object InstantiateItem (global::Android.Views.View container, int position)
 		{
 			// A cached fragment at this position is kept if it already shows this item or can
 			// update itself to it.
@@ -235,7 +235,7 @@ namespace Pelvedor.Core.Adapters
 			return base.InstantiateItem (container, position);
 		}
 
-		public override void FinishUpdate (Android.Views.View container)
+		public override void FinishUpdate (global::Android.Views.View container)
 		{
 			//this is a contentview adapter, in this case cells and nextprevious pages
 			try{

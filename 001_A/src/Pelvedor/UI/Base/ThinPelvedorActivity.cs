@@ -35,7 +35,7 @@ namespace Pelvedor.UI.Base
 		/// <summary>
 		/// Created lazily by the first fragment display and reused for later fragments.
 		/// </summary>
-		protected Android.Widget.FrameLayout FragmentContainer { get; private set; }
+		protected global::Android.Widget.FrameLayout FragmentContainer { get; private set; }
 
 		/// <summary>
 		/// Held weakly; reads return null once the fragment has been collected.

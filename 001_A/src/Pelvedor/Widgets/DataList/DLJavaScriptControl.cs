@@ -32,7 +32,7 @@ namespace Pelvedor.Widgets.DataList
 			return controller as CustomJSViewController;
 		}
 
-		public override Android.Views.View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+		public override global::Android.Views.View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			var view = new FrameLayout (Activity);
 

@@ -8,9 +8,9 @@ namespace Pelvedor.Widgets.DataList
     using Android.Graphics.Drawables;
     using Android.OS;
     using Android.Support.V4.View;
-    using Android.Util;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Util;
+    using global::Android.Views;
+    using global::Android.Widget;
     using Pelvedor.Components.Adapters;
     using Pelvedor.Components.Views;
     using Pelvedor.Controls;
@@ -21,10 +21,10 @@ namespace Pelvedor.Widgets.DataList
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
-    using static Android.Widget.AdapterView;
+    using static global::Android.Widget.AdapterView;
     using Log = System.Log;
     using Math = System.Math;
-    using Views = Android.Views.View;
+    using Views = global::Android.Views.View;
 
     #endregion Usings
 
@@ -638,7 +638,7 @@ namespace Pelvedor.Widgets.DataList
             dc.UpdateFailed -= this.HandleDataSourceUpdateFailed;
         }
 
-        private Android.Views.View InternalGetViewForHeader(Android.Views.View instance)
+        private global::Android.Views.View InternalGetViewForHeader(global::Android.Views.View instance)
         {
             Arg.NotNull("instance", instance);
 

@@ -19,9 +19,9 @@ namespace Pelvedor.Controls.AudioPlayback.Player
         event Action OnBuy;
         event Action OnLike;
 
-        Android.Views.View View { get; }
+        global::Android.Views.View View { get; }
 
-        Android.Widget.ImageButton ShowButton { get; }
+        global::Android.Widget.ImageButton ShowButton { get; }
 
         bool IsPlaying { get; set; }
 

@@ -41,7 +41,7 @@ namespace Pelvedor.Core.Navigation.Fragments {
 			CurrentIndex = -1;
 		}
 
-		public StackedFragmentsLayout (Context context, Android.Util.IAttributeSet attrs) : base (context,attrs) 
+		public StackedFragmentsLayout (Context context, global::Android.Util.IAttributeSet attrs) : base (context,attrs) 
 		{
 			Container = this;
 			CurrentIndex = -1;

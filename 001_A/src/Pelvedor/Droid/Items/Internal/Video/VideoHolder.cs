@@ -1,6 +1,6 @@
 namespace Pelvedor.Droid.Items.Internal.Video
 {
-    using Android.Widget;
+    using global::Android.Widget;
     using System.Collections.Generic;
     using System.Drawing;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Pelvedor.Droid.Items.Internal.Voting
 {
-    using Android.Views;
+    using global::Android.Views;
 
     /// <summary>
     /// Answer screen where the user picks one option from a list.

@@ -1,6 +1,6 @@
 namespace Pelvedor.Droid.Items.Internal.Voting
 {
-    using Android.Widget;
+    using global::Android.Widget;
     using System.Collections.Generic;
 
     /// <summary>
