@@ -1,13 +1,51 @@
-// Stand-in for Mono.Android's Android.Views.View: a node of the in-memory view tree.
+// Stand-in for Mono.Android's Android.Views.View: a node of the in-memory view tree. Ids, tags, visibility, layout
+// parameters, padding, frame, focus and listeners are kept and read back; clicks, long clicks, touches and keys
+// reach the listeners and the C# events as on a device. There is no screen: drawing is done only when asked.
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using Android.Content;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.OS;
 using Android.Runtime;
 using Android.Util;
+using Android.Views.Animations;
 
 namespace Android.Views
 {
 	public partial class View : Java.Lang.Object
 	{
+		public const int NoId = -1;
+
+		static int nextGeneratedId = 1;
+
+		int id = NoId;
+		ViewStates visibility = ViewStates.Visible;
+		ViewGroup.LayoutParams layoutParameters;
+		int paddingLeft, paddingTop, paddingRight, paddingBottom;
+		int left, top, right, bottom;
+		int measuredWidth, measuredHeight;
+		int minimumWidth, minimumHeight;
+		bool enabled = true, focused, selected, activated, pressed, clickable, longClickable;
+		bool attached;
+		float alpha = 1f, scaleX = 1f, scaleY = 1f;
+		Dictionary<int, Java.Lang.Object> keyedTags;
+		Drawable background;
+		Color? backgroundColor;
+		IOnClickListener onClickListener;
+		EventHandler click;
+		IOnLongClickListener onLongClickListener;
+		EventHandler<LongClickEventArgs> longClick;
+		IOnTouchListener onTouchListener;
+		EventHandler<TouchEventArgs> touch;
+		IOnFocusChangeListener onFocusChangeListener;
+		EventHandler<FocusChangeEventArgs> focusChange;
+		IOnKeyListener onKeyListener;
+		EventHandler<KeyEventArgs> keyPress;
+		ViewTreeObserver viewTreeObserver;
+
 		public View(Context context)
 		{
 			Context = context;
@@ -15,9 +53,14 @@ namespace Android.Views
 
 		public View(Context context, IAttributeSet attrs) : this(context)
 		{
+			ApplyAttributes(attrs);
 		}
 
-		public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context)
+		public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)
+		{
+		}
+
+		public View(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs)
 		{
 		}
 
@@ -26,5 +69,1262 @@ namespace Android.Views
 		}
 
 		public Context Context { get; private set; }
+
+		public virtual Resources Resources
+		{
+			get { return Context != null ? Context.Resources : null; }
+		}
+
+		// The attributes that every view takes from a layout file.
+		void ApplyAttributes(IAttributeSet attrs)
+		{
+			if (attrs == null)
+				return;
+			int viewId = attrs.GetAttributeResourceValue(LayoutInflater.AndroidNamespace, "id", NoId);
+			if (viewId != NoId)
+				Id = viewId;
+			string value = attrs.GetAttributeValue(LayoutInflater.AndroidNamespace, "visibility");
+			if (value == "invisible")
+				Visibility = ViewStates.Invisible;
+			else if (value == "gone")
+				Visibility = ViewStates.Gone;
+			string tag = attrs.GetAttributeValue(LayoutInflater.AndroidNamespace, "tag");
+			if (tag != null)
+				Tag = new Java.Lang.String(tag);
+			int padding = LayoutInflater.Dimension(attrs, "padding", -1);
+			if (padding >= 0)
+				SetPadding(padding, padding, padding, padding);
+			SetPadding(LayoutInflater.Dimension(attrs, "paddingLeft", paddingLeft), LayoutInflater.Dimension(attrs, "paddingTop", paddingTop),
+				LayoutInflater.Dimension(attrs, "paddingRight", paddingRight), LayoutInflater.Dimension(attrs, "paddingBottom", paddingBottom));
+			enabled = attrs.GetAttributeBooleanValue(LayoutInflater.AndroidNamespace, "enabled", true);
+			clickable = attrs.GetAttributeBooleanValue(LayoutInflater.AndroidNamespace, "clickable", clickable);
+			string description = attrs.GetAttributeValue(LayoutInflater.AndroidNamespace, "contentDescription");
+			if (description != null)
+				ContentDescription = description;
+		}
+
+		// Identity
+
+		public virtual int Id
+		{
+			get { return id; }
+			set { id = value; }
+		}
+
+		public static int GenerateViewId()
+		{
+			// Generated ids stay below the range of the app's own resource ids (0x7f......).
+			return Interlocked.Increment(ref nextGeneratedId) & 0x00FFFFFF;
+		}
+
+		public virtual Java.Lang.Object Tag { get; set; }
+
+		public virtual Java.Lang.Object GetTag(int key)
+		{
+			Java.Lang.Object tag;
+			return keyedTags != null && keyedTags.TryGetValue(key, out tag) ? tag : null;
+		}
+
+		public virtual void SetTag(int key, Java.Lang.Object tag)
+		{
+			if (keyedTags == null)
+				keyedTags = new Dictionary<int, Java.Lang.Object>();
+			keyedTags[key] = tag;
+		}
+
+		public virtual string ContentDescription { get; set; }
+
+		// The tree
+
+		public IViewParent Parent { get; internal set; }
+
+		public virtual View RootView
+		{
+			get
+			{
+				View view = this;
+				while (view.Parent is View)
+					view = (View)view.Parent;
+				return view;
+			}
+		}
+
+		public View FindViewById(int id)
+		{
+			if (id == NoId)
+				return null;
+			return FindViewTraversal(id);
+		}
+
+		public T FindViewById<T>(int id) where T : View
+		{
+			return (T)FindViewById(id);
+		}
+
+		protected internal virtual View FindViewTraversal(int id)
+		{
+			return this.id == id ? this : null;
+		}
+
+		public View FindViewWithTag(Java.Lang.Object tag)
+		{
+			return tag == null ? null : FindViewWithTagTraversal(tag);
+		}
+
+		protected internal virtual View FindViewWithTagTraversal(Java.Lang.Object tag)
+		{
+			return Tag != null && Tag.Equals(tag) ? this : null;
+		}
+
+		public bool IsAttachedToWindow
+		{
+			get { return attached; }
+		}
+
+		internal void DispatchAttached(bool value)
+		{
+			if (attached == value)
+				return;
+			attached = value;
+			if (value)
+			{
+				OnAttachedToWindow();
+				ViewAttachedToWindow?.Invoke(this, new ViewAttachedToWindowEventArgs(this));
+			}
+			else
+			{
+				OnDetachedFromWindow();
+				ViewDetachedFromWindow?.Invoke(this, new ViewDetachedFromWindowEventArgs(this));
+			}
+			ViewGroup group = this as ViewGroup;
+			if (group != null)
+				for (int i = 0; i < group.ChildCount; i++)
+					group.GetChildAt(i).DispatchAttached(value);
+		}
+
+		protected virtual void OnFinishInflate()
+		{
+		}
+
+		internal void FinishInflate()
+		{
+			OnFinishInflate();
+		}
+
+		protected virtual void OnAttachedToWindow()
+		{
+		}
+
+		protected virtual void OnDetachedFromWindow()
+		{
+		}
+
+		public event EventHandler<ViewAttachedToWindowEventArgs> ViewAttachedToWindow;
+		public event EventHandler<ViewDetachedFromWindowEventArgs> ViewDetachedFromWindow;
+
+		public virtual IBinder WindowToken
+		{
+			get { return attached ? RootWindowToken : null; }
+		}
+
+		internal IBinder RootWindowToken
+		{
+			get
+			{
+				View root = RootView;
+				if (root.windowToken == null)
+					root.windowToken = new Binder();
+				return root.windowToken;
+			}
+		}
+
+		IBinder windowToken;
+
+		public ViewTreeObserver ViewTreeObserver
+		{
+			get
+			{
+				View root = RootView;
+				if (root.viewTreeObserver == null)
+					root.viewTreeObserver = new ViewTreeObserver();
+				return root.viewTreeObserver;
+			}
+		}
+
+		// State
+
+		public virtual ViewStates Visibility
+		{
+			get { return visibility; }
+			set
+			{
+				if (visibility == value)
+					return;
+				visibility = value;
+				OnVisibilityChanged(this, value);
+				RequestLayout();
+			}
+		}
+
+		protected virtual void OnVisibilityChanged(View changedView, ViewStates visibility)
+		{
+		}
+
+		public virtual bool IsShown
+		{
+			get
+			{
+				View view = this;
+				while (view != null)
+				{
+					if (view.visibility != ViewStates.Visible)
+						return false;
+					view = view.Parent as View;
+				}
+				return true;
+			}
+		}
+
+		public virtual bool Enabled
+		{
+			get { return enabled; }
+			set
+			{
+				enabled = value;
+				Invalidate();
+			}
+		}
+
+		public virtual bool Clickable
+		{
+			get { return clickable; }
+			set { clickable = value; }
+		}
+
+		public virtual bool LongClickable
+		{
+			get { return longClickable; }
+			set { longClickable = value; }
+		}
+
+		public virtual bool Selected
+		{
+			get { return selected; }
+			set
+			{
+				selected = value;
+				Invalidate();
+			}
+		}
+
+		public virtual bool Activated
+		{
+			get { return activated; }
+			set { activated = value; }
+		}
+
+		public virtual bool Pressed
+		{
+			get { return pressed; }
+			set { pressed = value; }
+		}
+
+		public virtual bool Focusable { get; set; }
+
+		public virtual bool FocusableInTouchMode { get; set; }
+
+		public virtual bool IsFocused
+		{
+			get { return focused; }
+		}
+
+		public virtual bool HasFocus
+		{
+			get { return FindFocus() != null; }
+		}
+
+		public virtual View FindFocus()
+		{
+			return focused ? this : null;
+		}
+
+		public bool RequestFocus()
+		{
+			return RequestFocus(FocusSearchDirection.Down);
+		}
+
+		public bool RequestFocus(FocusSearchDirection direction)
+		{
+			if (!Focusable && !FocusableInTouchMode || visibility != ViewStates.Visible || !enabled)
+				return false;
+			View current = RootView.FindFocus();
+			if (current == this)
+				return true;
+			if (current != null)
+				current.SetFocused(false);
+			SetFocused(true);
+			return true;
+		}
+
+		public virtual void ClearFocus()
+		{
+			SetFocused(false);
+		}
+
+		void SetFocused(bool value)
+		{
+			if (focused == value)
+				return;
+			focused = value;
+			OnFocusChanged(value, FocusSearchDirection.Down, null);
+			if (onFocusChangeListener != null)
+				onFocusChangeListener.OnFocusChange(this, value);
+			else
+				focusChange?.Invoke(this, new FocusChangeEventArgs(value));
+		}
+
+		protected virtual void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Rect previouslyFocusedRect)
+		{
+		}
+
+		// Layout parameters, padding and frame
+
+		public virtual ViewGroup.LayoutParams LayoutParameters
+		{
+			get { return layoutParameters; }
+			set
+			{
+				if (value == null)
+					throw new ArgumentNullException("value", "Layout parameters cannot be null");
+				layoutParameters = value;
+				RequestLayout();
+			}
+		}
+
+		public virtual void SetPadding(int left, int top, int right, int bottom)
+		{
+			paddingLeft = left;
+			paddingTop = top;
+			paddingRight = right;
+			paddingBottom = bottom;
+			RequestLayout();
+		}
+
+		public virtual void SetPaddingRelative(int start, int top, int end, int bottom)
+		{
+			SetPadding(start, top, end, bottom);
+		}
+
+		public virtual int PaddingLeft { get { return paddingLeft; } }
+		public virtual int PaddingTop { get { return paddingTop; } }
+		public virtual int PaddingRight { get { return paddingRight; } }
+		public virtual int PaddingBottom { get { return paddingBottom; } }
+		public virtual int PaddingStart { get { return paddingLeft; } }
+		public virtual int PaddingEnd { get { return paddingRight; } }
+
+		public int Left
+		{
+			get { return left; }
+			set { left = value; }
+		}
+
+		public int Top
+		{
+			get { return top; }
+			set { top = value; }
+		}
+
+		public int Right
+		{
+			get { return right; }
+			set { right = value; }
+		}
+
+		public int Bottom
+		{
+			get { return bottom; }
+			set { bottom = value; }
+		}
+
+		public int Width
+		{
+			get { return right - left; }
+		}
+
+		public int Height
+		{
+			get { return bottom - top; }
+		}
+
+		public virtual float TranslationX { get; set; }
+		public virtual float TranslationY { get; set; }
+		public virtual float TranslationZ { get; set; }
+		public virtual float Elevation { get; set; }
+
+		public virtual float X
+		{
+			get { return left + TranslationX; }
+			set { TranslationX = value - left; }
+		}
+
+		public virtual float Y
+		{
+			get { return top + TranslationY; }
+			set { TranslationY = value - top; }
+		}
+
+		public virtual float Z
+		{
+			get { return Elevation + TranslationZ; }
+			set { TranslationZ = value - Elevation; }
+		}
+
+		public virtual float Alpha
+		{
+			get { return alpha; }
+			set
+			{
+				alpha = value;
+				Invalidate();
+			}
+		}
+
+		public virtual float ScaleX
+		{
+			get { return scaleX; }
+			set { scaleX = value; }
+		}
+
+		public virtual float ScaleY
+		{
+			get { return scaleY; }
+			set { scaleY = value; }
+		}
+
+		public virtual float Rotation { get; set; }
+		public virtual float RotationX { get; set; }
+		public virtual float RotationY { get; set; }
+		public virtual float PivotX { get; set; }
+		public virtual float PivotY { get; set; }
+
+		public virtual int ScrollX { get; set; }
+		public virtual int ScrollY { get; set; }
+
+		public virtual void ScrollTo(int x, int y)
+		{
+			if (ScrollX == x && ScrollY == y)
+				return;
+			int oldX = ScrollX, oldY = ScrollY;
+			ScrollX = x;
+			ScrollY = y;
+			OnScrollChanged(x, y, oldX, oldY);
+		}
+
+		public virtual void ScrollBy(int x, int y)
+		{
+			ScrollTo(ScrollX + x, ScrollY + y);
+		}
+
+		protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt)
+		{
+			ScrollChange?.Invoke(this, new ScrollChangeEventArgs(this, l, t, oldl, oldt));
+			ViewTreeObserver.DispatchScrollChanged();
+		}
+
+		public event EventHandler<ScrollChangeEventArgs> ScrollChange;
+
+		public virtual int MinimumWidth
+		{
+			get { return minimumWidth; }
+			set { SetMinimumWidth(value); }
+		}
+
+		public virtual int MinimumHeight
+		{
+			get { return minimumHeight; }
+			set { SetMinimumHeight(value); }
+		}
+
+		public virtual void SetMinimumWidth(int minWidth)
+		{
+			minimumWidth = minWidth;
+			RequestLayout();
+		}
+
+		public virtual void SetMinimumHeight(int minHeight)
+		{
+			minimumHeight = minHeight;
+			RequestLayout();
+		}
+
+		protected virtual int SuggestedMinimumWidth
+		{
+			get { return minimumWidth; }
+		}
+
+		protected virtual int SuggestedMinimumHeight
+		{
+			get { return minimumHeight; }
+		}
+
+		public int MeasuredWidth
+		{
+			get { return measuredWidth; }
+		}
+
+		public int MeasuredHeight
+		{
+			get { return measuredHeight; }
+		}
+
+		public bool IsLayoutRequested { get; private set; }
+
+		public void Measure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+			OnMeasure(widthMeasureSpec, heightMeasureSpec);
+		}
+
+		protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+			SetMeasuredDimension(GetDefaultSize(SuggestedMinimumWidth, widthMeasureSpec), GetDefaultSize(SuggestedMinimumHeight, heightMeasureSpec));
+		}
+
+		protected void SetMeasuredDimension(int measuredWidth, int measuredHeight)
+		{
+			this.measuredWidth = measuredWidth;
+			this.measuredHeight = measuredHeight;
+		}
+
+		public static int GetDefaultSize(int size, int measureSpec)
+		{
+			switch (MeasureSpec.GetMode(measureSpec))
+			{
+				case MeasureSpecMode.AtMost:
+				case MeasureSpecMode.Exactly:
+					return MeasureSpec.GetSize(measureSpec);
+				default:
+					return size;
+			}
+		}
+
+		public static int ResolveSize(int size, int measureSpec)
+		{
+			int specSize = MeasureSpec.GetSize(measureSpec);
+			switch (MeasureSpec.GetMode(measureSpec))
+			{
+				case MeasureSpecMode.AtMost:
+					return Math.Min(size, specSize);
+				case MeasureSpecMode.Exactly:
+					return specSize;
+				default:
+					return size;
+			}
+		}
+
+		public void Layout(int l, int t, int r, int b)
+		{
+			int oldL = left, oldT = top, oldR = right, oldB = bottom;
+			bool changed = l != left || t != top || r != right || b != bottom;
+			left = l;
+			top = t;
+			right = r;
+			bottom = b;
+			if (changed)
+				OnSizeChanged(r - l, b - t, oldR - oldL, oldB - oldT);
+			OnLayout(changed, l, t, r, b);
+			IsLayoutRequested = false;
+			if (changed)
+				LayoutChange?.Invoke(this, new LayoutChangeEventArgs(this, l, t, r, b, oldL, oldT, oldR, oldB));
+			if (Parent == null || !(Parent is View))
+				ViewTreeObserver.DispatchGlobalLayout();
+		}
+
+		protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom)
+		{
+		}
+
+		protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh)
+		{
+		}
+
+		public event EventHandler<LayoutChangeEventArgs> LayoutChange;
+
+		public virtual void RequestLayout()
+		{
+			IsLayoutRequested = true;
+			if (Parent != null && !Parent.IsLayoutRequested)
+				Parent.RequestLayout();
+		}
+
+		public void Invalidate()
+		{
+			Invalidated++;
+		}
+
+		public void Invalidate(Rect dirty)
+		{
+			Invalidate();
+		}
+
+		public void PostInvalidate()
+		{
+			Post(Invalidate);
+		}
+
+		public void PostInvalidateOnAnimation()
+		{
+			Post(Invalidate);
+		}
+
+		// How often the view was asked to be drawn again; a screen that shows it reads this.
+		internal int Invalidated { get; private set; }
+
+		public void GetLocationOnScreen(int[] location)
+		{
+			GetLocationInWindow(location);
+		}
+
+		public void GetLocationInWindow(int[] location)
+		{
+			float x = 0, y = 0;
+			View view = this;
+			while (view != null)
+			{
+				x += view.left + view.TranslationX;
+				y += view.top + view.TranslationY;
+				View parent = view.Parent as View;
+				if (parent != null)
+				{
+					x -= parent.ScrollX;
+					y -= parent.ScrollY;
+				}
+				view = parent;
+			}
+			location[0] = (int)x;
+			location[1] = (int)y;
+		}
+
+		public virtual void GetDrawingRect(Rect outRect)
+		{
+			outRect.Left = ScrollX;
+			outRect.Top = ScrollY;
+			outRect.Right = ScrollX + Width;
+			outRect.Bottom = ScrollY + Height;
+		}
+
+		public void GetHitRect(Rect outRect)
+		{
+			outRect.Left = left;
+			outRect.Top = top;
+			outRect.Right = right;
+			outRect.Bottom = bottom;
+		}
+
+		public bool GetGlobalVisibleRect(Rect r)
+		{
+			int[] location = new int[2];
+			GetLocationInWindow(location);
+			r.Left = location[0];
+			r.Top = location[1];
+			r.Right = location[0] + Width;
+			r.Bottom = location[1] + Height;
+			return IsShown && Width > 0 && Height > 0;
+		}
+
+		public bool GetLocalVisibleRect(Rect r)
+		{
+			r.Left = 0;
+			r.Top = 0;
+			r.Right = Width;
+			r.Bottom = Height;
+			return IsShown && Width > 0 && Height > 0;
+		}
+
+		// Background and drawing
+
+		public virtual Drawable Background
+		{
+			get { return background; }
+			set
+			{
+				background = value;
+				backgroundColor = null;
+				Invalidate();
+			}
+		}
+
+		public void SetBackgroundDrawable(Drawable d)
+		{
+			Background = d;
+		}
+
+		public virtual void SetBackgroundColor(Color color)
+		{
+			background = null;
+			backgroundColor = color;
+			Invalidate();
+		}
+
+		public virtual void SetBackgroundResource(int resid)
+		{
+			Background = resid == 0 ? null : Resources.GetDrawable(resid);
+		}
+
+		// The colour set by SetBackgroundColor, for a screen that draws the tree.
+		internal Color? BackgroundColor
+		{
+			get { return backgroundColor; }
+		}
+
+		public virtual LayerType LayerType { get; private set; }
+
+		public virtual void SetLayerType(LayerType layerType, Paint paint)
+		{
+			LayerType = layerType;
+		}
+
+		public bool DrawingCacheEnabled { get; set; }
+
+		public virtual bool WillNotDraw { get; private set; }
+
+		public void SetWillNotDraw(bool willNotDraw)
+		{
+			WillNotDraw = willNotDraw;
+		}
+
+		public virtual void Draw(Canvas canvas)
+		{
+			OnDraw(canvas);
+			DispatchDraw(canvas);
+		}
+
+		protected virtual void OnDraw(Canvas canvas)
+		{
+		}
+
+		protected virtual void DispatchDraw(Canvas canvas)
+		{
+		}
+
+		public virtual bool HapticFeedbackEnabled { get; set; }
+
+		public bool PerformHapticFeedback(FeedbackConstants feedbackConstant)
+		{
+			return HapticFeedbackEnabled;
+		}
+
+		public bool KeepScreenOn { get; set; }
+
+		public virtual bool SoundEffectsEnabled { get; set; }
+
+		public virtual bool VerticalScrollBarEnabled { get; set; }
+
+		public virtual bool HorizontalScrollBarEnabled { get; set; }
+
+		public virtual bool VerticalFadingEdgeEnabled { get; set; }
+
+		public virtual bool HorizontalFadingEdgeEnabled { get; set; }
+
+		public virtual ScrollbarStyles ScrollBarStyle { get; set; }
+
+		public virtual OverScrollMode OverScrollMode { get; set; }
+
+		public virtual int SystemUiVisibility { get; set; }
+
+		public virtual TextAlignment TextAlignment { get; set; }
+
+		public virtual LayoutDirection LayoutDirection { get; set; }
+
+		public virtual ImportantForAccessibility ImportantForAccessibility { get; set; }
+
+		public virtual int NextFocusDownId { get; set; }
+
+		public virtual int NextFocusUpId { get; set; }
+
+		public virtual int NextFocusLeftId { get; set; }
+
+		public virtual int NextFocusRightId { get; set; }
+
+		public virtual int NextFocusForwardId { get; set; }
+
+		// Saved state: each view with an id keeps what OnSaveInstanceState gives under its id.
+
+		public void SaveHierarchyState(SparseArray container)
+		{
+			DispatchSaveInstanceState(container);
+		}
+
+		public void RestoreHierarchyState(SparseArray container)
+		{
+			DispatchRestoreInstanceState(container);
+		}
+
+		protected virtual void DispatchSaveInstanceState(SparseArray container)
+		{
+			if (id == NoId || !SaveEnabled)
+				return;
+			IParcelable state = OnSaveInstanceState();
+			if (state != null)
+				container.Put(id, (Java.Lang.Object)state);
+		}
+
+		protected virtual void DispatchRestoreInstanceState(SparseArray container)
+		{
+			if (id == NoId)
+				return;
+			IParcelable state = container.Get(id) as IParcelable;
+			if (state != null)
+				OnRestoreInstanceState(state);
+		}
+
+		internal void DispatchSaveInstanceStateTo(SparseArray container)
+		{
+			DispatchSaveInstanceState(container);
+		}
+
+		internal void DispatchRestoreInstanceStateFrom(SparseArray container)
+		{
+			DispatchRestoreInstanceState(container);
+		}
+
+		public bool SaveEnabled { get; set; } = true;
+
+		protected virtual IParcelable OnSaveInstanceState()
+		{
+			return AbsSavedState.EmptyState;
+		}
+
+		protected virtual void OnRestoreInstanceState(IParcelable state)
+		{
+			if (state != null && !(state is AbsSavedState))
+				throw new ArgumentException("Wrong state class, expecting View State but received " + state.GetType() + " instead.");
+		}
+
+		// The state of a view class, above which the state of its subclass is kept.
+		public class BaseSavedState : AbsSavedState
+		{
+			public BaseSavedState(IParcelable superState) : base(superState)
+			{
+			}
+
+			public BaseSavedState(Parcel source) : base(source)
+			{
+			}
+		}
+
+		// Animation
+
+		public Animations.Animation Animation { get; set; }
+
+		public void StartAnimation(Animations.Animation animation)
+		{
+			Animation = animation;
+			animation.Start(this);
+		}
+
+		public void ClearAnimation()
+		{
+			if (Animation != null)
+				Animation.Cancel();
+			Animation = null;
+		}
+
+		// Posted work goes to the main looper's queue, as on the device.
+
+		public Handler Handler
+		{
+			get { return new Handler(Looper.MainLooper); }
+		}
+
+		public bool Post(Action action)
+		{
+			return Handler.Post(action);
+		}
+
+		public bool Post(Java.Lang.IRunnable action)
+		{
+			return Handler.Post(action.Run);
+		}
+
+		public bool PostDelayed(Action action, long delayMillis)
+		{
+			return Handler.PostDelayed(action, delayMillis);
+		}
+
+		public bool PostDelayed(Java.Lang.IRunnable action, long delayMillis)
+		{
+			return Handler.PostDelayed(action.Run, delayMillis);
+		}
+
+		public bool PostOnAnimation(Action action)
+		{
+			return Post(action);
+		}
+
+		// Clicks
+
+		public event EventHandler Click
+		{
+			add
+			{
+				onClickListener = null;
+				click += value;
+				clickable = true;
+			}
+			remove { click -= value; }
+		}
+
+		public void SetOnClickListener(IOnClickListener l)
+		{
+			click = null;
+			onClickListener = l;
+			if (l != null)
+				clickable = true;
+		}
+
+		public bool HasOnClickListeners
+		{
+			get { return onClickListener != null || click != null; }
+		}
+
+		public virtual bool PerformClick()
+		{
+			if (onClickListener != null)
+			{
+				onClickListener.OnClick(this);
+				return true;
+			}
+			if (click != null)
+			{
+				click(this, EventArgs.Empty);
+				return true;
+			}
+			return false;
+		}
+
+		public bool CallOnClick()
+		{
+			return PerformClick();
+		}
+
+		public event EventHandler<LongClickEventArgs> LongClick
+		{
+			add
+			{
+				onLongClickListener = null;
+				longClick += value;
+				longClickable = true;
+			}
+			remove { longClick -= value; }
+		}
+
+		public void SetOnLongClickListener(IOnLongClickListener l)
+		{
+			longClick = null;
+			onLongClickListener = l;
+			if (l != null)
+				longClickable = true;
+		}
+
+		public virtual bool PerformLongClick()
+		{
+			if (onLongClickListener != null)
+				return onLongClickListener.OnLongClick(this);
+			if (longClick != null)
+			{
+				LongClickEventArgs e = new LongClickEventArgs(true);
+				longClick(this, e);
+				return e.Handled;
+			}
+			return false;
+		}
+
+		// Touches and keys
+
+		public event EventHandler<TouchEventArgs> Touch
+		{
+			add
+			{
+				onTouchListener = null;
+				touch += value;
+			}
+			remove { touch -= value; }
+		}
+
+		public void SetOnTouchListener(IOnTouchListener l)
+		{
+			touch = null;
+			onTouchListener = l;
+		}
+
+		public virtual bool DispatchTouchEvent(MotionEvent e)
+		{
+			if (enabled && onTouchListener != null && onTouchListener.OnTouch(this, e))
+				return true;
+			if (enabled && touch != null)
+			{
+				TouchEventArgs args = new TouchEventArgs(true, e);
+				touch(this, args);
+				if (args.Handled)
+					return true;
+			}
+			return OnTouchEvent(e);
+		}
+
+		public virtual bool OnTouchEvent(MotionEvent e)
+		{
+			if (!clickable && !longClickable)
+				return false;
+			if (!enabled)
+				return true;
+			switch (e.Action)
+			{
+				case MotionEventActions.Down:
+					pressed = true;
+					if ((Focusable && FocusableInTouchMode) && !focused)
+						RequestFocus();
+					break;
+				case MotionEventActions.Up:
+					if (pressed)
+						PerformClick();
+					pressed = false;
+					break;
+				case MotionEventActions.Cancel:
+					pressed = false;
+					break;
+			}
+			return true;
+		}
+
+		public virtual bool OnGenericMotionEvent(MotionEvent e)
+		{
+			return false;
+		}
+
+		public event EventHandler<KeyEventArgs> KeyPress
+		{
+			add
+			{
+				onKeyListener = null;
+				keyPress += value;
+			}
+			remove { keyPress -= value; }
+		}
+
+		public void SetOnKeyListener(IOnKeyListener l)
+		{
+			keyPress = null;
+			onKeyListener = l;
+		}
+
+		public virtual bool DispatchKeyEvent(KeyEvent e)
+		{
+			if (onKeyListener != null && onKeyListener.OnKey(this, e.KeyCode, e))
+				return true;
+			if (keyPress != null)
+			{
+				KeyEventArgs args = new KeyEventArgs(true, e.KeyCode, e);
+				keyPress(this, args);
+				if (args.Handled)
+					return true;
+			}
+			return e.Action == KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : OnKeyUp(e.KeyCode, e);
+		}
+
+		public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
+		{
+			return false;
+		}
+
+		public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e)
+		{
+			return false;
+		}
+
+		public event EventHandler<FocusChangeEventArgs> FocusChange
+		{
+			add
+			{
+				onFocusChangeListener = null;
+				focusChange += value;
+			}
+			remove { focusChange -= value; }
+		}
+
+		public IOnFocusChangeListener OnFocusChangeListener
+		{
+			get { return onFocusChangeListener; }
+			set
+			{
+				focusChange = null;
+				onFocusChangeListener = value;
+			}
+		}
+
+		public void SetOnFocusChangeListener(IOnFocusChangeListener l)
+		{
+			OnFocusChangeListener = l;
+		}
+
+		public virtual void OnWindowFocusChanged(bool hasWindowFocus)
+		{
+		}
+
+		public interface IOnClickListener : IJavaObject
+		{
+			void OnClick(View v);
+		}
+
+		public interface IOnLongClickListener : IJavaObject
+		{
+			bool OnLongClick(View v);
+		}
+
+		public interface IOnTouchListener : IJavaObject
+		{
+			bool OnTouch(View v, MotionEvent e);
+		}
+
+		public interface IOnFocusChangeListener : IJavaObject
+		{
+			void OnFocusChange(View v, bool hasFocus);
+		}
+
+		public interface IOnKeyListener : IJavaObject
+		{
+			bool OnKey(View v, Keycode keyCode, KeyEvent e);
+		}
+
+		public class TouchEventArgs : EventArgs
+		{
+			public TouchEventArgs(bool handled, MotionEvent e)
+			{
+				Handled = handled;
+				Event = e;
+			}
+
+			public bool Handled { get; set; }
+			public MotionEvent Event { get; private set; }
+		}
+
+		public class LongClickEventArgs : EventArgs
+		{
+			public LongClickEventArgs(bool handled)
+			{
+				Handled = handled;
+			}
+
+			public bool Handled { get; set; }
+		}
+
+		public class FocusChangeEventArgs : EventArgs
+		{
+			public FocusChangeEventArgs(bool hasFocus)
+			{
+				HasFocus = hasFocus;
+			}
+
+			public bool HasFocus { get; private set; }
+		}
+
+		public class KeyEventArgs : EventArgs
+		{
+			public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e)
+			{
+				Handled = handled;
+				KeyCode = keyCode;
+				Event = e;
+			}
+
+			public bool Handled { get; set; }
+			public Keycode KeyCode { get; private set; }
+			public KeyEvent Event { get; private set; }
+		}
+
+		public class LayoutChangeEventArgs : EventArgs
+		{
+			public LayoutChangeEventArgs(View v, int left, int top, int right, int bottom, int oldLeft, int oldTop, int oldRight, int oldBottom)
+			{
+				V = v;
+				Left = left;
+				Top = top;
+				Right = right;
+				Bottom = bottom;
+				OldLeft = oldLeft;
+				OldTop = oldTop;
+				OldRight = oldRight;
+				OldBottom = oldBottom;
+			}
+
+			public View V { get; private set; }
+			public int Left { get; private set; }
+			public int Top { get; private set; }
+			public int Right { get; private set; }
+			public int Bottom { get; private set; }
+			public int OldLeft { get; private set; }
+			public int OldTop { get; private set; }
+			public int OldRight { get; private set; }
+			public int OldBottom { get; private set; }
+		}
+
+		public class ScrollChangeEventArgs : EventArgs
+		{
+			public ScrollChangeEventArgs(View v, int scrollX, int scrollY, int oldScrollX, int oldScrollY)
+			{
+				V = v;
+				ScrollX = scrollX;
+				ScrollY = scrollY;
+				OldScrollX = oldScrollX;
+				OldScrollY = oldScrollY;
+			}
+
+			public View V { get; private set; }
+			public int ScrollX { get; private set; }
+			public int ScrollY { get; private set; }
+			public int OldScrollX { get; private set; }
+			public int OldScrollY { get; private set; }
+		}
+
+		public class ViewAttachedToWindowEventArgs : EventArgs
+		{
+			public ViewAttachedToWindowEventArgs(View attachedView)
+			{
+				AttachedView = attachedView;
+			}
+
+			public View AttachedView { get; private set; }
+		}
+
+		public class ViewDetachedFromWindowEventArgs : EventArgs
+		{
+			public ViewDetachedFromWindowEventArgs(View detachedView)
+			{
+				DetachedView = detachedView;
+			}
+
+			public View DetachedView { get; private set; }
+		}
+
+		// A measure spec packs a mode into the top two bits and a size into the rest, as on the device.
+		public static class MeasureSpec
+		{
+			const int ModeShift = 30;
+			const int ModeMask = 0x3 << ModeShift;
+
+			public static int MakeMeasureSpec(int size, MeasureSpecMode mode)
+			{
+				return (size & ~ModeMask) | ((int)mode & ModeMask);
+			}
+
+			public static MeasureSpecMode GetMode(int measureSpec)
+			{
+				return (MeasureSpecMode)(measureSpec & ModeMask);
+			}
+
+			public static int GetSize(int measureSpec)
+			{
+				return measureSpec & ~ModeMask;
+			}
+		}
 	}
 }

@@ -1,0 +1,26 @@
+// Stand-in for Mono.Android's Android.Views.InputMethods.ImeAction: the action key of the soft keyboard.
+using System;
+
+namespace Android.Views.InputMethods
+{
+	[Flags]
+	public enum ImeAction
+	{
+		Unspecified = 0,
+		ImeNull = 0,
+		None = 1,
+		Go = 2,
+		Search = 3,
+		Send = 4,
+		Next = 5,
+		Done = 6,
+		Previous = 7,
+		ImeMaskAction = 255,
+		ImeFlagNoFullscreen = 33554432,
+		ImeFlagNavigatePrevious = 67108864,
+		ImeFlagNavigateNext = 134217728,
+		ImeFlagNoExtractUi = 268435456,
+		ImeFlagNoAccessoryAction = 536870912,
+		ImeFlagNoEnterAction = 1073741824,
+	}
+}

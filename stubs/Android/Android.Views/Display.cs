@@ -1,0 +1,54 @@
+// Stand-in for Mono.Android's Android.Views.Display: the screen of the stand-in device, with the metrics of
+// DisplayMetrics.Device.
+using Android.Graphics;
+using Android.Util;
+
+namespace Android.Views
+{
+	public partial class Display : Java.Lang.Object
+	{
+		internal static readonly Display Default = new Display();
+
+		Display()
+		{
+		}
+
+		public int DisplayId
+		{
+			get { return 0; }
+		}
+
+		public int Width
+		{
+			get { return DisplayMetrics.Device.WidthPixels; }
+		}
+
+		public int Height
+		{
+			get { return DisplayMetrics.Device.HeightPixels; }
+		}
+
+		public SurfaceOrientation Rotation { get; internal set; }
+
+		public void GetSize(Point outSize)
+		{
+			outSize.X = Width;
+			outSize.Y = Height;
+		}
+
+		public void GetRealSize(Point outSize)
+		{
+			GetSize(outSize);
+		}
+
+		public void GetMetrics(DisplayMetrics outMetrics)
+		{
+			outMetrics.SetTo(DisplayMetrics.Device);
+		}
+
+		public void GetRealMetrics(DisplayMetrics outMetrics)
+		{
+			GetMetrics(outMetrics);
+		}
+	}
+}

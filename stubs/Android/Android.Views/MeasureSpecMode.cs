@@ -1,0 +1,10 @@
+// Stand-in for Mono.Android's Android.Views.MeasureSpecMode: the mode of a measure spec.
+namespace Android.Views
+{
+	public enum MeasureSpecMode
+	{
+		Unspecified = 0,
+		Exactly = 1073741824,
+		AtMost = -2147483648,
+	}
+}

@@ -1,0 +1,131 @@
+// Stand-in for Mono.Android's Android.Views.MotionEvent: one touch, as the host sends it (one pointer).
+using System;
+using Android.Runtime;
+
+namespace Android.Views
+{
+	public sealed partial class MotionEvent : Java.Lang.Object
+	{
+		float x, y, rawX, rawY;
+
+		MotionEvent()
+		{
+		}
+
+		public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, MetaKeyStates metaState)
+		{
+			MotionEvent e = new MotionEvent();
+			e.DownTime = downTime;
+			e.EventTime = eventTime;
+			e.Action = action;
+			e.x = e.rawX = x;
+			e.y = e.rawY = y;
+			e.MetaState = metaState;
+			return e;
+		}
+
+		public static MotionEvent Obtain(long downTime, long eventTime, int action, float x, float y, int metaState)
+		{
+			return Obtain(downTime, eventTime, (MotionEventActions)action, x, y, (MetaKeyStates)metaState);
+		}
+
+		public static MotionEvent Obtain(MotionEvent other)
+		{
+			MotionEvent e = (MotionEvent)other.MemberwiseClone();
+			return e;
+		}
+
+		public MotionEventActions Action { get; set; }
+
+		public MotionEventActions ActionMasked
+		{
+			get { return Action & MotionEventActions.Mask; }
+		}
+
+		public int ActionIndex
+		{
+			get { return ((int)Action & (int)MotionEventActions.PointerIndexMask) >> (int)MotionEventActions.PointerIndexShift; }
+		}
+
+		public long DownTime { get; private set; }
+
+		public long EventTime { get; private set; }
+
+		public MetaKeyStates MetaState { get; private set; }
+
+		public int PointerCount
+		{
+			get { return 1; }
+		}
+
+		public int GetPointerId(int pointerIndex)
+		{
+			CheckPointer(pointerIndex);
+			return 0;
+		}
+
+		public int FindPointerIndex(int pointerId)
+		{
+			return pointerId == 0 ? 0 : -1;
+		}
+
+		public float GetX()
+		{
+			return x;
+		}
+
+		public float GetY()
+		{
+			return y;
+		}
+
+		public float GetX(int pointerIndex)
+		{
+			CheckPointer(pointerIndex);
+			return x;
+		}
+
+		public float GetY(int pointerIndex)
+		{
+			CheckPointer(pointerIndex);
+			return y;
+		}
+
+		public float RawX
+		{
+			get { return rawX; }
+		}
+
+		public float RawY
+		{
+			get { return rawY; }
+		}
+
+		public void OffsetLocation(float deltaX, float deltaY)
+		{
+			x += deltaX;
+			y += deltaY;
+		}
+
+		public void SetLocation(float x, float y)
+		{
+			this.x = x;
+			this.y = y;
+		}
+
+		public void Recycle()
+		{
+		}
+
+		static void CheckPointer(int pointerIndex)
+		{
+			if (pointerIndex != 0)
+				throw new ArgumentException("pointerIndex out of range");
+		}
+
+		public override string ToString()
+		{
+			return "MotionEvent { action=" + Action + ", x=" + x + ", y=" + y + " }";
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// Stand-in for Mono.Android's Android.Views.ScrollbarStyles: where scroll bars are drawn.
+namespace Android.Views
+{
+	public enum ScrollbarStyles
+	{
+		InsideOverlay = 0,
+		InsideInset = 16777216,
+		OutsideOverlay = 33554432,
+		OutsideInset = 50331648,
+	}
+}

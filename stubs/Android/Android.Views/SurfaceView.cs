@@ -1,0 +1,42 @@
+// Stand-in for Mono.Android's Android.Views.SurfaceView: a view whose content another producer draws (video,
+// camera). There is no such producer here; the view takes its place in the tree.
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+
+namespace Android.Views
+{
+	public partial class SurfaceView : View
+	{
+		public SurfaceView(Context context) : base(context)
+		{
+		}
+
+		public SurfaceView(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+
+		public SurfaceView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
+		{
+		}
+
+		protected SurfaceView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
+		public bool ZOrderOnTop { get; private set; }
+
+		public void SetZOrderOnTop(bool onTop)
+		{
+			ZOrderOnTop = onTop;
+		}
+
+		public bool ZOrderMediaOverlay { get; private set; }
+
+		public void SetZOrderMediaOverlay(bool isMediaOverlay)
+		{
+			ZOrderMediaOverlay = isMediaOverlay;
+		}
+	}
+}

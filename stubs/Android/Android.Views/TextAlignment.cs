@@ -1,0 +1,14 @@
+// Stand-in for Mono.Android's Android.Views.TextAlignment: how text lines up in a view.
+namespace Android.Views
+{
+	public enum TextAlignment
+	{
+		Inherit = 0,
+		Gravity = 1,
+		TextStart = 2,
+		TextEnd = 3,
+		Center = 4,
+		ViewStart = 5,
+		ViewEnd = 6,
+	}
+}

@@ -1,0 +1,12 @@
+// Stand-in for Mono.Android's Android.Webkit.CacheModes: how a WebView uses its cache.
+namespace Android.Webkit
+{
+	public enum CacheModes
+	{
+		LoadDefault = -1,
+		LoadNormal = 0,
+		LoadCacheElseNetwork = 1,
+		LoadNoCache = 2,
+		LoadCacheOnly = 3,
+	}
+}

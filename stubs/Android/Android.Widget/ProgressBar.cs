@@ -1,0 +1,92 @@
+// Stand-in for Mono.Android's Android.Widget.ProgressBar: a progress from 0 to Max, or an indeterminate spinner.
+using System;
+using Android.Content;
+using Android.Graphics.Drawables;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Widget
+{
+	public partial class ProgressBar : View
+	{
+		int progress, max = 100;
+
+		public ProgressBar(Context context) : this(context, null)
+		{
+		}
+
+		public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+			Indeterminate = true;
+			if (attrs == null)
+				return;
+			max = attrs.GetAttributeIntValue(LayoutInflater.AndroidNamespace, "max", max);
+			progress = attrs.GetAttributeIntValue(LayoutInflater.AndroidNamespace, "progress", 0);
+			Indeterminate = attrs.GetAttributeBooleanValue(LayoutInflater.AndroidNamespace, "indeterminate", attrs.GetAttributeValue(LayoutInflater.AndroidNamespace, "progress") == null);
+		}
+
+		// The style of the bar (the device's platform attribute, e.g. a horizontal bar): a horizontal bar shows
+		// progress, the others spin.
+		public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)
+		{
+			Style = defStyleAttr;
+		}
+
+		protected ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
+		public int Style { get; private set; }
+
+		public virtual bool Indeterminate { get; set; }
+
+		public virtual int Max
+		{
+			get { return max; }
+			set
+			{
+				max = Math.Max(0, value);
+				if (progress > max)
+					progress = max;
+				Invalidate();
+			}
+		}
+
+		public virtual int Progress
+		{
+			get { return Indeterminate ? 0 : progress; }
+			set { SetProgress(value, false); }
+		}
+
+		public virtual void SetProgress(int progress)
+		{
+			SetProgress(progress, false);
+		}
+
+		internal virtual void SetProgress(int value, bool fromUser)
+		{
+			if (Indeterminate)
+				return;
+			value = Math.Max(0, Math.Min(value, max));
+			if (value == progress)
+				return;
+			progress = value;
+			Invalidate();
+			OnProgressRefresh(fromUser);
+		}
+
+		internal virtual void OnProgressRefresh(bool fromUser)
+		{
+		}
+
+		public Drawable ProgressDrawable { get; set; }
+
+		public Drawable IndeterminateDrawable { get; set; }
+
+		public void SetProgressDrawable(Drawable d)
+		{
+			ProgressDrawable = d;
+		}
+	}
+}

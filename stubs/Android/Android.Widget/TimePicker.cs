@@ -1,0 +1,91 @@
+// Stand-in for Mono.Android's Android.Widget.TimePicker: an hour (0-23) and minute chosen; changes are told to the
+// listener and the TimeChanged event.
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+
+namespace Android.Widget
+{
+	public partial class TimePicker : FrameLayout
+	{
+		int hour, minute;
+		IOnTimeChangedListener listener;
+
+		public TimePicker(Context context) : this(context, null)
+		{
+		}
+
+		public TimePicker(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+			DateTime now = DateTime.Now;
+			hour = now.Hour;
+			minute = now.Minute;
+		}
+
+		protected TimePicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
+		public int Hour
+		{
+			get { return hour; }
+			set { SetTime(value, minute); }
+		}
+
+		public int Minute
+		{
+			get { return minute; }
+			set { SetTime(hour, value); }
+		}
+
+		public Java.Lang.Integer CurrentHour
+		{
+			get { return new Java.Lang.Integer(hour); }
+			set { Hour = value.IntValue(); }
+		}
+
+		public Java.Lang.Integer CurrentMinute
+		{
+			get { return new Java.Lang.Integer(minute); }
+			set { Minute = value.IntValue(); }
+		}
+
+		void SetTime(int newHour, int newMinute)
+		{
+			if (newHour < 0 || newHour > 23 || newMinute < 0 || newMinute > 59)
+				throw new ArgumentOutOfRangeException("hour/minute", newHour + ":" + newMinute);
+			if (newHour == hour && newMinute == minute)
+				return;
+			hour = newHour;
+			minute = newMinute;
+			if (listener != null)
+				listener.OnTimeChanged(this, hour, minute);
+			TimeChanged?.Invoke(this, new TimeChangedEventArgs(hour, minute));
+		}
+
+		public void SetOnTimeChangedListener(IOnTimeChangedListener onTimeChangedListener)
+		{
+			listener = onTimeChangedListener;
+		}
+
+		public event EventHandler<TimeChangedEventArgs> TimeChanged;
+
+		public interface IOnTimeChangedListener : IJavaObject
+		{
+			void OnTimeChanged(TimePicker view, int hourOfDay, int minute);
+		}
+
+		public class TimeChangedEventArgs : EventArgs
+		{
+			public TimeChangedEventArgs(int hourOfDay, int minute)
+			{
+				HourOfDay = hourOfDay;
+				Minute = minute;
+			}
+
+			public int HourOfDay { get; private set; }
+			public int Minute { get; private set; }
+		}
+	}
+}

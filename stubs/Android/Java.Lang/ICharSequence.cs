@@ -1,0 +1,14 @@
+// Stand-in for Mono.Android's Java.Lang.ICharSequence (minimal, for the view stand-in; the owner's file replaces it).
+using System.Collections.Generic;
+using Android.Runtime;
+
+namespace Java.Lang
+{
+	public partial interface ICharSequence : IJavaObject, IEnumerable<char>
+	{
+		char CharAt(int index);
+		int Length();
+		ICharSequence SubSequenceFormatted(int start, int end);
+		string ToString();
+	}
+}
