@@ -1,0 +1,37 @@
+// Stand-in for Mono.Android's Android.Webkit.WebSettings: the settings of a WebView, kept as set.
+namespace Android.Webkit
+{
+	public partial class WebSettings : Java.Lang.Object
+	{
+		internal WebSettings()
+		{
+		}
+
+		public bool JavaScriptEnabled { get; set; }
+
+		public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
+
+		public bool DomStorageEnabled { get; set; }
+
+		public bool UseWideViewPort { get; set; }
+
+		public bool LoadWithOverviewMode { get; set; }
+
+		public bool BuiltInZoomControls { get; set; }
+
+		public bool DisplayZoomControls { get; set; } = true;
+
+		public int MinimumFontSize { get; set; } = 8;
+
+		public CacheModes CacheMode { get; set; } = CacheModes.LoadDefault;
+
+		public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android) AppleWebKit/537.36 (KHTML, like Gecko) Mobile Safari/537.36";
+
+		public bool SupportZoom { get; private set; } = true;
+
+		public void SetSupportZoom(bool support)
+		{
+			SupportZoom = support;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+// Stand-in for Mono.Android's Android.Webkit.WebViewClient: told by a WebView when pages start and finish loading.
+using Android.Graphics;
+
+namespace Android.Webkit
+{
+	public partial class WebViewClient : Java.Lang.Object
+	{
+		public virtual bool ShouldOverrideUrlLoading(WebView view, string url)
+		{
+			return false;
+		}
+
+		public virtual void OnPageStarted(WebView view, string url, Bitmap favicon)
+		{
+		}
+
+		public virtual void OnPageFinished(WebView view, string url)
+		{
+		}
+
+		public virtual void OnReceivedError(WebView view, ClientError errorCode, string description, string failingUrl)
+		{
+		}
+	}
+}
