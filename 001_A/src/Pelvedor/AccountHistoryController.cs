@@ -81,7 +81,7 @@ namespace Pelvedor {
 		}
 
 		[TXJ(2131427475)]
-		protected EditText editConfirmationCode {
+		protected global::Android.Widget.EditText editConfirmationCode {
 			get; set;
 		}
 

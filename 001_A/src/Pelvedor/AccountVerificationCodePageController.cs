@@ -39,7 +39,7 @@ namespace Pelvedor
         protected DWWebView wvContent { get; set; }
 
         [WidgetBinding(2131427475)]
-        protected EditText editConfirmationCode { get; set; }
+        protected global::Android.Widget.EditText editConfirmationCode { get; set; }
 
         [WidgetBinding (2131427474)]
         protected DWButton btnNext { get; set; }

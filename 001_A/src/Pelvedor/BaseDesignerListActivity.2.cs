@@ -51,7 +51,7 @@ namespace Pelvedor
         /// <summary>
         /// The reference to the actual list view used in the list layout.
         /// </summary>
-        protected ListView listview;
+        protected global::Android.Widget.ListView listview;
 
         /// <summary>
         /// The instance of the list adapter. This holds the object for our list view and creates/binds the cells based on the data.
@@ -102,7 +102,7 @@ namespace Pelvedor
 
         internal SortDirection SortDirection { get; set; } = SortDirection.Ascending;
 
-        internal ListView ListView
+        internal global::Android.Widget.ListView ListView
         {
             get
             {
@@ -303,7 +303,7 @@ namespace Pelvedor
             }
         }
 
-        protected void SetListView(ListView instance)
+        protected void SetListView(global::Android.Widget.ListView instance)
         {
             if (instance == null)
                 return;

@@ -94,7 +94,7 @@ namespace Pelvedor
 
         internal int HeaderLayoutTextViewId { get; private set; }
 
-        internal ListView ListView
+        internal global::Android.Widget.ListView ListView
         {
             get { return listview as ListView; }
         }

@@ -28,10 +28,10 @@ namespace Pelvedor
 		private List<TObject> datasource;
 		public List<TObject> DataSource { get { return datasource; } set { datasource = value; } }
 
-		private ListView listview;
+		private global::Android.Widget.ListView listview;
 		public ObjectAdapter<TObject> Adapter { get; set; }
 		public SeparatedListAdapter SeparatedAdapter { get; set; }
-		public ListView ListView { get { return listview; } }
+		public global::Android.Widget.ListView ListView { get { return listview; } }
 		public Func<TObject, string> GetTitle { get; set; }
 		public Func<TObject, string> GetSubtitle { get; set; }
 		public Func<TObject, string> GetImage { get; set; }
@@ -135,7 +135,7 @@ namespace Pelvedor
 		/// </summary>
 		/// <param name="view"></param>
 		/// <returns></returns>
-		protected ListView FindListView(View view)
+		protected global::Android.Widget.ListView FindListView(View view)
 		{
 			// Depth-first search that returns the first ListView found; a nested match ends the
 			// loop, and with no match or a non-group view the result is null.
@@ -321,7 +321,7 @@ namespace Pelvedor
 			}
 		}
 
-		public void SetListView(ListView listview)
+		public void SetListView(global::Android.Widget.ListView listview)
 		{
 			if (listview == null)
 			{

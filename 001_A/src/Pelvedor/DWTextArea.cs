@@ -10,7 +10,7 @@ using Android.Views.InputMethods;
 namespace Pelvedor
 {
     partial class DWTextArea
-        : EditText
+        : global::Android.Widget.EditText
     {
         #region constructors
 

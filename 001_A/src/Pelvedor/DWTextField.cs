@@ -14,7 +14,7 @@ using Android.Views.InputMethods;
 namespace Pelvedor
 {
     class DWTextField
-		: EditText
+		: global::Android.Widget.EditText
         , ILayoutTemplateControl
         , IInputControl
         , IApplyTheme

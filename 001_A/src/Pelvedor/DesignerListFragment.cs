@@ -32,7 +32,7 @@ namespace Pelvedor
         private List<TViewHolder> viewholders;
 
         private ObjectAdapter<TObject> objectAdapter;
-        private ListView dataView;
+        private global::Android.Widget.ListView dataView;
 
         // Provide high level settings about the fragment, not an actual
         // cell within this fragment!

@@ -950,7 +950,7 @@ namespace Pelvedor
 
     }
 
-    private void StyleEditText(LayoutTemplate layout, EditText editText, LayoutDefinition cell)
+    private void StyleEditText(LayoutTemplate layout, global::Android.Widget.EditText editText, LayoutDefinition cell)
     {
       editText.SetBackgroundColor(Color.White);
       // A missing borderSize is written into the definition as "2". This happens before

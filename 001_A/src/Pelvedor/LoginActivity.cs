@@ -24,8 +24,8 @@ namespace Pelvedor
         const int OAUTH_LOGIN_REQUEST = 999;
 
         private BootLoader loginLoader;
-        private EditText txtUsername;
-        private EditText txtPassword;
+        private global::Android.Widget.EditText txtUsername;
+        private global::Android.Widget.EditText txtPassword;
         private Button btnLogin;
         private Button btnFacebook;
         private Button btnTwitter;

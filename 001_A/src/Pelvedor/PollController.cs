@@ -233,7 +233,7 @@ namespace Pelvedor
         LinearLayout linResultHeader;
         LinearLayout linVoteHeader;
 
-        EditText txtPassword;
+        global::Android.Widget.EditText txtPassword;
 
         public PollController()
             : base(2131361918, 2131231011, 2131361856, 2131361821, 2131231241)

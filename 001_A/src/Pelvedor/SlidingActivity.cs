@@ -51,7 +51,7 @@ namespace Pelvedor
 		// Main screen root view
 		private View rootView;
 		// ListView root for the menu listview
-		private ListView listView;
+		private global::Android.Widget.ListView listView;
 		// Ios color for icons
 		private Color iconColor;
 		// Ios color for the selected icon

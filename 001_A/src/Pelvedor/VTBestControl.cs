@@ -16,7 +16,7 @@ namespace Pelvedor
 		bool showImages;
 
 		protected VTAnswerOption selectedItem;
-		protected ListView listview;
+		protected global::Android.Widget.ListView listview;
 		protected ObjectAdapter<VTAnswerOption> adapter;
 
 		#region LifeCycle

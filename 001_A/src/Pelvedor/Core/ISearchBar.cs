@@ -9,7 +9,7 @@ namespace Pelvedor.Core
 	internal interface ISearchBar
 	{
 		LinearLayout Container { get; }
-		EditText SearchField { get; }
+		global::Android.Widget.EditText SearchField { get; }
 		Button SearchButton { get; }
 
 		void OnTextChanged(object sender, TextChangedEventArgs e);

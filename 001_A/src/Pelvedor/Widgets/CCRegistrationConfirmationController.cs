@@ -36,7 +36,7 @@ namespace Pelvedor.Widgets
 		protected DWWebView wvContent { get; set; }
 
 		[AMLayoutID(Resource.Id.editConfirmationCode)]
-		protected EditText editConfirmationCode { get; set; }
+		protected global::Android.Widget.EditText editConfirmationCode { get; set; }
 
 		[AMLayoutID(Resource.Id.btnNext)]
 		protected DWButton btnNext { get; set; }

@@ -53,7 +53,7 @@ namespace Pelvedor.Widgets
         #region Fields
 
         private DWSearchBar searchBar;
-        private Widget.ImageButton btnToggleView;
+        private ImageButton btnToggleView;
         private View mailButton;
 
         private bool _loaded;
@@ -132,7 +132,7 @@ namespace Pelvedor.Widgets
             if (view.IsDestroyed())
                 return;
 
-            this.btnToggleView = FindViewById<Widget.ImageButton>(Resource.Id.btnToggleView);
+            this.btnToggleView = FindViewById<ImageButton>(Resource.Id.btnToggleView);
 
             if (!this.btnToggleView.IsDestroyed())
             {

@@ -22,7 +22,7 @@ namespace Pelvedor.Widgets {
 		/// <summary>
 		/// Created in Initialize; CleanUp unhooks its editor action.
 		/// </summary>
-		private EditText txtPassword;
+		private global::Android.Widget.EditText txtPassword;
 
 		#endregion
 

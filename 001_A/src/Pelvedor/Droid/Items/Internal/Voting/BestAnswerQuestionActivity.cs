@@ -18,7 +18,7 @@ namespace Pelvedor.Droid.Items.Internal.Voting
 
         private bool showImage;
         protected AnswerOption lastTag;
-        protected ListView answersListView;
+        protected global::Android.Widget.ListView answersListView;
         protected XF<AnswerOption> adapter;
 
         protected override void OnCreateManager()
