@@ -282,8 +282,8 @@ namespace Pelvedor {
 
 			// The span covers the whole text, from 0 to its length, and applies to the terms
 			// button label.
-			using (var str = new Android.Text.SpannableString(termsButtonText))
-			using (var ununderlined = new Android.Text.Style.UnderlineSpan()) {
+			using (var str = new global::Android.Text.SpannableString(termsButtonText))
+			using (var ununderlined = new global::Android.Text.Style.UnderlineSpan()) {
 				str.SetSpan(ununderlined, 0, str.Length(), 0);
 				ButtonContent.TextFormatted = str;
 			}

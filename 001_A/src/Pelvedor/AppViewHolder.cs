@@ -54,7 +54,7 @@ namespace Pelvedor
             states.AddState(new int[] { Android.Resource.Attribute.StatePressed }, new ColorDrawable(Color.LightGray));
             states.AddState(new int[] { Android.Resource.Attribute.StateSelected }, new ColorDrawable(Color.LightGray));
             states.AddState(new int[] { -Android.Resource.Attribute.StateEnabled }, new ColorDrawable(Color.LightGray));
-            states.AddState(Android.Util.StateSet.WildCard.ToArray(), new ColorDrawable(Color.White));
+            states.AddState(global::Android.Util.StateSet.WildCard.ToArray(), new ColorDrawable(Color.White));
             View.SetBackgroundDrawable(states);
         }
 

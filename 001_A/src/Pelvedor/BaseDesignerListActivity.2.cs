@@ -230,7 +230,7 @@ namespace Pelvedor
             {
                 // The first ListView found under the window content becomes this screen's list; a
                 // null result leaves the current list unchanged.
-                this.SetListView(windowContent.FindViewOfType<ListView>());
+                this.SetListView(windowContent.FindViewOfType<global::Android.Widget.ListView>());
             }
 
             // EmptyText may be assigned before the views exist, so the stored text is applied once

@@ -96,7 +96,7 @@ namespace Pelvedor
 
         internal global::Android.Widget.ListView ListView
         {
-            get { return listview as ListView; }
+            get { return listview as global::Android.Widget.ListView; }
         }
 
         internal GridView GridView
@@ -747,7 +747,7 @@ namespace Pelvedor
 
                 var title = instance.FindView<TextView>(Resource.Id.titleTextView);
                 title.SetTextColor(ApplicationItem.Style.TitleColor);
-                title.SetTextSize(Android.Util.ComplexUnitType.Dip, 14);
+                title.SetTextSize(global::Android.Util.ComplexUnitType.Dip, 14);
             }
         }
 

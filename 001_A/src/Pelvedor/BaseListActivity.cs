@@ -139,7 +139,7 @@ namespace Pelvedor
 		{
 			// Depth-first search that returns the first ListView found; a nested match ends the
 			// loop, and with no match or a non-group view the result is null.
-			ListView listView = null;
+			global::Android.Widget.ListView listView = null;
 
 			var group = view as ViewGroup;
 
@@ -161,7 +161,7 @@ namespace Pelvedor
 
 				if (child is ListView)
 				{
-					listView = child as ListView;
+					listView = child as global::Android.Widget.ListView;
 					break;
 				}
 
@@ -451,7 +451,7 @@ namespace Pelvedor
 		{
 			if (ListView != null)
 			{
-				ListView listView = ListView;
+				global::Android.Widget.ListView listView = ListView;
 
 				if (listView != null)
 				{

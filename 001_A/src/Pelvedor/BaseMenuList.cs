@@ -46,7 +46,7 @@ namespace Pelvedor
 			string text = this["Tekst"];
 			if (!string.IsNullOrEmpty(text))
 			{
-				headerView = new Android.Webkit.WebView(this.Context)
+				headerView = new global::Android.Webkit.WebView(this.Context)
 				{
 					LayoutParameters = new AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent,
 						ViewGroup.LayoutParams.WrapContent)

@@ -87,7 +87,7 @@ namespace Pelvedor
                 tv.SetTextColor(this.ApplicationItem.Style.BodyColor);
                 tv.SetNormalText(message, true);
                 tv.Gravity = GravityFlags.Center;
-                tv.TextAlignment = Android.Views.TextAlignment.Center;
+                tv.TextAlignment = global::Android.Views.TextAlignment.Center;
                 this.AddView(tv);
             }
         }

@@ -159,7 +159,7 @@ namespace Pelvedor
 
             if (tUser.cover == null || string.IsNullOrEmpty(tUser.cover.source))
             {
-                tHeader = Android.Views.LayoutInflater.From(Context).Inflate(Resource.Layout.FacebookProfileCompackView, (ViewGroup)View, false);
+                tHeader = global::Android.Views.LayoutInflater.From(Context).Inflate(Resource.Layout.FacebookProfileCompackView, (ViewGroup)View, false);
                 lblTitle = tHeader.FindViewById<TextView>(Resource.Id.lblTitle);
                 lblLikeCount = tHeader.FindViewById<TextView>(Resource.Id.lblLikeCount);
                 lblCount = tHeader.FindViewById<TextView>(Resource.Id.lblCount);
@@ -169,7 +169,7 @@ namespace Pelvedor
             {
                 var frameLayout = new FrameLayout(Context);
                 var linearLayout = new LinearLayout(Context);
-                linearLayout.Orientation = Android.Widget.Orientation.Vertical;
+                linearLayout.Orientation = global::Android.Widget.Orientation.Vertical;
 
                 // The text column sits at the bottom of the frame, so the avatar, placed by top
                 // margin, overlaps the cover and the text.

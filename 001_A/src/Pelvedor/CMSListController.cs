@@ -275,7 +275,7 @@ namespace Pelvedor
             // = 355. _columnsCount is set in OnLoadData; if it is still 0 here, this division
             // throws.
             int sideValue = MainApplication.Current.Resources.DisplayMetrics.WidthPixels / _columnsCount - 5;
-            imageViewHolder.ImageView.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(
+            imageViewHolder.ImageView.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(
                 (int)UIUtility.ToPixels(sideValue, ComplexUnitType.Px),
                 (int)UIUtility.ToPixels(sideValue, ComplexUnitType.Px));
            

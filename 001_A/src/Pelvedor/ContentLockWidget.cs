@@ -41,9 +41,9 @@ namespace Pelvedor
         {
             var Root = new LinearLayout(Context);
 			Root.aaq(true, true);
-			Root.Orientation = Android.Widget.Orientation.Vertical;
+			Root.Orientation = global::Android.Widget.Orientation.Vertical;
             m_Button = new DWButton(N.Activity);
-            m_Button.SetText(HGI.R["KontenObtainAccountBtn"], Android.Widget.TextView.BufferType.Normal);
+            m_Button.SetText(HGI.R["KontenObtainAccountBtn"], global::Android.Widget.TextView.BufferType.Normal);
             m_Button.YM += OnCreateAccountBtnClick;
 
             LinearLayout.LayoutParams lparams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent)

@@ -1319,7 +1319,7 @@ namespace Pelvedor
             // Zero width plus a weight lets the buttons share the row. UpdateAdditionalButtons
             // then replaces the weight of 1. The height is converted with ToPixels; the margins
             // are raw values.
-            var layoutParams = new Android.Widget.LinearLayout.LayoutParams(0, AndroidExtensions.ToPixels(40));
+            var layoutParams = new global::Android.Widget.LinearLayout.LayoutParams(0, AndroidExtensions.ToPixels(40));
             layoutParams.SetMargins(5, 5, 5, 5);
             layoutParams.Weight = 1f;
             button.LayoutParameters = layoutParams;

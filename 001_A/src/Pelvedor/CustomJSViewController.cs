@@ -324,18 +324,18 @@ namespace Pelvedor
 						// An alpha of 1 instead of fully transparent is used so the view can stay
 						// on the native layer on JellyBean and later.
 						this.webview.SetBackgroundColor(new Android.Graphics.Color(0, 0, 0, 1));
-						if (this.webview.LayerType != Android.Views.LayerType.None)
+						if (this.webview.LayerType != global::Android.Views.LayerType.None)
 						{
-							this.webview.SetLayerType(Android.Views.LayerType.None, null);
+							this.webview.SetLayerType(global::Android.Views.LayerType.None, null);
 						}
 					}
 					// Set to software
 					else
 					{
 						this.webview.SetBackgroundColor(Color.Transparent);
-						if (this.webview.LayerType != Android.Views.LayerType.Software)
+						if (this.webview.LayerType != global::Android.Views.LayerType.Software)
 						{
-							this.webview.SetLayerType(Android.Views.LayerType.Software, null);
+							this.webview.SetLayerType(global::Android.Views.LayerType.Software, null);
 						}
 					}
 				}
@@ -496,7 +496,7 @@ namespace Pelvedor
 					this.webview.RemoveFromParent();
 				}
 
-				this.webview = (Android.Webkit.WebView)previous;
+				this.webview = (global::Android.Webkit.WebView)previous;
 
 				this.AddView(this.webview);
 			}

@@ -71,12 +71,12 @@ namespace Pelvedor
                 {
                     viewItem.SetMeetingDate(calendarDate);
                 }
-                Android.Widget.TextView dateAsText = viewItem.TextViewDateTime.SetTextIfChanged(item.DateAsText(),hideIfEmpty:false);
+                global::Android.Widget.TextView dateAsText = viewItem.TextViewDateTime.SetTextIfChanged(item.DateAsText(),hideIfEmpty:false);
             }
             else
             {
                 viewItem.SetMeetingDate(null);
-                Android.Widget.TextView dateAsText = viewItem.TextViewDateTime.SetTextIfChanged(string.Empty, hideIfEmpty: false);
+                global::Android.Widget.TextView dateAsText = viewItem.TextViewDateTime.SetTextIfChanged(string.Empty, hideIfEmpty: false);
             }
         }
 

@@ -43,9 +43,9 @@ namespace Pelvedor
             {
                 // A ListView header needs AbsListView layout parameters, since the list casts its
                 // children's parameters to that type.
-                webView1 = new Android.Webkit.WebView(Activity)
+                webView1 = new global::Android.Webkit.WebView(Activity)
                 {
-                    LayoutParameters = new Android.Widget.AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
+                    LayoutParameters = new global::Android.Widget.AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
                 };
                 webView1.SetBackgroundColor(Android.Graphics.Color.Transparent);
 

@@ -44,13 +44,13 @@ namespace Pelvedor
 			// The text size is read in pixels, converted to dip and then through the app's font
 			// scaling, so repeated ApplyTheme calls may keep rescaling the size.
 			var size = Theme.ConvertToDip(Title.TextSize);
-			Title.SetTextSize(Android.Util.ComplexUnitType.Dip, Theme.ConvertFontSize(size));
+			Title.SetTextSize(global::Android.Util.ComplexUnitType.Dip, Theme.ConvertFontSize(size));
 
 			SubTitle.SetTextColor(Style.BodyColor);
 			SubTitle.SetFont(Style);
 
 			size = Theme.ConvertToDip(SubTitle.TextSize);
-			SubTitle.SetTextSize(Android.Util.ComplexUnitType.Dip, Theme.ConvertFontSize(size));
+			SubTitle.SetTextSize(global::Android.Util.ComplexUnitType.Dip, Theme.ConvertFontSize(size));
 		}
 
 		public override void SetSubTitle(string value)

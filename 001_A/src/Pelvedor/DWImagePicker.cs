@@ -96,17 +96,17 @@ namespace Pelvedor
 
 			ivImage = new DWImageView (Context);
 			ivImage.MatchParent (withPadding: true, makeClickable: true);
-			ivImage.SetScaleType (Android.Widget.ImageView.ScaleType.CenterInside);
+			ivImage.SetScaleType (global::Android.Widget.ImageView.ScaleType.CenterInside);
 			ivImage.SetAdjustViewBounds (true);
 
 			ivImage.SetImageDrawable (Context.Resources.GetDrawable (Resource.Drawable.dwphoto).MakeColoredIcon ((int)this.Style.TextEntryColor));
 			ivImage.SetPadding (10, 10, 10, 10);
 			ivImage.SetMargin (3);
 
-			prgIndicator = new Android.Widget.ProgressBar (Context);
+			prgIndicator = new global::Android.Widget.ProgressBar (Context);
 			prgIndicator.Indeterminate = true;
-			prgIndicator.Visibility = Android.Views.ViewStates.Gone;
-			FrameLayout.LayoutParams _prgLP = new Android.Widget.FrameLayout.LayoutParams (FrameLayout.LayoutParams.WrapContent, FrameLayout.LayoutParams.WrapContent);
+			prgIndicator.Visibility = global::Android.Views.ViewStates.Gone;
+			FrameLayout.LayoutParams _prgLP = new global::Android.Widget.FrameLayout.LayoutParams (FrameLayout.LayoutParams.WrapContent, FrameLayout.LayoutParams.WrapContent);
 			_prgLP.Gravity = GravityFlags.Center;
 			prgIndicator.LayoutParameters = _prgLP;
 

@@ -122,7 +122,7 @@ namespace Pelvedor
             }, CacheMode.Persistent);
 
             inputView.SetTextColor(cfg.Colors["TextEntryColor"]);
-            inputView.SetTextSize(Android.Util.ComplexUnitType.Dip, 15);
+            inputView.SetTextSize(global::Android.Util.ComplexUnitType.Dip, 15);
             inputView.LayoutParameters = new RelativeLayout.LayoutParams(LayoutParams.MatchParent, Theme.ConvertDimension(44));
             AddView(inputView);
 

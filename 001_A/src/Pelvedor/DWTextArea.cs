@@ -49,7 +49,7 @@ namespace Pelvedor
 
             // Multi-line input with top-left gravity makes typing start at the top of the box
             // rather than the vertical centre.
-            InputType = Android.Text.InputTypes.TextFlagMultiLine;
+            InputType = global::Android.Text.InputTypes.TextFlagMultiLine;
             SetSingleLine(false);
             Gravity = GravityFlags.Top | GravityFlags.Left;
             TextChanged += HandleTextChanged;

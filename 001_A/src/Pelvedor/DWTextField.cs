@@ -60,7 +60,7 @@ namespace Pelvedor
             SetPadding(10.Dip(), 5.Dip(), 5.Dip(), 5.Dip());
             // This is only a starting value; assigning ParameterBinding replaces the input type
             // according to the data type.
-            InputType = Android.Text.InputTypes.TextFlagNoSuggestions;
+            InputType = global::Android.Text.InputTypes.TextFlagNoSuggestions;
             SetSingleLine();
             this.SetFont(style);
             EditorAction += DWTextField_EditorAction;
@@ -234,26 +234,26 @@ namespace Pelvedor
                     var dataTypeId = textField.ParameterBinding.DataTypeId.Value;
 
                     if (dataTypeId == Environment.DataTypes.Email)
-                        return Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationEmailAddress;
+                        return global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextVariationEmailAddress;
                     else if (dataTypeId == Environment.DataTypes.Int)
-                        return Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberFlagDecimal;
+                        return global::Android.Text.InputTypes.ClassNumber | global::Android.Text.InputTypes.NumberFlagDecimal;
                     else if (dataTypeId == Environment.DataTypes.Float
                         || dataTypeId == Environment.DataTypes.Decimal
                         || dataTypeId == Environment.DataTypes.Latitude
                         || dataTypeId == Environment.DataTypes.Longitude
                         || dataTypeId == Environment.DataTypes.Money)
-                        return Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberFlagDecimal;
+                        return global::Android.Text.InputTypes.ClassNumber | global::Android.Text.InputTypes.NumberFlagDecimal;
                     else if (dataTypeId == Environment.DataTypes.Phone)
-                        return Android.Text.InputTypes.ClassPhone | Android.Text.InputTypes.TextVariationPhonetic;
+                        return global::Android.Text.InputTypes.ClassPhone | global::Android.Text.InputTypes.TextVariationPhonetic;
                     else if (dataTypeId == Environment.DataTypes.Uri
                         || dataTypeId == Environment.DataTypes.VideoUri
                         || dataTypeId == Environment.DataTypes.ImageUrl
                         || dataTypeId == Environment.DataTypes.AudioUri)
-                        return Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationUri;
+                        return global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextVariationUri;
                     else if (dataTypeId == Environment.DataTypes.TwitterAccount)
-                        return Android.Text.InputTypes.ClassText;
+                        return global::Android.Text.InputTypes.ClassText;
                     else
-                        return Android.Text.InputTypes.ClassText;
+                        return global::Android.Text.InputTypes.ClassText;
                 }
             }
 
@@ -261,30 +261,30 @@ namespace Pelvedor
             switch (textField.DataType.ToLower())
             {
                 case "email":
-                    return Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationEmailAddress;
+                    return global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextVariationEmailAddress;
                 case "int":
                 case "integer":
                 case "number":
-                    return Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberFlagDecimal;
+                    return global::Android.Text.InputTypes.ClassNumber | global::Android.Text.InputTypes.NumberFlagDecimal;
 
                 case "float":
                 case "double":
                 case "decimal":
-                    return Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberFlagDecimal;
+                    return global::Android.Text.InputTypes.ClassNumber | global::Android.Text.InputTypes.NumberFlagDecimal;
 
                 case "phonenumber":
                 case "phone":
-                    return Android.Text.InputTypes.ClassPhone | Android.Text.InputTypes.TextVariationPhonetic;
+                    return global::Android.Text.InputTypes.ClassPhone | global::Android.Text.InputTypes.TextVariationPhonetic;
 
                 case "url":
                 case "uri":
                 case "website":
-                    return Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationUri;
+                    return global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextVariationUri;
 
                 case "string":
                 case "text":
                 default:
-                    return Android.Text.InputTypes.ClassText;
+                    return global::Android.Text.InputTypes.ClassText;
             }
 
         }
@@ -306,13 +306,13 @@ namespace Pelvedor
                             || dataTypeId == Environment.DataTypes.Text
                             || dataTypeId == Environment.DataTypes.Html
                             || dataTypeId == Environment.DataTypes.MultiLineText)
-                        return textField.InputType | Android.Text.InputTypes.TextFlagAutoCorrect;
+                        return textField.InputType | global::Android.Text.InputTypes.TextFlagAutoCorrect;
                     else if (dataTypeId == Environment.DataTypes.Email)
-                        return textField.InputType & ~Android.Text.InputTypes.TextFlagAutoCorrect;
+                        return textField.InputType & ~global::Android.Text.InputTypes.TextFlagAutoCorrect;
                 }
             }
 
-            return textField.InputType | Android.Text.InputTypes.TextFlagAutoCorrect;
+            return textField.InputType | global::Android.Text.InputTypes.TextFlagAutoCorrect;
         }
 
         /// <summary>
@@ -332,13 +332,13 @@ namespace Pelvedor
                             || dataTypeId == Environment.DataTypes.Text
                             || dataTypeId == Environment.DataTypes.Html
                             || dataTypeId == Environment.DataTypes.MultiLineText)
-                        return textField.InputType | Android.Text.InputTypes.TextFlagCapSentences;
+                        return textField.InputType | global::Android.Text.InputTypes.TextFlagCapSentences;
                     else if (dataTypeId == Environment.DataTypes.Email)
-                        return Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationEmailAddress;
+                        return global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextVariationEmailAddress;
                 }
             }
 
-            return textField.InputType | Android.Text.InputTypes.TextFlagCapSentences;
+            return textField.InputType | global::Android.Text.InputTypes.TextFlagCapSentences;
         }
 
         public IControlDataBinding Binding { get; set; }
@@ -459,7 +459,7 @@ namespace Pelvedor
             if (Value == null)
                 Value = ParameterBinding.GetValue();
 
-            if ((InputType & Android.Text.InputTypes.TextVariationPassword) != 0)
+            if ((InputType & global::Android.Text.InputTypes.TextVariationPassword) != 0)
                 return;
 
             // The order matters: the keyboard type comes first, then capitalization and

@@ -47,7 +47,7 @@ namespace Pelvedor
             View view = inflater.Inflate(Resource.Layout.designer_list_fragment, container, false);
 
             // Set up the data view
-            dataView = view.FindViewById<ListView>(Resource.Id.dataView);
+            dataView = view.FindViewById<global::Android.Widget.ListView>(Resource.Id.dataView);
             dataView.ItemClick += InternalItemClick;
             dataView.ItemLongClick += InternalItemLongClick;
             // The elements argument is null here; rows appear only after UpdateList assigns

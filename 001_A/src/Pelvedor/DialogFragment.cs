@@ -103,7 +103,7 @@
  
              var style = (this.Fragment as IWidgetFragment)?.ApplicationItem.Appearance;
  
-             closeButton = new Android.Widget.Button(containerView.Context);
+             closeButton = new global::Android.Widget.Button(containerView.Context);
              #pragma warning disable CS0618
              closeButton.SetBackgroundDrawable(CreateCloseDrawable(style ?? new Pelvedor.Style((GPL)null), width, height));
              #pragma warning restore CS0618
@@ -111,7 +111,7 @@
              {
                  Gravity = GravityFlags.Top | GravityFlags.Right
              };
-             AndroidExtensions.T<Android.Widget.Button>(closeButton, 0, marginTop, marginRight, 0);
+             AndroidExtensions.T<global::Android.Widget.Button>(closeButton, 0, marginTop, marginRight, 0);
  
              closeButton.Click += OnCloseButtonClick;
              parent.AddView(closeButton);
@@ -281,7 +281,7 @@
  
          public override void OnDestroy()
          {
-             AndroidExtensions.NotDisposed<Android.Widget.Button>(closeButton, ReleaseCloseButton);
+             AndroidExtensions.NotDisposed<global::Android.Widget.Button>(closeButton, ReleaseCloseButton);
              
              base.OnDestroy();
              this.Dispose();

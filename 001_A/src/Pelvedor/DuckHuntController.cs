@@ -212,13 +212,13 @@ namespace Pelvedor
 		private void LoadOSViewForDuck()
 		{
 			ListHidden = false;
-			layoutPicker.VisualRoot.Visibility = Android.Views.ViewStates.Gone;
+			layoutPicker.VisualRoot.Visibility = global::Android.Views.ViewStates.Gone;
 		}
 
 		private void LoadOSViewForHunter()
 		{
 			ListHidden = false;
-			layoutPicker.VisualRoot.Visibility = Android.Views.ViewStates.Gone;
+			layoutPicker.VisualRoot.Visibility = global::Android.Views.ViewStates.Gone;
 		}
 
 		/// <summary>
@@ -230,7 +230,7 @@ namespace Pelvedor
 			set
 			{
 				if (activeView.View != null)
-					activeView.View.Visibility = value ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
+					activeView.View.Visibility = value ? global::Android.Views.ViewStates.Gone : global::Android.Views.ViewStates.Visible;
 			}
 		}
 

@@ -106,8 +106,8 @@ namespace Pelvedor
         {
             // Only one of the date and time blocks is visible at a time; SetTime does the
             // opposite.
-            this.TimeSector.Visibility = Android.Views.ViewStates.Gone;
-            this.DateSector.Visibility = Android.Views.ViewStates.Visible;
+            this.TimeSector.Visibility = global::Android.Views.ViewStates.Gone;
+            this.DateSector.Visibility = global::Android.Views.ViewStates.Visible;
 
             if (date.HasValue)
             {
@@ -126,8 +126,8 @@ namespace Pelvedor
 
         public void SetTime(DateTime? start, DateTime? end, bool endTimeVisible)
         {
-            this.TimeSector.Visibility = Android.Views.ViewStates.Visible;
-            this.DateSector.Visibility = Android.Views.ViewStates.Gone;
+            this.TimeSector.Visibility = global::Android.Views.ViewStates.Visible;
+            this.DateSector.Visibility = global::Android.Views.ViewStates.Gone;
 
             if(start.HasValue)
             {

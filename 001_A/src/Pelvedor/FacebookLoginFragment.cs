@@ -38,7 +38,7 @@ namespace Pelvedor
             try
             {
                 if (progressBar != null)
-                    progressBar.Visibility = Android.Views.ViewStates.Gone;
+                    progressBar.Visibility = global::Android.Views.ViewStates.Gone;
             }
             catch
             {

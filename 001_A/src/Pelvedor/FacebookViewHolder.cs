@@ -62,17 +62,17 @@ namespace Pelvedor
 				if (value != viewType) {
 					switch (value) {
 					case ViewType.Image:
-						View.FindView<Android.Views.View> (Resource.Id.imageLayout).Visibility = Android.Views.ViewStates.Visible;
-						View.FindView<Android.Views.View> (Resource.Id.bigImage).Visibility = Android.Views.ViewStates.Gone;
+						View.FindView<global::Android.Views.View> (Resource.Id.imageLayout).Visibility = global::Android.Views.ViewStates.Visible;
+						View.FindView<global::Android.Views.View> (Resource.Id.bigImage).Visibility = global::Android.Views.ViewStates.Gone;
 						break;
 					case ViewType.BigImage:
-						View.FindView<Android.Views.View> (Resource.Id.imageLayout).Visibility = Android.Views.ViewStates.Gone;
-						View.FindView<Android.Views.View> (Resource.Id.bigImage).Visibility = Android.Views.ViewStates.Visible;
+						View.FindView<global::Android.Views.View> (Resource.Id.imageLayout).Visibility = global::Android.Views.ViewStates.Gone;
+						View.FindView<global::Android.Views.View> (Resource.Id.bigImage).Visibility = global::Android.Views.ViewStates.Visible;
 						break;
 					case ViewType.NoImage:
 					default:
-						View.FindView<Android.Views.View> (Resource.Id.imageLayout).Visibility = Android.Views.ViewStates.Gone;
-						View.FindView<Android.Views.View> (Resource.Id.bigImage).Visibility = Android.Views.ViewStates.Gone;
+						View.FindView<global::Android.Views.View> (Resource.Id.imageLayout).Visibility = global::Android.Views.ViewStates.Gone;
+						View.FindView<global::Android.Views.View> (Resource.Id.bigImage).Visibility = global::Android.Views.ViewStates.Gone;
 						break;
 					}
 					viewType = value;
@@ -118,8 +118,8 @@ namespace Pelvedor
 			var textColor = Style.Colors["ControlTextColor"];
 			// Both like-bar icons are tinted with the control text color so they match the
 			// counters next to them.
-			View.FindView<Android.Widget.ImageView>(Resource.Id.Imageview2).Drawable.SetColor(textColor, false);
-			View.FindView<Android.Widget.ImageView>(Resource.Id.Imageview1).Drawable.SetColor(textColor, false);
+			View.FindView<global::Android.Widget.ImageView>(Resource.Id.Imageview2).Drawable.SetColor(textColor, false);
+			View.FindView<global::Android.Widget.ImageView>(Resource.Id.Imageview1).Drawable.SetColor(textColor, false);
 
 			// Commentaar
 			commentText.SetTextColor(textColor);

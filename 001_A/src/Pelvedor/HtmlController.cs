@@ -36,7 +36,7 @@ namespace Pelvedor
 		public override View OnCreateView(global::Android.Views.LayoutInflater inflater, global::Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
 		{
 			m_Root = XC.G(inflater.Inflate(2130903115, container, false));
-			m_Title = new GenericWeakReference<Android.Widget.TextView>(m_Root.G<Android.Widget.TextView>(2131427560));
+			m_Title = new GenericWeakReference<global::Android.Widget.TextView>(m_Root.G<global::Android.Widget.TextView>(2131427560));
 			m_Title.TypedTarget.abc(WDI.Z(WDI.Y(m_Item.Name ?? string.Empty)), true);
 			m_Title.TypedTarget.SetTextColor(m_Style.TitleColor);
 			m_ImageView = new GenericWeakReference<DWImageView>(m_Root.G<DWImageView>(2131427606));

@@ -116,7 +116,7 @@ namespace Pelvedor
 			// after the first comma. Input without a comma returns false.
 			var split = base64String.Split(',');
 			if (split.Length > 1) {
-				var base64Image = Android.Util.Base64.Decode(split[1], Android.Util.Base64Flags.Default);
+				var base64Image = global::Android.Util.Base64.Decode(split[1], global::Android.Util.Base64Flags.Default);
 				var options = new BitmapFactory.Options();
 				var bitmapOriginal = BitmapFactory.DecodeByteArray(base64Image, 0, base64Image.Length, options);
 				if (bitmapOriginal != null) {

@@ -963,7 +963,7 @@ namespace Pelvedor
 
       // The event name comes from cell["name"]. When a cell has no name at this point,
       // RegisterBindings assigns one later, and this lambda reads it at call time.
-      EventHandler<Android.Text.TextChangedEventArgs> OnTextChanged = (sender, e) => layout.ExecuteEvent(cell["name"], "textchanged");
+      EventHandler<global::Android.Text.TextChangedEventArgs> OnTextChanged = (sender, e) => layout.ExecuteEvent(cell["name"], "textchanged");
       editText.Is<ILayoutTemplateControl>(c =>
       {
         c.OnDispose += () => editText.TextChanged -= OnTextChanged;
@@ -2232,7 +2232,7 @@ namespace Pelvedor
         {
           // The toast uses the application context so it does not hold the activity.
           var toastText = string.Format(L.S["Added {0} to your cart"], layout.BoundObject.Name);
-          var toast = Android.Widget.Toast.MakeText(Android.App.Application.Context, toastText, ToastLength.Short);
+          var toast = global::Android.Widget.Toast.MakeText(Android.App.Application.Context, toastText, ToastLength.Short);
           toast.Show();
         }
       }

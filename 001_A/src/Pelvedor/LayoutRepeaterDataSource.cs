@@ -147,7 +147,7 @@ namespace Pelvedor
 					row2.RemoveViewAt(row2.ChildCount - 1);
 				for (int i = rowItems; i < columns; i++)
 				{
-					Android.Views.View placeholder = new Android.Views.View(tableLayout.Context);
+					global::Android.Views.View placeholder = new global::Android.Views.View(tableLayout.Context);
 					row2.AddView(placeholder, new TableRow.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent) { Weight = 1, Column = columns });
 				}
 			}

@@ -93,8 +93,8 @@ namespace Pelvedor
             // Stored credentials are applied to the form only when remember-me was saved as true.
             LoginHelper.ReadSettings(out rememberMe, out username, out password);
 
-            txtUsername = this.FindView<EditText>(Resource.Id.txtUsername);
-            txtPassword = this.FindView<EditText>(Resource.Id.txtPassword);
+            txtUsername = this.FindView<global::Android.Widget.EditText>(Resource.Id.txtUsername);
+            txtPassword = this.FindView<global::Android.Widget.EditText>(Resource.Id.txtPassword);
             btnLogin = this.FindView<Button>(Resource.Id.btnLogin);
             btnLogin.Click += new EventHandler(HandleLogin);
             chkRememberMe = this.FindView<CheckBox>(Resource.Id.chkRememberMe);
@@ -213,7 +213,7 @@ namespace Pelvedor
             // alpha animation whose end state is kept by FillAfter.
             if ((int)Android.OS.Build.VERSION.SdkInt < 11)
             {
-                var anim = new Android.Views.Animations.AlphaAnimation(alpha, alpha);
+                var anim = new global::Android.Views.Animations.AlphaAnimation(alpha, alpha);
                 anim.Duration = 1;
                 anim.FillAfter = true;
                 view.StartAnimation(anim);

@@ -214,7 +214,7 @@ namespace Pelvedor
 						this.webview.RemoveFromParent ();
 					// A preloaded WebView replaces the inflated one. The inflated view is removed
 					// from its parent first.
-					this.webview = (Android.Webkit.WebView)preloadedWebView;
+					this.webview = (global::Android.Webkit.WebView)preloadedWebView;
 					this.PrepareView (this.webview);
 				}
 			}

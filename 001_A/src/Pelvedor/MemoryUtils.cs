@@ -292,7 +292,7 @@ namespace Pelvedor
 					var parent = view.IsDisposed() ? null : view.Parent as ViewGroup;
 					// AbsListView parents are skipped because list views throw when RemoveView is
 					// called on them.
-					if (!IsDestroyed(parent) && parent as Android.Widget.AbsListView == null)
+					if (!IsDestroyed(parent) && parent as global::Android.Widget.AbsListView == null)
 					{
 						parent.RemoveView(view);
 					}

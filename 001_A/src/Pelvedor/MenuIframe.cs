@@ -34,9 +34,9 @@ namespace Pelvedor
         protected override void OnCreateViewBase()
         {
             base.OnCreateViewBase();
-            this.navigationFrame = FindView<Android.Widget.FrameLayout>(2131493218);
-            this.scrollView = FindView<Android.Widget.ScrollView>(2131493030);
-            this.menusLayout = FindView<Android.Widget.LinearLayout>(2131493219);
+            this.navigationFrame = FindView<global::Android.Widget.FrameLayout>(2131493218);
+            this.scrollView = FindView<global::Android.Widget.ScrollView>(2131493030);
+            this.menusLayout = FindView<global::Android.Widget.LinearLayout>(2131493219);
         }
 
         protected override void OnReload()

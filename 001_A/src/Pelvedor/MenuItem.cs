@@ -291,7 +291,7 @@ namespace Pelvedor
 		/// </summary>
 		void OnTouchButton(object sender, global::Android.Views.View.TouchEventArgs e)
 		{
-			var view = (Android.Views.View)sender;
+			var view = (global::Android.Views.View)sender;
 			var action = e.Event.Action;
 
 			switch (action)

@@ -263,7 +263,7 @@ namespace Pelvedor
             // Square cells fill the screen width less 5px each. For example, 1080px with 3 columns
             // gives 355px cells.
             int width = (Application.MainContext.Resources.DisplayMetrics.WidthPixels / _columns) - 5;
-            holder.ImageView.LayoutParameters = new LinearLayout.LayoutParams((int)Util.ConvertValueToDimension(width, Android.Util.ComplexUnitType.Px), (int)Util.ConvertValueToDimension(width, Android.Util.ComplexUnitType.Px));
+            holder.ImageView.LayoutParameters = new LinearLayout.LayoutParams((int)Util.ConvertValueToDimension(width, global::Android.Util.ComplexUnitType.Px), (int)Util.ConvertValueToDimension(width, global::Android.Util.ComplexUnitType.Px));
 
             view.Tag = holder;
         }

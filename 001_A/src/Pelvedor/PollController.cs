@@ -353,9 +353,9 @@ namespace Pelvedor
 
             lockScreen.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
 
-            txtPassword = new EditText(Context);
-            txtPassword.InputType = Android.Text.InputTypes.TextVariationPassword;
-            txtPassword.TransformationMethod = Android.Text.Method.PasswordTransformationMethod.Instance;
+            txtPassword = new global::Android.Widget.EditText(Context);
+            txtPassword.InputType = global::Android.Text.InputTypes.TextVariationPassword;
+            txtPassword.TransformationMethod = global::Android.Text.Method.PasswordTransformationMethod.Instance;
             txtPassword.ImeOptions = ImeAction.Done;
             txtPassword.EditorAction += OnDoneAction;
             txtPassword.Hint = L.S["Please enter the password"];

@@ -54,7 +54,7 @@ namespace Pelvedor
             this.cornerRadius = cornerRadius;
             this.borderColor = borderColor;
             this.borderWidth = borderWidth;
-            (control as Android.Views.View).AddTo (this);
+            (control as global::Android.Views.View).AddTo (this);
             
             // Forwards disposal of the wrapped control to subscribers of this layout.
             control.OnDispose += () => OnDispose.Dispatch();

@@ -84,7 +84,7 @@ namespace Pelvedor
                     laser.SetScaleType(ImageView.ScaleType.FitXy);
                     laser.SetImageResource(Resource.Drawable.scan_line);
 
-                    textBottom = new Android.Widget.TextView(Activity)
+                    textBottom = new global::Android.Widget.TextView(Activity)
                     {
                         LayoutParameters = new FrameLayout.LayoutParams(FrameLayout.LayoutParams.MatchParent, FrameLayout.LayoutParams.WrapContent)
                         {

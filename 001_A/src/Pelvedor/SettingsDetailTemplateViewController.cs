@@ -35,7 +35,7 @@ namespace Pelvedor
 			base.ActivityDidWire ();
 			lin = new DWFrameLayout (Context);
 			ContentView.LoadLayout (lin, ApplicationItem.Style);
-			GetRootViewAs<Android.Views.ViewGroup>().AddView(lin);
+			GetRootViewAs<global::Android.Views.ViewGroup>().AddView(lin);
 		}
 
         /// <summary>

@@ -427,7 +427,7 @@ namespace Pelvedor
 
 		private void SetupListView()
 		{
-			this.listView = this.rootView.FindViewById<ListView>(Resource.Id.content_list);
+			this.listView = this.rootView.FindViewById<global::Android.Widget.ListView>(Resource.Id.content_list);
 			this.listView.ItemClick += this.OnItemClick;
 			this.listView.VerticalScrollBarEnabled = false;
 			this.InitDivider();

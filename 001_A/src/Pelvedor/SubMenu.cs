@@ -138,7 +138,7 @@ namespace Pelvedor
             var _description = this[Literals.Get(65547)];
             if (!string.IsNullOrEmpty(_description))
             {
-                descriptionView = new Android.Webkit.WebView(this.Activity)
+                descriptionView = new global::Android.Webkit.WebView(this.Activity)
                 {
                     LayoutParameters = new AbsListView.LayoutParams(-1, -2)
                 };

@@ -96,7 +96,7 @@ namespace Pelvedor
 			{
 				Title.Y ();
 				Image.Y ();
-				((Android.Views.View)View).Y ();
+				((global::Android.Views.View)View).Y ();
 				Title = null;
 				Image = null;
 				View = null;

@@ -39,7 +39,7 @@ namespace Pelvedor
             var _description = ApplicationItem[Literals.Get(65547)];
             if (!string.IsNullOrEmpty(_description))
             {
-                var webView = new Android.Webkit.WebView(this.Activity);
+                var webView = new global::Android.Webkit.WebView(this.Activity);
                 webView.LayoutParameters = new AbsListView.LayoutParams(-1, -2);
                 webView.SetBackgroundColor(Android.Graphics.Color.Transparent);
                 // A text colour of zero counts as unset and falls back to black.

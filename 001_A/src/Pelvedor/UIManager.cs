@@ -929,7 +929,7 @@ namespace Pelvedor
                     .GetParent());
         }
 
-        internal static global::Android.Views.IWindowManager WindowManager => Android.Runtime.Extensions.JavaCast<Android.Views.IWindowManager>(Android.App.Application.Context.GetSystemService(Android.Content.Context.WindowService));
+        internal static global::Android.Views.IWindowManager WindowManager => Android.Runtime.Extensions.JavaCast<global::Android.Views.IWindowManager>(Android.App.Application.Context.GetSystemService(Android.Content.Context.WindowService));
 
 
         internal static global::Android.Views.View ContentView
@@ -945,13 +945,13 @@ namespace Pelvedor
 
         internal static void HideKeyboard()
         {
-            var imm = CurrentActivity.GetSystemService(Android.Content.Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager;
+            var imm = CurrentActivity.GetSystemService(Android.Content.Context.InputMethodService) as global::Android.Views.InputMethods.InputMethodManager;
             if (!imm.IsDisposed())
             {
                 var root = ContentView;
 
                 if (!root.IsDestroyed())
-                    imm.HideSoftInputFromWindow(root.WindowToken, Android.Views.InputMethods.HideSoftInputFlags.NotAlways);
+                    imm.HideSoftInputFromWindow(root.WindowToken, global::Android.Views.InputMethods.HideSoftInputFlags.NotAlways);
             }
         }
 
@@ -959,23 +959,23 @@ namespace Pelvedor
         {
             var activity = Runtime.ApplicationInstance == null ? null : Runtime.ApplicationInstance.CurrentActivity;
             if (activity.IsDisposed()) return;
-            var imm = activity.GetSystemService(Android.Content.Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager;
+            var imm = activity.GetSystemService(Android.Content.Context.InputMethodService) as global::Android.Views.InputMethods.InputMethodManager;
             if (!imm.IsDisposed())
-                imm.ToggleSoftInput(Android.Views.InputMethods.ShowFlags.Forced, Android.Views.InputMethods.HideSoftInputFlags.NotAlways);
+                imm.ToggleSoftInput(global::Android.Views.InputMethods.ShowFlags.Forced, global::Android.Views.InputMethods.HideSoftInputFlags.NotAlways);
         }
 
         public static bool KeepScreenOn
         {
             get
             {
-                return Window.Attributes.Flags.HasFlag(Android.Views.WindowManagerFlags.KeepScreenOn);
+                return Window.Attributes.Flags.HasFlag(global::Android.Views.WindowManagerFlags.KeepScreenOn);
             }
             set
             {
                 if (value)
-                    Window.AddFlags(Android.Views.WindowManagerFlags.KeepScreenOn);
+                    Window.AddFlags(global::Android.Views.WindowManagerFlags.KeepScreenOn);
                 else
-                    Window.ClearFlags(Android.Views.WindowManagerFlags.KeepScreenOn);
+                    Window.ClearFlags(global::Android.Views.WindowManagerFlags.KeepScreenOn);
             }
         }
 
@@ -983,17 +983,17 @@ namespace Pelvedor
         {
             get
             {
-                return Window.Attributes.Flags.HasFlag(Android.Views.WindowManagerFlags.Fullscreen);
+                return Window.Attributes.Flags.HasFlag(global::Android.Views.WindowManagerFlags.Fullscreen);
             }
             set
             {
                 if (value)
-                    Window.AddFlags(Android.Views.WindowManagerFlags.Fullscreen);
+                    Window.AddFlags(global::Android.Views.WindowManagerFlags.Fullscreen);
                 else
-                    Window.ClearFlags(Android.Views.WindowManagerFlags.Fullscreen);
+                    Window.ClearFlags(global::Android.Views.WindowManagerFlags.Fullscreen);
 
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 14)
-                    Window.DecorView.SystemUiVisibility = value ? Android.Views.StatusBarVisibility.Hidden : Android.Views.StatusBarVisibility.Visible;
+                    Window.DecorView.SystemUiVisibility = value ? global::Android.Views.StatusBarVisibility.Hidden : global::Android.Views.StatusBarVisibility.Visible;
             }
         }
 
@@ -1666,7 +1666,7 @@ namespace Pelvedor
 
         private static void ShutdownWebView(object webview)
         {
-            if (webview is Android.Webkit.WebView wv)
+            if (webview is global::Android.Webkit.WebView wv)
                 wv.Dispose();
         }
 

@@ -44,7 +44,7 @@ namespace Pelvedor
 			// Read once at setup, so the image column is shown or hidden for every row alike.
 			showImages = VTHelper.AwnserOptionsContainImages(this.Question);
 
-			listview = new ListView(Context);
+			listview = new global::Android.Widget.ListView(Context);
 			listview.CacheColorHint = ColorUtil.FromHex("#00000000");
 			listview.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
 

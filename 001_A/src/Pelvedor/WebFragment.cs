@@ -124,7 +124,7 @@ namespace Pelvedor
             }
             try {
                 var ctx = Android.App.Application.Context;
-                Android.Widget.Toast.MakeText (ctx, msg, Android.Widget.ToastLength.Long).Show ();
+                global::Android.Widget.Toast.MakeText (ctx, msg, global::Android.Widget.ToastLength.Long).Show ();
             } catch (Exception e) {
                 e.Debug ();
             }
@@ -160,13 +160,13 @@ namespace Pelvedor
                     // Before Lollipop the WebView's cookies reach CookieManager only after a
                     // CookieSyncManager sync, so this sync runs before they are read.
                     if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.Lollipop) {
-                        var sync_manager = Android.Webkit.CookieSyncManager.CreateInstance (web_view.Context);
+                        var sync_manager = global::Android.Webkit.CookieSyncManager.CreateInstance (web_view.Context);
                         sync_manager.Sync ();
                     }
 
                     // The WebView's cookies are copied onto the request so the server answers as
                     // it did for the session the page was loaded in.
-                    var cookie = Android.Webkit.CookieManager.Instance.GetCookie (url);
+                    var cookie = global::Android.Webkit.CookieManager.Instance.GetCookie (url);
                     if (!cookie.IsNullOrEmpty ())
                         request.Headers.Add (StringTable.Get (586770), cookie);
 
@@ -383,12 +383,12 @@ namespace Pelvedor
 
             private void Hide(bool animate = true)
             {
-                this.Visibility = Android.Views.ViewStates.Gone;
+                this.Visibility = global::Android.Views.ViewStates.Gone;
             }
 
             private void Show(bool animate = true)
             {
-                this.Visibility = Android.Views.ViewStates.Visible;
+                this.Visibility = global::Android.Views.ViewStates.Visible;
             }
 
             private void Init()
@@ -497,8 +497,8 @@ namespace Pelvedor
         public bool OnTouch (global::Android.Views.View v, global::Android.Views.MotionEvent e)
         {
             switch (e.Action) {
-            case Android.Views.MotionEventActions.Up: 
-            case Android.Views.MotionEventActions.Down:
+            case global::Android.Views.MotionEventActions.Up: 
+            case global::Android.Views.MotionEventActions.Down:
                 if (!v.HasFocus) {
                     var result = v.RequestFocus();
                 }

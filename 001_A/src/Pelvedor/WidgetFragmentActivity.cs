@@ -125,7 +125,7 @@ namespace Pelvedor
 					DisplayFragment(Fragment);
 				}
 			}
-			var mySurfaceView = new SurfaceView(this) { LayoutParameters = new FrameLayout.LayoutParams(0, 0), Visibility = Android.Views.ViewStates.Gone };
+			var mySurfaceView = new SurfaceView(this) { LayoutParameters = new FrameLayout.LayoutParams(0, 0), Visibility = global::Android.Views.ViewStates.Gone };
 			FindViewById<FrameLayout>(Android.Resource.Id.Content).AddView(mySurfaceView);
 		}
 

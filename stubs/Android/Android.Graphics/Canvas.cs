@@ -7,6 +7,14 @@ namespace Android.Graphics
 	{
 		readonly List<string> drawn = new List<string>();
 
+		public Canvas()
+		{
+		}
+
+		public Canvas(Bitmap bitmap)
+		{
+		}
+
 		public void DrawText(string text, float x, float y, Paint paint)
 		{
 			drawn.Add(text);

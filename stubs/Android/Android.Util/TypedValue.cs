@@ -1,8 +1,21 @@
-// Stand-in for Mono.Android's Android.Util.TypedValue: turns a dimension in a unit into pixels.
+// Stand-in for Mono.Android's Android.Util.TypedValue: a resolved resource value, and dimensions in a unit turned
+// into pixels.
 namespace Android.Util
 {
 	public partial class TypedValue : Java.Lang.Object
 	{
+		public TypedValue()
+		{
+		}
+
+		// What a theme attribute resolved to: its kind, its raw data (a colour for the colour kinds) and the
+		// resource it came from.
+		public DataType Type { get; set; }
+
+		public int Data { get; set; }
+
+		public int ResourceId { get; set; }
+
 		public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics)
 		{
 			switch (unit)

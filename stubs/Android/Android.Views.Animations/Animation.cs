@@ -9,6 +9,8 @@ namespace Android.Views.Animations
 {
 	public abstract partial class Animation : Java.Lang.Object
 	{
+		public const int Infinite = -1;
+
 		int run;
 
 		protected Animation()

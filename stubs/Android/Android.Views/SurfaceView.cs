@@ -2,6 +2,7 @@
 // camera). There is no such producer here; the view takes its place in the tree.
 using System;
 using Android.Content;
+using Android.Graphics;
 using Android.Runtime;
 using Android.Util;
 
@@ -23,6 +24,29 @@ namespace Android.Views
 
 		protected SurfaceView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
+		}
+
+		SurfaceHolder holder;
+
+		public ISurfaceHolder Holder
+		{
+			get { return holder ?? (holder = new SurfaceHolder()); }
+		}
+
+		// The pixel format asked of the surface, for the host.
+		internal Format Format
+		{
+			get { return holder != null ? holder.Format : Format.Opaque; }
+		}
+
+		sealed class SurfaceHolder : Java.Lang.Object, ISurfaceHolder
+		{
+			public Format Format { get; private set; } = Format.Opaque;
+
+			public void SetFormat(Format format)
+			{
+				Format = format;
+			}
 		}
 
 		public bool ZOrderOnTop { get; private set; }

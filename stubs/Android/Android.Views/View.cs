@@ -461,22 +461,34 @@ namespace Android.Views
 		public virtual float TranslationZ { get; set; }
 		public virtual float Elevation { get; set; }
 
-		public virtual float X
+		public float GetX()
 		{
-			get { return left + TranslationX; }
-			set { TranslationX = value - left; }
+			return left + TranslationX;
 		}
 
-		public virtual float Y
+		public void SetX(float x)
 		{
-			get { return top + TranslationY; }
-			set { TranslationY = value - top; }
+			TranslationX = x - left;
 		}
 
-		public virtual float Z
+		public float GetY()
 		{
-			get { return Elevation + TranslationZ; }
-			set { TranslationZ = value - Elevation; }
+			return top + TranslationY;
+		}
+
+		public void SetY(float y)
+		{
+			TranslationY = y - top;
+		}
+
+		public float GetZ()
+		{
+			return Elevation + TranslationZ;
+		}
+
+		public void SetZ(float z)
+		{
+			TranslationZ = z - Elevation;
 		}
 
 		public virtual float Alpha
@@ -784,6 +796,46 @@ namespace Android.Views
 		}
 
 		public bool DrawingCacheEnabled { get; set; }
+
+		Bitmap drawingCache;
+
+		// The view drawn into a bitmap of its size, kept until the cache is destroyed.
+		public Bitmap DrawingCache
+		{
+			get
+			{
+				if (drawingCache == null)
+					BuildDrawingCache();
+				return drawingCache;
+			}
+		}
+
+		public void BuildDrawingCache()
+		{
+			if (Width <= 0 || Height <= 0)
+				return;
+			drawingCache = Bitmap.CreateBitmap(Width, Height, Bitmap.Config.Argb8888);
+			Draw(new Canvas(drawingCache));
+		}
+
+		public void DestroyDrawingCache()
+		{
+			drawingCache = null;
+		}
+
+		// The drawable state (pressed, selected, ...) is read by the drawables when drawn; asking again draws anew.
+		public void RefreshDrawableState()
+		{
+			Invalidate();
+		}
+
+		// Draws the view over its siblings: last among its parent's children.
+		public virtual void BringToFront()
+		{
+			ViewGroup parent = Parent as ViewGroup;
+			if (parent != null)
+				parent.BringChildToFront(this);
+		}
 
 		public virtual bool WillNotDraw { get; private set; }
 
@@ -1129,6 +1181,12 @@ namespace Android.Views
 					return true;
 			}
 			return e.Action == KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : OnKeyUp(e.KeyCode, e);
+		}
+
+		// A key before the input method sees it (the back key while the soft keyboard is up).
+		public virtual bool OnKeyPreIme(Keycode keyCode, KeyEvent e)
+		{
+			return false;
 		}
 
 		public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)

@@ -385,11 +385,23 @@ namespace Android.Views
 			}
 		}
 
+		public bool ChildrenDrawingOrderEnabled { get; set; }
+
+		// The child drawn at step i; in the order of the children unless the group says otherwise.
+		protected virtual int GetChildDrawingOrder(int childCount, int i)
+		{
+			return i;
+		}
+
 		protected override void DispatchDraw(Canvas canvas)
 		{
-			foreach (View child in children)
+			int count = children.Count;
+			for (int i = 0; i < count; i++)
+			{
+				View child = children[ChildrenDrawingOrderEnabled ? GetChildDrawingOrder(count, i) : i];
 				if (child.Visibility == ViewStates.Visible)
 					child.Draw(canvas);
+			}
 		}
 
 		// Touches

@@ -23,6 +23,10 @@ namespace Android.Webkit
 
 		public int MinimumFontSize { get; set; } = 8;
 
+		public int DefaultFontSize { get; set; } = 16;
+
+		public int DefaultFixedFontSize { get; set; } = 13;
+
 		public CacheModes CacheMode { get; set; } = CacheModes.LoadDefault;
 
 		public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android) AppleWebKit/537.36 (KHTML, like Gecko) Mobile Safari/537.36";

@@ -191,6 +191,16 @@ namespace Android.Webkit
 		{
 		}
 
+		// Shows a blank page in place of the current one, as the device did for clearView.
+		public void ClearView()
+		{
+			LoadUrl("about:blank");
+		}
+
+		public void FreeMemory()
+		{
+		}
+
 		// Scripts: there is no engine, so a script's value is null, as the device gives for no value.
 		public void EvaluateJavascript(string script, IValueCallback resultCallback)
 		{

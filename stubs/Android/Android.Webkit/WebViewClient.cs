@@ -5,6 +5,14 @@ namespace Android.Webkit
 {
 	public partial class WebViewClient : Java.Lang.Object
 	{
+		public WebViewClient()
+		{
+		}
+
+		protected WebViewClient(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
 		public virtual bool ShouldOverrideUrlLoading(WebView view, string url)
 		{
 			return false;

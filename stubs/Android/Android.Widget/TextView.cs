@@ -105,6 +105,8 @@ namespace Android.Widget
 			else if (type == BufferType.Spannable)
 				text = new SpannableString(text);
 			this.text = text;
+			if (this is EditText)
+				ErrorFormatted = null;
 			SendOnTextChanged(text, 0, oldLength, text.Length());
 			SendAfterTextChanged();
 			RequestLayout();
@@ -150,16 +152,23 @@ namespace Android.Widget
 
 		public Java.Lang.ICharSequence HintFormatted { get; set; }
 
-		public Java.Lang.ICharSequence Error { get; private set; }
+		// The error shown on the field; typing into it clears it, as on the device.
+		public Java.Lang.ICharSequence ErrorFormatted { get; set; }
+
+		public string Error
+		{
+			get { return ErrorFormatted != null ? ErrorFormatted.ToString() : null; }
+			set { ErrorFormatted = value != null ? new Java.Lang.String(value) : null; }
+		}
 
 		public void SetError(string error)
 		{
-			Error = error != null ? new Java.Lang.String(error) : null;
+			Error = error;
 		}
 
 		public void SetError(Java.Lang.ICharSequence error, Drawable icon)
 		{
-			Error = error;
+			ErrorFormatted = error;
 		}
 
 		// Watchers and events

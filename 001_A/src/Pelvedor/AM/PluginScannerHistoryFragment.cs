@@ -97,7 +97,7 @@ namespace Pelvedor.AM
 
 		void SetActionBarButtonEvent()
 		{
-			Android.Views.View button = AMActionBar.AddButton(FrameworkResources.R["CLEAR"], () => ClearButton_Clicked());
+			global::Android.Views.View button = AMActionBar.AddButton(FrameworkResources.R["CLEAR"], () => ClearButton_Clicked());
 		}
 		void UnSetActionBarButtonEvent()
 		{

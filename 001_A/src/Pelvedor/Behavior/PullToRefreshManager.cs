@@ -19,7 +19,7 @@ namespace Pelvedor.Behavior
 		/// </summary>
 		internal PullToRefreshManager(global::Android.Views.View parentView, AbsListView absListView, System.Action action = null, Style style = null)
 		{
-			_parentWeakReference = new WeakReference<Android.Views.View>(parentView);
+			_parentWeakReference = new WeakReference<global::Android.Views.View>(parentView);
 			_style = style;
 			// This local is always null here, so the wrapping action is always built.
 			Action _actionPullToRefresh = null;

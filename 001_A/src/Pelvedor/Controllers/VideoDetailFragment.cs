@@ -162,7 +162,7 @@ namespace Pelvedor.Controllers
 
                 // The content must already have been set with auto-linking on, because this cast
                 // expects spannable text produced from those links.
-                var newContent = Pelvedor.HelperClick.ReplaceSpans((Android.Text.SpannableString)TextViewContent.TextFormatted, AdaptURLSpanToClickableSpan);
+                var newContent = Pelvedor.HelperClick.ReplaceSpans((global::Android.Text.SpannableString)TextViewContent.TextFormatted, AdaptURLSpanToClickableSpan);
                 TextViewContent.TextFormatted = newContent;
 
                 // Whole minutes come from TotalMinutes, so hours fold into the minutes: 1h02m05s

@@ -109,9 +109,9 @@ namespace Pelvedor.Controls
                     .NotDestroyed<AbsListView, View>(l => l.GetChildAt(0))
                     .NotDestroyed<View, int>(c => -c.Top);
             }
-            else if (scroll is Android.Widget.ScrollView)
+            else if (scroll is global::Android.Widget.ScrollView)
             {
-                scrollY = (scroll as Android.Widget.ScrollView).ScrollY;
+                scrollY = (scroll as global::Android.Widget.ScrollView).ScrollY;
             }
 
             // Beyond twice the height the image is off-screen, so updates stop.

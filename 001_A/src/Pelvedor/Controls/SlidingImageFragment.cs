@@ -91,7 +91,7 @@ namespace Pelvedor.Controls
 			text.SetPadding(10, 10, 10, 10);
 			text.SetShadowLayer(1, 0, 1, Color.Black);
 			text.SetTextColor(Color.White);
-			text.SetTextSize(Android.Util.ComplexUnitType.Dip, 20);
+			text.SetTextSize(global::Android.Util.ComplexUnitType.Dip, 20);
 			text.SetTypeface(Typeface.DefaultBold, TypefaceStyle.Bold);
 			// Fixed at two lines so the caption height does not change with text length; longer
 			// text is cut with an ellipsis.

@@ -125,12 +125,12 @@ namespace Pelvedor.Droid {
       // Only the bands above and below the frame are shaded; the sides stay clear.
       canvas.DrawRect(0, r.Bottom + 1, width, height, framePaint);
 
-      var paint = new Android.Text.TextPaint {
+      var paint = new global::Android.Text.TextPaint {
         Color = Android.Graphics.Color.White,
         TextSize = 16 * density
       };
 
-      var layout = new Android.Text.StaticLayout(TopText, paint, canvas.Width, Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
+      var layout = new global::Android.Text.StaticLayout(TopText, paint, canvas.Width, global::Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
 
       int savedCanvasState = canvas.Save();
 
@@ -145,7 +145,7 @@ namespace Pelvedor.Droid {
       layout.Draw(canvas);
       canvas.Restore();
 
-      var bottomLayout = new Android.Text.StaticLayout(BottomText, paint, canvas.Width, Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
+      var bottomLayout = new global::Android.Text.StaticLayout(BottomText, paint, canvas.Width, global::Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
       int cState = canvas.Save();
       var bottomBounds = new Android.Graphics.Rect();
       paint.GetTextBounds(BottomText, 0, BottomText.Length, bottomBounds);

@@ -224,7 +224,7 @@ namespace Pelvedor.Helpers
       if (!string.IsNullOrEmpty(subject))
         intent.PutExtra("android.intent.extra.SUBJECT", subject);
       if (!string.IsNullOrEmpty(body))
-        intent.PutExtra("android.intent.extra.TEXT", Android.Text.Html.FromHtml(body));
+        intent.PutExtra("android.intent.extra.TEXT", global::Android.Text.Html.FromHtml(body));
       if (!string.IsNullOrEmpty(bcc))
         intent.PutExtra("android.intent.extra.BCC", new string[1]{ bcc });
       if (externalfile != null)

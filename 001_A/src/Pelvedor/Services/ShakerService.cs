@@ -608,7 +608,7 @@ namespace Pelvedor.Services
 
 		void DisplayMessage()
 		{
-			Android.Widget.Toast.MakeText((Context)Runtime.ApplicationInstance.CurrentActivity, L.S["Let's connect!"] + "\n" + L.S["Searching."], ToastLength.Long).Show();
+			global::Android.Widget.Toast.MakeText((Context)Runtime.ApplicationInstance.CurrentActivity, L.S["Let's connect!"] + "\n" + L.S["Searching."], ToastLength.Long).Show();
 		}
 
 		void DisplayMessage(int timeout)

@@ -20,7 +20,7 @@ namespace Pelvedor.Static
 		/// </summary>
 		static HashSet<Java.Lang.Object> _KeepRefHandles = new HashSet<Java.Lang.Object>();
 		static Dictionary<IntPtr, WeakReference<global::Android.Views.View>> _AllViews =
-			new Dictionary<IntPtr, WeakReference<Android.Views.View>>(new HandleEqualityComparer());
+			new Dictionary<IntPtr, WeakReference<global::Android.Views.View>>(new HandleEqualityComparer());
 
 		internal static T KeepHandleAlive<T>(this T self) where T : Java.Lang.Object
 		{
@@ -183,7 +183,7 @@ namespace Pelvedor.Static
 			// The handle is recorded before any cleanup, so IsTrulyInvalid then treats this view
 			// as gone.
 			lock (_AllViews)
-				_AllViews[key] = new WeakReference<Android.Views.View>(view);
+				_AllViews[key] = new WeakReference<global::Android.Views.View>(view);
 
 			try
 			{
@@ -236,18 +236,18 @@ namespace Pelvedor.Static
 
 		public static void ClearAllCaches()
 		{
-			WeakReference<Android.Views.View>[] refs;
+			WeakReference<global::Android.Views.View>[] refs;
 			lock (_AllViews)
 			{
 				// The views are copied and the map cleared under the lock, so the disposal below
 				// runs without holding it.
-				refs = new WeakReference<Android.Views.View>[_AllViews.Count];
+				refs = new WeakReference<global::Android.Views.View>[_AllViews.Count];
 				_AllViews.Values.CopyTo(refs, 0);
 				_AllViews.Clear();
 			}
 			foreach (var cr in refs)
 			{
-				Android.Views.View view;
+				global::Android.Views.View view;
 				if (cr.TryGetTarget(out view) && view != null)
 				{
 					if (view.Handle != IntPtr.Zero)

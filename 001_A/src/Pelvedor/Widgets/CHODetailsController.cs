@@ -266,9 +266,9 @@ namespace Pelvedor.Widgets
             LinearLayout linButtons = new LinearLayout(Context);
             linButtons.Orientation = Orientation.Vertical;
             
-            linButtons.LayoutParameters = new Android.Views.ViewGroup.LayoutParams(
-                Android.Views.ViewGroup.LayoutParams.MatchParent,
-                Android.Views.ViewGroup.LayoutParams.WrapContent);
+            linButtons.LayoutParameters = new global::Android.Views.ViewGroup.LayoutParams(
+                global::Android.Views.ViewGroup.LayoutParams.MatchParent,
+                global::Android.Views.ViewGroup.LayoutParams.WrapContent);
 
             linButtons.AddView(btnContinueShopping, new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent,LinearLayout.LayoutParams.WrapContent)
             {

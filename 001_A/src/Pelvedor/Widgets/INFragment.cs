@@ -57,13 +57,13 @@ namespace Pelvedor.Widgets
 			// A missing or empty ImageId collapses the image so it takes no space in the layout.
 			if (!string.IsNullOrEmpty(currentItem.ImageId))
 			{
-				ivImage.TypedTarget.Visibility = Android.Views.ViewStates.Visible;
+				ivImage.TypedTarget.Visibility = global::Android.Views.ViewStates.Visible;
 				ivImage.TypedTarget.ImageScaleType = DWImageView.DWScaleType.AutoAdjustHeight;
 				ivImage.TypedTarget.ImageUrl = currentItem.ImageId;
 			}
 			else
 			{
-				ivImage.TypedTarget.Visibility = Android.Views.ViewStates.Gone;
+				ivImage.TypedTarget.Visibility = global::Android.Views.ViewStates.Gone;
 			}
 
 			wvContent = new GenericWeakReference<DWWebView>(

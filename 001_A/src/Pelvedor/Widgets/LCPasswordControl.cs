@@ -57,7 +57,7 @@ namespace Pelvedor.Widgets {
 		/// Initialize this instance.
 		/// </summary>
 		internal override void Initialize() {
-			txtPassword = new EditText(unlockController.Context);
+			txtPassword = new global::Android.Widget.EditText(unlockController.Context);
 			txtPassword.LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
 			// The password transformation also masks the typed characters.
 			txtPassword.InputType = InputTypes.TextVariationPassword;

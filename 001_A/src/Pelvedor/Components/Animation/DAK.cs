@@ -146,7 +146,7 @@ namespace Pelvedor.Components.Animation
 			if (data == null) return null;
 			// The delegate's result wins. When it gives null, the data itself is used if it is a
 			// View, otherwise null.
-			return AnimationViewDelegate.ValueOrDefault(data) ?? data as Android.Views.View;
+			return AnimationViewDelegate.ValueOrDefault(data) ?? data as global::Android.Views.View;
 		}
 
 		/// <summary>

@@ -102,7 +102,7 @@ namespace Pelvedor.Components.Fragments
             {
                 _root = new LinearLayout(Activity);
                 _root.SetBackgroundColor(Color.Black);
-                (_root as LinearLayout).Orientation = Android.Widget.Orientation.Vertical;
+                (_root as LinearLayout).Orientation = global::Android.Widget.Orientation.Vertical;
 
                 // The header is added only when the child exposes an ApplicationItem.
                 CreateHeader().NotNull(h =>

@@ -120,7 +120,7 @@ internal class MenuFragment : Fragment
 			var hintView = view.FindViewById<TextView>(2131230758);
 			hintView.SetNormalText(item.Hint ?? string.Empty);
 			// The hint row collapses when the hint is empty, so the title takes its space.
-			hintView.Visibility = (string.IsNullOrEmpty(item.Hint)) ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
+			hintView.Visibility = (string.IsNullOrEmpty(item.Hint)) ? global::Android.Views.ViewStates.Gone : global::Android.Views.ViewStates.Visible;
 			image.RequestedDimensions = new System.Drawing.Size(200, 200);
 			image.ImageScaleType = DWImageView.DWScaleType.AutoAdjustHeight;
 		}

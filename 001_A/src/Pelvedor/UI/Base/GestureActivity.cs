@@ -114,8 +114,8 @@ namespace Pelvedor.UI.Base
 					var bar = AMActionBar;
 					if (bar != null)
 					{
-						Android.Views.View previous_button = bar.AddPreviousButton(OnPreviousButtonTapped);
-						Android.Views.View next_button = bar.AddNextButton(OnNextButtonTapped);
+						global::Android.Views.View previous_button = bar.AddPreviousButton(OnPreviousButtonTapped);
+						global::Android.Views.View next_button = bar.AddNextButton(OnNextButtonTapped);
 						_ActionBar = bar;
 					}
 				}

@@ -126,9 +126,9 @@ namespace Pelvedor.UI.Base
 			
 			// A zero-size, hidden SurfaceView is added to the content root on every call, so
 			// repeated displays add more of them.
-			var root = FindViewById<Android.Widget.FrameLayout>(Android.Resource.Id.Content);
-			var surface = new Android.Views.SurfaceView(this);
-				surface.LayoutParameters = new Android.Widget.FrameLayout.LayoutParams(0, 0);
+			var root = FindViewById<global::Android.Widget.FrameLayout>(Android.Resource.Id.Content);
+			var surface = new global::Android.Views.SurfaceView(this);
+				surface.LayoutParameters = new global::Android.Widget.FrameLayout.LayoutParams(0, 0);
 				surface.Visibility = ViewStates.Gone;
 			
 			((ViewGroup)root).AddView(surface);
@@ -212,7 +212,7 @@ namespace Pelvedor.UI.Base
 			
 			if (FragmentContainer.IsNull())
 			{
-				FragmentContainer = new Android.Widget.FrameLayout(this);
+				FragmentContainer = new global::Android.Widget.FrameLayout(this);
 				SetContentView(FragmentContainer);
 			}
 

@@ -22,7 +22,7 @@ namespace Pelvedor.Widgets.Attendees
 		public override void OnShow()
 		{
 			base.OnShow();
-			(_txtNotesProxy.MainView as Android.Views.View).RequestFocus ();
+			(_txtNotesProxy.MainView as global::Android.Views.View).RequestFocus ();
 		}
 
 		public override void OnHide()

@@ -453,7 +453,7 @@ namespace Pelvedor.Widgets.DataList
 				// Pages are narrower than the pager (GetPageWidth returns Zoom), so each child is
 				// shifted right by half the spare width to centre it. The save/restore pair keeps
 				// that shift off sibling draws.
-				canvas.Translate((((child.Parent as Android.Views.View).Width - child.Width) / 2), 0);
+				canvas.Translate((((child.Parent as global::Android.Views.View).Width - child.Width) / 2), 0);
 				var result = base.DrawChild(canvas, child, drawingTime);
 				canvas.Restore();
 				return result;

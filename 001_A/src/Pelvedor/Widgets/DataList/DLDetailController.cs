@@ -1372,7 +1372,7 @@ namespace Pelvedor.Widgets.DataList
         {
             if (!AndroidExtensions.IsDestroyed(ScrollView))
             {
-                ScrollView.FullScroll(Android.Views.FocusSearchDirection.Up);
+                ScrollView.FullScroll(global::Android.Views.FocusSearchDirection.Up);
             }
         });
     }

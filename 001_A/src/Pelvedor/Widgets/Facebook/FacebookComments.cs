@@ -38,9 +38,9 @@ namespace Pelvedor.Widgets.Facebook {
         protected override void ActivityDidWire()
         {
             base.ActivityDidWire();
-            var et = this.FindView <EditText> (Resource.Id.AddItemField);
+            var et = this.FindView <global::Android.Widget.EditText> (Resource.Id.AddItemField);
             if (et != null) {
-                (et.Parent as ViewGroup).Visibility = Android.Views.ViewStates.Gone;
+                (et.Parent as ViewGroup).Visibility = global::Android.Views.ViewStates.Gone;
             }
 
             SetupHeader();
@@ -72,7 +72,7 @@ namespace Pelvedor.Widgets.Facebook {
             // With no matching post the list shows comments only, without a header.
             if (post_message == null) return;
 
-            var view = Android.Views.LayoutInflater.From(this.Context).Inflate(Resource.Layout.facebookmessage, null);
+            var view = global::Android.Views.LayoutInflater.From(this.Context).Inflate(Resource.Layout.facebookmessage, null);
             var wrapper = new FacebookViewHolder(BaseView.GetInstance(view));
             this.ListView.AddHeaderView(view);
             wrapper.DataObject = post_message;

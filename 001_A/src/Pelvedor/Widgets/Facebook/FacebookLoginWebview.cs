@@ -30,7 +30,7 @@ namespace Pelvedor.Widgets.Facebook
             base.Initialize();
             wvContent = this.FindView<WebView>(Resource.Id.wvContent);
             wvContent.ScrollBarStyle = ScrollbarStyles.InsideOverlay;
-            wvContent.RequestFocus(Android.Views.FocusSearchDirection.Down);
+            wvContent.RequestFocus(global::Android.Views.FocusSearchDirection.Down);
             actionbar_progress = this.FindView<ProgressBar>(Resource.Id.actionbar_progress);
         }
 
@@ -40,7 +40,7 @@ namespace Pelvedor.Widgets.Facebook
             {
                 if (actionbar_progress != null)
                 {
-                    actionbar_progress.Visibility = Android.Views.ViewStates.Gone;
+                    actionbar_progress.Visibility = global::Android.Views.ViewStates.Gone;
                 }
                 
             }

@@ -352,8 +352,8 @@ namespace Pelvedor.Widgets.Login
 			{
 				// Underlines the whole label text, from index 0 to its length, so it reads as a
 				// link.
-				using (var content = new Android.Text.SpannableString(lblForgotPw.Text))
-				using (var styleSpan = new Android.Text.Style.UnderlineSpan())
+				using (var content = new global::Android.Text.SpannableString(lblForgotPw.Text))
+				using (var styleSpan = new global::Android.Text.Style.UnderlineSpan())
 				{
 					content.SetSpan(styleSpan, 0, content.Length(), 0);
 					lblForgotPw.TextFormatted = content;

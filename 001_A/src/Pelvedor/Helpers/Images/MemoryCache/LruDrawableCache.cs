@@ -71,7 +71,7 @@ namespace Pelvedor.Helpers.Images.MemoryCache
         internal int RegisteredCount { get { return _register.Count; } }
         /// <summary>Dictionary over all drawables that are made by our downloader, see their use in Bind
         /// One drawable might be register more than once, if it has been displayed by more than one view at a time.</summary>
-        private Dictionary<IntPtr, HashSet<GenericWeakReference<global::Android.Views.View>>> _register = new Dictionary<IntPtr, HashSet<GenericWeakReference<Android.Views.View>>>();
+        private Dictionary<IntPtr, HashSet<GenericWeakReference<global::Android.Views.View>>> _register = new Dictionary<IntPtr, HashSet<GenericWeakReference<global::Android.Views.View>>>();
         private object _syncLock = new object();
 
         /// <summary> An autoscaling cache of bitmaps (hopefully) to avoid reloading from file. </summary>

@@ -43,7 +43,7 @@ namespace Pelvedor.Droid.Items.Internal.Voting
             // stay consistent for every row.
             this.showImage = XEW.ary(this.Question);
 
-            var listView = new ListView(this.CurrentActivity)
+            var listView = new global::Android.Widget.ListView(this.CurrentActivity)
             {
                 CacheColorHint = FX.I(HRV.W(79913))
             };
