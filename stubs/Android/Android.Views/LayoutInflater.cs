@@ -54,6 +54,11 @@ namespace Android.Views
 			return new PhoneLayoutInflater(context);
 		}
 
+		public static LayoutInflater FromContext(Context context)
+		{
+			return From(context);
+		}
+
 		public virtual LayoutInflater CloneInContext(Context newContext)
 		{
 			return new PhoneLayoutInflater(this, newContext);

@@ -7,6 +7,7 @@ namespace Android.Views
 	public sealed partial class MotionEvent : Java.Lang.Object
 	{
 		float x, y, rawX, rawY;
+		System.Collections.Generic.List<float[]> history = new System.Collections.Generic.List<float[]>();
 
 		MotionEvent()
 		{
@@ -32,6 +33,7 @@ namespace Android.Views
 		public static MotionEvent Obtain(MotionEvent other)
 		{
 			MotionEvent e = (MotionEvent)other.MemberwiseClone();
+			e.history = new System.Collections.Generic.List<float[]>(other.history);
 			return e;
 		}
 
@@ -105,6 +107,51 @@ namespace Android.Views
 		{
 			x += deltaX;
 			y += deltaY;
+			foreach (float[] point in history)
+			{
+				point[0] += deltaX;
+				point[1] += deltaY;
+			}
+		}
+
+		// The points of a move that came in one batch before the current one, oldest first.
+		public int HistorySize
+		{
+			get { return history.Count; }
+		}
+
+		public float GetHistoricalX(int pos)
+		{
+			return HistoryPoint(pos)[0];
+		}
+
+		public float GetHistoricalY(int pos)
+		{
+			return HistoryPoint(pos)[1];
+		}
+
+		public long GetHistoricalEventTime(int pos)
+		{
+			return (long)HistoryPoint(pos)[2];
+		}
+
+		float[] HistoryPoint(int pos)
+		{
+			if (pos < 0 || pos >= history.Count)
+				throw new ArgumentException("historyPos out of range");
+			return history[pos];
+		}
+
+		// Adds a newer point to a move: the current point goes into the history.
+		public void AddBatch(long eventTime, float x, float y, float pressure, float size, MetaKeyStates metaState)
+		{
+			history.Add(new[] { this.x, this.y, EventTime });
+			rawX += x - this.x;
+			rawY += y - this.y;
+			this.x = x;
+			this.y = y;
+			EventTime = eventTime;
+			MetaState = metaState;
 		}
 
 		public void SetLocation(float x, float y)

@@ -643,7 +643,16 @@ namespace Android.Views
 			bottom = b;
 			if (changed)
 				OnSizeChanged(r - l, b - t, oldR - oldL, oldB - oldT);
-			OnLayout(changed, l, t, r, b);
+			// Views that the layout adds or moves do not ask for another layout, as on the device.
+			inLayout = true;
+			try
+			{
+				OnLayout(changed, l, t, r, b);
+			}
+			finally
+			{
+				inLayout = false;
+			}
 			IsLayoutRequested = false;
 			if (changed)
 				LayoutChange?.Invoke(this, new LayoutChangeEventArgs(this, l, t, r, b, oldL, oldT, oldR, oldB));
@@ -661,11 +670,20 @@ namespace Android.Views
 
 		public event EventHandler<LayoutChangeEventArgs> LayoutChange;
 
+		bool inLayout;
+
 		public virtual void RequestLayout()
 		{
+			if (inLayout)
+				return;
 			IsLayoutRequested = true;
-			if (Parent != null && !Parent.IsLayoutRequested)
-				Parent.RequestLayout();
+			if (Parent != null)
+			{
+				if (!Parent.IsLayoutRequested)
+					Parent.RequestLayout();
+			}
+			else if (attached)
+				WindowManagerImpl.Instance.ScheduleTraversal(this);
 		}
 
 		public void Invalidate()
@@ -881,7 +899,7 @@ namespace Android.Views
 
 		public virtual OverScrollMode OverScrollMode { get; set; }
 
-		public virtual int SystemUiVisibility { get; set; }
+		public virtual StatusBarVisibility SystemUiVisibility { get; set; }
 
 		public virtual TextAlignment TextAlignment { get; set; }
 

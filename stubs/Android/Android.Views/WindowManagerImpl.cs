@@ -1,7 +1,11 @@
 // The window manager of the stand-in (the device's WindowManagerImpl): the root views on the screen, top last.
-// A root view added here is attached to the window and one removed is detached, as on the device.
+// A root view added here is attached to the window, measured against the display and laid out; a layout asked
+// for later in its tree is done on the main looper, as the device's view root does; a root view removed is
+// detached.
 using System;
 using System.Collections.Generic;
+using Android.OS;
+using Android.Util;
 
 namespace Android.Views
 {
@@ -34,6 +38,48 @@ namespace Android.Views
 				view.LayoutParameters = @params;
 			windows.Add(view);
 			view.DispatchAttached(true);
+			PerformTraversal(view);
+		}
+
+		readonly HashSet<View> scheduled = new HashSet<View>();
+
+		// Asked by a root view whose tree wants a new layout.
+		internal void ScheduleTraversal(View root)
+		{
+			if (!windows.Contains(root) || !scheduled.Add(root))
+				return;
+			new Handler(Looper.MainLooper).Post(() =>
+			{
+				scheduled.Remove(root);
+				if (windows.Contains(root))
+					PerformTraversal(root);
+			});
+		}
+
+		// Measures a root view against the display as its window's size asks, and lays it out at the window's place.
+		internal static void PerformTraversal(View root)
+		{
+			DisplayMetrics display = DisplayMetrics.Device;
+			ViewGroup.LayoutParams lp = root.LayoutParameters;
+			int widthSpec = RootSpec(lp != null ? lp.Width : ViewGroup.LayoutParams.MatchParent, display.WidthPixels);
+			int heightSpec = RootSpec(lp != null ? lp.Height : ViewGroup.LayoutParams.MatchParent, display.HeightPixels);
+			root.Measure(widthSpec, heightSpec);
+			WindowManagerLayoutParams window = lp as WindowManagerLayoutParams;
+			int x = window != null ? window.X : 0, y = window != null ? window.Y : 0;
+			if (window != null && (window.Gravity & GravityFlags.HorizontalGravityMask) == GravityFlags.CenterHorizontal)
+				x += (display.WidthPixels - root.MeasuredWidth) / 2;
+			if (window != null && (window.Gravity & GravityFlags.VerticalGravityMask) == GravityFlags.CenterVertical)
+				y += (display.HeightPixels - root.MeasuredHeight) / 2;
+			root.Layout(x, y, x + root.MeasuredWidth, y + root.MeasuredHeight);
+		}
+
+		static int RootSpec(int size, int display)
+		{
+			if (size == ViewGroup.LayoutParams.MatchParent)
+				return View.MeasureSpec.MakeMeasureSpec(display, MeasureSpecMode.Exactly);
+			if (size == ViewGroup.LayoutParams.WrapContent)
+				return View.MeasureSpec.MakeMeasureSpec(display, MeasureSpecMode.AtMost);
+			return View.MeasureSpec.MakeMeasureSpec(size, MeasureSpecMode.Exactly);
 		}
 
 		public void UpdateViewLayout(View view, ViewGroup.LayoutParams @params)

@@ -50,6 +50,11 @@ namespace Android.Widget
 			}
 		}
 
+		public void SetAdapter(IListAdapter adapter)
+		{
+			Adapter = adapter;
+		}
+
 		public Drawable Selector { get; set; }
 
 		public Color CacheColorHint { get; set; }
