@@ -7,12 +7,5 @@ namespace Android.Text
 	public enum FromHtmlOptions
 	{
 		ModeLegacy = 0,
-		SeparatorLineBreakParagraph = 1,
-		SeparatorLineBreakHeading = 2,
-		SeparatorLineBreakListItem = 4,
-		SeparatorLineBreakList = 8,
-		SeparatorLineBreakDiv = 16,
-		SeparatorLineBreakBlockquote = 32,
-		ModeCompact = 63,
 	}
 }

@@ -28,11 +28,6 @@ namespace Android.Text
 
 		public Alignment GetAlignment { get; private set; }
 
-		public int LineCount
-		{
-			get { return lines.Count; }
-		}
-
 		float LineHeight
 		{
 			get { return (Paint.Descent() - Paint.Ascent()) * spacingMult + spacingAdd; }
@@ -41,11 +36,6 @@ namespace Android.Text
 		public int Height
 		{
 			get { return (int)System.Math.Ceiling(LineHeight * lines.Count); }
-		}
-
-		public int GetLineTop(int line)
-		{
-			return (int)(LineHeight * line);
 		}
 
 		public int GetLineBaseline(int line)
@@ -92,7 +82,6 @@ namespace Android.Text
 		// Where lines sit in the width: at the start, in the middle or at the end.
 		public sealed class Alignment : Java.Lang.Object
 		{
-			public static readonly Alignment AlignNormal = new Alignment("ALIGN_NORMAL");
 			public static readonly Alignment AlignOpposite = new Alignment("ALIGN_OPPOSITE");
 			public static readonly Alignment AlignCenter = new Alignment("ALIGN_CENTER");
 

@@ -56,6 +56,7 @@ namespace Android.Text
 				if (span.End < span.Start)
 					span.End = span.Start;
 			}
+
 			SpannableStringInternal own = tb as SpannableStringInternal;
 			if (own != null)
 				foreach (Span span in own.spans.ToArray())

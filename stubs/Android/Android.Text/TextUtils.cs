@@ -39,7 +39,6 @@ namespace Android.Text
 			public static readonly TruncateAt Start = new TruncateAt("START");
 			public static readonly TruncateAt Middle = new TruncateAt("MIDDLE");
 			public static readonly TruncateAt End = new TruncateAt("END");
-			public static readonly TruncateAt Marquee = new TruncateAt("MARQUEE");
 
 			readonly string name;
 

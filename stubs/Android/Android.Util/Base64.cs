@@ -36,21 +36,5 @@ namespace Android.Util
 		{
 			return Decode(Encoding.ASCII.GetString(input), flags);
 		}
-
-		public static string EncodeToString(byte[] input, Base64Flags flags)
-		{
-			string text = Convert.ToBase64String(input);
-			if ((flags & Base64Flags.UrlSafe) != 0)
-				text = text.Replace('+', '-').Replace('/', '_');
-			if ((flags & Base64Flags.NoPadding) != 0)
-				text = text.TrimEnd('=');
-			if ((flags & Base64Flags.NoWrap) != 0)
-				return text;
-			string newline = (flags & Base64Flags.Crlf) != 0 ? "\r\n" : "\n";
-			StringBuilder wrapped = new StringBuilder();
-			for (int i = 0; i < text.Length; i += 76)
-				wrapped.Append(text, i, Math.Min(76, text.Length - i)).Append(newline);
-			return wrapped.ToString();
-		}
 	}
 }

@@ -9,7 +9,5 @@ namespace Android.Util
 		Tv = 213,
 		High = 240,
 		Xhigh = 320,
-		Xxhigh = 480,
-		Xxxhigh = 640,
 	}
 }

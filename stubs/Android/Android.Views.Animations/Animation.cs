@@ -24,8 +24,6 @@ namespace Android.Views.Animations
 
 		public virtual bool FillAfter { get; set; }
 
-		public virtual bool FillBefore { get; set; } = true;
-
 		public virtual int RepeatCount { get; set; }
 
 		public virtual RepeatMode RepeatMode { get; set; } = RepeatMode.Restart;
@@ -41,16 +39,6 @@ namespace Android.Views.Animations
 
 		public bool HasEnded { get; private set; }
 
-		public void SetAnimationListener(IAnimationListener listener)
-		{
-			Listener = listener;
-		}
-
-		IAnimationListener Listener { get; set; }
-
-		public event EventHandler<AnimationStartEventArgs> AnimationStart;
-		public event EventHandler<AnimationEndEventArgs> AnimationEnd;
-
 		public virtual void Initialize(int width, int height, int parentWidth, int parentHeight)
 		{
 		}
@@ -62,9 +50,6 @@ namespace Android.Views.Animations
 			Initialize(view.Width, view.Height, parent != null ? parent.Width : 0, parent != null ? parent.Height : 0);
 			HasStarted = true;
 			HasEnded = false;
-			if (Listener != null)
-				Listener.OnAnimationStart(this);
-			AnimationStart?.Invoke(this, new AnimationStartEventArgs(this));
 			long repeats = RepeatCount < 0 ? 0 : RepeatCount;
 			new Handler(Looper.MainLooper).PostDelayed(() =>
 			{
@@ -85,9 +70,6 @@ namespace Android.Views.Animations
 			HasEnded = true;
 			if (view != null && view.Animation == this && !FillAfter)
 				view.Animation = null;
-			if (Listener != null)
-				Listener.OnAnimationEnd(this);
-			AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
 		}
 
 		public virtual void Reset()
@@ -109,35 +91,6 @@ namespace Android.Views.Animations
 				default:
 					return value;
 			}
-		}
-
-		public interface IAnimationListener : IJavaObject
-		{
-			void OnAnimationEnd(Animation animation);
-
-			void OnAnimationRepeat(Animation animation);
-
-			void OnAnimationStart(Animation animation);
-		}
-
-		public class AnimationStartEventArgs : EventArgs
-		{
-			public AnimationStartEventArgs(Animation animation)
-			{
-				Animation = animation;
-			}
-
-			public Animation Animation { get; private set; }
-		}
-
-		public class AnimationEndEventArgs : EventArgs
-		{
-			public AnimationEndEventArgs(Animation animation)
-			{
-				Animation = animation;
-			}
-
-			public Animation Animation { get; private set; }
 		}
 	}
 }

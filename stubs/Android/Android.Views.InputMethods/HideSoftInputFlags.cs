@@ -7,7 +7,6 @@ namespace Android.Views.InputMethods
 	public enum HideSoftInputFlags
 	{
 		None = 0,
-		ImplicitOnly = 1,
 		NotAlways = 2,
 	}
 }

@@ -7,7 +7,6 @@ namespace Android.Views.InputMethods
 	public enum ImeAction
 	{
 		Unspecified = 0,
-		ImeNull = 0,
 		None = 1,
 		Go = 2,
 		Search = 3,
@@ -15,12 +14,5 @@ namespace Android.Views.InputMethods
 		Next = 5,
 		Done = 6,
 		Previous = 7,
-		ImeMaskAction = 255,
-		ImeFlagNoFullscreen = 33554432,
-		ImeFlagNavigatePrevious = 67108864,
-		ImeFlagNavigateNext = 134217728,
-		ImeFlagNoExtractUi = 268435456,
-		ImeFlagNoAccessoryAction = 536870912,
-		ImeFlagNoEnterAction = 1073741824,
 	}
 }

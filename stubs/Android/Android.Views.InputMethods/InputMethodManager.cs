@@ -30,15 +30,6 @@ namespace Android.Views.InputMethods
 			return shownFor != null && view.WindowToken == shownFor;
 		}
 
-		public bool ShowSoftInput(View view, ShowFlags flags)
-		{
-			IBinder token = view.WindowToken;
-			if (token == null)
-				return false;
-			shownFor = token;
-			return true;
-		}
-
 		public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
 		{
 			if (windowToken == null || shownFor != windowToken)

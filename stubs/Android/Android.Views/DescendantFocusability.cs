@@ -5,6 +5,5 @@ namespace Android.Views
 	{
 		BeforeDescendants = 131072,
 		AfterDescendants = 262144,
-		BlockDescendants = 393216,
 	}
 }

@@ -13,11 +13,6 @@ namespace Android.Views
 		{
 		}
 
-		public int DisplayId
-		{
-			get { return 0; }
-		}
-
 		public int Width
 		{
 			get { return DisplayMetrics.Device.WidthPixels; }
@@ -28,27 +23,15 @@ namespace Android.Views
 			get { return DisplayMetrics.Device.HeightPixels; }
 		}
 
-		public SurfaceOrientation Rotation { get; internal set; }
-
 		public void GetSize(Point outSize)
 		{
 			outSize.X = Width;
 			outSize.Y = Height;
 		}
 
-		public void GetRealSize(Point outSize)
-		{
-			GetSize(outSize);
-		}
-
 		public void GetMetrics(DisplayMetrics outMetrics)
 		{
 			outMetrics.SetTo(DisplayMetrics.Device);
-		}
-
-		public void GetRealMetrics(DisplayMetrics outMetrics)
-		{
-			GetMetrics(outMetrics);
 		}
 	}
 }

@@ -6,6 +6,5 @@ namespace Android.Views
 		Auto = 0,
 		Yes = 1,
 		No = 2,
-		NoHideDescendants = 4,
 	}
 }

@@ -59,11 +59,6 @@ namespace Android.Views
 			return From(context);
 		}
 
-		public virtual LayoutInflater CloneInContext(Context newContext)
-		{
-			return new PhoneLayoutInflater(this, newContext);
-		}
-
 		public View Inflate(int resource, ViewGroup root)
 		{
 			return Inflate(resource, root, root != null);
@@ -99,6 +94,7 @@ namespace Android.Views
 				InflateChildren(element, root);
 				return root;
 			}
+
 			View view = CreateView(element, root);
 			Attributes attrs = new Attributes(element, Context);
 			ViewGroup.LayoutParams parameters = null;
@@ -128,6 +124,7 @@ namespace Android.Views
 					parent.RequestFocus();
 					continue;
 				}
+
 				ViewGroup group = parent as ViewGroup;
 				if (group == null)
 					throw new InflateException("<" + name + "> cannot be a child of " + parent.GetType().Name + ", which is not a ViewGroup");
@@ -159,6 +156,7 @@ namespace Android.Views
 				InflateChildren(element, parent);
 				return;
 			}
+
 			View view = CreateView(element, parent);
 			Attributes attrs = new Attributes(element, Context);
 			ViewGroup.LayoutParams parameters;

@@ -4,7 +4,5 @@ namespace Android.Views
 	public enum MenuPerformFlags
 	{
 		None = 0,
-		PerformNoClose = 1,
-		AlwaysPerformClose = 2,
 	}
 }

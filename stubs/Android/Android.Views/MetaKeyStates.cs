@@ -7,11 +7,5 @@ namespace Android.Views
 	public enum MetaKeyStates
 	{
 		None = 0,
-		ShiftOn = 1,
-		AltOn = 2,
-		SymOn = 4,
-		ShiftLeftOn = 64,
-		ShiftRightOn = 128,
-		CtrlOn = 4096,
 	}
 }

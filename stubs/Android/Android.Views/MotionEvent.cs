@@ -44,11 +44,6 @@ namespace Android.Views
 			get { return Action & MotionEventActions.Mask; }
 		}
 
-		public int ActionIndex
-		{
-			get { return ((int)Action & (int)MotionEventActions.PointerIndexMask) >> (int)MotionEventActions.PointerIndexShift; }
-		}
-
 		public long DownTime { get; private set; }
 
 		public long EventTime { get; private set; }
@@ -58,17 +53,6 @@ namespace Android.Views
 		public int PointerCount
 		{
 			get { return 1; }
-		}
-
-		public int GetPointerId(int pointerIndex)
-		{
-			CheckPointer(pointerIndex);
-			return 0;
-		}
-
-		public int FindPointerIndex(int pointerId)
-		{
-			return pointerId == 0 ? 0 : -1;
 		}
 
 		public float GetX()
@@ -91,16 +75,6 @@ namespace Android.Views
 		{
 			CheckPointer(pointerIndex);
 			return y;
-		}
-
-		public float RawX
-		{
-			get { return rawX; }
-		}
-
-		public float RawY
-		{
-			get { return rawY; }
 		}
 
 		public void OffsetLocation(float deltaX, float deltaY)
@@ -128,11 +102,6 @@ namespace Android.Views
 		public float GetHistoricalY(int pos)
 		{
 			return HistoryPoint(pos)[1];
-		}
-
-		public long GetHistoricalEventTime(int pos)
-		{
-			return (long)HistoryPoint(pos)[2];
 		}
 
 		float[] HistoryPoint(int pos)

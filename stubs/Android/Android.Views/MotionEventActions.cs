@@ -11,14 +11,7 @@ namespace Android.Views
 		Move = 2,
 		Cancel = 3,
 		Outside = 4,
-		PointerDown = 5,
-		PointerUp = 6,
-		HoverMove = 7,
 		Scroll = 8,
-		HoverEnter = 9,
-		HoverExit = 10,
 		Mask = 255,
-		PointerIndexMask = 65280,
-		PointerIndexShift = 8,
 	}
 }

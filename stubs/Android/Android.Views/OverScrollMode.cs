@@ -4,7 +4,6 @@ namespace Android.Views
 	public enum OverScrollMode
 	{
 		Always = 0,
-		IfContentScrolls = 1,
 		Never = 2,
 	}
 }

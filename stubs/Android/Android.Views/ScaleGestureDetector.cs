@@ -19,11 +19,6 @@ namespace Android.Views
 			get { return 1f; }
 		}
 
-		public bool IsInProgress
-		{
-			get { return false; }
-		}
-
 		public float FocusX { get; private set; }
 
 		public float FocusY { get; private set; }

@@ -4,8 +4,5 @@ namespace Android.Views
 	public enum ScrollbarStyles
 	{
 		InsideOverlay = 0,
-		InsideInset = 16777216,
-		OutsideOverlay = 33554432,
-		OutsideInset = 50331648,
 	}
 }

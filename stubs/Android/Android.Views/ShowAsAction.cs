@@ -7,9 +7,7 @@ namespace Android.Views
 	public enum ShowAsAction
 	{
 		Never = 0,
-		IfRoom = 1,
 		Always = 2,
 		WithText = 4,
-		CollapseActionView = 8,
 	}
 }

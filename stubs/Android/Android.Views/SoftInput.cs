@@ -6,18 +6,9 @@ namespace Android.Views
 	[Flags]
 	public enum SoftInput
 	{
-		StateUnspecified = 0,
-		StateUnchanged = 1,
 		StateHidden = 2,
-		StateAlwaysHidden = 3,
-		StateVisible = 4,
-		StateAlwaysVisible = 5,
-		AdjustUnspecified = 0,
 		AdjustResize = 16,
 		AdjustPan = 32,
 		AdjustNothing = 48,
-		IsForwardNavigation = 256,
-		MaskState = 15,
-		MaskAdjust = 240,
 	}
 }

@@ -55,12 +55,5 @@ namespace Android.Views
 		{
 			ZOrderOnTop = onTop;
 		}
-
-		public bool ZOrderMediaOverlay { get; private set; }
-
-		public void SetZOrderMediaOverlay(bool isMediaOverlay)
-		{
-			ZOrderMediaOverlay = isMediaOverlay;
-		}
 	}
 }

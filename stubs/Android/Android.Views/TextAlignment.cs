@@ -5,10 +5,6 @@ namespace Android.Views
 	{
 		Inherit = 0,
 		Gravity = 1,
-		TextStart = 2,
-		TextEnd = 3,
 		Center = 4,
-		ViewStart = 5,
-		ViewEnd = 6,
 	}
 }

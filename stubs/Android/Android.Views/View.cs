@@ -30,7 +30,7 @@ namespace Android.Views
 		int minimumWidth, minimumHeight;
 		bool enabled = true, focused, selected, activated, pressed, clickable, longClickable;
 		bool attached;
-		float alpha = 1f, scaleX = 1f, scaleY = 1f;
+		float alpha = 1f;
 		Dictionary<int, Java.Lang.Object> keyedTags;
 		Drawable background;
 		Color? backgroundColor;
@@ -40,9 +40,7 @@ namespace Android.Views
 		EventHandler<LongClickEventArgs> longClick;
 		IOnTouchListener onTouchListener;
 		EventHandler<TouchEventArgs> touch;
-		IOnFocusChangeListener onFocusChangeListener;
 		EventHandler<FocusChangeEventArgs> focusChange;
-		IOnKeyListener onKeyListener;
 		EventHandler<KeyEventArgs> keyPress;
 		ViewTreeObserver viewTreeObserver;
 
@@ -166,11 +164,6 @@ namespace Android.Views
 			return this.id == id ? this : null;
 		}
 
-		public View FindViewWithTag(Java.Lang.Object tag)
-		{
-			return tag == null ? null : FindViewWithTagTraversal(tag);
-		}
-
 		protected internal virtual View FindViewWithTagTraversal(Java.Lang.Object tag)
 		{
 			return Tag != null && Tag.Equals(tag) ? this : null;
@@ -196,6 +189,7 @@ namespace Android.Views
 				OnDetachedFromWindow();
 				ViewDetachedFromWindow?.Invoke(this, new ViewDetachedFromWindowEventArgs(this));
 			}
+
 			ViewGroup group = this as ViewGroup;
 			if (group != null)
 				for (int i = 0; i < group.ChildCount; i++)
@@ -377,10 +371,7 @@ namespace Android.Views
 				return;
 			focused = value;
 			OnFocusChanged(value, FocusSearchDirection.Down, null);
-			if (onFocusChangeListener != null)
-				onFocusChangeListener.OnFocusChange(this, value);
-			else
-				focusChange?.Invoke(this, new FocusChangeEventArgs(value));
+			focusChange?.Invoke(this, new FocusChangeEventArgs(value));
 		}
 
 		protected virtual void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Rect previouslyFocusedRect)
@@ -410,17 +401,10 @@ namespace Android.Views
 			RequestLayout();
 		}
 
-		public virtual void SetPaddingRelative(int start, int top, int end, int bottom)
-		{
-			SetPadding(start, top, end, bottom);
-		}
-
 		public virtual int PaddingLeft { get { return paddingLeft; } }
 		public virtual int PaddingTop { get { return paddingTop; } }
 		public virtual int PaddingRight { get { return paddingRight; } }
 		public virtual int PaddingBottom { get { return paddingBottom; } }
-		public virtual int PaddingStart { get { return paddingLeft; } }
-		public virtual int PaddingEnd { get { return paddingRight; } }
 
 		public int Left
 		{
@@ -458,17 +442,10 @@ namespace Android.Views
 
 		public virtual float TranslationX { get; set; }
 		public virtual float TranslationY { get; set; }
-		public virtual float TranslationZ { get; set; }
-		public virtual float Elevation { get; set; }
 
 		public float GetX()
 		{
 			return left + TranslationX;
-		}
-
-		public void SetX(float x)
-		{
-			TranslationX = x - left;
 		}
 
 		public float GetY()
@@ -481,16 +458,6 @@ namespace Android.Views
 			TranslationY = y - top;
 		}
 
-		public float GetZ()
-		{
-			return Elevation + TranslationZ;
-		}
-
-		public void SetZ(float z)
-		{
-			TranslationZ = z - Elevation;
-		}
-
 		public virtual float Alpha
 		{
 			get { return alpha; }
@@ -501,23 +468,7 @@ namespace Android.Views
 			}
 		}
 
-		public virtual float ScaleX
-		{
-			get { return scaleX; }
-			set { scaleX = value; }
-		}
-
-		public virtual float ScaleY
-		{
-			get { return scaleY; }
-			set { scaleY = value; }
-		}
-
 		public virtual float Rotation { get; set; }
-		public virtual float RotationX { get; set; }
-		public virtual float RotationY { get; set; }
-		public virtual float PivotX { get; set; }
-		public virtual float PivotY { get; set; }
 
 		public virtual int ScrollX { get; set; }
 		public virtual int ScrollY { get; set; }
@@ -532,18 +483,10 @@ namespace Android.Views
 			OnScrollChanged(x, y, oldX, oldY);
 		}
 
-		public virtual void ScrollBy(int x, int y)
-		{
-			ScrollTo(ScrollX + x, ScrollY + y);
-		}
-
 		protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt)
 		{
-			ScrollChange?.Invoke(this, new ScrollChangeEventArgs(this, l, t, oldl, oldt));
 			ViewTreeObserver.DispatchScrollChanged();
 		}
-
-		public event EventHandler<ScrollChangeEventArgs> ScrollChange;
 
 		public virtual int MinimumWidth
 		{
@@ -653,11 +596,10 @@ namespace Android.Views
 			{
 				inLayout = false;
 			}
+
 			IsLayoutRequested = false;
 			if (changed)
 				LayoutChange?.Invoke(this, new LayoutChangeEventArgs(this, l, t, r, b, oldL, oldT, oldR, oldB));
-			if (Parent == null || !(Parent is View))
-				ViewTreeObserver.DispatchGlobalLayout();
 		}
 
 		protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom)
@@ -701,11 +643,6 @@ namespace Android.Views
 			Post(Invalidate);
 		}
 
-		public void PostInvalidateOnAnimation()
-		{
-			Post(Invalidate);
-		}
-
 		// How often the view was asked to be drawn again; a screen that shows it reads this.
 		internal int Invalidated { get; private set; }
 
@@ -742,34 +679,6 @@ namespace Android.Views
 			outRect.Bottom = ScrollY + Height;
 		}
 
-		public void GetHitRect(Rect outRect)
-		{
-			outRect.Left = left;
-			outRect.Top = top;
-			outRect.Right = right;
-			outRect.Bottom = bottom;
-		}
-
-		public bool GetGlobalVisibleRect(Rect r)
-		{
-			int[] location = new int[2];
-			GetLocationInWindow(location);
-			r.Left = location[0];
-			r.Top = location[1];
-			r.Right = location[0] + Width;
-			r.Bottom = location[1] + Height;
-			return IsShown && Width > 0 && Height > 0;
-		}
-
-		public bool GetLocalVisibleRect(Rect r)
-		{
-			r.Left = 0;
-			r.Top = 0;
-			r.Right = Width;
-			r.Bottom = Height;
-			return IsShown && Width > 0 && Height > 0;
-		}
-
 		// Background and drawing
 
 		public virtual Drawable Background
@@ -793,11 +702,6 @@ namespace Android.Views
 			background = null;
 			backgroundColor = color;
 			Invalidate();
-		}
-
-		public virtual void SetBackgroundResource(int resid)
-		{
-			Background = resid == 0 ? null : Resources.GetDrawable(resid);
 		}
 
 		// The colour set by SetBackgroundColor, for a screen that draws the tree.
@@ -876,24 +780,9 @@ namespace Android.Views
 		{
 		}
 
-		public virtual bool HapticFeedbackEnabled { get; set; }
-
-		public bool PerformHapticFeedback(FeedbackConstants feedbackConstant)
-		{
-			return HapticFeedbackEnabled;
-		}
-
 		public bool KeepScreenOn { get; set; }
 
-		public virtual bool SoundEffectsEnabled { get; set; }
-
 		public virtual bool VerticalScrollBarEnabled { get; set; }
-
-		public virtual bool HorizontalScrollBarEnabled { get; set; }
-
-		public virtual bool VerticalFadingEdgeEnabled { get; set; }
-
-		public virtual bool HorizontalFadingEdgeEnabled { get; set; }
 
 		public virtual ScrollbarStyles ScrollBarStyle { get; set; }
 
@@ -918,16 +807,6 @@ namespace Android.Views
 		public virtual int NextFocusForwardId { get; set; }
 
 		// Saved state: each view with an id keeps what OnSaveInstanceState gives under its id.
-
-		public void SaveHierarchyState(SparseArray container)
-		{
-			DispatchSaveInstanceState(container);
-		}
-
-		public void RestoreHierarchyState(SparseArray container)
-		{
-			DispatchRestoreInstanceState(container);
-		}
 
 		protected virtual void DispatchSaveInstanceState(SparseArray container)
 		{
@@ -1026,11 +905,6 @@ namespace Android.Views
 			return Handler.PostDelayed(action.Run, delayMillis);
 		}
 
-		public bool PostOnAnimation(Action action)
-		{
-			return Post(action);
-		}
-
 		// Clicks
 
 		public event EventHandler Click
@@ -1052,11 +926,6 @@ namespace Android.Views
 				clickable = true;
 		}
 
-		public bool HasOnClickListeners
-		{
-			get { return onClickListener != null || click != null; }
-		}
-
 		public virtual bool PerformClick()
 		{
 			if (onClickListener != null)
@@ -1070,11 +939,6 @@ namespace Android.Views
 				return true;
 			}
 			return false;
-		}
-
-		public bool CallOnClick()
-		{
-			return PerformClick();
 		}
 
 		public event EventHandler<LongClickEventArgs> LongClick
@@ -1166,31 +1030,17 @@ namespace Android.Views
 			return true;
 		}
 
-		public virtual bool OnGenericMotionEvent(MotionEvent e)
-		{
-			return false;
-		}
-
 		public event EventHandler<KeyEventArgs> KeyPress
 		{
 			add
 			{
-				onKeyListener = null;
 				keyPress += value;
 			}
 			remove { keyPress -= value; }
 		}
 
-		public void SetOnKeyListener(IOnKeyListener l)
-		{
-			keyPress = null;
-			onKeyListener = l;
-		}
-
 		public virtual bool DispatchKeyEvent(KeyEvent e)
 		{
-			if (onKeyListener != null && onKeyListener.OnKey(this, e.KeyCode, e))
-				return true;
 			if (keyPress != null)
 			{
 				KeyEventArgs args = new KeyEventArgs(true, e.KeyCode, e);
@@ -1221,29 +1071,9 @@ namespace Android.Views
 		{
 			add
 			{
-				onFocusChangeListener = null;
 				focusChange += value;
 			}
 			remove { focusChange -= value; }
-		}
-
-		public IOnFocusChangeListener OnFocusChangeListener
-		{
-			get { return onFocusChangeListener; }
-			set
-			{
-				focusChange = null;
-				onFocusChangeListener = value;
-			}
-		}
-
-		public void SetOnFocusChangeListener(IOnFocusChangeListener l)
-		{
-			OnFocusChangeListener = l;
-		}
-
-		public virtual void OnWindowFocusChanged(bool hasWindowFocus)
-		{
 		}
 
 		public interface IOnClickListener : IJavaObject
@@ -1259,16 +1089,6 @@ namespace Android.Views
 		public interface IOnTouchListener : IJavaObject
 		{
 			bool OnTouch(View v, MotionEvent e);
-		}
-
-		public interface IOnFocusChangeListener : IJavaObject
-		{
-			void OnFocusChange(View v, bool hasFocus);
-		}
-
-		public interface IOnKeyListener : IJavaObject
-		{
-			bool OnKey(View v, Keycode keyCode, KeyEvent e);
 		}
 
 		public class TouchEventArgs : EventArgs
@@ -1341,24 +1161,6 @@ namespace Android.Views
 			public int OldTop { get; private set; }
 			public int OldRight { get; private set; }
 			public int OldBottom { get; private set; }
-		}
-
-		public class ScrollChangeEventArgs : EventArgs
-		{
-			public ScrollChangeEventArgs(View v, int scrollX, int scrollY, int oldScrollX, int oldScrollY)
-			{
-				V = v;
-				ScrollX = scrollX;
-				ScrollY = scrollY;
-				OldScrollX = oldScrollX;
-				OldScrollY = oldScrollY;
-			}
-
-			public View V { get; private set; }
-			public int ScrollX { get; private set; }
-			public int ScrollY { get; private set; }
-			public int OldScrollX { get; private set; }
-			public int OldScrollY { get; private set; }
 		}
 
 		public class ViewAttachedToWindowEventArgs : EventArgs

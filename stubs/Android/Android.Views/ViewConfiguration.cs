@@ -29,21 +29,6 @@ namespace Android.Views
 			get { return 0.015f; }
 		}
 
-		public static int LongPressTimeout
-		{
-			get { return 500; }
-		}
-
-		public static int TapTimeout
-		{
-			get { return 100; }
-		}
-
-		public static int DoubleTapTimeout
-		{
-			get { return 300; }
-		}
-
 		public int ScaledTouchSlop
 		{
 			get { return (int)(density * TouchSlop + 0.5f); }
@@ -52,11 +37,6 @@ namespace Android.Views
 		public int ScaledMinimumFlingVelocity
 		{
 			get { return (int)(density * MinimumFlingVelocity + 0.5f); }
-		}
-
-		public int ScaledMaximumFlingVelocity
-		{
-			get { return (int)(density * MaximumFlingVelocity + 0.5f); }
 		}
 	}
 }

@@ -49,14 +49,7 @@ namespace Android.Views
 
 		public bool ClipToPadding { get; set; } = true;
 
-		public void SetClipToPadding(bool clipToPadding)
-		{
-			ClipToPadding = clipToPadding;
-		}
-
 		public DescendantFocusability DescendantFocusability { get; set; } = DescendantFocusability.BeforeDescendants;
-
-		public bool MotionEventSplittingEnabled { get; set; }
 
 		// Children
 
@@ -73,17 +66,6 @@ namespace Android.Views
 		public int IndexOfChild(View child)
 		{
 			return children.IndexOf(child);
-		}
-
-		public virtual View FocusedChild
-		{
-			get
-			{
-				foreach (View child in children)
-					if (child.FindFocus() != null)
-						return child;
-				return null;
-			}
 		}
 
 		public virtual void AddView(View child)
@@ -151,11 +133,6 @@ namespace Android.Views
 				RemoveViewAt(index);
 		}
 
-		public virtual void RemoveViewInLayout(View view)
-		{
-			RemoveView(view);
-		}
-
 		public virtual void RemoveViewAt(int index)
 		{
 			View child = children[index];
@@ -172,21 +149,10 @@ namespace Android.Views
 			OnViewRemoved(child);
 		}
 
-		public virtual void RemoveViews(int start, int count)
-		{
-			for (int i = start + count - 1; i >= start; i--)
-				RemoveViewAt(i);
-		}
-
 		public virtual void RemoveAllViews()
 		{
 			for (int i = children.Count - 1; i >= 0; i--)
 				RemoveViewAt(i);
-		}
-
-		public void RemoveAllViewsInLayout()
-		{
-			RemoveAllViews();
 		}
 
 		public void BringChildToFront(View child)
@@ -211,16 +177,11 @@ namespace Android.Views
 
 		public virtual void OnViewAdded(View child)
 		{
-			ChildViewAdded?.Invoke(this, new ChildViewAddedEventArgs(this, child));
 		}
 
 		public virtual void OnViewRemoved(View child)
 		{
-			ChildViewRemoved?.Invoke(this, new ChildViewRemovedEventArgs(this, child));
 		}
-
-		public event EventHandler<ChildViewAddedEventArgs> ChildViewAdded;
-		public event EventHandler<ChildViewRemovedEventArgs> ChildViewRemoved;
 
 		protected internal override View FindViewTraversal(int id)
 		{
@@ -476,30 +437,6 @@ namespace Android.Views
 			return child.DispatchTouchEvent(local);
 		}
 
-		public class ChildViewAddedEventArgs : EventArgs
-		{
-			public ChildViewAddedEventArgs(View parent, View child)
-			{
-				Parent = parent;
-				Child = child;
-			}
-
-			public View Parent { get; private set; }
-			public View Child { get; private set; }
-		}
-
-		public class ChildViewRemovedEventArgs : EventArgs
-		{
-			public ChildViewRemovedEventArgs(View parent, View child)
-			{
-				Parent = parent;
-				Child = child;
-			}
-
-			public View Parent { get; private set; }
-			public View Child { get; private set; }
-		}
-
 		// The width and height a child asks of its parent: a size in pixels, MatchParent or WrapContent.
 		public partial class LayoutParams : Java.Lang.Object
 		{
@@ -568,18 +505,6 @@ namespace Android.Views
 			public int TopMargin { get; set; }
 			public int RightMargin { get; set; }
 			public int BottomMargin { get; set; }
-
-			public int MarginStart
-			{
-				get { return LeftMargin; }
-				set { LeftMargin = value; }
-			}
-
-			public int MarginEnd
-			{
-				get { return RightMargin; }
-				set { RightMargin = value; }
-			}
 
 			public void SetMargins(int left, int top, int right, int bottom)
 			{

@@ -59,12 +59,6 @@ namespace Android.Views
 			Attributes.SoftInputMode = mode;
 		}
 
-		public virtual void SetLayout(int width, int height)
-		{
-			Attributes.Width = width;
-			Attributes.Height = height;
-		}
-
 		public virtual void SetGravity(GravityFlags gravity)
 		{
 			Attributes.Gravity = gravity;
@@ -73,12 +67,6 @@ namespace Android.Views
 		public virtual void SetTitle(Java.Lang.ICharSequence title)
 		{
 			Attributes.Title = title != null ? title.ToString() : null;
-		}
-
-		public virtual bool RequestFeature(WindowFeatures featureId)
-		{
-			Features |= 1 << (int)featureId;
-			return true;
 		}
 
 		public bool HasFeature(WindowFeatures feature)
@@ -93,24 +81,7 @@ namespace Android.Views
 			DecorView.Background = drawable;
 		}
 
-		public virtual void SetBackgroundDrawableResource(int resId)
-		{
-			DecorView.SetBackgroundResource(resId);
-		}
-
-		public virtual Color StatusBarColor { get; set; }
-
 		public virtual Color NavigationBarColor { get; set; }
-
-		public void SetStatusBarColor(Color color)
-		{
-			StatusBarColor = color;
-		}
-
-		public void SetNavigationBarColor(Color color)
-		{
-			NavigationBarColor = color;
-		}
 
 		public IWindowManager WindowManager
 		{

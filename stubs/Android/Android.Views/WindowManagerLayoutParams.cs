@@ -39,13 +39,7 @@ namespace Android.Views
 
 		public SoftInput SoftInputMode { get; set; }
 
-		public float DimAmount { get; set; }
-
-		public float ScreenBrightness { get; set; } = -1f;
-
 		public float Alpha { get; set; } = 1f;
-
-		public int WindowAnimations { get; set; }
 
 		public string Title { get; set; }
 	}

@@ -4,9 +4,5 @@ namespace Android.Webkit
 	public enum CacheModes
 	{
 		LoadDefault = -1,
-		LoadNormal = 0,
-		LoadCacheElseNetwork = 1,
-		LoadNoCache = 2,
-		LoadCacheOnly = 3,
 	}
 }

@@ -55,15 +55,5 @@ namespace Android.Webkit
 					pairs.AddRange(domain.Value.Select(c => c.Key + "=" + c.Value));
 			return pairs.Count > 0 ? string.Join("; ", pairs) : null;
 		}
-
-		public bool HasCookies()
-		{
-			return cookies.Values.Any(c => c.Count > 0);
-		}
-
-		public void RemoveAllCookie()
-		{
-			cookies.Clear();
-		}
 	}
 }

@@ -39,16 +39,6 @@ namespace Android.Webkit
 			return !string.IsNullOrEmpty(extension) && types.TryGetValue(extension, out type) ? type : null;
 		}
 
-		public string GetExtensionFromMimeType(string mimeType)
-		{
-			return string.IsNullOrEmpty(mimeType) ? null : types.Where(t => t.Value == mimeType).Select(t => t.Key).FirstOrDefault();
-		}
-
-		public bool HasExtension(string extension)
-		{
-			return !string.IsNullOrEmpty(extension) && types.ContainsKey(extension);
-		}
-
 		// The extension of the file at the end of the URL's path ("" when there is none), as the device finds it:
 		// without query or fragment, and only for characters a URL may hold.
 		public static string GetFileExtensionFromUrl(string url)

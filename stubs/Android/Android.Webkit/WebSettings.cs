@@ -17,10 +17,6 @@ namespace Android.Webkit
 
 		public bool LoadWithOverviewMode { get; set; }
 
-		public bool BuiltInZoomControls { get; set; }
-
-		public bool DisplayZoomControls { get; set; } = true;
-
 		public int MinimumFontSize { get; set; } = 8;
 
 		public int DefaultFontSize { get; set; } = 16;
@@ -28,8 +24,6 @@ namespace Android.Webkit
 		public int DefaultFixedFontSize { get; set; } = 13;
 
 		public CacheModes CacheMode { get; set; } = CacheModes.LoadDefault;
-
-		public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android) AppleWebKit/537.36 (KHTML, like Gecko) Mobile Safari/537.36";
 
 		public bool SupportZoom { get; private set; } = true;
 

@@ -14,9 +14,5 @@ namespace Android.Webkit
 		{
 			get { return instance; }
 		}
-
-		public void DeleteAllData()
-		{
-		}
 	}
 }

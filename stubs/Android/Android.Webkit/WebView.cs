@@ -86,11 +86,6 @@ namespace Android.Webkit
 			javascriptInterfaces[name] = @object;
 		}
 
-		public void RemoveJavascriptInterface(string name)
-		{
-			javascriptInterfaces.Remove(name);
-		}
-
 		public virtual void LoadUrl(string url)
 		{
 			Load(new WebHistoryItem(url, url, null));
@@ -180,11 +175,6 @@ namespace Android.Webkit
 		public WebBackForwardList CopyBackForwardList()
 		{
 			return history.Copy();
-		}
-
-		public void ClearHistory()
-		{
-			history.ClearAllButCurrent();
 		}
 
 		public void ClearCache(bool includeDiskFiles)

@@ -25,9 +25,5 @@ namespace Android.Webkit
 		public virtual void OnPageFinished(WebView view, string url)
 		{
 		}
-
-		public virtual void OnReceivedError(WebView view, ClientError errorCode, string description, string failingUrl)
-		{
-		}
 	}
 }

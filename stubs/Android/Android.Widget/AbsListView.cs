@@ -15,9 +15,7 @@ namespace Android.Widget
 	public abstract partial class AbsListView : AdapterView<IListAdapter>
 	{
 		readonly Dictionary<int, Stack<View>> scrap = new Dictionary<int, Stack<View>>();
-		IOnScrollListener onScrollListener;
 		EventHandler<ScrollEventArgs> scroll;
-		EventHandler<ScrollStateChangedEventArgs> scrollStateChanged;
 		int reportedFirst = -1, reportedCount = -1, reportedTotal = -1;
 
 		protected AbsListView(Context context) : base(context)
@@ -60,10 +58,6 @@ namespace Android.Widget
 		public Color CacheColorHint { get; set; }
 
 		public TranscriptMode TranscriptMode { get; set; }
-
-		public bool FastScrollEnabled { get; set; }
-
-		public bool SmoothScrollbarEnabled { get; set; } = true;
 
 		// Items side by side in a row: 1 for a list, the number of columns for a grid.
 		internal virtual int Columns
@@ -202,8 +196,6 @@ namespace Android.Widget
 			reportedFirst = first;
 			reportedCount = count;
 			reportedTotal = total;
-			if (onScrollListener != null)
-				onScrollListener.OnScroll(this, first, count, total);
 			scroll?.Invoke(this, new ScrollEventArgs(this, first, count, total));
 		}
 
@@ -220,53 +212,24 @@ namespace Android.Widget
 			ScrollToPosition(position);
 		}
 
-		public void SmoothScrollToPosition(int position)
-		{
-			ScrollToPosition(position);
-		}
-
 		void ScrollToPosition(int position)
 		{
 			int first = Math.Max(0, Math.Min(position, Count - 1));
 			if (first == FirstVisiblePosition)
 				return;
-			if (onScrollListener != null)
-				onScrollListener.OnScrollStateChanged(this, ScrollState.TouchScroll);
-			scrollStateChanged?.Invoke(this, new ScrollStateChangedEventArgs(this, ScrollState.TouchScroll));
 			FirstVisiblePosition = first;
 			RequestLayout();
 			if (Width > 0)
 				Layout(Left, Top, Right, Bottom);
-			if (onScrollListener != null)
-				onScrollListener.OnScrollStateChanged(this, ScrollState.Idle);
-			scrollStateChanged?.Invoke(this, new ScrollStateChangedEventArgs(this, ScrollState.Idle));
-		}
-
-		public void SetOnScrollListener(IOnScrollListener l)
-		{
-			scroll = null;
-			scrollStateChanged = null;
-			onScrollListener = l;
 		}
 
 		public event EventHandler<ScrollEventArgs> Scroll
 		{
 			add
 			{
-				onScrollListener = null;
 				scroll += value;
 			}
 			remove { scroll -= value; }
-		}
-
-		public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged
-		{
-			add
-			{
-				onScrollListener = null;
-				scrollStateChanged += value;
-			}
-			remove { scrollStateChanged -= value; }
 		}
 
 		protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams()
@@ -289,13 +252,6 @@ namespace Android.Widget
 			return p is LayoutParams;
 		}
 
-		public interface IOnScrollListener : IJavaObject
-		{
-			void OnScroll(AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount);
-
-			void OnScrollStateChanged(AbsListView view, ScrollState scrollState);
-		}
-
 		public class ScrollEventArgs : EventArgs
 		{
 			public ScrollEventArgs(AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount)
@@ -310,18 +266,6 @@ namespace Android.Widget
 			public int FirstVisibleItem { get; private set; }
 			public int VisibleItemCount { get; private set; }
 			public int TotalItemCount { get; private set; }
-		}
-
-		public class ScrollStateChangedEventArgs : EventArgs
-		{
-			public ScrollStateChangedEventArgs(AbsListView view, ScrollState scrollState)
-			{
-				View = view;
-				ScrollState = scrollState;
-			}
-
-			public AbsListView View { get; private set; }
-			public ScrollState ScrollState { get; private set; }
 		}
 
 		// The parameters of an item view: its size and the adapter's view type for it.

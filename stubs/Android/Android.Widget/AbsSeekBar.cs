@@ -41,21 +41,9 @@ namespace Android.Widget
 			if (width > 0 && (e.Action == MotionEventActions.Down || e.Action == MotionEventActions.Move || e.Action == MotionEventActions.Up))
 			{
 				float scale = Math.Max(0f, Math.Min(1f, (e.GetX() - PaddingLeft) / width));
-				if (e.Action == MotionEventActions.Down)
-					OnStartTrackingTouch();
 				SetProgress((int)Math.Round(scale * Max), true);
-				if (e.Action == MotionEventActions.Up)
-					OnStopTrackingTouch();
 			}
 			return true;
-		}
-
-		internal virtual void OnStartTrackingTouch()
-		{
-		}
-
-		internal virtual void OnStopTrackingTouch()
-		{
 		}
 	}
 }

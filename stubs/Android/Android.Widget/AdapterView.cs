@@ -17,11 +17,8 @@ namespace Android.Widget
 
 		IOnItemClickListener onItemClickListener;
 		EventHandler<ItemClickEventArgs> itemClick;
-		IOnItemLongClickListener onItemLongClickListener;
 		EventHandler<ItemLongClickEventArgs> itemLongClick;
-		IOnItemSelectedListener onItemSelectedListener;
 		EventHandler<ItemSelectedEventArgs> itemSelected;
-		EventHandler<NothingSelectedEventArgs> nothingSelected;
 		View emptyView;
 		AdapterDataSetObserver observer;
 
@@ -76,11 +73,6 @@ namespace Android.Widget
 
 		// The position of the first item whose view is a child now.
 		public int FirstVisiblePosition { get; protected set; }
-
-		public int LastVisiblePosition
-		{
-			get { return FirstVisiblePosition + ChildCount - 1; }
-		}
 
 		public Java.Lang.Object GetItemAtPosition(int position)
 		{
@@ -143,16 +135,10 @@ namespace Android.Widget
 				return;
 			selectedPosition = position;
 			if (position == InvalidPosition)
-			{
-				if (onItemSelectedListener != null)
-					onItemSelectedListener.OnNothingSelected(this);
-				nothingSelected?.Invoke(this, new NothingSelectedEventArgs(this));
 				return;
-			}
+
 			View view = SelectedView;
 			long id = GetItemIdAtPosition(position);
-			if (onItemSelectedListener != null)
-				onItemSelectedListener.OnItemSelected(this, view, position, id);
 			itemSelected?.Invoke(this, new ItemSelectedEventArgs(this, view, position, id));
 		}
 
@@ -175,8 +161,6 @@ namespace Android.Widget
 
 		internal bool PerformItemLongClick(View view, int position, long id)
 		{
-			if (onItemLongClickListener != null)
-				return onItemLongClickListener.OnItemLongClick(this, view, position, id);
 			if (itemLongClick != null)
 			{
 				ItemLongClickEventArgs e = new ItemLongClickEventArgs(true, this, view, position, id);
@@ -230,57 +214,23 @@ namespace Android.Widget
 			remove { itemClick -= value; }
 		}
 
-		public IOnItemLongClickListener OnItemLongClickListener
-		{
-			get { return onItemLongClickListener; }
-			set
-			{
-				itemLongClick = null;
-				onItemLongClickListener = value;
-				LongClickable = true;
-			}
-		}
-
 		public event EventHandler<ItemLongClickEventArgs> ItemLongClick
 		{
 			add
 			{
-				onItemLongClickListener = null;
 				itemLongClick += value;
 				LongClickable = true;
 			}
 			remove { itemLongClick -= value; }
 		}
 
-		public IOnItemSelectedListener OnItemSelectedListener
-		{
-			get { return onItemSelectedListener; }
-			set
-			{
-				itemSelected = null;
-				nothingSelected = null;
-				onItemSelectedListener = value;
-			}
-		}
-
 		public event EventHandler<ItemSelectedEventArgs> ItemSelected
 		{
 			add
 			{
-				onItemSelectedListener = null;
 				itemSelected += value;
 			}
 			remove { itemSelected -= value; }
-		}
-
-		public event EventHandler<NothingSelectedEventArgs> NothingSelected
-		{
-			add
-			{
-				onItemSelectedListener = null;
-				nothingSelected += value;
-			}
-			remove { nothingSelected -= value; }
 		}
 
 		// The empty view shows instead of the list while the adapter has no items.
@@ -356,18 +306,6 @@ namespace Android.Widget
 			void OnItemClick(AdapterView parent, View view, int position, long id);
 		}
 
-		public interface IOnItemLongClickListener : IJavaObject
-		{
-			bool OnItemLongClick(AdapterView parent, View view, int position, long id);
-		}
-
-		public interface IOnItemSelectedListener : IJavaObject
-		{
-			void OnItemSelected(AdapterView parent, View view, int position, long id);
-
-			void OnNothingSelected(AdapterView parent);
-		}
-
 		public class ItemClickEventArgs : EventArgs
 		{
 			public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
@@ -416,16 +354,6 @@ namespace Android.Widget
 			public View View { get; private set; }
 			public int Position { get; private set; }
 			public long Id { get; private set; }
-		}
-
-		public class NothingSelectedEventArgs : EventArgs
-		{
-			public NothingSelectedEventArgs(AdapterView parent)
-			{
-				Parent = parent;
-			}
-
-			public AdapterView Parent { get; private set; }
 		}
 	}
 }

@@ -49,12 +49,6 @@ namespace Android.Widget
 			Changed();
 		}
 
-		public void AddAll(ICollection<T> collection)
-		{
-			Items.AddRange(collection);
-			Changed();
-		}
-
 		public void Insert(T @object, int index)
 		{
 			Items.Insert(index, @object);

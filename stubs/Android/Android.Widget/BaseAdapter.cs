@@ -81,11 +81,5 @@ namespace Android.Widget
 			for (int i = observers.Count - 1; i >= 0; i--)
 				observers[i].OnChanged();
 		}
-
-		public virtual void NotifyDataSetInvalidated()
-		{
-			for (int i = observers.Count - 1; i >= 0; i--)
-				observers[i].OnInvalidated();
-		}
 	}
 }

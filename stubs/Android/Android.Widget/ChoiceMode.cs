@@ -6,6 +6,5 @@ namespace Android.Widget
 		None = 0,
 		Single = 1,
 		Multiple = 2,
-		MultipleModal = 3,
 	}
 }

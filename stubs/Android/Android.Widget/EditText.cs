@@ -30,11 +30,6 @@ namespace Android.Widget
 		{
 		}
 
-		public IEditable EditableText
-		{
-			get { return (IEditable)TextFormatted; }
-		}
-
 		public int SelectionStart { get; private set; }
 
 		public int SelectionEnd { get; private set; }
@@ -51,11 +46,6 @@ namespace Android.Widget
 				throw new IndexOutOfRangeException("setSpan (" + start + " ... " + stop + ") ends beyond length " + length);
 			SelectionStart = start;
 			SelectionEnd = stop;
-		}
-
-		public void SelectAll()
-		{
-			SetSelection(0, Length());
 		}
 
 		public override void SetText(Java.Lang.ICharSequence text, BufferType type)

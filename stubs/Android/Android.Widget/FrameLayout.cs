@@ -26,8 +26,6 @@ namespace Android.Widget
 		{
 		}
 
-		public bool MeasureAllChildren { get; set; }
-
 		protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams()
 		{
 			return new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);

@@ -35,21 +35,6 @@ namespace Android.Widget
 			return gestures.OnTouchEvent(e);
 		}
 
-		public int Spacing { get; private set; }
-
-		public void SetSpacing(int spacing)
-		{
-			Spacing = spacing;
-			RequestLayout();
-		}
-
-		public float UnselectedAlpha { get; private set; } = 0.5f;
-
-		public void SetUnselectedAlpha(float unselectedAlpha)
-		{
-			UnselectedAlpha = unselectedAlpha;
-		}
-
 		public virtual bool OnDown(MotionEvent e)
 		{
 			return true;

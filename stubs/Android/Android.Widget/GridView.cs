@@ -49,12 +49,6 @@ namespace Android.Widget
 
 		public int ColumnWidth { get; set; }
 
-		public void SetColumnWidth(int columnWidth)
-		{
-			ColumnWidth = columnWidth;
-			RequestLayout();
-		}
-
 		public int HorizontalSpacing { get; private set; }
 
 		public int VerticalSpacing { get; private set; }

@@ -26,16 +26,6 @@ namespace Android.Widget
 			get { return WrappedAdapter != null ? WrappedAdapter.Count : 0; }
 		}
 
-		public int HeadersCount
-		{
-			get { return headers.Count; }
-		}
-
-		public int FootersCount
-		{
-			get { return footers.Count; }
-		}
-
 		public int Count
 		{
 			get { return headers.Count + Items + footers.Count; }

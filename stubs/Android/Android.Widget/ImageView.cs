@@ -57,11 +57,6 @@ namespace Android.Widget
 
 		ScaleType scaleType = ScaleType.FitCenter;
 
-		public ScaleType GetScaleType()
-		{
-			return scaleType;
-		}
-
 		public virtual void SetScaleType(ScaleType scaleType)
 		{
 			if (scaleType == null)

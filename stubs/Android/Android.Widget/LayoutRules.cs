@@ -7,7 +7,6 @@ namespace Android.Widget
 		RightOf = 1,
 		Above = 2,
 		Below = 3,
-		AlignBaseline = 4,
 		AlignLeft = 5,
 		AlignTop = 6,
 		AlignRight = 7,

@@ -74,16 +74,7 @@ namespace Android.Widget
 			SetGravity((gravity & ~GravityFlags.RelativeHorizontalGravityMask) | (horizontalGravity & GravityFlags.RelativeHorizontalGravityMask));
 		}
 
-		public void SetVerticalGravity(GravityFlags verticalGravity)
-		{
-			SetGravity((gravity & ~GravityFlags.VerticalGravityMask) | (verticalGravity & GravityFlags.VerticalGravityMask));
-		}
-
-		public bool BaselineAligned { get; set; } = true;
-
 		public ShowDividers ShowDividers { get; set; }
-
-		public Drawable DividerDrawable { get; set; }
 
 		protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams()
 		{

@@ -58,11 +58,6 @@ namespace Android.Widget
 			get { return headers.Count; }
 		}
 
-		public int FooterViewsCount
-		{
-			get { return footers.Count; }
-		}
-
 		public void AddHeaderView(View v)
 		{
 			AddHeaderView(v, null, true);
@@ -74,14 +69,6 @@ namespace Android.Widget
 			Rewrap();
 		}
 
-		public bool RemoveHeaderView(View v)
-		{
-			bool removed = headers.Remove(v);
-			if (removed)
-				Rewrap();
-			return removed;
-		}
-
 		public void AddFooterView(View v)
 		{
 			AddFooterView(v, null, true);
@@ -91,14 +78,6 @@ namespace Android.Widget
 		{
 			footers.Add(v);
 			Rewrap();
-		}
-
-		public bool RemoveFooterView(View v)
-		{
-			bool removed = footers.Remove(v);
-			if (removed)
-				Rewrap();
-			return removed;
 		}
 
 		void Rewrap()

@@ -43,8 +43,6 @@ namespace Android.Widget
 
 		public bool Focusable { get; set; }
 
-		public bool OutsideTouchable { get; set; }
-
 		public bool IsShowing
 		{
 			get { return decor != null; }
@@ -63,13 +61,6 @@ namespace Android.Widget
 			p.X = x;
 			p.Y = y;
 			WindowManagerImpl.Instance.AddView(decor, p);
-		}
-
-		public void ShowAsDropDown(View anchor)
-		{
-			int[] location = new int[2];
-			anchor.GetLocationInWindow(location);
-			ShowAtLocation(anchor, GravityFlags.Left | GravityFlags.Top, location[0], location[1] + anchor.Height);
 		}
 
 		public void Dismiss()

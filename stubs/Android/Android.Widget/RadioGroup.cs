@@ -82,11 +82,6 @@ namespace Android.Widget
 			SetCheckedId(id);
 		}
 
-		public void ClearCheck()
-		{
-			Check(View.NoId);
-		}
-
 		void SetButtonChecked(int id, bool value)
 		{
 			RadioButton button = FindViewById(id) as RadioButton;

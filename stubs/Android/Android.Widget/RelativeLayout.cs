@@ -226,19 +226,9 @@ namespace Android.Widget
 				if (verb == LayoutRules.AlignParentEnd) rules[(int)LayoutRules.AlignParentRight] = subject;
 			}
 
-			public void RemoveRule(LayoutRules verb)
-			{
-				rules[(int)verb] = 0;
-			}
-
 			public int GetRule(LayoutRules verb)
 			{
 				return rules[(int)verb];
-			}
-
-			public int[] GetRules()
-			{
-				return (int[])rules.Clone();
 			}
 
 			internal bool Has(LayoutRules verb)

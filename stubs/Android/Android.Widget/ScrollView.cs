@@ -30,8 +30,6 @@ namespace Android.Widget
 
 		public bool FillViewport { get; set; }
 
-		public bool SmoothScrollingEnabled { get; set; } = true;
-
 		public override void AddView(View child, int index, ViewGroup.LayoutParams @params)
 		{
 			if (ChildCount > 0)
@@ -78,25 +76,12 @@ namespace Android.Widget
 			ScrollTo(x, y);
 		}
 
-		public void SmoothScrollBy(int dx, int dy)
-		{
-			ScrollBy(dx, dy);
-		}
-
 		public bool FullScroll(FocusSearchDirection direction)
 		{
 			int target = direction == FocusSearchDirection.Down ? MaxScrollY : 0;
 			bool moved = target != ScrollY;
 			ScrollTo(0, target);
 			return moved;
-		}
-
-		public bool PageScroll(FocusSearchDirection direction)
-		{
-			int page = Height - PaddingTop - PaddingBottom;
-			int before = ScrollY;
-			ScrollTo(0, ScrollY + (direction == FocusSearchDirection.Down ? page : -page));
-			return ScrollY != before;
 		}
 	}
 }

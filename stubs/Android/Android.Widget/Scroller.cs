@@ -47,16 +47,6 @@ namespace Android.Widget
 
 		public int CurrY { get; private set; }
 
-		public int FinalX
-		{
-			get { return finalX; }
-		}
-
-		public int FinalY
-		{
-			get { return finalY; }
-		}
-
 		public int Duration
 		{
 			get { return duration; }
@@ -150,13 +140,6 @@ namespace Android.Widget
 		public void ForceFinished(bool finished)
 		{
 			IsFinished = finished;
-		}
-
-		public void AbortAnimation()
-		{
-			CurrX = finalX;
-			CurrY = finalY;
-			IsFinished = true;
 		}
 	}
 }

@@ -7,7 +7,6 @@ namespace Android.Widget
 	public enum ShowDividers
 	{
 		None = 0,
-		Beginning = 1,
 		Middle = 2,
 		End = 4,
 	}

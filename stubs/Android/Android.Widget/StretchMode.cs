@@ -3,9 +3,6 @@ namespace Android.Widget
 {
 	public enum StretchMode
 	{
-		NoStretch = 0,
-		StretchSpacing = 1,
 		StretchColumnWidth = 2,
-		StretchSpacingUniform = 3,
 	}
 }

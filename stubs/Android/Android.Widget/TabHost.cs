@@ -14,8 +14,6 @@ namespace Android.Widget
 		readonly List<TabSpec> tabs = new List<TabSpec>();
 		int currentTab = -1;
 		View currentView;
-		IOnTabChangeListener onTabChangeListener;
-		EventHandler<TabChangeEventArgs> tabChanged;
 
 		public TabHost(Context context) : base(context)
 		{
@@ -76,16 +74,6 @@ namespace Android.Widget
 				CurrentTab = 0;
 		}
 
-		public void ClearAllTabs()
-		{
-			TabWidget.RemoveAllViews();
-			TabContentView.RemoveAllViews();
-			tabs.Clear();
-			currentTab = -1;
-			currentView = null;
-			RequestLayout();
-		}
-
 		public int CurrentTab
 		{
 			get { return currentTab; }
@@ -107,58 +95,12 @@ namespace Android.Widget
 						TabContentView.AddView(currentView, new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
 					currentView.Visibility = ViewStates.Visible;
 				}
-				if (onTabChangeListener != null)
-					onTabChangeListener.OnTabChanged(spec.Tag);
-				tabChanged?.Invoke(this, new TabChangeEventArgs(spec.Tag));
 			}
-		}
-
-		public string CurrentTabTag
-		{
-			get { return currentTab >= 0 ? tabs[currentTab].Tag : null; }
 		}
 
 		public View CurrentView
 		{
 			get { return currentView; }
-		}
-
-		public void SetCurrentTabByTag(string tag)
-		{
-			int index = tabs.FindIndex(t => t.Tag == tag);
-			if (index >= 0)
-				CurrentTab = index;
-		}
-
-		public void SetOnTabChangedListener(IOnTabChangeListener l)
-		{
-			tabChanged = null;
-			onTabChangeListener = l;
-		}
-
-		public event EventHandler<TabChangeEventArgs> TabChanged
-		{
-			add
-			{
-				onTabChangeListener = null;
-				tabChanged += value;
-			}
-			remove { tabChanged -= value; }
-		}
-
-		public interface IOnTabChangeListener : IJavaObject
-		{
-			void OnTabChanged(string tabId);
-		}
-
-		public class TabChangeEventArgs : EventArgs
-		{
-			public TabChangeEventArgs(string tabId)
-			{
-				TabId = tabId;
-			}
-
-			public string TabId { get; private set; }
 		}
 
 		// One tab: its tag, its indicator and how its content is made.

@@ -23,11 +23,6 @@ namespace Android.Widget
 		{
 		}
 
-		public int TabCount
-		{
-			get { return ChildCount; }
-		}
-
 		public View GetChildTabViewAt(int index)
 		{
 			return GetChildAt(index);

@@ -27,8 +27,6 @@ namespace Android.Widget
 
 		public bool StretchAllColumns { get; set; }
 
-		public bool ShrinkAllColumns { get; set; }
-
 		protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams()
 		{
 			return new LayoutParams();

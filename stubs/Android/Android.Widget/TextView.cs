@@ -21,7 +21,6 @@ namespace Android.Widget
 		Java.Lang.ICharSequence text = new Java.Lang.String(string.Empty);
 		float textSize;
 		readonly List<ITextWatcher> watchers = new List<ITextWatcher>();
-		IOnEditorActionListener onEditorActionListener;
 		EventHandler<EditorActionEventArgs> editorAction;
 		Drawable[] compoundDrawables = new Drawable[4];
 
@@ -182,8 +181,6 @@ namespace Android.Widget
 		{
 			watchers.Remove(watcher);
 		}
-
-		public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
 		public event EventHandler<TextChangedEventArgs> TextChanged;
 		public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
 
@@ -191,7 +188,6 @@ namespace Android.Widget
 		{
 			foreach (ITextWatcher watcher in watchers.ToArray())
 				watcher.BeforeTextChanged(s, start, before, after);
-			BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(s, start, before, after));
 		}
 
 		void SendOnTextChanged(Java.Lang.ICharSequence s, int start, int before, int after)
@@ -213,23 +209,14 @@ namespace Android.Widget
 		{
 			add
 			{
-				onEditorActionListener = null;
 				editorAction += value;
 			}
 			remove { editorAction -= value; }
 		}
 
-		public void SetOnEditorActionListener(IOnEditorActionListener l)
-		{
-			editorAction = null;
-			onEditorActionListener = l;
-		}
-
 		// The action key of the soft keyboard, pressed in this field (the host's "enter").
 		public virtual void OnEditorAction(ImeAction actionCode)
 		{
-			if (onEditorActionListener != null && onEditorActionListener.OnEditorAction(this, actionCode, null))
-				return;
 			if (editorAction != null)
 			{
 				EditorActionEventArgs e = new EditorActionEventArgs(true, actionCode, null);
@@ -252,11 +239,6 @@ namespace Android.Widget
 		}
 
 		public Color CurrentHintTextColor { get; private set; }
-
-		public void SetHintTextColor(Color color)
-		{
-			CurrentHintTextColor = color;
-		}
 
 		public Color LinkTextColor { get; private set; }
 
@@ -387,23 +369,11 @@ namespace Android.Widget
 			get { return (int)Math.Round(textSize * 1.17f); }
 		}
 
-		public Drawable[] GetCompoundDrawables()
-		{
-			return (Drawable[])compoundDrawables.Clone();
-		}
-
 		public void SetCompoundDrawablesRelativeWithIntrinsicBounds(Drawable start, Drawable top, Drawable end, Drawable bottom)
 		{
 			compoundDrawables = new[] { start, top, end, bottom };
 			RequestLayout();
 		}
-
-		public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom)
-		{
-			SetCompoundDrawablesRelativeWithIntrinsicBounds(left, top, right, bottom);
-		}
-
-		public int CompoundDrawablePadding { get; set; }
 
 		// Input
 
@@ -428,20 +398,11 @@ namespace Android.Widget
 
 		public MatchOptions AutoLinkMask { get; set; }
 
-		public bool LinksClickable { get; set; } = true;
-
 		public IMovementMethod MovementMethod { get; set; }
 
 		public ITransformationMethod TransformationMethod { get; set; }
 
-		public Layout Layout { get; private set; }
-
 		// Nested types
-
-		public interface IOnEditorActionListener : IJavaObject
-		{
-			bool OnEditorAction(TextView v, ImeAction actionId, KeyEvent e);
-		}
 
 		public class EditorActionEventArgs : EventArgs
 		{

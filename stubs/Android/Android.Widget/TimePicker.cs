@@ -1,5 +1,4 @@
-// Stand-in for Mono.Android's Android.Widget.TimePicker: an hour (0-23) and minute chosen; changes are told to the
-// listener and the TimeChanged event.
+// Stand-in for Mono.Android's Android.Widget.TimePicker: an hour (0-23) and minute chosen.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -10,7 +9,6 @@ namespace Android.Widget
 	public partial class TimePicker : FrameLayout
 	{
 		int hour, minute;
-		IOnTimeChangedListener listener;
 
 		public TimePicker(Context context) : this(context, null)
 		{
@@ -59,33 +57,6 @@ namespace Android.Widget
 				return;
 			hour = newHour;
 			minute = newMinute;
-			if (listener != null)
-				listener.OnTimeChanged(this, hour, minute);
-			TimeChanged?.Invoke(this, new TimeChangedEventArgs(hour, minute));
-		}
-
-		public void SetOnTimeChangedListener(IOnTimeChangedListener onTimeChangedListener)
-		{
-			listener = onTimeChangedListener;
-		}
-
-		public event EventHandler<TimeChangedEventArgs> TimeChanged;
-
-		public interface IOnTimeChangedListener : IJavaObject
-		{
-			void OnTimeChanged(TimePicker view, int hourOfDay, int minute);
-		}
-
-		public class TimeChangedEventArgs : EventArgs
-		{
-			public TimeChangedEventArgs(int hourOfDay, int minute)
-			{
-				HourOfDay = hourOfDay;
-				Minute = minute;
-			}
-
-			public int HourOfDay { get; private set; }
-			public int Minute { get; private set; }
 		}
 	}
 }

@@ -5,6 +5,5 @@ namespace Android.Widget
 	{
 		Disabled = 0,
 		Normal = 1,
-		AlwaysScroll = 2,
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android's Android.Widget.VideoView: a view that plays a video. The stand-in device has no video
-// decoder: a video that is set fails to open, as an unplayable one does on a device, telling the error listener on
-// the main looper (and the completion listener when the error is not handled).
+// decoder: a video that is set fails to open, as an unplayable one does on a device without an error listener, and
+// the completion listener hears it on the main looper.
 using System;
 using Android.Content;
 using Android.Media;
@@ -15,7 +15,6 @@ namespace Android.Widget
 	{
 		MediaPlayer.IOnCompletionListener onCompletion;
 		MediaPlayer.IOnPreparedListener onPrepared;
-		MediaPlayer.IOnErrorListener onError;
 		MediaController mediaController;
 		int opening;
 
@@ -50,15 +49,9 @@ namespace Android.Widget
 			{
 				if (current != opening)
 					return;
-				if (onError == null || !onError.OnError(null, MediaError.Unknown, 0))
-					if (onCompletion != null)
-						onCompletion.OnCompletion(null);
+				if (onCompletion != null)
+					onCompletion.OnCompletion(null);
 			});
-		}
-
-		public void SetVideoURI(Android.Net.Uri uri)
-		{
-			SetVideoPath(uri != null ? uri.ToString() : null);
 		}
 
 		public void SetOnCompletionListener(MediaPlayer.IOnCompletionListener l)
@@ -69,11 +62,6 @@ namespace Android.Widget
 		public void SetOnPreparedListener(MediaPlayer.IOnPreparedListener l)
 		{
 			onPrepared = l;
-		}
-
-		public void SetOnErrorListener(MediaPlayer.IOnErrorListener l)
-		{
-			onError = l;
 		}
 
 		public virtual void SetMediaController(MediaController controller)
