@@ -72,7 +72,7 @@ namespace A
 
             Paint border = new Paint();
             border.Color = Color.Black;
-            border.SetStyle(Paint.Style.Stroke);
+            border.SetStyle(Android.Graphics.Paint.Style.Stroke);
 
             Rect canvasSize = new Rect(0, 0, Width, Height);
 

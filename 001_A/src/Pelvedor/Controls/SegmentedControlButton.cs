@@ -101,7 +101,7 @@ namespace Pelvedor.Controls
 			Paint rectPaint = new Paint {
 				Color = Color.Black,
 			};
-			rectPaint.SetStyle(Paint.Style.Stroke);
+			rectPaint.SetStyle(global::Android.Graphics.Paint.Style.Stroke);
 			Rect rect = new Rect(0, 0, Width, Height);
 			canvas.DrawRect(rect, rectPaint);
 
