@@ -11,7 +11,7 @@ using Pelvedor.DataModel;
 
 namespace Pelvedor
 {
-	internal sealed class SpinnerInputControl : Spinner, IInputControl, IDataBinding, IThemeable
+	internal sealed class SpinnerInputControl : global::Android.Widget.Spinner, IInputControl, IDataBinding, IThemeable
 	{
 		private string hintText;
 		private ReadOnlyCollection<object> itemCollection;

@@ -18,7 +18,7 @@ namespace Pelvedor.Controls
 	/// Drop-down input control over an Android Spinner that keeps its item list separate from the
 	/// adapter, so that the adapter can hold one extra placeholder row at the front.
 	/// </summary>
-	internal class DWPickerWheelView: Spinner, ILayoutTemplateControl, IApplyTheme, IInputControl
+	internal class DWPickerWheelView: global::Android.Widget.Spinner, ILayoutTemplateControl, IApplyTheme, IInputControl
 	{
 		private ReadOnlyCollection<object> items;
 		private object selectedItem;
