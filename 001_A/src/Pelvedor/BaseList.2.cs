@@ -12,8 +12,8 @@ namespace Pelvedor
     using Android.App;
     using Android.Content;
     using Android.OS;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Views;
+    using global::Android.Widget;
     using global::Android.Graphics.Drawables;
     using global::Android.Graphics;
     using Pelvedor.Core.Interfaces;
@@ -94,9 +94,9 @@ namespace Pelvedor
 
         internal int HeaderLayoutTextViewId { get; private set; }
 
-        internal ListView ListView
+        internal global::Android.Widget.ListView ListView
         {
-            get { return listview as ListView; }
+            get { return listview as global::Android.Widget.ListView; }
         }
 
         internal GridView GridView
@@ -747,7 +747,7 @@ namespace Pelvedor
 
                 var title = instance.FindView<TextView>(Resource.Id.titleTextView);
                 title.SetTextColor(ApplicationItem.Style.TitleColor);
-                title.SetTextSize(Android.Util.ComplexUnitType.Dip, 14);
+                title.SetTextSize(global::Android.Util.ComplexUnitType.Dip, 14);
             }
         }
 

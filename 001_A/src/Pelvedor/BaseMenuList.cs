@@ -39,14 +39,14 @@ namespace Pelvedor
 			}
 		}
 
-		Android.Webkit.WebView headerView;
+		global::Android.Webkit.WebView headerView;
 
 		void SetupHeader()
 		{
 			string text = this["Tekst"];
 			if (!string.IsNullOrEmpty(text))
 			{
-				headerView = new Android.Webkit.WebView(this.Context)
+				headerView = new global::Android.Webkit.WebView(this.Context)
 				{
 					LayoutParameters = new AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent,
 						ViewGroup.LayoutParams.WrapContent)

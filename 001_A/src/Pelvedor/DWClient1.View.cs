@@ -3,18 +3,18 @@ namespace Pelvedor
 	using System;
 	using Android.Content;
 	using Android.OS;
-	using Android.Text;
-	using Android.Text.Style;
-	using Android.Util;
-	using Android.Views;
-	using Android.Widget;
+	using global::Android.Text;
+	using global::Android.Text.Style;
+	using global::Android.Util;
+	using global::Android.Views;
+	using global::Android.Widget;
 
 	partial class WidgetListFragment<X> : AppKit2ListFragment<Pelvedor.APPModel_WidgetItem, LinearLayout, X> where X : Java.Lang.Object, IAppKitViewItem<Pelvedor.APPModel_WidgetItem>
     {
         /// <summary>
         /// Created only when the widget has a body, and added to the list as a header.
         /// </summary>
-        private Android.Webkit.WebView webView1;
+        private global::Android.Webkit.WebView webView1;
 
         #region Construct
         public WidgetListFragment(int layoutResource) : this(layoutResource, Resource.Layout.DefaultWebContent) { }
@@ -43,9 +43,9 @@ namespace Pelvedor
             {
                 // A ListView header needs AbsListView layout parameters, since the list casts its
                 // children's parameters to that type.
-                webView1 = new Android.Webkit.WebView(Activity)
+                webView1 = new global::Android.Webkit.WebView(Activity)
                 {
-                    LayoutParameters = new Android.Widget.AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
+                    LayoutParameters = new global::Android.Widget.AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
                 };
                 webView1.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
 

@@ -122,7 +122,7 @@ namespace Pelvedor
             }, CacheMode.Persistent);
 
             inputView.SetTextColor(cfg.Colors["TextEntryColor"]);
-            inputView.SetTextSize(Android.Util.ComplexUnitType.Dip, 15);
+            inputView.SetTextSize(global::Android.Util.ComplexUnitType.Dip, 15);
             inputView.LayoutParameters = new RelativeLayout.LayoutParams(LayoutParams.MatchParent, Theme.ConvertDimension(44));
             AddView(inputView);
 
@@ -199,7 +199,7 @@ namespace Pelvedor
             inputView.ClearFocus();
         }
 
-        void SearchTextChanged(object sender, Android.Text.TextChangedEventArgs e)
+        void SearchTextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             CallUpdate();
         }

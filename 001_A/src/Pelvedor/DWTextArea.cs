@@ -10,7 +10,7 @@ using Android.Views.InputMethods;
 namespace Pelvedor
 {
     partial class DWTextArea
-        : EditText
+        : global::Android.Widget.EditText
     {
         #region constructors
 
@@ -49,7 +49,7 @@ namespace Pelvedor
 
             // Multi-line input with top-left gravity makes typing start at the top of the box
             // rather than the vertical centre.
-            InputType = Android.Text.InputTypes.TextFlagMultiLine;
+            InputType = global::Android.Text.InputTypes.TextFlagMultiLine;
             SetSingleLine(false);
             Gravity = GravityFlags.Top | GravityFlags.Left;
             TextChanged += HandleTextChanged;
@@ -59,7 +59,7 @@ namespace Pelvedor
         /// <summary>
         /// Every keystroke copies the text into Value and pushes it to the bound parameter.
         /// </summary>
-        void HandleTextChanged(object sender, Android.Text.TextChangedEventArgs e)
+        void HandleTextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             Value = Text;
             Bind();

@@ -19,7 +19,7 @@
  
          private ViewGroup containerView;
          private ViewGroup contentView;
-         private Android.Widget.Button closeButton;
+         private global::Android.Widget.Button closeButton;
  
          internal global::Android.Support.V4.App.Fragment Fragment { get; set; }
          internal global::Android.Support.V4.App.FragmentManager FragmentManager { get; private set; }
@@ -103,7 +103,7 @@
  
              var style = (this.Fragment as IWidgetFragment)?.ApplicationItem.Appearance;
  
-             closeButton = new Android.Widget.Button(containerView.Context);
+             closeButton = new global::Android.Widget.Button(containerView.Context);
              #pragma warning disable CS0618
              closeButton.SetBackgroundDrawable(CreateCloseDrawable(style ?? new Pelvedor.Style((GPL)null), width, height));
              #pragma warning restore CS0618
@@ -111,7 +111,7 @@
              {
                  Gravity = GravityFlags.Top | GravityFlags.Right
              };
-             AndroidExtensions.T<Android.Widget.Button>(closeButton, 0, marginTop, marginRight, 0);
+             AndroidExtensions.T<global::Android.Widget.Button>(closeButton, 0, marginTop, marginRight, 0);
  
              closeButton.Click += OnCloseButtonClick;
              parent.AddView(closeButton);
@@ -187,7 +187,7 @@
              }
          }
  
-         private Android.Views.View CreateHeader()
+         private global::Android.Views.View CreateHeader()
          {
              var applicationItem = (this.Fragment as IWidgetFragment)?.ApplicationItem;
              // Without an IWidgetFragment there is no header, and Header keeps its previous value.
@@ -216,7 +216,7 @@
              return Header;
          }
  
-         private void AddContent(Android.Views.View view)
+         private void AddContent(global::Android.Views.View view)
          {
              contentView.AddView(view);
          }
@@ -281,13 +281,13 @@
  
          public override void OnDestroy()
          {
-             AndroidExtensions.NotDisposed<Android.Widget.Button>(closeButton, ReleaseCloseButton);
+             AndroidExtensions.NotDisposed<global::Android.Widget.Button>(closeButton, ReleaseCloseButton);
              
              base.OnDestroy();
              this.Dispose();
          }
  
-         private void ReleaseCloseButton(Android.Widget.Button button)
+         private void ReleaseCloseButton(global::Android.Widget.Button button)
          {
              button.Click -= OnCloseButtonClick;
              AndroidExtensions.C(button);

@@ -11,7 +11,7 @@ namespace Pelvedor
     /// Menu shown below an optional header image and description, built on the main thread inside a
     /// scroll view.
     /// </summary>
-    internal sealed class MenuIframe : FragmentWithNavigationMenu<Android.Widget.LinearLayout>, IAppOpenedEventNotifier
+    internal sealed class MenuIframe : FragmentWithNavigationMenu<global::Android.Widget.LinearLayout>, IAppOpenedEventNotifier
     {
         ScrollView scrollView;
         FrameLayout navigationFrame;
@@ -34,9 +34,9 @@ namespace Pelvedor
         protected override void OnCreateViewBase()
         {
             base.OnCreateViewBase();
-            this.navigationFrame = FindView<Android.Widget.FrameLayout>(2131493218);
-            this.scrollView = FindView<Android.Widget.ScrollView>(2131493030);
-            this.menusLayout = FindView<Android.Widget.LinearLayout>(2131493219);
+            this.navigationFrame = FindView<global::Android.Widget.FrameLayout>(2131493218);
+            this.scrollView = FindView<global::Android.Widget.ScrollView>(2131493030);
+            this.menusLayout = FindView<global::Android.Widget.LinearLayout>(2131493219);
         }
 
         protected override void OnReload()

@@ -7,10 +7,10 @@ namespace Pelvedor
     using global::Android.Graphics;
     using global::Android.Graphics.Drawables;
     using Android.Runtime;
-    using Android.Text.Method;
-    using Android.Views;
-    using Android.Views.InputMethods;
-    using Android.Widget;
+    using global::Android.Text.Method;
+    using global::Android.Views;
+    using global::Android.Views.InputMethods;
+    using global::Android.Widget;
 
     using Pelvedor.IoC;
     using Pelvedor.Services;
@@ -233,7 +233,7 @@ namespace Pelvedor
         LinearLayout linResultHeader;
         LinearLayout linVoteHeader;
 
-        EditText txtPassword;
+        global::Android.Widget.EditText txtPassword;
 
         public PollController()
             : base(2131361918, 2131231011, 2131361856, 2131361821, 2131231241)
@@ -353,9 +353,9 @@ namespace Pelvedor
 
             lockScreen.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
 
-            txtPassword = new EditText(Context);
-            txtPassword.InputType = Android.Text.InputTypes.TextVariationPassword;
-            txtPassword.TransformationMethod = Android.Text.Method.PasswordTransformationMethod.Instance;
+            txtPassword = new global::Android.Widget.EditText(Context);
+            txtPassword.InputType = global::Android.Text.InputTypes.TextVariationPassword;
+            txtPassword.TransformationMethod = global::Android.Text.Method.PasswordTransformationMethod.Instance;
             txtPassword.ImeOptions = ImeAction.Done;
             txtPassword.EditorAction += OnDoneAction;
             txtPassword.Hint = L.S["Please enter the password"];

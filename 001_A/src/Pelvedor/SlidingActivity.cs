@@ -51,7 +51,7 @@ namespace Pelvedor
 		// Main screen root view
 		private View rootView;
 		// ListView root for the menu listview
-		private ListView listView;
+		private global::Android.Widget.ListView listView;
 		// Ios color for icons
 		private Color iconColor;
 		// Ios color for the selected icon
@@ -427,7 +427,7 @@ namespace Pelvedor
 
 		private void SetupListView()
 		{
-			this.listView = this.rootView.FindViewById<ListView>(Resource.Id.content_list);
+			this.listView = this.rootView.FindViewById<global::Android.Widget.ListView>(Resource.Id.content_list);
 			this.listView.ItemClick += this.OnItemClick;
 			this.listView.VerticalScrollBarEnabled = false;
 			this.InitDivider();

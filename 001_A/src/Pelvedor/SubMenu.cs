@@ -110,9 +110,9 @@ namespace Pelvedor
         }
     }
 
-    internal partial class SubMenu<T> : ListViewFragment<AppItem, Android.Widget.LinearLayout, T> where T : Java.Lang.Object, IDataViewHolder<AppItem>
+    internal partial class SubMenu<T> : ListViewFragment<AppItem, global::Android.Widget.LinearLayout, T> where T : Java.Lang.Object, IDataViewHolder<AppItem>
     {
-        Android.Webkit.WebView descriptionView;
+        global::Android.Webkit.WebView descriptionView;
 
         public SubMenu(int layoutId)
             : this(layoutId, 2130903118)
@@ -138,7 +138,7 @@ namespace Pelvedor
             var _description = this[Literals.Get(65547)];
             if (!string.IsNullOrEmpty(_description))
             {
-                descriptionView = new Android.Webkit.WebView(this.Activity)
+                descriptionView = new global::Android.Webkit.WebView(this.Activity)
                 {
                     LayoutParameters = new AbsListView.LayoutParams(-1, -2)
                 };

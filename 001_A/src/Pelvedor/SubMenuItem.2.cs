@@ -8,7 +8,7 @@ namespace Pelvedor
 	internal class SubMenuItem : Java.Lang.Object, MR, JS
 	{
 		Pelvedor.Style style;
-		Android.Widget.TextView title;
+		global::Android.Widget.TextView title;
 		Pelvedor.DWImageView image;
 		object tag;
 		IJ view;
@@ -96,7 +96,7 @@ namespace Pelvedor
 			{
 				Title.Y ();
 				Image.Y ();
-				((Android.Views.View)View).Y ();
+				((global::Android.Views.View)View).Y ();
 				Title = null;
 				Image = null;
 				View = null;

@@ -8,7 +8,7 @@ namespace Pelvedor
     [WidgetType("WebPage")]
     [WidgetId("D131487F-A7D0-4F9A-A5DE-9E1D030036C6")]
     [WidgetType("WebshopUrl")]
-    sealed partial class WebFragment: BaseFragment<Android.Widget.LinearLayout>, Android.Views.View.IOnTouchListener
+    sealed partial class WebFragment: BaseFragment<global::Android.Widget.LinearLayout>, global::Android.Views.View.IOnTouchListener
     {
         public const string ShareKey = "Web.Share";
 
@@ -124,7 +124,7 @@ namespace Pelvedor
             }
             try {
                 var ctx = Android.App.Application.Context;
-                Android.Widget.Toast.MakeText (ctx, msg, Android.Widget.ToastLength.Long).Show ();
+                global::Android.Widget.Toast.MakeText (ctx, msg, global::Android.Widget.ToastLength.Long).Show ();
             } catch (Exception e) {
                 e.Debug ();
             }
@@ -160,13 +160,13 @@ namespace Pelvedor
                     // Before Lollipop the WebView's cookies reach CookieManager only after a
                     // CookieSyncManager sync, so this sync runs before they are read.
                     if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.Lollipop) {
-                        var sync_manager = Android.Webkit.CookieSyncManager.CreateInstance (web_view.Context);
+                        var sync_manager = global::Android.Webkit.CookieSyncManager.CreateInstance (web_view.Context);
                         sync_manager.Sync ();
                     }
 
                     // The WebView's cookies are copied onto the request so the server answers as
                     // it did for the session the page was loaded in.
-                    var cookie = Android.Webkit.CookieManager.Instance.GetCookie (url);
+                    var cookie = global::Android.Webkit.CookieManager.Instance.GetCookie (url);
                     if (!cookie.IsNullOrEmpty ())
                         request.Headers.Add (StringTable.Get (586770), cookie);
 
@@ -300,7 +300,7 @@ namespace Pelvedor
             HideActivityIndicator ();
         }
 
-        private sealed partial class NavigationView : Android.Widget.LinearLayout
+        private sealed partial class NavigationView : global::Android.Widget.LinearLayout
         {
             private Pelvedor.DWWebView web_view;
             private bool is_phone;
@@ -383,12 +383,12 @@ namespace Pelvedor
 
             private void Hide(bool animate = true)
             {
-                this.Visibility = Android.Views.ViewStates.Gone;
+                this.Visibility = global::Android.Views.ViewStates.Gone;
             }
 
             private void Show(bool animate = true)
             {
-                this.Visibility = Android.Views.ViewStates.Visible;
+                this.Visibility = global::Android.Views.ViewStates.Visible;
             }
 
             private void Init()
@@ -494,11 +494,11 @@ namespace Pelvedor
             }
         }
 
-        public bool OnTouch (Android.Views.View v, Android.Views.MotionEvent e)
+        public bool OnTouch (global::Android.Views.View v, global::Android.Views.MotionEvent e)
         {
             switch (e.Action) {
-            case Android.Views.MotionEventActions.Up: 
-            case Android.Views.MotionEventActions.Down:
+            case global::Android.Views.MotionEventActions.Up: 
+            case global::Android.Views.MotionEventActions.Down:
                 if (!v.HasFocus) {
                     var result = v.RequestFocus();
                 }

@@ -10,9 +10,9 @@ namespace Pelvedor
 	using Android.Runtime;
 	using global::Android.Support.V4.App;
 	using global::Android.Support.V4.View;
-	using Android.Views;
-	using Android.Views.Animations;
-	using Android.Widget;
+	using global::Android.Views;
+	using global::Android.Views.Animations;
+	using global::Android.Widget;
 	using Pelvedor.Components.Animations;
 	using Pelvedor.Components.Fragments;
 	using Pelvedor.Components.Views;
@@ -125,7 +125,7 @@ namespace Pelvedor
 					DisplayFragment(Fragment);
 				}
 			}
-			var mySurfaceView = new SurfaceView(this) { LayoutParameters = new FrameLayout.LayoutParams(0, 0), Visibility = Android.Views.ViewStates.Gone };
+			var mySurfaceView = new SurfaceView(this) { LayoutParameters = new FrameLayout.LayoutParams(0, 0), Visibility = global::Android.Views.ViewStates.Gone };
 			FindViewById<FrameLayout>(Android.Resource.Id.Content).AddView(mySurfaceView);
 		}
 

@@ -9,12 +9,5 @@ namespace Android.Content.Res
 		{
 			throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
 		}
-
-		public partial class NotFoundException : System.Exception
-		{
-			public NotFoundException(string message) : base(message)
-			{
-			}
-		}
 	}
 }

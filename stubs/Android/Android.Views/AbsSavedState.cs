@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android's Android.Views.AbsSavedState: a view's saved state, which carries the state of the
-// class above it (SuperState) and writes that first into a Parcel.
+// Stand-in for Mono.Android's Android.Views.AbsSavedState: the saved state of a view, carrying the state of the
+// class above it (SuperState), written first into a Parcel.
 using System;
 using Android.OS;
 
@@ -7,12 +7,11 @@ namespace Android.Views
 {
 	public abstract partial class AbsSavedState : Java.Lang.Object, IParcelable
 	{
-		/// <summary>The state of a view with nothing to save.</summary>
 		public static readonly AbsSavedState EmptyState = new Empty();
 
-		private readonly IParcelable superState;
+		readonly IParcelable superState;
 
-		private AbsSavedState()
+		AbsSavedState()
 		{
 		}
 
@@ -25,8 +24,7 @@ namespace Android.Views
 
 		protected AbsSavedState(Parcel source)
 		{
-			IParcelable read = source.ReadParcelable();
-			superState = read ?? EmptyState;
+			superState = source.ReadParcelable() ?? EmptyState;
 		}
 
 		public IParcelable SuperState
@@ -44,7 +42,7 @@ namespace Android.Views
 			dest.WriteParcelable(superState == EmptyState ? null : superState, flags);
 		}
 
-		private sealed class Empty : AbsSavedState
+		sealed class Empty : AbsSavedState
 		{
 		}
 	}

@@ -1,9 +1,17 @@
-// Stand-in for Mono.Android's Java.Lang.Throwable (minimal; the JNI stand-in throws it).
+// Stand-in for Mono.Android's Java.Lang.Throwable (minimal, for the view stand-in; the owner's file replaces it).
 namespace Java.Lang
 {
-	public partial class Throwable : global::System.Exception
+	public partial class Throwable : System.Exception
 	{
+		public Throwable()
+		{
+		}
+
 		public Throwable(string message) : base(message)
+		{
+		}
+
+		public Throwable(string message, System.Exception inner) : base(message, inner)
 		{
 		}
 	}

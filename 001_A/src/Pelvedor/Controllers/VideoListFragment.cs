@@ -8,8 +8,8 @@ namespace Pelvedor.Controllers
     using Android.Runtime;
     using global::Android.Support.V4.Content;
     using global::Android.Support.V4.Graphics.Drawable;
-    using Android.Views;
-    using Android.Widget;
+    using global::Android.Views;
+    using global::Android.Widget;
     using Pelvedor;
 
     /// <summary>

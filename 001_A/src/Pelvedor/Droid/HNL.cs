@@ -4,8 +4,8 @@ namespace Pelvedor.Droid {
   using Android.Content;
   using global::Android.Graphics;
   using Android.Runtime;
-  using Android.Util;
-  using Android.Views;
+  using global::Android.Util;
+  using global::Android.Views;
   using ZXing;
   using Pelvedor.Droid;
 
@@ -13,7 +13,7 @@ namespace Pelvedor.Droid {
   * This view is overlaid on top of the camera preview. It adds the viewfinder rectangle and partial
   * transparency outside it, as well as the laser scanner animation.
   */
-  internal sealed class HNL: Android.Views.View {
+  internal sealed class HNL: global::Android.Views.View {
     /// <summary>
     /// Laser redraws every 80 ms and steps through the eight alpha values, so one pulse lasts 640
     /// ms.
@@ -125,12 +125,12 @@ namespace Pelvedor.Droid {
       // Only the bands above and below the frame are shaded; the sides stay clear.
       canvas.DrawRect(0, r.Bottom + 1, width, height, framePaint);
 
-      var paint = new Android.Text.TextPaint {
+      var paint = new global::Android.Text.TextPaint {
         Color = global::Android.Graphics.Color.White,
         TextSize = 16 * density
       };
 
-      var layout = new Android.Text.StaticLayout(TopText, paint, canvas.Width, Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
+      var layout = new global::Android.Text.StaticLayout(TopText, paint, canvas.Width, global::Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
 
       int savedCanvasState = canvas.Save();
 
@@ -145,7 +145,7 @@ namespace Pelvedor.Droid {
       layout.Draw(canvas);
       canvas.Restore();
 
-      var bottomLayout = new Android.Text.StaticLayout(BottomText, paint, canvas.Width, Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
+      var bottomLayout = new global::Android.Text.StaticLayout(BottomText, paint, canvas.Width, global::Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
       int cState = canvas.Save();
       var bottomBounds = new global::Android.Graphics.Rect();
       paint.GetTextBounds(BottomText, 0, BottomText.Length, bottomBounds);

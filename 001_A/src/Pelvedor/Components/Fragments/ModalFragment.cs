@@ -102,7 +102,7 @@ namespace Pelvedor.Components.Fragments
             {
                 _root = new LinearLayout(Activity);
                 _root.SetBackgroundColor(Color.Black);
-                (_root as LinearLayout).Orientation = Android.Widget.Orientation.Vertical;
+                (_root as LinearLayout).Orientation = global::Android.Widget.Orientation.Vertical;
 
                 // The header is added only when the child exposes an ApplicationItem.
                 CreateHeader().NotNull(h =>
@@ -213,7 +213,7 @@ namespace Pelvedor.Components.Fragments
             }
         }
 		
-		Android.Views.View CreateHeader()
+		global::Android.Views.View CreateHeader()
         {
             var item = (Fragment as ISupportsApplicationItem).Is(wb => wb.ApplicationItem);
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Pelvedor.Droid.Items.Internal.Voting
 {
-    using Android.Views;
+    using global::Android.Views;
 
     /// <summary>
     /// Answer screen where the user picks one option from a list.
@@ -18,7 +18,7 @@ namespace Pelvedor.Droid.Items.Internal.Voting
 
         private bool showImage;
         protected AnswerOption lastTag;
-        protected ListView answersListView;
+        protected global::Android.Widget.ListView answersListView;
         protected XF<AnswerOption> adapter;
 
         protected override void OnCreateManager()
@@ -43,7 +43,7 @@ namespace Pelvedor.Droid.Items.Internal.Voting
             // stay consistent for every row.
             this.showImage = XEW.ary(this.Question);
 
-            var listView = new ListView(this.CurrentActivity)
+            var listView = new global::Android.Widget.ListView(this.CurrentActivity)
             {
                 CacheColorHint = FX.I(HRV.W(79913))
             };

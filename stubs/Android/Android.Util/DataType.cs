@@ -1,0 +1,16 @@
+// Stand-in for Mono.Android's Android.Util.DataType: the kinds of a TypedValue.
+namespace Android.Util
+{
+	public enum DataType
+	{
+		Null = 0,
+		Reference = 1,
+		Attribute = 2,
+		String = 3,
+		Float = 4,
+		Dimension = 5,
+		Fraction = 6,
+		FirstInt = 16,
+		LastInt = 31,
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for Mono.Android's Android.Webkit.ClientError: why a page failed to load.
+namespace Android.Webkit
+{
+	public enum ClientError
+	{
+		Unknown = -1,
+		Connect = -6,
+		Timeout = -8,
+	}
+}

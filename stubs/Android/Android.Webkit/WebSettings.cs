@@ -1,0 +1,35 @@
+// Stand-in for Mono.Android's Android.Webkit.WebSettings: the settings of a WebView, kept as set.
+namespace Android.Webkit
+{
+	public partial class WebSettings : Java.Lang.Object
+	{
+		internal WebSettings()
+		{
+		}
+
+		public bool JavaScriptEnabled { get; set; }
+
+		public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
+
+		public bool DomStorageEnabled { get; set; }
+
+		public bool UseWideViewPort { get; set; }
+
+		public bool LoadWithOverviewMode { get; set; }
+
+		public int MinimumFontSize { get; set; } = 8;
+
+		public int DefaultFontSize { get; set; } = 16;
+
+		public int DefaultFixedFontSize { get; set; } = 13;
+
+		public CacheModes CacheMode { get; set; } = CacheModes.LoadDefault;
+
+		public bool SupportZoom { get; private set; } = true;
+
+		public void SetSupportZoom(bool support)
+		{
+			SupportZoom = support;
+		}
+	}
+}
