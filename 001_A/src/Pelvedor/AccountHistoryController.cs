@@ -1,7 +1,7 @@
 namespace Pelvedor {
 	using System;
 	using Android.Widget;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Graphics;
 	using Android.Views;
 	using Android.Views.InputMethods;

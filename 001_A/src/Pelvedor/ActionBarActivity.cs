@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
-  using Android.Content.PM;
-  using Android.OS;
+  using global::Android.Content.PM;
+  using global::Android.OS;
   using Android.Runtime;
   using Android.Views;
   using Pelvedor;

@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
     using System;
-    using Android.App;
+    using global::Android.App;
     using Android.Runtime;
     using Android.Views;
 

@@ -37,8 +37,8 @@ namespace Pelvedor
 		private bool initialized = false;
 		private IAdProvider provider;
 		private static AdService Current = null;
-		static bool IsShowingBanner(Android.App.Activity vc) => IsShowingBanner(vc, 0);
-		static bool IsShowingBanner(Android.App.Activity vc, int level) { return false; }
+		static bool IsShowingBanner(global::Android.App.Activity vc) => IsShowingBanner(vc, 0);
+		static bool IsShowingBanner(global::Android.App.Activity vc, int level) { return false; }
 		public bool IsActive => provider != null;
 		public string Provider => provider?.Name ?? string.Empty;
 		/// <summary>

@@ -154,7 +154,7 @@ namespace Pelvedor
             return WithAlpha(colors, alpha);
         }
 
-        internal static Android.Content.Res.ColorStateList ColorStateList(params KeyValuePair<int, int>[] map)
+        internal static global::Android.Content.Res.ColorStateList ColorStateList(params KeyValuePair<int, int>[] map)
         {
             // Each pair maps one state attribute to a colour. A key of 0 becomes the empty set,
             // which matches any state. Android uses the first matching entry, so a 0 key has to
@@ -219,7 +219,7 @@ namespace Pelvedor
             return default(Color);
         }
 
-        internal static Android.Content.Res.ColorStateList GetColorStateList(Color normal, Color pressed, Color disabled)
+        internal static global::Android.Content.Res.ColorStateList GetColorStateList(Color normal, Color pressed, Color disabled)
         {
             // Order matters because the first match wins. The disabled entry comes first, so a
             // disabled checked control shows the disabled colour, and the empty set last catches

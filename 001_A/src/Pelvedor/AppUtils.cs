@@ -25,11 +25,11 @@ using System.Web;
 using System.Xml.Serialization;
 using System.Net.Http;
 
-using Android.Content;
-using Android.App;
+using global::Android.Content;
+using global::Android.App;
 using Android.Graphics;
 using Android.Views;
-using Android.OS;
+using global::Android.OS;
 using Android.Runtime;
 using Android.Widget;
 using Android.Graphics.Drawables;

@@ -27,7 +27,7 @@ namespace Pelvedor
 
 		#region Properties
 
-		internal static Android.Content.Res.AssetManager AssetManager
+		internal static global::Android.Content.Res.AssetManager AssetManager
 		{
 			get;
 			set;
@@ -36,7 +36,7 @@ namespace Pelvedor
 		/// <summary>
 		/// The application context.
 		/// </summary>
-		internal static Android.Content.Context MainContext
+		internal static global::Android.Content.Context MainContext
 		{
 			get { return Android.App.Application.Context; }
 		}
@@ -92,7 +92,7 @@ namespace Pelvedor
 		/// The most base context aplicable. Should be stable throughout the app.
 		/// (In any case not less stable than the AppMain activity.)
 		/// </summary>
-		internal Android.Content.Context BaseContext
+		internal global::Android.Content.Context BaseContext
 		{
 			get
 			{

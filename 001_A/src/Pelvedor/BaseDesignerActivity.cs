@@ -16,7 +16,7 @@ namespace Pelvedor
 	/// Handling orientation, keyboard and screen size changes here stops the activity from being
 	/// recreated on rotation.
 	/// </summary>
-	[Activity(WindowSoftInputMode = SoftInput.AdjustResize | SoftInput.StateHidden, ConfigurationChanges = Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
+	[Activity(WindowSoftInputMode = SoftInput.AdjustResize | SoftInput.StateHidden, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.KeyboardHidden | global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize)]
 	internal class BaseDesignerActivity<TRoot> : FragmentActivity, IApplyDesignerTheme where TRoot:View
 	{
 		Dictionary<int, View> handles = new Dictionary<int, View>();

@@ -6,8 +6,8 @@ namespace Pelvedor
     using System.Linq;
     using System.Reflection;
 
-    using Android.App;
-    using Android.Content.PM;
+    using global::Android.App;
+    using global::Android.Content.PM;
     using Android.Views;
     using Android.Widget;
 
@@ -263,7 +263,7 @@ namespace Pelvedor
                 });
         }
 
-        protected override void OnCreate(Android.OS.Bundle savedInstanceState)
+        protected override void OnCreate(global::Android.OS.Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
         }

@@ -12,7 +12,7 @@ using Pelvedor.Controls.Layout;
 
 namespace Pelvedor
 {
-	[Activity (WindowSoftInputMode = SoftInput.AdjustResize|SoftInput.StateHidden, ConfigurationChanges = Android.Content.PM.ConfigChanges.KeyboardHidden|Android.Content.PM.ConfigChanges.Orientation|Android.Content.PM.ConfigChanges.ScreenSize)]
+	[Activity (WindowSoftInputMode = SoftInput.AdjustResize|SoftInput.StateHidden, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.KeyboardHidden|global::Android.Content.PM.ConfigChanges.Orientation|global::Android.Content.PM.ConfigChanges.ScreenSize)]
 	class BaseDesignerListActivity<TRoot> : BaseDesignerActivity<TRoot>, ISupportsDataTask where TRoot:View
 	{
 		public BaseDesignerListActivity() : base() {

@@ -338,7 +338,7 @@ namespace Pelvedor
             }
         }
 
-        public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig)
+        public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
         {
             base.OnConfigurationChanged(newConfig);
             UIManager.ConfigurationChanged(this, newConfig);

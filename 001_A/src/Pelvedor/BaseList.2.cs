@@ -9,9 +9,9 @@ namespace Pelvedor
     using MitaDex.Web;
     using Newtonsoft.Json;
     using Pelvedor.Core.Helpers;
-    using Android.App;
-    using Android.Content;
-    using Android.OS;
+    using global::Android.App;
+    using global::Android.Content;
+    using global::Android.OS;
     using Android.Views;
     using Android.Widget;
     using Android.Graphics.Drawables;

@@ -100,7 +100,7 @@ namespace Pelvedor
 			base.OnDestroyView();
 		}
 
-		public override void OnViewCreated(View view, Android.OS.Bundle savedInstanceState)
+		public override void OnViewCreated(View view, global::Android.OS.Bundle savedInstanceState)
 		{
 			// EmptyView must be found before SetListView runs, because SetListView only attaches
 			// it when it is already set.

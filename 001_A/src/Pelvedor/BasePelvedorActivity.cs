@@ -11,7 +11,7 @@ using Pelvedor.Services;
 
 namespace Pelvedor
 {
-	[Activity(WindowSoftInputMode = SoftInput.StateHidden | SoftInput.AdjustResize, ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.ScreenSize)]
+	[Activity(WindowSoftInputMode = SoftInput.StateHidden | SoftInput.AdjustResize, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.KeyboardHidden | global::Android.Content.PM.ConfigChanges.ScreenSize)]
 	abstract class BasePelvedorActivity : BaseActivity, IActivityWithApplicationItem, IElementWithApplicationItem
 	{
 		AppItem _ApplicationItem;
@@ -378,7 +378,7 @@ namespace Pelvedor
 			}
 		}
 
-		public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig)
+		public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
 		{
 			base.OnConfigurationChanged(newConfig);
 			ActivityHelper.UpdateConfiguration(this, newConfig);

@@ -91,7 +91,7 @@ namespace Pelvedor
 		/// The flags and the button list are reset here because the view can be rebuilt on the same
 		/// instance, and each rebuild must start with no image, no map and no buttons.
 		/// </summary>
-		public override Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Android.OS.Bundle savedInstanceState)
+		public override Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, global::Android.OS.Bundle savedInstanceState)
 		{
 			buttons = new List<DWButton>();
             

@@ -3,7 +3,7 @@ namespace Pelvedor
 	using System;
 
 	using Android.Graphics;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Views;
 	using Android.Widget;
 

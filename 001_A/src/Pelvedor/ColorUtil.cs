@@ -167,7 +167,7 @@ namespace Pelvedor
             return primaryColor;
         }
 
-        internal static Color GetThemeAttrColor(int attr, Android.Content.Context context = null)
+        internal static Color GetThemeAttrColor(int attr, global::Android.Content.Context context = null)
         {
             var value = new TypedValue();
             context = context ?? Android.App.Application.Context;

@@ -5,7 +5,7 @@ namespace Pelvedor
     using System.Collections.ObjectModel;
     using System.Data;
     using System.Linq;
-    using Android.App;
+    using global::Android.App;
     using Android.Graphics;
     using Android.Views;
     using Android.Widget;

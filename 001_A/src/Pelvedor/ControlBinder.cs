@@ -2,11 +2,11 @@ namespace Pelvedor
 {
 	using System;
 	using Android;
-	using Android.App;
-	using Android.Content;
+	using global::Android.App;
+	using global::Android.Content;
 	using Android.Runtime;
 	using Android.Views;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Util;
 	using Android.Webkit;
 	using System.Linq;
@@ -16,7 +16,7 @@ namespace Pelvedor
 	using static Helpers;
 	using System.Xml.Linq;
 	using System.Text.RegularExpressions;
-	using static Android.Resource;
+	using static global::Android.Resource;
 	using System.Net.Http;
 	using Android.Support.V4.App;
 

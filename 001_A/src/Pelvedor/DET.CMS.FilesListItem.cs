@@ -3,10 +3,10 @@ namespace Pelvedor
     using System;
     using System.Linq;
 
-    using Android.App;
-    using Android.Content;
+    using global::Android.App;
+    using global::Android.Content;
     using Android.Graphics;
-    using Android.OS;
+    using global::Android.OS;
     using Android.Util;
     using Android.Views;
     using Android.Widget;

@@ -1,8 +1,8 @@
 namespace Pelvedor
 {
 	using System;
-	using Android.Content;
-	using Android.OS;
+	using global::Android.Content;
+	using global::Android.OS;
 	using Android.Text;
 	using Android.Text.Style;
 	using Android.Util;

@@ -54,7 +54,7 @@ namespace Pelvedor
 
         public Func<DateTime, string> Formatter = (date) => { return date.FormatDatum(); };
 
-        Android.App.Dialog _dateTimeDialog;
+        global::Android.App.Dialog _dateTimeDialog;
         RelativeLayout _dateTimeDialogView;
 
         internal Pelvedor.Controls.DateTimePicker DateTimePicker { get; private set; }

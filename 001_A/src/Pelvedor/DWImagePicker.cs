@@ -39,7 +39,7 @@ namespace Pelvedor
 		FrameLayout imageFrame;
 		ProgressBar prgIndicator;
 
-		Android.Net.Uri imageUri;
+		global::Android.Net.Uri imageUri;
 		List<string> dialogItems;
 		AlertDialog dialog;
 		string text;

@@ -1,8 +1,8 @@
 namespace Pelvedor
 {
-  using Android.App;
-  using Android.Content;
-  using Android.OS;
+  using global::Android.App;
+  using global::Android.Content;
+  using global::Android.OS;
   using Android.Runtime;
   using Android.Support.V4.View;
   using Android.Support.V7.Widget;

@@ -1,29 +1,29 @@
 namespace Pelvedor
 {
 	using System;
-	using Android.App;
-	using Android.Content;
+	using global::Android.App;
+	using global::Android.Content;
 	using Android.Gms.Maps;
 	using Android.Gms.Maps.Model;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Runtime;
 	using Android.Util;
 	using Android.Views;
 	using Android.Widget;
-	using Android.Content.PM;
+	using global::Android.Content.PM;
 
 	/// <summary>
 	/// Debug activity.
 	/// </summary>
 	[Activity(WindowSoftInputMode = global::Android.Views.SoftInput.StateHidden|global::Android.Views.SoftInput.AdjustResize, ConfigurationChanges=global::Android.Content.PM.ConfigChanges.Orientation|global::Android.Content.PM.ConfigChanges.KeyboardHidden|global::Android.Content.PM.ConfigChanges.ScreenSize)]
-    public sealed class DebugActivity : Android.App.Activity
+    public sealed class DebugActivity : global::Android.App.Activity
 	{
 		#region Static fields
 		/// <summary>
 		/// Set by Show and cleared in OnDestroy; when null, the finish buttons fall back to the
 		/// activities held by A.ZE.P.
 		/// </summary>
-		private static Android.App.Activity baseActivity;
+		private static global::Android.App.Activity baseActivity;
 		#endregion
 		
 		#region Fields
@@ -54,7 +54,7 @@ namespace Pelvedor
         /// The activity passed here is the one the finish buttons close; passing null makes them
         /// use the A.ZE.P fallbacks.
         /// </summary>
-        internal static void Show(Android.App.Activity activity = null)
+        internal static void Show(global::Android.App.Activity activity = null)
 		{
 			baseActivity = activity;
             global::A.EG.A(typeof(DebugActivity), activity);

@@ -347,7 +347,7 @@ namespace Pelvedor
 			{
 			}
 
-			public ProfileViewPager (Android.Content.Context context)
+			public ProfileViewPager (global::Android.Content.Context context)
 				: base(context)
 			{
 			}

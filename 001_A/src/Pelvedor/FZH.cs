@@ -14,9 +14,9 @@ namespace Pelvedor {
 		abstract internal void JvariesDONT_TRANSLATE ();
 
 		public FZH () : base (AppCompatActivity.Instance) {}
-		public FZH (Android.Content.Context contextP) : base (contextP) {}
-		public FZH (Android.Content.Context contextP, Android.Util.IAttributeSet attrsP) : base (contextP, attrsP) {}
-		public FZH (Android.Content.Context contextP, Android.Util.IAttributeSet attrsP, int defStyleAttr) : base (contextP, attrsP, defStyleAttr) {}
+		public FZH (global::Android.Content.Context contextP) : base (contextP) {}
+		public FZH (global::Android.Content.Context contextP, Android.Util.IAttributeSet attrsP) : base (contextP, attrsP) {}
+		public FZH (global::Android.Content.Context contextP, Android.Util.IAttributeSet attrsP, int defStyleAttr) : base (contextP, attrsP, defStyleAttr) {}
 		/// <summary>
 		/// Xamarin.Android calls this when it wraps an existing Java instance; without it,
 		/// recreating the managed peer fails.

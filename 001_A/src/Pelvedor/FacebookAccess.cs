@@ -68,7 +68,7 @@ namespace Pelvedor
         /// </summary>
         public const int LOGIN_RESULT_CODE = 234;
 
-        public void Login(Android.App.Activity context, ApplicationItem parentItem)
+        public void Login(global::Android.App.Activity context, ApplicationItem parentItem)
         {
 
             // Login runs as a child item using the webview widget. The app id travels in its

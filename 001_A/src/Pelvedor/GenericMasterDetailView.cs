@@ -2,7 +2,7 @@ namespace Pelvedor
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Android.OS;
+    using global::Android.OS;
     using Android.Support.V4.View;
     using Android.Views;
     using System;

@@ -55,7 +55,7 @@ namespace Pelvedor
 		/// <param name="source">Source</param>
 		/// <param name="onBindView">Called for every view requested</param>
 		/// <param name="onViewCreated">Called for the first time the view is created</param>
-		public GridViewAdapter(Android.Content.Context context, int resource, IList<T> source, BindViewHandler onBindView, ViewCreatedHandler onViewCreated)
+		public GridViewAdapter(global::Android.Content.Context context, int resource, IList<T> source, BindViewHandler onBindView, ViewCreatedHandler onViewCreated)
 		{
 			Items = new ItemContainer<T>();
 			OverrideIsEmpty = false;

@@ -33,7 +33,7 @@ namespace Pelvedor
 
         public HtmlController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 
-		public override View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
+		public override View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, global::Android.OS.Bundle savedInstanceState)
 		{
 			m_Root = XC.G(inflater.Inflate(2130903115, container, false));
 			m_Title = new GenericWeakReference<Android.Widget.TextView>(m_Root.G<Android.Widget.TextView>(2131427560));

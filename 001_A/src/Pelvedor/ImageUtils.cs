@@ -780,7 +780,7 @@ namespace Pelvedor
 		/// </summary>
 		/// <returns>The image URI.</returns>
 		/// <param name="context">Context.</param>
-		internal static Android.Net.Uri CreateImagePath(Context context) {
+		internal static global::Android.Net.Uri CreateImagePath(Context context) {
 			var externalStorageState = Android.OS.Environment.ExternalStorageState;
 			bool isMounted = externalStorageState == Android.OS.Environment.MediaMounted;
 			// Without mounted external storage the entry goes into the internal media store.

@@ -3,7 +3,7 @@ namespace Pelvedor
     using System;
     using System.Linq;
     using Android.Graphics;
-    using Android.OS;
+    using global::Android.OS;
     using Android.Support.V4.App;
     using Android.Support.V4.Widget;
     using Android.Util;

@@ -53,7 +53,7 @@ namespace Pelvedor
 
 		internal IWebHost Browser { get; set; }
 
-		public override void OnCreate (Android.OS.Bundle savedInstanceState)
+		public override void OnCreate (global::Android.OS.Bundle savedInstanceState)
 		{
 			base.OnCreate (savedInstanceState);
 

@@ -1,26 +1,26 @@
 namespace Pelvedor
 {
 	using Android;
-	using Android.App;
-	using Android.Content;
+	using global::Android.App;
+	using global::Android.Content;
 	using Android.Runtime;
 	using Android.Views;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Util;
 	using Android.Webkit;
 	using Pelvedor.Scripting;
 	using Pelvedor.Scripting.Internals;
 	using Android.Support.V4.Widget;
 	using static Helpers;
-	using static Android.Resource;
+	using static global::Android.Resource;
 	using System.Net.Http;
 	using Android.Support.V4.View;
 	using Android.Support.V4.App;
-	using Android.Content.PM;
+	using global::Android.Content.PM;
 	using Android.Text;
 	using Android.Text.Method;
-	using Android.Net;
-	using static Android.Content.ClipData;
+	using global::Android.Net;
+	using static global::Android.Content.ClipData;
 
 	//==============================================================================================
 	internal sealed class MappingScope : Scope

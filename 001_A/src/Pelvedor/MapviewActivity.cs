@@ -45,7 +45,7 @@ namespace Pelvedor
 		public MapviewActivity(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
 		{ }
 
-		public override View OnCreateView (Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
+		public override View OnCreateView (Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, global::Android.OS.Bundle savedInstanceState)
 		{
 			View view = inflater.Inflate (Resource.Layout.MapFragment, container, false);
 

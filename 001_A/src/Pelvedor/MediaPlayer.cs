@@ -595,7 +595,7 @@ namespace Pelvedor
 			}
 		}
 
-		internal sealed class VideoViewSlim : VideoView, Android.Media.MediaPlayer.IOnCompletionListener, Android.Media.MediaPlayer.IOnPreparedListener
+		internal sealed class VideoViewSlim : VideoView, global::Android.Media.MediaPlayer.IOnCompletionListener, global::Android.Media.MediaPlayer.IOnPreparedListener
 		{
 			private bool isInitialized;
 
@@ -663,12 +663,12 @@ namespace Pelvedor
 				ZH.T(Paused, this, (Func<EventArgs>)null);
 			}
 
-			public void OnCompletion(Android.Media.MediaPlayer mp)
+			public void OnCompletion(global::Android.Media.MediaPlayer mp)
 			{
 				ZH.T(Completed, this, (Func<EventArgs>)null);
 			}
 
-			public void OnPrepared(Android.Media.MediaPlayer mp)
+			public void OnPrepared(global::Android.Media.MediaPlayer mp)
 			{
 				IsInitialized = true;
 				// Loaded is raised after a 10 ms delay rather than directly inside the prepared

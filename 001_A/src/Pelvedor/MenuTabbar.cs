@@ -214,7 +214,7 @@ namespace Pelvedor
             tab.FindViewById<TextView>(TitleId).NotDestroyed(t => t.SetNormalText(item.Caption));
         }
 
-        public override void OnViewCreated(View view, Android.OS.Bundle savedInstanceState)
+        public override void OnViewCreated(View view, global::Android.OS.Bundle savedInstanceState)
         {
             // The adapter must be filled before the base class builds the tabs. An exception
             // thrown by the base class is logged and does not crash the view.
@@ -230,7 +230,7 @@ namespace Pelvedor
             }
         }
 
-        public override void OnAttach(Android.App.Activity activity)
+        public override void OnAttach(global::Android.App.Activity activity)
         {
             base.OnAttach(activity);
             InitTabbar();

@@ -20,8 +20,8 @@ namespace Pelvedor
 	using Newtonsoft.Json.Linq;
     using Android.Webkit;
     using Environment = Pelvedor.Runtime.Environment;
-    using Android.App;
-    using Android.Content;
+    using global::Android.App;
+    using global::Android.Content;
     using Pelvedor.NDream.Business;
 
 	/// <summary>

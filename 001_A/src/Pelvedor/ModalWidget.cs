@@ -2,9 +2,9 @@ namespace Pelvedor
 {
 	using System;
 	using Pelvedor.Components.Fragments;
-	using Android.Content;
+	using global::Android.Content;
 	using Pelvedor.Core.Navigation;
-	using Android.Content.PM;
+	using global::Android.Content.PM;
 
 	/// <summary>
 	/// Modal host for an item screen; the shown fragment follows ApplicationItem.

@@ -401,7 +401,7 @@ namespace Pelvedor
             this.CleanupLandscapeViews();
         }
 
-        public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig)
+        public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
         {
             base.OnConfigurationChanged(newConfig);
             var orientation = newConfig.Orientation;

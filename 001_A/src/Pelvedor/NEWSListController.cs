@@ -4,7 +4,7 @@ namespace Pelvedor
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Reflection;
-    using Android.Content;
+    using global::Android.Content;
     using Android.Text;
     using Android.Views;
     using Android.Widget;

@@ -26,7 +26,7 @@ namespace Pelvedor
         {
         }
 
-        public override void OnReceive(Android.Content.Context context, Android.Content.Intent intent)
+        public override void OnReceive(global::Android.Content.Context context, global::Android.Content.Intent intent)
         {
             NetworkManager.HandleNetworkChanged();
         }

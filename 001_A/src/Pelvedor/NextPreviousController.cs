@@ -1,6 +1,6 @@
 namespace Pelvedor
 {
-	using Android.Content;
+	using global::Android.Content;
 	using Android.Runtime;
 	using Android.Support.V7.Widget;
 	using Android.Util;

@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
     using Android.Graphics.Drawables;
-    using Android.OS;
+    using global::Android.OS;
     using Android.Webkit;
     using Android.Views;
     using Android.Widget;

@@ -1,9 +1,9 @@
 namespace Pelvedor
 {
-    using Android.Content;
-    using Android.Content.PM;
+    using global::Android.Content;
+    using global::Android.Content.PM;
     using Android.Graphics;
-    using Android.OS;
+    using global::Android.OS;
     using Android.Views;
     using Android.Widget;
     using Pelvedor.Controls.ActionBar;
@@ -360,7 +360,7 @@ namespace Pelvedor
             base.Dispose(disposing);
         }
 
-        public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig)
+        public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
         {
             base.OnConfigurationChanged(newConfig);
             if(newConfig.Orientation == Android.Content.Res.Orientation.Landscape)

@@ -177,7 +177,7 @@ namespace Pelvedor
 			}
 		}
 		#region //元件
-		public override void OnViewCreated(Android.Views.View view, Android.OS.Bundle savedInstanceState)
+		public override void OnViewCreated(Android.Views.View view, global::Android.OS.Bundle savedInstanceState)
 		{
 			base.OnViewCreated(view, savedInstanceState);
 		}

@@ -386,8 +386,8 @@ namespace Pelvedor
 		/// The provider builds the view and hands it to inject together with the host activity, and
 		/// the caller places it.
 		/// </summary>
-		void BuildBanner(Action<Android.Views.View, Android.App.Activity> inject, Android.App.Activity host);
-        void BuildAdCell(Action<Android.Views.View, Android.App.Activity> inject, Android.App.Activity host, object cell);
+		void BuildBanner(Action<Android.Views.View, global::Android.App.Activity> inject, global::Android.App.Activity host);
+        void BuildAdCell(Action<Android.Views.View, global::Android.App.Activity> inject, global::Android.App.Activity host, object cell);
 	}
 
 	internal interface IAdProviderBase

@@ -69,7 +69,7 @@ namespace Pelvedor
 		/// </summary>
 		/// <param name="view"></param>
 		/// <param name="savedInstanceState"></param>
-		public override void OnViewCreated (Android.Views.View view, Android.OS.Bundle savedInstanceState)
+		public override void OnViewCreated (Android.Views.View view, global::Android.OS.Bundle savedInstanceState)
 		{
 			base.OnViewCreated (view, savedInstanceState);
 
@@ -119,7 +119,7 @@ namespace Pelvedor
 		bool _allowRotationBackup;
 		bool _fullscreenBackup;
 
-		public override void OnConfigurationChanged (Android.Content.Res.Configuration newConfig)
+		public override void OnConfigurationChanged (global::Android.Content.Res.Configuration newConfig)
 		{
 			base.OnConfigurationChanged (newConfig);
 

@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
     using System;
-    using Android.OS;
+    using global::Android.OS;
     using Pelvedor.Core.Interfaces;
     using Pelvedor.Services;
     using Pelvedor.IoC;

@@ -45,7 +45,7 @@ namespace Pelvedor
         }
 
 		#region Activity Lifecycle
-		public override void OnViewCreated (View view, Android.OS.Bundle savedInstanceState)
+		public override void OnViewCreated (View view, global::Android.OS.Bundle savedInstanceState)
 		{
 			tvTitle = this.FindView<TextView> (Resource.Id.tvTitle);
 			tvTitle.SetTextSize (ComplexUnitType.Dip, Theme.ConvertFontSize (Theme.ConvertToDip (tvTitle.TextSize)));

@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
 	using Android.Graphics;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Runtime;
 	using Android.Support.V4.App;
 	using Android.Views;

@@ -4,7 +4,7 @@ namespace Pelvedor
 
 	using Android.Graphics;
 	using Android.Graphics.Drawables;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Runtime;
 	using Android.Support.V4.App;
 	using Android.Views;

@@ -35,7 +35,7 @@ namespace Pelvedor
 		}
 
 		#region Widget implementation
-		public override void OnCreate (Android.OS.Bundle savedInstanceState)
+		public override void OnCreate (global::Android.OS.Bundle savedInstanceState)
 		{
 			base.OnCreate (savedInstanceState);
 			// AdjustPan keeps the window from resizing when the keyboard opens for input fields in

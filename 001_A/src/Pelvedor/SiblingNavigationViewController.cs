@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
-	using Android.App;
-	using Android.Content.PM;
+	using global::Android.App;
+	using global::Android.Content.PM;
 	using Android.Runtime;
 	using Android.Support.V4.App;
 	using Android.Support.V4.View;

@@ -28,7 +28,7 @@ namespace Pelvedor
         public TemplateBaseList(int layout) : base(layout, Resource.Id.root, 2131361845, 2131361821, Resource.Id.imageview_leading) { }
         public TemplateBaseList(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
 
-        public override void OnCreate(Android.OS.Bundle savedInstanceState)
+        public override void OnCreate(global::Android.OS.Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             if(savedInstanceState != null)
@@ -43,7 +43,7 @@ namespace Pelvedor
             CellLayout = Resource.Layout.templatelistcell;
         }
 
-        public override void OnSaveInstanceState(Android.OS.Bundle outState)
+        public override void OnSaveInstanceState(global::Android.OS.Bundle outState)
         {
             // Saved under a fixed key that OnCreate reads back.
             outState.PutString("TemplateBaseList.Template",  template);

@@ -6,12 +6,12 @@ namespace Pelvedor
     using System.Linq;
     using System.Web;
 
-    using Android.App;
-    using Android.Content;
+    using global::Android.App;
+    using global::Android.Content;
     using Android.Graphics;
     using Android.Graphics.Drawables;
-    using Android.Net;
-    using Android.OS;
+    using global::Android.Net;
+    using global::Android.OS;
     using Android.Runtime;
     using Android.Text;
     using Android.Text.Method;

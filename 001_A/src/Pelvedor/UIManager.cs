@@ -37,7 +37,7 @@ namespace Pelvedor
 
         #region Internal Properties
 
-        internal static Android.App.Activity CurrentActivity
+        internal static global::Android.App.Activity CurrentActivity
         {
             get
             {
@@ -244,7 +244,7 @@ namespace Pelvedor
             StartActivity(item, null, onWidgetWired);
         }
 
-        internal static void StartActivity(ApplicationItem item, Android.Content.Context context = null, Action<WidgetBase> onWidgetWired = null)
+        internal static void StartActivity(ApplicationItem item, global::Android.Content.Context context = null, Action<WidgetBase> onWidgetWired = null)
         {
             if (item == null) return;
             context = context ?? CurrentActivity;
@@ -284,7 +284,7 @@ namespace Pelvedor
             }
         }
 
-        internal static void StartActivity(Android.Content.Intent intent, Android.Content.Context context = null)
+        internal static void StartActivity(global::Android.Content.Intent intent, global::Android.Content.Context context = null)
         {
             context = context ?? CurrentActivity;
             if (context != null)
@@ -304,7 +304,7 @@ namespace Pelvedor
             }
         }
 
-        internal static void StartActivity(Type type, Android.Content.Context context = null)
+        internal static void StartActivity(Type type, global::Android.Content.Context context = null)
         {
             context = context ?? CurrentActivity;
             if (context != null)
@@ -316,7 +316,7 @@ namespace Pelvedor
         /// until a result with the matching requestCode arrives, or until the start throws. A
         /// non-Ok result completes the task with null.
         /// </summary>
-        internal static Task<Android.Content.Intent> StartActivityForResultAsync(Android.Content.Intent intent, int requestCode = 0, BaseActivity activity = null)
+        internal static Task<global::Android.Content.Intent> StartActivityForResultAsync(global::Android.Content.Intent intent, int requestCode = 0, BaseActivity activity = null)
         {
             activity = (activity ?? CurrentActivity) as BaseActivity;
             if (activity != null)
@@ -421,7 +421,7 @@ namespace Pelvedor
         }
 
         internal static bool OpenUrl(string url,
-                                    Android.Content.Context context = null,
+                                    global::Android.Content.Context context = null,
                                     bool internalBrowser = false,
                                     bool prevNextButtons = true,
                                     bool allowOpenExternal = true,
@@ -481,7 +481,7 @@ namespace Pelvedor
         /// main menu has launched, the activity is finished first; this expects an activity to be
         /// passed in.
         /// </summary>
-        internal static void Back(ApplicationItem item = null, Android.App.Activity activity = null, bool forceNavigation = false)
+        internal static void Back(ApplicationItem item = null, global::Android.App.Activity activity = null, bool forceNavigation = false)
         {
             item = item ?? AppData.CurrentItem;
             if (item == null) return;
@@ -526,12 +526,12 @@ namespace Pelvedor
             }
         }
 
-        internal static ApplicationItem FetchApplicationItem(Android.App.Activity activity)
+        internal static ApplicationItem FetchApplicationItem(global::Android.App.Activity activity)
         {
             return FetchApplicationItem(activity.Intent);
         }
 
-        internal static ApplicationItem FetchApplicationItem(Android.Content.Intent intent)
+        internal static ApplicationItem FetchApplicationItem(global::Android.Content.Intent intent)
         {
             return FetchApplicationItem(intent.GetGuidExtra(PUTEXTRA_WIDGET_ID, Guid.Empty));
         }
@@ -620,7 +620,7 @@ namespace Pelvedor
             }
         }
 
-        internal static void WireActivity(Android.App.Activity activity)
+        internal static void WireActivity(global::Android.App.Activity activity)
         {
             if (activity == null)
                 throw new ArgumentNullException("activity", "Value for activity cannot be null");
@@ -685,7 +685,7 @@ namespace Pelvedor
             public bool KeyboardVisible { get; set; }
         }
 
-        internal static void UnwireActivity(Android.App.Activity activity)
+        internal static void UnwireActivity(global::Android.App.Activity activity)
         {
             OnActivityUnWired.Dispatch(activity);
         }
@@ -782,7 +782,7 @@ namespace Pelvedor
             return null;
         }
 
-        internal static Android.Content.Intent CreateIntent(Android.Content.Context context, ApplicationItem item)
+        internal static global::Android.Content.Intent CreateIntent(global::Android.Content.Context context, ApplicationItem item)
         {
             try
             {
@@ -868,7 +868,7 @@ namespace Pelvedor
         }
 
 
-        public static void RunOn(Android.OS.Looper looper, Action action)
+        public static void RunOn(global::Android.OS.Looper looper, Action action)
         {
             if (!looper.IsDisposed())
                 using (var handler = new Android.OS.Handler(looper))
@@ -921,7 +921,7 @@ namespace Pelvedor
 
         #region Complex
 
-        internal static Android.Views.ViewGroup GetMainWindow(Android.App.Activity targetActivity = null)
+        internal static Android.Views.ViewGroup GetMainWindow(global::Android.App.Activity targetActivity = null)
         {
             return ((targetActivity ?? CurrentActivity) as BaseFragmentActivity)?
                 .NotDisposed(a => a
@@ -1055,16 +1055,16 @@ namespace Pelvedor
 
         #region Configuration Changes
         internal static event EventHandler<ConfigurationChangedEventArgs> OnConfigurationChanged;
-        internal static void ConfigurationChanged(Android.App.Activity activity, Android.Content.Res.Configuration newConfig)
+        internal static void ConfigurationChanged(global::Android.App.Activity activity, global::Android.Content.Res.Configuration newConfig)
         {
             OnConfigurationChanged.Dispatch(activity, () => new ConfigurationChangedEventArgs(newConfig));
         }
 
         internal class ConfigurationChangedEventArgs : EventArgs
         {
-            internal Android.Content.Res.Configuration NewConfig { get; private set; }
+            internal global::Android.Content.Res.Configuration NewConfig { get; private set; }
 
-            internal ConfigurationChangedEventArgs(Android.Content.Res.Configuration newConfig)
+            internal ConfigurationChangedEventArgs(global::Android.Content.Res.Configuration newConfig)
             {
                 this.NewConfig = newConfig;
             }
@@ -1846,9 +1846,9 @@ namespace Pelvedor
 
         internal static event Action<WidgetBase> OnWidgetUnWired;
 
-        internal static event Action<Android.App.Activity> OnActivityWired;
+        internal static event Action<global::Android.App.Activity> OnActivityWired;
 
-        internal static event Action<Android.App.Activity> OnActivityUnWired;
+        internal static event Action<global::Android.App.Activity> OnActivityUnWired;
 
         internal static event Action<ApplicationItem> OnWidgetActivated;
 

@@ -228,7 +228,7 @@ namespace Pelvedor
             return false;
         }
 
-        public override void OnConfigurationChanged (Android.Content.Res.Configuration newConfig)
+        public override void OnConfigurationChanged (global::Android.Content.Res.Configuration newConfig)
         {
             base.OnConfigurationChanged (newConfig);
 
@@ -314,7 +314,7 @@ namespace Pelvedor
 			{
 			}
 
-			public NavigationView(Android.Content.Context context, Pelvedor.DWWebView web_view, Pelvedor.Style style): 
+			public NavigationView(global::Android.Content.Context context, Pelvedor.DWWebView web_view, Pelvedor.Style style): 
             base(context)
             {
                 this.Style = style;

@@ -2,11 +2,11 @@ namespace Pelvedor
 {
 	using System;
 	using System.Collections.Generic;
-	using Android.App;
-	using Android.Content.PM;
+	using global::Android.App;
+	using global::Android.Content.PM;
 	using Android.Graphics;
 	using Android.Graphics.Drawables;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Runtime;
 	using Android.Support.V4.App;
 	using Android.Support.V4.View;

@@ -40,7 +40,7 @@ namespace Pelvedor
 		static object lockFont = new object ();
 		static Dictionary<string, Typeface> cache = new Dictionary<string, Typeface> ();
 
-		internal static Typeface Get (Android.Content.Res.AssetManager manager, string name)
+		internal static Typeface Get (global::Android.Content.Res.AssetManager manager, string name)
 		{
 			// A single lock covers both the check and the insert, so a font asset is created only
 			// once even with concurrent callers.
@@ -423,7 +423,7 @@ namespace Pelvedor
 			}
 		}
 
-		internal static byte[] ConvertUriToByteArray (Android.Content.ContentResolver cr, Android.Net.Uri contentUri)
+		internal static byte[] ConvertUriToByteArray (global::Android.Content.ContentResolver cr, global::Android.Net.Uri contentUri)
 		{
 			byte[] body = null;
 

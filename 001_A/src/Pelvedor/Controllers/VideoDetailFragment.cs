@@ -14,7 +14,7 @@ using System.Linq;
 
 namespace Pelvedor.Controllers
 {
-    using Android.Content;
+    using global::Android.Content;
     using Android.Graphics.Drawables;
     using Android.Text.Style;
     using System.ComponentModel;

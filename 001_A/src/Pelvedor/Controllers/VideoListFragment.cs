@@ -4,7 +4,7 @@ namespace Pelvedor.Controllers
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;
     using System.Threading.Tasks;
-    using Android.OS;
+    using global::Android.OS;
     using Android.Runtime;
     using Android.Support.V4.Content;
     using Android.Support.V4.Graphics.Drawable;

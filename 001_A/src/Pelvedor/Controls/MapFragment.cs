@@ -21,7 +21,7 @@ namespace Pelvedor.Controls
 			{
 			}
 
-			public MLMapView(Android.Content.Context context) : base(context)
+			public MLMapView(global::Android.Content.Context context) : base(context)
 			{
 			}
 

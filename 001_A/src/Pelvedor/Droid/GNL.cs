@@ -2,9 +2,9 @@ namespace Pelvedor.Droid {
   using System;
   using System.Collections.Generic;
   using System.Linq;
-  using Android.App;
-  using Android.Content;
-  using Android.OS;
+  using global::Android.App;
+  using global::Android.Content;
+  using global::Android.OS;
   using Android.Runtime;
   using Android.Support.V4.View;
   using Android.Views;

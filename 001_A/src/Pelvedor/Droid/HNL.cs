@@ -1,7 +1,7 @@
 namespace Pelvedor.Droid {
   using System;
   using System.Collections.Generic;
-  using Android.Content;
+  using global::Android.Content;
   using Android.Graphics;
   using Android.Runtime;
   using Android.Util;

@@ -1,6 +1,6 @@
 namespace Pelvedor.Droid {
-  using Android.Content;
-  using Android.OS;
+  using global::Android.Content;
+  using global::Android.OS;
   using Android.Runtime;
   using Android.Support.V4.App;
   using Android.Support.V4.View;
@@ -45,7 +45,7 @@ namespace Pelvedor.Droid {
        VZ.ajp(ApplicationItem, true);
     }
 
-    public override void OnViewCreated(Android.Views.View view, Android.OS.Bundle savedInstanceState) {
+    public override void OnViewCreated(Android.Views.View view, global::Android.OS.Bundle savedInstanceState) {
       base.OnViewCreated(view, savedInstanceState);
       if (items != null) {
         IQN();
@@ -81,7 +81,7 @@ namespace Pelvedor.Droid {
       BNN();
     }
 
-    public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) {
+    public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig) {
       base.OnConfigurationChanged(newConfig);
 
       // Landscape forces the close button on and sets 0 on YIN; any other orientation restores the

@@ -2,7 +2,7 @@ namespace Pelvedor.Droid
 {
     using System;
     using System.Collections.Generic;
-    using Android.App;
+    using global::Android.App;
     using Android.Text;
     using Android.Text.Style;
     using Android.Views;

@@ -1,7 +1,7 @@
 namespace Pelvedor.Droid
 {
     using System;
-    using Android.App;
+    using global::Android.App;
     using Android.Views;
     using Android.Widget;
 #pragma warning disable 649

@@ -2,18 +2,18 @@ namespace Pelvedor.EditText
 {
 	using System;
 	using System.Collections.Generic;
-	using Android.App;
-	using Android.Content;
+	using global::Android.App;
+	using global::Android.Content;
 	using Android.Runtime;
 	using Android.Views;
 	using Android.Widget;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Util;
 	using Pelvedor.Scripting;
 	using static Helpers;
 	using System.Linq.Expressions;
-	using Android.Net;
-	using static Android.Resource;
+	using global::Android.Net;
+	using static global::Android.Resource;
 	using Android.Text;
 
 	//==============================================================================================

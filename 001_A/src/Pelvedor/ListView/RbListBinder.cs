@@ -3,16 +3,16 @@ namespace Pelvedor.ListView
 	using System;
 	using System.Linq;
 	using System.Collections.Generic;
-	using Android.App;
-	using Android.Content;
+	using global::Android.App;
+	using global::Android.Content;
 	using Android.Runtime;
 	using Android.Views;
 	using Android.Widget;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Util;
 	using Pelvedor.Scripting;
 	using static Helpers;
-	using static Android.Resource;
+	using static global::Android.Resource;
 	using Pelvedor.Scripting.Internals;
 
 	//==============================================================================================

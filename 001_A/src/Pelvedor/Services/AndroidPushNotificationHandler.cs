@@ -1,8 +1,8 @@
 namespace Pelvedor.Services
 {
-    using Android.App;
-    using Android.Content;
-    using Android.OS;
+    using global::Android.App;
+    using global::Android.Content;
+    using global::Android.OS;
     using Java.Lang;
     using System;
     using System.Collections.Generic;

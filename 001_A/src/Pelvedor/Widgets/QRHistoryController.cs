@@ -7,7 +7,7 @@ namespace Pelvedor.Widgets
     using Pelvedor.Services;
     using AppData.Services;
     using MitaDex;
-    using Android.Content;
+    using global::Android.Content;
     using System.IO;
     using System.Text;
     using System.Collections.Generic;

@@ -1,9 +1,9 @@
 namespace Pelvedor.Widgets
 {
     using AppData.Services;
-    using Android.App;
-    using Android.Content;
-    using Android.OS;
+    using global::Android.App;
+    using global::Android.Content;
+    using global::Android.OS;
     using ZXing;
     using System;
     using System.Threading;

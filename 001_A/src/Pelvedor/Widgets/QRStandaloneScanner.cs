@@ -1,8 +1,8 @@
 namespace Pelvedor.Widgets
 {
     using System;
-    using Android.App;
-    using Android.Content;
+    using global::Android.App;
+    using global::Android.Content;
     using Android.Runtime;
 
     internal class QRStandaloneScanner : WidgetBase

@@ -73,7 +73,7 @@ internal class ItemTemplateFragment<T> : BaseFragment
 		this.Data = data;
 	}
 
-	public override void OnAttach(Android.App.Activity activity)
+	public override void OnAttach(global::Android.App.Activity activity)
 	{
 		base.OnAttach(activity);
 

@@ -8,7 +8,7 @@ using Android.Views;
 
 namespace Pelvedor.UI.Base
 {
-	[Android.App.Activity(WindowSoftInputMode = SoftInput.AdjustResize, ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.ScreenSize)]
+	[global::Android.App.Activity(WindowSoftInputMode = SoftInput.AdjustResize, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.KeyboardHidden | global::Android.Content.PM.ConfigChanges.ScreenSize)]
 	sealed class PelvedorActivity<T> : ThinPelvedorActivity where T : Fragment
     {
 		public PelvedorActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)

@@ -12,7 +12,7 @@ using Pelvedor.Logging;
 
 namespace Pelvedor.UI.Base
 {
-	[Android.App.Activity(WindowSoftInputMode = SoftInput.AdjustResize, ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.ScreenSize)]
+	[global::Android.App.Activity(WindowSoftInputMode = SoftInput.AdjustResize, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.KeyboardHidden | global::Android.Content.PM.ConfigChanges.ScreenSize)]
 	class ThinPelvedorActivity : PelvedorActivity
 	{
 		WeakReference<Fragment> FragmentReferenceWeakReference;

@@ -3,10 +3,10 @@ namespace Pelvedor.Widgets.DataList
 
     #region Usings
 
-    using Android.App;
+    using global::Android.App;
     using Android.Graphics;
     using Android.Graphics.Drawables;
-    using Android.OS;
+    using global::Android.OS;
     using Android.Support.V4.View;
     using Android.Util;
     using Android.Views;

@@ -35,7 +35,7 @@ namespace Pelvedor.Widgets.Informatie
         {
         }
 
-        public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Android.OS.Bundle savedInstanceState)
+        public override View OnCreateView (LayoutInflater inflater, ViewGroup container, global::Android.OS.Bundle savedInstanceState)
         {
 			View view = base.OnCreateView (inflater, container, savedInstanceState);
 			
@@ -86,7 +86,7 @@ namespace Pelvedor.Widgets.Informatie
             WebView.NotDestroyed (v => v.Pause ());
         }
 
-        public override void OnViewCreated (View view, Android.OS.Bundle savedInstanceState)
+        public override void OnViewCreated (View view, global::Android.OS.Bundle savedInstanceState)
         {
             base.OnViewCreated (view, savedInstanceState);
 
