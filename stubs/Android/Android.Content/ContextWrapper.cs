@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Content.ContextWrapper.
+// Stand-in for Mono.Android's Android.Content.ContextWrapper: a context over another one.
 using System;
 using Android.Runtime;
 

@@ -1,26 +1,80 @@
 // Stand-in for Mono.Android's Java.Lang.Object: the base of every Java-backed type. There is no Java VM here,
-// so Handle is only an identity that the JNI stand-in hands out.
+// so Handle is only an identity: each live object gets a fresh one (or the one a binding hands in), a table maps
+// it back to the object, and Dispose clears it to zero.
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using Android.Runtime;
 
 namespace Java.Lang
 {
 	public partial class Object : IJavaObject, IDisposable
 	{
+		static long lastHandle;
+		static readonly Dictionary<IntPtr, WeakReference<Object>> peers = new Dictionary<IntPtr, WeakReference<Object>>();
+
 		public Object()
 		{
+			Handle = new IntPtr(Interlocked.Increment(ref lastHandle));
+			Register(this);
 		}
 
 		public Object(IntPtr handle, JniHandleOwnership transfer)
 		{
-			Handle = handle;
+			Handle = handle == IntPtr.Zero ? new IntPtr(Interlocked.Increment(ref lastHandle)) : handle;
+			Register(this);
 		}
 
 		public IntPtr Handle { get; protected set; }
 
+		/// <summary>The Java class this binding stands for; there is none here.</summary>
+		protected virtual IntPtr ThresholdClass
+		{
+			get { return IntPtr.Zero; }
+		}
+
+		/// <summary>The managed type whose members a binding calls non-virtually.</summary>
+		protected virtual Type ThresholdType
+		{
+			get { return typeof(Object); }
+		}
+
+		static void Register(Object o)
+		{
+			lock (peers)
+				peers[o.Handle] = new WeakReference<Object>(o);
+		}
+
+		/// <summary>The live object that has this handle; else a new T made over the handle.</summary>
+		public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
+		{
+			if (handle == IntPtr.Zero)
+				return null;
+			Object peer = null;
+			lock (peers)
+				if (peers.TryGetValue(handle, out var r) && r.TryGetTarget(out peer) && peer is T t)
+					return t;
+			var type = typeof(T);
+			if (type.IsInterface || type.IsAbstract)
+			{
+				if (peer != null)
+					throw new InvalidCastException(peer.GetType().FullName + " is no " + type.FullName);
+				return null;
+			}
+			return (T)Activator.CreateInstance(type, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { handle, transfer }, null);
+		}
+
+		public static T GetObject<T>(IntPtr jnienv, IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
+		{
+			return GetObject<T>(handle, transfer);
+		}
+
 		public void Dispose()
 		{
 			Dispose(true);
+			lock (peers)
+				peers.Remove(Handle);
+			Handle = IntPtr.Zero;
 			GC.SuppressFinalize(this);
 		}
 

@@ -1,0 +1,14 @@
+// Stand-in for Mono.Android's Android.Hardware.SensorEvent: one reading of a sensor.
+using System.Collections.Generic;
+
+namespace Android.Hardware
+{
+	public partial class SensorEvent : Java.Lang.Object
+	{
+		SensorEvent()
+		{
+		}
+
+		public IList<float> Values { get; private set; }
+	}
+}

@@ -1,0 +1,71 @@
+// Stand-in for Mono.Android's Android.OS.Parcel: values written in order and read back in the same order.
+// Objects are kept by reference, as nothing here leaves the process.
+using System.Collections.Generic;
+
+namespace Android.OS
+{
+	public sealed partial class Parcel : Java.Lang.Object
+	{
+		readonly List<object> items = new List<object>();
+		int position;
+
+		Parcel()
+		{
+		}
+
+		public static Parcel Obtain()
+		{
+			return new Parcel();
+		}
+
+		public int DataPosition()
+		{
+			return position;
+		}
+
+		public void SetDataPosition(int pos)
+		{
+			position = pos;
+		}
+
+		void Write(object value)
+		{
+			if (position < items.Count)
+				items[position] = value;
+			else
+				items.Add(value);
+			position++;
+		}
+
+		object Read()
+		{
+			return position < items.Count ? items[position++] : null;
+		}
+
+		public void WriteString(string val)
+		{
+			Write(val);
+		}
+
+		public string ReadString()
+		{
+			return Read() as string;
+		}
+
+		public void WriteValue(Java.Lang.Object v)
+		{
+			Write(v);
+		}
+
+		public Java.Lang.Object ReadValue(Java.Lang.ClassLoader loader)
+		{
+			return Read() as Java.Lang.Object;
+		}
+
+		public void Recycle()
+		{
+			items.Clear();
+			position = 0;
+		}
+	}
+}
