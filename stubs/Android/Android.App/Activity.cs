@@ -1,7 +1,10 @@
 // Stand-in for Mono.Android's Android.App.Activity: one screen. Android.App.ActivityThread creates it and runs
-// its lifecycle; what it starts, its result and its finishing go back there.
+// its lifecycle; what it starts, its result and its finishing go back there. Its window, made by the view side,
+// holds the content view.
 using System;
 using Android.Content;
+using Android.Content.PM;
+using Android.Content.Res;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
@@ -10,6 +13,8 @@ namespace Android.App
 {
 	public partial class Activity : ContextThemeWrapper
 	{
+		Window window;
+
 		public Activity()
 		{
 		}
@@ -26,11 +31,17 @@ namespace Android.App
 			get { return (Application)Application.Context; }
 		}
 
+		/// <summary>The activity that embeds this one; none here, as activities are not embedded.</summary>
+		public Activity Parent
+		{
+			get { return null; }
+		}
+
 		public bool IsFinishing { get; private set; }
 
 		public bool IsDestroyed { get; internal set; }
 
-		/// <summary>The state this activity is in: 0 created, 1 started, 2 resumed (set by ActivityThread).</summary>
+		/// <summary>The state this activity is in: 0 created or stopped, 1 started, 2 resumed (set by ActivityThread).</summary>
 		internal int State { get; set; }
 
 		/// <summary>Who asked for a result, and under which request code; null when no one did.</summary>
@@ -44,7 +55,28 @@ namespace Android.App
 
 		public string Title { get; set; }
 
+		public ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
+
+		public Android.Media.Stream VolumeControlStream { get; set; } = Android.Media.Stream.Music;
+
+		public virtual Window Window
+		{
+			get
+			{
+				if (window == null)
+					CreateWindow(ref window);
+				return window;
+			}
+		}
+
+		/// <summary>The view side's part of this class makes the window.</summary>
+		partial void CreateWindow(ref Window window);
+
 		protected virtual void OnCreate(Bundle savedInstanceState)
+		{
+		}
+
+		protected virtual void OnPostCreate(Bundle savedInstanceState)
 		{
 		}
 
@@ -78,6 +110,39 @@ namespace Android.App
 
 		protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data)
 		{
+		}
+
+		public virtual void OnConfigurationChanged(Configuration newConfig)
+		{
+		}
+
+		public virtual void OnLowMemory()
+		{
+		}
+
+		public virtual bool OnCreateOptionsMenu(IMenu menu)
+		{
+			return true;
+		}
+
+		public virtual bool OnOptionsItemSelected(IMenuItem item)
+		{
+			return false;
+		}
+
+		public virtual bool OnTouchEvent(MotionEvent e)
+		{
+			return false;
+		}
+
+		/// <summary>A key: the back key's release goes to OnBackPressed.</summary>
+		public virtual bool DispatchKeyEvent(KeyEvent e)
+		{
+			if (e.KeyCode != Keycode.Back)
+				return false;
+			if (e.Action == KeyEventActions.Up)
+				OnBackPressed();
+			return true;
 		}
 
 		public virtual void OnBackPressed()
@@ -114,6 +179,11 @@ namespace Android.App
 			ActivityThread.Start(this, intent, requestCode);
 		}
 
+		/// <summary>The animation between two activities; there are no window animations here.</summary>
+		public void OverridePendingTransition(int enterAnim, int exitAnim)
+		{
+		}
+
 		/// <summary>Runs the action now when on the main thread, else posts it to the main looper.</summary>
 		public void RunOnUiThread(Action action)
 		{
@@ -123,14 +193,48 @@ namespace Android.App
 				new Handler(Looper.MainLooper).Post(action);
 		}
 
-		internal void PerformCreate(Bundle savedInstanceState) { OnCreate(savedInstanceState); }
+		public bool RequestWindowFeature(WindowFeatures featureId)
+		{
+			return Window.RequestFeature(featureId);
+		}
+
+		public virtual void SetContentView(int layoutResID)
+		{
+			Window.SetContentView(layoutResID);
+		}
+
+		public virtual void SetContentView(View view)
+		{
+			Window.SetContentView(view);
+		}
+
+		public virtual View FindViewById(int id)
+		{
+			return Window.FindViewById(id);
+		}
+
+		public T FindViewById<T>(int id) where T : View
+		{
+			return (T)FindViewById(id);
+		}
+
+		public View CurrentFocus
+		{
+			get { return Window.CurrentFocus; }
+		}
+
+		internal void PerformCreate(Bundle savedInstanceState)
+		{
+			OnCreate(savedInstanceState);
+			OnPostCreate(savedInstanceState);
+		}
+
 		internal void PerformStart() { OnStart(); }
 		internal void PerformRestart() { OnRestart(); }
 		internal void PerformResume() { OnResume(); }
 		internal void PerformPause() { OnPause(); }
 		internal void PerformStop() { OnStop(); }
 		internal void PerformDestroy() { OnDestroy(); }
-		internal void PerformSaveInstanceState(Bundle outState) { OnSaveInstanceState(outState); }
 		internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) { OnActivityResult(requestCode, resultCode, data); }
 	}
 }

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading;
 using Android.Content;
 using Android.OS;
+using Android.Views;
 
 namespace Android.App
 {
@@ -73,10 +74,15 @@ namespace Android.App
 			return activity;
 		}
 
-		/// <summary>The back key: the top activity's OnBackPressed.</summary>
+		/// <summary>The back key, pressed and released on the top activity.</summary>
 		public static void Back()
 		{
-			RunOnMain(() => Top?.OnBackPressed());
+			RunOnMain(() =>
+			{
+				var top = Top;
+				if (top != null && !top.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, Keycode.Back)) | !top.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, Keycode.Back)))
+					top.OnBackPressed();
+			});
 		}
 
 		internal static void Start(Activity from, Intent intent, int requestCode)

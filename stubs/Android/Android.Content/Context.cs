@@ -35,6 +35,35 @@ namespace Android.Content
 		{
 		}
 
+		static readonly Android.Content.PM.PackageManager packageManager = new Android.Content.PM.PackageManager();
+		static readonly ContentResolver contentResolver = new ContentResolver();
+		static readonly Android.Content.Res.AssetManager assets = new Android.Content.Res.AssetManager();
+
+		public virtual Android.Content.Res.Resources Resources
+		{
+			get { return Android.Content.Res.Resources.System; }
+		}
+
+		public virtual Android.Content.Res.AssetManager Assets
+		{
+			get { return assets; }
+		}
+
+		public virtual Android.Content.PM.PackageManager PackageManager
+		{
+			get { return packageManager; }
+		}
+
+		public virtual ContentResolver ContentResolver
+		{
+			get { return contentResolver; }
+		}
+
+		public virtual Android.OS.Looper MainLooper
+		{
+			get { return Android.OS.Looper.MainLooper; }
+		}
+
 		public virtual string PackageName
 		{
 			get { return Application.PackageNameOfApp; }

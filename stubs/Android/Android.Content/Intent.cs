@@ -144,6 +144,12 @@ namespace Android.Content
 			return categories.Contains(category);
 		}
 
+		/// <summary>The activity that takes this intent, or null when none does.</summary>
+		public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm)
+		{
+			return pm.QueryIntentActivities(this, 0).Count > 0 ? Component : null;
+		}
+
 		public Intent PutExtras(Bundle extras)
 		{
 			Put().PutAll(extras);

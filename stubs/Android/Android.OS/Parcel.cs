@@ -62,6 +62,16 @@ namespace Android.OS
 			return Read() as Java.Lang.Object;
 		}
 
+		public void WriteParcelable(IParcelable p, ParcelableWriteFlags parcelableFlags)
+		{
+			Write(p);
+		}
+
+		public IParcelable ReadParcelable()
+		{
+			return Read() as IParcelable;
+		}
+
 		public void Recycle()
 		{
 			items.Clear();

@@ -13,6 +13,11 @@ namespace Android.OS
 		/// <summary>The open file, for the stand-ins that read it.</summary>
 		internal FileStream Stream { get; }
 
+		public Java.IO.FileDescriptor FileDescriptor
+		{
+			get { return new Java.IO.FileDescriptor(Stream); }
+		}
+
 		public static ParcelFileDescriptor Open(Java.IO.File file, ParcelFileMode mode)
 		{
 			return new ParcelFileDescriptor(new FileStream(file.Path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));

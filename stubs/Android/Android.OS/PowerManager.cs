@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.OS.PowerManager: wake locks that count their holders. There is no sleep
+// Stand-in for Mono.Android's Android.OS.PowerManager: wake locks that count their holders unless told not to. There is no sleep
 // on this machine to keep away, so holding one only shows in IsHeld.
 namespace Android.OS
 {
@@ -6,6 +6,12 @@ namespace Android.OS
 	{
 		internal PowerManager()
 		{
+		}
+
+		/// <summary>There is no battery optimization here, so every app is exempt from it.</summary>
+		public bool IsIgnoringBatteryOptimizations(string packageName)
+		{
+			return true;
 		}
 
 		public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag)
@@ -16,6 +22,7 @@ namespace Android.OS
 		public sealed partial class WakeLock : Java.Lang.Object
 		{
 			int count;
+			bool referenceCounted = true;
 
 			internal WakeLock(WakeLockFlags flags, string tag)
 			{
@@ -32,16 +39,25 @@ namespace Android.OS
 				get { return count > 0; }
 			}
 
+			public void SetReferenceCounted(bool value)
+			{
+				referenceCounted = value;
+			}
+
 			public void Acquire()
 			{
-				count++;
+				count = referenceCounted ? count + 1 : 1;
 			}
 
 			public void Release()
 			{
 				if (count == 0)
-					throw new Java.Lang.Exception("WakeLock under-locked " + Tag);
-				count--;
+				{
+					if (referenceCounted)
+						throw new Java.Lang.RuntimeException("WakeLock under-locked " + Tag);
+					return;
+				}
+				count = referenceCounted ? count - 1 : 0;
 			}
 		}
 	}

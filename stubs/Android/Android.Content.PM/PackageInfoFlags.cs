@@ -1,0 +1,11 @@
+// Stand-in for Mono.Android's Android.Content.PM.PackageInfoFlags.
+using System;
+
+namespace Android.Content.PM
+{
+	[Flags]
+	public enum PackageInfoFlags
+	{
+		MatchDefaultOnly = 0x10000,
+	}
+}

@@ -1,0 +1,9 @@
+// Stand-in for Mono.Android's Android.Views.IMenu (minimal, for the app stand-in; the owner's file replaces it).
+using Android.Runtime;
+
+namespace Android.Views
+{
+	public partial interface IMenu : IJavaObject
+	{
+	}
+}
