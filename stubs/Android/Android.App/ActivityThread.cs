@@ -1,7 +1,7 @@
 // Stand-in for the device's activity manager (android.app.ActivityThread, which Mono.Android does not bind):
 // the stack of the app's activities and the record of every intent started. All lifecycle calls run on the
-// main looper. A host launches the first activity with Launch, presses back with Back, and reads Activities and
-// Started; an intent that names no activity class of the app goes to another app and is only recorded.
+// main looper. A host launches the first activity with Launch, presses back with Back, and reads Activities,
+// Dialogs and Started; an intent that names no activity class of the app goes to another app and is only recorded.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +16,7 @@ namespace Android.App
 	{
 		static readonly List<Activity> stack = new List<Activity>();
 		static readonly List<Intent> started = new List<Intent>();
+		static readonly List<Dialog> dialogs = new List<Dialog>();
 
 		/// <summary>The activities, bottom first.</summary>
 		public static IReadOnlyList<Activity> Activities
@@ -32,6 +33,24 @@ namespace Android.App
 		public static IReadOnlyList<Intent> Started
 		{
 			get { lock (started) return started.ToList(); }
+		}
+
+		/// <summary>The dialogs showing, oldest first.</summary>
+		public static IReadOnlyList<Dialog> Dialogs
+		{
+			get { lock (dialogs) return dialogs.ToList(); }
+		}
+
+		internal static void AddDialog(Dialog dialog)
+		{
+			lock (dialogs)
+				dialogs.Add(dialog);
+		}
+
+		internal static void RemoveDialog(Dialog dialog)
+		{
+			lock (dialogs)
+				dialogs.Remove(dialog);
 		}
 
 		/// <summary>Runs the action on the main looper and waits for it; what it throws is thrown here.</summary>
@@ -79,9 +98,19 @@ namespace Android.App
 		{
 			RunOnMain(() =>
 			{
+				Dialog dialog;
+				lock (dialogs)
+					dialog = dialogs.LastOrDefault();
+				if (dialog != null)
+				{
+					dialog.OnBackPressed();
+					return;
+				}
 				var top = Top;
-				if (top != null && !top.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, Keycode.Back)) | !top.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, Keycode.Back)))
-					top.OnBackPressed();
+				if (top == null)
+					return;
+				top.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, Keycode.Back));
+				top.DispatchKeyEvent(new KeyEvent(KeyEventActions.Up, Keycode.Back));
 			});
 		}
 

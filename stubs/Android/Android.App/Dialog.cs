@@ -1,0 +1,83 @@
+// Stand-in for Mono.Android's Android.App.Dialog: a window over an activity. It keeps its title and content
+// view; while shown it is in ActivityThread.Dialogs, where a host finds it.
+using System;
+using Android.Content;
+using Android.Views;
+
+namespace Android.App
+{
+	public partial class Dialog : Java.Lang.Object, IDialogInterface
+	{
+		bool cancelable = true;
+
+		public Dialog(Context context)
+		{
+			Context = context;
+		}
+
+		public Context Context { get; }
+
+		public string Title { get; private set; }
+
+		/// <summary>The view set by SetContentView, or null.</summary>
+		public View ContentView { get; private set; }
+
+		public bool IsShowing { get; private set; }
+
+		public event EventHandler DismissEvent;
+
+		public event EventHandler CancelEvent;
+
+		public void SetTitle(string title)
+		{
+			Title = title;
+		}
+
+		public void SetCancelable(bool flag)
+		{
+			cancelable = flag;
+		}
+
+		/// <summary>Only the title can be turned off here, and the dialog shows no title bar of its own.</summary>
+		public bool RequestWindowFeature(int featureId)
+		{
+			return featureId == (int)WindowFeatures.NoTitle;
+		}
+
+		public void SetContentView(View view)
+		{
+			ContentView = view;
+		}
+
+		public virtual void Show()
+		{
+			if (IsShowing)
+				return;
+			IsShowing = true;
+			ActivityThread.AddDialog(this);
+		}
+
+		public virtual void Dismiss()
+		{
+			if (!IsShowing)
+				return;
+			IsShowing = false;
+			ActivityThread.RemoveDialog(this);
+			DismissEvent?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>Cancels the dialog, as the back key does when it is cancelable.</summary>
+		public virtual void Cancel()
+		{
+			CancelEvent?.Invoke(this, EventArgs.Empty);
+			Dismiss();
+		}
+
+		/// <summary>The back key while the dialog shows.</summary>
+		public void OnBackPressed()
+		{
+			if (cancelable)
+				Cancel();
+		}
+	}
+}
