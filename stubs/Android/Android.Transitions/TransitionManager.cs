@@ -1,8 +1,8 @@
-// Stand-in for Mono.Android's Android.Transitions.TransitionManager: the app names the namespace and calls
-// nothing in it.
+// Stand-in for Mono.Android's Android.Transitions.TransitionManager: the app names this namespace in a using
+// directive and uses none of its types; this internal class only makes the namespace exist.
 namespace Android.Transitions
 {
-	public partial class TransitionManager : Java.Lang.Object
+	internal static partial class TransitionManager
 	{
 	}
 }
