@@ -193,9 +193,10 @@ namespace Android.App
 				new Handler(Looper.MainLooper).Post(action);
 		}
 
+		/// <summary>The window draws no title bar or other feature here, so a request is always granted.</summary>
 		public bool RequestWindowFeature(WindowFeatures featureId)
 		{
-			return Window.RequestFeature(featureId);
+			return true;
 		}
 
 		public virtual void SetContentView(int layoutResID)

@@ -38,10 +38,10 @@ namespace Android.App
 			cancelable = flag;
 		}
 
-		/// <summary>Only the title can be turned off here, and the dialog shows no title bar of its own.</summary>
+		/// <summary>The dialog draws no title bar or other feature here, so a request is always granted.</summary>
 		public bool RequestWindowFeature(int featureId)
 		{
-			return featureId == (int)WindowFeatures.NoTitle;
+			return true;
 		}
 
 		public void SetContentView(View view)

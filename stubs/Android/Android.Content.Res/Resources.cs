@@ -35,6 +35,12 @@ namespace Android.Content.Res
 
 		public Configuration Configuration { get; } = new Configuration();
 
+		/// <summary>The view side's device screen.</summary>
+		public virtual Android.Util.DisplayMetrics DisplayMetrics
+		{
+			get { return Android.Util.DisplayMetrics.Device; }
+		}
+
 		/// <summary>The number of a resource by name and type (dimen, string, ...); 0 when there is none.</summary>
 		public int GetIdentifier(string name, string defType, string defPackage)
 		{

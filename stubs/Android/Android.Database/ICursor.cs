@@ -10,13 +10,9 @@ namespace Android.Database
 
 		bool MoveToFirst();
 
-		bool MoveToNext();
-
-		int GetColumnIndex(string columnName);
+		int GetColumnIndexOrThrow(string columnName);
 
 		int GetInt(int columnIndex);
-
-		long GetLong(int columnIndex);
 
 		string GetString(int columnIndex);
 

@@ -34,15 +34,12 @@ namespace Android.Database
 			return rows.Count > 0;
 		}
 
-		public bool MoveToNext()
+		public int GetColumnIndexOrThrow(string columnName)
 		{
-			position = Math.Min(position + 1, rows.Count);
-			return position < rows.Count;
-		}
-
-		public int GetColumnIndex(string columnName)
-		{
-			return Array.IndexOf(columns, columnName);
+			int index = Array.IndexOf(columns, columnName);
+			if (index < 0)
+				throw new ArgumentException("column '" + columnName + "' does not exist");
+			return index;
 		}
 
 		object Get(int column)
@@ -56,12 +53,6 @@ namespace Android.Database
 		{
 			var v = Get(columnIndex);
 			return v == null ? 0 : Convert.ToInt32(v, CultureInfo.InvariantCulture);
-		}
-
-		public long GetLong(int columnIndex)
-		{
-			var v = Get(columnIndex);
-			return v == null ? 0 : Convert.ToInt64(v, CultureInfo.InvariantCulture);
 		}
 
 		public string GetString(int columnIndex)

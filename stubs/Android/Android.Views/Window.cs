@@ -22,7 +22,5 @@ namespace Android.Views
 		public abstract void SetContentView(int layoutResID);
 
 		public abstract View FindViewById(int id);
-
-		public abstract bool RequestFeature(WindowFeatures featureId);
 	}
 }

@@ -78,9 +78,20 @@ namespace Java.IO
 			return IsFile && !new FileInfo(Path).IsReadOnly;
 		}
 
+		/// <summary>Sets or clears the read permission; ownerOnly limits it to the owner.</summary>
 		public bool SetReadable(bool readable, bool ownerOnly)
 		{
-			return Exists();
+			if (!Exists() || OperatingSystem.IsWindows())
+				return Exists();
+			var mode = System.IO.File.GetUnixFileMode(Path);
+			var read = ownerOnly ? UnixFileMode.UserRead : UnixFileMode.UserRead | UnixFileMode.GroupRead | UnixFileMode.OtherRead;
+			System.IO.File.SetUnixFileMode(Path, readable ? mode | read : mode & ~read);
+			return true;
+		}
+
+		public bool SetReadable(bool readable)
+		{
+			return SetReadable(readable, true);
 		}
 
 		public bool Delete()

@@ -27,6 +27,12 @@ namespace Java.Lang
 
 		public IntPtr Handle { get; protected set; }
 
+		/// <summary>The class of this object, seen from Java.</summary>
+		public Class Class
+		{
+			get { return Class.FromType(GetType()); }
+		}
+
 		/// <summary>The Java class this binding stands for; there is none here.</summary>
 		protected virtual IntPtr ThresholdClass
 		{
@@ -37,6 +43,23 @@ namespace Java.Lang
 		protected virtual Type ThresholdType
 		{
 			get { return typeof(Object); }
+		}
+
+		public static implicit operator Object(int value)
+		{
+			return new Integer(value);
+		}
+
+		/// <summary>Makes this object the peer of another handle, as a binding does after creating the Java instance.</summary>
+		protected void SetHandle(IntPtr value, JniHandleOwnership transfer)
+		{
+			lock (peers)
+			{
+				peers.Remove(Handle);
+				Handle = value;
+				if (value != IntPtr.Zero)
+					peers[value] = new WeakReference<Object>(this);
+			}
 		}
 
 		static void Register(Object o)

@@ -33,15 +33,34 @@ namespace Java.Net
 			}
 		}
 
-		/// <summary>A connection through the factory's handler for this protocol.</summary>
-		public URLConnection OpenConnection()
+		/// <summary>The content: through the stream handler factory's handler for this protocol when it gives one,
+		/// else http and https by an HTTP GET and file from this machine's disk.</summary>
+		public System.IO.Stream OpenStream()
 		{
 			URLStreamHandler handler;
 			lock (sync)
 				handler = factory?.CreateURLStreamHandler(Protocol);
-			if (handler == null)
-				throw new MalformedURLException("unknown protocol: " + Protocol);
-			return handler.Open(this);
+			if (handler != null)
+				return handler.Open(this).InputStream;
+			switch (Protocol)
+			{
+				case "http":
+				case "https":
+					using (var client = new System.Net.Http.HttpClient())
+					{
+						var response = client.GetAsync(Uri, System.Net.Http.HttpCompletionOption.ResponseHeadersRead).GetAwaiter().GetResult();
+						if (!response.IsSuccessStatusCode)
+							throw new Java.IO.FileNotFoundException(ToString());
+						var content = new System.IO.MemoryStream();
+						response.Content.ReadAsStream().CopyTo(content);
+						content.Position = 0;
+						return content;
+					}
+				case "file":
+					return System.IO.File.OpenRead(Uri.LocalPath);
+				default:
+					throw new MalformedURLException("unknown protocol: " + Protocol);
+			}
 		}
 
 		public override string ToString()

@@ -9,5 +9,7 @@ namespace Java.Net
 		}
 
 		public URL URL { get; }
+
+		public abstract System.IO.Stream InputStream { get; }
 	}
 }
