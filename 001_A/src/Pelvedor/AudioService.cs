@@ -616,7 +616,7 @@ namespace Pelvedor
 
 					Intent mediaButtonIntent = new Intent (Intent.ActionMediaButton);
 					mediaButtonIntent.SetComponent (RemoteControlReceiver);
-					PendingIntent mediaPendingIntent = PendingIntent.GetBroadcast (Context, 0, mediaButtonIntent, 0);
+					var mediaPendingIntent = global::Android.App.PendingIntent.GetBroadcast (Context, 0, mediaButtonIntent, 0);
 					_remoteControlClient = new RemoteControlClient (mediaPendingIntent);
 					_remoteControlClient.SetTransportControlFlags (RemoteControlFlags.Play | RemoteControlFlags.Pause | RemoteControlFlags.PlayPause | RemoteControlFlags.Stop |
 					RemoteControlFlags.Next | RemoteControlFlags.Previous);
