@@ -6,6 +6,7 @@ using Android.Content.Res;
 using System.Collections.Generic;
 using Android.Util;
 using Android.App;
+using Application = Android.App.Application;
 using System.Diagnostics.Contracts;
 
 using Color = Android.Graphics.Color;

@@ -4,6 +4,7 @@ using Android.OS;
 using Android.Widget;
 using Android.Graphics;
 using Android.Media;
+using MediaPlayer = Android.Media.MediaPlayer;
 using Android.Views;
 using Pelvedor;
 using Com.NineOldAndroids.Animations;

@@ -7,6 +7,7 @@ namespace A
 	using System.Xml.Serialization;
 	
 	using Android.App;
+	using Activity = Android.App.Activity;
 	using Android.OS;
 	using Android.Content;
 	using Android.Runtime;

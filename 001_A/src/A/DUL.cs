@@ -10,6 +10,7 @@ namespace A
     using Android.Views;
     using Android.Widget;
     using Android.OS;
+    using Environment = System.Environment;
 
     using Android.Support.V4.Content;
 

@@ -5,6 +5,7 @@ using Android.Widget;
 using Android.Text.Method;
 using Android.Text;
 using Android.Content.Res;
+using Orientation = Android.Widget.Orientation;
 using System.Linq;
 using System.Threading;
 using Android.Runtime;

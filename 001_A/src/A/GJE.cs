@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Android.OS;
+using Environment = System.Environment;
 using Android.Text;
 using Android.Views;
 using Android.Widget;

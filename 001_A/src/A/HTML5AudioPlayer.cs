@@ -1,4 +1,5 @@
 using Android.Media;
+using MediaPlayer = Android.Media.MediaPlayer;
 using System;
 using System.Text;
 using Android.OS;

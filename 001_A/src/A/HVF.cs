@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Android.Content;
 using Android.Graphics.Drawables;
 using Android.OS;
+using Environment = System.Environment;
 using Android.Runtime;
 using Android.Support.V4.App;
 using Android.Text;

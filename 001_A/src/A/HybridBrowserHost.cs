@@ -9,6 +9,7 @@ using System.Threading;
 using System.Web;
 using System.Xml.Serialization;
 using Android.OS;
+using Environment = System.Environment;
 using Pelvedor;
 using Pelvedor.DataModel;
 using Pelvedor.Scripting;

@@ -6,6 +6,7 @@ using System.Security.Cryptography;
 using Debug = System.Diagnostics.Debug;
 using System.Threading.Tasks;
 using Android.Content.Res;
+using Orientation = Android.Content.Res.Orientation;
 using Android.Graphics;
 using Android.OS;
 using Android.Support.V4.App;

@@ -1,5 +1,6 @@
 using System;
 using Android.App;
+using Application = Android.App.Application;
 using Android.Net;
 using Pelvedor;
 

@@ -7,6 +7,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using Android.App;
+using Application = Android.App.Application;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;

@@ -1,4 +1,5 @@
 using Android.App;
+using Application = Android.App.Application;
 using Android.Net;
 using Pelvedor;
 using System;

@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Media;
+using MediaPlayer = Android.Media.MediaPlayer;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;

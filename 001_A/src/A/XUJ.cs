@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using A;
 using Android.OS;
+using Environment = System.Environment;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;

@@ -1,4 +1,5 @@
 using Android.OS;
+using Environment = System.Environment;
 using System;
 using Pelvedor;
 using SR = Android.Resource.String;

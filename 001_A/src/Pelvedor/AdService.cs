@@ -1,4 +1,5 @@
 using Android.App;
+using Activity = Android.App.Activity;
 using Android.Widget;
 using Android.Views;
 using System;

@@ -16,7 +16,6 @@ using Object = Java.Lang.Object;
 using Rect = Android.Graphics.Rect;
 using Size = System.Drawing.Size;
 using String = System.String;
-using Version = Android.OS.Version;
 
 namespace Pelvedor
 {

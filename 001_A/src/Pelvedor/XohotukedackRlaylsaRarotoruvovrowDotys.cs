@@ -24,6 +24,7 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.Media;
+using Stream = System.IO.Stream;
 using Android.Webkit;
 
 using I = Pelvedor.Item;

@@ -13,6 +13,7 @@ using Android.Util;
 using Java.Lang;
 using Valvonix.Signature;
 using Android.App;
+using Application = Android.App.Application;
 using Object = Java.Lang.Object;
 using Pelvedor.IoC;
 

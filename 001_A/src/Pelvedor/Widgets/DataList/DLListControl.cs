@@ -7,6 +7,7 @@ namespace Pelvedor.Widgets.DataList
     using Android.Graphics;
     using Android.Graphics.Drawables;
     using global::Android.OS;
+    using Environment = Pelvedor.Environment;
     using Android.Support.V4.View;
     using Android.Util;
     using Android.Views;

@@ -4,6 +4,7 @@ using Android.Views;
 using Android.Util;
 using Android.Graphics;
 using Java.Lang;
+using String = System.String;
 using Com.NineOldAndroids.Views;
 
 namespace Pelvedor.Components.Animation.Transition
