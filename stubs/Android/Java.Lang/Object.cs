@@ -50,6 +50,11 @@ namespace Java.Lang
 			return new Integer(value);
 		}
 
+		public static implicit operator Object(string value)
+		{
+			return value == null ? null : new String(value);
+		}
+
 		/// <summary>Makes this object the peer of another handle, as a binding does after creating the Java instance.</summary>
 		protected void SetHandle(IntPtr value, JniHandleOwnership transfer)
 		{
