@@ -26,8 +26,6 @@ namespace Android.App
 
 		public event EventHandler DismissEvent;
 
-		public event EventHandler CancelEvent;
-
 		public void SetTitle(string title)
 		{
 			Title = title;
@@ -69,7 +67,6 @@ namespace Android.App
 		/// <summary>Cancels the dialog, as the back key does when it is cancelable.</summary>
 		public virtual void Cancel()
 		{
-			CancelEvent?.Invoke(this, EventArgs.Empty);
 			Dismiss();
 		}
 

@@ -26,13 +26,5 @@ namespace Android.Content.Res
 				return colors.Length > 0 ? colors[0] : 0;
 			}
 		}
-
-		public int GetColorForState(int[] stateSet, int defaultColor)
-		{
-			for (int i = 0; i < states.Length; i++)
-				if (states[i].All(s => s >= 0 ? stateSet.Contains(s) : !stateSet.Contains(-s)))
-					return colors[i];
-			return defaultColor;
-		}
 	}
 }

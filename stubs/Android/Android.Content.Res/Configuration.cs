@@ -14,8 +14,6 @@ namespace Android.Content.Res
 
 		public int DensityDpi { get; set; } = 320;
 
-		public int ScreenWidthDp { get; set; } = 360;
 
-		public int ScreenHeightDp { get; set; } = 640;
 	}
 }

@@ -139,26 +139,10 @@ namespace Android.Content
 			return this;
 		}
 
-		public bool HasCategory(string category)
-		{
-			return categories.Contains(category);
-		}
-
 		/// <summary>The activity that takes this intent, or null when none does.</summary>
 		public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm)
 		{
 			return pm.QueryIntentActivities(this, 0).Count > 0 ? Component : null;
-		}
-
-		public Intent PutExtras(Bundle extras)
-		{
-			Put().PutAll(extras);
-			return this;
-		}
-
-		public bool HasExtra(string name)
-		{
-			return extras != null && extras.ContainsKey(name);
 		}
 
 		public Intent PutExtra(string name, string value) { Put().PutString(name, value); return this; }
@@ -169,15 +153,9 @@ namespace Android.Content
 		public Intent PutExtra(string name, double value) { Put().PutDouble(name, value); return this; }
 		public Intent PutExtra(string name, string[] value) { Put().PutStringArray(name, value); return this; }
 		public Intent PutExtra(string name, IParcelable value) { Put().PutParcelable(name, value); return this; }
-		public Intent PutExtra(string name, Bundle value) { Put().PutBundle(name, value); return this; }
 
 		public string GetStringExtra(string name) { return extras?.GetString(name); }
 		public bool GetBooleanExtra(string name, bool defaultValue) { return extras == null ? defaultValue : extras.GetBoolean(name, defaultValue); }
-		public int GetIntExtra(string name, int defaultValue) { return extras == null ? defaultValue : extras.GetInt(name, defaultValue); }
-		public long GetLongExtra(string name, long defaultValue) { return extras == null ? defaultValue : extras.GetLong(name, defaultValue); }
-		public string[] GetStringArrayExtra(string name) { return extras?.GetStringArray(name); }
-		public Java.Lang.Object GetParcelableExtra(string name) { return extras?.GetParcelable(name); }
-		public Bundle GetBundleExtra(string name) { return extras?.GetBundle(name); }
 
 		/// <summary>An intent that asks the user to pick the target among those that can take <paramref name="target"/>.</summary>
 		public static Intent CreateChooser(Intent target, string title)

@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace Android.Database
 {
-	public partial class MatrixCursor : Java.Lang.Object, ICursor
+	internal sealed partial class MatrixCursor : Java.Lang.Object, ICursor
 	{
 		readonly string[] columns;
 		readonly List<object[]> rows = new List<object[]>();

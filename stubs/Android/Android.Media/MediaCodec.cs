@@ -42,7 +42,6 @@ namespace Android.Media
 
 			public int Size { get; set; }
 
-			public long PresentationTimeUs { get; set; }
 
 			public MediaCodecBufferFlags Flags { get; set; }
 		}

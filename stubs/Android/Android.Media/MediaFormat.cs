@@ -44,21 +44,6 @@ namespace Android.Media
 			return Get<long>(name);
 		}
 
-		public void SetString(string name, string value)
-		{
-			values[name] = value;
-		}
-
-		public void SetInteger(string name, int value)
-		{
-			values[name] = value;
-		}
-
-		public void SetLong(string name, long value)
-		{
-			values[name] = value;
-		}
-
 		public override string ToString()
 		{
 			return "{" + string.Join(", ", values) + "}";

@@ -51,11 +51,6 @@ namespace Android.Net
 			get { return Part(1); }
 		}
 
-		public string EncodedAuthority
-		{
-			get { return Part(2); }
-		}
-
 		public string Authority
 		{
 			get { return Decode(Part(2)); }
@@ -85,11 +80,6 @@ namespace Android.Net
 			get { return Decode(EncodedPath); }
 		}
 
-		public string EncodedQuery
-		{
-			get { return Part(4); }
-		}
-
 		public string Query
 		{
 			get { return Decode(Part(4)); }
@@ -100,17 +90,7 @@ namespace Android.Net
 			get { return Decode(Part(5)); }
 		}
 
-		public string SchemeSpecificPart
-		{
-			get
-			{
-				var start = Scheme == null ? 0 : Scheme.Length + 1;
-				var end = text.IndexOf('#');
-				return Decode(end < 0 ? text.Substring(start) : text.Substring(start, end - start));
-			}
-		}
-
-		public IList<string> PathSegments
+		IList<string> PathSegments
 		{
 			get { return (EncodedPath ?? string.Empty).Split('/').Where(s => s.Length > 0).Select(Decode).ToList(); }
 		}
@@ -118,21 +98,6 @@ namespace Android.Net
 		public string LastPathSegment
 		{
 			get { return PathSegments.LastOrDefault(); }
-		}
-
-		public string GetQueryParameter(string key)
-		{
-			var query = Part(4);
-			if (query == null)
-				return null;
-			foreach (var pair in query.Split('&'))
-			{
-				int eq = pair.IndexOf('=');
-				var name = eq < 0 ? pair : pair.Substring(0, eq);
-				if (Decode(name) == key)
-					return eq < 0 ? string.Empty : Decode(pair.Substring(eq + 1).Replace('+', ' '));
-			}
-			return null;
 		}
 
 		public override string ToString()

@@ -118,20 +118,11 @@ namespace Android.OS
 		public void PutParcelableArray(string key, IParcelable[] value) { Put(key, value); }
 		public IParcelable[] GetParcelableArray(string key) { return Find<IParcelable[]>(key); }
 
-		public void PutBundle(string key, Bundle value) { Put(key, value); }
-		public Bundle GetBundle(string key) { return Find<Bundle>(key); }
 
-		public void PutStringArrayList(string key, IList<string> value) { Put(key, value?.ToList()); }
-		public IList<string> GetStringArrayList(string key) { return Find<List<string>>(key); }
 
 		public void PutStringArray(string key, string[] value) { Put(key, value); }
-		public string[] GetStringArray(string key) { return Find<string[]>(key); }
 
-		public void PutIntArray(string key, int[] value) { Put(key, value); }
-		public int[] GetIntArray(string key) { return Find<int[]>(key); }
 
-		public void PutByteArray(string key, byte[] value) { Put(key, value); }
-		public byte[] GetByteArray(string key) { return Find<byte[]>(key); }
 
 
 		public override string ToString()

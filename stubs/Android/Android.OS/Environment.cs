@@ -26,7 +26,7 @@ namespace Android.OS
 			get { return Folder("system"); }
 		}
 
-		public static Java.IO.File DataDirectory
+		internal static Java.IO.File DataDirectory
 		{
 			get { return Folder("data"); }
 		}

@@ -13,21 +13,6 @@ namespace Android.OS
 		{
 		}
 
-		public static Parcel Obtain()
-		{
-			return new Parcel();
-		}
-
-		public int DataPosition()
-		{
-			return position;
-		}
-
-		public void SetDataPosition(int pos)
-		{
-			position = pos;
-		}
-
 		void Write(object value)
 		{
 			if (position < items.Count)

@@ -41,11 +41,6 @@ namespace Java.IO
 			}
 		}
 
-		public File ParentFile
-		{
-			get { return Parent == null ? null : new File(Parent); }
-		}
-
 		public bool IsDirectory
 		{
 			get { return Directory.Exists(Path); }
@@ -145,11 +140,6 @@ namespace Java.IO
 		public string[] List()
 		{
 			return IsDirectory ? Directory.EnumerateFileSystemEntries(Path).Select(System.IO.Path.GetFileName).ToArray() : null;
-		}
-
-		public File[] ListFiles()
-		{
-			return IsDirectory ? Directory.EnumerateFileSystemEntries(Path).Select(p => new File(p)).ToArray() : null;
 		}
 
 		public override string ToString()

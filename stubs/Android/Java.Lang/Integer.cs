@@ -15,11 +15,6 @@ namespace Java.Lang
 			return value;
 		}
 
-		public static explicit operator int(Integer value)
-		{
-			return value.value;
-		}
-
 		public override string ToString()
 		{
 			return value.ToString(System.Globalization.CultureInfo.InvariantCulture);

@@ -15,11 +15,6 @@ namespace Java.Nio
 			limit = capacity;
 		}
 
-		public static ByteBuffer Allocate(int capacity)
-		{
-			return new ByteBuffer(capacity);
-		}
-
 		public ByteBuffer Position(int newPosition)
 		{
 			if (newPosition < 0 || newPosition > limit)
