@@ -33,7 +33,7 @@ using System.Drawing;
 namespace Pelvedor
 {
 	[ServiceRegistration (typeof (IAudioService), RegistrationType.Singleton)]
-	class AudioService : Java.Lang.Object, IAudioService, IAudioSource, AudioManager.IOnAudioFocusChangeListener, MediaPlayer.IOnCompletionListener, MediaPlayer.IOnPreparedListener
+	class AudioService : Java.Lang.Object, IAudioService, IAudioSource, AudioManager.IOnAudioFocusChangeListener, global::Android.Media.MediaPlayer.IOnCompletionListener, global::Android.Media.MediaPlayer.IOnPreparedListener
 	{
 		ComponentName _remoteControlReceiver;
 		NoisyAudioStreamReceiver _noisyAudioStreamReceiver;
@@ -57,7 +57,7 @@ namespace Pelvedor
 		public event EventHandler<DurationChangedEventArgs> CurrentPlaybackTimeChanged;
 		public event EventHandler<AudioStateChangedEventArgs> StateChanged;
 
-		MediaPlayer mediaPlayer;
+		global::Android.Media.MediaPlayer mediaPlayer;
 		public event EventHandler Error;
 
 		static AudioService instance;
@@ -579,7 +579,7 @@ namespace Pelvedor
 		{
 			if (mediaPlayer == null)
 			{
-				mediaPlayer = new MediaPlayer();
+				mediaPlayer = new global::Android.Media.MediaPlayer();
 				// A partial wake mode keeps the CPU running while the native player plays with the
 				// screen off.
 				mediaPlayer.SetWakeMode(Context, WakeLockFlags.Partial);
@@ -1604,12 +1604,12 @@ namespace Pelvedor
 			}
 		}
 
-		public void OnCompletion(MediaPlayer mp)
+		public void OnCompletion(global::Android.Media.MediaPlayer mp)
 		{
 			Log.InfoWithCategory("Media", "Native mediaplayer done playing");
 		}
 
-		public void OnPrepared(MediaPlayer mp)
+		public void OnPrepared(global::Android.Media.MediaPlayer mp)
 		{
 			Log.InfoWithCategory("Media", "Native mediaplayer prepared and ready to start");
 		}

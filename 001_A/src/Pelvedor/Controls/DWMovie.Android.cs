@@ -15,6 +15,7 @@ using MediaController = Android.Widget.MediaController;
 
 namespace Pelvedor.Controls
 {
+	using MediaPlayer = global::Android.Media.MediaPlayer;
 	internal class DWMovie : DWLinearLayout
 	{
 		#region Fields

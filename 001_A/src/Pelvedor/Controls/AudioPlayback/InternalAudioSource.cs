@@ -14,6 +14,7 @@ using Pelvedor.IoC;
 using Pelvedor.Services;
 
 namespace Pelvedor.Controls.AudioPlayback;
+using MediaPlayer = global::Android.Media.MediaPlayer;
 
 /// <summary>
 /// Registered as a singleton, so every user shares one player and its state.
