@@ -1,7 +1,7 @@
 namespace Pelvedor {
 	using System;
 	using global::Android.Widget;
-	using Android.OS;
+	using global::Android.OS;
 	using global::Android.Graphics;
 	using global::Android.Views;
 	using global::Android.Views.InputMethods;

@@ -1,4 +1,5 @@
 using Android.App;
+using Activity = Android.App.Activity;
 using Android.Widget;
 using Android.Views;
 using System;
@@ -37,8 +38,8 @@ namespace Pelvedor
 		private bool initialized = false;
 		private IAdProvider provider;
 		private static AdService Current = null;
-		static bool IsShowingBanner(Android.App.Activity vc) => IsShowingBanner(vc, 0);
-		static bool IsShowingBanner(Android.App.Activity vc, int level) { return false; }
+		static bool IsShowingBanner(global::Android.App.Activity vc) => IsShowingBanner(vc, 0);
+		static bool IsShowingBanner(global::Android.App.Activity vc, int level) { return false; }
 		public bool IsActive => provider != null;
 		public string Provider => provider?.Name ?? string.Empty;
 		/// <summary>

@@ -3,7 +3,7 @@ namespace Pelvedor
 	using System;
 
 	using global::Android.Graphics;
-	using Android.OS;
+	using global::Android.OS;
 	using global::Android.Views;
 	using global::Android.Widget;
 

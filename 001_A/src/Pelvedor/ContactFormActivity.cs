@@ -5,7 +5,7 @@ namespace Pelvedor
     using System.Collections.ObjectModel;
     using System.Data;
     using System.Linq;
-    using Android.App;
+    using global::Android.App;
     using global::Android.Graphics;
     using global::Android.Views;
     using global::Android.Widget;

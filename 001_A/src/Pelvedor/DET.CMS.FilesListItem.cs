@@ -3,10 +3,10 @@ namespace Pelvedor
     using System;
     using System.Linq;
 
-    using Android.App;
-    using Android.Content;
+    using global::Android.App;
+    using global::Android.Content;
     using global::Android.Graphics;
-    using Android.OS;
+    using global::Android.OS;
     using global::Android.Util;
     using global::Android.Views;
     using global::Android.Widget;

@@ -3,7 +3,7 @@ namespace Pelvedor
     using System;
     using System.Linq;
     using global::Android.Graphics;
-    using Android.OS;
+    using global::Android.OS;
     using global::Android.Support.V4.App;
     using global::Android.Support.V4.Widget;
     using global::Android.Util;

@@ -1,6 +1,6 @@
 namespace Pelvedor
 {
-	using Android.Content;
+	using global::Android.Content;
 	using Android.Runtime;
 	using global::Android.Support.V7.Widget;
 	using global::Android.Util;

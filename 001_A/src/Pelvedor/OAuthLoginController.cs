@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
     using global::Android.Graphics.Drawables;
-    using Android.OS;
+    using global::Android.OS;
     using global::Android.Webkit;
     using global::Android.Views;
     using global::Android.Widget;

@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
 	using global::Android.Graphics;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Runtime;
 	using global::Android.Support.V4.App;
 	using global::Android.Views;

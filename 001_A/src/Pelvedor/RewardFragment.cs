@@ -4,7 +4,7 @@ namespace Pelvedor
 
 	using global::Android.Graphics;
 	using global::Android.Graphics.Drawables;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Runtime;
 	using global::Android.Support.V4.App;
 	using global::Android.Views;

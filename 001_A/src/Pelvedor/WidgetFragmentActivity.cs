@@ -2,11 +2,11 @@ namespace Pelvedor
 {
 	using System;
 	using System.Collections.Generic;
-	using Android.App;
-	using Android.Content.PM;
+	using global::Android.App;
+	using global::Android.Content.PM;
 	using global::Android.Graphics;
 	using global::Android.Graphics.Drawables;
-	using Android.OS;
+	using global::Android.OS;
 	using Android.Runtime;
 	using global::Android.Support.V4.App;
 	using global::Android.Support.V4.View;

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Content.ContextWrapper.
+// Stand-in for Mono.Android's Android.Content.ContextWrapper: a context over another one.
 using System;
 using Android.Runtime;
 
@@ -16,5 +16,13 @@ namespace Android.Content
 		}
 
 		public virtual Context BaseContext { get; private set; }
+
+		public override void StartActivity(Intent intent)
+		{
+			if (BaseContext != null)
+				BaseContext.StartActivity(intent);
+			else
+				base.StartActivity(intent);
+		}
 	}
 }

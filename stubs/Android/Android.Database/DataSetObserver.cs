@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Database.DataSetObserver (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Android.Database.DataSetObserver: told when an adapter's data changes.
 namespace Android.Database
 {
 	public abstract partial class DataSetObserver : Java.Lang.Object

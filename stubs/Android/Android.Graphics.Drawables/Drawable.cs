@@ -71,12 +71,12 @@ namespace Android.Graphics.Drawables
 
 		public virtual int MinimumWidth
 		{
-			get { return Math.Max(0, IntrinsicWidth); }
+			get { return System.Math.Max(0, IntrinsicWidth); }
 		}
 
 		public virtual int MinimumHeight
 		{
-			get { return Math.Max(0, IntrinsicHeight); }
+			get { return System.Math.Max(0, IntrinsicHeight); }
 		}
 
 		/// <summary>Padding that the drawable asks of the view's content; false where it asks none.</summary>

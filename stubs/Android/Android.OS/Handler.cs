@@ -1,4 +1,5 @@
-// Stand-in for Mono.Android's Android.OS.Handler (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Android.OS.Handler: posts work to a looper's queue, now or after a delay. Work
+// already posted still runs when the handler is disposed, as on a device.
 using System;
 
 namespace Android.OS

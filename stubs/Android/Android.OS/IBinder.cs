@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.OS.IBinder (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Android.OS.IBinder: a handle to an object in another process, here a token only.
 using Android.Runtime;
 
 namespace Android.OS

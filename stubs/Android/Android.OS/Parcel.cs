@@ -132,6 +132,17 @@ namespace Android.OS
 			WriteParcelable(parcelable, ParcelableWriteFlags.None);
 		}
 
+		/// <summary>The next value that WriteValue wrote.</summary>
+		public Java.Lang.Object ReadValue(Java.Lang.ClassLoader loader)
+		{
+			int kind = ReadInt();
+			if (kind == -1)
+				return null;
+			if (kind != 4)
+				throw new InvalidOperationException("Parcel: unmarshalling unknown type code " + kind);
+			return (Java.Lang.Object)ReadParcelable();
+		}
+
 		/// <summary>The next Parcelable, made by its class's CREATOR; null where a null was written.</summary>
 		public IParcelable ReadParcelable()
 		{

@@ -60,7 +60,6 @@ namespace Android.Runtime
 		static readonly Dictionary<(JavaClass, string, string, bool), IntPtr> memberIds = new Dictionary<(JavaClass, string, string, bool), IntPtr>();
 		static readonly Dictionary<(Type, string, string), (MethodInfo, RegisterAttribute)> managedImpls = new Dictionary<(Type, string, string), (MethodInfo, RegisterAttribute)>();
 		static readonly Dictionary<string, Delegate> connectors = new Dictionary<string, Delegate>(StringComparer.Ordinal);
-		static long next = 0x100;
 
 		// The JNIEnv* that n_* callbacks receive; only passed through.
 		public static IntPtr Handle { get; } = new IntPtr(1);
@@ -69,7 +68,7 @@ namespace Android.Runtime
 
 		static IntPtr Add(object target, IJavaObject peer, JavaClass klass)
 		{
-			var h = new IntPtr(++next);
+			var h = Java.Lang.Object.NewHandle();
 			refs[h] = new Ref { Target = target, Peer = peer, Class = klass };
 			if (target != null)
 				handles[target] = h;
@@ -93,8 +92,10 @@ namespace Android.Runtime
 				return IntPtr.Zero;
 			if (!(value is Java.Lang.Object jo))
 				return value.Handle;
-			if (jo.Handle == IntPtr.Zero)
-				return jo.AttachHandle();
+			lock (gate) {
+				if (jo.Handle == IntPtr.Zero || !refs.ContainsKey(jo.Handle))
+					return jo.AttachHandle();
+			}
 			// A peer made with the handle of an instance it started itself (StartCreateInstance, then
 			// the base constructor) is recorded the first time it is passed on.
 			lock (gate) {
@@ -113,8 +114,20 @@ namespace Android.Runtime
 			lock (gate) {
 				if (handles.TryGetValue(value, out var h))
 					return h;
+				if (value.Handle != IntPtr.Zero && !refs.ContainsKey(value.Handle)) {
+					refs[value.Handle] = new Ref { Target = value, Peer = value, Class = ClassOf(value.GetType()) };
+					handles[value] = value.Handle;
+					return value.Handle;
+				}
 				return Add(value, value, ClassOf(value.GetType()));
 			}
+		}
+
+		// Whether the handle stands in the object table (Java.Lang.Object.GetObject asks).
+		internal static bool IsKnown(IntPtr handle)
+		{
+			lock (gate)
+				return refs.ContainsKey(handle);
 		}
 
 		// Records the managed peer of a handle (SetHandle, GetObject).

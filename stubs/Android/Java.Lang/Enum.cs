@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Java.Lang.Enum (minimal: the base of bound Java enums).
+// Stand-in for Mono.Android's Java.Lang.Enum: the base of bound Java enums.
 using System;
 using Android.Runtime;
 

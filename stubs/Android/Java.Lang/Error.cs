@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Java.Lang.Error (minimal; the JNI stand-in throws it).
+// Stand-in for Mono.Android's Java.Lang.Error: a serious problem an app should not catch.
 namespace Java.Lang
 {
 	public partial class Error : Throwable

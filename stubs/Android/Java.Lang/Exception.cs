@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Java.Lang.Exception (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Java.Lang.Exception: a Java exception.
 namespace Java.Lang
 {
 	public partial class Exception : Throwable

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Java.Lang.ICharSequence (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Java.Lang.ICharSequence: readable text.
 using System.Collections.Generic;
 using Android.Runtime;
 
@@ -7,8 +7,11 @@ namespace Java.Lang
 	public partial interface ICharSequence : IJavaObject, IEnumerable<char>
 	{
 		char CharAt(int index);
+
 		int Length();
+
 		ICharSequence SubSequenceFormatted(int start, int end);
+
 		string ToString();
 	}
 }

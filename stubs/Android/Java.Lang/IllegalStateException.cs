@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Java.Lang.IllegalStateException (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Java.Lang.IllegalStateException: a call at the wrong time.
 namespace Java.Lang
 {
 	public partial class IllegalStateException : RuntimeException

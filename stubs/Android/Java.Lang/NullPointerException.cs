@@ -1,8 +1,12 @@
-// Stand-in for Mono.Android's Java.Lang.NullPointerException (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Java.Lang.NullPointerException: a null dereference in Java code.
 namespace Java.Lang
 {
 	public partial class NullPointerException : RuntimeException
 	{
+		public NullPointerException()
+		{
+		}
+
 		public NullPointerException(string message) : base(message)
 		{
 		}

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Java.Lang.RuntimeException (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Java.Lang.RuntimeException: an unchecked Java exception.
 namespace Java.Lang
 {
 	public partial class RuntimeException : Exception

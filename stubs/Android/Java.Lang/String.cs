@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Java.Lang.String (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Java.Lang.String: a .NET string as a Java object and char sequence.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -45,8 +45,7 @@ namespace Java.Lang
 
 		public override bool Equals(object obj)
 		{
-			String other = obj as String;
-			return other != null && other.value == value;
+			return obj is String s && s.value == value;
 		}
 
 		public override int GetHashCode()

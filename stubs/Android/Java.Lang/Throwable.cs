@@ -1,4 +1,6 @@
-// Stand-in for Mono.Android's Java.Lang.Throwable (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Java.Lang.Throwable: a Java exception seen from .NET.
+using System;
+
 namespace Java.Lang
 {
 	public partial class Throwable : System.Exception

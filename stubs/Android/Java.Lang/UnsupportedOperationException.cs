@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Java.Lang.UnsupportedOperationException (minimal, for the view stand-in; the owner's file replaces it).
+// Stand-in for Mono.Android's Java.Lang.UnsupportedOperationException: an operation an object does not offer.
 namespace Java.Lang
 {
 	public partial class UnsupportedOperationException : RuntimeException

@@ -7,5 +7,11 @@ namespace Firebase.Iid
 		public virtual void OnTokenRefresh()
 		{
 		}
+
+		/// <summary>The push service is started, never bound, so it offers no binder.</summary>
+		public override global::Android.OS.IBinder OnBind(global::Android.Content.Intent intent)
+		{
+			return null;
+		}
 	}
 }

@@ -11,5 +11,11 @@ namespace Firebase.Messaging
 		public virtual void OnMessageSent(string msgId)
 		{
 		}
+
+		/// <summary>The push service is started, never bound, so it offers no binder.</summary>
+		public override global::Android.OS.IBinder OnBind(global::Android.Content.Intent intent)
+		{
+			return null;
+		}
 	}
 }

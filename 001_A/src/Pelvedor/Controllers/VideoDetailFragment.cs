@@ -14,7 +14,7 @@ using System.Linq;
 
 namespace Pelvedor.Controllers
 {
-    using Android.Content;
+    using global::Android.Content;
     using global::Android.Graphics.Drawables;
     using global::Android.Text.Style;
     using System.ComponentModel;

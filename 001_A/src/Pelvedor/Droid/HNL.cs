@@ -1,7 +1,7 @@
 namespace Pelvedor.Droid {
   using System;
   using System.Collections.Generic;
-  using Android.Content;
+  using global::Android.Content;
   using global::Android.Graphics;
   using Android.Runtime;
   using global::Android.Util;

@@ -2,7 +2,7 @@ namespace Pelvedor.Droid
 {
     using System;
     using System.Collections.Generic;
-    using Android.App;
+    using global::Android.App;
     using global::Android.Text;
     using global::Android.Text.Style;
     using global::Android.Views;

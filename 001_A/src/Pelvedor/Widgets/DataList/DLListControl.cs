@@ -3,10 +3,11 @@ namespace Pelvedor.Widgets.DataList
 
     #region Usings
 
-    using Android.App;
+    using global::Android.App;
     using global::Android.Graphics;
     using global::Android.Graphics.Drawables;
-    using Android.OS;
+    using global::Android.OS;
+    using Environment = Pelvedor.Environment;
     using global::Android.Support.V4.View;
     using global::Android.Util;
     using global::Android.Views;
