@@ -29,12 +29,12 @@ namespace Pelvedor
         {
         }
 
-        public AMPullToRefreshLayout (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
+        public AMPullToRefreshLayout (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
         {
         }
 
         internal ActionBarPullToRefresh.SetupWizard Settings =>
-            _wizard ?? (_wizard = ActionBarPullToRefresh.From ((Android.App.Activity) RG.A)
+            _wizard ?? (_wizard = ActionBarPullToRefresh.From ((global::Android.App.Activity) RG.A)
                     .AllChildrenArePullable ()
                     .Listener (new NH (v => SR.B (OnRefresh, v)))
                     .Options (Options.Create ()

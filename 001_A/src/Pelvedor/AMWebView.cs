@@ -48,7 +48,7 @@ namespace Pelvedor
             this.SwipeDirection = HQQ.Z;
         }
 
-        public AMWebView(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public AMWebView(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             :base(handle, transfer)
         {
            

@@ -20,7 +20,7 @@ namespace Pelvedor {
 		public CCAccountHistoryController() {
 		}
 
-		protected CCAccountHistoryController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) {
+		protected CCAccountHistoryController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) {
 		}
 
 		protected override void RGI() {
@@ -94,7 +94,7 @@ namespace Pelvedor {
 			LoadServices();
 		}
 
-		protected CCRegistrationConfirmationController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) {
+		protected CCRegistrationConfirmationController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) {
 		}
 
 		protected override void RGI() {

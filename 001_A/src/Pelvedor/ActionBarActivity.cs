@@ -2,7 +2,7 @@ namespace Pelvedor
 {
   using global::Android.Content.PM;
   using global::Android.OS;
-  using Android.Runtime;
+  using global::Android.Runtime;
   using global::Android.Views;
   using Pelvedor;
   using global::Android.Support.V7.App;

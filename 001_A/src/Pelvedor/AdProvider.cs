@@ -2,7 +2,7 @@ namespace Pelvedor
 {
     using System;
     using global::Android.App;
-    using Android.Runtime;
+    using global::Android.Runtime;
     using global::Android.Views;
 
     [OurTypeGuid( "398d5b3f-9734-4b96-960f-90cdf1f4951c", "AdProvider" )]

@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
     using System;
-    using Android.Runtime;
+    using global::Android.Runtime;
 
     /// <summary>
     /// Each provider name has both a type guid and a registration; adding a provider needs both.

@@ -172,7 +172,7 @@ namespace Pelvedor
 
             var colorList = map.Select(kv => kv.Value).ToArray();
 
-            return new Android.Content.Res.ColorStateList(stateList, colorList);
+            return new global::Android.Content.Res.ColorStateList(stateList, colorList);
         }
 
         internal static Color ScaleLum(this Color color, float scale)
@@ -203,7 +203,7 @@ namespace Pelvedor
             // Falls back to the application theme when no context is given. Integer-typed values
             // are colour literals; string-typed values are looked up as colour resources through
             // the application context.
-            if ((context ?? Android.App.Application.Context).Theme.ResolveAttribute(attr, typevalue, true))
+            if ((context ?? global::Android.App.Application.Context).Theme.ResolveAttribute(attr, typevalue, true))
             {
                 if (typevalue.Type >= DataType.FirstInt && typevalue.Type <= DataType.LastInt)
                 {
@@ -211,7 +211,7 @@ namespace Pelvedor
                 }
                 if (typevalue.Type == DataType.String)
                 {
-                    return Android.App.Application.Context.Resources.GetColor(typevalue.ResourceId);
+                    return global::Android.App.Application.Context.Resources.GetColor(typevalue.ResourceId);
                 }
             }
 
@@ -225,15 +225,15 @@ namespace Pelvedor
             // disabled checked control shows the disabled colour, and the empty set last catches
             // every other state. The colour named pressed is applied to the checked state.
             var states = new int[3][];
-            states[0] = new int[] { -Android.Resource.Attribute.StateEnabled };
+            states[0] = new int[] { -global::Android.Resource.Attribute.StateEnabled };
             var colors = new int[3];
             colors[0] = disabled;
-            states[1] = new int[] { Android.Resource.Attribute.StateChecked };
+            states[1] = new int[] { global::Android.Resource.Attribute.StateChecked };
             colors[1] = pressed;
             states[2] = new int[0];
             colors[2] = normal;
 
-            return new Android.Content.Res.ColorStateList(states, colors);
+            return new global::Android.Content.Res.ColorStateList(states, colors);
         }
         #endregion
 

@@ -224,8 +224,8 @@ namespace Pelvedor
                     "App: {0}({4})\nDevice: {1}\nOS: Android {2}\nLocale: {3}",
                     String.Format("{0} {1}",Context.PackageManager.GetApplicationLabel(Context.PackageManager.GetApplicationInfo(Context.PackageName, 0)),
                                                     Context.PackageManager.GetPackageInfo(Context.PackageName, 0).VersionName),
-                                    Android.OS.Build.Fingerprint,
-                                    Android.OS.Build.VERSION.Release,
+                                    global::Android.OS.Build.Fingerprint,
+                                    global::Android.OS.Build.VERSION.Release,
                                     Locale.Default.ToString(),
                                     SystemInfo.AppVersion);
 

@@ -30,7 +30,7 @@ using global::Android.App;
 using global::Android.Graphics;
 using global::Android.Views;
 using global::Android.OS;
-using Android.Runtime;
+using global::Android.Runtime;
 using global::Android.Widget;
 using global::Android.Graphics.Drawables;
 /// <summary>
@@ -76,7 +76,7 @@ using global::Android.Graphics.Drawables;
     /// </summary>
     private void SendMail (string address, string subject, string message)
     {
-        Intent emailIntent = IntentFactory.EmailIntent(address, subject, message, Localization.Strings[60087.Lookup()], (string)null, (Android.Net.Uri)null);
+        Intent emailIntent = IntentFactory.EmailIntent(address, subject, message, Localization.Strings[60087.Lookup()], (string)null, (global::Android.Net.Uri)null);
         if (emailIntent!= null) ((Context)App.Current.CurrentActivity).StartActivity(emailIntent);
     }
 
@@ -87,7 +87,7 @@ using global::Android.Graphics.Drawables;
     /// 
     private void SendMail(string address, string subject, string message, string bcc)
     {
-	    Intent emailIntent = IntentFactory.EmailIntent(address, subject, message, Localization.Strings[60087.Lookup()], bcc, (Android.Net.Uri)null);
+	    Intent emailIntent = IntentFactory.EmailIntent(address, subject, message, Localization.Strings[60087.Lookup()], bcc, (global::Android.Net.Uri)null);
         if (emailIntent!= null) ((Context)App.Current.CurrentActivity).StartActivity(emailIntent);
     }
 
@@ -121,12 +121,12 @@ using global::Android.Graphics.Drawables;
     /// <param name="longitude"></param>
     private void ShowRoute (string lat, string longitude)
     {
-        Android.Net.Uri geo = null;
+        global::Android.Net.Uri geo = null;
         try{
             // Each coordinate has one substring replaced before formatting, so the format always
             // receives the same form whether or not FindRoute already replaced it. A parse failure
             // leaves geo null and no map is opened.
-            geo = Android.Net.Uri.Parse(string.Format(225452.Lookup(),
+            geo = global::Android.Net.Uri.Parse(string.Format(225452.Lookup(),
                 lat.Replace(4046.Lookup(), 2643.Lookup()), longitude.Replace(4046.Lookup(), 2643.Lookup())));
         }
         catch {

@@ -38,7 +38,7 @@ namespace Pelvedor
 		/// </summary>
 		internal static global::Android.Content.Context MainContext
 		{
-			get { return Android.App.Application.Context; }
+			get { return global::Android.App.Application.Context; }
 		}
 
 		/// <summary>
@@ -96,7 +96,7 @@ namespace Pelvedor
 		{
 			get
 			{
-				Android.App.Activity context = CurrentActivity;
+				global::Android.App.Activity context = CurrentActivity;
 				// Walks up the Parent chain to the outermost Activity. The result is null when
 				// there is no current Activity.
 				while (context != null && context.Parent != null)
@@ -114,14 +114,14 @@ namespace Pelvedor
 
 		internal bool IsSDCardAvailable
 		{
-			get { return Android.OS.Environment.ExternalStorageState.Equals("mounted"); }
+			get { return global::Android.OS.Environment.ExternalStorageState.Equals("mounted"); }
 		}
 
 		internal static long RemainingDiskSpace
 		{
 			get
 			{
-				Android.OS.StatFs statFs = new Android.OS.StatFs (Android.OS.Environment.RootDirectory.AbsolutePath);
+				global::Android.OS.StatFs statFs = new global::Android.OS.StatFs (global::Android.OS.Environment.RootDirectory.AbsolutePath);
 				// Casting to long before multiplying keeps the product from overflowing int.
 				// Dividing by 1048576 gives whole megabytes, rounded down. For example, 1000
 				// blocks of 4096 bytes is 4,096,000 bytes, which gives 3.

@@ -98,7 +98,7 @@ namespace Pelvedor
 
 		public AudioManager _audioManager
 		{
-			get { return _context.GetSystemService(Android.Content.Context.AudioService) as AudioManager; }
+			get { return _context.GetSystemService(global::Android.Content.Context.AudioService) as AudioManager; }
 		}
 
 		#region IAudioManager
@@ -1190,7 +1190,7 @@ namespace Pelvedor
 			// cleared, so later network changes neither ask again nor auto-resume.
 			_isConfirmationPending = true;
 
-			var activity = ActivityTracker.Current.Activity as Android.Support.V4.App.FragmentActivity;
+			var activity = ActivityTracker.Current.Activity as global::Android.Support.V4.App.FragmentActivity;
 			// When no FragmentActivity is available, playback resumes after one second without
 			// asking.
 			if (AndroidExtensions.IsNull(activity))

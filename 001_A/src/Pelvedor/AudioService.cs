@@ -911,7 +911,7 @@ namespace Pelvedor
 			// listeners.
 			if (AudioSource != AudioSource.Streaming)
 			{
-				Toast.MakeText (Runtime.ApplicationInstance.CurrentActivity ?? Android.App.Application.Context, L.S ["Playback error: switching player"], ToastLength.Short);
+				Toast.MakeText (Runtime.ApplicationInstance.CurrentActivity ?? global::Android.App.Application.Context, L.S ["Playback error: switching player"], ToastLength.Short);
 				Log.Trace ("Internal playback error: Retry with streaming audio source");
 
 				var album = ActiveAlbum;
@@ -941,7 +941,7 @@ namespace Pelvedor
 
 				if (_remoteControlClient != null)
 				{
-					_remoteControlClient.SetPlaybackState (Android.Media.RemoteControlPlayState.Error);
+					_remoteControlClient.SetPlaybackState (global::Android.Media.RemoteControlPlayState.Error);
 				}
 			}
 		}
@@ -956,16 +956,16 @@ namespace Pelvedor
 			switch (State)
 			{
 			case AudioState.Loading:
-				_remoteControlClient.SetPlaybackState (Android.Media.RemoteControlPlayState.Buffering);
+				_remoteControlClient.SetPlaybackState (global::Android.Media.RemoteControlPlayState.Buffering);
 				break;
 			case AudioState.Playing:
-				_remoteControlClient.SetPlaybackState (Android.Media.RemoteControlPlayState.Playing);
+				_remoteControlClient.SetPlaybackState (global::Android.Media.RemoteControlPlayState.Playing);
 				break;
 			case AudioState.Paused:
-				_remoteControlClient.SetPlaybackState (Android.Media.RemoteControlPlayState.Paused);
+				_remoteControlClient.SetPlaybackState (global::Android.Media.RemoteControlPlayState.Paused);
 				break;
 			case AudioState.Stopped:
-				_remoteControlClient.SetPlaybackState (Android.Media.RemoteControlPlayState.Stopped);
+				_remoteControlClient.SetPlaybackState (global::Android.Media.RemoteControlPlayState.Stopped);
 				break;
 			case AudioState.Released:
 				break;
@@ -1464,7 +1464,7 @@ namespace Pelvedor
 				return;
 			}
 
-			new Android.App.AlertDialog.Builder (activity)
+			new global::Android.App.AlertDialog.Builder (activity)
 				.SetTitle (L.S ["Network switch detected"])
 				.SetMessage (L.S ["Resume audio playback?"])
 				.SetPositiveButton ("Resume", ((s, a) =>
@@ -1487,7 +1487,7 @@ namespace Pelvedor
 		void DisplayOfflineMessage()
 		{
 			Log.Debug("Offline, could not handle audio playback");
-			Toast.MakeText (Android.App.Application.Context, L.S ["Offline, could not handle audio playback"], ToastLength.Short).Show ();
+			Toast.MakeText (global::Android.App.Application.Context, L.S ["Offline, could not handle audio playback"], ToastLength.Short).Show ();
 		}
 
 		enum AudioFocusType

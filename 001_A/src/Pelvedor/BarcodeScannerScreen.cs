@@ -25,7 +25,7 @@ namespace Pelvedor
 		{
 		}
 
-		public BarcodeScannerScreen (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public BarcodeScannerScreen (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}
@@ -60,7 +60,7 @@ namespace Pelvedor
 
 			resultHandled = true;
 
-			WW (Android.App.Result.Ok, new Intent ().PutExtra (UQI.Z(207546), result.Text));
+			WW (global::Android.App.Result.Ok, new Intent ().PutExtra (UQI.Z(207546), result.Text));
 			GA ();
 		}
 

@@ -92,7 +92,7 @@ namespace Pelvedor
 		{
 			// Window features must be requested before SetContentView, or Android throws.
 			RequestWindowFeature (WindowFeatures.NoTitle);
-			RequestedOrientation = Android.Content.PM.ScreenOrientation.Portrait;
+			RequestedOrientation = global::Android.Content.PM.ScreenOrientation.Portrait;
 			SetContentView (layout);
 
 			rootView = FindView<TRoot> (root);

@@ -24,7 +24,7 @@ namespace Pelvedor
         protected string emptyText;        
 
         public BaseList(int layout, int root) : base(layout, root) { }
-        public BaseList(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
+        public BaseList(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
 
         /// <summary>
         /// Returns the stored copy under the lock; the copy is not locked for the caller

@@ -18,7 +18,7 @@ namespace Pelvedor
 
 		}
 
-		public BaseMenuList(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public BaseMenuList(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 

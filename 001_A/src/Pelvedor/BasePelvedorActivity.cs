@@ -22,7 +22,7 @@ namespace Pelvedor
 		{
 		}
 
-		public BasePelvedorActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		public BasePelvedorActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
 		}
 
@@ -67,7 +67,7 @@ namespace Pelvedor
 			// throws. The result is ignored.
 			bool success = RequestWindowFeature(WindowFeatures.NoTitle);
 
-			RequestedOrientation = Android.Content.PM.ScreenOrientation.Portrait;
+			RequestedOrientation = global::Android.Content.PM.ScreenOrientation.Portrait;
 		}
 
 		public void Close()

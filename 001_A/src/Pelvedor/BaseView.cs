@@ -35,7 +35,7 @@ namespace Pelvedor
 			{
 				// From API 23 a fresh wrapper is made on each call and the shared table is
 				// bypassed; below that, wrappers are shared per native handle.
-				if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+				if ((int)global::Android.OS.Build.VERSION.SdkInt >= 23)
 				{
 					wr = new GenericWeakReference<BaseView>(new BaseView(view));
 				}

@@ -101,7 +101,7 @@ namespace Pelvedor
         {
             get
             {
-                var t = Android.App.Application.Context.GetSystemService("phone").JavaCast<TelephonyManager>();
+                var t = global::Android.App.Application.Context.GetSystemService("phone").JavaCast<TelephonyManager>();
                 return ((t != null) && (t.SimState == SimState.Ready));
             }
         }

@@ -15,7 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using global::Android.Graphics;
 using global::Android.Graphics.Drawables;
-using Android.Runtime;
+using global::Android.Runtime;
 using Java.Lang.Ref;
 
 ///

@@ -20,7 +20,7 @@ namespace Pelvedor
 		{
 		}
 
-		protected CCHistoryFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		protected CCHistoryFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
 		}
 

@@ -66,7 +66,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Used when Android recreates the managed wrapper; context is not loaded on this path.
 		/// </summary>
-		protected CCRegistrationControllerTemplate(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		protected CCRegistrationControllerTemplate(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
 			PlaceholderPostcode = Text.PlaceholderPostcode;
 			PlaceholderDateOfBirth = Text.PlaceholderDateOfBirth;

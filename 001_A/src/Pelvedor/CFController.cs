@@ -45,7 +45,7 @@ namespace Pelvedor
 		BootLoader worker;
 		Dictionary<CFFieldIndex, WSInputParameter> UploadForm = new Dictionary<CFFieldIndex, WSInputParameter>();
 
-		public CFController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
+		public CFController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
 
 		protected override void OnWidgetStart()
 		{

@@ -30,7 +30,7 @@ namespace Pelvedor
             get;set;
         }
 
-        public CFFinishController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
+        public CFFinishController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
 
         public CFFinishController()
         {

@@ -40,7 +40,7 @@ namespace Pelvedor
 		{
 		}
 
-		protected CFoodOrderingViewController (IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base (javaReference, transfer)
+		protected CFoodOrderingViewController (IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base (javaReference, transfer)
 		{
 		}
 

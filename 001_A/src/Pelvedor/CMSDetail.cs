@@ -57,7 +57,7 @@ namespace Pelvedor
 			currentPagePosition = 0;
 		}
 
-		public CMSDetail(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
+		public CMSDetail(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
 		{
 		}
 
@@ -106,7 +106,7 @@ namespace Pelvedor
 			//-----------------------
 			// Share intent
 			//-----------------------
-			Android.Content.Intent intent;
+			global::Android.Content.Intent intent;
 			if (string.IsNullOrEmpty(image))
 			{
 				intent = IntentHelper.CreateShareIntent(text, L.S["Share"] + "...");

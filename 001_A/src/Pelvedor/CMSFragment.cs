@@ -82,7 +82,7 @@ namespace Pelvedor
 			this.OnShare = onShare;
 		}
 
-		public CMSFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+		public CMSFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(javaReference, transfer)
 		{
 		}

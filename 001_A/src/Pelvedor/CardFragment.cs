@@ -22,7 +22,7 @@ namespace Pelvedor
 		{
 		}
 
-		public CardFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public CardFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 

@@ -16,7 +16,7 @@ namespace Pelvedor
 		/// Used by the Xamarin runtime to wrap an existing Java instance. No view fields are bound
 		/// on this path.
 		/// </summary>
-		public CardViewHolderFacebookImageFeed(IntPtr i, Android.Runtime.JniHandleOwnership jho) : base (i, jho) {}
+		public CardViewHolderFacebookImageFeed(IntPtr i, global::Android.Runtime.JniHandleOwnership jho) : base (i, jho) {}
 		public CardViewHolderFacebookImageFeed (RowView view) : this(view, null) {}
 		public CardViewHolderFacebookImageFeed (RowView view, Style style)
 		{

@@ -2,7 +2,7 @@ namespace Pelvedor {
     using System;
     using System.Linq;
     using System.Collections.Generic;
-    using Android.Runtime;
+    using global::Android.Runtime;
 	using A;
 
     [NMF (2130903079)]

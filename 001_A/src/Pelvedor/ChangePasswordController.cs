@@ -22,7 +22,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Required for Android
 		/// </summary>
-		public ChangePasswordController(IntPtr x, Android.Runtime.JniHandleOwnership y)
+		public ChangePasswordController(IntPtr x, global::Android.Runtime.JniHandleOwnership y)
 			: base(x, y)
 		{
 

@@ -626,7 +626,7 @@ namespace Pelvedor
       List<CMSListContent> cmsListInstance = CDB.C<List<CMSListContent>>(this.ApplicationItem, KOZ.Z(167307), new List<CMSListContent>());
       decimal num = VDC.QNB(cmsListInstance);
       CDB.C(pageItem, "TotalCartValue", (object) num);
-      this.currentPayment = new FYC((Android.App.Activity) this.Activity);
+      this.currentPayment = new FYC((global::Android.App.Activity) this.Activity);
       // This fragment keeps the payment helper so it can be disposed in OnDestroy. When the helper
       // raises its event, ReturnToApplication runs.
       this.currentPayment.Z += new EventHandler(this.ReturnToApplication);

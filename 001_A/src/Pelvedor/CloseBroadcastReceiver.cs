@@ -30,7 +30,7 @@ namespace Pelvedor
 		/// Required by Xamarin so the runtime can create a managed wrapper for an existing Java
 		/// object.
 		/// </summary>
-		public CloseBroadcastReceiver(IntPtr ptr, Android.Runtime.JniHandleOwnership owner)
+		public CloseBroadcastReceiver(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner)
 			: base(ptr, owner)
 		{
 		}

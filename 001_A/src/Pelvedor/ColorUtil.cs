@@ -170,7 +170,7 @@ namespace Pelvedor
         internal static Color GetThemeAttrColor(int attr, global::Android.Content.Context context = null)
         {
             var value = new TypedValue();
-            context = context ?? Android.App.Application.Context;
+            context = context ?? global::Android.App.Application.Context;
             // Integer-typed values are used directly as colours; string values are treated as
             // colour resource references.
             if (context.Theme.ResolveAttribute(attr, value, true))
@@ -178,7 +178,7 @@ namespace Pelvedor
                 if (value.Type >= DataType.FirstInt && value.Type <= DataType.LastInt)
                     return new Color(value.Data);
                 if (value.Type == DataType.String)
-                    return Android.App.Application.Context.Resources.GetColor(value.ResourceId);
+                    return global::Android.App.Application.Context.Resources.GetColor(value.ResourceId);
             }
             return (default(Color));
         }
@@ -190,10 +190,10 @@ namespace Pelvedor
             int[][] states = new int[3][];
             var colors = new int[3];
 
-            states[0] = new int[] { -Android.Resource.Attribute.StateEnabled };
+            states[0] = new int[] { -global::Android.Resource.Attribute.StateEnabled };
             colors[0] = (int)disabled;
 
-            states[1] = new int[] { Android.Resource.Attribute.StateChecked };
+            states[1] = new int[] { global::Android.Resource.Attribute.StateChecked };
             colors[1] = (int)active;
 
             states[2] = new int[] { };

@@ -16,7 +16,7 @@ namespace Pelvedor
 	{
 		#region ctor that necessary for Android view -inflate- constructor
 
-		public ConfigError (System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public ConfigError (System.IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base (handle, transfer)
 		{
 		}

@@ -54,7 +54,7 @@ namespace Pelvedor
 
         int defaultMargin = 10;
 
-        public ContactFormActivity(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public ContactFormActivity(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             : base(handle, transfer)
         {
         }

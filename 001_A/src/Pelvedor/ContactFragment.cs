@@ -47,7 +47,7 @@ namespace Pelvedor
 		{
 		}
 
-		public ContactFragment (IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+		public ContactFragment (IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
 			: base (javaReference, transfer)
 		{
 		}
@@ -72,7 +72,7 @@ namespace Pelvedor
 
 			scrollView = RS<ScrollView> (Resource.Id.ScrollViewContact);
 			tableLayout = RS<TableLayout> (Resource.Id.ContactTableLayout);
-			emptyView = RS<TextView> (Android.Resource.Id.Empty);
+			emptyView = RS<TextView> (global::Android.Resource.Id.Empty);
 
 			TextView emptyText = emptyView;
 			// The delegate is cached in a static field so it is created once and reused by every
@@ -247,7 +247,7 @@ namespace Pelvedor
 			string navigationUri = string.Format (IPC.D (171702), (string.IsNullOrEmpty (ApplicationItem[IPC.D (85094)]) ? IPC.D (85235) : ApplicationItem[IPC.D (85094)].Trim ()), (string.IsNullOrEmpty (ApplicationItem[IPC.D (85118)]) ? IPC.D (85235) : ApplicationItem[IPC.D (85118)].Trim ()), (string.IsNullOrEmpty (address) ? string.Empty : address.Replace (IPC.D (141906), string.Empty).Replace (IPC.D (171737), string.Empty)));
 			AddRow (addressSection, address, BEL.D[IPC.D (171742)], () =>
 			{
-				StartActivity (new Intent (IPC.D (94426), Android.Net.Uri.Parse (navigationUri)));
+				StartActivity (new Intent (IPC.D (94426), global::Android.Net.Uri.Parse (navigationUri)));
 			});
 
 			HRF contactSection = new HRF ();

@@ -19,7 +19,7 @@ namespace Pelvedor
 		private string templatepropertyname;
 		private string sometemplateresourcename;
 
-		public ContainerPagerFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+		public ContainerPagerFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(javaReference, transfer)
 		{
 		}

@@ -125,10 +125,10 @@ namespace Pelvedor
             // type is shown as a single fragment.
             if (this.m_OwnerContentObject == null)
             {
-                Android.Support.V4.App.Fragment @internal = null;
+                global::Android.Support.V4.App.Fragment @internal = null;
 
-                if (this.ApplicationItem.ControllerType.IsA(typeof(Android.Support.V4.App.Fragment)))
-                    @internal = this.ApplicationItem.ControllerType.I<Android.Support.V4.App.Fragment>();
+                if (this.ApplicationItem.ControllerType.IsA(typeof(global::Android.Support.V4.App.Fragment)))
+                    @internal = this.ApplicationItem.ControllerType.I<global::Android.Support.V4.App.Fragment>();
 
                 // If the controller type is not a support fragment, nothing is attached and the
                 // frame stays empty.

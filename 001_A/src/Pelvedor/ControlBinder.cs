@@ -4,7 +4,7 @@ namespace Pelvedor
 	using Android;
 	using global::Android.App;
 	using global::Android.Content;
-	using Android.Runtime;
+	using global::Android.Runtime;
 	using global::Android.Views;
 	using global::Android.OS;
 	using global::Android.Util;

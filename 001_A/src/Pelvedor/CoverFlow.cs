@@ -34,7 +34,7 @@ namespace Pelvedor
 		bool _loaded;
 		string _postText;
 
-		public CoverFlow (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
+		public CoverFlow (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
 		{
 		}
 

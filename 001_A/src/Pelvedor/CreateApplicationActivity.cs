@@ -25,7 +25,7 @@ namespace Pelvedor
         {
         }
 
-        public CreateApplicationActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+        public CreateApplicationActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
             : base(javaReference, transfer)
         {
         }

@@ -48,7 +48,7 @@ namespace Pelvedor
 		[AMLayoutID(Resource.Id.WebViewRoot)]
 		protected global::Android.Webkit.WebView webview { get; set; }
 
-		public CustomJSViewController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+		public CustomJSViewController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
 			: base(ptr, ownership)
 		{
 		}
@@ -297,7 +297,7 @@ namespace Pelvedor
 		{
 			// Runs on a pool thread so the blocking wait in ExecuteScript does not hold up the UI
 			// thread.
-			return Task.Run<string>(() =>
+			return System.Threading.Tasks.Task.Run<string>(() =>
 			{
 				return this.ExecuteScript(script, waitForReply: true);
 			});

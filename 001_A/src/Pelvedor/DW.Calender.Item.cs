@@ -34,7 +34,7 @@ namespace Pelvedor
         private AppKit2View _view;
         private X _dataObject;
         private object tag;
-        public EventViewItem(System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public EventViewItem(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
         public EventViewItem(Style style) : base(style)

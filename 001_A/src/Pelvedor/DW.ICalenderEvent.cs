@@ -20,7 +20,7 @@ namespace Pelvedor
         /// </summary>
         private System.Collections.Generic.List<Pelvedor.CMSListContent> futureItems;
         private System.Collections.Generic.List<Pelvedor.CMSListContent> passedItems;
-        public EventsListFragment(System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public EventsListFragment(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         { }
 
         protected override void Initialize()

@@ -18,7 +18,7 @@ namespace Pelvedor
 
         #region Construct
         public WidgetListFragment(int layoutResource) : this(layoutResource, Resource.Layout.DefaultWebContent) { }
-        public WidgetListFragment(System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public WidgetListFragment(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
         #endregion
 
         #region Common

@@ -89,7 +89,7 @@ namespace Pelvedor
             set;
         }
 
-        public DWDatePickerView(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) :
+        public DWDatePickerView(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) :
             base(handle, transfer)
         {
         }

@@ -16,7 +16,7 @@ namespace Pelvedor
 	{
 		public TextView SubTitle { get; set; }
 
-		public DWDoubleListItemWithImage(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public DWDoubleListItemWithImage(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 

@@ -33,7 +33,7 @@ namespace Pelvedor
         private T m_DataObject;
         private object m_Tag;
 
-        public DWEventListItemViewHolder(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public DWEventListItemViewHolder(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public DWEventListItemViewHolder(Style itemStyle) : base(itemStyle) { }
 

@@ -16,7 +16,7 @@ namespace Pelvedor
 		{
 		}
 
-		public DWGridLayout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+		public DWGridLayout(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(javaReference, transfer)
 		{
 		}

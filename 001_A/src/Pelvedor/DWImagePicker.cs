@@ -353,7 +353,7 @@ namespace Pelvedor
 			try
 			{
 				// background run and reduce size, and costly method (scaling, lock/unlock)
-				var workTask = Task.Run(() =>
+				var workTask = System.Threading.Tasks.Task.Run(() =>
 				{
 					// The control may be torn down before the task starts, so no work is done on a
 					// destroyed view.
@@ -485,7 +485,7 @@ namespace Pelvedor
 			// unchanged.
 			if (orientation <= 0)
 			{
-				int o2 = new Android.Media.ExifInterface (GetPath (uri)).GetAttributeInt (Android.Media.ExifInterface.TagOrientation, (int)Android.Media.Orientation.Normal);
+				int o2 = new global::Android.Media.ExifInterface (GetPath (uri)).GetAttributeInt (global::Android.Media.ExifInterface.TagOrientation, (int)global::Android.Media.Orientation.Normal);
 				if (o2 == 6)
 					orientation = 90;
 				else if (o2 == 3)
@@ -525,7 +525,7 @@ namespace Pelvedor
 					// nothing and the method ends with null.
 					if ("primary".Equals (type, StringComparison.InvariantCultureIgnoreCase))
 					{
-						return Android.OS.Environment.ExternalStorageDirectory + "/" + split [1];
+						return global::Android.OS.Environment.ExternalStorageDirectory + "/" + split [1];
 					}
 				} else if (IsDownloadsDocument (uri)) { // DownloadsProvider
 

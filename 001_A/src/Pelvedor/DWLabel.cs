@@ -83,7 +83,7 @@ namespace Pelvedor
         /// JNI constructor used when the runtime wraps an existing Java object; it skips
         /// Initialize.
         /// </summary>
-        public DWLabel(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        public DWLabel(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
 

@@ -51,7 +51,7 @@ namespace Pelvedor
             Style = style ?? new Pelvedor.Style(null);
         }
 
-        public DWLinearLayout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        public DWLinearLayout(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
 

@@ -43,7 +43,7 @@ namespace Pelvedor
 			return _geoCoder;
 		}}
 
-		public DWLocationControl(IntPtr handle,  Android.Runtime.JniHandleOwnership tranfer) : base(handle, tranfer)
+		public DWLocationControl(IntPtr handle,  global::Android.Runtime.JniHandleOwnership tranfer) : base(handle, tranfer)
 		{ }
 
 		public DWLocationControl(Context context) : base(context)
@@ -111,7 +111,7 @@ namespace Pelvedor
 
 		void GetUserLocation(object sender, EventArgs e)
 		{
-			Task.Run(async () =>
+			System.Threading.Tasks.Task.Run(async () =>
 			{
 				if (_textField != null)
 				{

@@ -3,7 +3,7 @@ namespace Pelvedor
   using global::Android.App;
   using global::Android.Content;
   using global::Android.OS;
-  using Android.Runtime;
+  using global::Android.Runtime;
   using global::Android.Support.V4.View;
   using global::Android.Support.V7.Widget;
   using global::Android.Util;

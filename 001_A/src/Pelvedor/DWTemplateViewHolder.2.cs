@@ -72,7 +72,7 @@ namespace Pelvedor
 			SetItemTemplate(LayoutTemplate.LoadDefinition(itemTemplate));
 		}
 
-		public DWTemplateViewHolder(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public DWTemplateViewHolder(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 

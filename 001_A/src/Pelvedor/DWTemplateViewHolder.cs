@@ -14,7 +14,7 @@ namespace Pelvedor
 	/// </summary>
 	internal class DWTemplateViewHolder : DWTemplateViewHolder<CMSListContent>
 	{
-		public DWTemplateViewHolder(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public DWTemplateViewHolder(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 

@@ -18,7 +18,7 @@ namespace Pelvedor
         /// Used by the Android runtime to wrap an existing Java peer, so no setup runs and the
         /// style, input type and text handler stay unset.
         /// </summary>
-        public DWTextArea(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+        public DWTextArea(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
             : base(javaReference, transfer)
         {
         }

@@ -26,7 +26,7 @@ namespace Pelvedor
         /// Used by the Android runtime to wrap an existing Java peer, so no setup runs and no
         /// handlers are attached.
         /// </summary>
-        public DWTextField(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+        public DWTextField(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
             : base(javaReference, transfer)
         {
 		}

@@ -17,7 +17,7 @@ namespace Pelvedor
 		public TextView TextDuration { get; set; }
 		public TextView TextTrackNr { get; set; }
 
-		public DWTrackListItem(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public DWTrackListItem(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 

@@ -41,7 +41,7 @@ namespace Pelvedor
 			}
 		}
 
-		public DWTripleListItemWithImage(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public DWTripleListItemWithImage(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 

@@ -44,7 +44,7 @@ namespace Pelvedor
 			}
 		}
 
-		public DWViewHolder(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public DWViewHolder(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 

@@ -3,10 +3,10 @@ namespace Pelvedor
 	using System;
 	using global::Android.App;
 	using global::Android.Content;
-	using Android.Gms.Maps;
-	using Android.Gms.Maps.Model;
+	using global::Android.Gms.Maps;
+	using global::Android.Gms.Maps.Model;
 	using global::Android.OS;
-	using Android.Runtime;
+	using global::Android.Runtime;
 	using global::Android.Util;
 	using global::Android.Views;
 	using global::Android.Widget;

@@ -373,7 +373,7 @@ namespace Pelvedor
 				}
 				followButtonClick = (s, e) =>
 				{
-					StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(string.Format("https://twitter.com/intent/follow?screen_name={0}", user.ScreenName))));
+					StartActivity(new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(string.Format("https://twitter.com/intent/follow?screen_name={0}", user.ScreenName))));
 				};
 				followButton.Click += followButtonClick;
 				followButton.Enabled = true;

@@ -77,7 +77,7 @@
  
              // Sets a frameless, translucent, title-less style. This only takes effect before the
              // dialog is created, so it must stay in OnCreate.
-             this.SetStyle(StyleNoFrame, Android.Resource.Style.ThemeTranslucentNoTitleBar);
+             this.SetStyle(StyleNoFrame, global::Android.Resource.Style.ThemeTranslucentNoTitleBar);
          }
  
          public override void OnDestroyView()
@@ -183,7 +183,7 @@
              {
                  // Nests the page through ChildFragmentManager so its lifetime follows this
                  // dialog.
-                 AndroidExtensions.DisplayAt<Android.Support.V4.App.Fragment>(this.Fragment, containerView, ChildFragmentManager, -1, -1, false, null);
+                 AndroidExtensions.DisplayAt<global::Android.Support.V4.App.Fragment>(this.Fragment, containerView, ChildFragmentManager, -1, -1, false, null);
              }
          }
  

@@ -122,7 +122,7 @@ namespace Pelvedor
                 return null;
             try
             {
-                return Task.Run(() => CacheDrawable(key, drawable, cacheMode, view));
+                return System.Threading.Tasks.Task.Run(() => CacheDrawable(key, drawable, cacheMode, view));
             }
 
             catch (Exception ex)
@@ -236,7 +236,7 @@ namespace Pelvedor
                     Action errorAct1 = null;
                     // The caller's looper is captured so completion runs on the thread that asked.
                     // If that looper is disposed, the callback goes to UIManager.Execute instead.
-                    var looper = Android.OS.Looper.MyLooper();
+                    var looper = global::Android.OS.Looper.MyLooper();
                     proxy.OnLoaded += (s, e) =>
                     {
                         if( looper.IsDisposed() == false )
@@ -283,7 +283,7 @@ namespace Pelvedor
         {
             try
             {
-                return Task.Run(() =>
+                return System.Threading.Tasks.Task.Run(() =>
                 {
                     // Blocks the pool thread until the success or the error callback signals. Both
                     // paths call Set, so the wait always ends once one of them fires.
@@ -341,7 +341,7 @@ namespace Pelvedor
         {
             try
             {
-                return Task.Run(() => GetDrawable(view, key, createDrawableFunc, cacheMode));
+                return System.Threading.Tasks.Task.Run(() => GetDrawable(view, key, createDrawableFunc, cacheMode));
             }
             catch (Exception ex)
             {
@@ -543,7 +543,7 @@ namespace Pelvedor
 
 
                         try {
-                            await Task.Delay(1000);
+                            await System.Threading.Tasks.Task.Delay(1000);
                             UpdateCacheSize(int.MaxValue);
                         }
                         catch { }

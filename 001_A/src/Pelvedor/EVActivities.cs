@@ -56,7 +56,7 @@ namespace Pelvedor
             this.OrderGroupsBy = group => group.Key.Equals(L.S["Upcoming"]) ? 0 : 1;
         }
 
-        public EVActivities(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        public EVActivities(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
         }

@@ -36,7 +36,7 @@ namespace Pelvedor
 
         public override object Tag { get; set; }
 
-        public EventViewHolder (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)  : base (handle, transfer)
+        public EventViewHolder (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)  : base (handle, transfer)
         {
         }
 

@@ -40,7 +40,7 @@ namespace Pelvedor
 
 		private DWImageView bannerImage;
 
-		public TwitterFeedScreen (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public TwitterFeedScreen (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}
@@ -272,7 +272,7 @@ namespace Pelvedor
 		
 			public void OnClick (object sender, EventArgs e)
 			{
-				Owner.StartActivity (new Intent (UQI.Z(96397), Android.Net.Uri.Parse (string.Format (UQI.Z(588537), Profile.ScreenName))));
+				Owner.StartActivity (new Intent (UQI.Z(96397), global::Android.Net.Uri.Parse (string.Format (UQI.Z(588537), Profile.ScreenName))));
 			}
 		}
 
@@ -304,7 +304,7 @@ namespace Pelvedor
 				Views = views;
 			}
 
-			public ProfilePagerAdapter (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+			public ProfilePagerAdapter (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 				: base(handle, transfer)
 			{
 			}
@@ -342,7 +342,7 @@ namespace Pelvedor
 
 		private sealed class ProfileViewPager : Pelvedor.Components.Views.StackedViewPager
 		{
-			public ProfileViewPager (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+			public ProfileViewPager (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 				: base(handle, transfer)
 			{
 			}

@@ -21,7 +21,7 @@ namespace Pelvedor {
 		/// Xamarin.Android calls this when it wraps an existing Java instance; without it,
 		/// recreating the managed peer fails.
 		/// </summary>
-		public FZH (IntPtr FRmovedDONT_TRANSLATE, Android.Runtime.JniHandleOwnership FRmovedDONT_TRANSLATE2) : base (FRmovedDONT_TRANSLATE, FRmovedDONT_TRANSLATE2) {}
+		public FZH (IntPtr FRmovedDONT_TRANSLATE, global::Android.Runtime.JniHandleOwnership FRmovedDONT_TRANSLATE2) : base (FRmovedDONT_TRANSLATE, FRmovedDONT_TRANSLATE2) {}
 
 		/// <summary>
 		/// Chains to the parameterless constructor, so the view's context is

@@ -42,7 +42,7 @@ namespace Pelvedor
         /// Needed by the Android runtime to wrap an existing Java instance; it sets no views, theme
         /// or data.
         /// </summary>
-        public Facebo(IntPtr ptr, Android.Runtime.JniHandleOwnership transfer) : base(ptr, transfer) { }
+        public Facebo(IntPtr ptr, global::Android.Runtime.JniHandleOwnership transfer) : base(ptr, transfer) { }
 
         public Facebo(AQ view) : this(view, null) { }
         public Facebo(AQ view, Style uiTheme)

@@ -140,7 +140,7 @@ namespace Pelvedor
 		#endregion
 
 
-		public FacebookViewHolder(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public FacebookViewHolder(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 

@@ -15,7 +15,7 @@ namespace Pelvedor
 		/// </summary>
 		private static Action<CSJChromeClient> killFullscreen ;
 
-		public FullScreenVideoJavascriptInterface(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public FullScreenVideoJavascriptInterface(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer) { }
 
 		public FullScreenVideoJavascriptInterface(CSJChromeClient chromeClient)

@@ -6,7 +6,7 @@ namespace Pelvedor
     using global::Android.Support.V4.View;
     using global::Android.Views;
     using System;
-    using Android.Runtime;
+    using global::Android.Runtime;
 	using Pelvedor.Components.Animation.Transition;
 	using Pelvedor.Controls;
 	using A;

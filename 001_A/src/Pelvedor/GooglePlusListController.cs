@@ -21,7 +21,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Required for Android
 		/// </summary>
-		public GooglePlusListController(IntPtr x, Android.Runtime.JniHandleOwnership y)
+		public GooglePlusListController(IntPtr x, global::Android.Runtime.JniHandleOwnership y)
 			: base(x, y)
 		{
 

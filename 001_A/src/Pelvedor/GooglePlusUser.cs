@@ -10,7 +10,7 @@ namespace Pelvedor
 	/// </summary>
 	[Serializable()]
 	[DataContract(Name = "Name")]
-	[Android.Runtime.Preserve(AllMembers = true)]
+	[global::Android.Runtime.Preserve(AllMembers = true)]
 	sealed class GooglePlusName
 	{
 		/// <summary>
@@ -40,7 +40,7 @@ namespace Pelvedor
 	/// or none may be set.
 	/// </summary>
 	[Serializable()]
-	[Android.Runtime.Preserve(AllMembers = true)]
+	[global::Android.Runtime.Preserve(AllMembers = true)]
 	sealed class GooglePlusEmailsUrlType
 	{
 		public GooglePlusEmailsUrlType ()
@@ -57,7 +57,7 @@ namespace Pelvedor
 
 	[Serializable()]
 	[DataContract(Name = "Image")]
-	[Android.Runtime.Preserve(AllMembers = true)]
+	[global::Android.Runtime.Preserve(AllMembers = true)]
 	sealed class GooglePlusImage
 	{
 		public GooglePlusImage ()
@@ -70,7 +70,7 @@ namespace Pelvedor
 
 	[Serializable()]
 	[DataContract(Name = "CoverPhoto")]
-	[Android.Runtime.Preserve(AllMembers = true)]
+	[global::Android.Runtime.Preserve(AllMembers = true)]
 	sealed class GooglePlusCoverPhoto
 	{
 		public GooglePlusCoverPhoto ()
@@ -91,7 +91,7 @@ namespace Pelvedor
 
 	[Serializable()]
 	[DataContract(Name = "CoverInfo")]
-	[Android.Runtime.Preserve(AllMembers = true)]
+	[global::Android.Runtime.Preserve(AllMembers = true)]
 	sealed class GooglePlusCoverInfo
 	{
 		public GooglePlusCoverInfo ()
@@ -109,7 +109,7 @@ namespace Pelvedor
 
 	[Serializable()]
 	[DataContract(Name = "Cover")]
-	[Android.Runtime.Preserve(AllMembers = true)]
+	[global::Android.Runtime.Preserve(AllMembers = true)]
 	sealed class GooglePlusCover
 	{
 		public GooglePlusCover ()
@@ -126,7 +126,7 @@ namespace Pelvedor
 
 	[Serializable()]
 	[DataContract(Name = "Organization")]
-	[Android.Runtime.Preserve(AllMembers = true)]
+	[global::Android.Runtime.Preserve(AllMembers = true)]
 	sealed class GooglePlusOrganization
 	{
 		public GooglePlusOrganization ()
@@ -157,7 +157,7 @@ namespace Pelvedor
 
 	[Serializable()]
 	[DataContract(Name = "PlacesLived")]
-	[Android.Runtime.Preserve(AllMembers = true)]
+	[global::Android.Runtime.Preserve(AllMembers = true)]
 	sealed class GooglePlusPlace
 	{
 		public GooglePlusPlace ()
@@ -176,7 +176,7 @@ namespace Pelvedor
 	/// </summary>
 	[Serializable()]
 	[DataContract(Name = "RootObject")]
-	[Android.Runtime.Preserve(AllMembers = true)]
+	[global::Android.Runtime.Preserve(AllMembers = true)]
 	sealed class GooglePlusUserRootObject
 	{
 		public GooglePlusUserRootObject ()

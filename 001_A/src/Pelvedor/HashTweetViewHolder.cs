@@ -29,7 +29,7 @@ namespace Pelvedor
         public LinearLayout RetweetedSection { get; set; }
         public ImageView RetweetedIcon { get; set; }
         
-        public HashTweetViewHolder(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public HashTweetViewHolder(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
         public HashTweetViewHolder(BaseView instance, Style style) : base(instance, style)
         {
             DateTimeLabel = instance.FindView<TextView>(Resource.Id.datetime);

@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
     using System;
-    using Android.Runtime;
+    using global::Android.Runtime;
     using Pelvedor.Controls.ActionBar;
 	using A;
 

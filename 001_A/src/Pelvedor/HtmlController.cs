@@ -31,7 +31,7 @@ namespace Pelvedor
         }
         public HtmlController(CMSListContent item, Style style) : this() { m_Item = item; m_Style = style; }
 
-        public HtmlController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public HtmlController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 
 		public override View OnCreateView(global::Android.Views.LayoutInflater inflater, global::Android.Views.ViewGroup container, global::Android.OS.Bundle savedInstanceState)
 		{

@@ -14,7 +14,7 @@ namespace Pelvedor
     [ContentViewResource(Resource.Id.svMessage)]
     sealed class HtmlViewActivity : WidgetActivity
     {
-        public HtmlViewActivity(System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public HtmlViewActivity(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             : base(handle, transfer)
         {
         }

@@ -11,7 +11,7 @@ namespace Pelvedor
 	{
 		event EventHandler LocationServicesAvailabilityChanged;
 
-		event EventHandler<Android.Gms.Location.LocationEventArgs> LocationChanged;
+		event EventHandler<global::Android.Gms.Location.LocationEventArgs> LocationChanged;
 
 		event EventHandler<DXC> DidEnterRegion;
 

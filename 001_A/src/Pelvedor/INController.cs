@@ -33,7 +33,7 @@ namespace Pelvedor
 		int currentPagePosition = 0;
 		List<CMSListContent> data;
 
-		public INController(IntPtr ptr, Android.Runtime.JniHandleOwnership handle) : base(ptr, handle)
+		public INController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership handle) : base(ptr, handle)
 		{ }
 
 		protected override void ActivityDidWire()

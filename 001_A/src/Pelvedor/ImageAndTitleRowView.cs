@@ -14,7 +14,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Needed by Java.Lang.Object subclasses so the runtime can wrap an existing Java handle.
 		/// </summary>
-		public ImageAndTitleRowView(IntPtr handle, Android.Runtime.JniHandleOwnership ownership)
+		public ImageAndTitleRowView(IntPtr handle, global::Android.Runtime.JniHandleOwnership ownership)
 			: base(handle, ownership)
 		{
 		}

@@ -106,7 +106,7 @@ namespace Pelvedor
 			try
 			{
                 // Retrieve the activity associated with the current application context
-                Android.App.Activity currentActivity = Runtime.ApplicationInstance.CurrentActivity;
+                global::Android.App.Activity currentActivity = Runtime.ApplicationInstance.CurrentActivity;
 
                 // If the current activity is not null, find the root content view
                 if (currentActivity != null)

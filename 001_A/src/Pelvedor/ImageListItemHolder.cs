@@ -18,7 +18,7 @@ namespace Pelvedor
 	/// </summary>
 	internal sealed class ImageListItemHolder<T0> : LV<T0>, IDisposable
 	{
-		public ImageListItemHolder (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public ImageListItemHolder (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}

@@ -782,10 +782,10 @@ namespace Pelvedor
 		/// <returns>The image URI.</returns>
 		/// <param name="context">Context.</param>
 		internal static global::Android.Net.Uri CreateImagePath(Context context) {
-			var externalStorageState = Android.OS.Environment.ExternalStorageState;
-			bool isMounted = externalStorageState == Android.OS.Environment.MediaMounted;
+			var externalStorageState = global::Android.OS.Environment.ExternalStorageState;
+			bool isMounted = externalStorageState == global::Android.OS.Environment.MediaMounted;
 			// Without mounted external storage the entry goes into the internal media store.
-			return context.ContentResolver.Insert(isMounted ? Android.Provider.MediaStore.Images.Media.ExternalContentUri : Android.Provider.MediaStore.Images.Media.InternalContentUri, new ContentValues());
+			return context.ContentResolver.Insert(isMounted ? global::Android.Provider.MediaStore.Images.Media.ExternalContentUri : global::Android.Provider.MediaStore.Images.Media.InternalContentUri, new ContentValues());
 		}
 	}
 }

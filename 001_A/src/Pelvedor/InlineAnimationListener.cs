@@ -4,7 +4,7 @@ using Com.NineOldAndroids.Animations;
 namespace Pelvedor
 {
     using System;
-using Android.Runtime;
+using global::Android.Runtime;
 using Com.NineOldAndroids.Animations;
 
 /// <summary>

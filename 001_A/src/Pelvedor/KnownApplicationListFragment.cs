@@ -38,7 +38,7 @@ namespace Pelvedor
             };
         }
 
-        public KnownApplicationListFragment(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
+        public KnownApplicationListFragment(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
         {
         }
 

@@ -44,7 +44,7 @@ namespace Pelvedor
 		{
 		}
 		
-		public KnownApplicationsListActivity (IntPtr ptr,Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
+		public KnownApplicationsListActivity (IntPtr ptr,global::Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
 		{
 		}
 		
@@ -155,7 +155,7 @@ namespace Pelvedor
 		{
 			base.OnBackPressed ();
 			
-			StartActivity(new Android.Content.Intent(this,typeof(LoginActivity)));
+			StartActivity(new global::Android.Content.Intent(this,typeof(LoginActivity)));
 			Finish();
 		}
 		

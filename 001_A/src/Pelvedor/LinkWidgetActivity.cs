@@ -32,7 +32,7 @@ namespace Pelvedor
         #endregion
 
         public LinkWidgetActivity() { }
-        public LinkWidgetActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public LinkWidgetActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         /// <summary>
         /// Track-list pages add one page action per track link after the base setup has run, so the

@@ -1,6 +1,6 @@
 namespace Pelvedor
 {
-	using Android.Runtime;
+	using global::Android.Runtime;
 	using global::Android.Widget;
 	using Pelvedor.Controls;
 	using System;

@@ -27,7 +27,7 @@ namespace Pelvedor
 
         public LockedContentController() : base(2130903095, 2131427447) { }
 
-        public LockedContentController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public LockedContentController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 
         protected override void QBI()
         {

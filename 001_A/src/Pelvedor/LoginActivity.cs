@@ -102,7 +102,7 @@ namespace Pelvedor
             // Below API 17 the checkbox's own padding is kept and 4dp is added to it, rounded to
             // whole pixels; for example, density 1.5 gives 4 * 1.5 + 0.5 = 6.5, which becomes 6px.
             // From API 17 the left padding is set to exactly 4dp.
-            if ((int)Android.OS.Build.VERSION.SdkInt < 17)
+            if ((int)global::Android.OS.Build.VERSION.SdkInt < 17)
             {
                 float density = this.Resources.DisplayMetrics.Density;
                 // pad the left by 4dp
@@ -211,7 +211,7 @@ namespace Pelvedor
         {
             // View.Alpha exists only from API 11; older devices get the same effect from a 1 ms
             // alpha animation whose end state is kept by FillAfter.
-            if ((int)Android.OS.Build.VERSION.SdkInt < 11)
+            if ((int)global::Android.OS.Build.VERSION.SdkInt < 11)
             {
                 var anim = new global::Android.Views.Animations.AlphaAnimation(alpha, alpha);
                 anim.Duration = 1;

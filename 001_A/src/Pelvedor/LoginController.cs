@@ -16,7 +16,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Constructor used by the Android runtime when it wraps an existing Java object.
 		/// </summary>
-		public LoginController (IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base (ptr, owner) 
+		public LoginController (IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base (ptr, owner) 
 		{
 		}
 

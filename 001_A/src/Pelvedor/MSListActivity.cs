@@ -52,7 +52,7 @@ namespace Pelvedor
             this.EmptyText = L.S["There is no music."];
         }
 
-        public MSListActivity(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        public MSListActivity(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
         }

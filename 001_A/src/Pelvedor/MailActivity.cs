@@ -16,7 +16,7 @@ namespace Pelvedor
 	[WidgetAttribute("Mailen")]
 	class MailActivity : DataWidgetBase<global::Android.Widget.LinearLayout> 
 	{
-		public MailActivity(System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public MailActivity(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 

@@ -16,7 +16,7 @@ namespace Pelvedor
         /// returning from the mail app does not open it again.
         /// </summary>
         private bool m_ActivityLaunched = true;
-        public MailenController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public MailenController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
         public MailenController() : base(2130903095, 2131427447) { }

@@ -69,7 +69,7 @@ namespace Pelvedor
         {
         }
 
-        public ManualInternalCheckout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        public ManualInternalCheckout(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
 

@@ -42,7 +42,7 @@ namespace Pelvedor
 		double lng;
 		string title;
 
-		public MapviewActivity(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
+		public MapviewActivity(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
 		{ }
 
 		public override View OnCreateView (global::Android.Views.LayoutInflater inflater, global::Android.Views.ViewGroup container, global::Android.OS.Bundle savedInstanceState)
@@ -107,7 +107,7 @@ namespace Pelvedor
 		GoogleMap googleMap;
 		LatLng centerLocation;
 		float zoomlevel;
-		Android.Gms.Maps.SupportMapFragment mapFragment;
+		global::Android.Gms.Maps.SupportMapFragment mapFragment;
 
 		public override void OnShow()
 		{

@@ -29,13 +29,13 @@ namespace Pelvedor
             this.rowsPerPage = 3;
         }
 
-        public Thumbnails(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+        public Thumbnails(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
             : base(javaReference, transfer) { }
 
         protected override void OnCreateViewBase()
         {
             base.OnCreateViewBase();
-            this.Pager = GetElement<Android.Support.V4.View.ViewPager>(2131493161);
+            this.Pager = GetElement<global::Android.Support.V4.View.ViewPager>(2131493161);
             this.PageIndicator = GetElement<Pelvedor.Controls.CirclePageIndicator>(2131493162);
         }
 

@@ -27,7 +27,7 @@ namespace Pelvedor
             : base(2130903129, 2131493001)
         { }
 
-        public MenuIframe(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+        public MenuIframe(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
             : base(javaReference, transfer)
         { }
 

@@ -40,7 +40,7 @@ namespace Pelvedor
 			this.m = m;
 		}
 
-		public MenuLayoutFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+		public MenuLayoutFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(javaReference, transfer)
 		{
 		}

@@ -24,7 +24,7 @@ namespace Pelvedor
         #endregion
 
         
-        public MenuList(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public MenuList(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {}
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace Pelvedor
 	    /// </summary>
 	    private const int ROWS_COUNT = 2;    // Max number of rows for page
 
-        public MenuPager(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public MenuPager(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
 

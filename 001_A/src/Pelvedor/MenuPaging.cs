@@ -42,7 +42,7 @@ namespace Pelvedor
         {
         }
 
-        public MenuPaging(System.IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        public MenuPaging(System.IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
         }

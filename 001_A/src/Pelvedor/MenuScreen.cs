@@ -20,7 +20,7 @@ namespace Pelvedor
 		{
 		}
 
-		public MenuScreen (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public MenuScreen (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}

@@ -21,7 +21,7 @@ namespace Pelvedor
 		{
 		}
 
-        public MenuScrolling(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
+        public MenuScrolling(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
         {
         }
 

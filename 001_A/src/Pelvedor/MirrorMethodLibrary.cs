@@ -519,7 +519,7 @@ namespace Pelvedor
 			{
 				var context = Runtime.ApplicationInstance.CurrentActivity;
 				Runtime.StartApplication(drawingNumber, Runtime.ApplicationInstance.CurrentActivity);
-				var intent = new Android.Content.Intent(context, typeof(LoadAppActivity));
+				var intent = new global::Android.Content.Intent(context, typeof(LoadAppActivity));
 				context.StartActivity(intent);
 			}
 		}

@@ -26,7 +26,7 @@ namespace Pelvedor
 				Fragment = UIManager.CreateForm(value);
 			}
 		}
-		public ModalWidget(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+		public ModalWidget(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 		internal ModalWidget() { }
 		internal ModalWidget(ApplicationItem item)
 		{

@@ -12,7 +12,7 @@ namespace Pelvedor
     [GeneratedController("Muziek", 3)]
     sealed class RssMediaAudioController : MediaListController<MediaRssItemWrapper, LinearLayout, ListViewHolder<MediaRssItemWrapper>>
     {
-        public RssMediaAudioController(IntPtr a, Android.Runtime.JniHandleOwnership b) : base(a, b)
+        public RssMediaAudioController(IntPtr a, global::Android.Runtime.JniHandleOwnership b) : base(a, b)
         {
         }
 
@@ -113,7 +113,7 @@ namespace Pelvedor
 
         public string strDisplayName = LocalizationStrings.DisplayNameText;
 
-        public RssMediaNewsController(IntPtr a, Android.Runtime.JniHandleOwnership b) : base(a, b)
+        public RssMediaNewsController(IntPtr a, global::Android.Runtime.JniHandleOwnership b) : base(a, b)
         {
         }
 
@@ -334,7 +334,7 @@ namespace Pelvedor
             initialExternalDataSourceID = 0;
         }
 
-        public NewsDetailPagerController(IntPtr a, Android.Runtime.JniHandleOwnership b) : base(a, b)
+        public NewsDetailPagerController(IntPtr a, global::Android.Runtime.JniHandleOwnership b) : base(a, b)
         {
         }
 
@@ -406,7 +406,7 @@ namespace Pelvedor
             base.OnConfigurationChanged(newConfig);
             var orientation = newConfig.Orientation;
 
-            if (orientation == Android.Content.Res.Orientation.Landscape)
+            if (orientation == global::Android.Content.Res.Orientation.Landscape)
             {
                 DisplaySettings.FullScreen = true;
                 ActivityHelper.Invoke<IFullScreenActivity>(Activity, a => a.EnterFullScreen());

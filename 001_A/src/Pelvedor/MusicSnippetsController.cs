@@ -23,7 +23,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Required for Android
 		/// </summary>
-		public MusicSnippetsController(IntPtr ptr, Android.Runtime.JniHandleOwnership jho)
+		public MusicSnippetsController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership jho)
 			: base(ptr, jho)
 		{
 		}

@@ -52,7 +52,7 @@ namespace Pelvedor
         {
         }
 
-        public NEWSDetailController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        public NEWSDetailController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
         }

@@ -21,7 +21,7 @@ namespace Pelvedor
     {
         #region Constructors & Destructors
 
-        public NEWSListController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public NEWSListController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             : base(handle, transfer)
         {
         }

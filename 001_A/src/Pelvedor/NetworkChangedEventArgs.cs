@@ -16,7 +16,7 @@ namespace Pelvedor
     {
         // The Xamarin.Android runtime uses this constructor when it wraps an existing Java
         // instance.
-        public ConnectivityReciever(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public ConnectivityReciever(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             : base(handle, transfer)
         {
         }

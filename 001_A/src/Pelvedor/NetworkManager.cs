@@ -15,7 +15,7 @@ namespace Pelvedor
         {
             get
             {
-                return (ConnectivityManager)Android.App.Application.Context.GetSystemService(Android.App.Application.ConnectivityService);
+                return (ConnectivityManager)global::Android.App.Application.Context.GetSystemService(global::Android.App.Application.ConnectivityService);
             }
         }
 

@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
 	using global::Android.Content;
-	using Android.Runtime;
+	using global::Android.Runtime;
 	using global::Android.Support.V7.Widget;
 	using global::Android.Util;
 	using global::Android.Views;

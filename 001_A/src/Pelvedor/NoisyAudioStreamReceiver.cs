@@ -8,7 +8,7 @@ namespace Pelvedor
 {
 	internal class NoisyAudioStreamReceiver : BroadcastReceiver
 	{
-		public NoisyAudioStreamReceiver (System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
+		public NoisyAudioStreamReceiver (System.IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
 		{
 		}
 		

@@ -44,7 +44,7 @@ namespace Pelvedor
         /// </summary>
         public class GetHTMLJavascriptInterface : Java.Lang.Object
         {
-            public GetHTMLJavascriptInterface(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+            public GetHTMLJavascriptInterface(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
                 : base(handle, transfer)
             {
             }
@@ -69,7 +69,7 @@ namespace Pelvedor
             }
         }
 
-        public OAuthLoginController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
+        public OAuthLoginController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
 
         public OAuthLoginController() { }
 

@@ -62,7 +62,7 @@ namespace Pelvedor
 
 		internal ObjectAdapter(Context context, int resourceId, IList<T> elements, BindDelegate binder) : this(context, resourceId, elements, binder, null) { }
 
-		public ObjectAdapter(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
+		public ObjectAdapter(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
 		{ }
 
 		public T GetElement(int position)

@@ -41,7 +41,7 @@ namespace Pelvedor
         private DelegateAction _openExternalAction = null;
 
         public PDFViewerController() : base() { }
-        public PDFViewerController(IntPtr ptr, Android.Runtime.JniHandleOwnership transfer) : base(ptr, transfer) { }
+        public PDFViewerController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership transfer) : base(ptr, transfer) { }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
@@ -363,7 +363,7 @@ namespace Pelvedor
         public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
         {
             base.OnConfigurationChanged(newConfig);
-            if(newConfig.Orientation == Android.Content.Res.Orientation.Landscape)
+            if(newConfig.Orientation == global::Android.Content.Res.Orientation.Landscape)
             {
                 Activity.Is<BaseActionBarActivity>(a => a.HideActionBar());
                 View.SetContentMargin(0);

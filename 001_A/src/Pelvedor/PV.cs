@@ -39,7 +39,7 @@ namespace Pelvedor
 			_series = new List<AVN>();
 		}
 
-		public GraphListFragment(IntPtr handle, Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership)
+		public GraphListFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership)
 		{
 		}
 
@@ -433,7 +433,7 @@ namespace Pelvedor
         private OO _contentFragment;
         private GPL _pageItem;
 
-        public JavaScriptListFragment(IntPtr ptr, Android.Runtime.JniHandleOwnership jni) : base(ptr, jni)
+        public JavaScriptListFragment(IntPtr ptr, global::Android.Runtime.JniHandleOwnership jni) : base(ptr, jni)
         {
         }
 

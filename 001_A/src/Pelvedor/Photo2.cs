@@ -36,7 +36,7 @@ namespace Pelvedor
         /// </summary>
         private CMSList activeList;
 
-        public Photo2(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public Photo2(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
 

@@ -60,7 +60,7 @@ namespace Pelvedor
 
 		#region ctor because of the Android view contructor
 
-		public Photo2List (IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
+		public Photo2List (IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
 		{
 		}
 

@@ -123,7 +123,7 @@ namespace Pelvedor
 		{
 			base.OnConfigurationChanged (newConfig);
 
-			if (newConfig.Orientation == Android.Content.Res.Orientation.Landscape)
+			if (newConfig.Orientation == global::Android.Content.Res.Orientation.Landscape)
 			{
 				UIManager.FullScreen = true;
 

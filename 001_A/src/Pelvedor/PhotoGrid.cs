@@ -65,7 +65,7 @@ namespace Pelvedor
             public DWImageView ImageView;
             public Guid ItemId;
 
-            public ViewHolder(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+            public ViewHolder(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
             {
             }
 
@@ -103,7 +103,7 @@ namespace Pelvedor
         {
         }
 
-        public PhotoGrid(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
+        public PhotoGrid(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
         {
         }
 
@@ -478,7 +478,7 @@ namespace Pelvedor
             WireDataEvents();
 
             gridView = FindView<GridView>(Resource.Id.photoGrid);
-            emptyView = FindView<TextView>(Android.Resource.Id.Empty);
+            emptyView = FindView<TextView>(global::Android.Resource.Id.Empty);
             linAlbumInfo = FindView<LinearLayout>(Resource.Id.linAlbumInfo);
             tvTitle = FindView<TextView>(Resource.Id.tvTitle);
             tvSubtitle = FindView<TextView>(Resource.Id.tvSubtitle);

@@ -33,7 +33,7 @@ namespace Pelvedor
 
 		#region ctor that necessary for Android view -inflate- constructor
 
-		public PhotoViewHolder (System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public PhotoViewHolder (System.IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base (handle, transfer)
 		{
 		}

@@ -17,7 +17,7 @@ namespace Pelvedor
 	{
 		#region ctor that necessary for Android view -inflate- constructor
 
-		public Placeholder (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public Placeholder (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base (handle, transfer)
 		{
 		}

@@ -17,7 +17,7 @@ namespace Pelvedor
     class PlaceholderFragment : AppKit2Fragment
     {
         #region Construct
-        public PlaceholderFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public PlaceholderFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
         public PlaceholderFragment() : base() { }
         public override void OnCreate(Bundle bundle)
         {

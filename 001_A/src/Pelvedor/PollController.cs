@@ -6,7 +6,7 @@ namespace Pelvedor
 
     using global::Android.Graphics;
     using global::Android.Graphics.Drawables;
-    using Android.Runtime;
+    using global::Android.Runtime;
     using global::Android.Text.Method;
     using global::Android.Views;
     using global::Android.Views.InputMethods;
@@ -787,7 +787,7 @@ namespace Pelvedor
 
         private void OnDoneAction(object sender, TextView.EditorActionEventArgs e)
         {
-            var inputManager = (InputMethodManager)this.Context.GetSystemService(Android.Content.Context.InputMethodService);
+            var inputManager = (InputMethodManager)this.Context.GetSystemService(global::Android.Content.Context.InputMethodService);
             inputManager.HideSoftInputFromWindow(txtPassword.WindowToken, HideSoftInputFlags.None);
             txtPassword.ClearFocus();
 

@@ -35,7 +35,7 @@ namespace Pelvedor
 		/// <param name="transfer">
 		/// The transfer.
 		/// </param>
-		public RewardDataItemFragment(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+		public RewardDataItemFragment(System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(javaReference, transfer)
 		{
 		}
@@ -251,7 +251,7 @@ namespace Pelvedor
 		/// <param name="transfer">
 		/// The transfer.
 		/// </param>
-		protected InformationFragment(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+		protected InformationFragment(System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(javaReference, transfer)
 		{
 		}

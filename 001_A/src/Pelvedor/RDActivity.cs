@@ -36,7 +36,7 @@ namespace Pelvedor
         {
         }
 
-        public RDActivity(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        public RDActivity(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
         }

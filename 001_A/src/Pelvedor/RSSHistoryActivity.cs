@@ -15,7 +15,7 @@ namespace Pelvedor
     bool showImages;
     AppItem detailItem;
 
-    public RSSHistoryActivity(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+    public RSSHistoryActivity(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
     {
     }
 

@@ -13,7 +13,7 @@ namespace Pelvedor
 	internal class ReferenceController : WidgetBase {
 
 		// This is a must have for every activity
-		public ReferenceController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer ) 
+		public ReferenceController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer ) 
 			: base (handle, transfer) {
 		}
 

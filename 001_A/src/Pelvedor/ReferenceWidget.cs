@@ -7,7 +7,7 @@ namespace Pelvedor
 	[RQH("Reference")] [RQH("GoTo")]
     internal sealed class ReferenceWidget : EJ
     {
-		public ReferenceWidget(IntPtr ptr,Android.Runtime.JniHandleOwnership other) : base(ptr, other) {}
+		public ReferenceWidget(IntPtr ptr,global::Android.Runtime.JniHandleOwnership other) : base(ptr, other) {}
 		public ReferenceWidget():base (2130903095, 2131427447) { }
 
 		static DMU GetWidgetSource(DMU item)

@@ -5,7 +5,7 @@ namespace Pelvedor
 	using global::Android.Graphics;
 	using global::Android.Graphics.Drawables;
 	using global::Android.OS;
-	using Android.Runtime;
+	using global::Android.Runtime;
 	using global::Android.Support.V4.App;
 	using global::Android.Views;
 	using global::Android.Widget;

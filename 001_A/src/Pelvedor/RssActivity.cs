@@ -24,7 +24,7 @@ namespace Pelvedor
 
         ApplicationItem ChildAppItem;
 
-        public RssActivity(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public RssActivity(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
         public RssActivity() : base(
                 arg => (arg.Name ?? string.Empty).Trim().StripHtml().ToSlugDotted(62) // Slug
         ) { }

@@ -14,7 +14,7 @@ namespace Pelvedor
         public DWImageView Image { get ; private set; }
         public LinearLayout VideoInformation { get; private set; }
 
-        public RssNewsItemView (IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : 
+        public RssNewsItemView (IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : 
             base (javaReference, transfer)
         {
         }
@@ -58,8 +58,8 @@ namespace Pelvedor
             // Selected and pressed come before the plain entry so they win; the state-0 entry is
             // the fallback and must stay last.
             if (BA.HasTextColorSelected) {
-                colors.Add (new System.Collections.Generic.KeyValuePair<int, int> (Android.Resource.Attribute.StateSelected, (int)BA.TextColorSelected));
-                colors.Add (new System.Collections.Generic.KeyValuePair<int, int> (Android.Resource.Attribute.StatePressed, (int)BA.TextColorSelected));
+                colors.Add (new System.Collections.Generic.KeyValuePair<int, int> (global::Android.Resource.Attribute.StateSelected, (int)BA.TextColorSelected));
+                colors.Add (new System.Collections.Generic.KeyValuePair<int, int> (global::Android.Resource.Attribute.StatePressed, (int)BA.TextColorSelected));
             }
             colors.Add (new System.Collections.Generic.KeyValuePair<int, int> (0, (int)BA.TitleColor));
             TextViewTitle.SetTextColor (AndroidExtensions.ColorSelector (colors.ToArray ()));
@@ -103,7 +103,7 @@ namespace Pelvedor
         public RssVideoItemView() : base(2130903168)
         { }
 
-        public RssVideoItemView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        public RssVideoItemView(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         { }
 
         protected override void ApplyDataBinder(RssNewsItemView<ImageDescriptor> binder)

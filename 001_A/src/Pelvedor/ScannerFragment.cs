@@ -37,7 +37,7 @@ namespace Pelvedor
             Text = string.Empty;
         }
 
-        public ScannerFragment(System.IntPtr ptr, Android.Runtime.JniHandleOwnership owner)
+        public ScannerFragment(System.IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner)
             : base(ptr, owner)
         {
         }

@@ -43,7 +43,7 @@ namespace Pelvedor
         {
             InstanceSetup();
         }
-        public ScreenPaymill2(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public ScreenPaymill2(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             : base(handle, transfer)
         {
         }

@@ -7,7 +7,7 @@ namespace Pelvedor
 	using System.Threading;
 
 	using global::Android.Graphics;
-	using Android.Runtime;
+	using global::Android.Runtime;
 	
 	using Java.Interop;
 

@@ -28,7 +28,7 @@ namespace Pelvedor
             : base(Resource.Layout.AMListWithBusyGradient, Resource.Id.Panel, Resource.Layout.AMListCell, Resource.Id.MainTemplateView, Resource.Id.lvActiveWidget)
 		{ }
 
-		public SettingsViewControllerNew(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+		public SettingsViewControllerNew(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
 		{
 

@@ -2,7 +2,7 @@ namespace Pelvedor
 {
 	using global::Android.App;
 	using global::Android.Content.PM;
-	using Android.Runtime;
+	using global::Android.Runtime;
 	using global::Android.Support.V4.App;
 	using global::Android.Support.V4.View;
 	using global::Android.Views;

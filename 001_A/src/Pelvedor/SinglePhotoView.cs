@@ -17,7 +17,7 @@ namespace Pelvedor
 
 		#region ctor that necessary for Android view -inflate- constructor
 
-		public SinglePhotoView (System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public SinglePhotoView (System.IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base (handle, transfer)
 		{
 		}

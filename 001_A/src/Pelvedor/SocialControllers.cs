@@ -18,7 +18,7 @@ namespace Pelvedor
 {
 	class UserTimeline : BaseList<Tweet, LinearLayout, TweetViewHolder>
 	{
-		public UserTimeline(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public UserTimeline(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 
@@ -171,7 +171,7 @@ namespace Pelvedor
 				this.Views = views;
 			}
 
-			public ViewsAdapter(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+			public ViewsAdapter(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 			{
 			}
 
@@ -212,7 +212,7 @@ namespace Pelvedor
 
 		class HeaderViewPager : Pelvedor.Components.Views.StackedViewPager
 		{
-			public HeaderViewPager(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+			public HeaderViewPager(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 			{
 			}
 
@@ -310,7 +310,7 @@ namespace Pelvedor
 					// The closure captures the user from this update, so the button always opens
 					// the account shown in the header.
 					this.profileClick = (s, o) => {
-						this.StartActivity (new Intent (Intent.ActionView, Android.Net.Uri.Parse (string.Format ("http://twitter.com/{0}", user.ScreenName))));
+						this.StartActivity (new Intent (Intent.ActionView, global::Android.Net.Uri.Parse (string.Format ("http://twitter.com/{0}", user.ScreenName))));
 					};
 					this.btnProfile.Click += this.profileClick;
 					this.btnProfile.Enabled = true;
@@ -469,7 +469,7 @@ namespace Pelvedor
 		{
 		}
 
-		public VDDetailActivity (IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
+		public VDDetailActivity (IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
 		{
 
 		}

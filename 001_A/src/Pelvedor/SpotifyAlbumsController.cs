@@ -21,7 +21,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Required for Android
 		/// </summary>
-		public SpotifyAlbumsController(IntPtr x, Android.Runtime.JniHandleOwnership y)
+		public SpotifyAlbumsController(IntPtr x, global::Android.Runtime.JniHandleOwnership y)
 			: base(x, y)
 		{
 

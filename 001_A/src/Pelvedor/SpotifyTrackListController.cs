@@ -19,7 +19,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Required for Android
 		/// </summary>
-		public SpotifyTrackListController(IntPtr x, Android.Runtime.JniHandleOwnership y)
+		public SpotifyTrackListController(IntPtr x, global::Android.Runtime.JniHandleOwnership y)
 			: base(x, y)
 		{
 

@@ -28,7 +28,7 @@ namespace Pelvedor
         {
         }
 
-        public ListOfMenuItems(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+        public ListOfMenuItems(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
             : base(javaReference, transfer)
         {
         }
@@ -118,7 +118,7 @@ namespace Pelvedor
             : this(layoutId, 2130903118)
         { }
 
-        public SubMenu(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+        public SubMenu(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
             : base(javaReference, transfer)
         { }
 

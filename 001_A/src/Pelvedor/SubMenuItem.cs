@@ -17,7 +17,7 @@ namespace Pelvedor
         /// </summary>
         int scrollPosition;
 
-        public SubMenuItem(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+        public SubMenuItem(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
             : base(javaReference, transfer)
         { }
 

@@ -17,7 +17,7 @@ namespace Pelvedor
             {
                 // The preferences instance is resolved once per provider from the application's
                 // main context.
-                prefs = Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(Application.MainContext);
+                prefs = global::Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(Application.MainContext);
             }
         }
 
@@ -27,8 +27,8 @@ namespace Pelvedor
         {
             try
             {
-                SystemInfo.DeviceName = Android.OS.Build.Model;
-                SystemInfo.PlatformOS = "Android " + Android.OS.Build.VERSION.Release;
+                SystemInfo.DeviceName = global::Android.OS.Build.Model;
+                SystemInfo.PlatformOS = "Android " + global::Android.OS.Build.VERSION.Release;
                 SystemInfo.Country = Application.MainContext.Resources.Configuration.Locale.Country;
                 SystemInfo.Language = L.Language;
                 Console.WriteLine(SystemInfo.Country);
@@ -120,7 +120,7 @@ namespace Pelvedor
             {
                 // In landscape the width and height are swapped, so the caller always receives
                 // portrait-oriented values, e.g. 1920x1080 is reported as width 1080, height 1920.
-                if (Application.MainContext.Resources.Configuration.Orientation == Android.Content.Res.Orientation.Landscape)
+                if (Application.MainContext.Resources.Configuration.Orientation == global::Android.Content.Res.Orientation.Landscape)
                 {
                     // Yes... in this case, we need to swap the two.
                     width = Application.MainContext.Resources.DisplayMetrics.HeightPixels;

@@ -143,7 +143,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Used by the Xamarin runtime to wrap an existing Java instance.
 		/// </summary>
-		public TabMenuFragment(IntPtr p0, Android.Runtime.JniHandleOwnership p1)
+		public TabMenuFragment(IntPtr p0, global::Android.Runtime.JniHandleOwnership p1)
 			: base(p0, p1)
 		{
 		}
@@ -519,7 +519,7 @@ namespace Pelvedor
             : base(application, maxTabs, dispayIcons, updateTitle)
         { }
 
-        public VerticalTabMenu(IntPtr p0, Android.Runtime.JniHandleOwnership p1)
+        public VerticalTabMenu(IntPtr p0, global::Android.Runtime.JniHandleOwnership p1)
             : base(p0, p1)
 		{
 		}

@@ -11,7 +11,7 @@ namespace Pelvedor
         /// <summary>
         /// Used for serialization
         /// </summary>
-        public TabMenuHeader(System.IntPtr handle, Android.Runtime.JniHandleOwnership owner) : base(handle, owner)
+        public TabMenuHeader(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership owner) : base(handle, owner)
         {
         }
 

@@ -24,7 +24,7 @@ namespace Pelvedor
 
 		}
 
-		public TempMenu(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public TempMenu(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 

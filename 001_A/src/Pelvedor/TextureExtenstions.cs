@@ -113,11 +113,11 @@ namespace Pelvedor
             if (documUri.StartsWith("resx://"))
             {
                 //When path starts with resx:// then read from the package resources
-                var package = Android.App.Application.Context.PackageName;
+                var package = global::Android.App.Application.Context.PackageName;
 
                 // The text after the last ':' is looked up as a drawable name in this package. An
                 // id of 0 means it was not found; that is reported and null is returned.
-                var resID = Android.App.Application.Context.Resources.
+                var resID = global::Android.App.Application.Context.Resources.
                     GetIdentifier(uri.Split(':').LastOrDefault(), "drawable", package);
 
                 if (resID == 0)
@@ -307,7 +307,7 @@ namespace Pelvedor
             
             if (texture == null)
             {
-                texture = Android.App.Application.Context.Resources.GetDrawable(resourceId);
+                texture = global::Android.App.Application.Context.Resources.GetDrawable(resourceId);
                 var cached = GetTexture(texture, resourceId.ToString());
             }
 
@@ -400,14 +400,14 @@ namespace Pelvedor
             if (actualHighlightColor != default(global::Android.Graphics.Color))
             {
                 //enable selected state
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StateSelected }, resourceId, actualHighlightColor, default(global::Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StateSelected }, resourceId, actualHighlightColor, default(global::Android.Graphics.Color));
                 //add pressed state
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StatePressed }, resourceId, actualHighlightColor, default(global::Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StatePressed }, resourceId, actualHighlightColor, default(global::Android.Graphics.Color));
             }
             else
             {
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StateSelected }, resourceId, actualNormalColor.WithAlpha(0.5f), default(global::Android.Graphics.Color));
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StatePressed }, resourceId, actualNormalColor.WithAlpha(0.5f), default(global::Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StateSelected }, resourceId, actualNormalColor.WithAlpha(0.5f), default(global::Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StatePressed }, resourceId, actualNormalColor.WithAlpha(0.5f), default(global::Android.Graphics.Color));
             }
             //deafault
             list.AddColoredResourceState(new int[] { }, resourceId, actualNormalColor, default(global::Android.Graphics.Color));

@@ -39,7 +39,7 @@ namespace Pelvedor
 		private Pelvedor.DWImageView _homeImageView;
 		private EventHandler _followClickHandler;
 
-		public TimelineFeedFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public TimelineFeedFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 
@@ -423,7 +423,7 @@ namespace Pelvedor
 			{
 				StartActivity(
 					new Intent(Intent.ActionView,
-					Android.Net.Uri.Parse(string.Format("http://twitter.com/#!/{0}", tweetThreadAuthor.ScreenName)))
+					global::Android.Net.Uri.Parse(string.Format("http://twitter.com/#!/{0}", tweetThreadAuthor.ScreenName)))
 				);
 			};
 			this._buttonFollow.Click += _followClickHandler;
@@ -433,7 +433,7 @@ namespace Pelvedor
 
 		class ViewPagerWithEvents : StackedViewPager
 		{
-			public ViewPagerWithEvents(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+			public ViewPagerWithEvents(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 			{
 			}
 
@@ -456,7 +456,7 @@ namespace Pelvedor
 				this.Views = views;
 			}
 
-			public TweetProfileViewAdapter(IntPtr ptr, Android.Runtime.JniHandleOwnership x) : base(ptr,x)
+			public TweetProfileViewAdapter(IntPtr ptr, global::Android.Runtime.JniHandleOwnership x) : base(ptr,x)
 			{
 			}
 

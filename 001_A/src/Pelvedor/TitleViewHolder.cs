@@ -17,7 +17,7 @@ namespace Pelvedor
         /// Invoked by the Xamarin runtime when it wraps an existing Java instance of this type.
         /// Without it, that wrapping fails.
         /// </summary>
-        public TitleViewHolder(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public TitleViewHolder(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public TitleViewHolder() : base() { }
         public TitleViewHolder(View view) : this(view, null) { }
         public TitleViewHolder(View view, Style style) : this()

@@ -12,7 +12,7 @@ namespace Pelvedor
     using global::Android.Graphics.Drawables;
     using global::Android.Net;
     using global::Android.OS;
-    using Android.Runtime;
+    using global::Android.Runtime;
     using global::Android.Text;
     using global::Android.Text.Method;
     using global::Android.Views;

@@ -29,7 +29,7 @@ namespace Pelvedor
         public LinearLayout RetweetedSection { get; set; }
         public ImageView RetweetedIcon { get; set; }
 
-        public TweetViewHolder(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public TweetViewHolder(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
         public TweetViewHolder(BaseView instance, Style style) : base(instance, style)
         {
             DateTimeLabel = instance.FindView<TextView>(Resource.Id.datetime);

@@ -41,9 +41,9 @@ namespace Pelvedor
         {
             get
             {
-                Android.App.Activity a = Runtime.ApplicationInstance?.CurrentActivity;
+                global::Android.App.Activity a = Runtime.ApplicationInstance?.CurrentActivity;
                 if (a == null)
-                    a = AMApplication.CurrentActivity ?? Application.MainContext as Android.App.Activity;
+                    a = AMApplication.CurrentActivity ?? Application.MainContext as global::Android.App.Activity;
                 return a;
             }
         }
@@ -51,8 +51,8 @@ namespace Pelvedor
         internal static global::Android.Views.Window Window => CurrentActivity.Window;
 
         public static int StatusBarHeight =>
-            Android.App.Application.Context.Resources.GetIdentifier("status_bar_height", "dimen", "android") is var resourceId && resourceId > 0
-                ? Android.App.Application.Context.Resources.GetDimensionPixelSize(resourceId)
+            global::Android.App.Application.Context.Resources.GetIdentifier("status_bar_height", "dimen", "android") is var resourceId && resourceId > 0
+                ? global::Android.App.Application.Context.Resources.GetDimensionPixelSize(resourceId)
                 : 0;
 
         internal static AMActionBar ActionBar =>
@@ -151,7 +151,7 @@ namespace Pelvedor
                 if (item.IsMainMenu())
                 {
                     _navigation.PadToPop.Clear();
-                    Execute(ExecuteNavigation, Android.App.Application.Context);
+                    Execute(ExecuteNavigation, global::Android.App.Application.Context);
                     return;
                 }
                 else
@@ -164,7 +164,7 @@ namespace Pelvedor
         private static void NavigateNext()
         {
             _navigation.Current = _navigation.Next;
-            Execute(ExecuteNavigation, Android.App.Application.Context);
+            Execute(ExecuteNavigation, global::Android.App.Application.Context);
         }
 
         internal static void Pop(ISupportsApplicationItem child = null, bool animated = true)
@@ -190,10 +190,10 @@ namespace Pelvedor
             lock (_navigationLock)
             {
                 var wb = GetReference(item) as WidgetBase;
-                Android.Support.V4.App.Fragment vc =
+                global::Android.Support.V4.App.Fragment vc =
                     wb?.ParentFragment != null ? wb.ParentFragment :
                     GetReference(item.Parent);
-                Android.App.Activity activity = null;
+                global::Android.App.Activity activity = null;
                 if (wb?.Activity != null)
                     activity = wb.Activity;
                 else if (vc?.Activity != null)
@@ -273,7 +273,7 @@ namespace Pelvedor
                 {
                     context.StartActivity(CreateIntent(context, item));
                 }
-                catch (Android.Content.ActivityNotFoundException ex)
+                catch (global::Android.Content.ActivityNotFoundException ex)
                 {
                     Log.Error("Could not start Activity '{0}' for item '{1}': {2}", item.ControllerType, item.Caption, ex.ToString());
                 }
@@ -293,7 +293,7 @@ namespace Pelvedor
                 {
                     context.StartActivity(intent);
                 }
-                catch (Android.Content.ActivityNotFoundException ex)
+                catch (global::Android.Content.ActivityNotFoundException ex)
                 {
                     Log.Error("Could not start Activity for Intent: {0} \n{1}", intent, ex.ToString());
                 }
@@ -308,7 +308,7 @@ namespace Pelvedor
         {
             context = context ?? CurrentActivity;
             if (context != null)
-                StartActivity(new Android.Content.Intent(context, type), context);
+                StartActivity(new global::Android.Content.Intent(context, type), context);
         }
 
         /// <summary>
@@ -324,12 +324,12 @@ namespace Pelvedor
                 // The subscription is made before starting, so a result that arrives immediately
                 // is not missed.
                 ManualResetEventSlim handle = new ManualResetEventSlim(false);
-                Android.Content.Intent result = null;
+                global::Android.Content.Intent result = null;
                 EventHandler<BaseActivity.ResultEventArgs> handler = (s, a) =>
                 {
                     if (a.RequestCode == requestCode)
                     {
-                        if (a.ResultCode == Android.App.Result.Ok)
+                        if (a.ResultCode == global::Android.App.Result.Ok)
                             result = a.Data;
                         handle.Set();
                     }
@@ -346,7 +346,7 @@ namespace Pelvedor
                     handle.Set();
                 }
 
-                return Task.Run(() =>
+                return System.Threading.Tasks.Task.Run(() =>
                 {
                     handle.Wait();
                     activity.OnResult -= handler;
@@ -390,7 +390,7 @@ namespace Pelvedor
                 try
                 {
                     var parent = GetReference(item.Parent) as WidgetBase;
-                    Android.App.Activity activity = parent?.Activity != null ? parent.Activity : Runtime.ApplicationInstance.CurrentActivity;
+                    global::Android.App.Activity activity = parent?.Activity != null ? parent.Activity : Runtime.ApplicationInstance.CurrentActivity;
                 
                     bool loadControllerActivity = false;
                     if (parent is ICustomNavigation pcn)
@@ -405,7 +405,7 @@ namespace Pelvedor
                     {
                         var intent = CreateIntent(activity, item);
                         if (!animated)
-                            intent.AddFlags(Android.Content.ActivityFlags.NoAnimation);
+                            intent.AddFlags(global::Android.Content.ActivityFlags.NoAnimation);
                         activity.StartActivity(intent);
                         return false;
                     }
@@ -463,7 +463,7 @@ namespace Pelvedor
                     }
                     else
                     {
-                        StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView, Android.Net.Uri.Parse(safeUrl)), context ?? CurrentActivity);
+                        StartActivity(new global::Android.Content.Intent(global::Android.Content.Intent.ActionView, global::Android.Net.Uri.Parse(safeUrl)), context ?? CurrentActivity);
                     }
                     return true;
                 }
@@ -737,7 +737,7 @@ namespace Pelvedor
             if (item.ContentLock != null && item.ContentLock.IsLocked)
                 return typeof (LCUnlockController);
 
-            if (!item.ControllerType.Extends(typeof (Android.Support.V4.App.Fragment)))
+            if (!item.ControllerType.Extends(typeof (global::Android.Support.V4.App.Fragment)))
                 return typeof (Placeholder);
 
             return item.ControllerType;
@@ -794,13 +794,13 @@ namespace Pelvedor
                 // Fragment controllers are hosted in WidgetFragmentActivity, and the item id
                 // travels in the "widgetId" extra.
                 if (!(item.Parent != null && item.Parent.ControllerType.Extends(typeof(Widgets.DataList.DLDetailController))) && IsNavigatable(item))
-                    return new Android.Content.Intent(context, typeof(SiblingNavigationViewController)).PutExtra(PUTEXTRA_WIDGET_ID, item.Id);
+                    return new global::Android.Content.Intent(context, typeof(SiblingNavigationViewController)).PutExtra(PUTEXTRA_WIDGET_ID, item.Id);
 
                 Type type = item.ControllerType;
-                if (type.Extends(typeof(Android.Support.V4.App.Fragment)))
+                if (type.Extends(typeof(global::Android.Support.V4.App.Fragment)))
                     type = typeof(WidgetFragmentActivity);
 
-                return new Android.Content.Intent(context, type).PutExtra(PUTEXTRA_WIDGET_ID, item.Id);
+                return new global::Android.Content.Intent(context, type).PutExtra(PUTEXTRA_WIDGET_ID, item.Id);
             }
             catch (Exception exception)
             {
@@ -824,7 +824,7 @@ namespace Pelvedor
         /// </summary>
         internal static Task RunOnUiThreadAsync(Action action, CancellationToken cancellationToken = default(CancellationToken))
         {
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 try { action(); }
                 catch (Exception ex)
@@ -836,7 +836,7 @@ namespace Pelvedor
 
         internal static Task<T> RunOnUiThreadAsync<T>(Func<T> func, CancellationToken cancellationToken = default(CancellationToken))
         {
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 try
                 {
@@ -852,7 +852,7 @@ namespace Pelvedor
 
         public static void Post(Action action)
         {
-            using (var handler = new Android.OS.Handler(Android.OS.Looper.MainLooper))
+            using (var handler = new global::Android.OS.Handler(global::Android.OS.Looper.MainLooper))
                 handler.Post(()
                    =>
                 {
@@ -871,7 +871,7 @@ namespace Pelvedor
         public static void RunOn(global::Android.OS.Looper looper, Action action)
         {
             if (!looper.IsDisposed())
-                using (var handler = new Android.OS.Handler(looper))
+                using (var handler = new global::Android.OS.Handler(looper))
                     handler.Post(()
                         =>
                     {
@@ -889,7 +889,7 @@ namespace Pelvedor
 
         public static void PostDelayed(Action action, long delayMillis)
         {
-            using (var handler = new Android.OS.Handler(Android.OS.Looper.MainLooper))
+            using (var handler = new global::Android.OS.Handler(global::Android.OS.Looper.MainLooper))
                 handler.PostDelayed(()
                    =>
                    {
@@ -905,10 +905,10 @@ namespace Pelvedor
         }
 
         public static bool IsMainThread() =>
-            Android.OS.Looper.MyLooper() == Android.OS.Looper.MainLooper;
+            global::Android.OS.Looper.MyLooper() == global::Android.OS.Looper.MainLooper;
 
         public static bool IsBackgroundThread() =>
-            Android.OS.Looper.MyLooper() != Android.OS.Looper.MainLooper;
+            global::Android.OS.Looper.MyLooper() != global::Android.OS.Looper.MainLooper;
 
         internal static void CheckRunningInBackground(bool allow = false)
         {
@@ -929,7 +929,7 @@ namespace Pelvedor
                     .GetParent());
         }
 
-        internal static global::Android.Views.IWindowManager WindowManager => Android.Runtime.Extensions.JavaCast<global::Android.Views.IWindowManager>(Android.App.Application.Context.GetSystemService(Android.Content.Context.WindowService));
+        internal static global::Android.Views.IWindowManager WindowManager => global::Android.Runtime.Extensions.JavaCast<global::Android.Views.IWindowManager>(global::Android.App.Application.Context.GetSystemService(global::Android.Content.Context.WindowService));
 
 
         internal static global::Android.Views.View ContentView
@@ -939,13 +939,13 @@ namespace Pelvedor
                 var wn = CurrentActivity;
                 if (wn.IsDisposed()) return null;
                 else if (wn is BaseFragmentActivity fa) return fa.RootView;
-                else return wn.FindViewById(Android.Resource.Id.Content);
+                else return wn.FindViewById(global::Android.Resource.Id.Content);
             }
         }
 
         internal static void HideKeyboard()
         {
-            var imm = CurrentActivity.GetSystemService(Android.Content.Context.InputMethodService) as global::Android.Views.InputMethods.InputMethodManager;
+            var imm = CurrentActivity.GetSystemService(global::Android.Content.Context.InputMethodService) as global::Android.Views.InputMethods.InputMethodManager;
             if (!imm.IsDisposed())
             {
                 var root = ContentView;
@@ -959,7 +959,7 @@ namespace Pelvedor
         {
             var activity = Runtime.ApplicationInstance == null ? null : Runtime.ApplicationInstance.CurrentActivity;
             if (activity.IsDisposed()) return;
-            var imm = activity.GetSystemService(Android.Content.Context.InputMethodService) as global::Android.Views.InputMethods.InputMethodManager;
+            var imm = activity.GetSystemService(global::Android.Content.Context.InputMethodService) as global::Android.Views.InputMethods.InputMethodManager;
             if (!imm.IsDisposed())
                 imm.ToggleSoftInput(global::Android.Views.InputMethods.ShowFlags.Forced, global::Android.Views.InputMethods.HideSoftInputFlags.NotAlways);
         }
@@ -992,7 +992,7 @@ namespace Pelvedor
                 else
                     Window.ClearFlags(global::Android.Views.WindowManagerFlags.Fullscreen);
 
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 14)
+                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 14)
                     Window.DecorView.SystemUiVisibility = value ? global::Android.Views.StatusBarVisibility.Hidden : global::Android.Views.StatusBarVisibility.Visible;
             }
         }
@@ -1002,11 +1002,11 @@ namespace Pelvedor
             get
             {
                 var orientation = Runtime.ApplicationInstance.CurrentActivity.RequestedOrientation;
-                return orientation != Android.Content.PM.ScreenOrientation.Portrait && orientation != Android.Content.PM.ScreenOrientation.Landscape;
+                return orientation != global::Android.Content.PM.ScreenOrientation.Portrait && orientation != global::Android.Content.PM.ScreenOrientation.Landscape;
             }
             set
             {
-                Runtime.ApplicationInstance.CurrentActivity.RequestedOrientation = value ? Android.Content.PM.ScreenOrientation.Unspecified : Android.Content.PM.ScreenOrientation.Portrait;
+                Runtime.ApplicationInstance.CurrentActivity.RequestedOrientation = value ? global::Android.Content.PM.ScreenOrientation.Unspecified : global::Android.Content.PM.ScreenOrientation.Portrait;
             }
         }
 
@@ -1626,7 +1626,7 @@ namespace Pelvedor
         /// </summary>
         private static void ExecuteInternal(Action action, object context)
         {
-            if (Android.OS.Looper.MyLooper() == Android.OS.Looper.MainLooper)
+            if (global::Android.OS.Looper.MyLooper() == global::Android.OS.Looper.MainLooper)
             {
                 action.Dispatch();
             }
@@ -1638,7 +1638,7 @@ namespace Pelvedor
                 // the delegate to be a class that implements java java_interface_gen_27.
                 try
                 {
-                    if (context is Android.App.Activity activity && !activity.IsDisposed())
+                    if (context is global::Android.App.Activity activity && !activity.IsDisposed())
                         activity.RunOnUiThread(action);
                     else
                         RunOnUiThreadAsync(action).ConfigureAwait(false);
@@ -1661,7 +1661,7 @@ namespace Pelvedor
                 Destination = end
             };
 
-            Execute(ExecuteNavigation, Android.App.Application.Context);
+            Execute(ExecuteNavigation, global::Android.App.Application.Context);
         }
 
         private static void ShutdownWebView(object webview)

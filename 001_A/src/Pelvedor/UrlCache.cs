@@ -402,7 +402,7 @@ namespace Pelvedor
                     var itemRequest = request;
                     var itemNotify = notify;
 
-                    Task.Run(async () =>
+                    System.Threading.Tasks.Task.Run(async () =>
                     {
                         try
                         {

@@ -34,7 +34,7 @@ namespace Pelvedor
             };
         }
 
-        public UserInformationActivity(IntPtr reference, Android.Runtime.JniHandleOwnership transfer) : base(reference, transfer)
+        public UserInformationActivity(IntPtr reference, global::Android.Runtime.JniHandleOwnership transfer) : base(reference, transfer)
         {
             // This must stay identical to the map in the default constructor, because Android may
             // create the activity through either one.
@@ -266,7 +266,7 @@ namespace Pelvedor
 
         private Task LoadDataSetAsync()
         {
-            return Task.Run(() => LoadDataSet());
+            return System.Threading.Tasks.Task.Run(() => LoadDataSet());
         }
 
         /// <summary>
@@ -283,7 +283,7 @@ namespace Pelvedor
             }
 
             var dataA = ServiceLocator.Current.Get<UserAccountService>();
-            return Task.Run(() =>
+            return System.Threading.Tasks.Task.Run(() =>
             {
                 var xte = dataA.UpdateAccount(ApplicationUserId, difference);
 
@@ -332,7 +332,7 @@ namespace Pelvedor
         /// </summary>
         protected Task<bool> ChangeAuthorizationLevelAsync(Enums.AuthorizationLevel level)
         {
-            return Task.Run(() =>
+            return System.Threading.Tasks.Task.Run(() =>
             {
                 var xte = AppCore.Instance.Session.UpdateAuthorizationLevel(ApplicationUserId, (int)level);
 

@@ -35,7 +35,7 @@ namespace Pelvedor
 		{
 		}
 
-		public VideosWidgetController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		public VideosWidgetController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 

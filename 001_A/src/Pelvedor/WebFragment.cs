@@ -35,7 +35,7 @@ namespace Pelvedor
         {
         }
 
-        public WebFragment(IntPtr handle, Android.Runtime.JniHandleOwnership trans)
+        public WebFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership trans)
             : base(handle, trans)
         {
         }
@@ -123,7 +123,7 @@ namespace Pelvedor
                 msg = Localization.Texts[StringTable.Get (211975)];
             }
             try {
-                var ctx = Android.App.Application.Context;
+                var ctx = global::Android.App.Application.Context;
                 global::Android.Widget.Toast.MakeText (ctx, msg, global::Android.Widget.ToastLength.Long).Show ();
             } catch (Exception e) {
                 e.Debug ();
@@ -159,7 +159,7 @@ namespace Pelvedor
                 try {
                     // Before Lollipop the WebView's cookies reach CookieManager only after a
                     // CookieSyncManager sync, so this sync runs before they are read.
-                    if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.Lollipop) {
+                    if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.Lollipop) {
                         var sync_manager = global::Android.Webkit.CookieSyncManager.CreateInstance (web_view.Context);
                         sync_manager.Sync ();
                     }
@@ -235,7 +235,7 @@ namespace Pelvedor
             var orientation = newConfig.Orientation;
             // Ads are hidden and the bar is given 0 in landscape; the early return stops the
             // portrait branch from showing them again.
-            if (orientation == Android.Content.Res.Orientation.Landscape) {
+            if (orientation == global::Android.Content.Res.Orientation.Landscape) {
                 this.Activity.Apply<MainActivity> (act => act.HideAds ());
                 ((IHasBar<IBarItem>)this).Bar.Update (0);
                 return;
@@ -310,7 +310,7 @@ namespace Pelvedor
             private Pelvedor.DWButton next_action_button;
             private Pelvedor.DWButton refresh_action_button;
 
-			public NavigationView(System.IntPtr handle, Android.Runtime.JniHandleOwnership ownership): base(handle, ownership)
+			public NavigationView(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership ownership): base(handle, ownership)
 			{
 			}
 

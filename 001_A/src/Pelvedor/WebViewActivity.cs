@@ -502,7 +502,7 @@ namespace Pelvedor
 			request.AllowAutoRedirect = true;
             try
             {
-                return Task.Run(() =>
+                return System.Threading.Tasks.Task.Run(() =>
                     {
                         try
                         {

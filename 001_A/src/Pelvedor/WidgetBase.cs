@@ -116,7 +116,7 @@ namespace Pelvedor
             this.root = root;
         }
 
-        public WidgetBase(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+        public WidgetBase(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
             : base(javaReference, transfer)
         {
         }
@@ -151,7 +151,7 @@ namespace Pelvedor
                 Log.Error("Exception retaining WidgetBase instance: {0}", ex.ToString());
             }
 
-            ((Android.App.Activity)Activity).VolumeControlStream = Stream.Music;
+            ((global::Android.App.Activity)Activity).VolumeControlStream = Stream.Music;
 
             // Unsubscribing first keeps the handler from being attached twice if OnCreate runs
             // again on a retained instance.
@@ -1891,7 +1891,7 @@ namespace Pelvedor
         {
             get
             {
-                return ((Android.App.Activity)Activity).Intent;
+                return ((global::Android.App.Activity)Activity).Intent;
             }
         }
 
@@ -1904,13 +1904,13 @@ namespace Pelvedor
         [Obsolete("Re-consider WidgetBase Extension / Use UIManager OnWidgetWired to hook a widget event when te widget is available")]
         protected void SetResult(Result result, Intent intent)
         {
-            ((Android.App.Activity)Activity).SetResult(result, intent);
+            ((global::Android.App.Activity)Activity).SetResult(result, intent);
         }
 
         [Obsolete("Re-considcer WidgetBase Extension / Use UIManager OnWidgetWired to hook a widget event when te widget is available")]
         protected void SetResult(Result result)
         {
-            ((Android.App.Activity)Activity).SetResult(result);
+            ((global::Android.App.Activity)Activity).SetResult(result);
         }
 
         protected View FindViewById(int id)

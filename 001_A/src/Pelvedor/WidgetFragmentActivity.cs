@@ -7,7 +7,7 @@ namespace Pelvedor
 	using global::Android.Graphics;
 	using global::Android.Graphics.Drawables;
 	using global::Android.OS;
-	using Android.Runtime;
+	using global::Android.Runtime;
 	using global::Android.Support.V4.App;
 	using global::Android.Support.V4.View;
 	using global::Android.Views;
@@ -126,7 +126,7 @@ namespace Pelvedor
 				}
 			}
 			var mySurfaceView = new SurfaceView(this) { LayoutParameters = new FrameLayout.LayoutParams(0, 0), Visibility = global::Android.Views.ViewStates.Gone };
-			FindViewById<FrameLayout>(Android.Resource.Id.Content).AddView(mySurfaceView);
+			FindViewById<FrameLayout>(global::Android.Resource.Id.Content).AddView(mySurfaceView);
 		}
 
 		protected virtual void DisplayViewPager(List<ApplicationItem> items)
@@ -153,7 +153,7 @@ namespace Pelvedor
 
 		protected virtual global::Android.Support.V4.App.Fragment CreateFragment()
 		{
-			return FragmentType != null ? FragmentType.CreateInstance<Android.Support.V4.App.Fragment>() : null;
+			return FragmentType != null ? FragmentType.CreateInstance<global::Android.Support.V4.App.Fragment>() : null;
 		}
 
 		protected override void Initialize()
@@ -169,7 +169,7 @@ namespace Pelvedor
 			// read. Non-Fragment widgets are logged and not shown.
 			var fragmentType = UIManager.GetWidgetType(ref item);
 			ApplicationItem = item;
-			if (fragmentType.Extends(typeof(Android.Support.V4.App.Fragment)))
+			if (fragmentType.Extends(typeof(global::Android.Support.V4.App.Fragment)))
 			{
 				FragmentType = item.ControllerType;
 			}

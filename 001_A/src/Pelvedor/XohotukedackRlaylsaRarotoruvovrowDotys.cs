@@ -61,7 +61,7 @@ namespace Pelvedor
 		/// <summary>
 		/// The width is read once and cached. A later rotation or display change is not reflected.
 		/// </summary>
-		static Lazy<float> ScreenWidth = new Lazy<float> (() => Android.App.Application.Context.Resources.DisplayMetrics.WidthPixels);
+		static Lazy<float> ScreenWidth = new Lazy<float> (() => global::Android.App.Application.Context.Resources.DisplayMetrics.WidthPixels);
 
 		internal static float ConvertValueToDimension (float size, ComplexUnitType unittype = ComplexUnitType.Dip)
 		{
@@ -421,7 +421,7 @@ namespace Pelvedor
 
 		internal static bool IsExternalStorageMounted {
 			get {
-				return Android.OS.Environment.ExternalStorageState.Equals ("mounted");
+				return global::Android.OS.Environment.ExternalStorageState.Equals ("mounted");
 			}
 		}
 
@@ -463,7 +463,7 @@ namespace Pelvedor
 			foreach (ActivityManager.RunningAppProcessInfo proc in procInfos) {
 				// The match is on process name equal to the package name, so components running in
 				// a differently named process are not counted.
-				if (proc.Importance == Android.App.Importance.Foreground && proc.ProcessName.Equals (packageName)) {
+				if (proc.Importance == global::Android.App.Importance.Foreground && proc.ProcessName.Equals (packageName)) {
 					return true;
 				}
 			}
@@ -523,7 +523,7 @@ namespace Pelvedor
 				var alert = RingtoneManager.GetDefaultUri (RingtoneType.Notification);
 				// GetRingtone can yield null when no default sound is set. The catch keeps that
 				// from escaping.
-				var ringone = RingtoneManager.GetRingtone (Android.App.Application.Context, alert);
+				var ringone = RingtoneManager.GetRingtone (global::Android.App.Application.Context, alert);
 				ringone.Play ();
 			} catch (Exception ex) {
 				Log.Warning ("Play notification sound failed: {0}", ex + "");

@@ -12,7 +12,7 @@ namespace Pelvedor
         {
         }
 
-        public YoutubeVideoController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public YoutubeVideoController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
 

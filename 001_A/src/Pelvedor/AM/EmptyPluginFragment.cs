@@ -13,7 +13,7 @@ namespace Pelvedor.AM
 		{
 		}
 
-		public EmptyPluginFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public EmptyPluginFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}

@@ -27,7 +27,7 @@ namespace Pelvedor.AM
 		{
 		}
 
-		public MailStormFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public MailStormFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}

@@ -31,7 +31,7 @@ namespace Pelvedor.AM
 		{
 		}
 
-		public PluginScannerFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public PluginScannerFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}
@@ -60,7 +60,7 @@ namespace Pelvedor.AM
 			{
 				IsScanned = true;
 				// The extra key is the literal equal to RESULT_IDENTIFIER; change both together.
-				CloseFragment(Android.App.Result.Ok, new Intent().PutExtra("scanresult", result.Text));
+				CloseFragment(global::Android.App.Result.Ok, new Intent().PutExtra("scanresult", result.Text));
 				DestroySelf();
 			}
 		}

@@ -50,7 +50,7 @@ namespace Pelvedor.AM
 		{
 		}
 
-		public PluginScannerHistoryFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public PluginScannerHistoryFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}
@@ -112,7 +112,7 @@ namespace Pelvedor.AM
 		void ClearButton_Clicked()
 		{
 			string data = GetScanningHistoryData();
-			Android.Net.Uri uri = null;
+			global::Android.Net.Uri uri = null;
 
 			try
 			{
@@ -139,7 +139,7 @@ namespace Pelvedor.AM
 						}
 						File.WriteAllBytes(filePath, bytes);
 
-						uri = Android.Net.Uri.FromFile(new Java.IO.File(filePath));
+						uri = global::Android.Net.Uri.FromFile(new Java.IO.File(filePath));
 					}
 				}
 			}

@@ -34,7 +34,7 @@ namespace Pelvedor.AM
 		{
 		}
 
-		public PluginScannerSettingFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public PluginScannerSettingFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}

@@ -33,7 +33,7 @@ namespace Pelvedor.AM
 		bool typeVisible;
 		ApplicationItem content;
 
-		public QRSearchFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public QRSearchFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}

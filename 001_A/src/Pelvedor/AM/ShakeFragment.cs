@@ -16,7 +16,7 @@ namespace Pelvedor.AM
 		{
 		}
 
-		public ShakeFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public ShakeFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}

@@ -34,7 +34,7 @@ namespace Pelvedor.Controllers
 		static Func<Tweet,String> profileImageSelector;
 		static Action<Button> clearButtonAction;
 		static Func<Tweet,GYF> feedItemSelector;
-		public LNF(IntPtr handle, Android.Runtime.JniHandleOwnership transfer):base(handle, transfer)
+		public LNF(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer):base(handle, transfer)
 		{
 		}
 		public LNF():base(2130903116,2131427434,2130903166,2130903067,2131427432)
@@ -300,7 +300,7 @@ namespace Pelvedor.Controllers
 				// Each ShowProfile call adds another Click handler, so repeated loads open the
 				// profile more than once per tap.
 				this.followButton.Click+=(s,e)=>{
-					StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(string.Format("http://twitter.com/{0}",user.ScreenName))));
+					StartActivity(new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(string.Format("http://twitter.com/{0}",user.ScreenName))));
 				};
 				this.followButton.Enabled=true;
 			}
@@ -314,7 +314,7 @@ namespace Pelvedor.Controllers
 				this.Views = views;
 			}
 
-			public AYF(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+			public AYF(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 			{
 			}
 
@@ -352,7 +352,7 @@ namespace Pelvedor.Controllers
 		}
 		sealed class DNF:StackedViewPager
 		{
-			public DNF(IntPtr handle, Android.Runtime.JniHandleOwnership transfer):base(handle, transfer)
+			public DNF(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer):base(handle, transfer)
 			{
 			}
 			public DNF(Context context):base(context)

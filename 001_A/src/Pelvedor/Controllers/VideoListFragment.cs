@@ -5,7 +5,7 @@ namespace Pelvedor.Controllers
     using System.Runtime.CompilerServices;
     using System.Threading.Tasks;
     using global::Android.OS;
-    using Android.Runtime;
+    using global::Android.Runtime;
     using global::Android.Support.V4.Content;
     using global::Android.Support.V4.Graphics.Drawable;
     using global::Android.Views;

@@ -9,7 +9,7 @@ namespace Pelvedor.Controls
     /// </summary>
     internal sealed class CMSBitmapDrawable : DWBitmapDrawable, ICMSDrawableView
     {
-        protected CMSBitmapDrawable(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        protected CMSBitmapDrawable(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         internal CMSBitmapDrawable(DWBitmapDrawable drawable, string displayName = "", global::Android.Graphics.Bitmap.Config defaultConfig = null) : base(drawable.Bitmap, displayName, defaultConfig)
         {

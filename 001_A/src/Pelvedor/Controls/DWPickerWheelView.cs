@@ -39,7 +39,7 @@ namespace Pelvedor.Controls
 		{
 			Binding = dataBinding;
 		}
-		public DWPickerWheelView(IntPtr handle, Android.Runtime.JniHandleOwnership transfer): base(handle, transfer)
+		public DWPickerWheelView(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer): base(handle, transfer)
 		{
 		}
 		/// <summary>

@@ -26,7 +26,7 @@ namespace Pelvedor.Controls
         public event GetItemDelegate OnGetItem;
         public event PageCountDelegate OnPageCount;
 
-        public FragmentAdapter(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public FragmentAdapter(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
 

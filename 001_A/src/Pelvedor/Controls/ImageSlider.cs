@@ -11,7 +11,7 @@ namespace Pelvedor.Controls
     /// </summary>
     internal class ImageSlider : ItemSlider<CMSListContent>
     {
-        internal ImageSlider(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr,
+        internal ImageSlider(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr,
             owner)
         {
         }

@@ -72,7 +72,7 @@ namespace Pelvedor.Controls
             }
         }
 
-        internal ItemSlider(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
+        internal ItemSlider(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
         {
         }
 

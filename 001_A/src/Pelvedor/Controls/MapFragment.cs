@@ -17,7 +17,7 @@ namespace Pelvedor.Controls
 	{
 		class MLMapView : MapView
 		{
-			public MLMapView(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
+			public MLMapView(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
 			{
 			}
 
@@ -90,7 +90,7 @@ namespace Pelvedor.Controls
 
 		internal bool IsMapLoaded { get; private set; }
 
-		public MapFragment(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
+		public MapFragment(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
 		{
 		}
 

@@ -23,7 +23,7 @@ namespace Pelvedor.Controls
 		/// Needed by Xamarin to wrap a Java instance it creates itself; fields stay null until
 		/// OnCreate restores them.
 		/// </summary>
-		public SlidingImageFragment(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
+		public SlidingImageFragment(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
 
 		/// <summary>
 		/// Parameterless constructor is used when the system recreates the fragment, so values come

@@ -14,7 +14,7 @@ namespace Pelvedor.Controls
 		private bool isDisposed;
 		private IList<T> data;
 
-		public ViewAdapter(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public ViewAdapter(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer){}
 
 		public ViewAdapter(IList<T> data, Func<T, View> viewDelegate)

@@ -5,7 +5,7 @@ namespace Pelvedor.Droid {
   using global::Android.App;
   using global::Android.Content;
   using global::Android.OS;
-  using Android.Runtime;
+  using global::Android.Runtime;
   using global::Android.Support.V4.View;
   using global::Android.Views;
   using global::Android.Widget;

@@ -3,7 +3,7 @@ namespace Pelvedor.Droid {
   using System.Collections.Generic;
   using global::Android.Content;
   using global::Android.Graphics;
-  using Android.Runtime;
+  using global::Android.Runtime;
   using global::Android.Util;
   using global::Android.Views;
   using ZXing;
@@ -48,7 +48,7 @@ namespace Pelvedor.Droid {
     private string topText = null;
     private string bottomText = null;
 
-    public HNL(IntPtr handle, Android.Runtime.JniHandleOwnership ownership): base(handle, ownership) {}
+    public HNL(IntPtr handle, global::Android.Runtime.JniHandleOwnership ownership): base(handle, ownership) {}
 
     public HNL(Context  context): base(context) {
       this.framePaint = new Paint(PaintFlags.AntiAlias);

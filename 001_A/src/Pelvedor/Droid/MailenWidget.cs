@@ -16,7 +16,7 @@ namespace Pelvedor.Droid
         bool firstRun = true;
 
         #region Constructors
-        public MailenWidget(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public MailenWidget(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             : base(handle, transfer)
         {
         }

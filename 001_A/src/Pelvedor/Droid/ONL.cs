@@ -1,7 +1,7 @@
 namespace Pelvedor.Droid {
   using global::Android.Content;
   using global::Android.OS;
-  using Android.Runtime;
+  using global::Android.Runtime;
   using global::Android.Support.V4.App;
   using global::Android.Support.V4.View;
   using global::Android.Views;
@@ -87,7 +87,7 @@ namespace Pelvedor.Droid {
       // Landscape forces the close button on and sets 0 on YIN; any other orientation restores the
       // saved close-button flag and sets YIN back from ApplicationItem.OT.C.
       switch (newConfig.Orientation) {
-        case Android.Content.Res.Orientation.Landscape:
+        case global::Android.Content.Res.Orientation.Landscape:
           BX.e_ = true;
           WG.Q<BCN>(base.Activity,(Action<BCN>) ((BCN bm) => bm.CIN()));
           ((MAK<WCN>)this).YIN.D(0);
@@ -102,7 +102,7 @@ namespace Pelvedor.Droid {
     }
 
     global::Android.Support.V4.App.Fragment CreateFragment(int position, IList<CMSListContent> contents) {
-      return new NQK(NDL.J<CMSListContent>(contents, position)) as Android.Support.V4.App.Fragment;
+      return new NQK(NDL.J<CMSListContent>(contents, position)) as global::Android.Support.V4.App.Fragment;
     }
 
     /// <summary>

@@ -37,7 +37,7 @@ namespace Pelvedor.Droid
         protected DWButton ForgotPasswordButton;
         protected DWWebView SocialButtonContainer;
         protected bool IsSetupOnRuntime;
-        public UserLoginFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public UserLoginFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             : base(handle, transfer)
         {
             // Handle constructor used when the runtime re-creates the fragment; it sets the same

@@ -20,7 +20,7 @@ namespace Pelvedor.Droid
         private DWButton RegisterExistingUser;
 
 
-        public UserProfileFragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public UserProfileFragment(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             : base(handle, transfer)
         {
         }

@@ -4,7 +4,7 @@ namespace Pelvedor.EditText
 	using System.Collections.Generic;
 	using global::Android.App;
 	using global::Android.Content;
-	using Android.Runtime;
+	using global::Android.Runtime;
 	using global::Android.Views;
 	using global::Android.Widget;
 	using global::Android.OS;

@@ -160,7 +160,7 @@ namespace Pelvedor.Helpers
           }
         }
         intent.SetType("image/png");
-        Android.Net.Uri uriForFile = FileProvider.GetUriForFile(Application.Context, Application.Context.PackageName + ".provider", new Java.IO.File(str));
+        global::Android.Net.Uri uriForFile = FileProvider.GetUriForFile(Application.Context, Application.Context.PackageName + ".provider", new Java.IO.File(str));
         intent.PutExtra("android.intent.extra.STREAM", uriForFile);
       }
       intent.PutExtra("android.intent.extra.TEXT", message ?? string.Empty);

@@ -5,7 +5,7 @@ namespace Pelvedor.ListView
 	using System.Collections.Generic;
 	using global::Android.App;
 	using global::Android.Content;
-	using Android.Runtime;
+	using global::Android.Runtime;
 	using global::Android.Views;
 	using global::Android.Widget;
 	using global::Android.OS;

@@ -82,12 +82,12 @@ namespace Pelvedor.Scripting
         private void InternalFindRoute(string latitude, string longitude)
         {
             // http://developer.android.com/guide/components/intents-common.html#Maps
-            Android.Net.Uri uri = null;
+            global::Android.Net.Uri uri = null;
             try
             {
                 // Commas become dots so that decimal-comma coordinates parse, e.g. "55,6" becomes
                 // "55.6". A null coordinate throws here, is caught, and leaves uri null.
-                uri = Android.Net.Uri.Parse(String.Format("google.navigation:q={0},{1}", latitude.Replace(",", "."), longitude.Replace(",", ".")));
+                uri = global::Android.Net.Uri.Parse(String.Format("google.navigation:q={0},{1}", latitude.Replace(",", "."), longitude.Replace(",", ".")));
             }
             catch
             {

@@ -52,12 +52,12 @@ namespace Pelvedor.Scripting
         void findRoute(string lat, string lon)
         {
 
-            Android.Net.Uri uri = null;
+            global::Android.Net.Uri uri = null;
             try
             {
                 // Decimal commas become dots, so "52,5" becomes "52.5"; the same coordinates are
                 // used as the map center, the query and the label.
-                uri = Android.Net.Uri.Parse(string.Format("geo:{0},{1}?q={0},{1}({0},{1})", lat.Replace(",", "."), lon.Replace(",", ".")));
+                uri = global::Android.Net.Uri.Parse(string.Format("geo:{0},{1}?q={0},{1}({0},{1})", lat.Replace(",", "."), lon.Replace(",", ".")));
             }
             catch
             {

@@ -17,7 +17,7 @@ namespace Pelvedor.Services
 	/// Registered as a singleton; the class keeps no state between calls.
 	/// </summary>
 	[ServiceRegistration(typeof(IContactsService), RegistrationType.Singleton)]
-    [Android.Runtime.Preserve(AllMembers = true)]
+    [global::Android.Runtime.Preserve(AllMembers = true)]
 	class ContactsService : IContactsService
 	{
 		public void Add(CMSListContent contact)

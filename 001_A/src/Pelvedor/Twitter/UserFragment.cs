@@ -415,7 +415,7 @@ namespace Pelvedor.Twitter
                 {
                     // The closure captures the user from this update, so the button always opens
                     // the profile shown most recently.
-                    Intent intent = new Intent(StringResources.Get(93199), Android.Net.Uri.Parse(string.Format(StringResources.Get(591543), user.ScreenName)));
+                    Intent intent = new Intent(StringResources.Get(93199), global::Android.Net.Uri.Parse(string.Format(StringResources.Get(591543), user.ScreenName)));
                     StartActivity(intent);
                 };
                 _followButton.Click += _followClickHandler;

@@ -67,7 +67,7 @@ namespace Pelvedor.UI
             NavigationRoot = activity;
 
             // A containerId of -1 means the activity's root content view.
-            _fragmentsContainer = activity.FindViewById<ViewGroup>(containerId == -1 ? Android.Resource.Id.Content : containerId);
+            _fragmentsContainer = activity.FindViewById<ViewGroup>(containerId == -1 ? global::Android.Resource.Id.Content : containerId);
             // Without animations the fragments manager falls back to plain, non-animated
             // transactions.
             _animations = animations == null ? null : new AnimationWrapper(animations);
@@ -191,7 +191,7 @@ namespace Pelvedor.UI
         {
             // After a forward animation the outgoing fragment is detached directly; after a
             // backward one it is detached by its history index.
-            if (sender.Let<BaseAnimationWrapper<Android.Support.V4.App.Fragment>, bool>(AnimationIdIsForward))
+            if (sender.Let<BaseAnimationWrapper<global::Android.Support.V4.App.Fragment>, bool>(AnimationIdIsForward))
             {
                 Detach(dataEventArgs.Data);
             }
@@ -267,7 +267,7 @@ namespace Pelvedor.UI
         /// <summary>
         /// Constructor the Xamarin runtime uses when wrapping an existing Java instance.
         /// </summary>
-        internal AnimationWrapper(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        internal AnimationWrapper(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
 

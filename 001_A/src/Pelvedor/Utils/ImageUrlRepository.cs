@@ -6,7 +6,7 @@ namespace Pelvedor.Utils
     using HubImageSlider;
     using System;
     using System.Linq;
-    using Android.Runtime;
+    using global::Android.Runtime;
     #endregion
 
     /// <summary>

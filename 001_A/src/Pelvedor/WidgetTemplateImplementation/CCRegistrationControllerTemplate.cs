@@ -78,7 +78,7 @@ namespace Pelvedor.WidgetTemplateImplementation
         protected override void OnAfterLoadTemplate()
         {
             base.OnAfterLoadTemplate();
-            Crm = new CRM((Android.App.Activity)Activity);
+            Crm = new CRM((global::Android.App.Activity)Activity);
             Crm.OnNewSignature += this._handleRegistrationSucessClick;
             wvHtml.LoadHtml(TEXT_REGISTRATION_DEFAULT, false);
             tbName.Hint = this.NAME_PARAM_NAME;

@@ -43,7 +43,7 @@ namespace Pelvedor.Widgets
         {
         }
 
-        public CCAdministrationController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        public CCAdministrationController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
         }

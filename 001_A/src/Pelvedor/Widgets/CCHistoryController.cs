@@ -40,7 +40,7 @@ namespace Pelvedor.Widgets
         /// </summary>
         /// <param name="ptr"></param>
         /// <param name="ownership"></param>
-        protected CCHistoryController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
+        protected CCHistoryController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
 
         /// <summary>
         /// Called when the widget's view has finished loading and is visible on the device.

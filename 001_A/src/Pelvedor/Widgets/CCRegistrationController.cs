@@ -69,7 +69,7 @@ namespace Pelvedor.Widgets
             InitializeServices ();
         }
 
-        protected CCRegistrationController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        protected CCRegistrationController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
 

@@ -137,7 +137,7 @@ namespace Pelvedor.Widgets
             InitializeServices ();
         }
 
-        public CCRewardDetailsController (IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
+        public CCRewardDetailsController (IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
         {
         }
 

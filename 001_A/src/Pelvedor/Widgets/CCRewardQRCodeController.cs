@@ -21,7 +21,7 @@ namespace Pelvedor.Widgets
         {
         }
 
-        public CCRewardQRCodeController (IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
+        public CCRewardQRCodeController (IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
         {
         }
 

@@ -32,7 +32,7 @@ namespace Pelvedor.Widgets
         public CCRewardsController() : base (2131361870, 2131231000, 2131361845, 2131361821, 2131231184)
 		{ }
 
-        public CCRewardsController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
+        public CCRewardsController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
 		{ }
 
 		/// <summary>

@@ -19,7 +19,7 @@ namespace Pelvedor.Widgets
         public CCTermsAndConditionsController() : base()
         {}
 
-        protected CCTermsAndConditionsController(IntPtr ptr, Android.Runtime.JniHandleOwnership jni) : base(ptr, jni)
+        protected CCTermsAndConditionsController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership jni) : base(ptr, jni)
         {}
 
         /// <summary>

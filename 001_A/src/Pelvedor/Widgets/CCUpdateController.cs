@@ -78,7 +78,7 @@ namespace Pelvedor.Widgets
 		public CCUpdateController() : base(2131361829, 2131231000)
 		{}
 
-		public CCUpdateController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
+		public CCUpdateController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
 		{}
 
         protected override void OnWidgetStart()
@@ -283,7 +283,7 @@ namespace Pelvedor.Widgets
         /// </summary>
         Task GetCustomerInfo()
         {
-            return Task.Run(() =>
+            return System.Threading.Tasks.Task.Run(() =>
             {
                 var customerId = ApplicationItem.GetArgument<Guid>("CustomerId", Guid.Empty);
                 // Without a customer id nothing is loaded, and later updates go out with an empty
@@ -321,7 +321,7 @@ namespace Pelvedor.Widgets
             // and amount -50 sends -30.
             amount = Value + amount < 0 ? -Value : amount;
             var usageService = ServiceLocator.Default.Resolve<IPelvedorUsageService>();
-            return Task.Run(() =>
+            return System.Threading.Tasks.Task.Run(() =>
             {
                 var response = usageService.UpdateAccount(ApplicationUserId, amount);
 
@@ -356,7 +356,7 @@ namespace Pelvedor.Widgets
 
         protected Task<Boolean> UpdateUserLevel(Environment.AuthorizationLevel authorizationLevel)
         {
-            return Task.Run(() =>
+            return System.Threading.Tasks.Task.Run(() =>
             {
                 var response = AppData.Services.IPelvedorUsageService.UpdateAuthorizationLevel(ApplicationUserId, (Int32)authorizationLevel);
 

@@ -65,7 +65,7 @@ namespace Pelvedor.Widgets
         {
         }
 
-        public CHOController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        public CHOController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
         }

@@ -55,7 +55,7 @@ namespace Pelvedor.Widgets
         {
         }
 
-        public CHODetailsController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        public CHODetailsController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
         }

@@ -66,7 +66,7 @@ namespace Pelvedor.Widgets
         {
         }
 
-        public CHOManualController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public CHOManualController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
 

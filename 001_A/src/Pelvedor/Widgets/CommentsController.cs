@@ -59,7 +59,7 @@ namespace Pelvedor.Widgets
         public CommentsController()
         { }
 
-        public CommentsController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public CommentsController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         { }
 
         private void ShowMessage(string message)
@@ -208,7 +208,7 @@ namespace Pelvedor.Widgets
             if (user == null || object.Equals(user.AccountId, Guid.Empty))
             {
                 // Re-login.
-                Task.Run(() => AppData.Services.IApplicationUserAccountService.IsInRole(AuthorizationLevel.Authorized, true, "application"));
+                System.Threading.Tasks.Task.Run(() => AppData.Services.IApplicationUserAccountService.IsInRole(AuthorizationLevel.Authorized, true, "application"));
 
                 return false;
             }

@@ -122,7 +122,7 @@ namespace Pelvedor.Widgets
         {
         }
 
-        protected DLController(IntPtr ptr, Android.Runtime.JniHandleOwnership owner)
+        protected DLController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner)
             : base(ptr, owner)
         {
         }
@@ -763,7 +763,7 @@ namespace Pelvedor.Widgets
         /// </summary>
         protected virtual Task UpdateDataAsync()
         {
-            return Task.Run(() =>
+            return System.Threading.Tasks.Task.Run(() =>
             {
                 var waitHandle = new ManualResetEvent(false);
                 DataSourceUpdateCompletedEventHandler updateCompletedHandler = null;
@@ -794,7 +794,7 @@ namespace Pelvedor.Widgets
         protected virtual Task SetupHeaderWebServiceAsync()
         {
             // Runs off the UI thread. Errors are logged and never reach the caller.
-            return Task.Run(() =>
+            return System.Threading.Tasks.Task.Run(() =>
             {
                 try
                 {
@@ -1149,7 +1149,7 @@ namespace Pelvedor.Widgets
                 return null;
 
             notifyPending = true;
-            var notifyTask = Task.Run(() =>
+            var notifyTask = System.Threading.Tasks.Task.Run(() =>
                                       {
                                           try
                                           {

@@ -36,7 +36,7 @@ namespace Pelvedor.Widgets
 			_style = style;
 		}
 
-		public INFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		public INFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
 		}
 

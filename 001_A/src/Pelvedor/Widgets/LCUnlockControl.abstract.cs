@@ -25,7 +25,7 @@ namespace Pelvedor.Widgets {
 
 		public LCUnlockControl (Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
 
-		public LCUnlockControl (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+		public LCUnlockControl (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="LCUnlockControl"/> class.

@@ -7,7 +7,7 @@ using MitaDex;
 
 namespace Pelvedor.Widgets
 {
-    [Android.Runtime.Preserve(AllMembers=true)]
+    [global::Android.Runtime.Preserve(AllMembers=true)]
 	class MNGSendPushMessageController : WidgetBase
     {
         private DWLabel counter;
@@ -23,7 +23,7 @@ namespace Pelvedor.Widgets
         {
         }
         
-        public MNGSendPushMessageController (IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base (ptr, owner)
+        public MNGSendPushMessageController (IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base (ptr, owner)
         {
         }
 

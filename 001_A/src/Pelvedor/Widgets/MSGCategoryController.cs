@@ -45,7 +45,7 @@ namespace Pelvedor.Widgets
             this.Template = ItemTemplate; 
         }
 
-        public MSGCategoryController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
+        public MSGCategoryController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
         {
         }
 
@@ -180,7 +180,7 @@ namespace Pelvedor.Widgets
         protected Task<bool> SubscribeOrUnsubscribe(CMSListContent category)
         {
             Arg.NotNull("category", category);
-            return Task.Run(async ()=> {
+            return System.Threading.Tasks.Task.Run(async ()=> {
                 if(DidSubscribe(category))
                 {
                     if (await AppData.Services.INotificationService.UnsubscribeFromCategoryAsync(category.Id))

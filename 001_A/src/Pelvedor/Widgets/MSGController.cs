@@ -42,7 +42,7 @@ namespace Pelvedor.Widgets
             Template = ItemTemplate;
         }
 
-        public MSGController(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base (ptr, owner)
+        public MSGController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base (ptr, owner)
         {
         }
         
@@ -211,7 +211,7 @@ namespace Pelvedor.Widgets
 
         protected virtual Task<bool> DeleteMessage(CMSListContent message)
         {
-            return Task.Run(() =>
+            return System.Threading.Tasks.Task.Run(() =>
             {
 
                 if (!CurrentUser.IsInRole(Environment.AuthorizationLevel.Boss))

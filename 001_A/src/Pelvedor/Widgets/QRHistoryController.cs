@@ -33,7 +33,7 @@ namespace Pelvedor.Widgets
         {
         }
 
-        public QRHistoryController(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
+        public QRHistoryController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
         {
         }
 
@@ -86,7 +86,7 @@ namespace Pelvedor.Widgets
         {
             var csv = Export();
 
-            Android.Net.Uri csvUri = null;
+            global::Android.Net.Uri csvUri = null;
 
             try
             {
@@ -123,7 +123,7 @@ namespace Pelvedor.Widgets
                         }
                         System.IO.File.WriteAllBytes(csvFile, csvBytes);
 
-                        csvUri = Android.Net.Uri.FromFile(new Java.IO.File(csvFile));
+                        csvUri = global::Android.Net.Uri.FromFile(new Java.IO.File(csvFile));
                     }
                 }
             }

@@ -31,7 +31,7 @@ namespace Pelvedor.Widgets
         {
         }
 
-        public QRScannerController(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
+        public QRScannerController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
         {
         }
 
@@ -305,7 +305,7 @@ namespace Pelvedor.Widgets
                                 bool flag = false;
                                 // HasVibrator does not exist before Honeycomb, so older devices
                                 // are assumed to have one.
-                                if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Honeycomb)
+                                if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Honeycomb)
                                 {
                                     flag = vibrator.HasVibrator;
                                 }

@@ -3,7 +3,7 @@ namespace Pelvedor.Widgets
     using System;
     using global::Android.App;
     using global::Android.Content;
-    using Android.Runtime;
+    using global::Android.Runtime;
 
     internal class QRStandaloneScanner : WidgetBase
     {

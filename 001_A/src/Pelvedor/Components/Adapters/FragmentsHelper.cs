@@ -22,7 +22,7 @@ namespace Pelvedor.Components.Adapters
 				 && info.Instance.IsRemoving==false)
 					return info.Instance;
  
-				var fragment = Android.Support.V4.App.Fragment.Instantiate
+				var fragment = global::Android.Support.V4.App.Fragment.Instantiate
 				(
 					context,
 					Java.Lang.Class.FromType(info.Fragment).Name,

@@ -61,7 +61,7 @@ namespace Pelvedor.Components.Animation
 
 		protected Dictionary<string,ViewAnimation> _animations = new Dictionary<string, ViewAnimation>();
 
-        internal BaseAnimator(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner){}
+        internal BaseAnimator(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner){}
 
         internal BaseAnimator() : base(){}
 
@@ -277,7 +277,7 @@ namespace Pelvedor.Components.Animation
 	class ViewAnimator  : BaseAnimator<View> 
 	{
 
-        internal ViewAnimator(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) {}
+        internal ViewAnimator(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) {}
 
         internal ViewAnimator() : base(){}
 

@@ -16,7 +16,7 @@ namespace Pelvedor.Components.Animation
 		/// Used when the Android runtime wraps an existing Java instance; the handle and its
 		/// ownership are passed to the base unchanged.
 		/// </summary>
-		internal AnimationController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		internal AnimationController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 
@@ -311,7 +311,7 @@ namespace Pelvedor.Components.Animation
 		}
 
 		/// <inheritdoc />
-		internal ViewAnimationController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+		internal ViewAnimationController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
 	}

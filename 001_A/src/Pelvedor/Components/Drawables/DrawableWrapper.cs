@@ -44,7 +44,7 @@ namespace Pelvedor.Components.Drawables
 
         #region Constructors
 
-        public DrawableWrapper(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public DrawableWrapper(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public DrawableWrapper() { }
 

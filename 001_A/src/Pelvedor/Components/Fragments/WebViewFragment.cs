@@ -35,7 +35,7 @@ namespace Pelvedor.Components.Fragments
 
 		internal string Html { get; set; }
 
-		public WebViewFragment(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
+		public WebViewFragment(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner)
 		{
 		}
 

@@ -14,11 +14,11 @@ namespace Pelvedor.Components.Views
 		/// Default construction has no adapter, no container id and is stateful. An adapter is
 		/// assigned later.
 		/// </summary>
-		public StackedViewPagerFragment() : base((Android.Support.V4.View.PagerAdapter)null, 0, true)
+		public StackedViewPagerFragment() : base((global::Android.Support.V4.View.PagerAdapter)null, 0, true)
 		{
 		}
 
-		public StackedViewPagerFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		public StackedViewPagerFragment(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
 		}
 

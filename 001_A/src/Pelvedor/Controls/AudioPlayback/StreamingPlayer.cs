@@ -113,7 +113,7 @@ namespace Pelvedor.Controls.AudioPlayback
                 _cancellationToken = new CancellationTokenSource();
                 // Decoding runs on a pool thread; Play returns before any data is fetched, and
                 // errors arrive later through OnError.
-                Task.Run(() =>
+                System.Threading.Tasks.Task.Run(() =>
                 {
                     Run(url, _cancellationToken);
                 }, _cancellationToken.Token);
@@ -358,8 +358,8 @@ namespace Pelvedor.Controls.AudioPlayback
                 // Any channel count other than 1 is played as stereo.
                 ChannelOut channelConfiguration = Channels == 1 ? ChannelOut.Mono : ChannelOut.Stereo;
                 // The track buffer uses the platform minimum for 16-bit PCM at the stream's rate.
-                int minSize = AudioTrack.GetMinBufferSize(SampleRate, channelConfiguration, Android.Media.Encoding.Pcm16bit);
-                AudioTrack track = new AudioTrack(Stream.Music, SampleRate, channelConfiguration, Android.Media.Encoding.Pcm16bit, minSize, AudioTrackMode.Stream);
+                int minSize = AudioTrack.GetMinBufferSize(SampleRate, channelConfiguration, global::Android.Media.Encoding.Pcm16bit);
+                AudioTrack track = new AudioTrack(Stream.Music, SampleRate, channelConfiguration, global::Android.Media.Encoding.Pcm16bit, minSize, AudioTrackMode.Stream);
                 Track = track;
 
 

@@ -35,7 +35,7 @@ namespace Pelvedor.Controls.Pdf
         internal event EventHandler<DataEventArgs<string>> OnError;
 
 
-        public AMPdfView(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public AMPdfView(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             : base(handle, transfer)
         {
         }
@@ -95,8 +95,8 @@ namespace Pelvedor.Controls.Pdf
         {
             string _directory = IApplicationService.CurrentApplication.DrawingNo.ToUpperInvariant();
 
-            Java.IO.File dir = Android.OS.Environment.GetExternalStoragePublicDirectory(
-                Android.OS.Environment.DirectoryDownloads + "/" + _directory + "/");
+            Java.IO.File dir = global::Android.OS.Environment.GetExternalStoragePublicDirectory(
+                global::Android.OS.Environment.DirectoryDownloads + "/" + _directory + "/");
 
             if (!dir.Exists())
             {
@@ -203,7 +203,7 @@ namespace Pelvedor.Controls.Pdf
 
                 // Needs a FileProvider registered as the package name plus ".provider"; without it
                 // a NullPointerException is caught and logged.
-                Android.Net.Uri fileUri = Android.Support.V4.Content.FileProvider.GetUriForFile(
+                global::Android.Net.Uri fileUri = global::Android.Support.V4.Content.FileProvider.GetUriForFile(
                         Context.ApplicationContext, 
                         Context.PackageName + ".provider", 
                         pdfToView);

@@ -211,7 +211,7 @@ namespace Pelvedor.Core.Adapters
                     {
                         try
                         {
-                            _ = Task.Run(async () => {
+                            _ = System.Threading.Tasks.Task.Run(async () => {
                                 if (_disposed) return;
                                 await Task.Delay(BackgroundLoadingDelay);
                                 if (_disposed || fragment.IsDisposed() || container.IsDestroyed()) return; 

@@ -97,7 +97,7 @@ namespace Pelvedor.Core.Adapters
 		{
 			if (state != null)
 			{
-				Android.OS.Bundle bundle = (Android.OS.Bundle)state;
+				global::Android.OS.Bundle bundle = (global::Android.OS.Bundle)state;
 				bundle.SetClassLoader(loader);
 				var states = bundle.GetParcelableArray("states");
 				// Both lists are cleared so entries from before the restore do not mix with the

@@ -49,9 +49,9 @@ namespace Pelvedor.Core.Adapters
 		{
 			// Controller types that are support fragments are created directly with a
 			// parameterless constructor; any other type is hosted inside a WidgetIntentFragment.
-			if(item.ControllerType.Extends(typeof(Android.Support.V4.App.Fragment)))
+			if(item.ControllerType.Extends(typeof(global::Android.Support.V4.App.Fragment)))
 			{
-				var f = Activator.CreateInstance(item.ControllerType) as Android.Support.V4.App.Fragment;
+				var f = Activator.CreateInstance(item.ControllerType) as global::Android.Support.V4.App.Fragment;
 				f.Is<ISupportsApplicationItem>(s => s.ApplicationItem = item);
 				return f;
 			}

@@ -34,7 +34,7 @@ namespace Pelvedor.Core.Base
         public FrameLayout AdsContainer { get; set; }
 
 		public BaseActionBarActivity(): base(){ OverlayMode = true; }
-		public BaseActionBarActivity(IntPtr handle, Android.Runtime.JniHandleOwnership transfer): base(handle,transfer){}
+		public BaseActionBarActivity(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer): base(handle,transfer){}
 
 		// Activity Life Cycle
         internal override void SetupWindow()
@@ -311,7 +311,7 @@ namespace Pelvedor.Core.Base
         {
             private Dictionary<IMenuItem, Action> _actions;
 
-            internal OnInfoMenuItemClickListener(IntPtr handle, Android.Runtime.JniHandleOwnership transfer): base(handle,transfer){ }
+            internal OnInfoMenuItemClickListener(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer): base(handle,transfer){ }
 
             internal OnInfoMenuItemClickListener(Dictionary<IMenuItem, Action> actions)
             {

@@ -27,7 +27,7 @@ namespace Pelvedor.Core.Fragments
 		}
 
 		public DetailFragment() : base() { }
-		public DetailFragment(System.IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
+		public DetailFragment(System.IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
         public DetailFragment(AMPagerAdapter<WidgetBase> adapter = null, int currentItem = 0, bool smoothScroll = true) : base(adapter, currentItem, smoothScroll) {}
 
 

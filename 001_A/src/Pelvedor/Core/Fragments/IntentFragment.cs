@@ -21,7 +21,7 @@ namespace Pelvedor.Core.Fragments
 		public BackgroundActivity BackgroundActivity { get; protected set; }
 		public ActivityLoader ActivityLoader { get; set; }
 
-		public IntentFragment(System.IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner){}
+		public IntentFragment(System.IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner){}
 		public IntentFragment() : base()
 		{
 			ActivityLoader = NavigationController.ActivityLoader;

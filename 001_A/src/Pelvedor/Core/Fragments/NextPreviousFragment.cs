@@ -35,7 +35,7 @@ namespace Pelvedor.Core.Fragments
 		}
 
         public NextPreviousFragment() : base(){}
-		public NextPreviousFragment(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner){}
+		public NextPreviousFragment(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner){}
 		public NextPreviousFragment(ActivityLoader loader = null) : base(loader){}
 		public NextPreviousFragment(Context context = null, ActivityLoader loader = null, ApplicationItem item = null) : base(item, context, loader){}
 
@@ -75,7 +75,7 @@ namespace Pelvedor.Core.Fragments
 			{
 				Item = item;
 				ApplicationItem = applicationItem;
-				return Task.Run(() => 
+				return System.Threading.Tasks.Task.Run(() => 
 				{
 					Update();
 				});

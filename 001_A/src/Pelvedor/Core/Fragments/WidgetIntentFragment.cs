@@ -50,7 +50,7 @@ namespace Pelvedor.Core.Fragments
 		internal Activity WidgetActivity => BackgroundActivity.NotNull(ba => ba.Activity);
 
         public WidgetIntentFragment() : base() {}
-		public WidgetIntentFragment(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
+		public WidgetIntentFragment(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
 		public WidgetIntentFragment(ActivityLoader loader) : base(loader) { }
 		public WidgetIntentFragment(ApplicationItem item = null, Context context = null, ActivityLoader loader = null) : base(loader)
         {

@@ -18,7 +18,7 @@ namespace Pelvedor.Helpers.Animation
         /// <summary>
         /// This constructor is required so the runtime can wrap an existing Java peer.
         /// </summary>
-        internal AnimationListener(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
+        internal AnimationListener(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
 
         internal AnimationListener(Action<Animator> onEnd = null, Action<Animator> onStart = null, Action<Animator> onRepeat = null, Action<Animator> onCancel = null)
         {

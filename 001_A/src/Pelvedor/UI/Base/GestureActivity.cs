@@ -40,7 +40,7 @@ namespace Pelvedor.UI.Base
 			SwipeDirection = MenuDirection.Both;
 		}
 
-		public GestureActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		public GestureActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
 		}
 

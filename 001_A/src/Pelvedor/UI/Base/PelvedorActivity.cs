@@ -11,7 +11,7 @@ namespace Pelvedor.UI.Base
 	[global::Android.App.Activity(WindowSoftInputMode = SoftInput.AdjustResize, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.KeyboardHidden | global::Android.Content.PM.ConfigChanges.ScreenSize)]
 	sealed class PelvedorActivity<T> : ThinPelvedorActivity where T : Fragment
     {
-		public PelvedorActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		public PelvedorActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
 		}
 		public PelvedorActivity()

@@ -44,7 +44,7 @@ namespace Pelvedor.Widgets.Attendees
 
 		#region Constructors
 
-		public ATController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) {}
+		public ATController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) {}
 
 		public ATController() {}
 

@@ -26,7 +26,7 @@ namespace Pelvedor.Widgets.Attendees
 
 		#region Constructors
 
-		public ATTabController(IntPtr ptr, Android.Runtime.JniHandleOwnership transfer) : base(IntPtr.Zero, transfer) {}
+		public ATTabController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership transfer) : base(IntPtr.Zero, transfer) {}
 
 		public ATTabController() {}
 
@@ -112,7 +112,7 @@ namespace Pelvedor.Widgets.Attendees
 		void UpdateChatBadge()
 		{
 			try
-			{	Task.Run(async() =>
+			{	System.Threading.Tasks.Task.Run(async() =>
 				{	if (this.IsDisposed()) return;
 					if (_chatApplicationitem != null)
 					{	var hasUnreadMessages = await CHATController.HasUnreadMessages (_chatApplicationitem);

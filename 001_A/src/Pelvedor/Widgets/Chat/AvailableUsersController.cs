@@ -30,7 +30,7 @@ namespace Pelvedor.Widgets.Chat
 		{
 		}
 
-		public AvailableUsersController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
+		public AvailableUsersController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
 		{
 		}
 

@@ -30,7 +30,7 @@ namespace Pelvedor.Widgets.DataList
 			this.dataPoints = new List<DLGraphDataPoint>();
 		}
 
-		public DLGraphControl(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner){}
+		public DLGraphControl(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner){}
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{

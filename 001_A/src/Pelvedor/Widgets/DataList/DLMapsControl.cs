@@ -259,12 +259,12 @@ namespace Pelvedor.Widgets.DataList
 
         internal DLMapsControl(DLDataContainer dataContainer) : base(dataContainer: dataContainer) { }
 
-        public DLMapsControl(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
+        public DLMapsControl(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             View view = inflater.Inflate(Resource.Layout.DataListControl_MapView, container, attachToRoot: false);
-            var options = new Android.Gms.Maps.GoogleMapOptions().InvokeScrollGesturesEnabled(true).
+            var options = new global::Android.Gms.Maps.GoogleMapOptions().InvokeScrollGesturesEnabled(true).
                                                                   InvokeZoomControlsEnabled(true).
                                                                   InvokeZoomGesturesEnabled(true).
                                                                   InvokeMapType(1) as GoogleMapOptions;
@@ -404,7 +404,7 @@ namespace Pelvedor.Widgets.DataList
 
             try
             {
-                Task.Run(async () =>
+                System.Threading.Tasks.Task.Run(async () =>
                 {
                     try
                     {
@@ -1021,7 +1021,7 @@ namespace Pelvedor.Widgets.DataList
 
         void UpdateZoomLevel()
         {
-            Task.Run(async () =>
+            System.Threading.Tasks.Task.Run(async () =>
             {
                 var locationService = ServiceLocator.Default.Resolve<IUserLocationService>();
                 var location = await locationService.GetLocationAsync();

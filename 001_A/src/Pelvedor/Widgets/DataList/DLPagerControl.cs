@@ -60,7 +60,7 @@ namespace Pelvedor.Widgets.DataList
 			}
 		}
 
-		public DLPagerControl(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
+		public DLPagerControl(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
 
 		internal DLPagerControl() { }
 

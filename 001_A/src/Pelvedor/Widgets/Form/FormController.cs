@@ -27,7 +27,7 @@ namespace Pelvedor.Widgets.Form
 	{
 		AMWebservice dataProvider;
 
-		protected FormController (IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+		protected FormController (IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
 			: base (ptr, ownership)
 		{
 		}

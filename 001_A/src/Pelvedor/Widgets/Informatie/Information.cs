@@ -30,7 +30,7 @@ namespace Pelvedor.Widgets.Informatie
         {
         }
 
-        public Information (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        public Information (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
             : base (handle, transfer)
         {
         }

@@ -22,7 +22,7 @@ namespace Pelvedor.Widgets.Login
 
         public ChangePasswordController() { }
 
-        public ChangePasswordController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
+        public ChangePasswordController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
         #endregion
 
         #region Properties

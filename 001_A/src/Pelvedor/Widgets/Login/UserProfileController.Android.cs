@@ -35,7 +35,7 @@ namespace Pelvedor.Widgets.Login
 		private IApplicationService applicationService;
 		private IApplicationSettingsService applicationSettingsService;
 
-		public UserProfileController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
+		public UserProfileController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
 		{
 		}
 

@@ -9,7 +9,7 @@ namespace Pelvedor.Controller.Views.Login
         /// <summary>
         /// The Android runtime calls this when wrapping an existing Java object, so keep it.
         /// </summary>
-        public RegistrationPage1(System.IntPtr r, Android.Runtime.JniHandleOwnership j) : base(r, j)
+        public RegistrationPage1(System.IntPtr r, global::Android.Runtime.JniHandleOwnership j) : base(r, j)
         {}
 
         internal static IReplyItem PreInitializeWidget(IReplyItem item)

@@ -14,7 +14,7 @@ namespace Pelvedor.Droid.Items.Internal.Video
 
         }
 
-        public InternalVideoActivity(System.IntPtr handle, Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) { }
+        public InternalVideoActivity(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) { }
 
         protected override void OnCreateManager(VideoHolder<REW> holder)
         {

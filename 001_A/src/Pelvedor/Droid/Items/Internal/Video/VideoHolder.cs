@@ -21,7 +21,7 @@ namespace Pelvedor.Droid.Items.Internal.Video
         private TDataObject dataObject;
         private object tag;
 
-        public VideoHolder(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        public VideoHolder(System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
 

@@ -14,7 +14,7 @@ namespace Pelvedor.Droid.Items.Internal.Voting
     {
         public BestAnswerQuestionActivity() { }
 
-        public BestAnswerQuestionActivity(System.IntPtr handle, Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) { }
+        public BestAnswerQuestionActivity(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) { }
 
         private bool showImage;
         protected AnswerOption lastTag;

@@ -21,7 +21,7 @@ namespace Pelvedor.Droid.Items.Internal.Voting
             XEW.I(this);
         }
 
-        public QuestionActivity(System.IntPtr handle, Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership)
+        public QuestionActivity(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership)
         {
 
         }

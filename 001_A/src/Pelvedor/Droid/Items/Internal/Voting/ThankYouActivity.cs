@@ -15,7 +15,7 @@ namespace Pelvedor.Droid.Items.Internal.Voting
 
         public ThankYouActivity() : base(2130903184, 2131493001) { }
 
-        public ThankYouActivity(System.IntPtr handle, Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) { }
+        public ThankYouActivity(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) { }
 
         protected override void OnCreateManager()
         {

@@ -14,7 +14,7 @@ namespace Pelvedor.Droid.Items.Internal.Voting
     {
         private FlowObject bestMatchingFlow;
 
-        public VotingListActivity(System.IntPtr handle, Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) { }
+        public VotingListActivity(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) { }
 
         public override void OnStart()
         {
