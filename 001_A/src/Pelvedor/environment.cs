@@ -4,6 +4,12 @@ namespace Pelvedor {
 
 	static partial class Environment
 	{
+		/// <summary>The well-known ids below are written as GUID text, with or without braces.</summary>
+		internal static Guid GUID(string value)
+		{
+			return new Guid(value);
+		}
+
 		/// <summary>UniqueIdentifier's of data types</summary>
 		public static class DataTypes
 		{

@@ -1,0 +1,310 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Pelvedor.DataModel;
+
+namespace Pelvedor
+{
+	/// <summary>
+	/// One app (drawing number) as the runtime knows it. The list of installed apps is stored with the
+	/// XmlSerializer, which writes the public properties: what the app is and which version of it is
+	/// here. The app's loaded definition (its items, tree, lists and web services) is kept in the
+	/// internal members and filled by the application service when the app is loaded.
+	/// </summary>
+	public class ApplicationInfo
+	{
+		/// <summary>
+		/// Stands for "no app". Callers compare against it and read its drawing number, so that is empty
+		/// rather than null.
+		/// </summary>
+		internal static readonly ApplicationInfo Empty = new ApplicationInfo();
+
+		private readonly Dictionary<Guid, CMSList> cmsData = new Dictionary<Guid, CMSList>();
+
+		public ApplicationInfo()
+		{
+			DrawingNo = string.Empty;
+			Items = new List<ApplicationItem>();
+			Webservices = new List<AMWebservice>();
+			ServiceProviders = new List<ServiceProvider>();
+			CustomBuildingBlocks = new List<ApplicationItem>();
+			LockContentWidgets = new List<ApplicationItem>();
+			DataTables = new List<AMDataTable>();
+			DataFields = new List<AMDataField>();
+		}
+
+		#region Stored with the list of installed apps
+
+		public Guid Id { get; set; }
+
+		public string DrawingNo { get; set; }
+
+		public string Name { get; set; }
+
+		public string Description { get; set; }
+
+		public string Icon { get; set; }
+
+		public string DefaultLanguage { get; set; }
+
+		/// <summary>The token of the user account the app runs under.</summary>
+		public string ApplicationUser { get; set; }
+
+		public int Version { get; set; }
+
+		public Guid DeploymentId { get; set; }
+
+		/// <summary>The time stamps of the structure and the content that are here.</summary>
+		public ulong StructureModified { get; set; }
+
+		public ulong ContentModified { get; set; }
+
+		/// <summary>The time stamps the server reported last; they differ from the ones here while an update is due.</summary>
+		public ulong StructureModifiedNew { get; set; }
+
+		public ulong ContentModifiedNew { get; set; }
+
+		public bool UpdateAvailable { get; set; }
+
+		public DateTime CreatedOn { get; set; }
+
+		public DateTime LastStarted { get; set; }
+
+		public DateTime LatestDeploymentDate { get; set; }
+
+		public int AuthorizationLevel { get; set; }
+
+		public int AppType { get; set; }
+
+		public string AppTypeDescription { get; set; }
+
+		public string AppSiteName { get; set; }
+
+		public bool DisableAppSharing { get; set; }
+
+		/// <summary>Server time minus local time, in ticks.</summary>
+		public long TimeOffsetServer { get; set; }
+
+		public bool HasNotification { get; set; }
+
+		public bool IsAnalyticsEnabled { get; set; }
+
+		public bool IsLoggingEnabled { get; set; }
+
+		public int StatusCode { get; set; }
+
+		public string Splashscreen { get; set; }
+
+		public string TitleImage { get; set; }
+
+		public bool ShowNavigationbar { get; set; }
+
+		public bool ShowTitle { get; set; }
+
+		public string SubTitle { get; set; }
+
+		#endregion
+
+		/// <summary>
+		/// The time stamp of the app as a whole: the later of its structure and its content.
+		/// </summary>
+		internal ulong Ticket
+		{
+			get { return Math.Max(StructureModified, ContentModified); }
+		}
+
+		/// <summary>
+		/// The app's own folder in the cache folder, named after its drawing number in upper case.
+		/// </summary>
+		internal string CacheFolder
+		{
+			get { return Path.Combine(SystemInfo.CacheFolder, (DrawingNo ?? string.Empty).ToUpperInvariant()); }
+		}
+
+		#region The loaded app
+
+		[XmlIgnore]
+		internal ApplicationUser ApplicationUserInstance { get; set; }
+
+		/// <summary>Every item of the app, in the order of the definition.</summary>
+		[XmlIgnore]
+		internal List<ApplicationItem> Items { get; set; }
+
+		/// <summary>The root of the item tree.</summary>
+		[XmlIgnore]
+		internal ApplicationItem VisualRoot { get; set; }
+
+		/// <summary>The "Application" item that holds the app's settings.</summary>
+		[XmlIgnore]
+		internal ApplicationItem ApplicationWidget { get; set; }
+
+		[XmlIgnore]
+		internal ApplicationItem PushNotificationWidget { get; set; }
+
+		[XmlIgnore]
+		internal List<AMWebservice> Webservices { get; set; }
+
+		[XmlIgnore]
+		internal List<ServiceProvider> ServiceProviders { get; set; }
+
+		[XmlIgnore]
+		internal List<ApplicationItem> CustomBuildingBlocks { get; set; }
+
+		[XmlIgnore]
+		internal List<ApplicationItem> LockContentWidgets { get; set; }
+
+		[XmlIgnore]
+		internal List<AMDataTable> DataTables { get; set; }
+
+		[XmlIgnore]
+		internal List<AMDataField> DataFields { get; set; }
+
+		[XmlIgnore]
+		internal List<ImageMetaData> PelveDorImages { get; set; }
+
+		/// <summary>The app's CMS lists by list id. Lock it while changing it.</summary>
+		[XmlIgnore]
+		internal Dictionary<Guid, CMSList> CmsData
+		{
+			get { return cmsData; }
+		}
+
+		/// <summary>The first "Menu" under the root: the screen the app opens with.</summary>
+		internal ApplicationItem MainMenu
+		{
+			get
+			{
+				return VisualRoot == null || VisualRoot.Children == null ? null : VisualRoot.Children.FirstOrDefault(item => item.Widget == "Menu");
+			}
+		}
+
+		#endregion
+
+		#region Settings of the Application item
+
+		internal bool IsUserRegistrationEnabled
+		{
+			get { return ApplicationSetting("AllowUserRegistration"); }
+		}
+
+		internal bool IsUserLoginEnabled
+		{
+			get { return ApplicationSetting("IsUserLoginEnabled"); }
+		}
+
+		internal bool IsUserLoginRequired
+		{
+			get { return ApplicationSetting("IsUserLoginRequired"); }
+		}
+
+		internal bool IsWhiteLabeled
+		{
+			get { return ApplicationSetting("IsWhitelabeled"); }
+		}
+
+		internal bool OpenEverythingInExternalBrowser
+		{
+			get { return ApplicationSetting("OpenAllUrlsInExternalBrowser"); }
+		}
+
+		/// <summary>Chat is on when the app has a chat data source.</summary>
+		internal bool IsChatEnabled
+		{
+			get { return Items.Any(item => item.Widget == "Chat"); }
+		}
+
+		private bool ApplicationSetting(string key)
+		{
+			bool value;
+			return ApplicationWidget != null && bool.TryParse(ApplicationWidget[key], out value) && value;
+		}
+
+		#endregion
+
+		internal ApplicationItem FindById(Guid id)
+		{
+			return Items.FirstOrDefault(item => item.Id == id);
+		}
+
+		/// <summary>
+		/// The item with the given variable name. Names can repeat (in copies of a custom block), so the
+		/// one nearest to <paramref name="context"/> wins: first in its own subtree, then in the subtrees
+		/// of its parents, and last anywhere in the app.
+		/// </summary>
+		internal ApplicationItem FindByVariableName(string name, ApplicationItem context = null)
+		{
+			if (string.IsNullOrEmpty(name))
+			{
+				return null;
+			}
+
+			Func<ApplicationItem, bool> match = item => string.Equals(item.VariableName, name, StringComparison.OrdinalIgnoreCase);
+			for (var scope = context; scope != null; scope = scope.Parent)
+			{
+				var found = scope.GetChildren(true).FirstOrDefault(match);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+
+			return Items.FirstOrDefault(match);
+		}
+
+		/// <summary>The CMS lists that belong to the given item (a widget or a web service).</summary>
+		internal List<CMSList> GetCmsLists(Guid applicationItemId)
+		{
+			lock (cmsData)
+			{
+				return cmsData.Values.Where(list => list.ApplicationItemId == applicationItemId).ToList();
+			}
+		}
+
+		/// <summary>Adds the list unless a list with its id is already there.</summary>
+		internal void AddCmsList(CMSList list)
+		{
+			lock (cmsData)
+			{
+				if (!cmsData.ContainsKey(list.Id))
+				{
+					cmsData.Add(list.Id, list);
+				}
+			}
+		}
+
+		internal void AddOrReplaceCmsList(CMSList list)
+		{
+			lock (cmsData)
+			{
+				cmsData[list.Id] = list;
+			}
+		}
+
+		internal AMWebservice GetWebserviceByName(string name, StringComparison comparison = StringComparison.Ordinal)
+		{
+			return Webservices.FirstOrDefault(webservice => string.Equals(webservice.Name, name, comparison));
+		}
+
+		internal AMWebservice GetWebserviceById(Guid id)
+		{
+			return Webservices.FirstOrDefault(webservice => webservice.Id == id);
+		}
+
+		internal ApplicationInfo ShallowCopy()
+		{
+			return (ApplicationInfo)MemberwiseClone();
+		}
+
+		/// <summary>
+		/// Forgets the user the app was stored with (an app unpacked from the bundled resources carries
+		/// the account of whoever built it).
+		/// </summary>
+		internal void ClearUserData()
+		{
+			ApplicationUser = Guid.Empty.ToString();
+			ApplicationUserInstance = null;
+		}
+	}
+}
