@@ -272,7 +272,7 @@ namespace MitaDex
         /// <typeparam name="T">Object in the list (or IList).</typeparam>
         /// <param name="items">Items to convert to a DataTable</param>
         /// <returns>A DataTable where the object is modelled on properties name(s), and values are as-is.</returns>
-        internal static DataTable ConvertToDataTable<T>(List<T> items, string tablename = null) where T : new()
+        internal static DataTable ConvertToDataTable<T>(this List<T> items, string tablename = null) where T : new()
         {
             if (null == items)
                 return null;
@@ -812,7 +812,7 @@ namespace MitaDex
             }
         }
 
-        internal static string Describe(DataSet ds)
+        internal static string Describe(this DataSet ds)
         {
             if (null == ds) return "(null)";
 

@@ -17,6 +17,7 @@ namespace MitaDex
         Error = 10,
         Boolean = 11,
         Object = 12,
+        Variant = 12,
         Decimal = 14,
         ShortInt = 16,
         Byte = 17,

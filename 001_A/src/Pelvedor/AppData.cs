@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 using MitaDex;
-using Pelvedor.GoogleAnalytics;
 using Newtonsoft.Json;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -9,13 +8,9 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using Android.OS;
-using MitaDex.xjsonformatter;
-using Pelvedor.UIExtensions.Adapters;
 using Pelvedor.DataModel;
 using Pelvedor.IoC;
 using Pelvedor.Services;
-using Pelvedor.Utilities;
-using Pelvedor.Views.Zoom;
 using Java.Lang;
 
 namespace Pelvedor
@@ -563,7 +558,7 @@ namespace Pelvedor
 							Log.Error(ex);
 							throw;
 						}
-					});
+					}, null);
 			}
 			catch {
 				Log.Warning("Failed to check for runtime updates.");

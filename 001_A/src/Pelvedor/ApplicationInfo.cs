@@ -292,6 +292,16 @@ namespace Pelvedor
 			return Webservices.FirstOrDefault(webservice => webservice.Id == id);
 		}
 
+		/// <summary>
+		/// Makes the app here count as older than any version on the server, so the next update check
+		/// fetches it again.
+		/// </summary>
+		internal void Invalidate()
+		{
+			StructureModified = 0;
+			ContentModified = 0;
+		}
+
 		internal ApplicationInfo ShallowCopy()
 		{
 			return (ApplicationInfo)MemberwiseClone();

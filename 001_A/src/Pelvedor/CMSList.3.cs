@@ -132,6 +132,19 @@ namespace Pelvedor
         public Guid? DataTableId { get; set; }
 
         /// <summary>
+        /// Gets the table this CMSList is displaying: the one of the current application with <see cref="DataTableId"/>
+        /// </summary>
+        [XmlIgnore]
+        public DataModel.AMDataTable DataTable
+        {
+            get
+            {
+                var app = AppData.Services.IApplicationService.CurrentApplication;
+                return DataTableId.HasValue && app != null ? app.DataTables.FirstOrDefault(table => table.Id == DataTableId.Value) : null;
+            }
+        }
+
+        /// <summary>
         /// Gets or sets the default sort expression of the CMSList
         /// </summary>
         public string SortExpression { get; set; }

@@ -17,7 +17,6 @@ using Pelvedor.Services;
 using MitaDex;
 
 using Newtonsoft.Json;
-using Pelvedor.ServerCommunication.API.V1;
 
 namespace Pelvedor
 {
@@ -240,8 +239,8 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 			usageService = usage;
 			usageService.Start(UsageServiceUrl);
 
-			ServiceLocator.Default.RegisterInstance<IPelvedorService>(service);
-			ServiceLocator.Default.RegisterInstance<IPelvedorUsageService>(usage);
+			ServiceLocator.Default.RegisterInstance<IPelvedorService>(service, null);
+			ServiceLocator.Default.RegisterInstance<IPelvedorUsageService>(usage, null);
 			Initialize();
 
 			NextUpdateCheckInterval = new TimeSpan(0, 0, 1);
@@ -267,7 +266,7 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 			applicationUpdateService.Client = client;
 		}
 
-		private void HandleCurrentApplicationItemChanged(object sender, ApplicationItemChangedEventArgs e)
+		private void HandleCurrentApplicationItemChanged(object sender, Services.ApplicationItemChangedEventArgs e)
 		{
 			Theme.SetCurrentAppItem(e.NewApplicationItem);
 
@@ -337,7 +336,7 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 			NextUpdateCheck = DateTime.Now.Add(NextUpdateCheckInterval);
 		}
 
-		private void PrepareApplication(Object userinfo)
+		private void PrepareApplication(object userinfo)
 		{
 			ApplicationInfo app = userinfo as ApplicationInfo;
 			if ((app ?? ApplicationInfo.Empty) == ApplicationInfo.Empty)

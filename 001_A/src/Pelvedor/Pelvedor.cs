@@ -135,14 +135,15 @@ namespace Pelvedor
 	internal enum DWGuiZoomMode
 	{
 		/// <summary>
-		/// Numbering starts at 1, so None is 2 and default(DWGuiZoomMode), which is 0, matches no
-		/// named member.
+		/// What an unset setting reads as; the modes themselves are numbered from 1, so None is 2.
 		/// </summary>
+		Default = 0,
 		MultiColumn = 1,
 		None,
 		Scale,
 		MasterDetail,
-		Popup
+		Popup,
+		ScaleWithMinWidth
 	}
 
 	internal enum DWTableViewCellStyle

@@ -10,7 +10,7 @@ using Pelvedor.Services;
 using Pelvedor.DataModel;
 using Pelvedor.IoC;
 using Pelvedor.Scripting;
-using CMS;
+using System.Xml.Linq;
 using Java.IO;
 using Java.Util;
 

@@ -61,7 +61,7 @@ namespace Pelvedor
             return string.Format("{0}m {1:F1}s", durationMs / 60000, (durationMs % 60000) / 1000.0);
         }
 
-        public static string DurationSince(DateTime value)
+        public static string DurationSince(this DateTime value)
         {
             return DurationSince(value.Ticks);
         }

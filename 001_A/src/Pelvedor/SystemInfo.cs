@@ -7,8 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
 using MitaDex;
-using RuntimeBase;
-using XMLStore;
+using static Pelvedor.RuntimeBase;
 
 namespace Pelvedor
 {

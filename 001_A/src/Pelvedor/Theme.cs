@@ -110,7 +110,7 @@ namespace Pelvedor
 
 		internal static Color ColorWithFallback(string key, Color fallback)
 		{
-			if (theme.HasColor(key))
+			if (HasColor(key))
 				return Colors[key];
 
 			return fallback;

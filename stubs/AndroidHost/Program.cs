@@ -1,0 +1,234 @@
+// The host's part of a device for the app: it loads the app's assembly, starts the activity that carries
+// [Activity(MainLauncher = true)] through the Android stand-in (ActivityThread runs OnCreate, OnStart and OnResume on
+// the main looper), and then reads commands from standard input, one a line:
+//   tree                 print the view tree of the screen (the top dialog, else the top activity)
+//   click <id|text>      click the view with that id (number or resource name) or that text
+//   type <id|text> <s>   type s into that field
+//   back                 press the back key
+//   png <file>           write the screen as a PNG image
+//   quit                 stop
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Graphics;
+using Android.Views;
+using Android.Widget;
+
+namespace AndroidHost
+{
+	public static class Program
+	{
+		const string AppAssembly = "A";
+
+		static Dictionary<int, string> idNames = new Dictionary<int, string>();
+
+		public static int Main(string[] args)
+		{
+			Assembly app = Assembly.Load(AppAssembly);
+			Type launcher = FindLauncher(app);
+			if (launcher == null)
+			{
+				Console.WriteLine("host: the app has no activity with [Activity(MainLauncher = true)].");
+				return 1;
+			}
+			idNames = ReadIdNames(app);
+
+			Console.WriteLine("host: starting " + launcher.FullName);
+			try
+			{
+				ActivityThread.Launch(new Intent(Application.Context, launcher));
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("host: starting " + launcher.Name + " failed: " + (e.InnerException ?? e));
+			}
+			Settle();
+			PrintState();
+
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				line = line.Trim();
+				if (line.Length == 0)
+					continue;
+				if (line == "quit")
+					break;
+				try
+				{
+					Execute(line);
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("host: " + line + ": " + (e is AggregateException && e.InnerException != null ? e.InnerException : e));
+				}
+			}
+			return 0;
+		}
+
+		static Type FindLauncher(Assembly app)
+		{
+			Type[] types;
+			try
+			{
+				types = app.GetTypes();
+			}
+			catch (ReflectionTypeLoadException e)
+			{
+				types = e.Types.Where(t => t != null).ToArray();
+			}
+			return types.FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+		}
+
+		// The names of the view ids from the app's Resource.Id class, to print and to click by name.
+		static Dictionary<int, string> ReadIdNames(Assembly app)
+		{
+			var names = new Dictionary<int, string>();
+			Type ids = app.GetTypes().FirstOrDefault(t => t.Name == "Id" && t.DeclaringType != null && t.DeclaringType.Name == "Resource");
+			if (ids == null)
+				return names;
+			foreach (FieldInfo field in ids.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
+				names[(int)field.GetValue(null)] = field.Name;
+			return names;
+		}
+
+		// Waits until the stack of activities and dialogs has not changed for a second (at most 15 seconds).
+		static void Settle()
+		{
+			string last = null;
+			int stable = 0;
+			for (int i = 0; i < 150 && stable < 10; i++)
+			{
+				Thread.Sleep(100);
+				string now = string.Join(",", ActivityThread.Activities.Select(a => a.GetType().Name)) + "|" + ActivityThread.Dialogs.Count;
+				stable = now == last ? stable + 1 : 0;
+				last = now;
+			}
+		}
+
+		static void PrintState()
+		{
+			Console.WriteLine("host: activities: " + (ActivityThread.Activities.Count == 0 ? "none" : string.Join(" > ", ActivityThread.Activities.Select(a => a.GetType().Name))));
+			if (ActivityThread.Dialogs.Count > 0)
+				Console.WriteLine("host: dialogs: " + ActivityThread.Dialogs.Count);
+		}
+
+		static void Execute(string line)
+		{
+			string command = line.Split(' ')[0];
+			string rest = line.Substring(command.Length).Trim();
+			switch (command)
+			{
+				case "tree":
+					ActivityThread.RunOnMain(() =>
+					{
+						View root = Screen();
+						if (root == null)
+							Console.WriteLine("(no screen)");
+						else
+							PrintTree(root, 0);
+					});
+					break;
+				case "click":
+					ActivityThread.RunOnMain(() =>
+					{
+						View view = Find(rest);
+						Console.WriteLine(view.PerformClick() ? "clicked" : "clicked (no listener)");
+					});
+					Settle();
+					PrintState();
+					break;
+				case "type":
+					int split = rest.LastIndexOf(' ');
+					if (split < 0)
+						throw new ArgumentException("type <id|text> <text>");
+					string target = rest.Substring(0, split), text = rest.Substring(split + 1);
+					ActivityThread.RunOnMain(() =>
+					{
+						var field = Find(target) as TextView;
+						if (field == null)
+							throw new InvalidOperationException(target + " is not a text field");
+						field.Text = text;
+					});
+					break;
+				case "back":
+					ActivityThread.Back();
+					Settle();
+					PrintState();
+					break;
+				case "png":
+					if (rest.Length == 0)
+						throw new ArgumentException("png <file>");
+					ActivityThread.RunOnMain(() => WritePng(rest));
+					Console.WriteLine("wrote " + System.IO.Path.GetFullPath(rest));
+					break;
+				default:
+					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, back, png <file>, quit");
+					break;
+			}
+		}
+
+		// The top dialog's view, else the top activity's window.
+		static View Screen()
+		{
+			Dialog dialog = ActivityThread.Dialogs.LastOrDefault(d => d.IsShowing && d.ContentView != null);
+			if (dialog != null)
+				return dialog.ContentView;
+			return ActivityThread.Top?.Window?.DecorView;
+		}
+
+		static void PrintTree(View view, int depth)
+		{
+			string line = new string(' ', depth * 2) + view.GetType().Name;
+			if (view.Id > 0)
+				line += " #" + (idNames.TryGetValue(view.Id, out string name) ? name : view.Id.ToString());
+			var text = view as TextView;
+			if (text != null && !string.IsNullOrEmpty(text.Text))
+				line += " \"" + text.Text + "\"";
+			if (view.Visibility != ViewStates.Visible)
+				line += " (" + view.Visibility.ToString().ToLowerInvariant() + ")";
+			Console.WriteLine(line);
+			var group = view as ViewGroup;
+			if (group != null)
+				for (int i = 0; i < group.ChildCount; i++)
+					PrintTree(group.GetChildAt(i), depth + 1);
+		}
+
+		static View Find(string key)
+		{
+			View root = Screen() ?? throw new InvalidOperationException("no screen");
+			int id;
+			if (!int.TryParse(key.TrimStart('#'), out id))
+				id = idNames.FirstOrDefault(kv => kv.Value == key.TrimStart('#')).Key;
+			View found = All(root).FirstOrDefault(v => id != 0 && v.Id == id && v.Visibility == ViewStates.Visible)
+				?? All(root).FirstOrDefault(v => v.Visibility == ViewStates.Visible && v is TextView && ((TextView)v).Text == key);
+			return found ?? throw new InvalidOperationException("no view " + key + " on the screen");
+		}
+
+		static IEnumerable<View> All(View view)
+		{
+			yield return view;
+			var group = view as ViewGroup;
+			if (group != null)
+				for (int i = 0; i < group.ChildCount; i++)
+					foreach (View child in All(group.GetChildAt(i)))
+						yield return child;
+		}
+
+		static void WritePng(string file)
+		{
+			View root = Screen() ?? throw new InvalidOperationException("no screen");
+			int width = Math.Max(1, root.Width), height = Math.Max(1, root.Height);
+			using (Bitmap bitmap = Bitmap.CreateBitmap(width, height, Bitmap.Config.Argb8888))
+			{
+				root.Draw(new Canvas(bitmap));
+				using (var stream = File.Create(file))
+					bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
+			}
+		}
+	}
+}
