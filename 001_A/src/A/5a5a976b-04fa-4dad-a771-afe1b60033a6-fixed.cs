@@ -417,7 +417,7 @@ namespace A
                     var activity = A.VN.EB.Y;
                     var appLabel = activity.PackageManager.GetApplicationLabel (activity.PackageManager.GetApplicationInfo (activity.PackageName, 0));
                     var dialog = A.JRC.ct_.X<A.GGQ>();
-                    var buttons = new[] { A.YWC.N [A.MGB.Q (105237)] };
+                    var buttons = new[] { L.S [A.MGB.Q (105237)] };
                     dialog.J (appLabel, message, buttons, _ => {}, false);
                 }
             }

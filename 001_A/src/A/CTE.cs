@@ -25,7 +25,7 @@ namespace A
             set;
         }
 
-        IEnumerable<XMO> YWL ();
+        IEnumerable<QuestionAnswer> YWL ();
         void EPL ();
     }
 }

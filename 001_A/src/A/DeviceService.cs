@@ -231,7 +231,7 @@ namespace A
                 YSC.DeviceName = Android.OS.Build.Model;
                 YSC.PlatformOS = string.Concat(MGB.Q(154181), Android.OS.Build.VERSION.Release);
                 YSC.Country = PL.Y.Resources.Configuration.Locale.Country;
-                YSC.Language = YWC.N;
+                YSC.Language = L.Language;
                 Console.WriteLine(YSC.Country);
                 string country = YSC.Country;
                 // VQ is false only for these three country codes. Anything else, including an

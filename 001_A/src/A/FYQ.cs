@@ -51,18 +51,18 @@ namespace A
 			// Uses the configured row template when one is set, otherwise falls back to the
 			// default one.
 			base.IIC = KWC.Z (this [MGB.Q (85030)], A.ZMC.amm (MGB.Q (166007)));
-			((TE<Pelvedor.CMSListContent>)this).IIC = YWC.N [MGB.Q (166110)];
+			((TE<Pelvedor.CMSListContent>)this).IIC = L.S [MGB.Q (166110)];
 			this.AllowAlternatingColors = false;
 			// The hint names the other party. It comes from the bound item when there is one,
 			// otherwise from a conversation passed in the screen's arguments, and stays empty if
 			// neither is present.
 			if (A.CMC.H (this [MGB.Q (166181)]) == true) {
 				if (((MV)this).IIC != null)
-					hintText = ((string)string.Format (YWC.N [MGB.Q (166220)], ((MV)this).IIC.GetValue (MGB.Q (166257))));
+					hintText = ((string)string.Format (L.S [MGB.Q (166220)], ((MV)this).IIC.GetValue (MGB.Q (166257))));
 				else if (ApplicationItem.Arguments.ContainsKey (MGB.Q (165370))) {
 					Pelvedor.CMSListContent conversation = ApplicationItem.Arguments [MGB.Q (165370)] as Pelvedor.CMSListContent;
 					if (conversation != null)
-						hintText = ((string)string.Format (YWC.N [MGB.Q (166220)], conversation.GetValue (MGB.Q (162969))));
+						hintText = ((string)string.Format (L.S [MGB.Q (166220)], conversation.GetValue (MGB.Q (162969))));
 				}
 			} else
 				hintText = ((string)string.Empty);
@@ -74,7 +74,7 @@ namespace A
 				sendButton.Visibility = ViewStates.Visible;
 			else
 				sendButton.Visibility = ViewStates.Gone;
-			sendButton.Text = ((string)YWC.N [MGB.Q (166307)]);
+			sendButton.Text = ((string)L.S [MGB.Q (166307)]);
 			sendButton.I (ApplicationItem.LN, "");
 			sendButton.Click += (OnSendClicked);
 			messageInput = TIC<EditText> (2131427563);
@@ -280,7 +280,7 @@ namespace A
 				// A null result covers both an exception and an empty reply. The user sees the
 				// error message, and the list is not reloaded.
 				if (dataSet == null) {
-					this.BMC (string.Empty, YWC.N [MGB.Q (588381)], null, null);
+					this.BMC (string.Empty, L.S [MGB.Q (588381)], null, null);
 					return;
 				}
 				// Waits a second before reloading so the server has time to include the new

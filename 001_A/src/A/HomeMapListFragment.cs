@@ -265,7 +265,7 @@ namespace A {
             get
             {
                 if (string.IsNullOrEmpty (this["MapTitle"])) {
-                    VQB titleField = TW (DataContainer.YZ, null);
+                    Pelvedor.DataModel.AMDataField titleField = TW (DataContainer.YZ, null);
                     if (titleField != null) {
                         this["MapTitle"] = titleField.Name;
                     }
@@ -440,7 +440,7 @@ namespace A {
             // item.
             if (markerImageField == null)
             {
-                markerImageField = VQB.W(item, field);
+                markerImageField = Pelvedor.DataModel.AMDataField.GetFieldForItem(item, field);
             }
 
             string number;
@@ -460,7 +460,7 @@ namespace A {
 				return number;
 			}
 
-            return markerImageField.G(number);
+            return markerImageField.DisplayFunction(number);
         }
 
         protected bool UsesExtraFieldsMarkerImage
@@ -493,7 +493,7 @@ namespace A {
 		private GoogleMap map;
 		private volatile bool isMapLoaded;
 		private CancellationTokenSource cancelMapRefreshTokenSource;
-		private VQB markerImageField;
+		private Pelvedor.DataModel.AMDataField markerImageField;
 		private int[] screenLocation = new int[2];
 		private readonly Dictionary<Guid, string> pageLatitudeMapping = new Dictionary<Guid, string>();
 		private readonly Dictionary<Guid, string> pageLongitudeMapping = new Dictionary<Guid, string>();

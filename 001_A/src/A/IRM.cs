@@ -23,7 +23,7 @@ namespace A {
 
 		private string BuildPhotosUrl(XCD D)
 		{
-			return QRM.NZM.NZM(D[KHJ.J(209563)] + KHJ.J(501648), false);
+			return FacebookDataSource.Instance.BuildGraphUrl(D[KHJ.J(209563)] + KHJ.J(501648), false);
 		}
 
 		protected override PLM NUM(XCD D)
@@ -32,7 +32,7 @@ namespace A {
 				return null;
 
 			string url = this.BuildPhotosUrl(D);
-			return new YRM<FacebookModel.RootObject<FacebookModel.Photo>>(new JKD(url, url.GetHashCode().ToString(), KHJ.J(501856), null, null), QRM.NZM.RW, QRM.NZM)
+			return new YRM<FacebookModel.RootObject<FacebookModel.Photo>>(new JKD(url, url.GetHashCode().ToString(), KHJ.J(501856), null, null), FacebookDataSource.Instance.DataCache, FacebookDataSource.Session)
 			{
 				ParseDataAsListHandler = ToCmsItems,
 

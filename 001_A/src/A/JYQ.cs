@@ -30,7 +30,7 @@ namespace A
 		protected override void LBC()
 		{
 			base.LBC ();
-			((TE<Pelvedor.CMSListContent>)this).IIC = YWC.N [MGB.Q (166446)];
+			((TE<Pelvedor.CMSListContent>)this).IIC = L.S [MGB.Q (166446)];
 			this.ApplyRowTemplate ();
 			this.LoadConfirmationContent ();
 			this.UpdateTotals ();
@@ -64,7 +64,7 @@ namespace A
 		{
 			if (IsShown) {
 				if (CartItems.Count > 0) {
-					string title = KWC.Z (this [MGB.Q (166501)], YWC.N [MGB.Q (166538)]);
+					string title = KWC.Z (this [MGB.Q (166501)], L.S [MGB.Q (166538)]);
 					// Any existing button with the same title is removed first, so repeated
 					// updates do not stack duplicates.
 					int i = AMActionBar.RemoveButton (title);
@@ -111,7 +111,7 @@ namespace A
 		private void RemoveCheckoutButton()
 		{
 			if (this.CartItems.Count > 0) {
-				string text = KWC.Z (this [MGB.Q (166501)], YWC.N [MGB.Q (166538)]);
+				string text = KWC.Z (this [MGB.Q (166501)], L.S [MGB.Q (166538)]);
 				int i = AMActionBar.RemoveButton (text);
 			}
 			return;
@@ -214,7 +214,7 @@ namespace A
 			// reused. Every other mode opens the built payment address.
 			if (this.CheckoutMode == QL.R.C) {
 				if (paymentItem == null) {
-					paymentItem = ApplicationItem.MN(YWC.N[MGB.Q(167102)], typeof(PQB), new KeyValuePair<string, string>[0]);
+					paymentItem = ApplicationItem.MN(L.S[MGB.Q(167102)], typeof(PQB), new KeyValuePair<string, string>[0]);
 				}
 				SWC.Z (paymentItem, MGB.Q (167119), ApplicationItem.Id.ToString ());
 				SWC.Z (paymentItem, MGB.Q (167162), this.CartItems);
@@ -239,7 +239,7 @@ namespace A
 		private void OpenItem(Pelvedor.CMSListContent item)
 		{
 			if (itemDetailsItem == null) {
-				itemDetailsItem = ApplicationItem.MN(YWC.N[MGB.Q(167102)], typeof(OYQ), true, null, new KeyValuePair<string, string>[0]);
+				itemDetailsItem = ApplicationItem.MN(L.S[MGB.Q(167102)], typeof(OYQ), true, null, new KeyValuePair<string, string>[0]);
 			}
 			itemDetailsItem.Arguments [MGB.Q (166982)] = ((object)item);
 			QMC (itemDetailsItem, true);

@@ -80,7 +80,7 @@ namespace A
             actionBarSetting = MEC.Z(ApplicationItem);
             if (string.IsNullOrEmpty(actionBarSetting) == false)
             {
-                AMActionBar.ZC(Q: YWC.N[MGB.Q(107174)]);
+                AMActionBar.ZC(Q: L.S[MGB.Q(107174)]);
             }
 
             settings = JRC.ct_.X<RLC>();
@@ -89,7 +89,7 @@ namespace A
             // Called before sharing can be clicked, because ShareClicked uses shareItem.
             this.EnsureShareItem();
 
-            titleText.abc(O: CJC.MitaDex.BC.Name ?? YWC.N[MGB.Q(155041)], C: false);
+            titleText.abc(O: CJC.MitaDex.BC.Name ?? L.S[MGB.Q(155041)], C: false);
 
             descriptionText.AutoLinkMask = Android.Text.Util.MatchOptions.WebUrls;
             // Falls back to the item's own text when the app description is empty.
@@ -103,7 +103,7 @@ namespace A
                 linkText = this.TIC<TextView>(2131427454);
                 linkText.Visibility = ViewStates.Visible;
                 linkText.SetTextColor(IIC.LinkColor);
-                using (SpannableString underlinedText = new SpannableString(YWC.N[MGB.Q(155147)]))
+                using (SpannableString underlinedText = new SpannableString(L.S[MGB.Q(155147)]))
                 {
                     using (UnderlineSpan underline = new UnderlineSpan())
                     {
@@ -121,14 +121,14 @@ namespace A
                 };
             }
 
-            shareButton.abc(O: YWC.N[MGB.Q(140692)], C: false);
+            shareButton.abc(O: L.S[MGB.Q(140692)], C: false);
             shareButton.WO += this.ShareClicked;
             if (settings.AQ.DisableAppSharing == true)
             {
                 shareButton.Visibility = ViewStates.Gone;
             }
 
-            contactButton.abc(O: YWC.N[MGB.Q(155176)], C: false);
+            contactButton.abc(O: L.S[MGB.Q(155176)], C: false);
             contactButton.WO += this.ContactClicked;
 
             // White-labeled apps hide the branding image and never hook a click on it, so
@@ -213,7 +213,7 @@ namespace A
         {
             if (shareItem == null)
             {
-                shareItem = ApplicationItem.MN(Z: YWC.N[MGB.Q(104554)], Q: typeof(CWQ));
+                shareItem = ApplicationItem.MN(Z: L.S[MGB.Q(104554)], Q: typeof(CWQ));
             }
         }
 
@@ -243,7 +243,7 @@ namespace A
             StringBuilder body = new StringBuilder();
             body.AppendLine(introduction);
 
-            body.Append(string.Concat(MGB.Q(155554), YWC.N[MGB.Q(155565)], MGB.Q(155664)));
+            body.Append(string.Concat(MGB.Q(155554), L.S[MGB.Q(155565)], MGB.Q(155664)));
 
             body.AppendLine(deviceInfo);
 
@@ -254,14 +254,14 @@ namespace A
                 string deploymentDate = this.FormatLatestDeploymentDate();
                 if (string.IsNullOrEmpty(deploymentDate) == false)
                 {
-                    DWC.Z(body, MGB.Q(155671), string.Concat(YWC.N[MGB.Q(155688)], MGB.Q(140414), YWC.N[MGB.Q(155709)]), deploymentDate);
+                    DWC.Z(body, MGB.Q(155671), string.Concat(L.S[MGB.Q(155688)], MGB.Q(140414), L.S[MGB.Q(155709)]), deploymentDate);
                 }
-                DWC.Z(body, MGB.Q(155671), YWC.N[MGB.Q(155688)], CJC.MitaDex.BC.DeploymentId);
+                DWC.Z(body, MGB.Q(155671), L.S[MGB.Q(155688)], CJC.MitaDex.BC.DeploymentId);
             }
 
             DWC.Z(body, MGB.Q(155718), CJC.MitaDex.BC.ApplicationUser ?? string.Empty);
 
-            return CLQ.Z(subject: subject, ItemID: itemId, Body: body.ToString(), AppPackageName: YWC.N[MGB.Q(133290)], chooserText: null, pdf: null);
+            return CLQ.Z(subject: subject, ItemID: itemId, Body: body.ToString(), AppPackageName: L.S[MGB.Q(133290)], chooserText: null, pdf: null);
         }
 
         private string FormatLatestDeploymentDate()

@@ -434,7 +434,7 @@ namespace A
 
 		public void GWC (string text)
 		{
-			CJC.KFC.D.J (string.Empty, text, new string[] { YWC.N [MGB.Q (184132)] }, null, false);
+			CJC.KFC.D.J (string.Empty, text, new string[] { L.S [MGB.Q (184132)] }, null, false);
 		}
 
 		private void ConfigureRendering ()

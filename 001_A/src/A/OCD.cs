@@ -63,7 +63,7 @@ namespace A
 
         public event NFD VUD;
 
-        public event ZCD TUD;
+        public event Action<object> TUD;
 
         public event MCD LUD;
 

@@ -24,8 +24,8 @@ namespace A
 			if (string.IsNullOrEmpty(D[KHJ.J(193987)]))
 				return null;
 
-			string url = QRM.NZM.NZM(D[KHJ.J(193987)] + KHJ.J(499865), false);
-			return new YRM<FacebookModel.RootObject<FacebookModel.Album>>(new JKD(url, url.GetHashCode().ToString(), KHJ.J(500033), null, null), QRM.NZM.RW, QRM.NZM)
+			string url = FacebookDataSource.Instance.BuildGraphUrl(D[KHJ.J(193987)] + KHJ.J(499865), false);
+			return new YRM<FacebookModel.RootObject<FacebookModel.Album>>(new JKD(url, url.GetHashCode().ToString(), KHJ.J(500033), null, null), FacebookDataSource.Instance.DataCache, FacebookDataSource.Session)
 			{
 				ParseDataAsListHandler = ToCmsItems
 			};

@@ -57,7 +57,7 @@ namespace A
 
 		protected string Title {
 			get {
-				return YWC.N [MGB.Q (183229)];
+				return System.L.S [MGB.Q (183229)];
 			}
 		}
 	}

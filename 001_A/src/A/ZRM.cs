@@ -26,9 +26,9 @@ namespace A
 			int months_future = (int)TYM.Z(DateTime.Now.AddMonths(6));
 			int months_past = (int)TYM.Z(DateTime.Now.AddMonths(-6));
 
-			string url = QRM.NZM.NZM(KHJ.J(501393) + D[KHJ.J(193987)] +
+			string url = FacebookDataSource.Instance.BuildGraphUrl(KHJ.J(501393) + D[KHJ.J(193987)] +
 				string.Format(KHJ.J(501404), months_future, months_past), false);
-			return new YRM<FacebookModel.RootObject<FacebookModel.Event>>(new JKD(url, url.GetHashCode().ToString(), KHJ.J(501608), null, null), QRM.NZM.RW, QRM.NZM);
+			return new YRM<FacebookModel.RootObject<FacebookModel.Event>>(new JKD(url, url.GetHashCode().ToString(), KHJ.J(501608), null, null), FacebookDataSource.Instance.DataCache, FacebookDataSource.Session);
 		}
 
 	}

@@ -1,3 +1,4 @@
+using A;
 using Pelvedor.Helpers;
 using Pelvedor.Diagnostics;
 using System;

@@ -1,3 +1,4 @@
+using A;
 using Pelvedor.Resources;
 using System;
 

@@ -1,3 +1,4 @@
+using A;
 using Pelvedor.Diagnostics;
 using System;
 using System.Collections.Generic;

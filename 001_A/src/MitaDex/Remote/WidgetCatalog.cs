@@ -1,3 +1,4 @@
+using A;
 namespace Mitadex.Remote
 {
     using System;

@@ -1,3 +1,4 @@
+using A;
 namespace Pelvedor.Droid {
   using System;
   using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using A;
 namespace Pelvedor.Droid {
   using global::Android.Content;
   using global::Android.OS;

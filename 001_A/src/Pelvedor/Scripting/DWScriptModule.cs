@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,7 +37,7 @@ namespace Pelvedor.Scripting
 
         void email(string receiver, string subject, string message, string bcc)
         {
-            var intent = CLQ.Z(receiver, subject, message, YWC.N["rfc822"], bcc, null);
+            var intent = CLQ.Z(receiver, subject, message, L.S["rfc822"], bcc, null);
             if (intent != null)
                 VN.EB.Y.StartActivity(intent);
         }
@@ -44,7 +45,7 @@ namespace Pelvedor.Scripting
         void email(string receiver, string subject, string message)
         {
 
-            var intent = CLQ.Z(receiver, subject, message, YWC.N["rfc822"], null, null);
+            var intent = CLQ.Z(receiver, subject, message, L.S["rfc822"], null, null);
             if (intent != null)
                 VN.EB.Y.StartActivity(intent);
         }

@@ -1,3 +1,4 @@
+using A;
 namespace Pelvedor.Scripting
 {
 	using System;

@@ -1,3 +1,4 @@
+using A;
 using Android.OS;
 using Android.Util;
 using Android.Views;

@@ -1,3 +1,4 @@
+using A;
 using Android.Content;
 using Android.Support.V4.App;
 using Java.Lang;
