@@ -1277,7 +1277,7 @@ namespace A
 						return;
 					}
 				}
-				List<YK.LogItem> a_ = YK.a_;
+				List<Logger.LogItem> a_ = Logger.FilteredItems;
 				if (a_.Count <= 0)
 				{
 					return;
@@ -1285,7 +1285,7 @@ namespace A
 				// If every item was already sent, a_ becomes empty and Max throws; the catch ends
 				// the call.
 				int num = a_.RemoveAll(IsLogItemSent);
-				long val = a_.Max((YK.LogItem item) => item.Timestamp);
+				long val = a_.Max((Logger.LogItem item) => item.Timestamp);
 				using (DataSet dataSet = new DataSet())
 				{
 					dataSet.Tables.Add(A.AN.C(a_, OJK.N(13318)));
@@ -1476,7 +1476,7 @@ namespace A
 			cmsLoaderThread = null;
 		}
 
-		private bool IsLogItemSent(YK.LogItem item)
+		private bool IsLogItemSent(Logger.LogItem item)
 		{
 			return item.Timestamp <= lastLogTimestamp;
 		}

@@ -422,10 +422,10 @@ namespace A
                 ASL.T = startType;
             }
 
-            YK.G = verbose;
+            Logger.DebugConsole = verbose;
 
-            // Verbose mode logs from Notice upward. Otherwise only errors are logged.
-            YK.MinOutputLevel = (YK.Level)(verbose ? YK.Level.Notice : YK.Level.Error);
+            // Verbose mode logs from Debug upward. Otherwise only errors are logged.
+            Logger.MinOutputLevel = verbose ? Logger.Level.Debug : Logger.Level.Error;
 
             Worker = new JPL();
 

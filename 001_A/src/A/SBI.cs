@@ -1064,7 +1064,7 @@ namespace A
                     }
                 }
 
-                var debugDataItemsCollection = ZWI.cv_;
+                var debugDataItemsCollection = Logger.FilteredItems;
                 if (debugDataItemsCollection.Count <= 0)
                     return;
 
@@ -1074,7 +1074,7 @@ namespace A
                 var set = new DataSet();
                 try
                 {
-                    set.Tables.Add(OII.UU<ZWI.LogItem>(debugDataItemsCollection, WEB.U(220656)));
+                    set.Tables.Add(OII.UU<Logger.LogItem>(debugDataItemsCollection, WEB.U(220656)));
 
                     _UsageClient.Z(CurrentApplication == null ? Guid.Empty : CurrentApplication.Id, set);
                     lastLog = max;
@@ -1264,13 +1264,13 @@ namespace A
             return x.Widget == FGI.R;
         }
 
-        private bool IsAlreadyLogged(ZWI.LogItem x)
+        private bool IsAlreadyLogged(Logger.LogItem x)
         {
             // Inclusive, so an item with exactly the last sent timestamp is not sent twice.
             return x.Timestamp <= lastLog;
         }
 
-        private static long GetLogTimestamp(ZWI.LogItem x)
+        private static long GetLogTimestamp(Logger.LogItem x)
         {
             return x.Timestamp;
         }

@@ -15,7 +15,7 @@ namespace Pelvedor.Core
 
 		internal static TWI U = new TWI();
 
-		internal static void G(object sender, ZWI.LogItem e)
+		internal static void G(object sender, A.Logger.LogItem e)
 		{
 			try
 			{
