@@ -484,18 +484,18 @@ namespace A
 	internal sealed class IXI:GIU<WJI>
 	{
 		private const int PageLimit=40;
-		protected override string YVI(XNI settings)
+		protected override string YVI(ApplicationItem settings)
 		{
 			return settings["AlbumId"]??string.Empty;
 		}
-		private string BuildAlbumUrl(XNI settings)
+		private string BuildAlbumUrl(ApplicationItem settings)
 		{
 			return NXI.TZI.TZI(settings["AlbumId"]+WEB.U(498571),false);
 		}
 		/// <summary>
 		/// An empty AlbumId yields no data source instead of a request with a broken URL.
 		/// </summary>
-		protected override WJI TVI(XNI settings)
+		protected override WJI TVI(ApplicationItem settings)
 		{
 			if(string.IsNullOrEmpty(settings["AlbumId"]))
 			{
@@ -590,13 +590,13 @@ namespace A
 			}
 			),new TimeSpan(1,0,0),8,null);
 		}
-		protected override string YVI(XNI settings)
+		protected override string YVI(ApplicationItem settings)
 		{
 			// The cache key carries the same three settings used to build the request, so
 			// different albums or users never share an entry.
 			return string.Format("user/{0}/album/{1}/?kind=photo&imgmax=d&thumbsize=100#{2}",settings[WEB.U(135650)],settings[WEB.U(499408)],settings[WEB.U(221602)]);
 		}
-		protected override AXI TVI(XNI settings)
+		protected override AXI TVI(ApplicationItem settings)
 		{
 			return new AXI(settings[WEB.U(135650)],settings[WEB.U(221602)],settings[WEB.U(499408)]);
 		}

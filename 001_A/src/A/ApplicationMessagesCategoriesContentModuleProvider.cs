@@ -10,15 +10,15 @@ namespace A
 		public ApplicationMessagesCategoriesContentModuleProvider ()
 		{
 		}
-		public XNI ApplicationItem {
+		public Pelvedor.ApplicationItem ApplicationItem {
 			get ;
 			set;
 		}
-		protected override string YVI (XNI item)
+		protected override string YVI (Pelvedor.ApplicationItem item)
 		{
 			return string.Format(WEB.U(565609), item.Id.ToString(WEB.U(224498)));
 		}
-		protected override WJI TVI (XNI item)
+		protected override WJI TVI (Pelvedor.ApplicationItem item)
 		{
 			return new IPI(VisualDataSourceCacheIdHandler, WEB.U(565638), WEB.U(565683));
 		}

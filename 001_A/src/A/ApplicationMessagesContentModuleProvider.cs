@@ -15,15 +15,15 @@ namespace A
 		{
 			this.mMediator = VWI.cu_.C<VQI>();
 		}
-		public XNI ApplicationItem {
+		public Pelvedor.ApplicationItem ApplicationItem {
 			get ;
 			set;
 		}
-		protected override string YVI (XNI item)
+		protected override string YVI (Pelvedor.ApplicationItem item)
 		{
 			return WEB.U(565829);
 		}
-		protected override WJI TVI (XNI item)
+		protected override WJI TVI (Pelvedor.ApplicationItem item)
 		{
 			IPI worker = new IPI(VisualDataSourceCacheIdHandler, WEB.U(565846), WEB.U(565887))
 			{
@@ -35,7 +35,7 @@ namespace A
 		{
 			// Looks up the category item whose Id matches ApplicationItem.BV; BV must have a value
 			// or .Value throws.
-			XNI category = mMediator.XU.Items.FirstOrDefault(candidate =>
+			Pelvedor.ApplicationItem category = mMediator.XU.Items.FirstOrDefault(candidate =>
 			{
 				return candidate.Id == ApplicationItem.BV.Value;
 			});
@@ -66,7 +66,7 @@ namespace A
 				ZWI.NU(WEB.U(566023), new object[0]);
 				return;
 			}
-			XNI category = mMediator.XU.Items.FirstOrDefault(candidate =>
+			Pelvedor.ApplicationItem category = mMediator.XU.Items.FirstOrDefault(candidate =>
 			{
 				return candidate.Id == ApplicationItem.BV.Value;
 			});

@@ -15,7 +15,7 @@ namespace A
 		public AudioRssContentModuleProvider ()
 		{
 		}
-		protected override string YVI (XNI config)
+		protected override string YVI (ApplicationItem config)
 		{
 			string url = config[WEB.U(228550)];
 			if (url == null)
@@ -24,7 +24,7 @@ namespace A
 			}
 			return url;
 		}
-		protected override WJI TVI (XNI config)
+		protected override WJI TVI (ApplicationItem config)
 		{
 			string url;
 			// A null or unusable URL makes this return null, so no data source is created.

@@ -25,7 +25,7 @@ namespace A
     [UCU("TableWithHeader")]
     [UCU("Menu", 3, "infinity")]
     [UCU("Menu", 0, "default")]
-    internal sealed class BMU : WC<XNI>
+    internal sealed class BMU : WC<ApplicationItem>
     {
         private int scrollPosition;
 
@@ -69,7 +69,7 @@ namespace A
 
             // Hidden children and ones with the excluded widget type are dropped. Order sorts the
             // rest, and caption breaks ties so the order is stable.
-            List<XNI> children = ApplicationItem.Children
+            List<ApplicationItem> children = ApplicationItem.Children
                 .Where(child => child.Widget != WEB.U(91097) && child.Visible)
                 .OrderBy(child => child.Order)
                 .ThenBy(child => child.Caption)
@@ -85,7 +85,7 @@ namespace A
             ULI();
         }
 
-        public static void PreInitializeWidget(XNI item)
+        public static void PreInitializeWidget(ApplicationItem item)
         {
             UHI.atq(item);
         }
@@ -96,16 +96,16 @@ namespace A
             scrollPosition = AX.FirstVisiblePosition;
             // Rows are matched to children by comparing Id and tag as strings. If no child
             // matches, null is passed on.
-            XNI selected = ApplicationItem.Children.FirstOrDefault(child => child.Id.ToString() == (e.View.Tag as WUU).Tag.ToString());
+            ApplicationItem selected = ApplicationItem.Children.FirstOrDefault(child => child.Id.ToString() == (e.View.Tag as WUU).Tag.ToString());
             StartActivity(WE.XU(Context, selected));
         }
 
-        private static string GetCaption(XNI item)
+        private static string GetCaption(ApplicationItem item)
         {
             return item.Caption;
         }
 
-        private static string GetId(XNI item)
+        private static string GetId(ApplicationItem item)
         {
             return item.Id.ToString();
         }

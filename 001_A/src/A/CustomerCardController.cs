@@ -407,7 +407,7 @@ namespace A
 			Guid? customerId=	code.amt();
 			if(customerId.HasValue)
 			{
-				XNI customerItem=this.ApplicationItem.IV(HGI.R[$@"CSTitle"],typeof(VYU));
+				ApplicationItem customerItem=this.ApplicationItem.CreateChild(HGI.R[$@"CSTitle"],typeof(VYU));
 				customerItem.Arguments[$@"CustomerId"]=customerId;
 				this.SignalScanned();
 				this.BRI(customerItem);
@@ -420,7 +420,7 @@ namespace A
 				customerId=	match.Groups[$@"CustomerId"].Value.ams();
 		
 				Guid personId=	match.Groups[$@"PersonId"].Value.ams();
-				XNI personItem=this.ApplicationItem.IV(this.CardCaption,typeof(SZU));
+				ApplicationItem personItem=this.ApplicationItem.CreateChild(this.CardCaption,typeof(SZU));
 				personItem.Arguments[$@"CustomerId"]=customerId;
 				personItem.Arguments[$@"PersonId"]=personId;
 				this.SignalScanned();
@@ -428,24 +428,24 @@ namespace A
 			}
 		}
 		
-		private XNI invitationItem;
+		private ApplicationItem invitationItem;
 		private void OpenInvitationRequest()
 		{
 			if(this.invitationItem==null)
 			{
-				this.invitationItem=this.ApplicationItem.IV(HGI.R[$@"MenuRequestInvitation"],typeof(IZU));
+				this.invitationItem=this.ApplicationItem.CreateChild(HGI.R[$@"MenuRequestInvitation"],typeof(IZU));
 				this.invitationItem.Widget=$@"Profile";
 			}
 		
 			this.BRI(this.invitationItem);
 		}
 		
-		private XNI broadcastItem;
+		private ApplicationItem broadcastItem;
 		private void OpenBroadcast()
 		{
 			if(this.broadcastItem==null)
 			{
-				this.broadcastItem=this.ApplicationItem.IV(this.CardCaption,typeof(XZU));
+				this.broadcastItem=this.ApplicationItem.CreateChild(this.CardCaption,typeof(XZU));
 				this.broadcastItem.Widget=$@"Broadcast";
 			}
 		
@@ -483,17 +483,17 @@ namespace A
 			}
 		}
 		
-		public  static XNI PreInitializeWidget(XNI item)
+		public  static ApplicationItem PreInitializeWidget(ApplicationItem item)
 		{
 			// This marker makes the menu rewrite run only once per item, so repeated calls neither
 			// add duplicate children nor reorder them.
 			if(item[$@"KlantKaartMenuPreInit"].T())
 				return item;
 		
-			XNI broadcast=item.Children.FirstOrDefault(child=>child.ControllerType == typeof(XZU));
+			ApplicationItem broadcast=item.Children.FirstOrDefault(child=>child.ControllerType == typeof(XZU));
 			if(broadcast == null)
 			{
-				broadcast=item.IV(YDI.N(item[$@"Caption"],HGI.R[$@"CSTitle"]),typeof(XZU));
+				broadcast=item.CreateChild(YDI.N(item[$@"Caption"],HGI.R[$@"CSTitle"]),typeof(XZU));
 				broadcast.Widget=$@"Broadcast";
 			}
 		
@@ -504,13 +504,13 @@ namespace A
 			if(setting!=-1)
 				showStaffCard=setting >= 20;
 		
-			XNI card=item.Children.FirstOrDefault(child=>child.ControllerType == typeof(CustomerCardController));
+			ApplicationItem card=item.Children.FirstOrDefault(child=>child.ControllerType == typeof(CustomerCardController));
 			if(card == null)
 			{
 				item.ControllerType=typeof(ES);
-				card=item.IV($@"",typeof(CustomerCardController));
+				card=item.CreateChild($@"",typeof(CustomerCardController));
 			}
-			XNI movedItem=card.RV(item,true,false,true);
+			ApplicationItem movedItem=card.UpdateFrom(item,true,false,true);
 			card.Caption=(showStaffCard?HGI.R[$@"MenuStaffCard"]:HGI.R[$@"MenuCustomerCard"]);
 			card[$@"KlantKaartMenuPreInit"]=true.ToString();
 			broadcast.Widget=$@"Broadcast";
@@ -564,7 +564,7 @@ namespace A
 		private void ReloadMenu()
 		{
 			AJI.EU=this.ApplicationItem.Parent;
-			XNI parentItem=CustomerCardController.PreInitializeWidget(this.ApplicationItem.Parent);
+			ApplicationItem parentItem=CustomerCardController.PreInitializeWidget(this.ApplicationItem.Parent);
 		
 			VL.U+=new System.EventHandler<VL.RL>(this.OnMenuReloaded);
 			WE.XU(this.ApplicationItem.Parent,false);

@@ -66,7 +66,7 @@ namespace A
 
         public event Action GNI;
 
-        public event Action XNI;
+        public event Action ApplicationItem;
 
         public event Action<IEnumerable<KFK>> MNI;
 
@@ -244,8 +244,8 @@ namespace A
 		{
             try
             {
-                if (this.XNI != null)
-                    this.XNI();
+                if (this.ApplicationItem != null)
+                    this.ApplicationItem();
             }
             catch (Exception ex) { CZ.J(ex); }
 		}
@@ -413,7 +413,7 @@ namespace A
 		void SubscribeEvents()
 		{
 			this.GNI += OnShakeStarted;
-			this.XNI += OnRequestFailed;
+			this.ApplicationItem += OnRequestFailed;
 			this.MNI += OnMatchesReceived;
 			this.RNI += OnMatchConfirmed;
 		}

@@ -34,9 +34,9 @@ namespace A
 		private Pelvedor.DWWebView introWebView;
 		private Pelvedor.DWButton registerButton;
 		private HF termsLink;
-		private XNI cardItem;
-		private XNI termsItem;
-		private XNI settingsItem;
+		private ApplicationItem cardItem;
+		private ApplicationItem termsItem;
+		private ApplicationItem settingsItem;
 		private MHI registrationSettings;
 
 		public FZU()
@@ -260,7 +260,7 @@ namespace A
 				// The indicator is hidden on both outcomes. On success a new card item is built
 				// each time, carries one value over from the application item, and is opened.
 				this.HideActivityIndicator();
-				this.cardItem = this.ApplicationItem.IV(HGI.R[WEB.U(180381)], typeof(TZU)).N(WEB.U(180766), EDI.N<object>(this.ApplicationItem, WEB.U(180766), (object)null));
+				this.cardItem = this.ApplicationItem.CreateChild(HGI.R[WEB.U(180381)], typeof(TZU)).N(WEB.U(180766), EDI.N<object>(this.ApplicationItem, WEB.U(180766), (object)null));
 				this.BRI(this.cardItem, true);
 			}
 			else
@@ -319,11 +319,11 @@ namespace A
 		/// The terms item is created once and cached. It keeps the terms reference read on the
 		/// first call.
 		/// </summary>
-		private XNI GetTermsItem()
+		private ApplicationItem GetTermsItem()
 		{
 			if (this.termsItem == null)
 			{
-				this.termsItem = this.ApplicationItem.IV(string.Empty, typeof(HZU));
+				this.termsItem = this.ApplicationItem.CreateChild(string.Empty, typeof(HZU));
 				this.termsItem.Widget = WEB.U(181775);
 				this.termsItem.N(WEB.U(181215), (object)this.TermsReference, true);
 			}
@@ -340,7 +340,7 @@ namespace A
 		/// The item is looked up once and cached. When no item in AJI.JJI.H.XU matches, the
 		/// application item itself serves as the settings source.
 		/// </summary>
-		private XNI GetSettingsItem()
+		private ApplicationItem GetSettingsItem()
 		{
 			if (this.settingsItem == null)
 			{

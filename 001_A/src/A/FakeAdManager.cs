@@ -75,10 +75,10 @@ namespace A
 
             // When the ad type matches this value, the provider's X action runs instead of showing
             // a view.
-            if (WEB.U(146692).Equals(GetAdType((XNI)null), StringComparison.OrdinalIgnoreCase)) { provider.X(); return; }
+            if (WEB.U(146692).Equals(GetAdType((ApplicationItem)null), StringComparison.OrdinalIgnoreCase)) { provider.X(); return; }
             // AllowedTypes includes the empty string, so an empty ad type still goes on to show an
             // ad.
-            if (!AllowedTypes.Contains(GetAdType((XNI)null))) { return; }
+            if (!AllowedTypes.Contains(GetAdType((ApplicationItem)null))) { return; }
 
             provider.H(AddAdView, activity);
         }
@@ -255,7 +255,7 @@ namespace A
             }
         }
 
-        internal static String GetAdType(XNI item = null)
+        internal static String GetAdType(ApplicationItem item = null)
         {
             // With no item given, AJI.EU is used. If that is null too, the fallback type is
             // returned.
@@ -282,7 +282,7 @@ namespace A
             instance.GU(false);
         }
 
-        static bool IsKnownWidget(XNI item)
+        static bool IsKnownWidget(ApplicationItem item)
         {
             return WidgetAliases.ContainsKey(item.WidgetId);
         }
@@ -293,13 +293,13 @@ namespace A
         }
         #endregion
 
-        static bool IsVisibleWidget(XNI item)
+        static bool IsVisibleWidget(ApplicationItem item)
         {
             if (item.Widget == WEB.U(91097)) { return item.Visible; }
             return false;
         }
 
-        static bool IsVideo(XNI item)
+        static bool IsVideo(ApplicationItem item)
         {
             return WEB.U(147181).Equals(item[WEB.U(147166)], StringComparison.OrdinalIgnoreCase);
         }

@@ -5,12 +5,12 @@ namespace A
 	/// </summary>
 	abstract class GIU<TItem>
 	{
-		protected abstract TItem TVI(XNI item);
-		protected virtual string YVI(XNI item) => string.Empty;
+		protected abstract TItem TVI(Pelvedor.ApplicationItem item);
+		protected virtual string YVI(Pelvedor.ApplicationItem item) => string.Empty;
 		private System.Collections.Generic.Dictionary<string, TItem> items =
 			new System.Collections.Generic.Dictionary<string, TItem>
 			(System.StringComparer.InvariantCultureIgnoreCase);
-		internal TItem TZI(XNI item)
+		internal TItem TZI(Pelvedor.ApplicationItem item)
 		{
 			if(this is HD handler)
 				handler.ApplicationItem = item;

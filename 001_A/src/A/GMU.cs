@@ -125,7 +125,7 @@ namespace A
 
                 offset += headerTextHeight;
             }
-            System.Collections.Generic.List<XNI> children = ApplicationItem.Children.Where(child => child.Widget != WEB.U(91097) && child.Visible)
+            System.Collections.Generic.List<ApplicationItem> children = ApplicationItem.Children.Where(child => child.Widget != WEB.U(91097) && child.Visible)
                 .OrderBy(child => child.Order)
                 .ThenBy(child => child.Caption)
                 .ToList();
@@ -150,7 +150,7 @@ namespace A
             int adjustment = 0;
 
             Pager.SetPadding(padding.Left, padding.Top - adjustment, padding.Right, padding.Bottom + adjustment);
-            Pager.Adapter = new WP<XNI>(ChildFragmentManager, children, CreatePage, GetPageCount);
+            Pager.Adapter = new WP<ApplicationItem>(ChildFragmentManager, children, CreatePage, GetPageCount);
             // A single page needs no indicator, so it's hidden rather than showing one dot.
             if (gridSettings.YU(children.Count) <= 1)
             {
@@ -252,7 +252,7 @@ namespace A
             });
         }
 
-        private Fragment CreatePage(int page, IList<XNI> items)
+        private Fragment CreatePage(int page, IList<ApplicationItem> items)
         {
             // Page size is the grid's per-side count squared. For example, with 3 it is 9, so page
             // 2 holds items 18 to 26.
@@ -261,7 +261,7 @@ namespace A
             return new DX(items.Skip(pageSize * page).Take(pageSize).ToList(), gridSettings, GetPageCount(items));
         }
 
-        private int GetPageCount(IList<XNI> items)
+        private int GetPageCount(IList<ApplicationItem> items)
         {
             return gridSettings.YU(items.Count);
         }

@@ -12,7 +12,7 @@ namespace A
     {
         #region Private Variables
 
-        private XNI nextItem;
+        private Pelvedor.ApplicationItem nextItem;
 
         private Android.Widget.TextView questionLabel;
 

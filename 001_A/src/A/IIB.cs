@@ -12,24 +12,24 @@ namespace A
     [RCU("InternalRewards")]
     internal sealed class IIB : GIU<WJI>, HD
     {
-        private XNI applicationItem;
+        private Pelvedor.ApplicationItem applicationItem;
 
         public IIB()
         {
         }
 
-        public XNI ApplicationItem
+        public Pelvedor.ApplicationItem ApplicationItem
         {
             get { return applicationItem; }
             set { applicationItem = value; }
         }
 
-        protected override string YVI(XNI item)
+        protected override string YVI(Pelvedor.ApplicationItem item)
         {
             return string.Format(@"rewards-{0}", item.Id);
         }
 
-        protected override WJI TVI(XNI item)
+        protected override WJI TVI(Pelvedor.ApplicationItem item)
         {
             VQI settings = VWI.cu_.C<VQI>();
             Pelvedor.ApplicationInfo info = settings.XU;
@@ -56,7 +56,7 @@ namespace A
             }
 
             VQI settings = VWI.cu_.C<VQI>();
-            XNI rewardsPage = settings.XU.Items.FirstOrDefault(this.IsRewardsPage);
+            Pelvedor.ApplicationItem rewardsPage = settings.XU.Items.FirstOrDefault(this.IsRewardsPage);
             if (null == rewardsPage)
             {
                 ZWI.C("No rewards page in this application setup", new object[0]);
@@ -113,7 +113,7 @@ namespace A
             }
 
             VQI settings = VWI.cu_.C<VQI>();
-            XNI rewardsPage = settings.XU.Items.FirstOrDefault(this.MatchesRewardsPage);
+            Pelvedor.ApplicationItem rewardsPage = settings.XU.Items.FirstOrDefault(this.MatchesRewardsPage);
             if (null == rewardsPage)
             {
                 ZWI.C("No rewards page in this application setup", new object[0]);
@@ -141,7 +141,7 @@ namespace A
             }
         }
 
-        private bool IsRewardsPage(XNI item)
+        private bool IsRewardsPage(Pelvedor.ApplicationItem item)
         {
             return item.Id == ApplicationItem.BV.Value;
         }
@@ -151,7 +151,7 @@ namespace A
             return row;
         }
 
-        private bool MatchesRewardsPage(XNI item)
+        private bool MatchesRewardsPage(Pelvedor.ApplicationItem item)
         {
             return item.Id == ApplicationItem.BV.Value;
         }

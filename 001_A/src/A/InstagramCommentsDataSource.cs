@@ -16,7 +16,7 @@ namespace A
 		/// The returned id serves as the query key; a missing id maps to the empty string so the
 		/// key is never null.
 		/// </summary>
-		protected override string YVI (XNI query)
+		protected override string YVI (ApplicationItem query)
 		{
 			var id = query [WEB.U (192754)];
 			if (id == null) {
@@ -25,7 +25,7 @@ namespace A
 			return id;
 		}
 		
-		protected override WJI TVI (XNI query)
+		protected override WJI TVI (ApplicationItem query)
 		{
 			// Without an id there is nothing to ask for, so no request object is built.
 			if (String.IsNullOrEmpty (query [WEB.U (192754)])) {

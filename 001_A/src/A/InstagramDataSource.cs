@@ -258,7 +258,7 @@ namespace A
 		/// </summary>
 		bool Number;
 
-		protected override string YVI (XNI query)
+		protected override string YVI (ApplicationItem query)
 		{
 			return GetQueryString (query, out Number);
 		}
@@ -267,7 +267,7 @@ namespace A
 		/// After the removal step, a name made only of digits is treated as a numeric user id. For
 		/// example, "12345" gives true and "ab12" gives false. An empty name gives false.
 		/// </summary>
-		string GetQueryString (XNI query, out bool number)
+		string GetQueryString (ApplicationItem query, out bool number)
 		{
 			var name = String.Empty;
 
@@ -283,7 +283,7 @@ namespace A
 			return name ;
 		}
 
-		protected override WJI TVI (XNI query)
+		protected override WJI TVI (ApplicationItem query)
 		{
 			InstagramUserToFind = YVI (query);
 			// A next page is fetched only when the current page held more than count / 2 items,

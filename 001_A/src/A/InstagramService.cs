@@ -21,7 +21,7 @@ namespace A
 		/// </summary>
 		public InstagramService ()
 		{
-				XNI widget = AJI.MitaDex.BI.VisualRoot.Children.FirstOrDefault(IsInstagramWidget);
+				ApplicationItem widget = AJI.MitaDex.BI.VisualRoot.Children.FirstOrDefault(IsInstagramWidget);
 				if (widget == null || string.IsNullOrEmpty(widget[WEB.U(566941)]))
 				{
 				Token = LoadToken() ?? WEB.U(566982);
@@ -139,7 +139,7 @@ namespace A
 		{
 			USI.KU(TokenKey, string.Empty);
 		}
-		static bool IsInstagramWidget (XNI config)
+		static bool IsInstagramWidget (ApplicationItem config)
 		{
 			return config.Widget == FGI.R;
 		}

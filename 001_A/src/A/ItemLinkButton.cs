@@ -2,14 +2,14 @@ namespace A
 {
 	sealed class ItemLinkButton : GLB
 	{
-		private XNI item;
+		private Pelvedor.ApplicationItem item;
 		
-		public ItemLinkButton (string Name, XNI item, string Icon = null) : base (Name, Icon)
+		public ItemLinkButton (string Name, Pelvedor.ApplicationItem item, string Icon = null) : base (Name, Icon)
 		{
 			this.item = item;
 		}
 		
-		public ItemLinkButton (string Name, string Name2, XNI item, string Icon = null) : base (Name, Name2, Icon, true)
+		public ItemLinkButton (string Name, string Name2, Pelvedor.ApplicationItem item, string Icon = null) : base (Name, Name2, Icon, true)
 		{
 			this.item = item;
 		}

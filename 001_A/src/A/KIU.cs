@@ -18,7 +18,7 @@ namespace A
 				delegate(System.IO.MemoryStream stream){ using(var reader =
 				new System.IO.StreamReader(stream)) return reader.ReadToEnd(); },
 				new System.TimeSpan(0, 5, 0), 8, null);
-		protected override string YVI(XNI item) => item[WEB.U(135650)];
-		protected override SSU TVI(XNI item) => new XSU(item[WEB.U(135650)], 40);
+		protected override string YVI(Pelvedor.ApplicationItem item) => item[WEB.U(135650)];
+		protected override SSU TVI(Pelvedor.ApplicationItem item) => new XSU(item[WEB.U(135650)], 40);
 	}
 }

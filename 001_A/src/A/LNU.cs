@@ -3,14 +3,14 @@ namespace A
     [Android.App.ActivityAttribute(WindowSoftInputMode=(Android.Views.SoftInput.StateHidden | Android.Views.SoftInput.AdjustResize),ConfigurationChanges=(Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation))]
     internal abstract class LNU : Pelvedor.BaseActivity, INU, HD
     {
-        private XNI applicationItem;
+        private Pelvedor.ApplicationItem applicationItem;
         private System.WeakReference<Android.Views.View> contentView;
         private bool destroyed;
         /// <summary>
         /// Cached once per process so the FirstOrDefault lookup does not allocate a new delegate on
         /// every screen start.
         /// </summary>
-        private static System.Func<XNI, bool> isStartupPopupPredicate;
+        private static System.Func<Pelvedor.ApplicationItem, bool> isStartupPopupPredicate;
 
         public LNU()
         {
@@ -39,7 +39,7 @@ namespace A
             }
         }
 
-        public XNI ApplicationItem
+        public Pelvedor.ApplicationItem ApplicationItem
         {
             get
             {
@@ -388,9 +388,9 @@ namespace A
             {
                 if (isStartupPopupPredicate == null)
                 {
-                    isStartupPopupPredicate = new System.Func<XNI, bool>(IsStartupPopup);
+                    isStartupPopupPredicate = new System.Func<Pelvedor.ApplicationItem, bool>(IsStartupPopup);
                 }
-                state.Item = System.Linq.Enumerable.FirstOrDefault<XNI> ((System.Collections.Generic.IEnumerable<XNI> )application.Items,
+                state.Item = System.Linq.Enumerable.FirstOrDefault<Pelvedor.ApplicationItem> ((System.Collections.Generic.IEnumerable<Pelvedor.ApplicationItem> )application.Items,
                                                                         isStartupPopupPredicate);
                 if (state.Item == null)
                 {
@@ -447,7 +447,7 @@ namespace A
             return;
         }
 
-        private static bool IsStartupPopup(XNI item)
+        private static bool IsStartupPopup(Pelvedor.ApplicationItem item)
         {
             // Items with no widget id never count as the start pop-up.
             if (string.IsNullOrEmpty(item.WidgetId))
@@ -463,7 +463,7 @@ namespace A
 
         private sealed class PopupState
         {
-            public XNI Item;
+            public Pelvedor.ApplicationItem Item;
             public MHI Settings;
             public string SettingKey;
             public LNU Activity;

@@ -8,7 +8,7 @@ namespace A
 	/// Returns null when the item is null or its stream URL cannot be resolved; both failures are
 	/// logged.
 	/// </summary>
-	internal static CXI CreateTrackModel(XNI item)
+	internal static CXI CreateTrackModel(Pelvedor.ApplicationItem item)
 	{
 		if (item == null)
 		{
@@ -35,9 +35,9 @@ namespace A
 		return track;
 	}
 	
-	internal static XNI BuildTrackEntry(XNI item, Type type)
+	internal static Pelvedor.ApplicationItem BuildTrackEntry(Pelvedor.ApplicationItem item, Type type)
 	{
-		return item.IV(item.Caption, type, true, null, new KeyValuePair<string, string>[0]);
+		return item.CreateChild(item.Caption, type, true, null, new KeyValuePair<string, string>[0]);
 	}
 }
 }

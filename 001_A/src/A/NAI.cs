@@ -178,13 +178,13 @@ namespace A {
 
         #endregion
 
-        internal static XNI arm(Guid id)
+        internal static Pelvedor.ApplicationItem arm(Guid id)
         {
             if (AJI.MitaDex.BI == null)   return null;
             return AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == id);
         }
 
-        internal static XNI T(string caption)
+        internal static Pelvedor.ApplicationItem T(string caption)
         {
             if (AJI.MitaDex.BI == null || string.IsNullOrEmpty(caption))
                 return null;
@@ -192,7 +192,7 @@ namespace A {
             return AJI.MitaDex.BI.Items.FirstOrDefault(l => IsCaptionMatch(l, caption));
         }
 
-        private static bool         IsCaptionMatch(XNI item, string caption)
+        private static bool         IsCaptionMatch(Pelvedor.ApplicationItem item, string caption)
         {
             try
             {
@@ -420,17 +420,17 @@ namespace A {
         /// But a widget element only have one CmsListTypeId or rather its TableName. So we cannot specify another CmsList type for a widget.
         /// This method selects the right data table of the widget and returns it.
         /// </summary>
-        internal static ZUI T(XNI node, bool inherit = true, Guid? tableId = null)
+        internal static ZUI T(Pelvedor.ApplicationItem node, bool inherit = true, Guid? tableId = null)
         {
             if (node == null || AJI.MitaDex.BI == null)
                 return                  null;
             
-            XNI                     source = node;
+            Pelvedor.ApplicationItem                     source = node;
             // A reference node with the flag set reads its data settings from the node it points
             // to, found as the item whose Id equals its own BV.
             if (node.Id != node.BV && ZRI.T(node[WEB.U(159344)]))
             {
-                XNI                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.BV && l.Id == node.BV);
+                Pelvedor.ApplicationItem                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.BV && l.Id == node.BV);
                 if (original != null)
                     source          = original;
             }
@@ -493,15 +493,15 @@ namespace A {
         /// But a widget element only have one CmsListTypeId or rather its TableName. So we cannot specify another CmsList type for a widget.
         /// This method selects the data of the widget by its CmsListTypeId and returns it.
         /// </summary>
-        internal static ZUI O(XNI node, Guid? listTypeId, bool inherit = true)
+        internal static ZUI O(Pelvedor.ApplicationItem node, Guid? listTypeId, bool inherit = true)
         {
             if (node == null || AJI.MitaDex.BI == null)
                 return                  null;
 
-            XNI                     source = node;
+            Pelvedor.ApplicationItem                     source = node;
             if (node.Id != node.BV && ZRI.T(node[WEB.U(159344)]))
             {
-                XNI                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.BV && l.Id == node.BV);
+                Pelvedor.ApplicationItem                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.BV && l.Id == node.BV);
                 if (original != null)
                     source          = original;
             }
@@ -545,7 +545,7 @@ namespace A {
             // a widget item looked up by id.
             if (!Equals(result, default(TResult)))
                 return                  result;
-            if (typeof(TResult) == typeof(XNI))
+            if (typeof(TResult) == typeof(Pelvedor.ApplicationItem))
                 return                  (TResult)(object)arm(id);
             return                      default(TResult);
         }
@@ -638,7 +638,7 @@ namespace A {
             return copy;
         }
 
-        internal static ZUI             T(this ZUI list, XNI node)
+        internal static ZUI             T(this ZUI list, Pelvedor.ApplicationItem node)
         {
             if (node == null || list == null)
                                 return list;
@@ -684,7 +684,7 @@ namespace A {
             return                  list.Where(l => Convert.ToString(l.GetValue(column)).Equals(expected, StringComparison.CurrentCultureIgnoreCase));
         }
 
-        internal static BKI             T(this XNI node, string prefix, ZUI list)
+        internal static BKI             T(this Pelvedor.ApplicationItem node, string prefix, ZUI list)
         {
             object                  value;
             // Filters are stored in the node arguments under a prefix plus the list name, with a
@@ -696,12 +696,12 @@ namespace A {
             return                  null;
         }
 
-        internal static void            T(this XNI node, string prefix, ZUI list, BKI filter)
+        internal static void            T(this Pelvedor.ApplicationItem node, string prefix, ZUI list, BKI filter)
         {
             node.Arguments[(prefix ?? WEB.U(135659)) + list.Name] = filter;
         }
 
-        internal static ZUI             O(this ZUI list, XNI node)
+        internal static ZUI             O(this ZUI list, Pelvedor.ApplicationItem node)
         {
             if (list == null || node == null) return null;
             BKI                     filter = T(node, WEB.U(120259), list);
@@ -756,7 +756,7 @@ namespace A {
             return                  found;
         }
 
-        internal static List<KeyValuePair<string, ZUI>> aru(this ZUI list, XNI node)
+        internal static List<KeyValuePair<string, ZUI>> aru(this ZUI list, Pelvedor.ApplicationItem node)
         {
             List<KeyValuePair<string, ZUI>> groups = new List<KeyValuePair<string, ZUI>>();
             foreach (KeyValuePair<string, VUI<Pelvedor.CMSListContent>> group in T<Pelvedor.CMSListContent>((VUI<Pelvedor.CMSListContent>)list, node))
@@ -768,7 +768,7 @@ namespace A {
             return groups;
         }
 
-        internal static List<KeyValuePair<string, VUI<TItem>>> T<TItem>(this VUI<TItem> items, XNI node) where TItem : Pelvedor.CMSListContent
+        internal static List<KeyValuePair<string, VUI<TItem>>> T<TItem>(this VUI<TItem> items, Pelvedor.ApplicationItem node) where TItem : Pelvedor.CMSListContent
         {
             if (items == null || node == null)
                 return null;
@@ -789,7 +789,7 @@ namespace A {
             return                  groups;
         }
 
-        internal static ZUI          J(this ZUI list, XNI node)
+        internal static ZUI          J(this ZUI list, Pelvedor.ApplicationItem node)
         {
             if (node == null)
                                         return                  list;
@@ -844,7 +844,7 @@ namespace A {
             return sorted;
         }
 
-        private static BKI          FindFilter(XNI node, ZUI list)
+        private static BKI          FindFilter(Pelvedor.ApplicationItem node, ZUI list)
         {
             if (node == null) return null;
             BKI                 filter = T(node, WEB.U(120259), list);
@@ -854,7 +854,7 @@ namespace A {
             return FindFilter(node.Parent, list);
         }
 
-        internal static ZUI             T(XNI node)
+        internal static ZUI             T(Pelvedor.ApplicationItem node)
         {
             ZUI                     list   = T(node, true);
             if (list == null)               return null;
@@ -865,7 +865,7 @@ namespace A {
             return result;
         }
 
-        internal static ZUI             W(this ZUI list, XNI node)
+        internal static ZUI             W(this ZUI list, Pelvedor.ApplicationItem node)
         {
             if (list == null) return null;
             if (node == null) return list;
@@ -904,7 +904,7 @@ namespace A {
             }
         }
 
-        internal static void            arw(XNI node)
+        internal static void            arw(Pelvedor.ApplicationItem node)
         {
             Type                    widgetType = FGI.D(node.Widget, 0);
             if (widgetType == null)
@@ -927,14 +927,14 @@ namespace A {
 
         #region CHACKING AVAILABILITY
 
-        internal static XNI       T(ZUI list, Pelvedor.CMSListContent item, XNI template, XNI target, bool includeClientOnly = false)
+        internal static Pelvedor.ApplicationItem       T(ZUI list, Pelvedor.CMSListContent item, Pelvedor.ApplicationItem template, Pelvedor.ApplicationItem target, bool includeClientOnly = false)
         {
-            XNI                     node;
+            Pelvedor.ApplicationItem                     node;
             // The new node takes settings from the target first and from the template last, so
             // template values overwrite target values.
-            node                    = target.IV(string.Empty, template.ControllerType, true, null);
-            node.RV(target, true, false, false);
-            node.RV(template, true, true, true);
+            node                    = target.CreateChild(string.Empty, template.ControllerType, true, null);
+            node.UpdateFrom(target, true, false, false);
+            node.UpdateFrom(template, true, true, true);
             if (!includeClientOnly)
                 node[WEB.U(230509)] = template.BV.ToString();
             if (item != null)
@@ -994,7 +994,7 @@ namespace A {
             }
             else
             {
-                foreach (XNI child in template.Children)
+                foreach (Pelvedor.ApplicationItem child in template.Children)
                 {
                     node.Children.Add(child);
                 }
@@ -1003,11 +1003,11 @@ namespace A {
             if (template.DataSources != null) {
                 if (template.DataSources.Count > 0)
                 {
-                    foreach (XNI source in template.DataSources)
+                    foreach (Pelvedor.ApplicationItem source in template.DataSources)
                     {
-                        XNI                 copy = new XNI() { ControllerType = source.ControllerType };
-                        copy.RV(template, true, true, true);
-                        copy.RV(source, true, false, true);
+                        Pelvedor.ApplicationItem                 copy = new Pelvedor.ApplicationItem() { ControllerType = source.ControllerType };
+                        copy.UpdateFrom(template, true, true, true);
+                        copy.UpdateFrom(source, true, false, true);
                         if (!includeClientOnly)
                             copy[WEB.U(230509)] = source.BV.ToString();
                         foreach (string key in source.CustomProperties.AllKeys)
@@ -1038,10 +1038,10 @@ namespace A {
             return                      node;
         }
 
-        internal static XNI        arx(XNI node)
+        internal static Pelvedor.ApplicationItem        arx(Pelvedor.ApplicationItem node)
         {
             BHI.N(WEB.U(122887), node);
-            XNI                     owner   =
+            Pelvedor.ApplicationItem                     owner   =
                 (T(node, WEB.U(24313), false)
                  ?? T(node, WEB.U(25189), false)) ??
                 T(node, WEB.U(26211), false);
@@ -1098,16 +1098,16 @@ namespace A {
             // Children are replaced only when the owner has at least one server widget, so the
             // original children otherwise stay.
             node.Children.Clear();
-            foreach (XNI child in children)
+            foreach (Pelvedor.ApplicationItem child in children)
             {
                 T(list, item, child, node, false);
             }
-            node.RV(owner, true, false, false);
+            node.UpdateFrom(owner, true, false, false);
             node.Caption              = new XEI(WEB.U(160033)).GU(item);
             // A single child is moved under the owner and returned in place of the wrapper node.
             if (node.Children.Count == 1)
             {
-                XNI                 single = node.Children.First();
+                Pelvedor.ApplicationItem                 single = node.Children.First();
                 single.Parent.Children.Remove(single);
                 single.Parent   = owner;
                 single.Parent.Children.Add(single);
@@ -1117,7 +1117,7 @@ namespace A {
             return              node;
         }
 
-        internal static XNI       T(XNI node, string widgetId, bool skipClientOnly = false)
+        internal static Pelvedor.ApplicationItem       T(Pelvedor.ApplicationItem node, string widgetId, bool skipClientOnly = false)
         {
             BHI.N(WEB.U(122887), node);
             BHI.U(WEB.U(93390), widgetId);
@@ -1136,12 +1136,12 @@ namespace A {
             return                  T(node.Parent, widgetId, skipClientOnly);
         }
 
-        internal static XNI       T(XNI node, Type controllerType, bool resolveReferences = false)
+        internal static Pelvedor.ApplicationItem       T(Pelvedor.ApplicationItem node, Type controllerType, bool resolveReferences = false)
         {
             BHI.N(WEB.U(122887), node);
             BHI.N(WEB.U(487013), controllerType);
 
-            XNI                     parent = node.Parent;
+            Pelvedor.ApplicationItem                     parent = node.Parent;
             if (parent == null)     return null;
             if (resolveReferences)
             {
@@ -1166,7 +1166,7 @@ namespace A {
             return                      T(parent, controllerType, resolveReferences);
         }
 
-        internal static XNI       O(XNI node, string widgetId)
+        internal static Pelvedor.ApplicationItem       O(Pelvedor.ApplicationItem node, string widgetId)
         {
             BHI.N(WEB.U(122887), node);
             BHI.U(WEB.U(93390), widgetId);
@@ -1183,12 +1183,12 @@ namespace A {
             return                  null;
         }
 
-        internal static XNI    T(XNI node, ZUI list, Pelvedor.CMSListContent item)
+        internal static Pelvedor.ApplicationItem    T(Pelvedor.ApplicationItem node, ZUI list, Pelvedor.CMSListContent item)
         {
             BHI.N(WEB.U(165898), node);
             BHI.N(WEB.U(487042), list);
             BHI.N(WEB.U(487063), item);
-            XNI                         layout = O(node, WEB.U(24313));
+            Pelvedor.ApplicationItem                         layout = O(node, WEB.U(24313));
             if (layout == null) return null;
             
             Guid?                       typeId                  = ZRI.amt(node[WEB.U(158144)]);
@@ -1197,7 +1197,7 @@ namespace A {
             return                  null;
         }
 
-        internal static XNI         T(XNI node, ZUI list, Pelvedor.CMSListContent item, Type controllerType)
+        internal static Pelvedor.ApplicationItem         T(Pelvedor.ApplicationItem node, ZUI list, Pelvedor.CMSListContent item, Type controllerType)
         {
             BHI.N(WEB.U(165898), node);
             BHI.N(WEB.U(487042), list);
@@ -1207,18 +1207,18 @@ namespace A {
             return                  BuildDetailNode(node, list, item, controllerType);
         }
         
-        internal static XNI       O(XNI node, ZUI list, Pelvedor.CMSListContent item, Type controllerType)
+        internal static Pelvedor.ApplicationItem       O(Pelvedor.ApplicationItem node, ZUI list, Pelvedor.CMSListContent item, Type controllerType)
         {
             BHI.N(WEB.U(165898), node);
             BHI.N(WEB.U(487042), list);
             BHI.N(WEB.U(487063), item);
 
-            XNI                     detail                  = BuildDetailNode(node, list, item, controllerType);
+            Pelvedor.ApplicationItem                     detail                  = BuildDetailNode(node, list, item, controllerType);
             detail[WEB.U(136033)]                           = true.ToString();
             return                                          detail;
         }
 
-        private static XNI        BuildDetailNode(XNI node, ZUI list, Pelvedor.CMSListContent item, Type controllerType)
+        private static Pelvedor.ApplicationItem        BuildDetailNode(Pelvedor.ApplicationItem node, ZUI list, Pelvedor.CMSListContent item, Type controllerType)
         {
             if (controllerType == null)
             {
@@ -1236,7 +1236,7 @@ namespace A {
                 else                    return null;
             }
             
-            XNI                     detail                  = node.IV(node.Caption, controllerType, true, null);
+            Pelvedor.ApplicationItem                     detail                  = node.CreateChild(node.Caption, controllerType, true, null);
             detail.Arguments[WEB.U(166067)]                 = item.Id;
             detail.Arguments[WEB.U(103697)]                 = list.Id;
             var                     itemKey                 = string.Format(WEB.U(103765), list.Name);
@@ -1259,7 +1259,7 @@ namespace A {
             return                      detail;
         }
 
-        internal static bool        arz(XNI node)
+        internal static bool        arz(Pelvedor.ApplicationItem node)
         {
             string                  value               =
                 node[WEB.U(120219)];
@@ -1294,7 +1294,7 @@ namespace A {
             return                  false;
         }
 
-        private static bool              IsServerWidget(XNI node)
+        private static bool              IsServerWidget(Pelvedor.ApplicationItem node)
         {
             if (!string.IsNullOrEmpty(node.WidgetId))
             {
@@ -1303,7 +1303,7 @@ namespace A {
             return false;
         }
 
-        private static bool IsClientOnlyNode(XNI node)
+        private static bool IsClientOnlyNode(Pelvedor.ApplicationItem node)
         {
             return node.IsClientOnly;
         }

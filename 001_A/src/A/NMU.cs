@@ -17,7 +17,7 @@ namespace A
     /// <summary>
     /// Lists an item's children as rows under an optional formatted text header.
     /// </summary>
-    internal class NMU<TRow> : XS<XNI, LinearLayout, TRow> where TRow : Java.Lang.Object, YH<XNI>
+    internal class NMU<TRow> : XS<ApplicationItem, LinearLayout, TRow> where TRow : Java.Lang.Object, YH<ApplicationItem>
     {
         private WebView headerView;
 
@@ -75,32 +75,32 @@ namespace A
             TZI(row.DataObject);
         }
 
-        public static void PreInitializeWidget(XNI item)
+        public static void PreInitializeWidget(ApplicationItem item)
         {
             UHI.atq(item);
         }
 
-        private static string GetCaption(XNI item)
+        private static string GetCaption(ApplicationItem item)
         {
             return WDI.Y(item.Caption ?? string.Empty);
         }
 
-        private static string GetItemImage(XNI item)
+        private static string GetItemImage(ApplicationItem item)
         {
             return item.Image;
         }
 
-        private static bool HasListedWidget(XNI item)
+        private static bool HasListedWidget(ApplicationItem item)
         {
             return item.Widget != WEB.U(91097);
         }
 
-        private static object GetCaptionKey(XNI item)
+        private static object GetCaptionKey(ApplicationItem item)
         {
             return item.Caption;
         }
 
-        private static object GetOrderKey(XNI item)
+        private static object GetOrderKey(ApplicationItem item)
         {
             return item.Order;
         }

@@ -2,7 +2,7 @@ namespace A
 {
     internal static class NRB
     {
-        internal static string N(XNI item)
+        internal static string N(Pelvedor.ApplicationItem item)
         {
             if (null == item)
             {
@@ -14,7 +14,7 @@ namespace A
             return ZRI.amv(item["NAME"]).Trim();
         }
 
-        internal static string U(XNI item)
+        internal static string U(Pelvedor.ApplicationItem item)
         {
             if (null == item)
             {
@@ -24,7 +24,7 @@ namespace A
             return ZRI.amv(item["LogoutResponseAction"]).Trim();
         }
 
-        internal static string I(XNI item)
+        internal static string I(Pelvedor.ApplicationItem item)
         {
             if (null == item)
             {

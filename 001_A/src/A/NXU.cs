@@ -75,7 +75,7 @@ namespace A
         /// </summary>
         private void NavigateToParent()
         {
-            XNI item = AJI.MitaDex.BI.Items.FirstOrDefault(this.IsCurrentItem);
+            Pelvedor.ApplicationItem item = AJI.MitaDex.BI.Items.FirstOrDefault(this.IsCurrentItem);
 
             if (item != null)
             {
@@ -90,7 +90,7 @@ namespace A
 
         }
 
-        private System.Boolean IsCurrentItem(XNI item)
+        private System.Boolean IsCurrentItem(Pelvedor.ApplicationItem item)
         {
             // Client-only items are skipped so navigation uses the item that has a real parent.
             return item.BV == ApplicationItem.BV && item.IsClientOnly == false;

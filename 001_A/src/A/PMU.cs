@@ -39,11 +39,11 @@ namespace A
         private Color evenRowColor;
         private StackedViewPager pager;
         private TC pagerAdapter;
-        private List<XNI> allItems;
-        private List<XNI> pageItems;
-        private XNI currentItem;
-        private XNI requestedItem;
-        private XNI firstItem;
+        private List<ApplicationItem> allItems;
+        private List<ApplicationItem> pageItems;
+        private ApplicationItem currentItem;
+        private ApplicationItem requestedItem;
+        private ApplicationItem firstItem;
         private UHI menuSettings;
         private ScriptEngine scriptEngine;
         private int maxDepth = 1;
@@ -63,12 +63,12 @@ namespace A
             get { return maxDepth; }
         }
 
-        public XNI TZI
+        public ApplicationItem TZI
         {
             get { return currentItem; }
         }
 
-        private void AddItems(List<XNI> items, int depth)
+        private void AddItems(List<ApplicationItem> items, int depth)
         {
             if (items == null || items.Count == 0)
             {
@@ -173,8 +173,8 @@ namespace A
 
             selectedIconColor = ApplicationItem.BV.Z(WEB.U(120475), selectionColor);
 
-            allItems = new List<XNI>();
-            pageItems = new List<XNI>();
+            allItems = new List<ApplicationItem>();
+            pageItems = new List<ApplicationItem>();
 
             try
             {
@@ -438,7 +438,7 @@ namespace A
 
             SetupDivider();
 
-            menuList.Adapter = new HQU<XNI>(this, 2130903154, allItems, YQI, TQI);
+            menuList.Adapter = new HQU<ApplicationItem>(this, 2130903154, allItems, YQI, TQI);
         }
 
         private void SetupDivider()
@@ -507,13 +507,13 @@ namespace A
             menuList.DividerHeight = 1;
         }
 
-        private bool IsLeafItem(XNI item)
+        private bool IsLeafItem(ApplicationItem item)
         {
             int nextIndex = allItems.IndexOf(item) + 1;
             // With no following entry the item counts as a leaf; otherwise it is a leaf unless the
             // next entry is deeper, so a row directly followed by its children is treated as a
             // group header and ignores taps.
-            XNI next = nextIndex < allItems.Count ? allItems[nextIndex] : null;
+            ApplicationItem next = nextIndex < allItems.Count ? allItems[nextIndex] : null;
             if (next != null)
             {
                 return GetDepth(item) >= GetDepth(next);
@@ -522,7 +522,7 @@ namespace A
             return true;
         }
 
-        private XNI FindItem(View view)
+        private ApplicationItem FindItem(View view)
         {
             // Rows carry the item id in their holder, set in YQI; FindItem compares items to that
             // Guid.
@@ -532,7 +532,7 @@ namespace A
 
         private void OnMenuItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            XNI item = FindItem(e.View);
+            ApplicationItem item = FindItem(e.View);
             if (!IsLeafItem(item))
             {
                 return;
@@ -561,12 +561,12 @@ namespace A
             WE.XU(delegate { MVI(); }, 200);
         }
 
-        public void OZI(XNI item)
+        public void OZI(ApplicationItem item)
         {
             SelectPage(item, true);
         }
 
-        private void SelectPage(XNI item, bool animate)
+        private void SelectPage(ApplicationItem item, bool animate)
         {
             try
             {
@@ -587,7 +587,7 @@ namespace A
             }
         }
 
-        private bool LoadSection(XNI item, bool fromUser, bool animate, bool showContent = true)
+        private bool LoadSection(ApplicationItem item, bool fromUser, bool animate, bool showContent = true)
         {
             if (showContent)
             {
@@ -646,14 +646,14 @@ namespace A
             }
         }
 
-        private int GetDepth(XNI item)
+        private int GetDepth(ApplicationItem item)
         {
             // Top-level items are depth 1 and the application item is depth 0; each parent step
             // adds one.
             return item == null || item == ApplicationItem ? 0 : GetDepth(item.Parent) + 1;
         }
 
-        public void YQI(int position, View view, XNI item)
+        public void YQI(int position, View view, ApplicationItem item)
         {
             // With icons on top the current row is not given the selection colour for its
             // background, title or icon.
@@ -882,7 +882,7 @@ namespace A
             }
         }
 
-        internal static void PreInitializeWidget(XNI item)
+        internal static void PreInitializeWidget(ApplicationItem item)
         {
             // Items of widget type 23 use UMU as their controller unless EDI.U excludes them.
             if (ZRI.amu(item[WEB.U(145532)]) == 23)
@@ -894,12 +894,12 @@ namespace A
             }
         }
 
-        public bool BBI(XNI item, bool fromUser)
+        public bool BBI(ApplicationItem item, bool fromUser)
         {
             return true;
         }
 
-        public bool RBI(XNI item, bool fromUser)
+        public bool RBI(ApplicationItem item, bool fromUser)
         {
             return LoadSection(item, fromUser, false);
         }

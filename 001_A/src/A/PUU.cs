@@ -3,7 +3,7 @@ namespace A
     internal sealed class PUU : PD,
                                 HD
     {
-        private XNI applicationItem;
+        private Pelvedor.ApplicationItem applicationItem;
 
         public PUU(nint handle,
                    Android.Runtime.JniHandleOwnership transfer) :
@@ -17,13 +17,13 @@ namespace A
             return;
         }
 
-        internal PUU(XNI item)
+        internal PUU(Pelvedor.ApplicationItem item)
         {
             ApplicationItem = item;
             return;
         }
 
-        public XNI ApplicationItem
+        public Pelvedor.ApplicationItem ApplicationItem
         {
             get
             {

@@ -12,11 +12,11 @@ namespace A
 			DocumentCache.WaitForDiskCache = true;
 		}
 		private static readonly MXU<string, string> DocumentCache = new MXU<string, string>(string.Empty, ResolveLocalPath, null, Path.Combine(RHI.Current.BaseDir, WEB.U(217412)));
-		protected override string YVI (XNI config)
+		protected override string YVI (Pelvedor.ApplicationItem config)
 		{
 			return config[WEB.U(160447)];
 		}
-		protected override WJI TVI (XNI config)
+		protected override WJI TVI (Pelvedor.ApplicationItem config)
 		{
 			string fileName = config[WEB.U(160447)];
 			if (! string.IsNullOrEmpty(fileName))

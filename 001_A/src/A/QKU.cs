@@ -183,7 +183,7 @@ namespace A
         {
             try
             {
-                XNI store = JQU.Z(this.ApplicationItem);
+                ApplicationItem store = JQU.Z(this.ApplicationItem);
                 if (store == null)
                 {
                     ZWI.C(WEB.U(173597), new object[0]);

@@ -16,7 +16,7 @@ namespace A
 		{
 		}
 
-		static XNI FindReferencedItem (XNI item)
+		static ApplicationItem FindReferencedItem (ApplicationItem item)
 		{
 			return AJI.MitaDex.BI.BV (ZRI.ams (item [WEB.U (568413)]));
 		}
@@ -25,7 +25,7 @@ namespace A
 		/// Returns null when the target cannot be found. A reference to its own parent is logged
 		/// and returned unchanged; outside single-app mode the user also sees a message.
 		/// </summary>
-		internal static XNI PreInitializeWidget (XNI item)
+		internal static ApplicationItem PreInitializeWidget (ApplicationItem item)
 		{
 			var mentionedItem = FindReferencedItem (item);
 
@@ -85,7 +85,7 @@ namespace A
 		
 		[QCU ("DataList")]
 		[LCU ("DataList", false)]
-		public new static ZUI GetScriptDataList (XNI item)
+		public new static ZUI GetScriptDataList (ApplicationItem item)
 		{
 			var mentionedItem = FindReferencedItem (item);
 

@@ -29,7 +29,7 @@ namespace A
 				mCurrentDataSource = value;
 			}
 		}
-		protected override string YVI (XNI config)
+		protected override string YVI (ApplicationItem config)
 		{
 			string url = config[WEB.U(102010)];
 			if (url == null)
@@ -39,7 +39,7 @@ namespace A
 			// The feed URL is wrapped by a format string; a missing URL is treated as empty.
 			return string.Format(WEB.U(566381), url);
 		}
-		protected override WJI TVI (XNI config)
+		protected override WJI TVI (ApplicationItem config)
 		{
 			NWI<List<CMSListContent>, string, string> dataSource = new NWI<List<CMSListContent>, string, string>(FeedCache, CreateCacheIdentifier(config));
 			dataSource.ParseHandler = DecodeFeed;
@@ -47,7 +47,7 @@ namespace A
 			CurrentDataSource = dataSource;
 			return CurrentDataSource;
 		}
-		internal CXU CreateCacheIdentifier (XNI config)
+		internal CXU CreateCacheIdentifier (ApplicationItem config)
 		{
 			string url = config[WEB.U(102010)];
 			string queryUrl = ZGI.V(url);

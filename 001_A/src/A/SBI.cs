@@ -358,7 +358,7 @@ namespace A
 
         public void SetWizardTheme(string theme)
         {
-            XNI wizardItem = null;
+            Pelvedor.ApplicationItem wizardItem = null;
             if (BackStage != null && BackStage.VisualRoot != null && BackStage.VisualRoot.Children != null)
                 wizardItem = BackStage.VisualRoot.Children.FirstOrDefault(IsWizardViewer);
 
@@ -955,7 +955,7 @@ namespace A
         /// the row untouched when it already has an id, is not flagged, and holds the same value as
         /// text. Otherwise it fills the row and returns it.
         /// </summary>
-        public DataRow SetData(DataRow row, XNI item, string valueKey)
+        public DataRow SetData(DataRow row, Pelvedor.ApplicationItem item, string valueKey)
         {
             if (ReferenceEquals(IBI.AII.N, BackStage[item.Widget]))
                 return null;
@@ -991,7 +991,7 @@ namespace A
         /// In the comparison, null and empty text count as equal, but null values are stored as
         /// DBNull. A row is rewritten only when a field differs or the row is flagged.
         /// </summary>
-        public DataRow SetData(DataRow row, XNI item)
+        public DataRow SetData(DataRow row, Pelvedor.ApplicationItem item)
         {
             bool flag = ZRI.T(row[WEB.U(234435)]) || ZRI.amv(row[WEB.U(243305)]) != (item.Caption ?? string.Empty) ||
                         ZRI.amv(row[WEB.U(189857)]) != (item.Description ?? string.Empty) ||
@@ -1259,7 +1259,7 @@ namespace A
             return x.Key.StartsWith(WEB.U(243868));
         }
 
-        private static bool IsWizardViewer(XNI x)
+        private static bool IsWizardViewer(Pelvedor.ApplicationItem x)
         {
             return x.Widget == FGI.R;
         }

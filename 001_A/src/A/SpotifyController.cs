@@ -23,7 +23,7 @@ namespace A
 		/// The data source is keyed by a URL built from the application item's id, so it is created
 		/// only once per item. Its parameter is copied only at creation.
 		/// </summary>
-		static void AddSpotifyDataSource (XNI applicationItem)
+		static void AddSpotifyDataSource (Pelvedor.ApplicationItem applicationItem)
 		{
 			BHI.N (WEB.U (153652), applicationItem);
 			
@@ -45,14 +45,14 @@ namespace A
 		/// <summary>
 		/// A new child controller is added only when none of type IQB exists yet.
 		/// </summary>
-		static void AddOrReuseSpotifyListItemController (XNI applicationItem)
+		static void AddOrReuseSpotifyListItemController (Pelvedor.ApplicationItem applicationItem)
 		{
-			var childController = applicationItem.Children.FirstOrDefault (delegate (XNI child) {
+			var childController = applicationItem.Children.FirstOrDefault (delegate (Pelvedor.ApplicationItem child) {
 				return (child.ControllerType == typeof(IQB));
 			});
 			
 			if (childController == null) {
-				var childControllerNode = applicationItem.IV (string.Empty,
+				var childControllerNode = applicationItem.CreateChild(string.Empty,
 				                                              FGI.D (WEB.U (575007)),
 				                                              new KeyValuePair<string,string> [0]);
 				childControllerNode.Widget = WEB.U (575007);
@@ -63,7 +63,7 @@ namespace A
 		/// <summary>
 		/// The data source must exist before the list controller and template are set up.
 		/// </summary>
-		public static void PreInitializeWidget (XNI applicationItem)
+		public static void PreInitializeWidget (Pelvedor.ApplicationItem applicationItem)
 		{
 			AddSpotifyDataSource (applicationItem);
 			

@@ -3,7 +3,7 @@ using System.Collections;
 namespace A
 {
 	/// <summary>
-	/// Extends CW with a list, an object value and a filter-driven UVI returning XNI.
+	/// Extends CW with a list, an object value and a filter-driven UVI returning Pelvedor.ApplicationItem.
 	/// </summary>
 	internal interface TUU : CW
 	{
@@ -11,6 +11,6 @@ namespace A
 
 		object NVI { get; }
 
-		XNI UVI(object filter);
+		Pelvedor.ApplicationItem UVI(object filter);
 	}
 }

@@ -10,7 +10,7 @@ namespace A
 		/// Dispatches on the exact runtime type; subclasses of the listed types fall through to
 		/// null.
 		/// </summary>
-		internal static List<CXI> ToTrackList(object source, XNI config)
+		internal static List<CXI> ToTrackList(object source, ApplicationItem config)
 		{
 			if (source == null)
 			{
@@ -31,7 +31,7 @@ namespace A
 			}
 			return null;
 		}
-		private static List<CXI> ToTrackList(ZUI items, XNI config)
+		private static List<CXI> ToTrackList(ZUI items, ApplicationItem config)
 		{
 			// Numbering counts only items with a URL, so skipped items leave no gaps.
 			int trackNumber = 1;
@@ -46,7 +46,7 @@ namespace A
 				return track;
 			}));
 		}
-		private static List<CXI> ToTrackList(BaseRssFeed<MediaRssChannel> feed, XNI config)
+		private static List<CXI> ToTrackList(BaseRssFeed<MediaRssChannel> feed, ApplicationItem config)
 		{
 			IEnumerable<MediaRssChannel> channels = feed.Channels.Where(channel => channel.Items != null);
 			return new List<CXI>(channels.SelectMany(channel => channel.Items, (channel, item) =>
@@ -105,7 +105,7 @@ namespace A
 			}
 			return track.TrackNr.ToString();
 		}
-		internal static NSI<CXI> CreateSorter(XNI config)
+		internal static NSI<CXI> CreateSorter(ApplicationItem config)
 		{
 			BHI.N(WEB.U(153652), config);
 			int sortField = ZRI.amu(config[WEB.U(202931)]);

@@ -137,7 +137,7 @@ namespace A
 			// The detail page opens only when the checks pass.
 			if (base.H())
 			{
-				XNI detail = YSU.TZI(AJI.EU, detailKey, parentLayout);
+				ApplicationItem detail = YSU.TZI(AJI.EU, detailKey, parentLayout);
 				WE.XU(detail);
 				return true;
 			}

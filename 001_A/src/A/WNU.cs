@@ -30,7 +30,7 @@ namespace A
 
         public WNU(Android.Content.Context context = null,
                    Pelvedor.Core.Navigation.ActivityLoader loader = null,
-                   XNI applicationItem = null) :
+                   Pelvedor.ApplicationItem applicationItem = null) :
                 base(applicationItem, context, loader)
         {
             return;
@@ -49,7 +49,7 @@ namespace A
             }
         }
 
-        public override XNI ApplicationItem
+        public override Pelvedor.ApplicationItem ApplicationItem
         {
             get
             {
@@ -105,7 +105,7 @@ namespace A
         }
 
         internal void AY(object item,
-                         XNI applicationItem)
+                         Pelvedor.ApplicationItem applicationItem)
         {
             // Reloads only when the item or the application item changed. Setting ApplicationItem
             // can already trigger a load, so a change to it loads twice.
@@ -124,7 +124,7 @@ namespace A
         /// when nothing changed, so callers must check for null.
         /// </summary>
         internal System.Threading.Tasks.Task TZI(object item,
-                                                 XNI applicationItem)
+                                                 Pelvedor.ApplicationItem applicationItem)
         {
             System.Action reload = null;
             if (Item != item || ApplicationItem != applicationItem)

@@ -10,7 +10,7 @@ namespace A
     internal sealed partial class WidgetCatalog
     {
         private Dictionary<string, Widget> widgets;
-        internal Dictionary<int, XNI> ItemsByIndex;
+        internal Dictionary<int, Pelvedor.ApplicationItem> ItemsByIndex;
 
         public WidgetCatalog()
         {
@@ -45,9 +45,9 @@ namespace A
             List<DataTypeItem> itemList = OII.NU<DataTypeItem>(dataSet.Tables[WEB.U(236444)], (string)null);
             if (dataSet.Tables.Contains(WEB.U(236469)))
             {
-                List<XNI> menuItems = OII.NU<XNI>(dataSet.Tables[WEB.U(236469)], (string)null);
+                List<Pelvedor.ApplicationItem> menuItems = OII.NU<Pelvedor.ApplicationItem>(dataSet.Tables[WEB.U(236469)], (string)null);
                 List<MCU> settings = OII.NU<MCU>(dataSet.Tables[WEB.U(236338)], (string)null);
-                using (List<XNI>.Enumerator enumerator = menuItems.GetEnumerator())
+                using (List<Pelvedor.ApplicationItem>.Enumerator enumerator = menuItems.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
@@ -64,17 +64,17 @@ namespace A
                 }
                 // Items whose index setting reads as zero are dropped before indexing, so index
                 // zero never appears as a key in ItemsByIndex.
-                int num2 = menuItems.RemoveAll(new Predicate<XNI>(WidgetCatalog.HasNoIndex));
-                this.ItemsByIndex = new Dictionary<int, XNI>();
+                int num2 = menuItems.RemoveAll(new Predicate<Pelvedor.ApplicationItem>(WidgetCatalog.HasNoIndex));
+                this.ItemsByIndex = new Dictionary<int, Pelvedor.ApplicationItem>();
                 // This runs after the settings have been applied, because the index read by
                 // AddIndexedItem comes from those settings.
-                menuItems.ForEach(new Action<XNI>(this.AddIndexedItem));
+                menuItems.ForEach(new Action<Pelvedor.ApplicationItem>(this.AddIndexedItem));
             }
             else
             {
                 // ItemsByIndex is always non-null after Load, even when the data set has no menu
                 // item table.
-                this.ItemsByIndex = new Dictionary<int, XNI>();
+                this.ItemsByIndex = new Dictionary<int, Pelvedor.ApplicationItem>();
             }
             // Option lists are attached to data types before properties are linked, so a
             // property's DefaultValue can read its data type's first item as soon as the
@@ -148,10 +148,10 @@ namespace A
         /// rather than falling back to Widget.Empty. A null caption takes the widget caption, which
         /// itself falls back to the widget name.
         /// </summary>
-        public XNI CreateMenuItem(string caption, string widgetName, Guid? parentId)
+        public Pelvedor.ApplicationItem CreateMenuItem(string caption, string widgetName, Guid? parentId)
         {
             Widget widget = this.widgets[widgetName];
-            XNI item = new XNI();
+            Pelvedor.ApplicationItem item = new Pelvedor.ApplicationItem();
             item.Id = Guid.NewGuid();
             string itemCaption = caption;
             if (caption == null)
@@ -217,7 +217,7 @@ namespace A
         /// The item's index is read through ZRI.amu, and items for which it yields zero are treated
         /// as having no index.
         /// </summary>
-        private static bool HasNoIndex(XNI item)
+        private static bool HasNoIndex(Pelvedor.ApplicationItem item)
         {
             return ZRI.amu((object)item[WEB.U(145532)]) == 0;
         }
@@ -226,7 +226,7 @@ namespace A
         /// When two items share an index the first one kept wins; the later one is only reported
         /// through ZWI.C with both captions and is not stored.
         /// </summary>
-        private void AddIndexedItem(XNI item)
+        private void AddIndexedItem(Pelvedor.ApplicationItem item)
         {
             int index = ZRI.amu((object)item[WEB.U(145532)]);
             if (!this.ItemsByIndex.ContainsKey(index))
@@ -591,7 +591,7 @@ namespace A
             /// Only required, non-internal properties are checked, and an empty value counts the
             /// same as a missing one.
             /// </summary>
-            public bool IsComplete(XNI item)
+            public bool IsComplete(Pelvedor.ApplicationItem item)
             {
                 IEnumerator<WidgetProperty> enumerator = this.Properties.GetEnumerator();
                 try
@@ -1112,7 +1112,7 @@ namespace A
 
         private sealed class SettingsApplier
         {
-            public XNI Item;
+            public Pelvedor.ApplicationItem Item;
 
             public SettingsApplier()
             {

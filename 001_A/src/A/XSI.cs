@@ -284,19 +284,19 @@ namespace A
             return rtList.ToArray();
         }
 
-        public static string Z(this XNI xni, bool withId = false)
+        public static string Z(this Pelvedor.ApplicationItem xni, bool withId = false)
             => string.Format(WEB.U(493782), xni.Caption, xni.ControllerType != null ? WEB.U(484939) + xni.ControllerType.Name + WEB.U(233551) : string.Empty, xni.IsClientOnly ? WEB.U(96064) : string.Empty, withId ? WEB.U(484939) + xni.IdDbg + WEB.U(233551) : string.Empty);
 
         /// <summary>
         /// The node itself is always formatted without its id. Only its direct children get withId.
         /// </summary>
-        public static string Y(this XNI xni, bool withId = false)
+        public static string Y(this Pelvedor.ApplicationItem xni, bool withId = false)
             => string.Format(WEB.U(493807), Z(xni, false), string.Join(WEB.U(97582), xni.Children.Select(child => Z(child, withId))));
 
         /// <summary>
         /// Returns the path from the root down to this node and also logs it.
         /// </summary>
-        public static string T(this XNI xni, bool withId = false)
+        public static string T(this Pelvedor.ApplicationItem xni, bool withId = false)
         {
             if (xni == null) return WEB.U(147151);
             var frs = withId ? WEB.U(493861) : WEB.U(493828);
@@ -318,7 +318,7 @@ namespace A
         /// Formats the node and all its descendants recursively. Each level is indented by one more
         /// tab than its parent.
         /// </summary>
-        public static string Z(this XNI xni, int level = 0)
+        public static string Z(this Pelvedor.ApplicationItem xni, int level = 0)
         {
             var frs = WEB.U(493951);
             var rs = string.Format(frs, string.Empty.PadLeft(level, '\t'), xni.Order, xni.Caption, xni.BV, xni.VariableName);

@@ -62,14 +62,14 @@ namespace A
 
         private void SendMessage()
         {
-            List<XNI> items = AJI.JJI.H.XU.Items;
+            List<Pelvedor.ApplicationItem> items = AJI.JJI.H.XU.Items;
             // Nothing happens when the app has no messaging page.
-            XNI messagingPage = items.FirstOrDefault(IsMessagingPage);
+            Pelvedor.ApplicationItem messagingPage = items.FirstOrDefault(IsMessagingPage);
             if (null != messagingPage)
             {
                 // An existing conversation with this user is reused; only when none exists is a
                 // new one made and given the user's title as caption.
-                XNI conversation = messagingPage.Children.FirstOrDefault(this.IsConversationWithUser);
+                Pelvedor.ApplicationItem conversation = messagingPage.Children.FirstOrDefault(this.IsConversationWithUser);
                 if (null == conversation)
                 {
                     conversation = SDU.TZI(messagingPage, this.UserId);
@@ -90,16 +90,16 @@ namespace A
             string recipientLabel = string.Format("Select recipient for {0}", ((VK)this).TZI.Name);
             // The gift selection item is keyed to this profile item's id, and its caption names
             // the profile.
-            XNI item = EDI.N(EDI.N(ApplicationItem.IV(HGI.R["GiftInviteSelection"], typeof(RDU), new KeyValuePair<string, string>[0]), "key", ((VK)this).TZI.Id), recipientLabel, ((VK)this).TZI.Id);
+            Pelvedor.ApplicationItem item = EDI.N(EDI.N(ApplicationItem.CreateChild(HGI.R["GiftInviteSelection"], typeof(RDU), new KeyValuePair<string, string>[0]), "key", ((VK)this).TZI.Id), recipientLabel, ((VK)this).TZI.Id);
             this.BRI(item, true);
         }
 
-        private static bool IsMessagingPage(XNI item)
+        private static bool IsMessagingPage(Pelvedor.ApplicationItem item)
         {
             return string.Equals(item.WidgetId, WEB.U(25335), StringComparison.OrdinalIgnoreCase);
         }
 
-        private bool IsConversationWithUser(XNI item)
+        private bool IsConversationWithUser(Pelvedor.ApplicationItem item)
         {
             return string.Equals(item[WEB.U(163447)], this.UserId, StringComparison.OrdinalIgnoreCase);
         }

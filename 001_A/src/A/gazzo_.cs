@@ -22,13 +22,13 @@ namespace A
         /// Returns the node followed by its descendants in depth-first pre-order, or null for a
         /// null node.
         /// </summary>
-        internal static List<XNI> Flatten(this XNI node, bool excludeSelf = false)
+        internal static List<Pelvedor.ApplicationItem> Flatten(this Pelvedor.ApplicationItem node, bool excludeSelf = false)
         {
             if (node == null)
             {
                 return null;
             }
-            var result = new List<XNI>();
+            var result = new List<Pelvedor.ApplicationItem>();
             if (!excludeSelf)
             {
                 result.Add(node);

@@ -85,12 +85,12 @@ namespace Pelvedor
         /// item parameters.
         /// </summary>
         [ECU("CreateChangePasswordApplicationItem")]
-        internal static XNI CreateChangePasswordApplicationItem(XNI parent, string title, string description, Action onCompleted, Action onFailed)
+        internal static ApplicationItem CreateChangePasswordApplicationItem(ApplicationItem parent, string title, string description, Action onCompleted, Action onFailed)
         {
             BHI.N(nameof(parent), parent);
             // Falls back to a localized default title when none is given.
             title = YDI.N(title, HGI.R["Konten_Enej_qrZnCSCorg"]);
-            XNI item = parent.IV(title, typeof(ChangePasswordController))
+            ApplicationItem item = parent.CreateChild(title, typeof(ChangePasswordController))
                 .N(OnCompletedHandlerParameterName, onCompleted)
                 .N(OnFailedHandlerParameterName, onFailed)
                 .U(TextParameterName, description);

@@ -19,7 +19,7 @@ namespace Pelvedor
         {
         }
 
-        static void RegisterAlbumInput(XNI applicationItem)
+        static void RegisterAlbumInput(ApplicationItem applicationItem)
         {
             BHI.N("PreInitializeWidget", applicationItem);
 
@@ -41,14 +41,14 @@ namespace Pelvedor
                 return;
             }
 
-            XNI item = EDI.U(EDI.U(applicationItem, WEB.U(157755), input.BV), WEB.U(162342), inputId);
+            ApplicationItem item = EDI.U(EDI.U(applicationItem, WEB.U(157755), input.BV), WEB.U(162342), inputId);
         }
 
-        public static void PreInitializeWidget(XNI applicationItem)
+        public static void PreInitializeWidget(ApplicationItem applicationItem)
         {
             // Writes the template and data attributes onto the item before the album input is
             // registered.
-            XNI item = EDI.U(
+            ApplicationItem item = EDI.U(
                 EDI.U(
                     EDI.U(
                         EDI.U(

@@ -47,7 +47,7 @@ namespace Pelvedor
         /// Builds the item key from the source link, then from the two path fields, then from the
         /// module field combined with the id taken from the link.
         /// </summary>
-        protected override String YVI(XNI item)
+        protected override String YVI(ApplicationItem item)
         {
             String videoId = String.Empty;
 
@@ -80,7 +80,7 @@ namespace Pelvedor
         /// Chooses the feed from the link. A related-link feed takes priority, then a non-empty
         /// ammType yields no provider, and otherwise a standard feed is used.
         /// </summary>
-        protected override WJI TVI(XNI item)
+        protected override WJI TVI(ApplicationItem item)
         {
             String videoId = item[FBI.N(new Byte[] { 118, 105, 100, 101, 111, 83, 111, 117, 114, 99, 101, 76, 105, 110, 107 })];
             String basePath = YDI.N(item[FBI.N(new Byte[] { 105, 110, 100, 105, 99, 97, 116, 111, 114 })], item[FBI.N(new Byte[] { 98, 97, 115, 101, 80, 97, 116, 104 })]);

@@ -15,7 +15,7 @@ namespace Pelvedor
         /// <summary>
         /// The item's id is the only argument passed to the format.
         /// </summary>
-        protected override String YVI(XNI item)
+        protected override String YVI(ApplicationItem item)
         {
             return String.Format(FBI.N(new Byte[] { 99, 97, 116, 101, 103, 111, 114, 121, 45, 48, 45, 37, 115, 45, 37, 115, 45, 37, 115 }), item.Id);
         }
@@ -25,7 +25,7 @@ namespace Pelvedor
         /// <summary>
         /// Each call returns a new provider bound to the given item.
         /// </summary>
-        protected override WJI TVI(XNI item)
+        protected override WJI TVI(ApplicationItem item)
         {
             return new UFI(item, IL.OR.TU, true);
         }

@@ -21,7 +21,7 @@ namespace Pelvedor
         /// Only the widget with this id, matched without regard to case, is configured from its
         /// source link.
         /// </summary>
-        protected static void ConfigureWidget(XNI item)
+        protected static void ConfigureWidget(ApplicationItem item)
         {
             if (String.Equals(item.WidgetId, "T1C9r1zfRbAysd", StringComparison.OrdinalIgnoreCase))
             {
@@ -33,7 +33,7 @@ namespace Pelvedor
         /// The three link checks are independent ifs, not else-ifs. A link matching more than one
         /// runs every matching branch.
         /// </summary>
-        static void ConfigureFromSourceLink(XNI item)
+        static void ConfigureFromSourceLink(ApplicationItem item)
         {
             Boolean multipleItems = ZRI.T(item["multipleItems"]);
             String sourceLink = ZRI.amv(item["videoSourceLink"]) ?? String.Empty;
@@ -153,7 +153,7 @@ namespace Pelvedor
         /// Adds the playlist input and, only if no content child exists yet, a child that lists the
         /// playlist items. Repeated calls therefore add no second child.
         /// </summary>
-        private static void AddPlaylistInput(XNI item, String definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistInput.xml")
+        private static void AddPlaylistInput(ApplicationItem item, String definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistInput.xml")
         {
             ONI input = ONI.BV(item, item.Caption, "playlistlink1", definitionPath, "paging.nextPageToken", ZRI.ams("playlistlink"), IL.DataProviderMethod.GET);
             if (input == null)
@@ -164,10 +164,10 @@ namespace Pelvedor
 
             input.SetParameterValue("playlistlink", item["playlistlink"] ?? String.Empty);
 
-            XNI child = item.Children.FirstOrDefault(IsContentWidget);
+            ApplicationItem child = item.Children.FirstOrDefault(IsContentWidget);
             if (child == null)
             {
-                child = item.IV(item.Caption, typeof(XGU), new KeyValuePair<String, String>[0]);
+                child = item.CreateChild(item.Caption, typeof(XGU), new KeyValuePair<String, String>[0]);
                 // The child copies this attribute from its parent, so both are set up the same
                 // way.
                 EDI.U(child, WEB.U(104381), item[WEB.U(104381)]);
@@ -180,7 +180,7 @@ namespace Pelvedor
         /// The data template is set before the input is created, so it stays even when creation
         /// fails and null is returned.
         /// </summary>
-        static ONI AddPlaylistItemsInput(XNI item, String definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistItemsInput.xml")
+        static ONI AddPlaylistItemsInput(ApplicationItem item, String definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistItemsInput.xml")
         {
             item["dataTemplate"] = "Template_Video_Youtube";
             ONI input = ONI.BV(item, item.Caption, "playlistlink2", definitionPath, "items.snippet.resourceId.videoId,items", ZRI.ams("Playlist Items"), IL.DataProviderMethod.GET);
@@ -191,10 +191,10 @@ namespace Pelvedor
             }
 
             // A provider child is added only when none exists, matched by the provider widget id.
-            XNI child = item.Children.FirstOrDefault(IsDataProviderWidget);
+            ApplicationItem child = item.Children.FirstOrDefault(IsDataProviderWidget);
             if (child == null)
             {
-                child = item.IV(item.Caption, typeof(SOU), new KeyValuePair<String, String>[0]);
+                child = item.CreateChild(item.Caption, typeof(SOU), new KeyValuePair<String, String>[0]);
                 EDI.U(child, WEB.U(104381), item[WEB.U(104381)]);
                 UsePlaylistItemsProvider(child);
             }
@@ -202,7 +202,7 @@ namespace Pelvedor
             return input;
         }
 
-        static ONI AddPlaylistLinkInput(XNI item)
+        static ONI AddPlaylistLinkInput(ApplicationItem item)
         {
             ONI input = ONI.BV(item, item.Caption, "playlistlink1", "Widgets/Videos/Definitions/YoutubeInput.xml", "paging.nextPageToken", ZRI.ams("playlistlink"), IL.DataProviderMethod.GET);
             if (input == null)
@@ -211,10 +211,10 @@ namespace Pelvedor
                 return null;
             }
 
-            XNI child = item.Children.FirstOrDefault(IsPlaylistContentWidget);
+            ApplicationItem child = item.Children.FirstOrDefault(IsPlaylistContentWidget);
             if (child == null)
             {
-                child = item.IV(item.Caption, typeof(XGU), new KeyValuePair<String, String>[0]);
+                child = item.CreateChild(item.Caption, typeof(XGU), new KeyValuePair<String, String>[0]);
                 EDI.U(child, WEB.U(104381), item[WEB.U(104381)]);
                 AddPlaylistItemsInput(child, WEB.U(579434));
                 UsePlaylistItemsData(child);
@@ -227,7 +227,7 @@ namespace Pelvedor
         /// Like AddPlaylistLinkInput, but the child it creates holds a playlist input with
         /// merged-video data instead of playlist items.
         /// </summary>
-        static ONI AddMergedPlaylistLinkInput(XNI item)
+        static ONI AddMergedPlaylistLinkInput(ApplicationItem item)
         {
             ONI input = ONI.BV(item, item.Caption, "playlistlink1", "Widgets/Videos/Definitions/YoutubeInput.xml", "paging.nextPageToken", ZRI.ams("playlistlink"), IL.DataProviderMethod.GET);
             if (input == null)
@@ -236,10 +236,10 @@ namespace Pelvedor
                 return null;
             }
 
-            XNI child = item.Children.FirstOrDefault(IsMergedContentWidget);
+            ApplicationItem child = item.Children.FirstOrDefault(IsMergedContentWidget);
             if (child == null)
             {
-                child = item.IV(item.Caption, typeof(XGU), new KeyValuePair<String, String>[0]);
+                child = item.CreateChild(item.Caption, typeof(XGU), new KeyValuePair<String, String>[0]);
                 EDI.U(child, WEB.U(104381), item[WEB.U(104381)]);
                 AddPlaylistInput(child, WEB.U(579568));
                 UseMergedVideosData(child);
@@ -252,7 +252,7 @@ namespace Pelvedor
         /// Passes the share id through the link parameter, the same parameter that the playlist
         /// branches remove.
         /// </summary>
-        static void AddShareLinkInput(XNI item)
+        static void AddShareLinkInput(ApplicationItem item)
         {
             ONI input = ONI.BV(item, item.Caption, "findvideoslink", "Widgets/Videos/Definitions/YoutubeChannelInput.xml", "paging.nextPageToken", ZRI.ams("findVideosLink"), IL.DataProviderMethod.GET);
             if (input == null)
@@ -263,10 +263,10 @@ namespace Pelvedor
 
             input.SetParameterValue(WEB.U(106637), item["sharelink"] ?? String.Empty);
 
-            XNI child = item.Children.FirstOrDefault(IsShareDataProviderWidget);
+            ApplicationItem child = item.Children.FirstOrDefault(IsShareDataProviderWidget);
             if (child == null)
             {
-                child = item.IV(item.Caption, typeof(SOU), new KeyValuePair<String, String>[0]);
+                child = item.CreateChild(item.Caption, typeof(SOU), new KeyValuePair<String, String>[0]);
                 EDI.U(child, WEB.U(104381), item[WEB.U(104381)]);
                 UseChannelProvider(child);
             }
@@ -276,7 +276,7 @@ namespace Pelvedor
         /// The Use* methods overwrite the widget id, widget, client-only flag and controller type.
         /// The last one applied to an item wins.
         /// </summary>
-        static void UseMergedVideosData(XNI item)
+        static void UseMergedVideosData(ApplicationItem item)
         {
             item["dataUpdateMethod"] = "Get";
             item["dataUpdateUrl"] = DRI.amm("Widgets/Videos/Definitions/YoutubeMergeVideosData.xml");
@@ -286,7 +286,7 @@ namespace Pelvedor
             item.ControllerType = typeof(XGU);
         }
 
-        static void UsePlaylistItemsData(XNI item)
+        static void UsePlaylistItemsData(ApplicationItem item)
         {
             item["dataUpdateMethod"] = "Get";
             item["dataUpdateUrl"] = DRI.amm("Widgets/Videos/Definitions/YoutubeVideosInput.xml");
@@ -296,17 +296,17 @@ namespace Pelvedor
             item.ControllerType = typeof(XGU);
         }
 
-        static void UsePlaylistItemsProvider(XNI item)
+        static void UsePlaylistItemsProvider(ApplicationItem item)
         {
             item["dataProvider"] = DRI.amm("Node(String.Empty)");
             item.WidgetId = "aac162e8-0465-4526-a47d-663ed5c28596";
             item.Widget = "WebServiceHttpDataProvider";
             item.IsClientOnly = false;
-            XNI provider = EDI.U(item, "AttachVideosInput", "Widgets/Videos/Definitions/YoutubeChannelDataProvider.xml");
+            ApplicationItem provider = EDI.U(item, "AttachVideosInput", "Widgets/Videos/Definitions/YoutubeChannelDataProvider.xml");
             item.ControllerType = typeof(SOU);
         }
 
-        static void UsePlaylistData(XNI item)
+        static void UsePlaylistData(ApplicationItem item)
         {
             item["dataUpdateMethod"] = "Get";
             item["dataUpdateUrl"] = DRI.amm("Widgets/Videos/Definitions/YoutubePlaylistDataProvider.xml");
@@ -316,7 +316,7 @@ namespace Pelvedor
             item.ControllerType = typeof(XGU);
         }
 
-        static void UseChannelData(XNI item)
+        static void UseChannelData(ApplicationItem item)
         {
             // Of the content setups, only channel data turns off embedded content.
             item["allowEmbeddedContent"] = false.ToString();
@@ -328,17 +328,17 @@ namespace Pelvedor
             item.ControllerType = typeof(XGU);
         }
 
-        static void UseChannelProvider(XNI item)
+        static void UseChannelProvider(ApplicationItem item)
         {
             item["dataProvider"] = DRI.amm("Node(String.Empty)");
             item.WidgetId = "aac162e8-0465-4526-a47d-663ed5c28596";
             item.Widget = "WebServiceHttpDataProvider";
-            XNI provider = EDI.U(item, "AttachVideosInput", "Widgets/Videos/Definitions/YoutubeChannelDataProvider.xml");
+            ApplicationItem provider = EDI.U(item, "AttachVideosInput", "Widgets/Videos/Definitions/YoutubeChannelDataProvider.xml");
             item.IsClientOnly = false;
             item.ControllerType = typeof(SOU);
         }
 
-        public static void PreInitializeWidget(XNI applicationItem)
+        public static void PreInitializeWidget(ApplicationItem applicationItem)
         {
             ConfigureWidget(applicationItem);
         }
@@ -356,23 +356,23 @@ namespace Pelvedor
         /// Matched by widget id. The playlist and merged predicates use the same id, so any content
         /// child satisfies each of them.
         /// </summary>
-        static Boolean IsContentWidget(XNI item)
+        static Boolean IsContentWidget(ApplicationItem item)
         {
             return String.Equals(item.WidgetId, "0E965DEA-3726-4073-BD02-5594090CB7D1", StringComparison.OrdinalIgnoreCase);
         }
-        static Boolean IsDataProviderWidget(XNI item)
+        static Boolean IsDataProviderWidget(ApplicationItem item)
         {
             return String.Equals(item.WidgetId, "aac162e8-0465-4526-a47d-663ed5c28596", StringComparison.OrdinalIgnoreCase);
         }
-        static Boolean IsPlaylistContentWidget(XNI item)
+        static Boolean IsPlaylistContentWidget(ApplicationItem item)
         {
             return String.Equals(item.WidgetId, "0E965DEA-3726-4073-BD02-5594090CB7D1", StringComparison.OrdinalIgnoreCase);
         }
-        static Boolean IsMergedContentWidget(XNI item)
+        static Boolean IsMergedContentWidget(ApplicationItem item)
         {
             return String.Equals(item.WidgetId, "0E965DEA-3726-4073-BD02-5594090CB7D1", StringComparison.OrdinalIgnoreCase);
         }
-        static Boolean IsShareDataProviderWidget(XNI item)
+        static Boolean IsShareDataProviderWidget(ApplicationItem item)
         {
             return String.Equals(item.WidgetId, "aac162e8-0465-4526-a47d-663ed5c28596", StringComparison.OrdinalIgnoreCase);
         }

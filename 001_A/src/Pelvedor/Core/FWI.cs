@@ -5,7 +5,7 @@ namespace Pelvedor.Core
 {
 	abstract class FWI<TItem> : JWI<TItem>
 	{
-		protected abstract TItem J(XNI item);
+		protected abstract TItem J(ApplicationItem item);
 
 		public FWI(TItem item, TUU node) : this( item )
 		{
@@ -108,7 +108,7 @@ namespace Pelvedor.Core
 			}
 		}
 
-		TItem ResolveNeighbor(XNI item)
+		TItem ResolveNeighbor(ApplicationItem item)
 		{
 			if( _longPrevious != null )
 			{
