@@ -137,7 +137,7 @@ namespace A
             }
         }
 
-        internal MJ.AuthorizationLevel RequiredAuthorizationLevel => (MJ.AuthorizationLevel)BN.aen(this[OJK.N(199379)]);
+        internal Pelvedor.Environment.AuthorizationLevel RequiredAuthorizationLevel => (Pelvedor.Environment.AuthorizationLevel)BN.aen(this[OJK.N(199379)]);
 
         /// <summary>
         /// Built once and cached. Only types listed in UsesCondition get a condition, so a type

@@ -61,7 +61,7 @@ namespace A
             try
             {
                 authorized = await UBL.ZBL.H.R(
-                    MJ.AuthorizationLevel.Authorized,
+                    Pelvedor.Environment.AuthorizationLevel.Authorized,
                     true,
                     "widgetController");
             }
@@ -71,7 +71,7 @@ namespace A
                 // below.
                 authorized = false;
                 YK.G("Cannot check whether user is authenticated: ({0}){1}",
-                    MJ.AuthorizationLevel.Authorized, ex.ToString());
+                    Pelvedor.Environment.AuthorizationLevel.Authorized, ex.ToString());
             }
 
             if (authorized)
@@ -121,7 +121,7 @@ namespace A
             GPL applicationItem)
         {
             if (UBL.ZBL.H.D(
-                MJ.AuthorizationLevel.Authorized))
+                Pelvedor.Environment.AuthorizationLevel.Authorized))
             {
                 if (UBL.MitaDex.QN.ApplicationUserInstance.AccountId != Guid.Empty)
                 {

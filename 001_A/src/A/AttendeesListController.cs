@@ -97,13 +97,13 @@ namespace A
         {
             // The literal key here matches FavoritesEnabledSetting; a rename of that constant does
             // not reach this call.
-            itemsRequest = NTN.OT(ApplicationItem, ApplicationItem.Caption, FavoritesApiUrl, "IsFavoritesEnabled", false.ToString(), BN.ael("items"), MJ.DataProviderMethod.GET);
+            itemsRequest = NTN.OT(ApplicationItem, ApplicationItem.Caption, FavoritesApiUrl, "IsFavoritesEnabled", false.ToString(), BN.ael("items"), Pelvedor.Environment.DataProviderMethod.GET);
             itemsRequest.be_ = true;
             itemsRequest.SetParameterValue(OJK.N(285510), UBL.ZBL.H.G.ApplicationWidget[OJK.N(285529)]);
             itemsRequest.SetParameterValue(OJK.N(285548), UBL.ZBL.H.G.ApplicationWidget[OJK.N(285573)]);
 
             // The sync request posts to the favourites address with "/update" appended.
-            favoritesSyncRequest = NTN.OT(ApplicationItem.Caption + "_sync", $"{FavoritesApiUrl}/update", "ATController_FavItemsSync", OJK.N(286299), MJ.DataProviderMethod.POST);
+            favoritesSyncRequest = NTN.OT(ApplicationItem.Caption + "_sync", $"{FavoritesApiUrl}/update", "ATController_FavItemsSync", OJK.N(286299), Pelvedor.Environment.DataProviderMethod.POST);
             favoritesSyncRequest.SetParameterValue(OJK.N(262702), UBL.ZBL.H.G.ApplicationUserInstance.AccountId);
             favoritesSyncRequest.SetParameterValue(OJK.N(285510), UBL.ZBL.H.G.ApplicationWidget[OJK.N(285529)]);
             favoritesSyncRequest.SetParameterValue(OJK.N(285548), UBL.ZBL.H.G.ApplicationWidget[OJK.N(285573)]);

@@ -194,7 +194,7 @@ namespace A
             // the background and are refused.
             if(user == null || object.Equals(user.AccountId, Guid.Empty))
             {
-                Task.Run(() => UBL.ZBL.H.C(MJ.AuthorizationLevel.Authorized, true, "100-2545"));
+                Task.Run(() => UBL.ZBL.H.C(Pelvedor.Environment.AuthorizationLevel.Authorized, true, "100-2545"));
                 return false;
             }
 
@@ -331,7 +331,7 @@ namespace A
 
                                     BN.ael(OJK.N(263240)),
 
-                                    MJ.DataProviderMethod.GET
+                                    Pelvedor.Environment.DataProviderMethod.GET
                                 );
 
             // If creation fails, the provider stays null and no theme is applied.
@@ -351,7 +351,7 @@ namespace A
                                             this.CommentApiUrl, 
                                             "SignUpComment", 
                                             "?request=(default=true)", 
-                                            MJ.DataProviderMethod.POST
+                                            Pelvedor.Environment.DataProviderMethod.POST
                                       );
 
             if (insertProvider == null)
@@ -369,7 +369,7 @@ namespace A
                                 this.CommentApiUrl + OJK.N(263573),
                                 "SignUpComment", 
                                 "?request=(default=true)", 
-                                MJ.DataProviderMethod.DELETE
+                                Pelvedor.Environment.DataProviderMethod.DELETE
                             );
 
             if (deleteProvider == null)

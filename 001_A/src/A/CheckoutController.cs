@@ -170,13 +170,13 @@ namespace A
 			}
 		}
 
-		internal MJ.Currency Currency
+		internal Pelvedor.Environment.Currency Currency
 		{
 			get
 			{
 				// A missing currency setting falls back to a default value before converting to
 				// the enum.
-				return (MJ.Currency) Enum.ToObject (typeof (MJ.Currency), BN.aen (GSL.Q (this [OJK.N (110643)], OJK.N (66297))));
+				return (Pelvedor.Environment.Currency) Enum.ToObject (typeof (Pelvedor.Environment.Currency), BN.aen (GSL.Q (this [OJK.N (110643)], OJK.N (66297))));
 			}
 		}
 

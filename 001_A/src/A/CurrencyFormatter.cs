@@ -81,7 +81,7 @@ namespace A
 					// item, so later calls reuse the stored symbol.
 					if (!currentInfo.CustomProperties.AllKeys.Contains("currency"))
 					{
-						MJ.Currency currency = (MJ.Currency)Enum.ToObject(typeof(MJ.Currency), BN.aen(currentInfo["currencyCode"].OrDefault("0")));
+						Pelvedor.Environment.Currency currency = (Pelvedor.Environment.Currency)Enum.ToObject(typeof(Pelvedor.Environment.Currency), BN.aen(currentInfo["currencyCode"].OrDefault("0")));
 						currentInfo["currency"] = CurrencyFormatter.GetCurrencySymbol(currency.ToString());
 					}
 					return string.Format(CultureInfo.CurrentCulture, "{0} {1}", new object[]

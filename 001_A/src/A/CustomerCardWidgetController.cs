@@ -124,7 +124,7 @@ namespace A
             base.GYE();
             ShowButtons();
             ShowActivityIndicator(null);
-            var loggedIn = await ILE.FPE.G.T(RR.AuthorizationLevel.Authorized, true, HRV.W(45286));
+            var loggedIn = await ILE.FPE.G.T(Pelvedor.Environment.AuthorizationLevel.Authorized, true, HRV.W(45286));
             HideActivityIndicator();
             if (loggedIn && !_isLoaded) {
                 CurrentUser.NK().ConfigureAwait(false);
@@ -376,7 +376,7 @@ namespace A
 
         private async void LoginClick(object sender, EventArgs e)
         {
-            var loggedIn = await ILE.FPE.G.T(RR.AuthorizationLevel.Authorized, true, HRV.W(249768));
+            var loggedIn = await ILE.FPE.G.T(Pelvedor.Environment.AuthorizationLevel.Authorized, true, HRV.W(249768));
         }
 
         /// <summary>
@@ -454,7 +454,7 @@ namespace A
         /// </summary>
         private void ToggleMode()
         {
-            if (CurrentUser.NK(RR.AuthorizationLevel.Employee)) {
+            if (CurrentUser.NK(Pelvedor.Environment.AuthorizationLevel.Employee)) {
                 _settings.Y(HRV.W(245406), ShowCard ? -1 : 10);
             }
             else {
@@ -509,7 +509,7 @@ namespace A
                 search.Widget = HRV.W(245660);
             }
 
-            var isEmployee = ILE.FPE.G.X.ApplicationUserInstance.NK(RR.AuthorizationLevel.Employee);
+            var isEmployee = ILE.FPE.G.X.ApplicationUserInstance.NK(Pelvedor.Environment.AuthorizationLevel.Employee);
 
             var authLevelOverride = HW.aen(ILE.FPE.G.X(HRV.W(245406), -1));
             // A stored override takes the place of the user's own level. -1 means no override is

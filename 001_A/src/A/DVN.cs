@@ -58,7 +58,7 @@ namespace A {
         this.LIN, OJK.N(285189),
         OJK.N(285312),
         BN.ael(OJK.N(285437)),
-        MJ.DataProviderMethod.GET);
+        Pelvedor.Environment.DataProviderMethod.GET);
       System.Guid accountId =
         UBL.ZBL.H.G.ApplicationUserInstance.AccountId;
       // Resource flag set before the parameters are filled in.

@@ -63,7 +63,7 @@ namespace A
 		private bool showFavoriteInactive;
 		protected OLE ActiveController;
 		private QAR listController;
-		private List<ST.DataListView> enabledViews;
+		private List<Pelvedor.Environment.DataListView> enabledViews;
 		private bool singleItemCheckDone;
 		private bool refreshAllowed;
 		private bool displayPending;
@@ -422,7 +422,7 @@ namespace A
 			}
 		}
 
-		private void SetSwitchButton(bool visible, ST.DataListView view)
+		private void SetSwitchButton(bool visible, Pelvedor.Environment.DataListView view)
 		{
 			if (switchViewButton.abd())
 				return;
@@ -440,17 +440,17 @@ namespace A
 			switchViewButton.Visibility = ViewStates.Gone;
 		}
 
-		private Drawable GetViewIcon(ST.DataListView view, Color color)
+		private Drawable GetViewIcon(Pelvedor.Environment.DataListView view, Color color)
 		{
 			switch (view)
 			{
-			case ST.DataListView.List:
+			case Pelvedor.Environment.DataListView.List:
 				return ZSE.Z(ApplicationItem.SY, 2130837638, color, QSE.T(color, 0.45f));
-			case ST.DataListView.Map:
+			case Pelvedor.Environment.DataListView.Map:
 				return ZSE.Z(ApplicationItem.SY, 2130837639, color, QSE.T(color, 0.45f));
-			case ST.DataListView.Graph:
+			case Pelvedor.Environment.DataListView.Graph:
 				return ZSE.Z(ApplicationItem.SY, 2130837634, color, QSE.T(color, 0.45f));
-			case ST.DataListView.CoverFlow:
+			case Pelvedor.Environment.DataListView.CoverFlow:
 				return ZSE.Z(ApplicationItem.SY, 2130837633, color, QSE.T(color, 0.45f));
 			default:
 				return null;
@@ -548,11 +548,11 @@ namespace A
 			{
 				this[VYQ.Q(156641)] = value;
 
-				var listView = GetController(ST.DataListView.List) as GCE;
+				var listView = GetController(Pelvedor.Environment.DataListView.List) as GCE;
 				if (listView != null)
 					listView.OBR = value;
 
-				var coverFlow = GetController(ST.DataListView.CoverFlow) as JLE;
+				var coverFlow = GetController(Pelvedor.Environment.DataListView.CoverFlow) as JLE;
 				if (coverFlow != null)
 					coverFlow.bn_ = value;
 			}
@@ -625,9 +625,9 @@ namespace A
 			}
 		}
 
-		internal ST.DataListView DefaultViewType
+		internal Pelvedor.Environment.DataListView DefaultViewType
 		{
-			get { return (ST.DataListView)Enum.ToObject(typeof(ST.DataListView), A.WQR.amt(this[VYQ.Q(156945)])); }
+			get { return (Pelvedor.Environment.DataListView)Enum.ToObject(typeof(Pelvedor.Environment.DataListView), A.WQR.amt(this[VYQ.Q(156945)])); }
 		}
 
 		/// <summary>
@@ -635,18 +635,18 @@ namespace A
 		/// of them is set is the delimited list of view names parsed. Enum.Parse throws on an
 		/// unknown name, and duplicates are removed.
 		/// </summary>
-		internal List<ST.DataListView> EnabledViews
+		internal List<Pelvedor.Environment.DataListView> EnabledViews
 		{
 			get
 			{
 				if (enabledViews == null)
 				{
-					var list = new List<ST.DataListView>();
-					list = NGR.R(list, A.WQR.U(this[VYQ.Q(156968)]), ST.DataListView.List);
-					list = NGR.R(list, A.WQR.U(this[VYQ.Q(157003)]), ST.DataListView.Map);
-					list = NGR.R(list, A.WQR.U(this[VYQ.Q(157036)]), ST.DataListView.Graph);
-					list = NGR.R(list, A.WQR.U(this[VYQ.Q(157073)]), ST.DataListView.CoverFlow);
-					list = NGR.R(list, A.WQR.U(this[VYQ.Q(157118)]), ST.DataListView.JavaScript);
+					var list = new List<Pelvedor.Environment.DataListView>();
+					list = NGR.R(list, A.WQR.U(this[VYQ.Q(156968)]), Pelvedor.Environment.DataListView.List);
+					list = NGR.R(list, A.WQR.U(this[VYQ.Q(157003)]), Pelvedor.Environment.DataListView.Map);
+					list = NGR.R(list, A.WQR.U(this[VYQ.Q(157036)]), Pelvedor.Environment.DataListView.Graph);
+					list = NGR.R(list, A.WQR.U(this[VYQ.Q(157073)]), Pelvedor.Environment.DataListView.CoverFlow);
+					list = NGR.R(list, A.WQR.U(this[VYQ.Q(157118)]), Pelvedor.Environment.DataListView.JavaScript);
 					if (list.Count > 0)
 					{
 						enabledViews = list;
@@ -654,7 +654,7 @@ namespace A
 					}
 
 					string[] names = VGR.R(this[VYQ.Q(157159)], VYQ.Q(331)).Split(new string[] { VYQ.Q(157170) }, StringSplitOptions.RemoveEmptyEntries);
-					enabledViews = names.Select(name => (ST.DataListView)Enum.Parse(typeof(ST.DataListView), name)).Distinct().ToList();
+					enabledViews = names.Select(name => (Pelvedor.Environment.DataListView)Enum.Parse(typeof(Pelvedor.Environment.DataListView), name)).Distinct().ToList();
 				}
 				return enabledViews;
 			}
@@ -802,7 +802,7 @@ namespace A
 			}
 		}
 
-		internal OLE GetController(ST.DataListView view)
+		internal OLE GetController(Pelvedor.Environment.DataListView view)
 		{
 			return controllers.FirstOrDefault(c => c.GGR == view);
 		}
@@ -883,28 +883,28 @@ namespace A
 			if (EnabledViews.Count == 0)
 			{
 				AddListController();
-				ActiveController = controllers.FirstOrDefault(c => c.GGR == ST.DataListView.List);
+				ActiveController = controllers.FirstOrDefault(c => c.GGR == Pelvedor.Environment.DataListView.List);
 				UpdateSwitchButton();
 				return;
 			}
 
-			foreach (ST.DataListView view in EnabledViews)
+			foreach (Pelvedor.Environment.DataListView view in EnabledViews)
 			{
 				switch (view)
 				{
-				case ST.DataListView.Map:
+				case Pelvedor.Environment.DataListView.Map:
 					AddMapController();
 					break;
-				case ST.DataListView.Graph:
+				case Pelvedor.Environment.DataListView.Graph:
 					AddGraphController();
 					break;
-				case ST.DataListView.CoverFlow:
+				case Pelvedor.Environment.DataListView.CoverFlow:
 					AddCoverFlowController();
 					break;
-				case ST.DataListView.JavaScript:
+				case Pelvedor.Environment.DataListView.JavaScript:
 					AddScriptController();
 					break;
-				case ST.DataListView.Pager:
+				case Pelvedor.Environment.DataListView.Pager:
 					AddPagerController();
 					break;
 				default:
@@ -1146,7 +1146,7 @@ namespace A
 				}
 			}
 
-			SetSwitchButton(false, ST.DataListView.List);
+			SetSwitchButton(false, Pelvedor.Environment.DataListView.List);
 		}
 
 		protected string GetMailBody()

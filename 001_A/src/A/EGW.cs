@@ -802,7 +802,7 @@ namespace A
 			}
 		}
 
-		internal override RR.DataListView XQW => RR.DataListView.List;
+		internal override Pelvedor.Environment.DataListView XQW => Pelvedor.Environment.DataListView.List;
 
 		private string BuildDefaultTemplate() {
 			var I = DataContainer.TDW;

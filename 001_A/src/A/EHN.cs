@@ -145,9 +145,9 @@ namespace A {
             }
         }
 
-        internal override MJ.DataListView ViewType {
+        internal override Pelvedor.Environment.DataListView ViewType {
             get {
-                return MJ.DataListView.Pager;
+                return Pelvedor.Environment.DataListView.Pager;
             }
         }
     }

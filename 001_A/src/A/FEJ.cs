@@ -325,7 +325,7 @@ namespace A
 			}
 			// Profile values from FillUserDetails overwrite the stored values set above. When
 			// login is disabled, the panel is hidden but nothing is prefilled.
-			if (RCD.JCD.H.Y(XN.AuthorizationLevel.Authorized))
+			if (RCD.JCD.H.Y(Pelvedor.Environment.AuthorizationLevel.Authorized))
 			{
 				loginPanel.Visible = false;
 				FillUserDetails();
@@ -696,7 +696,7 @@ namespace A
 			ShowActivityIndicator();
 			// The indicator is hidden whether or not login succeeds. Fields are prefilled only
 			// after a successful login.
-			if (await RCD.JCD.H.Q(XN.AuthorizationLevel.Authorized, true, D(45260)))
+			if (await RCD.JCD.H.Q(Pelvedor.Environment.AuthorizationLevel.Authorized, true, D(45260)))
 			{
 				loginPanel.Visible = false;
 				FillUserDetails();

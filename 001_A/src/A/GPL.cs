@@ -167,20 +167,20 @@ namespace A
         }
 
         [XmlIgnore]
-        internal MJ.AuthorizationLevel AuthorizationLevel
+        internal Pelvedor.Environment.AuthorizationLevel AuthorizationLevel
         {
             get
             {
                 // Stays Unauthorized when AuthLevel is absent or not an integer. Any failure of
                 // the cast is only logged and also leaves Unauthorized.
-                MJ.AuthorizationLevel authorizationLevel = MJ.AuthorizationLevel.Unauthorized;
+                Pelvedor.Environment.AuthorizationLevel authorizationLevel = Pelvedor.Environment.AuthorizationLevel.Unauthorized;
 
                 int? authLevel = BN.aep(this["AuthLevel"]);
                 if (authLevel != default(int?))
                 {
                     try
                     {
-                        authorizationLevel = (MJ.AuthorizationLevel)authLevel.Value;
+                        authorizationLevel = (Pelvedor.Environment.AuthorizationLevel)authLevel.Value;
                     }
                     catch (Exception ex)
                     {

@@ -10,12 +10,12 @@ namespace A {
 		GLY ValidateCredentials(string userName, string password);
 		Task<bool> CheckUserAsync(string userName);
 		Task<GLY> ValidateCredentialsAsync(string userName, string password);
-		bool HasAuthorization(PS.AuthorizationLevel level);
+		bool HasAuthorization(Pelvedor.Environment.AuthorizationLevel level);
 		/// <summary>
 		/// prompt defaults to true.
 		/// </summary>
-		bool RequireAuthorization(PS.AuthorizationLevel level, bool prompt = true);
-		Task<bool> RequireAuthorizationAsync(PS.AuthorizationLevel level, bool prompt = true);
+		bool RequireAuthorization(Pelvedor.Environment.AuthorizationLevel level, bool prompt = true);
+		Task<bool> RequireAuthorizationAsync(Pelvedor.Environment.AuthorizationLevel level, bool prompt = true);
 		PS.u Login(string userName, string password);
 		Task<PS.u> LoginAsync(string userName, string password);
 		PS.u Login(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, HPY page);

@@ -19,9 +19,9 @@ namespace A
         /// HasAuthorization only checks; EnsureAuthorization may prompt the user to sign in unless
         /// prompt is false.
         /// </summary>
-        bool HasAuthorization(ST.AuthorizationLevel level);
-        bool EnsureAuthorization(ST.AuthorizationLevel level, bool prompt = true);
-        Task<bool> EnsureAuthorizationAsync(ST.AuthorizationLevel level, bool prompt = true);
+        bool HasAuthorization(Pelvedor.Environment.AuthorizationLevel level);
+        bool EnsureAuthorization(Pelvedor.Environment.AuthorizationLevel level, bool prompt = true);
+        Task<bool> EnsureAuthorizationAsync(Pelvedor.Environment.AuthorizationLevel level, bool prompt = true);
         ST.u SignIn(string username, string password);
         Task<ST.u> SignInAsync(string username, string password);
         ST.u SignInWith(ApplicationUserAccountLoginProvider provider, GKR context);

@@ -32,15 +32,15 @@ namespace A
 
 			Task<SZJ> LoginAsync(string userName, string password);
 
-			bool IsAuthorized(XN.AuthorizationLevel level);
+			bool IsAuthorized(Pelvedor.Environment.AuthorizationLevel level);
 
 			/// <summary>
 			/// The scope defaults to "application", and the login screen is shown by default when
 			/// the level is not met.
 			/// </summary>
-			bool Authorize(XN.AuthorizationLevel level, bool showLogin = true, string scope = "application");
+			bool Authorize(Pelvedor.Environment.AuthorizationLevel level, bool showLogin = true, string scope = "application");
 
-			Task<bool> AuthorizeAsync(XN.AuthorizationLevel level, bool showLogin = true, string scope = "application");
+			Task<bool> AuthorizeAsync(Pelvedor.Environment.AuthorizationLevel level, bool showLogin = true, string scope = "application");
 
 			XN.WU Register(string userName, string password);
 

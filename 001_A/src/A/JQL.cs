@@ -114,7 +114,7 @@ namespace A
 		{
 			// Sign-in is awaited and then the lock is checked again whatever the result; async
 			// void means exceptions are not seen by the caller.
-			bool result = await UBL.ZBL.H.R(MJ.AuthorizationLevel.Authorized, true, OJK.N(45108));
+			bool result = await UBL.ZBL.H.R(Pelvedor.Environment.AuthorizationLevel.Authorized, true, OJK.N(45108));
 			bool flag = this.H(new VBL());
 		}
 		

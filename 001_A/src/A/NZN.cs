@@ -79,7 +79,7 @@ namespace A
 		private bool showMailButton;
 		private bool showFavoriteInactive;
 
-		private List<MJ.DataListView> enabledViews;
+		private List<Pelvedor.Environment.DataListView> enabledViews;
 		private readonly List<PUN> pages = new List<PUN>();
 		private bool firstLoadHandled;
 		private bool reloadAllowed;
@@ -281,16 +281,16 @@ namespace A
 			frame.Visibility = Android.Views.ViewStates.Visible;
 		}
 
-		private Drawable GetViewIcon (MJ.DataListView view, Color color)
+		private Drawable GetViewIcon (Pelvedor.Environment.DataListView view, Color color)
 		{
 			switch (view) {
-			case MJ.DataListView.List:
+			case Pelvedor.Environment.DataListView.List:
 				return QE.I (ApplicationItem.OT, 2130837635, color, UG.Q (color, 0.45f));
-			case MJ.DataListView.Map:
+			case Pelvedor.Environment.DataListView.Map:
 				return QE.I (ApplicationItem.OT, 2130837636, color, UG.Q (color, 0.45f));
-			case MJ.DataListView.Graph:
+			case Pelvedor.Environment.DataListView.Graph:
 				return QE.I (ApplicationItem.OT, 2130837631, color, UG.Q (color, 0.45f));
-			case MJ.DataListView.CoverFlow:
+			case Pelvedor.Environment.DataListView.CoverFlow:
 				return QE.I (ApplicationItem.OT, 2130837630, color, UG.Q (color, 0.45f));
 			default:
 				return null;
@@ -372,9 +372,9 @@ namespace A
 			get { return GSL.Q (this [OJK.N (250383)], AK.J [OJK.N (250402)]); }
 			set {
 				this [OJK.N (250383)] = value;
-				if (this.GetPage (MJ.DataListView.List) is THN listPage)
+				if (this.GetPage (Pelvedor.Environment.DataListView.List) is THN listPage)
 					listPage.YIN = value;
-				if (this.GetPage (MJ.DataListView.CoverFlow) is WUN coverFlowPage)
+				if (this.GetPage (Pelvedor.Environment.DataListView.CoverFlow) is WUN coverFlowPage)
 					coverFlowPage.cd_ = value;
 			}
 		}
@@ -430,8 +430,8 @@ namespace A
 			}
 		}
 
-		internal MJ.DataListView DefaultView {
-			get { return (MJ.DataListView) Enum.ToObject (typeof (MJ.DataListView), BN.aen (this [OJK.N (250637)])); }
+		internal Pelvedor.Environment.DataListView DefaultView {
+			get { return (Pelvedor.Environment.DataListView) Enum.ToObject (typeof (Pelvedor.Environment.DataListView), BN.aen (this [OJK.N (250637)])); }
 		}
 
 		/// <summary>
@@ -439,21 +439,21 @@ namespace A
 		/// is set is the list parsed from a separated string of enum names, with duplicates
 		/// removed. An unknown name there makes Enum.Parse throw.
 		/// </summary>
-		internal List<MJ.DataListView> EnabledViews {
+		internal List<Pelvedor.Environment.DataListView> EnabledViews {
 			get {
 				if (this.enabledViews == null) {
-					var views = new List<MJ.DataListView> ();
-					views = ZSL.Q (views, BN.W (this [OJK.N (250660)]), MJ.DataListView.List);
-					views = ZSL.Q (views, BN.W (this [OJK.N (250695)]), MJ.DataListView.Map);
-					views = ZSL.Q (views, BN.W (this [OJK.N (250728)]), MJ.DataListView.Graph);
-					views = ZSL.Q (views, BN.W (this [OJK.N (250765)]), MJ.DataListView.CoverFlow);
-					views = ZSL.Q (views, BN.W (this [OJK.N (250810)]), MJ.DataListView.JavaScript);
+					var views = new List<Pelvedor.Environment.DataListView> ();
+					views = ZSL.Q (views, BN.W (this [OJK.N (250660)]), Pelvedor.Environment.DataListView.List);
+					views = ZSL.Q (views, BN.W (this [OJK.N (250695)]), Pelvedor.Environment.DataListView.Map);
+					views = ZSL.Q (views, BN.W (this [OJK.N (250728)]), Pelvedor.Environment.DataListView.Graph);
+					views = ZSL.Q (views, BN.W (this [OJK.N (250765)]), Pelvedor.Environment.DataListView.CoverFlow);
+					views = ZSL.Q (views, BN.W (this [OJK.N (250810)]), Pelvedor.Environment.DataListView.JavaScript);
 
 					if (views.Count > 0)
 						this.enabledViews = views;
 					else
 						this.enabledViews = GSL.Q (this [OJK.N (187095)], OJK.N (13822)).Split (new string[] { OJK.N (88275) }, StringSplitOptions.RemoveEmptyEntries)
-							.Select (name => (MJ.DataListView) Enum.Parse (typeof (MJ.DataListView), name)).Distinct ().ToList ();
+							.Select (name => (Pelvedor.Environment.DataListView) Enum.Parse (typeof (Pelvedor.Environment.DataListView), name)).Distinct ().ToList ();
 				}
 				return this.enabledViews;
 			}
@@ -583,7 +583,7 @@ namespace A
 			}
 		}
 
-		internal PUN GetPage (MJ.DataListView view)
+		internal PUN GetPage (Pelvedor.Environment.DataListView view)
 		{
 			return this.pages.FirstOrDefault (page => page.ZPN == view);
 		}
@@ -656,7 +656,7 @@ namespace A
 		{
 			if (this.EnabledViews.Count == 0) {
 				this.AddListPage ();
-				this.currentPage = this.pages.FirstOrDefault (page => page.ZPN == MJ.DataListView.List);
+				this.currentPage = this.pages.FirstOrDefault (page => page.ZPN == Pelvedor.Environment.DataListView.List);
 				this.UpdateViewSwitchButton ();
 
 				return;
@@ -664,19 +664,19 @@ namespace A
 
 			foreach (var view in this.EnabledViews) {
 				switch (view) {
-				case MJ.DataListView.Map:
+				case Pelvedor.Environment.DataListView.Map:
 					this.AddMapPage ();
 					break;
-				case MJ.DataListView.Graph:
+				case Pelvedor.Environment.DataListView.Graph:
 					this.AddGraphPage ();
 					break;
-				case MJ.DataListView.CoverFlow:
+				case Pelvedor.Environment.DataListView.CoverFlow:
 					this.AddCoverFlowPage ();
 					break;
-				case MJ.DataListView.JavaScript:
+				case Pelvedor.Environment.DataListView.JavaScript:
 					this.AddJavaScriptPage ();
 					break;
-				case MJ.DataListView.Pager:
+				case Pelvedor.Environment.DataListView.Pager:
 					this.AddPagerPage ();
 					break;
 				default:
@@ -897,7 +897,7 @@ namespace A
 				}
 			}
 			
-			this.SetViewSwitchButton (false, MJ.DataListView.List);
+			this.SetViewSwitchButton (false, Pelvedor.Environment.DataListView.List);
 		}
 		
 		protected string BuildMailBody ()
@@ -1023,7 +1023,7 @@ namespace A
 				}
 		}
 
-		private void SetViewSwitchButton (bool visible, MJ.DataListView view)
+		private void SetViewSwitchButton (bool visible, Pelvedor.Environment.DataListView view)
 		{
 			if (Pelvedor.AndroidExtensions.aje (this.viewSwitchButton))
 				return;

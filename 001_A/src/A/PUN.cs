@@ -21,7 +21,7 @@ internal abstract class PUN : BW, BYL
     private Action pullToRefreshHandler;
     private Func<Task> createPullToRefreshTask;
 
-    internal abstract MJ.DataListView ZPN { get; }
+    internal abstract Pelvedor.Environment.DataListView ZPN { get; }
 
     protected abstract void HPN();
     protected abstract void VPN();

@@ -67,7 +67,7 @@ namespace A
 
 		protected AbsDataListControl focusedControl;
 		private DataListViewProvider dataProvider;
-		private List<RR.DataListView> supportedViewModes;
+		private List<Pelvedor.Environment.DataListView> supportedViewModes;
 		private bool hasAlreadyBeenLoaded;
 		private bool dataChanged;
 		private bool isLoadQueued;
@@ -226,15 +226,15 @@ namespace A
 			container.Visibility = ViewStates.Visible;
 		}
 
-		private Drawable GetViewModeIcon( RR.DataListView viewMode, Color color ) {
+		private Drawable GetViewModeIcon( Pelvedor.Environment.DataListView viewMode, Color color ) {
 			switch ( viewMode ) {
-				case RR.DataListView.List:
+				case Pelvedor.Environment.DataListView.List:
 					return DrawableCache.Get( ApplicationItem.Design, 2130837635, color, ColorHelper.Fade( color, 0.45f ) );
-				case RR.DataListView.Map:
+				case Pelvedor.Environment.DataListView.Map:
 					return DrawableCache.Get( ApplicationItem.Design, 2130837636, color, ColorHelper.Fade( color, 0.45f ) );
-				case RR.DataListView.Graph:
+				case Pelvedor.Environment.DataListView.Graph:
 					return DrawableCache.Get( ApplicationItem.Design, 2130837631, color, ColorHelper.Fade( color, 0.45f ) );
-				case RR.DataListView.CoverFlow:
+				case Pelvedor.Environment.DataListView.CoverFlow:
 					return DrawableCache.Get( ApplicationItem.Design, 2130837630, color, ColorHelper.Fade( color, 0.45f ) );
 				default:
 					return null;
@@ -334,11 +334,11 @@ namespace A
 			}
 			set {
 				this[ "FavoriteNamingField" ] = value;
-				ListViewFragmentControl		listControl = this.GetViewModeControl( RR.DataListView.List ) as ListViewFragmentControl;
+				ListViewFragmentControl		listControl = this.GetViewModeControl( Pelvedor.Environment.DataListView.List ) as ListViewFragmentControl;
 				if (listControl	!= null) {
 					listControl.Template = value;
 				}
-				CoverFlowViewControl	coverflowControl = this.GetViewModeControl( RR.DataListView.CoverFlow ) as CoverFlowViewControl;
+				CoverFlowViewControl	coverflowControl = this.GetViewModeControl( Pelvedor.Environment.DataListView.CoverFlow ) as CoverFlowViewControl;
 				if (coverflowControl	!= null) {
 					coverflowControl.Template = value;
 				}
@@ -405,11 +405,11 @@ namespace A
 			}
 		}
 
-		internal RR.DataListView Viewmode {
+		internal Pelvedor.Environment.DataListView Viewmode {
 			get {
 				// A missing or unparseable ViewMode value becomes whatever TryToInt returns, cast
 				// straight to the enum without range checking.
-				return (RR.DataListView) Enum.ToObject( typeof( RR.DataListView ), ValueParser.TryToInt( this[ "ViewMode" ] ) );
+				return (Pelvedor.Environment.DataListView) Enum.ToObject( typeof( Pelvedor.Environment.DataListView ), ValueParser.TryToInt( this[ "ViewMode" ] ) );
 			}
 		}
 
@@ -418,20 +418,20 @@ namespace A
 		/// the comma list in AllowLayout parsed, defaulting to "List". Unknown names there make
 		/// Enum.Parse throw, and duplicates are removed, so "List,List,Map" gives List and Map.
 		/// </summary>
-		internal List<RR.DataListView> SupportedViewModes {
+		internal List<Pelvedor.Environment.DataListView> SupportedViewModes {
 			get {
 				if ( this.supportedViewModes == null ) {
-					List<RR.DataListView> dataListViews = CollectionExtensions.AddIf( new List<RR.DataListView>(), ValueParser.TryToBoolean( this[ "AllowListLayout" ] ), RR.DataListView.List );
-					dataListViews = CollectionExtensions.AddIf( dataListViews, ValueParser.TryToBoolean( this[ "AllowMapLayout" ] ), RR.DataListView.Map );
-					dataListViews = CollectionExtensions.AddIf( dataListViews, ValueParser.TryToBoolean( this[ "AllowGraphLayout" ] ), RR.DataListView.Graph );
-					dataListViews = CollectionExtensions.AddIf( dataListViews, ValueParser.TryToBoolean( this[ "AllowCoverflowLayout" ] ), RR.DataListView.CoverFlow );
-					dataListViews = CollectionExtensions.AddIf( dataListViews, ValueParser.TryToBoolean( this[ "AllowJavascriptLayout" ] ), RR.DataListView.JavaScript );
+					List<Pelvedor.Environment.DataListView> dataListViews = CollectionExtensions.AddIf( new List<Pelvedor.Environment.DataListView>(), ValueParser.TryToBoolean( this[ "AllowListLayout" ] ), Pelvedor.Environment.DataListView.List );
+					dataListViews = CollectionExtensions.AddIf( dataListViews, ValueParser.TryToBoolean( this[ "AllowMapLayout" ] ), Pelvedor.Environment.DataListView.Map );
+					dataListViews = CollectionExtensions.AddIf( dataListViews, ValueParser.TryToBoolean( this[ "AllowGraphLayout" ] ), Pelvedor.Environment.DataListView.Graph );
+					dataListViews = CollectionExtensions.AddIf( dataListViews, ValueParser.TryToBoolean( this[ "AllowCoverflowLayout" ] ), Pelvedor.Environment.DataListView.CoverFlow );
+					dataListViews = CollectionExtensions.AddIf( dataListViews, ValueParser.TryToBoolean( this[ "AllowJavascriptLayout" ] ), Pelvedor.Environment.DataListView.JavaScript );
 					if ( dataListViews.Count > 0 ) {
 						this.supportedViewModes = dataListViews;
 						return this.supportedViewModes;
 					}
 					// Backwards compatibility
-					var dlvList = StringExtensions.IfBlank( this[ "AllowLayout" ], "List" ).Split( new string[]{ "," }, StringSplitOptions.RemoveEmptyEntries ).Select( c => (RR.DataListView ) Enum.Parse( typeof( RR.DataListView ) , c ) );
+					var dlvList = StringExtensions.IfBlank( this[ "AllowLayout" ], "List" ).Split( new string[]{ "," }, StringSplitOptions.RemoveEmptyEntries ).Select( c => (Pelvedor.Environment.DataListView ) Enum.Parse( typeof( Pelvedor.Environment.DataListView ) , c ) );
 					this.supportedViewModes = dlvList.Distinct().ToList();
 				}
 				return this.supportedViewModes;
@@ -585,7 +585,7 @@ namespace A
 			}
 		}
 
-		internal AbsDataListControl GetViewModeControl( RR.DataListView viewMode ) {
+		internal AbsDataListControl GetViewModeControl( Pelvedor.Environment.DataListView viewMode ) {
 			return this.displayableListControls.FirstOrDefault( c => c.ViewType == viewMode );
 		}
 
@@ -649,25 +649,25 @@ namespace A
 			// If no view modes are configured, a single list view is used.
 			if ( SupportedViewModes.Count == 0 ) {
 				ConfigureTableViewMode();
-				this.focusedControl = this.displayableListControls.FirstOrDefault( c => c.ViewType == RR.DataListView.List );
+				this.focusedControl = this.displayableListControls.FirstOrDefault( c => c.ViewType == Pelvedor.Environment.DataListView.List );
 				ShowViewModeButton();
 				return;
 			}
 			foreach ( var viewMode in SupportedViewModes ) {
 				switch ( viewMode ) {
-					case RR.DataListView.Map:
+					case Pelvedor.Environment.DataListView.Map:
 						ConfigureMapViewMode();
 						break;
-					case RR.DataListView.Graph:
+					case Pelvedor.Environment.DataListView.Graph:
 						ConfigureChartViewMode();
 						break;
-					case RR.DataListView.CoverFlow:
+					case Pelvedor.Environment.DataListView.CoverFlow:
 						ConfigureCoverflowViewMode();
 						break;
-					case RR.DataListView.JavaScript:
+					case Pelvedor.Environment.DataListView.JavaScript:
 						ConfigureJsViewMode();
 						break;
-					case RR.DataListView.Pager:
+					case Pelvedor.Environment.DataListView.Pager:
 						ConfigurePagerViewMode();
 						break;
 					default:
@@ -887,7 +887,7 @@ namespace A
 					return;
 				}
 			}
-			this.UpdateViewModeButton( false, RR.DataListView.List );
+			this.UpdateViewModeButton( false, Pelvedor.Environment.DataListView.List );
 		}
 
 		protected string MailItemData() {
@@ -1031,7 +1031,7 @@ namespace A
 			}
 		}
 
-		private void UpdateViewModeButton( bool visible, RR.DataListView viewMode ) {
+		private void UpdateViewModeButton( bool visible, Pelvedor.Environment.DataListView viewMode ) {
 			if ( AndroidExtensions.IsInvalid( ViewModeButton ) ) {
 				return;
 			}

@@ -62,7 +62,7 @@ namespace A
         /// </summary>
         private void ShowManagerButton()
         {
-            if (ILE.MitaDex.YE.ApplicationUserInstance.NK(RR.AuthorizationLevel.Manager))
+            if (ILE.MitaDex.YE.ApplicationUserInstance.NK(Pelvedor.Environment.AuthorizationLevel.Manager))
             {
                 RemoveManagerButton();
 

@@ -60,7 +60,7 @@ namespace A {
 		internal const string DetailTemplateKey="DetailTemplate";
 		protected MKJ activeLayout;
 		LPJ contentManager;
-		List<XN.DataListView> enabledViews;
+		List<Pelvedor.Environment.DataListView> enabledViews;
 		bool firstLoadHandled;
 		bool reloadCheckEnabled;
 		bool refreshRunning;
@@ -243,15 +243,15 @@ namespace A {
 			container.AddView(bar);
 			container.Visibility=ViewStates.Visible;
 		}
-		Drawable GetLayoutIcon(XN.DataListView view, Color color) {
+		Drawable GetLayoutIcon(Pelvedor.Environment.DataListView view, Color color) {
 			switch(view) {
-				case XN.DataListView.List:
+				case Pelvedor.Environment.DataListView.List:
 					return WE.G(ApplicationItem.OR, 2130837635, color, EE.V(color, 0.45f));
-				case XN.DataListView.Map:
+				case Pelvedor.Environment.DataListView.Map:
 					return WE.G(ApplicationItem.OR, 2130837636, color, EE.V(color, 0.45f));
-				case XN.DataListView.Graph:
+				case Pelvedor.Environment.DataListView.Graph:
 					return WE.G(ApplicationItem.OR, 2130837631, color, EE.V(color, 0.45f));
-				case XN.DataListView.CoverFlow:
+				case Pelvedor.Environment.DataListView.CoverFlow:
 					return WE.G(ApplicationItem.OR, 2130837630, color, EE.V(color, 0.45f));
 				default :
 					return null;
@@ -323,10 +323,10 @@ namespace A {
 		/// Gets or sets the text shown when the list is empty.
 		/// </summary>
 		internal string EmptyText{get{return UTD.V(this[KNU.D(251814)], XU.U[KNU.D(251833)]);}set{this[KNU.D(251814)]=value;
-				var list=GetLayout(XN.DataListView.List) as QWJ;
+				var list=GetLayout(Pelvedor.Environment.DataListView.List) as QWJ;
 				if(list!=null)
 					list.FQJ=value;
-				var coverFlow=GetLayout(XN.DataListView.CoverFlow) as HKJ;
+				var coverFlow=GetLayout(Pelvedor.Environment.DataListView.CoverFlow) as HKJ;
 				if(coverFlow!=null)
 					coverFlow.cc_=value;
 			}}
@@ -377,19 +377,19 @@ namespace A {
 		/// <summary>
 		/// Gets the default layout.
 		/// </summary>
-		internal XN.DataListView DefaultView{get{return(XN.DataListView)Enum.ToObject(typeof(XN.DataListView), LJ.aen(this[KNU.D(252068)]));}}
+		internal Pelvedor.Environment.DataListView DefaultView{get{return(Pelvedor.Environment.DataListView)Enum.ToObject(typeof(Pelvedor.Environment.DataListView), LJ.aen(this[KNU.D(252068)]));}}
 		/// <summary>
 		/// Gets the selectable layouts.
 		/// </summary>
 		/// <value>The list of layout identifiers.</value>
-		internal List<XN.DataListView> EnabledViews{get {
+		internal List<Pelvedor.Environment.DataListView> EnabledViews{get {
 				if(enabledViews==null) {
-					var views=new List<XN.DataListView>();
-					views=JTD.V(views, LJ.Z(this[KNU.D(252091)]), XN.DataListView.List);
-					views=JTD.V(views, LJ.Z(this[KNU.D(252126)]), XN.DataListView.Map);
-					views=JTD.V(views, LJ.Z(this[KNU.D(252159)]), XN.DataListView.Graph);
-					views=JTD.V(views, LJ.Z(this[KNU.D(252196)]), XN.DataListView.CoverFlow);
-					views=JTD.V(views, LJ.Z(this[KNU.D(252241)]), XN.DataListView.JavaScript);
+					var views=new List<Pelvedor.Environment.DataListView>();
+					views=JTD.V(views, LJ.Z(this[KNU.D(252091)]), Pelvedor.Environment.DataListView.List);
+					views=JTD.V(views, LJ.Z(this[KNU.D(252126)]), Pelvedor.Environment.DataListView.Map);
+					views=JTD.V(views, LJ.Z(this[KNU.D(252159)]), Pelvedor.Environment.DataListView.Graph);
+					views=JTD.V(views, LJ.Z(this[KNU.D(252196)]), Pelvedor.Environment.DataListView.CoverFlow);
+					views=JTD.V(views, LJ.Z(this[KNU.D(252241)]), Pelvedor.Environment.DataListView.JavaScript);
 					// Flags set per view take precedence over the list setting below, and the
 					// result is cached for the fragment's lifetime.
 					if(views.Count>0) {
@@ -400,7 +400,7 @@ namespace A {
 					// the separator and each part is parsed as an enum name; Enum.Parse throws on
 					// an unknown name. Duplicates are dropped while the order is kept.
 					enabledViews=UTD.V(this[KNU.D(187933)], KNU.D(13828)).Split(new[]{KNU.D(89093)}, StringSplitOptions.RemoveEmptyEntries)
-.Select(V=>(XN.DataListView)Enum.Parse(typeof(XN.DataListView), V))
+.Select(V=>(Pelvedor.Environment.DataListView)Enum.Parse(typeof(Pelvedor.Environment.DataListView), V))
 .Distinct().ToList();
 				}
 				return enabledViews;
@@ -545,7 +545,7 @@ namespace A {
 		/// Gets the content list manager for the specifed list layout type.
 		/// </summary>
 		/// <param name="type">List layout type.</param>
-		internal MKJ GetLayout(XN.DataListView type) {
+		internal MKJ GetLayout(Pelvedor.Environment.DataListView type) {
 			return layouts.FirstOrDefault(V=>V.VNJ==type);
 		}
 		/// <summary>
@@ -613,25 +613,25 @@ namespace A {
 			// hidden.
 			if(EnabledViews.Count==0) {
 				AddListLayout();
-				activeLayout=layouts.FirstOrDefault(V=>V.VNJ==XN.DataListView.List);
+				activeLayout=layouts.FirstOrDefault(V=>V.VNJ==Pelvedor.Environment.DataListView.List);
 				UpdateSwitchButton();
 				return;
 			}
 			foreach(var view in EnabledViews) {
 				switch(view) {
-					case XN.DataListView.Map:
+					case Pelvedor.Environment.DataListView.Map:
 						AddMapLayout();
 						break;
-					case XN.DataListView.Graph:
+					case Pelvedor.Environment.DataListView.Graph:
 						AddGraphLayout();
 						break;
-					case XN.DataListView.CoverFlow:
+					case Pelvedor.Environment.DataListView.CoverFlow:
 						AddCoverFlowLayout();
 						break;
-					case XN.DataListView.JavaScript:
+					case Pelvedor.Environment.DataListView.JavaScript:
 						AddJavaScriptLayout();
 						break;
-					case XN.DataListView.Pager:
+					case Pelvedor.Environment.DataListView.Pager:
 						AddPagerLayout();
 						break;
 					default :
@@ -827,7 +827,7 @@ webrecordGuid
 					return;
 				}
 			}
-			UpdateSwitchButton(false, XN.DataListView.List);
+			UpdateSwitchButton(false, Pelvedor.Environment.DataListView.List);
 		}
 		/// <summary>
 		/// Gets the HTML.
@@ -957,7 +957,7 @@ webrecordGuid
 		/// Changes button visability (map button and list button) based on next layout
 		/// </summary>
 		/// <param name="visible">Value.</param>
-		void UpdateSwitchButton(bool visible, XN.DataListView layoutValue) {
+		void UpdateSwitchButton(bool visible, Pelvedor.Environment.DataListView layoutValue) {
 			if(AndroidExtensions.aje(layoutSwitchButton))
 				return;
 			if(visible) {

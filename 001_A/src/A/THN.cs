@@ -965,9 +965,9 @@ namespace A
 			}
 		}
 
-		internal override MJ.DataListView ZPN {
+		internal override Pelvedor.Environment.DataListView ZPN {
 			get {
-				return MJ.DataListView.List;
+				return Pelvedor.Environment.DataListView.List;
 			}
 		}
 

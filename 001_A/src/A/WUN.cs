@@ -182,9 +182,9 @@ namespace A {
         internal override void QJN() {
         }
 
-        internal override MJ.DataListView ZPN {
+        internal override Pelvedor.Environment.DataListView ZPN {
             get {
-                return MJ.DataListView.CoverFlow;
+                return Pelvedor.Environment.DataListView.CoverFlow;
             }
         }
 

@@ -623,10 +623,10 @@ namespace A
         public DataSet O(NTN dataSource, bool forceRefresh)
         {
             PEL.Q(OJK.N(106333), (object)dataSource);
-            MJ.DataProviderMethod method = dataSource.OT;
+            Pelvedor.Environment.DataProviderMethod method = dataSource.OT;
             // A Get source without the flag loads bundled offline data and skips sign-in and the
             // network.
-            if (!dataSource.bg_ && method == MJ.DataProviderMethod.Get)
+            if (!dataSource.bg_ && method == Pelvedor.Environment.DataProviderMethod.Get)
                 return this.LoadBundledData(dataSource);
             if (dataSource.bg_)
                 PEL.Q(OJK.N(221157), (object)dataSource.ZT);
@@ -642,7 +642,7 @@ namespace A
             dataSource.UT();
             // The method is read again after UT, because the call before may change it.
             method = dataSource.OT;
-            if (method == MJ.DataProviderMethod.Get)
+            if (method == Pelvedor.Environment.DataProviderMethod.Get)
                 return this.LoadFromCache(dataSource, forceRefresh);
             // Non-Get calls run in the background and report through the data source. This call
             // always returns null.
@@ -653,10 +653,10 @@ namespace A
         public void Z(NTN dataSource)
         {
             PEL.Q(OJK.N(221186), (object)dataSource);
-            MJ.DataProviderMethod method = dataSource.OT;
+            Pelvedor.Environment.DataProviderMethod method = dataSource.OT;
             // Only flagged Get sources are prefetched. For any other source this method does
             // nothing.
-            if (!dataSource.bg_ || method != MJ.DataProviderMethod.Get)
+            if (!dataSource.bg_ || method != Pelvedor.Environment.DataProviderMethod.Get)
                 return;
             this.Prefetch(dataSource);
         }
@@ -737,10 +737,10 @@ namespace A
             WSL.Q(request.Body, new Action<string>(body =>
             {
                 string contentType = string.Empty;
-                MJ.ContentTypeBody bodyType = dataSource.BodyContentType;
+                Pelvedor.Environment.ContentTypeBody bodyType = dataSource.BodyContentType;
                 // Only FormUrlEncoded gets the second content type. None and every other value get
                 // the first.
-                if (bodyType == MJ.ContentTypeBody.None || bodyType != MJ.ContentTypeBody.FormUrlEncoded)
+                if (bodyType == Pelvedor.Environment.ContentTypeBody.None || bodyType != Pelvedor.Environment.ContentTypeBody.FormUrlEncoded)
                     contentType = OJK.N(124955);
                 else
                     contentType = OJK.N(134581);

@@ -112,7 +112,7 @@ namespace A
 		private async void OnLoginClick(object sender, System.EventArgs e)
 		{
 			// The lock is checked again after sign-in regardless of its result.
-			bool result = await UBL.ZBL.H.R(MJ.AuthorizationLevel.Authorized, true, OJK.N(45108));
+			bool result = await UBL.ZBL.H.R(Pelvedor.Environment.AuthorizationLevel.Authorized, true, OJK.N(45108));
 			bool flag = this.H(new VBL());
 		}
 		

@@ -424,7 +424,7 @@ namespace A
 
         private void ShowQrCode()
 		{
-			if (!CurrentUser.OT(MJ.AuthorizationLevel.Authorized))
+			if (!CurrentUser.OT(Pelvedor.Environment.AuthorizationLevel.Authorized))
             {
 				SNN.bc_.G<LXN>().J(AK.J[OJK.N(243155)], AK.J[OJK.N(248524)], new string[]{AK.J[OJK.N(72704)], AK.J[OJK.N(72709)]}, new System.Action<int>(OnLoginDialogResult), false);
                 return;
@@ -551,7 +551,7 @@ namespace A
 
             // The QR page opens only if the login step reports success, so a cancelled login
             // leaves the card as it is.
-            if (!await UBL.ZBL.H.R(MJ.AuthorizationLevel.Authorized, true, OJK.N (45108)))
+            if (!await UBL.ZBL.H.R(Pelvedor.Environment.AuthorizationLevel.Authorized, true, OJK.N (45108)))
                 return;
 
             OpenQrPage();

@@ -525,11 +525,11 @@ namespace A
       this.VPN();
     }
 
-    internal override MJ.DataListView ZPN
+    internal override Pelvedor.Environment.DataListView ZPN
     {
       get
       {
-        return MJ.DataListView.Map;
+        return Pelvedor.Environment.DataListView.Map;
       }
     }
 

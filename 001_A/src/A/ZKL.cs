@@ -144,7 +144,7 @@ namespace A
 			NS.Q(Q, N);
 		}
 
-		protected void YIN(MJ.AuthorizationLevel Q)
+		protected void YIN(Pelvedor.Environment.AuthorizationLevel Q)
 		{
 			var service = A.SNN.bc_.G<OIL>();
 			var user = UBL.MitaDex.QN.ApplicationUserInstance;
@@ -191,7 +191,7 @@ namespace A
 			// True asks the server for Boss level; false runs a script instead.
 			if (Q)
 			{
-				YIN(MJ.AuthorizationLevel.Boss);
+				YIN(Pelvedor.Environment.AuthorizationLevel.Boss);
 				return;
 			}
 			new Pelvedor.Scripting.Application().RL(AK.J[OJK.N(74537)]);

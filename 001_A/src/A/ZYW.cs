@@ -64,7 +64,7 @@ namespace A
         {
 			// The request is built in OnCreate after base.OnCreate, from the application item's
 			// caption and the endpoint above.
-			_request = EKW.NK(ApplicationItem, ApplicationItem.Caption, WDW, "POST", "json", HW.ael("null"), RR.DataProviderMethod.GET);
+			_request = EKW.NK(ApplicationItem, ApplicationItem.Caption, WDW, "POST", "json", HW.ael("null"), Pelvedor.Environment.DataProviderMethod.GET);
 			Guid accountId = ILE.FPE.G.X.ApplicationUserInstance.AccountId;
 			_request.be_ = true;
 			_request.SetParameterValue("id", accountId);

@@ -217,7 +217,7 @@ namespace MitaDex_Android
                 {
                     var orderUrl = UBL.MitaDex.ApiUrl;
 
-                    var request = new DWL(string.Format("{0}/v3/Shops/{1}/Orders/{2}/Complete", orderUrl, UBL.ZBL.H.G.Id, CSL.Q<string>(ApplicationItem, "OrderID", string.Empty)), MJ.DataProviderMethod.POST)
+                    var request = new DWL(string.Format("{0}/v3/Shops/{1}/Orders/{2}/Complete", orderUrl, UBL.ZBL.H.G.Id, CSL.Q<string>(ApplicationItem, "OrderID", string.Empty)), Pelvedor.Environment.DataProviderMethod.POST)
                         .Z("shopdomain", UBL.ZBL.H.G.ApplicationWidget["shopdomain"])
                         .Z("shopapikey", UBL.ZBL.H.G.ApplicationWidget["shopapikey"])
                         .W(this["DataObj"]);

@@ -417,7 +417,7 @@ namespace Pelvedor {
 			return Task.Run (() => this.ChangePassword (currentPassword, newPassword));
         }
 
-        public bool HasAuthorizationFor(MJ.AuthorizationLevel ra)
+        public bool HasAuthorizationFor(Pelvedor.Environment.AuthorizationLevel ra)
         {
 			if (ra == 0) {
 				return true;
@@ -438,7 +438,7 @@ namespace Pelvedor {
 			return appUser.AuthorizationLevel >= (int) ra;
         }
 
-        public bool CanWork(MJ.AuthorizationLevel ra, bool attemptLaunchRegistration=true, string token=null)
+        public bool CanWork(Pelvedor.Environment.AuthorizationLevel ra, bool attemptLaunchRegistration=true, string token=null)
 		{
 			if (ra == 0) {
 				return true;
@@ -468,7 +468,7 @@ namespace Pelvedor {
 			return appUser.AuthorizationLevel >= (int) ra && appUser.AccountId != Guid.Empty;
         }
 
-		public Task<bool> CanWorkAsync(MJ.AuthorizationLevel ra, bool attemptLaunchRegistration=true, string token="application")
+		public Task<bool> CanWorkAsync(Pelvedor.Environment.AuthorizationLevel ra, bool attemptLaunchRegistration=true, string token="application")
 		{
 			return Task.Run(new Func<bool>(() =>
 			{

@@ -24,7 +24,7 @@ namespace Pelvedor
 		private List<AVN> _series;
 		private string _key;
 		private string _label;
-		private MJ.ChartType _chartType;
+		private Pelvedor.Environment.ChartType _chartType;
 		protected string PageHtml = string.Concat(OJK.N(279189), UG.N(XM.Z[OJK.N(25110)], false, false), OJK.N(279799));
 		private string[] _colors = new string[] { OJK.N(279989), OJK.N(280004), OJK.N(280019), OJK.N(280034), OJK.N(280049), OJK.N(280064), OJK.N(280079), OJK.N(280094) };
 		private string[] _chartTypeNames = new string[] { OJK.N(278388), OJK.N(280109), OJK.N(278123), OJK.N(280116) };
@@ -43,19 +43,19 @@ namespace Pelvedor
 		{
 		}
 
-		internal override MJ.DataListView ZPN
+		internal override Pelvedor.Environment.DataListView ZPN
 		{
 			get
 			{
-				return MJ.DataListView.Graph;
+				return Pelvedor.Environment.DataListView.Graph;
 			}
 		}
 
-		internal MJ.ChartType ChartType
+		internal Pelvedor.Environment.ChartType ChartType
 		{
 			get
 			{
-				return (MJ.ChartType)BN.aen(GSL.Q(this[OJK.N(277839)], OJK.N(13822)));
+				return (Pelvedor.Environment.ChartType)BN.aen(GSL.Q(this[OJK.N(277839)], OJK.N(13822)));
 			}
 		}
 
@@ -203,17 +203,17 @@ namespace Pelvedor
 		/// <summary>
 		/// Returns null for chart types without an icon; the caller then clears the button image.
 		/// </summary>
-		private Drawable SetDrawableByType(MJ.ChartType type)
+		private Drawable SetDrawableByType(Pelvedor.Environment.ChartType type)
 		{
 			global::Android.Graphics.Color color = UG.Q(XM.Z[OJK.N(98191), OJK.N(25337)], 0.8f);
 			switch (type)
 			{
-				case MJ.ChartType.Bar:
-				case MJ.ChartType.Column:
+				case Pelvedor.Environment.ChartType.Bar:
+				case Pelvedor.Environment.ChartType.Column:
 					return QE.I(AQN, 2130837633, (int)color);
-				case MJ.ChartType.Pie:
+				case Pelvedor.Environment.ChartType.Pie:
 					return QE.I(AQN, 2130837631, (int)color);
-				case MJ.ChartType.Scatter:
+				case Pelvedor.Environment.ChartType.Scatter:
 					return QE.I(AQN, 2130837634, (int)color);
 			}
 			return null;
@@ -242,10 +242,10 @@ namespace Pelvedor
 		/// </summary>
 		private void ChangeChartType()
 		{
-			int len = Enum.GetNames(typeof(MJ.ChartType)).Length;
+			int len = Enum.GetNames(typeof(Pelvedor.Environment.ChartType)).Length;
 			// Assumes the enum values run from zero without gaps, otherwise the cast yields an
 			// undefined member.
-			_chartType = (MJ.ChartType)(((int)_chartType + 1) % len);
+			_chartType = (Pelvedor.Environment.ChartType)(((int)_chartType + 1) % len);
 			LoadUrl(OJK.N(277949) + _chartTypeNames[(int)_chartType] + OJK.N(278095));
 		}
 
@@ -441,11 +441,11 @@ namespace Pelvedor
 
         internal JavaScriptListFragment(XVN item) : base(0, item) { }
 
-        internal override MJ.DataListView ZPN
+        internal override Pelvedor.Environment.DataListView ZPN
         {
             get
             {
-                return MJ.DataListView.JavaScript;
+                return Pelvedor.Environment.DataListView.JavaScript;
             }
         }
 

@@ -35,7 +35,7 @@ namespace sdkapijavaexemplos
 		private readonly List<ZPJ> Data = new List<ZPJ>();
 		private string AttributeName;
 		private string AttributeValueName;
-		private XN.ChartType ChartType;
+		private Pelvedor.Environment.ChartType ChartType;
 
 		/// <summary>
 		/// Built once, when the fragment is constructed. The colour looked up from YZ.T is the one
@@ -83,13 +83,13 @@ namespace sdkapijavaexemplos
 		/// Gets the chart type.
 		/// </summary>
 		/// <value>The type of the chart.</value>
-		internal XN.ChartType Chart_Type
+		internal Pelvedor.Environment.ChartType Chart_Type
 		{
 			get
 			{
 				// Reads the configured chart type each time the property is read. GNJ copies it
 				// into ChartType once, and after that the button cycles the copy.
-				return (XN.ChartType)LJ.aen((object)UTD.V(this[KNU.D(279270)], KNU.D(13828)));
+				return (Pelvedor.Environment.ChartType)LJ.aen((object)UTD.V(this[KNU.D(279270)], KNU.D(13828)));
 			}
 		}
 
@@ -131,11 +131,11 @@ namespace sdkapijavaexemplos
 		/// Gets the type of the data.
 		/// </summary>
 		/// <value>The type of the data.</value>
-		internal override XN.DataListView VNJ
+		internal override Pelvedor.Environment.DataListView VNJ
 		{
 			get
 			{
-				return XN.DataListView.Graph;
+				return Pelvedor.Environment.DataListView.Graph;
 			}
 		}
 
@@ -263,10 +263,10 @@ namespace sdkapijavaexemplos
 		/// </summary>
 		private void ChangeChartType()
 		{
-			int chartTypeCount = Enum.GetNames(typeof(XN.ChartType)).Length;
+			int chartTypeCount = Enum.GetNames(typeof(Pelvedor.Environment.ChartType)).Length;
 			// Wraps back to the first member after the last one. With four members, 3 goes to 0.
 			// This assumes the enum values run 0 to n-1 with no gaps.
-			ChartType = (XN.ChartType)(((int)ChartType + 1) % chartTypeCount);
+			ChartType = (Pelvedor.Environment.ChartType)(((int)ChartType + 1) % chartTypeCount);
 			// Only switches the series type on the existing chart. The rest of the configuration
 			// is left unchanged.
 			LoadHtml(KNU.D(279380) + chartName[(int)ChartType] + KNU.D(279526));

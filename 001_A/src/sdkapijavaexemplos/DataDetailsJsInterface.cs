@@ -166,11 +166,11 @@ namespace sdkapijavaexemplos
 		/// Gets the type of the data.
 		/// </summary>
 		/// <value>The type of the data.</value>
-		internal override XN.DataListView VNJ
+		internal override Pelvedor.Environment.DataListView VNJ
 		{
 			get
 			{
-				return XN.DataListView.JavaScript;
+				return Pelvedor.Environment.DataListView.JavaScript;
 			}
 		}
 
