@@ -1,0 +1,70 @@
+using System;
+using System.Data;
+using MitaDex;
+
+namespace A
+{
+	/// <summary>
+	/// The database-value conversions of MitaDex.Global under the names that a copy of the framework in
+	/// A/ gives them. The copies number Global's methods in one sequence (ams, amt, amu, ...); the
+	/// callers show which is which (a date, a Guid, a count, a price), and the copies that use the other
+	/// numbering (ZRI) name each of them one step higher. U reads a flag and T the first field of a result.
+	/// </summary>
+	internal static class PHB
+	{
+		internal static bool U(object value)
+		{
+			return value.DBBool();
+		}
+
+		internal static ulong amp(object value)
+		{
+			return value.DBULong();
+		}
+
+		internal static Guid amr(object value)
+		{
+			return value.DBGuid();
+		}
+
+		internal static Guid? ams(object value)
+		{
+			return value.DBGuidNull();
+		}
+
+		internal static int amt(object value)
+		{
+			return value.DBInt();
+		}
+
+		internal static string amu(object value)
+		{
+			return value.DBString();
+		}
+
+		internal static double? ana(object value)
+		{
+			return value.DBDoubleNull();
+		}
+
+		internal static double anb(object value)
+		{
+			return value.DBDouble();
+		}
+
+		internal static DateTime? ane(object value)
+		{
+			return value.DBDateTimeNull();
+		}
+
+		internal static object T(DataTable table, params string[] fields)
+		{
+			return Global.FirstField(table, fields);
+		}
+
+		internal static object T(DataSet data, string table, params string[] fields)
+		{
+			return Global.FirstField(data, table, fields);
+		}
+	}
+}

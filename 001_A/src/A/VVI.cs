@@ -1,0 +1,50 @@
+using System;
+using System.Data;
+using MitaDex;
+
+namespace A
+{
+	/// <summary>
+	/// The database-value conversions of MitaDex.Global under the names that a copy of the framework in
+	/// A/ gives them. The copies number Global's methods in one sequence (ams, amt, amu, ...); the
+	/// callers show which is which (a date, a Guid, a count, a price), and the copies that use the other
+	/// numbering (ZRI) name each of them one step higher. U reads a flag.
+	/// </summary>
+	internal static class VVI
+	{
+		internal static bool U(object value)
+		{
+			return value.DBBool();
+		}
+
+		internal static Guid amr(object value)
+		{
+			return value.DBGuid();
+		}
+
+		internal static Guid? ams(object value)
+		{
+			return value.DBGuidNull();
+		}
+
+		internal static int amt(object value)
+		{
+			return value.DBInt();
+		}
+
+		internal static string amu(object value)
+		{
+			return value.DBString();
+		}
+
+		internal static DateTime amw(object value)
+		{
+			return value.DBDateTime();
+		}
+
+		internal static DateTime? ane(object value)
+		{
+			return value.DBDateTimeNull();
+		}
+	}
+}
