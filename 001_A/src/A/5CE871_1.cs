@@ -37,11 +37,11 @@ namespace A
 	{
 		internal const string DataTableIdKey = "DataTableId";
 
-		private YBI applicationItem;
+		private Pelvedor.ApplicationItem applicationItem;
 
 		private Dictionary<Guid, AEI> dataSources = new Dictionary<Guid, AEI>();
 
-		public YBI ApplicationItem
+		public Pelvedor.ApplicationItem ApplicationItem
 		{
 			get
 			{
@@ -57,13 +57,13 @@ namespace A
 		{
 		}
 
-		protected override string AWI(YBI item)
+		protected override string AWI(Pelvedor.ApplicationItem item)
 		{
 			OQI.J(UXG.I(543311), item);
 			return string.Format(UXG.I(561688), item.Id);
 		}
 
-		protected override AEI NWI(YBI item)
+		protected override AEI NWI(Pelvedor.ApplicationItem item)
 		{
 			OQI.J(UXG.I(543311), item);
 			AEI dataSource = null;

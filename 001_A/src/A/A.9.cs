@@ -296,7 +296,7 @@ namespace A
         return;
       }
       RYC.Slot = YDB.C(PHB.amu(settings[KOZ.Z(146987)]), KOZ.Z(131734));
-      List<SFB> items = ESB.OSB.W.LC.Items;
+      List<Pelvedor.ApplicationItem> items = ESB.OSB.W.LC.Items;
       // Every top-level item whose widget id matches one of the ad widget ids, ignoring case, gets
       // the marker value.
       items.ForEach(MarkAdWidget);
@@ -322,7 +322,7 @@ namespace A
         show((Android.Views.View)RYC.GC(KOZ.Z(515470)), activity);
     }
 
-    static void MarkAdWidget(SFB item)
+    static void MarkAdWidget(Pelvedor.ApplicationItem item)
     {
       if (KDB.C(adWidgetIds, item.WidgetId, StringComparison.OrdinalIgnoreCase) >= 0) {
         item[KOZ.Z(147166)] = KOZ.Z(87982);
@@ -381,13 +381,13 @@ namespace A
 
     void OpenChat()
     {
-      List<SFB> items = ESB.OSB.W.LC.Items;
-      SFB chatRoot = items.FirstOrDefault(IsChatWidget);
+      List<Pelvedor.ApplicationItem> items = ESB.OSB.W.LC.Items;
+      Pelvedor.ApplicationItem chatRoot = items.FirstOrDefault(IsChatWidget);
       // Nothing happens if no chat widget exists in the item list.
       if (chatRoot != null) {
         // An existing child conversation with the same user id (compared ignoring case) is reused;
         // otherwise a new one is created and titled.
-        SFB conversation = chatRoot.Children.FirstOrDefault(IsConversationWithUser);
+        Pelvedor.ApplicationItem conversation = chatRoot.Children.FirstOrDefault(IsConversationWithUser);
         if (conversation == null) {
           conversation = KDC.QNB(chatRoot, ConversationUserId);
           conversation.Caption = ConversationTitle;
@@ -404,16 +404,16 @@ namespace A
     void OpenNew()
     {
       string title = string.Format(KOZ.Z(103765), QNB.Name);
-      SFB item = A.CDB.C(A.CDB.C(ApplicationItem.BM(UGB.Y[KOZ.Z(322032)], typeof(LGC), new KeyValuePair<string, string>[0]), KOZ.Z(103697), QNB.Id), title, QNB.Id);
+      Pelvedor.ApplicationItem item = A.CDB.C(A.CDB.C(ApplicationItem.BM(UGB.Y[KOZ.Z(322032)], typeof(LGC), new KeyValuePair<string, string>[0]), KOZ.Z(103697), QNB.Id), title, QNB.Id);
       BHB(item, true);
     }
 
-    static bool IsChatWidget(SFB item)
+    static bool IsChatWidget(Pelvedor.ApplicationItem item)
     {
       return string.Equals(item.WidgetId, KOZ.Z(25335), StringComparison.OrdinalIgnoreCase);
     }
 
-    bool IsConversationWithUser(SFB item)
+    bool IsConversationWithUser(Pelvedor.ApplicationItem item)
     {
       return string.Equals(item[KOZ.Z(163073)], ConversationUserId, StringComparison.OrdinalIgnoreCase);
     }
@@ -421,7 +421,7 @@ namespace A
 
   internal static class OCZ
   {
-    internal static string C(SFB item)
+    internal static string C(Pelvedor.ApplicationItem item)
     {
       // A null item, or a value that PGB.O does not accept, yields an empty string rather than
       // null.
@@ -442,16 +442,16 @@ namespace A
     {
     }
 
-    public SFB ApplicationItem { get; set; }
+    public Pelvedor.ApplicationItem ApplicationItem { get; set; }
 
-    protected override string NMB(SFB item)
+    protected override string NMB(Pelvedor.ApplicationItem item)
     {
       // The name depends only on the current account, so every item shares one cache entry per
       // account.
       return string.Format(KOZ.Z(516310), ESB.OSB.W.LC.ApplicationUserInstance.AccountId);
     }
 
-    protected override NSB QMB(SFB item)
+    protected override NSB QMB(Pelvedor.ApplicationItem item)
     {
       string name = NMB(item);
       var source = new AAB(new Func<string>(BuildQuery), name, string.Format(KOZ.Z(515684), name.ToLower())) {

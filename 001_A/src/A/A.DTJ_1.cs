@@ -8,19 +8,19 @@ using Pelvedor;
 
 namespace A
 {
-	internal partial class DTJ<TItemView> : HO<YBI, LinearLayout, TItemView> where TItemView : Java.Lang.Object, CS<YBI>
+	internal partial class DTJ<TItemView> : HO<ApplicationItem, LinearLayout, TItemView> where TItemView : Java.Lang.Object, CS<ApplicationItem>
 	{
 		private WebView headerWebView;
 
-		private static Func<YBI, string> captionSelector;
+		private static Func<ApplicationItem, string> captionSelector;
 
-		private static Func<YBI, string> imageSelector;
+		private static Func<ApplicationItem, string> imageSelector;
 
-		private static Func<YBI, bool> widgetFilter;
+		private static Func<ApplicationItem, bool> widgetFilter;
 
-		private static Func<YBI, object> captionKeySelector;
+		private static Func<ApplicationItem, object> captionKeySelector;
 
-		private static Func<YBI, object> orderKeySelector;
+		private static Func<ApplicationItem, object> orderKeySelector;
 
 		public DTJ(int resourceId)
 			: this(resourceId, 2130903118)
@@ -70,11 +70,11 @@ namespace A
 		protected override void ILI(TItemView view)
 		{
 			base.ILI(view);
-			YBI item = view.DataObject;
+			ApplicationItem item = view.DataObject;
 			((RA)this).NNI(item);
 		}
 
-		public static void PreInitializeWidget(YBI item)
+		public static void PreInitializeWidget(ApplicationItem item)
 		{
 			HQI.atp(item);
 		}
@@ -82,7 +82,7 @@ namespace A
 		/// <summary>
 		/// A null caption becomes an empty string before formatting.
 		/// </summary>
-		private static string FormattedCaptionOf(YBI item)
+		private static string FormattedCaptionOf(ApplicationItem item)
 		{
 			string caption = item.Caption;
 			if (caption == null)
@@ -92,23 +92,23 @@ namespace A
 			return NCI.N(caption);
 		}
 
-		private static string ImageOf(YBI item)
+		private static string ImageOf(ApplicationItem item)
 		{
 			return item.Image;
 		}
 
-		private static bool IsContentWidget(YBI item)
+		private static bool IsContentWidget(ApplicationItem item)
 		{
 			// Items whose widget matches this key are left out.
 			return item.Widget != UXG.I(91097);
 		}
 
-		private static object CaptionKeyOf(YBI item)
+		private static object CaptionKeyOf(ApplicationItem item)
 		{
 			return item.Caption;
 		}
 
-		private static object OrderKeyOf(YBI item)
+		private static object OrderKeyOf(ApplicationItem item)
 		{
 			return item.Order;
 		}

@@ -21,7 +21,7 @@ namespace A
 	{
 		private const int RowCount = 2;
 
-		public YK<YBI> RYJ;
+		public YK<ApplicationItem> RYJ;
 
 		public ViewPager MGJ;
 
@@ -31,9 +31,9 @@ namespace A
 
 		private int columnCount;
 
-		private static Func<YBI, int?> orderSelector;
+		private static Func<ApplicationItem, int?> orderSelector;
 
-		private static Action<YK<YBI>> adapterDisposer;
+		private static Action<YK<ApplicationItem>> adapterDisposer;
 
 		public KTJ(IntPtr javaReference, JniHandleOwnership transfer)
 			: base(javaReference, transfer)
@@ -59,12 +59,12 @@ namespace A
 			currentPage = 0;
 			// A null ApplicationItem falls back to an empty item, but the columns lookup below
 			// still reads ApplicationItem.
-			List<YBI> source = (ApplicationItem ?? new YBI()).Children;
+			List<ApplicationItem> source = (ApplicationItem ?? new ApplicationItem()).Children;
 			if (orderSelector == null)
 			{
-				orderSelector = (YBI child) => child.Order;
+				orderSelector = (ApplicationItem child) => child.Order;
 			}
-			List<YBI> value = source.OrderBy(orderSelector).ToList();
+			List<ApplicationItem> value = source.OrderBy(orderSelector).ToList();
 			string columnsSetting = ApplicationItem[UXG.I(145532)];
 			// Unrecognised or missing column settings fall back to 3 columns.
 			if (columnsSetting == UXG.I(198774))
@@ -83,7 +83,7 @@ namespace A
 			{
 				columnCount = 3;
 			}
-			MGJ.Adapter = new YK<YBI>(ChildFragmentManager, value, CreatePage, GetPageCount);
+			MGJ.Adapter = new YK<ApplicationItem>(ChildFragmentManager, value, CreatePage, GetPageCount);
 			OGJ.SetViewPager(MGJ);
 			OGJ.SetOnPageChangeListener(new TK(((RA)this).NNI, OnPageSelected));
 		}
@@ -101,7 +101,7 @@ namespace A
 		{
 			if (adapterDisposer == null)
 			{
-				adapterDisposer = delegate(YK<YBI> adapter)
+				adapterDisposer = delegate(YK<ApplicationItem> adapter)
 				{
 					adapter.Dispose();
 				};
@@ -114,12 +114,12 @@ namespace A
 		/// <summary>
 		/// Each page holds columns × 2 items, e.g. 3 columns make page 2 start at item 12.
 		/// </summary>
-		private Fragment CreatePage(int page, IList<YBI> items)
+		private Fragment CreatePage(int page, IList<ApplicationItem> items)
 		{
 			return new IQ(items.Skip(columnCount * RowCount * page).Take(columnCount * RowCount).ToList(), columnCount, RowCount, ApplicationItem.IW);
 		}
 
-		private int GetPageCount(IList<YBI> items)
+		private int GetPageCount(IList<ApplicationItem> items)
 		{
 			// Rounds up so a partial last page counts, e.g. 13 items over 3 columns give 3 pages;
 			// an empty list gives 0.
@@ -131,7 +131,7 @@ namespace A
 			currentPage = page;
 		}
 
-		public static void PreInitializeWidget(YBI item)
+		public static void PreInitializeWidget(ApplicationItem item)
 		{
 			HQI.atp(item);
 		}

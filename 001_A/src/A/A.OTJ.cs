@@ -17,23 +17,23 @@ namespace A
 	[HSJ("Menu", 0, "default")]
 	[HSJ("Menu", 3, "infinity")]
 	[HSJ("TableWithHeader")]
-	internal sealed class OTJ : HP<YBI>
+	internal sealed class OTJ : HP<ApplicationItem>
 	{
 		private int firstVisiblePosition;
 
-		private static Func<YBI, string> captionSelector;
+		private static Func<ApplicationItem, string> captionSelector;
 
-		private static Func<YBI, string> idSelector;
+		private static Func<ApplicationItem, string> idSelector;
 
-		private static Func<YBI, bool> visibleItemFilter;
+		private static Func<ApplicationItem, bool> visibleItemFilter;
 
-		private static Func<YBI, int?> orderSelector;
+		private static Func<ApplicationItem, int?> orderSelector;
 
-		private static Func<YBI, string> captionSortSelector;
+		private static Func<ApplicationItem, string> captionSortSelector;
 
-		private static Func<YBI, bool> hasImageFilter;
+		private static Func<ApplicationItem, bool> hasImageFilter;
 
-		private static Func<YBI, string> imageSelector;
+		private static Func<ApplicationItem, string> imageSelector;
 
 		public OTJ(IntPtr javaReference, JniHandleOwnership transfer)
 			: base(javaReference, transfer)
@@ -67,35 +67,35 @@ namespace A
 			}
 			QVI();
 			SVI();
-			List<YBI> source = ApplicationItem.Children;
+			List<ApplicationItem> source = ApplicationItem.Children;
 			if (visibleItemFilter == null)
 			{
 				// Selectors are created once and cached in static fields shared by all instances.
-				visibleItemFilter = (YBI child) => child.Widget != UXG.I(91097) && child.Visible;
+				visibleItemFilter = (ApplicationItem child) => child.Widget != UXG.I(91097) && child.Visible;
 			}
-			IEnumerable<YBI> source2 = source.Where(visibleItemFilter);
+			IEnumerable<ApplicationItem> source2 = source.Where(visibleItemFilter);
 			if (orderSelector == null)
 			{
-				orderSelector = (YBI child) => child.Order;
+				orderSelector = (ApplicationItem child) => child.Order;
 			}
 			// Items sort by Order, then by caption for equal orders.
-			IOrderedEnumerable<YBI> orderedEnumerable = source2.OrderBy(orderSelector);
+			IOrderedEnumerable<ApplicationItem> orderedEnumerable = source2.OrderBy(orderSelector);
 			if (captionSortSelector == null)
 			{
-				captionSortSelector = (YBI child) => child.Caption;
+				captionSortSelector = (ApplicationItem child) => child.Caption;
 			}
 			ZRI(orderedEnumerable.ThenBy(captionSortSelector).ToList());
-			List<YBI> loadedItems = NNI;
+			List<ApplicationItem> loadedItems = NNI;
 			if (hasImageFilter == null)
 			{
-				hasImageFilter = (YBI child) => !string.IsNullOrEmpty(child.Image);
+				hasImageFilter = (ApplicationItem child) => !string.IsNullOrEmpty(child.Image);
 			}
 			// The image column is turned on only if at least one item has an image.
 			if (loadedItems.Count(hasImageFilter) > 0)
 			{
 				if (imageSelector == null)
 				{
-					imageSelector = (YBI child) => (!string.IsNullOrEmpty(child.Image)) ? child.Image : string.Empty;
+					imageSelector = (ApplicationItem child) => (!string.IsNullOrEmpty(child.Image)) ? child.Image : string.Empty;
 				}
 				GetImage = imageSelector;
 			}
@@ -107,21 +107,21 @@ namespace A
 			firstVisiblePosition = ((AdapterView)NNI).FirstVisiblePosition;
 			// Matches the clicked row by the id stored in its tag; a missing match gives null to
 			// HX.QJ.
-			YBI clickedItem = ApplicationItem.Children.FirstOrDefault((YBI child) => child.Id.ToString() == (e.View.Tag as HJJ).Tag.ToString());
+			ApplicationItem clickedItem = ApplicationItem.Children.FirstOrDefault((ApplicationItem child) => child.Id.ToString() == (e.View.Tag as HJJ).Tag.ToString());
 			StartActivity(HX.QJ(((RA)this).NNI, clickedItem));
 		}
 
-		public static void PreInitializeWidget(YBI item)
+		public static void PreInitializeWidget(ApplicationItem item)
 		{
 			HQI.atp(item);
 		}
 
-		private static string CaptionOf(YBI item)
+		private static string CaptionOf(ApplicationItem item)
 		{
 			return item.Caption;
 		}
 
-		private static string IdOf(YBI item)
+		private static string IdOf(ApplicationItem item)
 		{
 			return item.Id.ToString();
 		}

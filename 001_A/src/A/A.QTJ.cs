@@ -11,7 +11,7 @@ namespace A
 	[HSJ("Menu", 17, "MenuImages")]
 	internal sealed class QTJ
 	{
-		public static void PreInitializeWidget(YBI item)
+		public static void PreInitializeWidget(ApplicationItem item)
 		{
 			HQI.atp(item);
 		}

@@ -8,15 +8,15 @@ namespace A {
         
         private static global::System.Func<global::Pelvedor.DataModel.WSInputParameter,bool> channelPlaylistParameterFilter;
         
-        private static global::System.Func<global::SFB,bool> playlistsSelectionFilter;
+        private static global::System.Func<global::Pelvedor.ApplicationItem,bool> playlistsSelectionFilter;
         
-        private static global::System.Func<global::SFB,bool> playlistItemsListFilter;
+        private static global::System.Func<global::Pelvedor.ApplicationItem,bool> playlistItemsListFilter;
         
-        private static global::System.Func<global::SFB,bool> channelInfoSelectionFilter;
+        private static global::System.Func<global::Pelvedor.ApplicationItem,bool> channelInfoSelectionFilter;
         
-        private static global::System.Func<global::SFB,bool> channelPlaylistsSelectionFilter;
+        private static global::System.Func<global::Pelvedor.ApplicationItem,bool> channelPlaylistsSelectionFilter;
         
-        private static global::System.Func<global::SFB,bool> channelVideosListFilter;
+        private static global::System.Func<global::Pelvedor.ApplicationItem,bool> channelVideosListFilter;
 
         public YoutubeMediaWidgetController() {
         }
@@ -30,14 +30,14 @@ namespace A {
         /// every other item is returned unchanged.
         /// </summary>
         protected static void PreInitialize(
-                    global::SFB item) {
+                    global::Pelvedor.ApplicationItem item) {
             if (!string.Equals(item.WidgetId, @"3-20-0", global::System.StringComparison.OrdinalIgnoreCase)) {
                 return;
             }
             global::A.YoutubeMediaWidgetController.ConfigureFromMediaUrl(item);
         }
         
-        private static void ConfigureFromMediaUrl(global::SFB item) {
+        private static void ConfigureFromMediaUrl(global::Pelvedor.ApplicationItem item) {
             // Both values are read before any branch, so the video/playlist split below depends
             // only on this flag and on the shape of the URL.
             bool isYoutubeChosen = ((bool)(global::A.PHB.U(item[@"isYoutubeChosen"])));
@@ -154,7 +154,7 @@ namespace A {
         /// ID "4-20-1", it also creates one set up as a playlist-video selection with its own list
         /// child.
         /// </summary>
-        private static void AddPlaylistsInput(global::SFB item, string definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistInput.xml") {
+        private static void AddPlaylistsInput(global::Pelvedor.ApplicationItem item, string definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistInput.xml") {
             global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubePlaylists", definitionPath, @"PlaylistsID", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), global::A.CP.DataProviderMethod.GET);
             // A null input means the provider method is not registered. The error is logged and
             // nothing else is added.
@@ -167,13 +167,13 @@ namespace A {
             // The channelId parameter is filled from youtubeVideoId, not youtubeSourceId, so the
             // stored video ID must already be set.
             input.SetParameterValue(@"channelId", item[@"youtubeVideoId"] ?? string.Empty);
-            global::System.Collections.Generic.List<global::SFB> children = item.Children;
+            global::System.Collections.Generic.List<global::Pelvedor.ApplicationItem> children = item.Children;
             if (global::A.YoutubeMediaWidgetController.playlistsSelectionFilter == null) {
-                global::A.YoutubeMediaWidgetController.playlistsSelectionFilter = new System.Func<global::SFB,bool>(global::A.YoutubeMediaWidgetController.IsPlaylistsSelection);
+                global::A.YoutubeMediaWidgetController.playlistsSelectionFilter = new System.Func<global::Pelvedor.ApplicationItem,bool>(global::A.YoutubeMediaWidgetController.IsPlaylistsSelection);
             }
             // The existing child is matched on widget ID alone, so any "4-20-1" child blocks
             // creating a new one. This keeps repeated runs from adding duplicate children.
-            global::SFB child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.playlistsSelectionFilter);
+            global::Pelvedor.ApplicationItem child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.playlistsSelectionFilter);
             if (child == null) {
                 child = item.BM(item.Caption, typeof(global::SGC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
                             
@@ -190,7 +190,7 @@ namespace A {
         /// Sets mediaProvider and adds the playlist-contents input. It returns null when the
         /// provider method is missing. Otherwise it makes sure a "5-2" list child exists.
         /// </summary>
-        private static global::OFB AddPlaylistItemsInput(global::SFB item, string definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistItemsInput.xml") {
+        private static global::OFB AddPlaylistItemsInput(global::Pelvedor.ApplicationItem item, string definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistItemsInput.xml") {
             // mediaProvider is written before the registration check, so it stays set even when
             // the input cannot be created.
             item[@"mediaProvider"] = @"GetSingleVideos";
@@ -201,11 +201,11 @@ namespace A {
                             "rovider to AllWidgets.xml", new object [0]);
                 return null;
             }
-            global::System.Collections.Generic.List<global::SFB> children = item.Children;
+            global::System.Collections.Generic.List<global::Pelvedor.ApplicationItem> children = item.Children;
             if (global::A.YoutubeMediaWidgetController.playlistItemsListFilter == null) {
-                global::A.YoutubeMediaWidgetController.playlistItemsListFilter = new System.Func<global::SFB,bool>(global::A.YoutubeMediaWidgetController.IsPlaylistItemsList);
+                global::A.YoutubeMediaWidgetController.playlistItemsListFilter = new System.Func<global::Pelvedor.ApplicationItem,bool>(global::A.YoutubeMediaWidgetController.IsPlaylistItemsList);
             }
-            global::SFB child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.playlistItemsListFilter);
+            global::Pelvedor.ApplicationItem child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.playlistItemsListFilter);
             if (child == null) {
                 child = item.BM(item.Caption, typeof(global::KTC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
                             
@@ -220,7 +220,7 @@ namespace A {
         /// Adds the channel-info input. A missing "4-20-1" child is created as a playlist-video
         /// selection that has a playlist-items list under it.
         /// </summary>
-        private static global::OFB AddChannelInfoInput(global::SFB item) {
+        private static global::OFB AddChannelInfoInput(global::Pelvedor.ApplicationItem item) {
             global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubeChannelInfo", @"Widgets/Videos/Definitions/YoutubePlaylistChannelInfoInput.xml", @"YoutubeChannelInfoResponse/ChannelInfo", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), global::A.CP.DataProviderMethod.GET);
             if (input == null) {
                 global::A.PJB.BC(@"YouTube service is not registered, please add a method called Get" +
@@ -228,11 +228,11 @@ namespace A {
                             "rovider to AllWidgets.xml", new object [0]);
                 return null;
             }
-            global::System.Collections.Generic.List<global::SFB> children = item.Children;
+            global::System.Collections.Generic.List<global::Pelvedor.ApplicationItem> children = item.Children;
             if (global::A.YoutubeMediaWidgetController.channelInfoSelectionFilter == null) {
-                global::A.YoutubeMediaWidgetController.channelInfoSelectionFilter = new System.Func<global::SFB,bool>(global::A.YoutubeMediaWidgetController.IsChannelInfoSelection);
+                global::A.YoutubeMediaWidgetController.channelInfoSelectionFilter = new System.Func<global::Pelvedor.ApplicationItem,bool>(global::A.YoutubeMediaWidgetController.IsChannelInfoSelection);
             }
-            global::SFB child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.channelInfoSelectionFilter);
+            global::Pelvedor.ApplicationItem child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.channelInfoSelectionFilter);
             if (child == null) {
                 child = item.BM(item.Caption, typeof(global::SGC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
                             
@@ -248,7 +248,7 @@ namespace A {
         /// Works the same as AddChannelInfoInput, except that the created child gets a playlists
         /// input from YoutubePlaylistsInput.xml and is set up as a playlist selection.
         /// </summary>
-        private static global::OFB AddChannelInfoWithPlaylistsInput(global::SFB item) {
+        private static global::OFB AddChannelInfoWithPlaylistsInput(global::Pelvedor.ApplicationItem item) {
             global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubeChannelInfo", @"Widgets/Videos/Definitions/YoutubePlaylistChannelInfoInput.xml", @"YoutubeChannelInfoResponse/ChannelInfo", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), global::A.CP.DataProviderMethod.GET);
             if (input == null) {
                 global::A.PJB.BC(@"YouTube service is not registered, please add a method called Get" +
@@ -256,11 +256,11 @@ namespace A {
                             "rovider to AllWidgets.xml", new object [0]);
                 return null;
             }
-            global::System.Collections.Generic.List<global::SFB> children = item.Children;
+            global::System.Collections.Generic.List<global::Pelvedor.ApplicationItem> children = item.Children;
             if (global::A.YoutubeMediaWidgetController.channelPlaylistsSelectionFilter == null) {
-                global::A.YoutubeMediaWidgetController.channelPlaylistsSelectionFilter = new System.Func<global::SFB,bool>(global::A.YoutubeMediaWidgetController.IsChannelPlaylistsSelection);
+                global::A.YoutubeMediaWidgetController.channelPlaylistsSelectionFilter = new System.Func<global::Pelvedor.ApplicationItem,bool>(global::A.YoutubeMediaWidgetController.IsChannelPlaylistsSelection);
             }
-            global::SFB child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.channelPlaylistsSelectionFilter);
+            global::Pelvedor.ApplicationItem child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.channelPlaylistsSelectionFilter);
             if (child == null) {
                 child = item.BM(item.Caption, typeof(global::SGC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
                             
@@ -276,7 +276,7 @@ namespace A {
         /// Adds the channel-videos input keyed by youtubeSourceId. It ensures a "5-2" list child
         /// exists and sets that child up as a playlist declaration list.
         /// </summary>
-        private static void AddChannelVideosInput(global::SFB item) {
+        private static void AddChannelVideosInput(global::Pelvedor.ApplicationItem item) {
             global::OFB input = global::OFB.ZM(item, item.Caption, @"GetChannelVideos", @"Widgets/Videos/Definitions/YoutubeChannelVideosInput.xml", @"Videos", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), global::A.CP.DataProviderMethod.GET);
             if (input == null) {
                 global::A.PJB.BC(@"YouTube service is not registered, please add a method called Get" +
@@ -286,11 +286,11 @@ namespace A {
             }
             // An unset source ID is sent as an empty string rather than null.
             input.SetParameterValue(@"channelId", item[@"youtubeSourceId"] ?? string.Empty);
-            global::System.Collections.Generic.List<global::SFB> children = item.Children;
+            global::System.Collections.Generic.List<global::Pelvedor.ApplicationItem> children = item.Children;
             if (global::A.YoutubeMediaWidgetController.channelVideosListFilter == null) {
-                global::A.YoutubeMediaWidgetController.channelVideosListFilter = new System.Func<global::SFB,bool>(global::A.YoutubeMediaWidgetController.IsChannelVideosList);
+                global::A.YoutubeMediaWidgetController.channelVideosListFilter = new System.Func<global::Pelvedor.ApplicationItem,bool>(global::A.YoutubeMediaWidgetController.IsChannelVideosList);
             }
-            global::SFB child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.channelVideosListFilter);
+            global::Pelvedor.ApplicationItem child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.channelVideosListFilter);
             if (child == null) {
                 child = item.BM(item.Caption, typeof(global::KTC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
                             
@@ -304,7 +304,7 @@ namespace A {
         /// The Setup*Selection methods differ only in the mediaTitle resource. They all turn the
         /// item into a "4-20-1" stream playlist selection with the SGC controller.
         /// </summary>
-        private static void SetupPlaylistSelection(global::SFB item) {
+        private static void SetupPlaylistSelection(global::Pelvedor.ApplicationItem item) {
             item[@"caption"] = @"MediaStreamPlaylistSelection";
             item[@"mediaTitle"] = global::A.ZHB.aml("youtube_watch_id_caption");
             item.WidgetId = @"4-20-1";
@@ -313,7 +313,7 @@ namespace A {
             item.ControllerType = typeof(global::SGC);
         }
         
-        private static void SetupSourceSelection(global::SFB item) {
+        private static void SetupSourceSelection(global::Pelvedor.ApplicationItem item) {
             item[@"caption"] = @"MediaStreamPlaylistSelection";
             item[@"mediaTitle"] = global::A.ZHB.aml("youtube_source_caption");
             item.WidgetId = @"4-20-1";
@@ -322,7 +322,7 @@ namespace A {
             item.ControllerType = typeof(global::SGC);
         }
         
-        private static void SetupPlaylistVideoSelection(global::SFB item) {
+        private static void SetupPlaylistVideoSelection(global::Pelvedor.ApplicationItem item) {
             item[@"caption"] = @"MediaStreamPlaylistSelection";
             item[@"mediaTitle"] = global::A.ZHB.aml("youtube_playlist_video_source_caption");
             item.WidgetId = @"4-20-1";
@@ -335,7 +335,7 @@ namespace A {
         /// The Setup*List methods turn the item into a "5-2" list that uses the default list
         /// template and the KTC controller.
         /// </summary>
-        private static void SetupVideosList(global::SFB item) {
+        private static void SetupVideosList(global::Pelvedor.ApplicationItem item) {
             item[@"mediaTitle"] = global::A.ZHB.aml("youtube_videos_list_header");
             item.WidgetId = @"5-2";
             item.Widget = @"List";
@@ -344,7 +344,7 @@ namespace A {
             item.ControllerType = typeof(global::KTC);
         }
         
-        private static void SetupSpecificVideoSelection(global::SFB item) {
+        private static void SetupSpecificVideoSelection(global::Pelvedor.ApplicationItem item) {
             item[@"caption"] = @"MediaStreamPlaylistSelection";
             item[@"mediaTitle"] = global::A.ZHB.aml("youtube_specific_video_source_caption");
             item.WidgetId = @"4-20-1";
@@ -353,7 +353,7 @@ namespace A {
             item.ControllerType = typeof(global::SGC);
         }
         
-        private static void SetupSpecificVideoList(global::SFB item) {
+        private static void SetupSpecificVideoList(global::Pelvedor.ApplicationItem item) {
             item[@"mediaTitle"] = global::A.ZHB.aml("youtube_specific_video_title");
             item.WidgetId = @"5-2";
             item.Widget = @"List";
@@ -362,7 +362,7 @@ namespace A {
             item.ControllerType = typeof(global::KTC);
         }
         
-        private static void SetupChannelVideoSelection(global::SFB item) {
+        private static void SetupChannelVideoSelection(global::Pelvedor.ApplicationItem item) {
             // Autoplay is stored as the text of false.ToString(), that is "False", because item
             // values are strings.
             item[@"autoPlay"] = false.ToString();
@@ -374,7 +374,7 @@ namespace A {
             item.ControllerType = typeof(global::SGC);
         }
         
-        private static void SetupPlaylistDeclarationList(global::SFB item) {
+        private static void SetupPlaylistDeclarationList(global::Pelvedor.ApplicationItem item) {
             item[@"mediaTitle"] = global::A.ZHB.aml("youtube_playlist_declaration_title");
             item.WidgetId = @"5-2";
             item.Widget = @"List";
@@ -387,7 +387,7 @@ namespace A {
         /// This is the public entry point. It passes the item on to PreInitialize, which applies
         /// the widget-ID check.
         /// </summary>
-        public static void PreInitializeWidget(global::SFB applicationItem) {
+        public static void PreInitializeWidget(global::Pelvedor.ApplicationItem applicationItem) {
             global::A.YoutubeMediaWidgetController.PreInitialize(applicationItem);
         }
         
@@ -407,23 +407,23 @@ namespace A {
         /// The selection filters all match "4-20-1", and the list filters all match "5-2".
         /// Whichever child comes first with that ID is the one that is reused.
         /// </summary>
-        private static bool IsPlaylistsSelection(global::SFB item) {
+        private static bool IsPlaylistsSelection(global::Pelvedor.ApplicationItem item) {
             return string.Equals(item.WidgetId, @"4-20-1", global::System.StringComparison.OrdinalIgnoreCase);
         }
         
-        private static bool IsPlaylistItemsList(global::SFB item) {
+        private static bool IsPlaylistItemsList(global::Pelvedor.ApplicationItem item) {
             return string.Equals(item.WidgetId, @"5-2", global::System.StringComparison.OrdinalIgnoreCase);
         }
         
-        private static bool IsChannelInfoSelection(global::SFB item) {
+        private static bool IsChannelInfoSelection(global::Pelvedor.ApplicationItem item) {
             return string.Equals(item.WidgetId, @"4-20-1", global::System.StringComparison.OrdinalIgnoreCase);
         }
         
-        private static bool IsChannelPlaylistsSelection(global::SFB item) {
+        private static bool IsChannelPlaylistsSelection(global::Pelvedor.ApplicationItem item) {
             return string.Equals(item.WidgetId, @"4-20-1", global::System.StringComparison.OrdinalIgnoreCase);
         }
         
-        private static bool IsChannelVideosList(global::SFB item) {
+        private static bool IsChannelVideosList(global::Pelvedor.ApplicationItem item) {
             return string.Equals(item.WidgetId, @"5-2", global::System.StringComparison.OrdinalIgnoreCase);
         }
     }
@@ -439,12 +439,12 @@ namespace A {
         /// The key is built from the item Id, for example "VOTING_TYPxX_42" for Id 42.
         /// </summary>
         protected override string NMB(
-                    global::SFB C) {
+                    global::Pelvedor.ApplicationItem C) {
             return string.Format(@"VOTING_TYPxX_{0}", C.Id);
         }
         
         protected override global::NSB QMB(
-                    global::SFB C) {
+                    global::Pelvedor.ApplicationItem C) {
             // Each call creates a new VSB for the given item.
             return new global::VSB(C, new System.Nullable<global::System.Guid>(global::CP.TH.KC), true);
         }

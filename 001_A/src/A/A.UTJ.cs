@@ -24,7 +24,7 @@ namespace A
 		private DWImageView iconImage;
 		private HQI settings;
 		private GenericWeakReference<Context> contextReference;
-		private YBI item;
+		private ApplicationItem item;
 		private Rect touchBounds;
 		private bool touchMovedOutside;
 		private DWStateListDrawable backgroundDrawable;
@@ -313,7 +313,7 @@ namespace A
 		/// Binds a menu item; it adds click handlers each time, so calling it twice on one tile
 		/// adds them twice.
 		/// </summary>
-		public void BJ(YBI menuItem, Color color)
+		public void BJ(ApplicationItem menuItem, Color color)
 		{
 			item = menuItem;
 			button.Tag = (Java.Lang.Object)menuItem.Id.ToString();

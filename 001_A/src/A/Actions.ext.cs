@@ -7,11 +7,11 @@ namespace A
     internal sealed class WidgetActions
     {
         private static int nextActionId;
-        private YBI widget;
+        private Pelvedor.ApplicationItem widget;
         private Dictionary<string, QN> actions;
         private static Action infoActionHandler;
-        private static Func<YBI, bool> targetWidgetPredicate;
-        internal WidgetActions(YBI widget)
+        private static Func<Pelvedor.ApplicationItem, bool> targetWidgetPredicate;
+        internal WidgetActions(Pelvedor.ApplicationItem widget)
         {
             this.actions = new Dictionary<string, QN>();
             this.SetWidget(widget);
@@ -95,7 +95,7 @@ namespace A
                 return this.GetAction(name);
             }
         }
-        internal void SetWidget(YBI widget)
+        internal void SetWidget(Pelvedor.ApplicationItem widget)
         {
             this.widget = widget;
         }
@@ -129,9 +129,9 @@ namespace A
         }
         private static void HandleInfoAction()
         {
-            YBI targetWidget = CEI.MitaDex.GI.Items.FirstOrDefault(WidgetActions.targetWidgetPredicate ?? (WidgetActions.targetWidgetPredicate = new Func<YBI, bool>(WidgetActions.IsTargetWidget)));
+            Pelvedor.ApplicationItem targetWidget = CEI.MitaDex.GI.Items.FirstOrDefault(WidgetActions.targetWidgetPredicate ?? (WidgetActions.targetWidgetPredicate = new Func<Pelvedor.ApplicationItem, bool>(WidgetActions.IsTargetWidget)));
         }
-        private static bool IsTargetWidget(YBI candidate)
+        private static bool IsTargetWidget(Pelvedor.ApplicationItem candidate)
         {
             return candidate.Widget == UXG.I(91097);
         }

@@ -13,7 +13,7 @@ namespace A
       this.C = viewModelType;
     }
 
-    public T0 Z(ref SFB item)
+    public T0 Z(ref Pelvedor.ApplicationItem item)
     {
       // With no item or no controller type, the fallback view model type is built directly and no
       // item is attached.
@@ -31,9 +31,9 @@ namespace A
         if (methodInfo != null)
         {
           object result = methodInfo.Invoke(null, new object[] { item });
-          if (result is SFB)
+          if (result is Pelvedor.ApplicationItem)
           {
-            item = result as SFB;
+            item = result as Pelvedor.ApplicationItem;
           }
         }
       }

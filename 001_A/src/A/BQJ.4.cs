@@ -20,7 +20,7 @@ namespace A
 		{
 			get
 			{
-				var pageUrl = QGJ.J<YBI, string>(ApplicationItem, x => x[UXG.I(93124)]);
+				var pageUrl = QGJ.J<ApplicationItem, string>(ApplicationItem, x => x[UXG.I(93124)]);
 				return !QGJ.G(pageUrl) && VVI.U(pageUrl);
 			}
 		}

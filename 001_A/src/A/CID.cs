@@ -31,7 +31,7 @@ namespace A
         private const string    SpacedBraces = "{ }";
         private string          template;
         private object          dataObject;
-        private VND             applicationItem;
+        private ApplicationItem             applicationItem;
 
         internal string Template
         {
@@ -43,7 +43,7 @@ namespace A
             get { return this.dataObject; } set { this.dataObject = value; }
         }
 
-        internal VND ApplicationItem
+        internal ApplicationItem ApplicationItem
         {
             get { return this.applicationItem; } set { this.applicationItem = value; }
         }
@@ -135,9 +135,9 @@ namespace A
 
         private CID.HMD CreateWidgetPart(string key, Func<object> getItem)
         {
-            return new ValuePart<VND>()
+            return new ValuePart<ApplicationItem>()
                    {
-                       Source = () => getItem() as VND,
+                       Source = () => getItem() as ApplicationItem,
                        Selector = item => item == null
                                     ? null
                                     : item.CustomProperties.AllKeys.Contains(
@@ -163,7 +163,7 @@ namespace A
                                // The image, custom-property and id keys are checked only when an
                                // application widget exists. Without a widget, every key falls
                                // through to property lookup.
-                               VND appWidget = item.ApplicationWidget;
+                               ApplicationItem appWidget = item.ApplicationWidget;
                                if (appWidget != null)
                                {
                                    if (string.Equals(
@@ -361,7 +361,7 @@ namespace A
             Style style = this.DataObject as Style;
             if (style == null)
             {
-                VND widget = RCD.JCD.H.O;
+                ApplicationItem widget = RCD.JCD.H.O;
                 if (widget == null)
                 {
                     return null;

@@ -26,7 +26,7 @@ namespace A
 	{
 		#region [ Properties ]
 		WeakReference<Context> contextReference;
-		YBI applicationItem;
+		ApplicationItem applicationItem;
 		EventHandler<DataEventArgs<Boolean>> menuVisibilityChanged;
 		Boolean isMenuVisible;
 		#endregion
@@ -42,7 +42,7 @@ namespace A
 		/// The context is set before the item, so HostContext is already stored when the item
 		/// setter runs.
 		/// </summary>
-		public DBJ(YBI item = null, Context context = null, ActivityLoader loader = null) : base(loader)
+		public DBJ(ApplicationItem item = null, Context context = null, ActivityLoader loader = null) : base(loader)
 		{
 			HostContext = context;
 			ApplicationItem = item;
@@ -50,7 +50,7 @@ namespace A
 		#endregion
 		
 		#region [ YBJ ]
-		public virtual YBI ApplicationItem
+		public virtual ApplicationItem ApplicationItem
 		{
 			get { return applicationItem; }
 			// Setting the same item again does nothing; null clears both the item and its intent.

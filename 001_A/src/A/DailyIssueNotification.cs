@@ -15,7 +15,7 @@ namespace A
 		/// <param name="issueDate">The date at which the issue was issued</param>
 		/// <param name="dailyIssue">The daily issue</param>
 		/// <param name="jwtToken">An optional token passed on to the base notification</param>
-		public DailyIssueNotification(string issueDate, SFB dailyIssue, string jwtToken = null) : base(issueDate, jwtToken)
+		public DailyIssueNotification(string issueDate, Pelvedor.ApplicationItem dailyIssue, string jwtToken = null) : base(issueDate, jwtToken)
 		{
 			// The issue may be null; W then reports false instead of opening anything.
 			this.dailyIssue = dailyIssue;
@@ -27,7 +27,7 @@ namespace A
 		/// <param name="message">The notification message</param>
 		/// <param name="dailyIssue">The issue to be associated with the notification</param>
 		/// <param name="jwtToken">An optional token passed on to the base notification</param>
-		public DailyIssueNotification(string subject, string message, SFB dailyIssue, string jwtToken = null) : base(subject, message, jwtToken, true)
+		public DailyIssueNotification(string subject, string message, Pelvedor.ApplicationItem dailyIssue, string jwtToken = null) : base(subject, message, jwtToken, true)
 		{
 			this.dailyIssue = dailyIssue;
 		}
@@ -55,7 +55,7 @@ namespace A
 		/// <summary>
 		/// A daily issue to be associated with the notification.
 		/// </summary>
-		private SFB dailyIssue;
+		private Pelvedor.ApplicationItem dailyIssue;
 		#endregion
 	}
 }

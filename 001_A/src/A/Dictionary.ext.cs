@@ -200,7 +200,7 @@ namespace A
             }
             private sealed class NZI
             {
-                public YBI J;
+                public Pelvedor.ApplicationItem J;
                 public NZI() { }
                 /// <summary>
                 /// Copies the pair onto J by property name. Unknown or read-only properties are
@@ -208,7 +208,7 @@ namespace A
                 /// </summary>
                 public bool I(KeyValuePair<string, string> pair)
                 {
-                    PropertyInfo propertyInfo = TDI.U(typeof(YBI), pair.Key);
+                    PropertyInfo propertyInfo = TDI.U(typeof(Pelvedor.ApplicationItem), pair.Key);
                     if (null != propertyInfo)
                     {
                         if (propertyInfo.CanWrite)

@@ -14,7 +14,7 @@ namespace A
 	{
 		private List<Guid> userGroupIds;
 
-		public ECB(SFB applicationItem)
+		public ECB(Pelvedor.ApplicationItem applicationItem)
 			: base(applicationItem)
 		{
 			this.userGroupIds = new List<Guid>();

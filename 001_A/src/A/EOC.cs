@@ -25,11 +25,11 @@ namespace A{
 		/// </summary>
 		void X(string title, string message, string[] options, Action<int> callback = null, bool flag = false);
 		/// <summary>
-		/// Arguments typed SFB bind to these SFB overloads, and other values go to the object
+		/// Arguments typed Pelvedor.ApplicationItem bind to these Pelvedor.ApplicationItem overloads, and other values go to the object
 		/// forms.
 		/// </summary>
-		void V(SFB target);
-		void V(SFB target, ModalViewOptions options);
+		void V(Pelvedor.ApplicationItem target);
+		void V(Pelvedor.ApplicationItem target, ModalViewOptions options);
 		void V(object target);
 		void V(object target, ModalViewOptions options);
 	}

@@ -14,14 +14,14 @@ namespace A{
 	internal interface EWB
 	{
 		bool T();
-		Dictionary<String, Object> U(SFB context);
+		Dictionary<String, Object> U(ApplicationItem context);
 		bool X();
 		/// <summary>
 		/// Each V overload takes a fallback value. The longer forms add context and then scope.
 		/// </summary>
 		Object V(String key, Object defaultValue);
-		Object V(String key, Object defaultValue, SFB context);
-		Object V(String key, Object defaultValue, SFB context, C scope);
+		Object V(String key, Object defaultValue, ApplicationItem context);
+		Object V(String key, Object defaultValue, ApplicationItem context, C scope);
 		ApplicationUser J();
 		ApplicationUser J(Guid userId);
 		Dictionary<String, ARC> I();
@@ -32,8 +32,8 @@ namespace A{
 		/// CC mirrors V: a key, then optional context, then scope, in the same order.
 		/// </summary>
 		void CC(String key, Object value);
-		void CC(String key, Object value, SFB context);
-		void CC(String key, Object value, SFB context, C scope);
+		void CC(String key, Object value, ApplicationItem context);
+		void CC(String key, Object value, ApplicationItem context, C scope);
 		void BC(ApplicationUser user);
 	}
 }

@@ -16,7 +16,7 @@ namespace A
         /// Returns null for a null root. The list is ordered depth-first, with each parent before
         /// its descendants.
         /// </summary>
-        internal static List<YBI> Flatten(this YBI widget, bool excludeSelf = false)
+        internal static List<ApplicationItem> Flatten(this ApplicationItem widget, bool excludeSelf = false)
         {
             FlattenClosure closure = new FlattenClosure();
             closure.Root = widget;
@@ -24,7 +24,7 @@ namespace A
             {
                 return null;
             }
-            closure.Result = new List<YBI>();
+            closure.Result = new List<ApplicationItem>();
             if (!excludeSelf)
             {
                 closure.Result.Add(closure.Root);
@@ -33,7 +33,7 @@ namespace A
             {
                 if (closure.Root.Children.Count > 0)
                 {
-                    closure.Root.Children.ForEach(new Action<YBI>(closure.AddDescendants));
+                    closure.Root.Children.ForEach(new Action<ApplicationItem>(closure.AddDescendants));
                 }
             }
             return closure.Result;
@@ -154,12 +154,12 @@ namespace A
         }
         private sealed class FlattenClosure
         {
-            public List<YBI> Result;
-            public YBI Root;
+            public List<ApplicationItem> Result;
+            public ApplicationItem Root;
             public FlattenClosure()
             {
             }
-            public void AddDescendants(YBI child)
+            public void AddDescendants(ApplicationItem child)
             {
                 // Only children whose Parent points back to the root are walked, so mislinked
                 // nodes and their subtrees are left out.

@@ -642,7 +642,7 @@ namespace A
 
 		private void OpenPayment(string orderJson)
 		{
-			VND page = ApplicationItem.AR(U[D(263225)], typeof(LEJ));
+			ApplicationItem page = ApplicationItem.AR(U[D(263225)], typeof(LEJ));
 			page.FR(null);
 			page[D(259539)] = orderJson;
 			WAD.V(page, D(237528), ApplicationItem.Arguments[D(237528)]);

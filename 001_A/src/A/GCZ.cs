@@ -14,11 +14,11 @@ namespace A
 	[LWC("InternalChatConversation", LWCAttribute.ReferenceType.Page, "Conversation dataconnector for a conversation between two users")]
 	sealed class GCZ : GBC<NSB>, WD
 	{
-		SFB applicationItem;
+		ApplicationItem applicationItem;
 		public GCZ()
 		{
 		}
-		public SFB ApplicationItem
+		public ApplicationItem ApplicationItem
 		{
 			get
 			{
@@ -29,20 +29,20 @@ namespace A
 				this.applicationItem = value;
 			}
 		}
-		protected override string NMB(SFB item)
+		protected override string NMB(ApplicationItem item)
 		{
 			this.ApplicationItem = item;
 			return this.BuildConversationQuery(item);
 		}
-		string BuildConversationQuery(SFB item)
+		string BuildConversationQuery(ApplicationItem item)
 		{
 			return string.Format("SELECT * FROM datacom_im WHERE (publisher_account_id = {0} and dst_account_id = {1}) OR (publisher_account_id = {1} and dst_account_id = {0}) order by local_add_time", ESB.OSB.W.LC.ApplicationUserInstance.AccountId, ReferencedAccountId(item));
 		}
-		static long ReferencedAccountId(SFB item)
+		static long ReferencedAccountId(ApplicationItem item)
 		{
 			return Convert.ToInt64(item["Id"], CultureInfo.InvariantCulture);
 		}
-		protected override NSB QMB(SFB item)
+		protected override NSB QMB(ApplicationItem item)
 		{
 			// ApplicationItem is set first because the polling query and the last-seen key are
 			// built later from it, not from this item.

@@ -77,13 +77,13 @@ namespace A
 
         #region - [ Static Methods ] -
 
-        internal static SFB CreateBrowserApplicationItem(SFB applicationItem, XPB browserItem, System.Action<Dictionary<string, string>> signupCompleteCallback)
+        internal static ApplicationItem CreateBrowserApplicationItem(ApplicationItem applicationItem, XPB browserItem, System.Action<Dictionary<string, string>> signupCompleteCallback)
         {
             ILB.C("applicationItem", applicationItem);
             ILB.C("browserItem", browserItem);
             ILB.C("signupCompleteCallback", signupCompleteCallback);
 
-            SFB item = (applicationItem
+            ApplicationItem item = (applicationItem
                 .BM(applicationItem.Caption, typeof(GVC))
                 .C("applicationItem:BrowserItem", browserItem)
                 .C("applicationItem:SignupCompleteAction", signupCompleteCallback)
@@ -92,13 +92,13 @@ namespace A
         }
 
         [CRC("CreateSocialLoginApplicationItem")]
-        internal static SFB CreateSocialLoginApplicationItem(SFB applicationItem, String url, System.Action<Object, Guid, Dictionary<string, string>> signupCompleteCallback)
+        internal static ApplicationItem CreateSocialLoginApplicationItem(ApplicationItem applicationItem, String url, System.Action<Object, Guid, Dictionary<string, string>> signupCompleteCallback)
         {
             ILB.C("applicationItem", applicationItem);
             ILB.Z("url", url);
             ILB.C("signupCompleteCallback", signupCompleteCallback);
 
-            SFB item = (applicationItem
+            ApplicationItem item = (applicationItem
                 .BM(applicationItem.Caption, typeof(GVC))
                 .C("applicationItem:TargetUrl", url)
                 .C("applicationItem:SignupCompleteAction", signupCompleteCallback)

@@ -16,7 +16,7 @@ namespace A
         /// </summary>
         Dictionary<string, ApplicationInfo> Applications { get; }
         ApplicationInfo CurrentApplication { get; }
-        YBI CurrentApplicationData { get; }
+        ApplicationItem CurrentApplicationData { get; }
         DateTime NextUpdateCheck { get; set; }
         TimeSpan NextUpdateCheckInterval { get; set; }
         event EventHandler<FWI> ApplicationChanged;
@@ -57,10 +57,10 @@ namespace A
         void Initialize(Action<IApplicationManager> onInitialized);
         void Clear();
         void Save(ApplicationInfo application);
-        void SetApplicationData(YBI applicationData);
+        void SetApplicationData(ApplicationItem applicationData);
         /// <summary>
         /// The overload without notify leaves that choice to the implementation.
         /// </summary>
-        void SetApplicationData(YBI applicationData, bool notify);
+        void SetApplicationData(ApplicationItem applicationData, bool notify);
     }
 }

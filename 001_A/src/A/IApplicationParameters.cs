@@ -14,7 +14,7 @@ namespace A
 		bool IsLoaded();
 
 
-		Dictionary<string, object> GetParameters(VND view);
+		Dictionary<string, object> GetParameters(Pelvedor.ApplicationItem view);
 
 
 		/// <summary>
@@ -34,13 +34,13 @@ namespace A
 		);
 
 
-		object GetValue(string key, object defaultValue, VND view);
+		object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem view);
 
 
 		/// <summary>
 		/// The scope narrows the lookup beyond the view.
 		/// </summary>
-		object GetValue(string key, object defaultValue, VND view, YD scope);
+		object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem view, YD scope);
 
 
 		ApplicationUser GetUser();
@@ -72,10 +72,10 @@ namespace A
 		);
 
 
-		void SetValue(string key, object value, VND view);
+		void SetValue(string key, object value, Pelvedor.ApplicationItem view);
 
 
-		void SetValue(string key, object value, VND view, YD scope);
+		void SetValue(string key, object value, Pelvedor.ApplicationItem view, YD scope);
 
 
 		/// <summary>

@@ -37,9 +37,9 @@ namespace A
 
         Task<CP.u> LoginAsync(string userName, string password);
 
-        CP.u LoginWithProvider(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, SFB state);
+        CP.u LoginWithProvider(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, Pelvedor.ApplicationItem state);
 
-        Task<CP.u> LoginWithProviderAsync(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, SFB state);
+        Task<CP.u> LoginWithProviderAsync(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, Pelvedor.ApplicationItem state);
 
         CP.u LoginAsGuest();
 

@@ -46,9 +46,9 @@ namespace A
 
 			Task<XN.WU> RegisterAsync(string userName, string password);
 
-			XN.WU LoginWithProvider(ApplicationUserAccountLoginProvider provider, VND view);
+			XN.WU LoginWithProvider(ApplicationUserAccountLoginProvider provider, ApplicationItem view);
 
-			Task<XN.WU> LoginWithProviderAsync(ApplicationUserAccountLoginProvider provider, VND view);
+			Task<XN.WU> LoginWithProviderAsync(ApplicationUserAccountLoginProvider provider, ApplicationItem view);
 
 			XN.WU Logout();
 

@@ -26,7 +26,7 @@ namespace A
 	{
 		void ApplyFilter
 		(
-		  VND view,
+		  Pelvedor.ApplicationItem view,
 
 		  MSD filter
 		);

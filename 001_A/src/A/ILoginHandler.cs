@@ -27,12 +27,12 @@ namespace A
 	/// </summary>
 	internal interface ILoginHandler
 	{
-		bool RequiresLogin(VND view, bool showLogin);
+		bool RequiresLogin(Pelvedor.ApplicationItem view, bool showLogin);
 
 		/// <summary>
 		/// Returns false when the navigation did not happen.
 		/// </summary>
-		bool TryNavigate(VND view, bool animated);
+		bool TryNavigate(Pelvedor.ApplicationItem view, bool animated);
 	} 
 	#endregion
 }

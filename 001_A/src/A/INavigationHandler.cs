@@ -7,6 +7,6 @@ namespace A
         /// <summary>
         /// The call needs both the application data and the item to navigate to.
         /// </summary>
-        void Navigate(YBI application, NMI item);
+        void Navigate(Pelvedor.ApplicationItem application, NMI item);
     }
 }

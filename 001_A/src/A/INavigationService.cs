@@ -53,12 +53,12 @@ namespace A
     );
 
 
-		void ShowModal(VND view);
+		void ShowModal(Pelvedor.ApplicationItem view);
 
 
 		void ShowModal
     (
-      VND view,
+      Pelvedor.ApplicationItem view,
 
       ModalViewOptions options
     );

@@ -11,7 +11,7 @@ namespace A
     [OBJ(AllMembers=true)]
     internal interface IRegionMonitor
     {
-        void Register(YBI application);
+        void Register(ApplicationItem application);
         void Register(NMI item);
         void Start();
         void Stop();

@@ -12,11 +12,11 @@ namespace A
 	{
 		private const string tableName = "TransactionHistory";
 
-		SFB applicationItem;
+		ApplicationItem applicationItem;
 
 		public InternalCcAccountHistory() : base() { }
 
-		public SFB ApplicationItem
+		public ApplicationItem ApplicationItem
 		{
 			get { return applicationItem; }
 			set { applicationItem = value; }
@@ -25,14 +25,14 @@ namespace A
 		/// <summary>
 		/// The cache key combines the account id and the item id, for example "{account}:{id}".
 		/// </summary>
-		protected override string NMB(SFB o)
+		protected override string NMB(ApplicationItem o)
 		{
 			Guid accountid_ = CDB.C<Guid>(o, "AccountId", Guid.Empty);
 
 			return string.Format("{0}:{1}", accountid_, o.ZM.Value);
 		}
 
-		protected override NSB QMB(SFB source)
+		protected override NSB QMB(ApplicationItem source)
 		{
 			Guid accountid_ = CDB.C<Guid>(source, "AccountId", Guid.Empty);
 

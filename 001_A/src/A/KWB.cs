@@ -117,7 +117,7 @@ namespace A
       return result;
     }
 
-    public Dictionary<string, object> U(SFB applicationItem)
+    public Dictionary<string, object> U(ApplicationItem applicationItem)
     {
       ILB.C(KOZ.Z(153652), applicationItem);
       Dictionary<string, object> dictionary;
@@ -237,12 +237,12 @@ namespace A
       return V(name, defaultValue, null);
     }
 
-    public object V(string name, object defaultValue, SFB applicationItem)
+    public object V(string name, object defaultValue, ApplicationItem applicationItem)
     {
       return V(name, defaultValue, applicationItem, null);
     }
 
-    public object V(string name, object defaultValue, SFB applicationItem, C cipher)
+    public object V(string name, object defaultValue, ApplicationItem applicationItem, C cipher)
     {
       object lockObj = _syncRoot;
 
@@ -380,12 +380,12 @@ namespace A
       CC(name, value, null);
     }
 
-    public void CC(string name, object value, SFB applicationItem)
+    public void CC(string name, object value, ApplicationItem applicationItem)
     {
       CC(name, value, applicationItem, null);
     }
 
-    public void CC(string name, object value, SFB applicationItem, C cipher)
+    public void CC(string name, object value, ApplicationItem applicationItem, C cipher)
     {
       object lockObj = _syncRoot;
 

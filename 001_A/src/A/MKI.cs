@@ -17,7 +17,7 @@ namespace A
         /// Returns the folder setting, or an empty string when it is absent, so callers never
         /// receive null.
         /// </summary>
-        protected override string AWI(YBI settings)
+        protected override string AWI(ApplicationItem settings)
         {
             var Folder = settings[UXG.I(207791)];
             if (Folder == null) {
@@ -26,7 +26,7 @@ namespace A
             return Folder;
         }
 
-        string BuildPhotosUrl(YBI settings) {
+        string BuildPhotosUrl(ApplicationItem settings) {
             return DKI.NNI.NNI(settings[UXG.I(207791)] + UXG.I(498197), false);
         }
 
@@ -34,7 +34,7 @@ namespace A
         /// Returns null when the folder setting is null or empty, so no request is built without a
         /// folder.
         /// </summary>
-        protected override AEI NWI(YBI settings)
+        protected override AEI NWI(ApplicationItem settings)
         {
             if (string.IsNullOrEmpty(settings[UXG.I(207791)]))
             {

@@ -287,7 +287,7 @@ namespace A
 			}
 		}
 
-		internal static void PreInitializeWidget(SFB applicationItem)
+		internal static void PreInitializeWidget(Pelvedor.ApplicationItem applicationItem)
 		{
 			if (applicationItem != null)
 			{

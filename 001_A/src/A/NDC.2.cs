@@ -307,7 +307,7 @@ namespace A
                     return null;
                 }
 
-                SFB sFB = KPC.cf_.H<SFB>();
+                ApplicationItem sFB = KPC.cf_.H<ApplicationItem>();
                 double num = sFB.G(HAC.jrp(row.GetValue(text3)), HAC.jrp(row.GetValue(text4)));
                 // An incomputable distance gives an empty string; otherwise it is truncated to a
                 // whole number, so 12.9 becomes 12.

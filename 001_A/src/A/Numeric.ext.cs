@@ -10,7 +10,7 @@ namespace A
         private static Func<CultureInfo, bool> specificCulturePredicate;
         private static Func<CultureInfo, IXG<CultureInfo, RegionInfo>> regionSelector;
         private static Func<IXG<CultureInfo, RegionInfo>, string> symbolSelector;
-        private static Func<YBI, bool> currencyWidgetPredicate;
+        private static Func<Pelvedor.ApplicationItem, bool> currencyWidgetPredicate;
         /// <summary>
         /// Finds the first specific culture whose region uses this ISO currency and returns its
         /// symbol. On no match or any exception it returns the ISO code itself, and a fixed text
@@ -89,12 +89,12 @@ namespace A
                 {
                     return string.Format(CultureInfo.CurrentCulture, UXG.I(464795), CurrencyFormatting.GetCurrencySymbol(text), num);
                 }
-                List<YBI> items = provider.QJ.Items;
+                List<Pelvedor.ApplicationItem> items = provider.QJ.Items;
                 if (CurrencyFormatting.currencyWidgetPredicate == null)
                 {
-                    CurrencyFormatting.currencyWidgetPredicate = new Func<YBI, bool>(CurrencyFormatting.IsCurrencyWidget);
+                    CurrencyFormatting.currencyWidgetPredicate = new Func<Pelvedor.ApplicationItem, bool>(CurrencyFormatting.IsCurrencyWidget);
                 }
-                YBI currencyWidget = Enumerable.FirstOrDefault<YBI>(items, CurrencyFormatting.currencyWidgetPredicate);
+                Pelvedor.ApplicationItem currencyWidget = Enumerable.FirstOrDefault<Pelvedor.ApplicationItem>(items, CurrencyFormatting.currencyWidgetPredicate);
                 if (currencyWidget != null)
                 {
                     // The symbol is computed once and cached on the widget's custom properties, so
@@ -128,7 +128,7 @@ namespace A
         {
             return CultureInfo.GetCultureInfoByIetfLanguageTag(cultureRegion.culture.Name).NumberFormat.CurrencySymbol;
         }
-        private static bool IsCurrencyWidget(YBI widget)
+        private static bool IsCurrencyWidget(Pelvedor.ApplicationItem widget)
         {
             return string.Equals(widget.WidgetId, UXG.I(23291), StringComparison.OrdinalIgnoreCase);
         }

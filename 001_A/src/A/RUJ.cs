@@ -120,7 +120,7 @@ namespace A
 
         private RA contentFragment;
 
-        private YBI contentItem;
+        private ApplicationItem contentItem;
 
         private void AttachContentFragment()
         {

@@ -17,7 +17,7 @@ namespace A
         private bool parsed;
         private string template;
         private object dataObject;
-        private SFB applicationItem;
+        private Pelvedor.ApplicationItem applicationItem;
         private object syncRoot = new object();
         private System.Collections.Generic.List<SOB.IMB> parts = new System.Collections.Generic.List<SOB.IMB>();
         private System.Collections.Generic.Dictionary<string, System.Action<string>> handlers = new System.Collections.Generic.Dictionary<string, System.Action<string>>(StringComparer.InvariantCultureIgnoreCase);
@@ -44,7 +44,7 @@ namespace A
             }
         }
 
-        internal SFB ApplicationItem {
+        internal Pelvedor.ApplicationItem ApplicationItem {
             get {
                 return applicationItem;
             }
@@ -108,14 +108,14 @@ namespace A
         }
 
         private SOB.IMB CreateApplicationItemPart(string name, System.Func<object> source){
-            SOB.ValuePart<SFB> part;
+            SOB.ValuePart<Pelvedor.ApplicationItem> part;
             SOB.ApplicationItemLookup lookup = new SOB.ApplicationItemLookup();
             lookup.Name = name;
             lookup.Source = source;
             lookup.Owner = this;
-            part = new SOB.ValuePart<SFB>();
-            part.Source = new System.Func<SFB>(lookup.GetItem);
-            part.Selector = new System.Func<SFB, object>(lookup.Select);
+            part = new SOB.ValuePart<Pelvedor.ApplicationItem>();
+            part.Source = new System.Func<Pelvedor.ApplicationItem>(lookup.GetItem);
+            part.Selector = new System.Func<Pelvedor.ApplicationItem, object>(lookup.Select);
             return part;
         }
 
@@ -190,7 +190,7 @@ namespace A
 			// Without a style as the data object, the current screen's style is used; with no
 			// current screen the placeholder produces no part.
 			if (lookup.Style == null){
-				SFB current = ESB.OSB.W.WC;
+				Pelvedor.ApplicationItem current = ESB.OSB.W.WC;
 				if (current == null){
 					return null;
 				}
@@ -760,11 +760,11 @@ namespace A
             public string Name;
             public System.Func<object> Source;
 
-            public SFB GetItem(){
-                return Source() as SFB;
+            public Pelvedor.ApplicationItem GetItem(){
+                return Source() as Pelvedor.ApplicationItem;
             }
 
-            public object Select(SFB item){
+            public object Select(Pelvedor.ApplicationItem item){
                 if (item == null){
                     return null;
                 }
@@ -789,7 +789,7 @@ namespace A
                 if (application == null){
                     return null;
                 }
-                SFB widget = application.ApplicationWidget;
+                Pelvedor.ApplicationItem widget = application.ApplicationWidget;
                 if (widget != null){
                     // One fixed name returns the widget image before custom properties are
                     // checked.

@@ -13,7 +13,7 @@ namespace A
 		/// Subclasses build an item for a source; a throw here is caught and turns into a default
 		/// item.
 		/// </summary>
-		protected abstract TItem CreateItem(SFB source);
+		protected abstract TItem CreateItem(Pelvedor.ApplicationItem source);
 
 		public SnapshotNavigator( TItem item, KCC snapshot) : this(item)
 		{
@@ -137,7 +137,7 @@ namespace A
 		/// <summary>
 		///		Bestaat niet: maak aan
 		/// </summary>
-		TItem GetOrCreate(SFB source)
+		TItem GetOrCreate(Pelvedor.ApplicationItem source)
 		{
 			// Eerst hergebruiken (veel sneller)
 			if ( !Equals(_spare, default(TItem)))

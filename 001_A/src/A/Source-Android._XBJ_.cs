@@ -438,7 +438,7 @@ namespace A {
 		/// </summary>
 		/// <param name="item">Selected Cms list content item.</param>
 		/// <param name="customRule">Key Value pairs copied into the record's arguments</param>
-		protected virtual VND GetItemClickRecord(CMSListContent item, YCD customRule) {
+		protected virtual ApplicationItem GetItemClickRecord(CMSListContent item, YCD customRule) {
 			if(item==null) {
 				IU.VD(KNU.D(252282), Array.Empty<object>());
 				return null;
@@ -478,7 +478,7 @@ namespace A {
 				// The value is only filled in when it is still blank, so a value set earlier is
 				// kept.
 				if(string.IsNullOrWhiteSpace(record[KNU.D(45923)])) {
-					record[KNU.D(45923)]=VND.OR(KNU.D(120634), new VND[]{ApplicationItem});
+					record[KNU.D(45923)]=ApplicationItem.OR(KNU.D(120634), new ApplicationItem[]{ApplicationItem});
 				}
 			}
 			WAD.V(record, KNU.D(218860), ApplicationItem[KNU.D(218860)], true);
@@ -768,7 +768,7 @@ webrecordGuid
 			}
 			// Parameter-bound data is reloaded when no item matched by HasSameDataTable shares
 			// this data table, except during a live-view session.
-			if(!WAD.V(ApplicationItem, new Func<VND, bool>(HasSameDataTable))&&webservice!=null) {
+			if(!WAD.V(ApplicationItem, new Func<ApplicationItem, bool>(HasSameDataTable))&&webservice!=null) {
 				if(webservice.OR.Any(V=>V.IsParameterBound)) {
 					return !RCD.InLiveviewSession;
 				}
@@ -1009,7 +1009,7 @@ webrecordGuid
 		/// </summary>
 		/// <param name="manager">Content manager.</param>
 		/// <param name="item">Item.</param>
-		internal static void ApplyGroupField(LPJ manager, VND item) {
+		internal static void ApplyGroupField(LPJ manager, ApplicationItem item) {
 			THD.V(KNU.D(253103), manager);
 			THD.V(KNU.D(107417), item);
 			var field=item[KNU.D(252975)];
@@ -1029,7 +1029,7 @@ webrecordGuid
 		/// </summary>
 		/// <param name="manager">Content manager.</param>
 		/// <param name="item">Item.</param>
-		internal static void ApplyGrouping(LPJ manager, VND item) {
+		internal static void ApplyGrouping(LPJ manager, ApplicationItem item) {
 			THD.V(KNU.D(253103), manager);
 			THD.V(KNU.D(107417), item);
 			manager.DistinctField=item[KNU.D(253130)];
@@ -1068,7 +1068,7 @@ webrecordGuid
 		/// </summary>
 		/// <param name="manager">Content manager.</param>
 		/// <param name="item">Item.</param>
-		internal static void ApplyFieldList(LPJ manager, VND item) {
+		internal static void ApplyFieldList(LPJ manager, ApplicationItem item) {
 			THD.V(KNU.D(253103), manager);
 			THD.V(KNU.D(107417), item);
 			// The field list accepts either of two separators; empty entries are dropped, so an
@@ -1095,12 +1095,12 @@ webrecordGuid
 			return base.XUJ();
 		}
 		[BJ("Filter", false)]
-		internal static string GetScriptFilter(VND item) {
+		internal static string GetScriptFilter(ApplicationItem item) {
 			THD.V(KNU.D(46518), item);
 			return item[KNU.D(99604)];
 		}
 		[BJ("Filter", true)]
-		internal static void SetScriptFilter(VND item, string value) {
+		internal static void SetScriptFilter(ApplicationItem item, string value) {
 			THD.V(KNU.D(46518), item);
 			item[KNU.D(99604)]=value;
 		}
@@ -1110,7 +1110,7 @@ webrecordGuid
 		/// <param name="item">Item.</param>
 		[EJ("DataList")]
 		[BJ("DataList", false)]
-		internal static XND GetScriptDataList(VND item) {
+		internal static XND GetScriptDataList(ApplicationItem item) {
 			THD.V(KNU.D(46518), item);
 			// Returns null when there is no manager, no groups or no data definition.
 			var manager=Pelvedor.Widgets.DataList.DLExtensions.D(item);
@@ -1263,7 +1263,7 @@ webrecordGuid
 				IU.O(ex);
 			}
 		}
-		bool HasSameDataTable(VND item) {
+		bool HasSameDataTable(ApplicationItem item) {
 			return string.Equals(this[KNU.D(199656)], item[KNU.D(199656)], StringComparison.OrdinalIgnoreCase);
 		}
 		/// <summary>
@@ -1303,7 +1303,7 @@ webrecordGuid
 				AndroidExtensions.Debug(ex, null, true, false);
 			}
 		}
-		void OnSearchResultSelected(VND item) {
+		void OnSearchResultSelected(ApplicationItem item) {
 			MM.YD(item, new Action<TS>(FQJ));
 		}
 	}

@@ -10,7 +10,7 @@ namespace A
     internal interface YMJ
     {
 
-        void CRJ( VND V );
+        void CRJ( Pelvedor.ApplicationItem V );
         void ORJ( MSD V );
 
         void FRJ();

@@ -107,7 +107,7 @@ namespace A
 			});
 		}
 
-		internal static void PreInitializeWidget(YBI applicationItem)
+		internal static void PreInitializeWidget(ApplicationItem applicationItem)
 		{
 			// A user with an account keeps the default controller; only an empty AccountId
 			// switches to GTJ.

@@ -13,13 +13,13 @@ namespace A
 	[LWC("VideoLosseVideosDataSource", 0 )]
 	internal sealed class VideoSourceFactory : GBC<NSB>
 	{
-		protected override String NMB(SFB source)
+		protected override String NMB(Pelvedor.ApplicationItem source)
 		{
 			// The key is formatted from the source id, so each source id maps to one key.
 			return String.Format(KOZ.Z(575923), source.Id);
 		}
 
-		protected override NSB QMB(SFB source)
+		protected override NSB QMB(Pelvedor.ApplicationItem source)
 		{
 			return new VSB(source, default(Guid?), true);
 		}

@@ -32,7 +32,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
 
     bool _disposed;
 
-    ReadOnlyCollection<YBI> _children;
+    ReadOnlyCollection<ApplicationItem> _children;
 
     List<EJI> _dataTables;
 
@@ -49,7 +49,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
         Result = new QJI(this);
     }
 
-    public WBI(YBI applicationItem) : this()
+    public WBI(ApplicationItem applicationItem) : this()
     {
         OQI.J(UXG.I(153652), applicationItem);
         OQI.I(UXG.I(229231), applicationItem.WidgetId);
@@ -82,7 +82,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
 
     internal event EventHandler<SPJ> ProgressChanged;
 
-    internal YBI ApplicationItem
+    internal ApplicationItem ApplicationItem
     {
         get
         {
@@ -95,7 +95,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
         }
     }
 
-    YBI _applicationItem;
+    ApplicationItem _applicationItem;
 
     internal BR.ContentTypeBody BodyContentType
     {
@@ -220,7 +220,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
 
     internal bool RequiresContentType => VVI.U(RCI.J(this[UXG.I(225311)], UXG.I(82658)));
 
-    internal ReadOnlyCollection<YBI> ChildItems
+    internal ReadOnlyCollection<ApplicationItem> ChildItems
     {
         get
         {
@@ -230,7 +230,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
                 System.Threading.Monitor.Enter(_syncRoot, ref gotLock);
                 if (_children == null)
                 {
-                    _children = new ReadOnlyCollection<YBI>(ApplicationItem.Children.Where(IsChildItem).ToList());
+                    _children = new ReadOnlyCollection<ApplicationItem>(ApplicationItem.Children.Where(IsChildItem).ToList());
                 }
 
                 return _children;
@@ -1365,7 +1365,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
     {
         OQI.I(UXG.I(102010), url);
         OQI.I(UXG.I(228738), dataModelXml);
-        YBI item = new YBI(Guid.NewGuid(), name, null)
+        ApplicationItem item = new ApplicationItem(Guid.NewGuid(), name, null)
         {
             Widget = UXG.I(228771),
             WidgetId = UXG.I(24751)
@@ -1400,7 +1400,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
         return new WBI(item);
     }
 
-    internal static WBI CreateWebService(YBI owner, string name, string url, string parametersXml, string dataModelXml, Guid targetId, BR.DataProviderMethod method = BR.DataProviderMethod.GET)
+    internal static WBI CreateWebService(ApplicationItem owner, string name, string url, string parametersXml, string dataModelXml, Guid targetId, BR.DataProviderMethod method = BR.DataProviderMethod.GET)
     {
         OQI.J(UXG.I(228861), owner);
         OQI.J(UXG.I(228920), targetId);
@@ -1439,7 +1439,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
         return null;
     }
 
-    private static bool IsChildItem(YBI item)
+    private static bool IsChildItem(ApplicationItem item)
     {
         if (!string.IsNullOrEmpty(item.WidgetId))
         {

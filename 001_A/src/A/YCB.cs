@@ -21,7 +21,7 @@ namespace A
 		private FYB contentDb;
 
 		private YCB() { }
-		public YCB(SFB applicationItem)
+		public YCB(Pelvedor.ApplicationItem applicationItem)
 		{
 			ILB.C("applicationItem", applicationItem);
 			ILB.Z("applicationItem.WidgetId", applicationItem.WidgetId);
@@ -38,7 +38,7 @@ namespace A
 			this.scope = new C(this.ApplicationItem.Id.ToString().ToUpper());
 		}
 
-		internal SFB ApplicationItem { get; set; }
+		internal Pelvedor.ApplicationItem ApplicationItem { get; set; }
 
 		internal bool IsLocked
 		{
@@ -138,7 +138,7 @@ namespace A
 
 		private void EnsureContained()
 		{
-			if (!this.contentDb.LC.Items.Any(delegate(SFB applicationItem) { return applicationItem.Id == this.ApplicationItem.Id; }))
+			if (!this.contentDb.LC.Items.Any(delegate(Pelvedor.ApplicationItem applicationItem) { return applicationItem.Id == this.ApplicationItem.Id; }))
 			{
 				throw new InvalidOperationException("Applications should have already been contained within the ContentDb.");
 			}

@@ -227,7 +227,7 @@ namespace A
                 {
                     style = DataContainer.ApplicationItem.IW;
                 }
-                return style ?? new Pelvedor.Style((YBI)null);
+                return style ?? new Pelvedor.Style((ApplicationItem)null);
             }
             set
             {

@@ -6,7 +6,7 @@ namespace A
     {
         System.Collections.Generic.Dictionary< string, Pelvedor.ApplicationInfo > T { get; }
         Pelvedor.ApplicationInfo C { get; }
-        VND O { get; }
+        Pelvedor.ApplicationItem O { get; }
 
         /// <summary>
         /// Set together with NextUpdateCheckInterval; the two are independent properties.
@@ -54,7 +54,7 @@ namespace A
 
         void QD();
         void ZD( Pelvedor.ApplicationInfo V );
-        void MD( VND V );
-        void MD( VND V, bool D );
+        void MD( Pelvedor.ApplicationItem V );
+        void MD( Pelvedor.ApplicationItem V, bool D );
     }
 }

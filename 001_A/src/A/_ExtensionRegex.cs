@@ -53,7 +53,7 @@ namespace A
 		/// Three widget ids map to a CLC viewer and every other id to an RDC viewer. Matching is on
 		/// the upper-cased id, so the case labels must stay upper case.
 		/// </summary>
-		internal static SFB PostProcessWidget(SFB widget)
+		internal static ApplicationItem PostProcessWidget(ApplicationItem widget)
 		{
 			switch (widget.WidgetId.ToUpper())
 			{
@@ -70,7 +70,7 @@ namespace A
 		/// Builds a one-line teaser of at most 62 characters. Returns empty for the excluded widget
 		/// id and for a description that is empty before or after stripping.
 		/// </summary>
-		internal static string PostProcessItem(CMSListContent item, SFB widget)
+		internal static string PostProcessItem(CMSListContent item, ApplicationItem widget)
 		{
 			if (widget.WidgetId.Equals(@"2711ebe8-4705-46bf-a8c4-f10e4421bc06", StringComparison.OrdinalIgnoreCase))
 			{
@@ -135,7 +135,7 @@ namespace A
 		/// Only the first widget id gets the image-view handling; every other widget, including the
 		/// other two CLC ids, gets the list-stream handling.
 		/// </summary>
-		internal static void PostProcessView(SFB processed, SFB source, CMSListContent item)
+		internal static void PostProcessView(ApplicationItem processed, ApplicationItem source, CMSListContent item)
 		{
 			switch (source.WidgetId.ToUpper())
 			{
@@ -148,7 +148,7 @@ namespace A
 			}
 		}
 
-		private static void PostProcessCmsImageViewWidget(SFB processed, SFB source, CMSListContent content)
+		private static void PostProcessCmsImageViewWidget(ApplicationItem processed, ApplicationItem source, CMSListContent content)
 		{
 			// The key is removed before Add so the item's value replaces any earlier one instead
 			// of being added alongside it.
@@ -164,7 +164,7 @@ namespace A
 			processed.Arguments["FullWindow"] = true;
 		}
 
-		private static void PostProcessCmsListStreamWidget(SFB processed, SFB source, CMSListContent content)
+		private static void PostProcessCmsListStreamWidget(ApplicationItem processed, ApplicationItem source, CMSListContent content)
 		{
 			if (processed.CustomProperties.AllKeys.Contains("ImageId"))
 			{
@@ -231,7 +231,7 @@ namespace A
 		/// Prefers the widget whose Id matches this item's X_DataSourceReference. If that is
 		/// missing or unparseable, the first widget whose WidgetId equals CP.XB.JZ is used instead.
 		/// </summary>
-		SFB ContentWidget
+		ApplicationItem ContentWidget
 		{
 			get
 			{
@@ -262,7 +262,7 @@ namespace A
 			ESB.OSB.W.X(string.Empty, state, new string[] { UGB.Y["4FBF8C30-C7B4-4236-9A74-6F1229AF2C35"] }, null, false);
 		}
 
-		public override SFB ApplicationItem
+		public override ApplicationItem ApplicationItem
 		{
 			get
 			{
@@ -576,7 +576,7 @@ namespace A
 		/// <summary>
 		/// Guid.Parse throws if any widget's WidgetId is not a valid Guid.
 		/// </summary>
-		private static bool ContentWidgetMatch(SFB o)
+		private static bool ContentWidgetMatch(ApplicationItem o)
 		{
 			return Guid.Equals(Guid.Parse(o.WidgetId), CP.XB.JZ);
 		}

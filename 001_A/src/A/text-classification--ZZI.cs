@@ -210,9 +210,9 @@ namespace A
 
         /// <summary>
         /// item is passed by ref because a static method on the controller type may swap in a
-        /// different YBI. The caller then sees the replaced item.
+        /// different ApplicationItem. The caller then sees the replaced item.
         /// </summary>
-        public T0 I(ref YBI item)
+        public T0 I(ref ApplicationItem item)
         {
             // With no item or no controller type, an instance of the fallback type J is created
             // directly.
@@ -225,16 +225,16 @@ namespace A
             try
             {
                 // Looks up an optional static method, public or not, on the controller type, and
-                // calls it with the item. Any result that is not a YBI is ignored. Failures here
+                // calls it with the item. Any result that is not a ApplicationItem is ignored. Failures here
                 // are logged, and creation goes on with the current item.
                 method = TDI.U(item.ControllerType, UXG.I(94780), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
                 if (method != null)
                 {
                     object returned = method.Invoke(null, new object[] { item });
                     prepared = returned;
-                    if (prepared is YBI)
+                    if (prepared is ApplicationItem)
                     {
-                        item = prepared as YBI;
+                        item = prepared as ApplicationItem;
                     }
                 }
             }

@@ -10,7 +10,7 @@ namespace Pelvedor {
     private readonly SP _SharedPreferences;
     private readonly SP.EditorC _SharedPreferencesEditor;
 
-    internal AddPinCodeLockController(SFB lockedApplicationItem) {
+    internal AddPinCodeLockController(ApplicationItem lockedApplicationItem) {
       PELREBEX.Assert.NotNull(lockedApplicationItem);
 
       this._SharedPreferences = ServiceRegistry.Default.Resolve<SP>(AppState.MitaDex.Application.Id);

@@ -619,7 +619,7 @@ namespace Pelvedor
     {
       // The payment page receives the order JSON, a value passed through from this page's
       // arguments, and the cart total computed from the same cart list used for the order lines.
-      SFB pageItem = this.ApplicationItem.BM(UGB.Y[KOZ.Z(519949)], typeof (QCZ), new KeyValuePair<string, string>[0]);
+      ApplicationItem pageItem = this.ApplicationItem.BM(UGB.Y[KOZ.Z(519949)], typeof (QCZ), new KeyValuePair<string, string>[0]);
       pageItem.HM(null);
       pageItem[KOZ.Z(516429)] = orderData;
       CDB.C(pageItem, KOZ.Z(167264), this.ApplicationItem.Arguments[KOZ.Z(167264)]);

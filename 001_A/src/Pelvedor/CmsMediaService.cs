@@ -3,17 +3,17 @@ namespace Pelvedor
   [SJ("Foto", 3, "Pelvedor CMS", null, false, null), TU(AllMembers=true)]
   internal sealed class CmsMediaService : OYD<HED>
   {
-    protected override string HUJ(VND node)
+    protected override string HUJ(ApplicationItem node)
     {
       return string.Format(KNU.D(0x1F9D1), node.Id);
     }
 
-    protected override HED KUJ(VND node)
+    protected override HED KUJ(ApplicationItem node)
     {
       return new HED(XFD.X(this.FindContentNode(node), true, null));
     }
 
-    private VND FindContentNode(VND node)
+    private ApplicationItem FindContentNode(ApplicationItem node)
     {
       // Client-only nodes have no content of their own, so the search climbs to the nearest parent
       // that does.

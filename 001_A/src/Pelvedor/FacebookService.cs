@@ -47,7 +47,7 @@ namespace Pelvedor
     /// The node's value under this key identifies the feed; a missing value becomes an empty
     /// string, never null.
     /// </summary>
-    protected override string HUJ(VND node)
+    protected override string HUJ(ApplicationItem node)
     {
       return node[KNU.D(0x1F49C)] ?? string.Empty;
     }
@@ -60,7 +60,7 @@ namespace Pelvedor
       return this.BuildGraphUrl(string.Format(KNU.D(0x1F4AB), userId), false);
     }
 
-    protected override ACD KUJ(VND node)
+    protected override ACD KUJ(ApplicationItem node)
     {
       // A node without a feed value yields no request at all, so callers must handle null.
       if (string.IsNullOrEmpty(node[KNU.D(0x1F49C)]))

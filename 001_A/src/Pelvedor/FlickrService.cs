@@ -20,7 +20,7 @@ namespace Pelvedor
     }, new TimeSpan(1, 0, 0), 8, null);
     private Pelvedor.FlickrSearchOption flickrSearchOption;
 
-    protected override string HUJ(VND node)
+    protected override string HUJ(ApplicationItem node)
     {
       string str = node[KNU.D(0x1F8E2)];
       // A single comma-free value may be a link or a tag; a comma-separated list is searched as a
@@ -52,7 +52,7 @@ namespace Pelvedor
       return ((new Regex(KNU.D(0x1F924), RegexOptions.Multiline | RegexOptions.IgnoreCase).Matches(value).Count > 0) || (value.Split(new char[] { '/' }).Count<string>() > 1));
     }
 
-    protected override VHD KUJ(VND node)
+    protected override VHD KUJ(ApplicationItem node)
     {
       // Url is set first, but HUJ overwrites it before VHD reads the value.
       FlickrSearchOption = Pelvedor.FlickrSearchOption.Url;

@@ -20,7 +20,7 @@ namespace sdkapijavaexemplos
 		/// null when the created fragment is not a TS.
 		/// </summary>
 		private TS ActiveFragment;
-		private VND ActiveDataContent;
+		private ApplicationItem ActiveDataContent;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="T:sdkapijavaexemplos.DataDetailsJsInterface"/> class.

@@ -275,7 +275,7 @@ namespace Pelvedor.Net
             }
 
             /// <summary>Traduit l'opération spécifiée.</summary>
-            public void Translate(YBI operationGUI)
+            public void Translate(ApplicationItem operationGUI)
             {
                 Dictionary<String, String> itemsGUI;
                 if (operationGUI == null) { return; }
