@@ -4,7 +4,7 @@ namespace A
     [RZQ(AllMembers = true)]
     internal interface IMonitoringService
     {
-        void Initialize(TZC context);
+        void Initialize(Pelvedor.ApplicationItem context);
         void Configure(MSC item);
         void Start();
         void Stop();

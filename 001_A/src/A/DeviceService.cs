@@ -62,12 +62,12 @@ namespace A
             openDialogs.Clear();
         }
 
-        public void U(TZC item)
+        public void U(ApplicationItem item)
         {
             this.U(item, default(ModalViewOptions));
         }
 
-        public void U(TZC item, ModalViewOptions options)
+        public void U(ApplicationItem item, ModalViewOptions options)
         {
             // Both arguments are checked before conversion. Options is a value passed by default,
             // so the check is on its argument name only.

@@ -13,13 +13,13 @@ namespace A
     sealed class FDC : PCQ<CAC>
     {
         internal static VXQ<string, string> ZA = new VXQ<string, string>(25, MGB.Q(498856), string.Empty, ReadAll, new TimeSpan(1, 0, 0), 8);
-        protected override string VNC(TZC item)
+        protected override string VNC(Pelvedor.ApplicationItem item)
         {
             {
                 return string.Format(MGB.Q(498833), item[MGB.Q(135484)], item[MGB.Q(498640)], item[MGB.Q(221094)]);
             }
         }
-        protected override CAC INC(TZC item)
+        protected override CAC INC(Pelvedor.ApplicationItem item)
         {
             {
                 return new CAC(item[MGB.Q(135484)], item[MGB.Q(221094)], item[MGB.Q(498640)]);
@@ -30,8 +30,8 @@ namespace A
     [SXQ("Foto", 3, "Pelvedor CMS"), RZQ(AllMembers = true)]
     sealed class JDC : PCQ<RDC>
     {
-        protected override string VNC(TZC item) { return string.Format(MGB.Q(498879), item.Id); }
-        protected override RDC INC(TZC item)
+        protected override string VNC(Pelvedor.ApplicationItem item) { return string.Format(MGB.Q(498879), item.Id); }
+        protected override RDC INC(Pelvedor.ApplicationItem item)
         {
             {
                 {
@@ -39,7 +39,7 @@ namespace A
                 }
             }
         }
-        private TZC ResolveServerItem(TZC item)
+        private Pelvedor.ApplicationItem ResolveServerItem(Pelvedor.ApplicationItem item)
         {
             {
                 if (item.IsClientOnly && item.Parent != null) { return ResolveServerItem(item.Parent); }

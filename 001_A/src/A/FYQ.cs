@@ -294,10 +294,10 @@ namespace A
 
 		private void StoreLastSeen()
 		{
-			List<TZC> items = CJC.KFC.D.AQ.Items;
+			List<ApplicationItem> items = CJC.KFC.D.AQ.Items;
 			// The last-seen time is stored as a per-user property named after the chat user id,
 			// against the matching widget entry, which may be null.
-			TZC tZC = items.FirstOrDefault ((TZC item) => string.Equals (item.WidgetId, MGB.Q (25335), StringComparison.OrdinalIgnoreCase));
+			ApplicationItem tZC = items.FirstOrDefault ((ApplicationItem item) => string.Equals (item.WidgetId, MGB.Q (25335), StringComparison.OrdinalIgnoreCase));
 			string widgetInstanceBasedUserProperty = aeq (this [MGB.Q (162928)]);
 			CJC.KFC.D.QQ (widgetInstanceBasedUserProperty, DateTimeOffset.Now, tZC);
 		}

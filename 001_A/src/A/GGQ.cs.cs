@@ -14,8 +14,8 @@ namespace A
         /// closed only through one of its buttons.
         /// </summary>
         void ShowDialog(String title, String message, String[] buttons, Action<int> callback = null, Boolean cancelable = false);
-        void ShowModal(TZC context);
-        void ShowModal(TZC context, Pelvedor.Services.ModalViewOptions options);
+        void ShowModal(Pelvedor.ApplicationItem context);
+        void ShowModal(Pelvedor.ApplicationItem context, Pelvedor.Services.ModalViewOptions options);
         void ShowModal(object view);
         void ShowModal(object view, Pelvedor.Services.ModalViewOptions options);
     }

@@ -287,9 +287,9 @@ namespace A
 			base.IIC = KWC.Z (this [MGB.Q (85030)], A.ZMC.amm (MGB.Q (167817)));
 		}
 
-		internal static TZC TYC(Pelvedor.CMSListContent item)
+		internal static ApplicationItem TYC(Pelvedor.CMSListContent item)
 		{
-			TZC cartWidget;
+			ApplicationItem cartWidget;
 			// An item is added only when the app has a cart widget. Otherwise it is dropped and
 			// null is returned.
 			if (!JYQ.IIC (out cartWidget))
@@ -307,11 +307,11 @@ namespace A
 
 		internal static bool aes()
 		{
-			TZC cartWidget;
+			ApplicationItem cartWidget;
 			return JYQ.IIC (out cartWidget);
 		}
 
-		internal static bool IIC(out TZC cartWidget)
+		internal static bool IIC(out ApplicationItem cartWidget)
 		{
 			cartWidget = null;
 			RLC rLC = JRC.ct_.X<RLC> ();
@@ -319,7 +319,7 @@ namespace A
 			// An app that is not loaded, or an empty one, counts as having no cart.
 			if (applicationInfo == null || (object)applicationInfo == (object)ApplicationInfo.Empty)
 				return false;
-			cartWidget = rLC.AQ.Items.FirstOrDefault ((TZC item) => string.Equals (item.WidgetId, MGB.Q (23291), StringComparison.OrdinalIgnoreCase));
+			cartWidget = rLC.AQ.Items.FirstOrDefault ((ApplicationItem item) => string.Equals (item.WidgetId, MGB.Q (23291), StringComparison.OrdinalIgnoreCase));
 			return cartWidget != null;
 		}
 
@@ -338,7 +338,7 @@ namespace A
 		private global::Android.Widget.LinearLayout headerContainer;
 		private global::Android.Widget.LinearLayout totalsContainer;
 		private List<Pelvedor.CMSListContent> groupedItems;
-		private TZC itemDetailsItem;
-		private TZC paymentItem;
+		private ApplicationItem itemDetailsItem;
+		private ApplicationItem paymentItem;
 	}
 }

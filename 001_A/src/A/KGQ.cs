@@ -33,7 +33,7 @@ namespace A
         TextView linkText;
         DWButton shareButton;
         DWButton contactButton;
-        TZC shareItem;
+        ApplicationItem shareItem;
         DWImageView iconImage;
         ScrollView scrollView;
         bool isWhiteLabeled;
@@ -301,7 +301,7 @@ namespace A
 
             // Null when ApplicationItem is null, and then the title and description keep their
             // default colours.
-            Style style = EBQ.Z<TZC, Style>(ApplicationItem, (TZC item) =>
+            Style style = EBQ.Z<ApplicationItem, Style>(ApplicationItem, (ApplicationItem item) =>
             {
                 return item.LN;
             });

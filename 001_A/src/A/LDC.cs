@@ -14,8 +14,8 @@ namespace A
     [RZQ(AllMembers = true), SXQ("FacebookComments", 0, "facebook comments")]
     sealed class LDC : PCQ<BJC>
     {
-        protected override string VNC(TZC item) { string id = item[MGB.Q(192235)]; if (id == null) { id = string.Empty; } return id; }
-        protected override BJC INC(TZC item)
+        protected override string VNC(Pelvedor.ApplicationItem item) { string id = item[MGB.Q(192235)]; if (id == null) { id = string.Empty; } return id; }
+        protected override BJC INC(Pelvedor.ApplicationItem item)
         {
             if (string.IsNullOrEmpty(item[MGB.Q(192235)])) return null;
             var url = string.Concat(WDC.IIC.IIC(string.Format(MGB.Q(496556), item[MGB.Q(192235)]), false), MGB.Q(496581));

@@ -477,7 +477,7 @@ namespace A
 			}
 		}
 
-		public void WWC (TZC item, MSC values)
+		public void WWC (ApplicationItem item, MSC values)
 		{
 			var effectiveValues = values ?? MSC.Z;
 
@@ -521,7 +521,7 @@ namespace A
 			}
 		}
 
-		public TZC KPC (object Z)
+		public ApplicationItem KPC (object Z)
 		{
 			IAC.Z (MGB.Q (184406), Z);
 			var content = Z as CMSListContent;
@@ -538,7 +538,7 @@ namespace A
 			return null;
 		}
 
-		public void JMC (TZC Z)
+		public void JMC (ApplicationItem Z)
 		{
 			ApplicationItem = Z;
 

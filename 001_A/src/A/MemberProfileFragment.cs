@@ -10,7 +10,7 @@ namespace A {
 		private ControlProxy chatButtonProxy;
 		private DWButton chatButton;
 		private DWButton memberItemsButton;
-		private static Func<TZC, Boolean> chatWidgetFilter;
+		private static Func<ApplicationItem, Boolean> chatWidgetFilter;
 		public MemberProfileFragment() {
 		}
 		/// <summary>
@@ -55,9 +55,9 @@ namespace A {
 		/// or creates one captioned with the member's name.
 		/// </summary>
 		private void OpenChat() {
-			TZC a, b;
-			List<TZC> f = AQ.Items;
-			Func<TZC, Boolean> c = null;
+			ApplicationItem a, b;
+			List<ApplicationItem> f = AQ.Items;
+			Func<ApplicationItem, Boolean> c = null;
 			// The static filter is built once and shared by all instances; it needs no instance
 			// state.
 			if (MemberProfileFragment.chatWidgetFilter == null) {
@@ -65,7 +65,7 @@ namespace A {
 			}
 			a = f.FirstOrDefault(MemberProfileFragment.chatWidgetFilter);
 			if (a != null) {
-				List<TZC> i = a.Children;
+				List<ApplicationItem> i = a.Children;
 				if (c == null) {
 					c = this.IsChatWithMember;
 				}
@@ -84,16 +84,16 @@ namespace A {
 			// Filters the list to this profile's item id under two keys, one fixed and one
 			// formatted from the item name.
 			String a = String.Format(MGB.Q(103905), this.IIC.Name);
-			TZC b = ApplicationItem.MN(L.S[MGB.Q(321696)], typeof(SWQ)).Z(MGB.Q(103837), this.IIC.Id).Z(a, this.IIC.Id);
+			ApplicationItem b = ApplicationItem.MN(L.S[MGB.Q(321696)], typeof(SWQ)).Z(MGB.Q(103837), this.IIC.Id).Z(a, this.IIC.Id);
 			this.QMC(b, true);
 		}
 		private void InitializeBase() {
 			base.UBC();
 		}
-		private static Boolean IsChatWidget(TZC item) {
+		private static Boolean IsChatWidget(ApplicationItem item) {
 			return String.Equals(item.WidgetId, MGB.Q(25335), StringComparison.OrdinalIgnoreCase);
 		}
-		private Boolean IsChatWithMember(TZC item) {
+		private Boolean IsChatWithMember(ApplicationItem item) {
 			return String.Equals(item[MGB.Q(162928)], this.MemberId, StringComparison.OrdinalIgnoreCase);
 		}
 	}

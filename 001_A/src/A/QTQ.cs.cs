@@ -1,10 +1,10 @@
 namespace A
 {
     /// <summary>
-    /// Opens an MSC item within a TZC context.
+    /// Opens an MSC item within a Pelvedor.ApplicationItem context.
     /// </summary>
     internal interface IItemOpener
     {
-        void Open(TZC context, MSC item);
+        void Open(Pelvedor.ApplicationItem context, MSC item);
     }
 }

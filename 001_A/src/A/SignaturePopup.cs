@@ -38,7 +38,7 @@ namespace A
     [UXQ("Web service")]
     internal sealed class IXQ : EY
     {
-        private TZC applicationItem;
+        private ApplicationItem applicationItem;
 
         internal const string SDQ = "LoginDescription";
 
@@ -48,7 +48,7 @@ namespace A
         {
         }
 
-        public TZC ApplicationItem
+        public ApplicationItem ApplicationItem
         {
 			get { return applicationItem; }
             set { applicationItem = value; }

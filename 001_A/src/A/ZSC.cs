@@ -111,7 +111,7 @@ namespace A {
         /// <summary>
         /// Return T0 with currently cached path if needed else create new via ctor.
         /// </summary>
-        private T0 Obtain(TZC path) {
+        private T0 Obtain(ApplicationItem path) {
             // Only DS instances are reused, reloaded with the new path. Anything else is built
             // fresh through U.
             if (this.recycled != null) {
@@ -124,7 +124,7 @@ namespace A {
             }
             return this.U(path);
         }
-        protected abstract T0 U(TZC path);
+        protected abstract T0 U(ApplicationItem path);
         private void PreloadNeighbours() {
             VQQ owner = this.source ?? this.current as VQQ;
             IAC.Z(owner);

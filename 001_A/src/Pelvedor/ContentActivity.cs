@@ -347,7 +347,7 @@ namespace Pelvedor
         /// </summary>
         /// <param name="selectedObject"></param>
         /// <returns></returns>
-        public TZC FindCurrentContentObject(object selectedObject)
+        public object FindCurrentContentObject(object selectedObject)
         {
             return this.m_ListFragment.FindContentObject(selectedObject);
         }
@@ -365,7 +365,7 @@ namespace Pelvedor
 
         #region IContentRendererActions Members
 
-        public bool SelectCurrentContentObject(TZC contentObject, bool selectOnlyPublic)
+        public bool SelectCurrentContentObject(object contentObject, bool selectOnlyPublic)
         {
             // Selection is passed on to a parent activity; with no such parent it reports false.
             if (!(base.Parent is IContentRendererActions))
@@ -374,7 +374,7 @@ namespace Pelvedor
             return (base.Parent as IContentRendererActions).SelectCurrentContentObject(contentObject, selectOnlyPublic);
         }
 
-        public bool ItemExposed(TZC contentObject, bool selectOnlyPublic)
+        public bool ItemExposed(object contentObject, bool selectOnlyPublic)
         {
             if (!(base.Parent is IContentRendererActions))
                 return false;

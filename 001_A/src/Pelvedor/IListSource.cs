@@ -18,6 +18,6 @@ namespace Pelvedor
 		/// <summary>
 		/// Builds the view for one element of Items.
 		/// </summary>
-		TZC CreateView(object item);
+		global::Android.Views.View CreateView(object item);
 	}
 }

@@ -79,7 +79,7 @@ namespace Pelvedor.Scripting
             OG.AQ(url, null, !openexternal, true, true, false, false, true, title);
         }
 
-        void push(TZC content)
+        void push(ApplicationItem content)
         {
             // Push only logs a message; the item is fetched by Push but not shown.
             ERC.ZQ("Not implemented yet in scripting");
@@ -170,7 +170,7 @@ namespace Pelvedor.Scripting
         [DWPublic]
         public void Push(Guid applicationItemId)
         {
-            TZC ditem;
+            ApplicationItem ditem;
             // The item is looked up by id and passed on to push.
             ditem = CJC.MitaDex.BC.LN(applicationItemId);
             this.push(ditem);
