@@ -175,7 +175,7 @@ namespace A
         /// </summary>
         /// <param name="list"></param>
         /// <param name="unused"></param>
-        public CmsItemList(ZUI list, bool unused) : this()
+        public CmsItemList(CMSList list, bool unused) : this()
         {
             // Set simple properties first.
             Id = list.Id;

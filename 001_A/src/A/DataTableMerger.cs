@@ -119,7 +119,7 @@ namespace A{
 		/// Builds one column per list field in field order. Nullable field types become the
 		/// underlying type with AllowDBNull, because a DataColumn cannot hold a Nullable type.
 		/// </summary>
-		internal static DataTable ToDataTable( ZUI list, string tableName = null){
+		internal static DataTable ToDataTable( CMSList list, string tableName = null){
 
 			tableName = tableName ?? String.Format( WEB.U(234454),list.Id );
 			DataTable table = new DataTable( tableName);

@@ -902,7 +902,7 @@ namespace A
 							}
 						}
 					}
-					foreach (OBI info in NK.W<OBI>(appData.Tables[MBZ.I(212625)], null))
+					foreach (CMSList info in NK.W<CMSList>(appData.Tables[MBZ.I(212625)], null))
 					{
 						info.LoadData = this.appUpdateProvider.X;
 						updatedAppInfo.XE(info);

@@ -115,7 +115,7 @@ namespace A
                 return null;
             }
 
-            ZUI content = null;
+            CMSList content = null;
 
             // Lookups lock on the shared CmsData object so they match any other code that locks
             // it.

@@ -275,7 +275,7 @@ namespace A
 			return field;
 			}
 
-		public static void U(OBI list, string path, out List<GOK> relations, out string field, out List<WWI> filters)
+		public static void U(Pelvedor.CMSList list, string path, out List<GOK> relations, out string field, out List<WWI> filters)
 			{
 			relations = new List<GOK> ();
 			filters = new List<WWI> ();
@@ -348,7 +348,7 @@ namespace A
 			}
 			}
 
-		public static void W(OBI list, string path, out List<GOK> relations, out string field, out List<WWI> filters)
+		public static void W(Pelvedor.CMSList list, string path, out List<GOK> relations, out string field, out List<WWI> filters)
 			{
 			relations = new List<GOK> ();
 			filters = new List<WWI> ();
@@ -380,7 +380,7 @@ namespace A
 			}
 			}
 
-		public static bool apj(OBI list, string path, out List<GOK> relations, out string field, out List<WWI> filters)
+		public static bool apj(Pelvedor.CMSList list, string path, out List<GOK> relations, out string field, out List<WWI> filters)
 			{
 				// With no list or path, empty results come back with the path itself as field, and
 				// the call returns false.
@@ -501,7 +501,7 @@ namespace A
 			return result.Where (func);
 			}
 
-		internal static OBI U(DPI page, bool searchParents = true, Guid? dataTableId = null)
+		internal static Pelvedor.CMSList U(DPI page, bool searchParents = true, Guid? dataTableId = null)
 			{
 			if (page == null || QGI.MitaDex.VI == null)
 				return null;
@@ -529,13 +529,13 @@ namespace A
 			// parse as a Guid.
 			if (!string.IsNullOrEmpty (dataSourceId))
 				{
-					IEnumerable<OBI> lists;
+					IEnumerable<Pelvedor.CMSList> lists;
 
 					lock (QGI.MitaDex.VI.CmsData)
 						{
 							lists = QGI.MitaDex.VI.CmsData.asp (new Guid (dataSourceId));
 						}
-					return dataTableId == null ? lists.FirstOrDefault () : lists.FirstOrDefault ((OBI obj) => obj.DataTableId == dataTableId);
+					return dataTableId == null ? lists.FirstOrDefault () : lists.FirstOrDefault ((Pelvedor.CMSList obj) => obj.DataTableId == dataTableId);
 				}
 				else
 					if (source.IsDataSource || source.IsClientOnly)
@@ -544,7 +544,7 @@ namespace A
 							{
 
 								var clientLists = QGI.MitaDex.VI.amm (source.XE);
-								OBI clientList = (dataTableId == null) ? clientLists.FirstOrDefault () : clientLists.FirstOrDefault ((OBI obj) =>
+								Pelvedor.CMSList clientList = (dataTableId == null) ? clientLists.FirstOrDefault () : clientLists.FirstOrDefault ((Pelvedor.CMSList obj) =>
 						              obj.DataTableId == dataTableId);
 
 								if (clientList != null)
@@ -562,7 +562,7 @@ namespace A
 							}
 						}
 
-						var dataLists = new List<OBI>();
+						var dataLists = new List<Pelvedor.CMSList>();
 				lock (QGI.MitaDex.VI.CmsData)
 				{
 					dataLists = QGI.MitaDex.VI.CmsData.asp (source.XE).ToList ();
@@ -571,11 +571,11 @@ namespace A
 							return dataLists.FirstOrDefault ();
 						else
 
-							return dataLists.FirstOrDefault ((OBI obj) => obj.DataTableId == dataTableId.Value || obj.CmsListTypeId == dataTableId.Value);
+							return dataLists.FirstOrDefault ((Pelvedor.CMSList obj) => obj.DataTableId == dataTableId.Value || obj.CmsListTypeId == dataTableId.Value);
 
 			}
 
-		internal static OBI W(DPI page, Guid? listTypeId, bool searchParents = true)
+		internal static Pelvedor.CMSList W(DPI page, Guid? listTypeId, bool searchParents = true)
 			{
 				if (page == null || QGI.MitaDex.VI == null)
 					return null;
@@ -594,7 +594,7 @@ namespace A
 
 							if (source.IsClientOnly) {
 								if (listTypeId != null) {
-									var clientList = QGI.MitaDex.VI.amm (source.XE).FirstOrDefault ((OBI obj) => obj.CmsListTypeId == listTypeId);
+									var clientList = QGI.MitaDex.VI.amm (source.XE).FirstOrDefault ((Pelvedor.CMSList obj) => obj.CmsListTypeId == listTypeId);
 
 								if (clientList != null)
 										return clientList;
@@ -615,7 +615,7 @@ namespace A
 						}
 
 						if (listTypeId != null)
-							return QGI.MitaDex.VI.amm (source.XE).FirstOrDefault ((OBI obj) => obj.CmsListTypeId == listTypeId);
+							return QGI.MitaDex.VI.amm (source.XE).FirstOrDefault ((Pelvedor.CMSList obj) => obj.CmsListTypeId == listTypeId);
 						else
 							return QGI.MitaDex.VI.amm (source.XE).FirstOrDefault ();
 			}
@@ -637,13 +637,13 @@ namespace A
 				return default(T);
 			}
 
-		internal static OBI apf(Guid id)
+		internal static Pelvedor.CMSList apf(Guid id)
 			{
 			// An unknown id yields a new empty list. It is registered with VI and with the list
 			// store before it is returned.
-			var list = W<OBI> (id);
+			var list = W<Pelvedor.CMSList> (id);
 			if (list == null) {
-				list = new OBI () { Id = id
+				list = new Pelvedor.CMSList() { Id = id
 				};
 				QGI.MitaDex.VI.XE (list);
 				listStore.X (list);
@@ -653,18 +653,18 @@ namespace A
 
 		internal static void apg(Guid id)
 			{
-			var list = W<OBI> (id);
+			var list = W<Pelvedor.CMSList> (id);
 			if (list != null) {
 				U (list);
 				}
 			}
 
-		internal static void U(OBI list)
+		internal static void U(Pelvedor.CMSList list)
 			{
 			listStore.H (list);
 			}
 
-		internal static OBI U(this OBI list, string columnName)
+		internal static Pelvedor.CMSList U(this Pelvedor.CMSList list, string columnName)
 			{
 				if (list == null)
 					return null;
@@ -676,7 +676,7 @@ namespace A
 			if (column == null)
 				return null;
 
-			OBI result = null;
+			Pelvedor.CMSList result = null;
 
 			// Returns null when the column has no foreign table; otherwise the first list of that
 			// table.
@@ -691,12 +691,12 @@ namespace A
 			return result;
 			}
 
-		internal static string apl(this OBI list, string columnName)
+		internal static string apl(this Pelvedor.CMSList list, string columnName)
 			{
 				if (list == null)
 					return null;
 
-				OBI foreignListContent = U (list, columnName);
+				Pelvedor.CMSList foreignListContent = U (list, columnName);
 
 				var columnInfo = ((NBI<Pelvedor.CMSListContent>)list).NI.FirstOrDefault ((COK obj) =>
 			                                                              obj.Name.Equals (columnName.Replace (MBZ.I (157695), string.Empty),
@@ -739,7 +739,7 @@ namespace A
 
 			}
 
-		internal static OBI U(this OBI list, IEnumerable<Pelvedor.CMSListContent> items = null)
+		internal static Pelvedor.CMSList U(this Pelvedor.CMSList list, IEnumerable<Pelvedor.CMSListContent> items = null)
 			{
 			var result = list.OI ();
 			// The copy always gets a new Id, never the source's.
@@ -751,7 +751,7 @@ namespace A
 			return result;
 			}
 
-		internal static OBI U(this OBI list, DPI page)
+		internal static Pelvedor.CMSList U(this Pelvedor.CMSList list, DPI page)
 			{
 			if (page == null || list == null)
 				return list;
@@ -788,7 +788,7 @@ namespace A
 			return U (list, list.Where (filter.Y));
 			}
 
-		internal static OBI U(this OBI list, string field, object value)
+		internal static Pelvedor.CMSList U(this Pelvedor.CMSList list, string field, object value)
 			{
 				if (list == null)
 					return list;
@@ -796,7 +796,7 @@ namespace A
 			return U(list, apn(list, field, value));
 			}
 
-		public static IEnumerable<Pelvedor.CMSListContent> apn(OBI list, string field, object value)
+		public static IEnumerable<Pelvedor.CMSListContent> apn(Pelvedor.CMSList list, string field, object value)
 			{
 			// Convert.ToString turns null into an empty string, so a null value matches items
 			// whose field is null or empty. The compare is culture-aware and case-insensitive.
@@ -807,7 +807,7 @@ namespace A
 				);
 			}
 
-		internal static WWI U(this DPI page, string prefix, OBI list)
+		internal static WWI U(this DPI page, string prefix, Pelvedor.CMSList list)
 		{
 			object boxvalue;
 			// The key is the prefix, or the default prefix, plus the list name. A stored value of
@@ -820,12 +820,12 @@ namespace A
 				return null;
 		}
 
-		internal static void U (this DPI page, string prefix, OBI list, WWI filter)
+		internal static void U (this DPI page, string prefix, Pelvedor.CMSList list, WWI filter)
 			{
 			page.Arguments[(prefix ?? MBZ.I(47593)) + list.Name] = filter;
 			}
 
-		internal static OBI W(this OBI list, DPI page)
+		internal static Pelvedor.CMSList W(this Pelvedor.CMSList list, DPI page)
 			{
 				if (list == null || page == null)
 					return null;
@@ -838,12 +838,12 @@ namespace A
 			return list;
 			}
 
-		internal static OBI U(this OBI list, string query, string[] columnNames)
+		internal static Pelvedor.CMSList U(this Pelvedor.CMSList list, string query, string[] columnNames)
 			{
 			return U (list, U ((NBI<Pelvedor.CMSListContent>)list, query, columnNames));
 			}
 
-		internal static OBI U(this OBI list, WWI filter)
+		internal static Pelvedor.CMSList U(this Pelvedor.CMSList list, WWI filter)
 			{
 			if (filter == null)
 				return list;
@@ -872,7 +872,7 @@ namespace A
 			if (columns == null || columns.Count<COK>() == 0)
 				return list;
 
-			var result = new NBI<T> ((object)list as OBI, false);
+			var result = new NBI<T> ((object)list as Pelvedor.CMSList, false);
 			using (IEnumerator<T> enumerator = list.GetEnumerator()) {
 			while (enumerator.MoveNext()) {
 				var listContent = enumerator.Current;
@@ -887,13 +887,13 @@ namespace A
 			return result;
 			}
 
-		internal static List<KeyValuePair<string, OBI>> apm(this OBI list, DPI page)
+		internal static List<KeyValuePair<string, Pelvedor.CMSList>> apm(this Pelvedor.CMSList list, DPI page)
 			{
-			var result = new List<KeyValuePair<string, OBI>> ();
+			var result = new List<KeyValuePair<string, Pelvedor.CMSList>> ();
 
 			foreach (var grouped in U ((NBI<Pelvedor.CMSListContent>)list, page)){
 			var obj = U (list, grouped.Value);
-			result.Add (new KeyValuePair<string, OBI> (grouped.Key, obj));
+			result.Add (new KeyValuePair<string, Pelvedor.CMSList> (grouped.Key, obj));
 			}
 
 			return result;
@@ -914,7 +914,7 @@ namespace A
 			// Null values group under the empty key, and groups come out in order of first
 			// appearance.
 			foreach (var grouped in list.GroupBy ((T obj) => Convert.ToString (obj.GetValue (field)) ?? string.Empty)){
-					var obj = new NBI<T> ((object)list as OBI, false);
+					var obj = new NBI<T> ((object)list as Pelvedor.CMSList, false);
 					obj.AddRange (grouped.ToList ());
 
 					result.Add (new KeyValuePair<string, NBI<T>> (grouped.Key, obj));
@@ -930,14 +930,14 @@ namespace A
 		/// <returns>The group.</returns>
 		/// <param name="list">The list to order.</param>
 		/// <param name="page">The page holding the grouping columns.</param>
-		internal static OBI G(this OBI list, DPI page)
+		internal static Pelvedor.CMSList G(this Pelvedor.CMSList list, DPI page)
 			{
 			if (page == null)
 				return list;
 
 			var groupByColumnNames = page[MBZ.I(67861)];
 			if (string.IsNullOrEmpty (groupByColumnNames)) {
-				OBI clone = list.OI();
+				Pelvedor.CMSList clone = list.OI();
 				clone.Id = Guid.NewGuid ();
 				clone.AddRange (list);
 				return clone;
@@ -995,7 +995,7 @@ namespace A
 		return result;
 		}
 
-		static WWI FindListFilter(DPI page, OBI list)
+		static WWI FindListFilter(DPI page, Pelvedor.CMSList list)
 			{
 			if (page == null)
 				return null;
@@ -1009,7 +1009,7 @@ namespace A
 				return FindListFilter (page.Parent, list);
 			}
 
-		internal static OBI U(DPI page)
+		internal static Pelvedor.CMSList U(DPI page)
 			{
 				var list = U (page, true, null);
 				if (list == null)
@@ -1021,7 +1021,7 @@ namespace A
 				return G (U (U (list, page), filter), page);
 			}
 
-		internal static OBI X(this OBI list, DPI page)
+		internal static Pelvedor.CMSList X(this Pelvedor.CMSList list, DPI page)
 			{
 				if (list == null)
 					return null;
@@ -1106,7 +1106,7 @@ namespace A
 		/// <param name="parent">The parent of the new page.</param>
 		/// <param name="keepClientOnly">if set to <c>true</c> client only children are copied as well and the data identifier is not set.</param>
 		/// <returns>The created page</returns>
-		internal static DPI U(OBI list, Pelvedor.CMSListContent content, DPI template, DPI parent, bool keepClientOnly = false)
+		internal static DPI U(Pelvedor.CMSList list, Pelvedor.CMSListContent content, DPI template, DPI parent, bool keepClientOnly = false)
 			{
 			// The new page takes the parent's values first and the template's second.
 			var page = parent.UE (string.Empty, template.ControllerType, true, null, new KeyValuePair<string, string>[0]);
@@ -1271,7 +1271,7 @@ namespace A
 				return page;
 				}
 
-			OBI cmsList = null;
+			Pelvedor.CMSList cmsList = null;
 
 			// A missing or empty list id falls back to the list behind the template page.
 			var listId = RUI.Q<Guid>(page, MBZ.I(44444), Guid.Empty);
@@ -1411,7 +1411,7 @@ namespace A
 			return null;
 			}
 
-		internal static DPI U(DPI page, OBI list, Pelvedor.CMSListContent content)
+		internal static DPI U(DPI page, Pelvedor.CMSList list, Pelvedor.CMSListContent content)
 			{
 			BHI.Q (MBZ.I(70457), page);
 			BHI.Q (MBZ.I (120409), list);
@@ -1432,7 +1432,7 @@ namespace A
 			return null;
 			}
 
-		internal static DPI U(DPI page, OBI list, Pelvedor.CMSListContent content, Type controllerType)
+		internal static DPI U(DPI page, Pelvedor.CMSList list, Pelvedor.CMSListContent content, Type controllerType)
 			{
 				BHI.Q (MBZ.I(70457), page);
 				BHI.Q (MBZ.I (120409), list);
@@ -1444,7 +1444,7 @@ namespace A
 			return CreatePopulatedPage (page, list, content, controllerType);
 			}
 
-		internal static DPI W(DPI page, OBI list, Pelvedor.CMSListContent content, Type controllerType)
+		internal static DPI W(DPI page, Pelvedor.CMSList list, Pelvedor.CMSListContent content, Type controllerType)
 			{
 				BHI.Q (MBZ.I(70457), page);
 				BHI.Q (MBZ.I (120409), list);
@@ -1455,7 +1455,7 @@ namespace A
 			return result; 
 			}
 
-		private static DPI CreatePopulatedPage(DPI page, OBI list, Pelvedor.CMSListContent content, Type controllerType)
+		private static DPI CreatePopulatedPage(DPI page, Pelvedor.CMSList list, Pelvedor.CMSListContent content, Type controllerType)
 			{
 			// Several children give VII and one child gives its own controller type. With no
 			// children the call ends with null.

@@ -373,7 +373,7 @@ namespace A
         private void ShowStartupPopup()
         {
             Pelvedor.ApplicationInfo application;
-            ZUI matches;
+            Pelvedor.CMSList matches;
             LNU.PopupState state;
             bool shouldShow;
             LNU.PopupHandler handler;

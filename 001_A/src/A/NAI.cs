@@ -229,7 +229,7 @@ namespace A {
             return                  segment;
         }
 
-        public static void           T(ZUI list, string path, out List<UNI> relations, out string field, out List<BKI> filters)
+        public static void           T(Pelvedor.CMSList list, string path, out List<UNI> relations, out string field, out List<BKI> filters)
         {
             relations               = new List<UNI>();
             filters                 = new List<BKI>();
@@ -287,7 +287,7 @@ namespace A {
             }
         }
 
-        public static void           O(ZUI list, string path, out List<UNI> relations, out string field, out List<BKI> filters)
+        public static void           O(Pelvedor.CMSList list, string path, out List<UNI> relations, out string field, out List<BKI> filters)
         {
             relations               = new List<UNI>();
             filters                 = new List<BKI>();
@@ -319,7 +319,7 @@ namespace A {
             }
         }
 
-        public static bool          arr(ZUI list, string path, out List<UNI> relations, out string field, out List<BKI> filters)
+        public static bool          arr(Pelvedor.CMSList list, string path, out List<UNI> relations, out string field, out List<BKI> filters)
         {
             if (list == null || string.IsNullOrEmpty(path)) {
                 relations               = new List<UNI>();
@@ -420,7 +420,7 @@ namespace A {
         /// But a widget element only have one CmsListTypeId or rather its TableName. So we cannot specify another CmsList type for a widget.
         /// This method selects the right data table of the widget and returns it.
         /// </summary>
-        internal static ZUI T(Pelvedor.ApplicationItem node, bool inherit = true, Guid? tableId = null)
+        internal static Pelvedor.CMSList T(Pelvedor.ApplicationItem node, bool inherit = true, Guid? tableId = null)
         {
             if (node == null || AJI.MitaDex.BI == null)
                 return                  null;
@@ -443,7 +443,7 @@ namespace A {
             string                  appTableId = ZRI.amv(source[WEB.U(486424)]);
             if (!string.IsNullOrEmpty(appTableId))
             {
-                IEnumerable<ZUI>    lists;
+                IEnumerable<Pelvedor.CMSList>    lists;
                 lock (AJI.MitaDex.BI.CmsData)
                     lists           = AJI.MitaDex.BI.CmsData.akq(new Guid(appTableId));
 
@@ -458,8 +458,8 @@ namespace A {
             {
                 if (source.IsClientOnly)
                 {
-                    List<ZUI>       clientLists = AJI.MitaDex.BI.akf(source.BV);
-                    ZUI             clientList;
+                    List<Pelvedor.CMSList>       clientLists = AJI.MitaDex.BI.akf(source.BV);
+                    Pelvedor.CMSList             clientList;
                     if (!tableId.HasValue)
                         clientList      = clientLists.FirstOrDefault();
                     else
@@ -477,7 +477,7 @@ namespace A {
                 }
             }
 
-            List<ZUI>               candidates = new List<ZUI>();
+            List<Pelvedor.CMSList>               candidates = new List<Pelvedor.CMSList>();
             lock (AJI.MitaDex.BI.CmsData)
                 candidates          = AJI.MitaDex.BI.CmsData.akq(source.BV).ToList();
             if (!tableId.HasValue)
@@ -493,7 +493,7 @@ namespace A {
         /// But a widget element only have one CmsListTypeId or rather its TableName. So we cannot specify another CmsList type for a widget.
         /// This method selects the data of the widget by its CmsListTypeId and returns it.
         /// </summary>
-        internal static ZUI O(Pelvedor.ApplicationItem node, Guid? listTypeId, bool inherit = true)
+        internal static Pelvedor.CMSList O(Pelvedor.ApplicationItem node, Guid? listTypeId, bool inherit = true)
         {
             if (node == null || AJI.MitaDex.BI == null)
                 return                  null;
@@ -512,13 +512,13 @@ namespace A {
                 {
                     if (listTypeId.HasValue)
                     {
-                        ZUI            typedList = AJI.MitaDex.BI.akf(source.BV).FirstOrDefault(l => l.CmsListTypeId == listTypeId);
+                        Pelvedor.CMSList            typedList = AJI.MitaDex.BI.akf(source.BV).FirstOrDefault(l => l.CmsListTypeId == listTypeId);
                         if (typedList != null)
                             return      typedList;
                     }
                     else
                     {
-                        ZUI             firstList = AJI.MitaDex.BI.akf(source.BV).FirstOrDefault();
+                        Pelvedor.CMSList             firstList = AJI.MitaDex.BI.akf(source.BV).FirstOrDefault();
                         if (firstList != null)
                             return      firstList;
                     }
@@ -550,14 +550,14 @@ namespace A {
             return                      default(TResult);
         }
 
-        internal static ZUI          arn(Guid id)
+        internal static Pelvedor.CMSList          arn(Guid id)
         {
-            ZUI                     list = O<ZUI>(id);
+            Pelvedor.CMSList                     list = O<Pelvedor.CMSList>(id);
             // A missing list is created empty with the requested id and registered both in memory
             // and in the store, so later calls get the same instance.
             if (list == null)
             {
-                list                = new ZUI { Id = id };
+                list                = new Pelvedor.CMSList { Id = id };
                 AJI.MitaDex.BI.BV(list);
                 store.RU(list);
             }
@@ -567,17 +567,17 @@ namespace A {
 
         internal static void            aro(Guid id)
         {
-            ZUI                     list = O<ZUI>(id);
+            Pelvedor.CMSList                     list = O<Pelvedor.CMSList>(id);
             if (list != null)
                 T(list);
         }
 
-        internal static void           T(ZUI list)
+        internal static void           T(Pelvedor.CMSList list)
         {
             store.VU(list);
         }
 
-        internal static ZUI T(this ZUI list, string columnName)
+        internal static Pelvedor.CMSList T(this Pelvedor.CMSList list, string columnName)
         {
             if (list == null) return null;
             // The marker string is removed from the column name before a case-insensitive match
@@ -585,7 +585,7 @@ namespace A {
             XCU                     column = ((VUI<Pelvedor.CMSListContent>)list).VU.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
             if (column == null)     return null;
 
-            ZUI                     foreignList = null;
+            Pelvedor.CMSList                     foreignList = null;
             if (column.ForeignDataTableId.HasValue)
             {
                 lock (AJI.MitaDex.BI.CmsData)
@@ -594,10 +594,10 @@ namespace A {
             return foreignList;
         }
 
-        internal static string          art(this ZUI list, string columnName)
+        internal static string          art(this Pelvedor.CMSList list, string columnName)
         {
             if (list == null)       return null;
-            ZUI                     foreignList = T(list, columnName);
+            Pelvedor.CMSList                     foreignList = T(list, columnName);
             XCU                     column = ((VUI<Pelvedor.CMSListContent>)list).VU.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
             if (column == null)     return null;
             if (foreignList != null)
@@ -628,9 +628,9 @@ namespace A {
             return null;
         }
 
-        internal static ZUI             T(this ZUI list, IEnumerable<Pelvedor.CMSListContent> items = null)
+        internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, IEnumerable<Pelvedor.CMSListContent> items = null)
         {
-            ZUI                     copy  = list.LU();
+            Pelvedor.CMSList                     copy  = list.LU();
             // Every derived list gets a new id so it is never confused with the list it came from.
             copy.Id                    = Guid.NewGuid();
             if (items != null)
@@ -638,7 +638,7 @@ namespace A {
             return copy;
         }
 
-        internal static ZUI             T(this ZUI list, Pelvedor.ApplicationItem node)
+        internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, Pelvedor.ApplicationItem node)
         {
             if (node == null || list == null)
                                 return list;
@@ -672,19 +672,19 @@ namespace A {
             return                  T(list, list.Where(filter.UU));
         }
 
-        internal static ZUI             T(this ZUI list, string column, object value)
+        internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, string column, object value)
         {
             if (list == null)       return list;
             return                  T(list, arv(list, column, value));
         }
 
-        public static IEnumerable<Pelvedor.CMSListContent> arv(ZUI list, string column, object value)
+        public static IEnumerable<Pelvedor.CMSListContent> arv(Pelvedor.CMSList list, string column, object value)
         {
             string                  expected = Convert.ToString(value);
             return                  list.Where(l => Convert.ToString(l.GetValue(column)).Equals(expected, StringComparison.CurrentCultureIgnoreCase));
         }
 
-        internal static BKI             T(this Pelvedor.ApplicationItem node, string prefix, ZUI list)
+        internal static BKI             T(this Pelvedor.ApplicationItem node, string prefix, Pelvedor.CMSList list)
         {
             object                  value;
             // Filters are stored in the node arguments under a prefix plus the list name, with a
@@ -696,12 +696,12 @@ namespace A {
             return                  null;
         }
 
-        internal static void            T(this Pelvedor.ApplicationItem node, string prefix, ZUI list, BKI filter)
+        internal static void            T(this Pelvedor.ApplicationItem node, string prefix, Pelvedor.CMSList list, BKI filter)
         {
             node.Arguments[(prefix ?? WEB.U(135659)) + list.Name] = filter;
         }
 
-        internal static ZUI             O(this ZUI list, Pelvedor.ApplicationItem node)
+        internal static Pelvedor.CMSList             O(this Pelvedor.CMSList list, Pelvedor.ApplicationItem node)
         {
             if (list == null || node == null) return null;
             BKI                     filter = T(node, WEB.U(120259), list);
@@ -709,12 +709,12 @@ namespace A {
             return                  list;
         }
 
-        internal static ZUI T(this ZUI list, string term, string[] columnNames)
+        internal static Pelvedor.CMSList T(this Pelvedor.CMSList list, string term, string[] columnNames)
         {
             return                      T(list, T<Pelvedor.CMSListContent>((VUI<Pelvedor.CMSListContent>)list, term, columnNames));
         }
 
-        internal static ZUI             T(this ZUI list, BKI filter)
+        internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, BKI filter)
         {
             if (filter == null)     return list;
             return                      T(list, list.Where(filter.UU));
@@ -738,7 +738,7 @@ namespace A {
             if (columns == null || columns.Count() == 0)
                 return              items;
 
-            VUI<TItem>              found   = new VUI<TItem>((object)items as ZUI, false);
+            VUI<TItem>              found   = new VUI<TItem>((object)items as Pelvedor.CMSList, false);
             foreach (TItem item in items)
             {
                 foreach (XCU column in columns)
@@ -756,13 +756,13 @@ namespace A {
             return                  found;
         }
 
-        internal static List<KeyValuePair<string, ZUI>> aru(this ZUI list, Pelvedor.ApplicationItem node)
+        internal static List<KeyValuePair<string, Pelvedor.CMSList>> aru(this Pelvedor.CMSList list, Pelvedor.ApplicationItem node)
         {
-            List<KeyValuePair<string, ZUI>> groups = new List<KeyValuePair<string, ZUI>>();
+            List<KeyValuePair<string, Pelvedor.CMSList>> groups = new List<KeyValuePair<string, Pelvedor.CMSList>>();
             foreach (KeyValuePair<string, VUI<Pelvedor.CMSListContent>> group in T<Pelvedor.CMSListContent>((VUI<Pelvedor.CMSListContent>)list, node))
             {
-                ZUI     groupList = T(list, group.Value);
-                groups.Add(new KeyValuePair<string, ZUI>(group.Key, groupList));
+                Pelvedor.CMSList     groupList = T(list, group.Value);
+                groups.Add(new KeyValuePair<string, Pelvedor.CMSList>(group.Key, groupList));
             }
 
             return groups;
@@ -781,7 +781,7 @@ namespace A {
             var grouped = items.GroupBy(l => Convert.ToString(l.GetValue(column)) ?? string.Empty);
             foreach (IGrouping<string, TItem> group in grouped)
             {
-                VUI<TItem>          groupItems = new VUI<TItem>((object)items as ZUI, false);
+                VUI<TItem>          groupItems = new VUI<TItem>((object)items as Pelvedor.CMSList, false);
                 groupItems.AddRange(group.ToList());
                 groups.Add(new KeyValuePair<string, VUI<TItem>>(group.Key, groupItems));
             }
@@ -789,7 +789,7 @@ namespace A {
             return                  groups;
         }
 
-        internal static ZUI          J(this ZUI list, Pelvedor.ApplicationItem node)
+        internal static Pelvedor.CMSList          J(this Pelvedor.CMSList list, Pelvedor.ApplicationItem node)
         {
             if (node == null)
                                         return                  list;
@@ -798,7 +798,7 @@ namespace A {
             {
                 // Without a sort setting a copy is returned, so the caller always gets a list
                 // other than the input.
-                ZUI            copy                    = list.LU();
+                Pelvedor.CMSList            copy                    = list.LU();
                 copy.Id                = Guid.NewGuid();
                 copy.AddRange(list);
                 return copy;
@@ -826,7 +826,7 @@ namespace A {
 
             // The sort clears and refills the list it was given instead of copying it, so callers
             // pass in a list they own.
-            ZUI                             sorted                  = list;
+            Pelvedor.CMSList                             sorted                  = list;
             IOrderedEnumerable<Pelvedor.CMSListContent>   ordered     = null;
             for (int i = 0; i < sorters.Count; i++)
             {
@@ -844,7 +844,7 @@ namespace A {
             return sorted;
         }
 
-        private static BKI          FindFilter(Pelvedor.ApplicationItem node, ZUI list)
+        private static BKI          FindFilter(Pelvedor.ApplicationItem node, Pelvedor.CMSList list)
         {
             if (node == null) return null;
             BKI                 filter = T(node, WEB.U(120259), list);
@@ -854,18 +854,18 @@ namespace A {
             return FindFilter(node.Parent, list);
         }
 
-        internal static ZUI             T(Pelvedor.ApplicationItem node)
+        internal static Pelvedor.CMSList             T(Pelvedor.ApplicationItem node)
         {
-            ZUI                     list   = T(node, true);
+            Pelvedor.CMSList                     list   = T(node, true);
             if (list == null)               return null;
             BKI                     filter = FindFilter(node, list);
             // Node filter first, then the inherited filter, then sort, each step working on the
             // copy the previous one made.
-            ZUI                     result = J(T(T(list, node), filter), node);
+            Pelvedor.CMSList                     result = J(T(T(list, node), filter), node);
             return result;
         }
 
-        internal static ZUI             W(this ZUI list, Pelvedor.ApplicationItem node)
+        internal static Pelvedor.CMSList             W(this Pelvedor.CMSList list, Pelvedor.ApplicationItem node)
         {
             if (list == null) return null;
             if (node == null) return list;
@@ -878,7 +878,7 @@ namespace A {
                 Regex                   limitPattern = new Regex(WEB.U(486682));
                 if (!columnPattern.IsMatch(group) || !limitPattern.IsMatch(group))
                     return              list;
-                ZUI                     result = list.LU();
+                Pelvedor.CMSList                     result = list.LU();
                 string                  column = columnPattern.Match(group).Groups[WEB.U(246578)].Value ?? string.Empty;
                 foreach (Match match in limitPattern.Matches(group))
                 {
@@ -927,7 +927,7 @@ namespace A {
 
         #region CHACKING AVAILABILITY
 
-        internal static Pelvedor.ApplicationItem       T(ZUI list, Pelvedor.CMSListContent item, Pelvedor.ApplicationItem template, Pelvedor.ApplicationItem target, bool includeClientOnly = false)
+        internal static Pelvedor.ApplicationItem       T(Pelvedor.CMSList list, Pelvedor.CMSListContent item, Pelvedor.ApplicationItem template, Pelvedor.ApplicationItem target, bool includeClientOnly = false)
         {
             Pelvedor.ApplicationItem                     node;
             // The new node takes settings from the target first and from the template last, so
@@ -1063,7 +1063,7 @@ namespace A {
                 return              node;
             }
 
-            ZUI                     list = null;
+            Pelvedor.CMSList                     list = null;
             Guid                    listId = EDI.N<Guid>(node, WEB.U(103697), Guid.Empty);
             if (listId != Guid.Empty)
             {
@@ -1183,7 +1183,7 @@ namespace A {
             return                  null;
         }
 
-        internal static Pelvedor.ApplicationItem    T(Pelvedor.ApplicationItem node, ZUI list, Pelvedor.CMSListContent item)
+        internal static Pelvedor.ApplicationItem    T(Pelvedor.ApplicationItem node, Pelvedor.CMSList list, Pelvedor.CMSListContent item)
         {
             BHI.N(WEB.U(165898), node);
             BHI.N(WEB.U(487042), list);
@@ -1197,7 +1197,7 @@ namespace A {
             return                  null;
         }
 
-        internal static Pelvedor.ApplicationItem         T(Pelvedor.ApplicationItem node, ZUI list, Pelvedor.CMSListContent item, Type controllerType)
+        internal static Pelvedor.ApplicationItem         T(Pelvedor.ApplicationItem node, Pelvedor.CMSList list, Pelvedor.CMSListContent item, Type controllerType)
         {
             BHI.N(WEB.U(165898), node);
             BHI.N(WEB.U(487042), list);
@@ -1207,7 +1207,7 @@ namespace A {
             return                  BuildDetailNode(node, list, item, controllerType);
         }
         
-        internal static Pelvedor.ApplicationItem       O(Pelvedor.ApplicationItem node, ZUI list, Pelvedor.CMSListContent item, Type controllerType)
+        internal static Pelvedor.ApplicationItem       O(Pelvedor.ApplicationItem node, Pelvedor.CMSList list, Pelvedor.CMSListContent item, Type controllerType)
         {
             BHI.N(WEB.U(165898), node);
             BHI.N(WEB.U(487042), list);
@@ -1218,7 +1218,7 @@ namespace A {
             return                                          detail;
         }
 
-        private static Pelvedor.ApplicationItem        BuildDetailNode(Pelvedor.ApplicationItem node, ZUI list, Pelvedor.CMSListContent item, Type controllerType)
+        private static Pelvedor.ApplicationItem        BuildDetailNode(Pelvedor.ApplicationItem node, Pelvedor.CMSList list, Pelvedor.CMSListContent item, Type controllerType)
         {
             if (controllerType == null)
             {

@@ -5,7 +5,7 @@ namespace A {
 
 	internal static class NIK {
 		/// <summary>
-		/// The type check is exact, so a subclass of List&lt;BIK&gt; is not accepted. An OBI page
+		/// The type check is exact, so a subclass of List&lt;BIK&gt; is not accepted. An Pelvedor.CMSList page
 		/// is converted. Anything else, or null, gives null.
 		/// </summary>
 		internal static List<BIK> Q(object value, DPI configuration) {
@@ -18,8 +18,8 @@ namespace A {
 				return (List<BIK>) (value);
 			}
 
-			if (t.Equals(typeof(OBI))) {
-				return ToVideoList(value as OBI, configuration);
+			if (t.Equals(typeof(Pelvedor.CMSList))) {
+				return ToVideoList(value as Pelvedor.CMSList, configuration);
 			}
 
 			return null;
@@ -44,7 +44,7 @@ namespace A {
 				// with that video and its one-item list.
 				if ((item[MBZ.I(42756)] == MBZ.I(70939))) {
 					ZGI feed = new ZGI(item, default(Guid?), true);
-					OBI page = feed.DataObject as OBI;
+					Pelvedor.CMSList page = feed.DataObject as Pelvedor.CMSList;
 					if ((page != null) && (page.Count == 1)) {
 						List<BIK> cl = ToVideoList(page, item);
 						if ((cl != null)) {
@@ -186,7 +186,7 @@ namespace A {
 			}
 		}
 
-		private static List<BIK> ToVideoList(OBI l, DPI ds) {
+		private static List<BIK> ToVideoList(Pelvedor.CMSList l, DPI ds) {
 			IEnumerable<Pelvedor.CMSListContent> cll = l;
 			Guid applicationItemId = SK.aek(ds[MBZ.I(79306)]);
 			// An empty Guid means no filtering by application item.

@@ -19,7 +19,7 @@ namespace A
     /// </summary>
     internal sealed class QKU : VK
     {
-        ZUI contents;
+        CMSList contents;
         CMSListContent currentItem;
         CustomViewPager viewPager;
         Pelvedor.Controls.CirclePageIndicator circlePageIndicator;
@@ -195,14 +195,14 @@ namespace A
                 Guid guid = (Guid)WDI.Z<string, object>(this.ApplicationItem.Arguments, WEB.U(173686), (object)Guid.Empty);
                 if (guid != Guid.Empty)
                     input = guid.ToString();
-                ZUI loadedContents;
+                CMSList loadedContents;
                 if (!string.IsNullOrEmpty(input))
                     loadedContents = NAI.O(store, new Guid?(guid), true);
                 else
                     loadedContents = NAI.T(store, true, default(Guid?));
                 // A DataObject passed with the item takes precedence over the loaded list, but the
                 // load must still succeed.
-                this.contents = this.ApplicationItem.DataObject == null ? loadedContents : this.ApplicationItem.DataObject as ZUI;
+                this.contents = this.ApplicationItem.DataObject == null ? loadedContents : this.ApplicationItem.DataObject as CMSList;
                 if (loadedContents == null || this.contents == null)
                 {
                     ZWI.C(WEB.U(173711), new object[0]);

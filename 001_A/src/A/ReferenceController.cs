@@ -85,7 +85,7 @@ namespace A
 		
 		[QCU ("DataList")]
 		[LCU ("DataList", false)]
-		public new static ZUI GetScriptDataList (ApplicationItem item)
+		public new static CMSList GetScriptDataList (ApplicationItem item)
 		{
 			var mentionedItem = FindReferencedItem (item);
 

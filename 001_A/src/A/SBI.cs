@@ -308,13 +308,13 @@ namespace A
 
             var i = 0;
 
-            List<ZUI> cmsData; 
+            List<Pelvedor.CMSList> cmsData; 
             // The values are copied under a lock on the dictionary so the loop below works on a
             // fixed list while other code may add or remove entries.
             lock (application.CmsData)
             {
                 var list = application.CmsData.Values;
-                cmsData = new List<ZUI>(list);
+                cmsData = new List<Pelvedor.CMSList>(list);
             }
 
             try

@@ -21,9 +21,9 @@ namespace A
 			{
 				return (List<CXI>)source;
 			}
-			if (sourceType.Equals(typeof(ZUI)))
+			if (sourceType.Equals(typeof(CMSList)))
 			{
-				return ToTrackList(source as ZUI, config);
+				return ToTrackList(source as CMSList, config);
 			}
 			if (sourceType.Equals(typeof(BaseRssFeed<MediaRssChannel>)))
 			{
@@ -31,7 +31,7 @@ namespace A
 			}
 			return null;
 		}
-		private static List<CXI> ToTrackList(ZUI items, ApplicationItem config)
+		private static List<CXI> ToTrackList(CMSList items, ApplicationItem config)
 		{
 			// Numbering counts only items with a URL, so skipped items leave no gaps.
 			int trackNumber = 1;

@@ -200,9 +200,9 @@ namespace A
     internal sealed class PredicateGroup : List<BKI>, BKI
     {
         private LogicalOperator op;
-        private ZUI listDefinition;
+        private Pelvedor.CMSList listDefinition;
 
-        public PredicateGroup(ZUI listDefinition, LogicalOperator op)
+        public PredicateGroup(Pelvedor.CMSList listDefinition, LogicalOperator op)
         {
             this.listDefinition = listDefinition;
             this.op = op;
@@ -216,7 +216,7 @@ namespace A
             }
         }
 
-        public ZUI ListDefinition
+        public Pelvedor.CMSList ListDefinition
         {
             get
             {
@@ -228,7 +228,7 @@ namespace A
         /// A dotted path is resolved through related lists; the leaf predicate is wrapped once per
         /// step, innermost last, so the outermost wrapper matches the first list in the path.
         /// </summary>
-        public static BKI Create(ZUI listDefinition, string varPath, QueryType queryType, object value)
+        public static BKI Create(Pelvedor.CMSList listDefinition, string varPath, QueryType queryType, object value)
         {
             if (varPath.Contains('.'))
             {
