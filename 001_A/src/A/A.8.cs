@@ -370,9 +370,9 @@ namespace A
 			}
 			return null;
 		}
-		private VHU request;
+		private NetworkRequest request;
 		[Obsolete("The network request will be ignored and is here because of legacy code",true)]
-		public VHU Request
+		public NetworkRequest Request
 		{
 			get{return request;}
 			set{request=value;}
@@ -397,7 +397,7 @@ namespace A
 {
 	internal sealed class HPI<U>:A.TFI<U,string>
 	{
-		public HPI(VHU request,SHU<string,string> source,EIU authenticator):base(request,source,null,null,null)
+		public HPI(NetworkRequest request,SHU<string,string> source,EIU authenticator):base(request,source,null,null,null)
 		{
 			this.authenticator=authenticator;
 		}
@@ -502,7 +502,7 @@ namespace A
 				return null;
 			}
 			string url=BuildAlbumUrl(settings);
-			HPI<FacebookModel.RootObject<FacebookModel.Photo>> request=new HPI<FacebookModel.RootObject<FacebookModel.Photo>>(new VHU(url,url.GetHashCode().ToString(),WEB.U(498779),null,null),NXI.TZI.RX,NXI.TZI);
+			HPI<FacebookModel.RootObject<FacebookModel.Photo>> request=new HPI<FacebookModel.RootObject<FacebookModel.Photo>>(new NetworkRequest(url,url.GetHashCode().ToString(),WEB.U(498779),null,null),NXI.TZI.RX,NXI.TZI);
 			request.ParseDataAsListHandler=ParsePhotos;
 			request.HasNextPage=HasMorePhotos;
 			request.GetNextPage=NextPageRequest;
@@ -514,7 +514,7 @@ namespace A
 				return page.data.Select(ToCmsItem).ToList();
 			return null;
 		}
-		private static bool HasMorePhotos(FacebookModel.RootObject<FacebookModel.Photo> page,VHU request)
+		private static bool HasMorePhotos(FacebookModel.RootObject<FacebookModel.Photo> page,NetworkRequest request)
 		{
 			if(page!=null)
 			{
@@ -526,7 +526,7 @@ namespace A
 			}
 			return false;
 		}
-		private static VHU NextPageRequest(FacebookModel.RootObject<FacebookModel.Photo> page,VHU request)
+		private static NetworkRequest NextPageRequest(FacebookModel.RootObject<FacebookModel.Photo> page,NetworkRequest request)
 		{
 			// Called only after HasMorePhotos returned true, so paging.next is known to be
 			// non-null here.

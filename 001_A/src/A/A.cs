@@ -33,7 +33,7 @@ namespace A
 				} ), false ) + OJK.N ( 127134 );
 				// The cache key is the URL's hash code, so requests for the same URL share one
 				// cache entry.
-				return new FacebookRequest<FacebookModel.RootObject<FacebookModel.Comment>> ( new YAL ( url, url.GetHashCode ().ToString (), OJK.N ( 127193 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), FacebookProvider.Instance.ResponseCache, FacebookProvider.Session ) {
+				return new FacebookRequest<FacebookModel.RootObject<FacebookModel.Comment>> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 127193 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), FacebookProvider.Instance.ResponseCache, FacebookProvider.Session ) {
 					// Paging continues only while the response carries a non-empty next link.
 					HasNextPage = ( root, request ) => {
 						if ( root == null || root.paging == null )
@@ -118,7 +118,7 @@ namespace A
 			// The wall feed is cached under a fixed prefix plus the page id, not under the URL
 			// hash.
 			string cacheKey = OJK.N ( 127673 ) + pageId;
-			return new FacebookRequest<FacebookModel.RootObject<FacebookModel.WallMessage>> ( new YAL ( url, cacheKey, OJK.N ( 127684 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), this.ResponseCache, this.session ) {
+			return new FacebookRequest<FacebookModel.RootObject<FacebookModel.WallMessage>> ( new NetworkRequest( url, cacheKey, OJK.N ( 127684 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), this.ResponseCache, this.session ) {
 				ParseDataAsListHandler = ( type, root ) => {
 					if ( ( object ) root.data == null )
 						return ( object ) new List<FacebookModel.WallMessage> ();
@@ -132,7 +132,7 @@ namespace A
 				GetNextPage = ( root, request ) => {
 					if ( root != null && root.paging != null )
 						return request.Z ( root.paging.next );
-					return ( YAL ) null;
+					return ( NetworkRequest ) null;
 				}
 			};
 		}
@@ -174,7 +174,7 @@ namespace A
 				callback ( ( FacebookModel.User ) null, AK.J [ OJK.N ( 128062 ) ] );
 				return ( TCL ) null;
 			} else {
-				FacebookRequest<FacebookModel.User> request = new FacebookRequest<FacebookModel.User> ( new YAL ( url, url.GetHashCode ().ToString (), OJK.N ( 128103 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), this.ResponseCache, this.session );
+				FacebookRequest<FacebookModel.User> request = new FacebookRequest<FacebookModel.User> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 128103 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), this.ResponseCache, this.session );
 				// The callback runs once, on either failure or completion, and receives either the
 				// error text or the parsed user.
 				request.QKL += error => callback ( ( FacebookModel.User ) null, KZ.aiw ( error ) );
@@ -207,7 +207,7 @@ namespace A
 			string url = FacebookProvider.Instance.BuildGraphUrl ( OJK.N ( 128157 ) + settings [ OJK.N ( 64793 ) ] + string.Format ( OJK.N ( 128168 ), ( object ) ( int ) NDL.J ( DateTime.Now.AddMonths ( 6 ) ), ( object ) ( int ) NDL.J ( DateTime.Now.AddMonths ( -6 ) ) ), false );
 			NPL<string, string> cache = FacebookProvider.Instance.ResponseCache;
 			KZ session = FacebookProvider.Session;
-			return new FacebookRequest<FacebookModel.RootObject<FacebookModel.Event>> ( new YAL ( url, url.GetHashCode ().ToString (), OJK.N ( 128372 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), cache, session );
+			return new FacebookRequest<FacebookModel.RootObject<FacebookModel.Event>> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 128372 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), cache, session );
 		}
 	}
 

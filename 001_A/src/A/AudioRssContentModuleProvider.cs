@@ -30,7 +30,7 @@ namespace A
 			// A null or unusable URL makes this return null, so no data source is created.
 			if (ZGI.R(YVI(config), out url, false, true))
 			{
-				VHU request = new VHU(url, url.GetHashCode().ToString(), WEB.U(566177), null, null);
+				NetworkRequest request = new NetworkRequest(url, url.GetHashCode().ToString(), WEB.U(566177), null, null);
 				SHU<string, string> cache = AudioRssContentModuleProvider.FeedCache;
 				// The downloaded stream is read as text and the reader is disposed even if reading
 				// throws.

@@ -7,7 +7,7 @@ namespace A
 
     internal class CBT<TModel, TKey, TData> : QYJ<TKey>, GBT, QRT
     {
-        private Func<OSJ> requestFactory;
+        private Func<Pelvedor.NetworkRequest> requestFactory;
 
         private object dataObject;
 
@@ -18,7 +18,7 @@ namespace A
         /// </summary>
         protected bool JLJ;
 
-        public CBT(OSJ request, MLJ<TKey, TData> cache, CBT<TModel, TKey, TData>.TBT createKeyDelegate)
+        public CBT(Pelvedor.NetworkRequest request, MLJ<TKey, TData> cache, CBT<TModel, TKey, TData>.TBT createKeyDelegate)
         {
             Request = request;
             Cache = cache;
@@ -26,7 +26,7 @@ namespace A
             DataObject = null;
         }
 
-        public CBT(Func<OSJ> requestFactory, MLJ<TKey, TData> cache, CBT<TModel, TKey, TData>.TBT createKeyDelegate)
+        public CBT(Func<Pelvedor.NetworkRequest> requestFactory, MLJ<TKey, TData> cache, CBT<TModel, TKey, TData>.TBT createKeyDelegate)
         {
             LST.G(BWU.J(484831), requestFactory);
             LST.G(BWU.J(484874), cache);
@@ -43,7 +43,7 @@ namespace A
         /// </summary>
         public MLJ<TKey, TData> Cache { get; private set; }
 
-        public OSJ Request { get; set; }
+        public Pelvedor.NetworkRequest Request { get; set; }
 
         /// <summary>
         /// Gets or sets the parse Handler.
@@ -157,7 +157,7 @@ namespace A
         /// Determines whether this instance has Cache data timeout
         /// </summary>
         /// <returns><c>true</c> if this instance has Cache data timeout; otherwise, <c>false</c>.</returns>
-        protected bool YKT(OSJ request)
+        protected bool YKT(Pelvedor.NetworkRequest request)
         {
             // True once the age of the cached entry, taken from the time Cache.Q returns for this
             // request, reaches CacheTimeOut. Example: stored 10 minutes ago with a 5 minute
@@ -180,7 +180,7 @@ namespace A
                 WSJ(error);
             }
 
-            var failedRequest = request as OSJ;
+            var failedRequest = request as Pelvedor.NetworkRequest;
 
             if (failedRequest != null)
             {
@@ -371,7 +371,7 @@ namespace A
 
         internal delegate TModel JBT(TData data, LRT onErrorHandler = null);
 
-        internal delegate TKey TBT(OSJ request);
+        internal delegate TKey TBT(Pelvedor.NetworkRequest request);
 
         internal delegate object UBT(Type type, TModel DataObject);
     }
@@ -381,7 +381,7 @@ namespace A
         /// <summary>
         /// The Request for the first page.
         /// </summary>
-        private OSJ firstPageRequest;
+        private Pelvedor.NetworkRequest firstPageRequest;
 
         /// <summary>
         /// The list of the pages loaded before the current one.
@@ -412,7 +412,7 @@ namespace A
         /// </summary>
         public event EventHandler KLJ;
 
-        public WBT(OSJ request, MLJ<string, TData> cache, ABT hasNextPage, PBT getNextPage, CBT<TModel, string, TData>.TBT createKeyDelegate = null)
+        public WBT(Pelvedor.NetworkRequest request, MLJ<string, TData> cache, ABT hasNextPage, PBT getNextPage, CBT<TModel, string, TData>.TBT createKeyDelegate = null)
             : base(request, cache, null)
         {
             firstPageRequest = request;
@@ -469,7 +469,7 @@ namespace A
             // drops the pages already joined.
             if (isForcedToRefresh || base.YKT(firstPageRequest))
             {
-                // Calls the new YKT(OSJ) defined below, not the base timeout check used in the
+                // Calls the new YKT(Pelvedor.NetworkRequest) defined below, not the base timeout check used in the
                 // condition above.
                 YKT(firstPageRequest);
 
@@ -481,7 +481,7 @@ namespace A
             base.EM(isForcedToRefresh);
         }
 
-        protected virtual string MKT(OSJ request)
+        protected virtual string MKT(Pelvedor.NetworkRequest request)
         {
             return request.Url.GetHashCode().ToString();
         }
@@ -535,7 +535,7 @@ namespace A
             return !(listDataObject == null);
         }
 
-        public new void YKT(OSJ request)
+        public new void YKT(Pelvedor.NetworkRequest request)
         {
             DataObject = null;
 
@@ -615,9 +615,9 @@ namespace A
             }
         }
 
-        public delegate bool ABT(TModel DataObject, OSJ currentRequest);
+        public delegate bool ABT(TModel DataObject, Pelvedor.NetworkRequest currentRequest);
 
-        public delegate OSJ PBT(TModel DataObject, OSJ currentRequest);
+        public delegate Pelvedor.NetworkRequest PBT(TModel DataObject, Pelvedor.NetworkRequest currentRequest);
     }
 
     internal sealed class VBT<TItem>

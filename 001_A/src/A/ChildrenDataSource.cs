@@ -10,7 +10,7 @@ namespace A
     /// </summary>
     internal sealed class ChildrenDataSource : TCL
     {
-        private YAL request;
+        private Pelvedor.NetworkRequest request;
         private bool includeServerChildren;
         private bool includeClientOnlyChildren;
         private bool includeDataSources;
@@ -24,7 +24,7 @@ namespace A
             this.includeDataSources = includeDataSources;
         }
 
-        public YAL Request
+        public Pelvedor.NetworkRequest Request
         {
             get
             {

@@ -18,7 +18,7 @@ namespace A
 		private bool isLoading;
 		private string searchPhrase;
 		private int resultsPerPage;
-		private YAL request;
+		private NetworkRequest request;
 
 		public FFL(string Q, int N = 40)
 		{
@@ -39,7 +39,7 @@ namespace A
 			                      ResultsPerPage);
 			var cf = new TwitterWebRequestBuilder(new Uri(nh), HTTPVerb.GET, oe, "");
 			var cr = cf.PrepareRequest();
-			Request = new YAL(nh,
+			Request = new NetworkRequest(nh,
 			                      SearchPhrase.GetHashCode().ToString() + OJK.N(74816),
 			                      OJK.N(74827),
 			                      cr.Credentials as NetworkCredential,
@@ -72,7 +72,7 @@ namespace A
 			}
 		}
 
-		public YAL Request
+		public NetworkRequest Request
 		{
 			get
 			{

@@ -233,7 +233,7 @@ namespace A
 		{
 			string url = string.Format(BWU.J(135152), appId, appSecret, Pelvedor.FacebookHelper.GetCurrentApiVersion());
 
-			var source = new OSJ(url, BWU.J(135376), BWU.J(135395), null, null);
+			var source = new Pelvedor.NetworkRequest(url, BWU.J(135376), BWU.J(135395), null, null);
 			var request = new CBT<string, string, string>(source, YVT.YKT.JS, GetCacheKey);
 			request.ParseHandler += ParseAccessToken;
 
@@ -276,7 +276,7 @@ namespace A
 			return item.Widget == NZT.U;
 		}
 
-		static string GetCacheKey(OSJ request)
+		static string GetCacheKey(Pelvedor.NetworkRequest request)
 		{
 			// Requests with the same URL share one cache key.
 			return request.Url.GetHashCode().ToString();

@@ -106,9 +106,9 @@ namespace A
             }
         }
 		
-		private YAL request;
+		private NetworkRequest request;
 		
-        public YAL Request
+        public NetworkRequest Request
         {
             get
             {
@@ -219,7 +219,7 @@ namespace A
 			
             // This request is used only by the Url option; the User and SearchPhrase options build
             // their own requests in QP.
-            Request = new YAL(string.Format(FolderUrlFormat, apiKey, folder), folder + OJK.N(30010), OJK.N (129718));
+            Request = new NetworkRequest(string.Format(FolderUrlFormat, apiKey, folder), folder + OJK.N(30010), OJK.N (129718));
         }
 		
         public void QP()
@@ -238,12 +238,12 @@ namespace A
 				// User lookup is two steps: ParseUser resolves UserID, then LoadPhotos fetches
 				// that user's photos.
 				case Pelvedor.FlickrSearchOption.User:
-					var userRequest = new YAL(string.Format(UserLookupUrlFormat, APIKey, Folder), Folder + OJK.N (129608), OJK.N (129718));
+					var userRequest = new NetworkRequest(string.Format(UserLookupUrlFormat, APIKey, Folder), Folder + OJK.N (129608), OJK.N (129718));
 					ParseUser(YGL.IC.W (OJK.N (129621), userRequest, new FlickrManager.ResultHandler(OnUserLoaded), false, OnError));
 					break;
 				case Pelvedor.FlickrSearchOption.SearchPhrase:
 					// Spaces become '+' so a multi-word phrase fits into the query string.
-					var searchRequest = new YAL(string.Format(SearchUrlFormat, APIKey, Folder.Replace(' ', '+')), Folder + OJK.N (129636), OJK.N (129718));
+					var searchRequest = new NetworkRequest(string.Format(SearchUrlFormat, APIKey, Folder.Replace(' ', '+')), Folder + OJK.N (129636), OJK.N (129718));
 					ParsePhotos(YGL.IC.W (string.Format(OJK.N (49857), APIKey, Folder), searchRequest, new FlickrManager.ResultHandler(OnSearchLoaded), false, OnError));
 					break;
 				case Pelvedor.FlickrSearchOption.Url:
@@ -263,14 +263,14 @@ namespace A
 			{
 				YK entry = YK.H (OJK.N (129655), new object[]{UserID});
 				// change the request to get the album of the username we identified
-				YAL photosRequest = null;
+				NetworkRequest photosRequest = null;
 				if (forUser)
 				{
-					photosRequest = new YAL(string.Format(UserPhotosUrlFormat, APIKey, Page, PerPage, UserID), Folder + OJK.N (129720), OJK.N (129718));
+					photosRequest = new NetworkRequest(string.Format(UserPhotosUrlFormat, APIKey, Page, PerPage, UserID), Folder + OJK.N (129720), OJK.N (129718));
 				}
 				else
 				{
-					photosRequest = new YAL(string.Format(PhotosUrlFormat, APIKey, Page, PerPage), Folder + OJK.N (129737), OJK.N (129718));
+					photosRequest = new NetworkRequest(string.Format(PhotosUrlFormat, APIKey, Page, PerPage), Folder + OJK.N (129737), OJK.N (129718));
 				}
 				ParsePhotos(YGL.IC.W (string.Format(OJK.N (49857), APIKey, Folder), photosRequest, new FlickrManager.ResultHandler(OnPhotosLoaded), false, OnError));
 			}

@@ -75,7 +75,7 @@ namespace A
                 userId;
 
         private
-            OSJ
+            Pelvedor.NetworkRequest
                 request;
 
         private
@@ -117,7 +117,7 @@ namespace A
             // The address lookup request is built up front. Load uses it for the Url option and
             // for any unknown option.
             Request =
-                new OSJ(
+                new Pelvedor.NetworkRequest(
                     String
                         .Format(
                             UrlLookupFormat,
@@ -212,7 +212,7 @@ namespace A
             }
         } //
 
-        public OSJ Request
+        public Pelvedor.NetworkRequest Request
         {
             get
             {
@@ -383,7 +383,7 @@ namespace A
 
         public void Load()
         {
-            OSJ
+            Pelvedor.NetworkRequest
                 userRequest,
                 searchRequest;
 
@@ -410,7 +410,7 @@ namespace A
                     .FlickrSearchOption
                         .User:
                     userRequest =
-                        new OSJ(
+                        new Pelvedor.NetworkRequest(
                             String
                                 .Format(
                                     UserLookupFormat,
@@ -449,7 +449,7 @@ namespace A
                     .FlickrSearchOption
                         .SearchPhrase:
                     searchRequest =
-                        new OSJ(
+                        new Pelvedor.NetworkRequest(
                             String
                                 .Format(
                                     SearchFormat,
@@ -529,7 +529,7 @@ namespace A
                 userPhotos
         )
         {
-            OSJ
+            Pelvedor.NetworkRequest
                 photoRequest;
 
             // Without a user id nothing is requested and no event fires, so a user lookup that
@@ -567,7 +567,7 @@ namespace A
                                     UserID}
                             );
                     photoRequest =
-                        new OSJ(
+                        new Pelvedor.NetworkRequest(
                             url,
                             Folder
                                 +
@@ -582,7 +582,7 @@ namespace A
                 else
                 {
                     photoRequest =
-                        new OSJ(
+                        new Pelvedor.NetworkRequest(
                             String
                                 .Format(
                                     PhotosFormat,

@@ -40,7 +40,7 @@ namespace A
 		/// <summary>
 		/// Builds the webservice record for the calendar events request
 		/// </summary>
-		protected OSJ GetWebserviceRecord(XGT r)
+		protected NetworkRequest GetWebserviceRecord(XGT r)
 		{
 			// The window runs from six months before today to twelve months after; for today 2
 			// March that is 2 September of last year to 2 March next year.
@@ -55,7 +55,7 @@ namespace A
 				);
 			// The cache key is the URL hash, so the same calendar on a different day misses the
 			// cache because the window changes.
-			return new OSJ(url, (url.GetHashCode()).ToString(), String.Empty, null, null);
+			return new NetworkRequest(url, (url.GetHashCode()).ToString(), String.Empty, null, null);
 		}
 
 		/// <summary>
@@ -98,7 +98,7 @@ namespace A
 		/// <summary>
 		/// Computes the cache key for a webservice record
 		/// </summary>
-        private static String PrimaryUpdateEventLogic(OSJ m)
+        private static String PrimaryUpdateEventLogic(NetworkRequest m)
         {
             // Must match the key built in GetWebserviceRecord so cached entries are found.
             return m.Url.GetHashCode().ToString();

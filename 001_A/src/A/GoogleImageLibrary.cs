@@ -32,9 +32,9 @@ namespace A
             }
         }
         
-        private YAL request;
+        private NetworkRequest request;
         
-        public YAL Request
+        public NetworkRequest Request
         {
             get
             {
@@ -122,7 +122,7 @@ namespace A
 			Folder = album;
             
             // The cache key comes from the URL's hash, so the same user and album share one key.
-            Request = new YAL( RequestUrl, RequestUrl.GetHashCode().ToString() + OJK.N(74816), OJK.N (130417));
+            Request = new NetworkRequest( RequestUrl, RequestUrl.GetHashCode().ToString() + OJK.N(74816), OJK.N (130417));
         }
 		
         public void QP()

@@ -10,7 +10,7 @@ namespace A
 	/// </summary>
 	internal class ICL<TResult, TKey, TRaw> : OAL<TKey>, MGL, TCL where TResult : class where TRaw : class where TKey : class
 	{
-		internal delegate TKey PCL(YAL request);
+		internal delegate TKey PCL(Pelvedor.NetworkRequest request);
 		internal delegate TResult ACL(TRaw data, KCL onErrorHandler = null);
 		internal delegate object JCL(Type type, TResult DataObject);
 
@@ -18,10 +18,10 @@ namespace A
 		/// Set only by the factory constructor; when present, every QP call builds a new Request
 		/// from it.
 		/// </summary>
-		private Func<YAL> requestFactory;
+		private Func<Pelvedor.NetworkRequest> requestFactory;
 		private NPL<TKey, TRaw> cache;
 
-		private YAL request;
+		private Pelvedor.NetworkRequest request;
 		private ACL parseHandler;
 
 		private JCL parseDataAsListHandler;
@@ -45,7 +45,7 @@ namespace A
 			}
 		}
 
-		public YAL Request {
+		public Pelvedor.NetworkRequest Request {
 			get {
 				return this.request;
 			}
@@ -239,7 +239,7 @@ namespace A
 			}
 		}
 
-		public ICL (YAL request, NPL<TKey, TRaw> cache, PCL createKey)
+		public ICL (Pelvedor.NetworkRequest request, NPL<TKey, TRaw> cache, PCL createKey)
 		{
 			this.Request = request;
 			this.Cache = cache;
@@ -252,7 +252,7 @@ namespace A
 		/// All three arguments pass through PEL.Q first, and the factory is called once here so
 		/// Request is set even before the first load.
 		/// </summary>
-		public ICL (Func<YAL> requestFactory, NPL<TKey, TRaw> cache, PCL createKey)
+		public ICL (Func<Pelvedor.NetworkRequest> requestFactory, NPL<TKey, TRaw> cache, PCL createKey)
 		{
 			PEL.Q (OJK.N (116766), requestFactory);
 			PEL.Q (OJK.N (116809), cache);
@@ -309,7 +309,7 @@ namespace A
 		/// Expired means the age reached CacheTimeOut; an age equal to the timeout already counts
 		/// as expired.
 		/// </summary>
-		protected bool YIN (YAL request)
+		protected bool YIN (Pelvedor.NetworkRequest request)
 		{
 			bool expired;
 			var age = DateTime.Now - this.Cache.W (request);
@@ -333,7 +333,7 @@ namespace A
 			if (this.failedHandlers != null) {
 				this.failedHandlers (error);
 			}
-			YAL o = failedRequest as YAL;
+			Pelvedor.NetworkRequest o = failedRequest as Pelvedor.NetworkRequest;
 			if (o != null) {
 				if (o.ContinueWithOnFailed != null) {
 					if ((error as Exception) != null && (error as Exception).Message == OJK.N (27117)) {

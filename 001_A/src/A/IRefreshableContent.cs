@@ -11,7 +11,7 @@ namespace A
         /// <summary>
         /// Request used for refreshing.
         /// </summary>
-        YAL Request { get; set; }
+        Pelvedor.NetworkRequest Request { get; set; }
         /// <summary>
         /// Data loaded by the last refresh.
         /// </summary>

@@ -3,6 +3,6 @@ namespace A {
     /// Implemented by objects that carry a request.
     /// </summary>
     internal interface IRequestHolder {
-        YAL Request { get; set; }
+        Pelvedor.NetworkRequest Request { get; set; }
     }
 }

@@ -36,9 +36,9 @@ namespace A
 			
 			// The cache key is the hash of the full URL, token included, so a new token yields a
 			// new cache entry.
-			var request = new InstagramRequest<InstagramCommentRootObject<Caption>> (new VHU (url, url.GetHashCode ().ToString (), WEB.U (497408), null, null), InstagramDataSource.TheOne.InstagramRequestQueue, InstagramDataSource.TokenProvider);
+			var request = new InstagramRequest<InstagramCommentRootObject<Caption>> (new NetworkRequest(url, url.GetHashCode ().ToString (), WEB.U (497408), null, null), InstagramDataSource.TheOne.InstagramRequestQueue, InstagramDataSource.TokenProvider);
 			// Comments are fetched as a single page; paging is never followed.
-			request.HasNextPage = delegate(InstagramCommentRootObject<Caption> data, VHU currentRequest) {
+			request.HasNextPage = delegate(InstagramCommentRootObject<Caption> data, NetworkRequest currentRequest) {
 				return false;
 			};
 			request.ParseDataAsListHandler = delegate(Type itemType, InstagramCommentRootObject<Caption> data) {

@@ -152,7 +152,7 @@ namespace A
 				
 			var url = String.Format (WEB.U (567720), instagramUserName, tokenProvider.Token);
 			
-			var request = new InstagramRequest<InstagramUserSearchRootObject> (new VHU (url, url.GetHashCode ().ToString (), WEB.U (567850), null, null), this.InstagramRequestQueue, this.tokenProvider);
+			var request = new InstagramRequest<InstagramUserSearchRootObject> (new NetworkRequest(url, url.GetHashCode ().ToString (), WEB.U (567850), null, null), this.InstagramRequestQueue, this.tokenProvider);
 			
 			request.RXU += result =>
 				callBack (null, WEB.U (598844));
@@ -173,7 +173,7 @@ namespace A
 
 			var url = String.Format (WEB.U (567879), token, tokenProvider.Token);
 
-			var request = new InstagramRequest<InstagramUserSelfRootObject> (new VHU (url, url.GetHashCode ().ToString (), WEB.U (567850), null, null), this.InstagramRequestQueue, this.tokenProvider);
+			var request = new InstagramRequest<InstagramUserSelfRootObject> (new NetworkRequest(url, url.GetHashCode ().ToString (), WEB.U (567850), null, null), this.InstagramRequestQueue, this.tokenProvider);
 
 			request.RXU += result =>
 				callBack (null, WEB.U (598844));
@@ -224,7 +224,7 @@ namespace A
 			}				
 		}
 
-		VHU RequestForUserId (string userId)
+		NetworkRequest RequestForUserId (string userId)
 		{
 			if (String.IsNullOrEmpty (userId)) {
 				return null;
@@ -236,10 +236,10 @@ namespace A
 			// property before calling here.
 			var uniqueID = String.Concat (InstagramUserToFind, WEB.U (568334));
 			
-			return new VHU (url, uniqueID.GetHashCode ().ToString (), "", null, null);
+			return new NetworkRequest(url, uniqueID.GetHashCode ().ToString (), "", null, null);
 		}
 		
-		VHU RequestForUserName (string userName)
+		NetworkRequest RequestForUserName (string userName)
 		{
 			if (String.IsNullOrEmpty (userName)) {
 				return null;
@@ -249,7 +249,7 @@ namespace A
 			
 			var uniqueID = String.Concat (userName, WEB.U (568334));
 			
-			return new VHU (url, uniqueID.GetHashCode ().ToString (), "", null, null);
+			return new NetworkRequest(url, uniqueID.GetHashCode ().ToString (), "", null, null);
 		}
 		
 		/// <summary>
@@ -297,12 +297,12 @@ namespace A
 				result = new InstagramRequest<InstagramMediaRootObject> (RequestForUserName (InstagramUserToFind), InstagramUserRequestQueue, this.tokenProvider);
 			}
 
-			result.HasNextPage = delegate(InstagramMediaRootObject data, VHU currentRequest) {
+			result.HasNextPage = delegate(InstagramMediaRootObject data, NetworkRequest currentRequest) {
 				return data != null && data.pagination != null && !String.IsNullOrEmpty (data.pagination.next_url) && data.data != null
 				&& data.data.Count > count / 2;
 			};
 			
-			result.GetNextPage = delegate(InstagramMediaRootObject data, VHU currentRequest) {
+			result.GetNextPage = delegate(InstagramMediaRootObject data, NetworkRequest currentRequest) {
 				return currentRequest.J (data.pagination.next_url);
 			};
 
@@ -316,7 +316,7 @@ namespace A
 			return result;
 		}
 		
-		public VHU Request {
+		public NetworkRequest Request {
 			get;
 			set;
 		}

@@ -5,7 +5,7 @@ namespace A
 	sealed class InstagramRequest<U> : TFI<U, string>
 	{
 		ZRB dataProvider;
-		public InstagramRequest (VHU request, SHU<string, string> queue, ZRB dataProvider) : base (request, queue, null, null, null)
+		public InstagramRequest (Pelvedor.NetworkRequest request, SHU<string, string> queue, ZRB dataProvider) : base (request, queue, null, null, null)
 		{
 			DataProvider = dataProvider;	
 		}

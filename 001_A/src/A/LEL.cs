@@ -27,7 +27,7 @@ namespace A
 														10, 
 														"RSSVideoFeedCacheDependency", 
 														string.Empty,
-														delegate (YAL request)
+														delegate (NetworkRequest request)
 		{
 			return request.Url.GetHashCode().ToString();
 		},
@@ -62,7 +62,7 @@ namespace A
 				webHeaderCollection.Add(HttpRequestHeader.UserAgent, "http://m.m-tube.net/view");
 			}
 			return new ICL<List<CMSListContent>, string, string>
-				(webHeaderCollection != null ? new YAL(feedUrl, feedUrl.GetHashCode ().ToString (), "RSSVideoFeedCacheDependency", (NetworkCredential)null, webHeaderCollection) : new YAL (feedUrl, feedUrl.GetHashCode ().ToString(), "RSSVideoFeedCacheDependency", (NetworkCredential)null, (WebHeaderCollection)null), LEL.IC, new ICL<List<CMSListContent>, string, string>.PCL(delegate (Type type, List<CMSListContent> list)
+				(webHeaderCollection != null ? new NetworkRequest(feedUrl, feedUrl.GetHashCode ().ToString (), "RSSVideoFeedCacheDependency", (NetworkCredential)null, webHeaderCollection) : new NetworkRequest(feedUrl, feedUrl.GetHashCode ().ToString(), "RSSVideoFeedCacheDependency", (NetworkCredential)null, (WebHeaderCollection)null), LEL.IC, new ICL<List<CMSListContent>, string, string>.PCL(delegate (Type type, List<CMSListContent> list)
 			{
 				// The list handler never hands back null; a failed parse becomes an empty list.
 				if (list == null)

@@ -110,7 +110,7 @@ namespace A
             return DateTime.MinValue;
         }
 
-        public GJ Q(O tempData, OSJ requestparam, QYJ<O> finishHandler, bool forceNewData = false, ULJ errorCallBack = null)
+        public GJ Q(O tempData, Pelvedor.NetworkRequest requestparam, QYJ<O> finishHandler, bool forceNewData = false, ULJ errorCallBack = null)
         {
             return this.Q(tempData, (SSJ) requestparam, finishHandler, forceNewData, errorCallBack);
         }
@@ -137,7 +137,7 @@ namespace A
                 return this.DefaultData;
             if (ProcessData == null)
                 throw new Exception(BWU.J(219825));
-            // Kept so the background OSJ fetch can compare the file's old bytes with the new ones.
+            // Kept so the background Pelvedor.NetworkRequest fetch can compare the file's old bytes with the new ones.
             byte[] oldBytes = null;
             GJ result = default(GJ);
             if (!forceNewData)
@@ -203,7 +203,7 @@ namespace A
                     errorCallBack(ex, requestparam);
                 return result;
             }
-            // TLJ requests fetch through their own handler and may save through SaveHandler; OSJ
+            // TLJ requests fetch through their own handler and may save through SaveHandler; Pelvedor.NetworkRequest
             // requests are fetched here as raw bytes.
             if (requestparam is TLJ<GJ>)
             {
@@ -281,10 +281,10 @@ namespace A
                     }
                 }).ConfigureAwait(false);
             }
-            else if (requestparam is OSJ)
+            else if (requestparam is Pelvedor.NetworkRequest)
             {
-                OSJ osjRequest = requestparam as OSJ;
-                // OSJ callers always get DefaultData on this path; the fetched value reaches them
+                Pelvedor.NetworkRequest osjRequest = requestparam as Pelvedor.NetworkRequest;
+                // Pelvedor.NetworkRequest callers always get DefaultData on this path; the fetched value reaches them
                 // only through the cache and finishHandler.
                 result = this.DefaultData;
                 this.taskFactory.StartNew(() =>

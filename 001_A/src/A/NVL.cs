@@ -44,7 +44,7 @@ namespace A
 			// and cache key.
 			if (LSL.N(this.CKN(item), out dataUrl, false, true))
 			{
-				return new ICL<BaseRssFeed<MediaRssChannel>, string, string>(new YAL(dataUrl, dataUrl.GetHashCode().ToString(), OJK.N(177638), (NetworkCredential)null, (WebHeaderCollection)null), NVL.IC, (YAL s) => s.Url.GetHashCode().ToString());
+				return new ICL<BaseRssFeed<MediaRssChannel>, string, string>(new NetworkRequest(dataUrl, dataUrl.GetHashCode().ToString(), OJK.N(177638), (NetworkCredential)null, (WebHeaderCollection)null), NVL.IC, (NetworkRequest s) => s.Url.GetHashCode().ToString());
 			}
 			return null;
 		}

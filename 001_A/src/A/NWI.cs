@@ -250,9 +250,9 @@ namespace A
             ParseData(cache[args.Request.ID]);
         }
         void OnRequestFailed(object sender, SXU<D> args) { RaiseFailed(args.Exception, args.Request); }
-        VHU request;
+        NetworkRequest request;
         [Obsolete("This request goes along with the old cache, and should not be used in this datasource.", true)]
-        public VHU Request { get { return request; } set { request = value; } }
+        public NetworkRequest Request { get { return request; } set { request = value; } }
         internal delegate G HAI(Z data);
     }
 }

@@ -9,10 +9,10 @@ namespace A
 	/// </summary>
 	internal class SCL<TResult, TRaw> : ICL<TResult, string, TRaw>, MCL where TResult : class where TRaw : class
 	{
-		public delegate bool XCL (TResult DataObject, YAL currentRequest);
-		public delegate YAL YCL (TResult DataObject, YAL currentRequest);
+		public delegate bool XCL (TResult DataObject, Pelvedor.NetworkRequest currentRequest);
+		public delegate Pelvedor.NetworkRequest YCL (TResult DataObject, Pelvedor.NetworkRequest currentRequest);
 
-		private YAL firstRequest;
+		private Pelvedor.NetworkRequest firstRequest;
 		private XCL hasNextPage;
 		private YCL getNextPage;
 		/// <summary>
@@ -65,7 +65,7 @@ namespace A
 			}
 		}
 
-		public SCL (YAL firstRequest, NPL<string, TRaw> cache, XCL hasNextPage, YCL getNextPage, PCL createKey = null) : base (firstRequest, cache, null)
+		public SCL (Pelvedor.NetworkRequest firstRequest, NPL<string, TRaw> cache, XCL hasNextPage, YCL getNextPage, PCL createKey = null) : base (firstRequest, cache, null)
 		{
 			this.firstRequest = firstRequest;
 			base.CreateKeyDelegate = ((createKey == null) ? new PCL (this.KTN) : createKey);
@@ -92,7 +92,7 @@ namespace A
 		/// The default key is the URL hash as text, so two URLs with the same hash share one cache
 		/// entry.
 		/// </summary>
-		protected virtual string KTN (YAL request)
+		protected virtual string KTN (Pelvedor.NetworkRequest request)
 		{
 			return request.Url.GetHashCode ().ToString ();
 		}
@@ -134,7 +134,7 @@ namespace A
 		/// Clears DataObject so the next load parses again, and passes the outgoing Request to
 		/// NDL.J before replacing it.
 		/// </summary>
-		public void YIN (YAL nextRequest)
+		public void YIN (Pelvedor.NetworkRequest nextRequest)
 		{
 			base.DataObject = null;
 			if (this.Request != null) {

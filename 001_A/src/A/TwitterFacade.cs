@@ -83,7 +83,7 @@ namespace A
             return value;
         }
 
-        private YAL GetBuilder(int take = 40)
+        private NetworkRequest GetBuilder(int take = 40)
         {
             // The request URL is fixed at construction from Username and take; changing Username
             // later does not rebuild Request.
@@ -92,7 +92,7 @@ namespace A
             HttpWebRequest twitterRequest = twitterRequestBuilder.PrepareRequest();
             // Only the signed credentials and headers are kept from the prepared request, not the
             // request itself.
-            YAL request = new YAL(url, Username.GetHashCode() + OJK.N(74816), OJK.N(75235),
+            NetworkRequest request = new NetworkRequest(url, Username.GetHashCode() + OJK.N(74816), OJK.N(75235),
                                        twitterRequest.Credentials as NetworkCredential,
                                        twitterRequest.Headers);
             return request;
@@ -105,7 +105,7 @@ namespace A
             set { this._username = value; }
         }
 
-        public YAL Request
+        public NetworkRequest Request
         {
             get { return this._request; }
             private set { this._request = value; }
@@ -154,7 +154,7 @@ namespace A
         private List<Tweet> _content;
         private object _lockObj;
         private bool _loading;
-        private YAL _request;
+        private NetworkRequest _request;
         #endregion
 
         #region Public Methods

@@ -43,7 +43,7 @@ namespace A
 
         /// <summary>
         /// Signs the search URL with the tokens from GetOAuthTokens, then copies the credentials
-        /// and headers into an OSJ. The signature covers this exact URL, so SearchPhrase and
+        /// and headers into an Pelvedor.NetworkRequest. The signature covers this exact URL, so SearchPhrase and
         /// ResultsPerPage must be final before this call.
         /// </summary>
         private void CreateRequest() {
@@ -51,7 +51,7 @@ namespace A
             string url = string.Format(string.Concat(TwitterTimeline.SearchUrl, BWU.J(213263)), SearchPhrase, ResultsPerPage);
             Pelvedor.TwitterWebRequestBuilder builder = new Pelvedor.TwitterWebRequestBuilder(new Uri(url), Pelvedor.HTTPVerb.GET, tokens, "");
             HttpWebRequest webRequest = builder.PrepareRequest();
-            Request = new OSJ(
+            Request = new Pelvedor.NetworkRequest(
                 url,
                 string.Concat( SearchPhrase.GetHashCode().ToString(), "-twitter-REST-api-url" ),
                 "Twitter API Search Webservice",
@@ -77,7 +77,7 @@ namespace A
         public string SearchPhrase { get; private set; }
 
         public int ResultsPerPage { get; private set; }
-        public OSJ Request { get; private set; }
+        public Pelvedor.NetworkRequest Request { get; private set; }
 
         /// <summary>
         /// Loads on first read, so the first read can block on the request. It returns null if
@@ -252,7 +252,7 @@ namespace A
             return tokens;
         }
 
-        private OSJ CreateRequest(int numberOfTweets = 40)
+        private Pelvedor.NetworkRequest CreateRequest(int numberOfTweets = 40)
         {
             // Username is escaped through QHT.Y before it goes into the URL that is signed.
             string url = string.Format(UserTimelineUrl + "?screen_name={0}&count={1}", QHT.Y(Username), numberOfTweets);
@@ -260,7 +260,7 @@ namespace A
             Pelvedor.TwitterWebRequestBuilder builder = new Pelvedor.TwitterWebRequestBuilder( new Uri(url), Pelvedor.HTTPVerb.GET, GetOAuthTokens(), "" );
             HttpWebRequest webRequest = builder.PrepareRequest();
 
-            return new OSJ(
+            return new Pelvedor.NetworkRequest(
                 url,
                 Username.GetHashCode().ToString() + "-twitter-REST-api-url", 
                 "Twitter User Timeline Webservice",
@@ -270,7 +270,7 @@ namespace A
         }
 
         public string Username{get;set;}
-        public OSJ Request{get;private set;}
+        public Pelvedor.NetworkRequest Request{get;private set;}
 
         public List<Pelvedor.Tweet> Tweets
         {

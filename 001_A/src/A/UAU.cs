@@ -44,12 +44,12 @@ namespace A
         /// Every request carries the token in the Authorization header. The cache file stem is the
         /// URL string's hash.
         /// </summary>
-        internal OSJ BaseUrlDataSource(string url)
+        internal NetworkRequest BaseUrlDataSource(string url)
         {
             var webheaderDataCollection = new WebHeaderCollection();
             webheaderDataCollection.Add(HttpRequestHeader.Authorization,
                                         String.Format(BWU.J(576729), token));
-            OSJ data = new OSJ(
+            NetworkRequest data = new NetworkRequest(
               url,
               string.Format(((object) url).GetHashCode().ToString() +
                             BWU.J(252370),
@@ -122,7 +122,7 @@ namespace A
             {
                 case NewPagingDataParamEnum.LTRIM:
                 {
-                    OSJ baseUrlData =
+                    NetworkRequest baseUrlData =
                       BaseUrlDataSource(url);
                     MLJ<string, string> dataProvider = Cache;
                     return new
@@ -150,7 +150,7 @@ namespace A
 
                 case NewPagingDataParamEnum.APPEND:
                 {
-                    OSJ baseUrlData =
+                    NetworkRequest baseUrlData =
                       BaseUrlDataSource(url);
                     MLJ<string, string> dataProvider = Cache;
                     return new
@@ -197,7 +197,7 @@ namespace A
         /// <summary>
         /// Paging stops when the response, its paging block, or the next link is missing or empty.
         /// </summary>
-        private bool HasMorePages(VimeoRootObject foundData, OSJ request)
+        private bool HasMorePages(VimeoRootObject foundData, NetworkRequest request)
         {
             if (foundData == null)
                 return false;
@@ -212,7 +212,7 @@ namespace A
         /// Called only after HasMorePages returned true, so paging.next is non-null here. The next
         /// link is joined onto the base URI.
         /// </summary>
-        private OSJ NextPageRequest(VimeoRootObject foundData, OSJ dataObj)
+        private NetworkRequest NextPageRequest(VimeoRootObject foundData, NetworkRequest dataObj)
         {
             return
               dataObj.R(
@@ -269,13 +269,13 @@ namespace A
         /// <summary>
         /// The hash of the request URL, so each page URL is cached on its own.
         /// </summary>
-        private static string GetAlbumCacheKey(OSJ request)
+        private static string GetAlbumCacheKey(NetworkRequest request)
         {
             return ((object) request.Url).GetHashCode().
                                           ToString();
         }
 
-        private static string GetVideosCacheKey(OSJ request)
+        private static string GetVideosCacheKey(NetworkRequest request)
         {
             return ((object) request.Url).GetHashCode().
                                           ToString();

@@ -22,13 +22,13 @@ namespace A {
 
 		public VideoVimeoChannelDataSource() { }
 
-		internal YAL CreateRequest(string Q)
+		internal NetworkRequest CreateRequest(string Q)
 		{
 			WebHeaderCollection headers = new WebHeaderCollection();
 			// Every request sends the access token as a Bearer Authorization header.
 			headers.Add(HttpRequestHeader.Authorization, string.Format("Bearer {0}", this.accessToken));
 
-			return new YAL(Q, string.Format(((object)Q).GetHashCode().ToString() + "-j.dat"), "VideoVimeoChannelDataSource", (NetworkCredential)null, headers);
+			return new NetworkRequest(Q, string.Format(((object)Q).GetHashCode().ToString() + "-j.dat"), "VideoVimeoChannelDataSource", (NetworkCredential)null, headers);
 		}
 
 		protected override string CKN(GPL Q)
@@ -72,7 +72,7 @@ namespace A {
 			// Both kinds are wired the same way. Either kind can page whenever the response has a
 			// next link.
 			if (RequestKind.Channel == N)
-				return new SCL<VimeoRootObject, string>(this.CreateRequest(Q), VideoVimeoChannelDataSource.Cache, null, null, (ICL<VimeoRootObject, string, string>.PCL)((YAL request) => ((object)request.Url).GetHashCode().ToString()))
+				return new SCL<VimeoRootObject, string>(this.CreateRequest(Q), VideoVimeoChannelDataSource.Cache, null, null, (ICL<VimeoRootObject, string, string>.PCL)((NetworkRequest request) => ((object)request.Url).GetHashCode().ToString()))
 				{
 					HasNextPage = this.HasMorePages,
 					GetNextPage = this.GetNextPageRequest,
@@ -80,7 +80,7 @@ namespace A {
 					ParseDataAsListHandler = this.ToVideoList
 				};
 			else if (RequestKind.Video == N)
-				return new SCL<VimeoRootObject, string>(this.CreateRequest(Q), VideoVimeoChannelDataSource.Cache, null, null, (ICL<VimeoRootObject, string, string>.PCL)((YAL request) => ((object)request.Url).GetHashCode().ToString()))
+				return new SCL<VimeoRootObject, string>(this.CreateRequest(Q), VideoVimeoChannelDataSource.Cache, null, null, (ICL<VimeoRootObject, string, string>.PCL)((NetworkRequest request) => ((object)request.Url).GetHashCode().ToString()))
 				{
 					HasNextPage = this.HasMorePages,
 					GetNextPage = this.GetNextPageRequest,
@@ -103,7 +103,7 @@ namespace A {
 		/// <summary>
 		/// Paging stops when the response, its paging block or its next link is missing or empty.
 		/// </summary>
-		bool HasMorePages(VimeoRootObject Q, YAL N)
+		bool HasMorePages(VimeoRootObject Q, NetworkRequest N)
 		{
 			if (Q == null)
 				return false;
@@ -114,7 +114,7 @@ namespace A {
 			return true;
 		}
 
-		YAL GetNextPageRequest(VimeoRootObject Q, YAL N)
+		NetworkRequest GetNextPageRequest(VimeoRootObject Q, NetworkRequest N)
 		{
 			// paging.next is a path, so the API host is put in front of it.
 			var Z = N.Z(string.Format("https://{0}{1}", this.apiHost, Q.paging.next));

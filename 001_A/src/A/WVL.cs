@@ -16,7 +16,7 @@ namespace A
         public NPL<string, string> UserCache;
         private bool isNumericUser;
         private string instagramUserToFind;
-        private YAL request;
+        private NetworkRequest request;
 
         public WVL()
         {
@@ -142,7 +142,7 @@ namespace A
             }
             string url = string.Format("https://api.instagram.com/v1/users/search?q={0}&access_token={1}", query, this.authenticator.Token);
             // The request's cache key is the URL hash, and that URL includes the token.
-            YVL<InstagramUserSearchRootObject> yVL = new YVL<InstagramUserSearchRootObject>(new YAL(url, url.GetHashCode().ToString(), "AMInstagram", null, null), this.MediaCache, this.authenticator);
+            YVL<InstagramUserSearchRootObject> yVL = new YVL<InstagramUserSearchRootObject>(new NetworkRequest(url, url.GetHashCode().ToString(), "AMInstagram", null, null), this.MediaCache, this.authenticator);
             yVL.QKL += delegate(object sender)
             {
                 callback(null, "LoadingErrorUnknown");
@@ -162,7 +162,7 @@ namespace A
                 return null;
             }
             string url = string.Format("https://api.instagram.com/v1/users/{0}/?access_token={1}", userId, this.authenticator.Token);
-            YVL<InstagramUserSelfRootObject> yVL = new YVL<InstagramUserSelfRootObject>(new YAL(url, url.GetHashCode().ToString(), "AMInstagram", null, null), this.MediaCache, this.authenticator);
+            YVL<InstagramUserSelfRootObject> yVL = new YVL<InstagramUserSelfRootObject>(new NetworkRequest(url, url.GetHashCode().ToString(), "AMInstagram", null, null), this.MediaCache, this.authenticator);
             yVL.QKL += delegate(object sender)
             {
                 callback(null, "LoadingErrorUnknown");
@@ -207,7 +207,7 @@ namespace A
             }
             return null;
         }
-        private YAL CreateMediaRequest(string userId)
+        private NetworkRequest CreateMediaRequest(string userId)
         {
             if (string.IsNullOrEmpty(userId))
             {
@@ -217,9 +217,9 @@ namespace A
             // The cache key is built from InstagramUserToFind, not from the userId argument, so it
             // must be set before this is called.
             string text2 = this.InstagramUserToFind + "_DIN";
-            return new YAL(text, text2.GetHashCode().ToString(), "", null, null);
+            return new NetworkRequest(text, text2.GetHashCode().ToString(), "", null, null);
         }
-        private YAL CreateUserRequest(string userName)
+        private NetworkRequest CreateUserRequest(string userName)
         {
             if (string.IsNullOrEmpty(userName))
             {
@@ -227,7 +227,7 @@ namespace A
             }
             string text = string.Format(this.ApiUrlFormat, string.Format(this.UserUrlFormat, userName, this.authenticator.Token));
             string text2 = userName + "_DIN";
-            return new YAL(text, text2.GetHashCode().ToString(), "", null, null);
+            return new NetworkRequest(text, text2.GetHashCode().ToString(), "", null, null);
         }
         protected override string CKN(GPL configuration)
         {
@@ -269,8 +269,8 @@ namespace A
             }
             // Another page is fetched only while a next_url exists and the last page returned more
             // than 10 items, which is half of num.
-            yVL.HasNextPage = ((InstagramMediaRootObject media, YAL pageRequest) => media != null && media.pagination != null && !string.IsNullOrEmpty(media.pagination.next_url) && media.data != null && media.data.Count > num / 2);
-            yVL.GetNextPage = ((InstagramMediaRootObject media, YAL pageRequest) => pageRequest.Z(media.pagination.next_url));
+            yVL.HasNextPage = ((InstagramMediaRootObject media, NetworkRequest pageRequest) => media != null && media.pagination != null && !string.IsNullOrEmpty(media.pagination.next_url) && media.data != null && media.data.Count > num / 2);
+            yVL.GetNextPage = ((InstagramMediaRootObject media, NetworkRequest pageRequest) => pageRequest.Z(media.pagination.next_url));
             yVL.ParseDataAsListHandler = (Type type, InstagramMediaRootObject media) =>
             {
                 if (media != null)
@@ -281,7 +281,7 @@ namespace A
             };
             return yVL;
         }
-        public YAL Request
+        public NetworkRequest Request
         {
             get
             {

@@ -28,7 +28,7 @@ namespace A
 
         private int resultsPerPage;
 
-        private VHU request;
+        private Pelvedor.NetworkRequest request;
 
         #endregion
 
@@ -62,14 +62,14 @@ namespace A
         private void BuildRequest()
         {
             // Tokens are fetched per request build; the signed headers and credentials are copied
-            // into the VHU so the cache layer can replay the request.
+            // into the Pelvedor.NetworkRequest so the cache layer can replay the request.
             Pelvedor.OAuthTokens tokens = CSU.TZI();
             string url = string.Format(CSU.GWU + WEB.U(213258), this.SearchPhrase, this.ResultsPerPage);
             Pelvedor.TwitterWebRequestBuilder builder = new Pelvedor.TwitterWebRequestBuilder(new System.Uri(url), Pelvedor.HTTPVerb.GET, tokens, "");
             System.Net.HttpWebRequest webRequest = builder.PrepareRequest();
             // The cache key uses SearchPhrase.GetHashCode, which is only stable within one process
             // run, so cached entries may not be found after a restart.
-            this.Request = new VHU(url, this.SearchPhrase.GetHashCode().ToString() + WEB.U(213291), WEB.U(213302), webRequest.Credentials as System.Net.NetworkCredential, webRequest.Headers);
+            this.Request = new Pelvedor.NetworkRequest(url, this.SearchPhrase.GetHashCode().ToString() + WEB.U(213291), WEB.U(213302), webRequest.Credentials as System.Net.NetworkCredential, webRequest.Headers);
         }
 
         #endregion
@@ -102,7 +102,7 @@ namespace A
             }
         }
 
-        public VHU Request
+        public Pelvedor.NetworkRequest Request
         {
             get
             {

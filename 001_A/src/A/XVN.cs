@@ -460,7 +460,7 @@ namespace A {
     [ObsoleteAttribute("Not supported anymore, only for older components",
       error:true)]
     public
-    YAL Request {
+    Pelvedor.NetworkRequest Request {
       get { return null; }
       set { }
     }

@@ -6,7 +6,7 @@ namespace A
     {
         private KNN authenticator;
 
-        public YVL(YAL dmrequest, NPL<string, string> cache, KNN instagram)
+        public YVL(Pelvedor.NetworkRequest dmrequest, NPL<string, string> cache, KNN instagram)
             : base(dmrequest, cache)
         {
             Authenticator = instagram;

@@ -29,7 +29,7 @@ namespace A
 		private TimeSpan timeout;
 
 		[Obsolete("The network request will be ignored and is here because of legacy code", true)]
-		public YAL Request { get; set; }
+		public NetworkRequest Request { get; set; }
 
 		public event LCL VNL;
 		public event NWL QKL;

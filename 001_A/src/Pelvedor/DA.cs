@@ -285,7 +285,7 @@ namespace Pelvedor
             }
 
             var Uri = string.Format("https://api.instagram.com/v1/media/{0}/comments?access_token={1}", Item["InstagramId"], WVL.YIN.Token);
-            return new YVL<InstagramCommentRootObject<Caption>>(new YAL(Uri, Uri.GetHashCode().ToString(), "InstagramComments", null, null),
+            return new YVL<InstagramCommentRootObject<Caption>>(new NetworkRequest(Uri, Uri.GetHashCode().ToString(), "InstagramComments", null, null),
                 WVL.YIN.IC, WVL.YIN)
             {
                 // Comments come back as one page and are never paged further.
@@ -355,7 +355,7 @@ namespace Pelvedor
         /// <summary>
         /// Gets or Sets the Request related to this CollectionContainer.
         /// </summary>
-        public YAL Request
+        public NetworkRequest Request
         {
             get
             {

@@ -25,7 +25,7 @@ namespace Pelvedor
         public event Action QXU;
 
 
-        private Func<VHU> requestFactory;
+        private Func<NetworkRequest> requestFactory;
 
         private object dataObject;
         private object parsedList;
@@ -69,7 +69,7 @@ namespace Pelvedor
         }
 
 
-        protected bool TZI(VHU request)
+        protected bool TZI(NetworkRequest request)
         {
             return (DateTime.Now - Cache.T((LHU)request) >= Cache.CacheTimeOut);
         }
@@ -95,7 +95,7 @@ namespace Pelvedor
 
 
             // On error, continue with another request.
-            var failedRequest = request as VHU;            
+            var failedRequest = request as NetworkRequest;            
             if (failedRequest != null && failedRequest.ContinueWithOnFailed != null)
             {
                 var exception = error as Exception;
@@ -124,18 +124,18 @@ namespace Pelvedor
                 bComplete();
         }
         internal delegate TData VFI(TRaw data, RFI onErrorHandler = null);
-        internal delegate TKey EFI(VHU request);
+        internal delegate TKey EFI(NetworkRequest request);
         internal delegate object GFI(Type type, TData DataObject);
 
         private VFI parseHandler;
         private GFI parseDataAsListHandler;
         private EFI createKeyDelegate;
 
-        private VHU request;
+        private NetworkRequest request;
         private SHU<TKey, TRaw> cache;
 
 
-        public DFI(VHU request, SHU<TKey, TRaw> cache, EFI createKey)
+        public DFI(NetworkRequest request, SHU<TKey, TRaw> cache, EFI createKey)
         {
             Request = request;
             Cache = cache;
@@ -144,7 +144,7 @@ namespace Pelvedor
             DataObject = null;
         }
 
-        public DFI(Func<VHU> requestFactory, SHU<TKey, TRaw> cache, EFI createKey)
+        public DFI(Func<NetworkRequest> requestFactory, SHU<TKey, TRaw> cache, EFI createKey)
         {
             BHI.N(WEB.U(484403), requestFactory);
             BHI.N(WEB.U(484446), cache);
@@ -282,7 +282,7 @@ namespace Pelvedor
             HXU(state);
         }
 
-        public VHU Request
+        public NetworkRequest Request
         {
             get { return request; }
             set { request = value; }

@@ -38,7 +38,7 @@ namespace Pelvedor
 			this.cache = G;
 		}
 		[Obsolete("This request goes along with the old cache, and should not be used in this datasource.", true)]
-		public OSJ Request
+		public NetworkRequest Request
 		{
 			get;
 			set;

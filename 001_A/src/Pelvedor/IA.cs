@@ -27,7 +27,7 @@ namespace Pelvedor
                 return null;
 
             var uy = JGL.YIN.YIN(string.Concat(Item["fb_fotoid"], "?fields=picture"), false);
-            return new AGL<FacebookModel.RootObject<FacebookModel.Album>>(new YAL(uy, (uy).GetHashCode().ToString(), "FacebookToSyndication_a", null, null), JGL.YIN.IC, JGL.YIN)
+            return new AGL<FacebookModel.RootObject<FacebookModel.Album>>(new NetworkRequest(uy, (uy).GetHashCode().ToString(), "FacebookToSyndication_a", null, null), JGL.YIN.IC, JGL.YIN)
             {
                 // Empty albums (count 0) are skipped. A null reply gives null, not an empty list.
                 ParseDataAsListHandler = (type, result) =>
@@ -71,7 +71,7 @@ namespace Pelvedor
             }
 
             var uy = GetPhotos(Item);
-            return new AGL<FacebookModel.RootObject<FacebookModel.Photo>>(new YAL(uy, (uy).GetHashCode().ToString(), "FacebookToSyndication_b", null, null), JGL.YIN.IC, JGL.YIN)
+            return new AGL<FacebookModel.RootObject<FacebookModel.Photo>>(new NetworkRequest(uy, (uy).GetHashCode().ToString(), "FacebookToSyndication_b", null, null), JGL.YIN.IC, JGL.YIN)
             {
                 HasNextPage = (result, request) =>
                 {

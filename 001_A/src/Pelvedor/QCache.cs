@@ -185,7 +185,7 @@ namespace Pelvedor
         /// <param name="forced">Forced request, meaning query internet and replace existing cache every time,
         /// whether the cached data is available or not.</param>
         /// <param name="errorCallBack">Error call back.</param>
-        public TValue Get(TKey item, YAL request, OAL<TKey> saveHandler, bool forced = false, RAL errorCallBack = null)
+        public TValue Get(TKey item, NetworkRequest request, OAL<TKey> saveHandler, bool forced = false, RAL errorCallBack = null)
         {
             return HandleCache (item, request, saveHandler, forced, errorCallBack);
         }
@@ -363,8 +363,8 @@ namespace Pelvedor
                     }
                 }).ConfigureAwait(false);
             }
-            else if (request is YAL) {
-                var __request = request as YAL;
+            else if (request is NetworkRequest) {
+                var __request = request as NetworkRequest;
 
                 // By default we clear the existing data
                 newData = DefaultData;

@@ -14,10 +14,10 @@ namespace Pelvedor
     /// </summary>
     internal class TFI<TData, TRaw> : DFI<TData, string, TRaw>, KFI
     {
-        public delegate VHU YFI(TData DataObject, VHU currentRequest);
-        public delegate bool ZFI(TData DataObject, VHU currentRequest);
+        public delegate NetworkRequest YFI(TData DataObject, NetworkRequest currentRequest);
+        public delegate bool ZFI(TData DataObject, NetworkRequest currentRequest);
 
-        private VHU firstRequest;
+        private NetworkRequest firstRequest;
         private object previousPages;
 		private object combinedPages;
 
@@ -27,7 +27,7 @@ namespace Pelvedor
 		public event EventHandler EHU;
 
         
-        public TFI(VHU request, SHU<string, TRaw> cache, ZFI hasNextPage, YFI getNextPage, DFI<TData, string, TRaw>.EFI createKey = null)
+        public TFI(NetworkRequest request, SHU<string, TRaw> cache, ZFI hasNextPage, YFI getNextPage, DFI<TData, string, TRaw>.EFI createKey = null)
             : base(request, cache, null)
         {
             firstRequest = request;
@@ -59,7 +59,7 @@ namespace Pelvedor
         }
 
 
-        protected virtual string QZI(VHU request)
+        protected virtual string QZI(NetworkRequest request)
         {
             // The hash is text, so it can collide for different URLs.
             return request.Url.GetHashCode().ToString();
@@ -103,7 +103,7 @@ namespace Pelvedor
         }
 
 		// Replace a Request - keep the old object.
-		public new void TZI(VHU request)
+		public new void TZI(NetworkRequest request)
 		{
 			// Clear cached value, since we are about to load a new request.
             DataObject = null;

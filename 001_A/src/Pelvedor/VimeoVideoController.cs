@@ -30,13 +30,13 @@ namespace Pelvedor
         /// Each request carries the authorization header. Its cache file name comes from the URL
         /// hash, so equal URLs reuse one file.
         /// </summary>
-        VHU CreateRequest(String url)
+        NetworkRequest CreateRequest(String url)
         {
             System.Net.WebHeaderCollection headers = new System.Net.WebHeaderCollection();
             headers.Add(System.Net.HttpRequestHeader.Authorization, String.Format(WEB.U(576226), AccessToken));
 
             // For example, a URL whose hash is 12345 is stored as "12345.html".
-            VHU request = new VHU(url, String.Format("{0}.html", url.GetHashCode().ToString()), "resultCache", null, headers);
+            NetworkRequest request = new NetworkRequest(url, String.Format("{0}.html", url.GetHashCode().ToString()), "resultCache", null, headers);
 
             return request;
         }
@@ -157,7 +157,7 @@ namespace Pelvedor
         /// Reports a next page only when the response includes a non-empty paging.next, so a null
         /// root or missing paging stops paging.
         /// </summary>
-        Boolean CheckHasNextPage(VimeoRootObject root, VHU request)
+        Boolean CheckHasNextPage(VimeoRootObject root, NetworkRequest request)
         {
             if (root == null)
             {
@@ -181,7 +181,7 @@ namespace Pelvedor
         /// Called only after CheckHasNextPage returned true, which guarantees root.paging and its
         /// next value exist. The new request combines the base URL with paging.next.
         /// </summary>
-        VHU CreateNextPageRequest(VimeoRootObject root, VHU request)
+        NetworkRequest CreateNextPageRequest(VimeoRootObject root, NetworkRequest request)
         {
             return request.J(String.Format(FBI.N(new Byte[] { 123, 48, 125, 123, 49, 125 }), ApiBaseUrl, root.paging.next));
         }
@@ -224,12 +224,12 @@ namespace Pelvedor
         /// The key depends only on the URL, so both feed types share an entry when the URLs are
         /// equal.
         /// </summary>
-        static String GetRelatedLinkCacheKey(VHU request)
+        static String GetRelatedLinkCacheKey(NetworkRequest request)
         {
             return (request.Url).GetHashCode().ToString();
         }
 
-        static String GetStandardCacheKey(VHU request)
+        static String GetStandardCacheKey(NetworkRequest request)
         {
             return (request.Url).GetHashCode().ToString();
         }
