@@ -1,0 +1,98 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// The device facts and stored settings of <see cref="SystemInfo"/> under the names that a copy of the
+	/// framework in A/ gives them: YU loads a setting with its default, KU saves one (and with only the
+	/// key loads it, with a list of keys clears them), the rest are SystemInfo's own properties.
+	/// </summary>
+	internal static class USI
+	{
+		internal static string AppName
+		{
+			get { return SystemInfo.AppName; }
+		}
+
+		internal static string AppTitle
+		{
+			get { return SystemInfo.AppTitle; }
+		}
+
+		internal static Version AppVersion
+		{
+			get { return SystemInfo.AppVersion; }
+		}
+
+		internal static string BuildConfiguration
+		{
+			get { return SystemInfo.BuildConfiguration; }
+		}
+
+		internal static string CacheFolder
+		{
+			get { return SystemInfo.CacheFolder; }
+		}
+
+		internal static string Country
+		{
+			get { return SystemInfo.Country; }
+		}
+
+		internal static string DataFolder
+		{
+			get { return SystemInfo.DataFolder; }
+		}
+
+		internal static string DeviceID
+		{
+			get { return SystemInfo.DeviceID; }
+		}
+
+		internal static string DeviceName
+		{
+			get { return SystemInfo.DeviceName; }
+		}
+
+		internal static string Language
+		{
+			get { return SystemInfo.Language; }
+		}
+
+		internal static string Platform
+		{
+			get { return SystemInfo.Platform; }
+		}
+
+		internal static string PlatformOS
+		{
+			get { return SystemInfo.PlatformOS; }
+		}
+
+		internal static string PlatformVersion
+		{
+			get { return SystemInfo.PlatformVersion; }
+		}
+
+		internal static string YU(string name, string defaultValue)
+		{
+			return SystemInfo.LoadSetting(name, defaultValue);
+		}
+
+		internal static string KU(string name)
+		{
+			return SystemInfo.LoadSetting(name);
+		}
+
+		internal static void KU(string name, string value)
+		{
+			SystemInfo.SaveSetting(name, value);
+		}
+
+		internal static void KU(string[] names)
+		{
+			SystemInfo.ClearSetting(names);
+		}
+	}
+}
