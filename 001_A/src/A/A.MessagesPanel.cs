@@ -19,6 +19,7 @@ using Newtonsoft.Json.Linq;
 
 using Pelvedor.DataModel;
 using System.Data;
+using Pelvedor.IoC;
 
 namespace A
 {

@@ -14,6 +14,7 @@ using Android.Widget;
 using Pelvedor;
 using Pelvedor.DataModel;
 using Pelvedor.Scripting;
+using Pelvedor.IoC;
 using DataListView = A.DataListTypes.DataListView;
 
 namespace A

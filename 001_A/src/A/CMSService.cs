@@ -8,6 +8,7 @@ namespace A {
 
     using Pelvedor;
     using Pelvedor.DataModel;
+    using Pelvedor.IoC;
 
     [Component(typeof(ICMSService), Pelvedor.IoC.RegistrationType.Singleton)]
     sealed partial class CMSService : ICMSService {

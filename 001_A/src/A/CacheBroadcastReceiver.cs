@@ -1,4 +1,5 @@
 using Android.Content;
+using Pelvedor.IoC;
 using static Pelvedor.AndroidExtensions;
 using static System.Linq.Enumerable;
 

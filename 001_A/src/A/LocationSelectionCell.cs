@@ -8,6 +8,7 @@ using Android.Views;
 using Android.Widget;
 
 using Pelvedor;
+using Pelvedor.IoC;
 
 namespace A
 {

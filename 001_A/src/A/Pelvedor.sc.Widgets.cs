@@ -15,6 +15,7 @@ using Pelvedor;
 using Pelvedor.DataModel;
 using Pelvedor.Scripting;
 using RR;
+using Pelvedor.IoC;
 namespace A
 {
 	[WidgetAlias("Lijst")]
