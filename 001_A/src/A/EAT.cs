@@ -745,7 +745,7 @@ namespace A {
                     newMachineApp.DataTables = PTT.GJ<ROJ>(dataSet.Tables[BWU.J(256699)], null);
                 }
                 if (dataSet.Tables.Contains(BWU.J(256718))) {
-                    newMachineApp.DataFields = PTT.GJ<XOJ>(dataSet.Tables[BWU.J(256718)], null);
+                    newMachineApp.DataFields = PTT.GJ<Pelvedor.DataModel.AMDataField>(dataSet.Tables[BWU.J(256718)], null);
                 }
                 if (dataSet.Tables.Contains(BWU.J(256737))) {
                     newMachineApp.ImageList = new Pelvedor.DataModel.ImageList(PTT.GJ<Pelvedor.DataModel.ImageListItem>(dataSet.Tables[BWU.J(256737)], null));

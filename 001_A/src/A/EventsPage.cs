@@ -68,7 +68,7 @@ namespace A {
 			// group the tapped item belongs to, in display order.
 			if (reversedGroupItems == null && regularGroupItems == null) items = YKT.ToList();
 			else items = IUU.avz(holder.DataObject) ? reversedGroupItems : regularGroupItems;
-			List<XOJ> pages = null;
+			List<Pelvedor.DataModel.AMDataField> pages = null;
 			if (A.DCT.ana(this[BWU.J(105034)]) == 1) pages = ((OGT<CMSListContent>)(ke.DataObject as CJT)).PJ;
 			detailPage[BWU.J(105034)] = this[BWU.J(105034)];
 			detailPage[BWU.J(104693)] = A.DCT.anb(VUT);

@@ -21,9 +21,9 @@ namespace A
 
 		CMSList _RightCMSList;
 
-		XOJ _LocalColumn;
+		Pelvedor.DataModel.AMDataField _LocalColumn;
 
-		XOJ _ForeignColumn;
+		Pelvedor.DataModel.AMDataField _ForeignColumn;
 
 		bool _IsRefferedByForeignCMSList;
 
@@ -34,7 +34,7 @@ namespace A
 			_CMSListBusiness = AMIoCContainer.Resolve<GPT>();
 		}
 
-		public FOJ(CMSList leftCMSList, XOJ localColumn, CMSList rightCMSList, XOJ foreignColumn, bool isrefferedByForeignCMSList)
+		public FOJ(CMSList leftCMSList, Pelvedor.DataModel.AMDataField localColumn, CMSList rightCMSList, Pelvedor.DataModel.AMDataField foreignColumn, bool isrefferedByForeignCMSList)
 			: this()
 		{
 			// The reported parameter names for the two column checks differ from the actual
@@ -91,7 +91,7 @@ namespace A
 			}
 		}
 
-		internal XOJ LocalColumn
+		internal Pelvedor.DataModel.AMDataField LocalColumn
 		{
 			get { return _LocalColumn; }
 			private set { _LocalColumn = value; }
@@ -139,7 +139,7 @@ namespace A
 			}
 		}
 
-		internal XOJ ForeignColumn
+		internal Pelvedor.DataModel.AMDataField ForeignColumn
 		{
 			get { return _ForeignColumn; }
 			private set { _ForeignColumn = value; }

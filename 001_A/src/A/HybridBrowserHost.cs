@@ -1259,7 +1259,7 @@ namespace A
                 }
                 if (cmsList != null)
                 {
-                    foreach (MFN field in ((KJL<CMSListContent>)cmsList).PL)
+                    foreach (Pelvedor.DataModel.AMDataField field in ((KJL<CMSListContent>)cmsList).PL)
                     {
                         if (field.IsVisible && !excludedFields.Contains(field.Name, StringComparer.OrdinalIgnoreCase))
                         {

@@ -17,7 +17,7 @@ namespace A {
         event EventHandler<UJN> ContentChanged;
         List<Pelvedor.CMSListContent> GetItems(DFN definition, Pelvedor.CMSListContent parent);
         LJL GetList(Guid id);
-        List<MFN> GetFields<T>(KJL<T> query) where T : Pelvedor.DataModel.AMObject;
+        List<Pelvedor.DataModel.AMDataField> GetFields<T>(KJL<T> query) where T : Pelvedor.DataModel.AMObject;
         XFN GetContent<T>(KJL<T> query) where T : Pelvedor.DataModel.AMObject;
         object GetValue(string path, Pelvedor.CMSListContent content);
         /// <summary>

@@ -464,7 +464,7 @@ namespace A
             XGT node,
             CMSListContent content,
             List<CMSListContent> items,
-            List<XOJ> fields)
+            List<Pelvedor.DataModel.AMDataField> fields)
         {
             if (node != null)
             {
@@ -482,7 +482,7 @@ namespace A
                     bWT.PJ.Clear();
                     bWT.PJ = fields.ToList();
                     // Order 1000 places this field after every other field in each layout.
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(124361),
                         Order = new Int32?(1000),
@@ -492,34 +492,34 @@ namespace A
                 else if (node[BWU.J(105034)] == BWU.J(83828))
                 {
                     bWT.PJ.Clear();
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(159161),
                         Order = new Int32?(1),
                         DataTypeId = JD.TT.G,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(189358),
                         Order = new Int32?(5),
                         DataTypeId = JD.TT.Y,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(225062),
                         Order = new Int32?(6),
                         DataTypeId = JD.TT.V,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(225031),
                         Order = new Int32?(10),
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(124361),
                         Order = new Int32?(1000),
@@ -527,7 +527,7 @@ namespace A
                     });
                     // Order values need not be added in sequence; this field at 15 is added after
                     // the one at 1000, so display order comes from Order, not from insertion.
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(563998),
                         Order = new Int32?(15),
@@ -535,14 +535,14 @@ namespace A
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(189922)]
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(564088),
                         Order = new Int32?(25),
                         DataTypeId = JD.TT.HJ,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189762),
                         Order = new Int32?(45),
@@ -550,7 +550,7 @@ namespace A
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(189762)]
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(563952),
                         Order = new Int32?(71),
@@ -562,14 +562,14 @@ namespace A
                 else if (node[BWU.J(105034)] == BWU.J(145808))
                 {
                     bWT.PJ.Clear();
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(159161),
                         Order = new Int32?(1),
                         DataTypeId = JD.TT.G,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(563998),
                         Order = new Int32?(2),
@@ -577,26 +577,26 @@ namespace A
                         DataTypeId = JD.TT.G,
                         DisplayName = IZT.U[BWU.J(189922)]
                     });
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(225031),
                         Order = new Int32?(10),
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(124361),
                         Order = new Int32?(1000),
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(564088),
                         Order = new Int32?(25),
                         DataTypeId = JD.TT.G,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189762),
                         Order = new Int32?(45),
@@ -604,28 +604,28 @@ namespace A
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(189762)]
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189358),
                         Order = new Int32?(50),
                         DataTypeId = JD.TT.Y,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(225062),
                         Order = new Int32?(51),
                         DataTypeId = JD.TT.V,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(193516),
                         Order = new Int32?(60),
                         DataTypeId = JD.TT.PJ,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(564050),
                         Order = new Int32?(71),
@@ -637,14 +637,14 @@ namespace A
                 else if (node[BWU.J(105034)] == BWU.J(207441))
                 {
                     bWT.PJ.Clear();
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(159161),
                         Order = new Int32?(1),
                         DataTypeId = JD.TT.G,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189762),
                         Order = new Int32?(10),
@@ -652,40 +652,40 @@ namespace A
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(189762)]
                     });
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(225031),
                         Order = new Int32?(20),
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(124361),
                         Order = new Int32?(1000),
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(125353),
                         Order = new Int32?(49),
                         DataTypeId = JD.TT.G,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189358),
                         Order = new Int32?(50),
                         DataTypeId = JD.TT.Y,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(225062),
                         Order = new Int32?(51),
                         DataTypeId = JD.TT.V,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(193516),
                         Order = new Int32?(60),
@@ -696,14 +696,14 @@ namespace A
                 else if (node[BWU.J(105034)] == BWU.J(85782))
                 {
                     bWT.PJ.Clear();
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(159161),
                         Order = new Int32?(1),
                         DataTypeId = JD.TT.G,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189762),
                         Order = new Int32?(10),
@@ -711,40 +711,40 @@ namespace A
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(189762)]
                     });
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(225031),
                         Order = new Int32?(20),
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(124361),
                         Order = new Int32?(1000),
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(125353),
                         Order = new Int32?(49),
                         DataTypeId = JD.TT.G,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189358),
                         Order = new Int32?(50),
                         DataTypeId = JD.TT.Y,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(225062),
                         Order = new Int32?(51),
                         DataTypeId = JD.TT.V,
                         IsVisible = true
                     });
-                    bWT.PJ.Add(new XOJ()
+                    bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(193516),
                         Order = new Int32?(60),

@@ -101,7 +101,7 @@ namespace A {
             /// The converter wraps the getter only when the field exists and its CT flag is set. In
             /// every other case the raw getter is used unchanged.
             /// </summary>
-            public FieldSource(MFN field, Func<Pelvedor.CMSListContent> getItem, Func<Pelvedor.CMSListContent, Object> getValue) {
+            public FieldSource(Pelvedor.DataModel.AMDataField field, Func<Pelvedor.CMSListContent> getItem, Func<Pelvedor.CMSListContent, Object> getValue) {
                 FieldConverter capture = new FieldConverter();
                 capture.Field = field;
                 capture.GetValue = getValue;
@@ -125,24 +125,24 @@ namespace A {
                 }
             }
             private sealed class FieldConverter {
-                public MFN Field;
+                public Pelvedor.DataModel.AMDataField Field;
                 public Func<Pelvedor.CMSListContent, Object> GetValue;
                 public FieldConverter() {
                 }
                 internal Object ConvertValue(Pelvedor.CMSListContent item) {
-                    return this.Field.RT(this.GetValue(item));
+                    return this.Field.DisplayFunction(this.GetValue(item));
                 }
             }
         }
         private sealed class ExternalLookup {
-            private MFN currentDataField;
+            private Pelvedor.DataModel.AMDataField currentDataField;
             private LJL externalCMSList;
-            private MFN externalDataField;
-            private MFN externalValueField;
+            private Pelvedor.DataModel.AMDataField externalDataField;
+            private Pelvedor.DataModel.AMDataField externalValueField;
             private ExternalLookup nextAction;
             public ExternalLookup() {
             }
-            internal MFN CurrentDataField {
+            internal Pelvedor.DataModel.AMDataField CurrentDataField {
                 get {
                     return this.currentDataField;
                 }
@@ -158,7 +158,7 @@ namespace A {
                     this.externalCMSList = value;
                 }
             }
-            internal MFN ExternalDataField {
+            internal Pelvedor.DataModel.AMDataField ExternalDataField {
                 get {
                     return this.externalDataField;
                 }
@@ -166,7 +166,7 @@ namespace A {
                     this.externalDataField = value;
                 }
             }
-            internal MFN ExternalValueField {
+            internal Pelvedor.DataModel.AMDataField ExternalValueField {
                 get {
                     return this.externalValueField;
                 }
@@ -405,7 +405,7 @@ namespace A {
             internal Object GetFieldName(Pelvedor.CMSListContent item) {
                 return this.FieldName;
             }
-            internal Boolean Matches(MFN field) {
+            internal Boolean Matches(Pelvedor.DataModel.AMDataField field) {
                 return string.Equals(field.Name, this.FieldName, StringComparison.InvariantCultureIgnoreCase);
             }
             internal Pelvedor.CMSListContent GetCurrentItem() {
@@ -425,7 +425,7 @@ namespace A {
             public FieldResolver Owner;
             public PathResolver() {
             }
-            internal Boolean Matches(MFN field) {
+            internal Boolean Matches(Pelvedor.DataModel.AMDataField field) {
                 return string.Equals(field.Name, this.FieldName, StringComparison.InvariantCultureIgnoreCase);
             }
             /// <summary>
@@ -797,10 +797,10 @@ namespace A {
                     return null;
                 }
                 if(QWL.apk(list, outerThisAYL.Owner.FieldName, out outerThisAYL.Relations, out outerThisAYL.FieldName, out outerThisAYL.Filters)) {
-                    MFN cm = null;
+                    Pelvedor.DataModel.AMDataField cm = null;
                     LJL nb = (outerThisAYL.Relations).LastOrDefault().W;
                     if(((KJL<Pelvedor.CMSListContent>)list).PL != null) {
-                        cm = ((KJL<Pelvedor.CMSListContent>)nb).PL.FirstOrDefault(new Func<MFN, Boolean>(outerThisAYL.Matches));
+                        cm = ((KJL<Pelvedor.CMSListContent>)nb).PL.FirstOrDefault(new Func<Pelvedor.DataModel.AMDataField, Boolean>(outerThisAYL.Matches));
                     }
                     return new FieldSource(cm, new Func<Pelvedor.CMSListContent>(outerThisAYL.Owner.GetItem), new Func<Pelvedor.CMSListContent, Object>(outerThisAYL.GetValue));
                 }
@@ -812,7 +812,7 @@ namespace A {
                 }
             }
             else {
-                MFN edf = null;
+                Pelvedor.DataModel.AMDataField edf = null;
                 if(cl != null) {
                     if(UBL.MitaDex.QN != null) {
                         lock(UBL.MitaDex.QN.CmsData)
@@ -820,7 +820,7 @@ namespace A {
                             LJL nb = UBL.MitaDex.QN.CmsData.J(cl.CMSListId);
                             if(nb != null) {
                                 if(((KJL<Pelvedor.CMSListContent>)nb).PL != null) {
-                                    edf = ((KJL<Pelvedor.CMSListContent>)nb).PL.FirstOrDefault(new Func<MFN, Boolean>(outerThis.Matches));
+                                    edf = ((KJL<Pelvedor.CMSListContent>)nb).PL.FirstOrDefault(new Func<Pelvedor.DataModel.AMDataField, Boolean>(outerThis.Matches));
                                 }
                             }
                         }

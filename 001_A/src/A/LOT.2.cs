@@ -58,7 +58,7 @@ namespace A
         {
             // Only the first field of type JD.TT.R whose name lacks the excluded marker is used as
             // the address source. If no field qualifies, row ids are left as they are.
-            XOJ webAddressField = cmsList.PJ.FirstOrDefault(field =>
+            Pelvedor.DataModel.AMDataField webAddressField = cmsList.PJ.FirstOrDefault(field =>
                 object.Equals(field.DataTypeId, JD.TT.R) && !field.Name.Contains(BWU.J(244534)));
 
             if (webAddressField == null)
@@ -178,7 +178,7 @@ namespace A
                         IsActive = true,
                         DataTableId = definitionId,
                     };
-                    newCMSTable.PJ = webservice.DP(cmsListDefinition).Select<XJT, XOJ>(field => field).ToList();
+                    newCMSTable.PJ = webservice.DP(cmsListDefinition).Select<XJT, Pelvedor.DataModel.AMDataField>(field => field).ToList();
                     newCMSTable.PJ = cmsListDefinition;
                     newCMSTable.PJ = true;
                     newCMSTable.PJ = SGT.C;

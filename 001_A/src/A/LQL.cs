@@ -95,7 +95,7 @@ namespace A
                 dataSourceList = VHL.arg(viewHolder.DataObject) ? this.pastEvents : this.upcomingEvents;
             }
 
-            List<MFN> backgroundItems = null;
+            List<Pelvedor.DataModel.AMDataField> backgroundItems = null;
             // Background items are taken only when this setting equals 1; otherwise null is passed
             // on.
             if (BN.aen(this[OJK.N(42799)]) == 1)

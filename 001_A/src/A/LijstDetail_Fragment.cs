@@ -438,7 +438,7 @@ namespace A
 					if (string.IsNullOrEmpty (this[BWU.J (159848)])
 					    && string.IsNullOrEmpty (this[BWU.J (159961)])
 					    && string.IsNullOrEmpty (ShareTitleField)) {
-						XOJ titleField = FindTitleField ();
+						Pelvedor.DataModel.AMDataField titleField = FindTitleField ();
 						if (titleField != null)
 							this[BWU.J (159848)] = string.Format (BWU.J (84679), titleField.Name);
 						else
@@ -747,7 +747,7 @@ namespace A
 			return result;
 		}
 
-		string BuildFieldTemplate (XOJ field)
+		string BuildFieldTemplate (Pelvedor.DataModel.AMDataField field)
 		{
 			var builder = new StringBuilder ();
 			builder.AppendLine (BWU.J (190952));
@@ -818,7 +818,7 @@ namespace A
 			YW.LJ (() => ShowContactButton (hasContactField && IsContactEnabled));
 		}
 
-		bool IsContactField (XOJ field)
+		bool IsContactField (Pelvedor.DataModel.AMDataField field)
 		{
 			var contactTypes = new Guid[] { A.JD.TT.U, A.JD.TT.T, A.JD.TT.D };
 			return contactTypes.Contains (field.DataTypeId);
@@ -954,7 +954,7 @@ namespace A
 				address = A.DCT.anb (CurrentItem.GetValue (addressField));
 
 			if (string.IsNullOrEmpty (ContactNameField)) {
-				XOJ titleField = CurrentData.PJ.FirstOrDefault (field => field.DataTypeId == A.JD.TT.PJ);
+				Pelvedor.DataModel.AMDataField titleField = CurrentData.PJ.FirstOrDefault (field => field.DataTypeId == A.JD.TT.PJ);
 				if (titleField != null)
 					name = A.DCT.anb (EIT.Q<CMSListContent> (CurrentItem, titleField));
 			} else {
@@ -987,14 +987,14 @@ namespace A
 		/// <summary>
 		/// Finds the field that serves as the title of the items
 		/// </summary>
-		protected XOJ FindTitleField ()
+		protected Pelvedor.DataModel.AMDataField FindTitleField ()
 		{
 			CJT data = CurrentData;
 			if (data == null)
 				return null;
 			var listItems = DPT as ReadOnlyCollection<CMSListContent>;
 			var titleNames = new string[] { BWU.J (173482), BWU.J (86083), BWU.J (173491), BWU.J (84378) };
-			XOJ titleField = data.PJ.FirstOrDefault (field => {
+			Pelvedor.DataModel.AMDataField titleField = data.PJ.FirstOrDefault (field => {
 				string fieldName = field.Name.ToLower ();
 				string displayName = field.DisplayName.ToLower ();
 				if (titleNames.Contains (fieldName, StringComparer.OrdinalIgnoreCase) || titleNames.Contains (displayName, StringComparer.OrdinalIgnoreCase)) {
@@ -1067,7 +1067,7 @@ namespace A
 
 			// image
 			if (string.IsNullOrEmpty (ShareImageField)) {
-				XOJ imageField = CurrentData.PJ.FirstOrDefault (field => field.DataTypeId == A.JD.TT.UJ || field.DataTypeId == A.JD.TT.CJ);
+				Pelvedor.DataModel.AMDataField imageField = CurrentData.PJ.FirstOrDefault (field => field.DataTypeId == A.JD.TT.UJ || field.DataTypeId == A.JD.TT.CJ);
 				if (imageField != null)
 					url = A.DCT.anb (EIT.Q<CMSListContent> (CurrentItem, imageField));
 			} else if (ShareImageField.StartsWith (BWU.J (108445))) {
@@ -1084,7 +1084,7 @@ namespace A
 
 			// subject
 			if (string.IsNullOrEmpty (ShareTitleField)) {
-				XOJ titleField = CurrentData.PJ.FirstOrDefault (field => field.DataTypeId == A.JD.TT.PJ);
+				Pelvedor.DataModel.AMDataField titleField = CurrentData.PJ.FirstOrDefault (field => field.DataTypeId == A.JD.TT.PJ);
 				if (titleField != null)
 					subject = A.DCT.anb (EIT.Q<CMSListContent> (CurrentItem, titleField));
 			} else {

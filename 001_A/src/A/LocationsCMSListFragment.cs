@@ -35,7 +35,7 @@ namespace A
         private bool mapRequested;
         private Action pendingCameraAction;
         private CancellationTokenSource refreshCancellation;
-        private XOJ markerImageField;
+        private Pelvedor.DataModel.AMDataField markerImageField;
         public LocationsCMSListFragment() { }
 
         internal LocationsCMSListFragment(ERT container) : base(0, container) { }
@@ -608,7 +608,7 @@ namespace A
             {
                 if (string.IsNullOrEmpty(this[BWU.J(189233)]))
                 {
-                    XOJ field = this.FZT(DataContainer.YKT, (Func<XOJ, bool>)null);
+                    Pelvedor.DataModel.AMDataField field = this.FZT(DataContainer.YKT, (Func<Pelvedor.DataModel.AMDataField, bool>)null);
                     if (field != null)
                         this[BWU.J(189233)] = field.Name;
                 }
@@ -738,7 +738,7 @@ namespace A
                 return string.Empty;
             // The field is looked up from the first item only and reused for all later ones.
             if (this.markerImageField == null)
-                this.markerImageField = XOJ.DP(item, imageField);
+                this.markerImageField = Pelvedor.DataModel.AMDataField.GetFieldForItem(item, imageField);
             string value = null;
             object obj = item.GetValue(imageField);
             // A list value gives an empty string rather than a text for the image.
@@ -748,7 +748,7 @@ namespace A
                 value = DCT.anb(obj);
             if (this.markerImageField == null)
                 return value;
-            return this.markerImageField.JP(value);
+            return this.markerImageField.DisplayFunction(value);
         }
 
         protected bool MarkerImageFieldMatches

@@ -1081,7 +1081,7 @@ namespace A
 			}
 			List<Pelvedor.CMSListContent> citems = ActiveData?.SelectMany(gr => GroupItems(gr)).ToList();
 
-			XOJ fl = FZT(di, citems);
+			Pelvedor.DataModel.AMDataField fl = FZT(di, citems);
 			if (fl != null)
 			{
 				return string.Format(DefaultTemplateFormat, fl.Name);

@@ -173,11 +173,11 @@ internal abstract class PUN : BW, BYL
     /// First a property named or displayed as a picture field (case-insensitive), then any of type
     /// MJ.MT.Q; when items are given, some item must hold a non-blank value. Null when none match.
     /// </summary>
-    protected virtual MFN GPN(LJL Q, List<CMSListContent> N)
+    protected virtual Pelvedor.DataModel.AMDataField GPN(LJL Q, List<CMSListContent> N)
     {
       var Pic_Urls = new string[] { OJK.N(61507), OJK.N(18023), OJK.N(61516), OJK.N(16336) };
 
-      Func<MFN, bool> grpFilter = prop =>
+      Func<Pelvedor.DataModel.AMDataField, bool> grpFilter = prop =>
       {
         var name = prop.Name.ToLower();
         var display = (prop.DisplayName ?? name).ToLower();

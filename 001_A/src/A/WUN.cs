@@ -39,7 +39,7 @@ namespace A {
         
         private bool flag;
         
-        private MFN imageFormatter;
+        private Pelvedor.DataModel.AMDataField imageFormatter;
         
         private string emptyText;
         
@@ -239,10 +239,10 @@ namespace A {
                 // The formatter is created from the first item that has the image field and is
                 // reused for all later items.
                 if ((imageFormatter == null)) {
-                    imageFormatter = MFN.OT(item, field);
+                    imageFormatter = Pelvedor.DataModel.AMDataField.GetFieldForItem(item, field);
                 }
                 if ((imageFormatter != null)) {
-                    return imageFormatter.RT(item.GetValue(field));
+                    return imageFormatter.DisplayFunction(item.GetValue(field));
                 } else {
                     return BN.aeo(item.GetValue(field));
                 }

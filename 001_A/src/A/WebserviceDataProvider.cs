@@ -49,7 +49,7 @@ namespace A
             // The key column is the first column with the given data type whose name does not
             // contain the excluded text. Without one, the ids set earlier from AMInternalId stay
             // unchanged.
-            MFN keyColumn = Enumerable.FirstOrDefault<MFN>((IEnumerable<MFN>)((KJL<CMSListContent>)list).PL, column => object.Equals((object)column.DataTypeId, (object)MJ.MT.Z) && !column.Name.Contains(OJK.N(563830)));
+            Pelvedor.DataModel.AMDataField keyColumn = Enumerable.FirstOrDefault<Pelvedor.DataModel.AMDataField>((IEnumerable<Pelvedor.DataModel.AMDataField>)((KJL<CMSListContent>)list).PL, column => object.Equals((object)column.DataTypeId, (object)MJ.MT.Z) && !column.Name.Contains(OJK.N(563830)));
             if (keyColumn == null)
                 return;
             using (SHA256Managed sha256 = new SHA256Managed())
@@ -133,7 +133,7 @@ namespace A
                 string shortName = tableName.ToLower().Replace(OJK.N(220061), string.Empty);
                 string listName = string.Concat((object)shortName, (object)OJK.N(96496), (object)dataSource.OT);
                 LJL list = new LJL(dataSource.ApplicationItem) { Id = Guid.NewGuid(), Name = listName, IsActive = true, DataTableId = new Guid?(tableId) };
-                ((KJL<CMSListContent>)list).PL = Enumerable.ToList<MFN>(Enumerable.Select<ZTN, MFN>(dataSource.OT(table), new Func<ZTN, MFN>(column => column)));
+                ((KJL<CMSListContent>)list).PL = Enumerable.ToList<Pelvedor.DataModel.AMDataField>(Enumerable.Select<ZTN, Pelvedor.DataModel.AMDataField>(dataSource.OT(table), new Func<ZTN, Pelvedor.DataModel.AMDataField>(column => column)));
                 ((KJL<CMSListContent>)list).PL = (XFN)table;
                 ((KJL<CMSListContent>)list).PL = true;
                 ((KJL<CMSListContent>)list).PL = EPL.I;

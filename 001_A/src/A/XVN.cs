@@ -125,11 +125,11 @@ namespace A {
     }
 
     internal IOL<Pelvedor.CMSListContent> YIN(JWL direction, string field) {
-      MFN converter = null;
+      Pelvedor.DataModel.AMDataField converter = null;
       if (this.dataList != null) {
         // Uses the field's converter when one exists so values sort by converted value; otherwise
         // by the raw field value.
-        if ((converter = MFN.OT(this.dataList, field)) != null && converter != null) {
+        if ((converter = Pelvedor.DataModel.AMDataField.GetFieldForItem(this.dataList, field)) != null && converter != null) {
           return new IOL<Pelvedor.CMSListContent>(direction,
             item => converter.OT(item.GetValue(field)), converter.asd());
         }

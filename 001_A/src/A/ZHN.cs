@@ -34,7 +34,7 @@ namespace A
     private bool mapRequested;
     private Action pendingCameraAction;
     private CancellationTokenSource loadCancellation;
-    private MFN markerImageField;
+    private Pelvedor.DataModel.AMDataField markerImageField;
     internal const string UOL = "EnableClustering";
 
     public ZHN()
@@ -564,7 +564,7 @@ namespace A
       {
         if (string.IsNullOrEmpty(this[OJK.N(280801)]))
         {
-          MFN mfn = this.GPN(this.DataContainer.YIN, (string) null);
+          Pelvedor.DataModel.AMDataField mfn = this.GPN(this.DataContainer.YIN, (string) null);
           if (mfn != null)
             this[OJK.N(280801)] = mfn.Name;
         }
@@ -701,13 +701,13 @@ namespace A
       if (string.IsNullOrEmpty(s))
         return string.Empty;
       if (this.markerImageField == null)
-        this.markerImageField = MFN.OT(item, s);
+        this.markerImageField = Pelvedor.DataModel.AMDataField.GetFieldForItem(item, s);
       string str = (string) null;
       object obj = item.GetValue(s);
       str = !(obj is List<object>) ? BN.aeo(obj) : string.Empty;
       if (this.markerImageField == null)
         return str;
-      return this.markerImageField.RT(str);
+      return this.markerImageField.DisplayFunction(str);
     }
 
     protected bool UsesDefaultMarkerImage

@@ -9,7 +9,7 @@ namespace A
     /// Shown in the debugger by its Name.
     /// </summary>
     [DebuggerDisplay("{Name}")]
-    internal sealed class ZTN : MFN
+    internal sealed class ZTN : Pelvedor.DataModel.AMDataField
     {
         public ZTN()
         {

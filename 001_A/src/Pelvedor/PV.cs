@@ -422,7 +422,7 @@ namespace Pelvedor
 			BuildJSON();
 		}
 
-		private bool MatchesLabel(MFN mapping)
+		private bool MatchesLabel(Pelvedor.DataModel.AMDataField mapping)
 		{
 			return string.Equals(mapping.Name, Label, StringComparison.OrdinalIgnoreCase);
 		}

@@ -395,7 +395,7 @@ namespace Pelvedor
         /// The data type id is stored as text in Control. IsRequired is the inverse of the
         /// definition allowing null.
         /// </summary>
-        internal ControlDataBinding(MFN Definition)
+        internal ControlDataBinding(Pelvedor.DataModel.AMDataField Definition)
             : this()
         {
             this.Binding = Definition.Name;

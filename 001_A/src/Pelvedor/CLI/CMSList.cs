@@ -587,7 +587,7 @@ namespace Pelvedor.CLI
 		string fieldName;
 		VDL.EDL operation;
 		object filterValue;
-		MFN dataField;
+		Pelvedor.DataModel.AMDataField dataField;
 		LJL listDefinition;
 		public FieldFilter(FieldFilter other)
 		{
@@ -603,7 +603,7 @@ namespace Pelvedor.CLI
 			this.operation=operation;
 			SetValue(value);
 		}
-		public MFN DataField
+		public Pelvedor.DataModel.AMDataField DataField
 		{
 			get
 			{
@@ -681,7 +681,7 @@ namespace Pelvedor.CLI
 		{
 			if(this.DataField != null)
 			{
-				return(this.DataField.RT(obj.GetValue(this.fieldName))).GetHashCode();
+				return(this.DataField.DisplayFunction(obj.GetValue(this.fieldName))).GetHashCode();
 			}
 			return(obj.GetValue(this.fieldName)??string.Empty).ToString().GetHashCode();
 		}
@@ -771,7 +771,7 @@ namespace Pelvedor.CLI
 						}
 						if(this.DataField!=null)
 						{
-							if(MFN.OT(this.DataField.DataTypeId)==typeof(DateTime))
+							if(Pelvedor.DataModel.AMDataField.GetDataType(this.DataField.DataTypeId)==typeof(DateTime))
 							{
 								FieldFilter.DateAfter dateFilter=new FieldFilter.DateAfter();
 								dateFilter.Context=predicates;
@@ -790,7 +790,7 @@ namespace Pelvedor.CLI
 						}
 						if(this.DataField!=null)
 						{
-							if(MFN.OT(this.DataField.DataTypeId)==typeof(DateTime))
+							if(Pelvedor.DataModel.AMDataField.GetDataType(this.DataField.DataTypeId)==typeof(DateTime))
 							{
 								FieldFilter.DateOnOrAfter dateFilter=new FieldFilter.DateOnOrAfter();
 								dateFilter.Context=predicates;
@@ -806,7 +806,7 @@ namespace Pelvedor.CLI
 						}
 						if(this.DataField!=null)
 						{
-							if(MFN.OT(this.DataField.DataTypeId)==typeof(DateTime))
+							if(Pelvedor.DataModel.AMDataField.GetDataType(this.DataField.DataTypeId)==typeof(DateTime))
 							{
 								FieldFilter.DateBefore dateFilter=new FieldFilter.DateBefore();
 								dateFilter.Context=predicates;
@@ -822,7 +822,7 @@ namespace Pelvedor.CLI
 						}
 						if(this.DataField!=null)
 						{
-							if(MFN.OT(this.DataField.DataTypeId)==typeof(DateTime))
+							if(Pelvedor.DataModel.AMDataField.GetDataType(this.DataField.DataTypeId)==typeof(DateTime))
 							{
 								FieldFilter.DateOnOrBefore dateFilter=new FieldFilter.DateOnOrBefore();
 								dateFilter.Context=predicates;
@@ -838,7 +838,7 @@ namespace Pelvedor.CLI
 				}
 				if(this.DataField!=null)
 				{
-					if(MFN.OT(this.DataField.DataTypeId)==typeof(DateTime))
+					if(Pelvedor.DataModel.AMDataField.GetDataType(this.DataField.DataTypeId)==typeof(DateTime))
 					{
 						FieldFilter.DateEquals dateFilter=new FieldFilter.DateEquals();
 						dateFilter.Context=predicates;
@@ -906,7 +906,7 @@ namespace Pelvedor.CLI
 		sealed class NameMatcher
 		{
 			public string Name;
-			internal bool Matches(MFN field)
+			internal bool Matches(Pelvedor.DataModel.AMDataField field)
 			{
 				return field.Name.Equals(this.Name,System.StringComparison.CurrentCultureIgnoreCase);
 			}

@@ -285,7 +285,7 @@ namespace Pelvedor.Utils.ExtensionMethods
                         string[] condition = filter.Split('=', StringSplitOptions.None);
                         // The filter column is matched by the ending of its path, which is the
                         // column name followed by a trailing dot, rather than by its name.
-                        MFN column = ((KJL<Pelvedor.CMSListContent>)relation.W).PL.FirstOrDefault((MFN x) => x is ZTN && (x as ZTN).Path.EndsWith(condition[0] + "."));
+                        Pelvedor.DataModel.AMDataField column = ((KJL<Pelvedor.CMSListContent>)relation.W).PL.FirstOrDefault((Pelvedor.DataModel.AMDataField x) => x is ZTN && (x as ZTN).Path.EndsWith(condition[0] + "."));
                         if (column != null)
                         {
                             // A value written in quotes has its first and last characters removed,
@@ -746,7 +746,7 @@ namespace Pelvedor.Utils.ExtensionMethods
             }
             // The "{{cms-list-name}}" marker is removed from the field name before the comparison,
             // which ignores case.
-            MFN field = ((KJL<Pelvedor.CMSListContent>)list).PL.FirstOrDefault((MFN x) => x.Name.Equals(fieldName.Replace("{{cms-list-name}}", string.Empty), StringComparison.CurrentCultureIgnoreCase));
+            Pelvedor.DataModel.AMDataField field = ((KJL<Pelvedor.CMSListContent>)list).PL.FirstOrDefault((Pelvedor.DataModel.AMDataField x) => x.Name.Equals(fieldName.Replace("{{cms-list-name}}", string.Empty), StringComparison.CurrentCultureIgnoreCase));
             if (field == null)
             {
                 return null;
@@ -775,7 +775,7 @@ namespace Pelvedor.Utils.ExtensionMethods
                 return null;
             }
             LJL foreignList = GetForeignList(list, fieldName);
-            MFN field = ((KJL<Pelvedor.CMSListContent>)list).PL.FirstOrDefault((MFN x) => x.Name.Equals(fieldName.Replace("{{cms-list-name}}", string.Empty), StringComparison.CurrentCultureIgnoreCase));
+            Pelvedor.DataModel.AMDataField field = ((KJL<Pelvedor.CMSListContent>)list).PL.FirstOrDefault((Pelvedor.DataModel.AMDataField x) => x.Name.Equals(fieldName.Replace("{{cms-list-name}}", string.Empty), StringComparison.CurrentCultureIgnoreCase));
             if (field == null)
             {
                 return null;
@@ -784,7 +784,7 @@ namespace Pelvedor.Utils.ExtensionMethods
             {
                 if (field.ForeignDataFieldId.HasValue)
                 {
-                    MFN foreignField = ((KJL<Pelvedor.CMSListContent>)foreignList).PL.FirstOrDefault((MFN x) => x.Id == field.ForeignDataFieldId.Value);
+                    Pelvedor.DataModel.AMDataField foreignField = ((KJL<Pelvedor.CMSListContent>)foreignList).PL.FirstOrDefault((Pelvedor.DataModel.AMDataField x) => x.Id == field.ForeignDataFieldId.Value);
                     if (foreignField != null)
                     {
                         fieldName = foreignField.Name;
@@ -799,7 +799,7 @@ namespace Pelvedor.Utils.ExtensionMethods
         /// A declared property with the field's name takes precedence over an entry in ExtraFields.
         /// A field found in neither place yields null.
         /// </summary>
-        internal static object GetFieldValue<T>(this T item, MFN field) where T : Pelvedor.CMSListContent
+        internal static object GetFieldValue<T>(this T item, Pelvedor.DataModel.AMDataField field) where T : Pelvedor.CMSListContent
         {
             if (item == null || field == null)
             {
@@ -962,23 +962,23 @@ namespace Pelvedor.Utils.ExtensionMethods
             {
                 return list;
             }
-            List<MFN> fields = new List<MFN>();
+            List<Pelvedor.DataModel.AMDataField> fields = new List<Pelvedor.DataModel.AMDataField>();
             foreach (string name in fieldNames.Distinct<string>())
             {
-                MFN field = list.PL.FirstOrDefault((MFN x) => x.Name.Equals(name.Trim(), StringComparison.CurrentCultureIgnoreCase));
+                Pelvedor.DataModel.AMDataField field = list.PL.FirstOrDefault((Pelvedor.DataModel.AMDataField x) => x.Name.Equals(name.Trim(), StringComparison.CurrentCultureIgnoreCase));
                 if (field != null)
                 {
                     fields.Add(field);
                 }
             }
-            if (fields == null || fields.Count<MFN>() == 0)
+            if (fields == null || fields.Count<Pelvedor.DataModel.AMDataField>() == 0)
             {
                 return list;
             }
             KJL<T> result = new KJL<T>((object)list as LJL, false);
             foreach (T current in list)
             {
-                foreach (MFN field in fields)
+                foreach (Pelvedor.DataModel.AMDataField field in fields)
                 {
                     if (Convert.ToString(current.GetValue(field.Name)).ToLowerInvariant().Contains(text.ToLowerInvariant()))
                     {
