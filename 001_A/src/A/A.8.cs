@@ -16,9 +16,9 @@ namespace A
 		/// </summary>
 		private  IPI()
 		{
-			storage=VWI.cu_.C<VQI>();
+			storage=Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
 			client=new NPI(WEB.U(494415),typeof(ECU));
-			client.ari(VWI.cu_.C<CHU>());
+			client.ari(Pelvedor.IoC.ServiceLocator.Default.Resolve<CHU>());
 			CanRefresh=true;
 			Timeout=TimeSpan.FromMinutes(30.0);
 		}

@@ -293,7 +293,7 @@ namespace A
         {
             // The registered SAJ is removed before the instance is recreated, so CreateInstance
             // cannot resolve the old manager again.
-            TET.cu_.V(typeof(SAJ));
+            Pelvedor.IoC.ServiceLocator.Default.RemoveInstance(typeof(SAJ));
             if(instance != null)
                 instance.Unload();
             instance = null;
@@ -328,7 +328,7 @@ namespace A
         
         private static void CreateInstance()
         {
-            AdManager manager = (AdManager)TET.cu_.O<SAJ>();
+            AdManager manager = (AdManager)Pelvedor.IoC.ServiceLocator.Default.Resolve<SAJ>();
             if (manager == null)
             {
                 manager = new AdManager();

@@ -50,13 +50,13 @@ namespace A {
         internal static CMSListContent CurrentList {
             get {
                 if (listStore == null) {
-                    listStore = TET.cu_.O<GPT>();
+                    listStore = Pelvedor.IoC.ServiceLocator.Default.Resolve<GPT>();
                 }
                 return listStore.V;
             }
             set {
                 if (listStore == null) {
-                    listStore = TET.cu_.O<GPT>();
+                    listStore = Pelvedor.IoC.ServiceLocator.Default.Resolve<GPT>();
                 }
                 listStore.WJ(value);
             }
@@ -223,7 +223,7 @@ namespace A {
             internal static MLT MltService {
                 get {
                     if (ItemStore.SJ != null) {
-                        return TET.cu_.O<MLT>(ItemStore.SJ.Id);
+                        return Pelvedor.IoC.ServiceLocator.Default.Resolve<MLT>(ItemStore.SJ.Id);
                     }
                     return RLT.Instance;
                 }
@@ -254,10 +254,10 @@ namespace A {
             /// the debugger, when the type is not registered yet.
             /// </summary>
             static void Register<TService>(out Lazy<TService> service) {
-                service = new Lazy<TService>(new Func<TService>(TET.cu_.O<TService>));
+                service = new Lazy<TService>(new Func<TService>(Pelvedor.IoC.ServiceLocator.Default.Resolve<TService>));
                 #region Sanity check
 
-                if (!TET.cu_.X(typeof(TService))) {
+                if (!Pelvedor.IoC.ServiceLocator.Default.IsTypeRegistered(typeof(TService))) {
                     PET.O(BWU.J(483609), new object[] { typeof(TService).FullName });
                     if (Debugger.IsAttached) {
                         Debugger.Break();

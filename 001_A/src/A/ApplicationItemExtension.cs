@@ -16,7 +16,7 @@ namespace A
 		/// </summary>
 		internal static XGT AddToApplication(this XGT item)
 		{
-			JAT service = TET.cu_.O<JAT>();
+			JAT service = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>();
 			ApplicationInfo info = service.SJ;
 			if (info != null)
 				if (!info.Items.Contains(item))

@@ -13,7 +13,7 @@ namespace A
 		readonly VQI mMediator;
 		public ApplicationMessagesContentModuleProvider ()
 		{
-			this.mMediator = VWI.cu_.C<VQI>();
+			this.mMediator = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
 		}
 		public Pelvedor.ApplicationItem ApplicationItem {
 			get ;
@@ -45,7 +45,7 @@ namespace A
 				ZWI.C(WEB.U(522316), new object[0]);
 				return string.Empty;
 			}
-			MHI session = VWI.cu_.C<MHI>(mMediator.XU.Id);
+			MHI session = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(mMediator.XU.Id);
 			if (session != null)
 			{
 				ulong lastMessageId = ZRI.amq(session.J(WEB.U(259826), 0, category));
@@ -79,7 +79,7 @@ namespace A
 			// Assumes the table has at least one row; an empty table makes Rows[0] throw.
 			object value = ZRI.Y(table.Rows[0], new string[]{ WEB.U(516490) });
 			ulong lastMessageId = ZRI.amq(value);
-			MHI session = VWI.cu_.C<MHI>(mMediator.XU.Id);
+			MHI session = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(mMediator.XU.Id);
 			// Session is not null-checked here, unlike in the cache id handler.
 			session.UU(WEB.U(259826), lastMessageId, category);
 		}

@@ -264,7 +264,7 @@ namespace A
 
         private void OnShareButtonClick(object sender, EventArgs e)
         {
-            IShareService shareService = TET.cu_.O<IShareService>();
+            IShareService shareService = Pelvedor.IoC.ServiceLocator.Default.Resolve<IShareService>();
             shareService.Share(this.YKT.Name + System.Environment.NewLine, this.YKT.ImageId, this.YKT.Url);
         }
     }

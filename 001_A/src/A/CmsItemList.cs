@@ -23,7 +23,7 @@ namespace A
         /// <summary>
         /// This field is a shared instance of the list services that this class uses to perform its functions.
         /// </summary>
-        private readonly QVI listServices = VWI.cu_.C<QVI>();
+        private readonly QVI listServices = Pelvedor.IoC.ServiceLocator.Default.Resolve<QVI>();
 
         /// <summary>
         /// This object is an instance variable for the Fields property.

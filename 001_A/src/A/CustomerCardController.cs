@@ -387,13 +387,13 @@ namespace A
 		
 		private void InitializeUser()
 		{
-			this.userContext=VWI.cu_.C<VQI>();
+			this.userContext=Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
 			// The controller cannot work without a user. Construction fails here instead of
 			// failing later in the property getters.
 			if(this.userContext.XU==null)
 				throw new InvalidOperationException($@"Kon ApplicationUser niet vinden");
 			this.SubscribeUserChanges();
-			this.userSettings=VWI.cu_.C<MHI>(this.userContext.XU.Id);
+			this.userSettings=Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(this.userContext.XU.Id);
 		}
 		private void OpenScannedCode(string code)
 		{

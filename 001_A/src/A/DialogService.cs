@@ -48,7 +48,7 @@ namespace A
 
         public void N(string title, string message, System.Action<int> callback, params string[] buttons)
         {
-            ZEU dialog = VWI.cu_.C<ZEU>();
+            ZEU dialog = Pelvedor.IoC.ServiceLocator.Default.Resolve<ZEU>();
             dialog.O(title, message, buttons, callback, false);
         }
     }

@@ -100,7 +100,7 @@ namespace A {
         public EAT(GPT subscriptionLoader) : this() {
             LST.G(BWU.J(258858), subscriptionLoader);
             this.subscriptionLoader = subscriptionLoader;
-            this.updateService = new Lazy<VDT>(TET.cu_.O<VDT>);
+            this.updateService = new Lazy<VDT>(Pelvedor.IoC.ServiceLocator.Default.Resolve<VDT>);
         }
 
         /// <summary>
@@ -919,7 +919,7 @@ namespace A {
                 this.ExtractServiceProviders(newMachineApp);
                 this.ExtractWebservices(newMachineApp);
 
-                var restController = TET.cu_.O<JGU>();
+                var restController = Pelvedor.IoC.ServiceLocator.Default.Resolve<JGU>();
                 if (restController != null) {
                     restController.G(newMachineApp);
                 }
@@ -1136,7 +1136,7 @@ namespace A {
             // The registration and the event run outside the lock, so handlers can call back into
             // the service.
             if (this.runningMachineApp != null) {
-                TET.cu_.Y(typeof(MLT), typeof(RLT), this.runningMachineApp.Id, RegistrationType.Singleton, true, TET.cu_);
+                Pelvedor.IoC.ServiceLocator.Default.RegisterType(typeof(MLT), typeof(RLT), this.runningMachineApp.Id, RegistrationType.Singleton, true, Pelvedor.IoC.ServiceLocator.Default);
             }
             var handler = this.Z;
             if (handler != null) {

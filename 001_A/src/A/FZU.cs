@@ -313,7 +313,7 @@ namespace A
 			{
 				throw new InvalidOperationException(WEB.U(177074));
 			}
-			this.registrationSettings = VWI.cu_.C<MHI>(AJI.JJI.H.XU.Id);
+			this.registrationSettings = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(AJI.JJI.H.XU.Id);
 		}
 		/// <summary>
 		/// The terms item is created once and cached. It keeps the terms reference read on the

@@ -238,7 +238,7 @@ namespace A
         /// </summary>
         public static void Reset()
         {
-            VWI.cu_.H(typeof(CQU));
+            Pelvedor.IoC.ServiceLocator.Default.RemoveInstance(typeof(CQU));
             if (instance != null)
             {
                 instance.Release();
@@ -273,7 +273,7 @@ namespace A
         {
             // Prefers the registered CQU and creates a new manager only if none is registered. The
             // cast fails if a different CQU type is registered.
-            FakeAdManager manager = (FakeAdManager)VWI.cu_.C<CQU>();
+            FakeAdManager manager = (FakeAdManager)Pelvedor.IoC.ServiceLocator.Default.Resolve<CQU>();
             if (manager == null)
             {
                 manager = new FakeAdManager();

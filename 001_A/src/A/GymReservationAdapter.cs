@@ -40,7 +40,7 @@ namespace A
         protected override void NUT()
         {
             base.NUT();
-            _gymsManager = TET.cu_.O<OPJ>();
+            _gymsManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<OPJ>();
             SR = typeof(BL);
             CellLayout = 2130903163;
         }

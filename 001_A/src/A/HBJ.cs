@@ -182,9 +182,9 @@ namespace A
 		private void SendMessage(string text, DateTimeOffset? enableDate)
 		{
 			LST.J(BWU.J(91338), text);
-			var dialogService = TET.cu_.O<HWJ>();
-			var networkService = TET.cu_.O<BLJ>();
-			var sessionService = TET.cu_.O<JAT>();
+			var dialogService = Pelvedor.IoC.ServiceLocator.Default.Resolve<HWJ>();
+			var networkService = Pelvedor.IoC.ServiceLocator.Default.Resolve<BLJ>();
+			var sessionService = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>();
 			// The request runs on a pool thread, so UI changes further down go through YW.LJ or
 			// the dialog service.
 			ThreadPool.QueueUserWorkItem(x =>

@@ -41,7 +41,7 @@ namespace A
         /// <summary>
         /// This is an instance variable for the application context.
         /// </summary>
-        private readonly VQI applicationContext = VWI.cu_.C<VQI>();
+        private readonly VQI applicationContext = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
 
         /// <summary>
         /// The private constructor cannot be used directly; the internal constructor chains to it

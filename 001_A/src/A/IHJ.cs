@@ -349,7 +349,7 @@ namespace A
 		{
 			provider = null;
 
-			var store = TET.cu_.O<JAT>();
+			var store = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>();
 			if (store.SJ == null || store.SJ == Pelvedor.ApplicationInfo.Empty)
 				return false;
 

@@ -31,7 +31,7 @@ namespace A
 
         protected override WJI TVI(Pelvedor.ApplicationItem item)
         {
-            VQI settings = VWI.cu_.C<VQI>();
+            VQI settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
             Pelvedor.ApplicationInfo info = settings.XU;
             if (null == info)
             {
@@ -55,7 +55,7 @@ namespace A
                 return string.Empty;
             }
 
-            VQI settings = VWI.cu_.C<VQI>();
+            VQI settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
             Pelvedor.ApplicationItem rewardsPage = settings.XU.Items.FirstOrDefault(this.IsRewardsPage);
             if (null == rewardsPage)
             {
@@ -63,7 +63,7 @@ namespace A
                 return string.Empty;
             }
 
-            MHI store = VWI.cu_.C<MHI>((object)settings.XU.Id);
+            MHI store = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>((object)settings.XU.Id);
             if (null != store)
             {
                 // The account id is read per rewards page; missing values fall back to 0.
@@ -112,7 +112,7 @@ namespace A
                 }
             }
 
-            VQI settings = VWI.cu_.C<VQI>();
+            VQI settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
             Pelvedor.ApplicationItem rewardsPage = settings.XU.Items.FirstOrDefault(this.MatchesRewardsPage);
             if (null == rewardsPage)
             {
@@ -120,7 +120,7 @@ namespace A
                 return;
             }
 
-            MHI store = VWI.cu_.C<MHI>((object)settings.XU.Id);
+            MHI store = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>((object)settings.XU.Id);
             if (null != store)
             {
                 DataTable totals = data.Tables["rewardstotal"];

@@ -114,7 +114,7 @@ namespace A {
 		/// </summary>
 		protected override void HAT(FL<EST> holder) {
 			base.HAT(holder);
-			var player = TET.cu_.O<OAJ>() as QPJ;
+			var player = Pelvedor.IoC.ServiceLocator.Default.Resolve<OAJ>() as QPJ;
 			IList<EST> tracks = YR.R;
 			if (this.CurrentTracksHashcode != tracks.GetHashCode()) {
 				this.RssAlbum = new IST();

@@ -182,7 +182,7 @@ namespace A
                     IsLikable = false,
                     IsSharable = false,
                 };
-                TET.cu_.O<OAJ>().JU(mediaInfos, GGU.J);
+                Pelvedor.IoC.ServiceLocator.Default.Resolve<OAJ>().JU(mediaInfos, GGU.J);
             }
         }
 

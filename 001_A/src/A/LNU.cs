@@ -405,7 +405,7 @@ namespace A
                     }
                     else
                     {
-                        state.Settings = VWI.cu_.C<MHI> (application.Id);
+                        state.Settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI> (application.Id);
                         if (state.Settings == null)
                         {
                             return;
@@ -495,7 +495,7 @@ namespace A
                 options.IsStylingEnabled = true;
                 options.ModalViewStyle = Pelvedor.Services.ModalViewStyle.PopUp;
                 options.IsAnimated = true;
-                VWI.cu_.C<ZEU> ().J(this.State.Item, options);
+                Pelvedor.IoC.ServiceLocator.Default.Resolve<ZEU> ().J(this.State.Item, options);
                 // The flag is set to false only after the pop-up is requested, which ensures it is
                 // not shown on later starts.
                 this.State.Settings.UU(this.State.SettingKey, false);

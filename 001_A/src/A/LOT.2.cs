@@ -1153,8 +1153,8 @@ namespace A
 
             // The web login view is built up front but shown only when showLogin is true. Its
             // callback stores the returned tokens and re-runs the webservice.
-            var navigation = TET.cu_.O<HWJ>();
-            var applicationContext = TET.cu_.O<JAT>();
+            var navigation = Pelvedor.IoC.ServiceLocator.Default.Resolve<HWJ>();
+            var applicationContext = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>();
             var loginView = WFJ.YKT(applicationContext.LJ, oauthProvider, delegate (Dictionary<string, string> arguments)
             {
                 webservice.ServiceProvider.O(arguments);

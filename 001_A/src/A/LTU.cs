@@ -1237,7 +1237,7 @@ namespace A
 
 		internal byte[] GetLocation(string path, string queryString)
 		{
-			var tracker = TET.cu_.O<MWJ>();
+			var tracker = Pelvedor.IoC.ServiceLocator.Default.Resolve<MWJ>();
 			if (tracker != null)
 			{
 				return ToBytes(string.Format(BWU.J(543679), DateTime.UtcNow.ToFileTimeUtc(),

@@ -847,7 +847,7 @@ namespace A
 			if (IsNavigateToLocationEnabled
 			    && !string.IsNullOrEmpty (latitudeField)
 			    && !string.IsNullOrEmpty (longitudeField)
-			    && TET.cu_.Q (typeof (MWJ))) {
+			    && Pelvedor.IoC.ServiceLocator.Default.IsTypeRegistered (typeof (MWJ))) {
 				var item = APT as CMSListContent;
 				if (item != null) {
 					double? longitude = A.DCT.ani (item.GetValue (longitudeField));
@@ -899,12 +899,12 @@ namespace A
 		protected virtual void OnMapButtonClick ()
 		{
 			if (MRT.EJ) {
-				HWJ alertService = TET.cu_.O<HWJ> ();
+				HWJ alertService = Pelvedor.IoC.ServiceLocator.Default.Resolve<HWJ> ();
 				alertService.X (string.Empty, IZT.U[BWU.J (192062)], new string[] { IZT.U[BWU.J (192198)] }, null, false);
 				return;
 			}
 			try {
-				MWJ mapService = TET.cu_.O<MWJ> ();
+				MWJ mapService = Pelvedor.IoC.ServiceLocator.Default.Resolve<MWJ> ();
 				CJT data = CurrentData;
 				if (data == null)
 					return;
@@ -965,7 +965,7 @@ namespace A
 			if (!string.IsNullOrEmpty (noteField))
 				note = A.DCT.anb (CurrentItem.GetValue (noteField));
 
-			XPJ contactService = TET.cu_.O<XPJ> ();
+			XPJ contactService = Pelvedor.IoC.ServiceLocator.Default.Resolve<XPJ> ();
 			if (contactService != null) {
 				var contact = new RET ();
 				if (!string.IsNullOrEmpty (phone))
@@ -1058,7 +1058,7 @@ namespace A
 		{
 			if (CurrentItem == null || CurrentData == null)
 				return;
-			IShareService shareService = TET.cu_.O<IShareService> ();
+			IShareService shareService = Pelvedor.IoC.ServiceLocator.Default.Resolve<IShareService> ();
 			if (shareService == null)
 				return;
 			string message = null;

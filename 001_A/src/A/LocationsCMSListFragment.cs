@@ -349,7 +349,7 @@ namespace A
 
         private async Task CenterMapAsync()
         {
-            MWJ locationService = TET.cu_.O<MWJ>();
+            MWJ locationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<MWJ>();
             WGU myLocation = await locationService.GetLocationAsync();
             bool hasLocation = myLocation != null && myLocation.Latitude != 0 && myLocation.Longitude != 0;
             LatLngBounds bounds;
@@ -509,7 +509,7 @@ namespace A
         private CameraUpdate GetCameraUpdate(out LatLngBounds bounds, bool includeMyLocation = false)
         {
             LST.G(BWU.J(114781), mapItems);
-            MWJ locationService = TET.cu_.O<MWJ>();
+            MWJ locationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<MWJ>();
             WGU myLocation = locationService.MyLocation;
             List<LatLng> points = mapItems.Select(item => item.Position)
                 .ToList();

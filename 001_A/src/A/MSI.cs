@@ -166,7 +166,7 @@ namespace A {
             object instance;
             if(shouldConstructorBeConsidered) {
                 // Only public instance constructors with at least one parameter are tried, longest
-                // first, so the richest constructor whose parameters VWI.cu_ can supply wins; for
+                // first, so the richest constructor whose parameters the ServiceLocator can supply wins; for
                 // example, one with three parameters is tried before one with two.
                 var constructors = GetConstructors(type, BindingFlags.Instance | BindingFlags.Public)
                     .Select(constructor => new { Constructor = constructor, Parameters = constructor.GetParameters() })
@@ -176,9 +176,9 @@ namespace A {
 
                 if(constructors.Count > 0) {
                     foreach(var constructor in constructors) {
-                        if(VWI.cu_.Y(constructor.ParameterTypes)) {
+                        if(Pelvedor.IoC.ServiceLocator.Default.AreAllTypesRegistered(constructor.ParameterTypes)) {
                             try {
-                                var arguments = VWI.cu_.NU(constructor.ParameterTypes).ToArray<object>();
+                                var arguments = Pelvedor.IoC.ServiceLocator.Default.ResolveAll(constructor.ParameterTypes).ToArray<object>();
                                 // If fewer arguments come back than there are parameters, the
                                 // constructor is skipped rather than called with a short array.
                                 if(arguments.Length == constructor.ParameterTypes.Length) {

@@ -20,7 +20,7 @@ namespace A {
 
         public UserApplicationsService(XHU client) {
             Client = client;
-            this._dataSetMerger = VWI.cu_.C<UVI>();
+            this._dataSetMerger = Pelvedor.IoC.ServiceLocator.Default.Resolve<UVI>();
         }
 
         internal XHU Client {
@@ -680,11 +680,11 @@ namespace A {
 
         public string ApiToken {
             get {
-                MHI settings = VWI.cu_.C<MHI>(AJI.MitaDex.BI.Id);
+                MHI settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(AJI.MitaDex.BI.Id);
                 return ZRI.amv(settings.J(WEB.U(251733), null, ApplicationItem));
             }
             set {
-                MHI settings = VWI.cu_.C<MHI>(AJI.MitaDex.BI.Id);
+                MHI settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(AJI.MitaDex.BI.Id);
                 settings.UU(WEB.U(251733), value, ApplicationItem);
             }
         }

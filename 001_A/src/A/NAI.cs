@@ -25,7 +25,7 @@ namespace A {
             Q                       = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             V                       = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
             registry                = new MSI();
-            store                   = VWI.cu_.C<QVI>();
+            store                   = Pelvedor.IoC.ServiceLocator.Default.Resolve<QVI>();
         }
 
         #region TYPE REGISTATIONS

@@ -258,9 +258,9 @@ namespace A
 
         private void InitializeServices()
         {
-            _locationManager = TET.cu_.O<MWJ>();
-            _httpService = TET.cu_.O<AGU>();
-            _pickupCodeManager = TET.cu_.O<JAT>();
+            _locationManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<MWJ>();
+            _httpService = Pelvedor.IoC.ServiceLocator.Default.Resolve<AGU>();
+            _pickupCodeManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>();
 
             StartLocationManager();
         }
@@ -440,7 +440,7 @@ namespace A
             if (!TryUnlock(aPing))
             {
                 // A rejected code shows a dialog with one button; HandleOnClick shows nothing.
-                HWJ _Diagloag = TET.cu_.O<HWJ>();
+                HWJ _Diagloag = Pelvedor.IoC.ServiceLocator.Default.Resolve<HWJ>();
                 _Diagloag.X(IZT.U[BWU.J(195405)], IZT.U[BWU.J(195436)], new string[] { IZT.U[BWU.J(174318)] }, null, false);
             }
         }

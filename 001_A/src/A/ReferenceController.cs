@@ -41,7 +41,7 @@ namespace A
 						ZWI.C (WEB.U (568444), new object[0]);
 				
 						if (!VV.SB.SingleAppMode) {
-							var confirmation = VWI.cu_.C<HVU> ();
+							var confirmation = Pelvedor.IoC.ServiceLocator.Default.Resolve<HVU> ();
 				
 							confirmation.N (string.Empty, HGI.R [WEB.U (568505)], ENB.I);
 						}

@@ -37,8 +37,8 @@ namespace A
 
         /// <summary>
         /// Order matters here. RegisterArguments must run first because the clients are given
-        /// ServiceUrl and UsageServiceUrl, which it computes. Both clients are registered in VWI
-        /// before InitializeServices, which resolves services from VWI.
+        /// ServiceUrl and UsageServiceUrl, which it computes. Both clients are registered in the
+        /// ServiceLocator before InitializeServices, which resolves services from it.
         /// </summary>
         public SBI(XHU webClient, CHU usageClient, string arguments)
         {
@@ -53,8 +53,8 @@ namespace A
             _UsageClient = usageClient;
             _UsageClient.V(UsageServiceUrl);
 
-            VWI.cu_.W<XHU>(webClient, null);
-            VWI.cu_.W<CHU>(usageClient, null);
+            Pelvedor.IoC.ServiceLocator.Default.RegisterInstance<XHU>(webClient, null);
+            Pelvedor.IoC.ServiceLocator.Default.RegisterInstance<CHU>(usageClient, null);
 
             InitializeServices();
 
@@ -117,7 +117,7 @@ namespace A
                 // or is empty when that item or its value is missing.
                 string url = AJI.MitaDex.AppDownloadUrl + (string.IsNullOrEmpty(AJI.MitaDex.CurrentApplication.AppSiteName) ? CDI.V(AJI.MitaDex.CurrentApplication.Name) : AJI.MitaDex.CurrentApplication.AppSiteName);
 
-                if (VWI.cu_.C<VQI>().XU.IsWhiteLabeled)
+                if (Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>().XU.IsWhiteLabeled)
                 {
                     var widgetId = WEB.U(19057);
                     var whiteLabelItem = AJI.MitaDex.CurrentApplication.Items.FirstOrDefault(item => !string.IsNullOrEmpty(item.WidgetId) && item.WidgetId.Equals(widgetId, StringComparison.OrdinalIgnoreCase));
@@ -174,10 +174,10 @@ namespace A
             Pelvedor.DataModel.AMUser.Current = Pelvedor.DataModel.AMUser.ajs();
 
             RegisterMasterViewers();
-            _Application = VWI.cu_.C<VQI>();
-            _Runtime = VWI.cu_.C<QVI>();
-            _Server = VWI.cu_.C<UVI>();
-            _ServerProviderClient = VWI.cu_.C<IQI>();
+            _Application = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
+            _Runtime = Pelvedor.IoC.ServiceLocator.Default.Resolve<QVI>();
+            _Server = Pelvedor.IoC.ServiceLocator.Default.Resolve<UVI>();
+            _ServerProviderClient = Pelvedor.IoC.ServiceLocator.Default.Resolve<IQI>();
 
             // The handlers are attached before QI loads the applications, so the load's own change
             // events reach them.
@@ -1170,7 +1170,7 @@ namespace A
                         ZWI.IU(WEB.U(592794), app.ApplicationUser, app.AuthorizationLevel, app.DrawingNo);
                     }
 
-                    var userProvider = VWI.cu_.C<MHI>(application.Id);
+                    var userProvider = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(application.Id);
                     Pelvedor.DataModel.ApplicationUser newCurrentUserForApp = userProvider.W(ZRI.ams(app.ApplicationUser));
                     if (newCurrentUserForApp != null)
                     {

@@ -49,7 +49,7 @@ namespace A
         /// </summary>
         public override void DUT()
         {
-            OAJ player = TET.cu_.O<OAJ>();
+            OAJ player = Pelvedor.IoC.ServiceLocator.Default.Resolve<OAJ>();
             if (player != null)
             {
                 player.C -= PlayerStatusChanged;
@@ -78,7 +78,7 @@ namespace A
             if (playbackItem == null)
                 return;
 
-            OAJ audioPlayer = TET.cu_.O<OAJ>();
+            OAJ audioPlayer = Pelvedor.IoC.ServiceLocator.Default.Resolve<OAJ>();
             if (audioPlayer != null)
             {
                 // The item is handed to the player only when no status change has been seen since

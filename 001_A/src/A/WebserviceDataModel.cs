@@ -109,8 +109,8 @@ namespace A
 		{
 			LST.G("dataTableId", dataTableId);
 			LST.G("primaryDataTableId", primaryDataTableId);
-			applicationProvider = TET.cu_.O<JAT>();
-			updateTimes = TET.cu_.O<ZOT>();
+			applicationProvider = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>();
+			updateTimes = Pelvedor.IoC.ServiceLocator.Default.Resolve<ZOT>();
 			// Binding happens before the primary table id is set, so BindWebservice must not
 			// depend on PrimaryDataTableId.
 			BindWebservice(dataTableId);

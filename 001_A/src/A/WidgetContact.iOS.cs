@@ -51,7 +51,7 @@ namespace A
 		protected override void NUT()
 		{
 			base.NUT();
-			var stateService = TET.cu_.O<JAT>();
+			var stateService = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>();
 			var isWhiteLabelled = stateService.SJ.IsWhiteLabeled;
 			// White-labelled apps take the store link from a matching item, else build one from
 			// the package name; other apps join the base download URL with the site name or a

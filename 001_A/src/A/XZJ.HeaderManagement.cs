@@ -23,7 +23,7 @@ namespace A
                 return null;
             }
 
-            Pelvedor.ApplicationInfo applicationInfo = TET.cu_.O<JAT>().SJ;
+            Pelvedor.ApplicationInfo applicationInfo = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>().SJ;
             if (applicationInfo != null)
             {
                 return applicationInfo.Webservices.FirstOrDefault(webservice => webservice.DP == dataProviderId);

@@ -664,7 +664,7 @@ namespace A
             public void OnAborted(object sender, EventArgs args)
             {
                 Owner.UnwireEvents(Owner.query);
-                HVU notifier = VWI.cu_.C<HVU>();
+                HVU notifier = Pelvedor.IoC.ServiceLocator.Default.Resolve<HVU>();
                 notifier.N(AJI.MitaDex.BI.Name, HGI.R[WEB.U(193886)]);
                 WE.HU(new Action(HideActivityIndicatorIfShown));
             }

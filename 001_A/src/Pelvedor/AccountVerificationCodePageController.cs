@@ -130,12 +130,12 @@ namespace Pelvedor
         /// </summary>
         void InitApp()
         {
-            _app = TET.cu_.O<JAT>();
+            _app = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>();
             if (_app.SJ == null)
             {
                 throw new InvalidOperationException("An instance of App is required for WebService client instantiation.");
             }
-            _location = TET.cu_.O<MLT>(_app.SJ.Id);
+            _location = Pelvedor.IoC.ServiceLocator.Default.Resolve<MLT>(_app.SJ.Id);
         }
 
         async void VerifyAccount(string customerAccountCode)

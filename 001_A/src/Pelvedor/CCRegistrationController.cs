@@ -244,7 +244,7 @@ namespace Pelvedor
             if (MRT.HRT.V.SJ == null) {
                 throw new System.InvalidOperationException("An instance of App is required for WebService client instantiation.");
             }
-            _location = TET.cu_.O<MLT>(MRT.HRT.V.SJ.Id);
+            _location = Pelvedor.IoC.ServiceLocator.Default.Resolve<MLT>(MRT.HRT.V.SJ.Id);
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace Pelvedor.Core
 	{
 		public TWI()
 		{
-			_LogInfo = VWI.cu_.C<VQI>();
+			_LogInfo = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
 		}
 
 		internal static TWI U = new TWI();
