@@ -180,8 +180,8 @@ namespace A
 		{
 			OQI.J(UXG.I(230009), webserviceId);
 			OQI.J(UXG.I(562149), dataTableId);
-			applicationProvider = SHI.ct_.Q<PRI>();
-			updateInfoProvider = SHI.ct_.Q<LPI>();
+			applicationProvider = Pelvedor.IoC.ServiceLocator.Default.Resolve<PRI>();
+			updateInfoProvider = Pelvedor.IoC.ServiceLocator.Default.Resolve<LPI>();
 			AttachWebservice(webserviceId);
 			PrimaryDataTableId = dataTableId;
 			hasMoreData = true;

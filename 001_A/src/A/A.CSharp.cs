@@ -45,7 +45,7 @@ namespace A
                 throw new InvalidOperationException(OJK.N(200482));
             }
             ApplicationItem = item;
-            applicationService = SNN.bc_.G<QIN>();
+            applicationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
             settingsStore = new Lazy<XMN>(CreateSettingsStore);
             settingsScope = new JL(ApplicationItem.Id.ToString().ToUpper());
         }
@@ -229,7 +229,7 @@ namespace A
 
         private XMN CreateSettingsStore()
         {
-            return SNN.bc_.G<XMN>(applicationService.G.Id);
+            return Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>(applicationService.G.Id);
         }
 
         private bool IsSameItem(GPL item)
@@ -339,7 +339,7 @@ namespace A
         internal PinCodeLockCondition(GPL item)
         {
             PEL.Q(OJK.N(200862), item);
-            settingsStore = SNN.bc_.G<XMN>(UBL.MitaDex.QN.Id);
+            settingsStore = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>(UBL.MitaDex.QN.Id);
             LockedApplicationItem = item;
             settingsScope = new JL(string.Format(OJK.N(200919), LockedApplicationItem.Id));
         }

@@ -45,7 +45,7 @@ namespace A
 				.J (OJK.N (200776), code);
 
 			if (!H (parameters)) {
-				SNN.bc_.G<LXN> ().J (AK.J[OJK.N (252655)], AK.J[OJK.N (252686)], new string[] { AK.J[OJK.N (62343)] }, null, false);
+				Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN> ().J (AK.J[OJK.N (252655)], AK.J[OJK.N (252686)], new string[] { AK.J[OJK.N (62343)] }, null, false);
 			}
 		}
 

@@ -135,7 +135,7 @@ namespace A
                 var baseUrl = BN.aeo(extras[@"Base URL"]);
                 if (baseUrl != null)
                 {
-                    var applicationService = SNN.bc_.G<QIN>();
+                    var applicationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
                     var application = applicationService.G;
                     // With no current application, the base URL is set directly instead of being
                     // navigated to. Either way, the dialog is suppressed.
@@ -186,10 +186,10 @@ namespace A
                 var eventId = BN.aeo(extras[@"Event ID"]);
                 if (eventId != null && showAlert)
                 {
-                    var dialogService = SNN.bc_.G<LXN>();
+                    var dialogService = Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN>();
                     var activity = JM.EN.Y;
                     var appLabel = activity.PackageManager.GetApplicationLabel(activity.PackageManager.GetApplicationInfo(activity.PackageName, 0));
-                    var dialogs = SNN.bc_.G<LXN>();
+                    var dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN>();
                     // The single button's callback does nothing, so the dialog only informs the
                     // user.
                     dialogs.J(appLabel,

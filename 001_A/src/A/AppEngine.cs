@@ -109,8 +109,8 @@ namespace A
 			client.J(ServiceUrl);
 			usageClient = usageServiceClient;
 			usageClient.J(UsageServiceUrl);
-			SNN.bc_.W<WIL>(serviceClient, null);
-			SNN.bc_.W<OIL>(usageServiceClient, null);
+			Pelvedor.IoC.ServiceLocator.Default.RegisterInstance<WIL>(serviceClient, null);
+			Pelvedor.IoC.ServiceLocator.Default.RegisterInstance<OIL>(usageServiceClient, null);
 			this.Initialize();
 			NextUpdateCheckInterval = new TimeSpan(0, 0, 1);
 		}
@@ -316,7 +316,7 @@ namespace A
 			get
 			{
 				string text = UBL.MitaDex.AppDownloadUrl + (string.IsNullOrEmpty(UBL.MitaDex.CurrentApplication.AppSiteName) ? PDL.X(UBL.MitaDex.CurrentApplication.Name) : UBL.MitaDex.CurrentApplication.AppSiteName);
-				QIN qIN = SNN.bc_.G<QIN>();
+				QIN qIN = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 				if (qIN.G.IsWhiteLabeled)
 				{
 					GPL gPL = UBL.MitaDex.CurrentApplication.Items.FirstOrDefault((GPL item) => !string.IsNullOrEmpty(item.WidgetId) && item.WidgetId.Equals(OJK.N(89228), StringComparison.OrdinalIgnoreCase));
@@ -437,10 +437,10 @@ namespace A
 		{
 			AMUser.Current = AMUser.asg();
 			RegisterWidgetTypes();
-			repository = SNN.bc_.G<QIN>();
-			settings = SNN.bc_.G<NIN>();
-			updater = SNN.bc_.G<LIN>();
-			dataService = SNN.bc_.G<HJN>();
+			repository = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
+			settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<NIN>();
+			updater = Pelvedor.IoC.ServiceLocator.Default.Resolve<LIN>();
+			dataService = Pelvedor.IoC.ServiceLocator.Default.Resolve<HJN>();
 			repository.R += OnApplicationChanged;
 			repository.W += OnApplicationItemChanged;
 			repository.PL();
@@ -1373,7 +1373,7 @@ namespace A
 						app.AuthorizationLevel = dataRow[OJK.N(84296)].aen();
 						YK d3 = YK.QL(OJK.N(563600), app.ApplicationUser, app.AuthorizationLevel, app.DrawingNo);
 					}
-					ApplicationUser applicationUser = SNN.bc_.G<XMN>(application.Id).QL(app.ApplicationUser.ael());
+					ApplicationUser applicationUser = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>(application.Id).QL(app.ApplicationUser.ael());
 					if (applicationUser != null)
 					{
 						applicationUser.Id = app.ApplicationUser.ael();

@@ -77,7 +77,7 @@ namespace A
             {
                 if (currentItemService == null)
                 {
-                    currentItemService = SNN.bc_.G<QIN>();
+                    currentItemService = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
                 }
                 return currentItemService.U;
             }
@@ -91,7 +91,7 @@ namespace A
                 }
                 if (currentItemService == null)
                 {
-                    currentItemService = SNN.bc_.G<QIN>();
+                    currentItemService = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
                 }
                 currentItemService.YL(value);
             }
@@ -103,7 +103,7 @@ namespace A
             {
                 if (currentContentService == null)
                 {
-                    currentContentService = SNN.bc_.G<NIN>();
+                    currentContentService = Pelvedor.IoC.ServiceLocator.Default.Resolve<NIN>();
                 }
                 return currentContentService.I;
             }
@@ -111,7 +111,7 @@ namespace A
             {
                 if (currentContentService == null)
                 {
-                    currentContentService = SNN.bc_.G<NIN>();
+                    currentContentService = Pelvedor.IoC.ServiceLocator.Default.Resolve<NIN>();
                 }
                 currentContentService.U(value);
             }

@@ -30,7 +30,7 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
         var created = EnsurePlayerView();
     }
 
-    private static readonly BMN audioService = SNN.bc_.G<BMN>();
+    private static readonly BMN audioService = Pelvedor.IoC.ServiceLocator.Default.Resolve<BMN>();
     private bool
         showTrackTitle;
     private string

@@ -17,8 +17,8 @@ namespace A
 
 		public string UserName
 		{
-			get { return WWA.amu(RQA.ct_.R<MXA> (GTA.MitaDex.NA.Id).Q (BIN.N (251359), null, ApplicationItem)); }
-			set { RQA.ct_.R<MXA> (GTA.MitaDex.NA.Id).JJ (BIN.N (251359), value, ApplicationItem); }
+			get { return WWA.amu(Pelvedor.IoC.ServiceLocator.Default.Resolve<MXA> (GTA.MitaDex.NA.Id).Q (BIN.N (251359), null, ApplicationItem)); }
+			set { Pelvedor.IoC.ServiceLocator.Default.Resolve<MXA> (GTA.MitaDex.NA.Id).JJ (BIN.N (251359), value, ApplicationItem); }
 		}
 		internal bool HasMissingRequiredParameters { get { return R.Any (parameter => parameter.IsRequired && parameter.Value == null && parameter.DefaultValue == null); } }
 		public AuthorizationTokenRequest (ZKA source) : base (source) { }

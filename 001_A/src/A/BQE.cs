@@ -104,9 +104,9 @@ namespace A
 
 		private void InitializeServices()
 		{
-			regionService = WXL.ct_.Z<WVE>();
-			notificationService = WXL.ct_.Z<YZL>();
-			applicationService = WXL.ct_.Z<FML>();
+			regionService = Pelvedor.IoC.ServiceLocator.Default.Resolve<WVE>();
+			notificationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<YZL>();
+			applicationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
 			StartMonitoring();
 		}
 

@@ -28,7 +28,7 @@ namespace A
             sb.AppendLine();
             sb.AppendLine("■JSON Data Dump -----------------------------");
 
-            var repository = RQA.ct_.R<XOA>();
+            var repository = Pelvedor.IoC.ServiceLocator.Default.Resolve<XOA>();
             var list = repository.PJ(content.CMSListId);
             if (list == null)
             {

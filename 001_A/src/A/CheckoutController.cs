@@ -443,7 +443,7 @@ namespace A
 		{
 			checkoutItem = null;
 
-			QIN info = SNN.bc_.G<QIN> ();
+			QIN info = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN> ();
 			ApplicationInfo application = info.G;
 			// An empty application counts as having no checkout.
 			if (application == null || ReferenceEquals (application, ApplicationInfo.Empty))

@@ -360,7 +360,7 @@ namespace A
         internal static bool TryGetCheckoutElement(out BHL checkout)
         {
             checkout = null;
-            FML navigation = WXL.ct_.Z<FML>();
+            FML navigation = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
             Pelvedor.ApplicationInfo appInfo = navigation.JE;
             // Without app info, or when it is the Empty instance, there is no checkout.
             if (appInfo == null || ReferenceEquals(appInfo, Pelvedor.ApplicationInfo.Empty)) return false;

@@ -47,7 +47,7 @@ namespace A
 			string text;
 			try
 			{
-				var data = SNN.bc_.G<QIN>();
+				var data = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 
 				if (data == null
 					|| ApplicationInfo.Empty.DrawingNo.Equals((data.G ?? ApplicationInfo.Empty).DrawingNo, StringComparison.OrdinalIgnoreCase))

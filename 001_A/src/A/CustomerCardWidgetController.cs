@@ -385,12 +385,12 @@ namespace A
         /// </summary>
         private void InitControl()
         {
-            _sessionManager = OWW.bc_.X<YRW>();
+            _sessionManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<YRW>();
             if (_sessionManager.X == null) {
                 throw (new InvalidOperationException(HRV.W(245433)));
             }
             SubscribeUser();
-            _settings = OWW.bc_.X<ZZW>(_sessionManager.X.Id);
+            _settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<ZZW>(_sessionManager.X.Id);
         }
 
         private void OnUserChanged(object sender, EventArgs e)

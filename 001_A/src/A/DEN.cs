@@ -174,11 +174,11 @@ namespace A
 
 		void Initialize()
 		{
-			applicationContext = SNN.bc_.G<QIN>();
+			applicationContext = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 			if (applicationContext.G == null)
 				throw new InvalidOperationException(OJK.N(243587));
 			Subscribe();
-			dataService = SNN.bc_.G<XMN>(applicationContext.G.Id);
+			dataService = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>(applicationContext.G.Id);
 		}
 
 		void Subscribe()

@@ -175,9 +175,9 @@ namespace A
 		private void DeliverMessage(string message, DateTimeOffset? sendAt)
 		{
 			PEL.N(OJK.N(54468), message);
-			LXN dialogs = A.SNN.bc_.G<LXN>();
-			OIL pushService = A.SNN.bc_.G<OIL>();
-            QIN session = A.SNN.bc_.G<QIN>();
+			LXN dialogs = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN>();
+			OIL pushService = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>();
+            QIN session = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 			// The network call runs on the thread pool so the UI stays responsive; dialogs and
 			// progress are driven from there.
 			ThreadPool.QueueUserWorkItem(delegate

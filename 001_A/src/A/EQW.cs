@@ -70,7 +70,7 @@ namespace A
             this.ApplicationItem = I;
 
             KBE V = new KBE().W(HRV.W(205445), I[HRV.W(29993)]);
-            ZZW H = OWW.bc_.X<ZZW>(ILE.MitaDex.YE.Id);
+            ZZW H = Pelvedor.IoC.ServiceLocator.Default.Resolve<ZZW>(ILE.MitaDex.YE.Id);
             FQE J = System.Linq.Enumerable.FirstOrDefault(ILE.MitaDex.YE.Items, X => X.WidgetId == RR.GK.DJ.ToString());
             if (J != null)
             {
@@ -200,7 +200,7 @@ namespace A
             // been parsed.
             this.NSE.V = this.MSE;
 
-            WMW H = OWW.bc_.X<WMW>();
+            WMW H = Pelvedor.IoC.ServiceLocator.Default.Resolve<WMW>();
             if (H != null)
             {
                 this.NSE.Q = H.MyLocation.Latitude;
@@ -429,7 +429,7 @@ namespace A
                 }
                 string W = null;
                 string X = null;
-                var L = OWW.bc_.X<ZZW>();
+                var L = Pelvedor.IoC.ServiceLocator.Default.Resolve<ZZW>();
                 if (L != null)
                 {
                     W = (string)L.X(HRV.W(205466), null, H);
@@ -508,7 +508,7 @@ namespace A
 
         private void LDW()
         {
-            var H = OWW.bc_.X<ZZW>(ILE.MitaDex.YE.Id);
+            var H = Pelvedor.IoC.ServiceLocator.Default.Resolve<ZZW>(ILE.MitaDex.YE.Id);
             FQE B = System.Linq.Enumerable.FirstOrDefault(ILE.MitaDex.YE.Items, Q => Q.WidgetId == RR.GK.DJ.ToString());
             if (B == null)
             {
@@ -523,7 +523,7 @@ namespace A
                 FQE J = System.Linq.Enumerable.FirstOrDefault(ILE.MitaDex.YE.Items, Q => !string.IsNullOrEmpty(Q.WidgetId) && Q.WidgetId.Equals(HRV.W(214136), StringComparison.OrdinalIgnoreCase));
                 if (J != null)
                 {
-                    YZW X = OWW.bc_.X<YZW>();
+                    YZW X = Pelvedor.IoC.ServiceLocator.Default.Resolve<YZW>();
                     if (X != null)
                     {
                         X.MKW(J);

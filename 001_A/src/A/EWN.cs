@@ -131,14 +131,14 @@ namespace A
         /// </summary>
         void InitializeSession()
         {
-            session = SNN.bc_.G<QIN>();
+            session = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 
             // Fails fast, because the pending registration and the user refresh both need the
             // session.
             if (session.G == null)
                 throw new InvalidOperationException(N.N(243587));
 
-            registration = SNN.bc_.G<XMN>(session.G.Id);
+            registration = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>(session.G.Id);
         }
 
         async void ConfirmCode(string code)

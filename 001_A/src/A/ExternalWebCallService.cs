@@ -147,7 +147,7 @@ namespace A
                         {
                             if (buttonIndex == 1)
                             {
-                                SNN.bc_.G<OMN>().W(retryJob);
+                                Pelvedor.IoC.ServiceLocator.Default.Resolve<OMN>().W(retryJob);
                             }
                         }, false);
 
@@ -317,7 +317,7 @@ namespace A
                 // Lowered before the replay so each replay uses up one retry; a failed replay that
                 // offers a retry again carries the reduced count.
                 DWL_.RetriesOnFailure--;
-                var ECR_ = SNN.bc_.G<TXN>().Q(DWL_);
+                var ECR_ = Pelvedor.IoC.ServiceLocator.Default.Resolve<TXN>().Q(DWL_);
                 return true;
             }                    
         }

@@ -93,9 +93,9 @@ namespace A {
 		}
 
 		void Initialize () {
-			locationManager = SNN.bc_.G<KXN> ();
-			lockApiManager = SNN.bc_.G<HMN> ();
-			locationUnlockHandler = SNN.bc_.G<QIN> ();
+			locationManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<KXN> ();
+			lockApiManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<HMN> ();
+			locationUnlockHandler = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN> ();
 			StartMonitoring ();
 		}
 

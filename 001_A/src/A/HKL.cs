@@ -34,7 +34,7 @@ namespace A
 		protected override void HVL()
 		{
 			base.HVL();
-			placesService = A.SNN.bc_.G<QXN>();
+			placesService = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<QXN>();
 			BM = typeof(SR);
 			CellLayout = 2130903170;
 		}

@@ -825,7 +825,7 @@ namespace A {
 
 		private void CenterMap()
         {
-			BWB service = SHU.ci_.Y<BWB> ();
+			BWB service = Pelvedor.IoC.ServiceLocator.Default.Resolve<BWB> ();
 
 			XQU currentLocation = service.G;
 
@@ -1029,7 +1029,7 @@ namespace A {
 		{
 			DIU.U("items", items);
 
-			BWB service = SHU.ci_.Y<BWB> ();
+			BWB service = Pelvedor.IoC.ServiceLocator.Default.Resolve<BWB> ();
 			var currentLocation = service.G;
 			var points = items.Select(val => val.Position).ToList();
 				

@@ -1190,7 +1190,7 @@ namespace A
 
         internal byte[] HandleGeo(string path, string arguments)
         {
-            KXN locator = SNN.bc_.G<KXN>();
+            KXN locator = Pelvedor.IoC.ServiceLocator.Default.Resolve<KXN>();
             if (locator != null)
             {
                 return ToBytes(string.Format(OJK.N(158048), DateTime.UtcNow.ToFileTimeUtc(), locator.MyLocation.Latitude, locator.MyLocation.Longitude));

@@ -209,7 +209,7 @@ namespace A
 
 		public PBA(System.Xml.Linq.XElement element) : base(element)
 		{
-			dialogs = RQA.ct_.R<SLJ>();
+			dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<SLJ>();
 
 			if (element.Elements().Count() == 0)
 			{

@@ -89,9 +89,9 @@ namespace A
 
                 KXL.instance = this;
 
-                SNN.bc_.R(NZL.W);
-                appManager = SNN.bc_.G<QIN>();
-                dataService = SNN.bc_.G<HJN>();
+                Pelvedor.IoC.ServiceLocator.Default.RegisterByServiceRegistrationAttribute(NZL.W);
+                appManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
+                dataService = Pelvedor.IoC.ServiceLocator.Default.Resolve<HJN>();
             }
 
             Configuration = new FOL();
@@ -904,7 +904,7 @@ namespace A
         {
             applyingContent = true;
 
-            ApplicationInfo application = SNN.bc_.G<QIN>().G;
+            ApplicationInfo application = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>().G;
             if (application == null)
             {
                 return;
@@ -1447,7 +1447,7 @@ namespace A
 
                 NIL.NextUpdateCheckInterval = new TimeSpan(0, 0, interval);
 
-                QIN manager = SNN.bc_.G<QIN>();
+                QIN manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
                 if (manager != null)
                 {
                     manager.NextUpdateCheckInterval = NIL.NextUpdateCheckInterval;
@@ -1462,7 +1462,7 @@ namespace A
                 StartUpdate(application.DrawingNo == OJK.N(104594), false);
             }
 
-            ApplicationUser user = SNN.bc_.G<XMN>(application.Id).QL();
+            ApplicationUser user = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>(application.Id).QL();
             if (user != null)
             {
                 user.OT().ConfigureAwait(false);

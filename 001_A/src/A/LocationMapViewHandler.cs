@@ -483,7 +483,7 @@ namespace A
 
       protected override JFL WPL( BHL application)
       {
-         FML manager = WXL.ct_.Z<FML>();
+         FML manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
 
          Pelvedor.ApplicationInfo info = manager.JE;
          if ( info == null ) return null;
@@ -505,7 +505,7 @@ namespace A
             QXL logEntry = QXL.Z( "ApplicationItem has invalid OP for Extended connection for Rewards overview" );
             return string.Empty;
          }
-         FML manager = WXL.ct_.Z<FML>();
+         FML manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
 
          BHL application = manager.JE.Items
                               .FirstOrDefault( MatchesLinkedApplication );
@@ -516,7 +516,7 @@ namespace A
             return string.Empty;
          }
 
-         GJL scores = WXL.ct_.Z<GJL>( manager.JE.Id );
+         GJL scores = Pelvedor.IoC.ServiceLocator.Default.Resolve<GJL>( manager.JE.Id );
          if ( scores != null )
          {
             // The locally stored points for the linked app are put into the query, so the server
@@ -569,7 +569,7 @@ namespace A
             }
          }
 
-         FML manager = WXL.ct_.Z<FML>();
+         FML manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
 
          BHL application = manager.JE.Items
                               .FirstOrDefault( MatchesScoreApplication );
@@ -580,7 +580,7 @@ namespace A
             return;
          }
 
-         GJL scores = WXL.ct_.Z<GJL>(manager.JE.Id);
+         GJL scores = Pelvedor.IoC.ServiceLocator.Default.Resolve<GJL>(manager.JE.Id);
          if ( scores != null)
          {
             // The using disposes the score table that belongs to the DataSet, after the points
@@ -635,7 +635,7 @@ namespace A
 
          CJL.H( "AccountHistory accountId", accountId );
 
-         FML manager = WXL.ct_.Z<FML>();
+         FML manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
 
          Pelvedor.ApplicationInfo info = manager.JE;
          if ( info == null ) return null;
@@ -717,10 +717,10 @@ namespace A
          CJL.H( "AccountHistory accountId", accountId );
 
 
-         FML manager = WXL.ct_.Z<FML>();
+         FML manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
          // This throws if JE is null. WPL checks this, but BuildHistoryQuery may be called at
          // another time.
-         GJL scores = WXL.ct_.Z<GJL>(manager.JE.Id);
+         GJL scores = Pelvedor.IoC.ServiceLocator.Default.Resolve<GJL>(manager.JE.Id);
          if ( scores != null)
          {
             return string.Format( GPO.O(525165), accountId);
@@ -748,7 +748,7 @@ namespace A
 
       protected override JFL WPL( BHL application)
       {
-         FML manager = WXL.ct_.Z<FML>();
+         FML manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
 
          Pelvedor.ApplicationInfo info = manager.JE;
          if ( info == null ) return null;
@@ -766,7 +766,7 @@ namespace A
             QXL logEntry = QXL.Z( "ApplicationItem has invalid OP for Extended connection for Rewards overview" );
             return string.Empty;
          }
-         FML manager = WXL.ct_.Z<FML>();
+         FML manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
 
          return string.Format(GPO.O(525308), 
                               manager.JE.Id);

@@ -170,7 +170,7 @@ namespace A
 			{
 				if (user == null)
 				{
-					var info = SNN.bc_.G<QIN>();
+					var info = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 					user = info.G.ApplicationUserInstance;
 				}
 				return user;

@@ -26,7 +26,7 @@ namespace A
         private NAN()
         {
             // Resolved once from the container when the instance is built.
-            applicationService = SNN.bc_.G<QIN>();
+            applicationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
         }
         #endregion 
 

@@ -270,13 +270,13 @@ namespace A
                     {
                         foreach (var constructor in ctors)
                         {
-                            // A constructor is tried only when SNN.bc_.Y accepts all of its
-                            // parameter types.
-                            if (SNN.bc_.Y(constructor.ParameterTypes))
+                            // A constructor is tried only when the ServiceLocator has all of its
+                            // parameter types registered.
+                            if (Pelvedor.IoC.ServiceLocator.Default.AreAllTypesRegistered(constructor.ParameterTypes))
                             {
                                 try
                                 {
-                                    var its = SNN.bc_.U(constructor.ParameterTypes)
+                                    var its = Pelvedor.IoC.ServiceLocator.Default.ResolveAll(constructor.ParameterTypes)
                                                                     .ToArray<object>();
 
                                     // The constructor is invoked only when exactly one value was

@@ -694,7 +694,7 @@ namespace A
 			if (object.Equals (Guid.Empty, id))
 				return null;
 
-			Pelvedor.ApplicationInfo info = SNN.bc_.G<QIN> ().G;
+			Pelvedor.ApplicationInfo info = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN> ().G;
 			if (info != null)
 				return info.Webservices.FirstOrDefault (webservice => webservice.OT == id);
 

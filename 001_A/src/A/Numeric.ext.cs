@@ -71,7 +71,7 @@ namespace A
         {
             try
             {
-                PRI provider = SHI.ct_.Q<PRI>();
+                PRI provider = Pelvedor.IoC.ServiceLocator.Default.Resolve<PRI>();
                 if (provider == null || Pelvedor.ApplicationInfo.Empty.DrawingNo.Equals((provider.QJ ?? Pelvedor.ApplicationInfo.Empty).DrawingNo, StringComparison.OrdinalIgnoreCase))
                 {
                     return amount;

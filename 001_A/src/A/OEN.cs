@@ -123,7 +123,7 @@ namespace A
 
         private void OnOrderCanceled(object sender, WFN e)
         {
-            global::A.SNN.bc_.G<EMN>().Q(AK.J["Atenção"], AK.J["Order canceled by the user"]);
+            global::A.Pelvedor.IoC.ServiceLocator.Default.Resolve<EMN>().Q(AK.J["Atenção"], AK.J["Order canceled by the user"]);
             SetProgress(0f);
             SetPayButtonEnabled(true);
         }
@@ -161,7 +161,7 @@ namespace A
 
         private void OnOrderFailed(object sender, System.EventArgs e)
         {
-            global::A.SNN.bc_.G<EMN>().Q(QN.Name, AK.J["An error has occurred. Please try again"]);
+            global::A.Pelvedor.IoC.ServiceLocator.Default.Resolve<EMN>().Q(QN.Name, AK.J["An error has occurred. Please try again"]);
             SetProgress(0f);
             SetPayButtonEnabled(true);
         }

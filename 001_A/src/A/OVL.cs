@@ -35,7 +35,7 @@ sealed class OVL : OO
 		if (scriptItem.OT.HasValue && item.Parent != null && item.Parent.OT.HasValue && item.Parent.OT.Value == scriptItem.OT.Value) {
 			UBL.MitaDex.YK.U(OJK.N(179752));
 			if (!KXL.EN.SingleAppMode) {
-				SNN.bc_.G<EMN>().Q(string.Empty, AK.J["ERRISLOOP"], GMN.T);
+				Pelvedor.IoC.ServiceLocator.Default.Resolve<EMN>().Q(string.Empty, AK.J["ERRISLOOP"], GMN.T);
 			}
 			return item;
 		}

@@ -53,7 +53,7 @@ namespace A
         private ManualResetEventSlim threadTrigger = new ManualResetEventSlim(initialState: false);
 
         /// <summary>
-        /// Takes the web client from the SNN.bc_ container; the other constructor takes it
+        /// Takes the web client from the ServiceLocator; the other constructor takes it
         /// directly.
         /// </summary>
         public PXN()
@@ -61,7 +61,7 @@ namespace A
             this._QueueLock = new object();
             this._Queue = new Queue<ZMN>();
             this._WebClient = new MZL(OJK.N(224405), typeof(UN));
-            this._WebClient.apd(SNN.bc_.G<OIL>());
+            this._WebClient.apd(Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>());
             // Must run last: it restores stored items through W, which needs the queue and lock
             // already created.
             this.JanitorInitialize();

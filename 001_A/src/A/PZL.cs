@@ -21,7 +21,7 @@ namespace A
 
 			builder.AppendLine("");
 			builder.AppendLine(OJK.N(123139));
-			NIN lists = SNN.bc_.G<NIN>();
+			NIN lists = Pelvedor.IoC.ServiceLocator.Default.Resolve<NIN>();
 			LJL list = lists.Y(content.CMSListId);
 			if (list == null)
 			{

@@ -490,7 +490,7 @@ namespace A
 			this.unavailableHandler = (sender, e) =>
 			{
 				this.UnwireOperation(this.operation);
-				SNN.bc_.G<EMN>().Q(UBL.MitaDex.QN.Name, AK.J[OJK.N(276209)]);
+				Pelvedor.IoC.ServiceLocator.Default.Resolve<EMN>().Q(UBL.MitaDex.QN.Name, AK.J[OJK.N(276209)]);
 				BX.IL(() =>
 				{
 					if (screen != null)
@@ -799,7 +799,7 @@ namespace A
 		public ChoiceActionNode(XElement element)
 			: base(element)
 		{
-			this.dialogService = SNN.bc_.G<EMN>();
+			this.dialogService = Pelvedor.IoC.ServiceLocator.Default.Resolve<EMN>();
 			// With no child elements, a single option with no action is offered. Choosing it does
 			// nothing and never calls completed.
 			if (element.Elements().Count() == 0)

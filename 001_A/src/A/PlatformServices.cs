@@ -184,7 +184,7 @@ namespace A
                 string text = VVI.amu(dictionary[UXG.I(150382)]);
                 if (text != null)
                 {
-                    PRI pri = SHI.ct_.Q<PRI>();
+                    PRI pri = Pelvedor.IoC.ServiceLocator.Default.Resolve<PRI>();
                     Console.WriteLine(UXG.I(150417));
                     Pelvedor.ApplicationInfo applicationInfo = pri.QJ;
                     if (applicationInfo == null || ReferenceEquals(applicationInfo, Pelvedor.ApplicationInfo.Empty))
@@ -234,7 +234,7 @@ namespace A
                     if (text != null)
                     {
                         Console.WriteLine(UXG.I(150938));
-                        SHI.ct_.Q<CXJ>()
+                        Pelvedor.IoC.ServiceLocator.Default.Resolve<CXJ>()
                             .Y(NW.MG.X.PackageManager.GetApplicationLabel(
                                 NW.MG.X.PackageManager.GetApplicationInfo(NW.MG.X.PackageName,
                                     0)), text, new string[]

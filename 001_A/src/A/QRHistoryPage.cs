@@ -240,7 +240,7 @@ namespace A
 		/// </summary>
 		protected void LoadHistory()
 		{
-			var appInfo = SNN.bc_.G<QIN>().G;
+			var appInfo = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>().G;
 
 			var loaded = new List<Pelvedor.CMSListContent>();
 			try

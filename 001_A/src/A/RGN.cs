@@ -36,7 +36,7 @@ namespace A
 		protected override TCL RKN (GPL item)
 		{
 			// When the manager has no current G, no provider is built.
-			if (SNN.bc_.G <QIN> ().G == null)
+			if (Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN> ().G == null)
 			{
 				return null;
 			}
@@ -59,7 +59,7 @@ namespace A
 				return string.Empty;
 			}
 
-			QIN manager = SNN.bc_.G <QIN> ();
+			QIN manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN> ();
 			GPL container = manager.G.Items.FirstOrDefault (IsCurrentContainer);
 
 			if (container == null)
@@ -68,7 +68,7 @@ namespace A
 				return string.Empty;
 			}
 
-			XMN store = SNN.bc_.G <XMN> (manager.G.Id);
+			XMN store = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN> (manager.G.Id);
 
 			if (store != null)
 			{
@@ -131,7 +131,7 @@ namespace A
             }
 
 
-            QIN manager = SNN.bc_.G <QIN> ();
+            QIN manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN> ();
             GPL container = manager.G.Items.FirstOrDefault (IsPostProcessContainer);
 
             if (container == null)
@@ -140,7 +140,7 @@ namespace A
                 return;
             }
 
-            XMN store = SNN.bc_.G <XMN> (manager.G.Id);
+            XMN store = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN> (manager.G.Id);
 
             if (store != null)
             {

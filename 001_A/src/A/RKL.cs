@@ -165,7 +165,7 @@ namespace A
 					IsSharable = false
 				};
 
-				SNN.bc_.G<BMN>().RN(extra, DMN.N);
+				Pelvedor.IoC.ServiceLocator.Default.Resolve<BMN>().RN(extra, DMN.N);
 			}
 		}
 

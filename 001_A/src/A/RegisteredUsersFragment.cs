@@ -157,7 +157,7 @@ namespace A
 
         protected void OnEmailButtonClicked()
         {
-            var dialogs = OWW.bc_.X<IMW>();
+            var dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<IMW>();
 
             dialogs.J(KV.J[HRV.W(245001)], string.Format(KV.J[HRV.W(245050)], ILE.MitaDex.YE.ApplicationUserInstance.EmailAddress), new string[] { KV.J[HRV.W(73881)], KV.J[HRV.W(73886)] }, (buttonIndex) => {
 
@@ -169,7 +169,7 @@ namespace A
                     {
                         try
                         {
-                            var result = OWW.bc_.X<CDE>().ZE(ILE.MitaDex.YE.Id);
+                            var result = Pelvedor.IoC.ServiceLocator.Default.Resolve<CDE>().ZE(ILE.MitaDex.YE.Id);
 
                             if (result == null)
                             {

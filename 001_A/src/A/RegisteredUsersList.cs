@@ -144,7 +144,7 @@ namespace A
 
 		protected void ConfirmEmailRequest()
 			{
-			LXN dialog = SNN.bc_.G<LXN>();
+			LXN dialog = Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN>();
 
 			dialog.J(AK.J[OJK.N(243155)], string.Format(AK.J[OJK.N(243204)], UBL.MitaDex.QN.ApplicationUserInstance.EmailAddress), new String[] { AK.J[OJK.N(72704)], AK.J[OJK.N(72709)] },
 				delegate(Int32 button)
@@ -156,7 +156,7 @@ namespace A
                         System.Threading.ThreadPool.QueueUserWorkItem(delegate
                         {
                             try {
-                                if (SNN.bc_.G<OIL>().XL(UBL.MitaDex.QN.Id) == null) {
+                                if (Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>().XL(UBL.MitaDex.QN.Id) == null) {
                                     dialog.J(AK.J[OJK.N(218745)], AK.J[OJK.N(341958)], new String[] { AK.J[OJK.N(283703)] }, null, false);
                                 }
                             } catch {

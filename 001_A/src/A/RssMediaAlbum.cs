@@ -83,7 +83,7 @@ namespace A
         {
             base.VVL(viewHolder);
 
-            var audioPlayer = A.SNN.bc_.G<BMN>() as XH;
+            var audioPlayer = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<BMN>() as XH;
             var playList = SM.W;
 
             // The album and track numbers are rebuilt only when the playlist's hash changes, so

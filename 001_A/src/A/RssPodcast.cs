@@ -252,7 +252,7 @@ namespace A
 
         private void btnShare_Click(object sender, EventArgs e)
         {
-            A.SNN.bc_.G<Pelvedor.Services.IShareService>().Share(YIN.Name + System.Environment.NewLine, YIN.ImageId, YIN.Url);
+            A.Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IShareService>().Share(YIN.Name + System.Environment.NewLine, YIN.ImageId, YIN.Url);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace A
 
         public override void UVL()
         {
-            var audioPlayer = A.SNN.bc_.G<BMN>();
+            var audioPlayer = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<BMN>();
             if (audioPlayer != null)
             {
                 // The handler is removed first so a screen being left no longer receives player
@@ -90,7 +90,7 @@ namespace A
                 return;
             }
 
-            var audioPlayer = A.SNN.bc_.G<BMN>();
+            var audioPlayer = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<BMN>();
             if (audioPlayer != null)
             {
                 if (!currentTrackChanged)

@@ -158,7 +158,7 @@ namespace A
 
                 if (link != null)
                 {
-                    var library = WXL.ct_.Z<FML>();
+                    var library = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
                     Console.WriteLine(GPO.O(149853));
                     
                     var appInfo = library.JE;
@@ -222,7 +222,7 @@ namespace A
 
                     var activity = SP.RO.W;
                     var label = activity.PackageManager.GetApplicationLabel(activity.PackageManager.GetApplicationInfo(activity.PackageName, 0));
-                    var dialogService = WXL.ct_.Z<VVE>();
+                    var dialogService = Pelvedor.IoC.ServiceLocator.Default.Resolve<VVE>();
                     
                     // The dialog has a single button and its callback does nothing.
                     dialogService.X(label, message, new [] { DCL.D[GPO.O(105456)] }, _ => { }, false);

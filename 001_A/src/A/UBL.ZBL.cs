@@ -5,8 +5,8 @@ namespace A
     internal static partial class AppState
     {
         /// <summary>
-        /// Holds one Lazy per service. Each service is resolved from SNN.bc_ on first access and
-        /// kept after that.
+        /// Holds one Lazy per service. Each service is resolved from the ServiceLocator on first
+        /// access and kept after that.
         /// </summary>
         internal static partial class Services
         {
@@ -81,7 +81,7 @@ namespace A
                 {
                     if (SmnService.G != null)
                     {
-                        return SNN.bc_.G<XMN>(SmnService.G.Id);
+                        return Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>(SmnService.G.Id);
                     }
                     XMN fallback = TIN.Instance;
                     return fallback;
@@ -181,8 +181,8 @@ namespace A
             /// </summary>
             private static void CreateLazy<T>(out Lazy<T> lazy)
             {
-                lazy = new Lazy<T>(new Func<T>(SNN.bc_.G<T>));
-                if (!SNN.bc_.C(typeof(T)))
+                lazy = new Lazy<T>(new Func<T>(Pelvedor.IoC.ServiceLocator.Default.Resolve<T>));
+                if (!Pelvedor.IoC.ServiceLocator.Default.IsTypeRegistered(typeof(T)))
                 {
                     YK.U(OJK.N(566165), typeof(T).FullName);
                 }

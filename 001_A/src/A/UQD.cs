@@ -425,7 +425,7 @@ namespace A
 
 		private void Initialize()
 		{
-			dataModelStore = SSM.cs_.C<KFM>();
+			dataModelStore = Pelvedor.IoC.ServiceLocator.Default.Resolve<KFM>();
 
 			// CurrentUser and the settings store both depend on this data model.
 			if(dataModelStore.BD == null) {
@@ -434,7 +434,7 @@ namespace A
 
 			SubscribeDataRefresh();
 
-			settingsStore = SSM.cs_.C<JKM>(dataModelStore.BD.Id);
+			settingsStore = Pelvedor.IoC.ServiceLocator.Default.Resolve<JKM>(dataModelStore.BD.Id);
 		}
 
 		private void OnDataRefreshed(object sender, EventArgs e)

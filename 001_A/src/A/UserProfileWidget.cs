@@ -320,9 +320,9 @@ namespace A
 		{
 			OQI.I(UXG.I(91059), text);
 
-			var dialogs = SHI.ct_.Q<CXJ>();
-			var service = SHI.ct_.Q<TSJ>();
-			var session = SHI.ct_.Q<PRI>();
+			var dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<CXJ>();
+			var service = Pelvedor.IoC.ServiceLocator.Default.Resolve<TSJ>();
+			var session = Pelvedor.IoC.ServiceLocator.Default.Resolve<PRI>();
             // Exceptions thrown inside the work item are caught and passed to GMI.O, so a failed
             // send never reaches the thread pool unhandled.
             ThreadPool.QueueUserWorkItem(state => {

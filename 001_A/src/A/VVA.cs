@@ -95,7 +95,7 @@ namespace A
 			alertHandler = delegate (object sender, EventArgs e)
 				   {
 					   UnwireEvents(message);
-					   var   dialogs = RQA.ct_.R<SLJ>();
+					   var   dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<SLJ>();
 					   dialogs.J(GTA.MitaDex.NA.Name, TCA.O["OK"]);
 					   YI.XJ(delegate { if (screen != null) screen.HideActivityIndicator(); });
 				   };

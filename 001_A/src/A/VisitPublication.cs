@@ -32,7 +32,7 @@ namespace A
 		public VisitPublication()
 		{
 			this.pathRecorder = new KBL();
-			VisitPublication.applicationService = SNN.bc_.G<QIN>();
+			VisitPublication.applicationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 			VisitPublication.applicationService.W += new System.EventHandler<EJN>(this.OnApplicationItemChanged);
 			this.TimeOffsetServer = 0L;
 			this.sessionCount = 0;

@@ -37,7 +37,7 @@ namespace A
         {
             // Passes the XML, template and arguments to the shared LXN. Each received entry is
             // reported through the callback.
-            SNN.bc_.G<LXN>().J(xmlInputData, xsltTemplate, args, onEntryReceived, false);
+            Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN>().J(xmlInputData, xsltTemplate, args, onEntryReceived, false);
         }
         #endregion
     }

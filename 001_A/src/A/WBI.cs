@@ -44,7 +44,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
 
     private WBI()
     {
-        _applicationService = SHI.ct_.Q<PRI>();
+        _applicationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<PRI>();
         _syncRoot = new object();
         Result = new QJI(this);
     }
@@ -457,7 +457,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
             }
         }
 
-        LPI loader = SHI.ct_.Q<LPI>();
+        LPI loader = Pelvedor.IoC.ServiceLocator.Default.Resolve<LPI>();
         // Transient dynamic services never reuse earlier results. Their cache is flushed, their
         // CMS data is removed from the application, and a refresh is forced.
         if (IsDynamic && IsTransient)

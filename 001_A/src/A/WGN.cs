@@ -37,7 +37,7 @@ namespace A
 			Guid accountId = CSL.Q <Guid>(item, "AccountId", Guid.Empty);
 			PEL.Q(OJK.N(264409), accountId);
 
-            if(SNN.bc_.G<QIN>().G == null) return null;
+            if(Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>().G == null) return null;
 
             return new YZL (
                         new Func<string> (BuildQuery),
@@ -125,9 +125,9 @@ namespace A
 			Guid accountId = CSL.Q <Guid>(ApplicationItem, "AccountId", Guid.Empty);
 			PEL.Q(OJK.N(264409), accountId);
 
-			QIN manager = SNN.bc_.G<QIN>();
+			QIN manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 			// The query is built only when a store exists for the manager's current id.
-			if (SNN.bc_.G<XMN>(manager.G.Id) != null)
+			if (Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>(manager.G.Id) != null)
 			{
 				return string.Format(OJK.N(264913), accountId);
 			}
@@ -162,7 +162,7 @@ namespace A
 
 		protected override TCL RKN (GPL item)
 		{
-            if(SNN.bc_.G<QIN>().G == null) return null;
+            if(Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>().G == null) return null;
 
             return new YZL (
                         new Func<string> (BuildQuery),
@@ -178,7 +178,7 @@ namespace A
 				return string.Empty;
 			}
 
-			QIN manager = SNN.bc_.G<QIN>();
+			QIN manager = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 			return string.Format(OJK.N(265056), manager.G.Id);
 		}
 	}

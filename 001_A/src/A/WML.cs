@@ -24,7 +24,7 @@ namespace A
         public WML(WIL client)
         {
             Client = client;
-            appInfoMerger = SNN.bc_.G<LIN>();
+            appInfoMerger = Pelvedor.IoC.ServiceLocator.Default.Resolve<LIN>();
         }
 
         internal WIL Client

@@ -113,7 +113,7 @@ namespace A
         {
             ApplicationItem = item;
             FOL settings = new FOL().N(OJK.N(203678), (object)item[OJK.N(30010)]);
-            XMN resolver = SNN.bc_.G<XMN>((object)UBL.MitaDex.QN.Id);
+            XMN resolver = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>((object)UBL.MitaDex.QN.Id);
             GPL profileItem = UBL.MitaDex.QN.Items.FirstOrDefault(widget => widget.WidgetId == MJ.QA.XF.ToString());
             if (profileItem != null)
             {
@@ -253,7 +253,7 @@ namespace A
             // Sends the round trip behind the offset as its precision; int.MaxValue means no
             // offset has been measured yet.
             LocalPeer.T = ClockOffsetPrecision;
-            KXN locationService = SNN.bc_.G<KXN>();
+            KXN locationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<KXN>();
             if (locationService != null)
             {
                 LocalPeer.I = locationService.MyLocation.Latitude;
@@ -510,7 +510,7 @@ namespace A
                 }
                 string name = null;
                 string userId = null;
-                XMN resolver = SNN.bc_.G<XMN>();
+                XMN resolver = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>();
                 if (resolver != null)
                 {
                     name = (string)resolver.G(OJK.N(203699), null, profileItem);
@@ -586,7 +586,7 @@ namespace A
         /// </summary>
         private void CheckProfile()
         {
-            XMN resolver = SNN.bc_.G<XMN>((object)UBL.MitaDex.QN.Id);
+            XMN resolver = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>((object)UBL.MitaDex.QN.Id);
             GPL profileItem = UBL.MitaDex.QN.Items.FirstOrDefault(widget => widget.WidgetId == MJ.QA.XF.ToString());
             if (profileItem == null)
             {
@@ -601,7 +601,7 @@ namespace A
                 GPL shakeItem = UBL.MitaDex.QN.Items.FirstOrDefault(widget => !string.IsNullOrEmpty(widget.WidgetId) && widget.WidgetId.Equals(OJK.N(212290), StringComparison.OrdinalIgnoreCase));
                 if (shakeItem != null)
                 {
-                    QXN service = SNN.bc_.G<QXN>();
+                    QXN service = Pelvedor.IoC.ServiceLocator.Default.Resolve<QXN>();
                     if (service != null)
                     {
                         // Configures the registered service again with the shake item, which also

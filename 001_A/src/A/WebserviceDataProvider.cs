@@ -1075,8 +1075,8 @@ namespace A
         {
             PEL.Q(OJK.N(106333), (object)dataSource);
             PEL.Q(OJK.N(221727), (object)authenticator);
-            LXN modalService = SNN.bc_.G<LXN>();
-            GPL loginItem = JNL.YIN(SNN.bc_.G<QIN>().U, (MXL)authenticator, new Action<Dictionary<string, string>>(tokens =>
+            LXN modalService = Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN>();
+            GPL loginItem = JNL.YIN(Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>().U, (MXL)authenticator, new Action<Dictionary<string, string>>(tokens =>
             {
                 dataSource.ServiceProvider.O(tokens);
                 dataSource.OT(true);

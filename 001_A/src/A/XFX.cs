@@ -44,7 +44,7 @@ namespace A
 		protected override void MMG()
 		{
 			base.MMG();
-			model = WSG.ct_.N<URX>();
+			model = Pelvedor.IoC.ServiceLocator.Default.Resolve<URX>();
 			FT = typeof(CP);
 			CellLayout = 2130903163;
 		}

@@ -158,7 +158,7 @@ namespace A
                 // user it resolves asynchronously.
                 if (currentUser == null)
                 {
-                    RKA pm = RQA.ct_.R<RKA>();
+                    RKA pm = Pelvedor.IoC.ServiceLocator.Default.Resolve<RKA>();
                     currentUser = pm.EJ.ApplicationUserInstance;
                 }
 
@@ -515,7 +515,7 @@ namespace A
 
         private void Share(object sender, EventArgs e)
         {
-            RQA.ct_.R<IShareService>().Share(base.HHA.Name + Environment.NewLine, base.HHA.ImageId, base.HHA.Url);
+            Pelvedor.IoC.ServiceLocator.Default.Resolve<IShareService>().Share(base.HHA.Name + Environment.NewLine, base.HHA.ImageId, base.HHA.Url);
         }
     }
 }

@@ -353,9 +353,9 @@ namespace A
  		#endregion
  		void InitializeServices()
 		{
-			userService = SNN.bc_.G<QIN> ();
-			accountSettings = SNN.bc_.G<XMN> (userService.G.Id);
-			loyaltyService = SNN.bc_.G<OIL> ();
+			userService = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN> ();
+			accountSettings = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN> (userService.G.Id);
+			loyaltyService = Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL> ();
 		}
 
 		QIN userService;
@@ -426,7 +426,7 @@ namespace A
 		{
 			if (!CurrentUser.OT(Pelvedor.Environment.AuthorizationLevel.Authorized))
             {
-				SNN.bc_.G<LXN>().J(AK.J[OJK.N(243155)], AK.J[OJK.N(248524)], new string[]{AK.J[OJK.N(72704)], AK.J[OJK.N(72709)]}, new System.Action<int>(OnLoginDialogResult), false);
+				Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN>().J(AK.J[OJK.N(243155)], AK.J[OJK.N(248524)], new string[]{AK.J[OJK.N(72704)], AK.J[OJK.N(72709)]}, new System.Action<int>(OnLoginDialogResult), false);
                 return;
             }
 			OpenQrPage();

@@ -180,9 +180,9 @@ namespace A
 
 		private YZL()
 		{
-			this.appSettings = SNN.bc_.G<QIN>();
+			this.appSettings = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 			this.service = new MZL(OJK.N(124724), typeof(UN));
-			this.service.apd(SNN.bc_.G<OIL>());
+			this.service.apd(Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>());
 			this.CanRefresh = true;
 			// The cache counts as stale after thirty minutes.
 			Timeout = TimeSpan.FromMinutes(30);

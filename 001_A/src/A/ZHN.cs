@@ -460,7 +460,7 @@ namespace A
     private CameraUpdate GetCameraUpdate(out LatLngBounds bounds, bool includeMyLocation = false)
     {
       PEL.Q(OJK.N(28524), this.markerData);
-      NXN myLocation = SNN.bc_.G<KXN>().MyLocation;
+      NXN myLocation = Pelvedor.IoC.ServiceLocator.Default.Resolve<KXN>().MyLocation;
       List<LatLng> list = Enumerable.ToList<LatLng>(Enumerable.Select<ZHN.MarkerData, LatLng>(this.markerData, item => item.Position));
       bool hasLocation = myLocation != null && myLocation.Latitude != 0.0 && myLocation.Longitude != 0.0;
       if (includeMyLocation & hasLocation)
@@ -733,7 +733,7 @@ namespace A
 
     private async Task UpdateCameraAsync()
     {
-      KXN locationService = SNN.bc_.G<KXN>();
+      KXN locationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<KXN>();
       NXN location = await locationService.GetLocationAsync();
       bool hasLocation = location != null && location.Latitude != 0.0 && location.Longitude != 0.0;
       LatLngBounds bounds;

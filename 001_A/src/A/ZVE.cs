@@ -61,7 +61,7 @@ namespace A
 				AMActionBar.HL(DCL.D[GPO.O(107393)]);
 			}
 			
-            var appLib = WXL.ct_.Z<FML>();
+            var appLib = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
 
 			// Must be read before LoadAboutItem and the logo setup, which depend on it.
 			whiteLabel = appLib.JE.IsWhiteLabeled;

@@ -174,11 +174,11 @@ namespace Pelvedor {
 		/// Id.
 		/// </summary>
 		void LoadServices() {
-			appService = SHI.ct_.Q<PRI>();
+			appService = Pelvedor.IoC.ServiceLocator.Default.Resolve<PRI>();
 			if (appService.QJ == null) {
 				throw new InvalidOperationException(UXG.I(176700));
 			}
-			customerCardData = SHI.ct_.Q<CSI>(appService.QJ.Id);
+			customerCardData = Pelvedor.IoC.ServiceLocator.Default.Resolve<CSI>(appService.QJ.Id);
 		}
 
 		/// <summary>

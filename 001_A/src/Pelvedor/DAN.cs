@@ -1164,7 +1164,7 @@ namespace Pelvedor
 		}
 		internal byte[] HandleLocation(string path, string queryString)
 		{
-			var locationService = RQA.ct_.R<FIJ>();
+			var locationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<FIJ>();
 			if (locationService != null)
 			{
 				return this.ToBytes(string.Format(BIN.N(542894), DateTime.UtcNow.ToFileTimeUtc(), locationService.MyLocation.Latitude, locationService.MyLocation.Longitude));

@@ -32,9 +32,9 @@ namespace Pelvedor.Models.CMSResult {
         /// minutes.
         /// </summary>
         private CMSResult() {
-            _pondStuff = WXL.ct_.Z<FML>();
+            _pondStuff = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();
             api = new IRL(GPO.O(495716), typeof(RGE));
-            api.arf(WXL.ct_.Z<SGE>());
+            api.arf(Pelvedor.IoC.ServiceLocator.Default.Resolve<SGE>());
 
             CanRefresh = true;
             Timeout = TimeSpan.FromMinutes(30);

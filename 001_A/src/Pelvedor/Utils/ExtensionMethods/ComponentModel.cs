@@ -25,7 +25,7 @@ namespace Pelvedor.Utils.ExtensionMethods
         internal static readonly BindingFlags AllInstanceMembers = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         internal static readonly BindingFlags AllMembers = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private static NZL typeRegistry = new NZL();
-        private static readonly NIN listStore = SNN.bc_.G<NIN>();
+        private static readonly NIN listStore = Pelvedor.IoC.ServiceLocator.Default.Resolve<NIN>();
 
         internal static NZL TypeRegistry
         {

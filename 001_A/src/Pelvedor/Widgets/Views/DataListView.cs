@@ -900,7 +900,7 @@ namespace Pelvedor.Widgets.Views
 			if (Guid.Empty.Equals(webserviceId))
 				return null;
 
-			ApplicationInfo applicationInfo = WXL.ct_.Z<FML>().JE;
+			ApplicationInfo applicationInfo = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>().JE;
 			if (applicationInfo != null)
 				return applicationInfo.Webservices.FirstOrDefault(w => w.OP == webserviceId);
 
