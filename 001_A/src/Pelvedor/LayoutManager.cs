@@ -466,7 +466,7 @@ namespace Pelvedor
       if (container is BaseView && container_v == null)
       {
         var cfirst = container as BaseView;
-        container_v = new DWLinearLayout(cfirst.Handle, JniHandleOwnership.DontTransfer);
+        container_v = new DWLinearLayout(cfirst.Handle, JniHandleOwnership.DoNotTransfer);
       }
       if (container_v != null)
       {

@@ -85,6 +85,18 @@ namespace Android.OS
 			return b == null ? 0 : BitConverter.ToInt32(b, 0);
 		}
 
+		public void WriteDouble(double val)
+		{
+			Put(BitConverter.GetBytes(val), 8);
+		}
+
+		/// <summary>The next double; 0 past the end, as on Android.</summary>
+		public double ReadDouble()
+		{
+			byte[] b = Take(8);
+			return b == null ? 0 : BitConverter.ToDouble(b, 0);
+		}
+
 		public void WriteString(string val)
 		{
 			if (val == null)
