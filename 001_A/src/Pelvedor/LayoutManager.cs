@@ -462,7 +462,7 @@ namespace Pelvedor
         });
       }
       // A BaseView that is not a LinearLayout is rewrapped as a DWLinearLayout over the same Java
-      // handle. DontTransfer leaves the handle owned by the original wrapper.
+      // handle. DoNotTransfer leaves the handle owned by the original wrapper.
       if (container is BaseView && container_v == null)
       {
         var cfirst = container as BaseView;
