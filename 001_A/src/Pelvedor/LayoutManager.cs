@@ -462,11 +462,11 @@ namespace Pelvedor
         });
       }
       // A BaseView that is not a LinearLayout is rewrapped as a DWLinearLayout over the same Java
-      // handle. DontTransfer leaves the handle owned by the original wrapper.
+      // handle. DoNotTransfer leaves the handle owned by the original wrapper.
       if (container is BaseView && container_v == null)
       {
         var cfirst = container as BaseView;
-        container_v = new DWLinearLayout(cfirst.Handle, JniHandleOwnership.DontTransfer);
+        container_v = new DWLinearLayout(cfirst.Handle, JniHandleOwnership.DoNotTransfer);
       }
       if (container_v != null)
       {
