@@ -41,7 +41,7 @@ namespace A
         /// <summary>
         /// This is an instance variable for the application context.
         /// </summary>
-        private readonly VQI applicationContext = VWI.cu_.C<VQI>();
+        private readonly VQI applicationContext = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
 
         /// <summary>
         /// The private constructor cannot be used directly; the internal constructor chains to it
@@ -115,7 +115,7 @@ namespace A
                 return null;
             }
 
-            ZUI content = null;
+            CMSList content = null;
 
             // Lookups lock on the shared CmsData object so they match any other code that locks
             // it.

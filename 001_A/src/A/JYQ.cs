@@ -30,7 +30,7 @@ namespace A
 		protected override void LBC()
 		{
 			base.LBC ();
-			((TE<Pelvedor.CMSListContent>)this).IIC = YWC.N [MGB.Q (166446)];
+			((TE<Pelvedor.CMSListContent>)this).IIC = L.S [MGB.Q (166446)];
 			this.ApplyRowTemplate ();
 			this.LoadConfirmationContent ();
 			this.UpdateTotals ();
@@ -64,7 +64,7 @@ namespace A
 		{
 			if (IsShown) {
 				if (CartItems.Count > 0) {
-					string title = KWC.Z (this [MGB.Q (166501)], YWC.N [MGB.Q (166538)]);
+					string title = KWC.Z (this [MGB.Q (166501)], L.S [MGB.Q (166538)]);
 					// Any existing button with the same title is removed first, so repeated
 					// updates do not stack duplicates.
 					int i = AMActionBar.RemoveButton (title);
@@ -111,7 +111,7 @@ namespace A
 		private void RemoveCheckoutButton()
 		{
 			if (this.CartItems.Count > 0) {
-				string text = KWC.Z (this [MGB.Q (166501)], YWC.N [MGB.Q (166538)]);
+				string text = KWC.Z (this [MGB.Q (166501)], L.S [MGB.Q (166538)]);
 				int i = AMActionBar.RemoveButton (text);
 			}
 			return;
@@ -214,7 +214,7 @@ namespace A
 			// reused. Every other mode opens the built payment address.
 			if (this.CheckoutMode == QL.R.C) {
 				if (paymentItem == null) {
-					paymentItem = ApplicationItem.MN(YWC.N[MGB.Q(167102)], typeof(PQB), new KeyValuePair<string, string>[0]);
+					paymentItem = ApplicationItem.MN(L.S[MGB.Q(167102)], typeof(PQB), new KeyValuePair<string, string>[0]);
 				}
 				SWC.Z (paymentItem, MGB.Q (167119), ApplicationItem.Id.ToString ());
 				SWC.Z (paymentItem, MGB.Q (167162), this.CartItems);
@@ -239,7 +239,7 @@ namespace A
 		private void OpenItem(Pelvedor.CMSListContent item)
 		{
 			if (itemDetailsItem == null) {
-				itemDetailsItem = ApplicationItem.MN(YWC.N[MGB.Q(167102)], typeof(OYQ), true, null, new KeyValuePair<string, string>[0]);
+				itemDetailsItem = ApplicationItem.MN(L.S[MGB.Q(167102)], typeof(OYQ), true, null, new KeyValuePair<string, string>[0]);
 			}
 			itemDetailsItem.Arguments [MGB.Q (166982)] = ((object)item);
 			QMC (itemDetailsItem, true);
@@ -287,9 +287,9 @@ namespace A
 			base.IIC = KWC.Z (this [MGB.Q (85030)], A.ZMC.amm (MGB.Q (167817)));
 		}
 
-		internal static TZC TYC(Pelvedor.CMSListContent item)
+		internal static ApplicationItem TYC(Pelvedor.CMSListContent item)
 		{
-			TZC cartWidget;
+			ApplicationItem cartWidget;
 			// An item is added only when the app has a cart widget. Otherwise it is dropped and
 			// null is returned.
 			if (!JYQ.IIC (out cartWidget))
@@ -307,11 +307,11 @@ namespace A
 
 		internal static bool aes()
 		{
-			TZC cartWidget;
+			ApplicationItem cartWidget;
 			return JYQ.IIC (out cartWidget);
 		}
 
-		internal static bool IIC(out TZC cartWidget)
+		internal static bool IIC(out ApplicationItem cartWidget)
 		{
 			cartWidget = null;
 			RLC rLC = JRC.ct_.X<RLC> ();
@@ -319,7 +319,7 @@ namespace A
 			// An app that is not loaded, or an empty one, counts as having no cart.
 			if (applicationInfo == null || (object)applicationInfo == (object)ApplicationInfo.Empty)
 				return false;
-			cartWidget = rLC.AQ.Items.FirstOrDefault ((TZC item) => string.Equals (item.WidgetId, MGB.Q (23291), StringComparison.OrdinalIgnoreCase));
+			cartWidget = rLC.AQ.Items.FirstOrDefault ((ApplicationItem item) => string.Equals (item.WidgetId, MGB.Q (23291), StringComparison.OrdinalIgnoreCase));
 			return cartWidget != null;
 		}
 
@@ -338,7 +338,7 @@ namespace A
 		private global::Android.Widget.LinearLayout headerContainer;
 		private global::Android.Widget.LinearLayout totalsContainer;
 		private List<Pelvedor.CMSListContent> groupedItems;
-		private TZC itemDetailsItem;
-		private TZC paymentItem;
+		private ApplicationItem itemDetailsItem;
+		private ApplicationItem paymentItem;
 	}
 }

@@ -144,9 +144,9 @@ namespace A
 			NS.Q(Q, N);
 		}
 
-		protected void YIN(MJ.AuthorizationLevel Q)
+		protected void YIN(Pelvedor.Environment.AuthorizationLevel Q)
 		{
-			var service = A.SNN.bc_.G<OIL>();
+			var service = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>();
 			var user = UBL.MitaDex.QN.ApplicationUserInstance;
 			// The server call runs on a pool thread; results and messages go back through BX.IL.
 			ThreadPool.QueueUserWorkItem(delegate
@@ -191,7 +191,7 @@ namespace A
 			// True asks the server for Boss level; false runs a script instead.
 			if (Q)
 			{
-				YIN(MJ.AuthorizationLevel.Boss);
+				YIN(Pelvedor.Environment.AuthorizationLevel.Boss);
 				return;
 			}
 			new Pelvedor.Scripting.Application().RL(AK.J[OJK.N(74537)]);

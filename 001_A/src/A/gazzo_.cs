@@ -22,13 +22,13 @@ namespace A
         /// Returns the node followed by its descendants in depth-first pre-order, or null for a
         /// null node.
         /// </summary>
-        internal static List<XNI> Flatten(this XNI node, bool excludeSelf = false)
+        internal static List<Pelvedor.ApplicationItem> Flatten(this Pelvedor.ApplicationItem node, bool excludeSelf = false)
         {
             if (node == null)
             {
                 return null;
             }
-            var result = new List<XNI>();
+            var result = new List<Pelvedor.ApplicationItem>();
             if (!excludeSelf)
             {
                 result.Add(node);
@@ -200,9 +200,9 @@ namespace A
     internal sealed class PredicateGroup : List<BKI>, BKI
     {
         private LogicalOperator op;
-        private ZUI listDefinition;
+        private Pelvedor.CMSList listDefinition;
 
-        public PredicateGroup(ZUI listDefinition, LogicalOperator op)
+        public PredicateGroup(Pelvedor.CMSList listDefinition, LogicalOperator op)
         {
             this.listDefinition = listDefinition;
             this.op = op;
@@ -216,7 +216,7 @@ namespace A
             }
         }
 
-        public ZUI ListDefinition
+        public Pelvedor.CMSList ListDefinition
         {
             get
             {
@@ -228,7 +228,7 @@ namespace A
         /// A dotted path is resolved through related lists; the leaf predicate is wrapped once per
         /// step, innermost last, so the outermost wrapper matches the first list in the path.
         /// </summary>
-        public static BKI Create(ZUI listDefinition, string varPath, QueryType queryType, object value)
+        public static BKI Create(Pelvedor.CMSList listDefinition, string varPath, QueryType queryType, object value)
         {
             if (varPath.Contains('.'))
             {
@@ -664,7 +664,7 @@ namespace A
             public void OnAborted(object sender, EventArgs args)
             {
                 Owner.UnwireEvents(Owner.query);
-                HVU notifier = VWI.cu_.C<HVU>();
+                HVU notifier = Pelvedor.IoC.ServiceLocator.Default.Resolve<HVU>();
                 notifier.N(AJI.MitaDex.BI.Name, HGI.R[WEB.U(193886)]);
                 WE.HU(new Action(HideActivityIndicatorIfShown));
             }

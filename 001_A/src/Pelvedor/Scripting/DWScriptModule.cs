@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,7 +37,7 @@ namespace Pelvedor.Scripting
 
         void email(string receiver, string subject, string message, string bcc)
         {
-            var intent = CLQ.Z(receiver, subject, message, YWC.N["rfc822"], bcc, null);
+            var intent = CLQ.Z(receiver, subject, message, L.S["rfc822"], bcc, null);
             if (intent != null)
                 VN.EB.Y.StartActivity(intent);
         }
@@ -44,7 +45,7 @@ namespace Pelvedor.Scripting
         void email(string receiver, string subject, string message)
         {
 
-            var intent = CLQ.Z(receiver, subject, message, YWC.N["rfc822"], null, null);
+            var intent = CLQ.Z(receiver, subject, message, L.S["rfc822"], null, null);
             if (intent != null)
                 VN.EB.Y.StartActivity(intent);
         }
@@ -78,7 +79,7 @@ namespace Pelvedor.Scripting
             OG.AQ(url, null, !openexternal, true, true, false, false, true, title);
         }
 
-        void push(TZC content)
+        void push(ApplicationItem content)
         {
             // Push only logs a message; the item is fetched by Push but not shown.
             ERC.ZQ("Not implemented yet in scripting");
@@ -169,7 +170,7 @@ namespace Pelvedor.Scripting
         [DWPublic]
         public void Push(Guid applicationItemId)
         {
-            TZC ditem;
+            ApplicationItem ditem;
             // The item is looked up by id and passed on to push.
             ditem = CJC.MitaDex.BC.LN(applicationItemId);
             this.push(ditem);
