@@ -308,7 +308,7 @@ namespace Pelvedor {
 							// Operation completed successfully!!
 							//
 							if (t.ValueAt(MJ.RESULT_STATUS).ToInt32() == 0) {
-								System.Threading.Tasks.Task.WaitAll (appUser.SynchronizeAsync ());
+								Task.WaitAll (appUser.SynchronizeAsync ());
 
 								result.Success = true;
 
@@ -328,7 +328,7 @@ namespace Pelvedor {
 
         public Task<bool> SendAccountEmail(string emailAddress)
         {
-			return System.Threading.Tasks.Task.Run (() =>
+			return Task.Run (() =>
 			{
 				var app = AppHost.Shell.CurrentApplication;
 				if (app == null) {
@@ -414,7 +414,7 @@ namespace Pelvedor {
 
 		public Task<SessionResponse> ChangePasswordAsync(string currentPassword, string newPassword)
         {
-			return System.Threading.Tasks.Task.Run (() => this.ChangePassword (currentPassword, newPassword));
+			return Task.Run (() => this.ChangePassword (currentPassword, newPassword));
         }
 
         public bool HasAuthorizationFor(Pelvedor.Environment.AuthorizationLevel ra)
@@ -470,7 +470,7 @@ namespace Pelvedor {
 
 		public Task<bool> CanWorkAsync(Pelvedor.Environment.AuthorizationLevel ra, bool attemptLaunchRegistration=true, string token="application")
 		{
-			return System.Threading.Tasks.Task.Run(new Func<bool>(() =>
+			return Task.Run(new Func<bool>(() =>
 			{
 				return this.CanWork(ra, attemptLaunchRegistration, token);
 			}));
@@ -503,7 +503,7 @@ namespace Pelvedor {
 
                                     usr.IsCMSUser = true;
 
-									System.Threading.Tasks.Task.WaitAll (usr.SynchronizeAsync ());
+									Task.WaitAll (usr.SynchronizeAsync ());
 
 									return result;
 								}
@@ -534,7 +534,7 @@ namespace Pelvedor {
 
         public Task<MJ.SessionStatus> PerformLoginAsync(string emailAddress, string password)
         {
-			return System.Threading.Tasks.Task.Run (() => this.PerformLogin (emailAddress, password));
+			return Task.Run (() => this.PerformLogin (emailAddress, password));
 		}
 
 		/// <summary>
@@ -561,7 +561,7 @@ namespace Pelvedor {
 
         public Task<MJ.SessionStatus> IndirectLoginAsync()
         {
-			return System.Threading.Tasks.Task.Run (new Func<MJ.SessionStatus>(this.IndirectLogin));
+			return Task.Run (new Func<MJ.SessionStatus>(this.IndirectLogin));
 		}
 
         /// <summary>
@@ -602,7 +602,7 @@ namespace Pelvedor {
 
         public Task<bool> QuickEmailLoginAsync(string emailAddress)
         {
-			return System.Threading.Tasks.Task.Run (() => this.QuickEmailLogin (emailAddress));
+			return Task.Run (() => this.QuickEmailLogin (emailAddress));
         }
 
         /// <summary>
@@ -695,7 +695,7 @@ namespace Pelvedor {
 
 		public Task<bool> TryRequestAccountAsync(string emailAddress, string password, string name, string additionalInfo, Action<int, string, string> failure)
 		{
-			return System.Threading.Tasks.Task.Run(() => this.TryRequestAccount(emailAddress, password, name, additionalInfo, failure));
+			return Task.Run(() => this.TryRequestAccount(emailAddress, password, name, additionalInfo, failure));
 		}
 
 		public bool UpdateRegistrationStatus(string deviceId, Action<int, string, string> failure)
@@ -752,7 +752,7 @@ namespace Pelvedor {
 
         public Task<bool> UpdateRegistrationStatusAsync(string deviceId, Action<int, string, string> failure)
         {
-			return System.Threading.Tasks.Task.Run(() =>
+			return Task.Run(() =>
 			{
 				try {
 					return this.UpdateRegistrationStatus(deviceId, failure);
@@ -836,7 +836,7 @@ namespace Pelvedor {
 
 		public Task<MJ.SessionStatus> PerformSocialAccountRegistrationAsync(ApplicationUserAccountLoginProvider provider, Widget tokensGroup)
 		{
-			return System.Threading.Tasks.Task.Run (() => this.PerformSocialAccountRegistration (provider, tokensGroup));
+			return Task.Run (() => this.PerformSocialAccountRegistration (provider, tokensGroup));
 		}
 
 		#endregion

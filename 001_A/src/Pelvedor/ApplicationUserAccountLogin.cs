@@ -427,7 +427,7 @@ namespace Pelvedor
 						{
 							// The user is saved before success is reported, so the caller never
 							// sees success ahead of the save.
-							System.Threading.Tasks.Task.WaitAll(user.PersistAsync());
+							Task.WaitAll(user.PersistAsync());
 							result.Success = true;
 							return result;
 						}
@@ -455,7 +455,7 @@ namespace Pelvedor
 		{
 			// This runs on a worker thread because ShowAccountDialog blocks until the dialog is
 			// closed.
-			return System.Threading.Tasks.Task.Run(() => ShowAccountDialog(parameter));
+			return Task.Run(() => ShowAccountDialog(parameter));
 		}
 
 		/// <summary>
@@ -548,7 +548,7 @@ namespace Pelvedor
 		/// <param name="newPassword">New password.</param>
 		public Task<OperationResult> ChangePasswordAsync(string oldPassword, string newPassword)
 		{
-			return System.Threading.Tasks.Task.Run(() => ChangePassword(oldPassword, newPassword));
+			return Task.Run(() => ChangePassword(oldPassword, newPassword));
 		}
 
 		/// <summary>
@@ -631,7 +631,7 @@ namespace Pelvedor
 		/// <returns>The validate credentials checking async.</returns>
 		public Task<bool> HasValidUserCredentialsAsync(AuthorizationLevel authorizationLevel, bool attemptRegistrationIfPossible = true)
 		{
-			return System.Threading.Tasks.Task.Run(() => HasValidUserCredentials(authorizationLevel, attemptRegistrationIfPossible));
+			return Task.Run(() => HasValidUserCredentials(authorizationLevel, attemptRegistrationIfPossible));
 		}
 
 		/// <summary>
@@ -668,7 +668,7 @@ namespace Pelvedor
 							{
 								applicationUser.AccountId = accountId.Value;
 								applicationUser.IsCMSUser = true;
-								System.Threading.Tasks.Task.WaitAll(applicationUser.PersistAsync());
+								Task.WaitAll(applicationUser.PersistAsync());
 								return result;
 							}
 						}
@@ -709,7 +709,7 @@ namespace Pelvedor
 		/// <param name="password">Password.</param>
 		public Task<AwaitedResultType> LoginAsync(string emailAddress, string password)
 		{
-			return System.Threading.Tasks.Task.Run(() => Login(emailAddress, password));
+			return Task.Run(() => Login(emailAddress, password));
 		}
 
 		/// <summary>
@@ -740,7 +740,7 @@ namespace Pelvedor
 		/// <returns>The registration result.</returns>
 		public Task<AwaitedResultType> DoesRegistrationExistForDeviceAsync()
 		{
-			return System.Threading.Tasks.Task.Run(() => DoesRegistrationExistForDevice());
+			return Task.Run(() => DoesRegistrationExistForDevice());
 		}
 
 		/// <summary>
@@ -788,7 +788,7 @@ namespace Pelvedor
 		/// <param name="emailAddress">Email address.</param>
 		public Task<bool> ResetPasswordAsync(string emailAddress)
 		{
-			return System.Threading.Tasks.Task.Run(() => ResetPassword(emailAddress));
+			return Task.Run(() => ResetPassword(emailAddress));
 		}
 
 		/// <summary>
@@ -867,7 +867,7 @@ namespace Pelvedor
 		/// <returns><c>true</c>, if the registration was accepted, <c>false</c> otherwise.</returns>
 		public Task<bool> RegisterAsync(string emailAddress, string password, string fullName, string phone, string organization, string reference, Action<int, string, string> onError)
 		{
-			return System.Threading.Tasks.Task.Run(() => Register(emailAddress, password, fullName, phone, organization, reference, onError));
+			return Task.Run(() => Register(emailAddress, password, fullName, phone, organization, reference, onError));
 		}
 
 		/// <summary>
@@ -938,7 +938,7 @@ namespace Pelvedor
 		{
 			// This also catches argument exceptions thrown by ActivateAccount, so the task yields
 			// false instead of faulting.
-			return System.Threading.Tasks.Task.Run(() =>
+			return Task.Run(() =>
 			{
 				try
 				{
@@ -1057,7 +1057,7 @@ namespace Pelvedor
 		/// <param name="claims">Claims.</param>
 		public Task<AwaitedResultType> GetUILoginDialogStyleAsync(ApplicationUserAccountLoginProvider provider, XmlNodeInfo claims)
 		{
-			return System.Threading.Tasks.Task.Run(() => GetUILoginDialogStyle(provider, claims));
+			return Task.Run(() => GetUILoginDialogStyle(provider, claims));
 		}
 	}
 }

@@ -183,7 +183,7 @@ namespace Pelvedor
                     }
                     // Limits Progress events to about one every 250 ms; changes in between are
                     // merged into the latest values.
-                    await System.Threading.Tasks.Task.Delay(250);
+                    await Task.Delay(250);
                 }
             }
             catch { }

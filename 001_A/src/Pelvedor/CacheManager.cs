@@ -160,7 +160,7 @@ namespace Pelvedor
 				|| PersistentContainsOnCache (fallbackImage))
 				return null;
 			try {
-				return System.Threading.Tasks.Task.Run (() => GetImageFromCacheOrDefault (feedKey, fallbackImage, cacheType, view));
+				return Task.Run (() => GetImageFromCacheOrDefault (feedKey, fallbackImage, cacheType, view));
 			} catch (Exception e) {
 				Log.Warn ("Async operation on memory cache failed. Likely cause: Too Many Tasks! ", e);
 				return null;
@@ -261,7 +261,7 @@ namespace Pelvedor
 			CacheMode cacheType = CacheMode.Lru, Action<string> failureCallback = null, Size size = default (Size))
 		{
 			try {
-				return System.Threading.Tasks.Task.Run (() => {
+				return Task.Run (() => {
 					// Converts the callback API into a blocking wait on a pool thread, so the
 					// returned Task completes only after one of the two callbacks fires.
 					var complete = new ManualResetEventSlim (false);
@@ -325,7 +325,7 @@ namespace Pelvedor
 			View view, string feedKey, Func<Drawable> fallback, CacheMode cacheType = CacheMode.Lru)
 		{
 			try {
-				return System.Threading.Tasks.Task.Run (() => GetImageFromCacheOrExecute (view, feedKey, fallback, cacheType));
+				return Task.Run (() => GetImageFromCacheOrExecute (view, feedKey, fallback, cacheType));
 			} catch (Exception e) {
 				Log.Warn ("Async operation on memory cache failed. Likely cause: Too Many Tasks! ", e);
 				return null;
@@ -570,7 +570,7 @@ namespace Pelvedor
 		private static async void OptimizeLruSizeDelayed (object state)
 		{
 			try {
-				await System.Threading.Tasks.Task.Delay (1000);
+				await Task.Delay (1000);
 				OptimizeLruSize ();
 			} catch {}
 			// Written outside resizeRunningLock; a late read in GarbageCleanupOnHighMemory can at

@@ -405,12 +405,12 @@ namespace Pelvedor
 
 		public virtual Task<bool> HandleCommandAsync(string command)
 		{
-			return System.Threading.Tasks.Task.Run(() => HandleCommand(command));
+			return Task.Run(() => HandleCommand(command));
 		}
 
 		public virtual Task<bool> HandleCommandAsync(Newtonsoft.Json.Linq.JToken json)
 		{
-			return System.Threading.Tasks.Task.Run(() => HandleCommand(json));
+			return Task.Run(() => HandleCommand(json));
 		}
 
 		#endregion

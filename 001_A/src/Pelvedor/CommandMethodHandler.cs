@@ -616,12 +616,12 @@ namespace Pelvedor
 		{
 			// Runs on the thread pool; registration elsewhere adds to the same dictionary without
 			// a lock, so commands should not run while libraries are still being registered.
-			return System.Threading.Tasks.Task.Run(() => ExecuteCommand(commandMethod));
+			return Task.Run(() => ExecuteCommand(commandMethod));
 		}
 
 		public virtual Task<bool> ExecuteCommandAsynchronously(JToken commandMethod)
 		{
-			return System.Threading.Tasks.Task.Run(() => ExecuteCommand(commandMethod));
+			return Task.Run(() => ExecuteCommand(commandMethod));
 		}
 
 		#endregion

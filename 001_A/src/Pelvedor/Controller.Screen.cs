@@ -977,7 +977,7 @@ namespace Pelvedor
 
                 // The definition is bound to the current item on the calling thread. Control
                 // binding and the button updates run on a worker thread, outside this lock.
-                return System.Threading.Tasks.Task.Run(() => this.BindControls());
+                return Task.Run(() => this.BindControls());
             }
         }
 

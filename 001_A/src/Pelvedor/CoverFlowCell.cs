@@ -93,7 +93,7 @@ namespace Pelvedor
 				// Building the reflection runs off the UI thread; a zero height or a drawable that
 				// is not a bitmap keeps the plain drawable.
 				if (ReflectionHeight != 0 && imageDrawable is global::Android.Graphics.Drawables.BitmapDrawable)
-					_imageBitmap = await System.Threading.Tasks.Task.Run (() => CreateReflectedBitmap ((imageDrawable as Android.Graphics.Drawables.BitmapDrawable).Bitmap));
+					_imageBitmap = await Task.Run (() => CreateReflectedBitmap ((imageDrawable as Android.Graphics.Drawables.BitmapDrawable).Bitmap));
 			} 
 			catch(Exception E) {
 				_imageBitmap.SafeRecycle ();

@@ -297,7 +297,7 @@ namespace Pelvedor
 		{
 			// Runs on a pool thread so the blocking wait in ExecuteScript does not hold up the UI
 			// thread.
-			return System.Threading.Tasks.Task.Run<string>(() =>
+			return Task.Run<string>(() =>
 			{
 				return this.ExecuteScript(script, waitForReply: true);
 			});

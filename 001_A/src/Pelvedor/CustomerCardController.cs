@@ -307,7 +307,7 @@ namespace Pelvedor
 			// Scan results may arrive off the UI thread, so processing is marshalled to the main
 			// thread. The delay holds only this async method, not the caller.
 			ViewApp.InvokeOnMainThread(() => this.ProcessBarcode(result));
-			await System.Threading.Tasks.Task.Delay(1000);
+			await Task.Delay(1000);
 		}
 
 		void RefreshApplicationUser()

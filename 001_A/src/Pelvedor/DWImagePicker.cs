@@ -353,7 +353,7 @@ namespace Pelvedor
 			try
 			{
 				// background run and reduce size, and costly method (scaling, lock/unlock)
-				var workTask = System.Threading.Tasks.Task.Run(() =>
+				var workTask = Task.Run(() =>
 				{
 					// The control may be torn down before the task starts, so no work is done on a
 					// destroyed view.

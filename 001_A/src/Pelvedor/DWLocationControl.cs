@@ -111,7 +111,7 @@ namespace Pelvedor
 
 		void GetUserLocation(object sender, EventArgs e)
 		{
-			System.Threading.Tasks.Task.Run(async () =>
+			Task.Run(async () =>
 			{
 				if (_textField != null)
 				{

@@ -632,7 +632,7 @@ namespace Pelvedor
             // This runs on a thread-pool thread, so the camera moves below happen off the UI
             // thread. The Maps API normally expects UI-thread calls, unlike the UIManager.Execute
             // used in OnMyLocationButtonClick.
-            System.Threading.Tasks.Task.Run(async () =>
+            Task.Run(async () =>
             {
                 var locationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IUserLocationService>();
                 var location = await locationService.GetLocationAsync();
@@ -775,7 +775,7 @@ namespace Pelvedor
         public bool OnMyLocationButtonClick()
         {
 
-            System.Threading.Tasks.Task.Run(async () =>
+            Task.Run(async () =>
             {
 
                 var location = await Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IUserLocationService>().GetLocationAsync();

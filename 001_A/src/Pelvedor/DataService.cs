@@ -838,7 +838,7 @@ namespace Pelvedor
             request.Prepare();
             // The download is fire-and-forget. Its outcome reaches the caller only through the
             // WebServiceInfo callbacks.
-            _ = System.Threading.Tasks.Task.Run(() => ExecuteDownload(webServiceInfo, request)).ConfigureAwait(false);
+            _ = Task.Run(() => ExecuteDownload(webServiceInfo, request)).ConfigureAwait(false);
         }
 
         /// <summary>

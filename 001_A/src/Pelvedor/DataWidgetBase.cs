@@ -210,7 +210,7 @@ namespace Pelvedor
         {
             // Exceptions are logged and not rethrown, so the returned task completes normally even
             // when assignment failed.
-            return System.Threading.Tasks.Task.Run(() => {
+            return Task.Run(() => {
                 try
                 {
                     AutoAssignDataSource(resolveDataSource, forceRefresh);

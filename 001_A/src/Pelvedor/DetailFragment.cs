@@ -1041,7 +1041,7 @@ namespace Pelvedor
 
 				// Bindings run on a worker thread; the button setup inside them is sent back to
 				// the UI thread.
-				return System.Threading.Tasks.Task.Run(new Action(this.SetupBindings));
+				return Task.Run(new Action(this.SetupBindings));
 			}
 		}
 

@@ -122,7 +122,7 @@ namespace Pelvedor
                 return null;
             try
             {
-                return System.Threading.Tasks.Task.Run(() => CacheDrawable(key, drawable, cacheMode, view));
+                return Task.Run(() => CacheDrawable(key, drawable, cacheMode, view));
             }
 
             catch (Exception ex)
@@ -283,7 +283,7 @@ namespace Pelvedor
         {
             try
             {
-                return System.Threading.Tasks.Task.Run(() =>
+                return Task.Run(() =>
                 {
                     // Blocks the pool thread until the success or the error callback signals. Both
                     // paths call Set, so the wait always ends once one of them fires.
@@ -341,7 +341,7 @@ namespace Pelvedor
         {
             try
             {
-                return System.Threading.Tasks.Task.Run(() => GetDrawable(view, key, createDrawableFunc, cacheMode));
+                return Task.Run(() => GetDrawable(view, key, createDrawableFunc, cacheMode));
             }
             catch (Exception ex)
             {
@@ -543,7 +543,7 @@ namespace Pelvedor
 
 
                         try {
-                            await System.Threading.Tasks.Task.Delay(1000);
+                            await Task.Delay(1000);
                             UpdateCacheSize(int.MaxValue);
                         }
                         catch { }

@@ -176,7 +176,7 @@ namespace Pelvedor
 				SetResult(true, input);
 				return;
 			}
-			System.Threading.Tasks.Task.Run(async () =>
+			Task.Run(async () =>
 			{
 				using (var client = System.Net.Http.HttpClientExtensions.Create(TimeSpan.FromSeconds(5)))
 				{

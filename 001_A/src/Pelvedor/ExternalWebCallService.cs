@@ -167,7 +167,7 @@ namespace Pelvedor
 		public Task<ExternalWebCallResult> ExecuteAsync( ExternalWebCall call )
 		{
 			DebugLog.Write( StringTable.Get( 489400 ), call );
-			return System.Threading.Tasks.Task.Run( () => this.Execute( call ) );
+			return Task.Run( () => this.Execute( call ) );
 		}
 
 		/// <summary>

@@ -334,7 +334,7 @@ namespace Pelvedor
 			// Runs on a pool thread because the wait would block the main thread, which must run
 			// the LoadUrl above. Calling the synchronous overload with waitForResult from the main
 			// thread would always wait out the full timeout.
-			return System.Threading.Tasks.Task.Run (() => this.CallJavaScriptFunction (jsFunction, true, 1000));
+			return Task.Run (() => this.CallJavaScriptFunction (jsFunction, true, 1000));
 		}
 
 		public void SendMessage (string body)

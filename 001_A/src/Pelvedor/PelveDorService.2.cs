@@ -150,7 +150,7 @@ namespace Pelvedor
             // Validation runs on the caller's thread, so a bad id throws at once instead of
             // faulting the returned task.
             Parameter.Validate("id", id);
-            return System.Threading.Tasks.Task.Run(() => { return this.CheckInMobile(id); });
+            return Task.Run(() => { return this.CheckInMobile(id); });
         }
 
         public bool CheckIn(Guid id)
@@ -170,7 +170,7 @@ namespace Pelvedor
 		public Task<bool> CheckInAsync(Guid id)
 		{
 			Parameter.Validate("id", id);
-			return System.Threading.Tasks.Task.Run(() => { return this.CheckIn(id); });
+			return Task.Run(() => { return this.CheckIn(id); });
 		}
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace Pelvedor
         /// </summary>
         public Task Synchronize(ApplicationInfo application = null)
 		{
-			var task = System.Threading.Tasks.Task.Run(async () => {
+			var task = Task.Run(async () => {
 
                 var app = application ?? Application.Current.ApplicationInfo;
 
@@ -222,7 +222,7 @@ namespace Pelvedor
 
 		public Task<bool> RefreshAsync()
 		{
-			return System.Threading.Tasks.Task.Run(() => { return this.Refresh(); });
+			return Task.Run(() => { return this.Refresh(); });
 		}
 
 		public bool UpdateApplicationUser()
@@ -244,7 +244,7 @@ namespace Pelvedor
 
 		public Task<bool> UpdateApplicationUserAsync()
 		{
-			return System.Threading.Tasks.Task.Run(() => { return this.UpdateApplicationUser(); });
+			return Task.Run(() => { return this.UpdateApplicationUser(); });
 		}
 		#endregion
 

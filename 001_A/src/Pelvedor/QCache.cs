@@ -369,7 +369,7 @@ namespace Pelvedor
                 // By default we clear the existing data
                 newData = DefaultData;
                 TaskFactory.StartNew (() => {
-                    System.Threading.Tasks.Task.Run (async () => {
+                    Task.Run (async () => {
                         // A default(TimeSpan) timeout is passed to Create; the request headers are
                         // attached to this client only.
                         using (var __httpClient = HttpClientExtensions.Create(default(TimeSpan)).WithHeaders(__request.Headers, false))

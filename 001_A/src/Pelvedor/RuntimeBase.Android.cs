@@ -376,7 +376,7 @@ namespace Pelvedor
 
 			// The script parse is run in the background and its result discarded; any exception is
 			// swallowed so it cannot surface as an unobserved task error.
-			System.Threading.Tasks.Task.Run(() =>
+			Task.Run(() =>
 			{
 				try
 				{
@@ -592,7 +592,7 @@ namespace Pelvedor
 				// splash or load that may never complete.
 				while (!this.loadComplete || !this.splashCompleted)
 				{
-					await System.Threading.Tasks.Task.Delay(250);
+					await Task.Delay(250);
 				}
 			}
 
@@ -706,19 +706,19 @@ namespace Pelvedor
 			if (this.SingleAppMode)
 			{
 				if (!loadComplete)
-					await System.Threading.Tasks.Task.Delay(100);
+					await Task.Delay(100);
 
 				if (!loadComplete)
-					await System.Threading.Tasks.Task.Delay(150);
+					await Task.Delay(150);
 
 				if (!loadComplete)
-					await System.Threading.Tasks.Task.Delay(250);
+					await Task.Delay(250);
 
 				if (!loadComplete)
-					await System.Threading.Tasks.Task.Delay(250);
+					await Task.Delay(250);
 
 				if (!loadComplete)
-					await System.Threading.Tasks.Task.Delay(250);
+					await Task.Delay(250);
 			}
 
 			//check

@@ -315,7 +315,7 @@ namespace Pelvedor
 					// the activity is still resumed and its views are alive.
 					if (this.itemToSelectFirst == null || this.itemToSelectFirst.Equals(this.selectedItem))
 						this.ShowMenu(false);
-					await System.Threading.Tasks.Task.Delay(4000);
+					await Task.Delay(4000);
 					// The delay outlives the activity in many cases, so every reference is
 					// rechecked before touching the menu.
 					if (this.IsDisposed() == false && this.rootView.IsDestroyed() == false && this.mHelper != null && this.IsResumed)

@@ -346,7 +346,7 @@ namespace Pelvedor
                     handle.Set();
                 }
 
-                return System.Threading.Tasks.Task.Run(() =>
+                return Task.Run(() =>
                 {
                     handle.Wait();
                     activity.OnResult -= handler;
@@ -824,7 +824,7 @@ namespace Pelvedor
         /// </summary>
         internal static Task RunOnUiThreadAsync(Action action, CancellationToken cancellationToken = default(CancellationToken))
         {
-            return System.Threading.Tasks.Task.Factory.StartNew(() =>
+            return Task.Factory.StartNew(() =>
             {
                 try { action(); }
                 catch (Exception ex)
@@ -836,7 +836,7 @@ namespace Pelvedor
 
         internal static Task<T> RunOnUiThreadAsync<T>(Func<T> func, CancellationToken cancellationToken = default(CancellationToken))
         {
-            return System.Threading.Tasks.Task.Factory.StartNew(() =>
+            return Task.Factory.StartNew(() =>
             {
                 try
                 {

@@ -337,7 +337,7 @@ namespace Pelvedor
 			if (!this.CanLoadMoreData)
 				return;
 
-			await System.Threading.Tasks.Task.Delay(250);
+			await Task.Delay(250);
 
 			this.Webservice.LoadMore();
 		}

@@ -402,7 +402,7 @@ namespace Pelvedor
                     var itemRequest = request;
                     var itemNotify = notify;
 
-                    System.Threading.Tasks.Task.Run(async () =>
+                    Task.Run(async () =>
                     {
                         try
                         {

@@ -266,7 +266,7 @@ namespace Pelvedor
 
         private Task LoadDataSetAsync()
         {
-            return System.Threading.Tasks.Task.Run(() => LoadDataSet());
+            return Task.Run(() => LoadDataSet());
         }
 
         /// <summary>
@@ -283,7 +283,7 @@ namespace Pelvedor
             }
 
             var dataA = ServiceLocator.Current.Get<UserAccountService>();
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
                 var xte = dataA.UpdateAccount(ApplicationUserId, difference);
 
@@ -332,7 +332,7 @@ namespace Pelvedor
         /// </summary>
         protected Task<bool> ChangeAuthorizationLevelAsync(Enums.AuthorizationLevel level)
         {
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
                 var xte = AppCore.Instance.Session.UpdateAuthorizationLevel(ApplicationUserId, (int)level);
 

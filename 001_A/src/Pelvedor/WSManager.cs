@@ -152,7 +152,7 @@ namespace Pelvedor
             Guard.ArgumentNotNull(StringPool.Get(221598), channelId);
             // The synchronous call runs on the thread pool, so the returned task always completes
             // with true or false and never faults.
-            return System.Threading.Tasks.Task.Run(() => SubscribeChannel(channelId));
+            return Task.Run(() => SubscribeChannel(channelId));
         }
 
         public bool UnsubscribeChannel(Guid channelId)
@@ -176,14 +176,14 @@ namespace Pelvedor
         public Task<bool> UnsubscribeChannelAsync(Guid channelId)
         {
             Guard.ArgumentNotNull(StringPool.Get(221598), channelId);
-            return System.Threading.Tasks.Task.Run(() => UnsubscribeChannel(channelId));
+            return Task.Run(() => UnsubscribeChannel(channelId));
         }
 
         public Task ConfigurePushNotificationsAsync(ApplicationInfo applicationInfo = null)
         {
             // Everything runs on the thread pool; the optional argument falls back to the
             // backend's current application info when null.
-            return System.Threading.Tasks.Task.Run(async () =>
+            return Task.Run(async () =>
             {
                 applicationInfo = applicationInfo ?? AppRuntime.Backend.Current.ApplicationInfo;
                 if (applicationInfo.PushNotificationWidget == null)
@@ -316,7 +316,7 @@ namespace Pelvedor
 
         public Task<bool> RegisterDeviceAsync()
         {
-            return System.Threading.Tasks.Task.Run(() => RegisterDevice());
+            return Task.Run(() => RegisterDevice());
         }
 
         public bool UpdateDevice()
@@ -338,7 +338,7 @@ namespace Pelvedor
 
         public Task<bool> UpdateDeviceAsync()
         {
-            return System.Threading.Tasks.Task.Run(() => UpdateDevice());
+            return Task.Run(() => UpdateDevice());
         }
 
         private static void SendDeviceToken(ProgressCallback progress, object state)

@@ -502,7 +502,7 @@ namespace Pelvedor
 			request.AllowAutoRedirect = true;
             try
             {
-                return System.Threading.Tasks.Task.Run(() =>
+                return Task.Run(() =>
                     {
                         try
                         {

@@ -50,15 +50,6 @@ namespace Pelvedor
 			return att.Value;
 		}
 
-		/// <summary>
-		///  Get an attribute value of the element, or defaultValue (null unless given) when it has none
-		/// </summary>
-		internal static string GetAttributeValue(this XElement input, string attributeName, string defaultValue = null)
-		{
-			var att = input == null ? null : input.Attribute(attributeName);
-			return att == null ? defaultValue : att.Value;
-		}
-
 		internal static T Deserialze<T>(string input)
 		{
 			if (string.IsNullOrEmpty(input))

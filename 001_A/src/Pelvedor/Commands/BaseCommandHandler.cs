@@ -326,7 +326,7 @@ namespace Pelvedor.Commands
         {
             // Runs on the thread pool. Exceptions from the string overload are already caught
             // inside it, so the task normally completes with true or false.
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
                 return EvaluateCommand(command);
             });
@@ -334,7 +334,7 @@ namespace Pelvedor.Commands
 
         public virtual Task<bool> EvaluateCommandAsync(JToken commandJson)
         {
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
                 // The JSON overload can throw, and then the task ends faulted instead of returning
                 // false.

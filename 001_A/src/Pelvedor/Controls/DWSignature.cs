@@ -61,7 +61,7 @@ namespace Pelvedor.Controls
 					// Encoding runs off the UI thread. The base64 snapshot is reloaded on the UI
 					// thread, and then Value is bound to the parameter. Failures are only written
 					// to the console.
-					System.Threading.Tasks.Task.Run(async ()=> {
+					Task.Run(async ()=> {
 						try {
 							var signatureAsBase64 = SaveAsBase64();
 							var bitmap = EnableAntiCopyProtection ? 

@@ -60,7 +60,7 @@ namespace Pelvedor.Controls
                 case MotionEventActions.Up:
                     // The PNG export runs off the UI thread so the touch handler returns at once;
                     // any failure is only logged and Value keeps its previous content.
-                    System.Threading.Tasks.Task.Run(async delegate {
+                    Task.Run(async delegate {
                         try
                         {
                             // The drawing is captured before the export so it can be loaded back

@@ -228,7 +228,7 @@ namespace Pelvedor.Services
 					// Runs content on a separate task while structure is fetched below; it writes
 					// updateLog, contentChanges and app concurrently with this method, so the main
 					// flow must not rely on them until the task is awaited.
-					contentTask = System.Threading.Tasks.Task.Factory.StartNew((object startparams) =>
+					contentTask = Task.Factory.StartNew((object startparams) =>
 					{
 						DateTime start2 = DateTime.UtcNow;
 
@@ -521,7 +521,7 @@ namespace Pelvedor.Services
 				if (forceFullUpdate && contentTask != null)
 				{
 					Log.InfoWithCategory("Data", "Waiting for content to complete");
-					System.Threading.Tasks.Task.WaitAll(contentTask);
+					Task.WaitAll(contentTask);
 				}
 			}
 			catch (ThreadAbortException)

@@ -306,7 +306,7 @@ namespace Pelvedor.Services
                     {
                         if(MitaDex.Global.FirstField(FieldTable: table, fields: "Status").DBInt() == 0)
                         {
-                            System.Threading.Tasks.Task.WaitAll(user.Update());
+                            Task.WaitAll(user.Update());
 
                             result.Success = true;
 
@@ -327,7 +327,7 @@ namespace Pelvedor.Services
 
         public Task<bool> ChangePasswordAsync(string reason)
         {
-            return System.Threading.Tasks.Task.Run(() => 
+            return Task.Run(() => 
             {
                 var application = IApplicationService.CurrentApplication;
                 if (application == null)
@@ -467,7 +467,7 @@ namespace Pelvedor.Services
 
         public Task<ApplicationUserAccountChangePasswordResult> ChangePasswordAsync(string currentPassword, string newPassword)
         {
-            return System.Threading.Tasks.Task.Run(() => 
+            return Task.Run(() => 
             {
                 return this.ChangePassword(currentPassword, newPassword);
             });
@@ -531,7 +531,7 @@ namespace Pelvedor.Services
 
         public Task<bool> IsInRoleAsync(Environment.AuthorizationLevel requiredAuthorizationLevel, bool allowUserToCancelLogin = true, string loginContext = "application")
         {
-            return System.Threading.Tasks.Task.Run(() => 
+            return Task.Run(() => 
             {
                 return this.IsInRole(requiredAuthorizationLevel, allowUserToCancelLogin, loginContext);
             });
@@ -568,7 +568,7 @@ namespace Pelvedor.Services
                                     user.AccountId = accountId.Value;
                                     user.IsCMSUser = true;
 
-                                    System.Threading.Tasks.Task.WaitAll(user.Update());
+                                    Task.WaitAll(user.Update());
 
                                     return loginResult;
                                 }
@@ -604,7 +604,7 @@ namespace Pelvedor.Services
 
         public Task<Environment.LoginResult> LoginAsync(string emailAddress, string password)
         {
-            return System.Threading.Tasks.Task.Run(() => 
+            return Task.Run(() => 
             {
                 return this.Login(emailAddress, password);
             });
@@ -630,7 +630,7 @@ namespace Pelvedor.Services
 
         public Task<Environment.LoginResult> LogOffAsync()
         {
-            return System.Threading.Tasks.Task.Run(() => 
+            return Task.Run(() => 
             {
                 return this.LogOff();
             });
@@ -671,7 +671,7 @@ namespace Pelvedor.Services
 
         public Task<bool> ResetPasswordAsync(string emailAddress)
         {
-            return System.Threading.Tasks.Task.Run(() => 
+            return Task.Run(() => 
             {
                 return this.ResetPassword(emailAddress);
             });
@@ -742,7 +742,7 @@ namespace Pelvedor.Services
 
         public Task<bool> SignUpAsync(string emailAddress, string password, string fullName, string phoneNumber, Action<int, string, string> onError)
         {
-            return System.Threading.Tasks.Task.Run(() => 
+            return Task.Run(() => 
             {
                 return this.SignUp(emailAddress, password, fullName, phoneNumber, onError);
             });
@@ -809,7 +809,7 @@ namespace Pelvedor.Services
 
         public Task<bool> VerifyAsync(string verificationCode, Action<int, string, string> onError)
         {
-            return System.Threading.Tasks.Task.Run(() => 
+            return Task.Run(() => 
             {
                 try
                 {
@@ -913,7 +913,7 @@ namespace Pelvedor.Services
 
         public Task<Environment.LoginResult> LoginWithExternalProviderAsync(ApplicationUserAccountLoginProvider provider, ApplicationItem requestingApplicationItem)
         {
-            return System.Threading.Tasks.Task.Run(() => 
+            return Task.Run(() => 
             {
                 return this.LoginWithExternalProvider(provider, requestingApplicationItem);
             });

@@ -1549,7 +1549,7 @@ namespace Pelvedor.Services
 
 			// The call runs in the background and nothing awaits it. Every outcome is reported
 			// only through the webservice events, and exceptions become OnFailed.
-			System.Threading.Tasks.Task.Run (() => {
+			Task.Run (() => {
 				try {
 					ExternalWebCallResult result = webWorkerService.Execute(webCall);
 

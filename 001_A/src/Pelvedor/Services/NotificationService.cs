@@ -180,7 +180,7 @@ namespace Pelvedor.Services
 
 		public Task SetupAsync(ApplicationInfo app = null)
 		{
-			return System.Threading.Tasks.Task.Run(async () =>
+			return Task.Run(async () =>
 			{
 				// Falls back to the current application when none is passed; the lambda
 				// dereferences app without a null check.

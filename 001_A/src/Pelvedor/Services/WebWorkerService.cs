@@ -113,7 +113,7 @@ namespace Pelvedor.Services
 		/// </summary>
 		ExternalWebCallResult IWebWorkerService.Execute (ExternalWebCall webCall)
 		{
-			return System.Threading.Tasks.Task.Run (() => Execute (webCall)).Result;
+			return Task.Run (() => Execute (webCall)).Result;
 		}
 
 		public System.Threading.Tasks.Task<ExternalWebCallResult> ExecuteAsync (Pelvedor.ExternalWebCall webCall)

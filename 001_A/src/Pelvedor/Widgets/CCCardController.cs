@@ -339,7 +339,7 @@ namespace Pelvedor.Widgets
                          this.HandleScanResult(result);
                      });
 
-                     await System.Threading.Tasks.Task.Delay(1000);
+                     await Task.Delay(1000);
                      this._isProcessingScan = false;
                  }
              });

@@ -283,7 +283,7 @@ namespace Pelvedor.Widgets
         /// </summary>
         Task GetCustomerInfo()
         {
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
                 var customerId = ApplicationItem.GetArgument<Guid>("CustomerId", Guid.Empty);
                 // Without a customer id nothing is loaded, and later updates go out with an empty
@@ -321,7 +321,7 @@ namespace Pelvedor.Widgets
             // and amount -50 sends -30.
             amount = Value + amount < 0 ? -Value : amount;
             var usageService = ServiceLocator.Default.Resolve<IPelvedorUsageService>();
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
                 var response = usageService.UpdateAccount(ApplicationUserId, amount);
 
@@ -356,7 +356,7 @@ namespace Pelvedor.Widgets
 
         protected Task<Boolean> UpdateUserLevel(Environment.AuthorizationLevel authorizationLevel)
         {
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
                 var response = AppData.Services.IPelvedorUsageService.UpdateAuthorizationLevel(ApplicationUserId, (Int32)authorizationLevel);
 

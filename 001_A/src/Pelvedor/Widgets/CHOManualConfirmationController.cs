@@ -249,7 +249,7 @@ namespace Pelvedor.Widgets
         /// </summary>
         protected virtual Task<bool> SendOrder()
         {
-            return System.Threading.Tasks.Task.Run(async () =>
+            return Task.Run(async () =>
             {
                 try
                 {

@@ -208,7 +208,7 @@ namespace Pelvedor.Widgets
             if (user == null || object.Equals(user.AccountId, Guid.Empty))
             {
                 // Re-login.
-                System.Threading.Tasks.Task.Run(() => AppData.Services.IApplicationUserAccountService.IsInRole(AuthorizationLevel.Authorized, true, "application"));
+                Task.Run(() => AppData.Services.IApplicationUserAccountService.IsInRole(AuthorizationLevel.Authorized, true, "application"));
 
                 return false;
             }

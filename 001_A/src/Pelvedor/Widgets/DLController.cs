@@ -763,7 +763,7 @@ namespace Pelvedor.Widgets
         /// </summary>
         protected virtual Task UpdateDataAsync()
         {
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
                 var waitHandle = new ManualResetEvent(false);
                 DataSourceUpdateCompletedEventHandler updateCompletedHandler = null;
@@ -794,7 +794,7 @@ namespace Pelvedor.Widgets
         protected virtual Task SetupHeaderWebServiceAsync()
         {
             // Runs off the UI thread. Errors are logged and never reach the caller.
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
                 try
                 {
@@ -1149,7 +1149,7 @@ namespace Pelvedor.Widgets
                 return null;
 
             notifyPending = true;
-            var notifyTask = System.Threading.Tasks.Task.Run(() =>
+            var notifyTask = Task.Run(() =>
                                       {
                                           try
                                           {

@@ -281,7 +281,7 @@ namespace Pelvedor.Widgets
 
 			// Short delay before requesting the next page; calls made during it are not merged,
 			// each one still sends a request.
-			await System.Threading.Tasks.Task.Delay(250);
+			await Task.Delay(250);
 
 			this.Webservice.ExecuteNextPageRequest();
 		}

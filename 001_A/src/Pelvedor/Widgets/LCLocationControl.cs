@@ -224,7 +224,7 @@ namespace Pelvedor.Widgets {
 			userLocationService.StartMonitoringForRegion(Latitude, Longitude, Radius, ContentLock.ApplicationItem.Id.ToString());
 
 			// First check where the user is located.
-			System.Threading.Tasks.Task.Run(() => {
+			Task.Run(() => {
 				var destination = userLocationService.MyLocation;
 				if(destination!=null){
 				unlockIsValid = userLocationService.IsInRegion(destination.Latitude, destination.Longitude, Latitude, Longitude, Radius);

@@ -180,7 +180,7 @@ namespace Pelvedor.Widgets
         protected Task<bool> SubscribeOrUnsubscribe(CMSListContent category)
         {
             Arg.NotNull("category", category);
-            return System.Threading.Tasks.Task.Run(async ()=> {
+            return Task.Run(async ()=> {
                 if(DidSubscribe(category))
                 {
                     if (await AppData.Services.INotificationService.UnsubscribeFromCategoryAsync(category.Id))

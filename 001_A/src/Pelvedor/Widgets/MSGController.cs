@@ -211,7 +211,7 @@ namespace Pelvedor.Widgets
 
         protected virtual Task<bool> DeleteMessage(CMSListContent message)
         {
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
 
                 if (!CurrentUser.IsInRole(Environment.AuthorizationLevel.Boss))

@@ -187,7 +187,7 @@ namespace Pelvedor.Activities.Administration
 
 		private Task LoadAccountInfoAsync()
 		{
-			return System.Threading.Tasks.Task.Run(() => LoadAccountInfo());
+			return Task.Run(() => LoadAccountInfo());
 		}
 
 		#region Update account
@@ -206,7 +206,7 @@ namespace Pelvedor.Activities.Administration
 
 			// The service call runs on a worker thread. Screen updates from here go through
 			// RefreshSummary, which posts to the UI dispatcher.
-			return await System.Threading.Tasks.Task.Run(() =>
+			return await Task.Run(() =>
 			{
 				var result = accountService.UpdateAccount(this.ApplicationUserId, operationValue);
 				// A null result or a missing message table counts as a failure. It is reported to
@@ -251,7 +251,7 @@ namespace Pelvedor.Activities.Administration
 
 		protected async Task<bool> UpdateAuthorizationLevel(UserRoles.AuthorizationLevel authorizationLevel)
 		{
-			return await System.Threading.Tasks.Task.Run(() =>
+			return await Task.Run(() =>
 			{
 				var result = AccountService.Current.UpdateAuthorizationLevel(this.ApplicationUserId, (int)authorizationLevel);
 				if (result == null || !result.Tables.Contains(DataKeys.MessageTable))

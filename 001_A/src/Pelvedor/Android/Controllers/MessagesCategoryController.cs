@@ -131,7 +131,7 @@ namespace Pelvedor.Android.Controllers
 			Logger.Verb (StringTable.Get (195207), list);
 			// On success the new state is saved locally as the string "True" or "False" and the
 			// task yields true; any other result shows an error alert and yields false.
-			return System.Threading.Tasks.Task.Run (async () => {
+			return Task.Run (async () => {
 				if (this.IsSubscribed (list)) {
 					switch (await Application.Instance.UnsubscribeFromCMSContent (list.Id)) {
 						default: // Not successful

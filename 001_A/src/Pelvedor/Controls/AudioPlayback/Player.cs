@@ -164,7 +164,7 @@ namespace Pelvedor.Controls.AudioPlayback
 			try
 			{
 				cancelSource = new CancellationTokenSource();
-				System.Threading.Tasks.Task.Run(() => PlayUrl(url, cancelSource), cancelSource.Token);
+				Task.Run(() => PlayUrl(url, cancelSource), cancelSource.Token);
 			}
 			catch (Exception ex)
 			{

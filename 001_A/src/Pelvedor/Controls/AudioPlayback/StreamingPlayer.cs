@@ -113,7 +113,7 @@ namespace Pelvedor.Controls.AudioPlayback
                 _cancellationToken = new CancellationTokenSource();
                 // Decoding runs on a pool thread; Play returns before any data is fetched, and
                 // errors arrive later through OnError.
-                System.Threading.Tasks.Task.Run(() =>
+                Task.Run(() =>
                 {
                     Run(url, _cancellationToken);
                 }, _cancellationToken.Token);

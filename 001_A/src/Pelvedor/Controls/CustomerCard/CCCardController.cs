@@ -392,7 +392,7 @@ namespace Pelvedor.Controls.CustomerCard
       AppHost.RunOnUiThread(() => this.CheckAccessToken(result));
 
       // The guard is held for one second after dispatch, not until the lookup finishes.
-      await System.Threading.Tasks.Task.Delay(1000);
+      await Task.Delay(1000);
 
       this.ProcessingScan = false;
     }

@@ -172,7 +172,7 @@ internal class PdfViewer : FrameLayout {
 			container.AddView (image);
 			// Rendering runs off the UI thread; the bitmap is handed back through
 			// UIManager.Execute.
-			System.Threading.Tasks.Task.Run (() => {
+			Task.Run (() => {
 				if (_disposed)
 					return;
 				Bitmap bitmap = null;

@@ -211,7 +211,7 @@ namespace Pelvedor.Core.Adapters
                     {
                         try
                         {
-                            _ = System.Threading.Tasks.Task.Run(async () => {
+                            _ = Task.Run(async () => {
                                 if (_disposed) return;
                                 await Task.Delay(BackgroundLoadingDelay);
                                 if (_disposed || fragment.IsDisposed() || container.IsDestroyed()) return; 

@@ -75,7 +75,7 @@ namespace Pelvedor.Core.Fragments
 			{
 				Item = item;
 				ApplicationItem = applicationItem;
-				return System.Threading.Tasks.Task.Run(() => 
+				return Task.Run(() => 
 				{
 					Update();
 				});

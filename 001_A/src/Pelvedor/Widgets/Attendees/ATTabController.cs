@@ -112,7 +112,7 @@ namespace Pelvedor.Widgets.Attendees
 		void UpdateChatBadge()
 		{
 			try
-			{	System.Threading.Tasks.Task.Run(async() =>
+			{	Task.Run(async() =>
 				{	if (this.IsDisposed()) return;
 					if (_chatApplicationitem != null)
 					{	var hasUnreadMessages = await CHATController.HasUnreadMessages (_chatApplicationitem);

@@ -802,7 +802,7 @@ namespace Pelvedor.Widgets.DataList
 					if (ReflectionHeight != 0 && drawable is BitmapDrawable)
 					{
 						_imageWithReflection =
-							await System.Threading.Tasks.Task.Run(() =>AddReflection((drawable as BitmapDrawable).Bitmap));
+							await Task.Run(() =>AddReflection((drawable as BitmapDrawable).Bitmap));
 					}
 				}
 				catch(Exception e)

@@ -856,7 +856,7 @@ namespace Pelvedor.Widgets.DataList
             this.layout.DataBind(ActiveCMSListContentItem, false);
 
             // It takes a long time to load some files, so lets do this async!
-            return System.Threading.Tasks.Task.Run(() =>
+            return Task.Run(() =>
             {
                 try
                 {

@@ -404,7 +404,7 @@ namespace Pelvedor.Widgets.DataList
 
             try
             {
-                System.Threading.Tasks.Task.Run(async () =>
+                Task.Run(async () =>
                 {
                     try
                     {
@@ -1021,7 +1021,7 @@ namespace Pelvedor.Widgets.DataList
 
         void UpdateZoomLevel()
         {
-            System.Threading.Tasks.Task.Run(async () =>
+            Task.Run(async () =>
             {
                 var locationService = ServiceLocator.Default.Resolve<IUserLocationService>();
                 var location = await locationService.GetLocationAsync();

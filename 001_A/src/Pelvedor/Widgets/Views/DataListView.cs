@@ -761,12 +761,12 @@ namespace Pelvedor.Widgets.Views
 
 		protected virtual Task ReloadAndWaitAsync()
 		{
-			return System.Threading.Tasks.Task.Run(new Action(this.ReloadAndWait));
+			return Task.Run(new Action(this.ReloadAndWait));
 		}
 
 		protected virtual Task LoadLinkedResultAsync()
 		{
-			return System.Threading.Tasks.Task.Run(new Action(this.LoadLinkedResult));
+			return Task.Run(new Action(this.LoadLinkedResult));
 		}
 
 		protected virtual void OnLinkedResultReturned(object sender, QZE e)
@@ -1012,7 +1012,7 @@ namespace Pelvedor.Widgets.Views
 				return null;
 
 			this.backgroundDataLoadingStarted = true;
-			var load = System.Threading.Tasks.Task.Run(new Action(this.LoadData));
+			var load = Task.Run(new Action(this.LoadData));
 			// ConfigureAwait on a task that is not awaited has no effect on the returned task.
 			load.ConfigureAwait(false);
 			return load;

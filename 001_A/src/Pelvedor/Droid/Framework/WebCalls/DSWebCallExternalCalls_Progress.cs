@@ -244,7 +244,7 @@ namespace Pelvedor.Droid.Framework.WebCalls
         public Task<ExternalWebCallResult> CallASync(ExternalWebCallArguments arguments)
         {
             Log.MethodEntered(Messages.DataProviderExternalCallModel, arguments);
-            return System.Threading.Tasks.Task.Run<ExternalWebCallResult>(() => Call(arguments));
+            return Task.Run<ExternalWebCallResult>(() => Call(arguments));
         }
 
         /// <summary>
