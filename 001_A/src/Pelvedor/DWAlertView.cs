@@ -159,7 +159,7 @@ namespace Pelvedor
 				UIManager.OnActivityWired += ShowMessage;
 		}
 
-		internal static void Show(Context context, DWAlertViewButtons buttonCollection, string title, string message, EventHandler<DialogClickEventArgs> positiveButtonPressed, EventHandler<DialogClickEventArgs> negativeButtonPressed, EventHandler<DialogClickEventArgs> neutralButtonPressed)
+		internal static void Show(Context context, DWAlertViewButtons buttonCollection, string title, string message, EventHandler<DialogClickEventArgs> positiveButtonPressed, EventHandler<DialogClickEventArgs> negativeButtonPressed = null, EventHandler<DialogClickEventArgs> neutralButtonPressed = null)
 		{
 			UIManager.Execute(() => InternalShow(context, buttonCollection, title, message, positiveButtonPressed, negativeButtonPressed, neutralButtonPressed));
 		}

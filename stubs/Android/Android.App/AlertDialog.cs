@@ -30,6 +30,12 @@ namespace Android.App
 			buttons[whichButton] = new KeyValuePair<string, EventHandler<DialogClickEventArgs>>(text, handler);
 		}
 
+		/// <summary>The older form that sets the positive button.</summary>
+		public void SetButton(string text, EventHandler<DialogClickEventArgs> handler)
+		{
+			SetButton((int)DialogButtonType.Positive, text, handler);
+		}
+
 		/// <summary>The text of a button (DialogButtonType), or null when there is no such button.</summary>
 		public string GetButtonText(int whichButton)
 		{
