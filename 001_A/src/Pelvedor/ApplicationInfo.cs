@@ -241,16 +241,87 @@ namespace Pelvedor
 			}
 
 			Func<ApplicationItem, bool> match = item => string.Equals(item.VariableName, name, StringComparison.OrdinalIgnoreCase);
-			for (var scope = context; scope != null; scope = scope.Parent)
+			return FindFromCurrentItem(match, context) ?? Items.FirstOrDefault(match);
+		}
+
+		/// <summary>
+		/// The item nearest to <paramref name="current"/> that matches: first in its own subtree, then in the
+		/// subtrees of its parents. Null when none does.
+		/// </summary>
+		internal ApplicationItem FindFromCurrentItem(Func<ApplicationItem, bool> match, ApplicationItem current)
+		{
+			for (var scope = current; scope != null; scope = scope.Parent)
 			{
-				var found = scope.GetChildren(true).FirstOrDefault(match);
+				var found = FindInTree(scope, match);
 				if (found != null)
 				{
 					return found;
 				}
 			}
 
-			return Items.FirstOrDefault(match);
+			return null;
+		}
+
+		/// <summary>
+		/// The item with the given id nearest to <paramref name="current"/>, where an item made on the device
+		/// from a template also answers to the id of its template.
+		/// </summary>
+		internal ApplicationItem FindByIdInClient(Guid id, ApplicationItem current)
+		{
+			return FindFromCurrentItem(item => item.Id == id || item.ServerIdWithoutParent == id, current);
+		}
+
+		/// <summary>The first item of the subtree of <paramref name="root"/> (the root included) that matches.</summary>
+		internal ApplicationItem FindInTree(ApplicationItem root, Func<ApplicationItem, bool> match)
+		{
+			return root == null ? null : root.GetChildren().FirstOrDefault(match);
+		}
+
+		/// <summary>
+		/// The screen under the item on the view stack: its parent, but for an item of a custom block the
+		/// item that shows the block.
+		/// </summary>
+		internal ApplicationItem FindParentOnViewStack(ApplicationItem item)
+		{
+			var parent = item.Parent;
+			if (parent != null && CustomBuildingBlocks.Contains(parent))
+			{
+				return FindInTree(MainMenu, candidate => candidate.CustomBlockDefinition == parent) ?? parent;
+			}
+
+			return parent;
+		}
+
+		/// <summary>
+		/// The item a "block://target" link leads to: the target is an item id, or else the caption or
+		/// variable name of an active item; a custom block leads to the item that shows it.
+		/// </summary>
+		internal ApplicationItem FindByBlockUrl(string url)
+		{
+			if (string.IsNullOrEmpty(url) || !url.StartsWith("block://", StringComparison.OrdinalIgnoreCase))
+			{
+				return null;
+			}
+
+			var target = url.Substring("block://".Length);
+			var fragment = target.IndexOf('#');
+			if (fragment >= 0)
+			{
+				target = target.Substring(0, fragment);
+			}
+			target = target.TrimEnd('/');
+
+			Guid id;
+			var block = Guid.TryParse(target, out id)
+				? FindById(id)
+				: Items.FirstOrDefault(item => item.IsActive && (string.Equals(item.Caption, target, StringComparison.OrdinalIgnoreCase) || string.Equals(item.VariableName, target, StringComparison.OrdinalIgnoreCase)));
+
+			if (block != null && string.Equals(block.WidgetId, "5EA5524A-768F-4341-9AF1-B25AB42F68F0", StringComparison.OrdinalIgnoreCase))
+			{
+				block = Items.FirstOrDefault(item => item.CustomBlockDefinition == block);
+			}
+
+			return block;
 		}
 
 		/// <summary>The CMS lists that belong to the given item (a widget or a web service).</summary>

@@ -4,12 +4,6 @@ namespace Pelvedor {
 
 	static partial class Environment
 	{
-		/// <summary>The well-known ids below are written as GUID text, with or without braces.</summary>
-		internal static Guid GUID(string value)
-		{
-			return new Guid(value);
-		}
-
 		/// <summary>UniqueIdentifier's of data types</summary>
 		public static class DataTypes
 		{
