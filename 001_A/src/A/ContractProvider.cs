@@ -1,6 +1,7 @@
 using System;
 using Pelvedor.DynamicUI;
 using Pelvedor.IoC;
+using StringTable = Pelvedor.StringTable;
 
 namespace A
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using StringTable = Pelvedor.StringTable;
 
 namespace A {
     internal sealed class TypeRegistration {

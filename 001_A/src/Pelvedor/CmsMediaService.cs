@@ -1,3 +1,5 @@
+using A;
+
 namespace Pelvedor
 {
   [SJ("Foto", 3, "Pelvedor CMS", null, false, null), TU(AllMembers=true)]

@@ -18,6 +18,7 @@ using Pelvedor;
 
 using Object = Java.Lang.Object;
 using String = System.String;
+using A;
 
 namespace Pelvedor
 {

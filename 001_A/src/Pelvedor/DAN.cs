@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Pelvedor.Scripting;
 using Pelvedor.Scripting.Internals;
+using A;
 
 namespace Pelvedor
 {

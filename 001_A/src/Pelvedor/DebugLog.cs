@@ -9,6 +9,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Environment = System.Environment;
+using A;
 
 
 namespace Pelvedor

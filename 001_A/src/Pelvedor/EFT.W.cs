@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Pelvedor.Common;
 using Pelvedor.Utilities;
+using A;
 namespace Pelvedor
 {
 	/// <summary>

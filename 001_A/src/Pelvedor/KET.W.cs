@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Pelvedor.Expressions;
+using A;
 namespace Pelvedor
 {
 	/// <summary>

@@ -5,6 +5,7 @@ using System.Globalization;
 using Pelvedor.StaticResources;
 using Pelvedor.Expressions;
 using Pelvedor.Common;
+using A;
 namespace Pelvedor
 {
 	/// <summary>

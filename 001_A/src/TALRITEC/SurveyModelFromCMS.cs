@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Threading;
 using LXD.MitaDex;
+using StringTable = Pelvedor.StringTable;
 
 namespace TALRITEC
 {

@@ -10,6 +10,7 @@ using Android.Widget;
 using Pelvedor;
 
 using Newtonsoft.Json.Linq;
+using A;
 
 namespace sdkapijavaexemplos
 {

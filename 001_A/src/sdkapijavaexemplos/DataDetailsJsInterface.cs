@@ -7,6 +7,7 @@ using Android.Views;
 using Android.Widget;
 
 using Pelvedor;
+using A;
 
 namespace sdkapijavaexemplos
 {

@@ -6,6 +6,7 @@ namespace Core.Validation
 	using System.Diagnostics.CodeAnalysis;
 	using System.Runtime.CompilerServices;
 	using System.Text;
+	using EncodedStrings = Pelvedor.EncodedStrings;
 
 	/// <summary>
 	/// A tuple of values which is equatable by value

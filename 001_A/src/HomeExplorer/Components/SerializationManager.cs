@@ -7,6 +7,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using Android.OS;
 using Exception = System.Exception;
 using IOException = System.IO.IOException;
+using A;
 
 namespace HomeExplorer.Components
 {

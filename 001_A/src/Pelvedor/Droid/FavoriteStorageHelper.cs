@@ -3,6 +3,7 @@ using Pelvedor.DataModel;
 using Pelvedor;
 using System.Linq;
 using System.Reflection;
+using A;
 
 namespace Pelvedor.Droid
 {

@@ -8,6 +8,7 @@ using Android.Widget;
 using Android.OS;
 using Android.App;
 using Pelvedor.Static;
+using A;
 
 namespace Pelvedor.Receivers
 {

@@ -9,6 +9,7 @@ using Android.Webkit;
 using Android.Database;
 using Android.Graphics.Drawables.Shapes;
 using Android.Widget;
+using A;
 
 namespace Pelvedor.Static
 {

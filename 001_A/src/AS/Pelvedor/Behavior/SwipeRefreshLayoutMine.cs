@@ -9,6 +9,7 @@ using Android.Support.V4.Widget;
 using Android.Support.V4.View;
 using Pelvedor;
 using Android.Webkit;
+using A;
 
 namespace AS.Pelvedor.Behavior
 {

@@ -5,6 +5,7 @@ using Pelvedor.Scripting.Internals;
 using Pelvedor.Scripting.Model;
 using Pelvedor.Scripting;
 using Pelvedor.Scripting.Operators;
+using A;
 
 namespace AndroidSharp.Scripting.Expressions
 {

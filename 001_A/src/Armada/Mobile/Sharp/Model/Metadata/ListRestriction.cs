@@ -4,6 +4,7 @@ using System.Linq;
 using Pelvedor.Scripting.Operators;
 using Pelvedor;
 using Pelvedor.Scripting.Model;
+using A;
 
 namespace Armada.Mobile.Sharp.Model.Metadata
 {

@@ -1,3 +1,5 @@
+using A;
+
 namespace Pelvedor.Droid.Items.Internal.Video
 {
     using global::Android.Widget;

@@ -1,6 +1,7 @@
 using Android.Widget;
 using System;
 using System.Collections.Generic;
+using A;
 
 namespace Pelvedor.Droid.Items.Internal.Voting
 {

@@ -1,3 +1,5 @@
+using A;
+
 namespace Pelvedor.Droid.Items.Internal.Voting
 {
     using global::Android.Widget;

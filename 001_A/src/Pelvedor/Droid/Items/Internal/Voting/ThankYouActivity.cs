@@ -1,6 +1,7 @@
 using Android.Widget;
 using Android.Graphics;
 using System.Linq;
+using A;
 
 namespace Pelvedor.Droid.Items.Internal.Voting
 {

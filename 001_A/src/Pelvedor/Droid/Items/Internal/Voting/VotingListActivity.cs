@@ -1,5 +1,6 @@
 using Android.Widget;
 using System.Collections.Generic;
+using A;
 
 namespace Pelvedor.Droid.Items.Internal.Voting
 {

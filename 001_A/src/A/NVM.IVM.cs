@@ -1,0 +1,48 @@
+namespace A
+{
+	internal static partial class NVM
+	{
+		static readonly object tableLock = new object();
+		static IVM table;
+		static string tableLanguage;
+
+		/// <summary>
+		/// The text table of the current language (<see cref="System.L.Language"/>), filled by
+		/// <see cref="IVM.Y"/> on first use and again after the language changed.
+		/// </summary>
+		internal static IVM U
+		{
+			get
+			{
+				var language = System.L.Language;
+				lock (tableLock)
+				{
+					if (table == null || tableLanguage != language)
+					{
+						var loaded = new IVM();
+						loaded.Y(language);
+						table = loaded;
+						tableLanguage = language;
+					}
+					return table;
+				}
+			}
+		}
+
+		/// <summary>
+		/// A text table of one language: a copy of <see cref="System.L.Translations"/>, which it
+		/// extends; <see cref="Y"/> passes each pair of the chosen language to <see cref="T"/>.
+		/// </summary>
+		internal sealed partial class IVM : System.L.Translations
+		{
+			/// <summary>
+			/// Stores one pair as <see cref="System.L.Translations.Add"/> does: the first text for
+			/// a key stays, an empty text removes the key.
+			/// </summary>
+			public void T(string key, string text)
+			{
+				Add(key, text);
+			}
+		}
+	}
+}
