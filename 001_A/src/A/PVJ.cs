@@ -325,7 +325,7 @@ namespace A
 				true);
 			var views = TextViewViews.abh(
 				string.Format(BWU.J(100822), 
-				              _video.DJ(), 
+				              _video.GetFormattedViews(), 
 				              (_video.Views == 1 ? IZT.U[BWU.J(86509)] : IZT.U[BWU.J(216567)])), false);
 			var duration = TextViewDuration.H(_video.Duration.HasValue, false);
 			var imgLikes = ImageViewLikeIcon.H(_video.Likes > 0, true);

@@ -155,7 +155,7 @@ namespace A
 			base.ZAT(position, holder, item);
 			
 			var uploaded = holder.TextViewPlacedAt.abh(item.UploadDate, true);
-			var views = holder.TextViewNumberOfViews.abh(string.Format(BWU.J(100822), item.DJ(), (item.Views == 1 ? IZT.U[BWU.J(86509)] : IZT.U[BWU.J(216567)])), false);
+			var views = holder.TextViewNumberOfViews.abh(string.Format(BWU.J(100822), item.GetFormattedViews(), (item.Views == 1 ? IZT.U[BWU.J(86509)] : IZT.U[BWU.J(216567)])), false);
 		}
 		
 		protected override void HAT(MVJ<CAU> holder) 

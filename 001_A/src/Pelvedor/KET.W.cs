@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Pelvedor.Expressions;
-using A;
+using BWU = A.BWU;
 namespace Pelvedor
 {
 	/// <summary>
