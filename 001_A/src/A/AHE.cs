@@ -1,0 +1,3 @@
+// [AHE(AllMembers = true)] is what copies of the framework in this folder write for [Preserve(AllMembers = true)];
+// the alias makes AHE the framework's Pelvedor.PreserveAttribute.
+global using AHE = Pelvedor.PreserveAttribute;
