@@ -119,6 +119,13 @@ namespace Pelvedor.Addins
         public string MethodName { get; set; }
 
         /// <summary>
+        /// A mark without a name: MethodName stays null.
+        /// </summary>
+        internal CommandMethodAttribute()
+        {
+        }
+
+        /// <summary>
         /// MethodName is stored unchecked and may be null or empty.
         /// </summary>
         internal CommandMethodAttribute(string methodName)
