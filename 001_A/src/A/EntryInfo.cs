@@ -1,6 +1,5 @@
 namespace A
 {
-    using CLU;
     using System;
 
     /// <summary>

@@ -1,7 +1,5 @@
 namespace A
 {
-    using CLU;
-
     /// <summary>
     /// IsBusy is read-only, while callers can set IsActive.
     /// </summary>

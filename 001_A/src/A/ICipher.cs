@@ -1,7 +1,5 @@
 namespace A
 {
-    using CLU;
-
     /// <summary>
     /// Encrypt and Decrypt map T to T; Key can be set directly or produced by GenerateKey.
     /// </summary>

@@ -1,7 +1,5 @@
 namespace A
 {
-    using CLU;
-
     /// <summary>
     /// Read-only string identifier that each implementer supplies.
     /// </summary>

@@ -1,7 +1,6 @@
 namespace A
 {
     using Pelvedor;
-    using CLU;
 
     /// <summary>
     /// Hands a CMSListContent to the implementer in one call.

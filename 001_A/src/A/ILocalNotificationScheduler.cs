@@ -2,7 +2,6 @@ namespace A
 {
     using Android.OS;
     using Pelvedor;
-    using CLU;
     using System;
 
     /// <summary>

@@ -1,7 +1,5 @@
 namespace A
 {
-    using CLU;
-
     internal interface INavigationHandler
     {
         /// <summary>

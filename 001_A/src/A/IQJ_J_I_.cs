@@ -1,7 +1,5 @@
 namespace A
 {
-    using CLU;
-
     /// <summary>
     /// Turns downloaded bytes into a result and is also given the request they came from.
     /// </summary>

@@ -1,7 +1,6 @@
 namespace A
 {
     using Android.Widget;
-    using CLU;
 
     internal interface ISearchBar
     {

@@ -2,7 +2,6 @@ namespace A
 {
     using Android.Views;
     using Pelvedor;
-    using CLU;
 
     /// <summary>
     /// The sliding menu itself is reached through GetSlidingMenu.

@@ -1,7 +1,6 @@
 namespace A
 {
     using Pelvedor;
-    using CLU;
     using System;
 
     [Obsolete("Was used by IntentFragment to pass UserVisibilityHint (Fragment Visibility) on to the background Activities")]

@@ -2,7 +2,6 @@ namespace A
 {
     using Pelvedor;
     using Pelvedor.DataModel;
-    using CLU;
 
     /// <summary>
     /// A string argument binds to IsEmpty(string) at compile time and any other type to

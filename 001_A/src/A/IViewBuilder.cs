@@ -3,7 +3,6 @@ namespace A
     using Android.App;
     using Android.Views;
     using Pelvedor;
-    using CLU;
     using System;
 
     /// <summary>

@@ -1,7 +1,6 @@
 namespace A
 {
     using Pelvedor;
-    using CLU;
     using System.Threading.Tasks;
 
     internal interface IWebViewBridge

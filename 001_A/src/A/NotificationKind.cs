@@ -1,7 +1,5 @@
 namespace A
 {
-    using CLU;
-
     /// <summary>
     /// Default is 0, so an unset field of this type reads as Default.
     /// </summary>

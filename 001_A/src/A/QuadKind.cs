@@ -1,7 +1,5 @@
 namespace A
 {
-    using CLU;
-
     /// <summary>
     /// No values are given, so they run from 0 to 3 and First is the default.
     /// </summary>

@@ -1,7 +1,5 @@
 namespace A
 {
-    using CLU;
-
     /// <summary>
     /// No values are given, so First is 0 and is the default.
     /// </summary>

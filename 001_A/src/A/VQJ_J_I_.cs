@@ -1,7 +1,5 @@
 namespace A
 {
-    using CLU;
-
     /// <summary>
     /// The out parameter compressed must be assigned on every path that returns.
     /// </summary>
