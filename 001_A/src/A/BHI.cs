@@ -1,0 +1,56 @@
+using System;
+
+namespace A
+{
+	/// <summary>
+	/// The argument checks under the name that a copy of the framework in this folder gives <see
+	/// cref="Pelvedor.Guard"/>: N is NotNull (with only values it checks each of them, as the callers
+	/// hand it a whole array), Q is ArgumentNotNull, I is NotNullOrEmpty for a text and NotEqual for a
+	/// number, U is ArgumentNotNullOrEmpty and G checks that a type derives from the given base type.
+	/// </summary>
+	internal static class BHI
+	{
+		internal static void N(string parameterName, object value)
+		{
+			Pelvedor.Guard.NotNull(parameterName, value);
+		}
+
+		internal static void N(params object[] values)
+		{
+			Pelvedor.Guard.NotNull(nameof(values), values);
+			for (int i = 0; i < values.Length; i++)
+			{
+				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
+			}
+		}
+
+		internal static void Q(string parameterName, object value)
+		{
+			Pelvedor.Guard.ArgumentNotNull(parameterName, value);
+		}
+
+		internal static void I(string parameterName, string value)
+		{
+			Pelvedor.Guard.NotNullOrEmpty(parameterName, value);
+		}
+
+		internal static void I(string parameterName, int value, int forbidden)
+		{
+			Pelvedor.Guard.NotEqual(parameterName, value, forbidden);
+		}
+
+		internal static void U(string parameterName, string value)
+		{
+			Pelvedor.Guard.ArgumentNotNullOrEmpty(parameterName, value);
+		}
+
+		internal static void G(string parameterName, Type type, Type baseType)
+		{
+			Pelvedor.Guard.NotNull(parameterName, type);
+			if (!baseType.IsAssignableFrom(type))
+			{
+				throw new ArgumentException(string.Format("{0} does not derive from {1}.", type, baseType), parameterName);
+			}
+		}
+	}
+}

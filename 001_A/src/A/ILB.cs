@@ -1,0 +1,31 @@
+using System;
+
+namespace A
+{
+	/// <summary>
+	/// The argument checks under the name that a copy of the framework in this folder gives <see
+	/// cref="Pelvedor.Guard"/>: C is NotNull (with only values it checks each of them) and Z is
+	/// NotNullOrEmpty.
+	/// </summary>
+	internal static class ILB
+	{
+		internal static void C(string parameterName, object value)
+		{
+			Pelvedor.Guard.NotNull(parameterName, value);
+		}
+
+		internal static void C(params object[] values)
+		{
+			Pelvedor.Guard.NotNull(nameof(values), values);
+			for (int i = 0; i < values.Length; i++)
+			{
+				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
+			}
+		}
+
+		internal static void Z(string parameterName, string value)
+		{
+			Pelvedor.Guard.NotNullOrEmpty(parameterName, value);
+		}
+	}
+}
