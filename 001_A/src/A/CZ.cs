@@ -3,12 +3,12 @@ using System;
 namespace A
 {
 	/// <summary>
-	/// The logger under the name that another copy of the framework in this folder gives it. Each name stands
-	/// for the Logger methods that share it: J is Error ("Error getting path for url", the catch blocks), H
-	/// is Warning (the exceptions of services that go on), D is Debug and, with a category first (the calls that
-	/// hand it a category, a text and an argument array), CategoryInfo, as in the logger's other copies.
-	/// QI is Info, V Trace and II Critical.
-	/// Each call writes through <see cref="Logger"/> and hands back the one CZ that stands for it.
+	/// The logger under the name that another copy of the framework in this folder gives it. Each name
+	/// stands for the Logger methods that share it: J is Error ("Error getting path for url", the catch
+	/// blocks), H is Warning (the exceptions of services that go on), D is Debug and, with a category
+	/// first (the calls that hand it a category, a text and an argument array), CategoryInfo, as in the
+	/// logger's other copies. QI is Info, V Trace and II Critical. Each call writes through <see
+	/// cref="Logger"/> and hands back the one CZ that stands for it.
 	/// </summary>
 	internal sealed class CZ
 	{

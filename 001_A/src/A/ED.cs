@@ -1,67 +1,43 @@
 using System;
-namespace A {
+using MitaDex;
+
+namespace A
+{
 	/// <summary>
-	/// The exception is passed as object.
+	/// The database-value conversions of MitaDex.Global under the names that a copy of the framework in
+	/// this folder gives them, in SK's numbering (aem DBInt, aen DBString, aet DBDoubleNull, aeu
+	/// DBDouble). Z reads a flag.
 	/// </summary>
-	internal delegate void FailureHandler(object exceptionObject);
+	internal static class ED
+	{
+		internal static bool Z(object value)
+		{
+			return Global.DBBool(value);
+		}
 
-	internal interface IApplicationInfoReceiver {
-		void Apply(Pelvedor.ApplicationInfo info);
-		void Reset();
+		internal static int aem(object value)
+		{
+			return Global.DBInt(value);
+		}
+
+		internal static string aen(object value)
+		{
+			return Global.DBString(value);
+		}
+
+		internal static int? aeo(object value)
+		{
+			return Global.DBIntNull(value);
+		}
+
+		internal static double? aet(object value)
+		{
+			return Global.DBDoubleNull(value);
+		}
+
+		internal static double aeu(object value)
+		{
+			return Global.DBDouble(value);
+		}
 	}
-
-	/// <summary>
-	/// The handler receives only the sender, with no event-args object.
-	/// </summary>
-	internal delegate void UpdateHandler(AUO sender);
-
-	/// <summary>
-	/// The values start at 1, so default(PriorityLevel) is 0 and matches no named level.
-	/// </summary>
-	internal enum PriorityLevel : int {
-		Low = 1, Normal = 2, High = 3
-	}
-
-
-
-
-	internal enum ViewKind : int {
-		Value0 = 0, Value1 = 1, Value2 = 2, Value3 = 3, Value4 = 4, Value5 = 5
-	}
-
-
-	internal enum ContentState : int {
-		Value0 = 0, Value1 = 1, Value2 = 2, Value3 = 3
-	}
-
-	/// <summary>
-	/// Most members are addressed by an item index, while Select is addressed by a string key.
-	/// </summary>
-	internal interface IMenuControl {
-		void SetColor(int index, BYY color);
-		void SetImages(int index, object[] images);
-		void Configure();
-		void Refresh();
-		void Select(string key);
-		void ConfigureItem(int index);
-		void NotifyParent(int index);
-	}
-
-	internal interface ISenderHolder {
-		ASY Sender{get;set;}
-	}
-
-	/// <summary>
-	/// Join and Append both take and return T, which lets calls be chained. Position and Count are
-	/// read-only.
-	/// </summary>
-	internal interface IChain<T> {
-		T Join(T item);
-		T Append(T item);
-		T Current{get;set;}
-		int Count{get;}
-		int Position{get;}
-		void Complete();
-	}
-
 }

@@ -3,12 +3,13 @@ using System;
 namespace A
 {
 	/// <summary>
-	/// The logger under the name that A/PTF (the download cache) and its neighbours give it. Each name stands
-	/// for the Logger methods that share it: D is Error ("Failed to start Task", the catch blocks), Z is
-	/// Warning ("... but no caching is use"), C is Debug ("Cache:", "Found local file") and, with a category
-	/// first (the calls that hand it a category, a text and an argument array), CategoryInfo, as in the
-	/// logger's other copies. R is Info and G Trace ("Aborting download because device is offline").
-	/// Each call writes through <see cref="Logger"/> and hands back the one IIL that stands for it.
+	/// The logger under the name that A/PTF (the download cache) and its neighbours give it. Each name
+	/// stands for the Logger methods that share it: D is Error ("Failed to start Task", the catch
+	/// blocks), Z is Warning ("... but no caching is use"), C is Debug ("Cache:", "Found local file")
+	/// and, with a category first (the calls that hand it a category, a text and an argument array),
+	/// CategoryInfo, as in the logger's other copies. R is Info and G Trace ("Aborting download because
+	/// device is offline"). Each call writes through <see cref="Logger"/> and hands back the one IIL
+	/// that stands for it.
 	/// </summary>
 	internal sealed class IIL
 	{
