@@ -37,11 +37,11 @@ namespace A
 	{
 		internal const string DataTableIdKey = "DataTableId";
 
-		private YBI applicationItem;
+		private Pelvedor.ApplicationItem applicationItem;
 
 		private Dictionary<Guid, AEI> dataSources = new Dictionary<Guid, AEI>();
 
-		public YBI ApplicationItem
+		public Pelvedor.ApplicationItem ApplicationItem
 		{
 			get
 			{
@@ -57,13 +57,13 @@ namespace A
 		{
 		}
 
-		protected override string AWI(YBI item)
+		protected override string AWI(Pelvedor.ApplicationItem item)
 		{
 			OQI.J(UXG.I(543311), item);
 			return string.Format(UXG.I(561688), item.Id);
 		}
 
-		protected override AEI NWI(YBI item)
+		protected override AEI NWI(Pelvedor.ApplicationItem item)
 		{
 			OQI.J(UXG.I(543311), item);
 			AEI dataSource = null;
@@ -180,8 +180,8 @@ namespace A
 		{
 			OQI.J(UXG.I(230009), webserviceId);
 			OQI.J(UXG.I(562149), dataTableId);
-			applicationProvider = SHI.ct_.Q<PRI>();
-			updateInfoProvider = SHI.ct_.Q<LPI>();
+			applicationProvider = Pelvedor.IoC.ServiceLocator.Default.Resolve<PRI>();
+			updateInfoProvider = Pelvedor.IoC.ServiceLocator.Default.Resolve<LPI>();
 			AttachWebservice(webserviceId);
 			PrimaryDataTableId = dataTableId;
 			hasMoreData = true;

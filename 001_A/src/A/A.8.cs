@@ -16,9 +16,9 @@ namespace A
 		/// </summary>
 		private  IPI()
 		{
-			storage=VWI.cu_.C<VQI>();
+			storage=Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
 			client=new NPI(WEB.U(494415),typeof(ECU));
-			client.ari(VWI.cu_.C<CHU>());
+			client.ari(Pelvedor.IoC.ServiceLocator.Default.Resolve<CHU>());
 			CanRefresh=true;
 			Timeout=TimeSpan.FromMinutes(30.0);
 		}
@@ -370,9 +370,9 @@ namespace A
 			}
 			return null;
 		}
-		private VHU request;
+		private NetworkRequest request;
 		[Obsolete("The network request will be ignored and is here because of legacy code",true)]
-		public VHU Request
+		public NetworkRequest Request
 		{
 			get{return request;}
 			set{request=value;}
@@ -397,7 +397,7 @@ namespace A
 {
 	internal sealed class HPI<U>:A.TFI<U,string>
 	{
-		public HPI(VHU request,SHU<string,string> source,EIU authenticator):base(request,source,null,null,null)
+		public HPI(NetworkRequest request,SHU<string,string> source,EIU authenticator):base(request,source,null,null,null)
 		{
 			this.authenticator=authenticator;
 		}
@@ -484,25 +484,25 @@ namespace A
 	internal sealed class IXI:GIU<WJI>
 	{
 		private const int PageLimit=40;
-		protected override string YVI(XNI settings)
+		protected override string YVI(ApplicationItem settings)
 		{
 			return settings["AlbumId"]??string.Empty;
 		}
-		private string BuildAlbumUrl(XNI settings)
+		private string BuildAlbumUrl(ApplicationItem settings)
 		{
 			return NXI.TZI.TZI(settings["AlbumId"]+WEB.U(498571),false);
 		}
 		/// <summary>
 		/// An empty AlbumId yields no data source instead of a request with a broken URL.
 		/// </summary>
-		protected override WJI TVI(XNI settings)
+		protected override WJI TVI(ApplicationItem settings)
 		{
 			if(string.IsNullOrEmpty(settings["AlbumId"]))
 			{
 				return null;
 			}
 			string url=BuildAlbumUrl(settings);
-			HPI<FacebookModel.RootObject<FacebookModel.Photo>> request=new HPI<FacebookModel.RootObject<FacebookModel.Photo>>(new VHU(url,url.GetHashCode().ToString(),WEB.U(498779),null,null),NXI.TZI.RX,NXI.TZI);
+			HPI<FacebookModel.RootObject<FacebookModel.Photo>> request=new HPI<FacebookModel.RootObject<FacebookModel.Photo>>(new NetworkRequest(url,url.GetHashCode().ToString(),WEB.U(498779),null,null),NXI.TZI.RX,NXI.TZI);
 			request.ParseDataAsListHandler=ParsePhotos;
 			request.HasNextPage=HasMorePhotos;
 			request.GetNextPage=NextPageRequest;
@@ -514,7 +514,7 @@ namespace A
 				return page.data.Select(ToCmsItem).ToList();
 			return null;
 		}
-		private static bool HasMorePhotos(FacebookModel.RootObject<FacebookModel.Photo> page,VHU request)
+		private static bool HasMorePhotos(FacebookModel.RootObject<FacebookModel.Photo> page,NetworkRequest request)
 		{
 			if(page!=null)
 			{
@@ -526,7 +526,7 @@ namespace A
 			}
 			return false;
 		}
-		private static VHU NextPageRequest(FacebookModel.RootObject<FacebookModel.Photo> page,VHU request)
+		private static NetworkRequest NextPageRequest(FacebookModel.RootObject<FacebookModel.Photo> page,NetworkRequest request)
 		{
 			// Called only after HasMorePhotos returned true, so paging.next is known to be
 			// non-null here.
@@ -590,13 +590,13 @@ namespace A
 			}
 			),new TimeSpan(1,0,0),8,null);
 		}
-		protected override string YVI(XNI settings)
+		protected override string YVI(ApplicationItem settings)
 		{
 			// The cache key carries the same three settings used to build the request, so
 			// different albums or users never share an entry.
 			return string.Format("user/{0}/album/{1}/?kind=photo&imgmax=d&thumbsize=100#{2}",settings[WEB.U(135650)],settings[WEB.U(499408)],settings[WEB.U(221602)]);
 		}
-		protected override AXI TVI(XNI settings)
+		protected override AXI TVI(ApplicationItem settings)
 		{
 			return new AXI(settings[WEB.U(135650)],settings[WEB.U(221602)],settings[WEB.U(499408)]);
 		}

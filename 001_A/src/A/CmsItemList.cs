@@ -23,7 +23,7 @@ namespace A
         /// <summary>
         /// This field is a shared instance of the list services that this class uses to perform its functions.
         /// </summary>
-        private readonly QVI listServices = VWI.cu_.C<QVI>();
+        private readonly QVI listServices = Pelvedor.IoC.ServiceLocator.Default.Resolve<QVI>();
 
         /// <summary>
         /// This object is an instance variable for the Fields property.
@@ -175,7 +175,7 @@ namespace A
         /// </summary>
         /// <param name="list"></param>
         /// <param name="unused"></param>
-        public CmsItemList(ZUI list, bool unused) : this()
+        public CmsItemList(CMSList list, bool unused) : this()
         {
             // Set simple properties first.
             Id = list.Id;

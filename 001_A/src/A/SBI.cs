@@ -37,8 +37,8 @@ namespace A
 
         /// <summary>
         /// Order matters here. RegisterArguments must run first because the clients are given
-        /// ServiceUrl and UsageServiceUrl, which it computes. Both clients are registered in VWI
-        /// before InitializeServices, which resolves services from VWI.
+        /// ServiceUrl and UsageServiceUrl, which it computes. Both clients are registered in the
+        /// ServiceLocator before InitializeServices, which resolves services from it.
         /// </summary>
         public SBI(XHU webClient, CHU usageClient, string arguments)
         {
@@ -53,8 +53,8 @@ namespace A
             _UsageClient = usageClient;
             _UsageClient.V(UsageServiceUrl);
 
-            VWI.cu_.W<XHU>(webClient, null);
-            VWI.cu_.W<CHU>(usageClient, null);
+            Pelvedor.IoC.ServiceLocator.Default.RegisterInstance<XHU>(webClient, null);
+            Pelvedor.IoC.ServiceLocator.Default.RegisterInstance<CHU>(usageClient, null);
 
             InitializeServices();
 
@@ -117,7 +117,7 @@ namespace A
                 // or is empty when that item or its value is missing.
                 string url = AJI.MitaDex.AppDownloadUrl + (string.IsNullOrEmpty(AJI.MitaDex.CurrentApplication.AppSiteName) ? CDI.V(AJI.MitaDex.CurrentApplication.Name) : AJI.MitaDex.CurrentApplication.AppSiteName);
 
-                if (VWI.cu_.C<VQI>().XU.IsWhiteLabeled)
+                if (Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>().XU.IsWhiteLabeled)
                 {
                     var widgetId = WEB.U(19057);
                     var whiteLabelItem = AJI.MitaDex.CurrentApplication.Items.FirstOrDefault(item => !string.IsNullOrEmpty(item.WidgetId) && item.WidgetId.Equals(widgetId, StringComparison.OrdinalIgnoreCase));
@@ -174,10 +174,10 @@ namespace A
             Pelvedor.DataModel.AMUser.Current = Pelvedor.DataModel.AMUser.ajs();
 
             RegisterMasterViewers();
-            _Application = VWI.cu_.C<VQI>();
-            _Runtime = VWI.cu_.C<QVI>();
-            _Server = VWI.cu_.C<UVI>();
-            _ServerProviderClient = VWI.cu_.C<IQI>();
+            _Application = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
+            _Runtime = Pelvedor.IoC.ServiceLocator.Default.Resolve<QVI>();
+            _Server = Pelvedor.IoC.ServiceLocator.Default.Resolve<UVI>();
+            _ServerProviderClient = Pelvedor.IoC.ServiceLocator.Default.Resolve<IQI>();
 
             // The handlers are attached before QI loads the applications, so the load's own change
             // events reach them.
@@ -308,13 +308,13 @@ namespace A
 
             var i = 0;
 
-            List<ZUI> cmsData; 
+            List<Pelvedor.CMSList> cmsData; 
             // The values are copied under a lock on the dictionary so the loop below works on a
             // fixed list while other code may add or remove entries.
             lock (application.CmsData)
             {
                 var list = application.CmsData.Values;
-                cmsData = new List<ZUI>(list);
+                cmsData = new List<Pelvedor.CMSList>(list);
             }
 
             try
@@ -358,7 +358,7 @@ namespace A
 
         public void SetWizardTheme(string theme)
         {
-            XNI wizardItem = null;
+            Pelvedor.ApplicationItem wizardItem = null;
             if (BackStage != null && BackStage.VisualRoot != null && BackStage.VisualRoot.Children != null)
                 wizardItem = BackStage.VisualRoot.Children.FirstOrDefault(IsWizardViewer);
 
@@ -955,7 +955,7 @@ namespace A
         /// the row untouched when it already has an id, is not flagged, and holds the same value as
         /// text. Otherwise it fills the row and returns it.
         /// </summary>
-        public DataRow SetData(DataRow row, XNI item, string valueKey)
+        public DataRow SetData(DataRow row, Pelvedor.ApplicationItem item, string valueKey)
         {
             if (ReferenceEquals(IBI.AII.N, BackStage[item.Widget]))
                 return null;
@@ -991,7 +991,7 @@ namespace A
         /// In the comparison, null and empty text count as equal, but null values are stored as
         /// DBNull. A row is rewritten only when a field differs or the row is flagged.
         /// </summary>
-        public DataRow SetData(DataRow row, XNI item)
+        public DataRow SetData(DataRow row, Pelvedor.ApplicationItem item)
         {
             bool flag = ZRI.T(row[WEB.U(234435)]) || ZRI.amv(row[WEB.U(243305)]) != (item.Caption ?? string.Empty) ||
                         ZRI.amv(row[WEB.U(189857)]) != (item.Description ?? string.Empty) ||
@@ -1064,7 +1064,7 @@ namespace A
                     }
                 }
 
-                var debugDataItemsCollection = ZWI.cv_;
+                var debugDataItemsCollection = Logger.FilteredItems;
                 if (debugDataItemsCollection.Count <= 0)
                     return;
 
@@ -1074,7 +1074,7 @@ namespace A
                 var set = new DataSet();
                 try
                 {
-                    set.Tables.Add(OII.UU<ZWI.LogItem>(debugDataItemsCollection, WEB.U(220656)));
+                    set.Tables.Add(OII.UU<Logger.LogItem>(debugDataItemsCollection, WEB.U(220656)));
 
                     _UsageClient.Z(CurrentApplication == null ? Guid.Empty : CurrentApplication.Id, set);
                     lastLog = max;
@@ -1170,7 +1170,7 @@ namespace A
                         ZWI.IU(WEB.U(592794), app.ApplicationUser, app.AuthorizationLevel, app.DrawingNo);
                     }
 
-                    var userProvider = VWI.cu_.C<MHI>(application.Id);
+                    var userProvider = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(application.Id);
                     Pelvedor.DataModel.ApplicationUser newCurrentUserForApp = userProvider.W(ZRI.ams(app.ApplicationUser));
                     if (newCurrentUserForApp != null)
                     {
@@ -1259,18 +1259,18 @@ namespace A
             return x.Key.StartsWith(WEB.U(243868));
         }
 
-        private static bool IsWizardViewer(XNI x)
+        private static bool IsWizardViewer(Pelvedor.ApplicationItem x)
         {
             return x.Widget == FGI.R;
         }
 
-        private bool IsAlreadyLogged(ZWI.LogItem x)
+        private bool IsAlreadyLogged(Logger.LogItem x)
         {
             // Inclusive, so an item with exactly the last sent timestamp is not sent twice.
             return x.Timestamp <= lastLog;
         }
 
-        private static long GetLogTimestamp(ZWI.LogItem x)
+        private static long GetLogTimestamp(Logger.LogItem x)
         {
             return x.Timestamp;
         }
