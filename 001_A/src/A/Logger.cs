@@ -11,7 +11,7 @@ namespace A
 	/// <summary>
 	///		Centrale logging van de app.
 	/// </summary>
-	internal sealed partial class Logger
+	internal partial class Logger
 	{
 		private string[] _categories = new string[0];
 

@@ -16,7 +16,7 @@ using Pelvedor.DataModel;
 using Pelvedor.Scripting;
 using Definitions;
 using Newtonsoft.Json.Linq;
-using static Engine.ValueConverter;
+using static Pelvedor.ValueConverter;
 
 namespace Engine
 {
@@ -1064,7 +1064,7 @@ namespace Engine
 						parameters = Parameters.ToList();
 
 						string mainParameterName = url.Substring(0, url.IndexOf("}}")).TrimStart('{');
-						string mainParameterValue = parameters.FirstOrDefault((WSInputParameter param) => param.Name == mainParameterName && param.ParameterType == WSParameterType.UrlVariable).GetValue() as string;
+						string mainParameterValue = parameters.FirstOrDefault((WSInputParameter param) => param.Name == mainParameterName && param.ParameterType == WSParamterType.UrlVariable).GetValue() as string;
 						url = url.Replace(url.Substring(0, url.IndexOf("}}") + 2), mainParameterValue);
 
 						uriBuilder = new UriBuilder(url);
@@ -1121,7 +1121,7 @@ namespace Engine
 			if (applicationWebserviceParameters.Count == 0)
 				return new WebHeaderCollection();
 
-			var enabledParameters = allParameters.Where((param) => param.ParameterType == WSParameterType.Header).ToList();
+			var enabledParameters = allParameters.Where((param) => param.ParameterType == WSParamterType.Header).ToList();
 			
 			if (enabledParameters.Count == 0)
 				return new WebHeaderCollection();
@@ -1147,7 +1147,7 @@ namespace Engine
 			if (allParameters.Count == 0)
 				return string.Empty;
 
-			var enabledParameters = allParameters.Where((param) => param.ParameterType == WSParameterType.Body).ToList();
+			var enabledParameters = allParameters.Where((param) => param.ParameterType == WSParamterType.Body).ToList();
 			if (enabledParameters.Count == 0)
 				return string.Empty;
 
@@ -1180,7 +1180,7 @@ namespace Engine
 			Guard.NotNull("uriBuilder", uriBuilder);
 			Guard.NotNull("parameters", parameters);
 
-			var queryStringParams = parameters.Where(param => param.ParameterType == WSParameterType.QueryString).ToList();
+			var queryStringParams = parameters.Where(param => param.ParameterType == WSParamterType.QueryString).ToList();
 			if (queryStringParams.Count > 0)
 			{
 				// Existing query values are merged with the configured ones, and names are
@@ -1220,7 +1220,7 @@ namespace Engine
 			Guard.NotNull("uriBuilder", uriBuilder);
 			Guard.NotNull("parameters", parameters);
 
-			var urlReplaceVariablesParams = parameters.ToList().Where(param => param.ParameterType == WSParameterType.UrlVariable).ToList();
+			var urlReplaceVariablesParams = parameters.ToList().Where(param => param.ParameterType == WSParamterType.UrlVariable).ToList();
 			if (urlReplaceVariablesParams.Count > 0)
 			{
 				// The address is decoded before it is searched, because UriBuilder escapes the
@@ -1269,7 +1269,7 @@ namespace Engine
 				this.GetUrl().GetHashCode(),
 				this.GetRequestContent().GetHashCode()
 			});
-			if (this.Parameters.Any((WSInputParameter param) => param.ParameterType == WSParameterType.Header))
+			if (this.Parameters.Any((WSInputParameter param) => param.ParameterType == WSParamterType.Header))
 			{
 				WebHeaderCollection authorizationHeaders = this.GetAuthorizationHeaders();
 				if (authorizationHeaders != null)

@@ -1,5 +1,6 @@
 using Pelvedor.DataModel;
 using System;
+using MitaDex;
 using System.Linq;
 using System.Reflection;
 

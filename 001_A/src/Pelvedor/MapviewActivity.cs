@@ -1,4 +1,5 @@
 using System;
+using MitaDex;
 using Android.App;
 using Android.Content;
 using Android.Gms.Location;

@@ -50,6 +50,21 @@ namespace Pelvedor
 			return att.Value;
 		}
 
+		/// <summary>
+		/// The value of an attribute, or defaultValue when the element does not have it. A missing
+		/// attribute that is not optional is logged as a fault of the xml.
+		/// </summary>
+		internal static string GetAttributeValue(this XElement input, string attributeName, string defaultValue = null, bool optional = true)
+		{
+			var att = input == null ? null : input.Attribute(attributeName);
+			if (att != null)
+				return att.Value;
+
+			if (!optional)
+				Log.Warning("Attribute '{0}' is missing on element '{1}'.", attributeName, input == null ? null : input.Name.LocalName);
+			return defaultValue;
+		}
+
 		internal static T Deserialze<T>(string input)
 		{
 			if (string.IsNullOrEmpty(input))

@@ -1284,7 +1284,7 @@ namespace Pelvedor.DataAccess
 						string tempUrl = Url;
 						inputParameters = this.InputParameters.ToList();
 						string templateParameterName = tempUrl.Substring(0, tempUrl.IndexOf(LogCategory.WebServiceProvider.GetUrl.Parameter)).TrimStart('{');
-						WSInputParameter templateParameter = inputParameters.Where(ip => ip.Name == templateParameterName && ip.ParameterType == WSParameterType.Template).FirstOrDefault();
+						WSInputParameter templateParameter = inputParameters.Where(ip => ip.Name == templateParameterName && ip.ParameterType == WSParamterType.Template).FirstOrDefault();
 						// Throws when no template parameter has that name. The outer catch then
 						// logs it and returns the raw template.
 						string actualValue = templateParameter.GetValue() as string;
@@ -1335,7 +1335,7 @@ namespace Pelvedor.DataAccess
 			Guard.ArgumentNotNullOrEmpty(LogCategory.WebServiceProvider.GetUrl.InitialFormat, Url);
 			List<WSInputParameter> inputParameters = InputParameters.ToList();
 			if (inputParameters.Count == 0) return new WebHeaderCollection();
-			List<WSInputParameter> httpheaders = inputParameters.Where(p => p.ParameterType == WSParameterType.Header).ToList();
+			List<WSInputParameter> httpheaders = inputParameters.Where(p => p.ParameterType == WSParamterType.Header).ToList();
 			if (httpheaders.Count == 0) return new WebHeaderCollection();
 
 			// Create webheaderlist if it does not exist.
@@ -1358,7 +1358,7 @@ namespace Pelvedor.DataAccess
 			List<WSInputParameter> inputParameters = InputParameters.ToList();
 			if (inputParameters.Count == 0)
 				return string.Empty;
-			List<WSInputParameter> bodyParameters = inputParameters.Where(p => p.ParameterType == WSParameterType.Body).ToList();
+			List<WSInputParameter> bodyParameters = inputParameters.Where(p => p.ParameterType == WSParamterType.Body).ToList();
 			if (bodyParameters.Count == 0)
 				return string.Empty;
 
@@ -1393,7 +1393,7 @@ namespace Pelvedor.DataAccess
 			Guard.ArgumentNotNull(LogCategory.WebServiceProvider.SetQueryStringParameters.InitialFormat, url);
 			Guard.ArgumentNotNull(LogCategory.WebServiceProvider.SetQueryStringParameters.FormatInformation, inputParameters);
 
-			var queryParameters = inputParameters.Where(p => p.ParameterType == WSParameterType.Query).ToList();
+			var queryParameters = inputParameters.Where(p => p.ParameterType == WSParamterType.Query).ToList();
 			if (queryParameters.Count > 0)
 			{
 				// The dictionary ignores case, so a configured query parameter overrides an
@@ -1437,7 +1437,7 @@ namespace Pelvedor.DataAccess
 			Guard.ArgumentNotNull(LogCategory.WebServiceProvider.SetQueryStringParameters.InitialFormat, url);
 			Guard.ArgumentNotNull(LogCategory.WebServiceProvider.SetUriParameters.FormatInformation, inputParameters);
 
-			List<WSInputParameter> parameters = inputParameters.ToList().Where(p => p.ParameterType == WSParameterType.Template).ToList();
+			List<WSInputParameter> parameters = inputParameters.ToList().Where(p => p.ParameterType == WSParamterType.Template).ToList();
 			if (parameters.Count > 0)
 			{
 				// Placeholders are matched against the decoded URL, so an escaped placeholder in
@@ -1480,7 +1480,7 @@ namespace Pelvedor.DataAccess
 			// these ids only hold within one run.
 			int cacheId = HashHelper.CreateHashCode(GetUrl().GetHashCode(), GetXMLRequest().GetHashCode());
 			// If there are http headers then include them in the hashcode.
-			if (InputParameters.Any(p => p.ParameterType == WSParameterType.Header))
+			if (InputParameters.Any(p => p.ParameterType == WSParamterType.Header))
 			{
 				// If the header collection isn't null.
 				var headrCollection = GetWebHeaderCollection();

@@ -1,4 +1,5 @@
 using System;
+using MitaDex;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;

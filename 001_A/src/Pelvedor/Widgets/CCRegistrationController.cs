@@ -1,6 +1,7 @@
 #region Using directives
 
 using System;
+using MitaDex;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;

@@ -1,4 +1,4 @@
-namespace Pelvedor.Task.Janitor
+namespace Pelvedor.Tasks.Janitor
 {
     /// <summary>
     /// Helper result operation class, only intended for internal purposes.

@@ -5,7 +5,7 @@ using System.Threading;
 using System.Linq;
 using System.Collections.Generic;
 
-namespace Pelvedor.Task.Janitor
+namespace Pelvedor.Tasks.Janitor
 {
     /// <summary>
     /// A service class that stores sqlite unfinished tasks and executes them.
@@ -36,7 +36,7 @@ namespace Pelvedor.Task.Janitor
         private Thread worker;
         private bool running;
         /// <summary>
-        /// Initializes a new instance of the <see cref="Pelvedor.Task.Janitor.Service"/> class.
+        /// Initializes a new instance of the <see cref="Pelvedor.Tasks.Janitor.Service"/> class.
         /// </summary>
         public Service()
         {
@@ -47,7 +47,7 @@ namespace Pelvedor.Task.Janitor
             this.Initialize();
         }
         /// <summary>
-        /// Initializes a new instance of the <see cref="Pelvedor.Task.Janitor.Service"/> class.
+        /// Initializes a new instance of the <see cref="Pelvedor.Tasks.Janitor.Service"/> class.
         /// </summary>
         public Service(IoC.AppContainer container)
         {

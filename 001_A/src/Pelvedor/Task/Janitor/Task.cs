@@ -1,7 +1,7 @@
 using System;
 using Pelvedor.Serialization;
 
-namespace Pelvedor.Task.Janitor
+namespace Pelvedor.Tasks.Janitor
 {
     /// <summary>
     /// A class that stores janitor task information.
@@ -58,7 +58,7 @@ namespace Pelvedor.Task.Janitor
         /// </summary>
         public string Result;
         /// <summary>
-        /// Initializes a new instance of the <see cref="Pelvedor.Task.Janitor.Task"/> class.
+        /// Initializes a new instance of the <see cref="Pelvedor.Tasks.Janitor.Task"/> class.
         /// </summary>
         public Task()
         {

@@ -1,4 +1,5 @@
 using System;
+using MitaDex;
 using System.Reflection;
 using Android.Runtime;
 using Android.Views;

@@ -1,4 +1,5 @@
 using System;
+using MitaDex;
 using System.Threading.Tasks;
 using Android.App;
 using Android.OS;

@@ -1,4 +1,5 @@
 using System;
+using MitaDex;
 using System.Json;
 using System.Collections.Generic;
 using Android.Views;
