@@ -17,6 +17,7 @@ using Pelvedor.Scripting;
 using Definitions;
 using Newtonsoft.Json.Linq;
 using static Pelvedor.ValueConverter;
+using DataTypes = Pelvedor.Environment.DataTypes;
 
 namespace Engine
 {
