@@ -13,7 +13,7 @@ using Pelvedor.DataModel;
 using Pelvedor.Services;
 using Pelvedor.StaticResources;
 using Pelvedor.UI;
-using Pelvedor.Util;
+using Pelvedor.Utilities;
 using Newtonsoft.Json;
 
 namespace Pelvedor

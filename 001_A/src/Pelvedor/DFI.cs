@@ -2,7 +2,7 @@ using Pelvedor.Helpers;
 using Pelvedor.Diagnostics;
 using System;
 using System.Collections.Generic;
-using Pelvedor.Utils;
+using Pelvedor.Utilities;
 using System.Collections;
 using System.Collections.Concurrent;
 using Newtonsoft.Json;

@@ -17,7 +17,7 @@ using Pelvedor.DataModel;
 using Pelvedor.Extensions;
 using Pelvedor.IoC;
 using Pelvedor.Services;
-using Pelvedor.Util;
+using Pelvedor.Utilities;
 
 using Newtonsoft.Json.Linq;
 

@@ -2,7 +2,7 @@ using Pelvedor.Diagnostics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pelvedor.Utils;
+using Pelvedor.Utilities;
 using Pelvedor.Helpers;
 using System.Collections;
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace Pelvedor.Application
+namespace Pelvedor
 {
     ///<summary>Unique build ID attribute</summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = false, AllowMultiple = true)]

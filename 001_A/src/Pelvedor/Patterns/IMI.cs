@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pelvedor.Utils;
+using Pelvedor.Utilities;
 using Pelvedor.Helpers;
 
 namespace Pelvedor.Patterns

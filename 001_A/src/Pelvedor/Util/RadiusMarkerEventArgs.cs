@@ -1,6 +1,6 @@
 using System;
 
-namespace Pelvedor.Util {
+namespace Pelvedor.Utilities {
 	/// <summary>
 	/// Event data for a circular area on the map. The setters apply no check, so the values hold
 	/// exactly what the constructor or a later set gave, including a null name or a negative

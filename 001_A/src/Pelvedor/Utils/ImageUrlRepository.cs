@@ -1,4 +1,4 @@
-namespace Pelvedor.Utils
+namespace Pelvedor.Utilities
 {
     #region
 

@@ -4,7 +4,7 @@ using System.Threading;
 using Pelvedor.Helpers; 
 using Pelvedor.Diagnostics;
 
-namespace Pelvedor.Utils
+namespace Pelvedor.Utilities
 {
     /// <summary>
     /// WebClient that downloads data synchronously by waiting on the async call with a timeout.

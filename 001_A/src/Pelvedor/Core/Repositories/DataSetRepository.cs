@@ -21,7 +21,7 @@ namespace Pelvedor.Core.Repositories
     using Pelvedor.DataModel;
     using Pelvedor.IoC;
     using Pelvedor.Services;
-    using Pelvedor.Util;
+    using Pelvedor.Utilities;
     using Newtonsoft.Json.Linq;
 
     [Dependency(typeof(IDataSetRepository), RegistrationType.Singleton)]

@@ -1,4 +1,4 @@
-namespace Pelvedor.Native.Android
+namespace Pelvedor.Android
 {
 	using System;
 

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using A;
 using Pelvedor.StaticResources;
 
-namespace Pelvedor.Utils.ExtensionMethods
+namespace Pelvedor.Utilities.ExtensionMethods
 {
     /// <summary>
     /// Static helpers that resolve widget types through the type registry, locate the content list

@@ -7,7 +7,7 @@ using Pelvedor;
 using System;
 using Pelvedor.Controls.Bitmaps;
 
-namespace Pelvedor.Controls.AudioPlayback.Player
+namespace Pelvedor.Controls.AudioPlayback
 {
     /// <summary>
     /// Themed variant of the default player skin: images, colours and sizes come from the app

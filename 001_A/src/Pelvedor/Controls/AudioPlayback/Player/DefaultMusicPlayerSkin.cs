@@ -7,7 +7,7 @@ using MediaPlayerState = Pelvedor.Audio.AMMediaPlayer.State;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 
-namespace Pelvedor.Controls.AudioPlayback.Player
+namespace Pelvedor.Controls.AudioPlayback
 {
     /// <summary>
     /// Base player skin: inflates the player layout, binds the controls by layout ID and turns

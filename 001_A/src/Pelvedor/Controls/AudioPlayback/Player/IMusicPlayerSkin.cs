@@ -1,6 +1,6 @@
 using System;
 
-namespace Pelvedor.Controls.AudioPlayback.Player
+namespace Pelvedor.Controls.AudioPlayback
 {
     /// <summary>
     /// The skin is disposable, so its owner must call Dispose. Most display members are write-only;

@@ -17,7 +17,7 @@ using Pelvedor.ViewControllers;
 using Com.NineOldAndroids.Animations;
 using Android.Support.V4.App;
 
-namespace Pelvedor.Controls.AudioPlayback.Player
+namespace Pelvedor.Controls.AudioPlayback
 {
 	/// <summary>
 	/// Registered as a singleton, so the one instance and its subscription to AudioSourceChanged
