@@ -15,7 +15,7 @@ namespace A
 		public AudioRssContentModuleProvider ()
 		{
 		}
-		protected override string YVI (XNI config)
+		protected override string YVI (ApplicationItem config)
 		{
 			string url = config[WEB.U(228550)];
 			if (url == null)
@@ -24,13 +24,13 @@ namespace A
 			}
 			return url;
 		}
-		protected override WJI TVI (XNI config)
+		protected override WJI TVI (ApplicationItem config)
 		{
 			string url;
 			// A null or unusable URL makes this return null, so no data source is created.
 			if (ZGI.R(YVI(config), out url, false, true))
 			{
-				VHU request = new VHU(url, url.GetHashCode().ToString(), WEB.U(566177), null, null);
+				NetworkRequest request = new NetworkRequest(url, url.GetHashCode().ToString(), WEB.U(566177), null, null);
 				SHU<string, string> cache = AudioRssContentModuleProvider.FeedCache;
 				// The downloaded stream is read as text and the reader is disposed even if reading
 				// throws.

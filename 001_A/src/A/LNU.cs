@@ -3,14 +3,14 @@ namespace A
     [Android.App.ActivityAttribute(WindowSoftInputMode=(Android.Views.SoftInput.StateHidden | Android.Views.SoftInput.AdjustResize),ConfigurationChanges=(Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation))]
     internal abstract class LNU : Pelvedor.BaseActivity, INU, HD
     {
-        private XNI applicationItem;
+        private Pelvedor.ApplicationItem applicationItem;
         private System.WeakReference<Android.Views.View> contentView;
         private bool destroyed;
         /// <summary>
         /// Cached once per process so the FirstOrDefault lookup does not allocate a new delegate on
         /// every screen start.
         /// </summary>
-        private static System.Func<XNI, bool> isStartupPopupPredicate;
+        private static System.Func<Pelvedor.ApplicationItem, bool> isStartupPopupPredicate;
 
         public LNU()
         {
@@ -39,7 +39,7 @@ namespace A
             }
         }
 
-        public XNI ApplicationItem
+        public Pelvedor.ApplicationItem ApplicationItem
         {
             get
             {
@@ -373,7 +373,7 @@ namespace A
         private void ShowStartupPopup()
         {
             Pelvedor.ApplicationInfo application;
-            ZUI matches;
+            Pelvedor.CMSList matches;
             LNU.PopupState state;
             bool shouldShow;
             LNU.PopupHandler handler;
@@ -388,9 +388,9 @@ namespace A
             {
                 if (isStartupPopupPredicate == null)
                 {
-                    isStartupPopupPredicate = new System.Func<XNI, bool>(IsStartupPopup);
+                    isStartupPopupPredicate = new System.Func<Pelvedor.ApplicationItem, bool>(IsStartupPopup);
                 }
-                state.Item = System.Linq.Enumerable.FirstOrDefault<XNI> ((System.Collections.Generic.IEnumerable<XNI> )application.Items,
+                state.Item = System.Linq.Enumerable.FirstOrDefault<Pelvedor.ApplicationItem> ((System.Collections.Generic.IEnumerable<Pelvedor.ApplicationItem> )application.Items,
                                                                         isStartupPopupPredicate);
                 if (state.Item == null)
                 {
@@ -405,7 +405,7 @@ namespace A
                     }
                     else
                     {
-                        state.Settings = VWI.cu_.C<MHI> (application.Id);
+                        state.Settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI> (application.Id);
                         if (state.Settings == null)
                         {
                             return;
@@ -447,7 +447,7 @@ namespace A
             return;
         }
 
-        private static bool IsStartupPopup(XNI item)
+        private static bool IsStartupPopup(Pelvedor.ApplicationItem item)
         {
             // Items with no widget id never count as the start pop-up.
             if (string.IsNullOrEmpty(item.WidgetId))
@@ -463,7 +463,7 @@ namespace A
 
         private sealed class PopupState
         {
-            public XNI Item;
+            public Pelvedor.ApplicationItem Item;
             public MHI Settings;
             public string SettingKey;
             public LNU Activity;
@@ -495,7 +495,7 @@ namespace A
                 options.IsStylingEnabled = true;
                 options.ModalViewStyle = Pelvedor.Services.ModalViewStyle.PopUp;
                 options.IsAnimated = true;
-                VWI.cu_.C<ZEU> ().J(this.State.Item, options);
+                Pelvedor.IoC.ServiceLocator.Default.Resolve<ZEU> ().J(this.State.Item, options);
                 // The flag is set to false only after the pop-up is requested, which ensures it is
                 // not shown on later starts.
                 this.State.Settings.UU(this.State.SettingKey, false);

@@ -34,7 +34,7 @@ namespace A
     private bool mapRequested;
     private Action pendingCameraAction;
     private CancellationTokenSource loadCancellation;
-    private MFN markerImageField;
+    private Pelvedor.DataModel.AMDataField markerImageField;
     internal const string UOL = "EnableClustering";
 
     public ZHN()
@@ -460,7 +460,7 @@ namespace A
     private CameraUpdate GetCameraUpdate(out LatLngBounds bounds, bool includeMyLocation = false)
     {
       PEL.Q(OJK.N(28524), this.markerData);
-      NXN myLocation = SNN.bc_.G<KXN>().MyLocation;
+      NXN myLocation = Pelvedor.IoC.ServiceLocator.Default.Resolve<KXN>().MyLocation;
       List<LatLng> list = Enumerable.ToList<LatLng>(Enumerable.Select<ZHN.MarkerData, LatLng>(this.markerData, item => item.Position));
       bool hasLocation = myLocation != null && myLocation.Latitude != 0.0 && myLocation.Longitude != 0.0;
       if (includeMyLocation & hasLocation)
@@ -525,11 +525,11 @@ namespace A
       this.VPN();
     }
 
-    internal override MJ.DataListView ZPN
+    internal override Pelvedor.Environment.DataListView ZPN
     {
       get
       {
-        return MJ.DataListView.Map;
+        return Pelvedor.Environment.DataListView.Map;
       }
     }
 
@@ -564,7 +564,7 @@ namespace A
       {
         if (string.IsNullOrEmpty(this[OJK.N(280801)]))
         {
-          MFN mfn = this.GPN(this.DataContainer.YIN, (string) null);
+          Pelvedor.DataModel.AMDataField mfn = this.GPN(this.DataContainer.YIN, (string) null);
           if (mfn != null)
             this[OJK.N(280801)] = mfn.Name;
         }
@@ -701,13 +701,13 @@ namespace A
       if (string.IsNullOrEmpty(s))
         return string.Empty;
       if (this.markerImageField == null)
-        this.markerImageField = MFN.OT(item, s);
+        this.markerImageField = Pelvedor.DataModel.AMDataField.GetFieldForItem(item, s);
       string str = (string) null;
       object obj = item.GetValue(s);
       str = !(obj is List<object>) ? BN.aeo(obj) : string.Empty;
       if (this.markerImageField == null)
         return str;
-      return this.markerImageField.RT(str);
+      return this.markerImageField.DisplayFunction(str);
     }
 
     protected bool UsesDefaultMarkerImage
@@ -733,7 +733,7 @@ namespace A
 
     private async Task UpdateCameraAsync()
     {
-      KXN locationService = SNN.bc_.G<KXN>();
+      KXN locationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<KXN>();
       NXN location = await locationService.GetLocationAsync();
       bool hasLocation = location != null && location.Latitude != 0.0 && location.Longitude != 0.0;
       LatLngBounds bounds;

@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,13 +30,13 @@ namespace Pelvedor
         /// Each request carries the authorization header. Its cache file name comes from the URL
         /// hash, so equal URLs reuse one file.
         /// </summary>
-        VHU CreateRequest(String url)
+        NetworkRequest CreateRequest(String url)
         {
             System.Net.WebHeaderCollection headers = new System.Net.WebHeaderCollection();
             headers.Add(System.Net.HttpRequestHeader.Authorization, String.Format(WEB.U(576226), AccessToken));
 
             // For example, a URL whose hash is 12345 is stored as "12345.html".
-            VHU request = new VHU(url, String.Format("{0}.html", url.GetHashCode().ToString()), "resultCache", null, headers);
+            NetworkRequest request = new NetworkRequest(url, String.Format("{0}.html", url.GetHashCode().ToString()), "resultCache", null, headers);
 
             return request;
         }
@@ -46,7 +47,7 @@ namespace Pelvedor
         /// Builds the item key from the source link, then from the two path fields, then from the
         /// module field combined with the id taken from the link.
         /// </summary>
-        protected override String YVI(XNI item)
+        protected override String YVI(ApplicationItem item)
         {
             String videoId = String.Empty;
 
@@ -79,7 +80,7 @@ namespace Pelvedor
         /// Chooses the feed from the link. A related-link feed takes priority, then a non-empty
         /// ammType yields no provider, and otherwise a standard feed is used.
         /// </summary>
-        protected override WJI TVI(XNI item)
+        protected override WJI TVI(ApplicationItem item)
         {
             String videoId = item[FBI.N(new Byte[] { 118, 105, 100, 101, 111, 83, 111, 117, 114, 99, 101, 76, 105, 110, 107 })];
             String basePath = YDI.N(item[FBI.N(new Byte[] { 105, 110, 100, 105, 99, 97, 116, 111, 114 })], item[FBI.N(new Byte[] { 98, 97, 115, 101, 80, 97, 116, 104 })]);
@@ -156,7 +157,7 @@ namespace Pelvedor
         /// Reports a next page only when the response includes a non-empty paging.next, so a null
         /// root or missing paging stops paging.
         /// </summary>
-        Boolean CheckHasNextPage(VimeoRootObject root, VHU request)
+        Boolean CheckHasNextPage(VimeoRootObject root, NetworkRequest request)
         {
             if (root == null)
             {
@@ -180,7 +181,7 @@ namespace Pelvedor
         /// Called only after CheckHasNextPage returned true, which guarantees root.paging and its
         /// next value exist. The new request combines the base URL with paging.next.
         /// </summary>
-        VHU CreateNextPageRequest(VimeoRootObject root, VHU request)
+        NetworkRequest CreateNextPageRequest(VimeoRootObject root, NetworkRequest request)
         {
             return request.J(String.Format(FBI.N(new Byte[] { 123, 48, 125, 123, 49, 125 }), ApiBaseUrl, root.paging.next));
         }
@@ -223,12 +224,12 @@ namespace Pelvedor
         /// The key depends only on the URL, so both feed types share an entry when the URLs are
         /// equal.
         /// </summary>
-        static String GetRelatedLinkCacheKey(VHU request)
+        static String GetRelatedLinkCacheKey(NetworkRequest request)
         {
             return (request.Url).GetHashCode().ToString();
         }
 
-        static String GetStandardCacheKey(VHU request)
+        static String GetStandardCacheKey(NetworkRequest request)
         {
             return (request.Url).GetHashCode().ToString();
         }
