@@ -59,11 +59,14 @@ namespace Pelvedor
 			}
 		}
 
-		internal static void Dispatch(this EventHandler handler, object sender, Func<EventArgs> createEventArgs)
+		/// <summary>
+		/// Generic so that a null argument picks the EventArgs form above.
+		/// </summary>
+		internal static void Dispatch<TEventArgs>(this EventHandler handler, object sender, Func<TEventArgs> createEventArgs) where TEventArgs : EventArgs
 		{
 			if (handler != null)
 			{
-				handler(sender, createEventArgs() ?? EventArgs.Empty);
+				handler(sender, (EventArgs)createEventArgs() ?? EventArgs.Empty);
 			}
 		}
 

@@ -10,8 +10,12 @@ namespace Pelvedor
 	/// type a caller needs. Null, DBNull and text that does not parse give the type's empty value,
 	/// or null for the Nullable and OrNull variants. The readers are those of MitaDex.Global.
 	/// </summary>
-	internal static class ValueConverter
+	internal class ValueConverter
 	{
+		protected ValueConverter()
+		{
+		}
+
 		/// <summary>
 		/// Display text: numbers and dates in the current culture, "" for no value.
 		/// </summary>

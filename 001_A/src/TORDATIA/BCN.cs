@@ -72,7 +72,7 @@ namespace TORDATIA
 		/// Picks 94 when the condition holds and 44 otherwise, and passes the choice through
 		/// AndroidExtensions.Ios.
 		/// </summary>
-		internal int ActionBarHeight => AndroidExtensions.Ios(OJK.N(56028) == EU.TL((GPL)null) ? LargeActionBarHeight : DefaultActionBarHeight);
+		internal int ActionBarHeight => Pelvedor.AndroidExtensions.Ios(OJK.N(56028) == EU.TL((GPL)null) ? LargeActionBarHeight : DefaultActionBarHeight);
 		
 		protected bool APL;
 		protected override void YQN()
@@ -211,7 +211,7 @@ namespace TORDATIA
 			{
 				// Margin uses the 44 default height, not ActionBarHeight, and is 0 when the bar is
 				// disabled.
-				layout.TopMargin = APL ? AndroidExtensions.Ios(DefaultActionBarHeight) : 0;
+				layout.TopMargin = APL ? Pelvedor.AndroidExtensions.Ios(DefaultActionBarHeight) : 0;
 				layout.AddRule(LayoutRules.AlignParentTop);
 			}
 			else

@@ -1,0 +1,12 @@
+namespace Pelvedor
+{
+	/// <summary>
+	/// The detail screen's name for ValueConverter.
+	/// </summary>
+	internal sealed class TypeConvert : ValueConverter
+	{
+		TypeConvert()
+		{
+		}
+	}
+}
