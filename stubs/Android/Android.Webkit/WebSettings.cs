@@ -9,6 +9,8 @@ namespace Android.Webkit
 
 		public bool JavaScriptEnabled { get; set; }
 
+		public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android 10) AppleWebKit/537.36 (KHTML, like Gecko) Version/4.0 Mobile Safari/537.36";
+
 		public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
 
 		public bool DomStorageEnabled { get; set; }

@@ -25,5 +25,10 @@ namespace Android.Webkit
 		public virtual void OnPageFinished(WebView view, string url)
 		{
 		}
+
+		// Loading never fails here (nothing is fetched), so the view never calls this.
+		public virtual void OnReceivedError(WebView view, ClientError errorCode, string description, string failingUrl)
+		{
+		}
 	}
 }
