@@ -309,6 +309,11 @@ namespace Pelvedor
 			return self;
 		}
 
+		internal static TView MatchParentWidth<TView>(this TView self) where TView : View
+		{
+			return MatchParent(self, true, false);
+		}
+
 		internal static TView SetWrapped<TView>(this TView self, bool width = true, bool height = true) where TView : View
 		{
 			if (MemoryUtils.IsDestroyed(self))
@@ -762,6 +767,11 @@ namespace Pelvedor
 			return ColorUtil.FromHex(value);
 		}
 
+		internal static Color ToColor(this int argb)
+		{
+			return new Color(argb);
+		}
+
 		/// <summary>
 		/// Perceived brightness from 0 (black) to 255 (white).
 		/// </summary>
@@ -849,9 +859,76 @@ namespace Pelvedor
 			return self;
 		}
 
+		internal static TDrawable SetColor<TDrawable>(this TDrawable self, int argb) where TDrawable : Drawable
+		{
+			return SetColor(self, new Color(argb));
+		}
+
 		internal static TDrawable TintDrawable<TDrawable>(this TDrawable self, Color color, bool useAlpha = true) where TDrawable : Drawable
 		{
 			return SetColor(self, color, useAlpha);
+		}
+
+		#endregion
+
+		#region Pagers
+
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<global::Android.Support.V4.View.ViewPager, object> scrollDurations =
+			new System.Runtime.CompilerServices.ConditionalWeakTable<global::Android.Support.V4.View.ViewPager, object>();
+
+		/// <summary>
+		/// How long the pager takes to scroll to another page, in milliseconds; 0 makes page changes
+		/// jump (see StackedViewPager). Pagers keep the platform's duration (-1) until it is set.
+		/// </summary>
+		internal static void SetScrollDuration(this global::Android.Support.V4.View.ViewPager self, int duration)
+		{
+			if (self == null)
+				return;
+			scrollDurations.Remove(self);
+			scrollDurations.Add(self, duration);
+		}
+
+		internal static int GetScrollDuration(this global::Android.Support.V4.View.ViewPager self)
+		{
+			object duration;
+			return self != null && scrollDurations.TryGetValue(self, out duration) ? (int)duration : -1;
+		}
+
+		/// <summary>
+		/// The fragment of the page the pager shows: of the fragments whose views are the pager's
+		/// pages, the one its adapter made the primary item (visible to the user), else the first.
+		/// </summary>
+		internal static global::Android.Support.V4.App.Fragment GetCurrentFragment(this global::Android.Support.V4.View.ViewPager self)
+		{
+			if (MemoryUtils.IsDestroyed(self))
+				return null;
+			var activity = self.Context as global::Android.Support.V4.App.FragmentActivity;
+			if (activity == null)
+				return null;
+			global::Android.Support.V4.App.Fragment first = null;
+			foreach (var fragment in PageFragments(activity.SupportFragmentManager, self))
+			{
+				if (fragment.UserVisibleHint)
+					return fragment;
+				first = first ?? fragment;
+			}
+			return first;
+		}
+
+		static System.Collections.Generic.IEnumerable<global::Android.Support.V4.App.Fragment> PageFragments(global::Android.Support.V4.App.FragmentManager manager, ViewGroup pager)
+		{
+			if (manager == null || manager.Fragments == null)
+				yield break;
+			foreach (var fragment in manager.Fragments)
+			{
+				if (fragment == null)
+					continue;
+				if (fragment.View != null && fragment.View.Parent == pager)
+					yield return fragment;
+				if (fragment.IsAdded)
+					foreach (var child in PageFragments(fragment.ChildFragmentManager, pager))
+						yield return child;
+			}
 		}
 
 		#endregion
@@ -922,6 +999,15 @@ namespace Pelvedor
 				Log.Error("{0}", text);
 			else
 				Log.Debug("{0}", text);
+		}
+
+		/// <summary>
+		/// Logs the exception under the name of the object's type.
+		/// </summary>
+		internal static void Debug(this object source, Exception exception)
+		{
+			if (exception != null)
+				Log.Debug("{0}: {1}", source == null ? "?" : source.GetType().Name, exception);
 		}
 
 		#endregion

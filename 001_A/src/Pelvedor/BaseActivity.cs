@@ -1,6 +1,41 @@
+using System;
+using Android.App;
+using Android.Content;
+
 namespace Pelvedor
 {
+	/// <summary>
+	/// Base of the app's screens. Results of activities it started are also raised as OnResult, so
+	/// code outside the screen (UIManager.StartActivityForResultAsync) can wait for them.
+	/// </summary>
 	internal abstract class BaseActivity : global::Android.Support.V4.App.FragmentActivity
 	{
+		internal sealed class ResultEventArgs : EventArgs
+		{
+			public int RequestCode { get; private set; }
+			public Result ResultCode { get; private set; }
+			public Intent Data { get; private set; }
+
+			public ResultEventArgs(int requestCode, Result resultCode, Intent data)
+			{
+				RequestCode = requestCode;
+				ResultCode = resultCode;
+				Data = data;
+			}
+		}
+
+		internal event EventHandler<ResultEventArgs> OnResult;
+
+		protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+		{
+			base.OnActivityResult(requestCode, resultCode, data);
+			OnResult?.Invoke(this, new ResultEventArgs(requestCode, resultCode, data));
+		}
+
+		protected override void OnDestroy()
+		{
+			OnResult = null;
+			base.OnDestroy();
+		}
 	}
 }

@@ -214,6 +214,16 @@ namespace Android.App
 			Window.SetContentView(view);
 		}
 
+		public virtual void SetContentView(View view, ViewGroup.LayoutParams @params)
+		{
+			Window.SetContentView(view, @params);
+		}
+
+		public virtual void AddContentView(View view, ViewGroup.LayoutParams @params)
+		{
+			Window.AddContentView(view, @params);
+		}
+
 		public virtual View FindViewById(int id)
 		{
 			return Window.FindViewById(id);

@@ -361,8 +361,14 @@ namespace Android.Views
 			{
 				View child = children[ChildrenDrawingOrderEnabled ? GetChildDrawingOrder(count, i) : i];
 				if (child.Visibility == ViewStates.Visible)
-					child.Draw(canvas);
+					DrawChild(canvas, child, Environment.TickCount64);
 			}
+		}
+
+		protected virtual bool DrawChild(Canvas canvas, View child, long drawingTime)
+		{
+			child.Draw(canvas);
+			return false;
 		}
 
 		// Touches

@@ -11,5 +11,6 @@ namespace Android.Views
 		KeepScreenOn = 128,
 		Fullscreen = 1024,
 		Dither = 4096,
+		TranslucentStatus = 67108864,
 	}
 }

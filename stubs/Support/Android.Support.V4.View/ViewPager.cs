@@ -76,7 +76,7 @@ namespace Android.Support.V4.View
 			}
 		}
 
-		public int CurrentItem
+		public virtual int CurrentItem
 		{
 			get { return curItem; }
 			set { SetCurrentItem(value, false); }
@@ -99,7 +99,7 @@ namespace Android.Support.V4.View
 			get { return fakeDragging; }
 		}
 
-		public void SetCurrentItem(int item, bool smoothScroll)
+		public virtual void SetCurrentItem(int item, bool smoothScroll)
 		{
 			if (adapter == null || adapter.Count <= 0)
 				return;
@@ -286,6 +286,12 @@ namespace Android.Support.V4.View
 		}
 
 		void DispatchScrolled(int position, float positionOffset, int positionOffsetPixels)
+		{
+			OnPageScrolled(position, positionOffset, positionOffsetPixels);
+		}
+
+		// As on the device, a subclass that overrides this must call it, or the listeners hear nothing.
+		protected virtual void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels)
 		{
 			onPageChangeListener?.OnPageScrolled(position, positionOffset, positionOffsetPixels);
 			foreach (IOnPageChangeListener listener in listeners.ToList())
