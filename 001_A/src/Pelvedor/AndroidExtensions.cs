@@ -166,6 +166,11 @@ namespace Pelvedor
 			return Theme.ConvertDimension(value);
 		}
 
+		internal static int IphoneTrueSize(this int value)
+		{
+			return Ios(value);
+		}
+
 		/// <summary>
 		/// Density-independent pixels to pixels, rounded to the nearest pixel.
 		/// </summary>

@@ -81,7 +81,7 @@ namespace Pelvedor
 		/// The app's resource picture, tinted with the colour, on the background colour if one is
 		/// given.
 		/// </summary>
-		public void AddColoredResourceState(int[] stateSet, int resourceId, Color color, Color backgroundColor)
+		public void AddColoredResourceState(int[] stateSet, int resourceId, Color color, Color backgroundColor = default(Color))
 		{
 			Add(stateSet, Dress(ImageHandler.GetResourceDrawable(resourceId), color, backgroundColor));
 		}

@@ -27,6 +27,18 @@ namespace Pelvedor
 			fonts = new StringLookup<string>(keys => theme.PickFont(keys));
 		}
 
+		/// <summary>
+		/// A style over theme values loaded under a key prefix (e.g. "DesignerTheme."), for the item
+		/// with the server id (0: none); keys missing there fall back to the global values.
+		/// </summary>
+		public Style(int serverId, string prefix)
+		{
+			theme = new ThemeBase((serverId != 0 ? serverId + "." : string.Empty) + prefix);
+			colors = new StringLookup<Color>(keys => ColorUtil.FromHex(theme.PickColor(keys)));
+			images = new StringLookup<string>(keys => theme.PickImage(keys));
+			fonts = new StringLookup<string>(keys => theme.PickFont(keys));
+		}
+
 		#region Finding the style of a screen
 
 		/// <summary>

@@ -45,7 +45,6 @@ namespace Pelvedor
 
 		public TabPageIndicator(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
-			HorizontalScrollBarEnabled = false;
 			mTabLayout = new LinearLayout(context) { Orientation = Orientation.Horizontal };
 			AddView(mTabLayout, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.MatchParent));
 		}

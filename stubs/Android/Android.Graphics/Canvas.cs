@@ -179,6 +179,11 @@ namespace Android.Graphics
 			native.DrawOval(oval.ToSKRect(), paint.Native);
 		}
 
+		public void DrawCircle(float cx, float cy, float radius, Paint paint)
+		{
+			native.DrawCircle(cx, cy, radius, paint.Native);
+		}
+
 		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint)
 		{
 			using (SKImage image = SKImage.FromBitmap(bitmap.Native))

@@ -44,7 +44,7 @@ namespace Pelvedor.Controls.ActionBar {
             this.Item.SetVisible(this.Action.Visible);
 
             if (this.Action.ActionProvider != null)
-                Android.Support.V4.View.MenuItemCompat.SetActionProvider(this.Item, this.Action.ActionProvider);
+                global::Android.Support.V4.View.MenuItemCompat.SetActionProvider(this.Item, this.Action.ActionProvider);
             else if (this.Action.CustomView != null)
                 this.Item.SetActionView(this.Action.CustomView);
             else if (!this.Action.Icon.IsDisposed()) {
