@@ -47,7 +47,7 @@ namespace A
 			string text;
 			try
 			{
-				var data = SNN.bc_.G<QIN>();
+				var data = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 
 				if (data == null
 					|| ApplicationInfo.Empty.DrawingNo.Equals((data.G ?? ApplicationInfo.Empty).DrawingNo, StringComparison.OrdinalIgnoreCase))
@@ -81,7 +81,7 @@ namespace A
 					// item, so later calls reuse the stored symbol.
 					if (!currentInfo.CustomProperties.AllKeys.Contains("currency"))
 					{
-						MJ.Currency currency = (MJ.Currency)Enum.ToObject(typeof(MJ.Currency), BN.aen(currentInfo["currencyCode"].OrDefault("0")));
+						Pelvedor.Environment.Currency currency = (Pelvedor.Environment.Currency)Enum.ToObject(typeof(Pelvedor.Environment.Currency), BN.aen(currentInfo["currencyCode"].OrDefault("0")));
 						currentInfo["currency"] = CurrencyFormatter.GetCurrencySymbol(currency.ToString());
 					}
 					return string.Format(CultureInfo.CurrentCulture, "{0} {1}", new object[]

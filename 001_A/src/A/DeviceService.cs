@@ -62,12 +62,12 @@ namespace A
             openDialogs.Clear();
         }
 
-        public void U(TZC item)
+        public void U(ApplicationItem item)
         {
             this.U(item, default(ModalViewOptions));
         }
 
-        public void U(TZC item, ModalViewOptions options)
+        public void U(ApplicationItem item, ModalViewOptions options)
         {
             // Both arguments are checked before conversion. Options is a value passed by default,
             // so the check is on its argument name only.
@@ -231,7 +231,7 @@ namespace A
                 YSC.DeviceName = Android.OS.Build.Model;
                 YSC.PlatformOS = string.Concat(MGB.Q(154181), Android.OS.Build.VERSION.Release);
                 YSC.Country = PL.Y.Resources.Configuration.Locale.Country;
-                YSC.Language = YWC.N;
+                YSC.Language = L.Language;
                 Console.WriteLine(YSC.Country);
                 string country = YSC.Country;
                 // VQ is false only for these three country codes. Anything else, including an

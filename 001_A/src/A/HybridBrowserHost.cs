@@ -1190,7 +1190,7 @@ namespace A
 
         internal byte[] HandleGeo(string path, string arguments)
         {
-            KXN locator = SNN.bc_.G<KXN>();
+            KXN locator = Pelvedor.IoC.ServiceLocator.Default.Resolve<KXN>();
             if (locator != null)
             {
                 return ToBytes(string.Format(OJK.N(158048), DateTime.UtcNow.ToFileTimeUtc(), locator.MyLocation.Latitude, locator.MyLocation.Longitude));
@@ -1259,7 +1259,7 @@ namespace A
                 }
                 if (cmsList != null)
                 {
-                    foreach (MFN field in ((KJL<CMSListContent>)cmsList).PL)
+                    foreach (Pelvedor.DataModel.AMDataField field in ((KJL<CMSListContent>)cmsList).PL)
                     {
                         if (field.IsVisible && !excludedFields.Contains(field.Name, StringComparer.OrdinalIgnoreCase))
                         {

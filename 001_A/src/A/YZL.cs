@@ -29,7 +29,7 @@ namespace A
 		private TimeSpan timeout;
 
 		[Obsolete("The network request will be ignored and is here because of legacy code", true)]
-		public YAL Request { get; set; }
+		public NetworkRequest Request { get; set; }
 
 		public event LCL VNL;
 		public event NWL QKL;
@@ -180,9 +180,9 @@ namespace A
 
 		private YZL()
 		{
-			this.appSettings = SNN.bc_.G<QIN>();
+			this.appSettings = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 			this.service = new MZL(OJK.N(124724), typeof(UN));
-			this.service.apd(SNN.bc_.G<OIL>());
+			this.service.apd(Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>());
 			this.CanRefresh = true;
 			// The cache counts as stale after thirty minutes.
 			Timeout = TimeSpan.FromMinutes(30);

@@ -20,7 +20,7 @@ namespace sdkapijavaexemplos
 		/// null when the created fragment is not a TS.
 		/// </summary>
 		private TS ActiveFragment;
-		private VND ActiveDataContent;
+		private ApplicationItem ActiveDataContent;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="T:sdkapijavaexemplos.DataDetailsJsInterface"/> class.
@@ -166,11 +166,11 @@ namespace sdkapijavaexemplos
 		/// Gets the type of the data.
 		/// </summary>
 		/// <value>The type of the data.</value>
-		internal override XN.DataListView VNJ
+		internal override Pelvedor.Environment.DataListView VNJ
 		{
 			get
 			{
-				return XN.DataListView.JavaScript;
+				return Pelvedor.Environment.DataListView.JavaScript;
 			}
 		}
 

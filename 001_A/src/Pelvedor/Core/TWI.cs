@@ -10,12 +10,12 @@ namespace Pelvedor.Core
 	{
 		public TWI()
 		{
-			_LogInfo = VWI.cu_.C<VQI>();
+			_LogInfo = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
 		}
 
 		internal static TWI U = new TWI();
 
-		internal static void G(object sender, ZWI.LogItem e)
+		internal static void G(object sender, A.Logger.LogItem e)
 		{
 			try
 			{
