@@ -18,7 +18,7 @@ namespace Pelvedor
 	/// action only on a live object, so callers can use them on views of a screen that has closed.
 	/// Sizes given as plain numbers are iPhone points (Ios) or density-independent pixels (Dip).
 	/// </summary>
-	internal static class AndroidExtensions
+	internal static partial class AndroidExtensions
 	{
 		#region Alive, disposed, destroyed
 
@@ -37,32 +37,44 @@ namespace Pelvedor
 			return MemoryUtils.IsDisposed(self);
 		}
 
-		internal static bool IsDestroyed(this View self)
+		/// <summary>
+		/// Gone: disposed, a view torn down (by MemoryUtils or A.AndroidExtensions.Dispose), or an
+		/// activity that is finishing or destroyed.
+		/// </summary>
+		internal static bool IsDestroyed(this Java.Lang.Object self)
 		{
-			return MemoryUtils.IsDestroyed(self);
+			if (MemoryUtils.IsDisposed(self))
+				return true;
+			var view = self as View;
+			if (view != null)
+				return MemoryUtils.IsDestroyed(view) || A.AndroidExtensions.IsDisposed(view);
+			var activity = self as global::Android.App.Activity;
+			if (activity != null)
+				return activity.IsFinishing || activity.IsDestroyed;
+			return false;
 		}
 
-		internal static bool IsNullOrDestroyed(this View self)
+		internal static bool IsNullOrDestroyed(this Java.Lang.Object self)
 		{
-			return MemoryUtils.IsDestroyed(self);
+			return IsDestroyed(self);
 		}
 
 		/// <summary>
-		/// Runs the action on the view unless it is null or destroyed.
+		/// Runs the action on the object unless it is null or destroyed.
 		/// </summary>
-		internal static void NotDestroyed<TView>(this TView self, Action<TView> action) where TView : View
+		internal static void NotDestroyed<T>(this T self, Action<T> action) where T : Java.Lang.Object
 		{
-			if (!MemoryUtils.IsDestroyed(self) && action != null)
+			if (!IsDestroyed(self) && action != null)
 				action(self);
 		}
 
 		/// <summary>
-		/// The function's result for a live view, else the default of TResult.
+		/// The function's result for a live object, else fallback.
 		/// </summary>
-		internal static TResult NotDestroyed<TView, TResult>(this TView self, Func<TView, TResult> func) where TView : View
+		internal static TResult NotDestroyed<T, TResult>(this T self, Func<T, TResult> func, TResult fallback = default(TResult)) where T : Java.Lang.Object
 		{
-			if (MemoryUtils.IsDestroyed(self) || func == null)
-				return default(TResult);
+			if (IsDestroyed(self) || func == null)
+				return fallback;
 			return func(self);
 		}
 
@@ -72,10 +84,10 @@ namespace Pelvedor
 				action(self);
 		}
 
-		internal static TResult NotDisposed<TObject, TResult>(this TObject self, Func<TObject, TResult> func) where TObject : Java.Lang.Object
+		internal static TResult NotDisposed<TObject, TResult>(this TObject self, Func<TObject, TResult> func, TResult fallback = default(TResult)) where TObject : Java.Lang.Object
 		{
 			if (MemoryUtils.IsDisposed(self) || func == null)
-				return default(TResult);
+				return fallback;
 			return func(self);
 		}
 
@@ -990,18 +1002,18 @@ namespace Pelvedor
 		}
 
 		/// <summary>
-		/// Logs the exception with the message; as an error when asError, else as debug output, and
-		/// with its stack trace unless withStackTrace is false.
+		/// Logs a caught exception that the app goes on from: at Debug level, or Warning when
+		/// asWarning; with the stack trace unless withStackTrace is false.
 		/// </summary>
-		internal static void Debug(this Exception exception, string message = null, bool withStackTrace = true, bool asError = false)
+		internal static void Debug(this Exception exception, string message = null, bool withStackTrace = true, bool asWarning = false)
 		{
 			if (exception == null)
 				return;
 			var text = withStackTrace ? exception.ToString() : exception.Message;
 			if (!string.IsNullOrEmpty(message))
 				text = message + ": " + text;
-			if (asError)
-				Log.Error("{0}", text);
+			if (asWarning)
+				Log.Warning("{0}", text);
 			else
 				Log.Debug("{0}", text);
 		}
