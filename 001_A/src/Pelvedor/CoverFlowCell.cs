@@ -30,7 +30,7 @@ namespace Pelvedor
 		global::Android.Graphics.Matrix _flipMat;
 		global::Android.Graphics.Paint _gradientPaint;
 
-		public CoverFlowCell (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
+		public CoverFlowCell (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer)
 		{
 		}
 

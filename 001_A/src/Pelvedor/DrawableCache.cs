@@ -236,7 +236,7 @@ namespace Pelvedor
                     Action errorAct1 = null;
                     // The caller's looper is captured so completion runs on the thread that asked.
                     // If that looper is disposed, the callback goes to UIManager.Execute instead.
-                    var looper = Android.OS.Looper.MyLooper();
+                    var looper = global::Android.OS.Looper.MyLooper();
                     proxy.OnLoaded += (s, e) =>
                     {
                         if( looper.IsDisposed() == false )

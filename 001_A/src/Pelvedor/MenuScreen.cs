@@ -21,7 +21,7 @@ namespace Pelvedor
 		{
 		}
 
-		public MenuScreen (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public MenuScreen (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}

@@ -34,7 +34,7 @@ namespace Pelvedor
             };
         }
 
-        public UserInformationActivity(IntPtr reference, Android.Runtime.JniHandleOwnership transfer) : base(reference, transfer)
+        public UserInformationActivity(IntPtr reference, global::Android.Runtime.JniHandleOwnership transfer) : base(reference, transfer)
         {
             // This must stay identical to the map in the default constructor, because Android may
             // create the activity through either one.

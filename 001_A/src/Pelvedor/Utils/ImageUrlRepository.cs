@@ -6,7 +6,7 @@ namespace Pelvedor.Utilities
     using HubImageSlider;
     using System;
     using System.Linq;
-    using Android.Runtime;
+    using global::Android.Runtime;
     #endregion
 
     /// <summary>

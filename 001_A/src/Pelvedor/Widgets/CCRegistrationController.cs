@@ -70,7 +70,7 @@ namespace Pelvedor.Widgets
             InitializeServices ();
         }
 
-        protected CCRegistrationController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        protected CCRegistrationController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
 

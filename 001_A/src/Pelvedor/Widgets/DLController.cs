@@ -122,7 +122,7 @@ namespace Pelvedor.Widgets
         {
         }
 
-        protected DLController(IntPtr ptr, Android.Runtime.JniHandleOwnership owner)
+        protected DLController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner)
             : base(ptr, owner)
         {
         }

@@ -45,7 +45,7 @@ namespace Pelvedor.Widgets
             this.Template = ItemTemplate; 
         }
 
-        public MSGCategoryController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
+        public MSGCategoryController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
         {
         }
 

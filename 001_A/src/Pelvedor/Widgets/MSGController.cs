@@ -42,7 +42,7 @@ namespace Pelvedor.Widgets
             Template = ItemTemplate;
         }
 
-        public MSGController(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base (ptr, owner)
+        public MSGController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base (ptr, owner)
         {
         }
         

@@ -26,7 +26,7 @@ namespace Pelvedor.Widgets.Attendees
 
 		#region Constructors
 
-		public ATTabController(IntPtr ptr, Android.Runtime.JniHandleOwnership transfer) : base(IntPtr.Zero, transfer) {}
+		public ATTabController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership transfer) : base(IntPtr.Zero, transfer) {}
 
 		public ATTabController() {}
 

@@ -259,12 +259,12 @@ namespace Pelvedor.Widgets.DataList
 
         internal DLMapsControl(DLDataContainer dataContainer) : base(dataContainer: dataContainer) { }
 
-        public DLMapsControl(IntPtr ptr, Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
+        public DLMapsControl(IntPtr ptr, global::Android.Runtime.JniHandleOwnership owner) : base(ptr, owner) { }
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             View view = inflater.Inflate(Resource.Layout.DataListControl_MapView, container, attachToRoot: false);
-            var options = new Android.Gms.Maps.GoogleMapOptions().InvokeScrollGesturesEnabled(true).
+            var options = new global::Android.Gms.Maps.GoogleMapOptions().InvokeScrollGesturesEnabled(true).
                                                                   InvokeZoomControlsEnabled(true).
                                                                   InvokeZoomGesturesEnabled(true).
                                                                   InvokeMapType(1) as GoogleMapOptions;
