@@ -505,7 +505,7 @@ namespace A {
 			ViewGroup container, 
 			Bundle savedInstanceState)
         {
-			View root = inflater.Inflate(Resource.Layout.MapListViewWithAttachment, container, false);
+			View root = inflater.Inflate(Pelvedor.Resource.Layout.MapListViewWithAttachment, container, false);
 
 			GoogleMapOptions mapOptions = new GoogleMapOptions ()
 				.InvokeScrollGesturesEnabled(true)
@@ -519,7 +519,7 @@ namespace A {
 			}
 
 			Pelvedor.AndroidExtensions.DisplayAt<Com.Androidmapsextensions.SupportMapFragment>(
-				this.mapFrag, this, Resource.Id.attachmentHolder, -1, -1, false, "map");
+				this.mapFrag, this, Pelvedor.Resource.Id.attachmentHolder, -1, -1, false, "map");
 
             return root;
         }

@@ -44,7 +44,7 @@ namespace Pelvedor
 
 		internal static AMAction SetHomeAction(Action<AMAction> onClick)
 		{
-			var action = SetAction(Android.Resource.Id.Home, onClick);
+			var action = SetAction(global::Android.Resource.Id.Home, onClick);
 			action.Scope = ActionScope.App;
 			return action;
 		}
@@ -187,7 +187,7 @@ namespace Pelvedor
 			{
 				// The home action has no menu item. It stays in the registry only so that
 				// OnActionSelected can dispatch it.
-				if (action.Id == Android.Resource.Id.Home) continue;
+				if (action.Id == global::Android.Resource.Id.Home) continue;
 
 				// An item already present in the menu is reused. Only the ActionItem wrapper is
 				// refreshed.

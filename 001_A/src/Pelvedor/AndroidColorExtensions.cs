@@ -225,10 +225,10 @@ namespace Pelvedor
             // disabled checked control shows the disabled colour, and the empty set last catches
             // every other state. The colour named pressed is applied to the checked state.
             var states = new int[3][];
-            states[0] = new int[] { -Android.Resource.Attribute.StateEnabled };
+            states[0] = new int[] { -global::Android.Resource.Attribute.StateEnabled };
             var colors = new int[3];
             colors[0] = disabled;
-            states[1] = new int[] { Android.Resource.Attribute.StateChecked };
+            states[1] = new int[] { global::Android.Resource.Attribute.StateChecked };
             colors[1] = pressed;
             states[2] = new int[0];
             colors[2] = normal;

@@ -51,9 +51,9 @@ namespace Pelvedor
             // Pressed, selected and disabled rows show light gray; the wildcard state must come
             // last because the first matching state wins.
             var states = new StateListDrawable();
-            states.AddState(new int[] { Android.Resource.Attribute.StatePressed }, new ColorDrawable(Color.LightGray));
-            states.AddState(new int[] { Android.Resource.Attribute.StateSelected }, new ColorDrawable(Color.LightGray));
-            states.AddState(new int[] { -Android.Resource.Attribute.StateEnabled }, new ColorDrawable(Color.LightGray));
+            states.AddState(new int[] { global::Android.Resource.Attribute.StatePressed }, new ColorDrawable(Color.LightGray));
+            states.AddState(new int[] { global::Android.Resource.Attribute.StateSelected }, new ColorDrawable(Color.LightGray));
+            states.AddState(new int[] { -global::Android.Resource.Attribute.StateEnabled }, new ColorDrawable(Color.LightGray));
             states.AddState(global::Android.Util.StateSet.WildCard.ToArray(), new ColorDrawable(Color.White));
             View.SetBackgroundDrawable(states);
         }

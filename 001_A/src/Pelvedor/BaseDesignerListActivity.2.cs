@@ -223,10 +223,10 @@ namespace Pelvedor
             lock (this.cleaupLock)
             {
                 // get the instances
-                EmptyView = this.FindView<TextView>(Android.Resource.Id.Empty);
+                EmptyView = this.FindView<TextView>(global::Android.Resource.Id.Empty);
             }
 
-            using (var windowContent = this.Window.DecorView.FindViewById(Android.Resource.Id.Content))
+            using (var windowContent = this.Window.DecorView.FindViewById(global::Android.Resource.Id.Content))
             {
                 // The first ListView found under the window content becomes this screen's list; a
                 // null result leaves the current list unchanged.

@@ -238,7 +238,7 @@ namespace Pelvedor
             base.Initialize();
             // The empty view starts hidden. BindData or ShowEmptyView shows it once the data turns
             // out to be empty.
-            EmptyView = FindView<TextView>(Android.Resource.Id.Empty);
+            EmptyView = FindView<TextView>(global::Android.Resource.Id.Empty);
             EmptyText = L.S["No data available"];
             EmptyView.NotDestroyed(ev => ev.Visibility = ViewStates.Gone);
 
@@ -883,11 +883,11 @@ namespace Pelvedor
 
             var cellBackground = new StateListDrawable();
 
-            cellBackground.AddState(new int[] { Android.Resource.Attribute.StateFocused }, colorDrawablePressed);
+            cellBackground.AddState(new int[] { global::Android.Resource.Attribute.StateFocused }, colorDrawablePressed);
 
-            cellBackground.AddState(new int[] { Android.Resource.Attribute.StatePressed }, colorDrawablePressed);
+            cellBackground.AddState(new int[] { global::Android.Resource.Attribute.StatePressed }, colorDrawablePressed);
 
-            cellBackground.AddState(new[] { -Android.Resource.Attribute.StatePressed, -Android.Resource.Attribute.StateFocused }, colorDrawableNormal);
+            cellBackground.AddState(new[] { -global::Android.Resource.Attribute.StatePressed, -global::Android.Resource.Attribute.StateFocused }, colorDrawableNormal);
 
             return cellBackground;
         }

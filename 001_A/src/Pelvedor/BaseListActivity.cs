@@ -104,7 +104,7 @@ namespace Pelvedor
 		{
 			// EmptyView must be found before SetListView runs, because SetListView only attaches
 			// it when it is already set.
-			EmptyView = ContentView.FindViewById<TextView>(Android.Resource.Id.Empty);
+			EmptyView = ContentView.FindViewById<TextView>(global::Android.Resource.Id.Empty);
 
 			SetListView(FindListView(ContentView));
 

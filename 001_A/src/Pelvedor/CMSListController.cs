@@ -76,7 +76,7 @@ namespace Pelvedor
             SubscribeEvents();
 
             _content = FindViewById<GridView>(Resource.Id.list);
-            _captionBg = FindViewById<TextView>(Android.Resource.Id.Empty);
+            _captionBg = FindViewById<TextView>(global::Android.Resource.Id.Empty);
 
             _headerContainer = FindViewById<LinearLayout>(Resource.Id.containerHeader);
             _captionHeader = FindViewById<TextView>(Resource.Id.captionHeader);

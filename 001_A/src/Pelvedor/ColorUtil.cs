@@ -190,10 +190,10 @@ namespace Pelvedor
             int[][] states = new int[3][];
             var colors = new int[3];
 
-            states[0] = new int[] { -Android.Resource.Attribute.StateEnabled };
+            states[0] = new int[] { -global::Android.Resource.Attribute.StateEnabled };
             colors[0] = (int)disabled;
 
-            states[1] = new int[] { Android.Resource.Attribute.StateChecked };
+            states[1] = new int[] { global::Android.Resource.Attribute.StateChecked };
             colors[1] = (int)active;
 
             states[2] = new int[] { };

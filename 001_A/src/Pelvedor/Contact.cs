@@ -102,7 +102,7 @@ namespace Pelvedor
 
             scrlContent = FindViewById<ScrollView>(Resource.Id.scrlContent);
             tblContact = FindViewById<TableLayout>(Resource.Id.tblContact);
-            EmptyView = FindViewById<TextView>(Android.Resource.Id.Empty);
+            EmptyView = FindViewById<TextView>(global::Android.Resource.Id.Empty);
             // Text is set even when data exists; visibility is only switched at the end of
             // ActivityDidWire.
             EmptyView.NotDestroyed(v => v.SetNormalText(L.S["No data available"], false));

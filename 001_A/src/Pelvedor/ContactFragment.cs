@@ -72,7 +72,7 @@ namespace Pelvedor
 
 			scrollView = RS<ScrollView> (Resource.Id.ScrollViewContact);
 			tableLayout = RS<TableLayout> (Resource.Id.ContactTableLayout);
-			emptyView = RS<TextView> (Android.Resource.Id.Empty);
+			emptyView = RS<TextView> (global::Android.Resource.Id.Empty);
 
 			TextView emptyText = emptyView;
 			// The delegate is cached in a static field so it is created once and reused by every

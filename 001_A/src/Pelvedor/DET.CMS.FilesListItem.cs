@@ -177,8 +177,8 @@ namespace Pelvedor
             // Highlight states are added only when the style defines a highlight color.
             if (Style.ContainsKey(Keys.HighlightColor, true))
             {
-                states.Add(new System.Collections.Generic.KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected, (int)Style[Keys.HighlightColor]));
-                states.Add(new System.Collections.Generic.KeyValuePair<int, int>(Android.Resource.Attribute.StatePressed, (int)Style[Keys.HighlightColor]));
+                states.Add(new System.Collections.Generic.KeyValuePair<int, int>(global::Android.Resource.Attribute.StateSelected, (int)Style[Keys.HighlightColor]));
+                states.Add(new System.Collections.Generic.KeyValuePair<int, int>(global::Android.Resource.Attribute.StatePressed, (int)Style[Keys.HighlightColor]));
             }
             // State 0 is the fallback. It must come last, since a color state list uses the first
             // entry that matches.

@@ -77,7 +77,7 @@
  
              // Sets a frameless, translucent, title-less style. This only takes effect before the
              // dialog is created, so it must stay in OnCreate.
-             this.SetStyle(StyleNoFrame, Android.Resource.Style.ThemeTranslucentNoTitleBar);
+             this.SetStyle(StyleNoFrame, global::Android.Resource.Style.ThemeTranslucentNoTitleBar);
          }
  
          public override void OnDestroyView()

@@ -297,13 +297,13 @@ namespace Pelvedor
             // alpha.
             if (selected != default(Color))
             {
-                drawable.AddColoredResourceState(new int[] { Android.Resource.Attribute.StateSelected }, drawableInt, selected);
-                drawable.AddColoredResourceState(new int[] { Android.Resource.Attribute.StatePressed }, drawableInt, selected);
+                drawable.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StateSelected }, drawableInt, selected);
+                drawable.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StatePressed }, drawableInt, selected);
             }
             else
             {
-                drawable.AddColoredResourceState(new int[] { Android.Resource.Attribute.StateSelected }, drawableInt, normal.FromAlpha(0.5f));
-                drawable.AddColoredResourceState(new int[] { Android.Resource.Attribute.StatePressed }, drawableInt, normal.FromAlpha(0.5f));
+                drawable.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StateSelected }, drawableInt, normal.FromAlpha(0.5f));
+                drawable.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StatePressed }, drawableInt, normal.FromAlpha(0.5f));
             }
             // The empty state set matches any state, so it is added last as the fallback.
             drawable.AddColoredResourceState(new int[] { }, drawableInt, normal);

@@ -194,11 +194,11 @@ namespace Pelvedor
           // StateListDrawable picks the first matching state set, so the wildcard entry must stay
           // last. If it moved earlier, the pressed, selected and disabled colours would never
           // show.
-          states.AddState(new int[] { Android.Resource.Attribute.StatePressed }, pressedDrawable);
-          states.AddState(new int[] { Android.Resource.Attribute.StateSelected }, pressedDrawable);
+          states.AddState(new int[] { global::Android.Resource.Attribute.StatePressed }, pressedDrawable);
+          states.AddState(new int[] { global::Android.Resource.Attribute.StateSelected }, pressedDrawable);
           // A negative attribute id matches the disabled state, so disabled views use the
           // selection colour.
-          states.AddState(new int[] { -(int)Android.Resource.Attribute.StateEnabled },
+          states.AddState(new int[] { -(int)global::Android.Resource.Attribute.StateEnabled },
               pressedDrawable);
           states.AddState(StateSet.WildCard.ToArray(), backgroundColorDrawable);
           return states;
@@ -1053,13 +1053,13 @@ namespace Pelvedor
         var pressedLinkedImage = cell.ReadValue("BackgroundImagePressed");
         if (!string.IsNullOrEmpty(pressedLinkedImage))
         {
-          stateList.AddState(ui, Android.Resource.Attribute.StatePressed, pressedLinkedImage, default(Color), default(Color));
+          stateList.AddState(ui, global::Android.Resource.Attribute.StatePressed, pressedLinkedImage, default(Color), default(Color));
         }
 
         var selectedLinkedImage = cell.ReadValue("BackgroundImageSelected");
         if (!string.IsNullOrEmpty(selectedLinkedImage))
         {
-          stateList.AddState(ui, Android.Resource.Attribute.StateSelected, selectedLinkedImage, default(Color), default(Color));
+          stateList.AddState(ui, global::Android.Resource.Attribute.StateSelected, selectedLinkedImage, default(Color), default(Color));
         }
         // A state of 0 is the default entry, added after the pressed and selected images so those
         // take priority.
@@ -1112,24 +1112,24 @@ namespace Pelvedor
       var hex = cell["TextColorPressed"];
       if (!string.IsNullOrEmpty(hex))
       {
-        statePair.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StatePressed, layout.Style.Colors[hex]));
+        statePair.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StatePressed, layout.Style.Colors[hex]));
 
         hasStateModifier = true;
       }
       else if (layout.Style.HasColor("SelectionTextColor", true))
       {
-        statePair.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StatePressed, layout.Style.Colors["SelectionTextColor"]));
+        statePair.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StatePressed, layout.Style.Colors["SelectionTextColor"]));
       }
 
       hex = cell["TextColorSelected"];
       if (!string.IsNullOrEmpty(hex))
       {
-        statePair.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected, layout.Style.Colors[hex]));
+        statePair.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StateSelected, layout.Style.Colors[hex]));
         hasStateModifier = true;
       }
       else if (layout.Style.HasColor("SelectionTextColor", true))
       {
-        statePair.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected, layout.Style.Colors["SelectionTextColor"]));
+        statePair.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StateSelected, layout.Style.Colors["SelectionTextColor"]));
       }
       hex = cell["TextColor"];
       if (!string.IsNullOrEmpty(hex))
@@ -1328,7 +1328,7 @@ namespace Pelvedor
         }
         // StateSelected carries the checked image. The unchecked image is the default state with
         // id 0.
-        stateList.AddState(switchControl, Android.Resource.Attribute.StateSelected, onImage, default(Color), default(Color));
+        stateList.AddState(switchControl, global::Android.Resource.Attribute.StateSelected, onImage, default(Color), default(Color));
 
         switchControl.SetDWStateList(stateList);
         ui = switchControl;

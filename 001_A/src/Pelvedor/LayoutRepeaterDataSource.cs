@@ -78,7 +78,7 @@ namespace Pelvedor
 				template.VisualRoot.DestroyBackground(true);
 
 				StateListDrawable stateListDrawable = new StateListDrawable();
-				stateListDrawable.AddState(new[] { Android.Resource.Attribute.StateSelected }, new ColorDrawable (style.ColorWithFallback("CellSelectionColor", global::Android.Graphics.Color.Gray)));
+				stateListDrawable.AddState(new[] { global::Android.Resource.Attribute.StateSelected }, new ColorDrawable (style.ColorWithFallback("CellSelectionColor", global::Android.Graphics.Color.Gray)));
 				stateListDrawable.Register(template.VisualRoot);
 				template.VisualRoot.SetBackgroundDrawable(stateListDrawable);
 

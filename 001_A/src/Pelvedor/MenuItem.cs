@@ -140,7 +140,7 @@ namespace Pelvedor
 			}
 
 			var colorStates = new List<KeyValuePair<int, int>>();
-			colorStates.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected,
+			colorStates.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StateSelected,
 				(int) ColorWithOverlayColor(style.TitleColor,
 					style.ColorWithFallback("CellSelectionColor", ColorUtil.FromAlpha(style.TitleColor, 0.35f)))));
 			colorStates.Add(new KeyValuePair<int, int>(0, (int) style.TitleColor));
@@ -190,7 +190,7 @@ namespace Pelvedor
 						}
 
 						
-						states.AddState(itemImage, Android.Resource.Attribute.StateSelected, m.itemImagePressedId);
+						states.AddState(itemImage, global::Android.Resource.Attribute.StateSelected, m.itemImagePressedId);
 						states.AddState(itemImage, 0, m.itemImageId);
 
 						itemImage.SetImage(states);
@@ -351,14 +351,14 @@ namespace Pelvedor
 					// selection color. Other images use the plain selected color.
 					var defaultSelectedColor = Runtime.ApplicationInstance.AppImageCache.CanColorImage(item.Image) ? ColorWithOverlayColor(Style.IconColor, iconSelectedColor) : iconSelectedColor;
 
-					iconStates.AddState(icon, Android.Resource.Attribute.StateSelected, item.Image, default(Color), defaultSelectedColor, CacheMode.Persistent);
+					iconStates.AddState(icon, global::Android.Resource.Attribute.StateSelected, item.Image, default(Color), defaultSelectedColor, CacheMode.Persistent);
 					iconStates.AddState(icon, 0, item.Image, Style.IconColor, default(Color), CacheMode.Persistent);
 					icon.SetImage(iconStates);
 				}
 				else
 				{
 					var states = new StateListDrawable();
-					states.AddState(new int[] { Android.Resource.Attribute.StateSelected }, new ColorDrawable(iconSelectedColor));
+					states.AddState(new int[] { global::Android.Resource.Attribute.StateSelected }, new ColorDrawable(iconSelectedColor));
 					buttonView.SetBackgroundDrawable(states);
 					icon.ImageUrl = item.Image;
 				}

@@ -100,7 +100,7 @@ namespace Pelvedor
 					var defaultSelectedColor = style.ColorWithFallback("CellSelectionColor", ColorUtil.FromAlpha(style.TitleColor, 0.35f));
 
 					var colorStates = new List<KeyValuePair<int, int>>();
-					colorStates.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected,
+					colorStates.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StateSelected,
 						(int)defaultSelectedColor));
 					colorStates.Add(new KeyValuePair<int, int>(0, (int)style.TitleColor));
 

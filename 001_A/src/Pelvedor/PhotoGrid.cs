@@ -478,7 +478,7 @@ namespace Pelvedor
             WireDataEvents();
 
             gridView = FindView<GridView>(Resource.Id.photoGrid);
-            emptyView = FindView<TextView>(Android.Resource.Id.Empty);
+            emptyView = FindView<TextView>(global::Android.Resource.Id.Empty);
             linAlbumInfo = FindView<LinearLayout>(Resource.Id.linAlbumInfo);
             tvTitle = FindView<TextView>(Resource.Id.tvTitle);
             tvSubtitle = FindView<TextView>(Resource.Id.tvSubtitle);

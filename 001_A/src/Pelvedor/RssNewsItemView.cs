@@ -58,8 +58,8 @@ namespace Pelvedor
             // Selected and pressed come before the plain entry so they win; the state-0 entry is
             // the fallback and must stay last.
             if (BA.HasTextColorSelected) {
-                colors.Add (new System.Collections.Generic.KeyValuePair<int, int> (Android.Resource.Attribute.StateSelected, (int)BA.TextColorSelected));
-                colors.Add (new System.Collections.Generic.KeyValuePair<int, int> (Android.Resource.Attribute.StatePressed, (int)BA.TextColorSelected));
+                colors.Add (new System.Collections.Generic.KeyValuePair<int, int> (global::Android.Resource.Attribute.StateSelected, (int)BA.TextColorSelected));
+                colors.Add (new System.Collections.Generic.KeyValuePair<int, int> (global::Android.Resource.Attribute.StatePressed, (int)BA.TextColorSelected));
             }
             colors.Add (new System.Collections.Generic.KeyValuePair<int, int> (0, (int)BA.TitleColor));
             TextViewTitle.SetTextColor (AndroidExtensions.ColorSelector (colors.ToArray ()));

@@ -400,14 +400,14 @@ namespace Pelvedor
             if (actualHighlightColor != default(global::Android.Graphics.Color))
             {
                 //enable selected state
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StateSelected }, resourceId, actualHighlightColor, default(global::Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StateSelected }, resourceId, actualHighlightColor, default(global::Android.Graphics.Color));
                 //add pressed state
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StatePressed }, resourceId, actualHighlightColor, default(global::Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StatePressed }, resourceId, actualHighlightColor, default(global::Android.Graphics.Color));
             }
             else
             {
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StateSelected }, resourceId, actualNormalColor.WithAlpha(0.5f), default(global::Android.Graphics.Color));
-                list.AddColoredResourceState(new int[] { Android.Resource.Attribute.StatePressed }, resourceId, actualNormalColor.WithAlpha(0.5f), default(global::Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StateSelected }, resourceId, actualNormalColor.WithAlpha(0.5f), default(global::Android.Graphics.Color));
+                list.AddColoredResourceState(new int[] { global::Android.Resource.Attribute.StatePressed }, resourceId, actualNormalColor.WithAlpha(0.5f), default(global::Android.Graphics.Color));
             }
             //deafault
             list.AddColoredResourceState(new int[] { }, resourceId, actualNormalColor, default(global::Android.Graphics.Color));

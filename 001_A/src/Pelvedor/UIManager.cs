@@ -939,7 +939,7 @@ namespace Pelvedor
                 var wn = CurrentActivity;
                 if (wn.IsDisposed()) return null;
                 else if (wn is BaseFragmentActivity fa) return fa.RootView;
-                else return wn.FindViewById(Android.Resource.Id.Content);
+                else return wn.FindViewById(global::Android.Resource.Id.Content);
             }
         }
 

@@ -420,8 +420,8 @@ namespace Pelvedor
 
 			if (Style.HasColor("SelectionTextColor", true))
 			{
-				stateColors.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected, Style.Colors["SelectionTextColor"])); // State for system/selected
-				stateColors.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StatePressed, Style.Colors["SelectionTextColor"]));
+				stateColors.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StateSelected, Style.Colors["SelectionTextColor"])); // State for system/selected
+				stateColors.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StatePressed, Style.Colors["SelectionTextColor"]));
 			}
 
 			// State 0 is the default entry and must come last, or it would match before the

@@ -54,8 +54,8 @@ namespace Pelvedor
 			// Without a selection colour, the title uses only the theme's title colour.
 			if (Theme.HasThemeValue("selection_color", true))
 			{
-				colorStates.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected, (int)Theme.CachedThemeValues["selection_color"]));
-				colorStates.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StatePressed, (int)Theme.CachedThemeValues["selection_color"]));
+				colorStates.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StateSelected, (int)Theme.CachedThemeValues["selection_color"]));
+				colorStates.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StatePressed, (int)Theme.CachedThemeValues["selection_color"]));
 			}
 			colorStates.Add(new KeyValuePair<int, int>(0, (int)Theme.TitleColor));
 

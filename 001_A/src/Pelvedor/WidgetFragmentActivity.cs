@@ -126,7 +126,7 @@ namespace Pelvedor
 				}
 			}
 			var mySurfaceView = new SurfaceView(this) { LayoutParameters = new FrameLayout.LayoutParams(0, 0), Visibility = global::Android.Views.ViewStates.Gone };
-			FindViewById<FrameLayout>(Android.Resource.Id.Content).AddView(mySurfaceView);
+			FindViewById<FrameLayout>(global::Android.Resource.Id.Content).AddView(mySurfaceView);
 		}
 
 		protected virtual void DisplayViewPager(List<ApplicationItem> items)

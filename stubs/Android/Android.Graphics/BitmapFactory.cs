@@ -65,6 +65,12 @@ namespace Android.Graphics
 				return Decode(stream, opts);
 		}
 
+		// The app's image resource of this number; null when it ships none.
+		public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id)
+		{
+			return DecodeFile(Android.Content.Res.Resources.FileOf(id));
+		}
+
 		private static Bitmap Decode(Stream stream, Options opts)
 		{
 			var data = new MemoryStream();

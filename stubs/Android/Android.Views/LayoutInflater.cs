@@ -1,7 +1,10 @@
 // Stand-in for Mono.Android's Android.Views.LayoutInflater: builds a view tree from a layout XML file. There are
-// no compiled resources here, so the layout of a resource number comes from LayoutResolver (set by the app's side:
-// a file path or the XML text itself). Views are made by element name (LinearLayout, android.webkit.WebView,
-// Pelvedor.Controls.Foo) through their (Context, IAttributeSet) constructor, as the device does.
+// no compiled resources here: the layout of a resource number is the app's Resources/layout/<name>.xml, named by
+// its Resource class (Android.Content.Res.Resources finds both), or a small built-in one of the platform's own
+// (android.R.layout.simple_spinner_item); LayoutResolver, where set, is asked first (a file path or the XML text
+// itself). Ids written by name (@+id/title) get their numbers from IdResolver, where set, else from the app's
+// Resource.Id. Views are made by element name (LinearLayout, android.webkit.WebView, Pelvedor.Controls.Foo)
+// through their (Context, IAttributeSet) constructor, as the device does.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -23,11 +26,19 @@ namespace Android.Views
 		static readonly string[] ShortNamePrefixes = { "Android.Widget.", "Android.Webkit.", "Android.Views." };
 		static readonly ConcurrentDictionary<string, Type> viewTypes = new ConcurrentDictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
 
-		// The layout of a resource number: a path to an XML file or the XML text; null when there is none.
+		// The layout of a resource number: a path to an XML file or the XML text; null when the app's own is meant.
 		public static Func<int, string> LayoutResolver { get; set; }
 
-		// The number of an id given by name (@+id/name); ids written as numbers (@+id/2131427476) need none.
+		// The number of an id given by name (@+id/name), 0 when the app's own is meant; ids written as numbers
+		// (@+id/2131427476) need none.
 		public static Func<string, int> IdResolver { get; set; }
+
+		// The platform's layouts that the app uses: one TextView with the id android.R.id.text1.
+		static readonly Dictionary<int, string> platformLayouts = new Dictionary<int, string>
+		{
+			{ Android.Resource.Layout.SimpleSpinnerItem, "<TextView xmlns:android=\"" + AndroidNamespace + "\" android:id=\"@android:id/text1\" android:layout_width=\"match_parent\" android:layout_height=\"wrap_content\" android:singleLine=\"true\" />" },
+			{ Android.Resource.Layout.SimpleSpinnerDropDownItem, "<TextView xmlns:android=\"" + AndroidNamespace + "\" android:id=\"@android:id/text1\" android:layout_width=\"match_parent\" android:layout_height=\"48dp\" android:singleLine=\"true\" />" },
+		};
 
 		protected LayoutInflater(Context context)
 		{
@@ -72,6 +83,10 @@ namespace Android.Views
 		static XElement LoadLayout(int resource)
 		{
 			string source = LayoutResolver != null ? LayoutResolver(resource) : null;
+			if (string.IsNullOrEmpty(source))
+				source = Android.Content.Res.Resources.FileOf(resource);
+			if (string.IsNullOrEmpty(source))
+				platformLayouts.TryGetValue(resource, out source);
 			if (string.IsNullOrEmpty(source))
 				throw new InflateException("No layout for resource ID #0x" + resource.ToString("x"));
 			try
@@ -353,7 +368,7 @@ namespace Android.Views
 			return true;
 		}
 
-		// Resource references in a layout: @+id/name, @id/2131427476, @layout/2130903077, a plain number.
+		// Resource references in a layout: @+id/name, @id/2131427476, @layout/2130903077, @android:id/text1, a plain number.
 		internal static int ResolveReference(string value, int defaultValue)
 		{
 			if (string.IsNullOrEmpty(value))
@@ -371,9 +386,12 @@ namespace Android.Views
 				return number;
 			if (int.TryParse(name, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
 				return number;
-			if (value.StartsWith("@") && IdResolver != null)
-				return IdResolver(name);
-			return defaultValue;
+			if (!value.StartsWith("@"))
+				return defaultValue;
+			number = IdResolver != null && !value.StartsWith("@android:") ? IdResolver(name) : 0;
+			if (number == 0)
+				number = Android.Content.Res.Resources.System.GetIdentifier(value.TrimStart('@', '+'), null, null);
+			return number != 0 ? number : defaultValue;
 		}
 
 		public interface IFactory : IJavaObject

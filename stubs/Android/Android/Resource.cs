@@ -25,6 +25,7 @@ namespace Android
 			public const int Content = 16908290;
 			public const int Empty = 16908292;
 			public const int Tabhost = 16908306;
+			public const int Text1 = 16908308;
 			public const int Home = 16908332;
 		}
 
@@ -32,6 +33,10 @@ namespace Android
 		{
 			public const int SimpleSpinnerItem = 17367048;
 			public const int SimpleSpinnerDropDownItem = 17367049;
+		}
+
+		public sealed partial class String
+		{
 		}
 
 		public sealed partial class Style

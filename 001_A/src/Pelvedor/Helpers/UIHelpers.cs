@@ -74,13 +74,13 @@ namespace Pelvedor.Helpers {
 			// match.
 			if (style.HasCustomButton (buttonType, "Pressed")) {
 				d.AddState (view,
-					Android.Resource.Attribute.StatePressed,
+					global::Android.Resource.Attribute.StatePressed,
 					style.GetCustomButtonImage (buttonType, "Pressed"),
 					color);
 			}
 			if (style.HasCustomButton (buttonType, "Selected")) {
 				d.AddState (view,
-					Android.Resource.Attribute.StateSelected,
+					global::Android.Resource.Attribute.StateSelected,
 					style.GetCustomButtonImage (buttonType, "Selected"),
 					color);
 			}
@@ -164,8 +164,8 @@ namespace Pelvedor.Helpers {
 		public static List<KeyValuePair<int, int>> CreateTabColorStates(Style style, Color normalColor = new Color()){
 			List<KeyValuePair<int, int>> colorStates = new List<KeyValuePair<int, int>> ();
 			if (style.HasColor ("SelectionTextColor", true)) {
-				colorStates.Add (new KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected, style.Colors ["SelectionTextColor"]));
-				colorStates.Add (new KeyValuePair<int, int>(Android.Resource.Attribute.StatePressed, style.Colors ["SelectionTextColor"]));
+				colorStates.Add (new KeyValuePair<int, int>(global::Android.Resource.Attribute.StateSelected, style.Colors ["SelectionTextColor"]));
+				colorStates.Add (new KeyValuePair<int, int>(global::Android.Resource.Attribute.StatePressed, style.Colors ["SelectionTextColor"]));
 			}
 			// A default Color, all zero, stands for "not given" and falls back to
 			// ControlTextColor; transparent black can therefore not be passed as a normal color.
@@ -203,7 +203,7 @@ namespace Pelvedor.Helpers {
 					string normalImage = style.GetCustomButtonImage(buttonType, string.Empty);
 					if (style.HasCustomButton(buttonType, "Pressed"))
 							d.AddState(image, 
-                              Android.Resource.Attribute.StatePressed,
+                              global::Android.Resource.Attribute.StatePressed,
 							  style.GetCustomButtonImage(buttonType, "Pressed"));
 
 					// Segment and tab header buttons always get a selected state, even with no
@@ -216,7 +216,7 @@ namespace Pelvedor.Helpers {
 						if (string.Equals(normalImage, selectedImage))
 							selectedImage = style.GetCustomButtonImage(buttonType, "Pressed");
 						
-						d.AddState(image, Android.Resource.Attribute.StateSelected, selectedImage);
+						d.AddState(image, global::Android.Resource.Attribute.StateSelected, selectedImage);
 					}
 					// The normal image is added last as the catch-all entry.
 					d.AddState(image, 0, normalImage, new Color(), new Color(), CacheMode.Lru);
@@ -230,8 +230,8 @@ namespace Pelvedor.Helpers {
 					StateListDrawable background_image = new StateListDrawable ();
                     // Selected and pressed both show the normal color blended with the selection
                     // overlay.
-                    background_image.AddState(new[] { Android.Resource.Attribute.StateSelected }, selectedColor);
-                    background_image.AddState(new[] { Android.Resource.Attribute.StatePressed }, selectedColor);
+                    background_image.AddState(new[] { global::Android.Resource.Attribute.StateSelected }, selectedColor);
+                    background_image.AddState(new[] { global::Android.Resource.Attribute.StatePressed }, selectedColor);
 					// The wildcard entry matches every state, so it must come after the specific
 					// ones.
 					background_image.AddState(StateSet.WildCard.ToArray(), defaultColor);

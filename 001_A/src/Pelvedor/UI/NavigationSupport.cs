@@ -67,7 +67,7 @@ namespace Pelvedor.UI
             NavigationRoot = activity;
 
             // A containerId of -1 means the activity's root content view.
-            _fragmentsContainer = activity.FindViewById<ViewGroup>(containerId == -1 ? Android.Resource.Id.Content : containerId);
+            _fragmentsContainer = activity.FindViewById<ViewGroup>(containerId == -1 ? global::Android.Resource.Id.Content : containerId);
             // Without animations the fragments manager falls back to plain, non-animated
             // transactions.
             _animations = animations == null ? null : new AnimationWrapper(animations);

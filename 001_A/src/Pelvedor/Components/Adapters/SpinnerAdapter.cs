@@ -18,10 +18,10 @@ namespace Pelvedor.Components.Adapters
         internal T PlaceHolder { get; set; }
 
         internal SpinnerAdapter(Context context, IList<T> items, T placeHolder = default(T)) :
-            base(context, Android.Resource.Layout.SimpleSpinnerItem, AddPlaceHolder(items, placeHolder))
+            base(context, global::Android.Resource.Layout.SimpleSpinnerItem, AddPlaceHolder(items, placeHolder))
         {
             PlaceHolder = placeHolder;
-            SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
+            SetDropDownViewResource(global::Android.Resource.Layout.SimpleSpinnerDropDownItem);
         }
         private static IList<T> AddPlaceHolder(IList<T> items, T placeHolder)
         {

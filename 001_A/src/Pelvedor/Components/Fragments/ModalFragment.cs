@@ -85,7 +85,7 @@ namespace Pelvedor.Components.Fragments
 			base.OnCreate(savedInstanceState);
 			// No frame and a translucent theme, so the overlay's own semi-transparent background
 			// shows what lies behind it.
-			SetStyle(DialogFragment.StyleNoFrame, Android.Resource.Style.ThemeTranslucentNoTitleBar);
+			SetStyle(DialogFragment.StyleNoFrame, global::Android.Resource.Style.ThemeTranslucentNoTitleBar);
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

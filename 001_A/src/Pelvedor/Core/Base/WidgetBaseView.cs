@@ -72,7 +72,7 @@ namespace Pelvedor.Core.Base
 
         private void InitProgressBar()
         {
-            _progressBar = new ProgressBar(Context, null, Android.Resource.Attribute.ProgressBarStyleHorizontal);
+            _progressBar = new ProgressBar(Context, null, global::Android.Resource.Attribute.ProgressBarStyleHorizontal);
             // Full width, 3 units high, pinned to the top so it overlays the header or content
             // instead of pushing them down.
             _progressBar.LayoutParameters = new RelativeLayout.LayoutParams(-1, AndroidExtensions.Ios(3)).With(p => p.AddRule(LayoutRules.AlignParentTop));
@@ -82,7 +82,7 @@ namespace Pelvedor.Core.Base
             // over the dim backdrop.
             if (_progressBar.ProgressDrawable is LayerDrawable layer)
             {
-                layer.SetDrawableByLayerId(Android.Resource.Id.Background, new ColorDrawable(Color.Transparent));
+                layer.SetDrawableByLayerId(global::Android.Resource.Id.Background, new ColorDrawable(Color.Transparent));
             }
             _progressBar.SetBackgroundColor(Color.Black.FromAlpha(0.35f));
             _progressBar.ProgressDrawable.SetColorFilter(Color.White, PorterDuff.Mode.SrcIn);

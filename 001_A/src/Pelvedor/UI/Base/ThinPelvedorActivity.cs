@@ -126,7 +126,7 @@ namespace Pelvedor.UI.Base
 			
 			// A zero-size, hidden SurfaceView is added to the content root on every call, so
 			// repeated displays add more of them.
-			var root = FindViewById<global::Android.Widget.FrameLayout>(Android.Resource.Id.Content);
+			var root = FindViewById<global::Android.Widget.FrameLayout>(global::Android.Resource.Id.Content);
 			var surface = new global::Android.Views.SurfaceView(this);
 				surface.LayoutParameters = new global::Android.Widget.FrameLayout.LayoutParams(0, 0);
 				surface.Visibility = ViewStates.Gone;

@@ -168,7 +168,7 @@ namespace Pelvedor.Widgets.DataList
         {
             var ret = inflater.Inflate(Resource.Layout.control_datalist, container, false);
             this.dataView = ret.FindViewById<AdvancedGridView>(Resource.Id.CellListView);
-            this.emptyView = ret.FindViewById<TextView>(Android.Resource.Id.Empty);
+            this.emptyView = ret.FindViewById<TextView>(global::Android.Resource.Id.Empty);
             this.InitEmptyView();
             this.UpdateEmptyView();
             this.dataView.ItemClick += this.SelectItem;
@@ -484,9 +484,9 @@ namespace Pelvedor.Widgets.DataList
 
             // StateListDrawable uses the first matching state, so focused and pressed come before
             // the normal fallback.
-            stateListDrawable.AddState(new[] { Android.Resource.Attribute.StateFocused }, _ativ);
-            stateListDrawable.AddState(new[] { Android.Resource.Attribute.StatePressed }, _ativ);
-            stateListDrawable.AddState(new[] { -Android.Resource.Attribute.StatePressed, -Android.Resource.Attribute.StateFocused }, _normal);
+            stateListDrawable.AddState(new[] { global::Android.Resource.Attribute.StateFocused }, _ativ);
+            stateListDrawable.AddState(new[] { global::Android.Resource.Attribute.StatePressed }, _ativ);
+            stateListDrawable.AddState(new[] { -global::Android.Resource.Attribute.StatePressed, -global::Android.Resource.Attribute.StateFocused }, _normal);
 
             return stateListDrawable;
         }

@@ -169,7 +169,7 @@ namespace Pelvedor.Controls.AudioPlayback.Player
             if (drawable == null) return null;
             var stateList = new DWStateListDrawable();
             var alpha = (int)(selectedAlpha * 255f);
-            stateList.AddState(new[] { Android.Resource.Attribute.StatePressed }, drawable, alpha: alpha);
+            stateList.AddState(new[] { global::Android.Resource.Attribute.StatePressed }, drawable, alpha: alpha);
             // The empty state set matches every state, so it must be added after the pressed state
             // or the pressed state would never be picked.
             stateList.AddState(new int[0], drawable, alpha: -1);
