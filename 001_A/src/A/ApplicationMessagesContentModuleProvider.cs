@@ -13,17 +13,17 @@ namespace A
 		readonly VQI mMediator;
 		public ApplicationMessagesContentModuleProvider ()
 		{
-			this.mMediator = VWI.cu_.C<VQI>();
+			this.mMediator = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQI>();
 		}
-		public XNI ApplicationItem {
+		public Pelvedor.ApplicationItem ApplicationItem {
 			get ;
 			set;
 		}
-		protected override string YVI (XNI item)
+		protected override string YVI (Pelvedor.ApplicationItem item)
 		{
 			return WEB.U(565829);
 		}
-		protected override WJI TVI (XNI item)
+		protected override WJI TVI (Pelvedor.ApplicationItem item)
 		{
 			IPI worker = new IPI(VisualDataSourceCacheIdHandler, WEB.U(565846), WEB.U(565887))
 			{
@@ -35,7 +35,7 @@ namespace A
 		{
 			// Looks up the category item whose Id matches ApplicationItem.BV; BV must have a value
 			// or .Value throws.
-			XNI category = mMediator.XU.Items.FirstOrDefault(candidate =>
+			Pelvedor.ApplicationItem category = mMediator.XU.Items.FirstOrDefault(candidate =>
 			{
 				return candidate.Id == ApplicationItem.BV.Value;
 			});
@@ -45,7 +45,7 @@ namespace A
 				ZWI.C(WEB.U(522316), new object[0]);
 				return string.Empty;
 			}
-			MHI session = VWI.cu_.C<MHI>(mMediator.XU.Id);
+			MHI session = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(mMediator.XU.Id);
 			if (session != null)
 			{
 				ulong lastMessageId = ZRI.amq(session.J(WEB.U(259826), 0, category));
@@ -66,7 +66,7 @@ namespace A
 				ZWI.NU(WEB.U(566023), new object[0]);
 				return;
 			}
-			XNI category = mMediator.XU.Items.FirstOrDefault(candidate =>
+			Pelvedor.ApplicationItem category = mMediator.XU.Items.FirstOrDefault(candidate =>
 			{
 				return candidate.Id == ApplicationItem.BV.Value;
 			});
@@ -79,7 +79,7 @@ namespace A
 			// Assumes the table has at least one row; an empty table makes Rows[0] throw.
 			object value = ZRI.Y(table.Rows[0], new string[]{ WEB.U(516490) });
 			ulong lastMessageId = ZRI.amq(value);
-			MHI session = VWI.cu_.C<MHI>(mMediator.XU.Id);
+			MHI session = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(mMediator.XU.Id);
 			// Session is not null-checked here, unlike in the cache id handler.
 			session.UU(WEB.U(259826), lastMessageId, category);
 		}

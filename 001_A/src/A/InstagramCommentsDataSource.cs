@@ -16,7 +16,7 @@ namespace A
 		/// The returned id serves as the query key; a missing id maps to the empty string so the
 		/// key is never null.
 		/// </summary>
-		protected override string YVI (XNI query)
+		protected override string YVI (ApplicationItem query)
 		{
 			var id = query [WEB.U (192754)];
 			if (id == null) {
@@ -25,7 +25,7 @@ namespace A
 			return id;
 		}
 		
-		protected override WJI TVI (XNI query)
+		protected override WJI TVI (ApplicationItem query)
 		{
 			// Without an id there is nothing to ask for, so no request object is built.
 			if (String.IsNullOrEmpty (query [WEB.U (192754)])) {
@@ -36,9 +36,9 @@ namespace A
 			
 			// The cache key is the hash of the full URL, token included, so a new token yields a
 			// new cache entry.
-			var request = new InstagramRequest<InstagramCommentRootObject<Caption>> (new VHU (url, url.GetHashCode ().ToString (), WEB.U (497408), null, null), InstagramDataSource.TheOne.InstagramRequestQueue, InstagramDataSource.TokenProvider);
+			var request = new InstagramRequest<InstagramCommentRootObject<Caption>> (new NetworkRequest(url, url.GetHashCode ().ToString (), WEB.U (497408), null, null), InstagramDataSource.TheOne.InstagramRequestQueue, InstagramDataSource.TokenProvider);
 			// Comments are fetched as a single page; paging is never followed.
-			request.HasNextPage = delegate(InstagramCommentRootObject<Caption> data, VHU currentRequest) {
+			request.HasNextPage = delegate(InstagramCommentRootObject<Caption> data, NetworkRequest currentRequest) {
 				return false;
 			};
 			request.ParseDataAsListHandler = delegate(Type itemType, InstagramCommentRootObject<Caption> data) {

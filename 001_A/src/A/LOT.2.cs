@@ -58,7 +58,7 @@ namespace A
         {
             // Only the first field of type JD.TT.R whose name lacks the excluded marker is used as
             // the address source. If no field qualifies, row ids are left as they are.
-            XOJ webAddressField = cmsList.PJ.FirstOrDefault(field =>
+            Pelvedor.DataModel.AMDataField webAddressField = cmsList.PJ.FirstOrDefault(field =>
                 object.Equals(field.DataTypeId, JD.TT.R) && !field.Name.Contains(BWU.J(244534)));
 
             if (webAddressField == null)
@@ -178,7 +178,7 @@ namespace A
                         IsActive = true,
                         DataTableId = definitionId,
                     };
-                    newCMSTable.PJ = webservice.DP(cmsListDefinition).Select<XJT, XOJ>(field => field).ToList();
+                    newCMSTable.PJ = webservice.DP(cmsListDefinition).Select<XJT, Pelvedor.DataModel.AMDataField>(field => field).ToList();
                     newCMSTable.PJ = cmsListDefinition;
                     newCMSTable.PJ = true;
                     newCMSTable.PJ = SGT.C;
@@ -1153,8 +1153,8 @@ namespace A
 
             // The web login view is built up front but shown only when showLogin is true. Its
             // callback stores the returned tokens and re-runs the webservice.
-            var navigation = TET.cu_.O<HWJ>();
-            var applicationContext = TET.cu_.O<JAT>();
+            var navigation = Pelvedor.IoC.ServiceLocator.Default.Resolve<HWJ>();
+            var applicationContext = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>();
             var loginView = WFJ.YKT(applicationContext.LJ, oauthProvider, delegate (Dictionary<string, string> arguments)
             {
                 webservice.ServiceProvider.O(arguments);

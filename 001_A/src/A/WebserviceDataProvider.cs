@@ -49,7 +49,7 @@ namespace A
             // The key column is the first column with the given data type whose name does not
             // contain the excluded text. Without one, the ids set earlier from AMInternalId stay
             // unchanged.
-            MFN keyColumn = Enumerable.FirstOrDefault<MFN>((IEnumerable<MFN>)((KJL<CMSListContent>)list).PL, column => object.Equals((object)column.DataTypeId, (object)MJ.MT.Z) && !column.Name.Contains(OJK.N(563830)));
+            Pelvedor.DataModel.AMDataField keyColumn = Enumerable.FirstOrDefault<Pelvedor.DataModel.AMDataField>((IEnumerable<Pelvedor.DataModel.AMDataField>)((KJL<CMSListContent>)list).PL, column => object.Equals((object)column.DataTypeId, (object)MJ.MT.Z) && !column.Name.Contains(OJK.N(563830)));
             if (keyColumn == null)
                 return;
             using (SHA256Managed sha256 = new SHA256Managed())
@@ -133,7 +133,7 @@ namespace A
                 string shortName = tableName.ToLower().Replace(OJK.N(220061), string.Empty);
                 string listName = string.Concat((object)shortName, (object)OJK.N(96496), (object)dataSource.OT);
                 LJL list = new LJL(dataSource.ApplicationItem) { Id = Guid.NewGuid(), Name = listName, IsActive = true, DataTableId = new Guid?(tableId) };
-                ((KJL<CMSListContent>)list).PL = Enumerable.ToList<MFN>(Enumerable.Select<ZTN, MFN>(dataSource.OT(table), new Func<ZTN, MFN>(column => column)));
+                ((KJL<CMSListContent>)list).PL = Enumerable.ToList<Pelvedor.DataModel.AMDataField>(Enumerable.Select<ZTN, Pelvedor.DataModel.AMDataField>(dataSource.OT(table), new Func<ZTN, Pelvedor.DataModel.AMDataField>(column => column)));
                 ((KJL<CMSListContent>)list).PL = (XFN)table;
                 ((KJL<CMSListContent>)list).PL = true;
                 ((KJL<CMSListContent>)list).PL = EPL.I;
@@ -623,10 +623,10 @@ namespace A
         public DataSet O(NTN dataSource, bool forceRefresh)
         {
             PEL.Q(OJK.N(106333), (object)dataSource);
-            MJ.DataProviderMethod method = dataSource.OT;
+            Pelvedor.Environment.DataProviderMethod method = dataSource.OT;
             // A Get source without the flag loads bundled offline data and skips sign-in and the
             // network.
-            if (!dataSource.bg_ && method == MJ.DataProviderMethod.Get)
+            if (!dataSource.bg_ && method == Pelvedor.Environment.DataProviderMethod.Get)
                 return this.LoadBundledData(dataSource);
             if (dataSource.bg_)
                 PEL.Q(OJK.N(221157), (object)dataSource.ZT);
@@ -642,7 +642,7 @@ namespace A
             dataSource.UT();
             // The method is read again after UT, because the call before may change it.
             method = dataSource.OT;
-            if (method == MJ.DataProviderMethod.Get)
+            if (method == Pelvedor.Environment.DataProviderMethod.Get)
                 return this.LoadFromCache(dataSource, forceRefresh);
             // Non-Get calls run in the background and report through the data source. This call
             // always returns null.
@@ -653,10 +653,10 @@ namespace A
         public void Z(NTN dataSource)
         {
             PEL.Q(OJK.N(221186), (object)dataSource);
-            MJ.DataProviderMethod method = dataSource.OT;
+            Pelvedor.Environment.DataProviderMethod method = dataSource.OT;
             // Only flagged Get sources are prefetched. For any other source this method does
             // nothing.
-            if (!dataSource.bg_ || method != MJ.DataProviderMethod.Get)
+            if (!dataSource.bg_ || method != Pelvedor.Environment.DataProviderMethod.Get)
                 return;
             this.Prefetch(dataSource);
         }
@@ -737,10 +737,10 @@ namespace A
             WSL.Q(request.Body, new Action<string>(body =>
             {
                 string contentType = string.Empty;
-                MJ.ContentTypeBody bodyType = dataSource.BodyContentType;
+                Pelvedor.Environment.ContentTypeBody bodyType = dataSource.BodyContentType;
                 // Only FormUrlEncoded gets the second content type. None and every other value get
                 // the first.
-                if (bodyType == MJ.ContentTypeBody.None || bodyType != MJ.ContentTypeBody.FormUrlEncoded)
+                if (bodyType == Pelvedor.Environment.ContentTypeBody.None || bodyType != Pelvedor.Environment.ContentTypeBody.FormUrlEncoded)
                     contentType = OJK.N(124955);
                 else
                     contentType = OJK.N(134581);
@@ -1075,8 +1075,8 @@ namespace A
         {
             PEL.Q(OJK.N(106333), (object)dataSource);
             PEL.Q(OJK.N(221727), (object)authenticator);
-            LXN modalService = SNN.bc_.G<LXN>();
-            GPL loginItem = JNL.YIN(SNN.bc_.G<QIN>().U, (MXL)authenticator, new Action<Dictionary<string, string>>(tokens =>
+            LXN modalService = Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN>();
+            GPL loginItem = JNL.YIN(Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>().U, (MXL)authenticator, new Action<Dictionary<string, string>>(tokens =>
             {
                 dataSource.ServiceProvider.O(tokens);
                 dataSource.OT(true);
