@@ -20,6 +20,10 @@ namespace Android.Graphics.Drawables
 		{
 		}
 
+		protected BitmapDrawable(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
 		public Bitmap Bitmap { get; private set; }
 
 		public Paint Paint
