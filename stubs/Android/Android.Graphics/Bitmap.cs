@@ -9,12 +9,25 @@ namespace Android.Graphics
 {
 	public sealed partial class Bitmap : Java.Lang.Object
 	{
-		public enum Config
+		// As in Mono.Android a class (a Java enum), so an absent config can be null.
+		public sealed class Config : Java.Lang.Object
 		{
-			Alpha8,
-			Rgb565,
-			Argb4444,
-			Argb8888,
+			public static readonly Config Alpha8 = new Config("ALPHA_8");
+			public static readonly Config Rgb565 = new Config("RGB_565");
+			public static readonly Config Argb4444 = new Config("ARGB_4444");
+			public static readonly Config Argb8888 = new Config("ARGB_8888");
+
+			readonly string name;
+
+			Config(string name)
+			{
+				this.name = name;
+			}
+
+			public override string ToString()
+			{
+				return name;
+			}
 		}
 
 		public enum CompressFormat
@@ -68,13 +81,10 @@ namespace Android.Graphics
 		{
 			if (width <= 0 || height <= 0)
 				throw new ArgumentException("width and height must be > 0");
-			switch (config)
-			{
-				case Config.Alpha8: return new SKImageInfo(width, height, SKColorType.Alpha8, SKAlphaType.Premul);
-				case Config.Rgb565: return new SKImageInfo(width, height, SKColorType.Rgb565, SKAlphaType.Opaque);
-				case Config.Argb4444: return new SKImageInfo(width, height, SKColorType.Argb4444, SKAlphaType.Premul);
-				default: return new SKImageInfo(width, height, SKColorType.Rgba8888, SKAlphaType.Premul);
-			}
+			if (config == Config.Alpha8) return new SKImageInfo(width, height, SKColorType.Alpha8, SKAlphaType.Premul);
+			if (config == Config.Rgb565) return new SKImageInfo(width, height, SKColorType.Rgb565, SKAlphaType.Opaque);
+			if (config == Config.Argb4444) return new SKImageInfo(width, height, SKColorType.Argb4444, SKAlphaType.Premul);
+			return new SKImageInfo(width, height, SKColorType.Rgba8888, SKAlphaType.Premul);
 		}
 
 		/// <summary>A new mutable bitmap, all transparent (black for the opaque Rgb565).</summary>
