@@ -48,7 +48,7 @@ namespace Pelvedor
 		[AMLayoutID(Resource.Id.WebViewRoot)]
 		protected global::Android.Webkit.WebView webview { get; set; }
 
-		public CustomJSViewController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+		public CustomJSViewController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
 			: base(ptr, ownership)
 		{
 		}

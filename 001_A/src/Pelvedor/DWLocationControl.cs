@@ -43,7 +43,7 @@ namespace Pelvedor
 			return _geoCoder;
 		}}
 
-		public DWLocationControl(IntPtr handle,  Android.Runtime.JniHandleOwnership tranfer) : base(handle, tranfer)
+		public DWLocationControl(IntPtr handle,  global::Android.Runtime.JniHandleOwnership tranfer) : base(handle, tranfer)
 		{ }
 
 		public DWLocationControl(Context context) : base(context)

@@ -41,7 +41,7 @@ namespace Pelvedor
 
 		private DWImageView bannerImage;
 
-		public TwitterFeedScreen (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+		public TwitterFeedScreen (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
 		{
 		}
@@ -273,7 +273,7 @@ namespace Pelvedor
 		
 			public void OnClick (object sender, EventArgs e)
 			{
-				Owner.StartActivity (new Intent (UQI.Z(96397), Android.Net.Uri.Parse (string.Format (UQI.Z(588537), Profile.ScreenName))));
+				Owner.StartActivity (new Intent (UQI.Z(96397), global::Android.Net.Uri.Parse (string.Format (UQI.Z(588537), Profile.ScreenName))));
 			}
 		}
 
@@ -305,7 +305,7 @@ namespace Pelvedor
 				Views = views;
 			}
 
-			public ProfilePagerAdapter (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+			public ProfilePagerAdapter (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 				: base(handle, transfer)
 			{
 			}
@@ -343,7 +343,7 @@ namespace Pelvedor
 
 		private sealed class ProfileViewPager : Pelvedor.Components.Views.StackedViewPager
 		{
-			public ProfileViewPager (IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+			public ProfileViewPager (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 				: base(handle, transfer)
 			{
 			}

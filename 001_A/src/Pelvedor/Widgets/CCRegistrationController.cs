@@ -1,6 +1,7 @@
 #region Using directives
 
 using System;
+using MitaDex;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;
@@ -69,7 +70,7 @@ namespace Pelvedor.Widgets
             InitializeServices ();
         }
 
-        protected CCRegistrationController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+        protected CCRegistrationController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
 

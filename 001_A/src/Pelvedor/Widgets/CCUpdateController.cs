@@ -78,7 +78,7 @@ namespace Pelvedor.Widgets
 		public CCUpdateController() : base(2131361829, 2131231000)
 		{}
 
-		public CCUpdateController(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
+		public CCUpdateController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)
 		{}
 
         protected override void OnWidgetStart()

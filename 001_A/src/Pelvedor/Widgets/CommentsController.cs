@@ -59,7 +59,7 @@ namespace Pelvedor.Widgets
         public CommentsController()
         { }
 
-        public CommentsController(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
+        public CommentsController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         { }
 
         private void ShowMessage(string message)

@@ -1,4 +1,5 @@
 using System;
+using MitaDex;
 using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
@@ -27,7 +28,7 @@ namespace Pelvedor.Widgets.Form
 	{
 		AMWebservice dataProvider;
 
-		protected FormController (IntPtr ptr, Android.Runtime.JniHandleOwnership ownership)
+		protected FormController (IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership)
 			: base (ptr, ownership)
 		{
 		}

@@ -1,6 +1,7 @@
 using Android.Widget;
 using System;
 using System.Collections.Generic;
+using A;
 
 namespace Pelvedor.Droid.Items.Internal.Voting
 {
@@ -14,7 +15,7 @@ namespace Pelvedor.Droid.Items.Internal.Voting
     {
         public BestAnswerQuestionActivity() { }
 
-        public BestAnswerQuestionActivity(System.IntPtr handle, Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) { }
+        public BestAnswerQuestionActivity(System.IntPtr handle, global::Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership) { }
 
         private bool showImage;
         protected AnswerOption lastTag;
