@@ -8,7 +8,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 using Pelvedor.DataModel;
 using Pelvedor.Scripting;
-using Pelvedor.Environment;
+using static Pelvedor.Environment;
 using MitaDex;
 
 namespace Pelvedor

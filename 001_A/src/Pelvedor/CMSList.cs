@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Pelvedor.DataModel;
-using Pelvedor.Environment;
+using static Pelvedor.Environment;
 using MitaDex;
 
 namespace Pelvedor

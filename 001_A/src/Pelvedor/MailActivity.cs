@@ -3,7 +3,7 @@ using Android.OS;
 using Pelvedor.Controls.ActionBar;
 using Pelvedor.Controls.WidgetHost;
 using Pelvedor.DataModel;
-using Pelvedor.Environment;
+using static Pelvedor.Environment;
 using Pelvedor.Helpers;
 using Pelvedor.Utilities;
 

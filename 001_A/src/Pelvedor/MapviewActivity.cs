@@ -14,7 +14,7 @@ using Android.Widget;
 using Pelvedor.Controls.ActionBar;
 using Pelvedor.Controls.WidgetHost;
 using Pelvedor.DataModel;
-using Pelvedor.Environment;
+using static Pelvedor.Environment;
 using Pelvedor.Helpers;
 using Pelvedor.Utilities;
 

@@ -1,4 +1,4 @@
-using Pelvedor.Environment;
+using static Pelvedor.Environment;
 using Pelvedor.Services;
 using System;
 using System.Data;

@@ -6,7 +6,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Pelvedor.DataModel;
-using Pelvedor.Environment;
+using static Pelvedor.Environment;
 using MitaDex;
 using Newtonsoft.Json.Linq;
 

@@ -1,6 +1,6 @@
 using Android.Content.Res;
 using Android.Runtime;
-using Pelvedor.Environment;
+using static Pelvedor.Environment;
 using Pelvedor.IoC;
 using Pelvedor.Services;
 using Pelvedor.Widgets.DataList;

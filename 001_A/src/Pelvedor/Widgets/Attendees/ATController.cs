@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Android.OS;
 using Pelvedor.DataModel;
-using Pelvedor.Environment;
+using static Pelvedor.Environment;
 using Pelvedor.Services;
 
 namespace Pelvedor.Widgets.Attendees

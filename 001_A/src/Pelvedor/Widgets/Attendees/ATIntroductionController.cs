@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using Android.Runtime;
-using Pelvedor.Environment;
+using static Pelvedor.Environment;
 using Pelvedor.Scripting;
 using Pelvedor.Widgets.DataList;
 

@@ -5,7 +5,7 @@ using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Pelvedor.Environment;
+using static Pelvedor.Environment;
 
 namespace Pelvedor.Widgets.Attendees
 {
