@@ -465,7 +465,7 @@ namespace Pelvedor
         {
             // Scripting resolves against the view selected by the "Weergave" property (0 when
             // missing or empty) when a widget is set, otherwise against the controller type.
-            Type type = !string.IsNullOrEmpty(Widget) ? Widget.FindView(Global.DBInt(this["Weergave"].OrWhenNullOrEmpty("0"))) : ControllerType;
+            Type type = !string.IsNullOrEmpty(Widget) ? Pelvedor.Widget.FindView(Widget, Global.DBInt(this["Weergave"].OrWhenNullOrEmpty("0"))) : ControllerType;
             if (type != null)
             {
                 var method = type.FindScriptProp(name, setter);
@@ -545,7 +545,7 @@ namespace Pelvedor
 
         public MethodInfo GetMethod(string name, List<Type> types)
         {
-            var type = !string.IsNullOrEmpty(this.Widget) ? this.Widget.FindView(Global.DBInt(this["Weergave"].OrWhenNullOrEmpty("0"))) : this.ControllerType;
+            var type = !string.IsNullOrEmpty(this.Widget) ? Pelvedor.Widget.FindView(this.Widget, Global.DBInt(this["Weergave"].OrWhenNullOrEmpty("0"))) : this.ControllerType;
             if (type != null)
             {
                 // The lookup with the last argument true is tried first; the one with false is

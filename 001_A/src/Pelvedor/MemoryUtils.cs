@@ -346,6 +346,14 @@ namespace Pelvedor
 			}
 		}
 
+		/// <summary>
+		/// A byte count in megabytes, to one decimal, as the memory logs show it.
+		/// </summary>
+		internal static double ToMb(this int bytes)
+		{
+			return global::System.Math.Round(bytes / (1024.0 * 1024.0), 1);
+		}
+
 		internal static MemoryInfo GetMemoryInfo()
 		{
 			var runtime = Java.Lang.Runtime.GetRuntime();
