@@ -1,13 +1,9 @@
-using System;
-
 namespace A
 {
 	/// <summary>
-	/// The argument checks under the name that the copies in A/ give <see cref="Pelvedor.Guard"/>:
-	/// Q is NotNull, N is NotNullOrEmpty, T is NotEqual (A/MitaDex/Android/ResourceViewAttribute.cs,
-	/// the plain copy of A/XAN, checks the resource id with Guard.NotEqual where XAN calls PEL.T) and
-	/// X is AtLeast. Q with only values checks each of them, as the callers hand it a whole params
-	/// array; C checks that a type derives from the given base type.
+	/// The argument checks under the name that copies of the framework in this folder give <see
+	/// cref="Pelvedor.Guard"/>: Q is NotNull (with only values it checks each of them), N is NotNullOrEmpty
+	/// for a text, T is NotEqual for a number and X is AtLeast.
 	/// </summary>
 	internal static class PEL
 	{
@@ -35,18 +31,9 @@ namespace A
 			Pelvedor.Guard.NotEqual(parameterName, value, forbidden);
 		}
 
-		internal static void X(string parameterName, int value, int minimum)
+		internal static void X(string parameterName, double value, double minimum)
 		{
 			Pelvedor.Guard.AtLeast(parameterName, value, minimum);
-		}
-
-		internal static void C(string parameterName, Type type, Type baseType)
-		{
-			Pelvedor.Guard.NotNull(parameterName, type);
-			if (!baseType.IsAssignableFrom(type))
-			{
-				throw new ArgumentException(string.Format("{0} does not derive from {1}.", type, baseType), parameterName);
-			}
 		}
 	}
 }

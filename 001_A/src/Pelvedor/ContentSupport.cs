@@ -71,7 +71,7 @@ namespace Pelvedor
 			set;
 		}
 
-		QPB Question
+		VTQuestion Question
 		{
 			get;
 			set;

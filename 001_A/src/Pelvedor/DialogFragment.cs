@@ -1,4 +1,5 @@
  using System;
+ using A;
  using Android.Content;
  using Android.Widget;
  using Android.Support.V4.App;

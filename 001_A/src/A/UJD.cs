@@ -1,0 +1,9 @@
+namespace A
+{
+	/// <summary>
+	/// A subscriber that ISubscriptionManager keeps (Subscribe, Unsubscribe, IsSubscribed).
+	/// </summary>
+	internal interface UJD
+	{
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// <see cref="SystemExtensions"/> under the names that copies of the framework in this folder give its
+	/// members: Q and N call an action, function or event when it is set (Dispatch), Q with a list of values
+	/// tells whether a value is one of them (In), T tells whether a text is missing or empty.
+	/// </summary>
+	internal static class WG
+	{
+		internal static void Q(Action action)
+		{
+			SystemExtensions.Dispatch(action);
+		}
+
+		internal static void N<T>(Action<T> action, T argument)
+		{
+			SystemExtensions.Dispatch(action, argument);
+		}
+
+		internal static TResult Q<T, TResult>(Func<T, TResult> function, T argument)
+		{
+			return SystemExtensions.Dispatch(function, argument);
+		}
+
+		internal static TResult Q<T1, T2, TResult>(Func<T1, T2, TResult> function, T1 argument1, T2 argument2)
+		{
+			return SystemExtensions.Dispatch(function, argument1, argument2);
+		}
+
+		internal static void Q(EventHandler handler, object sender, EventArgs e)
+		{
+			SystemExtensions.Dispatch(handler, sender, e);
+		}
+
+		internal static void Q<TEventArgs>(EventHandler handler, object sender, Func<TEventArgs> createEventArgs) where TEventArgs : EventArgs
+		{
+			SystemExtensions.Dispatch(handler, sender, createEventArgs);
+		}
+
+		internal static void Q<TEventArgs>(EventHandler<TEventArgs> handler, object sender, Func<TEventArgs> createEventArgs)
+		{
+			SystemExtensions.Dispatch(handler, sender, createEventArgs);
+		}
+
+		internal static bool Q<T>(T value, params T[] values)
+		{
+			return SystemExtensions.In(value, values);
+		}
+
+		internal static bool T(string value)
+		{
+			return string.IsNullOrEmpty(value);
+		}
+	}
+}
