@@ -42,6 +42,14 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// The application context, as code written against Android.App.Application reads it.
+		/// </summary>
+		internal static global::Android.Content.Context Context
+		{
+			get { return global::Android.App.Application.Context; }
+		}
+
+		/// <summary>
 		/// Application cache for downloaded images
 		/// </summary>
 		internal ImageHandler AppImageCache

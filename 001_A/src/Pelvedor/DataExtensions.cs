@@ -92,5 +92,22 @@ namespace Pelvedor
 		{
 			return list != null && index >= 0 && index < list.Count ? list[index] : defaultValue;
 		}
+
+		/// <summary>
+		/// Takes the handlers off the delegate one by one and returns what is left (null). The owner of the
+		/// event clears its field as well, so that no subscriber is kept alive through it.
+		/// </summary>
+		internal static Delegate Unwire(this Delegate handler)
+		{
+			if (handler == null)
+			{
+				return null;
+			}
+			foreach (var subscriber in handler.GetInvocationList())
+			{
+				handler = Delegate.Remove(handler, subscriber);
+			}
+			return handler;
+		}
 	}
 }

@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
 using A;
+using EU = Pelvedor.PreserveAttribute;
 
 namespace Pelvedor {
     /// <summary>

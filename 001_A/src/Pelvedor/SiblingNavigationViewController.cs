@@ -24,7 +24,7 @@ namespace Pelvedor
 	[Activity(WindowSoftInputMode = (SoftInput.AdjustResize | SoftInput.StateHidden), ConfigurationChanges = (ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize))]
 	partial class SiblingNavigationViewController : BaseActionBarActivity, IAMNextPrevious, IAMUpdateable, ICustomNavigation
 	{
-		DetailFragment _detailFragment;
+		Pelvedor.Core.Fragments.DetailFragment _detailFragment;
 		NextPreviousAdapter _itemsAdapter;
 
 		#region Properties
@@ -151,7 +151,7 @@ namespace Pelvedor
 
 			if (_detailFragment == null)
 			{
-				this._detailFragment = new DetailFragment(_itemsAdapter, 0, true)
+				this._detailFragment = new Pelvedor.Core.Fragments.DetailFragment(_itemsAdapter, 0, true)
 				{
 					Transition = TransitionEffect
 				};

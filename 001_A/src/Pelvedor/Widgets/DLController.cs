@@ -1545,7 +1545,7 @@ namespace Pelvedor.Widgets
         {
             // Does nothing once the controller is disposed, because the view cannot be attached
             // then.
-            if (this._displayedView != activeView && !IsDisposed())
+            if (this._displayedView != activeView && !this.IsDisposed())
             {
                 _displayedView = activeView;
                 activeView.DisplayAt(this, Resource.Id.dataContainer);

@@ -33,6 +33,7 @@ namespace Pelvedor.Core.Adapters
         protected HashSet<int> _displayedFragments = new HashSet<int>(); 
         protected bool _updating;
         protected bool _disposed;
+        protected bool IsDisposed => _disposed;
         protected object _updateLock = new object();
         public event EventHandler<KeyValueEventArgs<int, Java.Lang.Object>> OnItem;
         public event EventHandler<ViewPager.PageSelectedEventArgs> PageSelected; 
@@ -305,7 +306,7 @@ namespace Pelvedor.Core.Adapters
         {
             lock (_updateLock)
             {
-                if (_disposed || this.IsDisposed()) return;
+                if (_disposed || Pelvedor.AndroidExtensions.IsDisposed(this)) return;
                 if (!_curTransaction.IsDisposed())
                 {
                     try
