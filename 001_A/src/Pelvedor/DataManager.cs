@@ -1060,7 +1060,7 @@ namespace Pelvedor
                                 FindParentOfWidgetType(instance, "40EF0DE4-5B84-481B-9C6F-06E7D37943BE");    //this item is formerly gallery widget -> parent should be cmslist
 
             // This reads instance.Parent, so the instance must already have a parent.
-            var fromDataListController = typeof(CMSListController).IsAssignableFrom(instance.Parent.ControllerType);
+            var fromDataListController = typeof(Pelvedor.Widgets.PelveDorCMS.CMSListController).IsAssignableFrom(instance.Parent.ControllerType);
             if (cmsListParent == null || fromDataListController)
             {
                 // When no list widget ancestor is found, or the parent itself is a list

@@ -8,7 +8,9 @@ using Newtonsoft.Json.Converters;
 using A;
 using EU = Pelvedor.PreserveAttribute;
 
-namespace Pelvedor {
+// Its own namespace: the comment classes below are named Image, Actor and Object, which inside namespace
+// Pelvedor would hide System.Object (and the like) from every file of the namespace.
+namespace Pelvedor.GooglePlus {
     /// <summary>
     /// These classes mirror Google+ API JSON. DataMember carries no Name, so each property name is
     /// the JSON key, and the lower-case spelling must stay as it is.
@@ -290,7 +292,7 @@ namespace Pelvedor {
     }
 
     /// <summary>
-    /// Inside namespace Pelvedor, the simple name Object means this class, not System.Object. The
+    /// Inside this namespace, the simple name Object means this class, not System.Object. The
     /// keyword object still means System.Object.
     /// </summary>
     [Serializable]

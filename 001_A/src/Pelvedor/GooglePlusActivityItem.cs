@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 
 using EU = Pelvedor.PreserveAttribute;
 
-namespace Pelvedor {
+namespace Pelvedor.GooglePlus {
     /// <summary>
     /// One activity of a Google+ activity list (GooglePlusActivityRootObject.items). As with the other
     /// classes of GooglePlusActivities.cs, the member names are the JSON keys.

@@ -26,7 +26,7 @@ using Environment = Pelvedor.Core.Preferences.Environment;
 namespace Pelvedor
 {
     [Widget("Menu", 1, "tabbar")]
-    class MenuTabbar : TabMenuFragment, ISupportsApplicationItem, ICustomNavigation, IAMUpdateable
+    class MenuTabbar : Pelvedor.Components.Fragments.TabMenuFragment, ISupportsApplicationItem, ICustomNavigation, IAMUpdateable
     {
         internal int MaxTabs { get; set; }
 
