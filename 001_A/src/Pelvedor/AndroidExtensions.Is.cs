@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using Android.Views;
 
 namespace Pelvedor
 {
@@ -62,6 +64,65 @@ namespace Pelvedor
 		internal static TResult NotNull<T, TResult>(this T self, Func<T, TResult> func, TResult fallback = default(TResult)) where T : class
 		{
 			return self != null && func != null ? func(self) : fallback;
+		}
+
+		/// <summary>
+		/// The value, or defaultValue when it is null.
+		/// </summary>
+		internal static T Default<T>(this T value, T defaultValue) where T : class
+		{
+			return value ?? defaultValue;
+		}
+
+		/// <summary>
+		/// Runs the action after the view's next layout that changes its bounds; with once false, after
+		/// every such layout.
+		/// </summary>
+		internal static void OnLayout(this View self, Action action, bool once = true)
+		{
+			if (self == null || action == null)
+				return;
+			EventHandler<View.LayoutChangeEventArgs> handler = null;
+			handler = (sender, e) =>
+			{
+				if (once)
+					self.LayoutChange -= handler;
+				action();
+			};
+			self.LayoutChange += handler;
+		}
+
+		/// <summary>
+		/// Takes every handler off the object's events (the delegate fields behind them, on its class and
+		/// its bases), so that nothing it raises later reaches a screen that has closed.
+		/// </summary>
+		internal static void UnwireEvents(this object self)
+		{
+			if (self == null)
+				return;
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			for (var type = self.GetType(); type != null && type != typeof(object); type = type.BaseType)
+			{
+				foreach (var e in type.GetEvents(flags))
+				{
+					var field = type.GetField(e.Name, flags);
+					if (field != null && typeof(Delegate).IsAssignableFrom(field.FieldType))
+						field.SetValue(self, null);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Adds the views to the group in order (null ones are skipped) and returns the group.
+		/// </summary>
+		internal static TGroup AddViews<TGroup>(this TGroup self, params View[] views) where TGroup : ViewGroup
+		{
+			foreach (var view in views)
+			{
+				if (view != null)
+					self.AddView(view);
+			}
+			return self;
 		}
 	}
 }

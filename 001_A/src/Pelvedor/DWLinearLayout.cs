@@ -29,7 +29,9 @@ namespace Pelvedor
         }
         internal enum Orientation
         {
-            vertical, horizontal
+            vertical, horizontal,
+            // The spelling of Android.Widget.Orientation, as the layout code and subclasses write it.
+            Vertical = vertical, Horizontal = horizontal
         }
         /// <summary>
         /// Returns this so that calls can be chained.
@@ -38,6 +40,13 @@ namespace Pelvedor
         {
             base.Orientation = o;
             return this;
+        }
+        /// <summary>
+        /// Inside subclasses Orientation names the enum above; this takes it as the Android orientation.
+        /// </summary>
+        internal DWLinearLayout SetOrientation(Orientation o)
+        {
+            return SetOrientation(o == Orientation.vertical ? global::Android.Widget.Orientation.Vertical : global::Android.Widget.Orientation.Horizontal);
         }
         internal new Pelvedor.Style Style { get; set; }
         public DWLinearLayout(Context ctx) : base(ctx)
