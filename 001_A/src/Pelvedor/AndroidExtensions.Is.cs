@@ -124,5 +124,15 @@ namespace Pelvedor
 			}
 			return self;
 		}
+
+		/// <summary>
+		/// The bytes that the drawable's bitmap takes, as the drawable caches count their budget; 0 for a
+		/// drawable that holds no bitmap, or a recycled one.
+		/// </summary>
+		internal static int Memory(this global::Android.Graphics.Drawables.Drawable self)
+		{
+			var bitmap = (self as global::Android.Graphics.Drawables.BitmapDrawable)?.Bitmap;
+			return bitmap == null || bitmap.IsRecycled ? 0 : bitmap.ByteCount;
+		}
 	}
 }

@@ -76,7 +76,7 @@ namespace Pelvedor
             return Duration(DateTime.UtcNow.Ticks - ticks);
         }
 
-        public static DWAlignment AlignmentFromString(string value)
+        public static DWAlignment AlignmentFromString(this string value)
         {
             if (String.IsNullOrEmpty(value))
             {
@@ -103,7 +103,7 @@ namespace Pelvedor
             return DWAlignment.Default;
         }
 
-        public static DWAlignment HorizontalAlignment(DWAlignment align)
+        public static DWAlignment HorizontalAlignment(this DWAlignment align)
         {
             switch (align)
             {

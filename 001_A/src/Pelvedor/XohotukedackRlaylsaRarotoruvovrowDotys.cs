@@ -135,7 +135,7 @@ namespace Pelvedor
 			return layoutParams;
 		}
 
-		internal static GravityFlags AlignmentToGravityFlags (DWAlignment alignment, GravityFlags defaultValue = GravityFlags.Center)
+		internal static GravityFlags AlignmentToGravityFlags (this DWAlignment alignment, GravityFlags defaultValue = GravityFlags.Center)
 		{
 			switch (alignment) {
 			case DWAlignment.Bottom:
@@ -165,7 +165,7 @@ namespace Pelvedor
 			}
 		}
 
-		internal static ImageView.ScaleType AlignmentToScaleTypeTo (DWAlignment alignment, ImageView.ScaleType defaultScaleType)
+		internal static ImageView.ScaleType AlignmentToScaleTypeTo (this DWAlignment alignment, ImageView.ScaleType defaultScaleType)
 		{
 			switch (alignment) {
 			case DWAlignment.ScaleToFill:
@@ -179,7 +179,7 @@ namespace Pelvedor
 			}
 		}
 
-		internal static ImageView.ScaleType AlignmentToScaleTypeExtended (DWAlignment alignment, ImageView.ScaleType defaultScaleType)
+		internal static ImageView.ScaleType AlignmentToScaleTypeExtended (this DWAlignment alignment, ImageView.ScaleType defaultScaleType)
 		{
 			switch (alignment) {
 			case DWAlignment.ScaleToFill:

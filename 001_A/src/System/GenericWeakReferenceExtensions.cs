@@ -45,15 +45,5 @@ namespace System
 			reference.SetTarget(target);
 			return reference;
 		}
-
-		/// <summary>
-		/// True when the target is still there and, for an Android object, not torn down.
-		/// </summary>
-		internal static bool IsActive<T>(this WeakReference<T> reference) where T : class
-		{
-			var target = reference.GetTarget();
-			var javaObject = target as Java.Lang.Object;
-			return target != null && (javaObject == null || !Pelvedor.AndroidExtensions.IsDestroyed(javaObject));
-		}
 	}
 }

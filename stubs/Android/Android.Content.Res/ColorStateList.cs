@@ -26,5 +26,15 @@ namespace Android.Content.Res
 				return colors.Length > 0 ? colors[0] : 0;
 			}
 		}
+
+		/// <summary>The color of the first entry whose states all hold in stateSet, else defaultColor.</summary>
+		public int GetColorForState(int[] stateSet, int defaultColor)
+		{
+			stateSet = stateSet ?? new int[0];
+			for (int i = 0; i < states.Length; i++)
+				if (states[i].All(s => s < 0 ? !stateSet.Contains(-s) : stateSet.Contains(s)))
+					return colors[i];
+			return defaultColor;
+		}
 	}
 }

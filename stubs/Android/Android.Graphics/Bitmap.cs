@@ -57,6 +57,8 @@ namespace Android.Graphics
 
 		public int Width { get { return Native.Width; } }
 		public int Height { get { return Native.Height; } }
+		/// <summary>The bytes of its pixels (row bytes times height).</summary>
+		public int ByteCount { get { return Native.ByteCount; } }
 		public bool IsMutable { get; private set; }
 
 		internal void MakeImmutable()

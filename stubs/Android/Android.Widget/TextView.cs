@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using Android.Content;
+using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Runtime;
@@ -230,11 +231,36 @@ namespace Android.Widget
 
 		// Look
 
-		public virtual Color CurrentTextColor { get; private set; } = Color.Black;
+		Color currentTextColor = Color.Black;
+
+		/// <summary>The text color now: from TextColors for the view's state when a list was set.</summary>
+		public virtual Color CurrentTextColor
+		{
+			get
+			{
+				if (TextColors == null)
+					return currentTextColor;
+				var state = new System.Collections.Generic.List<int>();
+				if (Enabled) state.Add(Android.Resource.Attribute.StateEnabled);
+				if (Selected) state.Add(Android.Resource.Attribute.StateSelected);
+				if (Pressed) state.Add(Android.Resource.Attribute.StatePressed);
+				if (IsFocused) state.Add(Android.Resource.Attribute.StateFocused);
+				return new Color(TextColors.GetColorForState(state.ToArray(), TextColors.DefaultColor));
+			}
+		}
+
+		public ColorStateList TextColors { get; private set; }
 
 		public virtual void SetTextColor(Color color)
 		{
-			CurrentTextColor = color;
+			TextColors = null;
+			currentTextColor = color;
+			Invalidate();
+		}
+
+		public virtual void SetTextColor(ColorStateList colors)
+		{
+			TextColors = colors;
 			Invalidate();
 		}
 
