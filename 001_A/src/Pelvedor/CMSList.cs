@@ -87,6 +87,15 @@ namespace Pelvedor
             return (CMSList)base.Prepare();
         }
 
+        /// <summary>
+        /// The name under which the items hold the first field that matches, or null when no field matches.
+        /// </summary>
+        public string GetPathForFieldWithExpression(Func<AMDataField, bool> expression)
+        {
+            var field = DataFields == null ? null : DataFields.FirstOrDefault(expression);
+            return field == null ? null : field.Name;
+        }
+
         #region Scripting functions
 
         [Obfuscation(Exclude = true)]

@@ -670,7 +670,7 @@ namespace Pelvedor
 			if (string.IsNullOrEmpty(service))
 				return false;
 
-			var ws = DreamApp.GetWebserviceByName(service, StringComparison.OrdinalIgnoreCase);
+			var ws = AppData.MitaDex.DreamApp.GetWebserviceByName(service, StringComparison.OrdinalIgnoreCase);
 
 			return ws != null && ws.HasAuthorization;
 		}
@@ -681,7 +681,7 @@ namespace Pelvedor
 		{
 			if (string.IsNullOrEmpty(service))
 				return false;
-			var ws = DreamApp.GetWebserviceByName(service, StringComparison.OrdinalIgnoreCase);
+			var ws = AppData.MitaDex.DreamApp.GetWebserviceByName(service, StringComparison.OrdinalIgnoreCase);
 
 			return ws != null && ws.IsAuthorized;
 		}

@@ -12,7 +12,6 @@ using Android.OS;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using AppData;
 using Pelvedor.Core;
 using Pelvedor.Core.Base;
 using Pelvedor.Widgets.DataList;

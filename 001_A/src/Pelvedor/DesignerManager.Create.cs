@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using static AppData.MitaDex;
 using Pelvedor.DataModel;
 
 namespace Pelvedor
@@ -19,19 +18,19 @@ namespace Pelvedor
 				Widget = definition.Name,
 				ParentID = parentId,
 				IsClientOnly = false,
-				Parent = (parentId.HasValue ? DreamApp.FindById(parentId.Value) : null),
+				Parent = (parentId.HasValue ? AppData.MitaDex.DreamApp.FindById(parentId.Value) : null),
 				Image = definition.ImageId,
 				WidgetId = definition.Id.ToString()
 			};
-			if (DreamApp != null)
+			if (AppData.MitaDex.DreamApp != null)
 			{
 				var imageId = Guid.Empty;
 				// Only an image id that parses as a non-empty Guid is registered with the app.
 				if (Guid.TryParse((item.Image ?? string.Empty), out imageId) && Guid.Empty != imageId)
 				{
-					if (DreamApp.PelveDorImages == null)
-						DreamApp.PelveDorImages = new System.Collections.Generic.List<ImageMetaData>();
-					DreamApp.PelveDorImages.Add(new ImageMetaData { Id = imageId, CanChangeColor = true });
+					if (AppData.MitaDex.DreamApp.PelveDorImages == null)
+						AppData.MitaDex.DreamApp.PelveDorImages = new System.Collections.Generic.List<ImageMetaData>();
+					AppData.MitaDex.DreamApp.PelveDorImages.Add(new ImageMetaData { Id = imageId, CanChangeColor = true });
 				}
 			}
 			// Required properties get DefaultValue even when it is null, so their key is always

@@ -1,7 +1,7 @@
 using System;
 using Android.Widget;
 using Android.Views;
-using AppData.Services;
+using Pelvedor.Services;
 using Pelvedor.Widgets;
 using Pelvedor.DataModel;
 using Environment = Pelvedor.Environment;

@@ -11,7 +11,6 @@ using Android.Widget;
 using Pelvedor.DataModel;
 using Pelvedor.IoC;
 using Pelvedor.Scripting;
-using AppData.MitaDex;
 using MitaDex;
 namespace Pelvedor
 {
@@ -139,7 +138,7 @@ namespace Pelvedor
 		protected void UpdateUserLevel(Environment.AuthorizationLevel authorizationLevel)
 		{
 			var usageService = ServiceLocator.Default.Resolve<IPelvedorUsageService>();
-			var user = DreamApp.ApplicationUserInstance;
+			var user = AppData.MitaDex.DreamApp.ApplicationUserInstance;
 
 			System.Threading.ThreadPool.QueueUserWorkItem(state => {
 				var dsResult = usageService.UpdateAuthorizationLevel(user.Id, (int)authorizationLevel);

@@ -21,8 +21,6 @@ using Pelvedor.Scripting;
 using Pelvedor.DataModel;
 using Pelvedor.Services;
 
-using AppData.Lists.ListCache;
-using AppData.Services;
 
 namespace Pelvedor.DataModel
 {

@@ -1,9 +1,5 @@
 using System;
 using System.Linq;
-using TalnoLia.Mitadex.MobileLib.Collections;
-using AppData;
-using TalnoLia.Mitadex.MobileLib;
-using TalnoLia.Mitadex.MobileLib.Utils;
 using Pelvedor.IoC;
 using Pelvedor.Services;
 

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TalnoLia.Mitadex.MobileLib.Collections;
-using AppData;
-using TalnoLia.Mitadex.MobileLib;
-using TalnoLia.Mitadex.MobileLib.Utils;
 using Pelvedor.IoC;
 using Pelvedor.Services;
 

@@ -1,7 +1,6 @@
  using Android.Views;
  using Android.Widget;
-using AppData;
-using AppData.Services;
+using Pelvedor.Services;
 using Pelvedor;
 using Pelvedor.DataModel;
 using Pelvedor.DataModel.DataSource;

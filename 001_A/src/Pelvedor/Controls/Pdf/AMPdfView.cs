@@ -12,8 +12,7 @@ using Android.Views.Animations;
 using Java.IO;
 using Java.Net;
 
-using AppData.Models;
-using AppData.Services;
+using Pelvedor.Services;
 
 using Pelvedor.Controls.ActionBar;
 

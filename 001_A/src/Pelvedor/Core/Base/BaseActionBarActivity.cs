@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using Pelvedor.Controls.ActionBar;
-using AppData.MitaDex;
 using Android.Support.V7.Widget;
 using System;
 using System.Collections.Generic;
@@ -172,7 +171,7 @@ namespace Pelvedor.Core.Base
 				AMActionBar.AddInfoButton(InfoButtonClicked);
 				// The info entry moves into the bar button, so it is dropped from the menu's
 				// children.
-				ApplicationItem.Children.Remove(DreamApp.AppInfo);
+				ApplicationItem.Children.Remove(AppData.MitaDex.DreamApp.AppInfo);
 			}
 		}
 
@@ -183,7 +182,7 @@ namespace Pelvedor.Core.Base
 
 		private void DisplayInfoPopup()
 		{
-            var options = SettingsBuilder.BuildOptionMenu(DreamApp.AppInfo);
+            var options = SettingsBuilder.BuildOptionMenu(AppData.MitaDex.DreamApp.AppInfo);
             View target = AMActionBar.GetInfoButton();
             if (!target.IsDestroyed())
 			{
