@@ -54,6 +54,14 @@ namespace MitaDex
 			return double.TryParse(value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out number) && number != 0;
 		}
 
+		/// <summary>
+		/// As StringToBool, with the given value for an empty or missing text.
+		/// </summary>
+		internal static bool StringToBool(this string value, bool defaultValue)
+		{
+			return string.IsNullOrWhiteSpace(value) ? defaultValue : StringToBool(value);
+		}
+
 		internal static bool DBBool(this object value)
 		{
 			if (IsEmpty(value))

@@ -21,7 +21,9 @@ namespace Pelvedor
 		/// </summary>
 		internal static readonly ApplicationInfo Empty = new ApplicationInfo();
 
-		private readonly Dictionary<Guid, CMSList> cmsData = new Dictionary<Guid, CMSList>();
+		private readonly CmsData cmsData = new CmsData();
+
+		private readonly Dictionary<Type, object> dataConnectors = new Dictionary<Type, object>();
 
 		public ApplicationInfo()
 		{
@@ -105,6 +107,15 @@ namespace Pelvedor
 
 		public string SubTitle { get; set; }
 
+		/// <summary>From the server's list of the designer's apps: a demo app, an app of this designer, a published app, last change.</summary>
+		public bool IsDemo { get; set; }
+
+		public bool IsOwner { get; set; }
+
+		public bool IsLive { get; set; }
+
+		public DateTime ModifiedOn { get; set; }
+
 		#endregion
 
 		/// <summary>
@@ -166,9 +177,23 @@ namespace Pelvedor
 
 		/// <summary>The app's CMS lists by list id. Lock it while changing it.</summary>
 		[XmlIgnore]
-		internal Dictionary<Guid, CMSList> CmsData
+		internal CmsData CmsData
 		{
 			get { return cmsData; }
+		}
+
+		/// <summary>The image lists of the app (ImageLists table of its structure).</summary>
+		[XmlIgnore]
+		internal ImageList ImageList { get; set; }
+
+		/// <summary>The actions shared by the app's screens, by name; made on first use (ActionList).</summary>
+		[XmlIgnore]
+		internal Dictionary<string, AMAction> Actions { get; set; }
+
+		/// <summary>The app's "AppInfo" item, or null when it has none.</summary>
+		internal ApplicationItem AppInfo
+		{
+			get { return Items.FirstOrDefault(item => item.Widget == AppData.APP_INFO_WIDGET_NAME); }
 		}
 
 		/// <summary>The first "Menu" under the root: the screen the app opens with.</summary>
@@ -322,6 +347,24 @@ namespace Pelvedor
 			}
 
 			return block;
+		}
+
+		/// <summary>
+		/// The app's one instance of the given data connector type, made on first use and shared by all
+		/// the items that use the connector.
+		/// </summary>
+		internal object DataConnectorInstance(Type connectorType)
+		{
+			lock (dataConnectors)
+			{
+				object connector;
+				if (!dataConnectors.TryGetValue(connectorType, out connector))
+				{
+					connector = Activator.CreateInstance(connectorType, true);
+					dataConnectors.Add(connectorType, connector);
+				}
+				return connector;
+			}
 		}
 
 		/// <summary>The CMS lists that belong to the given item (a widget or a web service).</summary>

@@ -19,7 +19,7 @@ namespace Pelvedor
     /// before this class's own script properties.
     /// </summary>
     [DebuggerDisplay("{Caption} [{IdDbg}]({ControllerType.Name},{VariableName})")]
-    internal class ApplicationItem
+    internal partial class ApplicationItem
         : AMObject
         , IScriptableProperties
     {

@@ -76,7 +76,7 @@ namespace Pelvedor
             return Duration(DateTime.UtcNow.Ticks - ticks);
         }
 
-        public static DWAlignment AlignmentFromString(string value)
+        public static DWAlignment AlignmentFromString(this string value)
         {
             if (String.IsNullOrEmpty(value))
             {
@@ -103,7 +103,7 @@ namespace Pelvedor
             return DWAlignment.Default;
         }
 
-        public static DWAlignment HorizontalAlignment(DWAlignment align)
+        public static DWAlignment HorizontalAlignment(this DWAlignment align)
         {
             switch (align)
             {
@@ -123,7 +123,7 @@ namespace Pelvedor
             return DWAlignment.Default;
         }
 
-        public static DWAlignment VerticalAlignment(DWAlignment align)
+        public static DWAlignment VerticalAlignment(this DWAlignment align)
         {
             switch (align)
             {
@@ -216,7 +216,7 @@ namespace Pelvedor
             return HasParentOfWidgetType(parent, widgetId, skipClientOnlyItems);
         }
 
-        internal static ApplicationItem FindParent(ApplicationItem start, Func<ApplicationItem, bool> condition)
+        internal static ApplicationItem FindParent(this ApplicationItem start, Func<ApplicationItem, bool> condition)
         {
             if (start == null || condition == null)
             {

@@ -64,5 +64,42 @@ namespace Pelvedor
         potentialDescendant.IsSubclassOf(currentType)
         || potentialDescendant == currentType;
     }
+      /// <summary>
+    /// True when type is baseType, derives from it or implements it; false for a null type.
+    /// </summary>
+    internal static bool Extends(this Type type, Type baseType)
+    {
+      return type != null && baseType != null && baseType.IsAssignableFrom(type);
+    }
+
+    /// <summary>
+    /// An instance through the parameterless constructor (public or not), as T.
+    /// </summary>
+    internal static T CreateInstance<T>(this Type type)
+    {
+      return (T)Activator.CreateInstance(type, true);
+    }
+
+    /// <summary>
+    /// An instance through the constructor that takes one argument of the given type.
+    /// </summary>
+    internal static T CreateInstance<T>(this Type type, Type argumentType, object argument)
+    {
+      return type.CreateInstance<T>(new[] { argumentType }, new[] { argument });
+    }
+
+    /// <summary>
+    /// An instance through the constructor (public or not) whose parameters are the given types;
+    /// MissingMethodException when the type has no such constructor.
+    /// </summary>
+    internal static T CreateInstance<T>(this Type type, Type[] argumentTypes, object[] arguments)
+    {
+      var constructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, argumentTypes, null);
+      if (constructor == null)
+      {
+        throw new MissingMethodException(type.FullName, ".ctor(" + string.Join(", ", argumentTypes.Select(t => t.Name)) + ")");
+      }
+      return (T)constructor.Invoke(arguments);
+    }
   }
 }

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+
+namespace Pelvedor
+{
+    /// <summary>
+    /// The names that the copies of the framework in A/ (as DPI) give to members of the application item,
+    /// each the member it stands for, and the short id that the debugger display shows.
+    /// </summary>
+    internal partial class ApplicationItem
+    {
+        /// <summary>ServerId under the copies' name.</summary>
+        internal Guid? XE
+        {
+            get { return ServerId; }
+        }
+
+        /// <summary>CreateChild under the copies' name.</summary>
+        internal ApplicationItem UE(string caption, Type controllerType, bool appendToApp = true, object dataObject = null, params KeyValuePair<string, string>[] customProperties)
+        {
+            return CreateChild(caption, controllerType, appendToApp, dataObject, customProperties);
+        }
+
+        /// <summary>UpdateFrom under the copies' name.</summary>
+        internal ApplicationItem ME(ApplicationItem other, bool excludeIsClientOnly = false, bool includeArguments = false, bool includeCustomProperties = true)
+        {
+            return UpdateFrom(other, excludeIsClientOnly, includeArguments, includeCustomProperties);
+        }
+
+        /// <summary>The first eight hex digits of the Id, enough to tell items apart in the debugger and logs.</summary>
+        internal string IdDbg
+        {
+            get { return Id.ToString("N").Substring(0, 8); }
+        }
+    }
+}

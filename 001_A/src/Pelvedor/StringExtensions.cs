@@ -1,0 +1,52 @@
+using System;
+using System.Globalization;
+
+namespace Pelvedor
+{
+	/// <summary>
+	/// Short forms on strings and values: formatting (F, With), null to empty, whole numbers with a
+	/// fallback, text without HTML.
+	/// </summary>
+	internal static class StringExtensions
+	{
+		/// <summary>string.Format with the text as the format.</summary>
+		internal static string F(this string format, params object[] args)
+		{
+			return string.Format(format, args);
+		}
+
+		/// <summary>The value put into the given format: 3.F("Item_{0}") is "Item_3".</summary>
+		internal static string F(this int value, string format)
+		{
+			return string.Format(format, value);
+		}
+
+		/// <summary>string.Format with the text as the format.</summary>
+		internal static string With(this string format, params object[] args)
+		{
+			return string.Format(format, args);
+		}
+
+		internal static string EmptyIfNull(this string value)
+		{
+			return value ?? string.Empty;
+		}
+
+		internal static string OrEmpty(this string value)
+		{
+			return value ?? string.Empty;
+		}
+
+		/// <summary>The whole number in the text, or defaultValue when it holds none.</summary>
+		internal static int TryParsIntDefault(this string input, int defaultValue)
+		{
+			return Validation.TryParsIntDefault(input, defaultValue);
+		}
+
+		/// <summary>The text without its HTML tags (DataExtensions.RemoveHtmlTags).</summary>
+		internal static string StripHtml(this string html)
+		{
+			return html.RemoveHtmlTags();
+		}
+	}
+}
