@@ -11,6 +11,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics;
+using static Pelvedor.Environment;
 
 namespace Pelvedor
 {

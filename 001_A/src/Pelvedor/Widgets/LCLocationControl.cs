@@ -10,7 +10,7 @@ using Pelvedor.IoC;
 using Pelvedor.Services;
 using Pelvedor.Widgets;
 using MitaDex;
-using Environment;
+using static Pelvedor.Environment;
 using static MitaDex.Global;
 using Math = System.Math;
 

@@ -9,8 +9,7 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using Pelvedor.DataModel;
 using MitaDex;
-using Environment;
-using ULog;
+using static Pelvedor.Environment;
 
 namespace Pelvedor.Widgets {
 	/// <summary>

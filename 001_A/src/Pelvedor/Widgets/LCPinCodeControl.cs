@@ -1,5 +1,6 @@
+using System;
 using MitaDex;
-using Environment;
+using static Pelvedor.Environment;
 using Pelvedor.DataModel;
 using Pelvedor.Services;
 using Android.Content;

@@ -6,7 +6,7 @@ using Android.Views;
 using Pelvedor.Components.Views;
 using Pelvedor.Controls;
 using Pelvedor.Controls.Fragments;
-using Environment;
+using static Pelvedor.Environment;
 
 namespace Pelvedor.Widgets.DataList
 {
