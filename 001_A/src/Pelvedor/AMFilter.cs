@@ -73,7 +73,7 @@ namespace Pelvedor
 					
 					return subFilter;
 				}
-				Pelvedor.Log.Warning("couldn't resolve path from list:{0},  path:{1}", listDefinition, fieldPath);
+				Log.Warning("couldn't resolve path from list:{0},  path:{1}", listDefinition, fieldPath);
 				return null;
 			}
 			else

@@ -36,6 +36,13 @@ namespace Pelvedor
 		/// <summary>
 		/// The application context.
 		/// </summary>
+		/// <summary>The Android application context (what Android.App.Application.Context gives), under
+		/// this class's name, which hides Android's inside namespace Pelvedor.</summary>
+		internal static global::Android.Content.Context Context
+		{
+			get { return global::Android.App.Application.Context; }
+		}
+
 		internal static global::Android.Content.Context MainContext
 		{
 			get { return global::Android.App.Application.Context; }
