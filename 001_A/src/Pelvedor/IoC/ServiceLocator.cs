@@ -30,6 +30,12 @@ namespace Pelvedor.IoC
 			}
 		}
 
+		/// <summary>The one locator, under the name that some callers use (Default).</summary>
+		internal static ServiceLocator Current
+		{
+			get { return Default; }
+		}
+
 		public bool EnableDependencyInjection { get; set; }
 
 		private readonly object synchronizationToken;
@@ -58,6 +64,12 @@ namespace Pelvedor.IoC
 
 				return true;
 			}
+		}
+
+		/// <summary>IsTypeRegistered under the name that some callers use.</summary>
+		public bool IsRegistered(Type serviceType)
+		{
+			return IsTypeRegistered(serviceType);
 		}
 
 		public bool IsTypeRegistered(Type serviceType)
