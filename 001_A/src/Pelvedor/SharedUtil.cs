@@ -123,7 +123,7 @@ namespace Pelvedor
             return DWAlignment.Default;
         }
 
-        public static DWAlignment VerticalAlignment(DWAlignment align)
+        public static DWAlignment VerticalAlignment(this DWAlignment align)
         {
             switch (align)
             {
@@ -216,7 +216,7 @@ namespace Pelvedor
             return HasParentOfWidgetType(parent, widgetId, skipClientOnlyItems);
         }
 
-        internal static ApplicationItem FindParent(ApplicationItem start, Func<ApplicationItem, bool> condition)
+        internal static ApplicationItem FindParent(this ApplicationItem start, Func<ApplicationItem, bool> condition)
         {
             if (start == null || condition == null)
             {
