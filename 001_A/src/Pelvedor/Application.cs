@@ -33,9 +33,6 @@ namespace Pelvedor
 			set;
 		}
 
-		/// <summary>
-		/// The application context.
-		/// </summary>
 		/// <summary>The Android application context (what Android.App.Application.Context gives), under
 		/// this class's name, which hides Android's inside namespace Pelvedor.</summary>
 		internal static global::Android.Content.Context Context
@@ -43,15 +40,10 @@ namespace Pelvedor
 			get { return global::Android.App.Application.Context; }
 		}
 
-		internal static global::Android.Content.Context MainContext
-		{
-			get { return global::Android.App.Application.Context; }
-		}
-
 		/// <summary>
-		/// The application context, as code written against Android.App.Application reads it.
+		/// The application context.
 		/// </summary>
-		internal static global::Android.Content.Context Context
+		internal static global::Android.Content.Context MainContext
 		{
 			get { return global::Android.App.Application.Context; }
 		}
