@@ -3,7 +3,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Pelvedor.Scripting.Internals {
 
-    class VariableSymbol
+    public class VariableSymbol
     {
         public string Name { get; set; }
 
