@@ -13,7 +13,7 @@ namespace Pelvedor
 	/// here. The app's loaded definition (its items, tree, lists and web services) is kept in the
 	/// internal members and filled by the application service when the app is loaded.
 	/// </summary>
-	public class ApplicationInfo
+	public partial class ApplicationInfo
 	{
 		/// <summary>
 		/// Stands for "no app". Callers compare against it and read its drawing number, so that is empty

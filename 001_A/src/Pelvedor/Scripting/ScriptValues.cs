@@ -92,7 +92,7 @@ namespace Pelvedor.Scripting
 				return scriptable.GetProperty(name);
 
 			var type = target.GetType();
-			var getter = type.FindScriptProp(name, false);
+			var getter = Usable(ScriptType(target).FindScriptProp(name, false), target) ?? Usable(type.FindScriptProp(name, false), target);
 			if (getter != null)
 				return getter.Invoke(getter.IsStatic ? null : target, getter.IsStatic ? new[] { target } : new object[0]);
 
@@ -128,7 +128,7 @@ namespace Pelvedor.Scripting
 			}
 
 			var type = target.GetType();
-			var setter = type.FindScriptProp(name, true);
+			var setter = Usable(ScriptType(target).FindScriptProp(name, true), target) ?? Usable(type.FindScriptProp(name, true), target);
 			if (setter != null)
 			{
 				var parameters = setter.GetParameters();
@@ -168,6 +168,31 @@ namespace Pelvedor.Scripting
 			throw new ScriptExecuteException(string.Format("'{0}' has no member '{1}' to set", type.Name, name));
 		}
 
+		/// <summary>
+		/// The class that gives an object's script members: for an application item the widget
+		/// class that shows it (its static accessors take the item), else the object's own class.
+		/// </summary>
+		static Type ScriptType(object target)
+		{
+			var item = target as ApplicationItem;
+			if (item != null && item.ControllerType != null)
+				return item.ControllerType;
+			return target.GetType();
+		}
+
+		/// <summary>
+		/// The method when it can be called for the target: a static one, or one of the target's
+		/// own class.
+		/// </summary>
+		static MethodInfo Usable(MethodInfo method, object target)
+		{
+			if (method == null)
+				return null;
+			if (method.IsStatic || method.DeclaringType.IsInstanceOfType(target))
+				return method;
+			return null;
+		}
+
 		static PropertyInfo StringIndexer(Type type)
 		{
 			return type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
@@ -189,7 +214,9 @@ namespace Pelvedor.Scripting
 			var scriptable = target as IScriptableProperties;
 			if (scriptable != null)
 				method = scriptable.GetMethod(name, types);
-			method = method ?? type.FindScriptMethod(name, types, true) ?? type.FindScriptMethod(name, types, false) ?? FindMethod(target, name, types);
+			var scriptType = ScriptType(target);
+			method = method ?? Usable(scriptType.FindScriptMethod(name, types, true), target) ?? Usable(scriptType.FindScriptMethod(name, types, false), target)
+				?? Usable(type.FindScriptMethod(name, types, true), target) ?? Usable(type.FindScriptMethod(name, types, false), target) ?? FindMethod(target, name, types);
 			if (method == null)
 				throw new ScriptExecuteException(string.Format("'{0}' has no method '{1}' taking {2} argument(s)", type.Name, name, arguments.Count));
 

@@ -1,0 +1,26 @@
+namespace Pelvedor.Scripting
+{
+	/// <summary>
+	/// 
+		/// <summary>The text shown; the same as Value.</summary>
+		public string Text
+		{
+			get { return Value; }
+			set { Value = value; }
+		}
+
+	/// </summary>
+	[Preserve(AllMembers = true)]
+	internal class LabelProxy : ControlProxy
+	{
+		public LabelProxy(DWLabel control)
+			: base(control)
+		{
+		}
+
+		public DWLabel LabelView
+		{
+			get { return view as DWLabel; }
+		}
+	}
+}
