@@ -1,7 +1,7 @@
 namespace Pelvedor.Scripting
 {
 	/// <summary>
-	/// 
+	/// What scripts see of a button: its value is its caption.
 	/// </summary>
 	[Preserve(AllMembers = true)]
 	internal class ButtonProxy : ControlProxy
@@ -14,6 +14,46 @@ namespace Pelvedor.Scripting
 		public DWButton Button
 		{
 			get { return view as DWButton; }
+		}
+
+		private readonly System.Collections.Generic.List<System.EventHandler> clickHandlers = new System.Collections.Generic.List<System.EventHandler>();
+
+		/// <summary>The caption; the same as Value.</summary>
+		public string Title
+		{
+			get { return Value; }
+			set { Value = value; }
+		}
+
+		public bool Enabled
+		{
+			get { return Button != null && Button.Enabled; }
+			set
+			{
+				if (Button != null)
+					Button.Enabled = value;
+			}
+		}
+
+		/// <summary>
+		/// Runs the action on each click of the button, until the proxy is destroyed.
+		/// </summary>
+		public void BindClick(System.Action action)
+		{
+			if (Button == null || action == null)
+				return;
+			System.EventHandler handler = (sender, e) => action();
+			clickHandlers.Add(handler);
+			Button.OnClick += handler;
+		}
+
+		public override void Destroy()
+		{
+			if (Button != null)
+				foreach (var handler in clickHandlers)
+					Button.OnClick -= handler;
+			clickHandlers.Clear();
+			base.Destroy();
 		}
 	}
 }

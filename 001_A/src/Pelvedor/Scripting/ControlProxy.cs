@@ -105,6 +105,16 @@ namespace Pelvedor.Scripting
 		}
 
 		/// <summary>
+		/// Called when the layout is torn down, before the view is disposed: drops the link to
+		/// the caption. Subclasses also detach what they hooked on the control.
+		/// </summary>
+		public virtual void Destroy()
+		{
+			label = null;
+			labelContainer = null;
+		}
+
+		/// <summary>
 		/// Text of a value as scripts see it: numbers and dates in the invariant culture.
 		/// </summary>
 		internal static string ToText(object value)

@@ -1,17 +1,7 @@
 namespace Pelvedor.Scripting
 {
 	/// <summary>
-	/// 
-		public System.DateTime Date
-		{
-			get { return Picker != null ? Picker.Date : default(System.DateTime); }
-			set
-			{
-				if (Picker != null)
-					Picker.Date = value;
-			}
-		}
-
+	/// What scripts see of a date picker: Date is the date chosen; the value is its text.
 	/// </summary>
 	[Preserve(AllMembers = true)]
 	internal class DateTimePickerProxy : ControlProxy
@@ -24,6 +14,16 @@ namespace Pelvedor.Scripting
 		public DWDatePickerView Picker
 		{
 			get { return view as DWDatePickerView; }
+		}
+
+		public System.DateTime Date
+		{
+			get { return Picker != null ? Picker.Date : default(System.DateTime); }
+			set
+			{
+				if (Picker != null)
+					Picker.Date = value;
+			}
 		}
 	}
 }

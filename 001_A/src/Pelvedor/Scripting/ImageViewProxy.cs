@@ -1,7 +1,7 @@
 namespace Pelvedor.Scripting
 {
 	/// <summary>
-	/// 
+	/// What scripts see of an image: its value is the image's source.
 	/// </summary>
 	[Preserve(AllMembers = true)]
 	internal class ImageViewProxy : ControlProxy

@@ -1,14 +1,7 @@
 namespace Pelvedor.Scripting
 {
 	/// <summary>
-	/// 
-		/// <summary>The text shown; the same as Value.</summary>
-		public string Text
-		{
-			get { return Value; }
-			set { Value = value; }
-		}
-
+	/// What scripts see of a label: its value is its text.
 	/// </summary>
 	[Preserve(AllMembers = true)]
 	internal class LabelProxy : ControlProxy
@@ -21,6 +14,13 @@ namespace Pelvedor.Scripting
 		public DWLabel LabelView
 		{
 			get { return view as DWLabel; }
+		}
+
+		/// <summary>The text shown; the same as Value.</summary>
+		public string Text
+		{
+			get { return Value; }
+			set { Value = value; }
 		}
 	}
 }

@@ -1,7 +1,7 @@
 namespace Pelvedor.Scripting
 {
 	/// <summary>
-	/// 
+	/// What scripts see of a movie player; it is shown and hidden like any control.
 	/// </summary>
 	[Preserve(AllMembers = true)]
 	internal class MovieProxy : ControlProxy

@@ -1,7 +1,7 @@
 namespace Pelvedor.Scripting
 {
 	/// <summary>
-	/// 
+	/// What scripts see of a picker wheel: its value is the chosen item.
 	/// </summary>
 	[Preserve(AllMembers = true)]
 	internal class PickerWheelProxy : ControlProxy

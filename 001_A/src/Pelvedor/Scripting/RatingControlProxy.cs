@@ -1,18 +1,7 @@
 namespace Pelvedor.Scripting
 {
 	/// <summary>
-	/// 
-		public override string Value
-		{
-			get { return Rating != null ? ToText(Rating.Rating) : null; }
-			set
-			{
-				float rating;
-				if (Rating != null && float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out rating))
-					Rating.Rating = rating;
-			}
-		}
-
+	/// What scripts see of a rating: its value is the number of stars given.
 	/// </summary>
 	[Preserve(AllMembers = true)]
 	internal class RatingControlProxy : ControlProxy
@@ -25,6 +14,17 @@ namespace Pelvedor.Scripting
 		public DWRatingControl Rating
 		{
 			get { return view as DWRatingControl; }
+		}
+
+		public override string Value
+		{
+			get { return Rating != null ? ToText(Rating.Rating) : null; }
+			set
+			{
+				float rating;
+				if (Rating != null && float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out rating))
+					Rating.Rating = rating;
+			}
 		}
 	}
 }

@@ -1,7 +1,7 @@
 namespace Pelvedor.Scripting
 {
 	/// <summary>
-	/// 
+	/// What scripts see of a signature field: its value is the signature drawn.
 	/// </summary>
 	[Preserve(AllMembers = true)]
 	internal class SignatureProxy : ControlProxy

@@ -1,18 +1,7 @@
 namespace Pelvedor.Scripting
 {
 	/// <summary>
-	/// 
-		public override string Value
-		{
-			get { return Tabs != null ? ToText(Tabs.SelectedIndex) : null; }
-			set
-			{
-				int index;
-				if (Tabs != null && int.TryParse(value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out index))
-					Tabs.SelectedIndex = index;
-			}
-		}
-
+	/// What scripts see of a tab bar: its value is the index of the selected tab.
 	/// </summary>
 	[Preserve(AllMembers = true)]
 	internal class TabsProxy : ControlProxy
@@ -25,6 +14,17 @@ namespace Pelvedor.Scripting
 		public DWTabView Tabs
 		{
 			get { return view as DWTabView; }
+		}
+
+		public override string Value
+		{
+			get { return Tabs != null ? ToText(Tabs.SelectedIndex) : null; }
+			set
+			{
+				int index;
+				if (Tabs != null && int.TryParse(value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out index))
+					Tabs.SelectedIndex = index;
+			}
 		}
 	}
 }

@@ -1,7 +1,7 @@
 namespace Pelvedor.Scripting
 {
 	/// <summary>
-	/// 
+	/// What scripts see of a web view: its value is the content it shows.
 	/// </summary>
 	[Preserve(AllMembers = true)]
 	internal class WebViewProxy : ControlProxy
