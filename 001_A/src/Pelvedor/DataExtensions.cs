@@ -29,6 +29,14 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// The name other parts of the app use for RemoveHtmlTags.
+		/// </summary>
+		internal static string StripHtml(this string html)
+		{
+			return RemoveHtmlTags(html);
+		}
+
+		/// <summary>
 		/// Entities such as "&amp;amp;" and "&amp;#233;" as the characters they stand for.
 		/// </summary>
 		internal static string HtmlDecode(this string html)

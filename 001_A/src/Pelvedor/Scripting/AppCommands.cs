@@ -128,7 +128,7 @@ namespace Pelvedor.Scripting
         [PelvedorMethod, Obfuscation(Exclude = true)]
         public void Tweet(string tweet)
         {
-            AppData.Services.IShareService.ShareWithTwitter(tweet);
+            AppData.Services.IShareService.ShareWithTwitter(tweet, null);
         }
         
         /// <summary>Share a message on Facebook</summary>

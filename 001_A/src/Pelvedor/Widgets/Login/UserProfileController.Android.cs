@@ -11,6 +11,7 @@ using Pelvedor.IoC;
 using Pelvedor.Logging;
 using Pelvedor.Services;
 using Pelvedor.Widgets.Login;
+using Pelvedor.Scripting;
 
 namespace Pelvedor.Widgets.Login
 {
