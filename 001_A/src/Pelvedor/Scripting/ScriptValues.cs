@@ -18,6 +18,7 @@ namespace Pelvedor.Scripting
 	internal static class ScriptValues
 	{
 		const BindingFlags Instance = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.IgnoreCase | BindingFlags.FlattenHierarchy;
+		const BindingFlags PublicInstance = BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase;
 
 		#region Evaluation helpers
 
@@ -96,11 +97,11 @@ namespace Pelvedor.Scripting
 			if (getter != null)
 				return getter.Invoke(getter.IsStatic ? null : target, getter.IsStatic ? new[] { target } : new object[0]);
 
-			var property = type.FindScriptProperty(name) ?? type.GetProperty(name, Instance);
+			var property = type.FindScriptProperty(name) ?? PublicProperty(type, name);
 			if (property != null && property.GetIndexParameters().Length == 0 && property.CanRead)
 				return property.GetValue(target, null);
 
-			var field = type.GetField(name, Instance);
+			var field = type.GetField(name, PublicInstance);
 			if (field != null)
 				return field.GetValue(target);
 
@@ -137,14 +138,14 @@ namespace Pelvedor.Scripting
 				return;
 			}
 
-			var property = type.FindScriptProperty(name) ?? type.GetProperty(name, Instance);
+			var property = type.FindScriptProperty(name) ?? PublicProperty(type, name);
 			if (property != null && property.GetIndexParameters().Length == 0 && property.CanWrite)
 			{
 				property.SetValue(target, ConvertTo(value, property.PropertyType), null);
 				return;
 			}
 
-			var field = type.GetField(name, Instance);
+			var field = type.GetField(name, PublicInstance);
 			if (field != null)
 			{
 				field.SetValue(target, ConvertTo(value, field.FieldType));
@@ -190,6 +191,21 @@ namespace Pelvedor.Scripting
 				return null;
 			if (method.IsStatic || method.DeclaringType.IsInstanceOfType(target))
 				return method;
+			return null;
+		}
+
+		/// <summary>
+		/// The public property of that name; where a class hides an inherited one ("new"), the
+		/// most derived.
+		/// </summary>
+		static PropertyInfo PublicProperty(Type type, string name)
+		{
+			for (var current = type; current != null; current = current.BaseType)
+			{
+				var property = current.GetProperty(name, PublicInstance | BindingFlags.DeclaredOnly);
+				if (property != null)
+					return property;
+			}
 			return null;
 		}
 
