@@ -1,0 +1,91 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members: the
+	/// copies of MitaDexManager.SwitchEnvironment (SBI.EnvironmentChanged) and of Log (DebugLog) show EU for
+	/// Environment, G and D for Url and OAuthUrl, arg for ClearInstance, JJI.H for Services.RegisterServices
+	/// and WU for IsHosted (the flag the framework's Log and LoginAsHost test at the same places).
+	/// </summary>
+	internal static class AJI
+	{
+		internal static MitaDexManager MitaDex
+		{
+			get { return AppData.MitaDex; }
+			set { AppData.MitaDex = value; }
+		}
+
+		internal static bool WU
+		{
+			get { return AppData.IsHosted; }
+		}
+
+		internal static AMEnvironment EU
+		{
+			get { return AppData.Environment; }
+			set { AppData.Environment = value; }
+		}
+
+		internal static string G
+		{
+			get { return AppData.Url; }
+			set { AppData.Url = value; }
+		}
+
+		internal static string D
+		{
+			get { return AppData.OAuthUrl; }
+			set { AppData.OAuthUrl = value; }
+		}
+
+		internal static double? Latitude
+		{
+			get { return AppData.Latitude; }
+			set { AppData.Latitude = value; }
+		}
+
+		internal static double? Longitude
+		{
+			get { return AppData.Longitude; }
+			set { AppData.Longitude = value; }
+		}
+
+		internal static void arg()
+		{
+			AppData.ClearInstance();
+		}
+
+		internal static class JJI
+		{
+			internal static void H()
+			{
+				AppData.Services.RegisterServices();
+			}
+		}
+
+		/// <summary>
+		/// The manager's members under the copy's names: BI (and CurrentApplication) is the running
+		/// application (DreamApp), VI sends the logs to the server (SaveLogs, as the framework's Log does
+		/// where the copy calls VI), amb reads an encrypted table.
+		/// </summary>
+		extension(MitaDexManager manager)
+		{
+			internal ApplicationInfo BI
+			{
+				get { return manager.DreamApp; }
+			}
+
+			internal ApplicationInfo CurrentApplication
+			{
+				get { return manager.DreamApp; }
+			}
+
+			internal void VI()
+			{
+				manager.SaveLogs();
+			}
+		}
+	}
+}
