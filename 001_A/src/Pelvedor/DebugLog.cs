@@ -494,7 +494,7 @@ namespace Pelvedor
 
         internal static DebugLog Error(Exception exception)
         {
-            DebugLog log = Instance.Write(DebugLog.Level.Error, "Exception {0}", new EWI(exception).ToString());
+            DebugLog log = Instance.Write(DebugLog.Level.Error, "Exception {0}", new DebuggableException(exception).ToString());
             return log;
         }
 
@@ -506,7 +506,7 @@ namespace Pelvedor
 
         internal static DebugLog Warning(Exception exception)
         {
-            DebugLog log = Instance.Write(DebugLog.Level.Warning, "Exception {0}", new EWI(exception).ToString());
+            DebugLog log = Instance.Write(DebugLog.Level.Warning, "Exception {0}", new DebuggableException(exception).ToString());
             return log;
         }
 
@@ -601,7 +601,7 @@ namespace Pelvedor
 
         internal static DebugLog Critical(Exception exception)
         {
-            DebugLog log = Instance.Write(DebugLog.Level.Critical, "Exception {0}", new EWI(exception).ToString());
+            DebugLog log = Instance.Write(DebugLog.Level.Critical, "Exception {0}", new DebuggableException(exception).ToString());
             return log;
         }
 
