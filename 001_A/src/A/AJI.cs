@@ -11,10 +11,9 @@ namespace A
 	/// </summary>
 	internal static class AJI
 	{
-		internal static MitaDexManager MitaDex
+		internal static Manager MitaDex
 		{
-			get { return AppData.MitaDex; }
-			set { AppData.MitaDex = value; }
+			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
 		}
 
 		internal static bool WU
@@ -66,12 +65,19 @@ namespace A
 		}
 
 		/// <summary>
-		/// The manager's members under the copy's names: BI (and CurrentApplication) is the running
-		/// application (DreamApp), VI sends the logs to the server (SaveLogs, as the framework's Log does
-		/// where the copy calls VI), amb reads an encrypted table.
+		/// AppData.MitaDex under the copy's names: BI (and CurrentApplication) is the running application
+		/// (DreamApp), VI sends the logs to the server (SaveLogs, as the framework's Log does where the copy
+		/// calls VI); the web addresses keep their names.
 		/// </summary>
-		extension(MitaDexManager manager)
+		internal sealed class Manager
 		{
+			readonly MitaDexManager manager;
+
+			internal Manager(MitaDexManager manager)
+			{
+				this.manager = manager;
+			}
+
 			internal ApplicationInfo BI
 			{
 				get { return manager.DreamApp; }
@@ -80,6 +86,21 @@ namespace A
 			internal ApplicationInfo CurrentApplication
 			{
 				get { return manager.DreamApp; }
+			}
+
+			internal string UsageUrl
+			{
+				get { return manager.UsageUrl; }
+			}
+
+			internal string DocumentsUrl
+			{
+				get { return manager.DocumentsUrl; }
+			}
+
+			internal string AppDownloadUrl
+			{
+				get { return manager.AppDownloadUrl; }
 			}
 
 			internal void VI()
