@@ -20,7 +20,7 @@ namespace A
 
 		public LRI(AMI direction, Func<T, object> expression)
 		{
-			this.expression = new SortExpression<T>((SortDirection)direction, expression);
+			this.expression = new SortExpression<T>((Pelvedor.SortDirection)direction, expression);
 		}
 
 		internal IOrderedEnumerable<T> O(IEnumerable<T> input)

@@ -83,7 +83,7 @@ namespace Pelvedor
         /// <param name="field">the Fieldname</param>
         /// <param name="filterType">the filter type</param>
         /// <param name="value">the filter value</param>
-        public AMFieldFilter(string field, AM.AMFilter.Operator filterType, object value)
+        public AMFieldFilter(string field, AMFilter.Operator filterType, object value)
         {
             this.field = field;
             this.filterType = filterType;
