@@ -249,7 +249,7 @@ namespace A
 		static bool IsMatchingRelation(GOK relation, string localColumn, string listName, string foreignColumn)
 			{
 			if (relation.LocalColumn.Name.Equals (localColumn, StringComparison.OrdinalIgnoreCase)
-				&& ((NBI<Pelvedor.CMSListContent>)relation.R).NI.Name.Equals (listName, StringComparison.OrdinalIgnoreCase))
+				&& ((NBI<Pelvedor.CMSListContent>)relation.ForeignCMSList).NI.Name.Equals (listName, StringComparison.OrdinalIgnoreCase))
 				{
 				return relation.ForeignColumn.Name.Equals (foreignColumn, StringComparison.OrdinalIgnoreCase);
 				}
@@ -308,7 +308,7 @@ namespace A
 					// The selection has the form column=value. Its column is matched by the end of
 					// a related column's Path plus a fixed suffix.
 					var selectionParts = selection.Split(new char[]{ '=' });
-					var column = ((NBI<Pelvedor.CMSListContent>)relation.R).NI.FirstOrDefault((COK obj) =>
+					var column = ((NBI<Pelvedor.CMSListContent>)relation.ForeignCMSList).NI.FirstOrDefault((COK obj) =>
 						{
 							var pathColumn = (object)obj as JEK;
 							return pathColumn != null && pathColumn.Path.EndsWith(selectionParts[0] + MBZ.I(4167));
@@ -329,9 +329,9 @@ namespace A
 
 				// When the related list's NI flag is false, NI() is invoked on it before the next
 				// triple is resolved against it.
-				if (!((NBI<Pelvedor.CMSListContent>)relation.R).NI)
-					relation.R.NI ();
-				list = relation.R;
+				if (!((NBI<Pelvedor.CMSListContent>)relation.ForeignCMSList).NI)
+					relation.ForeignCMSList.NI ();
+				list = relation.ForeignCMSList;
 			}
 			else{
 				// An unmatched triple is logged and the current list stays, so the next triple is
@@ -359,7 +359,7 @@ namespace A
 			// For example, "a.b.c" walks a then b and returns field c. Unmatched names are logged
 			// and skipped.
 			foreach (var item in parts.Take (parts.Length - 1)){
-			Func<GOK, bool> predicate = (GOK obj) => ((NBI<Pelvedor.CMSListContent>)obj.R).NI.Name.Equals (item, StringComparison.OrdinalIgnoreCase);
+			Func<GOK, bool> predicate = (GOK obj) => ((NBI<Pelvedor.CMSListContent>)obj.ForeignCMSList).NI.Name.Equals (item, StringComparison.OrdinalIgnoreCase);
 			var relation = list.RelatedCmsLists.FirstOrDefault (predicate);
 			if (relation == null) {
 				relation = list.ExternalRelatedCmsLists.FirstOrDefault (predicate);
@@ -370,9 +370,9 @@ namespace A
 				// aligned with relations.
 				filters.Add (null);
 
-				if (!((NBI<Pelvedor.CMSListContent>)relation.R).NI)
-					relation.R.NI ();
-				list = relation.R;
+				if (!((NBI<Pelvedor.CMSListContent>)relation.ForeignCMSList).NI)
+					relation.ForeignCMSList.NI ();
+				list = relation.ForeignCMSList;
 			}
 			else{
 					CZ.J (MBZ.I (119094), ((NBI<Pelvedor.CMSListContent>)list).NI.Name, item);
@@ -433,28 +433,28 @@ namespace A
 			Func<Pelvedor.CMSListContent, bool> func = ((Pelvedor.CMSListContent obj) =>
 			   string.Equals (field, (obj.GetValue (relation.ForeignColumn.Name) ?? string.Empty).ToString ()));
 
-			if (relation.R == null)
+			if (relation.ForeignCMSList == null)
 				return null;
 
 			var result = default(Pelvedor.CMSListContent);
 			// The related list is locked only while searching.
-			lock (relation.R)
+			lock (relation.ForeignCMSList)
 				{
 					if (filter != null)
-						result = U (relation.R, filter).FirstOrDefault (func);
+						result = U (relation.ForeignCMSList, filter).FirstOrDefault (func);
 					else
-						result = relation.R.FirstOrDefault (func);
+						result = relation.ForeignCMSList.FirstOrDefault (func);
 				}
 
 			if (result == null)
 				{
 					var str = string.Empty;
 					// An empty related list adds an extra note to the log message.
-					if (relation.R.Count == 0)
-						str = string.Format (MBZ.I (119189), relation.R.Name);
+					if (relation.ForeignCMSList.Count == 0)
+						str = string.Format (MBZ.I (119189), relation.ForeignCMSList.Name);
 
 					CZ.J (MBZ.I (11572), string.Format (str + MBZ.I (119262),
-					               relation.LocalColumn.Name, relation.LocalColumn.DisplayName, relation.R.Name, relation.ForeignColumn.DisplayName, relation.ForeignColumn.Name));
+					               relation.LocalColumn.Name, relation.LocalColumn.DisplayName, relation.ForeignCMSList.Name, relation.ForeignColumn.DisplayName, relation.ForeignColumn.Name));
 				}
 			return result;
 			}
@@ -469,7 +469,7 @@ namespace A
 			Func<Pelvedor.CMSListContent, bool> func = ((Pelvedor.CMSListContent obj) =>
 				string.Equals(field, (obj.GetValue(relation.ForeignColumn.Name) ?? string.Empty).ToString()));
 
-			IEnumerable<Pelvedor.CMSListContent> result = relation.R;
+			IEnumerable<Pelvedor.CMSListContent> result = relation.ForeignCMSList;
 
 			if (result == null)
 				return null;
@@ -491,7 +491,7 @@ namespace A
 				
 			}
 
-			// The result is lazy and enumerates relation.R, without a lock, each time the caller
+			// The result is lazy and enumerates relation.ForeignCMSList, without a lock, each time the caller
 			// iterates it.
 			if (filter != null)
 				{
