@@ -217,7 +217,7 @@ namespace Pelvedor.Droid
 
 		static bool isDisplayField(BRJ field)
 		{
-			if (object.Equals(field.DataTypeId, JK.AA.Q))
+			if (object.Equals(field.DataTypeId, JK.DataTypes.String))
 			{
 				if (!field.Name.Contains(BIN.N(243729)) && !field.Name.Contains(BIN.N(243750))
 				  && !field.Name.Contains(BIN.N(150382)) && !field.Name.Contains(BIN.N(243022)))

@@ -1,0 +1,76 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members (the
+	/// copies of the favourites store and of the HTML host): I is the boot time in ticks (BootTime), IJ the
+	/// address of an image (GetImageUrl, with the same four arguments); MitaDex, IsTablet and
+	/// InLiveviewSession keep their names.
+	/// </summary>
+	internal static class GTA
+	{
+		internal static Manager MitaDex
+		{
+			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
+		}
+
+		internal static long I
+		{
+			get { return AppData.BootTime; }
+		}
+
+		internal static bool IsTablet
+		{
+			get { return AppData.IsTablet; }
+		}
+
+		internal static bool InLiveviewSession
+		{
+			get { return AppData.InLiveviewSession; }
+		}
+
+		internal static string IJ(string guid, int size = -1, Guid? appid = null, bool isAppIcon = false)
+		{
+			return AppData.GetImageUrl(guid, size, appid, isAppIcon);
+		}
+
+		/// <summary>
+		/// AppData.MitaDex under the copy's names: NA is the running application (DreamApp); the web
+		/// addresses keep their names.
+		/// </summary>
+		internal sealed class Manager
+		{
+			readonly MitaDexManager manager;
+
+			internal Manager(MitaDexManager manager)
+			{
+				this.manager = manager;
+			}
+
+			internal ApplicationInfo NA
+			{
+				get { return manager.DreamApp; }
+			}
+
+			internal string UpdateUrl
+			{
+				get { return manager.UpdateUrl; }
+				set { manager.UpdateUrl = value; }
+			}
+
+			internal string UsageUrl
+			{
+				get { return manager.UsageUrl; }
+				set { manager.UsageUrl = value; }
+			}
+
+			internal string ImageUrl
+			{
+				get { return manager.ImageUrl; }
+				set { manager.ImageUrl = value; }
+			}
+		}
+	}
+}
