@@ -1,10 +1,10 @@
 namespace A
 {
     /// <summary>
-    /// Implementers carry a settable request object of type JIB&lt;T&gt;.
+    /// Implementers carry a settable cache request (Pelvedor.ICacheRequest).
     /// </summary>
     interface PDC<T>
     {
-        JIB<T> PH { get; set; }
+        Pelvedor.ICacheRequest<T> PH { get; set; }
     }
 }

@@ -3,5 +3,5 @@ namespace A
     /// <summary>
     /// Builds a result from raw bytes, with the request passed for context.
     /// </summary>
-    delegate TResult VHB<T, TResult>(byte[] input, JIB<T> request);
+    delegate TResult VHB<T, TResult>(byte[] input, Pelvedor.ICacheRequest<T> request);
 }

@@ -3,5 +3,5 @@ namespace A
     /// <summary>
     /// Builds a result from a file path, with the request passed for context.
     /// </summary>
-    delegate TResult YHB<T, TResult>(string filepath, JIB<T> request);
+    delegate TResult YHB<T, TResult>(string filepath, Pelvedor.ICacheRequest<T> request);
 }
