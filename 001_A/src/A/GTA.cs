@@ -6,7 +6,7 @@ namespace A
 	/// <summary>
 	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members (the
 	/// copies of the favourites store and of the HTML host): I is the boot time in ticks (BootTime), IJ the
-	/// address of an image (GetImageUrl, with the same four arguments); MitaDex, IsTablet and
+	/// address of an image (GetImageUrl, with the same four arguments), DJ is IsHosted; MitaDex, IsTablet and
 	/// InLiveviewSession keep their names.
 	/// </summary>
 	internal static class GTA
@@ -19,6 +19,15 @@ namespace A
 		internal static long I
 		{
 			get { return AppData.BootTime; }
+		}
+
+		/// <summary>
+		/// IsHosted: the copy of the HTML host forces a fresh package with DJ || InLiveviewSession where the
+		/// framework's Customjshost tests IsHosted || InLiveviewSession.
+		/// </summary>
+		internal static bool DJ
+		{
+			get { return AppData.IsHosted; }
 		}
 
 		internal static bool IsTablet
@@ -70,6 +79,11 @@ namespace A
 			{
 				get { return manager.ImageUrl; }
 				set { manager.ImageUrl = value; }
+			}
+
+			internal string ApiUrl
+			{
+				get { return manager.ApiUrl; }
 			}
 		}
 	}

@@ -1,0 +1,46 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members: D with
+	/// an image id, a size, an application and the icon flag is the address of the image (GetImageUrl);
+	/// MitaDex and IsTablet keep their names.
+	/// </summary>
+	internal static class AVL
+	{
+		internal static Manager MitaDex
+		{
+			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
+		}
+
+		internal static bool IsTablet
+		{
+			get { return AppData.IsTablet; }
+		}
+
+		internal static string D(string guid, int size = -1, Guid? appid = null, bool isAppIcon = false)
+		{
+			return AppData.GetImageUrl(guid, size, appid, isAppIcon);
+		}
+
+		/// <summary>
+		/// AppData.MitaDex under the copy's names: D is the running application (DreamApp).
+		/// </summary>
+		internal sealed class Manager
+		{
+			readonly MitaDexManager manager;
+
+			internal Manager(MitaDexManager manager)
+			{
+				this.manager = manager;
+			}
+
+			internal ApplicationInfo D
+			{
+				get { return manager.DreamApp; }
+			}
+		}
+	}
+}

@@ -1,0 +1,63 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members: EJ is
+	/// IsHosted (the copy forces a cache refresh with EJ || InLiveviewSession where the framework's
+	/// Customjshost tests IsHosted || InLiveviewSession, and keeps cached replies shorter under it);
+	/// MitaDex, IsTablet and InLiveviewSession keep their names.
+	/// </summary>
+	internal static class MRT
+	{
+		internal static Manager MitaDex
+		{
+			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
+		}
+
+		internal static bool EJ
+		{
+			get { return AppData.IsHosted; }
+		}
+
+		internal static bool IsTablet
+		{
+			get { return AppData.IsTablet; }
+		}
+
+		internal static bool InLiveviewSession
+		{
+			get { return AppData.InLiveviewSession; }
+		}
+
+		/// <summary>
+		/// AppData.MitaDex under the copy's names: UT is the running application (DreamApp); the web
+		/// addresses keep their names.
+		/// </summary>
+		internal sealed class Manager
+		{
+			readonly MitaDexManager manager;
+
+			internal Manager(MitaDexManager manager)
+			{
+				this.manager = manager;
+			}
+
+			internal ApplicationInfo UT
+			{
+				get { return manager.DreamApp; }
+			}
+
+			internal string AppDownloadUrl
+			{
+				get { return manager.AppDownloadUrl; }
+			}
+
+			internal string ApiUrl
+			{
+				get { return manager.ApiUrl; }
+			}
+		}
+	}
+}
