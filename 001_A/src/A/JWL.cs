@@ -1,12 +1,13 @@
 namespace A
 {
 	/// <summary>
-	/// Sort direction of a <see cref="SortOrder{T0}"/>: Q (the default, and what SortOrder takes
-	/// when given none) sorts ascending, N descending.
+	/// Pelvedor.SortDirection under the names that copies of the framework in this folder give its values:
+	/// Q for the ascending and N for the descending order (the copy of the list ordering takes Q for the
+	/// first direction word and N for the second; newest-first lists sort their dates with N).
 	/// </summary>
 	internal enum JWL
 	{
-		Q,
-		N
+		Q = Pelvedor.SortDirection.Ascending,
+		N = Pelvedor.SortDirection.Descending
 	}
 }
