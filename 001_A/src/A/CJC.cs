@@ -1,0 +1,35 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members;
+	/// MitaDex keeps its name.
+	/// </summary>
+	internal static class CJC
+	{
+		internal static Manager MitaDex
+		{
+			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
+		}
+
+		/// <summary>
+		/// AppData.MitaDex under the copy's names: BC is the running application (DreamApp).
+		/// </summary>
+		internal sealed class Manager
+		{
+			readonly MitaDexManager manager;
+
+			internal Manager(MitaDexManager manager)
+			{
+				this.manager = manager;
+			}
+
+			internal ApplicationInfo BC
+			{
+				get { return manager.DreamApp; }
+			}
+		}
+	}
+}
