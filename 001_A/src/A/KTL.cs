@@ -1,0 +1,29 @@
+namespace A
+{
+	/// <summary>
+	/// The argument checks under the names that a copy of the framework in this folder gives
+	/// <see cref="Pelvedor.Guard"/>: D is NotNull (with only values it checks each of them), C is
+	/// NotNullOrEmpty for a text.
+	/// </summary>
+	internal static class KTL
+	{
+		internal static void D(string parameterName, object value)
+		{
+			Pelvedor.Guard.NotNull(parameterName, value);
+		}
+
+		internal static void D(params object[] values)
+		{
+			Pelvedor.Guard.NotNull(nameof(values), values);
+			for (int i = 0; i < values.Length; i++)
+			{
+				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
+			}
+		}
+
+		internal static void C(string parameterName, string value)
+		{
+			Pelvedor.Guard.NotNullOrEmpty(parameterName, value);
+		}
+	}
+}
