@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Data;
+using MitaDex;
+
+namespace A
+{
+	/// <summary>
+	/// MitaDex.DBHelper under the names that a copy of the framework in this folder gives its members: D turns
+	/// a table into objects (ConvertTo), C turns objects or a CMS list into a table (ConvertToDataTable) and,
+	/// given two tables, merges the changes into the first (MergeTable, the count of changed rows), R merges
+	/// on the given key columns, ads describes a data set for the log (Describe).
+	/// </summary>
+	internal static class AN
+	{
+		internal static List<T> D<T>(DataTable table, string leftovers = null) where T : new()
+		{
+			return DBHelper.ConvertTo<T>(table, leftovers);
+		}
+
+		internal static DataTable C<T>(List<T> items, string tableName = null) where T : new()
+		{
+			return DBHelper.ConvertToDataTable(items, tableName);
+		}
+
+		internal static DataTable C(Pelvedor.CMSList list, string tableName = null)
+		{
+			return DBHelper.ConvertToDataTable(list, tableName);
+		}
+
+		internal static int C(DataTable source, DataTable changes)
+		{
+			return DBHelper.MergeTable(source, changes);
+		}
+
+		internal static int R(DataTable source, DataTable changes, string[] primaryKey)
+		{
+			return DBHelper.MergeTable(source, changes, primaryKey);
+		}
+
+		internal static string ads(DataSet dataSet)
+		{
+			return dataSet.Describe();
+		}
+	}
+}
