@@ -344,7 +344,7 @@
          /// </summary>
          public bool ZLN(GPL applicationItem, bool userAction)
          {
-             Fragment = BX.agy(applicationItem);
+             Fragment = UIManager.CreateForm(applicationItem);
              
              this.ShowFragment();
              
