@@ -42,11 +42,5 @@ namespace Pelvedor
 		{
 			return Validation.TryParsIntDefault(input, defaultValue);
 		}
-
-		/// <summary>The text without its HTML tags (DataExtensions.RemoveHtmlTags).</summary>
-		internal static string StripHtml(this string html)
-		{
-			return html.RemoveHtmlTags();
-		}
 	}
 }
