@@ -124,9 +124,9 @@ namespace A{
 			tableName = tableName ?? String.Format( WEB.U(234454),list.Id );
 			DataTable table = new DataTable( tableName);
 
-			foreach( XCU field in ((VUI<CMSListContent>)list).VU.OrderBy( x => x.Order )){
+			foreach( XCU field in ((CMSList<CMSListContent>)list).DataFields.OrderBy( x => x.Order )){
 
-				var type = XCU.BV( field.DataTypeId);
+				var type = XCU.GetDataType( field.DataTypeId);
 
 				var underlyingType = Nullable.GetUnderlyingType( type);
 				if (underlyingType != null) {

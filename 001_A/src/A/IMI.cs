@@ -249,7 +249,7 @@ namespace A
 		static bool IsMatchingRelation(GOK relation, string localColumn, string listName, string foreignColumn)
 			{
 			if (relation.LocalColumn.Name.Equals (localColumn, StringComparison.OrdinalIgnoreCase)
-				&& ((NBI<Pelvedor.CMSListContent>)relation.R).NI.Name.Equals (listName, StringComparison.OrdinalIgnoreCase))
+				&& ((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.R).DataTable.Name.Equals (listName, StringComparison.OrdinalIgnoreCase))
 				{
 				return relation.ForeignColumn.Name.Equals (foreignColumn, StringComparison.OrdinalIgnoreCase);
 				}
@@ -308,7 +308,7 @@ namespace A
 					// The selection has the form column=value. Its column is matched by the end of
 					// a related column's Path plus a fixed suffix.
 					var selectionParts = selection.Split(new char[]{ '=' });
-					var column = ((NBI<Pelvedor.CMSListContent>)relation.R).NI.FirstOrDefault((COK obj) =>
+					var column = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.R).DataFields.FirstOrDefault((COK obj) =>
 						{
 							var pathColumn = (object)obj as JEK;
 							return pathColumn != null && pathColumn.Path.EndsWith(selectionParts[0] + MBZ.I(4167));
@@ -327,16 +327,16 @@ namespace A
 						filters.Add (null);
 				}
 
-				// When the related list's NI flag is false, NI() is invoked on it before the next
+				// When the related list is not loaded, Prepare() is invoked on it before the next
 				// triple is resolved against it.
-				if (!((NBI<Pelvedor.CMSListContent>)relation.R).NI)
-					relation.R.NI ();
+				if (!((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.R).IsLoaded)
+					relation.R.Prepare ();
 				list = relation.R;
 			}
 			else{
 				// An unmatched triple is logged and the current list stays, so the next triple is
 				// searched from the same list.
-				CZ.J (MBZ.I (119094), ((NBI<Pelvedor.CMSListContent>)list).NI.Name, parts.First ());
+				CZ.J (MBZ.I (119094), ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataTable.Name, parts.First ());
 			}
 
 			// Fewer than six segments means no full triple remains, so one or two trailing
@@ -359,7 +359,7 @@ namespace A
 			// For example, "a.b.c" walks a then b and returns field c. Unmatched names are logged
 			// and skipped.
 			foreach (var item in parts.Take (parts.Length - 1)){
-			Func<GOK, bool> predicate = (GOK obj) => ((NBI<Pelvedor.CMSListContent>)obj.R).NI.Name.Equals (item, StringComparison.OrdinalIgnoreCase);
+			Func<GOK, bool> predicate = (GOK obj) => ((Pelvedor.CMSList<Pelvedor.CMSListContent>)obj.R).DataTable.Name.Equals (item, StringComparison.OrdinalIgnoreCase);
 			var relation = list.RelatedCmsLists.FirstOrDefault (predicate);
 			if (relation == null) {
 				relation = list.ExternalRelatedCmsLists.FirstOrDefault (predicate);
@@ -370,12 +370,12 @@ namespace A
 				// aligned with relations.
 				filters.Add (null);
 
-				if (!((NBI<Pelvedor.CMSListContent>)relation.R).NI)
-					relation.R.NI ();
+				if (!((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.R).IsLoaded)
+					relation.R.Prepare ();
 				list = relation.R;
 			}
 			else{
-					CZ.J (MBZ.I (119094), ((NBI<Pelvedor.CMSListContent>)list).NI.Name, item);
+					CZ.J (MBZ.I (119094), ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataTable.Name, item);
 				}
 			}
 			}
@@ -414,7 +414,7 @@ namespace A
 			// Only paths that yield at least one relation are cached, so a failing path is
 			// resolved and logged again on every call.
 			if (relations.Count > 0) {
-				list.NI(path, new SOK () { Relations = relations, Filters = filters, Field = field });
+				list.RegisterRelation(path, new SOK () { Relations = relations, Filters = filters, Field = field });
 			}
 
 			return relations.Count > 0;
@@ -479,7 +479,7 @@ namespace A
 			if (relation.ForeignColumn.IsPrimary){
 				var match = result.FirstOrDefault(func);
 				if (match != null && filter != null){
-					if (!filter.Y (match)) {
+					if (!filter.Function (match)) {
 						match = null;
 					}
 				}
@@ -495,7 +495,7 @@ namespace A
 			// iterates it.
 			if (filter != null)
 				{
-					result = result.Where (filter.Y);
+					result = result.Where (filter.Function);
 				}
 
 			return result.Where (func);
@@ -670,7 +670,7 @@ namespace A
 					return null;
 				// The marker is removed from the column name before a culture-aware,
 				// case-insensitive compare.
-				var column = ((NBI<Pelvedor.CMSListContent>)list).NI.FirstOrDefault ((COK obj) =>
+				var column = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataFields.FirstOrDefault ((COK obj) =>
 			            obj.Name.Equals (columnName.Replace (MBZ.I (157695), string.Empty), StringComparison.CurrentCultureIgnoreCase));
 
 			if (column == null)
@@ -698,7 +698,7 @@ namespace A
 
 				Pelvedor.CMSList foreignListContent = U (list, columnName);
 
-				var columnInfo = ((NBI<Pelvedor.CMSListContent>)list).NI.FirstOrDefault ((COK obj) =>
+				var columnInfo = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataFields.FirstOrDefault ((COK obj) =>
 			                                                              obj.Name.Equals (columnName.Replace (MBZ.I (157695), string.Empty),
 				                                                                  StringComparison.CurrentCultureIgnoreCase));
 
@@ -709,7 +709,7 @@ namespace A
 				// Otherwise it returns the name as passed in, marker included. It returns null
 				// only for an unknown column.
 				if (foreignListContent != null && columnInfo.ForeignDataFieldId != null){
-						var columnInfo2 = ((NBI<Pelvedor.CMSListContent>)foreignListContent).NI.FirstOrDefault (((COK obj) => obj.Id == columnInfo.ForeignDataFieldId.Value));
+						var columnInfo2 = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)foreignListContent).DataFields.FirstOrDefault (((COK obj) => obj.Id == columnInfo.ForeignDataFieldId.Value));
 						if (columnInfo2 != null)
 							columnName = columnInfo2.Name;
 
@@ -761,7 +761,7 @@ namespace A
 			// A data attribute expression takes precedence, and the column/value properties are
 			// then ignored.
 			if (!string.IsNullOrWhiteSpace (dataAttribute))
-				return U (list, list.Where (new UWI (list).I (dataAttribute).Y));
+				return U (list, list.Where (new Pelvedor.AMFilterParser (list).FromString (dataAttribute).Function));
 
 			var DataStoreColumnsAndValues = page[MBZ.I(119499)];
 			if (string.IsNullOrEmpty (DataStoreColumnsAndValues))
@@ -785,7 +785,7 @@ namespace A
 				filter.V (columns [i], KSI.VWI.Q, values [i]);
 			}
 
-			return U (list, list.Where (filter.Y));
+			return U (list, list.Where (filter.Function));
 			}
 
 		internal static Pelvedor.CMSList U(this Pelvedor.CMSList list, string field, object value)
@@ -840,7 +840,7 @@ namespace A
 
 		internal static Pelvedor.CMSList U(this Pelvedor.CMSList list, string query, string[] columnNames)
 			{
-			return U (list, U ((NBI<Pelvedor.CMSListContent>)list, query, columnNames));
+			return U (list, U ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list, query, columnNames));
 			}
 
 		internal static Pelvedor.CMSList U(this Pelvedor.CMSList list, WWI filter)
@@ -848,10 +848,10 @@ namespace A
 			if (filter == null)
 				return list;
 
-			return U (list, list.Where (filter.Y));
+			return U (list, list.Where (filter.Function));
 			}
 
-		internal static NBI<T> U<T>(this NBI<T> list, string query, string[] columnNames) where T : Pelvedor.CMSListContent
+		internal static Pelvedor.CMSList<T> U<T>(this Pelvedor.CMSList<T> list, string query, string[] columnNames) where T : Pelvedor.CMSListContent
 			{
 				if (list == null)
 					return null;
@@ -863,7 +863,7 @@ namespace A
 			// Unknown column names are ignored, and when none remain the list comes back
 			// unfiltered.
 			foreach (string text in columnNames.Distinct<string>()){
-			COK column = list.NI.FirstOrDefault ((COK obj) => obj.Name.Equals (text.Trim (), StringComparison.CurrentCultureIgnoreCase));
+			COK column = list.DataFields.FirstOrDefault ((COK obj) => obj.Name.Equals (text.Trim (), StringComparison.CurrentCultureIgnoreCase));
 			if (column != null) {
 				columns.Add (column);
 				}
@@ -872,7 +872,7 @@ namespace A
 			if (columns == null || columns.Count<COK>() == 0)
 				return list;
 
-			var result = new NBI<T> ((object)list as Pelvedor.CMSList, false);
+			var result = new Pelvedor.CMSList<T> ((object)list as Pelvedor.CMSList, false);
 			using (IEnumerator<T> enumerator = list.GetEnumerator()) {
 			while (enumerator.MoveNext()) {
 				var listContent = enumerator.Current;
@@ -891,7 +891,7 @@ namespace A
 			{
 			var result = new List<KeyValuePair<string, Pelvedor.CMSList>> ();
 
-			foreach (var grouped in U ((NBI<Pelvedor.CMSListContent>)list, page)){
+			foreach (var grouped in U ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list, page)){
 			var obj = U (list, grouped.Value);
 			result.Add (new KeyValuePair<string, Pelvedor.CMSList> (grouped.Key, obj));
 			}
@@ -899,7 +899,7 @@ namespace A
 			return result;
 			}
 
-		internal static List<KeyValuePair<string, NBI<T>>> U<T>(this NBI<T> list, DPI page) where T : Pelvedor.CMSListContent
+		internal static List<KeyValuePair<string, Pelvedor.CMSList<T>>> U<T>(this Pelvedor.CMSList<T> list, DPI page) where T : Pelvedor.CMSListContent
 			{
 			if (list == null || page == null)
 				return null;
@@ -909,15 +909,15 @@ namespace A
 			if (string.IsNullOrEmpty (field))
 				return null;
 
-			var result = new List<KeyValuePair<string, NBI<T>>> ();
+			var result = new List<KeyValuePair<string, Pelvedor.CMSList<T>>> ();
 
 			// Null values group under the empty key, and groups come out in order of first
 			// appearance.
 			foreach (var grouped in list.GroupBy ((T obj) => Convert.ToString (obj.GetValue (field)) ?? string.Empty)){
-					var obj = new NBI<T> ((object)list as Pelvedor.CMSList, false);
+					var obj = new Pelvedor.CMSList<T> ((object)list as Pelvedor.CMSList, false);
 					obj.AddRange (grouped.ToList ());
 
-					result.Add (new KeyValuePair<string, NBI<T>> (grouped.Key, obj));
+					result.Add (new KeyValuePair<string, Pelvedor.CMSList<T>> (grouped.Key, obj));
 			}
 
 			return result;

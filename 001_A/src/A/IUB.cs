@@ -90,7 +90,7 @@ namespace A
                 {
                     if (value.ParameterBinding != null)
                     {
-                        dataType = XCU.BV(value.ParameterBinding);
+                        dataType = XCU.GetDataTypeStringToFromWSParameter(value.ParameterBinding);
                     }
                 }
 

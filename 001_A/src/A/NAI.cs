@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using Pelvedor.Core;
 
 namespace A {
     /// <summary>
@@ -211,7 +212,7 @@ namespace A {
         private static bool         IsRelationMatch(UNI relation, string localColumn, string tableName, string foreignColumn)
         {
             if (relation.LocalColumn.Name.Equals(localColumn, StringComparison.OrdinalIgnoreCase))
-                if (((VUI<Pelvedor.CMSListContent>)relation.T).VU.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase))
+                if (((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.ForeignCMSList).DataTable.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase))
                     return relation.ForeignColumn.Name.Equals(foreignColumn, StringComparison.OrdinalIgnoreCase);
             return false;
         }
@@ -260,7 +261,7 @@ namespace A {
                     if (!string.IsNullOrEmpty(filter))
                     {
                         string[] condition = filter.Split('=');
-                        XCU column = ((VUI<Pelvedor.CMSListContent>)relation.T).VU.FirstOrDefault(l => (l is XUI) && ((XUI)l).Path.EndsWith(condition[0] + WEB.U(233551)));
+                        XCU column = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.ForeignCMSList).DataFields.FirstOrDefault(l => (l is XUI) && ((XUI)l).Path.EndsWith(condition[0] + WEB.U(233551)));
                         if (column != null)
                             filters.Add(new YKI(column.Name, FKI.TKI.N, condition[1].StartsWith(WEB.U(247585)) ? condition[1].Substring(1, condition[1].Length - 2) : condition[1]));
                         else filters.Add(null);
@@ -268,18 +269,18 @@ namespace A {
                     else filters.Add(null);
                     // A related list whose columns are not loaded is loaded first, because the
                     // filter column lookup and later hops need its columns.
-                    if (!((VUI<Pelvedor.CMSListContent>)relation.T).VU)
-                        relation.T.VU();
+                    if (!((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.ForeignCMSList).IsLoaded)
+                        relation.ForeignCMSList.Prepare();
                     // Later triples are resolved against the list just reached, so every hop is
                     // relative to the previous one.
-                    list = relation.T;
+                    list = relation.ForeignCMSList;
                 }
                 else
                 {
                     // An unresolved hop is logged but the loop carries on from the same list, so
                     // the relations returned can be shorter than the number of triples in the
                     // path.
-                    ZWI.C(WEB.U(486120), new object[] { ((VUI<Pelvedor.CMSListContent>)list).VU.Name, parts.First() });
+                    ZWI.C(WEB.U(486120), new object[] { ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataTable.Name, parts.First() });
                 }
 
                 if (segments.Length >= 6)
@@ -299,7 +300,7 @@ namespace A {
             // returned as the field, even when some tables are not found.
             foreach (string tableName in parts.Take(parts.Length - 1))
             {
-                Func<UNI, bool>     match = l => ((VUI<Pelvedor.CMSListContent>)l.T).VU.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase);
+                Func<UNI, bool>     match = l => ((Pelvedor.CMSList<Pelvedor.CMSListContent>)l.ForeignCMSList).DataTable.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase);
                 UNI                 relation = list.RelatedCmsLists.FirstOrDefault(match);
                 if (relation == null)   relation = list.ExternalRelatedCmsLists.FirstOrDefault(match);
                 if (relation != null)
@@ -308,13 +309,13 @@ namespace A {
                     filters.Add(null);
                     // Columns of the related list are loaded before it becomes the base for the
                     // next segment.
-                    if (!((VUI<Pelvedor.CMSListContent>)relation.T).VU)
-                        relation.T.VU();
-                    list            = relation.T;
+                    if (!((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.ForeignCMSList).IsLoaded)
+                        relation.ForeignCMSList.Prepare();
+                    list            = relation.ForeignCMSList;
                 }
                 else
                 {
-                    ZWI.C(WEB.U(486120), new object[] { ((VUI<Pelvedor.CMSListContent>)list).VU.Name, tableName });
+                    ZWI.C(WEB.U(486120), new object[] { ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataTable.Name, tableName });
                 }
             }
         }
@@ -346,7 +347,7 @@ namespace A {
             // the plain dotted table chain is used.
             if (path.Contains(WEB.U(87255)))   T(list, path, out relations, out field, out filters); else O(list, path, out relations, out field, out filters);
             
-            if (relations.Count > 0)        list.VU(path, new NNI { Relations = relations, Filters = filters, Field = field });
+            if (relations.Count > 0)        list.RegisterRelation(path, new NNI { Relations = relations, Filters = filters, Field = field });
 
             return relations.Count > 0;
         }
@@ -360,15 +361,15 @@ namespace A {
             // a foreign row whose value is null or empty.
             string                  key = (item.GetValue(relation.LocalColumn.Name) ?? string.Empty).ToString();
             Func<Pelvedor.CMSListContent, bool> match = l => string.Equals(key, (l.GetValue(relation.ForeignColumn.Name) ?? string.Empty).ToString());
-            if (relation.T == null)   return null;
+            if (relation.ForeignCMSList == null)   return null;
             Pelvedor.CMSListContent result;
             // The related list is locked while it is scanned so another thread cannot change it
             // during enumeration.
-            lock (relation.T)
+            lock (relation.ForeignCMSList)
             {
                 if (filter != null)
-                    result = T(relation.T, filter).FirstOrDefault(match);
-                else result = relation.T.FirstOrDefault(match);
+                    result = T(relation.ForeignCMSList, filter).FirstOrDefault(match);
+                else result = relation.ForeignCMSList.FirstOrDefault(match);
             }
 
             if (result == null)
@@ -376,11 +377,11 @@ namespace A {
                 string          message = string.Empty;
                 // An extra sentence about an empty list is added only when the related list holds
                 // no items, and is then prefixed to the logged details.
-                if (relation.T.Count == 0)
-                    message = string.Format(WEB.U(486215), relation.T.Name);
+                if (relation.ForeignCMSList.Count == 0)
+                    message = string.Format(WEB.U(486215), relation.ForeignCMSList.Name);
 
                 string          title = WEB.U(91197);
-                string          details = string.Format(message + WEB.U(486288), relation.LocalColumn.Name, relation.LocalColumn.DisplayName, relation.T.Name, relation.ForeignColumn.DisplayName, relation.ForeignColumn.Name);
+                string          details = string.Format(message + WEB.U(486288), relation.LocalColumn.Name, relation.LocalColumn.DisplayName, relation.ForeignCMSList.Name, relation.ForeignColumn.DisplayName, relation.ForeignColumn.Name);
 
                 ZWI.C(title, details);
             }
@@ -395,7 +396,7 @@ namespace A {
                 return null;
             string                  key = (item.GetValue(relation.LocalColumn.Name) ?? string.Empty).ToString();
             Func<Pelvedor.CMSListContent, bool> match = l => string.Equals(key, (l.GetValue(relation.ForeignColumn.Name) ?? string.Empty).ToString());
-            IEnumerable<Pelvedor.CMSListContent> items = relation.T;
+            IEnumerable<Pelvedor.CMSListContent> items = relation.ForeignCMSList;
             if (items == null)          return null;
             // A primary foreign column can match at most one row, so the scan stops at the first
             // hit and returns a list of zero or one item.
@@ -582,7 +583,7 @@ namespace A {
             if (list == null) return null;
             // The marker string is removed from the column name before a case-insensitive match
             // against the list's columns.
-            XCU                     column = ((VUI<Pelvedor.CMSListContent>)list).VU.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
+            XCU                     column = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataFields.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
             if (column == null)     return null;
 
             Pelvedor.CMSList                     foreignList = null;
@@ -598,13 +599,13 @@ namespace A {
         {
             if (list == null)       return null;
             Pelvedor.CMSList                     foreignList = T(list, columnName);
-            XCU                     column = ((VUI<Pelvedor.CMSListContent>)list).VU.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
+            XCU                     column = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataFields.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
             if (column == null)     return null;
             if (foreignList != null)
             {
                 if (column.ForeignDataFieldId.HasValue)
                 {
-                    XCU         foreignColumn = ((VUI<Pelvedor.CMSListContent>)foreignList).VU.FirstOrDefault(l => l.Id == column.ForeignDataFieldId.Value);
+                    XCU         foreignColumn = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)foreignList).DataFields.FirstOrDefault(l => l.Id == column.ForeignDataFieldId.Value);
                     if (foreignColumn != null)
                         columnName  = foreignColumn.Name;
                 }
@@ -711,7 +712,7 @@ namespace A {
 
         internal static Pelvedor.CMSList T(this Pelvedor.CMSList list, string term, string[] columnNames)
         {
-            return                      T(list, T<Pelvedor.CMSListContent>((VUI<Pelvedor.CMSListContent>)list, term, columnNames));
+            return                      T(list, T<Pelvedor.CMSListContent>((Pelvedor.CMSList<Pelvedor.CMSListContent>)list, term, columnNames));
         }
 
         internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, BKI filter)
@@ -720,7 +721,7 @@ namespace A {
             return                      T(list, list.Where(filter.UU));
         }
 
-        internal static VUI<TItem>      T<TItem>(this VUI<TItem> items, string term, string[] columnNames) where TItem : Pelvedor.CMSListContent
+        internal static Pelvedor.CMSList<TItem>      T<TItem>(this Pelvedor.CMSList<TItem> items, string term, string[] columnNames) where TItem : Pelvedor.CMSListContent
         {
             if (items == null)              return null;
             // A null term returns the input list itself, while an empty term matches every item
@@ -729,7 +730,7 @@ namespace A {
             List<XCU>               columns = new List<XCU>();
             foreach (string name in columnNames.Distinct())
             {
-                XCU                 column = items.VU.FirstOrDefault(l => l.Name.Equals(name.Trim(), StringComparison.CurrentCultureIgnoreCase));
+                XCU                 column = items.DataFields.FirstOrDefault(l => l.Name.Equals(name.Trim(), StringComparison.CurrentCultureIgnoreCase));
                 if (column != null) columns.Add(column);
             }
 
@@ -738,7 +739,7 @@ namespace A {
             if (columns == null || columns.Count() == 0)
                 return              items;
 
-            VUI<TItem>              found   = new VUI<TItem>((object)items as Pelvedor.CMSList, false);
+            Pelvedor.CMSList<TItem>              found   = new Pelvedor.CMSList<TItem>((object)items as Pelvedor.CMSList, false);
             foreach (TItem item in items)
             {
                 foreach (XCU column in columns)
@@ -759,7 +760,7 @@ namespace A {
         internal static List<KeyValuePair<string, Pelvedor.CMSList>> aru(this Pelvedor.CMSList list, Pelvedor.ApplicationItem node)
         {
             List<KeyValuePair<string, Pelvedor.CMSList>> groups = new List<KeyValuePair<string, Pelvedor.CMSList>>();
-            foreach (KeyValuePair<string, VUI<Pelvedor.CMSListContent>> group in T<Pelvedor.CMSListContent>((VUI<Pelvedor.CMSListContent>)list, node))
+            foreach (KeyValuePair<string, Pelvedor.CMSList<Pelvedor.CMSListContent>> group in T<Pelvedor.CMSListContent>((Pelvedor.CMSList<Pelvedor.CMSListContent>)list, node))
             {
                 Pelvedor.CMSList     groupList = T(list, group.Value);
                 groups.Add(new KeyValuePair<string, Pelvedor.CMSList>(group.Key, groupList));
@@ -768,22 +769,22 @@ namespace A {
             return groups;
         }
 
-        internal static List<KeyValuePair<string, VUI<TItem>>> T<TItem>(this VUI<TItem> items, Pelvedor.ApplicationItem node) where TItem : Pelvedor.CMSListContent
+        internal static List<KeyValuePair<string, Pelvedor.CMSList<TItem>>> T<TItem>(this Pelvedor.CMSList<TItem> items, Pelvedor.ApplicationItem node) where TItem : Pelvedor.CMSListContent
         {
             if (items == null || node == null)
                 return null;
             string                  column = node[WEB.U(486591)];
             if (string.IsNullOrEmpty(column))
                 return null;
-            List<KeyValuePair<string, VUI<TItem>>> groups = new List<KeyValuePair<string, VUI<TItem>>>();
+            List<KeyValuePair<string, Pelvedor.CMSList<TItem>>> groups = new List<KeyValuePair<string, Pelvedor.CMSList<TItem>>>();
             // Null values are grouped under the empty key, and groups keep the order in which
             // their keys first appear.
             var grouped = items.GroupBy(l => Convert.ToString(l.GetValue(column)) ?? string.Empty);
             foreach (IGrouping<string, TItem> group in grouped)
             {
-                VUI<TItem>          groupItems = new VUI<TItem>((object)items as Pelvedor.CMSList, false);
+                Pelvedor.CMSList<TItem>          groupItems = new Pelvedor.CMSList<TItem>((object)items as Pelvedor.CMSList, false);
                 groupItems.AddRange(group.ToList());
-                groups.Add(new KeyValuePair<string, VUI<TItem>>(group.Key, groupItems));
+                groups.Add(new KeyValuePair<string, Pelvedor.CMSList<TItem>>(group.Key, groupItems));
             }
 
             return                  groups;

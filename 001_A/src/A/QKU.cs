@@ -73,7 +73,7 @@ namespace A
                 requestDataText = HttpUtility.HtmlDecode(requestDataText);
             }
             var imageId = "";
-            var photo = ((VUI<CMSListContent>)this.TZI).VU.FirstOrDefault((Func<XCU, bool>)(field =>
+            var photo = ((CMSList<CMSListContent>)this.TZI).DataFields.FirstOrDefault((Func<XCU, bool>)(field =>
             {
                 if (!(field.DataTypeId == IL.II.BU))
                     return field.DataTypeId == IL.II.RU;
@@ -113,7 +113,7 @@ namespace A
                         XCU titleField = this.FindTitleField();
                         if (titleField != null)
                         {
-                            var Name = ((VUI<CMSListContent>)this.TZI).VU.FirstOrDefault<XCU>((Func<XCU, bool>)(field => string.Equals(field.Name, WEB.U(102010), StringComparison.OrdinalIgnoreCase)));
+                            var Name = ((CMSList<CMSListContent>)this.TZI).DataFields.FirstOrDefault<XCU>((Func<XCU, bool>)(field => string.Equals(field.Name, WEB.U(102010), StringComparison.OrdinalIgnoreCase)));
                             if (Name == null)
                                 this[WEB.U(159943)] = string.Format(WEB.U(84241), (object)titleField.Name);
                             else
@@ -143,7 +143,7 @@ namespace A
                     WEB.U(173586),
                     WEB.U(83940)
                 };
-            var f = ((VUI<CMSListContent>)this.TZI).VU.FirstOrDefault<XCU>((Func<XCU, bool>)(field =>
+            var f = ((CMSList<CMSListContent>)this.TZI).DataFields.FirstOrDefault<XCU>((Func<XCU, bool>)(field =>
             {
                 string lower = field.Name.ToLower();
                 string displayLower = field.DisplayName.ToLower();
@@ -151,7 +151,7 @@ namespace A
                     || options.Contains(displayLower, (IEqualityComparer<string>)StringComparer.OrdinalIgnoreCase);
             }));
             if (f == null)
-                f = ((VUI<CMSListContent>)this.TZI).VU.FirstOrDefault<XCU>((Func<XCU, bool>)(field => field.DataTypeId == IL.II.N));
+                f = ((CMSList<CMSListContent>)this.TZI).DataFields.FirstOrDefault<XCU>((Func<XCU, bool>)(field => field.DataTypeId == IL.II.N));
             return f;
         }
 
@@ -259,7 +259,7 @@ namespace A
         /// </summary>
         private void LoadVisibleFields()
         {
-            List<XCU> list = ((IEnumerable<XCU>)((VUI<CMSListContent>)contents).VU).ToList<XCU>();
+            List<XCU> list = ((IEnumerable<XCU>)((CMSList<CMSListContent>)contents).DataFields).ToList<XCU>();
             string[] excludedNames = new string[]
             {
                 WEB.U(85645),

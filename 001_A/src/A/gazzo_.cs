@@ -238,7 +238,7 @@ namespace A
                 if (NAI.arr(listDefinition, varPath, out descendants, out propertyPath, out parents))
                 {
                     var last = descendants.LastOrDefault();
-                    var ld = last.T;
+                    var ld = last.ForeignCMSList;
                     BKI result = new YKI(ld, propertyPath, queryType, value);
                     foreach (var node in descendants.AsEnumerable().Reverse())
                     {
