@@ -1,10 +1,4 @@
-using System;
-
-namespace A
-{
-    /// <summary>
-    /// Delegate for the method to call on the main thread from background code.
-    /// </summary>
-    /// <param name="ex">An exception that occurred within the background thread, or null for no exception</param>
-    internal delegate void LoadFailedHandler(object ex);   
-}
+// NWL is the name that copies of the framework in this folder give to the handler of a data source's failed
+// update (a data source's QKL event; THN's OnLoadFinished takes the error object): the alias makes both names one
+// delegate, Pelvedor.DataSourceUpdateFailedEventHandler.
+global using NWL = Pelvedor.DataSourceUpdateFailedEventHandler;
