@@ -12,6 +12,7 @@ namespace Pelvedor.Components.Animation.Transition
     public enum TransitionDirection
     {
         IDLE = 0,
+        None = IDLE,
         FORWARD = 1,
         BACKWARD = -1,
     }
