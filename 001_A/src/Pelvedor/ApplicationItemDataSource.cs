@@ -1,8 +1,6 @@
 using System;
-using MitaDex.BusinessLayer;
 using System.Collections.Generic;
 using System.Linq;
-using Pelvedor.GoogleAnalytics;
 
 namespace Pelvedor
 {

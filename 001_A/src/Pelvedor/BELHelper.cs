@@ -2,8 +2,6 @@ using MitaDex;
 
 namespace Pelvedor
 {
-	using AppData.Services;
-	using AppData.Utils;
 
 	static class BELHelper
 	{

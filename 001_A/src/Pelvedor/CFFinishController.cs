@@ -1,13 +1,9 @@
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using AppData.MitaDex;
 using Pelvedor.Controls;
 using Pelvedor.Controls.ActionBar;
-using Pelvedor.Core.Attributes;
 using Pelvedor.Core.Interfaces;
-using Pelvedor.Core.Items;
-using Pelvedor.Core.Types;
 using Pelvedor.Helpers;
 using Pelvedor.UI;
 using System;

@@ -1,4 +1,3 @@
-using Pelvedor.Data;
 using System;
 
 namespace Pelvedor

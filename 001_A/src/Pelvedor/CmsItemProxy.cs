@@ -1,4 +1,3 @@
-using AppData.Services;
 using Pelvedor.Scripting;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Widget;
 using Android.OS;
-using Pelvedor.CMS.Sectors;
 using static Android.App.ActionBar;
 
 namespace Pelvedor

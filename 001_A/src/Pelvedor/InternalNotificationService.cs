@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using Pelvedor;
 using Pelvedor.IoC;
-using AppData.Services;
-using AppData.Services.Notification;
 
 namespace Pelvedor
 {

@@ -5,7 +5,6 @@ namespace Pelvedor
     using global::Android.Webkit;
     using global::Android.Views;
     using global::Android.Widget;
-    using Pelvedor.Controls.ActionBarItem;
     using Pelvedor.Core.Base;
     using Pelvedor.UI;
     using Pelvedor.Web;

@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using Pelvedor.Services;
-using Pelvedor.Fragments;
 using Pelvedor.IoC;
 using Android.Content;
 using Android.Graphics;

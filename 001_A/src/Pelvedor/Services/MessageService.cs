@@ -1,5 +1,4 @@
 using System;
-using AppData.Services;
 using Pelvedor.IoC;
 
 namespace Pelvedor.Services

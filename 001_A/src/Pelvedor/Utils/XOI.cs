@@ -3,7 +3,6 @@ using System;
 using System.Net;
 using System.Threading;
 using Pelvedor.Helpers; 
-using Pelvedor.Diagnostics;
 
 namespace Pelvedor.Utilities
 {

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Pelvedor.Animations;
 
 namespace Pelvedor.Controls.GallerySlide;
 

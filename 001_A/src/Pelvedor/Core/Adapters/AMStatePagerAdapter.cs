@@ -6,7 +6,6 @@ using Android.Views;
 using System;
 using System.Collections.Generic;
 
-using Pelvedor.Core.Foundations;
 
 namespace Pelvedor.Core.Adapters
 {

@@ -1,5 +1,4 @@
 using System.Json;
-using DataProvider;
 using Android.Widget;
 using Android.Text;
 using Android.Views;

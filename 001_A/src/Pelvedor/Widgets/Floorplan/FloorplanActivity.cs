@@ -1,5 +1,4 @@
 using System.Json;
-using DataProvider;
 using Android.Runtime;
 using Android.Views;
 

@@ -7,8 +7,6 @@ using Android.Views;
 using Android.Widget;
 using Java.Lang;
 using Android.Views.InputMethods;
-using Environment;
-using DataProvider;
 using Pelvedor.UI;
 using Pelvedor.DataModel;
 using Pelvedor.IoC;
