@@ -61,12 +61,12 @@ namespace Pelvedor
             }
             if (!string.IsNullOrEmpty(item.Description))
             {
-                var decodedVal = (item.Description ?? string.Empty).Replace("&amp;", "&").Replace("&lt;br /&gt;", Environment.NewLine).HtmlDecode().RemoveHtmlTags();
+                var decodedVal = (item.Description ?? string.Empty).Replace("&amp;", "&").Replace("&lt;br /&gt;", global::System.Environment.NewLine).HtmlDecode().RemoveHtmlTags();
                 if (!string.IsNullOrEmpty(decodedVal))
                 {
                     // The subtitle stops at the first line break or at 62 characters, whichever
                     // comes first.
-                    var idx = decodedVal.IndexOf(Environment.NewLine);
+                    var idx = decodedVal.IndexOf(global::System.Environment.NewLine);
                     decodedVal = decodedVal.Substring(0, Math.Min(idx == -1 ? decodedVal.Length : idx, 62));
                     // When the text was cut by the length limit rather than a line break, it is
                     // shortened back to the last space and "..." is added. For example, a
@@ -92,17 +92,17 @@ namespace Pelvedor
             var result = (input ?? string.Empty)
                 .Replace("&amp;", "&")
                 .HtmlDecode()
-                .Replace("&lt;br /&gt;", Environment.NewLine)
-                .Replace("<br />", Environment.NewLine)
-                .Replace("&lt;br&gt;", Environment.NewLine)
-                .Replace("<br>", Environment.NewLine)
-                .Replace("</div>", "</div>" + Environment.NewLine)
+                .Replace("&lt;br /&gt;", global::System.Environment.NewLine)
+                .Replace("<br />", global::System.Environment.NewLine)
+                .Replace("&lt;br&gt;", global::System.Environment.NewLine)
+                .Replace("<br>", global::System.Environment.NewLine)
+                .Replace("</div>", "</div>" + global::System.Environment.NewLine)
                 .RemoveHtmlTags()
                 .Trim();
 
             if (!string.IsNullOrEmpty(result))
             {
-                var idx = result.IndexOf(Environment.NewLine);
+                var idx = result.IndexOf(global::System.Environment.NewLine);
                 result = result.Substring(0, idx == -1 ? result.Length : idx);
             }
 

@@ -814,7 +814,7 @@ namespace Pelvedor
                             .ThenBy(x => x.Name)
                             .Select(x => this.CreateFieldTemplate(x))
                             .ToList();
-                        X = string.Format(StringTable.Get(282019), string.Join(Environment.NewLine, fields));
+                        X = string.Format(StringTable.Get(282019), string.Join(global::System.Environment.NewLine, fields));
 
                         if (String.IsNullOrEmpty(X))
                         {
@@ -1554,7 +1554,7 @@ namespace Pelvedor
             {
                 // Two markers become line breaks before the tags are stripped, so the shared text
                 // keeps its line structure.
-                text = HtmlHelper.StripTags(text.Replace(StringTable.Get(2757), Environment.NewLine).Replace(StringTable.Get(137881), Environment.NewLine));
+                text = HtmlHelper.StripTags(text.Replace(StringTable.Get(2757), global::System.Environment.NewLine).Replace(StringTable.Get(137881), global::System.Environment.NewLine));
             }
 
             // A configured TemplateFieldName gives the link value; otherwise the first URL

@@ -970,7 +970,7 @@ namespace Pelvedor
 			{
 				var core = this.ApplyPlaceholders(AWA.aml(BIN.N(541153)));
 				var extension = this.ApplyPlaceholders(AWA.aml(BIN.N(541222)));
-				var script = string.Format(BIN.N(541305), core, Environment.NewLine, extension);
+				var script = string.Format(BIN.N(541305), core, global::System.Environment.NewLine, extension);
 				EnableFeature(BIN.N(539761));
 				return Encoding.UTF8.GetBytes(script);
 			}

@@ -802,7 +802,7 @@ namespace Pelvedor
 			this.WriteEntries(xElement2, FOE.paddings, "padding", keyPrefix);
 			this.WriteEntries(xElement2, FOE.alignments, "alignment", keyPrefix);
 			// The declaration is prepended by hand, because XElement.ToString omits it.
-			string text = xDocument.Declaration + Environment.NewLine + xDocument.Root;
+			string text = xDocument.Declaration + global::System.Environment.NewLine + xDocument.Root;
 			MV.Y("KVO", new object[]
 			{
 				text

@@ -203,7 +203,7 @@ namespace Pelvedor
                 // Everything starts at zero so that the first Send starts a session.
                 SessionCount = SessionStep = VisitorID = ThisVisit = PrevVisit = FirstVisit = 0;
 
-                rnd = new Random(Environment.TickCount); // Better seed
+                rnd = new Random(global::System.Environment.TickCount); // Better seed
                 // Random ID in 0..999999999. Setup replaces it with a stored non-zero ID.
                 VisitorID = rnd.Next(1000000000);
                 UACode = trackingcode;

@@ -116,11 +116,11 @@ namespace Pelvedor
         // The first call only records the start time, so it always reports a rate of 0.
         if (0L == _readTotalTicks)
         {
-          _readTotalTicks = Environment.TickCount;
+          _readTotalTicks = global::System.Environment.TickCount;
         }
         else
         {
-          var ticks = Environment.TickCount - _readTotalTicks;
+          var ticks = global::System.Environment.TickCount - _readTotalTicks;
           if (ticks > 0L)
           {
             // Divides this call's bytes by the time since the first call, which gives bytes per
@@ -143,11 +143,11 @@ namespace Pelvedor
       {
         if (0L == _writeTotalTicks)
         {
-          _writeTotalTicks = Environment.TickCount;
+          _writeTotalTicks = global::System.Environment.TickCount;
         }
         else
         {
-          var ticks = Environment.TickCount - _writeTotalTicks;
+          var ticks = global::System.Environment.TickCount - _writeTotalTicks;
           if (ticks > 0L)
           {
             bytesPerSec = (int)(moved / ticks);

@@ -22,7 +22,7 @@ namespace Pelvedor
 		/// <summary>
 		/// The tick count of the last check.
 		/// </summary>
-		static long _lastCheck = Environment.TickCount - 60000;
+		static long _lastCheck = global::System.Environment.TickCount - 60000;
 
 		/// <summary>
 		/// Determines whether the internet can be reached within the given number of seconds.
@@ -32,13 +32,13 @@ namespace Pelvedor
 		{
 			// Results are reused for 5 seconds; TickCount wraps after about 24.9 days, which can
 			// skew this difference.
-			if (Environment.TickCount - _lastCheck < 5000L)
+			if (global::System.Environment.TickCount - _lastCheck < 5000L)
 			{
 				return _isReachable;
 			}
 			// Set before probing, so calls within 5 seconds get the previous result even while
 			// this probe is running.
-			_lastCheck = Environment.TickCount;
+			_lastCheck = global::System.Environment.TickCount;
 			Thread thread = new Thread(state =>
 			{
 				using (TcpClient client = new TcpClient())

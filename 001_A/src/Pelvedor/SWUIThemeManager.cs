@@ -779,7 +779,7 @@ namespace Pelvedor
             this.formatGroup(xmlStyle, _uiPaddings, "padding", prefix);
             this.formatGroup(xmlStyle, _uiAlignments, "align", prefix);
 
-            var output = xmlDoc.Declaration.ToString() + Environment.NewLine + xmlDoc.Root.ToString();
+            var output = xmlDoc.Declaration.ToString() + global::System.Environment.NewLine + xmlDoc.Root.ToString();
 
             AppLog.Verbose("SITESMANAGER TOTAL XML\r\n{0}", output);
 

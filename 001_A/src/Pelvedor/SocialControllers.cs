@@ -542,7 +542,7 @@ namespace Pelvedor
 				this.TextViewTitle.SetHtmlText (video.Title, true);
 				// Line breaks become <br /> because the text is rendered as HTML, where plain
 				// newlines collapse.
-				this.TextViewContent.SetHtmlText (this.video.Description.OrWhenNullOrEmpty(string.Empty).Replace (Environment.NewLine, "<br />"), true);
+				this.TextViewContent.SetHtmlText (this.video.Description.OrWhenNullOrEmpty(string.Empty).Replace (global::System.Environment.NewLine, "<br />"), true);
 				this.TextViewViews.SetNormalText (string.Format ("{0} {1}", video.FormattedViews (), video.Views == 1 ? L.S ["view"] : L.S ["views"]), false);
 				this.TextViewDuration.SetVisible (video.Duration.HasValue);
 				this.ImageViewLikeIcon.SetVisible (this.video.Likes > 0, true);

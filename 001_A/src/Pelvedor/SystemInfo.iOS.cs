@@ -37,7 +37,7 @@ namespace Pelvedor
 		{
 			get
 			{
-				return Environment.GetFolderPath( Environment.SpecialFolder.Personal );
+				return global::System.Environment.GetFolderPath( global::System.Environment.SpecialFolder.Personal );
 			}
 		}
 
@@ -45,7 +45,7 @@ namespace Pelvedor
 		{
 			get
 			{
-				return Environment.GetFolderPath( Environment.SpecialFolder.Personal );
+				return global::System.Environment.GetFolderPath( global::System.Environment.SpecialFolder.Personal );
 			}
 		}
 

@@ -107,9 +107,9 @@ namespace Pelvedor
             return v;
         }
 
-        public string CacheFolder => Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+        public string CacheFolder => global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.Personal);
 
-        public string DataFolder => Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+        public string DataFolder => global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.Personal);
 
         public void ScreenResolution(out int width, out int height)
         {

@@ -71,7 +71,7 @@ namespace Pelvedor
 			// The start time itself still counts as not started; voting opens only after it.
 			if (DateTimeOffset.Now <= view.DataObject.VotingEnabledFrom)
 			{
-				DWAlertView.Show(Context, L.S[""], string.Format(L.S["Voting hasn't started yet.{0}Please come back later."], Environment.NewLine));
+				DWAlertView.Show(Context, L.S[""], string.Format(L.S["Voting hasn't started yet.{0}Please come back later."], global::System.Environment.NewLine));
 				return;
 			}
 

@@ -709,7 +709,7 @@ namespace Pelvedor
 			WriteStringValuesToXmlParent (stylingElement, s_alignmentById, "Alignment", prefix);
 
 			// Joined by hand because XDocument.ToString omits the declaration.
-			var starterXml = doc.Declaration + Environment.NewLine + doc.Root;
+			var starterXml = doc.Declaration + global::System.Environment.NewLine + doc.Root;
 
 			Logging.Info ("Xml output: {0}", starterXml);
 

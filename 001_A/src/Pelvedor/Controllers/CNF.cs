@@ -169,7 +169,7 @@ namespace Pelvedor.Controllers
 				TextView str = this.TextViewTitle.C(this._item.Title,true);
 				// Line breaks become <br /> because the text is read as HTML, where a bare newline
 				// would be lost.
-				TextView value = this.TextViewContent.C(TEL.D(this._item.Description, string.Empty).Replace(Environment.NewLine,"<br />"),true);
+				TextView value = this.TextViewContent.C(TEL.D(this._item.Description, string.Empty).Replace(global::System.Environment.NewLine,"<br />"),true);
 				var TextViews=this.TextViewViews.jkq(string.Format("{0} {1}",this._item.D(),this._item.Views==1?BEL.D["View"]:BEL.D["Views"]),false);
 				View durationView = TextViewDuration.D(_item.Duration.HasValue, false);
 				View likeIconView = ImageViewLikeIcon.D(_item.Likes > 0, true);

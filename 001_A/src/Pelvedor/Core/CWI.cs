@@ -343,7 +343,7 @@ namespace Pelvedor.Core
 							ZWI.H( e );
 							// More than 5 errors each within 15 s of the previous one end the
 							// thread; a longer gap resets the count.
-							if( Environment.TickCount - lastErrorTick < 15000 )
+							if( global::System.Environment.TickCount - lastErrorTick < 15000 )
 							{
 								if( errorCount > 5 )
 								{
@@ -355,7 +355,7 @@ namespace Pelvedor.Core
 							{
 								errorCount = 0;
 							}
-							lastErrorTick = Environment.TickCount;
+							lastErrorTick = global::System.Environment.TickCount;
 						}
 					}
 				}

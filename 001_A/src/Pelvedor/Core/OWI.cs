@@ -14,13 +14,13 @@ namespace Pelvedor.Core
 		{
 			// A result younger than 5 seconds is reused, even while an earlier probe is still
 			// running.
-			if( Environment.TickCount - lastSucceeded < 5000 )
+			if( global::System.Environment.TickCount - lastSucceeded < 5000 )
 			{
 				return isConnected;
 			}
 
 			// The stamp is set before probing, so failed probes are also cached for 5 seconds.
-			lastSucceeded = Environment.TickCount ;
+			lastSucceeded = global::System.Environment.TickCount ;
 
 			if( _checkConnectionStart == null ) _checkConnectionStart = new System.Threading.ParameterizedThreadStart( CheckConnection );
 			System.Threading.Thread t = new System.Threading.Thread( _checkConnectionStart );
@@ -61,6 +61,6 @@ namespace Pelvedor.Core
 		/// Starting 60 seconds in the past makes the first call probe instead of returning the
 		/// cached default.
 		/// </summary>
-		static long lastSucceeded = Environment.TickCount - 60000;
+		static long lastSucceeded = global::System.Environment.TickCount - 60000;
 	}
 }

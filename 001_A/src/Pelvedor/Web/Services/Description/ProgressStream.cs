@@ -59,10 +59,10 @@ namespace Pelvedor.Web.Services.Description
 				// The first call in each direction stores the tick count as a start time. The
 				// wtotal and etotal fields hold ticks, not bytes.
 				if (wtotalBytesRec == 0)
-					wtotalBytesRec = Environment.TickCount;
+					wtotalBytesRec = global::System.Environment.TickCount;
 				else
 				{
-					var diffTick = Environment.TickCount - wtotalBytesRec;
+					var diffTick = global::System.Environment.TickCount - wtotalBytesRec;
 					if (diffTick > 0)
 						speed = (int)(count / diffTick);
 					else
@@ -76,10 +76,10 @@ namespace Pelvedor.Web.Services.Description
 			else
 			{
 				if (etotalBytesRec == 0)
-					etotalBytesRec = Environment.TickCount;
+					etotalBytesRec = global::System.Environment.TickCount;
 				else
 				{
-					var diffTick = Environment.TickCount - etotalBytesRec;
+					var diffTick = global::System.Environment.TickCount - etotalBytesRec;
 					if (diffTick > 0)
 						speed = (int)(count / diffTick);
 					else
