@@ -1,0 +1,3 @@
+// [XmlLayout(id)] is what some screens write for [BindView(id)]: the property holds the view with that resource id
+// of the screen's layout. The alias makes XmlLayoutAttribute the framework's Pelvedor.BindViewAttribute.
+global using XmlLayoutAttribute = Pelvedor.BindViewAttribute;
