@@ -5,6 +5,7 @@ using Android.Util;
 using Android.Graphics;
 using Java.Lang;
 using String = System.String;
+using Log = Android.Util.Log;
 using Com.NineOldAndroids.Views;
 
 namespace Pelvedor.Components.Animation.Transition
@@ -21,14 +22,14 @@ namespace Pelvedor.Components.Animation.Transition
 
 		// Helper functions
 
-		internal static void ManageLayer(View v, bool enableHardware = true) {
-			if (!API_11 || v == null) 
+		internal static void ManageLayer(View view, bool enable = true) {
+			if (!API_11 || view == null) 
 				return;
 
-			LayerType layerType = enableHardware ? LayerType.Hardware : LayerType.None;
+			LayerType layerType = enable ? LayerType.Hardware : LayerType.None;
 			// This runs on every scroll frame, so the layer type is set only when it changes.
-			if (layerType != v.LayerType)
-				v.SetLayerType (layerType, null);
+			if (layerType != view.LayerType)
+				view.SetLayerType (layerType, null);
 		}
 
 		internal static void DisableHardwareLayer(ViewGroup container)
