@@ -2,7 +2,7 @@ using A;
 
 namespace FacebookModel
 {
-  [UH(AllMembers = true)]
+  [Foundation.Preserve(AllMembers = true)]
   internal sealed class Application
   {
     public string name { get; set; }

@@ -5,7 +5,7 @@ using A;
 
 namespace FacebookModel
 {
-    [JP(AllMembers=true)]
+    [Foundation.Preserve(AllMembers = true)]
     sealed class Attachment
     {
         public List<Medium> media { get; set; }

@@ -3,7 +3,7 @@ using A;
 
 namespace FacebookModel
 {
-  [UH(AllMembers = true)]
+  [Foundation.Preserve(AllMembers = true)]
   internal sealed class Comments
   {
     public List<Comment> data { get; set; }

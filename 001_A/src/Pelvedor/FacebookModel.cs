@@ -8,7 +8,7 @@ namespace Pelvedor
     /// Holders for one feed post and its nested edges. Property names keep the feed's own field
     /// names.
     /// </summary>
-    public class FacebookModel
+    public partial class FacebookModel
     {
         public class MessageAttachment
         {

@@ -1,0 +1,35 @@
+using Foundation;
+
+namespace FacebookModel
+{
+    /// <summary>
+    /// A post on a page's wall (feed entry).
+    /// </summary>
+    [Preserve (AllMembers = true)]
+    [System.Reflection.Obfuscation(Exclude = true)]
+    class WallMessage
+    {
+        public string id { get; set; }
+        public string message { get; set; }
+        public string story { get; set; }
+        public string name { get; set; }
+        public string caption { get; set; }
+        public string description { get; set; }
+        public string picture { get; set; }
+        public string full_picture { get; set; }
+        public string link { get; set; }
+        public string source { get; set; }
+        public string icon { get; set; }
+        public string type { get; set; }
+        public string status_type { get; set; }
+        public string object_id { get; set; }
+        public string created_time { get; set; }
+        public string updated_time { get; set; }
+        public User from { get; set; }
+        public Comments comments { get; set; }
+        public Likes likes { get; set; }
+        public Place place { get; set; }
+        public Privacy privacy { get; set; }
+        public Application application { get; set; }
+    }
+}
