@@ -26,7 +26,7 @@ namespace Pelvedor
 
 		#region Fields
 
-        private User m_ProfileUser;
+        private FacebookModel.User m_ProfileUser;
         private bool justBack;
         private TextView lblTitle;
         private TextView lblLikeCount;
@@ -153,7 +153,7 @@ namespace Pelvedor
         /// lines. Both set the label and avatar fields used by InitHeaderView; imgCover is set only
         /// by the cover layout.
         /// </summary>
-        protected View CreateProfileView(User tUser)
+        protected View CreateProfileView(FacebookModel.User tUser)
         {
             View tHeader;
 
@@ -241,7 +241,7 @@ namespace Pelvedor
             return tHeader;
         }
 
-        private void InitHeaderView (View tHeader, User tUser)
+        private void InitHeaderView (View tHeader, FacebookModel.User tUser)
         {
 
             // Logs which argument was null, together with the source URL, instead of throwing.
@@ -357,12 +357,12 @@ namespace Pelvedor
         /// <summary>
         /// Switches to the main thread before touching views.
         /// </summary>
-        private void OnUserLoaded(User tUser, string tStatus)
+        private void OnUserLoaded(FacebookModel.User tUser, string tStatus)
         {
             MainThread.Post(() => LoadProfile(tUser, tStatus));
         }
 
-        private void LoadProfile(User tUser, string tStatus)
+        private void LoadProfile(FacebookModel.User tUser, string tStatus)
         {
             // The load can finish after the screen is gone, so it is dropped then.
             if (this.IsDestroyed() || ContentView.IsNullOrDisposed())

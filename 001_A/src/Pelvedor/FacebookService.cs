@@ -117,7 +117,7 @@ namespace Pelvedor
       return string.Format(KNU.D(0x1F6C0), FacebookHelper.GetCurrentApiVersion(), encodedId);
     }
 
-    public ACD GetUser(string id, Action<User, string> callback)
+    public ACD GetUser(string id, Action<FacebookModel.User, string> callback)
     {
       // The URL is built before id is checked, so an empty id gives a URL that is never used.
       string url = this.BuildGraphUrl(id + KNU.D(0x1F713), false);
@@ -127,9 +127,9 @@ namespace Pelvedor
         return null;
       }
       // The URL's hash code is the cache key, so identical lookups share one cache entry.
-      FacebookRequest<User> request = new FacebookRequest<User>(new OXD(url, url.GetHashCode().ToString(), KNU.D(0x1F7AD), null, null), this.ResponseCache, this.authentication);
+      FacebookRequest<FacebookModel.User> request = new FacebookRequest<FacebookModel.User>(new OXD(url, url.GetHashCode().ToString(), KNU.D(0x1F7AD), null, null), this.ResponseCache, this.authentication);
       request.VUD += delegate {
-        callback((User)request.DataObject, null);
+        callback((FacebookModel.User)request.DataObject, null);
       };
       request.PJD += delegate (object error) {
         callback(null, VB.aiw(error));
