@@ -1,6 +1,5 @@
 using System;
 using Foundation;
-using Pelvedor;
 
 namespace FacebookModel
 {
@@ -25,18 +24,18 @@ namespace FacebookModel
         /// The album as a folder entry: its name and description, its cover picture as Url and
         /// "ThumbnailUrl", and its id as "albumId", the property the photos source reads.
         /// </summary>
-        internal CMSListContent ToCmsItem()
+        internal Pelvedor.CMSListContent ToCmsItem()
         {
             string cover = cover_photo != null && !string.IsNullOrEmpty(cover_photo.id)
                 ? string.Format("https://graph.facebook.com/{0}/picture", cover_photo.id)
                 : string.Empty;
-            var item = new CMSListContent
+            var item = new Pelvedor.CMSListContent
             {
                 Name = name ?? string.Empty,
                 Description = description ?? string.Empty,
                 Url = cover,
             };
-            item.ExtraFields[CMSListContent.ThumbnailUrlKey] = cover;
+            item.ExtraFields[Pelvedor.CMSListContent.ThumbnailUrlKey] = cover;
             item.ExtraFields["albumId"] = id ?? string.Empty;
             item.ExtraFields["count"] = count;
             DateTime date;

@@ -1,3 +1,4 @@
+using System;
 using Foundation;
 
 namespace FacebookModel
@@ -16,5 +17,17 @@ namespace FacebookModel
         public int like_count { get; set; }
         public bool user_likes { get; set; }
         public int comment_count { get; set; }
+
+        /// <summary>
+        /// created_time in local time; MinValue when it does not parse.
+        /// </summary>
+        public DateTime Date
+        {
+            get
+            {
+                DateTimeOffset value;
+                return DateTimeOffset.TryParse(created_time, out value) ? value.LocalDateTime : DateTime.MinValue;
+            }
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using Foundation;
-using Pelvedor;
 
 namespace FacebookModel
 {
@@ -29,9 +28,9 @@ namespace FacebookModel
         /// start as PublishDateTime with its time in "Tijdstip", the end as "einddatum", the place
         /// as "Location" and Lat/Long.
         /// </summary>
-        internal CMSListContent ToCmsItem()
+        internal Pelvedor.CMSListContent ToCmsItem()
         {
-            var item = new CMSListContent
+            var item = new Pelvedor.CMSListContent
             {
                 Name = name ?? string.Empty,
                 Description = description ?? string.Empty,
@@ -46,7 +45,7 @@ namespace FacebookModel
             }
             DateTimeOffset end;
             if (DateTimeOffset.TryParse(end_time, out end))
-                item.ExtraFields[CMSListContent.CMS_END_DATETIME] = end.LocalDateTime;
+                item.ExtraFields[Pelvedor.CMSListContent.CMS_END_DATETIME] = end.LocalDateTime;
 
             var where = place != null && place.location != null ? place.location : null;
             item.ExtraFields["Location"] = place != null ? place.name : location ?? string.Empty;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Foundation;
-using Pelvedor;
 
 namespace FacebookModel
 {
@@ -31,17 +30,17 @@ namespace FacebookModel
         /// rendition as Url, a small one as "ThumbnailUrl", the id as "MediaID", the caption as
         /// Name and Description.
         /// </summary>
-        internal CMSListContent ToCmsItem()
+        internal Pelvedor.CMSListContent ToCmsItem()
         {
             var large = Image.FindImageOfSize(images, new System.Drawing.Size(int.MaxValue, int.MaxValue));
             var thumb = Image.FindImageOfSize(images, new System.Drawing.Size(200, 200));
-            var item = new CMSListContent
+            var item = new Pelvedor.CMSListContent
             {
                 Name = name ?? string.Empty,
                 Description = name ?? string.Empty,
                 Url = (large != null ? large.source : null) ?? source ?? string.Empty,
             };
-            item.ExtraFields[CMSListContent.ThumbnailUrlKey] = (thumb != null ? thumb.source : null) ?? picture ?? item.Url;
+            item.ExtraFields[Pelvedor.CMSListContent.ThumbnailUrlKey] = (thumb != null ? thumb.source : null) ?? picture ?? item.Url;
             item.ExtraFields["MediaID"] = id ?? string.Empty;
             DateTime date;
             if (DateTime.TryParse(created_time, out date))

@@ -1,3 +1,4 @@
+using System;
 using Foundation;
 
 namespace FacebookModel
@@ -31,5 +32,56 @@ namespace FacebookModel
         public Place place { get; set; }
         public Privacy privacy { get; set; }
         public Application application { get; set; }
+
+        /// <summary>
+        /// The text of the post: its message, else the story Facebook wrote for it.
+        /// </summary>
+        public string Message
+        {
+            get { return message ?? story; }
+        }
+
+        /// <summary>
+        /// created_time in local time; MinValue when it does not parse.
+        /// </summary>
+        public DateTime Date
+        {
+            get
+            {
+                DateTimeOffset value;
+                return DateTimeOffset.TryParse(created_time, out value) ? value.LocalDateTime : DateTime.MinValue;
+            }
+        }
+
+        /// <summary>
+        /// The title of the attached link or photo, shown under the picture.
+        /// </summary>
+        public string PictureName
+        {
+            get { return name; }
+        }
+
+        public bool HasPicture
+        {
+            get { return !string.IsNullOrEmpty(picture); }
+        }
+
+        /// <summary>
+        /// Photo posts show their picture over the full width; other posts a thumbnail.
+        /// </summary>
+        public bool BigPicture
+        {
+            get { return type == "photo"; }
+        }
+
+        public int LikeCount
+        {
+            get { return likes != null ? likes.count : 0; }
+        }
+
+        public int CommentCount
+        {
+            get { return comments != null ? comments.count : 0; }
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace Pelvedor
         public string media_type { get; set; }//text
         }
 
-        public class WallMessage
+        public partial class WallMessage
         {
         public string id { get; set; }//text
         public string message { get; set; }//text
