@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 using System.Net;
 using System.Web;
 
-using MJ;
+using DataProviderMethod = Pelvedor.Environment.DataProviderMethod;
 
 namespace Pelvedor
 {
@@ -358,7 +358,7 @@ namespace Pelvedor
 			// Progress must lie in 0..100 inclusive; values outside throw before any handler runs.
 			Guard.AtLeast(Strings.Get(120587), progress, 0);
 			Guard.AtMost(Strings.Get(120587), progress, 100);
-			ProgressChanged?.Invoke(this, new ProgressEventArgs(progress, message));
+			ProgressChanged?.Invoke(this, new ProgressEventArgs { Percentage = progress, Message = message });
 		}
 
 		/// <summary>
