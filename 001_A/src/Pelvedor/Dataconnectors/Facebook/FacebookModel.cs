@@ -10,7 +10,7 @@ namespace Pelvedor.Dataconnectors.Facebook
 			public string id { get; set; }
 			public string created_time { get; set; }
 			public string name { get; set; }
-			public Images images { get; set; }
+			public List<Image> images { get; set; }
 		}
 		internal partial class RootObject<T>
 		{
@@ -69,7 +69,7 @@ namespace Pelvedor.Dataconnectors.Facebook
 		internal partial class Photo : Info
 		{
 			public Info from { get; set; }
-			public Images images { get; set; }
+			public List<Image> images { get; set; }
 			public Comments comments { get; set; }
 			public Likes likes { get; set; }
 		}
