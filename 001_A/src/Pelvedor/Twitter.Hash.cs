@@ -104,7 +104,7 @@ namespace Pelvedor
 			// running, so calls can overlap.
 			isupdating = true;
 			Parse (TwitterSearchResultDataConnector.cache.RequestData (SearchPhrase.GetHashCode ().ToString (), Request, this, 
-				onError: delegate(Exception ex, IDataRequest request) {
+				onErrorHandler: delegate(object ex, IDataRequest request) {
 					isupdating = false;
 
 					if (OnUpdateFailed != null) OnUpdateFailed(this, ex, request);			
@@ -137,7 +137,7 @@ namespace Pelvedor
 
 			isupdating = false;
 			Parse (TwitterSearchResultDataConnector.cache.GetData (id, 
-				delegate(Exception ex) {
+				delegate(object ex) {
 					if (OnUpdateFailed != null) OnUpdateFailed(this, ex, null);
 				}));
 		}

@@ -6,8 +6,6 @@ namespace Pelvedor
 	using System.Threading;
 	using System.Net;
 	using Foundation;
-	using AppData.MitaDex;
-	using AppData;
 	using Newtonsoft.Json;
 
     [Preserve(AllMembers = true)]
@@ -154,7 +152,7 @@ namespace Pelvedor
 			// The request runs on a new background thread, so events fire off the caller's thread.
 			new Thread (new ThreadStart (() => {
 				Parse (TwitterUserTimeLineDataConnector.cache.RequestData (Username.GetHashCode().ToString(), Request, this, forceUpdate, 
-                    onError: delegate(Exception ex, IDataRequest request) 
+                    onErrorHandler: delegate(object ex, IDataRequest request) 
                     {					
 						isupdating = false;
 						Log.Trace("Error updating Twittertimeline:\n{0}\n{1}", request.Url, ex);
@@ -190,7 +188,7 @@ namespace Pelvedor
 		{
 			isupdating = false;
 			Parse (TwitterUserTimeLineDataConnector.cache.GetData (id, 
-				delegate(Exception ex) {
+				delegate(object ex) {
 					if (OnUpdateFailed != null) OnUpdateFailed(this, ex, null);
 				}
 			));
