@@ -65,6 +65,14 @@ namespace Pelvedor
 			return defaultValue;
 		}
 
+		/// <summary>
+		/// GetAttributeValue under the name other versions of the framework call it by.
+		/// </summary>
+		internal static string GetAttribute(XElement input, string attributeName, string defaultValue = null, bool optional = true)
+		{
+			return GetAttributeValue(input, attributeName, defaultValue, optional);
+		}
+
 		internal static T Deserialze<T>(string input)
 		{
 			if (string.IsNullOrEmpty(input))

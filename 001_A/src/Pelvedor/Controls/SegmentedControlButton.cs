@@ -60,7 +60,7 @@ namespace Pelvedor.Controls
 			Paint textPaint = new Paint {
 				AntiAlias = true,
 				TextSize = textSize,
-				TextAlign = Paint.Align.Center
+				TextAlign = global::Android.Graphics.Paint.Align.Center
 			};
 
 			float length = textPaint.MeasureText(text);

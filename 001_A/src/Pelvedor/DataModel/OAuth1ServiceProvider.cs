@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Web;
 using Pelvedor.IoC;
-using Environment = Pelvedor.DataModel.Environment;
 
 namespace Pelvedor.DataModel
 {

@@ -1,3 +1,4 @@
+using System;
 using static Pelvedor.Environment;
 using Pelvedor.Services;
 using Pelvedor.IoC;

@@ -79,7 +79,7 @@ namespace Pelvedor.Widgets.Spotify
             SetupSpotifyAlbumWebService(applicationItem);
             SetupChildApplicationItems(applicationItem);
             
-            applicationItem.AddProperty(ItemTemplateProperty, Resources.TemplateResources.SpotifyAlbumListItem)
+            applicationItem.AddProperty(ItemTemplateProperty, Pelvedor.Resources.TemplateResources.SpotifyAlbumListItem)
                 .AddProperty(EmptyViewTextProperty, System.L.S["There are no albums available"]);
         }
 
