@@ -57,12 +57,12 @@ namespace Pelvedor.Droid
 			{
 				if (this.Tag != null)
 				{
-					this.HashCode = HashCodeHelper.Combine(new[] { this.Type.GetHashCode(), this.Tag.GetHashCode() });
+					this.HashCode = HashHelper.CombineHash(new[] { this.Type.GetHashCode(), this.Tag.GetHashCode() });
 					return;
 				}
 
 				// A null tag contributes 0 in place of its hash code.
-				this.HashCode = HashCodeHelper.Combine(new[] { this.Type.GetHashCode(), 0 });
+				this.HashCode = HashHelper.CombineHash(new[] { this.Type.GetHashCode(), 0 });
 			}
 
 			/// <summary>
