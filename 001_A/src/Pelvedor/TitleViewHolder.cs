@@ -44,6 +44,12 @@ namespace Pelvedor
             Title.SetTextColor(Style.TitleColor);
         }
 
+        public void ApplyStyle(Style style)
+        {
+            Style = style;
+            ApplyTheme();
+        }
+
         public void RecycleHolder()
         {
         }
