@@ -8,7 +8,7 @@ namespace Pelvedor
     /// Holders for one feed post and its nested edges. Property names keep the feed's own field
     /// names.
     /// </summary>
-    public class FacebookModel
+    public partial class FacebookModel
     {
         public class MessageAttachment
         {
@@ -19,7 +19,7 @@ namespace Pelvedor
         public string media_type { get; set; }//text
         }
 
-        public class WallMessage
+        public partial class WallMessage
         {
         public string id { get; set; }//text
         public string message { get; set; }//text

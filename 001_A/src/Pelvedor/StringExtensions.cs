@@ -5,7 +5,8 @@ namespace Pelvedor
 {
 	/// <summary>
 	/// Short forms on strings and values: formatting (F, With), null to empty, whole numbers with a
-	/// fallback, text without HTML.
+	/// fallback, and the null-or-empty tests of string in extension form, as screens write them
+	/// (text.IsNullOrEmpty()).
 	/// </summary>
 	internal static class StringExtensions
 	{
@@ -41,6 +42,24 @@ namespace Pelvedor
 		internal static int TryParsIntDefault(this string input, int defaultValue)
 		{
 			return Validation.TryParsIntDefault(input, defaultValue);
+		}
+
+		internal static bool IsNullOrEmpty(this string value)
+		{
+			return string.IsNullOrEmpty(value);
+		}
+
+		internal static bool IsNullOrWhiteSpace(this string value)
+		{
+			return string.IsNullOrWhiteSpace(value);
+		}
+
+		/// <summary>
+		/// The text itself, or defaultValue when the text is null or empty.
+		/// </summary>
+		internal static string DefaultIfNullOrEmpty(this string value, string defaultValue)
+		{
+			return string.IsNullOrEmpty(value) ? defaultValue : value;
 		}
 	}
 }
