@@ -1042,7 +1042,7 @@ namespace Pelvedor
 			}
 			Log.InfoWithCategory("LiveView", "Start delayed style refresh.");
 
-            UIManager.Refresh(null);
+            UIManager.Refresh((PropertyBag)null);
 		}
 
 		private static KeyValuePair<string, string> ChangeStyling(bool AppWideChange, ApplicationItem container, KeyValuePair<string, string> change, string key)
