@@ -213,6 +213,8 @@ namespace Pelvedor
 			set;
 		}
 
+		internal static readonly RemoteViewerBase RemoteViewer = new RemoteViewerBase();
+
 		internal static MitaDexManager MitaDex
 		{
 			get;

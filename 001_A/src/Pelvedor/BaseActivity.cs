@@ -32,6 +32,12 @@ namespace Pelvedor
 			OnResult?.Invoke(this, new ResultEventArgs(requestCode, resultCode, data));
 		}
 
+		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, global::Android.Content.PM.Permission[] grantResults)
+		{
+			if (!PermissionsManager.OnRequestPermissionsResult(requestCode, permissions, grantResults))
+				base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+		}
+
 		protected override void OnDestroy()
 		{
 			OnResult = null;
