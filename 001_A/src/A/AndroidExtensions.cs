@@ -1,5 +1,6 @@
 using Android.Runtime;
 using Java.Lang;
+using Log = System.Log;
 
 namespace A
 {

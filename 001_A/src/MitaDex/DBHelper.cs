@@ -389,7 +389,7 @@ namespace MitaDex
         /// <param name="src"></param>
         /// <param name="changes"></param>
         /// <returns></returns>
-        internal static int MergeTable(DataTable src, DataTable changes)
+        internal static int MergeTable(this DataTable src, DataTable changes)
         {
             DBTableInfo ti = null;
             if (TableInfo.ContainsKey(src.TableName))
@@ -429,7 +429,7 @@ namespace MitaDex
         /// <param name="changes"></param>
         /// <returns>Count of 'active' records. Does not include those that were only set IsDeleted=true in the change set, nor do
         /// record that counted as no-op.</returns>
-        internal static int MergeTable(DataTable src, DataTable changes, string[] primaryKey, params string[] DontCountFields)
+        internal static int MergeTable(this DataTable src, DataTable changes, string[] primaryKey, params string[] DontCountFields)
         {
             // A null key falls back to DefaultPrimaryKey further down. An empty key, as configured
             // for MenuStyleProperties, gives no way to match rows, so nothing is merged.

@@ -272,7 +272,7 @@ namespace MitaDex
 			return FirstRow(data.Tables[table]);
 		}
 
-		internal static DataRow FirstRow(DataTable table)
+		internal static DataRow FirstRow(this DataTable table)
 		{
 			return table == null || table.Rows.Count == 0 ? null : table.Rows[0];
 		}

@@ -798,6 +798,16 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// How far apart two colours are: the distance between their red, green and blue values (black to
+		/// white is about 441). Alpha is not counted.
+		/// </summary>
+		internal static double Distance(this Color color, Color other)
+		{
+			int r = color.R - other.R, g = color.G - other.G, b = color.B - other.B;
+			return Math.Sqrt(r * r + g * g + b * b);
+		}
+
+		/// <summary>
 		/// A text colour list from (state, colour) pairs; a pair with state 0 matches any state, so it
 		/// belongs last.
 		/// </summary>
@@ -1003,15 +1013,15 @@ namespace Pelvedor
 
 		/// <summary>
 		/// Logs a caught exception that the app goes on from: at Debug level, or Warning when
-		/// asWarning; with the stack trace unless withStackTrace is false.
+		/// asWarning; with the stack trace unless showStackTrace is false.
 		/// </summary>
-		internal static void Debug(this Exception exception, string message = null, bool withStackTrace = true, bool asWarning = false)
+		internal static void Debug(this Exception exception, string msg = null, bool showStackTrace = true, bool asWarning = false)
 		{
 			if (exception == null)
 				return;
-			var text = withStackTrace ? exception.ToString() : exception.Message;
-			if (!string.IsNullOrEmpty(message))
-				text = message + ": " + text;
+			var text = showStackTrace ? exception.ToString() : exception.Message;
+			if (!string.IsNullOrEmpty(msg))
+				text = msg + ": " + text;
 			if (asWarning)
 				Log.Warning("{0}", text);
 			else

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MitaDex.BusinessLayer;
 using Newtonsoft.Json;
-using Pelvedor.GoogleAnalytics;
 
 namespace Pelvedor
 {

@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Pelvedor.Controls.ActionBar;
-using Pelvedor.Controls.Layout;
 using Android.Support.V4.App;
 
 namespace Pelvedor

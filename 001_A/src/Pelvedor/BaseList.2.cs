@@ -6,9 +6,7 @@ namespace Pelvedor
     using System.Reflection;
     using System.Threading;
     using System.Web;
-    using MitaDex.Web;
     using Newtonsoft.Json;
-    using Pelvedor.Core.Helpers;
     using global::Android.App;
     using global::Android.Content;
     using global::Android.OS;
@@ -18,7 +16,6 @@ namespace Pelvedor
     using global::Android.Graphics;
     using Pelvedor.Core.Interfaces;
     using Minoto.Core.Util;
-    using Pelvedor.Core.Data;
 
     /// <summary>
     /// Generic list screen over BaseList&lt;TObject&gt;. TRoot must be a View, and TViewHolder must

@@ -16,10 +16,7 @@ namespace Pelvedor
 	using static AppData.Services.WebserviceHelpers;
 	using Pelvedor.Services;
 	using Pelvedor.Expressions;
-	using Pelvedor.Form;
 	using System.Runtime.CompilerServices;
-	using Location = Pelvedor.DataModel.Location;
-	using Phone = Pelvedor.DataModel.Phone;
 
 	using Pelvedor.Images;
 	/// <summary>

@@ -55,7 +55,7 @@ namespace Pelvedor
 		/// be parsed, or when anything throws. Otherwise it returns a symbol followed by the price
 		/// with two decimals.
 		/// </summary>
-		internal static string FormatCurrency(string price)
+		internal static string FormatCurrency(this string price)
 		{
 			try
 			{

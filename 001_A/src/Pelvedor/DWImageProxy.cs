@@ -4,6 +4,7 @@ using System.Threading;
 using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Util;
+using Log = System.Log;
 using Android.Views;
 
 namespace Pelvedor

@@ -53,21 +53,63 @@ namespace Pelvedor
 		}
 
 		/// <summary>
-		/// Date and time in the current culture.
+		/// Date and time in the current culture, in figures.
 		/// </summary>
-		internal static string FormatDateNormal(DateTime value)
+		internal static string FormatDateNormal(this DateTime value)
 		{
 			return value.ToString("g", CultureInfo.CurrentCulture);
 		}
 
-		internal static string FormatDatumNormaalWithoutTime(DateTime value)
+		/// <summary>
+		/// The Dutch name of FormatDateNormal that other parts use.
+		/// </summary>
+		internal static string FormatDatumNormaal(this DateTime value)
+		{
+			return FormatDateNormal(value);
+		}
+
+		internal static string FormatDatumNormaalWithoutTime(this DateTime value)
 		{
 			return value.ToString("d", CultureInfo.CurrentCulture);
 		}
 
-		internal static string FormatTijd(DateTime value)
+		internal static string FormatTijd(this DateTime value)
 		{
 			return value.ToString("t", CultureInfo.CurrentCulture);
+		}
+
+		/// <summary>
+		/// The date written out (day and month in words) in the current culture.
+		/// </summary>
+		internal static string FormatDatum(this DateTime value)
+		{
+			return value.ToString("D", CultureInfo.CurrentCulture);
+		}
+
+		/// <summary>
+		/// The date written out with the time.
+		/// </summary>
+		internal static string FormatDatumTijd(this DateTime value)
+		{
+			return value.ToString("f", CultureInfo.CurrentCulture);
+		}
+
+		/// <summary>
+		/// How long ago, in short: "now" under a minute, then minutes ("5m"), hours ("3h") and days ("6d");
+		/// from a week on (or for a date in the future) the date itself.
+		/// </summary>
+		internal static string ParseShortDate(this DateTime value)
+		{
+			var ago = DateTime.Now - (value.Kind == DateTimeKind.Utc ? value.ToLocalTime() : value);
+			if (ago < TimeSpan.Zero || ago.TotalDays >= 7)
+				return FormatDatumNormaalWithoutTime(value);
+			if (ago.TotalMinutes < 1)
+				return "now";
+			if (ago.TotalHours < 1)
+				return string.Format(CultureInfo.CurrentCulture, "{0}m", (int)ago.TotalMinutes);
+			if (ago.TotalDays < 1)
+				return string.Format(CultureInfo.CurrentCulture, "{0}h", (int)ago.TotalHours);
+			return string.Format(CultureInfo.CurrentCulture, "{0}d", (int)ago.TotalDays);
 		}
 
 		/// <summary>

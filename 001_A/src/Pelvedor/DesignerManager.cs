@@ -51,11 +51,11 @@ namespace Pelvedor
 			}
 				// Styles whose "weergave" reads as 0 are dropped before keying, so 0 is never a
 				// key in MenuStyles.
-				allMenuStyles.RemoveAll(style => DBInt(style["weergave"]) == 0);
+				allMenuStyles.RemoveAll(style => Global.DBInt(style["weergave"]) == 0);
 				MenuStyles = new Dictionary<int, ApplicationItem>();
 				allMenuStyles.ForEach(style =>
 				{
-					var n = DBInt(style["weergave"]);
+					var n = Global.DBInt(style["weergave"]);
 					// On a duplicate key the first style seen is kept and later ones are only
 					// logged.
 					if (!MenuStyles.ContainsKey(n))

@@ -9,7 +9,6 @@ using System.IO;
 using System.Threading;
 using static Android.Views.View;
 using static Pelvedor.ImageHelper;
-using static Pelvedor.ImageRepository;
 using Exception = System.Exception;
 using View = Android.Views.View;
 

@@ -19,8 +19,6 @@ using Android.Util;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using Pelvedor.CrazyEasy;
-using Pelvedor.Data;
 using Pelvedor.DataModel;
 using Pelvedor.Expressions;
 using Pelvedor.Helpers;

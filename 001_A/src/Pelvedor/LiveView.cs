@@ -5,7 +5,6 @@ using Microsoft.AspNet.SignalR.Client.Hubs;
 
 using System;
 using System.ComponentModel;
-using MitaDex.Common;
 
 using Foundation;
 

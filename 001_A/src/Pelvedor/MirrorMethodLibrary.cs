@@ -9,9 +9,7 @@ namespace Pelvedor
 	using System.Web;
 	using System.Web.Services;
 	using System.Net;
-	using Pelvedor.Clientservice;
 	using Pelvedor.StaticResources;
-	using Pelvedor.DataLayer;
 	using Pelvedor.IoC;
 	using Pelvedor.Runtime.Script.Interop;
 	using Pelvedor.Services;
@@ -22,7 +20,6 @@ namespace Pelvedor
     using Environment = Pelvedor.Runtime.Environment;
     using global::Android.App;
     using global::Android.Content;
-    using Pelvedor.NDream.Business;
 
 	/// <summary>
 	/// Implements standard functionality for Pelvedor

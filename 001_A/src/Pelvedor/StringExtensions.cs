@@ -42,5 +42,35 @@ namespace Pelvedor
 		{
 			return Validation.TryParsIntDefault(input, defaultValue);
 		}
+
+		/// <summary>
+		/// The text cut to at most maxLength characters, ending in "..." when it was cut (a short label of a
+		/// longer text, as AM:TruncateWithDots gives it).
+		/// </summary>
+		internal static string ToSlugDotted(this string value, int maxLength)
+		{
+			if (string.IsNullOrEmpty(value) || value.Length <= maxLength)
+				return value;
+			if (maxLength <= 3)
+				return value.Substring(0, Math.Max(0, maxLength));
+			return value.Substring(0, maxLength - 3).TrimEnd() + "...";
+		}
+
+		/// <summary>
+		/// Text that holds right-to-left letters (Hebrew, Arabic) starts with the right-to-left mark, so that
+		/// views which lay text out left to right (map marker titles) show it in its own direction. Other
+		/// text is returned as it is.
+		/// </summary>
+		internal static string ConvertRtl(this string value)
+		{
+			if (string.IsNullOrEmpty(value) || value[0] == '\u200F')
+				return value;
+			foreach (char c in value)
+			{
+				if ((c >= '\u0590' && c <= '\u08FF') || (c >= '\uFB1D' && c <= '\uFDFF') || (c >= '\uFE70' && c <= '\uFEFF'))
+					return '\u200F' + value;
+			}
+			return value;
+		}
 	}
 }

@@ -1,5 +1,4 @@
 using MitaDex;
-using MitaDex.Data;
 using Pelvedor.DataModel;
 using CMSListContentCollection = Pelvedor.CMSList;
 using CMSListContent = Pelvedor.CMSListContent;

@@ -1,5 +1,4 @@
 using MitaDex;
-using MitaDex.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

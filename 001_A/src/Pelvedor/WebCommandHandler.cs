@@ -10,7 +10,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using MitaDex;
 using Newtonsoft.Json.Linq;
-using Arg = MitaDex.Arg;
+using Arg = Pelvedor.Arg;
 using Log = System.Log;
 
 namespace Pelvedor

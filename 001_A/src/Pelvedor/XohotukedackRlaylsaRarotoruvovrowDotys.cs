@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Diagnostics;
 using Pelvedor;
-using Valvonix.Core;
 using Pelvedor.Core;
 using Android.App;
 using Android.OS;
@@ -29,7 +28,6 @@ using Stream = System.IO.Stream;
 using Android.Webkit;
 
 using I = Pelvedor.Item;
-using DeviceSize = Pelvedor.DWResourceManager.DeviceSize;
 using Exception = System.Exception;
 using ActivityFlags = Android.Content.ActivityFlags;
 using AView = Android.Views.View;

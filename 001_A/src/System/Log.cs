@@ -488,6 +488,17 @@ namespace System
 			return Current.WriteWithCategory(category, Level.Info, fmt, args);
 		}
 
+		/// <summary>Writes a diagnostic line (Debug level).</summary>
+		internal static Log Write(string fmt, params object[] args)
+		{
+			return Current.Write(Level.Debug, fmt, args);
+		}
+
+		internal static Log Write(Exception ex)
+		{
+			return Current.Write(Level.Debug, string.Format("{0}", ex));
+		}
+
 		internal static Log Critical(string fmt, params object[] args)
 		{
 			// This trial format has no effect, because Write formats again and already handles the

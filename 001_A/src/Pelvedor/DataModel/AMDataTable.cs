@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 
 
 using MitaDex;
-using MitaDex.Sql;
 
 namespace Pelvedor.DataModel
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MitaDex;
-using MitaDex.Sql;
 
 namespace Pelvedor.DataModel
 {

@@ -5,7 +5,6 @@ using System.IO;
 using Pelvedor.IoC;
 using Pelvedor.Services;
 using MitaDex;
-using MitaDex.CMS.Business;
 
 namespace Pelvedor.DataModel
 {

@@ -6,8 +6,7 @@ using Pelvedor.Services;
 using Pelvedor.IoC;
 using Pelvedor.Scripting;
 using MitaDex;
-using MitaDex.CMS.Business;
-using Environment = Pelvedor.DataModel.Environment;
+using Environment = Pelvedor.Environment;
 
 namespace Pelvedor.DataModel
 {

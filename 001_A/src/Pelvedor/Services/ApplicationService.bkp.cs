@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 using Pelvedor.DataModel;
 using Pelvedor.IoC;
 using SystemType = System.Type;
-using Environment = Pelvedor.DataModel.Environment;
+using Environment = Pelvedor.Environment;
 using MitaDex;
 
 using DataType = System.Data.DataSet;

@@ -137,7 +137,7 @@ namespace Pelvedor.Services
         {			
 			// Contacts permission is checked first. The callback returns silently if it is denied
 			// or the vCard text is empty.
-			MitaDex.PermissionsManager.CheckPermission (MitaDex.Permissions.Contacts, (result) => {
+			PermissionsManager.CheckPermission (Permissions.Contacts, (result) => {
 				if (!result.AllGranted || vcardData.IsNullOrEmpty ())
 					return;
 

@@ -1,5 +1,4 @@
 using System;
-using Pelvedor.DataModel.GeoFencing;
 
 namespace Pelvedor.Services
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Android.Gms.Location;
-using Pelvedor.DataModel.GeoFencing;
 
 namespace Pelvedor.Services
 {

@@ -377,7 +377,7 @@ namespace Pelvedor.Widgets
             // entries unchanged.
             if (!this.ScreenProxy.Validate())
             {
-                ShowMessage(string.Empty, Pelvedor.System.L.S["Please enter all the required fields."], null, null);
+                ShowMessage(string.Empty, System.L.S["Please enter all the required fields."], null, null);
                 return;
             }
 
@@ -447,7 +447,7 @@ namespace Pelvedor.Widgets
                     new JProperty("notes", new JValue(this.txtNotes.GetValue().DBString())),
                     new JProperty("service", new JValue((int)serviceType)),
                     new JProperty("applicationUserAccountId", new JValue(AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId)),
-                    new JProperty("language", new JValue(Pelvedor.System.L.Language)),
+                    new JProperty("language", new JValue(System.L.Language)),
                     new JProperty("createdOn", new JValue(new DateTime(DateTime.Now.Ticks, DateTimeKind.Utc)))
                 };
                 var timerValue = ddPickupTimeslot.Value.DBDateTimeNull();
@@ -547,14 +547,14 @@ namespace Pelvedor.Widgets
                     // Arguments collection's own behaviour.
                     json.Add(new JProperty("shippingcosts", this.ApplicationItem.Arguments["__priceshippingcosts"]));
                 }
-                Pelvedor.System.Log.Debug(json.ToString(Newtonsoft.Json.Formatting.Indented));
+                System.Log.Debug(json.ToString(Newtonsoft.Json.Formatting.Indented));
                 // The indented copy above goes to the debug log only; the compact form is what the
                 // confirmation screen receives.
                 return json.ToString(Newtonsoft.Json.Formatting.None);
             }
             catch (Exception ex)
             {
-                Pelvedor.System.Log.Debug(ex);
+                System.Log.Debug(ex);
             }
             return string.Empty;
         }
@@ -563,7 +563,7 @@ namespace Pelvedor.Widgets
         {
             // The confirmation screen receives the payload as "CheckoutFormJSON" and a product
             // total recomputed from the same cart argument, which excludes shipping costs.
-            var confirmationController = this.ApplicationItem.CreateChild(Pelvedor.System.L.S["Confirmation"], typeof(CHOManualConfirmationController), new KeyValuePair<string, string>[] { });
+            var confirmationController = this.ApplicationItem.CreateChild(System.L.S["Confirmation"], typeof(CHOManualConfirmationController), new KeyValuePair<string, string>[] { });
             confirmationController.CopyProperties(null);
             confirmationController["CheckoutFormJSON"] = json;
             confirmationController.AddArgument("CheckoutApplicationId", this.ApplicationItem.Arguments["CheckoutApplicationId"]);

@@ -32,19 +32,19 @@ namespace Pelvedor.Widgets {
 		/// Gets the latitude.
 		/// </summary>
 		/// <value>The latitude.</value>
-		public double Latitude { get { return DBDouble(ContentLock["Latitude"]); } }
+		public double Latitude { get { return Global.DBDouble(ContentLock["Latitude"]); } }
 
 		/// <summary>
 		/// Gets the longitude.
 		/// </summary>
 		/// <value>The longitude.</value>
-		public double Longitude { get { return DBDouble(ContentLock["Longitude"]); } }
+		public double Longitude { get { return Global.DBDouble(ContentLock["Longitude"]); } }
 
 		/// <summary>
 		/// Gets the radius.
 		/// </summary>
 		/// <value>The radius.</value>
-		public double Radius { get { return Math.Max(50, DBDouble(ContentLock["Radius"])); } }
+		public double Radius { get { return Math.Max(50, Global.DBDouble(ContentLock["Radius"])); } }
 
 		/// <summary>
 		/// Resolved in InitializeServices, so they stay null until Initialize runs.

@@ -3,9 +3,6 @@ using Android.Widget;
 using Android.Views;
   using Android.Graphics;
 using Pelvedor.Services;
-  using Pelvedor.DataModel.DataSource;
- using MitaDex.Net;
- using MitaDex.Text;
 using Environment = Pelvedor.Environment; 
  using System;
 using System.ComponentModel;   
@@ -15,7 +12,6 @@ using System.Timers;
    
  using Microsoft.Xamarin.Utilities.Http;
 using MitaDex;
-using MitaDex.Extensions;
 
 namespace Pelvedor.Widgets
 {

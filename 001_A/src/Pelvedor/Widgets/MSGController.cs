@@ -3,17 +3,12 @@
 using Pelvedor.Services;
 using Pelvedor;
 using Pelvedor.DataModel;
-using Pelvedor.DataModel.DataSource;
-using MitaDex.Text;
 using Environment = Pelvedor.Environment; 
  using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using MitaDex.Extensions;
-using Formats = MitaDex.Formats;
-using IUserService = Pelvedor.Services.IUserService;
 using Pelvedor.Controls.ActionBar;
 using MitaDex;
 

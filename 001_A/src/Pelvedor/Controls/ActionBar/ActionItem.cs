@@ -2,8 +2,6 @@ namespace Pelvedor.Controls.ActionBar {
     using global::Android.Views;
     using Com.NineOldAndroids.Animations;
     using global::Android.Graphics.Drawables;
-    using Xamarin.Basic.Platform.Support;
-    using Xamarin.Basic.Platform.Media;
 
     internal class ActionItem {
         /// <summary>

@@ -6,10 +6,9 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Pelvedor.Classes.Shared;
 using MitaDex;
 using Newtonsoft.Json.Linq;
-using Environment = Pelvedor.Include.Environment;
+using Environment = Pelvedor.Environment;
 
 namespace Pelvedor.Widgets.DataList
 {
@@ -313,7 +312,7 @@ namespace Pelvedor.Widgets.DataList
 			// The type cycles in enum order and wraps around to the first. chartTypeStrings is
 			// indexed by the enum value, so it needs one entry for each enum member, in the same
 			// order.
-			var numberOfTypes = Enum.GetNames (typeof(Pelvedor.Include.Environment.ChartType)).Length;
+			var numberOfTypes = Enum.GetNames (typeof(Pelvedor.Environment.ChartType)).Length;
 			this.currentChartType = (Environment.ChartType)(((int)this.currentChartType + 1) % numberOfTypes);
 			this.InjectJavascript("var chart = $('#container').highcharts();chart.series[0].update({type: '" + this.chartTypeStrings[(int)this.currentChartType] + "' });");
 		}

@@ -7,8 +7,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using Pelvedor.Classes.Shared;
-using Pelvedor.Widgets.Widget.ViewController;
 
 namespace Pelvedor.Widgets.DataList
 {
@@ -102,9 +100,9 @@ namespace Pelvedor.Widgets.DataList
 		{
 		}
 
-		internal override Pelvedor.Include.Environment.DataListView ViewType
+		internal override Pelvedor.Environment.DataListView ViewType
 		{
-			get { return Pelvedor.Include.Environment.DataListView.JavaScript; }
+			get { return Pelvedor.Environment.DataListView.JavaScript; }
 		}
 
 		WidgetBase _javaScriptView;

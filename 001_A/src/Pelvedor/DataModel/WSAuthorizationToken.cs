@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace Pelvedor
+namespace Pelvedor.DataModel
 {
 	/// <summary>
 	/// An OAuth2 token as the token endpoint answers it (json). Its DataMember properties are copied to the
