@@ -4,16 +4,8 @@ namespace Pelvedor
 	using System.Linq;
 	using Reflection = System.Reflection;
 	using MitaDex;
-	using AppData.DataLayers;
-	using AppData.MitaDex;
-	using AppData.Services;
 	using Pelvedor.DataModel;
 	using Pelvedor.Scripting;
-	using BarcodeReader;
-	using ChoiceOfThree;
-	using DropdownPicker;
-	using LedPicker;
-	using static AppData.Services.WebserviceHelpers;
 	using Pelvedor.Services;
 	using Pelvedor.Expressions;
 	using System.Runtime.CompilerServices;
@@ -651,7 +643,7 @@ namespace Pelvedor
 				// Enum.TryParse here is case-sensitive, so the first letter is upper-cased to
 				// match enum names that begin with a capital.
 				input = string.Format("{0}{1}", Char.ToUpperInvariant(input[0]), input.Substring(1));
-				var user = IApplicationService.CurrentApplication.ApplicationUserInstance;
+				var user = AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance;
 				Environment.AuthorizationLevel level;
 				// No current user, or a role name that isn't an enum member, gives false.
 				if (user != null && Enum.TryParse<Environment.AuthorizationLevel>(input, out level))

@@ -1,6 +1,9 @@
 namespace Pelvedor
 {
 	using System;
+	using System.Linq;
+	using System.Security.Cryptography;
+	using System.Text;
 
 	internal static partial class Environment
 	{
@@ -12,6 +15,26 @@ namespace Pelvedor
 		{
 			public static readonly Guid Application = GUID("6C2C102E-FBD6-E111-BE16-00155D130A1E");
 			public static readonly Guid Entity = GUID("158C8518-69B3-4FAC-9BE2-941CF4D1C60C");
+
+			// The designer's ids of the widgets below are not in this code. Each is the WidgetId that the
+			// current app's items of that widget (by Widget name) carry; without such an item, an id made
+			// from the name, which the runtime also gives the items of that widget that it makes itself.
+			public static Guid AppInfo { get { return IdOf("AppInfo"); } }
+			public static Guid LoyaltyCard { get { return IdOf("LoyaltyCard"); } }
+			public static Guid Settings { get { return IdOf("Settings"); } }
+			public static Guid Messages { get { return IdOf("Messages"); } }
+			public static Guid StoreDesigner { get { return IdOf("StoreDesigner"); } }
+
+			private static Guid IdOf(string widget)
+			{
+				var app = AppData.MitaDex == null ? null : AppData.MitaDex.DreamApp;
+				var item = app == null || app.Items == null ? null : app.Items.FirstOrDefault(i =>
+					string.Equals(i.Widget, widget, StringComparison.OrdinalIgnoreCase) && global::MitaDex.Global.DBGuid(i.WidgetId) != Guid.Empty);
+				if (item != null)
+					return global::MitaDex.Global.DBGuid(item.WidgetId);
+				using (var md5 = MD5.Create())
+					return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes("widget:" + widget)));
+			}
 		}
 	}
 }

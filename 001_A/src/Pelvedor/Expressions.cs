@@ -3,7 +3,6 @@ namespace Pelvedor
 	using Scripting;
 	using Pelvedor;
 	using Pelvedor.Expressions;
-	using AppData.MitaDex;
 	using Pelvedor.Services;
 	using MitaDex;
 

@@ -257,7 +257,7 @@ namespace Pelvedor.Widgets
             ShowActivityIndicator ();
 
             try {
-                var success = await UserAccountService.SignUpAsync (txtUserEmail.GetValue().DBString(), txtPassword.GetValue ().DBString(), txtUserFullName.GetValue().DBString(), txtUserPhone.GetValue().DBString(), HandleRegistrationError);
+                var success = await AppData.Services.IApplicationUserAccountService.SignUpAsync (txtUserEmail.GetValue().DBString(), txtPassword.GetValue ().DBString(), txtUserFullName.GetValue().DBString(), txtUserPhone.GetValue().DBString(), HandleRegistrationError);
 
                 if (success) {
                     // Passes the caller's LoginCompleteHandler on to the confirmation screen, so
@@ -292,7 +292,7 @@ namespace Pelvedor.Widgets
                         ShowActivityIndicator ();
 
                         // Each branch hides the indicator itself before showing its message.
-                        if (await UserAccountService.ResetPasswordAsync(txtUserEmail.GetValue().DBString())) {
+                        if (await AppData.Services.IApplicationUserAccountService.ResetPasswordAsync(txtUserEmail.GetValue().DBString())) {
                             HideActivityIndicator ();
                             ShowMessage (L.S["Your password has been reset"], L.S["We've sent you an email with a new temporary password."]);
                         } else {

@@ -15,7 +15,6 @@ using Debug = System.Diagnostics.Debug;
 using Pelvedor.DataModel;
 using MitaDex;
 
-using ApplicationService = Pelvedor.AppData.Services.IApplicationService;
 
 namespace Pelvedor.Widgets.DataList
 {

@@ -931,7 +931,7 @@ namespace Pelvedor.Widgets.DataList
         var routeButtonEnabled = false;
         if (this.IsNavigateToLocationEnabled && !string.IsNullOrEmpty(latitudeField) && !string.IsNullOrEmpty(longitudeField) && ServiceLocator.Default.IsTypeRegistered(typeof(IUserLocationService)))
         {
-            var item = this.CurrentItem as Pelvedor.DataModel.CMSListContent;
+            var item = this.CurrentItem as Pelvedor.CMSListContent;
             if (item != null)
             {
                 var latitude = item.GetValue(longitudeField).DBDoubleNull();
@@ -985,7 +985,7 @@ namespace Pelvedor.Widgets.DataList
         {
             if (this.ActiveCMSListContentItem != null)
             {
-                var newItem = new Pelvedor.DataModel.CMSListContent(this.ActiveCMSListContentItem)
+                var newItem = new Pelvedor.CMSListContent(this.ActiveCMSListContentItem)
                 {
                     Name = this.ActiveCMSListContentItem.GetValue(this.CheckoutProductTitleField).DBString(),
                     Description = this.ActiveCMSListContentItem.GetValue(this.CheckoutProductDescriptionField).DBString(),
@@ -1023,7 +1023,7 @@ namespace Pelvedor.Widgets.DataList
             string longitudeField = this[LongitudeFieldProperty].OrWhenNullOrEmpty(cmsList.GetPathForFieldWithExpression(dataField => dataField.DataTypeId == Environment.DataTypes.Longitude));
             if (!string.IsNullOrEmpty(latitudeField) && !string.IsNullOrEmpty(longitudeField))
             {
-                var item = CurrentItem as Pelvedor.DataModel.CMSListContent;
+                var item = CurrentItem as Pelvedor.CMSListContent;
                 if (item != null)
                 {
                     var latitude = item.GetValue(longitudeField).DBDoubleNull();
@@ -1384,7 +1384,7 @@ namespace Pelvedor.Widgets.DataList
     {
         Arg.NotNull("newCurrentItem", newCurrentItem);
 
-        var newValue = newCurrentItem as Pelvedor.DataModel.CMSListContent;
+        var newValue = newCurrentItem as Pelvedor.CMSListContent;
         if (newValue == null)
         {
             Log.Warning("Could not cast the new content item to type CMSListContent");

@@ -5,7 +5,6 @@ using System.Linq;
 using Pelvedor.DataModel;
 using MitaDex;
 
-using ApplicationService = Pelvedor.AppData.Services.IApplicationService;
 
 namespace Pelvedor.Widgets.DataList
 {
