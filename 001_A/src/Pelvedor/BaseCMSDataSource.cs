@@ -3,7 +3,6 @@ using Pelvedor.DataModel;
 using Pelvedor.Widgets.DataList;
 using System.Collections.Generic;
 using System.Linq;
-using Pelvedor.GoogleAnalytics;
 
 namespace Pelvedor
 {

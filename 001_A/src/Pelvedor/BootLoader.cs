@@ -62,7 +62,7 @@ namespace Pelvedor
 
         #region Public Methods
 
-        public bool Start(WorkActionDelegate work, object userState)
+        public bool Start(WorkActionDelegate work, object userState = null)
         {
             try
             {

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
 using A;
-using EU = Pelvedor.PreserveAttribute;
 
 // Its own namespace: the comment classes below are named Image, Actor and Object, which inside namespace
 // Pelvedor would hide System.Object (and the like) from every file of the namespace.

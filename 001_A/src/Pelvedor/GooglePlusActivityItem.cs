@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 
-using EU = Pelvedor.PreserveAttribute;
 
 namespace Pelvedor.GooglePlus {
     /// <summary>

@@ -65,7 +65,7 @@ namespace Pelvedor
             var columns = Math.Max(this["Columns"].DBInt(), 1);
             if (columns > 1)
             {
-                this.cellLayoutResource = Resource.Layout.ListNewsCellGrid;
+                this.CellLayout = Resource.Layout.ListNewsCellGrid;
                 // The grid cell layout is set and Init is run before base wiring; the grid branch
                 // only happens for more than one column.
                 this.Init();

@@ -15,7 +15,6 @@ namespace Pelvedor
     using Pelvedor.IoC;
     using Pelvedor.Services;
 
-    using PelvedorManager.Helpers;
 
     using MitaDex;
 

@@ -6,7 +6,6 @@ using Android.Widget;
 using MitaDex;
 using Pelvedor.IoC;
 using Pelvedor.Services;
-using Pelvedor.SettingsObjects;
 using System;
 using System.Linq;
 using Android.Views.InputMethods;

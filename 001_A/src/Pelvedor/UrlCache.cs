@@ -159,6 +159,15 @@ namespace Pelvedor
         }
 
         /// <summary>
+        /// Creates a UrlCache whose files are refreshed from the internet once they are older than an hour,
+        /// the timeout most feeds of the app use.
+        /// </summary>
+        public UrlCache(int capacity, string cacheName, TData defaultData, ProcessDataDelegate processData)
+            : this(capacity, cacheName, defaultData, processData, TimeSpan.FromHours(1))
+        {
+        }
+
+        /// <summary>
         /// Age is the file's creation time. A null request, a missing file or any IO error gives
         /// DateTime.MinValue, so such data always looks oldest.
         /// </summary>

@@ -57,7 +57,7 @@ namespace Pelvedor
 		{
 			base.OnStart();
 
-			tvQuestion.SetNormalText(Question.Question, hideWhenStringIsNullOrEmpty: true);
+			tvQuestion.SetNormalText(Question.Question, visibleIfTextEmpty: false);
 		}
 		public override void ApplyTheme()
 		{

@@ -7,7 +7,7 @@ using System.IO;
 
 using AppData = Pelvedor.Data;
 
-using Arg = MitaDex.Arg;
+using Arg = Pelvedor.Arg;
 using Log = System.Log;
 
 #pragma warning disable 612

@@ -13,7 +13,7 @@ namespace Pelvedor.Controls
 	/// listens to the pager it is given and passes the pager's page events on to the listener set
 	/// with SetOnPageChangeListener.
 	/// </summary>
-	internal class CirclePageIndicator : View, ViewPager.IOnPageChangeListener
+	internal class CirclePageIndicator : View, ViewPager.IOnPageChangeListener, IPageIndicator
 	{
 		ViewPager viewPager;
 		ViewPager.IOnPageChangeListener listener;
@@ -63,6 +63,21 @@ namespace Pelvedor.Controls
 				pager.AddOnPageChangeListener(this);
 				currentPage = pager.CurrentItem;
 			}
+			RequestLayout();
+			Invalidate();
+		}
+
+		public void SetViewPager(ViewPager pager, int initialPosition)
+		{
+			SetViewPager(pager);
+			SetCurrentItem(initialPosition);
+		}
+
+		/// <summary>
+		/// Draws the circles again after the pager's adapter changed its page count.
+		/// </summary>
+		public void NotifyDataSetChanged()
+		{
 			RequestLayout();
 			Invalidate();
 		}

@@ -84,7 +84,7 @@ namespace Pelvedor.Helpers
       }
     }
 
-    internal static Intent CreateDialIntent(string phoneNumber)
+    internal static Intent CreateDialIntent(this string phoneNumber)
     {
       if (string.IsNullOrEmpty(phoneNumber))
         return null;

@@ -1,7 +1,6 @@
 using System;
 using Android.Views;
 using Android.Widget;
-using Pelvedor.Plugin;
 
 namespace Pelvedor.Widgets
 {
