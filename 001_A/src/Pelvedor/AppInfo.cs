@@ -286,7 +286,7 @@ namespace Pelvedor
             // ContentModifiedNew ticks.
             if (date.Year == 1)
             {
-                return DateTime.UtcNow.AddTicks(AppData.MitaDex.DreamApp.ContentModifiedNew).FormatDateNormal();
+                return DateTime.UtcNow.AddTicks((long)AppData.MitaDex.DreamApp.ContentModifiedNew).FormatDateNormal();
             }
 
             return date.FormatDateNormal();

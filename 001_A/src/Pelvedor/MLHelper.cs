@@ -11,7 +11,7 @@ namespace Pelvedor
 		/// Reads the mail-form settings; a null item or a blank setting gives an empty string, and
 		/// the values are trimmed.
 		/// </summary>
-		internal static string GetSubject (ApplicationItem applicationItem)
+		internal static string GetSubject (this ApplicationItem applicationItem)
 		{
 			if (applicationItem == null)
 				return string.Empty;
@@ -19,7 +19,7 @@ namespace Pelvedor
 			return applicationItem["EmailOnderwerp"].DBString().Trim();
 		}
 
-		internal static string GetRecipient (ApplicationItem applicationItem)
+		internal static string GetRecipient (this ApplicationItem applicationItem)
 		{
 			if (applicationItem == null)
 				return string.Empty;
@@ -27,7 +27,7 @@ namespace Pelvedor
 			return applicationItem["EmailVersturenAan"].DBString().Trim();
 		}
 
-		internal static string GetBody (ApplicationItem applicationItem)
+		internal static string GetBody (this ApplicationItem applicationItem)
 		{
 			if (applicationItem == null)
 				return string.Empty;

@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.OS;
 using Pelvedor.Controls.ActionBar;
-using Pelvedor.Controls.WidgetHost;
 using Pelvedor.DataModel;
 using static Pelvedor.Environment;
 using Pelvedor.Helpers;

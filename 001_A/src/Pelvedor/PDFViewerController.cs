@@ -9,7 +9,7 @@ namespace Pelvedor
     using Pelvedor.Controls.ActionBar;
     using Pelvedor.Controls.Pdf;
     using Pelvedor.Core.Base;
-    using AppData.Services;
+    using static AppData.Services;
     using MitaDex;
     using Java.IO;
     using Java.Net;
@@ -169,7 +169,7 @@ namespace Pelvedor
                 
                 // Runs later on the UI thread, so the controller, activity or view may already be
                 // gone by then.
-                if (IsDisposed() || Activity.IsDisposed() || Activity.IsDestroyed || View.IsDestroyed())
+                if (this.IsDisposed() || Activity.IsDisposed() || Activity.IsDestroyed || View.IsDestroyed())
                     return;
                 
                 var container = new LinearLayout(Activity);
@@ -291,7 +291,7 @@ namespace Pelvedor
 
         private void DisplayPdfInternal()
         {
-            if (!IsShown || _file.IsDisposed() || Context.IsDisposed() || IsDisposed())
+            if (!IsShown || _file.IsDisposed() || Context.IsDisposed() || this.IsDisposed())
             {
                 return;
             }

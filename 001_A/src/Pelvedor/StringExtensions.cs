@@ -23,6 +23,12 @@ namespace Pelvedor
 		}
 
 		/// <summary>string.Format with the text as the format.</summary>
+		internal static string Fmt(this string format, params object[] args)
+		{
+			return string.Format(format, args);
+		}
+
+		/// <summary>string.Format with the text as the format.</summary>
 		internal static string With(this string format, params object[] args)
 		{
 			return string.Format(format, args);
@@ -42,6 +48,12 @@ namespace Pelvedor
 		internal static int TryParsIntDefault(this string input, int defaultValue)
 		{
 			return Validation.TryParsIntDefault(input, defaultValue);
+		}
+
+		/// <summary>The yes/no in the text ("true", "1", ...), or defaultValue when it holds none.</summary>
+		internal static bool TryParseBoolDefault(this string input, bool defaultValue)
+		{
+			return Validation.TryParseBoolDefault(input, defaultValue);
 		}
 
 		internal static bool IsNullOrEmpty(this string value)

@@ -15,7 +15,7 @@ namespace Pelvedor.Helpers
 {
   internal static class IntentHelper
   {
-    internal static Intent CreateURLIntent(string url)
+    internal static Intent CreateURLIntent(this string url)
     {
       if (string.IsNullOrEmpty(url))
         return null;

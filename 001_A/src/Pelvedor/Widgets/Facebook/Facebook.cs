@@ -1,6 +1,5 @@
 using System;
 using System.Json;
-using DataProvider;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Views;

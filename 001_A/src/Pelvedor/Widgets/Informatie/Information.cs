@@ -6,7 +6,6 @@ using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
-using DataProvider;
 using Pelvedor.Core.Interfaces;
 
 

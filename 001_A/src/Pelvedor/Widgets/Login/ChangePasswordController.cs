@@ -8,7 +8,6 @@ using Pelvedor.Services;
 using Pelvedor.Widgets;
 using MitaDex;
 using Environment = System.Environment;
-using MitaDex.Android;
 using Fragment = Android.Support.V4.App.Fragment;
 
 namespace Pelvedor.Widgets.Login
