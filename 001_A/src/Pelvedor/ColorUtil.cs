@@ -58,7 +58,7 @@ namespace Pelvedor
         /// <summary>
         /// The CSS form prints alpha as 0-255, not the 0-1 range CSS rgba normally expects.
         /// </summary>
-        internal static string ToHex(Color input, bool includeAlpha = true, bool forCss = false)
+        internal static string ToHex(this Color input, bool includeAlpha = true, bool forCss = false)
         {
             if (forCss)
                 return string.Format("rgba({0},{1},{2},{3})", input.R, input.G, input.B, input.A);

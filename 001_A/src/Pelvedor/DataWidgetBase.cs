@@ -223,6 +223,14 @@ namespace Pelvedor
         }
 
         /// <summary>
+        /// AutoAssignDataSourceAsync for data sources whose data is already a list of TObject (no resolver).
+        /// </summary>
+        protected Task AutoAssignDataSourceAsync(bool forceRefresh = false)
+        {
+            return AutoAssignDataSourceAsync<object>(null, forceRefresh);
+        }
+
+        /// <summary>
         /// Determines the Individual DataSource Response Type and automatically assigns the DataSource based on the DataSource type.
         /// </summary>
         /// <typeparam name="TResult">The response type for the DataSource object.</typeparam>

@@ -110,7 +110,7 @@ namespace Pelvedor
 
 				child.Arguments ["Album"] = view.DataObject;
 
-				var validparent = ApplicationItem.FindValidParent ();
+				var validparent = Util.FindValidParent (ApplicationItem);
 				validparent ["IsLikable"] = "true";
 
 				StartActivity (child);
