@@ -1,6 +1,6 @@
 namespace Pelvedor.Widgets
 {
-    using AppData.Services;
+    using static AppData.Services;
     using System;
     using MitaDex;
     using System.Data;

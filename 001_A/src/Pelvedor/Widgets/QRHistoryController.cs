@@ -5,7 +5,7 @@ namespace Pelvedor.Widgets
     using Pelvedor.Helpers;
     using Pelvedor.IoC;
     using Pelvedor.Services;
-    using AppData.Services;
+    using static AppData.Services;
     using MitaDex;
     using global::Android.Content;
     using System.IO;

@@ -1,6 +1,6 @@
 namespace Pelvedor.Widgets
 {
-    using AppData.Services;
+    using static AppData.Services;
     using global::Android.App;
     using global::Android.Content;
     using global::Android.OS;
@@ -11,7 +11,7 @@ namespace Pelvedor.Widgets
     using MitaDex;
     using System.IO;
     using System.Text;
-    using AppData;
+    using static AppData;
     using global::Android.Views;
     using System.Linq;
 

@@ -2,8 +2,8 @@ using System;
 
 using Android.OS;
 
-using Pelvedor.AppData;
-using Pelvedor.AppData.Services;
+using static Pelvedor.AppData;
+using static Pelvedor.AppData.Services;
 using Pelvedor.DataModel;
 using Pelvedor.Widgets.DataList;
 
