@@ -15,7 +15,7 @@ namespace Pelvedor.Helpers
 {
   internal static class IntentHelper
   {
-    internal static Intent CreateURLIntent(string url)
+    internal static Intent CreateURLIntent(this string url)
     {
       if (string.IsNullOrEmpty(url))
         return null;
@@ -84,7 +84,7 @@ namespace Pelvedor.Helpers
       }
     }
 
-    internal static Intent CreateDialIntent(string phoneNumber)
+    internal static Intent CreateDialIntent(this string phoneNumber)
     {
       if (string.IsNullOrEmpty(phoneNumber))
         return null;
