@@ -190,7 +190,7 @@ namespace A
                         {
                             using (DataSet content = Client.N(info.DrawingNo, version))
                             {
-                                PJB.R(KOZ.Z(259137), KOZ.Z(593895), new object[] { info.DrawingNo, version % 0x01000000, OBB.akv(content) });
+                                PJB.R(KOZ.Z(259137), KOZ.Z(593895), new object[] { info.DrawingNo, version % 0x01000000, global::MitaDex.DBHelper.Describe(content) });
                                 if (null == content)
                                 {
                                     PJB.FC(KOZ.Z(259137), KOZ.Z(593944));
@@ -198,7 +198,7 @@ namespace A
                                 }
                                 if (fullContent)
                                 {
-                                    OBB.FC(content, new string[0]);
+                                    global::MitaDex.DBHelper.CleanupDataSet(content, new string[0]);
                                     APB appData = FJB.ct_.R<APB>();
                                     appData.T(content, info);
                                     contentCount = 1;
@@ -262,7 +262,7 @@ namespace A
                     structureLoaded = true;
                     oDataset = Client.D(nfo.DrawingNo, nfo.StructureModified);
 
-                    PJB.R(KOZ.Z(259137), KOZ.Z(259164), new object[] { nfo.DrawingNo, nfo.StructureModified % 0x01000000, OBB.akv(oDataset) });
+                    PJB.R(KOZ.Z(259137), KOZ.Z(259164), new object[] { nfo.DrawingNo, nfo.StructureModified % 0x01000000, global::MitaDex.DBHelper.Describe(oDataset) });
                     // A missing structure response is fatal only when there has never been any
                     // structure (local version zero). Otherwise the current local data is kept and
                     // the partial results are returned.
@@ -290,7 +290,7 @@ namespace A
                     // definition.
                     if (0 == nfo.StructureModifiedNew)
                     {
-                        OBB.FC(oDataset, new[] { KOZ.Z(91074) });
+                        global::MitaDex.DBHelper.CleanupDataSet(oDataset, new[] { KOZ.Z(91074) });
                         DefinitionFilter(results, oDataTable);
                         object ver = PHB.T(oDataTable, new[] { KOZ.Z(255824), KOZ.Z(259452) });
                         var val = PHB.amp(ver);
@@ -354,12 +354,12 @@ namespace A
                     if (mainDataset.Tables.Contains(KOZ.Z(235016)))
                     {
                         PJB.FC(KOZ.Z(249956), KOZ.Z(259751));
-                        ZHB.U(() =>
+                        FileManager.PerformOperation(() =>
                         {
                             using (DataTable lists = mainDataset.Tables[KOZ.Z(235016)])
                             {
                                 int count = lists.Rows.Count;
-                                if (!ZHB.amm(nfo, KZB.O))
+                                if (!FileManager.BlobExists(nfo, KZB.O))
                                 {
                                     ESB.MitaDex.ZB(lists, KZB.O, XMB.N.T, nfo);
                                 }
@@ -368,9 +368,9 @@ namespace A
                                     using (MemoryStream stream = new MemoryStream())
                                     using (DataTable stored = new DataTable(KOZ.Z(235016)))
                                     {
-                                        ZHB.X(nfo, KZB.O, XMB.N.T, stream);
+                                        FileManager.LoadEncryptedBlob(nfo, KZB.O, XMB.N.T, stream);
                                         BZB.I(stream, stored);
-                                        count = OBB.CC(stored, lists);
+                                        count = global::MitaDex.DBHelper.MergeTable(stored, lists);
                                         if (count > 0)
                                         {
                                             ESB.MitaDex.ZB(stored, KZB.O, XMB.N.T, nfo);
@@ -403,10 +403,10 @@ namespace A
                             {
                                 // In single app mode an empty marker file is created in local
                                 // storage if it does not exist yet.
-                                if (false == ZHB.amm((ApplicationInfo)null, MM.AZ.AZ))
+                                if (false == FileManager.BlobExists((ApplicationInfo)null, MM.AZ.AZ))
                                 {
                                     string localStorage = MM.AZ.AZ;
-                                    ZHB.U((ApplicationInfo)null, localStorage, CreateEmptyFile, false);
+                                    FileManager.SaveBlob((ApplicationInfo)null, localStorage, CreateEmptyFile, false);
                                 }
                             }
                         }
@@ -526,12 +526,12 @@ namespace A
                     if (null != va)
                     {
                         var loaderToSave = KZB.O;
-                        if (ZHB.amm(nfo, loaderToSave))
+                        if (FileManager.BlobExists(nfo, loaderToSave))
                         {
                             var loader = ESB.MitaDex.ZB(loaderToSave, XMB.N.T, nfo);
                             if (null != loader)
                             {
-                                int mod = OBB.BC(loader, va, new string[] { KOZ.Z(235832), KOZ.Z(235936) }, new string[0]);
+                                int mod = global::MitaDex.DBHelper.MergeTable(loader, va, new string[] { KOZ.Z(235832), KOZ.Z(235936) }, new string[0]);
                                 if (mod > 0)
                                 {
                                     count += mod;
@@ -576,7 +576,7 @@ namespace A
                     PJB.R(KOZ.Z(260642), new object[] { loader.TableName, nfo.DrawingNo });
 
                 string specification = string.Format(KOZ.Z(241938), loader.TableName);
-                if (ZHB.amm(nfo, specification))
+                if (FileManager.BlobExists(nfo, specification))
                 {
                     try
                     {
@@ -587,11 +587,11 @@ namespace A
                         PJB.W(ex);
                         // When reading the stored table fails, the file is loaded into
                         // commandName, which is still null at this point.
-                        ZHB.U(nfo, specification, path => BZB.I(File.OpenRead(path), commandName));
+                        FileManager.LoadBlob(nfo, specification, path => BZB.I(File.OpenRead(path), commandName));
                     }
                     if (null != commandName)
                     {
-                        changed += OBB.CC(commandName, loader);
+                        changed += global::MitaDex.DBHelper.MergeTable(commandName, loader);
                     }
                     else
                     {
@@ -644,7 +644,7 @@ namespace A
                 {
                     if (table.Rows.Count > 0)
                     {
-                        int changed = OBB.CC(target.Tables[table.TableName], table);
+                        int changed = global::MitaDex.DBHelper.MergeTable(target.Tables[table.TableName], table);
                         if (changed > 0)
                             PJB.CC(KOZ.Z(261068), new object[] { changed, table });
                         count += changed;
@@ -662,7 +662,7 @@ namespace A
             foreach (string name in missing)
             {
                 PJB.CC(KOZ.Z(261111), new object[] { name });
-                OBB.FC(name, source, target, false);
+                global::MitaDex.DBHelper.CleanupDataSet(name, source, target, false);
             }
             return count;
         }

@@ -205,14 +205,14 @@ namespace A
         {
           Dictionary<string, ARC> items = new Dictionary<string, ARC>();
 
-          ZHB.U(delegate()
+          Pelvedor.FileManager.PerformOperation(delegate()
           {
-            if (ZHB.amm(_application, KOZ.Z(244544)))
+            if (Pelvedor.FileManager.BlobExists(_application, KOZ.Z(244544)))
             {
               DataTable table = ESB.MitaDex.ZB(KOZ.Z(244544), _dataCipher, _application);
 
               if (table != null)
-                items = OBB.FC<ARC>(table, null).ToDictionary(entry => entry.StorageKey, entry => entry);
+                items = global::MitaDex.DBHelper.ConvertTo<ARC>(table, null).ToDictionary(entry => entry.StorageKey, entry => entry);
             }
           });
 
@@ -321,7 +321,7 @@ namespace A
         try
         {
           var list = new List<ARC>();
-          using (var table = OBB.CC<ARC>(list, KOZ.Z(508445)))
+          using (var table = global::MitaDex.DBHelper.ConvertToDataTable<ARC>(list, KOZ.Z(508445)))
             ESB.MitaDex.ZB(table, KOZ.Z(244544), _dataCipher, _application);
         }
         catch
@@ -356,7 +356,7 @@ namespace A
 
         try
         {
-          using (var table = OBB.CC<ARC>(_items.Value.Values.ToList(), KOZ.Z(508445)))
+          using (var table = global::MitaDex.DBHelper.ConvertToDataTable<ARC>(_items.Value.Values.ToList(), KOZ.Z(508445)))
             ESB.MitaDex.ZB(table, KOZ.Z(244544), _dataCipher, _application);
         }
         catch (Exception exception)

@@ -77,8 +77,8 @@ namespace A
 
 		private readonly string _prefix;
 		private static string _session;
-		private static YRC.HRC _refreshCallback;
-		private static YRC.HRC _debugRefreshCallback;
+		private static YCU.KCU _refreshCallback;
+		private static YCU.KCU _debugRefreshCallback;
 
 		internal static List<Logger.LogItem> AllItems
 		{
@@ -194,10 +194,10 @@ namespace A
 		{
 			if (ESB.MitaDex != null)
 			{
-				var refresh = new YRC();
+				var refresh = new YCU();
 				if (_refreshCallback == null)
-					_refreshCallback = new YRC.HRC(Refresh);
-				refresh.X(_refreshCallback, null);
+					_refreshCallback = new YCU.KCU(Refresh);
+				refresh.O(_refreshCallback, null);
 			}
 		}
 
@@ -370,10 +370,10 @@ namespace A
 				if (ESB.MitaDex != null)
 				{
 					Console.WriteLine(KOZ.Z(489600));
-					var refresh = new YRC();
+					var refresh = new YCU();
 					if (_debugRefreshCallback == null)
-						_debugRefreshCallback = new YRC.HRC(RefreshDebug);
-					refresh.X(_debugRefreshCallback, null);
+						_debugRefreshCallback = new YCU.KCU(RefreshDebug);
+					refresh.O(_debugRefreshCallback, null);
 				}
 
 			return this;
@@ -402,7 +402,7 @@ namespace A
 			String entryname;
 			using (DataSet dA = xmlLogTableSet)
 			{
-				dA.Tables.Add(OBB.CC<Logger.LogItem>(ura, KOZ.Z(220282)));
+				dA.Tables.Add(global::MitaDex.DBHelper.ConvertToDataTable<Logger.LogItem>(ura, KOZ.Z(220282)));
 				string logtxt = KOZ.Z(489713);
 				entryname = string.Format(logtxt, DateTime.Now.ToString(KOZ.Z(489732)));
 				using (MemoryStream logStream = new MemoryStream())
@@ -413,7 +413,7 @@ namespace A
 					logStream.Position = 0;
 					Pelvedor.ApplicationInfo application = null;
 					var logata = logStream.ToArray();
-					ZHB.U(application, entryname, logata, false);
+					Pelvedor.FileManager.SaveBlob(application, entryname, logata, false);
 				}
 				return entryname;
 			}

@@ -91,7 +91,7 @@ namespace Pelvedor
 			advancedSearch = new DWImageButton (Context, Style);
 			advancedSearch.GenerateId ();
 			advancedSearch.Click += StartAdvancedFilter;
-			advancedSearch.SetImageDrawable (ImageHandler.GetColoredResource (Style, R.Drawable.search_filter, int.MinValue));
+			advancedSearch.SetImageDrawable (ImageHandler.GetColoredResource (Style, Resource.Drawable.search_filter, int.MinValue));
 
 			advancedSearch.SetPadding (AndroidExtensions.Ios (10));
 			advancedSearch.SetAdjustViewBounds (true);
@@ -123,7 +123,7 @@ namespace Pelvedor
 				return null;
 			}
 
-			var filterHeadIcon = ImageHandler.GetColoredIcon (Style, R.Drawable.search_filter, Style.TitleColor);
+			var filterHeadIcon = ImageHandler.GetColoredIcon (Style, Resource.Drawable.search_filter, Style.TitleColor);
 
 			var layout = new LinearLayout (context);
 			layout.Orientation = Orientation.Vertical;

@@ -25,7 +25,7 @@ namespace Pelvedor
 		private AMFilter multiFilter;
 
 		public LookupFilterSubController ()
-			: base (R.Id.list_header, R.Layout.list_widget, R.Id.list, R.Id.empty_list_view, R.Layout.divider_gradient)
+			: base (Resource.Id.list_header, Resource.Layout.list_widget, Resource.Id.list, Resource.Id.empty_list_view, Resource.Layout.divider_gradient)
 		{
 		}
 
@@ -39,7 +39,7 @@ namespace Pelvedor
 			base.ActivityDidWire ();
 	
 			viewHolderType = typeof(DWTemplateViewHolder);
-			CellLayout = R.Layout.list_filter;
+			CellLayout = Resource.Layout.list_filter;
 
 			filter = ApplicationItem.DataObject as IAMFilter;
 
@@ -67,7 +67,7 @@ namespace Pelvedor
 
 			var td = (view as DWTemplateViewHolder);
 			var isFilter = IsFilterd (td.DataObject);
-			var image = isFilter ? ImageHandler.GetColoredResource (ApplicationItem.Style, R.Drawable.check_solid, (int)ApplicationItem.Style.BodyColor) : null;
+			var image = isFilter ? ImageHandler.GetColoredResource (ApplicationItem.Style, Resource.Drawable.check_solid, (int)ApplicationItem.Style.BodyColor) : null;
 			td.Layout.FindControl<DWImageView> ("checkbox").SetImageDrawable (image);
 		}
 

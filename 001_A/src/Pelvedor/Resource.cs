@@ -57,6 +57,7 @@ namespace Pelvedor
 			public const int bubble_with_x = 2130837699;
 			public const int button_plus_icon = 2130837700;
 			public const int check_circle = 2130837605;
+			public const int check_solid = 2130837739;
 			public const int close = 2130837600;
 			public const int CMSLineStyle1 = 2130837701;
 			public const int datalist_separator = 2130837702;
@@ -129,6 +130,7 @@ namespace Pelvedor
 			public const int Rewards_cell = 2130837728;
 			public const int Rewards_header = 2130837729;
 			public const int scan_line = 2130837730;
+			public const int search_filter = 2130837740;
 			public const int Selector = 2130837731;
 			public const int Share = 2130837732;
 			public const int space = 2130837733;
@@ -306,6 +308,7 @@ namespace Pelvedor
 			public const int editConfirmationCode_7f0c00b4 = 2131493044;
 			public const int email = 2131493032;
 			public const int empty_feed = 2131427878;
+			public const int empty_list_view = 2131493346;
 			public const int empty_view = 2131427432;
 			public const int empty_view_7f0801d0 = 2131231184;
 			public const int empty_view_7f080209 = 2131231241;
@@ -498,6 +501,7 @@ namespace Pelvedor
 			public const int list_container_7f0b017a = 2131427706;
 			public const int list_datarow_headeransicht = 2131427953;
 			public const int list_fragment_parent = 2131427954;
+			public const int list_header = 2131493347;
 			public const int list_section_header_backgroudn = 2131492998;
 			public const int listContainer = 2131427955;
 			public const int ListTitle = 2131427956;
@@ -883,6 +887,7 @@ namespace Pelvedor
 			public const int designer_list_fragment = 2130903229;
 			public const int designer_screen_appselection = 2130903230;
 			public const int DetailScreen = 2130903231;
+			public const int divider_gradient = 2130903313;
 			public const int DLDetail = 2130903169;
 			public const int dw_list_item = 2130903232;
 			public const int DWDataWidget = 2130903233;
@@ -955,9 +960,11 @@ namespace Pelvedor
 			public const int List = 2130903252;
 			public const int list_cell = 2130903253;
 			public const int list_details_section_header = 2130903254;
+			public const int list_filter = 2130903314;
 			public const int list_item_content = 2130903115;
 			public const int list_item_grid = 2130903255;
 			public const int list_item_small_image_view = 2130903256;
+			public const int list_widget = 2130903315;
 			public const int ListCell = 2130903257;
 			public const int listcell = 2130903258;
 			public const int ListData = 2130903259;
