@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Pelvedor;
-using Pelvedor.DataModel;
 using Pelvedor.Services;
 
 namespace A
@@ -18,22 +17,22 @@ namespace A
 	/// </summary>
 	internal static class QVIExtensions
 	{
-		internal static List<AMDataField> UU<T>(this ICMSDataService service, CMSList<T> instance) where T : AMObject
+		internal static List<Pelvedor.DataModel.AMDataField> UU<T>(this ICMSDataService service, CMSList<T> instance) where T : Pelvedor.DataModel.AMObject
 		{
 			return service.GetDataFieldsForCMSList(instance);
 		}
 
-		internal static AMDataTable IU<T>(this ICMSDataService service, CMSList<T> instance) where T : AMObject
+		internal static Pelvedor.DataModel.AMDataTable IU<T>(this ICMSDataService service, CMSList<T> instance) where T : Pelvedor.DataModel.AMObject
 		{
 			return service.GetDataTableForCMSList(instance);
 		}
 
-		internal static ReadOnlyCollection<AMForeignKey> QU<T>(this ICMSDataService service, CMSList<T> instance) where T : AMObject
+		internal static ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> QU<T>(this ICMSDataService service, CMSList<T> instance) where T : Pelvedor.DataModel.AMObject
 		{
 			return service.ResolveRelatedCmsLists(instance);
 		}
 
-		internal static ReadOnlyCollection<AMForeignKey> LU<T>(this ICMSDataService service, CMSList<T> instance) where T : AMObject
+		internal static ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> LU<T>(this ICMSDataService service, CMSList<T> instance) where T : Pelvedor.DataModel.AMObject
 		{
 			return service.ResolveExternalRelatedCmsLists(instance);
 		}

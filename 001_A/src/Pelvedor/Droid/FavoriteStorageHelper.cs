@@ -56,7 +56,7 @@ namespace Pelvedor.Droid
 				return obj.Id;
 			}
 
-			var nonIdDataTypeFields = dataTypeObj.LJ
+			var nonIdDataTypeFields = dataTypeObj.DataFields
 				.Where(isDisplayField)
 				.ToList();
 

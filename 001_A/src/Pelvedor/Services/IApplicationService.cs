@@ -9,7 +9,7 @@ namespace Pelvedor.Services
     /// <summary>
     /// Interface for the application service.
     /// </summary>
-    internal interface IApplicationService
+    internal partial interface IApplicationService
     {
         /// <summary>
         /// The getter returns a mutable Dictionary, so any caller can add or remove installed
