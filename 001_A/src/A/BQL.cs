@@ -37,7 +37,7 @@ namespace A
         /// Requests waiting on each address. A key in this map means a download is pending or
         /// running for that address, and later requests for it join the list.
         /// </summary>
-        protected readonly Dictionary<string, List<NAL<T0>>> X;
+        protected readonly Dictionary<string, List<global::Pelvedor.ICacheRequest<T0>>> X;
 
         /// <summary>
         /// Addresses whose HTTP transfer is actually in flight. These are a subset of the keys of
@@ -93,7 +93,7 @@ namespace A
             FileConvertor = fileConvertor;
             UseMemoryCache = true;
             this.I = new Dictionary<T0, T1>();
-            this.X = new Dictionary<string, List<NAL<T0>>>(StringComparer.OrdinalIgnoreCase);
+            this.X = new Dictionary<string, List<global::Pelvedor.ICacheRequest<T0>>>(StringComparer.OrdinalIgnoreCase);
             this.Y = new HashSet<string>();
             this.D = new HashSet<string>();
             this.J = new object();
@@ -216,7 +216,7 @@ namespace A
         }
 
         [System.Runtime.CompilerServices.IndexerName("AL")]
-        internal virtual T1 this[NAL<T0> request] => PL(request);
+        internal virtual T1 this[global::Pelvedor.ICacheRequest<T0> request] => PL(request);
 
         #endregion
 
@@ -291,7 +291,7 @@ namespace A
             }
         }
 
-        public virtual T1 PL(NAL<T0> request)
+        public virtual T1 PL(global::Pelvedor.ICacheRequest<T0> request)
         {
             return this.PL(request, false);
         }
@@ -301,7 +301,7 @@ namespace A
         /// FallBackOutputPath. When the download flag ends up true, the finally block queues a new
         /// download after the chosen value has been returned.
         /// </summary>
-        public virtual T1 PL(NAL<T0> request, bool forceDownload)
+        public virtual T1 PL(global::Pelvedor.ICacheRequest<T0> request, bool forceDownload)
         {
             if (request == null)
             {
@@ -380,7 +380,7 @@ namespace A
         /// Nothing is removed while the transfer is in flight, so the request will still be
         /// completed.
         /// </summary>
-        internal void WL(NAL<T0> request)
+        internal void WL(global::Pelvedor.ICacheRequest<T0> request)
         {
             if (request.LL == null)
             {
@@ -395,7 +395,7 @@ namespace A
                         return;
                     }
                 }
-                List<NAL<T0>> waiting;
+                List<global::Pelvedor.ICacheRequest<T0>> waiting;
                 if (this.X.TryGetValue(request.LL, out waiting))
                 {
                     waiting.Remove(request);
@@ -411,13 +411,13 @@ namespace A
         /// Creates the waiting list only when none exists. If one already exists the request is not
         /// added here, because ML already added it on that path.
         /// </summary>
-        private void StartWaiting(NAL<T0> request)
+        private void StartWaiting(global::Pelvedor.ICacheRequest<T0> request)
         {
             lock (this.X)
             {
                 if (!this.X.ContainsKey(request.LL))
                 {
-                    this.X.Add(request.LL, new List<NAL<T0>> { request });
+                    this.X.Add(request.LL, new List<global::Pelvedor.ICacheRequest<T0>> { request });
                 }
             }
         }
@@ -430,7 +430,7 @@ namespace A
             }
         }
 
-        public virtual bool IL(NAL<T0> request)
+        public virtual bool IL(global::Pelvedor.ICacheRequest<T0> request)
         {
             PEL.Q(OJK.N(80402), request);
             if (string.IsNullOrEmpty(request.OutputPath))
@@ -473,7 +473,7 @@ namespace A
         /// Registers the request as a waiter when a download for its address is pending, which is
         /// how duplicate downloads are avoided.
         /// </summary>
-        public virtual bool ML(NAL<T0> request)
+        public virtual bool ML(global::Pelvedor.ICacheRequest<T0> request)
         {
             lock (this.X)
             {
@@ -486,7 +486,7 @@ namespace A
             }
         }
 
-        public virtual bool XL(NAL<T0> request)
+        public virtual bool XL(global::Pelvedor.ICacheRequest<T0> request)
         {
             lock (this.X)
             {
@@ -494,7 +494,7 @@ namespace A
             }
         }
 
-        public virtual bool YL(NAL<T0> request)
+        public virtual bool YL(global::Pelvedor.ICacheRequest<T0> request)
         {
             lock (this.Y)
             {
@@ -502,7 +502,7 @@ namespace A
             }
         }
 
-        protected virtual bool SL(NAL<T0> request, out T1 value)
+        protected virtual bool SL(global::Pelvedor.ICacheRequest<T0> request, out T1 value)
         {
             return this.SL(request.ID, out value);
         }
@@ -524,7 +524,7 @@ namespace A
             return false;
         }
 
-        internal virtual T1 DL(NAL<T0> request)
+        internal virtual T1 DL(global::Pelvedor.ICacheRequest<T0> request)
         {
             T1 value;
             bool expired;
@@ -538,7 +538,7 @@ namespace A
             return default(T1);
         }
 
-        protected virtual bool BL(NAL<T0> request, out bool expired)
+        protected virtual bool BL(global::Pelvedor.ICacheRequest<T0> request, out bool expired)
         {
             T1 value;
             if (this.TryReadFile(request.OutputPath, request, out expired, out value))
@@ -554,7 +554,7 @@ namespace A
         /// Returns false, with the default value and expired set to true, when the file is missing
         /// or any read or convert step throws. The exception is logged, not rethrown.
         /// </summary>
-        private bool TryReadFile(string path, NAL<T0> request, out bool expired, out T1 value)
+        private bool TryReadFile(string path, global::Pelvedor.ICacheRequest<T0> request, out bool expired, out T1 value)
         {
             try
             {
@@ -612,7 +612,7 @@ namespace A
             return false;
         }
 
-        public virtual void CL(NAL<T0> request, byte[] data)
+        public virtual void CL(global::Pelvedor.ICacheRequest<T0> request, byte[] data)
         {
             CL(request, data, true);
         }
@@ -621,7 +621,7 @@ namespace A
         /// Writes the bytes to OutputPath, encrypting them when SaveEncrypted is set. Nothing is
         /// written when OutputPath is empty.
         /// </summary>
-        public virtual void CL(NAL<T0> request, byte[] data, bool retry)
+        public virtual void CL(global::Pelvedor.ICacheRequest<T0> request, byte[] data, bool retry)
         {
             if (request == null)
             {
@@ -705,7 +705,7 @@ namespace A
         /// itself throws. Otherwise the download starts without awaiting it, and a follow-up
         /// request (ContinueWith) is looked up once it finishes.
         /// </summary>
-        protected virtual void RL(NAL<T0> request)
+        protected virtual void RL(global::Pelvedor.ICacheRequest<T0> request)
         {
             try
             {
@@ -743,7 +743,7 @@ namespace A
         /// Cancellation, an unparsable address, or a scheme rejected by the prefix check all fail
         /// the waiters with TaskCanceledException. No HTTP request is made in these cases.
         /// </summary>
-        protected async Task WL(NAL<T0> request, CancellationToken token)
+        protected async Task WL(global::Pelvedor.ICacheRequest<T0> request, CancellationToken token)
         {
             if (token.IsCancellationRequested)
             {
@@ -802,7 +802,7 @@ namespace A
         /// Completes every waiter for the address. Consecutive waiters with the same ID reuse one
         /// conversion and one disk write. A different ID converts again from the current data.
         /// </summary>
-        private void OnDownloadCompleted(NAL<T0> request, byte[] data)
+        private void OnDownloadCompleted(global::Pelvedor.ICacheRequest<T0> request, byte[] data)
         {
             try
             {
@@ -817,7 +817,7 @@ namespace A
 
                 lastId = default(T0);
                 lastResult = null;
-                foreach (NAL<T0> waiting in this.TakeWaiting(request.LL))
+                foreach (global::Pelvedor.ICacheRequest<T0> waiting in this.TakeWaiting(request.LL))
                 {
                     bool isNew = !object.Equals(waiting.ID, lastId);
                     lastId = waiting.ID;
@@ -873,9 +873,9 @@ namespace A
         /// <summary>
         /// Removes and returns the waiting list for the address, or null when none is registered.
         /// </summary>
-        private System.Collections.Generic.IEnumerable<NAL<T0>> TakeWaiting(string url)
+        private System.Collections.Generic.IEnumerable<global::Pelvedor.ICacheRequest<T0>> TakeWaiting(string url)
         {
-            System.Collections.Generic.List<NAL<T0>> waiting = null;
+            System.Collections.Generic.List<global::Pelvedor.ICacheRequest<T0>> waiting = null;
             lock (this.X)
             {
                 if (this.X.ContainsKey(url))
@@ -890,13 +890,13 @@ namespace A
         /// <summary>
         /// Clears the in-flight mark and fails every waiter for the address with the given error.
         /// </summary>
-        protected void WL(NAL<T0> request, System.Exception error)
+        protected void WL(global::Pelvedor.ICacheRequest<T0> request, System.Exception error)
         {
             lock (this.Y)
             {
                 this.Y.Remove(request.LL);
             }
-            JDL.Q<NAL<T0>>(this.TakeWaiting(request.LL), delegate (NAL<T0> waiting)
+            JDL.Q<global::Pelvedor.ICacheRequest<T0>>(this.TakeWaiting(request.LL), delegate (global::Pelvedor.ICacheRequest<T0> waiting)
             {
                 waiting.FL(error);
             });
@@ -970,7 +970,7 @@ namespace A
             return removed;
         }
 
-        public string amg(NAL<T0> request)
+        public string amg(global::Pelvedor.ICacheRequest<T0> request)
         {
             PEL.Q(OJK.N(80402), request);
             return System.IO.Path.Combine(BaseDirectory, request.OutputPath);
@@ -980,7 +980,7 @@ namespace A
         /// Checks OutputPath as given first, then joined to BaseDirectory. Returns
         /// DateTime.MinValue when neither exists or the lookup throws.
         /// </summary>
-        public System.DateTime amh(NAL<T0> request)
+        public System.DateTime amh(global::Pelvedor.ICacheRequest<T0> request)
         {
             PEL.Q(OJK.N(80402), request);
             lock (this.T)

@@ -68,7 +68,7 @@ internal interface ISyncStore {
 /// Implementations get the raw input bytes and the request, return a result, and must assign the
 /// compressed bytes to the out parameter on every path that returns normally.
 /// </summary>
-internal delegate TResult CompressHandler<TRequest, TResult>(byte[] input, NAL<TRequest> request, out byte[] compressed);
+internal delegate TResult CompressHandler<TRequest, TResult>(byte[] input, ICacheRequest<TRequest> request, out byte[] compressed);
 
 internal enum ListViewMode {
 	Default,

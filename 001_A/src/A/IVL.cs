@@ -87,7 +87,7 @@ namespace A
             return null;
         }
 
-        internal static string FilterXml(byte[] data, NAL<string> request, out byte[] output)
+        internal static string FilterXml(byte[] data, ICacheRequest<string> request, out byte[] output)
         {
             output = data;
             PEL.Q("FilterXML", data);

@@ -996,7 +996,7 @@ namespace A
             }
         }
 
-        DataSet LoadCachedData(string location, QSJ<string> request)
+        DataSet LoadCachedData(string location, global::Pelvedor.ICacheRequest<string> request)
         {
             return MRT.MitaDex.amh(location, FPT.Z.N, null);
         }
@@ -1418,7 +1418,7 @@ namespace A
         /// outputByte stays the raw download unless parsing succeeds. In that case it becomes the
         /// serialized DataSet compressed with FPT.Z.N, which is the form LoadCachedData reads back.
         /// </summary>
-        DataSet ProcessDownloadedData(byte[] data, QSJ<string> request, out byte[] outputByte)
+        DataSet ProcessDownloadedData(byte[] data, global::Pelvedor.ICacheRequest<string> request, out byte[] outputByte)
         {
             LST.G(BWU.J(121150), data);
             LST.G(BWU.J(218753), request);

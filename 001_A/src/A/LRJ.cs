@@ -19,9 +19,9 @@ namespace A
         internal const string OnFailedHandlerKey = "OnFailedHandler";
         internal const string DescriptionKey = "Description";
 
-        private RR passwordInput;
-        private RR newPasswordInput;
-        private RR confirmPasswordInput;
+        private DWTextField passwordInput;
+        private DWTextField newPasswordInput;
+        private DWTextField confirmPasswordInput;
         private DWWebView webView;
         private DWButton changeButton;
 
@@ -44,11 +44,11 @@ namespace A
         protected override void LUT()
         {
             base.LUT();
-            passwordInput = YKT<RR>(nameof(MGJ));
+            passwordInput = YKT<DWTextField>(nameof(MGJ));
             passwordInput.ParameterBinding = new WSInputParameter { Name = "Password", IsRequired = true };
-            newPasswordInput = YKT<RR>(nameof(DGJ));
+            newPasswordInput = YKT<DWTextField>(nameof(DGJ));
             newPasswordInput.ParameterBinding = new WSInputParameter { Name = "NewPassword", IsRequired = true };
-            confirmPasswordInput = YKT<RR>(nameof(NaJ));
+            confirmPasswordInput = YKT<DWTextField>(nameof(NaJ));
             // The confirmation field is bound under the Description key rather than its own
             // parameter name.
             confirmPasswordInput.ParameterBinding = new WSInputParameter { Name = DescriptionKey, IsRequired = true };

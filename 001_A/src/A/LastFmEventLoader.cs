@@ -444,7 +444,7 @@ namespace A
             T ParseBytes<T>(
                 byte[]
                     data,
-                QSJ<
+                global::Pelvedor.ICacheRequest<
                     string
                 >
                     request,
@@ -477,7 +477,7 @@ namespace A
                     path
                 ),
                 (
-                QSJ<string>
+                global::Pelvedor.ICacheRequest<string>
                 )
                 null,
                 out
@@ -513,7 +513,7 @@ namespace A
                 LoadFromFile(
                     string
                         path,
-            QSJ<
+            global::Pelvedor.ICacheRequest<
                 string
             >
                 request

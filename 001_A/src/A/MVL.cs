@@ -46,7 +46,7 @@ namespace A
 
             return string.Empty;
         }
-        private static string ConvertResponse(byte[] data, NAL<string> request, out byte[] output)
+        private static string ConvertResponse(byte[] data, ICacheRequest<string> request, out byte[] output)
         {
             // Bytes 1 to 3 spelling "PDF" mean the body is already a PDF and is stored unchanged;
             // the body must be longer than 4 bytes for this check to run.

@@ -107,7 +107,7 @@ namespace A
         /// <summary>
         /// Bytes are stored exactly as they arrive, with no conversion.
         /// </summary>
-        private byte[] PassThrough(byte[] data, NAL<string> request, out byte[] result)
+        private byte[] PassThrough(byte[] data, ICacheRequest<string> request, out byte[] result)
         {
             result = data;
             return data;
@@ -153,7 +153,7 @@ namespace A
         /// retry allows exactly one second attempt. A failure raises DownloadFailed and tries once
         /// more. A second failure is logged instead, so the method recurses at most one level.
         /// </summary>
-        private void ShowFile(NAL<string> request, bool retry = true)
+        private void ShowFile(ICacheRequest<string> request, bool retry = true)
         {
             try
             {

@@ -15,7 +15,7 @@ namespace A
     /// </summary>
     sealed class ResponseReader
     {
-        internal static string ReadString(byte[] data, NAL<string> request, out byte[] rawData)
+        internal static string ReadString(byte[] data, global::Pelvedor.ICacheRequest<string> request, out byte[] rawData)
         {
             // The caller gets the same array back unchanged as the raw bytes; no copy is made.
             rawData = data;
@@ -42,9 +42,9 @@ namespace A
     sealed class RequestEventArgs<T> : EventArgs
     {
         private Exception exception;
-        private NAL<T> request;
+        private global::Pelvedor.ICacheRequest<T> request;
 
-        internal RequestEventArgs(NAL<T> request, Exception exception)
+        internal RequestEventArgs(global::Pelvedor.ICacheRequest<T> request, Exception exception)
         {
             // A request is required, while a null exception is allowed and marks success.
             if (request == null)
@@ -65,7 +65,7 @@ namespace A
             }
         }
 
-        internal NAL<T> Request
+        internal global::Pelvedor.ICacheRequest<T> Request
         {
             get
             {
@@ -263,7 +263,7 @@ namespace A
     /// Describes one download: its target, arguments, headers, encryption options and a timestamped
     /// step history. It also raises Completed or Failed.
     /// </summary>
-    class DownloadRequest : NAL<string>
+    class DownloadRequest : global::Pelvedor.ICacheRequest<string>
     {
         /// <summary>
         /// Starts at -1, so the first request gets ID 0. The increment is not atomic, so requests
@@ -275,7 +275,7 @@ namespace A
         private string id;
         private string outputPath;
         private string fallBackOutputPath;
-        private NAL<string> continueWith;
+        private global::Pelvedor.ICacheRequest<string> continueWith;
         private Dictionary<string, object> arguments;
         private WebHeaderCollection headers;
         private bool saveEncrypted;
@@ -376,7 +376,7 @@ namespace A
             }
         }
 
-        public NAL<string> ContinueWith
+        public global::Pelvedor.ICacheRequest<string> ContinueWith
         {
             get
             {
@@ -508,7 +508,7 @@ namespace A
             // download flow. Remaining handlers in the chain after a throwing one are skipped.
             try
             {
-                completed((object)this, new RequestEventArgs<string>((NAL<string>)this, (Exception)null));
+                completed((object)this, new RequestEventArgs<string>((global::Pelvedor.ICacheRequest<string>)this, (Exception)null));
             }
             catch (Exception ex)
             {
@@ -523,7 +523,7 @@ namespace A
                 return;
             try
             {
-                failed((object)this, new RequestEventArgs<string>((NAL<string>)this, error));
+                failed((object)this, new RequestEventArgs<string>((global::Pelvedor.ICacheRequest<string>)this, error));
             }
             catch (Exception ex)
             {

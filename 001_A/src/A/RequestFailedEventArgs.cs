@@ -9,9 +9,9 @@ namespace A
     internal sealed class RequestFailedEventArgs<T> : EventArgs
     {
         private Exception exception;
-        private QSJ<T> request;
+        private global::Pelvedor.ICacheRequest<T> request;
 
-        internal RequestFailedEventArgs(QSJ<T> request, Exception exception)
+        internal RequestFailedEventArgs(global::Pelvedor.ICacheRequest<T> request, Exception exception)
         {
             // Rejected here so handlers can read Request without a null check.
             if (request == null)
@@ -28,7 +28,7 @@ namespace A
             private set { exception = value; }
         }
 
-        internal QSJ<T> Request
+        internal global::Pelvedor.ICacheRequest<T> Request
         {
             get { return request; }
             private set { request = value; }

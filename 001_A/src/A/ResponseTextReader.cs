@@ -12,7 +12,7 @@ namespace A
         {
         }
 
-        internal static string Read(byte[] data, QSJ<string> request, out byte[] rawData)
+        internal static string Read(byte[] data, global::Pelvedor.ICacheRequest<string> request, out byte[] rawData)
         {
             // The caller gets back the same array it passed in, not a copy.
             rawData = data;

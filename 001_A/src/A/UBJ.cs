@@ -27,8 +27,8 @@ namespace A
 
 		private ODJ        touchInterceptor;
 		protected string        passwordHint;
-		protected RR       loginField;
-		protected RR       passwordField;
+		protected DWTextField       loginField;
+		protected DWTextField       passwordField;
 		protected DWButton loginButton;
 		protected DWButton credentialsButton;
 		protected DWWebView     webView;
@@ -319,7 +319,7 @@ namespace A
 		//password field
 		private void SetUpPasswordField()
 		{
-			var r = BaseLayoutTemplate.ZJ <RR> (BWU.J (181224));
+			var r = BaseLayoutTemplate.ZJ <DWTextField> (BWU.J (181224));
 			if (null != r) {
 				passwordField = r; 
 
@@ -347,7 +347,7 @@ namespace A
 				}
 			}
 
-			var t = BaseLayoutTemplate.ZJ <RR> (BWU.J (197436));
+			var t = BaseLayoutTemplate.ZJ <DWTextField> (BWU.J (197436));
 			if (null != t) {
 				var dataType = A.JD.TT.G;
 				// The data type of the login field becomes Q when the placeholder text contains

@@ -819,7 +819,7 @@ namespace A
             request.V += new EventHandler<LAL<string>>(this.OnRequestFailed);
             // A cached DataSet is returned at once. Otherwise the download runs, and the handlers
             // above deliver the result.
-            DataSet dataSet = this.cache.PL((NAL<string>)request, forceRefresh);
+            DataSet dataSet = this.cache.PL((ICacheRequest<string>)request, forceRefresh);
             if (dataSet != null)
                 return dataSet;
             // While downloading, the old cached entry is returned if one exists.
@@ -868,7 +868,7 @@ namespace A
                     request.H += new EventHandler<LAL<string>>(this.OnPrefetchCompleted);
                     request.V += new EventHandler<LAL<string>>(this.OnPrefetchFailed);
                     // Prefetch always forces a refresh and ignores any cached copy.
-                    this.cache.PL((NAL<string>)request, true);
+                    this.cache.PL((ICacheRequest<string>)request, true);
                 }
             }
             else
@@ -885,7 +885,7 @@ namespace A
             if (!dataSource.bg_)
                 return DateTime.MinValue;
             PEL.Q(OJK.N(221157), (object)dataSource.ZT);
-            return this.cache.amh((NAL<string>)this.CreateRequest(dataSource));
+            return this.cache.amh((ICacheRequest<string>)this.CreateRequest(dataSource));
         }
 
         public string U(NTN dataSource)
@@ -893,7 +893,7 @@ namespace A
             PEL.Q(OJK.N(106333), (object)dataSource);
             AAL request = this.CreateRequest(dataSource);
             if (request != null)
-                return this.cache.amg((NAL<string>)request);
+                return this.cache.amg((ICacheRequest<string>)request);
             return string.Empty;
         }
 
@@ -949,7 +949,7 @@ namespace A
                 this.CollectTokens(depth + 1, pathParts, (JToken)jsonObject, results);
         }
 
-        private DataSet LoadCachedDataSet(string path, NAL<string> request)
+        private DataSet LoadCachedDataSet(string path, ICacheRequest<string> request)
         {
             return UBL.MitaDex.amu(path, YXL.D.R, (ApplicationInfo)null);
         }
@@ -1283,7 +1283,7 @@ namespace A
             }
         }
 
-        private DataSet ParseDownloadedData(byte[] data, NAL<string> request, out byte[] cachedData)
+        private DataSet ParseDownloadedData(byte[] data, ICacheRequest<string> request, out byte[] cachedData)
         {
             PEL.Q(OJK.N(42661), (object)data);
             PEL.Q(OJK.N(80402), (object)request);

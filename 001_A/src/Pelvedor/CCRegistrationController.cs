@@ -28,10 +28,10 @@ namespace Pelvedor
         protected string TeCOnditionsLabel = IZT.U[""];
         ODJ fileHelper;
 
-        private RR mobileNumberField;
-        private RR firstNameField;
-        private RR lastNameField;
-        private RR emailField;
+        private DWTextField mobileNumberField;
+        private DWTextField firstNameField;
+        private DWTextField lastNameField;
+        private DWTextField emailField;
         private NF stateDropDown;
         private NF countryDropdown;
         private Pelvedor.DWWebView wvContent;
@@ -176,18 +176,18 @@ namespace Pelvedor
         {
             base.CreateContent();
             wvContent = BaseLayoutTemplate.GetWidget<Pelvedor.DWWebView>("wvContent");
-            lastNameField = BaseLayoutTemplate.GetWidget<RR>("lastNameField");
+            lastNameField = BaseLayoutTemplate.GetWidget<DWTextField>("lastNameField");
             lastNameField.SetValue(DCT.anb(_location.R("_WS#ClientService#New_CustomerInfo#LastName", string.Empty)));
             lastNameField.ParameterBinding = new WSInputParameter {Name = "",IsRequired = true};
             lastNameField.Bind();
-            firstNameField = BaseLayoutTemplate.GetWidget<RR>("firstNameField");
+            firstNameField = BaseLayoutTemplate.GetWidget<DWTextField>("firstNameField");
             firstNameField.SetValue(THT.G<string>(ApplicationItem, "FirstName_WS#ClientService#New_CustomerInfo#FirstName", string.Empty));
             firstNameField.ParameterBinding = new WSInputParameter {Name = "FirstName_WS#ClientService#New_CustomerInfo#FirstName",IsRequired = true};
-            emailField = BaseLayoutTemplate.GetWidget<RR>("emailField");
+            emailField = BaseLayoutTemplate.GetWidget<DWTextField>("emailField");
             emailField.SetValue(DCT.anb(_location.R("_WS#ClientService#New_CustomerInfo#EmailAddress", THT.G<string>(ApplicationItem, "", string.Empty))));
             emailField.ParameterBinding = new WSInputParameter {Name = "",IsRequired = true,DataTypeId = JD.TT.Q};
             emailField.Bind();
-            mobileNumberField = BaseLayoutTemplate.GetWidget<RR>("mobileNumberField");
+            mobileNumberField = BaseLayoutTemplate.GetWidget<DWTextField>("mobileNumberField");
             mobileNumberField.SetValue(DCT.anb(_location.R("", string.Empty)));
             mobileNumberField.ParameterBinding = new WSInputParameter {Name = "",IsRequired = false,DataTypeId = JD.TT.X};
             mobileNumberField.Bind();

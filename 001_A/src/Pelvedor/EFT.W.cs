@@ -16,7 +16,7 @@ namespace Pelvedor
 		object dataObject;
 		object parsedList;
 		bool isListParsed;
-		QSJ<Z> request;
+		ICacheRequest<Z> request;
 		bool canRefresh;
 		EFT<W, Z, H>.IFT parseHandler;
 		internal delegate W IFT(H data);
@@ -26,7 +26,7 @@ namespace Pelvedor
 		EFT()
 		{
 		}
-		internal EFT(HSJ<Z, H> G, QSJ<Z> J)
+		internal EFT(HSJ<Z, H> G, ICacheRequest<Z> J)
 		{
 			LST.G(BWU.J(484874), G);
 			LST.G(BWU.J(489093), J);
@@ -86,7 +86,7 @@ namespace Pelvedor
 				return DateTime.MinValue;
 			}
 		}
-		public virtual QSJ<Z> QKT
+		public virtual ICacheRequest<Z> QKT
 		{
 			get
 			{
@@ -206,7 +206,7 @@ namespace Pelvedor
 			}
 			this.RaiseError(new NotSupportedException(BWU.J(488933)), this.QKT);
 		}
-		void RaiseError(object G, QSJ<Z> J)
+		void RaiseError(object G, ICacheRequest<Z> J)
 		{
 			VIT vIT = this.WSJ;
 			if (vIT != null)
@@ -240,7 +240,7 @@ namespace Pelvedor
 				vRT();
 			}
 		}
-		bool IsExpired(QSJ<Z> G)
+		bool IsExpired(ICacheRequest<Z> G)
 		{
 			LST.G(BWU.J(218753), G);
 			try

@@ -29,7 +29,7 @@ namespace PelveDor {
 
 		protected readonly Dictionary<TKey, TValue> memoryCache;
 
-		protected readonly Dictionary<string, List<QSJ<TKey>>> pendingRequests;
+		protected readonly Dictionary<string, List<global::Pelvedor.ICacheRequest<TKey>>> pendingRequests;
 
 		protected readonly HashSet<string> activeDownloads;
 
@@ -71,7 +71,7 @@ namespace PelveDor {
 			UseMemoryCache = true;
 			//Memory Cache
 			memoryCache = new Dictionary<TKey, TValue>();
-			pendingRequests = new Dictionary<string, List<QSJ<TKey>>>(StringComparer.OrdinalIgnoreCase);
+			pendingRequests = new Dictionary<string, List<global::Pelvedor.ICacheRequest<TKey>>>(StringComparer.OrdinalIgnoreCase);
 			activeDownloads = new HashSet<string>();
 			knownPaths = new HashSet<string>();
 			loadLock = new object();
@@ -149,7 +149,7 @@ namespace PelveDor {
 			}
 		}
 
-		internal virtual TValue this[QSJ<TKey> options] {
+		internal virtual TValue this[global::Pelvedor.ICacheRequest<TKey> options] {
 			get {
 				return Load(options);
 			}
@@ -216,11 +216,11 @@ namespace PelveDor {
 
 		#region Methods
 
-		public virtual TValue Load(QSJ<TKey> options) {
+		public virtual TValue Load(global::Pelvedor.ICacheRequest<TKey> options) {
 			return Load(options, false);
 		}
 
-		public virtual TValue Load(QSJ<TKey> options, bool refresh) {
+		public virtual TValue Load(global::Pelvedor.ICacheRequest<TKey> options, bool refresh) {
 			if(options == null) {
 				throw new ArgumentNullException(BWU.J(218753));
 			}
@@ -290,7 +290,7 @@ namespace PelveDor {
 			return value;
 		}
 
-		internal void CancelRequest(QSJ<TKey> options) {
+		internal void CancelRequest(global::Pelvedor.ICacheRequest<TKey> options) {
 			if(options.JJ == null) {
 				return;
 			}
@@ -303,7 +303,7 @@ namespace PelveDor {
 						return;
 					}
 				}
-				List<QSJ<TKey>> requests;
+				List<global::Pelvedor.ICacheRequest<TKey>> requests;
 				if(pendingRequests.TryGetValue(options.JJ, out requests)) {
 					requests.Remove(options);
 					if(requests.Count() == 0) {
@@ -312,12 +312,12 @@ namespace PelveDor {
 				}
 			}
 		}
-		void AddPending(QSJ<TKey> options) {
+		void AddPending(global::Pelvedor.ICacheRequest<TKey> options) {
 			lock(pendingRequests) {
 				// Only the first request for an address creates the list; later ones join through
 				// TryJoinPending.
 				if(!pendingRequests.ContainsKey(options.JJ)) {
-					pendingRequests.Add(options.JJ, new List<QSJ<TKey>> { options });
+					pendingRequests.Add(options.JJ, new List<global::Pelvedor.ICacheRequest<TKey>> { options });
 				}
 			}
 		}
@@ -330,7 +330,7 @@ namespace PelveDor {
 			return contains;
 		}
 
-		public virtual bool ExistsOnDisk(QSJ<TKey> options) {
+		public virtual bool ExistsOnDisk(global::Pelvedor.ICacheRequest<TKey> options) {
 			LST.G(BWU.J(218753), options);
 			if(string.IsNullOrEmpty(options.OutputPath)) {
 				return false;
@@ -365,7 +365,7 @@ namespace PelveDor {
 			return false;
 		}
 
-		public virtual bool TryJoinPending(QSJ<TKey> options) {
+		public virtual bool TryJoinPending(global::Pelvedor.ICacheRequest<TKey> options) {
 			lock(pendingRequests) {
 				if(pendingRequests.ContainsKey(options.JJ)) {
 					pendingRequests[options.JJ].Add(options);
@@ -376,19 +376,19 @@ namespace PelveDor {
 			}
 		}
 
-		public virtual bool IsPending(QSJ<TKey> options) {
+		public virtual bool IsPending(global::Pelvedor.ICacheRequest<TKey> options) {
 			lock(pendingRequests) {
 				return pendingRequests.ContainsKey(options.JJ);
 			}
 		}
 
-		public virtual bool IsDownloading(QSJ<TKey> options) {
+		public virtual bool IsDownloading(global::Pelvedor.ICacheRequest<TKey> options) {
 			lock(activeDownloads) {
 				return activeDownloads.Contains(options.JJ);
 			}
 		}
 
-		protected virtual bool TryGetFromMemory(QSJ<TKey> options, out TValue value) {
+		protected virtual bool TryGetFromMemory(global::Pelvedor.ICacheRequest<TKey> options, out TValue value) {
 			return TryGetFromMemory(options.ID, out value);
 		}
 
@@ -406,7 +406,7 @@ namespace PelveDor {
 			return false;
 		}
 
-		internal virtual TValue LoadFromDiskIfCurrent(QSJ<TKey> options) {
+		internal virtual TValue LoadFromDiskIfCurrent(global::Pelvedor.ICacheRequest<TKey> options) {
 			TValue value;
 			bool expired;
 
@@ -418,7 +418,7 @@ namespace PelveDor {
 			return default(TValue);
 		}
 
-		protected virtual bool TryLoadFromDisk(QSJ<TKey> options, out bool expired) {
+		protected virtual bool TryLoadFromDisk(global::Pelvedor.ICacheRequest<TKey> options, out bool expired) {
 			TValue value;
 			if(TryLoadFromFile(options.OutputPath, options, out expired, out value)) {
 				this[options.ID] = value;
@@ -429,7 +429,7 @@ namespace PelveDor {
 			return false;
 		}
 
-		bool TryLoadFromFile(string relativePath, QSJ<TKey> options, out bool expired, out TValue value) {
+		bool TryLoadFromFile(string relativePath, global::Pelvedor.ICacheRequest<TKey> options, out bool expired, out TValue value) {
 			try {
 				string path = Path.Combine(BaseDirectory, relativePath);
 				lock(fileLock) {
@@ -473,11 +473,11 @@ namespace PelveDor {
 			return false;
 		}
 
-		public virtual void SaveToDisk(QSJ<TKey> options, byte[] data) {
+		public virtual void SaveToDisk(global::Pelvedor.ICacheRequest<TKey> options, byte[] data) {
 			SaveToDisk(options, data, true);
 		}
 
-		public virtual void SaveToDisk(QSJ<TKey> options, byte[] data, bool retry) {
+		public virtual void SaveToDisk(global::Pelvedor.ICacheRequest<TKey> options, byte[] data, bool retry) {
 			if(options == null) {
 				throw new ArgumentNullException(BWU.J(218753));
 			}
@@ -533,7 +533,7 @@ namespace PelveDor {
 			}
 		}
 
-		protected virtual void StartDownload(QSJ<TKey> options) {
+		protected virtual void StartDownload(global::Pelvedor.ICacheRequest<TKey> options) {
 			try {
 				// Being offline fails every pending request for the address at once instead of
 				// starting a request.
@@ -563,7 +563,7 @@ namespace PelveDor {
 			}
 		}
 
-		protected async Task DownloadAsync(QSJ<TKey> options, CancellationToken token) {
+		protected async Task DownloadAsync(global::Pelvedor.ICacheRequest<TKey> options, CancellationToken token) {
 			// A cancelled token, an address that does not parse or a scheme not starting with the
 			// expected prefix all fail the pending requests with TaskCanceledException.
 			if(token.IsCancellationRequested) {
@@ -608,7 +608,7 @@ namespace PelveDor {
 			}
 		}
 
-		void OnDownloadCompleted(QSJ<TKey> options, byte[] data) {
+		void OnDownloadCompleted(global::Pelvedor.ICacheRequest<TKey> options, byte[] data) {
 			try {
 				lock(activeDownloads) {
 					activeDownloads.Remove(options.JJ);
@@ -618,7 +618,7 @@ namespace PelveDor {
 				// Requests are handed out in the order they joined. The value is converted again
 				// only when the ID differs from the previous request's, so consecutive requests
 				// with the same ID share one result and one disk write.
-				foreach(QSJ<TKey> request in TakePending(options.JJ)) {
+				foreach(global::Pelvedor.ICacheRequest<TKey> request in TakePending(options.JJ)) {
 					bool isNewKey = !Equals(request.ID, lastKey);
 					lastKey = request.ID;
 					if(isNewKey) {
@@ -661,8 +661,8 @@ namespace PelveDor {
 			}
 		}
 
-		private IEnumerable<QSJ<TKey>> TakePending(string url) {
-			List<QSJ<TKey>> requests = null;
+		private IEnumerable<global::Pelvedor.ICacheRequest<TKey>> TakePending(string url) {
+			List<global::Pelvedor.ICacheRequest<TKey>> requests = null;
 			lock(pendingRequests) {
 				if(pendingRequests.ContainsKey(url)) {
 					pendingRequests.TryGetValue(url, out requests);
@@ -673,7 +673,7 @@ namespace PelveDor {
 		}
 
 
-		protected void OnDownloadFailed(QSJ<TKey> options, Exception error) {
+		protected void OnDownloadFailed(global::Pelvedor.ICacheRequest<TKey> options, Exception error) {
 			lock(activeDownloads) {
 				activeDownloads.Remove(options.JJ);
 			}
@@ -736,12 +736,12 @@ namespace PelveDor {
 			return removed;
 		}
 
-		public string GetFilePath(QSJ<TKey> options) {
+		public string GetFilePath(global::Pelvedor.ICacheRequest<TKey> options) {
 			LST.G(BWU.J(218753), options);
 			return Path.Combine(BaseDirectory, options.OutputPath);
 		}
 
-		public DateTime GetCreationTime(QSJ<TKey> options) {
+		public DateTime GetCreationTime(global::Pelvedor.ICacheRequest<TKey> options) {
 			LST.G(BWU.J(218753), options);
 
 			lock(fileLock) {

@@ -222,7 +222,7 @@ namespace Pelvedor
             IsUpdating = false;
         }
 
-        private static T ParseData<T>(byte[] Data, NAL<string> Request, out byte[] OverriddenData)
+        private static T ParseData<T>(byte[] Data, ICacheRequest<string> Request, out byte[] OverriddenData)
         {
             // The raw bytes are stored unchanged.
             OverriddenData = Data;
