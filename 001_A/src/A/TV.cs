@@ -1,13 +1,3 @@
-using Pelvedor;
-
-namespace A {
-  internal interface ECI {
-    bool FGV { get; set;}
-    bool GGV { get;}
-  }
-  internal interface EPI {
-    void GIV ();
-    void FIV ();
-    void MIV ();
-  }
-}
+// [TV(AllMembers = true)] is what copies of the framework write for [Preserve(AllMembers = true)]; the alias makes TV
+// the framework's Pelvedor.PreserveAttribute.
+global using TV = Pelvedor.PreserveAttribute;
