@@ -37,7 +37,7 @@ namespace A
             imgPlayerBackground.ImageScaleType = ES.N;
             imgPlayerBackground.CacheMode = CacheMode.Persistent;
 
-            LN = XM.G[OJK.N(580602)];
+            LN = global::Pelvedor.Theme.Images[OJK.N(580602)];
             // Each size is a base plus twice a padding, e.g. close 23 + 10 * 2 = 43 and play/pause
             // 33 + 17 * 2 = 67, before Ios().
             View closeView = btnClose.J((23 + 10 * 2).Ios(), (23 + 10 * 2).Ios());
@@ -51,13 +51,13 @@ namespace A
             btnPlayPause.T(0);
             btnNext.T(0);
 
-            Color color = XM.Z(OJK.N(580643), Color.White);
+            Color color = global::Pelvedor.Theme.ColorWithFallback(OJK.N(580643), Color.White);
             tvTrackCount.SetTextColor(color);
             tvTrackTitle.SetTextColor(color);
             tvTrackSubTitle.SetTextColor(color);
             tvTrackArtist.SetTextColor(color);
 
-            Color color2 = XM.Z[OJK.N(580672), OJK.N(580643), OJK.N(15005)];
+            Color color2 = global::Pelvedor.Theme.Colors[OJK.N(580672), OJK.N(580643), OJK.N(15005)];
             tvCurrentPosition.SetTextColor(color2);
             tvDuration.SetTextColor(color2);
 
@@ -77,26 +77,26 @@ namespace A
             btnShare.SetHeight(31.Ios());
             btnBuy.SetHeight(31.Ios());
 
-            Color color3 = XM.Z(OJK.N(580701), Color.Black);
+            Color color3 = global::Pelvedor.Theme.ColorWithFallback(OJK.N(580701), Color.Black);
             btnLike.SetTextColor(color3);
             btnShare.SetTextColor(color3);
             btnBuy.SetTextColor(color3);
 
             // These four calls are not awaited, so the root can become visible before their images
             // have arrived.
-            LoadButtonImage(btnClose, XM.G[OJK.N(580742)]);
-            LoadButtonImage(btnShow, XM.G[OJK.N(580775)]);
-            LoadButtonImage(btnPrevious, XM.G[OJK.N(580806)]);
-            LoadButtonImage(btnNext, XM.G[OJK.N(580845)]);
+            LoadButtonImage(btnClose, global::Pelvedor.Theme.Images[OJK.N(580742)]);
+            LoadButtonImage(btnShow, global::Pelvedor.Theme.Images[OJK.N(580775)]);
+            LoadButtonImage(btnPrevious, global::Pelvedor.Theme.Images[OJK.N(580806)]);
+            LoadButtonImage(btnNext, global::Pelvedor.Theme.Images[OJK.N(580845)]);
 
             // Both the play and the pause image must load before base.MN() runs; if either load
             // throws, MN is skipped and only the log entry remains.
             try
             {
-                BitmapDrawable u = await XE.G(btnPlayPause, XM.G[OJK.N(580876)], CacheMode.Persistent);
+                BitmapDrawable u = await XE.G(btnPlayPause, global::Pelvedor.Theme.Images[OJK.N(580876)], CacheMode.Persistent);
                 DL = CreatePressedDrawable(u);
 
-                BitmapDrawable x = await XE.G(btnPlayPause, XM.G[OJK.N(580907)], CacheMode.Persistent);
+                BitmapDrawable x = await XE.G(btnPlayPause, global::Pelvedor.Theme.Images[OJK.N(580907)], CacheMode.Persistent);
                 BL = CreatePressedDrawable(x);
 
                 base.MN();
@@ -109,7 +109,7 @@ namespace A
             try
             {
                 // The three buttons share one bitmap, but each gets its own state-list wrapper.
-                BitmapDrawable y = await XE.G(null, XM.G[OJK.N(581045)], CacheMode.Persistent);
+                BitmapDrawable y = await XE.G(null, global::Pelvedor.Theme.Images[OJK.N(581045)], CacheMode.Persistent);
                 btnLike.NotDestroyed(b =>
                 {
                     b.SetBackgroundDrawable(CreatePressedDrawable(y));
@@ -132,9 +132,9 @@ namespace A
             {
                 // All three images are awaited before either scrubber call, so a failure in any of
                 // them skips both calls.
-                BitmapDrawable y = await XE.G(null, XM.G[OJK.N(581177)], CacheMode.Persistent);
-                BitmapDrawable z = await XE.G(null, XM.G[OJK.N(581232)], CacheMode.Persistent);
-                BitmapDrawable w = await XE.G(null, XM.G[OJK.N(581287)], CacheMode.Persistent);
+                BitmapDrawable y = await XE.G(null, global::Pelvedor.Theme.Images[OJK.N(581177)], CacheMode.Persistent);
+                BitmapDrawable z = await XE.G(null, global::Pelvedor.Theme.Images[OJK.N(581232)], CacheMode.Persistent);
+                BitmapDrawable w = await XE.G(null, global::Pelvedor.Theme.Images[OJK.N(581287)], CacheMode.Persistent);
                 skbScrubber.NotDestroyed(tv =>
                 {
                     tv.T(z, y);

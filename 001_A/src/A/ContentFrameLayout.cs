@@ -101,9 +101,9 @@ namespace A
 			var image = new NNK(context);
 			image.ImageScaleType = ES.N;
 			// The width comes from 320 through Ios(); the height of 1 is a placeholder, and
-			// XM.G(210) sets the height cap.
+			// global::Pelvedor.Theme.ConvertDimension(210) sets the height cap.
 			image.RequestedDimensions = new System.Drawing.Size(320.Ios(), 1);
-			image.SetMaxHeight(XM.G(210));
+			image.SetMaxHeight(global::Pelvedor.Theme.ConvertDimension(210));
 			// aje() is checked on each click, so onClick fires only when it is false; a null
 			// onClick is ignored.
 			image.Click += delegate

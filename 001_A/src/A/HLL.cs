@@ -618,7 +618,7 @@ namespace A
                 int deep = Nivel(item);
                 pimc.Tag = item.Id;
                 pimc.Title.SetText (item.Caption, TextView.BufferType.Normal);
-                int leftPadding = XM.Z ((deep-1)*18f);
+                int leftPadding = global::Pelvedor.Theme.ConvertDimension((deep-1)*18f);
 
                 pimc.Title.SetTextColor(item == selectedItem & _transparent ? this.titleSelectedColor: deep > 1 ? this.bodyColor : this.titleColor);
 
@@ -638,7 +638,7 @@ namespace A
         /* Funci√≥n que carga el item secundario layout */
         public void PreLoadViewItem(ref View convertView)
         {
-            int height = XM.Z (44f);
+            int height = global::Pelvedor.Theme.ConvertDimension(44f);
             if (menuConfig != null) height = Math.Max (height, menuConfig.V);
 
             convertView.LayoutParameters.Height = height;

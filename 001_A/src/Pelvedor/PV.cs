@@ -25,7 +25,7 @@ namespace Pelvedor
 		private string _key;
 		private string _label;
 		private Pelvedor.Environment.ChartType _chartType;
-		protected string PageHtml = string.Concat(OJK.N(279189), UG.N(XM.Z[OJK.N(25110)], false, false), OJK.N(279799));
+		protected string PageHtml = string.Concat(OJK.N(279189), UG.N(global::Pelvedor.Theme.Colors[OJK.N(25110)], false, false), OJK.N(279799));
 		private string[] _colors = new string[] { OJK.N(279989), OJK.N(280004), OJK.N(280019), OJK.N(280034), OJK.N(280049), OJK.N(280064), OJK.N(280079), OJK.N(280094) };
 		private string[] _chartTypeNames = new string[] { OJK.N(278388), OJK.N(280109), OJK.N(278123), OJK.N(280116) };
 
@@ -205,7 +205,7 @@ namespace Pelvedor
 		/// </summary>
 		private Drawable SetDrawableByType(Pelvedor.Environment.ChartType type)
 		{
-			global::Android.Graphics.Color color = UG.Q(XM.Z[OJK.N(98191), OJK.N(25337)], 0.8f);
+			global::Android.Graphics.Color color = UG.Q(global::Pelvedor.Theme.Colors[OJK.N(98191), OJK.N(25337)], 0.8f);
 			switch (type)
 			{
 				case Pelvedor.Environment.ChartType.Bar:

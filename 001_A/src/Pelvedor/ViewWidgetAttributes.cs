@@ -255,19 +255,19 @@ namespace Pelvedor
 
 			this.PaddingTitle = new DWPadding();
 
-			this.ItemSize = XM.G(320);
+			this.ItemSize = global::Pelvedor.Theme.ConvertDimension(320);
 			DWPadding padding = string.IsNullOrEmpty(this.Caption)
                     ? this.PaddingImage : this.Padding;
 			// Per-column half width minus a gap that shrinks as rows grow. This caps all three
 			// paddings below, so large configured paddings cannot swallow an item.
 			DWPadding paddingTotal = new DWPadding(
                (int)((int)((this.ItemSize - (int)(padding.Right * 0.5f) - (int)(padding.Left * 0.5f)) / this.Columns + 0.5f) / 2f
-                    - XM.Z(5f + 25f / (float)this.Rows))
+                    - global::Pelvedor.Theme.ConvertDimension(5f + 25f / (float)this.Rows))
                     );
 			padding = this.MinPadding(paddingTotal, padding);
 			this.PaddingImage = this.MinPadding(paddingTotal, this.PaddingImage);
 			this.Padding = this.MinPadding(paddingTotal, this.Padding);
-			int offset = XM.G(BN.aen((object)settings[OJK.N(131106)]));
+			int offset = global::Pelvedor.Theme.ConvertDimension(BN.aen((object)settings[OJK.N(131106)]));
 			this.PaddingText = new DWPadding(this.VerticalPositionText == DWAlignment.Top ? offset : 0
                 , (int)(padding.Right * 0.5f)
                 , this.VerticalPositionText == DWAlignment.Bottom ? offset : 0
@@ -281,10 +281,10 @@ namespace Pelvedor
 			this.ItemSize -= this.PaddingText.Left + this.PaddingText.Right;
 			this.ItemSize = (int)(this.ItemSize / this.Columns + 0.5f);
 			float titleMargin = padding.Top * 0.6f;
-			int titlePadding = System.Math.Max(XM.G(5), XM.G(10) - padding.Top);
+			int titlePadding = System.Math.Max(global::Pelvedor.Theme.ConvertDimension(5), global::Pelvedor.Theme.ConvertDimension(10) - padding.Top);
 			// Title band height: the scaled line height plus padding on both sides, less part of
 			// the top padding that already gives space.
-			float titleOffset = XM.H(this.TitleHeight) + titlePadding * 2f - titleMargin;
+			float titleOffset = global::Pelvedor.Theme.TextHeight(this.TitleHeight) + titlePadding * 2f - titleMargin;
             if (this.VerticalPositionTitle == DWAlignment.Top)
             {
 				this.PaddingTitle.Top += (int)(titlePadding * 1.8f);
@@ -309,7 +309,7 @@ namespace Pelvedor
 				{
 					// Screen height minus a 64 header and vertical text padding, divided by item
 					// height. ItemSize must be nonzero here.
-					int maxRows = (MOL.XL - XM.G(64) - this.PaddingText.Top - this.PaddingText.Bottom) / this.ItemSize;
+					int maxRows = (MOL.XL - global::Pelvedor.Theme.ConvertDimension(64) - this.PaddingText.Top - this.PaddingText.Bottom) / this.ItemSize;
 					this.RowCount = System.Math.Min(this.RowCount, maxRows);
 					this.IsResponsive = true;
 				}
@@ -483,7 +483,7 @@ namespace Pelvedor
                     height = 44;
                 }
 
-                this.ItemSize = XM.Z((float)height);
+                this.ItemSize = global::Pelvedor.Theme.ConvertDimension((float)height);
             }
 
             // Set after Rows is final, because paging depends on Rows and childCount.
@@ -721,7 +721,7 @@ namespace Pelvedor
 					}
 				}
 
-				if (totalHeight - offset < XM.G(416))
+				if (totalHeight - offset < global::Pelvedor.Theme.ConvertDimension(416))
 				{
 					int reduction = (int)overflow;
 					// Reduces by 20 more than strictly needed to leave a margin.
