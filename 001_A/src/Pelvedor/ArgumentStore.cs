@@ -5,7 +5,7 @@ using Pelvedor.GoogleAnalytics;
 
 namespace Pelvedor
 {
-    internal class ArgumentStore : IEnumerable<KeyValuePair<string, object>>
+    internal partial class ArgumentStore : IEnumerable<KeyValuePair<string, object>>
     {
         readonly object syncRoot;
         readonly Dictionary<string, object> argumentsStore;

@@ -1,0 +1,35 @@
+// VBL is the name that copies of the framework in this folder (the content locks FZN, JZN, TZN, AZN, JQL, A.CSharp, the
+// alarm scheduler, ...) give to the arguments handed to an unlock or a notification: the alias makes both names one
+// class, Pelvedor.ArgumentStore. The copies call Exists, Get and Add all J.
+global using VBL = Pelvedor.ArgumentStore;
+
+namespace Pelvedor
+{
+	/// <summary>
+	/// Exists and Add of <see cref="ArgumentStore"/> under the name J that the copies give them; Get is
+	/// <see cref="A.VBLExtensions.J{T}"/>, an extension so that J(key, value) stays Add.
+	/// </summary>
+	internal partial class ArgumentStore
+	{
+		internal bool J(string key)
+		{
+			return Exists(key);
+		}
+
+		internal ArgumentStore J(string key, object value)
+		{
+			return Add(key, value);
+		}
+	}
+}
+
+namespace A
+{
+	internal static class VBLExtensions
+	{
+		internal static T J<T>(this Pelvedor.ArgumentStore store, string key, T defaultValue)
+		{
+			return store.Get(key, defaultValue);
+		}
+	}
+}
