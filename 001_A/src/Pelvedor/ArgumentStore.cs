@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Pelvedor
 {
-    internal class ArgumentStore : IEnumerable<KeyValuePair<string, object>>
+    internal partial class ArgumentStore : IEnumerable<KeyValuePair<string, object>>
     {
         readonly object syncRoot;
         readonly Dictionary<string, object> argumentsStore;
