@@ -47,7 +47,7 @@ namespace A {
 				if (!ReferenceEquals(args.NewApplication, args.OldApplication)) {
 					this.applicationChanged = true;
 					if (this.application != null) {
-						CKK.bc_.Y(typeof(WLK), (object)this.application.Id);
+						Pelvedor.IoC.ServiceLocator.Default.RemoveInstance(typeof(WLK), (object)this.application.Id);
 					}
 					this.applicationManager.X -= new EventHandler<DBK>(this.OnApplicationChanged);
 					if (this.storage != null) {

@@ -48,7 +48,7 @@ namespace A
 			BHI.Q(MBZ.I(214350), appUpdateProvider);
 			this.appUpdateProvider = appUpdateProvider;
 			// IAK is resolved on first use in OI, not when this singleton is built.
-			this.libraryService = new Lazy<IAK>(() => CKK.bc_.H<IAK>());
+			this.libraryService = new Lazy<IAK>(() => ServiceLocator.Default.Resolve<IAK>());
 		}
 
 		/// <summary>
@@ -1022,7 +1022,7 @@ namespace A
 					this.WI(updatedAppInfo);
 					this.ExtractServiceProviders(updatedAppInfo);
 					this.ExtractWebservices(updatedAppInfo);
-					NJI appInfoProcessor = CKK.bc_.H<NJI>();
+					NJI appInfoProcessor = ServiceLocator.Default.Resolve<NJI>();
 					if (appInfoProcessor != null)
 					{
 						appInfoProcessor.Q(updatedAppInfo);
@@ -1288,7 +1288,7 @@ namespace A
 			if (this.currentApplication != null)
 			{
 				// Registers a WLK-to-BAK singleton for the new app's Id on every switch.
-				CKK.bc_.T(typeof(WLK), typeof(BAK), this.currentApplication.Id, RegistrationType.Singleton, true, CKK.bc_);
+				ServiceLocator.Default.RegisterType(typeof(WLK), typeof(BAK), this.currentApplication.Id, RegistrationType.Singleton, true, ServiceLocator.Default);
 			}
 			// The handler is copied first, so an unsubscribe between the null check and the call
 			// cannot null it.

@@ -100,7 +100,7 @@ namespace A
 		{
 			this.ApplicationItem = item;
 			ERI settings = new ERI().I(MBZ.I(204857), item[MBZ.I(29993)]);
-			WLK values = CKK.bc_.H<WLK>(MitaDex.VI.Id);
+			WLK values = Pelvedor.IoC.ServiceLocator.Default.Resolve<WLK>(MitaDex.VI.Id);
 			DPI source = MitaDex.VI.Items.FirstOrDefault(Callbacks.Instance.IsShakeItem);
 			if (source != null)
 			{
@@ -208,7 +208,7 @@ namespace A
 			// Matching compares these corrected times.
 			this.WNI.I = DateTime.UtcNow.Add(this.clockOffset);
 			this.WNI.Z = this.bestRoundTrip;
-			NFK location = CKK.bc_.H<NFK>();
+			NFK location = Pelvedor.IoC.ServiceLocator.Default.Resolve<NFK>();
 			if (location != null)
 			{
 				this.WNI.N = location.MyLocation.Latitude;
@@ -352,7 +352,7 @@ namespace A
 				string name = null;
 				string userId = null;
 
-				WLK values = CKK.bc_.H<WLK>();
+				WLK values = Pelvedor.IoC.ServiceLocator.Default.Resolve<WLK>();
 				if (values != null)
 				{
 					name = (string)values.H(MBZ.I(204878), null, source);
@@ -420,7 +420,7 @@ namespace A
 
 		void CheckAccess()
 		{
-			WLK values = CKK.bc_.H<WLK>(MitaDex.VI.Id);
+			WLK values = Pelvedor.IoC.ServiceLocator.Default.Resolve<WLK>(MitaDex.VI.Id);
 			DPI source = MitaDex.VI.Items.FirstOrDefault(Callbacks.Instance.IsShakeConfig);
 			if (source == null)
 			{
@@ -435,7 +435,7 @@ namespace A
 				DPI start = MitaDex.VI.Items.FirstOrDefault(Callbacks.Instance.IsStartWidget);
 				if (start != null)
 				{
-					ZFK service = CKK.bc_.H<ZFK>();
+					ZFK service = Pelvedor.IoC.ServiceLocator.Default.Resolve<ZFK>();
 					if (service != null)
 						service.XEK(start);
 				}

@@ -48,7 +48,7 @@ namespace A
 		static IMI ()
 			{
 			typeCache = new ZTI ();
-			listStore = CKK.bc_.H<EAK>();
+			listStore = Pelvedor.IoC.ServiceLocator.Default.Resolve<EAK>();
 			}
 
 		internal static ZTI as_ { get { return typeCache; } }

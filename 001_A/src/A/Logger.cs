@@ -50,7 +50,7 @@ namespace A
 				this._items.H += WriteItemToConsole;
 
 			// Debug console
-			if (ESB.JC)
+			if (Pelvedor.AppData.IsSimulator)
 				this._debugItems.H += OnDebugItemAdded;
 
 			// Memory
@@ -77,8 +77,8 @@ namespace A
 
 		private readonly string _prefix;
 		private static string _session;
-		private static YRC.HRC _refreshCallback;
-		private static YRC.HRC _debugRefreshCallback;
+		private static Pelvedor.BootLoader.WorkActionDelegate _refreshCallback;
+		private static Pelvedor.BootLoader.WorkActionDelegate _debugRefreshCallback;
 
 		internal static List<Logger.LogItem> AllItems
 		{
@@ -152,12 +152,12 @@ namespace A
 		private static void OnItemAdded(Object sender, Logger.LogItem item)
 		{
 			// Minimaal level
-			var minlvl = Pelvedor.AMEnvironment.Production == ESB.OC ? Level.Error : Level.Warning;
+			var minlvl = Pelvedor.AMEnvironment.Production == Pelvedor.AppData.Environment ? Level.Error : Level.Warning;
 
 			if (item.Level >= minlvl)
 			{
 				// Eventueel echt wegschrijven (op dit moment vooral debug consoles)
-				if (ESB.JC)
+				if (Pelvedor.AppData.IsSimulator)
 				{
 					// Zie de log-viewer
 					var msg = string.Format(KOZ.Z(489332), item.VolgNr, System.Enum.GetName(typeof(Level), item.Level), item.Timestamp, item.Message, System.Environment.UserName);
@@ -170,7 +170,7 @@ namespace A
 
 		private static void OnDebugItemAdded(Object sender, Logger.LogItem item)
 		{
-			var trigger = ESB.JC;
+			var trigger = Pelvedor.AppData.IsSimulator;
 		}
 
 		private static void WriteItemToConsole(Object sender, Logger.LogItem item)
@@ -192,12 +192,12 @@ namespace A
 
 		private static void OnRefreshRequested(Object sender, Logger.LogItem item)
 		{
-			if (ESB.MitaDex != null)
+			if (Pelvedor.AppData.MitaDex != null)
 			{
-				var refresh = new YRC();
+				var refresh = new Pelvedor.BootLoader();
 				if (_refreshCallback == null)
-					_refreshCallback = new YRC.HRC(Refresh);
-				refresh.X(_refreshCallback, null);
+					_refreshCallback = new Pelvedor.BootLoader.WorkActionDelegate(Refresh);
+				refresh.Start(_refreshCallback, null);
 			}
 		}
 
@@ -367,13 +367,13 @@ namespace A
 
 			// Verversen
 			if (level >= Level.Error)
-				if (ESB.MitaDex != null)
+				if (Pelvedor.AppData.MitaDex != null)
 				{
 					Console.WriteLine(KOZ.Z(489600));
-					var refresh = new YRC();
+					var refresh = new Pelvedor.BootLoader();
 					if (_debugRefreshCallback == null)
-						_debugRefreshCallback = new YRC.HRC(RefreshDebug);
-					refresh.X(_debugRefreshCallback, null);
+						_debugRefreshCallback = new Pelvedor.BootLoader.WorkActionDelegate(RefreshDebug);
+					refresh.Start(_debugRefreshCallback, null);
 				}
 
 			return this;
@@ -402,7 +402,7 @@ namespace A
 			String entryname;
 			using (DataSet dA = xmlLogTableSet)
 			{
-				dA.Tables.Add(OBB.CC<Logger.LogItem>(ura, KOZ.Z(220282)));
+				dA.Tables.Add(global::MitaDex.DBHelper.ConvertToDataTable<Logger.LogItem>(ura, KOZ.Z(220282)));
 				string logtxt = KOZ.Z(489713);
 				entryname = string.Format(logtxt, DateTime.Now.ToString(KOZ.Z(489732)));
 				using (MemoryStream logStream = new MemoryStream())
@@ -413,7 +413,7 @@ namespace A
 					logStream.Position = 0;
 					Pelvedor.ApplicationInfo application = null;
 					var logata = logStream.ToArray();
-					ZHB.U(application, entryname, logata, false);
+					Pelvedor.Storage.CacheStorage.WriteFile(application, entryname, logata, false);
 				}
 				return entryname;
 			}
@@ -552,12 +552,12 @@ namespace A
 
 		private static void Refresh(Pelvedor.ProgressCallback progress, object state)
 		{
-			ESB.MitaDex.MB();
+			Pelvedor.AppData.MitaDex.SaveLogs();
 		}
 
 		private static void RefreshDebug(Pelvedor.ProgressCallback progress, object state)
 		{
-			ESB.MitaDex.MB();
+			Pelvedor.AppData.MitaDex.SaveLogs();
 		}
 
 		/// <summary>

@@ -224,7 +224,7 @@ namespace A {
         }
         internal ReadOnlyCollection<PropertyInfo> GetPropertiesForType(Type type, BindingFlags flags) {
             BHI.N(WEB.U(82667), type);
-            var key = new WSI(type, ASI.U, flags);
+            var key = new WSI(type, ASI.Properties, flags);
             // Entries are keyed by type, member kind and flags; no attribute filter is part of
             // this key, so it differs from the filtered lookups below.
             if (false != _allProps.ContainsKey(key)) { return _allProps[key]; }
@@ -232,7 +232,7 @@ namespace A {
         }
         private ReadOnlyCollection<PropertyInfo> _PrepareProperties(Type type, BindingFlags flags) {
             BHI.N(WEB.U(82667), type);
-            var key = new WSI(type, ASI.U, flags);
+            var key = new WSI(type, ASI.Properties, flags);
             var propertyInfos = new ReadOnlyCollection<PropertyInfo>(type.GetProperties(flags).ToList());
             // Add throws if the key is already present, so this must only run after the caller has
             // found the key missing.
@@ -245,7 +245,7 @@ namespace A {
         internal ReadOnlyCollection<PropertyInfo> GetPropertiesForType(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N((object[])withCustomAttributes);
-            var key = new WSI(type, ASI.U, flags).V(withCustomAttributes);
+            var key = new WSI(type, ASI.Properties, flags).V(withCustomAttributes);
             if(_allProps.ContainsKey(key)) { return _allProps[key]; }
             return _GetProperties(type, flags, withCustomAttributes);
         }
@@ -256,7 +256,7 @@ namespace A {
         private ReadOnlyCollection<PropertyInfo> _GetProperties(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N((object[])withCustomAttributes);
-            var key = new WSI(type, ASI.U, flags).V(withCustomAttributes);
+            var key = new WSI(type, ASI.Properties, flags).V(withCustomAttributes);
             if(_allProps.ContainsKey(key)) { return _allProps[key]; }
 
             var props = type.GetProperties(flags).ToList();
@@ -276,7 +276,7 @@ namespace A {
         internal ReadOnlyCollection<FieldInfo> GetFields(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N((object[])withCustomAttributes);
-            var key = new WSI(type, ASI.I, flags).V(withCustomAttributes);
+            var key = new WSI(type, ASI.Fields, flags).V(withCustomAttributes);
             if(_allFields.ContainsKey(key)) { return _allFields[key]; }
             return _GetFields(type, flags, withCustomAttributes);
         }
@@ -287,7 +287,7 @@ namespace A {
         private ReadOnlyCollection<FieldInfo> _GetFields(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N((object[])withCustomAttributes);
-            var key = new WSI(type, ASI.I, flags).V(withCustomAttributes);
+            var key = new WSI(type, ASI.Fields, flags).V(withCustomAttributes);
             if(_allFields.ContainsKey(key)) { return _allFields[key]; }
 
             var fields = type.GetFields(flags).ToList();
@@ -316,14 +316,14 @@ namespace A {
         internal ReadOnlyCollection<MethodInfo> GetMethodsForType(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N((object[])withCustomAttributes);
-            var key = new WSI(type, ASI.N, flags).V(withCustomAttributes);
+            var key = new WSI(type, ASI.Methods, flags).V(withCustomAttributes);
             if(_allMethods.ContainsKey(key)) { return _allMethods[key]; }
             return _GetMethodsForType(type, flags, withCustomAttributes);
         }
         private ReadOnlyCollection<MethodInfo> _GetMethodsForType(Type type, BindingFlags flags, Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N((object[])withCustomAttributes);
-            var key = new WSI(type, ASI.N, flags).V(withCustomAttributes);
+            var key = new WSI(type, ASI.Methods, flags).V(withCustomAttributes);
             if(_allMethods.ContainsKey(key)) { return _allMethods[key]; }
 
             var methods = type.GetMethods(flags).ToList();
@@ -336,7 +336,7 @@ namespace A {
         }
         internal ReadOnlyCollection<ConstructorInfo> GetConstructors(Type type, BindingFlags flags) {
             BHI.N(WEB.U(82667), type);
-            var key = new WSI(type, ASI.R, flags);
+            var key = new WSI(type, ASI.Constructors, flags);
             if(_allConstructors.ContainsKey(key)) { return _allConstructors[key]; }
             return _GetConstructors(type, flags);
         }
@@ -345,7 +345,7 @@ namespace A {
             BHI.N((object[])types);
             // The key includes the exact parameter types via G, so it never collides with the
             // all-constructors key used by GetConstructors.
-            var key = new WSI(type, ASI.R, flags).G(types);
+            var key = new WSI(type, ASI.Constructors, flags).G(types);
             if (_allConstructors.ContainsKey(key)) {
                 var info = _allConstructors[key];
                 // A cached entry holds at most one constructor, the one matched earlier.
@@ -358,7 +358,7 @@ namespace A {
         private ConstructorInfo _GetConstructor(Type type, BindingFlags flags, params Type[] types) {
             BHI.N(WEB.U(82667), type);
             BHI.N((object[])types);
-            var key = new WSI(type, ASI.R, flags).G(types);
+            var key = new WSI(type, ASI.Constructors, flags).G(types);
             if (_allConstructors.ContainsKey(key)) {return _allConstructors[key].FirstOrDefault();}
             var constructors = GetConstructors(type, flags)
                 .Select(constructor => new { Constructor = constructor, Parameters = constructor.GetParameters() })
@@ -384,7 +384,7 @@ namespace A {
         }
         private ReadOnlyCollection<ConstructorInfo> _GetConstructors(Type type, BindingFlags flags) {
             BHI.N(WEB.U(82667), type);
-            var key = new WSI(type, ASI.R, flags);
+            var key = new WSI(type, ASI.Constructors, flags);
             if(_allConstructors.ContainsKey(key)) { return _allConstructors[key]; }
             var constructors = new ReadOnlyCollection<ConstructorInfo>(type.GetConstructors(flags).ToList());
             // The indexer overwrites rather than throws, so a repeated prepare for the same key is

@@ -263,7 +263,7 @@ namespace A {
                         string[] condition = filter.Split('=');
                         XCU column = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.ForeignCMSList).DataFields.FirstOrDefault(l => (l is XUI) && ((XUI)l).Path.EndsWith(condition[0] + WEB.U(233551)));
                         if (column != null)
-                            filters.Add(new YKI(column.Name, FKI.TKI.N, condition[1].StartsWith(WEB.U(247585)) ? condition[1].Substring(1, condition[1].Length - 2) : condition[1]));
+                            filters.Add(new YKI(column.Name, Pelvedor.AMFilter.Operator.Equals, condition[1].StartsWith(WEB.U(247585)) ? condition[1].Substring(1, condition[1].Length - 2) : condition[1]));
                         else filters.Add(null);
                     }
                     else filters.Add(null);
@@ -646,7 +646,7 @@ namespace A {
             
             string                  query = node[WEB.U(159031)];
             if (!string.IsNullOrWhiteSpace(query))
-                return              T(list, list.Where(new IKI(list).U(query).UU));
+                return              T(list, list.Where(new Pelvedor.AMFilterParser(list).FromString(query).Function));
             
             string                  columns = node[WEB.U(483885)];
             if (string.IsNullOrEmpty(columns))
@@ -665,10 +665,10 @@ namespace A {
             }
 
             // All pairs are joined with AND, so an item has to match every column.
-            FKI                     filter = new FKI(list, FKI.OKI.And);
+            Pelvedor.AMFilter        filter = new Pelvedor.AMFilter(list, Pelvedor.AMFilter.LogicOperator.And);
             for (int i = 0; i < columnNames.Length; i++)
             {
-                filter.LU(columnNames[i], FKI.TKI.N, columnValues[i]);
+                filter.AddFilter(columnNames[i], Pelvedor.AMFilter.Operator.Equals, columnValues[i]);
             }
             return                  T(list, list.Where(filter.UU));
         }
@@ -1226,10 +1226,10 @@ namespace A {
                 if (node.Children != null)
                     if (node.Children.Count > 0)
                     {
-                        // Without a type given, several children use ES as container and a single
+                        // Without a type given, several children use TabMenuHeader as container and a single
                         // child uses its own type; no children gives null.
                         if (node.Children.Count > 1)
-                            controllerType  = typeof(ES);
+                            controllerType  = typeof(Pelvedor.TabMenuHeader);
                         else
                             controllerType  = node.Children.First().ControllerType;
                     }
@@ -1281,9 +1281,9 @@ namespace A {
                 {
                     if (node.WidgetId.Equals(WEB.U(24605), StringComparison.OrdinalIgnoreCase))
                     {
-                        // A node with this widget id inside an ES parent skips that parent and
+                        // A node with this widget id inside a TabMenuHeader parent skips that parent and
                         // asks the grandparent.
-                        if (node.Parent.ControllerType.Equals(typeof(ES)))
+                        if (node.Parent.ControllerType.Equals(typeof(Pelvedor.TabMenuHeader)))
                         {
                             if (node.Parent.Parent != null) 
                                 return      arz(node.Parent.Parent);

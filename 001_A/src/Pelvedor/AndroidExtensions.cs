@@ -279,6 +279,19 @@ namespace Pelvedor
 			});
 		}
 
+		/// <summary>
+		/// Only the descendants of the given type, at any depth.
+		/// </summary>
+		internal static void ForEachChildRecursive<TView>(this ViewGroup self, Action<TView> action) where TView : View
+		{
+			ForEachChildRecursive(self, child =>
+			{
+				var typed = child as TView;
+				if (typed != null)
+					action(typed);
+			});
+		}
+
 		internal static bool ContainsChild(this ViewGroup self, View child, bool recursive)
 		{
 			if (MemoryUtils.IsDestroyed(self) || child == null)

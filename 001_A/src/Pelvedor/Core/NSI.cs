@@ -9,7 +9,7 @@ namespace Pelvedor.Core
 		{
 		}
 
-		public NSI(System.Func<T, object> myExpression) : this( EAI.N, myExpression )
+		public NSI(System.Func<T, object> myExpression) : this( EAI.Ascending, myExpression )
 		{
 		}
 
@@ -68,8 +68,8 @@ namespace Pelvedor.Core
 
 			switch( Direction )
 			{
-				case EAI.U:
-					// Only EAI.U sorts descending; any other value falls through to ascending.
+				case EAI.Descending:
+					// Only Descending sorts descending; any other value falls through to ascending.
 					return System.Linq.Enumerable.OrderByDescending( rootNode, Expression, Comparer );
 				default:
 					return System.Linq.Enumerable.OrderBy( rootNode, Expression, Comparer );
@@ -80,15 +80,15 @@ namespace Pelvedor.Core
 		{
 			BHI.N( ( "rootNode" ), rootNode );
 
-			// With useComparerDirection false, or a Direction other than U or N, the earlier
+			// With useComparerDirection false, or a Direction other than Descending or Ascending, the earlier
 			// ordering is discarded and the sequence is sorted again from scratch.
 			if( useComparerDirection )
 			{
 				switch( Direction )
 				{
-					case EAI.U:
+					case EAI.Descending:
 						return System.Linq.Enumerable.ThenByDescending( rootNode, Expression, Comparer );
-					case EAI.N:
+					case EAI.Ascending:
 						return System.Linq.Enumerable.ThenBy( rootNode, Expression, Comparer );
 				}
 			}
@@ -99,6 +99,6 @@ namespace Pelvedor.Core
 
 		private System.Collections.Generic.IComparer<object> _comparer = null;
 
-		private EAI _sortDirection = EAI.N;
+		private EAI _sortDirection = EAI.Ascending;
 	}
 }
