@@ -29,14 +29,14 @@ namespace A
 			ArtworkUrl = content.ImageId;
 			TrackNr = content.Order;
 			// "as string" yields null when the stored value is not a string, rather than throwing.
-			Artists = content.ExtraFields.J("Interpret", string.Empty) as string;
-			iTunesUrl = content.ExtraFields.J("iTunesUrl", string.Empty) as string;
-			PurchaseUrl = content.ExtraFields.J("PurchaseUrl", string.Empty) as string;
+			Artists = content.ExtraFields.TryGetWithDefault("Interpret", string.Empty) as string;
+			iTunesUrl = content.ExtraFields.TryGetWithDefault("iTunesUrl", string.Empty) as string;
+			PurchaseUrl = content.ExtraFields.TryGetWithDefault("PurchaseUrl", string.Empty) as string;
 			// Convert throws if a stored value cannot be read as a number.
-			Offset = Convert.ToDouble(content.ExtraFields.J("Offset", 0.0));
-			Duration = Convert.ToInt32(content.ExtraFields.J("Duration", 0));
-			DiscNumber = new int?(Convert.ToInt32(content.ExtraFields.J("DiscNumber", 0)));
-			TrackNumber = new int?(Convert.ToInt32(content.ExtraFields.J("TrackNumber", 0)));
+			Offset = Convert.ToDouble(content.ExtraFields.TryGetWithDefault("Offset", 0.0));
+			Duration = Convert.ToInt32(content.ExtraFields.TryGetWithDefault("Duration", 0));
+			DiscNumber = new int?(Convert.ToInt32(content.ExtraFields.TryGetWithDefault("DiscNumber", 0)));
+			TrackNumber = new int?(Convert.ToInt32(content.ExtraFields.TryGetWithDefault("TrackNumber", 0)));
 
 			// An empty source ID is skipped so ExternalId keeps its earlier value instead of
 			// becoming empty.

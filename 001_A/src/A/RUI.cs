@@ -146,7 +146,7 @@ namespace A
 
             if(dPI.ContentLock!=null)
             {
-                if(dPI.ContentLock.R)
+                if(dPI.ContentLock.IsLocked)
                 {
                     return true;
                 }
