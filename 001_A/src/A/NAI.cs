@@ -101,7 +101,7 @@ namespace A {
                 throw new ArgumentNullException(WEB.U(485777), WEB.U(485997));
 
             List<TItem>             instances = new List<TItem>();
-            List<Type>              types = registry.IU(id);
+            List<Type>              types = registry.GetTypes(id);
             if (types == null || types.Count == 0)
             {
                 ZWI.IU(WEB.U(485839), id);
@@ -125,12 +125,12 @@ namespace A {
 
         internal static List<PropertyInfo>  T(Type type)
         {
-            return                  registry.IU(type, V).ToList();
+            return                  registry.GetPropertiesForType(type, V).ToList();
         }
 
         internal static PropertyInfo        T(Type type, string name)
         {
-            return                  registry.IU(type, V, name);
+            return                  registry.GetPropertyWithName(type, V, name);
         }
 
         internal static MethodInfo  T(Type type, string name, BindingFlags flags)
@@ -404,14 +404,14 @@ namespace A {
             {
                 Pelvedor.CMSListContent       found = items.FirstOrDefault(match);
                 if (found != null && filter != null)
-                    if (!filter.UU(found))   found = null;
+                    if (!filter.Function(found))   found = null;
 
                 if (found == null)      return new List<Pelvedor.CMSListContent>();
                 return              new List<Pelvedor.CMSListContent> { found };
             }
             // For non-primary columns the result is lazy, so filter and key are evaluated when the
             // caller enumerates it.
-            if (filter != null)          items = items.Where(filter.UU);
+            if (filter != null)          items = items.Where(filter.Function);
             return                  items.Where(match);
         }
 
@@ -428,10 +428,10 @@ namespace A {
             
             Pelvedor.ApplicationItem                     source = node;
             // A reference node with the flag set reads its data settings from the node it points
-            // to, found as the item whose Id equals its own BV.
-            if (node.Id != node.BV && ZRI.T(node[WEB.U(159344)]))
+            // to, found as the item whose Id equals its own ServerId.
+            if (node.Id != node.ServerId && ZRI.T(node[WEB.U(159344)]))
             {
-                Pelvedor.ApplicationItem                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.BV && l.Id == node.BV);
+                Pelvedor.ApplicationItem                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.ServerId && l.Id == node.ServerId);
                 if (original != null)
                     source          = original;
             }
@@ -446,7 +446,7 @@ namespace A {
             {
                 IEnumerable<Pelvedor.CMSList>    lists;
                 lock (AJI.MitaDex.BI.CmsData)
-                    lists           = AJI.MitaDex.BI.CmsData.akq(new Guid(appTableId));
+                    lists           = AJI.MitaDex.BI.CmsData.ListsForApplicationItem(new Guid(appTableId));
 
                 // Without a table id the first list of the app table is returned, whatever table
                 // it holds.
@@ -459,7 +459,7 @@ namespace A {
             {
                 if (source.IsClientOnly)
                 {
-                    List<Pelvedor.CMSList>       clientLists = AJI.MitaDex.BI.akf(source.BV);
+                    List<Pelvedor.CMSList>       clientLists = AJI.MitaDex.BI.GetCmsLists(source.OriginalId);
                     Pelvedor.CMSList             clientList;
                     if (!tableId.HasValue)
                         clientList      = clientLists.FirstOrDefault();
@@ -480,7 +480,7 @@ namespace A {
 
             List<Pelvedor.CMSList>               candidates = new List<Pelvedor.CMSList>();
             lock (AJI.MitaDex.BI.CmsData)
-                candidates          = AJI.MitaDex.BI.CmsData.akq(source.BV).ToList();
+                candidates          = AJI.MitaDex.BI.CmsData.ListsForApplicationItem(source.OriginalId).ToList();
             if (!tableId.HasValue)
                 return                  candidates.FirstOrDefault();
 
@@ -500,9 +500,9 @@ namespace A {
                 return                  null;
 
             Pelvedor.ApplicationItem                     source = node;
-            if (node.Id != node.BV && ZRI.T(node[WEB.U(159344)]))
+            if (node.Id != node.ServerId && ZRI.T(node[WEB.U(159344)]))
             {
-                Pelvedor.ApplicationItem                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.BV && l.Id == node.BV);
+                Pelvedor.ApplicationItem                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.ServerId && l.Id == node.ServerId);
                 if (original != null)
                     source          = original;
             }
@@ -513,13 +513,13 @@ namespace A {
                 {
                     if (listTypeId.HasValue)
                     {
-                        Pelvedor.CMSList            typedList = AJI.MitaDex.BI.akf(source.BV).FirstOrDefault(l => l.CmsListTypeId == listTypeId);
+                        Pelvedor.CMSList            typedList = AJI.MitaDex.BI.GetCmsLists(source.OriginalId).FirstOrDefault(l => l.CmsListTypeId == listTypeId);
                         if (typedList != null)
                             return      typedList;
                     }
                     else
                     {
-                        Pelvedor.CMSList             firstList = AJI.MitaDex.BI.akf(source.BV).FirstOrDefault();
+                        Pelvedor.CMSList             firstList = AJI.MitaDex.BI.GetCmsLists(source.OriginalId).FirstOrDefault();
                         if (firstList != null)
                             return      firstList;
                     }
@@ -533,15 +533,15 @@ namespace A {
             }
 
             if (listTypeId.HasValue)
-                return                  AJI.MitaDex.BI.akf(source.BV).FirstOrDefault(l => l.CmsListTypeId == listTypeId);
-            return                      AJI.MitaDex.BI.akf(source.BV).FirstOrDefault();
+                return                  AJI.MitaDex.BI.GetCmsLists(source.OriginalId).FirstOrDefault(l => l.CmsListTypeId == listTypeId);
+            return                      AJI.MitaDex.BI.GetCmsLists(source.OriginalId).FirstOrDefault();
         }
 
         internal static TResult      O<TResult>(Guid id)
         {
             TResult                 result;
             lock (AJI.MitaDex.BI.CmsData)
-                result              = AJI.MitaDex.BI.CmsData.V<TResult>(id);
+                result              = AJI.MitaDex.BI.CmsData.Find<TResult>(id);
             // A cached value that equals the type's default counts as not found, and only then is
             // a widget item looked up by id.
             if (!Equals(result, default(TResult)))
@@ -559,7 +559,7 @@ namespace A {
             if (list == null)
             {
                 list                = new Pelvedor.CMSList { Id = id };
-                AJI.MitaDex.BI.BV(list);
+                AJI.MitaDex.BI.AddCmsList(list);
                 store.RU(list);
             }
 
@@ -590,7 +590,7 @@ namespace A {
             if (column.ForeignDataTableId.HasValue)
             {
                 lock (AJI.MitaDex.BI.CmsData)
-                    foreignList     = AJI.MitaDex.BI.CmsData.akp(column.ForeignDataTableId.Value).FirstOrDefault();
+                    foreignList     = AJI.MitaDex.BI.CmsData.ListsForDataTable(column.ForeignDataTableId.Value).FirstOrDefault();
             }
             return foreignList;
         }
@@ -619,7 +619,7 @@ namespace A {
 
             // A real property of the item type takes priority over an extra field of the same
             // name.
-            PropertyInfo            property = registry.IU(typeof(TItem), V, column.Name);
+            PropertyInfo            property = registry.GetPropertyWithName(typeof(TItem), V, column.Name);
             if (property != null)   return property.GetValue(item, null);
             if (item.ExtraFields.ContainsKey(column.Name))
             {
@@ -631,7 +631,7 @@ namespace A {
 
         internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, IEnumerable<Pelvedor.CMSListContent> items = null)
         {
-            Pelvedor.CMSList                     copy  = list.LU();
+            Pelvedor.CMSList                     copy  = list.Copy();
             // Every derived list gets a new id so it is never confused with the list it came from.
             copy.Id                    = Guid.NewGuid();
             if (items != null)
@@ -670,7 +670,7 @@ namespace A {
             {
                 filter.AddFilter(columnNames[i], Pelvedor.AMFilter.Operator.Equals, columnValues[i]);
             }
-            return                  T(list, list.Where(filter.UU));
+            return                  T(list, list.Where(filter.Function));
         }
 
         internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, string column, object value)
@@ -718,7 +718,7 @@ namespace A {
         internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, BKI filter)
         {
             if (filter == null)     return list;
-            return                      T(list, list.Where(filter.UU));
+            return                      T(list, list.Where(filter.Function));
         }
 
         internal static Pelvedor.CMSList<TItem>      T<TItem>(this Pelvedor.CMSList<TItem> items, string term, string[] columnNames) where TItem : Pelvedor.CMSListContent
@@ -799,7 +799,7 @@ namespace A {
             {
                 // Without a sort setting a copy is returned, so the caller always gets a list
                 // other than the input.
-                Pelvedor.CMSList            copy                    = list.LU();
+                Pelvedor.CMSList            copy                    = list.Copy();
                 copy.Id                = Guid.NewGuid();
                 copy.AddRange(list);
                 return copy;
@@ -879,7 +879,7 @@ namespace A {
                 Regex                   limitPattern = new Regex(WEB.U(486682));
                 if (!columnPattern.IsMatch(group) || !limitPattern.IsMatch(group))
                     return              list;
-                Pelvedor.CMSList                     result = list.LU();
+                Pelvedor.CMSList                     result = list.Copy();
                 string                  column = columnPattern.Match(group).Groups[WEB.U(246578)].Value ?? string.Empty;
                 foreach (Match match in limitPattern.Matches(group))
                 {
@@ -887,14 +887,14 @@ namespace A {
                         match.Groups[WEB.U(227140)].Value.Split(
                             new[] { '*' }, StringSplitOptions.RemoveEmptyEntries);
                     // Each limit match carries a limit and a value split by '*', such as "3*2",
-                    // which keeps at most 3 items whose column equals 2, picked through DDI.N when
+                    // which keeps at most 3 items whose column equals 2, picked through Randomize when
                     // more exist.
                     int              limit = Convert.ToInt32(parts[0]),
                                         value = Convert.ToInt32(parts[1]),
                                         count = list.Count<Pelvedor.CMSListContent>(l => Convert.ToInt32(l.GetValue(column)) == value);
                     if (count <= limit)     result.AddRange(list.Where(l => Convert.ToInt32(l.GetValue(column)) == value));
                     else
-                        result.AddRange(DDI.N<Pelvedor.CMSListContent>(list.Where(l => Convert.ToInt32(l.GetValue(column)) == value)).Take(limit));
+                        result.AddRange(Pelvedor.GlobalExtensions.Randomize<Pelvedor.CMSListContent>(list.Where(l => Convert.ToInt32(l.GetValue(column)) == value)).Take(limit));
                 }
 
                 return              result;
@@ -907,7 +907,7 @@ namespace A {
 
         internal static void            arw(Pelvedor.ApplicationItem node)
         {
-            Type                    widgetType = FGI.D(node.Widget, 0);
+            Type                    widgetType = Pelvedor.Widget.FindView(node.Widget, 0);
             if (widgetType == null)
             {
                 ZWI.C(WEB.U(486759), new object[] { node.Widget });
@@ -937,7 +937,7 @@ namespace A {
             node.UpdateFrom(target, true, false, false);
             node.UpdateFrom(template, true, true, true);
             if (!includeClientOnly)
-                node[WEB.U(230509)] = template.BV.ToString();
+                node[WEB.U(230509)] = template.ServerId.ToString();
             if (item != null)
             {
                 if (!string.IsNullOrEmpty(node.Caption))
@@ -1010,7 +1010,7 @@ namespace A {
                         copy.UpdateFrom(template, true, true, true);
                         copy.UpdateFrom(source, true, false, true);
                         if (!includeClientOnly)
-                            copy[WEB.U(230509)] = source.BV.ToString();
+                            copy[WEB.U(230509)] = source.ServerId.ToString();
                         foreach (string key in source.CustomProperties.AllKeys)
                         {
                             copy.CustomProperties.Set(key, source.CustomProperties[key]);
@@ -1050,7 +1050,7 @@ namespace A {
             // registered type for the fixed id is tried as owner.
             if (owner == null || typeof(NDU).IsAssignableFrom(node.Parent.ControllerType))
             {
-                var                 types = ct_.IU(new Guid(WEB.U(486917)));
+                var                 types = ct_.GetTypes(new Guid(WEB.U(486917)));
                 if (types != null)
                     if (types.Count > 0)
                         owner       = T(node, types.FirstOrDefault(), false);
@@ -1069,7 +1069,7 @@ namespace A {
             if (listId != Guid.Empty)
             {
                 lock (AJI.MitaDex.BI.CmsData)
-                    list            = AJI.MitaDex.BI.CmsData.V(listId);
+                    list            = AJI.MitaDex.BI.CmsData.Find(listId);
             }
 
             if (list == null)
@@ -1148,13 +1148,13 @@ namespace A {
             {
                 if (parent.IsClientOnly)
                 {
-                    if (parent.BV)
+                    if (parent.IsTemplated)
                     {
-                        if (parent.BV.HasValue)
+                        if (parent.ServerId.HasValue)
                         {
-                            // A client-only parent is replaced by the item its BV points to before
+                            // A client-only parent is replaced by the item its ServerId points to before
                             // the type check, and the walk goes on from that item.
-                            parent = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == parent.BV.Value);
+                            parent = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == parent.ServerId.Value);
                         }
                     }
                 }
