@@ -65,8 +65,8 @@ namespace A
 				// Checked again under the lock because another thread may have disposed the bitmap
 				// after the first check.
 				if (!self.IsDisposedHandle())
-						try { if (!self.IsRecycled) if (!java.IsStored()) self.Recycle(); self.Dispose(); }
-						catch (System.Exception e) { Log.Write("Dispose RecycleAndDispose caught: {0} with StackTrace {1}", e.Message, e.StackTrace); }
+						try { if (!self.IsRecycled) if (!Pelvedor.ImageHandler.IsResource(java)) self.Recycle(); self.Dispose(); }
+						catch (System.Exception e) { System.Log.Debug("Dispose RecycleAndDispose caught: {0} with StackTrace {1}", e.Message, e.StackTrace); }
 			}
 			finally { System.Threading.Monitor.Exit(self); }
 			Dispose(java);
@@ -76,13 +76,13 @@ namespace A
 		{
 			if (self.IsDisposedHandle())
 				return false;
-			var layer = self as LayeredDrawable;
+			var layer = self as Pelvedor.IMultiDrawable;
 			if (layer != null)
 			{
 				if (layer.Drawables != null)
 				{
 					// Child layers are disposed first, then the container.
-					layer.Drawables.ForEachInRange(drawable => Dispose(drawable, skipTransitions, recycleBitmaps), 0, int.MaxValue);
+					System.Array.ForEach(layer.Drawables, drawable => Dispose(drawable, skipTransitions, recycleBitmaps));
 					lock (self) Dispose(self);
 					return true;
 				}
@@ -97,17 +97,17 @@ namespace A
 			// A bitmap drawable still transitioning, stored or reused is left alone and false is
 			// returned.
 			if (skipTransitions)
-				if (self.IsTransitioning())
+				if (Pelvedor.DrawableCache.IsCached(self))
 					return false;
 
-			if (self.IsStored() || self.IsReused())
+			if (Pelvedor.ImageHandler.IsResource(self) || Pelvedor.DrawableCache.IsCachedPersistent(self))
 				return false;
 
 			System.Threading.Monitor.Enter(self); try
 			{
 				if (self.IsDisposedHandle())
 					return false;
-				if (!self.UsableAsUsed())
+				if (!Pelvedor.DrawableCache.UnRegisterDrawable(self))
 					return false;
 				try
 				{
@@ -119,7 +119,7 @@ namespace A
 					else
 						Dispose(self);
 				}
-				catch (System.Exception e) { Log.Write("Dispose to drawable caught: {0} with StackTrace {1}", e.Message, e.StackTrace); }
+				catch (System.Exception e) { System.Log.Debug("Dispose to drawable caught: {0} with StackTrace {1}", e.Message, e.StackTrace); }
 			}
 			finally { System.Threading.Monitor.Exit(self); }
 			return true;
@@ -129,10 +129,10 @@ namespace A
 		{
 			// The callback is cleared before disposing so the drawable no longer points back to a
 			// released view.
-			if (Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)self) || self.IsReused())
+			if (Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)self) || Pelvedor.DrawableCache.IsCachedPersistent(self))
 				return;
 			try { self.SetCallback(null); }
-			catch (System.Exception e) { Log.Write("Dispose SetCallback caught: {0} with StackTrace {1}", e.Message, e.StackTrace); }
+			catch (System.Exception e) { System.Log.Debug("Dispose SetCallback caught: {0} with StackTrace {1}", e.Message, e.StackTrace); }
 			self.Dispose();
 		}
 
@@ -149,14 +149,14 @@ namespace A
 				var b = self.Background;
 				if (!b.IsDisposedHandle())
 				{
-					b.DetachFrom(self);
+					Pelvedor.DrawableCache.ReleaseDrawable(b, self);
 					Dispose(b, true, true);
 				}
 				try
 				{
 					Pelvedor.AndroidExtensions.NotDisposed<Android.Views.View>(self, view => view.SetBackgroundDrawable(null));
 				}
-				catch (System.Exception e) { Log.Write("DisposeView caught: {0} with StackTrace {1}", e.Message, e.StackTrace); }
+				catch (System.Exception e) { System.Log.Debug("DisposeView caught: {0} with StackTrace {1}", e.Message, e.StackTrace); }
 				if (self is Android.Views.ViewGroup viewGroup)
 					for (var i = viewGroup.ChildCount - 1; i >= 0; i--)
 					{
@@ -174,10 +174,10 @@ namespace A
 					if (!parent.IsDisposed() && !(parent is Android.Widget.AbsListView))
 						parent.RemoveView(self);
 				}
-				catch (System.Exception e) { Log.Write("DisposeView Parent.RemoveView threw exception:  {0}", e.Message); }
+				catch (System.Exception e) { System.Log.Debug("DisposeView Parent.RemoveView threw exception:  {0}", e.Message); }
 			}
 			catch (System.NullReferenceException) { }
-			catch (System.Exception e) { Log.Write("DisposeView caught: {0}", e.Message, e); }
+			catch (System.Exception e) { System.Log.Debug("DisposeView caught: {0}", e.Message, e); }
 		}
 
 		public static void ClearViewsWithHandleAlreadyDisposed()
@@ -200,7 +200,7 @@ namespace A
 				{
 					if (v.Handle != System.IntPtr.Zero)
 						try { v.Dispose(); }
-						catch (System.Exception ob) { Log.Report("Dispose cyclable.Dispose, {0}", ob.ToString()); }
+						catch (System.Exception ob) { System.Log.Error("Dispose cyclable.Dispose, {0}", ob.ToString()); }
 				}
 			}
 		}
@@ -231,7 +231,7 @@ namespace A
 
 			public string Describe()
 			{
-				return string.Format("Used {0}, free {1}, available {2}, max {3}, total {4}", UsedMemory.ToReadableSize(), FreeMemory.ToReadableSize(), AvailableMemory.ToReadableSize(), MaxMemory.ToReadableSize(), TotalMemory.ToReadableSize());
+				return string.Format("Used {0}, free {1}, available {2}, max {3}, total {4}", Pelvedor.MemoryUtils.ToMb(UsedMemory), Pelvedor.MemoryUtils.ToMb(FreeMemory), Pelvedor.MemoryUtils.ToMb(AvailableMemory), Pelvedor.MemoryUtils.ToMb(MaxMemory), Pelvedor.MemoryUtils.ToMb(TotalMemory));
 			}
 		}
 		#endregion
