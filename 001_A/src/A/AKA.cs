@@ -1,10 +1,10 @@
 namespace A
 {
 	/// <summary>
-	/// Exposes a settable ITH request typed by H.
+	/// Exposes a settable ICacheRequest typed by H.
 	/// </summary>
 	internal interface AKA<H>
 	{
-		ITH<H> AI { get; set; }
+		Pelvedor.ICacheRequest<H> AI { get; set; }
 	}
 }

@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.Xml.Linq;
 using Pelvedor.Scripting;
