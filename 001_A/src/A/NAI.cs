@@ -263,7 +263,7 @@ namespace A {
                         string[] condition = filter.Split('=');
                         XCU column = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.ForeignCMSList).DataFields.FirstOrDefault(l => (l is XUI) && ((XUI)l).Path.EndsWith(condition[0] + WEB.U(233551)));
                         if (column != null)
-                            filters.Add(new YKI(column.Name, FKI.TKI.N, condition[1].StartsWith(WEB.U(247585)) ? condition[1].Substring(1, condition[1].Length - 2) : condition[1]));
+                            filters.Add(new YKI(column.Name, Pelvedor.AMFilter.Operator.Equals, condition[1].StartsWith(WEB.U(247585)) ? condition[1].Substring(1, condition[1].Length - 2) : condition[1]));
                         else filters.Add(null);
                     }
                     else filters.Add(null);
@@ -404,14 +404,14 @@ namespace A {
             {
                 Pelvedor.CMSListContent       found = items.FirstOrDefault(match);
                 if (found != null && filter != null)
-                    if (!filter.UU(found))   found = null;
+                    if (!filter.Function(found))   found = null;
 
                 if (found == null)      return new List<Pelvedor.CMSListContent>();
                 return              new List<Pelvedor.CMSListContent> { found };
             }
             // For non-primary columns the result is lazy, so filter and key are evaluated when the
             // caller enumerates it.
-            if (filter != null)          items = items.Where(filter.UU);
+            if (filter != null)          items = items.Where(filter.Function);
             return                  items.Where(match);
         }
 
@@ -428,7 +428,7 @@ namespace A {
             
             Pelvedor.ApplicationItem                     source = node;
             // A reference node with the flag set reads its data settings from the node it points
-            // to, found as the item whose Id equals its own BV.
+            // to, found as the item whose Id equals its own ServerId.
             if (node.Id != node.ServerId && ZRI.T(node[WEB.U(159344)]))
             {
                 Pelvedor.ApplicationItem                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.ServerId && l.Id == node.ServerId);
@@ -646,7 +646,7 @@ namespace A {
             
             string                  query = node[WEB.U(159031)];
             if (!string.IsNullOrWhiteSpace(query))
-                return              T(list, list.Where(new IKI(list).U(query).UU));
+                return              T(list, list.Where(new Pelvedor.AMFilterParser(list).FromString(query).Function));
             
             string                  columns = node[WEB.U(483885)];
             if (string.IsNullOrEmpty(columns))
@@ -665,12 +665,12 @@ namespace A {
             }
 
             // All pairs are joined with AND, so an item has to match every column.
-            FKI                     filter = new FKI(list, FKI.OKI.And);
+            Pelvedor.AMFilter        filter = new Pelvedor.AMFilter(list, Pelvedor.AMFilter.LogicOperator.And);
             for (int i = 0; i < columnNames.Length; i++)
             {
-                filter.LU(columnNames[i], FKI.TKI.N, columnValues[i]);
+                filter.AddFilter(columnNames[i], Pelvedor.AMFilter.Operator.Equals, columnValues[i]);
             }
-            return                  T(list, list.Where(filter.UU));
+            return                  T(list, list.Where(filter.Function));
         }
 
         internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, string column, object value)
@@ -718,7 +718,7 @@ namespace A {
         internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, BKI filter)
         {
             if (filter == null)     return list;
-            return                      T(list, list.Where(filter.UU));
+            return                      T(list, list.Where(filter.Function));
         }
 
         internal static Pelvedor.CMSList<TItem>      T<TItem>(this Pelvedor.CMSList<TItem> items, string term, string[] columnNames) where TItem : Pelvedor.CMSListContent
@@ -887,14 +887,14 @@ namespace A {
                         match.Groups[WEB.U(227140)].Value.Split(
                             new[] { '*' }, StringSplitOptions.RemoveEmptyEntries);
                     // Each limit match carries a limit and a value split by '*', such as "3*2",
-                    // which keeps at most 3 items whose column equals 2, picked through DDI.N when
+                    // which keeps at most 3 items whose column equals 2, picked through Randomize when
                     // more exist.
                     int              limit = Convert.ToInt32(parts[0]),
                                         value = Convert.ToInt32(parts[1]),
                                         count = list.Count<Pelvedor.CMSListContent>(l => Convert.ToInt32(l.GetValue(column)) == value);
                     if (count <= limit)     result.AddRange(list.Where(l => Convert.ToInt32(l.GetValue(column)) == value));
                     else
-                        result.AddRange(DDI.N<Pelvedor.CMSListContent>(list.Where(l => Convert.ToInt32(l.GetValue(column)) == value)).Take(limit));
+                        result.AddRange(Pelvedor.GlobalExtensions.Randomize<Pelvedor.CMSListContent>(list.Where(l => Convert.ToInt32(l.GetValue(column)) == value)).Take(limit));
                 }
 
                 return              result;
@@ -907,7 +907,7 @@ namespace A {
 
         internal static void            arw(Pelvedor.ApplicationItem node)
         {
-            Type                    widgetType = FGI.D(node.Widget, 0);
+            Type                    widgetType = Pelvedor.Widget.FindView(node.Widget, 0);
             if (widgetType == null)
             {
                 ZWI.C(WEB.U(486759), new object[] { node.Widget });
@@ -1152,7 +1152,7 @@ namespace A {
                     {
                         if (parent.ServerId.HasValue)
                         {
-                            // A client-only parent is replaced by the item its BV points to before
+                            // A client-only parent is replaced by the item its ServerId points to before
                             // the type check, and the walk goes on from that item.
                             parent = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == parent.ServerId.Value);
                         }
@@ -1226,10 +1226,10 @@ namespace A {
                 if (node.Children != null)
                     if (node.Children.Count > 0)
                     {
-                        // Without a type given, several children use ES as container and a single
+                        // Without a type given, several children use TabMenuHeader as container and a single
                         // child uses its own type; no children gives null.
                         if (node.Children.Count > 1)
-                            controllerType  = typeof(ES);
+                            controllerType  = typeof(Pelvedor.TabMenuHeader);
                         else
                             controllerType  = node.Children.First().ControllerType;
                     }
@@ -1281,9 +1281,9 @@ namespace A {
                 {
                     if (node.WidgetId.Equals(WEB.U(24605), StringComparison.OrdinalIgnoreCase))
                     {
-                        // A node with this widget id inside an ES parent skips that parent and
+                        // A node with this widget id inside a TabMenuHeader parent skips that parent and
                         // asks the grandparent.
-                        if (node.Parent.ControllerType.Equals(typeof(ES)))
+                        if (node.Parent.ControllerType.Equals(typeof(Pelvedor.TabMenuHeader)))
                         {
                             if (node.Parent.Parent != null) 
                                 return      arz(node.Parent.Parent);
