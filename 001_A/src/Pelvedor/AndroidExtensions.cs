@@ -331,6 +331,11 @@ namespace Pelvedor
 			return MatchParent(self, true, false);
 		}
 
+		internal static TView WrapContentWidth<TView>(this TView self) where TView : View
+		{
+			return SetWrapped(self, true, false);
+		}
+
 		internal static TView SetWrapped<TView>(this TView self, bool width = true, bool height = true) where TView : View
 		{
 			if (MemoryUtils.IsDestroyed(self))
@@ -832,6 +837,23 @@ namespace Pelvedor
 		/// A border of the colour and width around the view, over the colour of its current plain
 		/// background (if it has one).
 		/// </summary>
+		/// <summary>
+		/// The border as above, with corners of the radius (in pixels).
+		/// </summary>
+		internal static TView SetBorder<TView>(this TView self, Color color, int width, float radius) where TView : View
+		{
+			self.NotDestroyed(v =>
+			{
+				var background = new GradientDrawable();
+				var current = v.Background as ColorDrawable;
+				background.SetColor(current != null ? current.Color.ToArgb() : Color.Transparent.ToArgb());
+				background.SetStroke(width, color);
+				background.SetCornerRadius(radius);
+				v.SetBackgroundDrawable(background);
+			});
+			return self;
+		}
+
 		internal static TView SetBorder<TView>(this TView self, Color color, int width) where TView : View
 		{
 			self.NotDestroyed(v =>

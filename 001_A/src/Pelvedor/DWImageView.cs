@@ -103,6 +103,24 @@ namespace Pelvedor
 
 		public event Action OnDispose;
 
+		/// <summary>
+		/// Raised when Visibility is set to another value, e.g. so that a frame around the image can
+		/// follow it.
+		/// </summary>
+		public new event EventHandler OnVisibilityChanged;
+
+		public override ViewStates Visibility
+		{
+			get { return base.Visibility; }
+			set
+			{
+				if (base.Visibility == value)
+					return;
+				base.Visibility = value;
+				OnVisibilityChanged?.Invoke(this, EventArgs.Empty);
+			}
+		}
+
 		#endregion
 
 		#region Loading
@@ -327,6 +345,19 @@ namespace Pelvedor
 		/// The view is never measured taller than this (0: no limit).
 		/// </summary>
 		public int MaxImageHeight { get; set; }
+
+		/// <summary>
+		/// When set, the picture is drawn only within the view's own bounds, also inside a parent that
+		/// does not clip its children.
+		/// </summary>
+		public bool ClipToBounds { get; set; }
+
+		protected override void OnDraw(Canvas canvas)
+		{
+			if (ClipToBounds)
+				canvas.ClipRect(new Rect(0, 0, Width, Height));
+			base.OnDraw(canvas);
+		}
 
 		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
 		{

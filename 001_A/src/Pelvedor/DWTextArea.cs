@@ -74,6 +74,7 @@ namespace Pelvedor
         internal int MaxCharacters
         {
             get { return maxCharacters; }
+            set { maxCharacters = value; }
         }
 
         #endregion

@@ -19,8 +19,6 @@ using Android.Util;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using Pelvedor.CrazyEasy;
-using Pelvedor.Data;
 using Pelvedor.DataModel;
 using Pelvedor.Expressions;
 using Pelvedor.Helpers;
@@ -1391,9 +1389,9 @@ namespace Pelvedor
 
             var tabView = UIHelpers.CreateTabView(
                 layout.Style,
-                label: definition.Options[index].TryGetWithDefault("Text", String.Empty),
+                tabItem: definition.Options[index].TryGetWithDefault("Text", String.Empty),
                 buttonType: DWButtonType.TabHeaderButton,
-                textColorList: statePair);
+                colorStates: statePair);
             tabView.WrapContentWidth();
             tabView.SetHeight(tabHeight);
 

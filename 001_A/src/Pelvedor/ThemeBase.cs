@@ -604,7 +604,7 @@ namespace Pelvedor
 			SavePropertiesInXml (theme, padding, "Padding", prefix);
 			SavePropertiesInXml (theme, alignment, "Alignment", prefix);
 
-			var savedXml = xml.Declaration + Environment.NewLine + xml.Root;
+			var savedXml = xml.Declaration + System.Environment.NewLine + xml.Root;
 			Log.Trace ("write theme:\n{0}", savedXml);
 			return savedXml;
 		}

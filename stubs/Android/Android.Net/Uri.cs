@@ -90,7 +90,7 @@ namespace Android.Net
 			get { return Decode(Part(5)); }
 		}
 
-		IList<string> PathSegments
+		public IList<string> PathSegments
 		{
 			get { return (EncodedPath ?? string.Empty).Split('/').Where(s => s.Length > 0).Select(Decode).ToList(); }
 		}

@@ -10,7 +10,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Com.NineOldAndroids.Animations;
-using Utilities;
+using Pelvedor.Utilities;
 using MediaController = Android.Widget.MediaController;
 
 namespace Pelvedor.Controls
@@ -618,7 +618,7 @@ namespace Pelvedor.Controls
 
 		#region AMVideoView
 
-		internal class AMVideoView : VideoView, MediaPlayer.IOnCompletionListener, MediaPlayer.IOnPreparedListener
+		internal class AMVideoView : global::Android.Widget.VideoView, MediaPlayer.IOnCompletionListener, MediaPlayer.IOnPreparedListener
 		{
 			internal event EventHandler OnInitialized;
 

@@ -8,7 +8,6 @@ using Android.Widget;
 using Pelvedor;
 using Pelvedor.DataModel;
 using Pelvedor.Scripting;
-using Pelvedor.Android.Framework;
 
 namespace Pelvedor.Designer
 {
@@ -36,7 +35,7 @@ namespace Pelvedor.Designer
 			if (!ThemeBase.DidLoadDesignerTheme)
 			{
 				var theme = new ThemeBase();
-				theme.Load(FileManager.ReadResourceAsString("Designer/Assets/Theme.xml"), iterate:false, prefix:"DesignerTheme.", imageConvertFunc:ConvertImageFiles);
+				theme.Load(FileManager.ReadResourceAsString("Designer/Assets/Theme.xml"), false, "DesignerTheme.", ConvertImageFiles);
 				ThemeBase.DidLoadDesignerTheme = true;
 			}
 		}

@@ -367,6 +367,11 @@ namespace Pelvedor.Controls.ActionBar
 			return Remove(right, view);
 		}
 
+		public bool HasAction(IAction action)
+		{
+			return action != null && actions.ContainsKey(action);
+		}
+
 		public void RemoveAllActions()
 		{
 			foreach (var action in actions.Keys.ToList())
