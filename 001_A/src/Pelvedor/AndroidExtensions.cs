@@ -279,6 +279,21 @@ namespace Pelvedor
 			});
 		}
 
+		/// <summary>
+		/// The view itself when it is a TView, else the first TView among its descendants, depth first;
+		/// null when there is none.
+		/// </summary>
+		internal static TView FindViewOfType<TView>(this View self) where TView : View
+		{
+			if (MemoryUtils.IsDestroyed(self))
+				return null;
+			var found = self as TView;
+			var group = self as ViewGroup;
+			for (int i = 0; found == null && group != null && i < group.ChildCount; i++)
+				found = FindViewOfType<TView>(group.GetChildAt(i));
+			return found;
+		}
+
 		internal static bool ContainsChild(this ViewGroup self, View child, bool recursive)
 		{
 			if (MemoryUtils.IsDestroyed(self) || child == null)

@@ -24,7 +24,7 @@ namespace Pelvedor
         }
 
         public AppViewHolder()
-            : base(null)
+            : base((Style)null)
         { }
 
         public AppViewHolder(BaseView instance)

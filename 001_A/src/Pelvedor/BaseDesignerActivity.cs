@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Pelvedor.Controls.ActionBar;
-using Pelvedor.Controls.Layout;
 using Android.Support.V4.App;
 
 namespace Pelvedor
@@ -112,7 +111,7 @@ namespace Pelvedor
 
 			// Add the action bar to the root view
 			if (rootView is ViewGroup) {
-				((ViewGroup)rootView).AddView (actionbar, 0);    
+				((ViewGroup)(View)rootView).AddView (actionbar, 0);    
 			}
             HandleActionbarPosition();
 		}
@@ -123,7 +122,7 @@ namespace Pelvedor
         /// </summary>
         void HandleActionbarPosition() {
             if (rootView is RelativeLayout) {
-                var relativeLayout = (RelativeLayout)rootView;
+                var relativeLayout = (RelativeLayout)(View)rootView;
                 var chld = relativeLayout.GetChildAt(1);
                 if (chld != null) {
                     var previousLayoutParams = chld.LayoutParameters as RelativeLayout.LayoutParams ?? new RelativeLayout.LayoutParams(

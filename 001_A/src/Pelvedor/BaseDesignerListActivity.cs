@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Support.V7.Widget;
 using Pelvedor.Controls.ActionBar;
-using Pelvedor.Controls.Layout;
 
 namespace Pelvedor
 {

@@ -108,7 +108,7 @@ namespace Pelvedor
                 }
                 mIndicator.OnTabChanged += this.SwitchEnvironment;
                 // Selects the tab for the current environment before the user sees the list.
-                mIndicator.SetCurrentItem(environments.IndexOf(AppData.Environment));
+                mIndicator.SetCurrentItem(System.Array.IndexOf(environments, AppData.Environment));
             }
             else
             {

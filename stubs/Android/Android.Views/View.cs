@@ -719,6 +719,11 @@ namespace Android.Views
 			Background = d;
 		}
 
+		public void SetBackgroundResource(int resid)
+		{
+			Background = resid == 0 ? null : Context.Resources.GetDrawable(resid);
+		}
+
 		public virtual void SetBackgroundColor(Color color)
 		{
 			background = null;
