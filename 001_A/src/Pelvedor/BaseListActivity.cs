@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Android.Cache;
 using Android.Content;
 using Android.Graphics.Drawables;
 using Android.Support.V4.App;

@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Content;
 using Android.Webkit;
 using Pelvedor.Helpers;
-using Pelvedor.Screens;
 
 namespace Pelvedor
 {

@@ -20,7 +20,6 @@ using MitaDex;
 using MonoCross.Widgets.Core.Json;
 using MonoCross.Widgets.Core;
 using Newtonsoft.Json.Linq;
-using Pelvedor.Contracts;
 
 namespace Pelvedor
 {

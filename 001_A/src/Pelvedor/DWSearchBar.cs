@@ -1,6 +1,5 @@
 using System;
 using Android.Content;
-using MitaDex.Controls;
 using Android.Text;
 using Android.Util;
 using Android.Views;

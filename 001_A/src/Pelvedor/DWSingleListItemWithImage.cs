@@ -7,7 +7,6 @@ using Android.Graphics;
 using Android.Widget;
 using Android.OS;
 using Pelvedor.CMS;
-using Pelvedor.CMS.Sectors;
 
 namespace Pelvedor
 {

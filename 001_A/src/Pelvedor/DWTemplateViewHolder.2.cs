@@ -5,7 +5,6 @@ using Android.Widget;
 using Android.OS;
 using Android.Util;
 using Pelvedor.CMS;
-using Pelvedor.CMS.Sectors;
 
 namespace Pelvedor
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Pelvedor.IoC;
-using Pelvedor.Managers;
 
 namespace Pelvedor
 {

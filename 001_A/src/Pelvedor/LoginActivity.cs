@@ -7,10 +7,8 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Pelvedor.Controls.ActionBar;
-using Pelvedor.Dialogs;
 using Pelvedor.IoC;
 using Pelvedor.Helpers;
-using Pelvedor.Validators;
 
 namespace Pelvedor
 {

@@ -12,7 +12,6 @@ using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
 using Pelvedor.Controls.ActionBar;
-using Pelvedor.Controls.WidgetHost;
 using Pelvedor.DataModel;
 using static Pelvedor.Environment;
 using Pelvedor.Helpers;

@@ -7,21 +7,15 @@ using Android.Widget;
 using Pelvedor.Components.Animation;
 using Pelvedor.Components.Animation.Transition;
 using Pelvedor.Components.Fragments;
-using Pelvedor.Components.Layouts;
 using Pelvedor.Components.Views;
 using Pelvedor.Core.Adapters;
-using Pelvedor.Core.Bootstrap;
 using Pelvedor.Core.Interfaces;
-using Pelvedor.Core.Managers;
 using Pelvedor.Core.Navigation;
-using Pelvedor.Core.Preferences;
-using Pelvedor.Droid.Components;
 using Pelvedor.Helpers;
 using NineOldAndroids.View;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Environment = Pelvedor.Core.Preferences.Environment;
 
 namespace Pelvedor
 {

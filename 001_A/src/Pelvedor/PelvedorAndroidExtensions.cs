@@ -8,7 +8,6 @@ using Pelvedor.Utilities;
 using Android.Graphics.Drawables;
 using Android.Support.V4.App;
 using Android.Views;
-using Pelvedor.ViewModel;
 using MitaDex;
 
 namespace Pelvedor

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Android.App;
 using Android.Content.PM;
-using MitaDex.BusinessLogic.Util.Net;
 using FacebookDataConnector;
 using PCLHttpUtility;
 

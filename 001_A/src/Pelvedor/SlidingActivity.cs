@@ -20,17 +20,12 @@ using Pelvedor.Components.Views;
 using Pelvedor.Controls.ActionBar;
 using Pelvedor.Core;
 using Pelvedor.Core.Adapters;
-using Pelvedor.Core.Attributes;
 using Pelvedor.Core.Base;
-using Pelvedor.Core.Dialogs;
 using Pelvedor.Core.Interfaces;
 using Pelvedor.Core.Navigation;
 using Pelvedor.Helpers;
 using Pelvedor.Scripting;
-using MitaDex.Diagnostics;
-using MitaDex.Tools;
 using Java.Lang;
-using ApplicationItem = Pelvedor.Core.ApplicationItem;
 using Error = System.Exception;
 using IList = System.Collections.IList;
 

@@ -6,14 +6,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using Pelvedor.Controls.ActionBar;
 using Pelvedor.Core.Base;
-using Pelvedor.Core.Containers;
 using Pelvedor.Core.Interfaces;
 using Pelvedor.IoC;
 using Pelvedor.Services;
 using Pelvedor.StaticResources;
 using MitaDex;
 using Pelvedor.Widgets;
-using Environment = MitaDex.Environment;
 
 namespace Pelvedor
 {

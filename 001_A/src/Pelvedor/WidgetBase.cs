@@ -13,7 +13,6 @@ using Android.Widget;
 using Pelvedor.Components.Fragments.Generic;
 using Pelvedor.Controls;
 using Pelvedor.Controls.ActionBar;
-using Pelvedor.Converters;
 using Pelvedor.Core.Base;
 using Pelvedor.Core.Interfaces;
 using Pelvedor.Helpers;

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Diagnostics;
 using Pelvedor;
-using Valvonix.Core;
 using Pelvedor.Core;
 using Android.App;
 using Android.OS;

@@ -11,7 +11,6 @@ using Android.Views;
 using Pelvedor.Components.Adapters;
 using Pelvedor.Components.Fragments;
 using Pelvedor.Components.Views;
-using Pelvedor.StaticResources.Views.App;
 using Java.Lang;
 using Math = System.Math;
 using Object = System.Object;

@@ -1,5 +1,4 @@
 using System;
-using Pelvedor.Designer.ActivityLifecycle;
 using Pelvedor.Utils.Logging;
 
 namespace Pelvedor.Designer

@@ -10,11 +10,9 @@ using Android.Widget;
 using Pelvedor.Controls.ActionBar;
 using Pelvedor.Core.Base;
 using Pelvedor.DataModel;
-using Pelvedor.Designer.Views.Liveview;
 using Pelvedor.IoC;
 using Pelvedor.Services;
 using Pelvedor.UI;
-using Mitadex.View.Controls;
 
 namespace Pelvedor.Designer
 {

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using Pelvedor;
-using Pelvedor.Android.Framework;
 
 using System.Collections.Generic;
 using Pelvedor.Controls;

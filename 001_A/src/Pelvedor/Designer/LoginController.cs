@@ -3,7 +3,6 @@ using Android.Content;
 using Pelvedor.Designer;
 using Pelvedor.Controls;
 using Pelvedor.Scripting;
-using Pelvedor.Android.Framework;
 using Pelvedor.DataModel;
 using Pelvedor.Web;
 using Pelvedor.UI;

@@ -3,8 +3,6 @@ using Pelvedor.Services;
 using Android.Widget;
 using Pelvedor.UI;
 using MitaDex;
-using MitaDex.Android.UI.Controls;
-using MitaDex.Android.Widgets;
 using System;
 using System.Collections.Generic;
 using System.Linq;

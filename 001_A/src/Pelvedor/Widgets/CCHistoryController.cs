@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using Android.Views;
 using Android.Widget;
 using MitaDex;
-using MitaDex.IoC;
-using MitaDex.Messages;
 using Pelvedor.Services;
-using MitaDex.UI;
 using System.Text.RegularExpressions;
 using System.Linq;
 

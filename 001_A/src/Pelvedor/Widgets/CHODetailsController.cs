@@ -5,8 +5,6 @@ using System.Linq;
 using Pelvedor.UI;
 using Android.Views;
 using Android.Widget;
-using MitaDex.Android.Widgets;
-using MitaDex.Android.UI.Controls;
 
 namespace Pelvedor.Widgets
 {

@@ -7,12 +7,10 @@ using Android.Widget;
 using Pelvedor.Core;
 using Pelvedor.Core.Base;
 using Pelvedor.Core.Interfaces;
-using Pelvedor.Core.Views;
 using Pelvedor.DataModel;
 using Pelvedor.Helpers;
 using Pelvedor.IoC;
 using Pelvedor.Services;
-using Pelvedor.Views.Core.Widgets.DataList;
 using Pelvedor.Scripting;
 using Pelvedor.StaticResources;
 using System;
@@ -40,7 +38,6 @@ using StringSplitOptions = System.StringSplitOptions;
 using Pelvedor.Widgets.DataList;
 using HttpStatusCode = System.Net.HttpStatusCode;
 using WebException = System.Net.WebException;
-using Pelvedor.Extensions;
 
 namespace Pelvedor.Widgets
 {

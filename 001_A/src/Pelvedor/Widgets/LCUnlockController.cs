@@ -3,7 +3,6 @@ using System.Linq;
 using Android.Views;
 using Android.Widget;
 using Pelvedor.DataModel;
-using Pelvedor.Plugin;
 using Pelvedor.Widgets;
 using MitaDex;
 using Environment;

@@ -16,7 +16,6 @@ using System.Timers;
    
  using Microsoft.Xamarin.Utilities.Http;
 using MitaDex;
-using MitaDex.Extensions;
 
 namespace Pelvedor.Widgets
 {

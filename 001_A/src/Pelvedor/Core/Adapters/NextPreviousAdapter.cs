@@ -12,11 +12,8 @@ using Android.Views;
 using Android.OS;
 using Pelvedor.Services;
 using Pelvedor.Components.Interfaces;
-using Pelvedor.Core.Components;
 using Pelvedor.Core.Fragments;
 using Java.Lang;
-using Pelvedor.Core.Components.Common;
-using Pelvedor.Core.Enums;
 
 
 namespace Pelvedor.Core.Adapters

@@ -6,10 +6,8 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Pelvedor.Classes.Shared;
 using MitaDex;
 using Newtonsoft.Json.Linq;
-using Environment = Pelvedor.Include.Environment;
 
 namespace Pelvedor.Widgets.DataList
 {

@@ -7,8 +7,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using Pelvedor.Classes.Shared;
-using Pelvedor.Widgets.Widget.ViewController;
 
 namespace Pelvedor.Widgets.DataList
 {

@@ -7,7 +7,6 @@ using Android.Gms.Location;
 
 using MitaDex;
 using Pelvedor.Helpers;
-using Pelvedor.Managers;
 using Pelvedor.Services;
 using Com.Androidmapsextensions;
 using Location = Android.Locations.Location;
@@ -29,7 +28,6 @@ using Android.Gms.Maps.Model;
 using Pelvedor.IoC;
 using Android.Gms.Maps;
 using System.Threading;
-using Pelvedor.Widgets.StaticText;
 using Android.Support.V4.App;
 
 namespace Pelvedor.Widgets.DataList

@@ -4,7 +4,6 @@ using System.Json;
 using System.Collections.Generic;
 using Android.Views;
 using Android.Widget;
-using Pelvedor.Core.Tools;
 using Pelvedor.DataModel;
 
 using Environment;

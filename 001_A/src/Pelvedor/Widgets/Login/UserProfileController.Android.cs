@@ -8,7 +8,6 @@ using Android.Widget;
 using Pelvedor;
 using Pelvedor.DataModel;
 using Pelvedor.IoC;
-using Pelvedor.Logging;
 using Pelvedor.Services;
 using Pelvedor.Widgets.Login;
 

@@ -2,7 +2,6 @@ using System;
 using Android.Support.V4.View;
 using Pelvedor.Components.Animation.Transition.Transitions;
 using Pelvedor.Components.Interfaces;
-using Pelvedor.Components.Properties;
 
 namespace Pelvedor.Components.Animation.Transition
 {
