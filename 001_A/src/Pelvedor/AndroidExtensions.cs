@@ -925,6 +925,50 @@ namespace Pelvedor
 
 		#endregion
 
+		#region Fragments
+
+		/// <summary>
+		/// Shows the fragment in the container (in place of what the container showed) through the
+		/// fragment manager, with the enter and exit animations (resource ids; -1: none), and on the
+		/// back stack under the tag when addToBackStack.
+		/// </summary>
+		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, int containerId, global::Android.Support.V4.App.FragmentManager manager, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
+		{
+			if (fragment == null || manager == null)
+				return fragment;
+			var transaction = manager.BeginTransaction();
+			if (animationIn != -1 || animationOut != -1)
+				transaction.SetCustomAnimations(animationIn == -1 ? 0 : animationIn, animationOut == -1 ? 0 : animationOut);
+			transaction.Replace(containerId, fragment, tag);
+			if (addToBackStack)
+				transaction.AddToBackStack(tag);
+			transaction.CommitAllowingStateLoss();
+			return fragment;
+		}
+
+		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, View container, global::Android.Support.V4.App.FragmentManager manager, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
+		{
+			return DisplayAt(fragment, container.GenerateId().Id, manager, animationIn, animationOut, addToBackStack, tag);
+		}
+
+		// In a container of the parent fragment's view, as one of its child fragments.
+		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Support.V4.App.Fragment parent, int containerId, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
+		{
+			return DisplayAt(fragment, containerId, parent.ChildFragmentManager, animationIn, animationOut, addToBackStack, tag);
+		}
+
+		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Support.V4.App.Fragment parent, View container, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
+		{
+			return DisplayAt(fragment, container.GenerateId().Id, parent.ChildFragmentManager, animationIn, animationOut, addToBackStack, tag);
+		}
+
+		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Support.V4.App.FragmentActivity activity, int containerId, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
+		{
+			return DisplayAt(fragment, containerId, activity.SupportFragmentManager, animationIn, animationOut, addToBackStack, tag);
+		}
+
+		#endregion
+
 		#region Pagers
 
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<global::Android.Support.V4.View.ViewPager, object> scrollDurations =

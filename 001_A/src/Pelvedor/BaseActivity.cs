@@ -24,6 +24,14 @@ namespace Pelvedor
 			}
 		}
 
+		protected BaseActivity()
+		{
+		}
+
+		protected BaseActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
 		internal event EventHandler<ResultEventArgs> OnResult;
 
 		protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)

@@ -108,7 +108,7 @@ namespace Pelvedor
 
                 // Any failure during creation logs and finishes the activity instead of leaving a
                 // half-built screen.
-                this.AnimateIn(ApplicationItem);
+                TransitionManager.AnimateIn(this, ApplicationItem);
             }
             catch (System.Exception ex)
             {
@@ -165,6 +165,18 @@ namespace Pelvedor
                 catch { }
             }
         }
+
+        /// <summary>
+        /// Raised each time the screen's resume has completed (after OnResume).
+        /// </summary>
+        internal event EventHandler OnActivityPostResume;
+
+        protected override void OnPostResume()
+        {
+            base.OnPostResume();
+            OnActivityPostResume?.Invoke(this, EventArgs.Empty);
+        }
+
         protected override void OnPause()
         {
             try
@@ -194,7 +206,7 @@ namespace Pelvedor
             }
             catch (Java.Lang.IllegalStateException ex) //Inner Exception stopping FragmentActivity, probably fragment transaction stuff...
             {
-                ex.Debug(msg: "Inner Exception stopping FragmentActivity, probably fragment transaction stuff...");
+                ex.Debug(message: "Inner Exception stopping FragmentActivity, probably fragment transaction stuff...");
             }
         }
 
@@ -213,7 +225,7 @@ namespace Pelvedor
             }
             catch (Java.Lang.IllegalStateException ex) //Inner Exception destroying FragmentActivity, probably fragment transaction stuff...
             {
-                ex.Debug(msg: "Inner Exception destroying FragmentActivity, probably fragment transaction stuff...");
+                ex.Debug(message: "Inner Exception destroying FragmentActivity, probably fragment transaction stuff...");
             }
         }
 
@@ -223,7 +235,7 @@ namespace Pelvedor
             {
                 base.Finish();
                 // The exit animation runs after Finish so it is applied to the closing transition.
-                this.AnimateOut(ApplicationItem);
+                TransitionManager.AnimateOut(this, ApplicationItem);
             }
             catch (System.Exception ex)
             {
@@ -233,7 +245,7 @@ namespace Pelvedor
         public override void OnBackPressed()
         {
             // Back navigation goes through the UI manager, not the default activity back handling.
-            UIManager.Back(ApplicationItem, this, fromgesture: false);
+            UIManager.Back(ApplicationItem, this, false);
         }
 
         private void HandleContentView(View view)

@@ -84,6 +84,19 @@ namespace Pelvedor
 			}
 		}
 
+		/// <summary>
+		/// Adds the other padding side by side to this one (nothing for null).
+		/// </summary>
+		public void Add(DWPadding other)
+		{
+			if (other == null)
+				return;
+			Top += other.Top;
+			Right += other.Right;
+			Bottom += other.Bottom;
+			Left += other.Left;
+		}
+
 		public static DWPadding Zero { get { return new DWPadding(); } }
 		public static DWPadding Empty { get { return new DWPadding(); } }
 		public static DWPadding Default { get { return new DWPadding(); } }

@@ -25,7 +25,6 @@ using System.Drawing;
 using System.Security.Cryptography;
 #endif
 using MitaDex;
-using SharedDataLayer.Model;
 #if !PORTABLE
 #endif
 
@@ -465,7 +464,7 @@ namespace Pelvedor
             return null;
         }
 
-        internal bool ParsMenuWeergave(ApplicationItem ApplicationItem, bool continueOnEmptyColumn)
+        internal bool ParsMenuWeergave(ApplicationItem ApplicationItem, bool continueOnEmptyColumn = false)
         {
             if (ApplicationItem == null)
                 return false;

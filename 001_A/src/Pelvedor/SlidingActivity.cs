@@ -38,7 +38,7 @@ namespace Pelvedor
 	[Widget("Menu", 15, "Zij Navigatie")]
 	[Widget("Menu", 23, "Tree")]
 	[Activity(ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden | ConfigChanges.ScreenSize, WindowSoftInputMode = SoftInput.StateHidden | SoftInput.AdjustResize)]
-	internal class SlidingActivity : BaseActionBarActivity, ISupportsApplicationItem, ISlidingActivityBase, ICustomNavigation
+	internal class SlidingActivity : BaseActionBarActivity, ISupportsApplicationItem, global::A.ISlidingActivityBase, ICustomNavigation
 	{
 		private SlidingActivityHelper mHelper;
 		// Current (saved) instance state
@@ -675,7 +675,7 @@ namespace Pelvedor
 				if (listIndex == -1)
 					listIndex = 0;
 				background.MinWidht = 320.Ios();
-				((view as ViewGroup).AddView(background, listIndex, new RelativeLayout.LayoutParams(-1, -1)));
+				(view as ViewGroup).AddView(background, listIndex, new RelativeLayout.LayoutParams(-1, -1));
 				background.ApplyTheme();
 			}
 			catch(Error e)

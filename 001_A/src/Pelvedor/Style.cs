@@ -279,6 +279,11 @@ namespace Pelvedor
 			return Theme.ConvertDimension(value);
 		}
 
+		internal int ConvertDimension(float value)
+		{
+			return Theme.ConvertDimension(value);
+		}
+
 		internal float ConvertFontSize(float size, bool useExactSize = false)
 		{
 			return Theme.ConvertFontSize(size, useExactSize);

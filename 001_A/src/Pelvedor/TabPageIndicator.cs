@@ -113,6 +113,14 @@ namespace Pelvedor
 			tab.Selected = index == mSelectedTabIndex;
 		}
 
+		/// <summary>
+		/// The view of the tab at the position; null when there is none.
+		/// </summary>
+		public View GetTab(int position)
+		{
+			return position >= 0 && position < mTabLayout.ChildCount ? mTabLayout.GetChildAt(position) : null;
+		}
+
 		static TextView FindTextView(View view)
 		{
 			var group = view as ViewGroup;

@@ -81,6 +81,11 @@ namespace Android.App
 		{
 		}
 
+		// Called when the activity's resume has completed, after OnResume.
+		protected virtual void OnPostResume()
+		{
+		}
+
 		protected virtual void OnPostCreate(Bundle savedInstanceState)
 		{
 		}
@@ -247,8 +252,25 @@ namespace Android.App
 
 		internal void PerformStart() { OnStart(); }
 		internal void PerformRestart() { OnRestart(); }
-		internal void PerformResume() { OnResume(); }
-		internal void PerformPause() { OnPause(); }
+		internal void PerformResume()
+		{
+			OnResume();
+			IsResumed = true;
+			OnPostResume();
+		}
+		internal void PerformPause()
+		{
+			IsResumed = false;
+			OnPause();
+		}
+
+		// True between the end of a resume and the next pause.
+		public bool IsResumed { get; private set; }
+
+		public LayoutInflater LayoutInflater
+		{
+			get { return LayoutInflater.From(this); }
+		}
 		internal void PerformStop() { OnStop(); }
 		internal void PerformDestroy() { OnDestroy(); }
 		internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) { OnActivityResult(requestCode, resultCode, data); }

@@ -93,6 +93,18 @@ namespace Android.Support.V4.App
 			return AddOp(Command.Attach, fragment);
 		}
 
+		// The animations (resource ids, 0: none) for fragments that come in and go out; the stand-in shows
+		// the change at once.
+		public int EnterAnimation { get; private set; }
+		public int ExitAnimation { get; private set; }
+
+		public FragmentTransaction SetCustomAnimations(int enter, int exit)
+		{
+			EnterAnimation = enter;
+			ExitAnimation = exit;
+			return this;
+		}
+
 		public FragmentTransaction AddToBackStack(string name)
 		{
 			AddedToBackStack = true;
