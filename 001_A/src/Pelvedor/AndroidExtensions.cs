@@ -109,6 +109,11 @@ namespace Pelvedor
 			return MemoryUtils.DestroyDrawable(self);
 		}
 
+		internal static bool Destroy(this Drawable self, bool recycle)
+		{
+			return MemoryUtils.DestroyDrawable(self, true, recycle);
+		}
+
 		internal static void Release(this View self)
 		{
 			MemoryUtils.DestroyView(self);
@@ -834,6 +839,16 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// A drawable filled with the colour.
+		/// </summary>
+		internal static GradientDrawable ToGradientDrawable(this Color color)
+		{
+			var drawable = new GradientDrawable();
+			drawable.SetColor(color.ToArgb());
+			return drawable;
+		}
+
+		/// <summary>
 		/// A filled shape with round corners behind the view; the radius is in dp.
 		/// </summary>
 		internal static TView SetRoundedBackground<TView>(this TView self, Color color, float radius) where TView : View
@@ -869,7 +884,7 @@ namespace Pelvedor
 			return self;
 		}
 
-		internal static TView SetBorder<TView>(this TView self, Color color, int width) where TView : View
+		internal static TView SetBorder<TView>(this TView self, Color color, int width = 1) where TView : View
 		{
 			self.NotDestroyed(v =>
 			{
@@ -960,6 +975,22 @@ namespace Pelvedor
 		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Support.V4.App.Fragment parent, View container, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
 		{
 			return DisplayAt(fragment, container.GenerateId().Id, parent.ChildFragmentManager, animationIn, animationOut, addToBackStack, tag);
+		}
+
+		/// <summary>
+		/// Takes the fragment away through the fragment manager (its own when none is given), with the
+		/// animations (resource ids; -1: none).
+		/// </summary>
+		internal static void Destroy(this global::Android.Support.V4.App.Fragment fragment, int animationIn = -1, int animationOut = -1, global::Android.Support.V4.App.FragmentManager manager = null)
+		{
+			manager = manager ?? fragment?.FragmentManager;
+			if (fragment == null || manager == null)
+				return;
+			var transaction = manager.BeginTransaction();
+			if (animationIn != -1 || animationOut != -1)
+				transaction.SetCustomAnimations(animationIn == -1 ? 0 : animationIn, animationOut == -1 ? 0 : animationOut);
+			transaction.Remove(fragment);
+			transaction.CommitAllowingStateLoss();
 		}
 
 		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Support.V4.App.FragmentActivity activity, int containerId, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment

@@ -80,7 +80,7 @@ namespace Pelvedor
 			GetTitle = getTitle;
 			GetSubtitle = getSubTitle;
 			GetImage = getImage;
-			this.layout = layout;
+			this.bjm = layout;
 			CellLayout = cellLayout;
 		}
 
@@ -158,7 +158,7 @@ namespace Pelvedor
 					listView = FindListView(child);
 				}
 
-				if (child is ListView)
+				if (child is global::Android.Widget.ListView)
 				{
 					listView = child as global::Android.Widget.ListView;
 					break;

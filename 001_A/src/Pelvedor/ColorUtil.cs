@@ -152,7 +152,7 @@ namespace Pelvedor
         {
             string[] keys = { "ThirdTextColor", "SelectionTextColor", "HeaderTextColor", "TextColor", "NavigationBarColor", "NavigationBarTextColor" };
             var primaryColor = global::Android.Graphics.Color.Transparent;
-            style = style ?? new Style();
+            style = style ?? Style.Default;
             foreach (var key in keys)
             {
                 var color = style.ColorWithFallback(key, global::Android.Graphics.Color.Transparent);

@@ -15,7 +15,7 @@ namespace Pelvedor
 	[Activity(WindowSoftInputMode = SoftInput.AdjustResize | SoftInput.StateVisible)]
 	class DrawingNumberActivity : Activity
 	{
-		private EditText txtDrawingNumber;
+		private global::Android.Widget.EditText txtDrawingNumber;
 		private Button btnStart;
 
 		public DrawingNumberActivity()
@@ -34,7 +34,7 @@ namespace Pelvedor
 			var root = new LinearLayout(this) { Orientation = Orientation.Vertical };
 			root.SetBackgroundResource(Resource.Drawable.designer_background);
 
-			txtDrawingNumber = new EditText(this) { Hint = L.S["Drawing number"] };
+			txtDrawingNumber = new global::Android.Widget.EditText(this) { Hint = L.S["Drawing number"] };
 			txtDrawingNumber.SetSingleLine(true);
 			txtDrawingNumber.SetTextColor("primary_text_color");
 			txtDrawingNumber.SetDesignerFont();

@@ -7,6 +7,7 @@ namespace Android.Views
 	public enum SoftInput
 	{
 		StateHidden = 2,
+		StateVisible = 4,
 		AdjustResize = 16,
 		AdjustPan = 32,
 		AdjustNothing = 48,

@@ -90,7 +90,7 @@ namespace Pelvedor.Controls
 
         private void Initialize()
         {
-            GenerateId();
+            this.GenerateId();
             TimerInterval = 5000;
             SetBackgroundColor(Color.Transparent);
             PageSelected += ItemSlider_PageSelected;
@@ -111,7 +111,7 @@ namespace Pelvedor.Controls
         /// </summary>
         internal void SetContent(IList<TContent> content, BaseFragment parent)
         {
-            if (_destroyed || IsDestroyed)
+            if (_destroyed || this.IsDestroyed())
                 return;
 
             if (OnFragment != null)
@@ -213,7 +213,7 @@ namespace Pelvedor.Controls
         {
             // The timer is scheduled only while the slider is attached, visible, not paused and
             // not destroyed. An interval of 0 or less turns auto-advance off.
-            if (_paused || Parent == null || _destroyed || IsDestroyed || Visibility != ViewStates.Visible)
+            if (_paused || Parent == null || _destroyed || this.IsDestroyed() || Visibility != ViewStates.Visible)
                 return;
 
             ClearNextTopImageTimer();
@@ -227,7 +227,7 @@ namespace Pelvedor.Controls
             {
                 // The state is checked again on the UI thread, because the slider may have been
                 // paused, hidden or detached since the timer was scheduled.
-                if (_paused || Parent == null || _destroyed || IsDestroyed || Visibility != ViewStates.Visible)
+                if (_paused || Parent == null || _destroyed || this.IsDestroyed() || Visibility != ViewStates.Visible)
                     return;
 
                 try
@@ -299,7 +299,7 @@ namespace Pelvedor.Controls
 
         public override bool OnTouchEvent(MotionEvent e)
         {
-            if (_destroyed || IsDestroyed)
+            if (_destroyed || this.IsDestroyed())
                 return false;
 
             switch (e.Action)

@@ -6,7 +6,7 @@ namespace Pelvedor.Components.Fragments
     /// Its replacement raises plain EventHandler events, which carry no View argument.
     /// </summary>
     [Obsolete("Use IFragmentEvents")]
-    public interface IEventFragment
+    internal interface IEventFragment
     {
         [Obsolete("Use IFragmentEvents")]
         event EventHandler<DataEventArgs<global::Android.Views.View>> OnView;
