@@ -993,6 +993,22 @@ namespace Pelvedor
 			transaction.CommitAllowingStateLoss();
 		}
 
+		/// <summary>
+		/// Detaches the fragment (its view goes, the manager keeps it to attach again) through the
+		/// fragment manager (its own when none is given), with the animations (resource ids; -1: none).
+		/// </summary>
+		internal static void Detach(this global::Android.Support.V4.App.Fragment fragment, int animationIn = -1, int animationOut = -1, global::Android.Support.V4.App.FragmentManager manager = null)
+		{
+			manager = manager ?? fragment?.FragmentManager;
+			if (fragment == null || manager == null)
+				return;
+			var transaction = manager.BeginTransaction();
+			if (animationIn != -1 || animationOut != -1)
+				transaction.SetCustomAnimations(animationIn == -1 ? 0 : animationIn, animationOut == -1 ? 0 : animationOut);
+			transaction.Detach(fragment);
+			transaction.CommitAllowingStateLoss();
+		}
+
 		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Support.V4.App.FragmentActivity activity, int containerId, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
 		{
 			return DisplayAt(fragment, containerId, activity.SupportFragmentManager, animationIn, animationOut, addToBackStack, tag);

@@ -17,6 +17,13 @@ namespace Pelvedor
 			}
 		}
 
+		// The same check written on the argument: fragment.Assert("fragment").
+		internal static T Assert<T>(this T value, string parameterName) where T : class
+		{
+			NotNull(parameterName, value);
+			return value;
+		}
+
 		internal static void NotNullOrEmpty(string parameterName, string value)
 		{
 			NotNull(parameterName, value);

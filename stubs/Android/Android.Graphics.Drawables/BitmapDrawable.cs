@@ -59,11 +59,33 @@ namespace Android.Graphics.Drawables
 			base.SetColorFilter(colorFilter);
 		}
 
+		// Where the bitmap sits in the bounds; Fill (the default) stretches it over them, other values place it at its
+		// own size (each direction that is not filled).
+		public Android.Views.GravityFlags Gravity { get; set; } = Android.Views.GravityFlags.Fill;
+
+		Rect Placed(Rect b)
+		{
+			int g = (int)Gravity, w = Bitmap.Width, h = Bitmap.Height;
+			int horizontal = g & (int)Android.Views.GravityFlags.HorizontalGravityMask, vertical = g & (int)Android.Views.GravityFlags.VerticalGravityMask;
+			int left = b.Left, right = b.Right, top = b.Top, bottom = b.Bottom;
+			if (horizontal != (int)Android.Views.GravityFlags.FillHorizontal)
+			{
+				left = horizontal == (int)Android.Views.GravityFlags.Left ? b.Left : horizontal == (int)Android.Views.GravityFlags.Right ? b.Right - w : b.Left + (b.Width() - w) / 2;
+				right = left + w;
+			}
+			if (vertical != (int)Android.Views.GravityFlags.FillVertical)
+			{
+				top = vertical == (int)Android.Views.GravityFlags.Top ? b.Top : vertical == (int)Android.Views.GravityFlags.Bottom ? b.Bottom - h : b.Top + (b.Height() - h) / 2;
+				bottom = top + h;
+			}
+			return new Rect(left, top, right, bottom);
+		}
+
 		public override void Draw(Canvas canvas)
 		{
 			if (Bitmap == null)
 				return;
-			Rect b = Bounds;
+			Rect b = Gravity == Android.Views.GravityFlags.Fill ? Bounds : Placed(Bounds);
 			if (tileModeX == null && tileModeY == null)
 			{
 				canvas.DrawBitmap(Bitmap, null, b, paint);

@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Widget;
 using Java.Lang;
 using IScrollChangeListener = Android.Views.ViewTreeObserver.IOnScrollChangedListener;
+using static System.GenericWeakReferenceExtensions;
 
 namespace Pelvedor.Controls
 {

@@ -2,8 +2,7 @@ namespace Pelvedor.Controls.ActionBar {
     using global::Android.Views;
     using Com.NineOldAndroids.Animations;
     using global::Android.Graphics.Drawables;
-    using Xamarin.Basic.Platform.Support;
-    using Xamarin.Basic.Platform.Media;
+    using System;
 
     internal class ActionItem {
         /// <summary>
