@@ -299,6 +299,51 @@ namespace Pelvedor
 			return found;
 		}
 
+		/// <summary>
+		/// Fills the owner's fields and properties marked [BindView(id)] with the views of those ids
+		/// under the view (the owner's own View when none is given); a view that is missing or of
+		/// another type leaves the member as it was.
+		/// </summary>
+		internal static void BindLayoutAttributes(this View view, object owner)
+		{
+			if (owner == null || MemoryUtils.IsDestroyed(view))
+				return;
+			const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+			for (var type = owner.GetType(); type != null && type != typeof(object); type = type.BaseType)
+			{
+				foreach (var field in type.GetFields(flags))
+				{
+					var bind = (BindViewAttribute)Attribute.GetCustomAttribute(field, typeof(BindViewAttribute));
+					var found = bind == null ? null : view.FindViewById(bind.ViewId);
+					if (found != null && field.FieldType.IsInstanceOfType(found))
+						field.SetValue(owner, found);
+				}
+				foreach (var property in type.GetProperties(flags))
+				{
+					var bind = (BindViewAttribute)Attribute.GetCustomAttribute(property, typeof(BindViewAttribute));
+					var found = bind == null || !property.CanWrite ? null : view.FindViewById(bind.ViewId);
+					if (found != null && property.PropertyType.IsInstanceOfType(found))
+						property.SetValue(owner, found);
+				}
+			}
+		}
+
+		internal static void BindLayoutAttributes(object owner, View view)
+		{
+			if (view == null && owner != null)
+			{
+				// The most derived View property (a screen's own View hides the fragment's).
+				for (var type = owner.GetType(); view == null && type != null; type = type.BaseType)
+				{
+					var property = type.GetProperty("View", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+					if (property != null && typeof(View).IsAssignableFrom(property.PropertyType) && property.GetIndexParameters().Length == 0)
+						view = property.GetValue(owner) as View;
+				}
+			}
+			if (view != null)
+				BindLayoutAttributes(view, owner);
+		}
+
 		internal static bool ContainsChild(this ViewGroup self, View child, bool recursive)
 		{
 			if (MemoryUtils.IsDestroyed(self) || child == null)

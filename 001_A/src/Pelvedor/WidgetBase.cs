@@ -1424,7 +1424,7 @@ namespace Pelvedor
                 // The button type reflects the item's current IsFavorite state. Tapping it toggles
                 // that state through UpdateFavoriteStatus.
                 _favButton = AMActionBar.AddButtonOfType(item.IsFavorite == true ? DWButtonType.FavoriteActive : DWButtonType.FavoriteInactive,
-                                                              UpdateFavoriteStatus, size: 34, position: _posFavoriteButton).SetWidth(34.Ios());
+                                                              UpdateFavoriteStatus, size: 34, index: _posFavoriteButton).SetWidth(34.Ios());
 
                 // While the favorite button is shown, the info button is taken off the bar.
                 AMActionBar.RemoveInfoButton();

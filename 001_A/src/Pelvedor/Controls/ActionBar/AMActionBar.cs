@@ -344,6 +344,14 @@ namespace Pelvedor.Controls.ActionBar
 		/// </summary>
 		public View AddAction(IAction action, bool first = false, GravityFlags gravity = GravityFlags.Center)
 		{
+			return AddAction(action, first ? 0 : -1, gravity);
+		}
+
+		/// <summary>
+		/// The same at a place among the buttons on the right (-1: last).
+		/// </summary>
+		public View AddAction(IAction action, int index, GravityFlags gravity = GravityFlags.Center)
+		{
 			if (action == null || MemoryUtils.IsDestroyed(this))
 				return null;
 			RemoveAction(action);
@@ -354,7 +362,7 @@ namespace Pelvedor.Controls.ActionBar
 			button.LayoutParameters = new LinearLayout.LayoutParams(34.Ios(), 34.Ios()) { Gravity = gravity };
 			button.Click += (sender, e) => action.PerformAction();
 			actions[action] = button;
-			Insert(right, button, first ? 0 : -1);
+			Insert(right, button, index);
 			return button;
 		}
 
