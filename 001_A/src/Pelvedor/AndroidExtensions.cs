@@ -884,6 +884,18 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// The image at the address (loaded through the drawable cache) as the view's background, after
+		/// the transform when one is given; nothing for an empty address.
+		/// </summary>
+		internal static TView SetBackgroundDrawable<TView>(this TView self, string imageUrl, Func<Drawable, Drawable> transform = null, CacheMode cacheMode = CacheMode.Lru) where TView : View
+		{
+			if (string.IsNullOrEmpty(imageUrl))
+				return self;
+			DrawableCache.LoadDrawable(self, imageUrl, d => self.NotDestroyed(v => v.Background = transform == null ? d : transform(d)), null, cacheMode);
+			return self;
+		}
+
+		/// <summary>
 		/// A drawable filled with the colour.
 		/// </summary>
 		internal static GradientDrawable ToGradientDrawable(this Color color)

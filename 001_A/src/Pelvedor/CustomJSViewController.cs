@@ -12,7 +12,7 @@ using Android.OS;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using AppData;
+using Pelvedor.UI;
 using Pelvedor.Core;
 using Pelvedor.Core.Base;
 using Pelvedor.Widgets.DataList;

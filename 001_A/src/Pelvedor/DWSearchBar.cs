@@ -176,7 +176,7 @@ namespace Pelvedor
 
         void ClearButtonClicked(object sender, EventArgs e)
         {
-            inputView.SetNormalText(string.Empty, validate: false);
+            inputView.SetNormalText(string.Empty);
             CallUpdate();
         }
 
