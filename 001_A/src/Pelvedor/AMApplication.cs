@@ -1,67 +1,71 @@
 using System;
-using Android.App;
+using System.Threading;
 
 namespace Pelvedor
 {
 	/// <summary>
-	/// Whether the app is in front, as its screens report it: each screen says Wakeup when it resumes
-	/// and Sleep when it pauses, so the app is in front while more screens woke than slept.
-	/// OnActivity is raised when the app comes to the front or goes to the back and when another
-	/// screen becomes the current one (Application.CurrentActivity), with that screen as sender, so
-	/// listeners can react once per screen. CurrentActivity is the screen seen last, kept weakly.
+	/// The app's foreground state as its activities report it: a resumed activity wakes the app (and
+	/// raises OnActivity with that activity as sender), a paused one lets it sleep. The app is in the
+	/// foreground while more activities have woken it than have gone to sleep.
 	/// </summary>
 	internal static class AMApplication
 	{
-		static readonly object sync = new object();
 		static int awake;
-		static GenericWeakReference<Activity> currentActivity;
 
-		static AMApplication()
-		{
-			Application.OnActivityChanged += (sender, e) =>
-			{
-				currentActivity = currentActivity.SetTargetOrCreate(e.Activity);
-				OnActivity?.Invoke(e.Activity, EventArgs.Empty);
-			};
-		}
-
+		/// <summary>Raised on every wake-up, with the current activity as sender.</summary>
 		internal static event EventHandler OnActivity;
-
-		internal static Activity CurrentActivity
-		{
-			get { return currentActivity.GetTarget(); }
-		}
 
 		internal static bool IsInForeground
 		{
 			get { return awake > 0; }
 		}
 
+		/// <summary>The activity on screen, as the runtime keeps it; null before the runtime has one.</summary>
+		internal static global::Android.App.Activity CurrentActivity
+		{
+			get { return Runtime.ApplicationInstance == null ? null : Runtime.ApplicationInstance.CurrentActivity; }
+		}
+
 		internal static void Wakeup()
 		{
-			bool cameToFront;
-			lock (sync)
-				cameToFront = ++awake == 1;
-			if (cameToFront)
-				OnActivity?.Invoke(CurrentActivity, EventArgs.Empty);
+			Interlocked.Increment(ref awake);
+			OnActivity.Dispatch(CurrentActivity, EventArgs.Empty);
 		}
 
 		internal static void Sleep()
 		{
-			bool wentToBack;
-			lock (sync)
+			// Never below zero: a pause without a resume before it (an activity started before the
+			// runtime) leaves the count as it is.
+			int current;
+			do
 			{
-				awake = System.Math.Max(0, awake - 1);
-				wentToBack = awake == 0;
+				current = awake;
+				if (current == 0)
+				{
+					return;
+				}
 			}
-			if (wentToBack)
-				OnActivity?.Invoke(CurrentActivity, EventArgs.Empty);
+			while (Interlocked.CompareExchange(ref awake, current - 1, current) != current);
 		}
 
-		// The names other versions of the screens use for Wakeup and Sleep.
-		internal static void OnInForeground() { Wakeup(); }
-		internal static void OnOutOfForeground() { Sleep(); }
-		internal static void ActivityResumed() { Wakeup(); }
-		internal static void ActivityPaused() { Sleep(); }
+		internal static void ActivityResumed()
+		{
+			Wakeup();
+		}
+
+		internal static void ActivityPaused()
+		{
+			Sleep();
+		}
+
+		internal static void OnInForeground()
+		{
+			Wakeup();
+		}
+
+		internal static void OnOutOfForeground()
+		{
+			Sleep();
+		}
 	}
 }

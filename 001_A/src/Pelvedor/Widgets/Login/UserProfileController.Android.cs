@@ -10,6 +10,7 @@ using Pelvedor.DataModel;
 using Pelvedor.IoC;
 using Pelvedor.Services;
 using Pelvedor.Widgets.Login;
+using Pelvedor.Scripting;
 
 namespace Pelvedor.Widgets.Login
 {
