@@ -104,6 +104,14 @@ namespace Pelvedor
 			MemoryUtils.DestroyBitmap(self);
 		}
 
+		/// <summary>
+		/// A changeable copy of the bitmap in its own pixel format.
+		/// </summary>
+		internal static Bitmap Copy(this Bitmap self)
+		{
+			return self.Copy(self.GetConfig(), true);
+		}
+
 		internal static bool Destroy(this Drawable self)
 		{
 			return MemoryUtils.DestroyDrawable(self);
@@ -394,6 +402,11 @@ namespace Pelvedor
 		internal static TView MatchParentWidth<TView>(this TView self) where TView : View
 		{
 			return MatchParent(self, true, false);
+		}
+
+		internal static TView MatchParentHeight<TView>(this TView self) where TView : View
+		{
+			return MatchParent(self, false, true);
 		}
 
 		internal static TView WrapContentWidth<TView>(this TView self) where TView : View

@@ -288,6 +288,11 @@ namespace Pelvedor
 			return image.SetColor(style.Colors["ControlBackgroundColor"]);
 		}
 
+		internal static Drawable MakeColoredIcon(this Drawable image, int color)
+		{
+			return ImageHandler.MakeColoredIcon(image, color);
+		}
+
 		internal static bool CanColor(this Drawable image)
 		{
 			// Drawables other than DWBitmapDrawable are always treated as tintable;

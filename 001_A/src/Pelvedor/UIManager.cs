@@ -646,7 +646,7 @@ namespace Pelvedor
                 .NotDestroyed(r => r
                     .OnLayout(() => DetectKeyboardChanges(r), false));
 
-            Pelvedor.Services.AdService.Inject(activity);
+            AdService.Inject(activity);
 
             OnActivityWired.Dispatch(activity);
         }

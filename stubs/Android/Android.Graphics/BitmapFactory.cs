@@ -52,6 +52,11 @@ namespace Android.Graphics
 			return Task.Run(() => DecodeStream(stream));
 		}
 
+		public static Task<Bitmap> DecodeStreamAsync(Stream stream, Rect outPadding, Options opts)
+		{
+			return Task.Run(() => DecodeStream(stream, outPadding, opts));
+		}
+
 		public static Bitmap DecodeFile(string pathName)
 		{
 			return DecodeFile(pathName, null);
