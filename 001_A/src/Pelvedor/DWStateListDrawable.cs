@@ -87,6 +87,11 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// The largest size the pictures added by image id or URL are loaded at (empty: their own).
+		/// </summary>
+		public System.Drawing.Size MaxSize { get; set; }
+
+		/// <summary>
 		/// The picture with the image id or URL for the state (0: any state), loaded for the view
 		/// through the drawable cache and tinted with the colour; it is shown once it has loaded.
 		/// </summary>
@@ -103,7 +108,7 @@ namespace Pelvedor
 				slot.Inner = Dress(loaded, color, backgroundColor);
 				slot.SetBounds(Bounds);
 				InvalidateSelf();
-			}, null, cacheMode);
+			}, null, cacheMode, MaxSize);
 		}
 
 		#region IMultiDrawable

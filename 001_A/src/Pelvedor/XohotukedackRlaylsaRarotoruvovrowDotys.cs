@@ -28,7 +28,6 @@ using Stream = System.IO.Stream;
 using Android.Webkit;
 
 using I = Pelvedor.Item;
-using DeviceSize = Pelvedor.DWResourceManager.DeviceSize;
 using Exception = System.Exception;
 using ActivityFlags = Android.Content.ActivityFlags;
 using AView = Android.Views.View;
@@ -75,9 +74,11 @@ namespace Pelvedor
 			return (int)(pixels / 320f * ScreenWidth.Value + 0.5f);
 		}
 
-		internal static void ApplyAlignmentAndPadding (ImageView imageView, DWPadding padding, DWAlignment alignment, FrameLayout.LayoutParams layoutParam)
+		internal static void ApplyAlignmentAndPadding (this ImageView imageView, DWPadding padding, DWAlignment alignment, FrameLayout.LayoutParams layoutParam = null)
 		{
 			if (imageView != null) {
+				// Without layout params given, the image's own (or new full-size ones) are used.
+				layoutParam = layoutParam ?? imageView.LayoutParameters as FrameLayout.LayoutParams ?? new FrameLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 				imageView.SetAdjustViewBounds (true);
 				layoutParam.SetMargins (padding.Left, padding.Top, padding.Right, padding.Bottom);
 	
@@ -112,7 +113,7 @@ namespace Pelvedor
 			}
 		}
 
-		internal static ViewGroup.LayoutParams ApplyAlignmentAndPadding (LinearLayout.LayoutParams layoutParams, DWPadding padding, DWAlignment alignment, GravityFlags defaultValue = GravityFlags.Center)
+		internal static ViewGroup.LayoutParams ApplyAlignmentAndPadding (this LinearLayout.LayoutParams layoutParams, DWPadding padding, DWAlignment alignment, GravityFlags defaultValue = GravityFlags.Center)
 		{
 			if (layoutParams != null) {
 				// Padding may be null here, unlike in the ImageView overload. Null layoutParams
@@ -124,7 +125,7 @@ namespace Pelvedor
 			return layoutParams;
 		}
 
-		internal static ViewGroup.LayoutParams ApplyAlignmentAndPadding (FrameLayout.LayoutParams layoutParams, DWPadding padding, DWAlignment alignment, GravityFlags defaultValue = GravityFlags.Center)
+		internal static ViewGroup.LayoutParams ApplyAlignmentAndPadding (this FrameLayout.LayoutParams layoutParams, DWPadding padding, DWAlignment alignment, GravityFlags defaultValue = GravityFlags.Center)
 		{
 			if (layoutParams != null) {
 				if (padding != null)
