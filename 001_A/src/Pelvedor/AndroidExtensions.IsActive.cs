@@ -15,6 +15,14 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// Lets go of the target: the reference points at nothing from then on.
+		/// </summary>
+		internal static void Release<T>(this WeakReference<T> reference) where T : class
+		{
+			reference?.SetTarget(null);
+		}
+
+		/// <summary>
 		/// The object itself while it is alive; null once it is destroyed.
 		/// </summary>
 		internal static T NotDestroyed<T>(this T self) where T : Java.Lang.Object

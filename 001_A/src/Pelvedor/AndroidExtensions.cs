@@ -881,6 +881,27 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// How far apart two colours are: the straight distance between them in red, green and blue
+		/// (black to white is about 441).
+		/// </summary>
+		internal static double Distance(this Color color, Color other)
+		{
+			int r = color.R - other.R, g = color.G - other.G, b = color.B - other.B;
+			return System.Math.Sqrt(r * r + g * g + b * b);
+		}
+
+		/// <summary>
+		/// Runs the action on the object (e.g. to set up layout params where they are made) and
+		/// returns the object.
+		/// </summary>
+		internal static T With<T>(this T self, Action<T> action) where T : Java.Lang.Object
+		{
+			if (self != null && action != null)
+				action(self);
+			return self;
+		}
+
+		/// <summary>
 		/// A text colour list from (state, colour) pairs; a pair with state 0 matches any state, so it
 		/// belongs last.
 		/// </summary>

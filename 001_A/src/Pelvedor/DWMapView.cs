@@ -817,9 +817,9 @@ namespace Pelvedor
                     {
                         var parent = this._parent.GetTarget();
                         if (parent != null)
-                            v.AddFragment(parent, this._mapFragment, tag: "mapsFragment", activity: this.Context as FragmentActivity);
+                            v.AddFragment(parent, this._mapFragment, tag: "mapsFragment", context: this.Context as FragmentActivity);
                         else
-                            v.AddFragment(this._mapFragment, activity: this.Context as FragmentActivity);
+                            v.AddFragment(this._mapFragment, context: this.Context as FragmentActivity);
 
                         this.RootView.NotDestroyed(r => r.Invalidate());
                     });

@@ -288,6 +288,13 @@ namespace Pelvedor
 			return image.SetColor(style.Colors["ControlBackgroundColor"]);
 		}
 
+		// Tells the drawable cache that the view uses the drawable, so it is kept while the view lives.
+		internal static Drawable Register(this Drawable drawable, View view)
+		{
+			DrawableCache.RegisterDrawable(drawable, view);
+			return drawable;
+		}
+
 		internal static Drawable MakeColoredIcon(this Drawable image, int color)
 		{
 			return ImageHandler.MakeColoredIcon(image, color);

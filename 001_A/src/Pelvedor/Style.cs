@@ -254,6 +254,12 @@ namespace Pelvedor
 			return theme.PickValueWithFallBack(keys, item);
 		}
 
+		// index: which of the keys gave the value.
+		internal string GetValueWithFallBack(string[] keys, out int index)
+		{
+			return theme.PickValueWithFallBack(keys, out index, item);
+		}
+
 		/// <summary>
 		/// Set on the item's style by the screen that hosts it (e.g. the action bar's height), and read
 		/// by the content to keep clear of it.
