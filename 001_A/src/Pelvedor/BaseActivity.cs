@@ -40,9 +40,21 @@ namespace Pelvedor
 			OnResult?.Invoke(this, new ResultEventArgs(requestCode, resultCode, data));
 		}
 
+		/// <summary>
+		/// The answer to a permission request made by the screen (PermissionsManager waits for it).
+		/// </summary>
+		internal event Action<int, string[], global::Android.Content.PM.Permission[]> OnPermissionsResult;
+
+		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, global::Android.Content.PM.Permission[] grantResults)
+		{
+			base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+			OnPermissionsResult?.Invoke(requestCode, permissions, grantResults);
+		}
+
 		protected override void OnDestroy()
 		{
 			OnResult = null;
+			OnPermissionsResult = null;
 			base.OnDestroy();
 		}
 	}

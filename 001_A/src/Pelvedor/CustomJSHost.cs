@@ -21,6 +21,7 @@ using Pelvedor.Scripting.Internals;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using JValue = Newtonsoft.Json.Linq.JValue;
 
 namespace Pelvedor
 {

@@ -70,6 +70,18 @@ namespace Pelvedor
 			}
 		}
 
+		/// <summary>
+		/// Raises the event without arguments: EventArgs.Empty where the event takes plain EventArgs,
+		/// else null (handlers check for either).
+		/// </summary>
+		internal static void Dispatch<TEventArgs>(this EventHandler<TEventArgs> handler, object sender) where TEventArgs : EventArgs
+		{
+			if (handler != null)
+			{
+				handler(sender, EventArgs.Empty as TEventArgs);
+			}
+		}
+
 		internal static void Dispatch<TEventArgs>(this EventHandler<TEventArgs> handler, object sender, TEventArgs e)
 		{
 			if (handler != null)
