@@ -177,6 +177,14 @@ namespace Pelvedor
 			});
 		}
 
+		/// <summary>
+		/// Shows the message in an alert on the screen in front.
+		/// </summary>
+		internal void ShowAlert(string message, string title = "")
+		{
+			DWAlertView.Show(title, message);
+		}
+
         #endregion
 
         #region Sub-Classes

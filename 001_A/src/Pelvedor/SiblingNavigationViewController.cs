@@ -83,6 +83,19 @@ namespace Pelvedor
 
 		IAMNextPrevious currentViewController;
 
+		/// <summary>
+		/// Shows the page of another item among the same siblings (IAMUpdateable).
+		/// </summary>
+		public void UpdateFromApplicationItem(ApplicationItem newItem)
+		{
+			if (newItem == null)
+				return;
+			ApplicationItem = newItem;
+			_selectedObject = newItem.GetSelectedObject();
+			if (_itemsAdapter != null)
+				CurrentIndex = ActiveIndex;
+		}
+
 		protected override void Initialize()
 		{
 			base.Initialize();
@@ -170,7 +183,7 @@ namespace Pelvedor
 			_detailFragment.OnInitialized -= InitViewPager;
 			// Only the Flip transition gets a page margin, 20 dip; every other effect pages edge
 			// to edge.
-			_detailFragment.ViewPager.PageMargin = TransitionEffect.In(TransitionEffect.Flip) ? PAGE_MARGIN : 0;
+			_detailFragment.ViewPager.PageMargin = TransitionEffect.In(TransitionEffect.FlipVertical, TransitionEffect.FlipHorizontal) ? PAGE_MARGIN : 0;
             _detailFragment.ViewPager.PageSelected += (s1, a1) =>
             {
                 OnPageSelected(a1.Position);

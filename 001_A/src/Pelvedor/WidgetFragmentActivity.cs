@@ -13,7 +13,6 @@ namespace Pelvedor
 	using global::Android.Views;
 	using global::Android.Views.Animations;
 	using global::Android.Widget;
-	using Pelvedor.Components.Animations;
 	using Pelvedor.Components.Fragments;
 	using Pelvedor.Components.Views;
 	using Core.Adapters;

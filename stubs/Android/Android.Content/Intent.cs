@@ -153,6 +153,8 @@ namespace Android.Content
 		public Intent PutExtra(string name, double value) { Put().PutDouble(name, value); return this; }
 		public Intent PutExtra(string name, string[] value) { Put().PutStringArray(name, value); return this; }
 		public Intent PutExtra(string name, IParcelable value) { Put().PutParcelable(name, value); return this; }
+		// Text with styling is kept as its characters.
+		public Intent PutExtra(string name, Java.Lang.ICharSequence value) { Put().PutString(name, value?.ToString()); return this; }
 
 		public string GetStringExtra(string name) { return extras?.GetString(name); }
 		public bool GetBooleanExtra(string name, bool defaultValue) { return extras == null ? defaultValue : extras.GetBoolean(name, defaultValue); }

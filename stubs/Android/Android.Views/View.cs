@@ -360,6 +360,33 @@ namespace Android.Views
 			return true;
 		}
 
+		// The next view that can take focus in the direction: the views of the window in tree order, the one after this
+		// (Forward, Down, Right) or before it (Backward, Up, Left); null at the end.
+		public View FocusSearch(FocusSearchDirection direction)
+		{
+			var order = new System.Collections.Generic.List<View>();
+			Collect(RootView, order);
+			int index = order.IndexOf(this);
+			bool back = direction == FocusSearchDirection.Backward || direction == FocusSearchDirection.Up || direction == FocusSearchDirection.Left;
+			for (int i = index + (back ? -1 : 1); i >= 0 && i < order.Count; i += back ? -1 : 1)
+			{
+				var v = order[i];
+				if (v != this && (v.Focusable || v.FocusableInTouchMode) && v.visibility == ViewStates.Visible && v.enabled)
+					return v;
+			}
+			return null;
+		}
+
+		static void Collect(View view, System.Collections.Generic.List<View> order)
+		{
+			order.Add(view);
+			var group = view as ViewGroup;
+			if (group == null || view.visibility != ViewStates.Visible)
+				return;
+			for (int i = 0; i < group.ChildCount; i++)
+				Collect(group.GetChildAt(i), order);
+		}
+
 		public virtual void ClearFocus()
 		{
 			SetFocused(false);

@@ -9,7 +9,6 @@ using Android.Graphics.Drawables;
 using Android.Graphics;
 using Java.Lang;
 using Android.Util;
-using GP.Android.Extensions;
 using Pelvedor.Helpers;
 
 

@@ -13,7 +13,6 @@ using Android.Views;
 using Android.Views.Animations;
 using Android.Widget;
 using Android.Webkit;
-using COMPASS;
 
 namespace Pelvedor.Widgets
 {

@@ -5,7 +5,6 @@ using Android.Widget;
 using Android.OS;
 using Java.Lang;
 using Android.Support.V4.View;
-using GP.Android.Extensions;
 
 namespace Pelvedor.Helpers.ListView
 {

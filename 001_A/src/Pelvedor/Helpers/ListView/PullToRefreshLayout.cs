@@ -7,7 +7,6 @@ using Java.Lang;
 using Android.Views;
 using Android.Support.V4.View;
 using Android.Widget;
-using GP.Android.Extensions;
 
 namespace Pelvedor.Helpers.ListView
 {
