@@ -1172,6 +1172,41 @@ namespace Pelvedor
 		#region Touch
 
 		/// <summary>
+		/// Lets the ancestors of the type take over the view's touches again (allow), or keeps them
+		/// from it while a gesture runs in the view.
+		/// </summary>
+		internal static void AllowParentTouches<TParent>(this View self, bool allow) where TParent : ViewGroup
+		{
+			for (var parent = self?.Parent; parent != null; parent = (parent as View)?.Parent)
+			{
+				var group = parent as TParent;
+				if (group != null)
+					group.RequestDisallowInterceptTouchEvent(!allow);
+			}
+		}
+
+		// The setters of the view's position and transformation under the names some screens use.
+		internal static void Set_Y(this View self, float y)
+		{
+			self.NotDestroyed(v => v.SetY(y));
+		}
+
+		internal static void Set_RotationY(this View self, float rotationY)
+		{
+			self.NotDestroyed(v => v.RotationY = rotationY);
+		}
+
+		internal static void Set_ScaleX(this View self, float scaleX)
+		{
+			self.NotDestroyed(v => v.ScaleX = scaleX);
+		}
+
+		internal static void Set_ScaleY(this View self, float scaleY)
+		{
+			self.NotDestroyed(v => v.ScaleY = scaleY);
+		}
+
+		/// <summary>
 		/// For a pager inside a scrolling list: once a move is more sideways than up or down, the
 		/// parents are asked not to take the touch, so the swipe reaches the pager.
 		/// </summary>

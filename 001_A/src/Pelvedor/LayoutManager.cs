@@ -19,6 +19,7 @@ using Android.Util;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
+using Orientation = Android.Widget.Orientation;
 using Pelvedor.DataModel;
 using Pelvedor.Expressions;
 using Pelvedor.Helpers;
