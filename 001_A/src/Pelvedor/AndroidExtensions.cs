@@ -104,9 +104,22 @@ namespace Pelvedor
 			MemoryUtils.DestroyBitmap(self);
 		}
 
+		/// <summary>
+		/// A changeable copy of the bitmap in its own pixel format.
+		/// </summary>
+		internal static Bitmap Copy(this Bitmap self)
+		{
+			return self.Copy(self.GetConfig(), true);
+		}
+
 		internal static bool Destroy(this Drawable self)
 		{
 			return MemoryUtils.DestroyDrawable(self);
+		}
+
+		internal static bool Destroy(this Drawable self, bool recycle)
+		{
+			return MemoryUtils.DestroyDrawable(self, true, recycle);
 		}
 
 		internal static void Release(this View self)
@@ -292,6 +305,66 @@ namespace Pelvedor
 			});
 		}
 
+		/// <summary>
+		/// The view itself when it is a TView, else the first TView among its descendants, depth first;
+		/// null when there is none.
+		/// </summary>
+		internal static TView FindViewOfType<TView>(this View self) where TView : View
+		{
+			if (MemoryUtils.IsDestroyed(self))
+				return null;
+			var found = self as TView;
+			var group = self as ViewGroup;
+			for (int i = 0; found == null && group != null && i < group.ChildCount; i++)
+				found = FindViewOfType<TView>(group.GetChildAt(i));
+			return found;
+		}
+
+		/// <summary>
+		/// Fills the owner's fields and properties marked [BindView(id)] with the views of those ids
+		/// under the view (the owner's own View when none is given); a view that is missing or of
+		/// another type leaves the member as it was.
+		/// </summary>
+		internal static void BindLayoutAttributes(this View view, object owner)
+		{
+			if (owner == null || MemoryUtils.IsDestroyed(view))
+				return;
+			const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+			for (var type = owner.GetType(); type != null && type != typeof(object); type = type.BaseType)
+			{
+				foreach (var field in type.GetFields(flags))
+				{
+					var bind = (BindViewAttribute)Attribute.GetCustomAttribute(field, typeof(BindViewAttribute));
+					var found = bind == null ? null : view.FindViewById(bind.ViewId);
+					if (found != null && field.FieldType.IsInstanceOfType(found))
+						field.SetValue(owner, found);
+				}
+				foreach (var property in type.GetProperties(flags))
+				{
+					var bind = (BindViewAttribute)Attribute.GetCustomAttribute(property, typeof(BindViewAttribute));
+					var found = bind == null || !property.CanWrite ? null : view.FindViewById(bind.ViewId);
+					if (found != null && property.PropertyType.IsInstanceOfType(found))
+						property.SetValue(owner, found);
+				}
+			}
+		}
+
+		internal static void BindLayoutAttributes(object owner, View view)
+		{
+			if (view == null && owner != null)
+			{
+				// The most derived View property (a screen's own View hides the fragment's).
+				for (var type = owner.GetType(); view == null && type != null; type = type.BaseType)
+				{
+					var property = type.GetProperty("View", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+					if (property != null && typeof(View).IsAssignableFrom(property.PropertyType) && property.GetIndexParameters().Length == 0)
+						view = property.GetValue(owner) as View;
+				}
+			}
+			if (view != null)
+				BindLayoutAttributes(view, owner);
+		}
+
 		internal static bool ContainsChild(this ViewGroup self, View child, bool recursive)
 		{
 			if (MemoryUtils.IsDestroyed(self) || child == null)
@@ -342,6 +415,16 @@ namespace Pelvedor
 		internal static TView MatchParentWidth<TView>(this TView self) where TView : View
 		{
 			return MatchParent(self, true, false);
+		}
+
+		internal static TView MatchParentHeight<TView>(this TView self) where TView : View
+		{
+			return MatchParent(self, false, true);
+		}
+
+		internal static TView WrapContentWidth<TView>(this TView self) where TView : View
+		{
+			return SetWrapped(self, true, false);
 		}
 
 		internal static TView SetWrapped<TView>(this TView self, bool width = true, bool height = true) where TView : View
@@ -817,7 +900,18 @@ namespace Pelvedor
 		internal static double Distance(this Color color, Color other)
 		{
 			int r = color.R - other.R, g = color.G - other.G, b = color.B - other.B;
-			return Math.Sqrt(r * r + g * g + b * b);
+			return System.Math.Sqrt(r * r + g * g + b * b);
+		}
+
+		/// <summary>
+		/// Runs the action on the object (e.g. to set up layout params where they are made) and
+		/// returns the object.
+		/// </summary>
+		internal static T With<T>(this T self, Action<T> action) where T : Java.Lang.Object
+		{
+			if (self != null && action != null)
+				action(self);
+			return self;
 		}
 
 		/// <summary>
@@ -834,6 +928,28 @@ namespace Pelvedor
 				colors[i] = stateColors[i].Value;
 			}
 			return new ColorStateList(states, colors);
+		}
+
+		/// <summary>
+		/// The image at the address (loaded through the drawable cache) as the view's background, after
+		/// the transform when one is given; nothing for an empty address.
+		/// </summary>
+		internal static TView SetBackgroundDrawable<TView>(this TView self, string imageUrl, Func<Drawable, Drawable> transform = null, CacheMode cacheMode = CacheMode.Lru) where TView : View
+		{
+			if (string.IsNullOrEmpty(imageUrl))
+				return self;
+			DrawableCache.LoadDrawable(self, imageUrl, d => self.NotDestroyed(v => v.Background = transform == null ? d : transform(d)), null, cacheMode);
+			return self;
+		}
+
+		/// <summary>
+		/// A drawable filled with the colour.
+		/// </summary>
+		internal static GradientDrawable ToGradientDrawable(this Color color)
+		{
+			var drawable = new GradientDrawable();
+			drawable.SetColor(color.ToArgb());
+			return drawable;
 		}
 
 		/// <summary>
@@ -855,7 +971,24 @@ namespace Pelvedor
 		/// A border of the colour and width around the view, over the colour of its current plain
 		/// background (if it has one).
 		/// </summary>
-		internal static TView SetBorder<TView>(this TView self, Color color, int width) where TView : View
+		/// <summary>
+		/// The border as above, with corners of the radius (in pixels).
+		/// </summary>
+		internal static TView SetBorder<TView>(this TView self, Color color, int width, float radius) where TView : View
+		{
+			self.NotDestroyed(v =>
+			{
+				var background = new GradientDrawable();
+				var current = v.Background as ColorDrawable;
+				background.SetColor(current != null ? current.Color.ToArgb() : Color.Transparent.ToArgb());
+				background.SetStroke(width, color);
+				background.SetCornerRadius(radius);
+				v.SetBackgroundDrawable(background);
+			});
+			return self;
+		}
+
+		internal static TView SetBorder<TView>(this TView self, Color color, int width = 1) where TView : View
 		{
 			self.NotDestroyed(v =>
 			{
@@ -907,6 +1040,82 @@ namespace Pelvedor
 		internal static TDrawable TintDrawable<TDrawable>(this TDrawable self, Color color, bool useAlpha = true) where TDrawable : Drawable
 		{
 			return SetColor(self, color, useAlpha);
+		}
+
+		#endregion
+
+		#region Fragments
+
+		/// <summary>
+		/// Shows the fragment in the container (in place of what the container showed) through the
+		/// fragment manager, with the enter and exit animations (resource ids; -1: none), and on the
+		/// back stack under the tag when addToBackStack.
+		/// </summary>
+		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, int containerId, global::Android.Support.V4.App.FragmentManager manager, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
+		{
+			if (fragment == null || manager == null)
+				return fragment;
+			var transaction = manager.BeginTransaction();
+			if (animationIn != -1 || animationOut != -1)
+				transaction.SetCustomAnimations(animationIn == -1 ? 0 : animationIn, animationOut == -1 ? 0 : animationOut);
+			transaction.Replace(containerId, fragment, tag);
+			if (addToBackStack)
+				transaction.AddToBackStack(tag);
+			transaction.CommitAllowingStateLoss();
+			return fragment;
+		}
+
+		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, View container, global::Android.Support.V4.App.FragmentManager manager, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
+		{
+			return DisplayAt(fragment, container.GenerateId().Id, manager, animationIn, animationOut, addToBackStack, tag);
+		}
+
+		// In a container of the parent fragment's view, as one of its child fragments.
+		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Support.V4.App.Fragment parent, int containerId, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
+		{
+			return DisplayAt(fragment, containerId, parent.ChildFragmentManager, animationIn, animationOut, addToBackStack, tag);
+		}
+
+		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Support.V4.App.Fragment parent, View container, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
+		{
+			return DisplayAt(fragment, container.GenerateId().Id, parent.ChildFragmentManager, animationIn, animationOut, addToBackStack, tag);
+		}
+
+		/// <summary>
+		/// Takes the fragment away through the fragment manager (its own when none is given), with the
+		/// animations (resource ids; -1: none).
+		/// </summary>
+		internal static void Destroy(this global::Android.Support.V4.App.Fragment fragment, int animationIn = -1, int animationOut = -1, global::Android.Support.V4.App.FragmentManager manager = null)
+		{
+			manager = manager ?? fragment?.FragmentManager;
+			if (fragment == null || manager == null)
+				return;
+			var transaction = manager.BeginTransaction();
+			if (animationIn != -1 || animationOut != -1)
+				transaction.SetCustomAnimations(animationIn == -1 ? 0 : animationIn, animationOut == -1 ? 0 : animationOut);
+			transaction.Remove(fragment);
+			transaction.CommitAllowingStateLoss();
+		}
+
+		/// <summary>
+		/// Detaches the fragment (its view goes, the manager keeps it to attach again) through the
+		/// fragment manager (its own when none is given), with the animations (resource ids; -1: none).
+		/// </summary>
+		internal static void Detach(this global::Android.Support.V4.App.Fragment fragment, int animationIn = -1, int animationOut = -1, global::Android.Support.V4.App.FragmentManager manager = null)
+		{
+			manager = manager ?? fragment?.FragmentManager;
+			if (fragment == null || manager == null)
+				return;
+			var transaction = manager.BeginTransaction();
+			if (animationIn != -1 || animationOut != -1)
+				transaction.SetCustomAnimations(animationIn == -1 ? 0 : animationIn, animationOut == -1 ? 0 : animationOut);
+			transaction.Detach(fragment);
+			transaction.CommitAllowingStateLoss();
+		}
+
+		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Support.V4.App.FragmentActivity activity, int containerId, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
+		{
+			return DisplayAt(fragment, containerId, activity.SupportFragmentManager, animationIn, animationOut, addToBackStack, tag);
 		}
 
 		#endregion
@@ -974,6 +1183,41 @@ namespace Pelvedor
 		#endregion
 
 		#region Touch
+
+		/// <summary>
+		/// Lets the ancestors of the type take over the view's touches again (allow), or keeps them
+		/// from it while a gesture runs in the view.
+		/// </summary>
+		internal static void AllowParentTouches<TParent>(this View self, bool allow) where TParent : ViewGroup
+		{
+			for (var parent = self?.Parent; parent != null; parent = (parent as View)?.Parent)
+			{
+				var group = parent as TParent;
+				if (group != null)
+					group.RequestDisallowInterceptTouchEvent(!allow);
+			}
+		}
+
+		// The setters of the view's position and transformation under the names some screens use.
+		internal static void Set_Y(this View self, float y)
+		{
+			self.NotDestroyed(v => v.SetY(y));
+		}
+
+		internal static void Set_RotationY(this View self, float rotationY)
+		{
+			self.NotDestroyed(v => v.RotationY = rotationY);
+		}
+
+		internal static void Set_ScaleX(this View self, float scaleX)
+		{
+			self.NotDestroyed(v => v.ScaleX = scaleX);
+		}
+
+		internal static void Set_ScaleY(this View self, float scaleY)
+		{
+			self.NotDestroyed(v => v.ScaleY = scaleY);
+		}
 
 		/// <summary>
 		/// For a pager inside a scrolling list: once a move is more sideways than up or down, the

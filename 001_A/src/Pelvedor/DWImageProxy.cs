@@ -6,6 +6,7 @@ using Android.OS;
 using Android.Util;
 using Log = System.Log;
 using Android.Views;
+using Log = System.Log;
 
 namespace Pelvedor
 {

@@ -288,6 +288,18 @@ namespace Pelvedor
 			return image.SetColor(style.Colors["ControlBackgroundColor"]);
 		}
 
+		// Tells the drawable cache that the view uses the drawable, so it is kept while the view lives.
+		internal static Drawable Register(this Drawable drawable, View view)
+		{
+			DrawableCache.RegisterDrawable(drawable, view);
+			return drawable;
+		}
+
+		internal static Drawable MakeColoredIcon(this Drawable image, int color)
+		{
+			return ImageHandler.MakeColoredIcon(image, color);
+		}
+
 		internal static bool CanColor(this Drawable image)
 		{
 			// Drawables other than DWBitmapDrawable are always treated as tintable;

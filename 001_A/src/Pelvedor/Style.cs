@@ -254,6 +254,12 @@ namespace Pelvedor
 			return theme.PickValueWithFallBack(keys, item);
 		}
 
+		// index: which of the keys gave the value.
+		internal string GetValueWithFallBack(string[] keys, out int index)
+		{
+			return theme.PickValueWithFallBack(keys, out index, item);
+		}
+
 		/// <summary>
 		/// Set on the item's style by the screen that hosts it (e.g. the action bar's height), and read
 		/// by the content to keep clear of it.
@@ -275,6 +281,11 @@ namespace Pelvedor
 		}
 
 		internal int ConvertDimension(int value)
+		{
+			return Theme.ConvertDimension(value);
+		}
+
+		internal int ConvertDimension(float value)
 		{
 			return Theme.ConvertDimension(value);
 		}

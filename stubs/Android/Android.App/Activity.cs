@@ -81,6 +81,11 @@ namespace Android.App
 		{
 		}
 
+		// Called when the activity's resume has completed, after OnResume.
+		protected virtual void OnPostResume()
+		{
+		}
+
 		protected virtual void OnPostCreate(Bundle savedInstanceState)
 		{
 		}
@@ -110,6 +115,18 @@ namespace Android.App
 		}
 
 		protected virtual void OnSaveInstanceState(Bundle outState)
+		{
+		}
+
+		// Asks the user for the permissions; the answer (the device's grants) comes to OnRequestPermissionsResult on the
+		// main looper.
+		public void RequestPermissions(string[] permissions, int requestCode)
+		{
+			var results = System.Array.ConvertAll(permissions, CheckSelfPermission);
+			new Handler(Looper.MainLooper).Post(() => OnRequestPermissionsResult(requestCode, permissions, results));
+		}
+
+		public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
 		{
 		}
 
@@ -247,8 +264,25 @@ namespace Android.App
 
 		internal void PerformStart() { OnStart(); }
 		internal void PerformRestart() { OnRestart(); }
-		internal void PerformResume() { OnResume(); }
-		internal void PerformPause() { OnPause(); }
+		internal void PerformResume()
+		{
+			OnResume();
+			IsResumed = true;
+			OnPostResume();
+		}
+		internal void PerformPause()
+		{
+			IsResumed = false;
+			OnPause();
+		}
+
+		// True between the end of a resume and the next pause.
+		public bool IsResumed { get; private set; }
+
+		public LayoutInflater LayoutInflater
+		{
+			get { return LayoutInflater.From(this); }
+		}
 		internal void PerformStop() { OnStop(); }
 		internal void PerformDestroy() { OnDestroy(); }
 		internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) { OnActivityResult(requestCode, resultCode, data); }

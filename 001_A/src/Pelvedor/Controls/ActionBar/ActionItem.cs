@@ -2,6 +2,7 @@ namespace Pelvedor.Controls.ActionBar {
     using global::Android.Views;
     using Com.NineOldAndroids.Animations;
     using global::Android.Graphics.Drawables;
+    using System;
 
     internal class ActionItem {
         /// <summary>
