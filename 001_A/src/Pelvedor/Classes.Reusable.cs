@@ -10,7 +10,6 @@ namespace Pelvedor
 	using Pelvedor.Expressions;
 	using System.Runtime.CompilerServices;
 
-	using Pelvedor.Images;
 	/// <summary>
 	/// Script-callable helpers for item templates. Scripts pick overloads by argument count, so
 	/// each arity is its own public method.

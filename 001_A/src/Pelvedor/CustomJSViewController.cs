@@ -16,8 +16,7 @@ using Pelvedor.Core;
 using Pelvedor.Core.Base;
 using Pelvedor.Widgets.DataList;
 using MitaDex;
-using MonoCross.Widgets.Core.Json;
-using MonoCross.Widgets.Core;
+using Pelvedor.UI;
 using Newtonsoft.Json.Linq;
 
 namespace Pelvedor
@@ -303,7 +302,7 @@ namespace Pelvedor
 
 		public void ShowAlert(string message)
 		{
-			AppData.Services.IUIService.ShowAlertMessage(string.Empty, message, new string[] { MonoCross.Utilities.L.S["OK"] }, null);
+			AppData.Services.IUIService.ShowAlertMessage(string.Empty, message, new string[] { L.S["OK"] }, null);
 		}
 
 		void FixTransparancyBug()

@@ -79,6 +79,78 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// The time alone for a moment of today, else the date in figures.
+		/// </summary>
+		internal static string FormatDatumOfTijd(this DateTime value)
+		{
+			var local = value.Kind == DateTimeKind.Utc ? value.ToLocalTime() : value;
+			return local.Date == DateTime.Today ? FormatTijd(local) : FormatDatumNormaalWithoutTime(local);
+		}
+
+		internal static string FormatDatumOfTijd(this DateTimeOffset value)
+		{
+			return FormatDatumOfTijd(value.LocalDateTime);
+		}
+
+		/// <summary>
+		/// Display function for values of the Time data type: the time of the value, "" for no value.
+		/// </summary>
+		internal static string FormatTime(object value)
+		{
+			return value == null || value is DBNull ? string.Empty : FormatTijd(MitaDex.Global.DBDateTime(value));
+		}
+
+		/// <summary>
+		/// How long ago, in whole units ("5 minutes ago", "3 hours ago", "2 days ago"); from a week on
+		/// (or for a date in the future) the date itself.
+		/// </summary>
+		internal static string FormatDateTimeToTimePassed(this DateTime value)
+		{
+			var ago = DateTime.Now - (value.Kind == DateTimeKind.Utc ? value.ToLocalTime() : value);
+			if (ago < TimeSpan.Zero || ago.TotalDays >= 7)
+				return FormatDatumNormaalWithoutTime(value);
+			if (ago.TotalMinutes < 1)
+				return "now";
+			if (ago.TotalHours < 1)
+				return TimeAgo((int)ago.TotalMinutes, "minute");
+			if (ago.TotalDays < 1)
+				return TimeAgo((int)ago.TotalHours, "hour");
+			return TimeAgo((int)ago.TotalDays, "day");
+		}
+
+		/// <summary>
+		/// As FormatDateTimeToTimePassed, rounded to the nearest unit and said as about ("about 2 hours ago").
+		/// </summary>
+		internal static string FormatDateTimeToTimePassedOngeveer(this DateTime value)
+		{
+			var ago = DateTime.Now - (value.Kind == DateTimeKind.Utc ? value.ToLocalTime() : value);
+			if (ago < TimeSpan.Zero || ago.TotalDays >= 7)
+				return FormatDatumNormaalWithoutTime(value);
+			if (ago.TotalMinutes < 1)
+				return "now";
+			if (ago.TotalMinutes < 59.5)
+				return "about " + TimeAgo((int)Math.Round(ago.TotalMinutes), "minute");
+			if (ago.TotalHours < 23.5)
+				return "about " + TimeAgo((int)Math.Round(ago.TotalHours), "hour");
+			return "about " + TimeAgo(Math.Max(1, (int)Math.Round(ago.TotalDays)), "day");
+		}
+
+		static string TimeAgo(int count, string unit)
+		{
+			return string.Format(CultureInfo.CurrentCulture, "{0} {1}{2} ago", count, unit, count == 1 ? string.Empty : "s");
+		}
+
+		/// <summary>
+		/// The three lines of an album (channel): its title, its author and its copyright line.
+		/// </summary>
+		internal static void ParseAlbumTitle(string title, string author, string copyright, out string textOne, out string textTwo, out string textThree)
+		{
+			textOne = title ?? string.Empty;
+			textTwo = author ?? string.Empty;
+			textThree = copyright ?? string.Empty;
+		}
+
+		/// <summary>
 		/// The date written out (day and month in words) in the current culture.
 		/// </summary>
 		internal static string FormatDatum(this DateTime value)
@@ -141,6 +213,15 @@ namespace Pelvedor
 		internal static T GetOrDefault<T>(this IList<T> list, int index, T defaultValue = default(T))
 		{
 			return list != null && index >= 0 && index < list.Count ? list[index] : defaultValue;
+		}
+
+		/// <summary>
+		/// The item at index, or the default (null) when the index lies outside the list, so that
+		/// stepping past either end gives no item.
+		/// </summary>
+		internal static T FromIndex<T>(this IList<T> list, int index)
+		{
+			return GetOrDefault(list, index);
 		}
 
 		/// <summary>

@@ -1246,7 +1246,7 @@ namespace Pelvedor
             return InternalCreateCmsDetailView(parent, activeList, activeItem, controllerType);
         }
 
-        internal static ApplicationItem CreateCmsSiblingView(ApplicationItem parent, CMSList activeList, CMSListContent activeItem, System.Type controllerType)
+        internal static ApplicationItem CreateCmsSiblingView(ApplicationItem parent, CMSList activeList, CMSListContent activeItem, System.Type controllerType = null)
         {
             Arg.NotNull("parent", parent);
             Arg.NotNull("activeList", activeList);

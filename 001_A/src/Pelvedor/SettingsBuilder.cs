@@ -4,8 +4,7 @@ using System.Data;
 using System.Linq;
 using Android.App;
 using Android.Content.PM;
-using FacebookDataConnector;
-using PCLHttpUtility;
+using static Pelvedor.FacebookDataConnector;
 
 namespace Pelvedor
 {
@@ -122,7 +121,7 @@ namespace Pelvedor
 
 		static SettingsRow BuildNotificationEnabledRow(String category, SettingsViewControllerNew controller)
 		{
-			var result = new UI.Native.SettingsRowSwitch(
+			var result = new SettingsRowSwitch(
 					(L.S["Enable notifications"]).OrWhenNullOrEmpty("Enable notifications"),
 					AppData.Services.INotificationService.NotificationsEnabled,
 					category);
@@ -387,7 +386,7 @@ namespace Pelvedor
 									{
 										// On success the user is promoted to Manager locally and
 										// stored back on the app.
-										user.AuthorizationLevel = Environment.AuthorizationLevel.Manager;
+										user.AuthorizationLevel = (int)Environment.AuthorizationLevel.Manager;
 										AppData.MitaDex.DreamApp.ApplicationUserInstance = user;
 										
 										UIManager.Execute(() => controller.OnUpgradeCodeEntered(true));
@@ -499,7 +498,7 @@ namespace Pelvedor
 
 			if (app.IsChatEnabled || app.ApplicationUserInstance.AccountId != Guid.Empty)
 			{
-				var result = new UI.Native.SettingsRowSwitch(L.S["Chat"],
+				var result = new SettingsRowSwitch(L.S["Chat"],
 							AppData.Services.INotificationService.NotificationsEnabled,
 							L.S["ACCOUNT"]);
 

@@ -19,6 +19,10 @@ namespace Pelvedor
 		{
 		}
 
+		public WidgetAttribute(string name, SizeType sizeType, string weergave) : this(name, (int)sizeType, weergave)
+		{
+		}
+
 		public WidgetAttribute(string name, int weergaveId, string weergave)
 		{
 			Name = name;

@@ -53,6 +53,25 @@ namespace Pelvedor.DataModel
 		/// </summary>
 		public Dictionary<string, string> Tokens { get; set; }
 
+		/// <summary>
+		/// Whether the account logged in with e-mail and password (the app's own user list) rather
+		/// than through an outside provider.
+		/// </summary>
+		public bool IsCMSUser { get; set; }
+
+		/// <summary>
+		/// The outside login provider the account logged in with; null for CMS users.
+		/// </summary>
+		public Pelvedor.Services.ApplicationUserAccountLoginProvider Provider { get; set; }
+
+		/// <summary>
+		/// No account is linked to this user, so a login is needed before it is authorized.
+		/// </summary>
+		internal bool RequiresLogin
+		{
+			get { return AccountId == Guid.Empty; }
+		}
+
 		[field: NonSerialized]
 		internal event EventHandler ApplicationUserDidUpdate;
 
