@@ -70,6 +70,15 @@ namespace Pelvedor
             return null;
         }
 
+        /// <summary>
+        /// A data connector registered for the widget under any data source id (the first one), or null.
+        /// </summary>
+        internal static Type FindDataconnector(string name)
+        {
+            var type = FindType(DataConnectors, name, 0, true);
+            return type != null ? type.type : null;
+        }
+
         internal static Type FindDataconnector(string name, int dataSourceID)
         {
             var type = FindType(DataConnectors, name, dataSourceID, false);

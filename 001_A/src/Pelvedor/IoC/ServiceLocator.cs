@@ -179,6 +179,11 @@ namespace Pelvedor.IoC
 			RegisterType(typeof(TServiceType), typeof(TServiceImplementationType), tag, registrationType, registerIfAlreadyRegistered, this);
 		}
 
+		public void RegisterType(Type serviceType, Type serviceImplementationType, object tag, RegistrationType registrationType)
+		{
+			RegisterType(serviceType, serviceImplementationType, tag, registrationType, false, this);
+		}
+
 		public void RegisterType(Type serviceType, Type serviceImplementationType, object tag, RegistrationType registrationType, bool registerIfAlreadyRegistered, object originalContainer)
 		{
 			Arg.NotNull("serviceType", serviceType);
