@@ -1027,7 +1027,7 @@ namespace Pelvedor
 			externals.Clear();
 			if (!string.IsNullOrEmpty(analyticsitem["googleanalytics"]))
 			{
-				var ga = DataManager.CreateInstance<IAnalytics>(global::Environment.Widgets.GoogleAnalyticsProvider);
+				var ga = DataManager.CreateInstance<IAnalytics>(Environment.Widgets.GoogleAnalyticsProvider);
 				if (ga != null)
 				{
 					ga.Setup(PropertyBag.From(analyticsitem.CustomProperties, "GA.").Add("TrackingCode", analyticsitem["googleanalytics"]));
@@ -1036,7 +1036,7 @@ namespace Pelvedor
 			}
 			if (!string.IsNullOrEmpty(analyticsitem["flurryanalytics"]))
 			{
-				var fa = DataManager.CreateInstance<IAnalytics>(global::Environment.Widgets.FlurryAnalyticsProvider);
+				var fa = DataManager.CreateInstance<IAnalytics>(Environment.Widgets.FlurryAnalyticsProvider);
 				if (fa != null)
 				{
 					fa.Setup(PropertyBag.From(analyticsitem.CustomProperties, "FA.").Add("ApiKey", analyticsitem["flurryanalytics"]));
@@ -1045,7 +1045,7 @@ namespace Pelvedor
 			}
 			if (!string.IsNullOrEmpty(analyticsitem["segmentio"]))
 			{
-				var sio = DataManager.CreateInstance<IAnalytics>(global::Environment.Widgets.SegmentioAnalyticsProvider);
+				var sio = DataManager.CreateInstance<IAnalytics>(Environment.Widgets.SegmentioAnalyticsProvider);
 				if (sio != null) {
 					sio.Setup(PropertyBag.From(analyticsitem.CustomProperties, "SIO.").Add("ApiKey", analyticsitem["segmentio"]));
 					externals.Register(sio);

@@ -94,9 +94,9 @@ namespace Pelvedor
 
 		/// <summary>
 		/// Takes every handler off the object's events (the delegate fields behind them, on its class and
-		/// its bases), so that nothing it raises later reaches a screen that has closed.
+		/// its bases), so that nothing it raises later reaches a screen that has closed. With a name, only that event.
 		/// </summary>
-		internal static void UnwireEvents(this object self)
+		internal static void UnwireEvents(this object self, string eventName = null)
 		{
 			if (self == null)
 				return;
@@ -105,6 +105,8 @@ namespace Pelvedor
 			{
 				foreach (var e in type.GetEvents(flags))
 				{
+					if (!string.IsNullOrEmpty(eventName) && e.Name != eventName)
+						continue;
 					var field = type.GetField(e.Name, flags);
 					if (field != null && typeof(Delegate).IsAssignableFrom(field.FieldType))
 						field.SetValue(self, null);

@@ -25,6 +25,18 @@ namespace Pelvedor
 			public static Guid Messages { get { return IdOf("Messages"); } }
 			public static Guid StoreDesigner { get { return IdOf("StoreDesigner"); } }
 
+			// The analytics providers, by the PelvedorID of their class. Flurry and Segment.io have no provider class
+			// in this code; their ids are made from the name as in IdOf, so no type answers to them.
+			public static readonly Guid GoogleAnalyticsProvider = GUID("a538c4eb-0ec0-4889-8f4d-a9e85285a0c7");
+			public static Guid FlurryAnalyticsProvider { get { return NameId("FlurryAnalytics"); } }
+			public static Guid SegmentioAnalyticsProvider { get { return NameId("SegmentioAnalytics"); } }
+
+			private static Guid NameId(string widget)
+			{
+				using (var md5 = MD5.Create())
+					return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes("widget:" + widget)));
+			}
+
 			private static Guid IdOf(string widget)
 			{
 				var app = AppData.MitaDex == null ? null : AppData.MitaDex.DreamApp;

@@ -647,7 +647,7 @@ namespace Pelvedor
                 .NotDestroyed(r => r
                     .OnLayout(() => DetectKeyboardChanges(r), false));
 
-            Pelvedor.Services.AdService.Inject(activity);
+            Pelvedor.AdService.Inject(activity);
 
             OnActivityWired.Dispatch(activity);
         }

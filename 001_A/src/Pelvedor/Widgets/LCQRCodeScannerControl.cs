@@ -4,7 +4,7 @@ using Android.Content;
 using Android.Widget;
 using Pelvedor.DataModel;
 using MitaDex;
-using Environment;
+using static Pelvedor.Environment;
 using Java.Util.Concurrent;
 using ZXing;
 

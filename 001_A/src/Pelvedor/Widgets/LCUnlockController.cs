@@ -5,7 +5,7 @@ using Android.Widget;
 using Pelvedor.DataModel;
 using Pelvedor.Widgets;
 using MitaDex;
-using Environment;
+using ContentLockType = Pelvedor.Environment.ContentLockType;
 
 namespace Pelvedor.Widgets {
 	/// <summary>

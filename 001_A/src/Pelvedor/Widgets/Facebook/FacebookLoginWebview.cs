@@ -3,8 +3,7 @@ using Android.OS;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using Environment;
-using SharedComponentsAndroid;
+using static Pelvedor.Environment;
 
 namespace Pelvedor.Widgets.Facebook
 {
@@ -87,7 +86,7 @@ namespace Pelvedor.Widgets.Facebook
             {
                 UIManager.Execute(() =>
                 {
-                    SetResult(Android.App.Result.Ok);
+                    SetResult(global::Android.App.Result.Ok);
                     Finish();
                 });
 

@@ -6,9 +6,8 @@ using Android.Views;
 using Android.Widget;
 using Pelvedor.DataModel;
 
-using Environment;
+using static Pelvedor.Environment;
 
-using DataProvider;
 
 namespace Pelvedor.Widgets.Login
 {
