@@ -107,7 +107,7 @@ namespace Pelvedor
 			// The role check is awaited only to refresh the user's state; its result is ignored
 			// and Unlock decides. Because this is async void, an exception thrown here cannot be
 			// caught by the caller.
-			await IApplicationUserAccountService.IsInRoleAsync(Environment.AuthorizationLevel.Authorized, true, "application");
+			await AppData.Services.IApplicationUserAccountService.IsInRoleAsync(Environment.AuthorizationLevel.Authorized, true, "application");
             Unlock(new ArgumentStore());
         }
 

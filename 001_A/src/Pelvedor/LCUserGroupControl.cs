@@ -104,7 +104,7 @@ namespace Pelvedor
 		private async void HandleUnlockContent(object sender, EventArgs e)
 		{
 			// The awaited result is discarded; only the Unlock that follows decides access.
-			await IApplicationUserAccountService.IsInRoleAsync(Environment.AuthorizationLevel.Authorized, true, "application");
+			await AppData.Services.IApplicationUserAccountService.IsInRoleAsync(Environment.AuthorizationLevel.Authorized, true, "application");
             Unlock(new ArgumentStore());
         }
 

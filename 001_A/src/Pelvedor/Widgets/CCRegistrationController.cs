@@ -88,7 +88,7 @@ namespace Pelvedor.Widgets
             // it lives as long as the fragment and not just its view.
             closeReceiver = new CloseBroadcastReceiver(Activity);
             closeReceiver.OnClose += (s, a) => {
-                UIService.DismissModalView (this);
+                AppData.Services.IUIService.DismissModalView (this);
             };
 
             // Loads the header a second time after AMSetupControls, so the web view shows it once
@@ -312,10 +312,10 @@ namespace Pelvedor.Widgets
 
         private void InitializeServices ()
         {
-            if (ApplicationService.CurrentApplication == null) {
+            if (AppData.Services.IApplicationService.CurrentApplication == null) {
                 throw new InvalidOperationException ("The application service does not seem to have a current application.");
             }
-            applicationSettingsService = Pelvedor.IoC.ServiceLocator.Default.Resolve<IApplicationSettingsService>(ApplicationService.CurrentApplication.Id);
+            applicationSettingsService = Pelvedor.IoC.ServiceLocator.Default.Resolve<IApplicationSettingsService>(AppData.Services.IApplicationService.CurrentApplication.Id);
         }
 
         /// <summary>
@@ -342,7 +342,7 @@ namespace Pelvedor.Widgets
                 return;
             }
             
-            UIService.ShowModalView (CreateTermsAndConditionsController (), new ModalViewOptions { ModalViewStyle = ModalViewStyle.CoverVertical });
+            AppData.Services.IUIService.ShowModalView (CreateTermsAndConditionsController (), new ModalViewOptions { ModalViewStyle = ModalViewStyle.CoverVertical });
         }
 
         /// <summary>
@@ -356,7 +356,7 @@ namespace Pelvedor.Widgets
 
             switch (LoginContext) {
             case "loyaltycard":
-                var ci = ApplicationService.CurrentApplication.Items.FirstOrDefault(x => x.WidgetId.DBGuid() == Pelvedor.Environment.Widgets.LoyaltyCard);
+                var ci = AppData.Services.IApplicationService.CurrentApplication.Items.FirstOrDefault(x => x.WidgetId.DBGuid() == Pelvedor.Environment.Widgets.LoyaltyCard);
                 if (ci != null) {
                     customerCardAppItem = ci;
                     return customerCardAppItem;

@@ -70,7 +70,7 @@ namespace Pelvedor.Widgets
             
             // The compose button is added only after the refreshed user is confirmed to be a Boss;
             // before that, btnComposeAction stays null.
-            var user = await CurrentUser.Update();
+            var user = await CurrentUser.ReloadAsync();
             if (user != null)
             {
                 applicationUserInstance = user;
@@ -116,8 +116,8 @@ namespace Pelvedor.Widgets
             base.OnResume();
             
             // Refreshes the list on return, for example after composing a message.
-            if (this.TemplateView != null) {
-                this.TemplateView.Update(true);
+            if (this.bjl != null) {
+                this.bjl.Update(true);
             }
         }
         
@@ -218,7 +218,7 @@ namespace Pelvedor.Widgets
                 {
                     // A null result counts as a failure; the retry from the alert starts a new
                     // delete, and its result is not awaited.
-                    var result = IPelvedorUsageService.DeletePushMessage(AppData.MitaDex.DreamApp.Id, message.Id);
+                    var result = AppData.Services.IPelvedorUsageService.DeletePushMessage(AppData.MitaDex.DreamApp.Id, message.Id);
 
                     if (result == null)
                     {
@@ -234,9 +234,9 @@ namespace Pelvedor.Widgets
 
                     // A successful delete refreshes the list here; the long-press handler also
                     // rebinds afterwards.
-                    if (TemplateView != null)
+                    if (bjl != null)
                     {
-                        TemplateView.Update(true); 
+                        bjl.Update(true); 
                     }
                     return true;
                 }

@@ -92,7 +92,7 @@ namespace Pelvedor.Controls.Pdf
 
         private string CreateCachePath()
         {
-            string _directory = IApplicationService.CurrentApplication.DrawingNo.ToUpperInvariant();
+            string _directory = AppData.Services.IApplicationService.CurrentApplication.DrawingNo.ToUpperInvariant();
 
             Java.IO.File dir = global::Android.OS.Environment.GetExternalStoragePublicDirectory(
                 global::Android.OS.Environment.DirectoryDownloads + "/" + _directory + "/");
