@@ -64,6 +64,23 @@ namespace Pelvedor
         public DateTime PublicationDate { get; set; }
 
         public DWTrack() { }
+
+        /// <summary>
+        /// The three lines a player shows: the title, the album's title and the artists. A title
+        /// written as "Artist - Title" without artists of its own is split in two.
+        /// </summary>
+        internal void ParseTrackTitle(out string title, out string subTitle, out string artist)
+        {
+            title = Title ?? string.Empty;
+            artist = Artists ?? string.Empty;
+            subTitle = Album != null && Album.Title != null ? Album.Title : string.Empty;
+            var dash = title.IndexOf(" - ", StringComparison.Ordinal);
+            if (artist.Length == 0 && dash > 0)
+            {
+                artist = title.Substring(0, dash).Trim();
+                title = title.Substring(dash + 3).Trim();
+            }
+        }
         /// <summary>
         /// The content must not be null; the album is optional and is stored as given.
         /// </summary>
