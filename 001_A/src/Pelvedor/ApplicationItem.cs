@@ -237,7 +237,7 @@ namespace Pelvedor
             : this(Guid.Empty, string.Empty, null)
         { }
 
-        public ApplicationItem(Guid id, string caption, Guid? parentId)
+        public ApplicationItem(Guid id, string caption, Guid? parentId = null)
         {
             Id = id;
             Caption = caption;

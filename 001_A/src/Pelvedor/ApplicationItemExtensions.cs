@@ -169,7 +169,7 @@ namespace Pelvedor
 		/// <param name="key">The key for the argument to return.</param>
 		/// <param name="defaultValue">The defaultValue to return if the instance does not contain an Argument with the specified key.</param>
 		/// <returns>The value for the argument, formatted accordingly and T converted (if needed) to type T, or the defaultValue if the instance does not contain an argument.</returns>
-		internal static T GetArgument<T>(this ApplicationItem instance, string key, T defaultValue)
+		internal static T GetArgument<T>(this ApplicationItem instance, string key, T defaultValue = default(T))
 		{
 			if (instance == null || instance.Arguments == null)
 			{

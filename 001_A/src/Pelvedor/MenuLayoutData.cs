@@ -465,7 +465,7 @@ namespace Pelvedor
             return null;
         }
 
-        internal bool ParsMenuWeergave(ApplicationItem ApplicationItem, bool continueOnEmptyColumn)
+        internal bool ParsMenuWeergave(ApplicationItem ApplicationItem, bool continueOnEmptyColumn = false)
         {
             if (ApplicationItem == null)
                 return false;

@@ -96,7 +96,7 @@ namespace Pelvedor.Widgets.DataList
         /// field with such a value. With no data the value check is skipped. Returns null if
         /// nothing fits.
         /// </summary>
-        protected virtual DataModel.AMDataField GetBestDefaultTitleField(CMSList cmsList, List<CMSListContent> flatData)
+        protected virtual DataModel.AMDataField GetBestDefaultTitleField(CMSList cmsList, List<CMSListContent> flatData = null)
         {
             // Included the names 'naam' and 'titel' because widgets already have the Dutch and English word covered.
             string[] suitableFieldNames = { "naam", "name", "titel", "title" };
