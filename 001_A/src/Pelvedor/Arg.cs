@@ -12,6 +12,14 @@ namespace Pelvedor
 	internal static class Arg
 	{
 		/// <summary>
+		/// The NotNull check called on the value itself: value.Assert("name").
+		/// </summary>
+		internal static void Assert(this object arg, string argumentName)
+		{
+			NotNull(argumentName, arg);
+		}
+
+		/// <summary>
 		/// Checks if the argument is not null.
 		/// </summary>
 		/// <param name="arg">The argument to check.</param>

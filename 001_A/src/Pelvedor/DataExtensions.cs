@@ -151,6 +151,15 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// Milliseconds since 1 January 1970 UTC (Java time), as MediaStore's date columns take it.
+		/// </summary>
+		internal static long ToMilisecondTime(this DateTime value)
+		{
+			var utc = value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : value;
+			return (long)(utc - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+		}
+
+		/// <summary>
 		/// The date written out (day and month in words) in the current culture.
 		/// </summary>
 		internal static string FormatDatum(this DateTime value)

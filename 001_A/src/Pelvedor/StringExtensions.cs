@@ -28,6 +28,12 @@ namespace Pelvedor
 			return string.Format(format, args);
 		}
 
+		/// <summary>The text with %xx escapes and '+' (a space) decoded; null stays null.</summary>
+		internal static string UrlDecode(this string value)
+		{
+			return value == null ? null : System.Net.WebUtility.UrlDecode(value);
+		}
+
 		internal static string EmptyIfNull(this string value)
 		{
 			return value ?? string.Empty;
