@@ -42,6 +42,8 @@ namespace Pelvedor
 			Mail = 4,
 			Functionality = 5,
 			Update = 6,
+			// A widget's own events (a web page starting to load); follows the groups above.
+			Widget = 7,
 		}
 
 		internal enum Actions
@@ -63,6 +65,8 @@ namespace Pelvedor
 			Follow = 14,
 			Like = 15,
 			Share = 16,
+			// A web widget starts loading a page of an outside server; follows the actions above.
+			VisitExternalServerBeginLoad = 17,
 		}
 
 		string UsagePath

@@ -24,7 +24,9 @@ namespace Pelvedor
 		Test,
 		Accept,
 		Production,
-		Local
+		Local,
+		// The runtime as the server runs it (to render apps); this app is never in it.
+		Server
 	}
 
     public enum ActionIcon

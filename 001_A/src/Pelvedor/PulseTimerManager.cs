@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RuntimeBase;
 using System.Threading;
 
 namespace Pelvedor

@@ -677,7 +677,7 @@ namespace Pelvedor {
 			var refreshToken = (this["RefreshToken"] != null) ? MitaDex.Global.DBString(this["RefreshToken"].Value) : string.Empty;
 			bool invalidRefresh = string.IsNullOrEmpty(refreshToken);
 			// we just have no working refresh token, this would only work on the server
-			if(AppData.Environment != PelvedorEnvironment.Server)
+			if(AppData.Environment != AMEnvironment.Server)
 			{
 				// Outside the server environment a refresh is never attempted. Callers only get
 				// the failure event, subject to the 10-second window.
