@@ -254,6 +254,27 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// Takes the item with the given id out of the app: out of Items and out of its parent's children.
+		/// </summary>
+		internal void RemoveById(Guid id)
+		{
+			var item = FindById(id);
+			if (item == null)
+				return;
+			Items.Remove(item);
+			if (item.Parent != null && item.Parent.Children != null)
+				item.Parent.Children.Remove(item);
+		}
+
+		/// <summary>
+		/// The id of the app's user (ApplicationUserInstance); empty when there is none.
+		/// </summary>
+		internal Guid UserId
+		{
+			get { return ApplicationUserInstance != null ? ApplicationUserInstance.Id : Guid.Empty; }
+		}
+
+		/// <summary>
 		/// The item with the given variable name. Names can repeat (in copies of a custom block), so the
 		/// one nearest to <paramref name="context"/> wins: first in its own subtree, then in the subtrees
 		/// of its parents, and last anywhere in the app.

@@ -11,13 +11,11 @@ namespace Pelvedor
 	using System.Net;
 	using Pelvedor.StaticResources;
 	using Pelvedor.IoC;
-	using Pelvedor.Runtime.Script.Interop;
 	using Pelvedor.Services;
 	using Microsoft.AspNet.SignalR.Client;
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;
     using global::Android.Webkit;
-    using Environment = Pelvedor.Runtime.Environment;
     using global::Android.App;
     using global::Android.Content;
 
