@@ -42,6 +42,8 @@ namespace Pelvedor
 			Mail = 4,
 			Functionality = 5,
 			Update = 6,
+			// A widget's own events (a web page starting to load); follows the groups above.
+			Widget = 7,
 		}
 
 		internal enum Actions
@@ -63,6 +65,8 @@ namespace Pelvedor
 			Follow = 14,
 			Like = 15,
 			Share = 16,
+			// A web widget starts loading a page of an outside server; follows the actions above.
+			VisitExternalServerBeginLoad = 17,
 		}
 
 		string UsagePath
@@ -1027,7 +1031,7 @@ namespace Pelvedor
 			externals.Clear();
 			if (!string.IsNullOrEmpty(analyticsitem["googleanalytics"]))
 			{
-				var ga = DataManager.CreateInstance<IAnalytics>(global::Environment.Widgets.GoogleAnalyticsProvider);
+				var ga = DataManager.CreateInstance<IAnalytics>(Environment.Widgets.GoogleAnalyticsProvider);
 				if (ga != null)
 				{
 					ga.Setup(PropertyBag.From(analyticsitem.CustomProperties, "GA.").Add("TrackingCode", analyticsitem["googleanalytics"]));
@@ -1036,7 +1040,7 @@ namespace Pelvedor
 			}
 			if (!string.IsNullOrEmpty(analyticsitem["flurryanalytics"]))
 			{
-				var fa = DataManager.CreateInstance<IAnalytics>(global::Environment.Widgets.FlurryAnalyticsProvider);
+				var fa = DataManager.CreateInstance<IAnalytics>(Environment.Widgets.FlurryAnalyticsProvider);
 				if (fa != null)
 				{
 					fa.Setup(PropertyBag.From(analyticsitem.CustomProperties, "FA.").Add("ApiKey", analyticsitem["flurryanalytics"]));
@@ -1045,7 +1049,7 @@ namespace Pelvedor
 			}
 			if (!string.IsNullOrEmpty(analyticsitem["segmentio"]))
 			{
-				var sio = DataManager.CreateInstance<IAnalytics>(global::Environment.Widgets.SegmentioAnalyticsProvider);
+				var sio = DataManager.CreateInstance<IAnalytics>(Environment.Widgets.SegmentioAnalyticsProvider);
 				if (sio != null) {
 					sio.Setup(PropertyBag.From(analyticsitem.CustomProperties, "SIO.").Add("ApiKey", analyticsitem["segmentio"]));
 					externals.Register(sio);
