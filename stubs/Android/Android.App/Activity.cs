@@ -118,18 +118,6 @@ namespace Android.App
 		{
 		}
 
-		// Asks the user for the permissions; the answer (the device's grants) comes to OnRequestPermissionsResult on the
-		// main looper.
-		public void RequestPermissions(string[] permissions, int requestCode)
-		{
-			var results = System.Array.ConvertAll(permissions, CheckSelfPermission);
-			new Handler(Looper.MainLooper).Post(() => OnRequestPermissionsResult(requestCode, permissions, results));
-		}
-
-		public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
-		{
-		}
-
 		protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data)
 		{
 		}

@@ -188,12 +188,6 @@ namespace Android.Content
 			}
 		}
 
-		// The stand-in device grants the app the permissions it asks for, as a device does at install.
-		public virtual Android.Content.PM.Permission CheckSelfPermission(string permission)
-		{
-			return Android.Content.PM.Permission.Granted;
-		}
-
 		public virtual void StartActivity(Intent intent)
 		{
 			ActivityThread.Start(null, intent, -1);
