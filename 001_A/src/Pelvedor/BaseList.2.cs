@@ -15,7 +15,6 @@ namespace Pelvedor
     using global::Android.Graphics.Drawables;
     using global::Android.Graphics;
     using Pelvedor.Core.Interfaces;
-    using Minoto.Core.Util;
 
     /// <summary>
     /// Generic list screen over BaseList&lt;TObject&gt;. TRoot must be a View, and TViewHolder must

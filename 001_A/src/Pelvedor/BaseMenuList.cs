@@ -13,7 +13,7 @@ namespace Pelvedor
 	partial class BaseMenuList<TViewHolder> : BaseList<ApplicationItem, LinearLayout, TViewHolder>
 		where TViewHolder : Java.Lang.Object, IViewHolder<ApplicationItem>
 	{
-		public BaseMenuList(int cellLayout) : this(cellLayout, Resource.Layout.List)
+		public BaseMenuList(int cellLayout) : base(layout: Resource.Layout.List, cellLayout: cellLayout)
 		{
 
 		}

@@ -123,6 +123,28 @@ namespace Pelvedor
 			return items == null || !items.Any();
 		}
 
+		/// <summary>Index of the first item the match accepts, or -1 when none does.</summary>
+		internal static int IndexOf(this System.Collections.IList items, Func<object, bool> match)
+		{
+			for (int i = 0; i < items.Count; i++)
+				if (match(items[i]))
+					return i;
+			return -1;
+		}
+
+		/// <summary>Index of the first item the match accepts, or -1 when none does.</summary>
+		internal static int IndexOf<T>(this List<T> items, Predicate<T> match)
+		{
+			return items.FindIndex(match);
+		}
+
+		/// <summary>Inserts the item at the index (appended when the index is past the end) and returns it.</summary>
+		internal static T Add<T>(this List<T> items, int index, T item)
+		{
+			items.Insert(Math.Max(0, Math.Min(index, items.Count)), item);
+			return item;
+		}
+
 		/// <summary>Calls the action for each item that is not null.</summary>
 		internal static void ForEachNotNull<T>(this IEnumerable<T> items, Action<T> action) where T : class
 		{

@@ -218,6 +218,15 @@ namespace Pelvedor
 				LoadHtml(content, applyTheme);
 		}
 
+		/// <summary>
+		/// Loads the page shown again (the refresh button); OnContent is raised again once it is in.
+		/// </summary>
+		internal void ReloadCurrentPage()
+		{
+			contentRaised = false;
+			Reload();
+		}
+
 		public void SetValue(string content, bool applyTheme)
 		{
 			LoadContent(content, applyTheme);

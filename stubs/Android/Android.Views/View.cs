@@ -641,6 +641,12 @@ namespace Android.Views
 
 		bool inLayout;
 
+		// Marks only this view for layout on the next pass; the parent is not told.
+		public virtual void ForceLayout()
+		{
+			IsLayoutRequested = true;
+		}
+
 		public virtual void RequestLayout()
 		{
 			if (inLayout)

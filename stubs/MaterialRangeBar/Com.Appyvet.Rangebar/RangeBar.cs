@@ -21,6 +21,7 @@ namespace Com.Appyvet.Rangebar
 		bool isRangeBar = true;
 		float pinRadius;
 		int tickColor;
+		int selectorColor;
 		int connectingLineColor;
 		int pinColor;
 		int pinTextColor;
@@ -95,6 +96,12 @@ namespace Com.Appyvet.Rangebar
 		public void SetPinRadius(float pinRadius)
 		{
 			this.pinRadius = pinRadius;
+			Invalidate();
+		}
+
+		public void SetSelectorColor(int selectorColor)
+		{
+			this.selectorColor = selectorColor;
 			Invalidate();
 		}
 

@@ -9,7 +9,7 @@ namespace Pelvedor.Controls
 	//Viewpager adapter
 	public sealed partial class ViewAdapter<T> : PagerAdapter
 	{
-		private Func<T, View> viewDelegate;
+		private Func<int, T, View> viewDelegate;
 		private int currentPosition;
 		private bool isDisposed;
 		private IList<T> data;
@@ -17,7 +17,7 @@ namespace Pelvedor.Controls
 		public ViewAdapter(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer){}
 
-		public ViewAdapter(IList<T> data, Func<T, View> viewDelegate)
+		public ViewAdapter(Func<int, T, View> viewDelegate, IList<T> data)
 		{
 			this.Data = data;
 			this.viewDelegate = viewDelegate;
@@ -26,6 +26,14 @@ namespace Pelvedor.Controls
 		internal IList<T> Data { get { return this.data; } set { this.data = value; } }
 
 		public T CurrentItem { get { return this.GetItem(this.currentPosition); } }
+
+		// A position outside the list gives default, like FragmentAdapter.GetElement.
+		public T GetItem(int position)
+		{
+			if (this.Data == null || position < 0 || position >= this.Data.Count)
+				return default(T);
+			return this.Data[position];
+		}
 
 		#region View pager implementation
 
@@ -41,7 +49,7 @@ namespace Pelvedor.Controls
 				return null;
 			// The view is added to the container here and the same object is returned as the page
 			// key; IsViewFromObject depends on that.
-			View view = Helpers.Invoke(this.viewDelegate, this.Data[position]);
+			View view = this.viewDelegate(position, this.Data[position]);
 			container.AddView(view);
 			return view;
 		}
@@ -53,13 +61,13 @@ namespace Pelvedor.Controls
 				View view = @object as View;
 				// Pages already released or of another type are skipped; any failure is logged,
 				// never rethrown.
-				if (!view.IsEmpty())
+				if (!view.IsNull())
 				{
 					container.RemoveView(view);
-					view.Clean();
+					view.Cleanup();
 				}
 			}
-			catch (System.Exception ex) { ExceptionLog.Write(ex); }
+			catch (System.Exception ex) { Log.Error(ex); }
 		}
 
 		public override bool IsViewFromObject(View view, Java.Lang.Object @object)
@@ -77,7 +85,7 @@ namespace Pelvedor.Controls
 				return;
 			// The list is swapped inside UI.Build, not directly, so the pager does not see it
 			// change mid-layout.
-			UI.Build(delegate { this.Data = elements; });
+			UIManager.Post(delegate { this.Data = elements; });
 		}
 
 		public override void SetPrimaryItem(View container, int position, Java.Lang.Object @object)

@@ -79,7 +79,7 @@ internal class ItemTemplateFragment<T> : BaseFragment
 
 		if (Layout == null)
 		{ //rotation retains the old layout
-			Layout = LayoutManager.BuildView(LayoutTemplate.LoadDefinition(Template), Activity, style: this.Style, fragment: this);
+			Layout = LayoutManager.BuildView(LayoutTemplate.LoadDefinition(Template), Activity, null, style: this.Style, parentFragment: this);
 		}
 		Layout.DataBind(Data);
 	}
