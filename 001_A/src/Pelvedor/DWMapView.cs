@@ -677,7 +677,7 @@ namespace Pelvedor
                 {
                     // The handler removes itself on the first LocationChanged event and then
                     // reruns the fit once, now that a position may be known.
-                    EventHandler<Android.Gms.Location.LocationEventArgs> handler = null;
+                    EventHandler<global::Android.Gms.Location.LocationEventArgs> handler = null;
                     handler = (sender, args) =>
                     {
                         locationService.LocationChanged -= handler;
