@@ -24,6 +24,7 @@ namespace Pelvedor
 			public static Guid Settings { get { return IdOf("Settings"); } }
 			public static Guid Messages { get { return IdOf("Messages"); } }
 			public static Guid StoreDesigner { get { return IdOf("StoreDesigner"); } }
+			public static Guid Form { get { return IdOf("Form"); } }
 
 			// The analytics providers, by the PelvedorID of their class. Flurry and Segment.io have no provider class
 			// in this code; their ids are made from the name as in IdOf, so no type answers to them.

@@ -34,7 +34,7 @@ namespace Pelvedor
 		internal override void Initialize ()
 		{
 			LinearLayout mBody = new LinearLayout(base.Context);
-			mBody.MatchParent(horizontal: true, vertical: true);
+			mBody.MatchParent(width: true, height: true);
 			mBody.Orientation  = Orientation.Vertical;
 
 			this.unlockButton  = new DWButton(this.unlockController.Activity);
@@ -53,7 +53,7 @@ namespace Pelvedor
 			mBody.AddView(this.unlockButton);
 
 			lblMessage = new DWLabel(this.unlockController.Activity);
-			lblMessage.TextAlignment = TextAlignment.Center;
+			lblMessage.TextAlignment = global::Android.Views.TextAlignment.Center;
 			lblMessage.SetTextColor(Theme.BodyColor);
 			LinearLayout.LayoutParams layoutParams2 = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent)
 			{

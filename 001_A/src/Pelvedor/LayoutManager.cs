@@ -707,11 +707,11 @@ namespace Pelvedor
             UIManager.Execute(() =>
             {
               ctl.Text = binding.DisplayName;
-              Linkify(ctl.Label, binding.Click);
+              Linkify(ctl.LabelView, binding.Click);
             });
 
           });
-          Linkify(ctl.Label, binding.Click);
+          Linkify(ctl.LabelView, binding.Click);
 
         }));
       }
@@ -1864,11 +1864,11 @@ namespace Pelvedor
         var appLauncher = new Pelvedor.Scripting.Application();
         // Checks run in order: email first, then URL, then phone number. A value that matches none
         // of them does nothing.
-        if (value.IsValidEmail())
+        if (Validation.IsValidEmail(value))
         {
           appLauncher.Email(value, string.Empty, string.Empty);
         }
-        else if (value.TryParseUrl(out String url))
+        else if (Validation.TryParseUrl(value, out String url))
         {
           // openExternal tries a system intent first and falls back to the in-app browser when no
           // intent can be created.
@@ -1886,7 +1886,7 @@ namespace Pelvedor
 
 
         }
-        else if (value.TryParsePhoneNumber(out url))
+        else if (Validation.TryParsePhoneNumber(value, out url))
         {
           appLauncher.Call(url);
 
@@ -2253,7 +2253,7 @@ namespace Pelvedor
       {
         // Unnamed cells get the name "ctl" followed by the control count plus 1. The name is
         // written back so event handlers can use it.
-        cell["name"] = cellname = "ctl{0:D}".Fill(layout.Controls.Count + 1);
+        cell["name"] = cellname = "ctl{0:D}".F(layout.Controls.Count + 1);
       }
 
       layout.RegisterControl(cellname, control);

@@ -22,5 +22,10 @@ namespace Android.OS
 		{
 			return Looper.Enqueue(action, delayMillis);
 		}
+
+		public void RemoveCallbacks(Action action)
+		{
+			Looper.Remove(action);
+		}
 	}
 }

@@ -101,5 +101,12 @@ namespace Android.OS
 				return true;
 			}
 		}
+
+		// Takes out the work not yet run that equals the given work.
+		internal void Remove(Action work)
+		{
+			lock (queue)
+				queue.RemoveAll(e => e.Work.Equals(work));
+		}
 	}
 }

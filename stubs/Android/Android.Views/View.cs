@@ -959,6 +959,13 @@ namespace Android.Views
 			return Handler.PostDelayed(action.Run, delayMillis);
 		}
 
+		// Posted work of this runnable not yet run is dropped.
+		public bool RemoveCallbacks(Java.Lang.IRunnable action)
+		{
+			Handler.RemoveCallbacks(action.Run);
+			return true;
+		}
+
 		// Clicks
 
 		public event EventHandler Click

@@ -105,7 +105,7 @@ namespace Pelvedor.Widgets
             btnConfirm.OnClick += HandleConfirmButtonClicked;
 			btnConfirm.SetHeight(38.Ios());
 			btnConfirm.SetMargins(20, 5, 20, 5);
-			spinner.SetBackgroundDrawable(lightGray.ToGradientDrawable(2, 0, new[] { lightGray, lightGray }));
+			spinner.SetBackgroundDrawable(AndroidExtensions.CreateGradient(lightGray, 2, 0, new[] { lightGray, lightGray }));
 			spinner.AddView(spin, new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));
             spinner.AddView(btnConfirm, new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, 38.Ios()));
             // Called once by hand so the unit label is set before the user touches the spinner.

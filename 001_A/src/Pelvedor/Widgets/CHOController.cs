@@ -115,7 +115,7 @@ namespace Pelvedor.Widgets
             {
                 return null;
             }
-            layout.DataBind();
+            layout.DataBind(null);
             return layout;
         }
 

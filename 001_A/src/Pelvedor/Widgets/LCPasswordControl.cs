@@ -71,7 +71,7 @@ namespace Pelvedor.Widgets {
 
 			txtPassword.Gravity = GravityFlags.CenterVertical;
 
-			txtPassword.SetBorder(new Color(txtPassword.CurrentHintTextColor), borderRadius: 10);
+			txtPassword.SetBorder(new Color(txtPassword.CurrentHintTextColor), 1, radius: 10);
 			txtPassword.SetPadding(15.Ios());
 			txtPassword.SetMargin(25.Ios());
 

@@ -170,7 +170,7 @@ namespace Pelvedor.Widgets.DataList
             Initialize();
         }
 
-        internal DLControl(int frame, DLDataContainer dataContainer)
+        internal DLControl(int artificialId, DLDataContainer dataContainer)
         {
             Arg.NotNull("dataContainer", dataContainer);
             DataContainer = dataContainer;

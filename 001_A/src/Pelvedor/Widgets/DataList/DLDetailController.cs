@@ -658,7 +658,7 @@ namespace Pelvedor.Widgets.DataList
                 template = (this[TemplateProperty].OrWhenNullOrEmpty(this["Formbuilder"]).OrWhenNullOrEmpty(this["screen"]).OrWhenNullOrEmpty(this["Layout"]));
 
                 // This really should be on its own widget, but we are already using it, components will have to change, and assets will have to be updated.
-                if (this.ApplicationItem.WidgetId.Equals(LijstWidgetController.FormWidgetId, StringComparison.CurrentCultureIgnoreCase)) // If in Formbuilder widget
+                if (this.ApplicationItem.WidgetId.Equals(global::Pelvedor.Environment.Widgets.Form.ToString(), StringComparison.CurrentCultureIgnoreCase)) // If in Formbuilder widget
                 {
                     // The form adjustment runs before the tablet lookup. On a tablet it also
                     // stores the adjusted text as formbuilder_Tablet, which the tablet lookup
@@ -1186,7 +1186,7 @@ namespace Pelvedor.Widgets.DataList
         }
 
         // Only checks whether this runs on the UI thread; it does not throw when it does not.
-        UIManager.CheckRunningOnUI(throwException: false);
+        UIManager.CheckRunningOnUI(false);
         if (!AndroidExtensions.IsDestroyed(ScrollView))
         {
             ScrollView.RemoveAllViews();
@@ -1391,7 +1391,7 @@ namespace Pelvedor.Widgets.DataList
             return null;
         }
 
-        var listController = this.ApplicationItem.FindParentOfControllerType(typeof(DLController), false);
+        var listController = DataManager.FindParentOfControllerType(this.ApplicationItem, typeof(DLController), false);
         var cmsList = this.ActiveCMSList;
         if (listController != null && cmsList != null)
         {
