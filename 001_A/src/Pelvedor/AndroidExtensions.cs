@@ -520,6 +520,23 @@ namespace Pelvedor
 			return self;
 		}
 
+		internal static TView SetMarginBottom<TView>(this TView self, int margin) where TView : View
+		{
+			if (MemoryUtils.IsDestroyed(self))
+				return self;
+			var lp = MarginsOf(self);
+			lp.BottomMargin = margin;
+			self.LayoutParameters = lp;
+			return self;
+		}
+
+		/// <summary>The top margin of the view's layout parameters; 0 when they have no margins.</summary>
+		internal static int GetMarginTop(this View self)
+		{
+			var lp = self.LayoutParameters as ViewGroup.MarginLayoutParams;
+			return lp == null ? 0 : lp.TopMargin;
+		}
+
 		internal static TView SetMarginLeft<TView>(this TView self, int margin) where TView : View
 		{
 			if (MemoryUtils.IsDestroyed(self))

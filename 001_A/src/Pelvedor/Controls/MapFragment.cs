@@ -81,6 +81,9 @@ namespace Pelvedor.Controls
 
 		internal bool AddMarkerToCenter { get; set; }
 
+		// The user's own position is drawn on the map once it is ready.
+		internal bool ShowCurrentLocation { get; set; }
+
 		internal bool DetailEnabled { get; set; }
 		internal string DetailTitle { get; set; }
 		internal string DetailSubtitle { get; set; }
@@ -104,11 +107,12 @@ namespace Pelvedor.Controls
 			});
 		}
 
-		public MapFragment(LatLng center, float zoom = 15f, bool addMarkerToCenter = true) : this()
+		public MapFragment(LatLng center, float zoom = 15f, bool addMarkerToCenter = true, bool showCurrentLocation = false) : this()
 		{
 			_zoom = zoom;
 			_center = center;
 			AddMarkerToCenter = addMarkerToCenter;
+			ShowCurrentLocation = showCurrentLocation;
 		}
 
 		public override void OnCreate(Bundle savedInstanceState)
@@ -407,7 +411,10 @@ namespace Pelvedor.Controls
 					_googleMap = mapReadyCallback.Map;
 
 					if (!_googleMap.IsDisposed())
+					{
 						_googleMap.SetOnMapLoadedCallback(this);
+						_googleMap.MyLocationEnabled = ShowCurrentLocation;
+					}
 
 					if (OnMapView != null)
 						OnMapView(_mapView);

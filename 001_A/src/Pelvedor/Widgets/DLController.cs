@@ -136,7 +136,7 @@ namespace Pelvedor.Widgets
                 this.btnToggleView.Click += HandleToggleViewButtonClicked;
                 this.btnToggleView.SetBackgroundDrawable(ImageHandler.GetResourceDrawable(Resource.Drawable.bg_default_nostroke));
                 this.btnToggleView.SetPadding(2, 2, 2, 2);
-                this.btnToggleView.SetScaleType(Widget.ImageView.ScaleType.CenterInside);
+                this.btnToggleView.SetScaleType(global::Android.Widget.ImageView.ScaleType.CenterInside);
                 this.btnToggleView.Visibility = ViewStates.Gone;
             }
 
@@ -578,9 +578,9 @@ namespace Pelvedor.Widgets
             {
                 if (dataContainer == null)
                 {
-                    if (this.dataSource == null)
-                        this.dataSource = this.FindDataSource<IDataSource>();
-                    dataContainer = dataSource as DLDataContainer;
+                    if (this.bjl == null)
+                        this.bjl = this.FindDataSource<IDataSource>();
+                    dataContainer = bjl as DLDataContainer;
                     if (dataContainer == null)
                     {
                         Log.Debug("using empty datacontainer. Should have been set earlier!");

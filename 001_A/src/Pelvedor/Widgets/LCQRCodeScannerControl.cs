@@ -89,7 +89,7 @@ namespace Pelvedor.Widgets {
 
 			// Only one scanner fragment is ever attached to this control.
 			if (_scanner == null) {
-				_scanner = new ScannerFragment(HandleScanResult, widget: unlockController).DisplayAt(this);
+				_scanner = new ScannerFragment(HandleScanResult, controller: unlockController).DisplayAt(this);
 			}
 		}
 

@@ -199,7 +199,7 @@ namespace Pelvedor.Widgets {
 
 				// The item is removed and shown again so it is rebuilt with the content unlocked.
 				UIManager.Pop(ApplicationItem);
-				UIManager.Display(ApplicationItem, back: true);
+				UIManager.Display(ApplicationItem);
 			}
 		}
 
