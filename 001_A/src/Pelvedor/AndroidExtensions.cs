@@ -530,6 +530,19 @@ namespace Pelvedor
 			return self;
 		}
 
+		/// <summary>
+		/// The height the view takes at the given width (a width below 0, such as WrapContent, leaves
+		/// the width free), with no bound on the height.
+		/// </summary>
+		internal static int MeasureHeight(this View self, int width)
+		{
+			if (MemoryUtils.IsDestroyed(self))
+				return 0;
+			var widthSpec = width >= 0 ? View.MeasureSpec.MakeMeasureSpec(width, MeasureSpecMode.Exactly) : View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified);
+			self.Measure(widthSpec, View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified));
+			return self.MeasuredHeight;
+		}
+
 		/// <summary>The top margin of the view's layout parameters; 0 when they have no margins.</summary>
 		internal static int GetMarginTop(this View self)
 		{

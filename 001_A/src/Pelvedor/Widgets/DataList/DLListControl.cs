@@ -684,7 +684,7 @@ namespace Pelvedor.Widgets.DataList
                 this._featuredItems.OnView = this.CreateTemplateView;
                 this._featuredItems.OnClick = this.ItemSelected;
 
-                var template = LayoutTemplate.LoadDefinition(FeaturedItemsTemplate).BuildView(Activity, style: Style, mFragment: this);
+                var template = LayoutManager.BuildView(LayoutTemplate.LoadDefinition(FeaturedItemsTemplate), Activity, null, Style, this);
                 if (this.ActiveData != null)
                 {
                     template.DataBind(this.ActiveData.FirstOrDefault(), true);
@@ -711,7 +711,7 @@ namespace Pelvedor.Widgets.DataList
                 this._layoutDef = LayoutTemplate.LoadDefinition(FeaturedItemsTemplate);
             }
 
-            var template = _layoutDef.BuildView(Activity, style: Style, mFragment: this);
+            var template = LayoutManager.BuildView(_layoutDef, Activity, null, Style, this);
 
             template.DataBind(item, false);
             return template.VisualRoot;
