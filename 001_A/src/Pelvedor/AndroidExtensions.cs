@@ -520,6 +520,36 @@ namespace Pelvedor
 			return self;
 		}
 
+		internal static TView SetMarginBottom<TView>(this TView self, int margin) where TView : View
+		{
+			if (MemoryUtils.IsDestroyed(self))
+				return self;
+			var lp = MarginsOf(self);
+			lp.BottomMargin = margin;
+			self.LayoutParameters = lp;
+			return self;
+		}
+
+		/// <summary>
+		/// The height the view takes at the given width (a width below 0, such as WrapContent, leaves
+		/// the width free), with no bound on the height.
+		/// </summary>
+		internal static int MeasureHeight(this View self, int width)
+		{
+			if (MemoryUtils.IsDestroyed(self))
+				return 0;
+			var widthSpec = width >= 0 ? View.MeasureSpec.MakeMeasureSpec(width, MeasureSpecMode.Exactly) : View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified);
+			self.Measure(widthSpec, View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified));
+			return self.MeasuredHeight;
+		}
+
+		/// <summary>The top margin of the view's layout parameters; 0 when they have no margins.</summary>
+		internal static int GetMarginTop(this View self)
+		{
+			var lp = self.LayoutParameters as ViewGroup.MarginLayoutParams;
+			return lp == null ? 0 : lp.TopMargin;
+		}
+
 		internal static TView SetMarginLeft<TView>(this TView self, int margin) where TView : View
 		{
 			if (MemoryUtils.IsDestroyed(self))
