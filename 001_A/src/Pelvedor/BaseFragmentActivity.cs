@@ -206,7 +206,7 @@ namespace Pelvedor
             }
             catch (Java.Lang.IllegalStateException ex) //Inner Exception stopping FragmentActivity, probably fragment transaction stuff...
             {
-                ex.Debug(message: "Inner Exception stopping FragmentActivity, probably fragment transaction stuff...");
+                ex.Debug(msg: "Inner Exception stopping FragmentActivity, probably fragment transaction stuff...");
             }
         }
 
@@ -225,7 +225,7 @@ namespace Pelvedor
             }
             catch (Java.Lang.IllegalStateException ex) //Inner Exception destroying FragmentActivity, probably fragment transaction stuff...
             {
-                ex.Debug(message: "Inner Exception destroying FragmentActivity, probably fragment transaction stuff...");
+                ex.Debug(msg: "Inner Exception destroying FragmentActivity, probably fragment transaction stuff...");
             }
         }
 

@@ -51,7 +51,7 @@ namespace Pelvedor
 		public NextPageDelegate GetNextPage { get; set; }
 
 		public BasePagingDataSource(NetworkRequest request, UrlCache<string, TData> cacheInstance, HasNextPageDelegate hasNextPage, NextPageDelegate getNextPage, CreateCacheKeyDelegate createCacheKeyDelegate = null)
-			: base(request, cacheInstance)
+			: base(request, cacheInstance, createCacheKeyDelegate)
 		{
 			originalRequest = request;
 

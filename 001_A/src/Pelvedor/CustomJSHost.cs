@@ -488,7 +488,7 @@ namespace Pelvedor
                                 var bitmap = e.Result as Bitmap;
                                 if (bitmap != null)
                                 {
-                                    byte[] bArr = bitmap.ToArray();
+                                    byte[] bArr = ImageUtils.BitmapToByteArray(bitmap);
 
                                     var imageString = string.Format("data:image/png;base64, {0}", Convert.ToBase64String(bArr));
                                     if (parameters.AllKeys.Contains("callbackIdentifier") && IsLoaded("core"))

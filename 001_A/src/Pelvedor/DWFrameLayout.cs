@@ -64,7 +64,7 @@ namespace Pelvedor
             catch (Exception error)
             {
                 System.Log.Debug("Error: Cannot draw DWFrameLayout");
-                error.Debug(withStackTrace:false);
+                error.Debug(showStackTrace:false);
             }
         }
 

@@ -95,7 +95,7 @@ namespace Pelvedor
 			imageFrame.LayoutParameters = new ViewGroup.LayoutParams (ViewGroup.LayoutParams.MatchParent, AndroidExtensions.Ios (80));
 
 			ivImage = new DWImageView (Context);
-			ivImage.MatchParent (withPadding: true, makeClickable: true);
+			ivImage.MatchParent ().Clickable = true;
 			ivImage.SetScaleType (global::Android.Widget.ImageView.ScaleType.CenterInside);
 			ivImage.SetAdjustViewBounds (true);
 
@@ -319,7 +319,7 @@ namespace Pelvedor
 
 					string extension = "jpg";
 					// Any type that is not JPEG is re-encoded and stored as png.
-					if (bmOptions.OutMimeType.ContainsAny ("jpg", "jpeg"))
+					if ((bmOptions.OutMimeType.Contains ("jpg") || bmOptions.OutMimeType.Contains ("jpeg")))
 						extension = "jpg";
 					else
 						extension = "png";

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Util;
 using Log = System.Log;
 using Android.Views;
-using Log = System.Log;
 
 namespace Pelvedor
 {

@@ -132,15 +132,6 @@ namespace Pelvedor
         /// </summary>
         private object filelock = new object();
         /// <summary>
-        /// A cache whose stored files never count as fresh: online, each request downloads again; the
-        /// stored data stands in meanwhile and when offline.
-        /// </summary>
-        public UrlCache(int capacity, string cacheName, TData defaultData, ProcessDataDelegate processData)
-            : this(capacity, cacheName, defaultData, processData, TimeSpan.Zero)
-        {
-        }
-
-        /// <summary>
         /// Creates a UrlCache
         /// </summary>
         /// <param name="capacity">Maximum number of items in this cache.</param>

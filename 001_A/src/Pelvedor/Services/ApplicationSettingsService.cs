@@ -245,7 +245,7 @@ namespace Pelvedor.Services
 								// Rows are keyed by StorageKey, and duplicate keys in the file
 								// make ToDictionary throw. This dictionary is case sensitive,
 								// unlike the fallback below.
-								dictionary = dataTable.ConvertTo<AMUserSetting>().ToDictionary(setting => setting.StorageKey, setting => setting);
+								dictionary = DBHelper.ConvertTo<AMUserSetting>(dataTable).ToDictionary(setting => setting.StorageKey, setting => setting);
 							}
 						}
 					});
