@@ -13,7 +13,6 @@ using Android.Views;
 using Pelvedor;
 using Pelvedor.DataModel;
 using Pelvedor.Droid;
-using DEParser.Db.Objects;
 using Size = System.Drawing.Size;
 using Uri = Android.Net.Uri;
 
@@ -133,14 +132,14 @@ namespace Pelvedor
             var valueIsGuid = Guid.TryParse(name, out imageId);
             if (valueIsGuid)
             {
-                url = AppData.GetImageUrl(imageId.ToString(), imageSize: (int)size);
+                url = AppData.GetImageUrl(imageId.ToString(), size: (int)size);
                 // The Mobile size uses the bare name as its cache key, so cached entries for that
                 // size stay valid; other sizes add ".Size".
                 cacheKey = size == ImageRequestSize.Mobile ? name : string.Format("{0}.{1}", name, Enum.ToObject(typeof(ImageRequestSize), size));
             }
             else
             {
-                url = AppData.GetImageDownloadURL(name, imageSize: (int)size);
+                url = AppData.GetImageDownloadURL(name, size: (int)size);
                 if (url == null)
                 {
                     return null;

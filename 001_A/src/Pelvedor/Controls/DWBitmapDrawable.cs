@@ -23,6 +23,7 @@ namespace Pelvedor.Controls
 			: base(InConfig(bitmap, config))
 		{
 			ImageID = imageId ?? string.Empty;
+			BitmapConfig = config;
 		}
 
 		static Bitmap InConfig(Bitmap bitmap, Bitmap.Config config)
@@ -33,5 +34,15 @@ namespace Pelvedor.Controls
 		}
 
 		internal string ImageID { get; set; }
+
+		/// <summary>
+		/// The pixel format asked for this drawable (copies such as crops keep it); without one, the bitmap's own.
+		/// </summary>
+		internal Bitmap.Config BitmapConfig
+		{
+			get { return bitmapConfig ?? Bitmap?.GetConfig(); }
+			set { bitmapConfig = value; }
+		}
+		Bitmap.Config bitmapConfig;
 	}
 }
