@@ -24,12 +24,12 @@ namespace Pelvedor.Storage
         private static readonly string[] SimulatorFiles = new string[] { StringTable.Get(244782) };
 
         /// <summary>
-        /// Only matches while AppState.IsSimulator is set, so on a device every file name resolves
+        /// Only matches while AppData.IsSimulator is set, so on a device every file name resolves
         /// into the normal cache folder.
         /// </summary>
         private static bool IsSimulatorFile(string fileName)
         {
-            if (AppState.IsSimulator)
+            if (AppData.IsSimulator)
             {
                 return SimulatorFiles.Contains(fileName, StringComparer.OrdinalIgnoreCase);
             }
@@ -42,7 +42,7 @@ namespace Pelvedor.Storage
         /// </summary>
         private static string GetFilePath(ApplicationInfo appInfo, string fileName)
         {
-            string folder = appInfo != null ? appInfo.CacheFolder : Platform.CacheFolder;
+            string folder = appInfo != null ? appInfo.CacheFolder : SystemInfo.CacheFolder;
             if (folder == null)
             {
                 return null;
@@ -51,13 +51,13 @@ namespace Pelvedor.Storage
             {
                 // Without the simulator configuration entry the error is logged and the regular
                 // cache folder is used instead.
-                if (string.IsNullOrEmpty(AppHost.Current.SimulatorConfiguration[StringTable.Get(244080)]))
+                if (string.IsNullOrEmpty(RuntimeBase.Base.SimulatorConfiguration[StringTable.Get(244080)]))
                 {
                     Logger.Error(StringTable.Get(244111));
                 }
                 else
                 {
-                    folder = Path.Combine(AppHost.Current.SimulatorConfiguration[StringTable.Get(244080)], Platform.GetSetting(StringTable.Get(224915)) ?? StringTable.Get(155026));
+                    folder = Path.Combine(RuntimeBase.Base.SimulatorConfiguration[StringTable.Get(244080)], SystemInfo.LoadSetting(StringTable.Get(224915)) ?? StringTable.Get(155026));
                     // The application Id subfolder is added only for a real application; a null
                     // appInfo or ApplicationInfo.Empty shares the common simulator folder.
                     if (appInfo != null && appInfo != ApplicationInfo.Empty)
@@ -120,6 +120,30 @@ namespace Pelvedor.Storage
         }
 
         /// <summary>
+        /// A cache folder loses all its files (subfolders included) except those named in except; a
+        /// cache file is deleted as DeleteFile does.
+        /// </summary>
+        internal static void DeleteFiles(ApplicationInfo appInfo, string path, string[] except)
+        {
+            lock (SyncRoot)
+            {
+                string folderPath = GetFilePath(appInfo, path);
+                if (folderPath == null || !Directory.Exists(folderPath))
+                {
+                    DeleteFile(appInfo, path);
+                    return;
+                }
+                foreach (var file in Directory.GetFiles(folderPath, "*", SearchOption.AllDirectories))
+                {
+                    if (except == null || !except.Contains(Path.GetFileName(file), StringComparer.OrdinalIgnoreCase))
+                    {
+                        DeleteFile(file);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// Resolves fileName through GetFilePath, so the simulator redirect also applies to
         /// deletes.
         /// </summary>
@@ -153,7 +177,7 @@ namespace Pelvedor.Storage
                     }
                     catch
                     {
-                        if (AppState.IsSimulator)
+                        if (AppData.IsSimulator)
                         {
                             Logger.Error(StringTable.Get(244270), filePath);
                         }
@@ -264,7 +288,7 @@ namespace Pelvedor.Storage
             {
                 return true;
             }
-            if (!AppState.IsSimulator)
+            if (!AppData.IsSimulator)
             {
                 return false;
             }
@@ -273,7 +297,7 @@ namespace Pelvedor.Storage
 
         internal static void UpdateFile(ApplicationInfo appInfo, string fileName, Action<string> update, Action<string> create = null)
         {
-            using (new PerformanceScope(StringTable.Get(244453) + fileName, false))
+            using (new PerformanceTimer(StringTable.Get(244453) + fileName, false))
             {
                 lock (SyncRoot)
                 {
@@ -318,7 +342,7 @@ namespace Pelvedor.Storage
         /// <summary>
         /// A null cipher makes this a silent no-op and nothing is written.
         /// </summary>
-        internal static void WriteEncrypted(ApplicationInfo appInfo, string fileName, StreamCipher cipher, MemoryStream content)
+        internal static void WriteEncrypted(ApplicationInfo appInfo, string fileName, CoffeeEncryption cipher, MemoryStream content)
         {
             if (cipher == null)
             {
@@ -328,7 +352,7 @@ namespace Pelvedor.Storage
             {
                 using (var encrypted = new MemoryStream())
                 {
-                    cipher.Encrypt(content, encrypted);
+                    cipher.EncryptStream(content, encrypted);
                     // The content goes through the temp-file write path of WriteFile; keepBackup
                     // is off, so the previous file is replaced with no backup.
                     encrypted.Position = 0L;
@@ -344,7 +368,7 @@ namespace Pelvedor.Storage
         /// </summary>
         internal static void WriteFile(ApplicationInfo appInfo, string fileName, Action<string> write, bool keepBackup = false)
         {
-            using (new PerformanceScope(StringTable.Get(244468) + fileName, false))
+            using (new PerformanceTimer(StringTable.Get(244468) + fileName, false))
             {
                 lock (SyncRoot)
                 {
@@ -499,7 +523,7 @@ namespace Pelvedor.Storage
         /// If decryption throws SecurityException, the raw file bytes are copied into content
         /// instead. Either way content is rewound so callers read from the start.
         /// </summary>
-        internal static void ReadEncrypted(ApplicationInfo appInfo, string fileName, StreamCipher cipher, MemoryStream content)
+        internal static void ReadEncrypted(ApplicationInfo appInfo, string fileName, CoffeeEncryption cipher, MemoryStream content)
         {
             lock (SyncRoot)
             {
@@ -511,7 +535,7 @@ namespace Pelvedor.Storage
                         {
                             try
                             {
-                                cipher.Decrypt(input, content);
+                                cipher.DecryptStream(input, content);
                             }
                             catch (SecurityException)
                             {
@@ -536,7 +560,7 @@ namespace Pelvedor.Storage
         /// </summary>
         internal static List<string> CleanupFiles(ApplicationInfo appInfo, string searchPattern, int maxAgeHours = 8, bool keepFiles = false, int maxFiles = 3)
         {
-            string folder = appInfo != null ? appInfo.CacheFolder : Platform.CacheFolder;
+            string folder = appInfo != null ? appInfo.CacheFolder : SystemInfo.CacheFolder;
             var files = new List<string>();
             if (string.IsNullOrEmpty(searchPattern))
             {
@@ -600,7 +624,7 @@ namespace Pelvedor.Storage
         {
             lock (SyncRoot)
             {
-                if (!Platform.CacheFolder.Contains(StringTable.Get(244561)))
+                if (!SystemInfo.CacheFolder.Contains(StringTable.Get(244561)))
                 {
                     return;
                 }
@@ -608,9 +632,9 @@ namespace Pelvedor.Storage
                 {
                     var removedFolders = new List<string>();
                     var movedFolders = new List<string>();
-                    var cacheFolder = new DirectoryInfo(Platform.CacheFolder);
+                    var cacheFolder = new DirectoryInfo(SystemInfo.CacheFolder);
                     cacheFolder.GetDirectories()
-                        .Where(directory => FolderNames.IsApplicationFolder(directory.Name) || directory.Name.Equals(StringTable.Get(91267), StringComparison.OrdinalIgnoreCase))
+                        .Where(directory => Validation.IsValidDrawingNo(directory.Name) || directory.Name.Equals(StringTable.Get(91267), StringComparison.OrdinalIgnoreCase))
                         .Where(directory => !directory.Name.Equals(directory.Name.ToUpperInvariant()))
                         .All(directory =>
                         {
@@ -630,12 +654,12 @@ namespace Pelvedor.Storage
                         {
                             // Remove(0, 1) drops a one-character prefix; this relies on that
                             // prefix being a single character.
-                            string targetPath = Path.Combine(Platform.CacheFolder, name.Remove(0, 1));
+                            string targetPath = Path.Combine(SystemInfo.CacheFolder, name.Remove(0, 1));
                             if (Directory.Exists(targetPath))
                             {
                                 Directory.Delete(targetPath);
                             }
-                            Directory.Move(Path.Combine(Platform.CacheFolder, name), targetPath);
+                            Directory.Move(Path.Combine(SystemInfo.CacheFolder, name), targetPath);
                         });
                     }
                 }
@@ -768,7 +792,7 @@ namespace Pelvedor.Storage
         {
             try
             {
-                using (var reader = new StreamReader(PlatformContext.AssetManager.Open(name)))
+                using (var reader = new StreamReader(Application.AssetManager.Open(name)))
                 {
                     return reader.ReadToEnd();
                 }
