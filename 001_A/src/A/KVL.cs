@@ -76,4 +76,23 @@ namespace A
 			this.TextThree = NDL.J(NDL.I(text3));
 		}
 	}
+
+	/// <summary>
+	/// NDL.J with a track: the three lines of KVL as DWTrack.ParseTrackTitle gives them.
+	/// </summary>
+	internal static partial class NDL
+	{
+		internal static void J(FEL track, out string title, out string subTitle, out string artist)
+		{
+			title = track.Title ?? string.Empty;
+			artist = track.Artists ?? string.Empty;
+			subTitle = track.Album != null && track.Album.Title != null ? track.Album.Title : string.Empty;
+			var dash = title.IndexOf(" - ", System.StringComparison.Ordinal);
+			if (artist.Length == 0 && dash > 0)
+			{
+				artist = title.Substring(0, dash).Trim();
+				title = title.Substring(dash + 3).Trim();
+			}
+		}
+	}
 }
