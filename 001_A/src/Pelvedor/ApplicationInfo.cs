@@ -112,6 +112,8 @@ namespace Pelvedor
 
 		public bool IsOwner { get; set; }
 
+		public string OwnerName { get; set; }
+
 		public bool IsLive { get; set; }
 
 		public DateTime ModifiedOn { get; set; }
@@ -189,6 +191,18 @@ namespace Pelvedor
 		/// <summary>The actions shared by the app's screens, by name; made on first use (ActionList).</summary>
 		[XmlIgnore]
 		internal Dictionary<string, AMAction> Actions { get; set; }
+
+		/// <summary>The app's "Checkout" item (the shopping cart), or null when it has none or is not loaded.</summary>
+		internal ApplicationItem Checkout
+		{
+			get { return Items?.FirstOrDefault(item => item.Widget == "Checkout"); }
+		}
+
+		/// <summary>The app's customer card item ("KlantKaart"), or null when it has none or is not loaded.</summary>
+		internal ApplicationItem LoyaltyCard
+		{
+			get { return Items?.FirstOrDefault(item => item.Widget == "KlantKaart"); }
+		}
 
 		/// <summary>The app's "AppInfo" item, or null when it has none.</summary>
 		internal ApplicationItem AppInfo

@@ -8,7 +8,6 @@ using Android.Content.PM;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics.Drawables;
-using Framework;
 using Android.Hardware;
 using ICSharpCode.SharpZipLib.Zip;
 using Android.Support.V4.View;

@@ -11,6 +11,8 @@ namespace Pelvedor
 		iPhone6,
 		iPhone5,
 		iPhone4,
+		Phone,
+		Tablet10Inch,
 		None
 	}
 

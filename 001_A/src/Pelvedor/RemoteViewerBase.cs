@@ -226,6 +226,19 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// Connects the device to one designer's browser session, when several are open.
+		/// </summary>
+		internal void ConnectToDesigner(WebSession designer)
+		{
+			IHubProxy current = hub;
+			if (current == null || designer == null || State == ConnectionState.Disconnected)
+				return;
+			if (session != null)
+				session.SessionId = designer.SessionId;
+			current.Invoke("connect", designer.SessionId).ContinueWith(t => Log.InfoWithCategory("LiveView", "connect not sent: {0}", t.Exception.GetBaseException().Message), TaskContinuationOptions.OnlyOnFaulted);
+		}
+
+		/// <summary>
 		/// Sends the device's debug info (json) to the designers.
 		/// </summary>
 		internal void SendDebugInfo(string info)

@@ -393,6 +393,7 @@ namespace Pelvedor
                                 AMUser.Current.IsDemoUser = DataConverter.ConvertToBool(DataConverter.GetValue(r, new[] { @"IsDemoUser" }));
                                 AMUser.Current.IsPelvedorUser = DataConverter.ConvertToBool(DataConverter.GetValue(r, new[] { @"IsPelvedorUser" }));
                                 AMUser.Current.IsPelvedorSupporter = DataConverter.ConvertToBool(DataConverter.GetValue(r, new[] { @"IsPelvedorSupporter" }));
+                                AMUser.Current.IsReviewUser = DataConverter.ConvertToBool(DataConverter.GetValue(r, new[] { @"IsReviewUser" }));
                                 return AMUser.Current;
                             }
                         }

@@ -907,7 +907,7 @@ namespace Pelvedor
                     {
                         var del = ApplicationItem.Parent.ControllerType.FirstOrDefaultAttribute<DisallowAttribute>();
 
-                        if (del?.Type == Class.AllowFavorites)
+                        if (del?.Type == DisallowAttribute.Class.AllowFavorites)
                         {
                             return false;
                         }

@@ -39,6 +39,9 @@ namespace Pelvedor.DataModel
 
 		internal bool IsPelvedorSupporter { get; set; }
 
+		/// <summary>The store's reviewer account: after sign-in its own app is opened instead of the app selection.</summary>
+		internal bool IsReviewUser { get; set; }
+
 		internal bool LiveViewEnabled { get; set; }
 
 		internal bool LiveViewAutoConnect { get; set; }
@@ -104,6 +107,7 @@ namespace Pelvedor.DataModel
 			user.IsDemoUser = SystemInfo.LoadSetting(SettingsPrefix + "isdemouser", false);
 			user.IsPelvedorUser = SystemInfo.LoadSetting(SettingsPrefix + "ispelvedoruser", false);
 			user.IsPelvedorSupporter = SystemInfo.LoadSetting(SettingsPrefix + "ispelvedorsupporter", false);
+			user.IsReviewUser = SystemInfo.LoadSetting(SettingsPrefix + "isreviewuser", false);
 			user.LiveViewEnabled = SystemInfo.LoadSetting(SettingsPrefix + "liveviewenabled", false);
 			user.LiveViewAutoConnect = SystemInfo.LoadSetting(SettingsPrefix + "liveviewautoconnect", false);
 			return user;
@@ -117,7 +121,7 @@ namespace Pelvedor.DataModel
 			if (user == null)
 			{
 				SystemInfo.ClearSetting(SettingsPrefix + "id", SettingsPrefix + "email", SettingsPrefix + "password", SettingsPrefix + "usertype",
-					SettingsPrefix + "isdemouser", SettingsPrefix + "ispelvedoruser", SettingsPrefix + "ispelvedorsupporter",
+					SettingsPrefix + "isdemouser", SettingsPrefix + "ispelvedoruser", SettingsPrefix + "ispelvedorsupporter", SettingsPrefix + "isreviewuser",
 					SettingsPrefix + "liveviewenabled", SettingsPrefix + "liveviewautoconnect");
 				return;
 			}
@@ -128,6 +132,7 @@ namespace Pelvedor.DataModel
 			SystemInfo.SaveSetting(SettingsPrefix + "isdemouser", user.IsDemoUser);
 			SystemInfo.SaveSetting(SettingsPrefix + "ispelvedoruser", user.IsPelvedorUser);
 			SystemInfo.SaveSetting(SettingsPrefix + "ispelvedorsupporter", user.IsPelvedorSupporter);
+			SystemInfo.SaveSetting(SettingsPrefix + "isreviewuser", user.IsReviewUser);
 			SystemInfo.SaveSetting(SettingsPrefix + "liveviewenabled", user.LiveViewEnabled);
 			SystemInfo.SaveSetting(SettingsPrefix + "liveviewautoconnect", user.LiveViewAutoConnect);
 		}

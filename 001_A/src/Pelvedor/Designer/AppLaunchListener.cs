@@ -1,5 +1,4 @@
 using System;
-using Pelvedor.Utils.Logging;
 
 namespace Pelvedor.Designer
 {
@@ -21,7 +20,7 @@ namespace Pelvedor.Designer
 
         void OnProgressChanged(object sender, ProgressEventArgs e)
         {
-            Pelvedor.UI.UIManager.Execute(() =>
+            UIManager.Execute(() =>
             {
                 if (OnProgress != null)
                     OnProgress(e.Percentage / (float)100.0);
@@ -59,7 +58,7 @@ namespace Pelvedor.Designer
 
             // OnDone runs on the UI thread and is not removed, so each call to Done raises it
             // again.
-            UI.UIManager.Execute(() =>
+            UIManager.Execute(() =>
             {
                 if (OnDone != null)
                     OnDone();

@@ -352,7 +352,7 @@ namespace Pelvedor.Designer
             {
                 var ll = new LinearLayout(Activity);
                 ll.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
-                ll.Orientation = Android.Widget.Orientation.Vertical;
+                ll.Orientation = global::Android.Widget.Orientation.Vertical;
                 ll.SetPadding(16);
 
                 chkBox = new CheckBox(Activity);

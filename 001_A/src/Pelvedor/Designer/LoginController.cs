@@ -204,7 +204,7 @@ namespace Pelvedor.Designer
                 ChangeControlState(true);
 				Launch(typeof(AppSelection));
 				if (Session.Current.DesignerManager != null)
-					global::Pelvedor.UI.Widget.DoWidgetSanityCheck(Session.Current.DesignerManager);
+					global::Pelvedor.Widget.DoWidgetSanityCheck(Session.Current.DesignerManager);
 			});
 		}
 

@@ -9,8 +9,6 @@ using System.Linq;
 
 namespace Pelvedor.Widgets
 {
-    using LoyaltyCard;
-
     /// <summary>
     /// Transaction history list, grouped by day and newest first.
     /// </summary>

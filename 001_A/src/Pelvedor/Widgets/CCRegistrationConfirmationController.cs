@@ -15,8 +15,6 @@ using Pelvedor.UI;
 
 namespace Pelvedor.Widgets
 {
-    using LoyaltyCard;
-
     /// <summary>
     /// Takes the code that was emailed during registration and verifies it with the account
     /// service.

@@ -522,7 +522,7 @@ namespace Pelvedor.Widgets.Login
 				button.LayoutParameters = new ViewGroup.LayoutParams(AndroidExtensions.Ios(44), AndroidExtensions.Ios(44));
 				button.SetMarginRight(5);
 				DWStateListDrawable drawable = new DWStateListDrawable();
-				drawable.AddState(button, 0, provder.IconUrl, default(Color), default(Color), CacheMode.Lru, default(Color));
+				drawable.AddState(button, 0, provder.IconUrl, default(Color), default(Color), CacheMode.Lru);
 				button.SetDWStateList(drawable);
 				buttonContainer.AddView(button);
 				resultCallback(button);

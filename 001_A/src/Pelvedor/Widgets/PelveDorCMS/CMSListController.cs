@@ -29,7 +29,7 @@ using Java.Lang;
 using String = System.String;
 using Exception = System.Exception;
 using Newtonsoft.Json.Linq;
-using Environment = Device.Environment;
+using Environment = Pelvedor.Environment;
 
 namespace Pelvedor.Widgets.PelveDorCMS
 {
