@@ -55,6 +55,17 @@ namespace Android.Views
 			get { return 1; }
 		}
 
+		// Where the touch is on the screen, whatever view it was passed down to.
+		public float RawX
+		{
+			get { return rawX; }
+		}
+
+		public float RawY
+		{
+			get { return rawY; }
+		}
+
 		public float GetX()
 		{
 			return x;

@@ -726,6 +726,15 @@ namespace Android.Views
 			location[1] = (int)y;
 		}
 
+		// Hands touches in a wider area than a child's own to that child (see TouchDelegate).
+		public TouchDelegate TouchDelegate { get; set; }
+
+		// The view's bounds in its parent's coordinates.
+		public void GetHitRect(Rect outRect)
+		{
+			outRect.Set(left + (int)TranslationX, top + (int)TranslationY, left + (int)TranslationX + Width, top + (int)TranslationY + Height);
+		}
+
 		public virtual void GetDrawingRect(Rect outRect)
 		{
 			outRect.Left = ScrollX;
@@ -1067,6 +1076,8 @@ namespace Android.Views
 
 		public virtual bool OnTouchEvent(MotionEvent e)
 		{
+			if (enabled && TouchDelegate != null && TouchDelegate.OnTouchEvent(e))
+				return true;
 			if (!clickable && !longClickable)
 				return false;
 			if (!enabled)
