@@ -146,6 +146,12 @@ namespace Android.Content.Res
 				return found;
 			}
 
+			// The Resources folder beside the app's assembly.
+			public string Folder
+			{
+				get { return folder; }
+			}
+
 			public string File(int id)
 			{
 				if (!names.TryGetValue(id, out var entry))

@@ -44,6 +44,14 @@ namespace Android.Content
 			get { return Android.Content.Res.Resources.System; }
 		}
 
+		Android.Content.Res.Resources.Theme theme;
+
+		/// <summary>The context's theme: the style its activity's [Activity(Theme = ...)] names, else none of the app's.</summary>
+		public virtual Android.Content.Res.Resources.Theme Theme
+		{
+			get { return theme ?? (theme = new Android.Content.Res.Resources.Theme(((ActivityAttribute)Attribute.GetCustomAttribute(GetType(), typeof(ActivityAttribute)))?.Theme)); }
+		}
+
 		public virtual Android.Content.Res.AssetManager Assets
 		{
 			get { return assets; }

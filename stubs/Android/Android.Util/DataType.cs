@@ -11,6 +11,9 @@ namespace Android.Util
 		Dimension = 5,
 		Fraction = 6,
 		FirstInt = 16,
+		IntDec = 16,
+		IntBoolean = 18,
+		IntColorArgb8 = 28,
 		LastInt = 31,
 	}
 }
