@@ -111,6 +111,30 @@ namespace Pelvedor
 			}, null, cacheMode, MaxSize);
 		}
 
+		/// <summary>
+		/// True: the current picture fills the drawable's bounds; false: it is drawn at its own size,
+		/// centred in them.
+		/// </summary>
+		public bool StretchDrawables { get; set; }
+
+		public override void Draw(Canvas canvas)
+		{
+			var current = Current;
+			if (current == null)
+				return;
+			var bounds = Bounds;
+			int width = current.IntrinsicWidth, height = current.IntrinsicHeight;
+			if (!StretchDrawables && width > 0 && height > 0)
+			{
+				int left = bounds.Left + (bounds.Width() - width) / 2;
+				int top = bounds.Top + (bounds.Height() - height) / 2;
+				current.SetBounds(left, top, left + width, top + height);
+			}
+			else
+				current.SetBounds(bounds);
+			current.Draw(canvas);
+		}
+
 		#region IMultiDrawable
 
 		public Drawable[] Drawables
