@@ -10,6 +10,10 @@ namespace Pelvedor
         Thumb = -3,
         Raw = 0,
         Mobile = -1,
+        // Screen-sized variants for a full-view background: the whole picture inside the view, or the
+        // view covered. The image URL asks the server's mobile size for both; their cache keys differ.
+        Fit = -4,
+        Fill = -5,
     }
 
 
