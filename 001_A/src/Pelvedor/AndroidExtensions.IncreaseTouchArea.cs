@@ -1,3 +1,5 @@
+using System;
+using Android.Util;
 using Android.Graphics;
 using Android.Views;
 
@@ -17,7 +19,7 @@ namespace Pelvedor
 			parent.Post(() => {
 				var area = new Rect();
 				self.GetHitRect(area);
-				int extra = dp.Dip(self.Context);
+				int extra = (int)Math.Round(TypedValue.ApplyDimension(ComplexUnitType.Dip, dp, self.Context.Resources.DisplayMetrics));
 				area.Inset(-extra, -extra);
 				parent.TouchDelegate = new TouchDelegate(area, self);
 			});
