@@ -62,7 +62,7 @@ namespace Pelvedor
 			}
 		}
 
-		TransitionEffect TransitionEffect => Theme.DetailTransition(ApplicationItem, "DetailPageNavigation");
+		TransitionEffect TransitionEffect => Pelvedor.Theme.DetailTransition(ApplicationItem, "DetailPageNavigation");
 		internal readonly int PAGE_MARGIN = AndroidExtensions.Dip(20);
 
 		#endregion

@@ -613,7 +613,7 @@ namespace Pelvedor
 				tag.Title.SetText(item.Caption, TextView.BufferType.Normal);
 				// Each level below the first indents 18 units, matching the Inspring used in
 				// CalcMenuWidth.
-				int indent = Theme.ConvertDimension((depth - 1) * 18);
+				int indent = Pelvedor.Theme.ConvertDimension((depth - 1) * 18);
 				tag.Title.SetTextColor((item == this.selectedItem & alignVertically) ? this.selectedColor : ((depth > 1) ? this.subTextColor : this.textColor));
 				if (string.IsNullOrEmpty(item.Image) || (this.menuData != null && this.menuData.IconAlignment == DWAlignment.Hide))
 				{
@@ -634,7 +634,7 @@ namespace Pelvedor
 		public virtual void FirstBindCell(ref View view)
 		{
 			// Rows are at least 44 units high, or the configured cell height if that is larger.
-			int minHeight = Theme.ConvertDimension(44);
+			int minHeight = Pelvedor.Theme.ConvertDimension(44);
 			if (this.menuData != null)
 				minHeight = global::System.Math.Max(minHeight, this.menuData.CellHeight);
 			view.LayoutParameters.Height = minHeight;
