@@ -24,7 +24,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Pelvedor.Net;
 using MitaDex;
 using Exception = System.Exception;
 using Log = System.Log;
