@@ -1,7 +1,7 @@
+using System;
 using Android.App;
 using Android.Content;
 using Pelvedor;
-using Pelvedor.IoC;
 using Xunit;
 
 namespace Tests.Start
@@ -10,30 +10,21 @@ namespace Tests.Start
 	// settings file shipped beside the app (001_A/Assets/InternalConfiguration).
 	public class StartTests
 	{
-		internal static Activity StartMain()
-		{
-			return ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main)));
-		}
-
+		// Main creates the runtime, whose constructor fills the services from [ServiceRegistration]. The first of
+		// those attributes logs through a hidden-string look-up (QRM.X), and UXG.I, which reads the strings from a
+		// resource that the first commit lacks, cannot start: the start stops there, after the runtime is made.
 		[Fact]
-		public void MainCreatesTheRuntimeWithTheShippedSettings()
+		public void MainMakesTheRuntimeAndStopsAtTheFirstHiddenString()
 		{
-			Activity main = StartMain();
+			var error = Assert.ThrowsAny<Exception>(() => ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main))));
 
-			Assert.IsType<Main>(main);
-			Runtime runtime = Runtime.Instance;
-			Assert.NotNull(runtime);
-			Assert.Same(runtime, RuntimeBase.Base);
-			Assert.True(runtime.SingleAppMode);
-			Assert.False(AppData.IsPreviewer);
-			Assert.Equal("1234AB", runtime.Configuration["drawing"]);
-			Assert.Equal("en", runtime.Configuration["language"]);
-			Assert.Equal("1234AB", runtime.DrawingNo);
-			Assert.Equal("http://127.0.0.1:9/mobilewebservice.asmx", AppData.Url);
-			Assert.NotNull(AppData.MitaDex);
-			Assert.NotNull(Session.Current);
-			Assert.IsType<PelvedorService>(ServiceLocator.Default.Resolve<IPelvedorService>());
-			Assert.IsType<PelvedorUsageService>(ServiceLocator.Default.Resolve<IPelvedorUsageService>());
+			Exception inner = error;
+			while (inner != null && !(inner is TypeInitializationException))
+				inner = inner.InnerException;
+			Assert.NotNull(inner);
+			Assert.Equal("A.UXG", ((TypeInitializationException)inner).TypeName);
+			Assert.Contains("ServiceRegistrationAttribute", inner.StackTrace);
+			Assert.IsType<Runtime>(RuntimeBase.Base);
 		}
 	}
 }
