@@ -6,6 +6,8 @@ using Xunit;
 
 namespace Tests.AndroidApp
 {
+	// One device: tests that launch activities share the stand-in's one activity stack, so they run one at a time.
+	[Collection("Device")]
 	public class ActivityStackTests
 	{
 		public class Picker : Activity

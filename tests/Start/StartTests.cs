@@ -8,6 +8,8 @@ namespace Tests.Start
 {
 	// The start as the host runs it: the launcher activity through the Android stand-in's lifecycle, with the
 	// settings file shipped beside the app (001_A/Assets/InternalConfiguration).
+	// One device: tests that launch activities share the stand-in's one activity stack, so they run one at a time.
+	[Collection("Device")]
 	public class StartTests
 	{
 		// Main creates the runtime, whose constructor fills the services from [ServiceRegistration]. The first of
