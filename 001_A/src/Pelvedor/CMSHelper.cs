@@ -1,4 +1,3 @@
-using Pelvedor.Data;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -4,7 +4,6 @@ using System.Linq;
 using Android.Widget;
 
 using MitaDex;
-using MitaDex.Net;
 using FacebookModel;
 
 namespace Pelvedor

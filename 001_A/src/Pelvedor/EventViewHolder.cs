@@ -1,7 +1,6 @@
 using System;
 
 using Android.Widget;
-using MitaDex.Extensions;
 
 using MitaDex;
 

@@ -9,7 +9,6 @@ using Pelvedor.Dataconnectors.Instagram;
 using System.Security.Cryptography;
 using Android.Graphics;
 using Android.Net;
-using Pelvedor.Fragments;
 
 namespace Pelvedor
 {

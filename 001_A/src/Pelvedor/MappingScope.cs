@@ -11,7 +11,7 @@ namespace Pelvedor
 	using Pelvedor.Scripting;
 	using Pelvedor.Scripting.Internals;
 	using global::Android.Support.V4.Widget;
-	using static Helpers;
+	using Helpers;
 	using static global::Android.Resource;
 	using System.Net.Http;
 	using global::Android.Support.V4.View;

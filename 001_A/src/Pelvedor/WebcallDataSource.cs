@@ -5,7 +5,6 @@ using MitaDex;
 using System.Linq;
 using System.IO;
 
-using AppData = Pelvedor.Data;
 
 using Arg = Pelvedor.Arg;
 using Log = System.Log;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 
 using MitaDex;
-using MitaDex.Sql;
 
 using Pelvedor.DataModel;
 using Pelvedor.Helpers;

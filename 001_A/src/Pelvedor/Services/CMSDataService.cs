@@ -9,7 +9,7 @@ namespace Pelvedor.Services
     using Pelvedor.DataModel;
     using Pelvedor.IoC;
     using Newtonsoft.Json;
-    using Environment = DataModel.Environment;
+    using Environment = Pelvedor.Environment;
 
     /// <summary>
     /// Registered as a singleton, so the current content item and its change event are shared by

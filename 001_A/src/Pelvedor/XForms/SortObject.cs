@@ -20,7 +20,7 @@ namespace Pelvedor.XForms
             get;
             set;
         }
-        public List<Pelvedor.DataModel.CMSListFilter> Filters
+        public List<Pelvedor.CMSListFilter> Filters
         {
             get;
             set;

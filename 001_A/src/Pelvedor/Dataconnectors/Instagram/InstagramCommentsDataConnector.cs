@@ -12,7 +12,7 @@ namespace Pelvedor.Dataconnectors.Instagram
 {
     [DataConnector("InstagramComments", 0, "Instagram comments")]
     [Preserve(AllMembers = true)]
-    class InstagramCommentsDataConnector : Dataconnectors.DataConnector<IDataSource>
+    class InstagramCommentsDataConnector : DataConnector<IDataSource>
     {
         protected override string MakeKey(ApplicationItem properties)
         {

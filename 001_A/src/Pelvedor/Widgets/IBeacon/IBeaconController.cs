@@ -1,4 +1,3 @@
-using Pelvedor.Widgets.DynamicLists;
 
 using System;
 

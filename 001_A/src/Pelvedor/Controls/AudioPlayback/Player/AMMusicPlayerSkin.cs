@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using Pelvedor;
 using System;
-using Pelvedor.Controls.Bitmaps;
 
 namespace Pelvedor.Controls.AudioPlayback
 {

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using Pelvedor.UI;
-using MediaPlayerState = Pelvedor.Audio.AMMediaPlayer.State;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 

@@ -13,7 +13,6 @@ using Android.Widget;
 using Pelvedor.Components.Listeners;
 using Pelvedor.Services;
 using Pelvedor.IoC;
-using Pelvedor.ViewControllers;
 using Com.NineOldAndroids.Animations;
 using Android.Support.V4.App;
 
