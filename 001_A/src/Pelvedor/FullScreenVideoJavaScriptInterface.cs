@@ -18,7 +18,7 @@ namespace Pelvedor
 		public FullScreenVideoJavascriptInterface(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer) { }
 
-		public FullScreenVideoJavascriptInterface(CSJChromeClient chromeClient)
+		internal FullScreenVideoJavascriptInterface(CSJChromeClient chromeClient)
 		{
 			this.ChromeClient = chromeClient;
 		}
