@@ -11,9 +11,9 @@ namespace A
 
 
 
-    internal delegate TResult BytesParser<TId, TResult>(byte[] input, IDownloadRequest<TId> request);
+    internal delegate TResult BytesParser<TId, TResult>(byte[] input, global::Pelvedor.ICacheRequest<TId> request);
 
-    internal delegate TResult FallbackResolver<TId, TResult>(TResult fallback, IDownloadRequest<TId> request);
+    internal delegate TResult FallbackResolver<TId, TResult>(TResult fallback, global::Pelvedor.ICacheRequest<TId> request);
 
 
     internal delegate void ListLoadedHandler();
@@ -21,7 +21,7 @@ namespace A
 
     internal delegate void AsyncCallbackOperation<T>(Action<T, Exception> onCompleted);
 
-    internal delegate TResult FileParser<TId, TResult>(string filepath, IDownloadRequest<TId> request);
+    internal delegate TResult FileParser<TId, TResult>(string filepath, global::Pelvedor.ICacheRequest<TId> request);
 
 
     /// <summary>

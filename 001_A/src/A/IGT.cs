@@ -5,7 +5,7 @@ namespace A {
 	/// Receives the value to use when the request gives no better result, so a selector can return
 	/// it unchanged.
 	/// </summary>
-	internal delegate TResult RequestResultSelector<TId, TResult>(TResult fallback, IDownloadRequest<TId> request);
+	internal delegate TResult RequestResultSelector<TId, TResult>(TResult fallback, global::Pelvedor.ICacheRequest<TId> request);
 	internal interface ICmsListItem {
 		Guid Id {
 			get;

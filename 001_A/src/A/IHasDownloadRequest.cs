@@ -5,6 +5,6 @@ namespace A
         /// <summary>
         /// The setter lets the request be assigned after construction.
         /// </summary>
-        IDownloadRequest<TId> Request { get; set; }
+        global::Pelvedor.ICacheRequest<TId> Request { get; set; }
     }
 }

@@ -5,6 +5,6 @@ namespace A
 	/// </summary>
 	internal interface IRequestHolder<TId>
 	{
-		IDownloadRequest<TId> Request { get; set; }
+		global::Pelvedor.ICacheRequest<TId> Request { get; set; }
 	}
 }

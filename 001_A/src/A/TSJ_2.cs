@@ -3,5 +3,5 @@ namespace A
 	/// <summary>
 	/// Parses downloaded bytes into a result.
 	/// </summary>
-	internal delegate TResult ResultParser<TId, TResult>(byte[] input, IDownloadRequest<TId> request);
+	internal delegate TResult ResultParser<TId, TResult>(byte[] input, global::Pelvedor.ICacheRequest<TId> request);
 }

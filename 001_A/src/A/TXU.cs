@@ -3,5 +3,5 @@ namespace A
 	/// <summary>
 	/// Receives a fallback of type U together with the request, and returns a U.
 	/// </summary>
-	internal delegate U TXU<N, U>(U fallback, PXU<N> request);
+	internal delegate U TXU<N, U>(U fallback, global::Pelvedor.ICacheRequest<N> request);
 }

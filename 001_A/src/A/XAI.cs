@@ -5,6 +5,6 @@ namespace A
 	/// </summary>
 	internal interface XAI<N>
 	{
-		PXU<N> VZI { get; set; }
+		global::Pelvedor.ICacheRequest<N> VZI { get; set; }
 	}
 }

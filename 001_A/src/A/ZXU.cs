@@ -4,5 +4,5 @@ namespace A
 	/// Builds a U from input bytes and the request, and also returns a byte array through the out
 	/// parameter.
 	/// </summary>
-	internal delegate U ZXU<N, U>(byte[] input, PXU<N> request, out byte[] compressed);
+	internal delegate U ZXU<N, U>(byte[] input, global::Pelvedor.ICacheRequest<N> request, out byte[] compressed);
 }
