@@ -36,7 +36,7 @@ namespace Pelvedor
 			return obj;
 		}
 		
-		internal static void ReleaseJavaInstance<TJavaObject>(TJavaObject obj) where TJavaObject : Java.Lang.Object
+		internal static void ReleaseJavaInstance<TJavaObject>(this TJavaObject obj) where TJavaObject : Java.Lang.Object
 		{
 			if (!IsDisposed(obj))
 			{

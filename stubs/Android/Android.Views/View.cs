@@ -698,6 +698,11 @@ namespace Android.Views
 			Post(Invalidate);
 		}
 
+		public void PostInvalidateDelayed(long delayMilliseconds, int left, int top, int right, int bottom)
+		{
+			PostDelayed(() => Invalidate(left, top, right, bottom), delayMilliseconds);
+		}
+
 		// How often the view was asked to be drawn again; a screen that shows it reads this.
 		internal int Invalidated { get; private set; }
 

@@ -505,6 +505,20 @@ namespace Pelvedor.Services
 		}
 
 		/// <summary>
+		/// Each "CmsContent_<Id>" table is stored encrypted as CmsContent_<Id>.dat (the file
+		/// CMSDataService.LoadCMSListFromFile reads) and removed from the set; true when any was.
+		/// </summary>
+		public bool ExtractCmsContent (DataSet dsData, ApplicationInfo application)
+		{
+			var tables = dsData.Tables.Cast<DataTable> ().Where (t => t.TableName.StartsWith ("CmsContent_", StringComparison.OrdinalIgnoreCase)).ToList ();
+			foreach (var table in tables) {
+				AppData.MitaDex.SaveEncryptedDataTable (table, table.TableName + ".dat", Session.Current.CurrentCrypto, application);
+				dsData.Tables.Remove (table);
+			}
+			return tables.Count > 0;
+		}
+
+		/// <summary>
 		/// Each row's "Full" text is stored encrypted with the session key as
 		/// Webservice_&lt;Id&gt;.dat, replacing any earlier file for that id.
 		/// </summary>
