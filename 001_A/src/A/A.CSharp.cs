@@ -6,7 +6,6 @@ namespace A
     using System.Diagnostics;
     using System.Linq;
     using System.Runtime.CompilerServices;
-    using UBL;
 
     /// <summary>
     /// Lock on one app section. Either a condition (PIN, GPS, authorization level, user groups)

@@ -6,7 +6,6 @@ namespace A
     using Pelvedor;
     using Pelvedor.DataModel;
 
-    using UBL.MitaDex;
 
     internal static class PageTranslations
     {

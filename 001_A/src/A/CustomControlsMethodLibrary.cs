@@ -4,7 +4,6 @@ using Pelvedor;
 using Pelvedor.DataModel;
 using MJ;
 using System.Linq;
-using UBL;
 using GoogleMapsExtensions;
 using System.Runtime.InteropServices;
 

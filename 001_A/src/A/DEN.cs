@@ -12,7 +12,6 @@ using Pelvedor.DataModel;
 using System.Net.Http;
 using Android.Runtime;
 using CK.JK;
-using UBL.ZBL;
 using Pelvedor.Services;
 using IR.NF;
 using IR.NN;

@@ -2,7 +2,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using Pelvedor;
-using UBL.MitaDex;
 
 namespace A
 {

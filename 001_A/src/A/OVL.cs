@@ -3,8 +3,6 @@ namespace A
 using System;
 
 using Android.Content;
-using UBL.MitaDex;
-using UBL.MitaDex.Android;
 using Pelvedor;
 using Pelvedor.DataModel;
 

@@ -4,8 +4,6 @@ using System;
 using System.Security.Cryptography;
 using Android.Support.V4.App;
 using Android.Views;
-using UBL.MitaDex.Android;
-using UBL.MitaDex;
 using Pelvedor;
 using Pelvedor.DataModel;
 using Pelvedor.AdParameters;

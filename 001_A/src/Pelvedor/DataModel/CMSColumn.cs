@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using UBL.MitaDex;
 using Pelvedor.Helpers;
 using Pelvedor.XForms;
 
