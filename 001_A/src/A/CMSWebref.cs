@@ -10,8 +10,6 @@ using System.Xml.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Widget;
-using UBL.MitaDex.Android;
-using UBL.MitaDex;
 using ZXing.Mobile;
 using Pelvedor;
 using Pelvedor.DataModel;

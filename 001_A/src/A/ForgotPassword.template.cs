@@ -1,7 +1,6 @@
 using Android.Views;
 using Android.Widget;
 using Pelvedor;
-using UBL.MitaDex;
 
 namespace A
 {

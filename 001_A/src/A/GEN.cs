@@ -1,6 +1,5 @@
 using Android.Widget;
 using Pelvedor;
-using UBL.MitaDex;
 
 namespace A
 {

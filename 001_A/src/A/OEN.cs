@@ -4,7 +4,6 @@ using Android.Widget;
 using Pelvedor;
 using Pelvedor.Extensions.Business;
 using Pelvedor.UserInterface;
-using UBL.MitaDex;
 using Android.Views;
 using Pelvedor.DataModel;
 

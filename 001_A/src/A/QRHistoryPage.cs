@@ -7,8 +7,6 @@ using Android.Widget;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 using Android.Content;
-using UBL;
-using UBL.MitaDex;
 using Android.Net;
 using Android.Text;
 using SNN = A.SNN;
