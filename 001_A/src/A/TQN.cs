@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
-using UBL.MitaDex.Android.Content;
 using Pelvedor.AdParameters;
 using Pelvedor.DataModel;
 using Pelvedor;

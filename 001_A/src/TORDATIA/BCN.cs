@@ -12,7 +12,6 @@ using Android.Widget;
 
 using Pelvedor;
 using Pelvedor.Controls.ActionBar;
-using UBL.MitaDex;
 
 namespace TORDATIA
 {
