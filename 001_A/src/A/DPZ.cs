@@ -2,7 +2,6 @@ using System;
 using Android.Widget;
 using Android.OS;
 using System.Collections.Generic;
-using Pelvedor.Services.Rss;
 
 namespace A{
 	/// <summary>

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 
 using Pelvedor.DataModel;
-using Pelvedor.Dialogs;
 
 using Java.Lang;
 

@@ -7,7 +7,6 @@ using Android.Graphics;
 
 using Pelvedor;
 using Pelvedor.DataModel;
-using Pelvedor.Dialogs;
 using Pelvedor.Helpers;
 
 using Java.Interop;
@@ -15,7 +14,6 @@ using Java.Interop;
 using Java.IO;
 
 using Pelvedor.Services;
-using Pelvedor.CSharpEval;
 using Pelvedor.Framework;
 
 using static Android.Views.View;

@@ -7,7 +7,6 @@ using Android.Widget;
 
 using Pelvedor;
 using Pelvedor.DataModel;
-using Pelvedor.Dialogs;
 using A;
 
 namespace A

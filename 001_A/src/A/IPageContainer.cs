@@ -6,7 +6,6 @@ using Android.App;
 using Android.Net;
 using Pelvedor.DataModel;
 using Uri = Android.Net.Uri;
-using Pelvedor.Dialogs;
 
 namespace A
 {

@@ -9,7 +9,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 
-using Pelvedor.Dialogs;
 
 using A;
 

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 
 using Pelvedor;
-using Pelvedor.Dialogs;
 using Pelvedor.DataModel;
 using A;
 

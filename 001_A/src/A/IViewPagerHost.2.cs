@@ -5,7 +5,6 @@ using Android.Content;
 using Android.Util;
 
 using Pelvedor.DataModel;
-using Pelvedor.CSharpEval;
 using Android.Support.V4.App;
 using Android.Support.V7.App;
 using Android.Graphics;

@@ -4,7 +4,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Webkit;
 using Android.Widget;
-using Pelvedor.Services.Rss;
 using ICredentials = System.Net.ICredentials;
 using Size = Android.Util.Size;
 using Task = System.Threading.Tasks.Task;

@@ -1,5 +1,4 @@
 using System;
-using Pelvedor.Services.Rss;
 
 namespace A{
 	/// <summary>

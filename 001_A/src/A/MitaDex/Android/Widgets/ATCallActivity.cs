@@ -6,7 +6,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Telephony;
 using A.MitaDex.Mobile;
-using A.MitaDex.Mobile.CMS;
 using Valvonix.Signature;
 using Pelvedor;
 
