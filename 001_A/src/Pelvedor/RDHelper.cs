@@ -1,6 +1,4 @@
 using System;
-using Pelvedor.Dataconnectors.Booking;
-using Pelvedor.Dataconnectors.CMS;
 using Foundation;
 using ZXing.Common;
 
@@ -18,7 +16,7 @@ namespace Pelvedor {
 			
 			string uri;
 			try {
-				if(!Validation.TryParseUrl(item["uri"], out uri, allowHttp:false, allowHttps:true)) {
+				if(!Validation.TryParseUrl(item["uri"], out uri, false, true)) {
 					System.Log.Info("Value for property uri is invalid. Url: {0}", item["uri"]);
 					return null;
 				}
