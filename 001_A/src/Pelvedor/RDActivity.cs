@@ -10,7 +10,7 @@ namespace Pelvedor
     /// <summary>
     /// RD activity.
     /// </summary>
-    [global::System.Widget("Radio", 0)]
+    [global::Pelvedor.Widget("Radio", 0)]
     internal class RDActivity : Information, ICustomTopImage
     {
         #region Private Fields
