@@ -12,7 +12,7 @@ namespace A
 		/// A forced refresh requests new data even when cached data exists.
 		/// </summary>
 		void Refresh(bool force = false);
-		event CWQ DataChanged;
+		event TimelineUpdatedHandler DataChanged;
 		event TimelineErrorHandler ErrorOccurred;
 		void ClearCache();
 		List<ITweet> GetItems();

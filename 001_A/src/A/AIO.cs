@@ -15,6 +15,6 @@ namespace A
     {
         public string H;
         
-        public List<NIO> O;
+        public List<Pelvedor.SettingsRow> O;
     }
 }

@@ -4,5 +4,5 @@ namespace A {
     /// Takes input bytes and a request, returns a result, and hands back compressed bytes through
     /// the out parameter.
     /// </summary>
-    delegate TResult CompressingRequestHandler<TRequest, TResult> (Byte[] input, OKQ<TRequest> request, out Byte[] compressed);
+    delegate TResult CompressingRequestHandler<TRequest, TResult> (Byte[] input, global::Pelvedor.ICacheRequest<TRequest> request, out Byte[] compressed);
 }

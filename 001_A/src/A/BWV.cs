@@ -6,7 +6,7 @@ namespace A {
     bool I(string I);
     bool V(string I);
     bool G(string I);
-    bool T(KXI I);
+    bool T(Pelvedor.IInputControl I);
     bool T(Pelvedor.DataModel.WSInputParameter I);
   }
 }

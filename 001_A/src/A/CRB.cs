@@ -3,5 +3,5 @@ namespace A
 	/// <summary>
 	/// Turns input bytes and a request into a result.
 	/// </summary>
-	internal delegate TResult CRB<TRequest, TResult>(byte[] input, QRB<TRequest> request);
+	internal delegate TResult CRB<TRequest, TResult>(byte[] input, global::Pelvedor.ICacheRequest<TRequest> request);
 }

@@ -3,7 +3,7 @@ namespace A {
 	/// Carries a settable request of type ZWE for the given request type.
 	/// </summary>
 	internal interface EXR<TRequest> {
-	ZWE<TRequest> SBR {
+	global::Pelvedor.ICacheRequest<TRequest> SBR {
 	get; set;
 	}
 	}

@@ -9,18 +9,18 @@ namespace A
 	/// Given the fallback value and the request, returns the result to use when a download cannot
 	/// supply one.
 	/// </summary>
-	internal delegate TResult DownloadFallbackHandler<TId, TResult>(TResult fallback, IDownloadRequest<TId> request);
-	internal delegate void DownloadStartHandler<TId>(JTB<TId> completedHandler);
+	internal delegate TResult DownloadFallbackHandler<TId, TResult>(TResult fallback, global::Pelvedor.ICacheRequest<TId> request);
+	internal delegate void DownloadStartHandler<TId>(global::Pelvedor.WCFCompletedHandler<TId> completedHandler);
 	internal delegate System.Collections.Generic.IList<TItem> ItemListSelector<TData, TItem>(TData dataObject);
 	/// <summary>
 	/// Turns the downloaded bytes of a request into its typed result.
 	/// </summary>
-	internal delegate TResult DownloadProcessor<TId, TResult>(byte[] input, IDownloadRequest<TId> request);
+	internal delegate TResult DownloadProcessor<TId, TResult>(byte[] input, global::Pelvedor.ICacheRequest<TId> request);
 	/// <summary>
 	/// Like DownloadProcessor, but also hands back a compressed copy of the input through the out
 	/// parameter.
 	/// </summary>
-	internal delegate TResult CompressingDownloadProcessor<TId, TResult>(byte[] input, IDownloadRequest<TId> request, out byte[] compressed);
+	internal delegate TResult CompressingDownloadProcessor<TId, TResult>(byte[] input, global::Pelvedor.ICacheRequest<TId> request, out byte[] compressed);
 	#endregion
 	#region Enumerations
 	/// <summary>
@@ -32,7 +32,7 @@ namespace A
 	#endregion
 	#region Interfaces
 	internal interface IDownloadRequestHolder<TId> {
-		IDownloadRequest<TId> Request {get;set;}
+		global::Pelvedor.ICacheRequest<TId> Request {get;set;}
 
 	}
 	#endregion

@@ -4,5 +4,5 @@ namespace A{
 	/// <summary>
 	/// The exception arrives typed as Object, together with the request.
 	/// </summary>
-	internal delegate void HWC(Object exceptionObject, WLC request);
+	internal delegate void HWC(Object exceptionObject, IFileRequest request);
 }

@@ -8,7 +8,7 @@ namespace A
     /// </summary>
     internal interface IApplicationClient
     {
-        MQL Client {
+        IDataServiceClient Client {
             get;
             set;
         }

@@ -6,7 +6,7 @@ namespace A
 {
     internal interface IApplicationSynchronizer
     {
-        GPE Client { get; set; }
+        IDataServiceClient Client { get; set; }
 
         void Initialize();
         /// <summary>

@@ -11,7 +11,7 @@ namespace A
         bool Check(string value);
         bool CheckFormat(string value);
         bool CheckRequired(string value);
-        bool CheckInput(BT input);
+        bool CheckInput(Pelvedor.IInputControl input);
         bool CheckInput(WSInputParameter input);
     }
 }

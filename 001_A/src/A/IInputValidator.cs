@@ -29,7 +29,7 @@ namespace A
 
 		bool IsValidPhoneNumber(string value);
 
-		bool Validate(GKD input);
+		bool Validate(Pelvedor.IInputControl input);
 
 
 		bool Validate(WSInputParameter input);

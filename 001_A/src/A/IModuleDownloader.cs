@@ -7,7 +7,7 @@ namespace A
     /// </summary>
     internal interface IModuleDownloader
     {
-        WIL Client { get; set; }
+        IDataServiceClient Client { get; set; }
         /// <summary>
         /// Called before any download is started.
         /// </summary>

@@ -9,7 +9,7 @@ namespace A
     /// </summary>
     internal struct ISL
     {
-        internal XDL SearchFilter { get; set; }
+        internal Pelvedor.IAMFilter SearchFilter { get; set; }
 
         /// <summary>
         /// The phrase is read through a delegate, so its value is taken at call time.

@@ -6,7 +6,7 @@ namespace A
     /// </summary>
     interface ISynchronizer
     {
-        VSJ Client
+        IDataServiceClient Client
         {
             get;
             set;

@@ -11,7 +11,7 @@ namespace A
         bool IsEmpty(string value);
         bool IsValidEmail(string value);
         bool IsValidUrl(string value);
-        bool IsValid(AA field);
+        bool IsValid(Pelvedor.IInputControl field);
         bool IsValid(WSInputParameter parameter);
     }
 }
