@@ -109,7 +109,7 @@ namespace A
             {
                 // Any failure while creating is logged with the full exception text instead of
                 // being thrown, and the caller gets null.
-                WB.N(YTB.V(298770), new object[] { ex.ToString() });
+                YK.G(YTB.V(298770), new object[] { ex.ToString() });
             }
             return null;
         }

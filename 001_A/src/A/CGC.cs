@@ -38,7 +38,7 @@ namespace A
                         case 405:
                             empty = string.Format(
                                 TDD.A(446761),
-                                (BGC.A(resp.Method, TDD.A(71567)))
+                                (Pelvedor.BasicExtensions.OrWhenNullOrEmpty(resp.Method, TDD.A(71567)))
                                     .ToUpperInvariant());
                             break;
 

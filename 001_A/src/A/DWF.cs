@@ -76,7 +76,7 @@ namespace A
             try
             {
                 // Do the actual download as a synchronous operation
-                List<string> updates = AVL.MitaDex.D(FileName, progress);
+                List<string> updates = Pelvedor.AppData.MitaDex.CheckForUpdate(FileName, progress);
                 // Updates are appended only when the caller passed a List<string> as state; any
                 // other state object silently discards them.
                 if (updates != null && userState is List<string>)

@@ -29,7 +29,7 @@ namespace A
 						result = "E_FORBIDDEN";
 						break;
 					case 405:
-						result = string.Format("E_METHODUNALLOWED {0}", TEL.D(response.Method, string.Empty).ToUpperInvariant());
+						result = string.Format("E_METHODUNALLOWED {0}", Pelvedor.BasicExtensions.OrWhenNullOrEmpty(response.Method, string.Empty).ToUpperInvariant());
 						break;
 					case 406:
 						result = "E_NOTACCEPTABLE";

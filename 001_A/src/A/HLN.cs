@@ -10,7 +10,7 @@ namespace A
     {
         private static Dictionary<int, object> Locks = new Dictionary<int, object>();
 
-        internal object N(int key) => WG.N<int, object>(Locks, key, () => new object());
+        internal object N(int key) => TALRITEC.DictionaryExtensions.GetOrAdd<int, object>(Locks, key, () => new object());
         internal object N(object item) => N(item.GetHashCode());
     }
 }

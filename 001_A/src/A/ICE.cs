@@ -23,7 +23,7 @@ namespace A
             this.InternalGuid = Guid.NewGuid().ToString();
             try
             {
-                this.Caption = KHE.J(source, HRV.W(0x3fd6), "", true);
+                this.Caption = Pelvedor.XmlHelper.GetAttributeValue(source, HRV.W(0x3fd6), "", true);
                 // Each child element and attribute is null-checked before use, so a missing node
                 // leaves its property null instead of throwing.
                 object obj2 = source.Element(HRV.W(0x20215));

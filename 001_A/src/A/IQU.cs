@@ -24,7 +24,7 @@ namespace A
 			// still land here, so the action is checked again.
 			if (WEB.U(145168).Equals(intent.Action))
 			{
-				Pelvedor.IoC.ServiceLocator.Default.Resolve<UVU>().IB();
+				Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IAudioService>().Pause();
 			}
 		}
 	}
