@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using DRABELIO.MitaDex.UT;
 
 namespace A
 {

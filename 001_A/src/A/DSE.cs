@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Provider;
 using Pelvedor.Components;
-using Pelvedor.Components.Pagination;
 using Pelvedor.Components.Animation.Transition;
 using Pelvedor.Services;
 using Com.Nostra13.Universalimageloader.Core;

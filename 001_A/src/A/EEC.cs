@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 #if __ANDROID__
 #else
-using Pelvedor.Managed;
 #endif
 
 namespace A

@@ -1,5 +1,4 @@
 using System;
-using R = Android.Content.Res.Resources;
 using Android.OS;
 using Android.Views;
 using IMenui = Android.Views.IMenuItem;

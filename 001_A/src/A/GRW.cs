@@ -1,4 +1,3 @@
-using RR;
 using Android.Content;
 using Android.Views;
 using Android.Widget;

@@ -4,6 +4,6 @@ namespace A {
     /// </summary>
     internal interface IContentReplacer {
         // The property defining the content of the Control
-        MXL Content { get; set; }
+        Pelvedor.ServiceProvider Content { get; set; }
     }
 }

@@ -5,6 +5,6 @@ namespace A
         /// <summary>
         /// Lets a consumer swap its data source after it is built.
         /// </summary>
-        ZKA Source { get; set; }
+        Pelvedor.ServiceProvider Source { get; set; }
     }
 }

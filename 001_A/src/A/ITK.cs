@@ -6,7 +6,7 @@ using Android.Widget;
 
 namespace A
 {
-	abstract class ActionItemBase : ITK
+	abstract class ActionItemBase : Pelvedor.Controls.ActionBar.IAction
 	{
 		/// <summary>
 		/// -1 means no resource, matching the check made before loading an icon.
@@ -47,6 +47,7 @@ namespace A
 			private set { imageDrawable = value; }
 		}
 		public abstract void Y();
+		void Pelvedor.Controls.ActionBar.IAction.PerformAction() => Y();
 	}
 
 	sealed class CallbackActionItem : ActionItemBase
