@@ -71,7 +71,7 @@ namespace A
 					(value as Java.Lang.Object)?.Dispose();
 				}
 				var result = dictionary.Remove(key);
-				order.G(key);
+				order.Remove(key);
 				return result;
 			}
 		}
@@ -87,8 +87,8 @@ namespace A
 				lock (syncRoot)
 				{
 					var r = dictionary[key];
-					order.G(key);
-					order.D(key);
+					order.Remove(key);
+					order.Add(key);
 					return r;
 				}
 			}
@@ -97,15 +97,15 @@ namespace A
 				lock (syncRoot)
 				{
 					dictionary[key] = value;
-					order.G(key);
-					order.D(key);
+					order.Remove(key);
+					order.Add(key);
 					// At most one entry is evicted per set, so the count never exceeds capacity.
 					// For example, capacity 3 and a fourth key leaves 3, with the evicted value
 					// disposed.
 					if (dictionary.Count > capacity)
 					{
-						Remove(order.G);
-						order.D();
+						Remove(order.Oldest);
+						order.RemoveOldest();
 					}
 				}
 			}
@@ -122,13 +122,13 @@ namespace A
 				if (dispose)
 					dictionary.Values.All(DisposeValue);
 				dictionary.Clear();
-				order.ajo();
+				order.Clear();
 			}
 		}
 
 		public bool Contains(KeyValuePair<TKey, TValue> item) { lock (syncRoot) return collection.Contains(item); }
 
-		public void RemoveOldest(int count) { lock (syncRoot) while (count-- > 0 && order.G != null) Remove(order.G); }
+		public void RemoveOldest(int count) { lock (syncRoot) while (count-- > 0 && order.Count > 0) Remove(order.Oldest); }
 
 		public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex) { lock (syncRoot) collection.CopyTo(array, arrayIndex); }
 
@@ -143,7 +143,7 @@ namespace A
 				bool removed = collection.Remove(item);
 				if (removed)
 				{
-					order.G(item.Key);
+					order.Remove(item.Key);
 					(item.Value as IDisposable)?.Dispose();
 				}
 				return removed;
@@ -159,8 +159,8 @@ namespace A
 		IEnumerator IEnumerable.GetEnumerator() { lock (syncRoot) return dictionary.GetEnumerator(); }
 
 		object syncRoot = new object();
-		COC<TKey> order = new COC<TKey>();
-		public TKey OldestKey => order.G;
+		Pelvedor.Collections.LruQueue<TKey> order = new Pelvedor.Collections.LruQueue<TKey>();
+		public TKey OldestKey => order.Oldest;
 
 		/// <summary>
 		/// Reads through the indexer, so it updates ordering like any other read.
@@ -170,7 +170,7 @@ namespace A
 		internal void RefreshOrder()
 		{
 			lock (syncRoot)
-				order.G();
+				order.RequeueOldest();
 		}
 
 		static bool DisposeValue(TValue value)
