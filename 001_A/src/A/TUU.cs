@@ -7,7 +7,7 @@ namespace A
 	/// </summary>
 	internal interface TUU : CW
 	{
-		IList CQI { get; }
+		System.Collections.IList CQI { get; }
 
 		object NVI { get; }
 

@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.Text.RegularExpressions;
 using Android.Content;

@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.Drawing;
 using Android.Graphics.Drawables;

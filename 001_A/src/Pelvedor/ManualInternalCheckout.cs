@@ -1,3 +1,4 @@
+using A;
 using Pelvedor.DataModel;
 using Pelvedor.Scripting;
 using System;

@@ -1,3 +1,4 @@
+using A;
 using System;
 using Android.OS;
 using Android.Runtime;

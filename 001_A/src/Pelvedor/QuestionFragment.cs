@@ -1,3 +1,4 @@
+using A;
 using Android.Runtime;
 using Android.Widget;
 using System;

@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.IO;
 using System.Xml.Linq;

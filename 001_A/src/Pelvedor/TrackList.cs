@@ -10,25 +10,25 @@ namespace Pelvedor
     /// with no locking.
     /// </summary>
     [DebuggerDisplay( "{Title}: tracks:{Count}" )]
-    internal sealed class TrackList : IList<MJL>
+    internal sealed class TrackList : IList<DWTrack>
     {
 
-        public TrackList() { tracks = new List<MJL>(); }
+        public TrackList() { tracks = new List<DWTrack>(); }
         /// <summary>
         /// ExtraFields values that are not strings become null through the "as" cast. ExternalId
         /// stays null unless the source ID is non-empty.
         /// </summary>
         public TrackList(Pelvedor.CMSListContent content)
         {
-            this.tracks = new List<MJL>();
+            this.tracks = new List<DWTrack>();
             this.Title = content.Name;
             this.StreamUrl = content.Url;
             this.ArtworkUrl = content.ImageId;
-            this.Artists = LBL.Q<string, object>( content.ExtraFields, "Artists", string.Empty ) as string;
-            this.iTunesUrl = LBL.Q<string, object>( content.ExtraFields, "iTunesUrl", string.Empty ) as string;
-            this.PurchaseUrl = LBL.Q<string, object>( content.ExtraFields, "PurchaseUrl", string.Empty ) as string;
+            this.Artists = DataExtensions.TryGetWithDefault<string, object>( content.ExtraFields, "Artists", string.Empty ) as string;
+            this.iTunesUrl = DataExtensions.TryGetWithDefault<string, object>( content.ExtraFields, "iTunesUrl", string.Empty ) as string;
+            this.PurchaseUrl = DataExtensions.TryGetWithDefault<string, object>( content.ExtraFields, "PurchaseUrl", string.Empty ) as string;
             this.ReleaseData = content.PublishDateTime;
-            this.RecordLabel = LBL.Q<string, object>( content.ExtraFields, "RecordLabel", string.Empty ) as string;
+            this.RecordLabel = DataExtensions.TryGetWithDefault<string, object>( content.ExtraFields, "RecordLabel", string.Empty ) as string;
             if ( !string.IsNullOrEmpty( content.ExternalDataSourceID ) )
             {
                 this.ExternalId = content.ExternalDataSourceID;
@@ -127,12 +127,12 @@ namespace Pelvedor
             }
         }
 
-        public int IndexOf( MJL item )
+        public int IndexOf( DWTrack item )
         {
             return this.tracks.IndexOf( item );
         }
 
-        public void Insert( int index, MJL item )
+        public void Insert( int index, DWTrack item )
         {
             this.tracks.Insert( index, item );
         }
@@ -145,14 +145,14 @@ namespace Pelvedor
         /// <summary>
         /// Adds one item at a time through Add, so a null sequence throws before anything is added.
         /// </summary>
-        public void AddRange(IEnumerable<MJL> items)
+        public void AddRange(IEnumerable<DWTrack> items)
         {
             foreach (var item in items)
             {
                 this.Add(item);
             }
         }
-        public MJL this[int index]
+        public DWTrack this[int index]
         {
             get
             {
@@ -164,7 +164,7 @@ namespace Pelvedor
             }
         }
 
-        public void Add( MJL item )
+        public void Add( DWTrack item )
         {
             this.tracks.Add( item );
         }
@@ -174,12 +174,12 @@ namespace Pelvedor
             this.tracks.Clear();
         }
 
-        public bool Contains( MJL item )
+        public bool Contains( DWTrack item )
         {
             return this.tracks.Contains( item );
         }
 
-        public void CopyTo( MJL[] array, int arrayIndex )
+        public void CopyTo( DWTrack[] array, int arrayIndex )
         {
             this.tracks.CopyTo( array, arrayIndex );
         }
@@ -199,12 +199,12 @@ namespace Pelvedor
             get { return false; }
         }
 
-        public bool Remove( MJL item )
+        public bool Remove( DWTrack item )
         {
             return this.tracks.Remove( item );
         }
 
-        public IEnumerator<MJL> GetEnumerator()
+        public IEnumerator<DWTrack> GetEnumerator()
         {
             return this.tracks.GetEnumerator();
         }
@@ -214,7 +214,7 @@ namespace Pelvedor
             return this.tracks.GetEnumerator();
         }
 
-        private List<MJL> tracks;
+        private List<DWTrack> tracks;
         private string title;
         private string artists;
         private string streamUrl;

@@ -1,3 +1,4 @@
+using A;
 namespace Core.Validation
 {
 	using System;

@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.Data;
 using System.Threading.Tasks;

@@ -1,3 +1,4 @@
+using A;
 namespace Pelvedor.Core.Repositories
 {
     using System;

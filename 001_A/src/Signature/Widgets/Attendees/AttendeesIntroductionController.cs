@@ -1,3 +1,4 @@
+using A;
 using System;
 using Android.Runtime;
 using A.MitaDex.Mobile.CMS;
