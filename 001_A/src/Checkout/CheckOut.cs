@@ -1,3 +1,5 @@
+using Android.Graphics;
+using Pelvedor.Controls.ActionBar;
 using System;
 using System.Collections.Generic;
 using System.Linq;

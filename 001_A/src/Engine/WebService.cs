@@ -1,3 +1,4 @@
+using Android.App;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -12,6 +12,7 @@ using SR = global::Android.Resource.String;
 using String = System.String;
 using Android.Appwidget;
 using Android.Views.Animations;
+using Dimension = Android.Views.Animations.Dimension;
 
 namespace Pages
 {
@@ -97,7 +98,7 @@ namespace Pages
                     textView.SetPadding(10, 10, 10, 10);
                     // The grey background with alpha 0.4 is used only when there is hint text, so
                     // an empty hint leaves no visible bar.
-                    textView.SetBackgroundColor(!string.IsNullOrEmpty(this.Text) ? Color.Gray.AdjustAlpha(0.4f) : Color.Transparent);
+                    textView.SetBackgroundColor(!string.IsNullOrEmpty(this.Text) ? Color.Gray.FromAlpha(0.4f) : Color.Transparent);
                     textView.SetTextColor(Color.White);
 
                     // The Y offset runs from 0 to 1 relative to the parent, so the line sweeps
@@ -112,7 +113,7 @@ namespace Pages
             }
             catch (Exception ex)
             {
-                LogEntry.Debug("Not supported: " + ex);
+                Log.Debug("Not supported: " + ex);
             }
             return this.frameLayout;
         }
@@ -123,17 +124,17 @@ namespace Pages
         /// in which they are added sets the z-order: scanner first, then laser line, then hint
         /// text.
         /// </summary>
-        public override void OnAppearing()
+        public override void OnShow()
         {
-            base.OnAppearing();
-            if (!this.zXingScannerView.IsDestroyedOrNull())
+            base.OnShow();
+            if (!this.zXingScannerView.IsNullOrDestroyed())
             {
                 if (this.zXingScannerView.Parent != this.frameLayout)
                 {
                     this.frameLayout.AddView(this.zXingScannerView.RemoveFromParent());
                 }
             }
-            if (!this.imageView.IsDestroyedOrNull())
+            if (!this.imageView.IsNullOrDestroyed())
             {
                 if (this.imageView.Parent != this.frameLayout)
                 {
@@ -141,7 +142,7 @@ namespace Pages
                 }
             }
 
-            if (!this.textView.IsDestroyedOrNull())
+            if (!this.textView.IsNullOrDestroyed())
             {
                 if (this.textView.Parent != this.frameLayout)
                 {
@@ -152,19 +153,19 @@ namespace Pages
             // on the UI thread.
             if (AddLaserImage)
             {
-                Utility.RunOnMainThread(StartLaserim);
+                UIManager.RunOnUiThreadAsync(StartLaserim);
             }
         }
 
-        public override void OnDisappearing()
+        public override void OnHide()
         {
-            if (!this.imageView.IsDestroyedOrNull())
+            if (!this.imageView.IsNullOrDestroyed())
             {
                 this.imageView.ClearAnimation();
             }
             // Removing the views here lets OnAppearing attach them again cleanly later.
             this.frameLayout.NotDestroyed((x) => x.RemoveAllViews());
-            base.OnDisappearing();
+            base.OnHide();
         }
 
         /// <summary>
@@ -176,7 +177,7 @@ namespace Pages
             if (this.isPaused) return;
             this.isPaused = true;
             this.zXingScannerView.Pause();
-            if (!this.imageView.IsDestroyedOrNull())
+            if (!this.imageView.IsNullOrDestroyed())
             {
                 // Clearing the animation may throw if the view has already been torn down, so any
                 // exception is swallowed.
@@ -192,7 +193,7 @@ namespace Pages
             this.zXingScannerView.Resume();
             if (this.AddLaserImage)
             {
-                Utility.RunOnMainThread(ResumeLaserim);
+                UIManager.RunOnUiThreadAsync(ResumeLaserim);
             }
         }
 

@@ -7,6 +7,16 @@ namespace Pelvedor
 	internal static class ApplicationItemExtensions
 	{
 		/// <summary>
+		/// Names of the item properties that the list widgets read (see DLListControl, DLDataContainer,
+		/// CMSHelper and DataListView).
+		/// </summary>
+		internal const string ColumnProperty = "Columns";
+		internal const string ItemTemplateProperty = "ItemTemplate";
+		internal const string FilterExpressionProperty = "FilterExpression";
+		internal const string IsSharingEnabledProperty = "IsSharingEnabled";
+		internal const string SkipListWithOneItemProperty = "SkipListWithOneItem";
+
+		/// <summary>
 		/// Adds an argument to the arguments collection.
 		///  </summary>
 		/// <param name="instance">The instance to hold the arguments.</param>

@@ -13,8 +13,8 @@ using Android.Runtime;
 
 using Android.Support.V4.App;
 
-using AppData.MitaDex;
-using AppData.Services;
+using static Pelvedor.AppData;
+using static Pelvedor.AppData.Services;
 
 using Java.Lang;
 using Pelvedor.Services;
@@ -563,7 +563,7 @@ namespace Pelvedor
 				               ? ActiveAlbum.ArtworkUrl
 				               : ActiveTrack.ArtworkUrl;
 
-			IShareService.Share(ShareMessage, image);
+			AppData.Services.IShareService.Share(ShareMessage, image, null);
 		}
 
 		public void Buy()
@@ -985,29 +985,29 @@ namespace Pelvedor
 
 			var metaData = _remoteControlClient.EditMetadata (true);
 
-			if (metaData.IsNotDisposed ())
+			if (!metaData.IsDisposed ())
 			{
-				_notificationData.Album.NotNullOrEmpty ((a) =>
+				_notificationData.Album.IfNotNullEmpty ((a) =>
 				{
 					metaData.PutString (MetadataKey.Album, a);
 				});
 
-				_notificationData.Track.NotNullOrEmpty ((t) =>
+				_notificationData.Track.IfNotNullEmpty ((t) =>
 				{
 					metaData.PutString (MetadataKey.Title, t);
 				});
 
-				_notificationData.Artist.NotNullOrEmpty ((a) =>
+				_notificationData.Artist.IfNotNullEmpty ((a) =>
 				{
 					metaData.PutString (MetadataKey.Artist, a);
 				});
 
-				_notificationData.Artist.NotNullOrEmpty ((a) =>
+				_notificationData.Artist.IfNotNullEmpty ((a) =>
 				{
 					metaData.PutString (MetadataKey.AlbumArtist, a);
 				});
 
-				_notificationData.Artist.NotNullOrEmpty ((a) =>
+				_notificationData.Artist.IfNotNullEmpty ((a) =>
 				{
 					metaData.PutString (MetadataKey.Author, a);
 				});
@@ -1156,7 +1156,7 @@ namespace Pelvedor
 			try
 			{
 				AMActionBar actionbar = Runtime.ApplicationInstance.CurrentActivity.Is<BaseActionBarActivity, AMActionBar>((a) => a.AMActionBar);
-				if (actionbar.IsNotDestroyed())
+				if (!actionbar.IsDestroyed())
 				{
 					UIManager.Execute(() => actionbar.NotDestroyed((a) =>
 					{
@@ -1179,7 +1179,7 @@ namespace Pelvedor
 					return;
 				}
 				AMActionBar actionbar = Runtime.ApplicationInstance.CurrentActivity.Is<BaseActionBarActivity, AMActionBar>((a) => a.AMActionBar);
-				if (actionbar.IsNotDestroyed())
+				if (!actionbar.IsDestroyed())
 				{
 					UIManager.Execute(() => actionbar.NotDestroyed((a) =>
 					{
@@ -1319,7 +1319,7 @@ namespace Pelvedor
 					case DWTrack.DWTrackType.iTunes:
 					case DWTrack.DWTrackType.Beatport:
 					{
-						sb.AppendLine(string.Format(L.S ["I'm listening to the podcast {0} with the {1} app: {2}"], ActiveTrack.Title, MitaDex.DreamApp.Name, MitaDex.DownloadUrlForApp));
+						sb.AppendLine(string.Format(L.S ["I'm listening to the podcast {0} with the {1} app: {2}"], ActiveTrack.Title, AppData.MitaDex.DreamApp.Name, AppData.MitaDex.DownloadUrlForApp));
 						break;
 					}
 				}
@@ -1330,7 +1330,7 @@ namespace Pelvedor
 
 		Pelvedor.Services.IApplicationSettingsService GetAppSettingsService()
 		{
-			AppData.MitaDex.ApplicationInfo appInfo = MitaDex.DreamApp;
+			ApplicationInfo appInfo = AppData.MitaDex.DreamApp;
 			if (appInfo == null)
 			{
 				return null;
@@ -1427,7 +1427,7 @@ namespace Pelvedor
 					if (NetworkManager.IsOnline && !_networkMessageDisplayed)
 					{
 						// If switch to wifi, resume automatically
-						if (e.Type == NetworkType.WIFI || AutoResumeOnSwitchToCarrierNetwork)
+						if (e.Type == NetworkType.WiFi || AutoResumeOnSwitchToCarrierNetwork)
 						{
 							// The delay is 1000 ms, which gives the pause above and the new
 							// network time to settle before Play runs again.

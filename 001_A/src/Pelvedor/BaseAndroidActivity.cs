@@ -1,3 +1,5 @@
+using Pelvedor;
+using Pelvedor.IoC;
 using System;
 using System.Linq;
 using Android.App;

@@ -1,3 +1,4 @@
+using Pelvedor.IoC;
 using System;
 using System.Linq;
 

@@ -1,3 +1,5 @@
+using Pelvedor;
+using Pelvedor.IxvoVo;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+using Pages;
+using Pelvedor.Controls.ActionBar;
 using System;
 using System.Text.RegularExpressions;
 using System.Linq;

@@ -1,3 +1,4 @@
+using Java.Interop;
 using System;
 using System.Collections.Generic;
 using System.Data;

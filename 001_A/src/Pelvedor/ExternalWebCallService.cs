@@ -1,3 +1,5 @@
+using Pelvedor.IoC;
+using Pelvedor.Web.Services.Description;
 using System;
 using System.Collections.Specialized;
 using System.IO;

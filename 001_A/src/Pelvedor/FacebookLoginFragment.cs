@@ -1,3 +1,4 @@
+using Android.Views;
 using System;
 using A;
 using Android;

@@ -1,3 +1,4 @@
+using Pelvedor.Controls.ActionBar;
 namespace Pelvedor
 {
     using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Android.Runtime;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,3 +1,5 @@
+using Android.Runtime;
+using Pelvedor;
 using Pelvedor.IoC;
 using System.Timers;
 using Pelvedor.Logging;

@@ -1,3 +1,4 @@
+using Pelvedor.IxvoVo;
 using System;
 using System.Collections;
 using System.Collections.Generic;

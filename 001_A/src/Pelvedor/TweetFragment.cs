@@ -1,3 +1,5 @@
+using Android.Support.V4.App;
+using Pelvedor.Widgets.Photos;
 namespace Pelvedor
 {
     using System;

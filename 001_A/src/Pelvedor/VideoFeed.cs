@@ -1,3 +1,4 @@
+using Pelvedor.Controllers;
 using A;
 using Android.Runtime;
 using Android.Widget;

@@ -1,3 +1,4 @@
+using Pelvedor.Addins;
 using A;
 using System;
 using System.Linq;

@@ -17,6 +17,7 @@ namespace Android.Content
 		public const string ActionMediaButton = "android.intent.action.MEDIA_BUTTON";
 		public const string ActionSend = "android.intent.action.SEND";
 		public const string ActionView = "android.intent.action.VIEW";
+		public const string ExtraKeyEvent = "android.intent.extra.KEY_EVENT";
 		public const string ActionChooser = "android.intent.action.CHOOSER";
 		public const string CategoryLauncher = "android.intent.category.LAUNCHER";
 		public const string ExtraIntent = "android.intent.extra.INTENT";

@@ -41,8 +41,15 @@ namespace Android.Views
 		Tab = 61,
 		Space = 62,
 		Enter = 66,
+		Headsethook = 79,
 		Menu = 82,
 		Search = 84,
+		MediaPlayPause = 85,
+		MediaStop = 86,
+		MediaNext = 87,
+		MediaPrevious = 88,
 		Escape = 111,
+		MediaPlay = 126,
+		MediaPause = 127,
 	}
 }

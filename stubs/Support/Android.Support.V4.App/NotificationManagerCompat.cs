@@ -25,5 +25,11 @@ namespace Android.Support.V4.App
 			lock (posted)
 				posted[id] = notification;
 		}
+
+		public void Cancel(int id)
+		{
+			lock (posted)
+				posted.Remove(id);
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using Pelvedor;
 using A;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+using Android.Gms.Maps;
+using Pelvedor;
 using A;
 namespace Core.Validation
 {

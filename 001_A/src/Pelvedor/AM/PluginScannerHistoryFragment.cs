@@ -1,3 +1,5 @@
+using Pelvedor.Controls.ActionBar;
+using Pelvedor.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using TORDATIA;
 using A;
 namespace Pelvedor.Droid {
   using global::Android.Content;

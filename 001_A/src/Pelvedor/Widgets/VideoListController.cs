@@ -1,3 +1,4 @@
+using Pelvedor.DataModel;
 using Android.Content.Res;
 using Android.Runtime;
 using static Pelvedor.Environment;
@@ -5,7 +6,6 @@ using Pelvedor.IoC;
 using Pelvedor.Services;
 using Pelvedor.Widgets.DataList;
 using MitaDex;
-using MitaDex.Diagnostics;
 using Foundation;
 using Java.Lang;
 using Java.Util.Zip;

@@ -1,3 +1,4 @@
+using Pelvedor.IoC;
 namespace Pelvedor.CMS.Model
 {
     using System;

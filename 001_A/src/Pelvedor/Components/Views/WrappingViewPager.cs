@@ -1,3 +1,4 @@
+using Pelvedor.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,6 @@
+using Pages;
+using Pelvedor.Controls.ActionBar;
+using Pelvedor.IoC;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
