@@ -1,3 +1,5 @@
+using Pelvedor.Controllers;
+using A;
 using Android.Runtime;
 using Android.Widget;
 using System;

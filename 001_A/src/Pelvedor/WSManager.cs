@@ -1,3 +1,5 @@
+using Pelvedor.Addins;
+using A;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,3 +1,5 @@
+using Pelvedor;
+using A;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;

@@ -1,3 +1,6 @@
+using Android.Gms.Maps;
+using Pelvedor;
+using A;
 namespace Core.Validation
 {
 	using System;
