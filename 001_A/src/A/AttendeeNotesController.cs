@@ -21,40 +21,40 @@ namespace A
 
         public AttendeeNotesController() { }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
 
             // Assumes UNN already set contentControl; it is used here without a null check.
             Boolean focused = (contentControl.MainView as Android.Views.View).RequestFocus();
         }
 
         /// <summary>
-        /// Notes are saved whenever UVL runs, so leaving the screen keeps edits without a save
+        /// Notes are saved whenever OnHide runs, so leaving the screen keeps edits without a save
         /// button.
         /// </summary>
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
+            base.OnHide();
             SaveNotes();
         }
 
-        internal override Boolean ZNN => false;
+        internal override Boolean AllowFavorites => false;
 
-        protected override void UNN()
+        protected override void AMSetupControls()
         {
-            base.UNN();
-            contentControl = BaseLayoutTemplate.V<ControlProxy>("Content");
+            base.AMSetupControls();
+            contentControl = BaseLayoutTemplate.FindProxy<ControlProxy>("Content");
             // Load and save use the same fixed key, so all attendees share one notes value.
-            contentControl.Value = YIN.LoadValue("Attendees.Introduction");
+            contentControl.Value = ActiveCMSListContentItem.LoadValue("Attendees.Introduction");
         }
 
         private void SaveNotes()
         {
-            // When YIN is null the text is dropped.
-            if (YIN != null)
+            // When ActiveCMSListContentItem is null the text is dropped.
+            if (ActiveCMSListContentItem != null)
             {
-                YIN.SaveValue("Attendees.Introduction", BN.aeo(contentControl.Value));
+                ActiveCMSListContentItem.SaveValue("Attendees.Introduction", BN.aeo(contentControl.Value));
             }
         }
     }

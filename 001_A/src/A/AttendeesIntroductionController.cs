@@ -26,9 +26,9 @@ namespace A
 
         internal string WelcomeContent => this["WelcomeContent"];
 
-        protected override void UNN()
+        protected override void AMSetupControls()
         {
-            base.UNN();
+            base.AMSetupControls();
 
             DWButton button = null;
             // A layout without this button is tolerated; no click handler is attached then.

@@ -19,45 +19,45 @@ namespace A
 		}
 
 		/// <summary>
-		/// This assumes LUT has already set _txtNotes, or the cast below fails on null.
+		/// This assumes AMSetupControls has already set _txtNotes, or the cast below fails on null.
 		/// </summary>
-		public override void CUT ()
+		public override void OnShow ()
 		{
-			base.CUT ();
+			base.OnShow ();
 
 			(_txtNotes.MainView as Android.Views.View).RequestFocus ();
 		}
 
 		/// <summary>
-		/// The notes are saved whenever the controller is torn down, using the same key that LUT
+		/// The notes are saved whenever the controller is torn down, using the same key that AMSetupControls
 		/// loads from.
 		/// </summary>
-		public override void DUT ()
+		public override void OnHide ()
 		{
-			base.DUT ();
+			base.OnHide ();
 
 			SaveControllerState ();
 		}
 
-		internal override bool YUT {
+		internal override bool AllowFavorites {
 			get {
 				return false;	
 			}
 		}
 
-		protected override void LUT ()
+		protected override void AMSetupControls ()
 		{
-			base.LUT ();    
+			base.AMSetupControls ();    
 
-			_txtNotes = BaseLayoutTemplate.WJ<Pelvedor.Scripting.ControlProxy> (BWU.J (162463));    
-			_txtNotes.Value = YKT.LoadValue (BWU.J (162480));  
+			_txtNotes = BaseLayoutTemplate.FindProxy<Pelvedor.Scripting.ControlProxy> (BWU.J (162463));    
+			_txtNotes.Value = ActiveCMSListContentItem.LoadValue (BWU.J (162480));  
 		}
 
 		void SaveControllerState ()
 		{
-			if (YKT != null) {
-				// A null note value is passed through DCT.anb before it is saved.
-				YKT.SaveValue (BWU.J (162480), A.DCT.anb ((object)_txtNotes.Value));
+			if (ActiveCMSListContentItem != null) {
+				// A null note value is passed through DBString before it is saved.
+				ActiveCMSListContentItem.SaveValue (BWU.J (162480), global::MitaDex.Global.DBString ((object)_txtNotes.Value));
 			}  
 		}
 	}

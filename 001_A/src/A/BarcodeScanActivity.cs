@@ -5,6 +5,7 @@ namespace A
     using Android.Runtime;
     using System;
     using ZXing.Mobile;
+    using Pelvedor;
 
     internal sealed class BarcodeScanActivity : OO {
         internal const string ScanResultExtra = "scanresult";
@@ -15,13 +16,13 @@ namespace A
 
         public BarcodeScanActivity(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer){}
 
-        protected override void HVL()
+        protected override void ActivityDidWire()
         {
-            base.HVL();
+            base.ActivityDidWire();
 
             MobileBarcodeScanningOptions mobileBarcodeScanningOptions = null;
             barcodeScanner = new VNL(OnScanResult, mobileBarcodeScanningOptions, true, null);
-            VZ.Q(barcodeScanner, 2131493138, -1, -1, false, OJK.N(243483), null);
+            barcodeScanner.DisplayAt(2131493138, -1, -1, false, OJK.N(243483), null);
         }
 
         private void OnScanResult(ZXing.Result result)
@@ -36,9 +37,9 @@ namespace A
 
             // The scanned text goes back under the "scanresult" extra, which the opening screen
             // reads.
-            YIN(Result.Ok, new Intent().PutExtra(ScanResultExtra, result.Text));
+            SetResult(Result.Ok, new Intent().PutExtra(ScanResultExtra, result.Text));
 
-            CNN();
+            Finish();
         }
     }
 }

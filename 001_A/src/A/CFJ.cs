@@ -65,12 +65,12 @@ namespace A
 			set;
 		}
 
-		protected override void NUT()
+		protected override void ActivityDidWire()
 		{
-			base.NUT();
+			base.ActivityDidWire();
 		}
 
-		internal override bool VUT
+		internal override bool IsSharingEnabled
 		{
 			get
 			{
@@ -81,11 +81,11 @@ namespace A
 		/// The content element must exist before SynchronizeUI, because SynchronizeUI returns early
 		/// when it is null.
 		/// </summary>
-		protected override void KUT()
+		protected override void OnWidgetStart()
 		{
 			AddContentElem();
             SynchronizeUI();
-			base.KUT();
+			base.OnWidgetStart();
 		}
 
 		/// <summary>

@@ -52,9 +52,9 @@ namespace A {
         /// <summary>
         /// Called by the framework when the controller has been created.
         /// </summary>
-        protected override void UNN() {
+        protected override void AMSetupControls() {
             // The base setup runs first, before any child view is looked up.
-            base.UNN();
+            base.AMSetupControls();
 
             passwordInput = YIN<LC>("Password");
             passwordInput.ParameterBinding = new WSInputParameter {

@@ -64,9 +64,9 @@ namespace A
 		{
 		}
 
-		protected override void LUT()
+		protected override void AMSetupControls()
 		{
-			base.LUT();
+			base.AMSetupControls();
 
 			infoPanel = BaseLayoutTemplate.WJ<ControlProxy>(BWU.J(519505));
 			loginPanel = BaseLayoutTemplate.WJ<ControlProxy>(BWU.J(519530));

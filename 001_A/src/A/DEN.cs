@@ -55,15 +55,15 @@ namespace A
             Initialize();
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
             AMActionBar.AddButton(AK.J[OJK.N(275231)], ConfirmLogout);
         }
 
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
+            base.OnHide();
             AMActionBar.RemoveButton(AK.J[OJK.N(275231)]);
         }
 
@@ -75,9 +75,9 @@ namespace A
 			}
 		}
 
-        protected override void UNN()
+        protected override void AMSetupControls()
         {
-            base.UNN();
+            base.AMSetupControls();
             fullNameField = QL<SD>(OJK.N(275248));
 			fullNameField.Value = CurrentUser.FullName;
 			string email = CurrentUser.EmailAddress ?? "";

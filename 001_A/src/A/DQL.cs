@@ -69,9 +69,9 @@ namespace A
 			return root;
 		}
 
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
+			base.ActivityDidWire();
 
 			content = CSL.Q<string>(ApplicationItem, "Title", string.Empty);
 			if (ApplicationItem.Arguments.ContainsKey("Data"))
@@ -104,9 +104,9 @@ namespace A
 			customizeMap();
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 
 			// add an Action Button Sharing
 			if (position != null)
@@ -116,9 +116,9 @@ namespace A
 			}
 		}
 
-		public override void UVL()
+		public override void OnHide()
 		{
-			base.UVL();
+			base.OnHide();
 
 			// remove the Action Button
 			if (share != null)

@@ -37,9 +37,9 @@ namespace A
             base.OnDestroyView();
         }
 
-        protected override void NUT()
+        protected override void ActivityDidWire()
         {
-            base.NUT();
+            base.ActivityDidWire();
             contentView = new FR(((PN)this).YKT);
             var fragment = Feature.O(contentView, ApplicationItem.DP);
             YKT<ViewGroup>(false).AddView(contentView);

@@ -37,9 +37,9 @@ namespace A
 		{
 		}
 
-		protected override void ELN()
+		protected override void OnWidgetStart()
 		{
-			base.ELN();
+			base.OnWidgetStart();
 			sendAction = new JTK(SendMessage, 17301584);
 
 			//ActionBar UI
@@ -100,18 +100,18 @@ namespace A
 			DIN(container);
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 			if (sendAction != null)
 			{
 				sendActionView = AMActionBar.ZL(sendAction, true, GravityFlags.CenterVertical).J(28.Ios(), 28.Ios());
 			}
 		}
 
-		public override void UVL()
+		public override void OnHide()
 		{
-			base.UVL();
+			base.OnHide();
 			if (sendAction != null)
 			{
 				AMActionBar.awn(sendAction);

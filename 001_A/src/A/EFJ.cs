@@ -25,26 +25,26 @@ namespace A
 		{
 			imageView = new global::Pelvedor.DWImageView(Activity);
 			imageView.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
-			var container = YKT(imageView);
+			var container = SetContent(imageView);
 			imageView.SetMaxZoom(10);
-			imageView.TMT();
+			imageView.EnableZoom();
 			// Devices below API 16 get the thumbnail size instead of the raw image.
-			imageView.RequestSize = (int)Android.OS.Build.VERSION.SdkInt < 16 ? ImageRequestSize.Thumbnail : ImageRequestSize.Raw;
+			imageView.RequestSize = (int)Android.OS.Build.VERSION.SdkInt < 16 ? ImageRequestSize.Thumb : ImageRequestSize.Raw;
 			imageView.ImageUrl = ApplicationItem[BWU.J(86421)] ?? string.Empty;
 			base.OnViewCreated(v, savedInstanceState);
 		}
-		public override void CUT()
+		public override void OnShow()
 		{
-			base.CUT();
-			// The shared YW.e_ flag is saved and forced on while shown, then restored on hide.
-			savedFlagE = YW.e_;
-			YW.e_ = true;
+			base.OnShow();
+			// The shared rotation flag (UIManager.AllowRotation) is saved and forced on while shown, then restored on hide.
+			savedFlagE = UIManager.AllowRotation;
+			UIManager.AllowRotation = true;
 		}
 
-		public override void DUT()
+		public override void OnHide()
 		{
-			base.DUT();
-			YW.e_ = savedFlagE;
+			base.OnHide();
+			UIManager.AllowRotation = savedFlagE;
 		}
 	}
 }

@@ -53,9 +53,9 @@ namespace A
             set { nextButton = value; }
         }
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
-            base.ELN();
+            base.OnWidgetStart();
 
             wvContent.YIN = N.N(15252);
             wvContent.YIN(ContentHtml, false);
@@ -67,17 +67,17 @@ namespace A
             btnNext.KHL += OnNextClick;
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
             // Subscribed while the screen is active and removed in UVL, so a hidden screen never
             // handles back.
             BX.N += OnBackRequested;
         }
 
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
+            base.OnHide();
             BX.N -= OnBackRequested;
         }
 

@@ -17,9 +17,9 @@ namespace A
         private DWWebView webView;
         private DWButton sendButton;
 
-        protected override void UNN()
+        protected override void AMSetupControls()
         {
-            base.UNN();
+            base.AMSetupControls();
             this.usernameField = this.YIN<LC>("Username");
             this.usernameField.ParameterBinding = new Pelvedor.DataModel.WSInputParameter()
             {

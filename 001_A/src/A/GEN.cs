@@ -14,12 +14,12 @@ namespace A
         {
         }
 
-        protected override void HVL()
+        protected override void ActivityDidWire()
         {
-            base.HVL();
-            DWImageView imageView = this.SIN<DWImageView>(2131493135);
+            base.ActivityDidWire();
+            DWImageView imageView = this.FindView<DWImageView>(2131493135);
             imageView.SetMaxZoom(4f);
-            imageView.OIN();
+            imageView.EnableZoom();
             // The URL is assigned after the zoom setup, so the image loads with the limits already
             // in place.
             imageView.ImageUrl = this["Url"];

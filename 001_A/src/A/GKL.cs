@@ -11,7 +11,7 @@ namespace A
 
 	internal sealed class GKL : OO
 	{
-		private PS contentView;
+		private AMWebView contentView;
 
 		public GKL()
 		{ }
@@ -40,12 +40,12 @@ namespace A
 			base.OnDestroyView();
 		}
 
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
-			contentView = new PS(base.YIN);
+			base.ActivityDidWire();
+			contentView = new AMWebView(base.Context);
 			var visualRoot = DataItem.V(contentView, ApplicationItem.OT);
-			base.YIN<ViewGroup>(false).AddView(contentView);
+			base.GetRootViewAs<ViewGroup>(false).AddView(contentView);
 		}
 
 		/// <summary>

@@ -25,9 +25,9 @@ namespace A
 		public PushMessageFragment(nint a, JniHandleOwnership b) : base(a, b)
 		{
 		}
-		protected override void KUT()
+		protected override void OnWidgetStart()
 		{
-			base.KUT();
+			base.OnWidgetStart();
 			actionBar = new SM(OnBtnSendClick, 17301584);
 			if (IsShown)
 			{
@@ -72,17 +72,17 @@ namespace A
 			mainLayout.AddView(editText2);
 			SKT(mainLayout);
 		}
-		public override void CUT()
+		public override void OnShow()
 		{
-			base.CUT();
+			base.OnShow();
 			if(actionBar != null)
 			{
 				actionBarView = AndroidExtensions.N(AMActionBar.OJ(actionBar, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
 			}
 		}
-		public override void DUT()
+		public override void OnHide()
 		{
-			base.DUT();
+			base.OnHide();
 			if(actionBar != null)
 			{
 				var iconId = AMActionBar.xj(actionBar);

@@ -51,9 +51,9 @@ namespace A
             }
             base.OnDestroy();
         }
-        protected override void NUT()
+        protected override void ActivityDidWire()
         {
-            base.NUT();
+            base.ActivityDidWire();
             // Handlers are kept per view so OnDestroyView can detach exactly the delegates
             // attached here.
             sections = new System.Collections.Generic.List<ANJ>();

@@ -199,9 +199,9 @@ namespace A {
 			ViewPager.NotDestroyed<StackedViewPager, bool>(UpdatePagingEnabled);
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 			ViewPager.NotDestroyed<StackedViewPager, bool>(UpdatePagingEnabledOnShow);
 		}
 

@@ -41,9 +41,9 @@ namespace A
         protected System.Action OnCompleted => THT.G<System.Action>(ApplicationItem, OnCompletedHandlerKey, (System.Action)null);
         protected System.Action OnFailed => THT.G<System.Action>(ApplicationItem, OnFailedHandlerKey, (System.Action)null);
 
-        protected override void LUT()
+        protected override void AMSetupControls()
         {
-            base.LUT();
+            base.AMSetupControls();
             passwordInput = YKT<DWTextField>(nameof(MGJ));
             passwordInput.ParameterBinding = new WSInputParameter { Name = "Password", IsRequired = true };
             newPasswordInput = YKT<DWTextField>(nameof(DGJ));

@@ -119,9 +119,9 @@ namespace A
 		/// <summary>
 		/// Loads the script asynchronously
 		/// </summary>
-		protected override async void KUT ()
+		protected override async void OnWidgetStart ()
 		{
-			base.KUT ();
+			base.OnWidgetStart ();
 			initialized = false;
 			displayRefreshed = false;
 			Task displayTask = DisplayScript ();
@@ -159,15 +159,15 @@ namespace A
 				Refresh (true, null);
 		}
 
-		public override void CUT ()
+		public override void OnShow ()
 		{
-			base.CUT ();
+			base.OnShow ();
 			TrackItemViewed ();
 		}
 
-		public override void DUT ()
+		public override void OnHide ()
 		{
-			base.DUT ();
+			base.OnHide ();
 			TrackItemOpened ();
 		}
 
@@ -496,9 +496,9 @@ namespace A
 			}
 		}
 
-		internal override bool VUT {
+		internal override bool IsSharingEnabled {
 			get {
-				if (base.VUT)
+				if (base.IsSharingEnabled)
 					return Template != null;
 				return false;
 			}
@@ -640,16 +640,16 @@ namespace A
 
 		#region Data binding / work with the controller
 
-		internal override Scope JCT ()
+		internal override Scope CreateScriptScope ()
 		{
 			lock (XC) {
 				if (LoadScript (null)) {
 					refreshScopeOnLoad = false;
-					return new TDT (base.JCT (), ScriptController);
+					return new TDT (base.CreateScriptScope (), ScriptController);
 				}
 			}
 			PET.O (BWU.J (190205), new object[0]);
-			return base.JCT ();
+			return base.CreateScriptScope ();
 		}
 
 		string FindPriceField ()
@@ -1054,7 +1054,7 @@ namespace A
 		/// <summary>
 		/// Shares the current item.
 		/// </summary>
-		internal override void PCT ()
+		internal override void Share ()
 		{
 			if (CurrentItem == null || CurrentData == null)
 				return;

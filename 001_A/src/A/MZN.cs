@@ -21,11 +21,11 @@ namespace A
         {
         }
 
-        protected override void HVL ()
+        protected override void ActivityDidWire ()
         {
-        	base.HVL ();
+        	base.ActivityDidWire ();
 
-			logoView = new DWImageView (YIN) {
+			logoView = new DWImageView (Context) {
 				ImageUrl = OJK.N (252885),
 				LayoutParameters = new LinearLayout.LayoutParams (-2,-2) {
 					Gravity = GravityFlags.CenterHorizontal,
@@ -35,28 +35,28 @@ namespace A
 			};
 
 	        var html = OJK.N (252958);
-			webView = new DWWebView (YIN, ApplicationItem.OT) {
+			webView = new DWWebView (Context, ApplicationItem.OT) {
 				LayoutParameters = new LinearLayout.LayoutParams (-1, -2) {
 					TopMargin = 20
 				}
 			};
-	        webView.YIN (html, false);
+	        webView.LoadHtml (html, false);
 
-	        (FB as LinearLayout).T (logoView, webView);
+	        (rootview as LinearLayout).AddViews (logoView, webView);
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
 
-			webView.NotDestroyed(J => J.DIN());
+			webView.NotDestroyed(J => J.Resume());
         }
 
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
+            base.OnHide();
 
-			webView.NotDestroyed(J => J.SIN());
+			webView.NotDestroyed(J => J.Pause());
         }
 	}
 }

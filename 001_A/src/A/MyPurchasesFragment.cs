@@ -30,9 +30,9 @@ namespace A
 			{
 			}
 
-		protected override void HVL()
+		protected override void ActivityDidWire()
 			{
-			base.HVL();
+			base.ActivityDidWire();
 			BuildView();
 			}
 

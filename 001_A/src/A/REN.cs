@@ -99,17 +99,17 @@ namespace A
             }
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
             // The web view is called only if it has not been destroyed, since the page can resume
             // after teardown.
             this.WebView.NotDestroyed(new Action<DWWebView>(p => p.DIN()));
         }
 
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
+            base.OnHide();
             this.WebView.NotDestroyed(new Action<DWWebView>(p => p.SIN()));
         }
 

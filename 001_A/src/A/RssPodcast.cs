@@ -41,9 +41,9 @@ namespace A
         [XAN(2131493004)]
         protected LinearLayout ContentView { get; set; }
 
-        protected override void HVL()
+        protected override void ActivityDidWire()
         {
-            base.HVL();
+            base.ActivityDidWire();
         }
 
         internal override bool GNN
@@ -54,14 +54,14 @@ namespace A
             }
         }
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
             // Components must exist before SetupSource, which returns early while the media player
             // is null.
             SetupViewMetaDataComponents();
             SetupSource();
 
-            base.ELN();
+            base.OnWidgetStart();
         }
 
         private void SetupViewMetaDataComponents()

@@ -23,9 +23,9 @@ namespace A
         {
         }
 
-        protected override void NUT()
+        protected override void ActivityDidWire()
         {
-            base.NUT();
+            base.ActivityDidWire();
             scannerFragment = new OFJ(OnScanResult, null, true);
             var v = CUJ.G<OFJ>(scannerFragment, 2131427584, -1, -1, false, BWU.J(176875), null);
         }
@@ -45,8 +45,8 @@ namespace A
             }
             hasResult = true;
 
-            YKT(Android.App.Result.Ok, new Android.Content.Intent().PutExtra(BWU.J(211636), result.Text));
-            IUT();
+            SetResult(Android.App.Result.Ok, new Android.Content.Intent().PutExtra(BWU.J(211636), result.Text));
+            Finish();
         }
     }
 }

@@ -64,9 +64,9 @@ namespace A
 		}
 		
 
-		protected override void KUT()
+		protected override void OnWidgetStart()
 		{
-			base.KUT();
+			base.OnWidgetStart();
 
 			//set up touch interceptor
 			touchInterceptor = new ODJ (Activity);
@@ -172,9 +172,9 @@ namespace A
 		#endregion
 
 
-		protected override void LUT()
+		protected override void AMSetupControls()
 		{
-			base.LUT();
+			base.AMSetupControls();
 
 			SetUpWebView ();							//fetch web view
 			SetUpLoginField ();							//login label and placeholder
@@ -189,12 +189,12 @@ namespace A
 		/// A non-empty value overrides the layout name, and it also switches on the custom-layout
 		/// handling used by the external login setup.
 		/// </summary>
-		internal override string OUT(string name)
+		internal override string PrepareWidgetLayout(string name)
 		{	string a = this[BWU.J(196931)];
 			if (!string.IsNullOrEmpty (a))
 			{
 				usesCustomLayout = true; return a;
-			} return base.OUT(name);
+			} return base.PrepareWidgetLayout(name);
 		}
 
 		private void SetUpWebView()

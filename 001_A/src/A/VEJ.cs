@@ -49,9 +49,9 @@ namespace A
         {
         }
 
-        protected override void NUT()
+        protected override void ActivityDidWire()
         {
-            base.NUT();
+            base.ActivityDidWire();
             SynchronizeWithScanner();
         }
 
@@ -77,9 +77,9 @@ namespace A
             var index = AMActionBar.RemoveButton(IZT.U[BWU.J(183895)]);
         }
 
-        public async override void CUT()
+        public async override void OnShow()
         {
-            base.CUT();
+            base.OnShow();
 
             isProcessingResult = false;
             AddHistoryButton();
@@ -104,11 +104,11 @@ namespace A
             }
         }
 
-        public override void DUT()
+        public override void OnHide()
         {
             RemoveHistoryButton();
             DestroyScanner();
-            base.DUT();
+            base.OnHide();
         }
 
         public override void OnPause()

@@ -19,16 +19,16 @@ namespace A
 		public override void OnCreate(Bundle bundle)
 		{
 			base.OnCreate(bundle);
-			VKT(2130903146);
+			SetContentView(2130903146);
 		}
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
-			var headerView = YKT<RelativeLayout>(2131427583);
+			var headerView = FindViewById<RelativeLayout>(2131427583);
 			try
 			{
-				headerView.SetBackgroundColor(BP.V[BWU.J(110779)]);
+				headerView.SetBackgroundColor(Theme.Colors[BWU.J(110779)]);
 			}
 			finally
 			{
@@ -36,11 +36,11 @@ namespace A
 				// layout.
 				headerView?.Dispose();
 			}
-			using (var titleTextView = YKT<TextView>(2131427560))
+			using (var titleTextView = FindViewById<TextView>(2131427560))
 			{
-				titleTextView.SetTextColor(BP.JJ);
-				titleTextView.SetBackgroundColor(BP.V[BWU.J(123281)]);
-				titleTextView.abh(IZT.U[BWU.J(208326)], false);
+				titleTextView.SetTextColor(Theme.BodyColor);
+				titleTextView.SetBackgroundColor(Theme.Colors[BWU.J(123281)]);
+				titleTextView.SetNormalText(IZT.U[BWU.J(208326)], false);
 			}
         }
     }

@@ -71,15 +71,15 @@ namespace A
         /// The web view is paused with the page and resumed in DUT; NotDestroyed skips both once it
         /// is gone.
         /// </summary>
-        public override void CUT()
+        public override void OnShow()
         {
-            base.CUT();
+            base.OnShow();
             AndroidExtensions.NotDestroyed<DWWebView>(WebView, PauseWebView);
         }
 
-        public override void DUT()
+        public override void OnHide()
         {
-            base.DUT();
+            base.OnHide();
             AndroidExtensions.NotDestroyed<DWWebView>(WebView, ResumeWebView);
         }
 

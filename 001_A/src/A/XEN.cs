@@ -143,9 +143,9 @@ namespace A
 			}
 		}
 
-		protected override void ELN()
+		protected override void OnWidgetStart()
 		{
-			base.ELN();
+			base.OnWidgetStart();
 
             this.MessagingReceiver = new NU(
 				this.Activity);
@@ -288,9 +288,9 @@ namespace A
 		/// <summary>
 		/// Fills the captions.
 		/// </summary>
-		protected override void UNN()
+		protected override void AMSetupControls()
         {
-            base.UNN();
+            base.AMSetupControls();
 			
 			// Init WebView
 			

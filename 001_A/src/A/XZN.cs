@@ -29,9 +29,9 @@ namespace A
 		{
 		}
 
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
+			base.ActivityDidWire();
 			// With no lock there is nothing to show, so the item is handed straight to BX.IL and
 			// no views are built.
 			if (ApplicationItem.ContentLock == null)
@@ -116,9 +116,9 @@ namespace A
 			((ViewGroup)(FB as LinearLayout)).AddView(scrollView);
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 			// messageWebView stays null when the lock has no message, so it is only reached
 			// through NotDestroyed.
 			messageWebView.NotDestroyed(delegate(DWWebView webView)
@@ -128,9 +128,9 @@ namespace A
 			(lockView as JZN)?.V();
 		}
 
-		public override void UVL()
+		public override void OnHide()
 		{
-			base.UVL();
+			base.OnHide();
 			messageWebView.NotDestroyed(delegate(DWWebView webView)
 			{
 				webView.SIN();

@@ -138,9 +138,9 @@ namespace A
  			Refresh (true);
 		}
 
-		protected override void HVL ()
+		protected override void ActivityDidWire ()
 		{
-			base.HVL ();
+			base.ActivityDidWire ();
 
  			btnRedeem.Text = AK.J [OJK.N (248232)];
 			btnRedeem.KHL += OnRedeemClicked;
@@ -606,11 +606,11 @@ namespace A
 			}
 		}
 		#endregion
-		protected override void ELN()
+		protected override void OnWidgetStart()
 		{
 			// The content is built before the base call runs.
 			BuildView ();
-			base.ELN();
+			base.OnWidgetStart();
 		}
 
 		private void BuildView()
@@ -697,18 +697,18 @@ namespace A
             HQN();
         }
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
-            base.ELN();
+            base.OnWidgetStart();
 
             // The load is not awaited. ConfigureAwait(false) means the code after the await may
             // resume off the UI thread.
             FNN<List<CMSListContent>>(items => items, false).ConfigureAwait(false);
         }
 
-        protected override void HVL()
+        protected override void ActivityDidWire()
         {
-            base.HVL();
+            base.ActivityDidWire();
 
             BM = typeof(SR);
             CellLayout = 2130903170;
@@ -855,9 +855,9 @@ namespace A
 			}
 		}
 		#endregion
-		protected override void ELN ()
+		protected override void OnWidgetStart ()
 		{
-			base.ELN ();
+			base.OnWidgetStart ();
 
 			txtTitle.Text = Title;
 			txtTitle.SetTextColor (ApplicationItem.OT.TitleColor);

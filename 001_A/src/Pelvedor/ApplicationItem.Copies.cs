@@ -27,6 +27,17 @@ namespace Pelvedor
             return UpdateFrom(other, excludeIsClientOnly, includeArguments, includeCustomProperties);
         }
 
+        /// <summary>Style under the copies' names (OT in the copies that call their screen base OO, DP in those that call it PN).</summary>
+        internal Style OT
+        {
+            get { return Style; }
+        }
+
+        internal Style DP
+        {
+            get { return Style; }
+        }
+
         /// <summary>The first eight hex digits of the Id, enough to tell items apart in the debugger and logs.</summary>
         internal string IdDbg
         {
