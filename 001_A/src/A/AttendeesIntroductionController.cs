@@ -32,7 +32,7 @@ namespace A
 
             DWButton button = null;
             // A layout without this button is tolerated; no click handler is attached then.
-            button = YIN<DWButton>("testButton");
+            button = FindControl<DWButton>("testButton");
 
             if (button != null)
             {
@@ -77,12 +77,12 @@ namespace A
             if (authorized)
             {
                 ApplicationItem.ControllerType = typeof(AttendeesTabController);
-                TKN(ApplicationItem, true);
+                ShowChild(ApplicationItem, true);
                 ReloadItem();
             }
             else if (UBL.ZBL.H.G.ApplicationUserInstance.AccountId != Guid.Empty)
             {
-                PKN(
+                ShowMessage(
                     AK.J[OJK.N(218745)],
                     AK.J[OJK.N(579554)],
                     new [] { AK.J[OJK.N(275231)] },
@@ -90,7 +90,7 @@ namespace A
             }
             else
             {
-                PKN(
+                ShowMessage(
                     AK.J[OJK.N(218745)],
                     AK.J[OJK.N(579718)],
                     null,

@@ -105,8 +105,8 @@ namespace A
 				}
 
 				KCT resource = CDT.ZJ(resourceId);
-				this.ContentElement = BA.TJ(resource, this.YKT, (View)this.ContentView, this.ApplicationItem.DP, this);
-				LinearLayout hostView = new Android.Widget.LinearLayout(this.YKT);
+				this.ContentElement = BA.TJ(resource, this.Context, (View)this.ContentView, this.ApplicationItem.DP, this);
+				LinearLayout hostView = new Android.Widget.LinearLayout(this.Context);
 
 				hostView.Orientation = Android.Widget.Orientation.Horizontal;
                 hostView.SetHorizontalGravity(GravityFlags.Left);
@@ -123,7 +123,7 @@ namespace A
                 cellParams.RightMargin = 5.Dip();
                 cellParams.BottomMargin = 0;
 
-				this.lastEpisodeButton = new DWButton(this.YKT, this.ApplicationItem.DP);
+				this.lastEpisodeButton = new DWButton(this.Context, this.ApplicationItem.DP);
 				this.lastEpisodeButton.LayoutParameters = cellParams;
                 this.lastEpisodeButton.SetPadding(8.Dip(), 0, 8.Dip(), 0);
                 this.lastEpisodeButton.abh(IZT.U[BWU.J(120854)], false);
@@ -132,7 +132,7 @@ namespace A
                 this.lastEpisodeButton.QI += new EventHandler(this.OnLastEpisodeButtonClick);
 				hostView.AddView(this.lastEpisodeButton);
 
-                this.shareButton = new DWButton(this.YKT, this.ApplicationItem.DP);
+                this.shareButton = new DWButton(this.Context, this.ApplicationItem.DP);
 				this.shareButton.SetPadding(8.Dip(), 0, 8.Dip(), 0);
 				this.shareButton.LayoutParameters = cellParams;
                 this.shareButton.abh(IZT.U[BWU.J(104693)], false);

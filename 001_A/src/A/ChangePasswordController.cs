@@ -39,13 +39,13 @@ namespace A {
 
         protected Action OnCompletedHandler {
             get {
-                return ApplicationItem.Q<Action>("OnCompletedHandler");
+                return ApplicationItem.GetArgument<Action>("OnCompletedHandler");
             }
         }
 
         protected Action OnFailedHandler {
             get {
-                return ApplicationItem.Q<Action>("OnFailedHandler");
+                return ApplicationItem.GetArgument<Action>("OnFailedHandler");
             }
         }
 
@@ -56,41 +56,41 @@ namespace A {
             // The base setup runs first, before any child view is looked up.
             base.AMSetupControls();
 
-            passwordInput = YIN<LC>("Password");
+            passwordInput = FindControl<DWTextField>("Password");
             passwordInput.ParameterBinding = new WSInputParameter {
                 Name = "Password",
                 IsRequired = true,
             };
 
-            newPasswordInput = YIN<LC>("NewPassword");
+            newPasswordInput = FindControl<DWTextField>("NewPassword");
             newPasswordInput.ParameterBinding = new WSInputParameter {
                 Name = "NewPassword",
                 IsRequired = true,
             };
 
-            confirmPasswordInput = YIN<LC>("ConfirmPassword");
+            confirmPasswordInput = FindControl<DWTextField>("ConfirmPassword");
             confirmPasswordInput.ParameterBinding = new WSInputParameter {
                 Name = "ConfirmPassword",
                 IsRequired = true,
             };
 
-            submitButton = YIN<DWButton>("Submit");
-            submitButton.KHL += OnSubmitClicked;
+            submitButton = FindControl<DWButton>("Submit");
+            submitButton.OnClick += OnSubmitClicked;
 
-            descriptionView = YIN<DWWebView>("Description");
-            descriptionView.YIN(Description, false);
+            descriptionView = FindControl<DWWebView>("Description");
+            descriptionView.LoadHtml(Description, false);
         }
 
         private async void OnSubmitClicked(object sender, EventArgs e) {
-            if (!YIN.Validate()) {
-                PKN(string.Empty, AK.J["RequiredFields"], null, null);
+            if (!ScreenProxy.Validate()) {
+                ShowMessage(string.Empty, AK.J["RequiredFields"], null, null);
                 return;
             }
 
             // string.Equals here is an ordinal, case-sensitive comparison, so passwords that
             // differ only in case are rejected as unequal.
             if (!string.Equals(BN.aeo(newPasswordInput.GetValue()), BN.aeo(confirmPasswordInput.GetValue()))) {
-                PKN(string.Empty, AK.J["UserRegistrationUnequalNewPasswords"], null, null);
+                ShowMessage(string.Empty, AK.J["UserRegistrationUnequalNewPasswords"], null, null);
                 return;
             }
             // The indicator is shown only after both local checks pass, so the early returns above
@@ -99,10 +99,10 @@ namespace A {
 
             // The confirmation value is sent as the new password; this matches the new-password
             // field only because the check above has already required both to be equal.
-            var result = await UBL.ZBL.H.X(BN.aeo(passwordInput.GetValue()), BN.aeo(confirmPasswordInput.GetValue()));
+            var result = await AppData.Services.IApplicationUserAccountService.ChangePasswordAsync(BN.aeo(passwordInput.GetValue()), BN.aeo(confirmPasswordInput.GetValue()));
             if (result.Success) {
                 HideActivityIndicator();
-                XSL.Q(OnCompletedHandler);
+                EventHandlerExtensions.SafeInvoke(OnCompletedHandler);
                 return;
             }
 
@@ -111,14 +111,14 @@ namespace A {
             HideActivityIndicator();
             // Button order matters: OnFailureAlertDismissed treats index 0 as OK and index 1 as
             // contact details.
-            PKN(AK.J["UserRegistrationPasswordChangeErrorTitle"],result.FailureReason, new [] { AK.J["OK"], AK.J["ContactDetailsButtonTitle"] }, OnFailureAlertDismissed);
+            ShowMessage(AK.J["UserRegistrationPasswordChangeErrorTitle"],result.FailureReason, new [] { AK.J["OK"], AK.J["ContactDetailsButtonTitle"] }, OnFailureAlertDismissed);
         }
 
-        LC passwordInput;
+        DWTextField passwordInput;
 
-        LC newPasswordInput;
+        DWTextField newPasswordInput;
 
-        LC confirmPasswordInput;
+        DWTextField confirmPasswordInput;
 
         DWWebView descriptionView;
 
@@ -138,7 +138,7 @@ namespace A {
             PEL.Q("Param activity", activity);
             title = GSL.Q(title, AK.J["ChangePasswordTitle"]);
             // Construct the application item that defines the title, description, event handlers, and navigation controller to use.
-            var item = activity.BT(title, typeof(ChangePasswordController)).Q("OnCompletedHandler", onCompletedHandler).Q("OnFailedHandler", onFailedHandler).N("Description", description);
+            var item = activity.BT(title, typeof(ChangePasswordController)).AddArgument("OnCompletedHandler", onCompletedHandler).AddArgument("OnFailedHandler", onFailedHandler).AddProperty("Description", description);
             // Add other values to the application item dictionary to support legacy item views.
             item["propertyName"] = "GroupedButton";
             item.Widget = "UserRegistrationWidget.xml";
@@ -150,7 +150,7 @@ namespace A {
             // Only the OK button reports failure to the caller; choosing contact details does not
             // run OnFailedHandler.
             if (buttonIndex == 0) {
-                XSL.Q(OnFailedHandler);
+                EventHandlerExtensions.SafeInvoke(OnFailedHandler);
             }
         }
 

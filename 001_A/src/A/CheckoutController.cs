@@ -189,7 +189,7 @@ namespace A
 			if (markup == null)
 				return null;
 
-			BML widget = HI.D (markup, null, ((OO)this).YIN, null);
+			BML widget = HI.D (markup, null, ((OO)this).Theme, null);
 			if (widget == null)
 				return null;
 

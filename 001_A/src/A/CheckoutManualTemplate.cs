@@ -672,7 +672,7 @@ namespace A
 
 		private void OnOrderCompleted(object G, EventArgs J)
 		{
-			IUT();
+			Finish();
 		}
 
 		/// <summary>

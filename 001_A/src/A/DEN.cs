@@ -138,7 +138,7 @@ namespace A
             var user = UBL.MitaDex.QN.ApplicationUserInstance;
             if (user != null)
             {
-                PKN(string.Empty, AK.J[OJK.N(275405)], new[] { AK.J[OJK.N(72709)], AK.J[OJK.N(72704)] }, choice =>
+                ShowMessage(string.Empty, AK.J[OJK.N(275405)], new[] { AK.J[OJK.N(72709)], AK.J[OJK.N(72704)] }, choice =>
                 {
                     // Index 0 is the first button label. Any other choice leaves the user signed
                     // in.

@@ -19,7 +19,7 @@ namespace A
 		double latitude;
 		double longitude;
 		string content;
-		JTK share;
+		Pelvedor.Controls.ActionBar.DelegateAction share;
 
 		GoogleMap map;
 		LatLng position;
@@ -40,7 +40,7 @@ namespace A
 		{
 		}
 
-		internal override bool GNN
+		internal override bool IsSharingEnabled
 		{
 			get
 			{
@@ -111,8 +111,8 @@ namespace A
 			// add an Action Button Sharing
 			if (position != null)
 			{
-				share = new JTK(onDoSharing, Resource.Drawable.IconShare);
-				var shareButton = AMActionBar.ZL(share, true, GravityFlags.CenterVertical);
+				share = new Pelvedor.Controls.ActionBar.DelegateAction(onDoSharing, Resource.Drawable.IconShare);
+				var shareButton = AMActionBar.AddAction(share, true, GravityFlags.CenterVertical);
 			}
 		}
 
@@ -123,7 +123,7 @@ namespace A
 			// remove the Action Button
 			if (share != null)
 			{
-				var shareButton = AMActionBar.awn(share);
+				var shareButton = AMActionBar.RemoveAction(share);
 			}
 		}
 
@@ -137,7 +137,7 @@ namespace A
 			if (mapfragment == null)
 				mapfragment = this.ChildFragmentManager.FindFragmentByTag("map") as Com.Androidmapsextensions.SupportMapFragment;
 
-			var callback = new TYN();
+			var callback = new GoogleMapReadyCallback();
 			callback.N += (sender, e) =>
 			{
 				// Cleared before checking the map, so a callback with no map lets a later

@@ -40,9 +40,9 @@ namespace A
         protected override void ActivityDidWire()
         {
             base.ActivityDidWire();
-            contentView = new FR(((PN)this).YKT);
+            contentView = new FR(((PN)this).Context);
             var fragment = Feature.O(contentView, ApplicationItem.DP);
-            YKT<ViewGroup>(false).AddView(contentView);
+            GetRootViewAs<ViewGroup>(false).AddView(contentView);
         }
 
         internal static XGT YKT(XGT applicationItem, string context, DDU specialContentFeature)

@@ -50,7 +50,7 @@ namespace A
 
 			//Main UI
 			int margin = 10.Ios();
-			LinearLayout container = new LinearLayout(YIN)
+			LinearLayout container = new LinearLayout(Context)
 			{
 				Orientation = Orientation.Vertical,
 				LayoutParameters = new ViewGroup.LayoutParams(-1, -2)
@@ -58,7 +58,7 @@ namespace A
 			container.J(10.Ios());
 
             //Subject / Title.
-            titleLabel = new SD(YIN);
+            titleLabel = new SD(Context);
             titleLabel.LPN = AK.J[OJK.N(219131)];
 			titleLabel.SetTextColor(ApplicationItem.OT.TitleColor);
 
@@ -68,7 +68,7 @@ namespace A
 			((ViewGroup)container).AddView(titleLabel);
 
             //Message
-            messageBox = new VB(YIN, ApplicationItem.OT);
+            messageBox = new VB(Context, ApplicationItem.OT);
 			// Caps the message at 140 characters; the title shows the running count against this
 			// limit.
 			messageBox.l_ = 140;
@@ -79,7 +79,7 @@ namespace A
 			((ViewGroup)container).AddView(messageBox);
 
             //Date.
-			SD dateLabel = new SD(YIN);
+			SD dateLabel = new SD(Context);
 			dateLabel.LPN = AK.J[OJK.N(253443)];
 			dateLabel.SetTextColor(ApplicationItem.OT.TitleColor);
 			layoutParams = new LinearLayout.LayoutParams(-1, -2);
@@ -87,7 +87,7 @@ namespace A
 			((View)dateLabel).LayoutParameters = layoutParams;
 			((ViewGroup)container).AddView(dateLabel);
 
-			sendAtPicker = new AS(YIN, ApplicationItem.OT)
+			sendAtPicker = new AS(Context, ApplicationItem.OT)
 			{
 				Hint = AK.J[OJK.N(253536)]
 			};

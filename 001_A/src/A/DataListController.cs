@@ -89,7 +89,7 @@ namespace A
             {
                 return;
             }
-            layerButton = ((PN)this).YKT<ImageButton>(2131427509);
+            layerButton = this.FindViewById<ImageButton>(2131427509);
             if (!AndroidExtensions.abd(layerButton))
             {
                 layerButton.Click += LayerButtonClicked;

@@ -37,7 +37,7 @@ namespace A
 		    // The header is added only when an intro text exists.
 		    if (string.IsNullOrEmpty(intro) == false)
 		    {
-		        introView = new Android.Webkit.WebView(((PN)this).YKT) {LayoutParameters = new AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)};
+		        introView = new Android.Webkit.WebView(((PN)this).Context) {LayoutParameters = new AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)};
 		        introView.SetBackgroundColor(Color.Transparent);
 		        // The intro is HTML-decoded and inserted with body, link and background colours; a
 		        // background of 0 falls back to black.

@@ -146,7 +146,7 @@ namespace A
             // A blank or whitespace-only code is rejected locally and never sent to the server.
             if (string.IsNullOrWhiteSpace(code))
             {
-                PKN(AK.J[N.N(0)], AK.J[N.N(577183)]);
+                ShowMessage(AK.J[N.N(0)], AK.J[N.N(577183)]);
                 return;
             }
 
@@ -168,7 +168,7 @@ namespace A
             {
                 HideActivityIndicator();
 
-                PKN(AK.J[N.N(218745)], AK.J[N.N(577256)]);
+                ShowMessage(AK.J[N.N(218745)], AK.J[N.N(577256)]);
             }
         }
 
@@ -190,7 +190,7 @@ namespace A
             if (confirmed)
                 NU.J(YIN);
 
-            CNN();
+            Finish();
         }
     }
 }

@@ -193,7 +193,7 @@ namespace A
 				{
 					pager.Adapter = new RV<CMSListContent>(this.ChildFragmentManager, items, CreatePage, null);
 					pageIndicator.SetViewPager(pager);
-					pageIndicator.SetOnPageChangeListener(new IV(((PN)this).YKT, OnPageSelected));
+					pageIndicator.SetOnPageChangeListener(new IV(((PN)this).Context, OnPageSelected));
 					CMSListContent match = null;
 					string externalDataSourceId = THT.G<string>(ApplicationItem, BWU.J(207861), string.Empty);
 					// ExternalDataSourceID wins over the DataObject id; with no match the view

@@ -53,7 +53,7 @@ namespace A
             // any date is checked.
             if (!SAU.axm(viewModel.DataObject))
             {
-                DR.J(((PN)this).YKT, IZT.U[""], IZT.U[QSS.WNH]);
+                DR.J(((PN)this).Context, IZT.U[""], IZT.U[QSS.WNH]);
                 return;
             }
 
@@ -61,7 +61,7 @@ namespace A
             // at exactly VotingEnabledTill it is already closed.
             if (DateTimeOffset.Now <= viewModel.DataObject.VotingEnabledFrom)
             {
-                DR.J(((PN)this).YKT,
+                DR.J(((PN)this).Context,
                 IZT.U[""],
                 string.Format(IZT.U[QSS.EEH], Environment.NewLine));
                 return;
@@ -69,7 +69,7 @@ namespace A
 
             if (DateTimeOffset.Now >= viewModel.DataObject.VotingEnabledTill)
             {
-                DR.J(((PN)this).YKT, IZT.U["Expired"], IZT.U[QSS.RRH]);
+                DR.J(((PN)this).Context, IZT.U["Expired"], IZT.U[QSS.RRH]);
                 return;
             }
 

@@ -20,23 +20,23 @@ namespace A
         protected override void AMSetupControls()
         {
             base.AMSetupControls();
-            this.usernameField = this.YIN<LC>("Username");
+            this.usernameField = this.FindControl<LC>("Username");
             this.usernameField.ParameterBinding = new Pelvedor.DataModel.WSInputParameter()
             {
                 Name = "Username",
                 DataTypeId = MJ.MT.W,
                 IsRequired = true
             };
-            this.sendButton = this.YIN<DWButton>("Button");
+            this.sendButton = this.FindControl<DWButton>("Button");
             this.sendButton.KHL += this.OnSendButtonClick;
-            this.webView = this.YIN<DWWebView>("WebView");
+            this.webView = this.FindControl<DWWebView>("WebView");
             // The help text is loaded from the localized "ForgotPassword.html" resource.
             this.webView.YIN(AK.J["ForgotPassword.html"], false);
         }
 
         private async void OnSendButtonClick(object sender, System.EventArgs e)
         {
-            if (!((OO)this).YIN.Validate())
+            if (!((OO)this).ScreenProxy.Validate())
             {
                 // Validation failure shows a message with an empty title, and nothing is sent.
                 this.PKN(string.Empty, AK.J["El nombre ingresado o usuario es incorrecto."], null, null);
@@ -50,12 +50,12 @@ namespace A
                 {
                     HideActivityIndicator();
                     // The screen closes only after the success message is dismissed.
-                    PKN(AK.J["Sucesso"], AK.J["Um e-mail com uma nova senha temporaria foi enviado para voce"], null, OnSuccessMessageClosed);
+                    ShowMessage(AK.J["Sucesso"], AK.J["Um e-mail com uma nova senha temporaria foi enviado para voce"], null, OnSuccessMessageClosed);
                 }
                 else
                 {
                     HideActivityIndicator();
-                    PKN(AK.J["Atenção"], AK.J["Não foi possivel encando encontrar o usuario informado"], null, null);
+                    ShowMessage(AK.J["Atenção"], AK.J["Não foi possivel encando encontrar o usuario informado"], null, null);
                 }
             }
         }
@@ -77,7 +77,7 @@ namespace A
 
         private void OnSuccessMessageClosed(int buttonIndex)
         {
-            CNN();
+            Finish();
         }
     }
 }

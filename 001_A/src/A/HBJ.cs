@@ -34,20 +34,20 @@ namespace A
 				actionBarView = AndroidExtensions.N(AMActionBar.OJ(actionBar, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
 			}
 			var margin = AndroidExtensions.Ios(10);
-			var mainLayout = new LinearLayout(((PN)this).YKT) 
+			var mainLayout = new LinearLayout(((PN)this).Context) 
 			{
 				Orientation = Android.Widget.Orientation.Vertical,
 				LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
 			};
 			AndroidExtensions.N<LinearLayout>(mainLayout, AndroidExtensions.Ios(10));
-			titleTextView = new SB(((PN)this).YKT);
+			titleTextView = new SB(((PN)this).Context);
 			titleTextView.VNT = IZT.U[BWU.J(166740)];
 			titleTextView.SetTextColor(ApplicationItem.DP.TitleColor);
 			var titleParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			titleParams.SetMargins(margin, AndroidExtensions.Ios(20), margin, 5);
 			titleTextView.LayoutParameters = titleParams;
 			mainLayout.AddView(titleTextView);
-			editText = new AE(((PN)this).YKT, ApplicationItem.DP);
+			editText = new AE(((PN)this).Context, ApplicationItem.DP);
 			// Limit used by the counter shown in the title.
 			editText.aa_ = 140;
 			editText.SetBackgroundColor(Color.White);
@@ -55,14 +55,14 @@ namespace A
 			textParams.SetMargins(margin, 2, margin, 10);
 			editText.LayoutParameters = textParams;
 			mainLayout.AddView(editText);
-			var addTxt = new SB(((PN)this).YKT);
+			var addTxt = new SB(((PN)this).Context);
 			addTxt.VNT = IZT.U[BWU.J(198144)];
 			addTxt.SetTextColor(ApplicationItem.DP.TitleColor);
 			var addParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			addParams.SetMargins(margin, margin, margin, 5);
 			addTxt.LayoutParameters = addParams;
 			mainLayout.AddView(addTxt);
-			editText2 = new IR(((PN)this).YKT, ApplicationItem.DP);
+			editText2 = new IR(((PN)this).Context, ApplicationItem.DP);
 			editText2.Hint = IZT.U[BWU.J(198237)];
 			var editParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			editParams.SetMargins(margin, 2, margin, 3);

@@ -51,21 +51,21 @@ namespace A
 			// With exactly one place it is preselected; otherwise nothing is ticked.
 			currentPlaceId = places.Count == 1 ? BN.aeo(places[0][OJK.N(74562)]) : string.Empty;
 			
-			selectButton = new DWButton(((OO)this).YIN, ApplicationItem.OT)
+			selectButton = new DWButton(((OO)this).Context, ApplicationItem.OT)
 			{
 					LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent),
 					Text = AK.J[OJK.N(74575)]
 			};
 			selectButton.KHL += OnSelectClicked;
 			
-			confirmButton = new DWButton(((OO)this).YIN, ApplicationItem.OT)
+			confirmButton = new DWButton(((OO)this).Context, ApplicationItem.OT)
 			{
 					Text = AK.J[OJK.N(25048)],
 					LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent)
 			};
 			confirmButton.KHL += OnConfirmClicked;
 
-			AndroidExtensions.T(((OO)this).YIN<LinearLayout>(2131493009), new View[] { selectButton, confirmButton });
+			AndroidExtensions.T(this.FindViewById<LinearLayout>(2131493009), new View[] { selectButton, confirmButton });
 			// The static AV points at the open screen until the user confirms.
 			AV = this;
 		}

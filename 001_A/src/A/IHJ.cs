@@ -108,7 +108,7 @@ namespace A
 		{
 			if (content == null)
 				return null;
-			CDT view = BA.TJ(content, null, ((PN)this).YKT, null);
+			CDT view = BA.TJ(content, null, ((PN)this).Theme, null);
 			if (view == null)
 				return null;
 			view.WJ(null, false);

@@ -68,10 +68,10 @@ namespace A
             {
                 if(!string.IsNullOrEmpty(section.Title))
                 {
-                    Android.Widget.TableRow titleRow = new Android.Widget.TableRow(base.YKT);
+                    Android.Widget.TableRow titleRow = new Android.Widget.TableRow(base.Context);
                     titleRow.LayoutParameters = new Android.Widget.TableLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
                     titleRow.SetPadding(RowPadding, RowPadding, RowPadding, RowPadding);
-                    Android.Widget.TextView titleView = new Android.Widget.TextView(base.YKT);
+                    Android.Widget.TextView titleView = new Android.Widget.TextView(base.Context);
                     Android.Widget.TableRow.LayoutParams titleParams = new Android.Widget.TableRow.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
                     titleParams.SetMargins(8, 5, 8, 0);
                     // Column 1 with span 2 places the title over both the label column and the
@@ -262,7 +262,7 @@ namespace A
                 }
             }
             AddRow(socialSection, accountName, IZT.U[BWU.J(174942)], () => {
-                this.StartActivity(CDJ.G(base.YKT, accountName));
+                this.StartActivity(CDJ.G(base.Context, accountName));
             });
             string facebook = AZT.C(GetValue(BWU.J(174957)));
             AddRow(socialSection, facebook, IZT.U[BWU.J(174974)], () => {
@@ -343,11 +343,11 @@ namespace A
 
         private Android.Widget.TableRow CreateRow(string label, string value, System.Action onClick = null, System.Action<Android.Widget.TextView> onCreated = null)
         {
-            Android.Widget.TableRow row = new Android.Widget.TableRow(base.YKT);
+            Android.Widget.TableRow row = new Android.Widget.TableRow(base.Context);
             row.LayoutParameters = new Android.Widget.TableLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             row.SetBackgroundColor(ApplicationItem.DP.H[BWU.J(123281)]);
             row.SetPadding(RowPadding, RowPadding, RowPadding, RowPadding);
-            Android.Widget.TextView labelView = new Android.Widget.TextView(base.YKT);
+            Android.Widget.TextView labelView = new Android.Widget.TextView(base.Context);
             Android.Widget.TableRow.LayoutParams labelParams = new Android.Widget.TableRow.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
             labelParams.SetMargins(15, 15, 8, 15);
             labelParams.Column = 1;
@@ -358,7 +358,7 @@ namespace A
             labelView.Gravity = GravityFlags.Right;
             labelView.abh(label ?? string.Empty, false);
             labelView.SetTextColor(ApplicationItem.DP.TitleColor);
-            Android.Widget.TextView valueView = new Android.Widget.TextView(base.YKT);
+            Android.Widget.TextView valueView = new Android.Widget.TextView(base.Context);
             Android.Widget.TableRow.LayoutParams valueParams = new Android.Widget.TableRow.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             valueParams.Column = 2;
             valueParams.Weight = 1;
@@ -389,11 +389,11 @@ namespace A
 	    }
         private Android.Widget.TableRow CreateHtmlRow(string html)
         {
-            Android.Widget.TableRow row = new Android.Widget.TableRow(base.YKT);
+            Android.Widget.TableRow row = new Android.Widget.TableRow(base.Context);
             row.LayoutParameters = new Android.Widget.TableLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             row.SetBackgroundColor(ApplicationItem.DP.H[BWU.J(123281)]);
             row.SetPadding(RowPadding, RowPadding, RowPadding, RowPadding);
-            Pelvedor.DWWebView webView = new Pelvedor.DWWebView(base.YKT, ApplicationItem.DP);
+            Pelvedor.DWWebView webView = new Pelvedor.DWWebView(base.Context, ApplicationItem.DP);
             Android.Widget.TableRow.LayoutParams webViewParams = new Android.Widget.TableRow.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             webViewParams.Span = 2;
             webViewParams.Column = 1;
@@ -428,10 +428,10 @@ namespace A
             frameParams.Span = 2;
             frameParams.Column = 1;
             frameParams.Weight = 1;
-            Android.Widget.TableRow row = new Android.Widget.TableRow(base.YKT);
+            Android.Widget.TableRow row = new Android.Widget.TableRow(base.Context);
             row.LayoutParameters = new Android.Widget.TableLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)QAJ.D(150,Android.Util.ComplexUnitType.Dip));
             row.SetBackgroundColor(ApplicationItem.DP.H[BWU.J(123281)]);
-            Android.Widget.FrameLayout frame = new Android.Widget.FrameLayout(base.YKT);
+            Android.Widget.FrameLayout frame = new Android.Widget.FrameLayout(base.Context);
             frame.LayoutParameters = frameParams;
             frame.Id = MapContainerId;
             frame.SetPadding(RowPadding, RowPadding, RowPadding, RowPadding);

@@ -33,8 +33,8 @@ namespace A
 		protected override void CCT()
 		{
 			base.CCT();
-			Pager = ((PN)this).YKT<Android.Support.V4.View.ViewPager>(2131427607);
-			Indicator = ((PN)this).YKT<Pelvedor.Controls.CirclePageIndicator>(2131427608);
+			Pager = this.FindViewById<Android.Support.V4.View.ViewPager>(2131427607);
+			Indicator = this.FindViewById<Pelvedor.Controls.CirclePageIndicator>(2131427608);
 		}
 		protected override void NUT()
 		{
@@ -62,7 +62,7 @@ namespace A
 			}
 			Pager.Adapter = new RV<XGT>(ChildFragmentManager, items, CreatePage, GetPageCount);
 			Indicator.SetViewPager(Pager);
-			Indicator.SetOnPageChangeListener(new IV(((PN)this).YKT, OnPageSelected));
+			Indicator.SetOnPageChangeListener(new IV(((PN)this).Context, OnPageSelected));
 		}
 		public override void OnResume()
 		{

@@ -131,7 +131,7 @@ namespace A
             }
 
             Indicator.SetViewPager(Pager);
-            Indicator.SetOnPageChangeListener(new DLK(((OO)this).YIN, OnPageSelected));
+            Indicator.SetOnPageChangeListener(new DLK(((OO)this).Context, OnPageSelected));
             Indicator.SetBackgroundColor(UG.Q(Android.Graphics.Color.Black, 0.5f));
         }
 
@@ -163,7 +163,7 @@ namespace A
 
             if (image != null)
             {
-                ((OO)this).YIN<LinearLayout>(2131493001).AddView(image, 0);
+                this.FindViewById<LinearLayout>(2131493001).AddView(image, 0);
 
                 // An image that is already measured builds at once. Otherwise the build waits for
                 // the first size change.
@@ -199,13 +199,13 @@ namespace A
 
             if (!string.IsNullOrEmpty(html))
             {
-                var webView = new DWWebView(((OO)this).YIN);
+                var webView = new DWWebView(((OO)this).Context);
                 var layoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
                 webView.LayoutParameters = layoutParams;
                 var margin = 10.Ios();
                 layoutParams.SetMargins(margin, margin, margin, margin);
                 webView.YIN = "site-content dynamic";
-                ((OO)this).YIN<LinearLayout>(2131493001).AddView(webView, 0);
+                this.FindViewById<LinearLayout>(2131493001).AddView(webView, 0);
                 webView.YIN(html);
                 // Height is read straight after loading and may still be 0 here.
                 headerHtmlHeight = webView.Height;

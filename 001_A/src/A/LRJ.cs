@@ -54,7 +54,7 @@ namespace A
             confirmPasswordInput.ParameterBinding = new WSInputParameter { Name = DescriptionKey, IsRequired = true };
             changeButton = YKT<DWButton>(nameof(M0));
             changeButton.QI += new EventHandler(OnChangeClicked);
-            webView = YKT<DWWebView>("WebView");
+            webView = FindControl<DWWebView>("WebView");
             // The stored content is loaded into the web view once, when the view is set up.
             webView.YKT(Content, false);
         }
@@ -63,7 +63,7 @@ namespace A
         {
             // An empty required field is reported before the passwords are compared, so the
             // mismatch message only appears once every field is filled.
-            if (!YKT.Validate())
+            if (!ScreenProxy.Validate())
             {
                 this.HCT(string.Empty, IZT.U[Localization.LKJ.CCARequiredInput], null, null);
             }

@@ -142,7 +142,7 @@ namespace A
 				}
 			}
 			LinAdditionalButtonsContainer.NotDestroyed (StyleButtonsContainer);
-			using (View separator = YKT<View> (2131427730)) {
+			using (View separator = FindViewById<View>(2131427730)) {
 				separator.NotDestroyed (StyleSeparator);
 			}
 		}

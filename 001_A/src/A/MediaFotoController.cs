@@ -517,7 +517,7 @@ namespace A
             // The adapter is built once. Later loads only swap its item list.
             if (adapter == null)
             {
-                adapter = new VAJ<CMSListContent>(((PN)this).YKT, 2130903143, mediaItems, new VAJ<CMSListContent>.EAJ(CreateItemView), new VAJ<CMSListContent>.YAJ(BindItemView));
+                adapter = new VAJ<CMSListContent>(((PN)this).Context, 2130903143, mediaItems, new VAJ<CMSListContent>.EAJ(CreateItemView), new VAJ<CMSListContent>.YAJ(BindItemView));
                 IListAdapter boundAdapter = AndroidExtensions.NotDestroyed(gridView, c => c.Adapter = adapter);
             }
             else

@@ -173,16 +173,16 @@ namespace A
 
 
 		private void BuildView() {
-			ScrollView scrollView = this.YIN<ScrollView>(true);
+			ScrollView scrollView = this.GetRootViewAs<ScrollView>(true);
 
-			container = new BD(this.YIN);
+			container = new BD(this.Context);
 			container.YIN(Android.Widget.Orientation.Vertical);
 
-			this.contentView	= HI.D(BML.QL(GSL.Q(ApplicationItem[OJK.N(238488)], OJK.N(238525))), this.YIN, this.container, ApplicationItem.OT, this);
+			this.contentView	= HI.D(BML.QL(GSL.Q(ApplicationItem[OJK.N(238488)], OJK.N(238525))), this.Context, this.container, ApplicationItem.OT, this);
 			this.contentView.V(CurrentItem, false);
 
 			// The change handler is attached before G is set, so the handler may run during setup.
-			this.amountInput	= new RON(this.YIN, ApplicationItem.OT);
+			this.amountInput	= new RON(this.Context, ApplicationItem.OT);
 			this.amountInput.R               += AmountInput_Changed;
 			this.amountInput.G               = BN.aen(CurrentItem[OJK.N(235673)]);
 			// The picker limits the value to 1–1000. UpdateAmount still accepts other values when
@@ -190,13 +190,13 @@ namespace A
 			this.amountInput.MinValue		 = 1;
 			this.amountInput.MaxValue		 = 1000;
 
-			removeButton					 = new DWButton(this.YIN, ApplicationItem.OT);
+			removeButton					 = new DWButton(this.Context, ApplicationItem.OT);
 			this.removeButton.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent){ Gravity = GravityFlags.CenterVertical, BottomMargin = 15, TopMargin = 15, LeftMargin = 15, RightMargin = 15};
 			this.removeButton.Text           = AK.J[OJK.N(241731)];
 			this.removeButton.SetPadding(15, 15, 15, 15); 
 			this.removeButton.KHL            += RemoveButton_Click;
 
-			closeButton						 = new DWButton(this.YIN, ApplicationItem.OT);
+			closeButton						 = new DWButton(this.Context, ApplicationItem.OT);
 			this.closeButton.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent){ Gravity = GravityFlags.CenterVertical, BottomMargin = 15, TopMargin = 15, LeftMargin = 15, RightMargin = 15};
 			this.closeButton.Text            = AK.J[OJK.N(241764)];
             this.closeButton.SetPadding(15, 15, 15, 15);
@@ -212,7 +212,7 @@ namespace A
 				RightMargin = 15
 			});
 
-			LinearLayout linearLayout					 = new LinearLayout(this.YIN);
+			LinearLayout linearLayout					 = new LinearLayout(this.Context);
 			linearLayout.Orientation                     = Android.Widget.Orientation.Vertical;
 			linearLayout.LayoutParameters				 = new ViewGroup.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
 			linearLayout.AddView(this.closeButton, new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent)

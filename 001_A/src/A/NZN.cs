@@ -115,7 +115,7 @@ namespace A
 			if (Pelvedor.AndroidExtensions.aje (view))
 				return;
 
-			this.viewSwitchButton = ((OO)this).YIN<Android.Widget.ImageButton> (2131493063);
+			this.viewSwitchButton = this.FindViewById<Android.Widget.ImageButton>(2131493063);
 			if (!Pelvedor.AndroidExtensions.aje (this.viewSwitchButton)) {
 				this.viewSwitchButton.Click += OnViewSwitchClick;
 
@@ -959,12 +959,12 @@ namespace A
 		private void ApplyTemplates (QML header, QML extra)
 		{
 			if (header != null) {
-				this.headerTemplate = HI.D (header, ((OO)this).YIN, (Android.Views.View) null, ((OO)this).YIN, this);
+				this.headerTemplate = HI.D (header, ((OO)this).Context, (Android.Views.View) null, ((OO)this).Theme, this);
 				if (this.currentPage is THN listPage)
 					listPage.YIN = this.headerTemplate;
 			}
 			if (extra != null) {
-				this.extraTemplate = HI.D (extra, ((OO)this).YIN, (Android.Views.View) null, ((OO)this).YIN, this);
+				this.extraTemplate = HI.D (extra, ((OO)this).Context, (Android.Views.View) null, ((OO)this).Theme, this);
 				if (this.currentPage is THN listPage)
 					listPage.SIN = this.extraTemplate;
 			}
@@ -1005,7 +1005,7 @@ namespace A
 		private void ShowParameterBar (NTN webservice, List<Pelvedor.DataModel.WSInputParameter> parameters)
 		{
 			if (parameters.Count > 0) {
-				this.filterBar = new UB (((OO)this).YIN, ApplicationItem.OT);
+				this.filterBar = new UB (((OO)this).Context, ApplicationItem.OT);
 				this.filterBar.SIN = BN.aeo (parameters.FirstOrDefault ().Value ?? parameters.FirstOrDefault ().DefaultValue);
 				this.filterBar.YIN.ParameterBinding = parameters.FirstOrDefault ();
 				this.filterBar.LP += () => webservice.Execute ();
@@ -1362,7 +1362,7 @@ namespace A
 
 				this.UpdateViewSwitchButton ();
 
-				var searchBar = new WC (((OO)this).YIN, ApplicationItem.OT);
+				var searchBar = new WC (((OO)this).Context, ApplicationItem.OT);
 				searchBar.IJ += this.OnSearchItemSelected;
 				searchBar.QP += this.OnSearchTextChanged;
 

@@ -31,7 +31,7 @@ namespace A
 		{
 			base.ELN();
 			((UR<CMSListContent>)this).YIN = AK.J[OJK.N(253559)];
-            FrameLayout header = new FrameLayout(((OO)this).YIN)
+            FrameLayout header = new FrameLayout(((OO)this).Context)
 			{
 				LayoutParameters = new AbsListView.LayoutParams(-1, -2)
 			};

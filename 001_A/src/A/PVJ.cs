@@ -376,11 +376,11 @@ namespace A
 			// Converts 250 units to a pixel height; the same value sizes the view and goes into
 			// the player markup.
 			var height = AndroidExtensions.Ios(250);
-			var preview = new DWWebView(((PN)this).YKT);
+			var preview = new DWWebView(((PN)this).Context);
 			preview.Q();
 			var sized = preview.I(height);
 			
-			var viewGroup = ((PN)this).YKT<FrameLayout>(2131427764);
+			var viewGroup = this.FindViewById<FrameLayout>(2131427764);
 			// Clears the existing children of the container before the web view is added, so
 			// repeated calls do not stack players.
 			viewGroup.ForEachChildRecursive((View obj) => obj.Y());

@@ -136,7 +136,7 @@ namespace A
 				YK.G(_sni.HP[122], ex);
 			}
 
-			BX.JL(FYN.Q(string.Empty, _sni.SMpring.HP[76], string.Empty, string.Empty, null, fileUri), ((OO)this).YIN);
+			BX.JL(FYN.Q(string.Empty, _sni.SMpring.HP[76], string.Empty, string.Empty, null, fileUri), ((OO)this).Context);
 		}
 
 
@@ -149,7 +149,7 @@ namespace A
 			base.NLN(row);
 
 			var selected = row.DataObject;
-			NS.N(((OO)this).YIN, _sni.CMC.IB, _sni.SMpring.HP[123], _sni.SMpring.HP[17], (sender, args) =>
+			NS.N(((OO)this).Context, _sni.CMC.IB, _sni.SMpring.HP[123], _sni.SMpring.HP[17], (sender, args) =>
 			   {
 				   if (RemoveFromHistory(selected))
 				   {

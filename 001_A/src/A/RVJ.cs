@@ -92,7 +92,7 @@ namespace A
             }
             else
             {
-                DR.J(((PN)this).YKT, IZT.U[""], IZT.U[QSS.NNH]);
+                DR.J(((PN)this).Context, IZT.U[""], IZT.U[QSS.NNH]);
             }
         }        
     }
@@ -134,7 +134,7 @@ namespace A
             // Read once when the list is created. Changes to the question afterwards do not toggle
             // images.
             showImages = SAU.axo(Question);
-            optionList = new ListView(((PN)this).YKT);
+            optionList = new ListView(((PN)this).Context);
             optionList.CacheColorHint = DCJ.T(QSS.RAT);
             optionList.LayoutParameters = new LinearLayout.LayoutParams(
                 -1, -1);
@@ -145,7 +145,7 @@ namespace A
         {
             // The adapter is rebuilt on every OnStart, so it picks up the current AnswerOptions.
             optionAdapter = new VAJ<MAU>(
-                ((PN)this).YKT,
+                ((PN)this).Context,
                 Resource.Layout.activity_upload_listitem,
                 AnswerOptions,
                 BindOption,

@@ -81,7 +81,7 @@ namespace A
 
                 // The player is created only when a URL is set; without one the buttons are never
                 // made.
-                _mediaPlayer = HI.D(metaData, YIN, ContentView, this.ApplicationItem.OT, this);
+                _mediaPlayer = HI.D(metaData, Context, ContentView, this.ApplicationItem.OT, this);
 
                 SetupOpenExternalComponent();
             }
@@ -89,7 +89,7 @@ namespace A
 
         private void SetupOpenExternalComponent()
         {
-            LinearLayout linButtonGroup = new LinearLayout(YIN);
+            LinearLayout linButtonGroup = new LinearLayout(Context);
             linButtonGroup.Orientation = Orientation.Horizontal;
             linButtonGroup.SetHorizontalGravity(GravityFlags.Left);
 
@@ -110,7 +110,7 @@ namespace A
                 BottomMargin = 0
             };
 
-            _btnOpenExternal = new DWButton(YIN, ApplicationItem.OT)
+            _btnOpenExternal = new DWButton(Context, ApplicationItem.OT)
             {
                 LayoutParameters = layoutParams
             };
@@ -124,7 +124,7 @@ namespace A
 
             linButtonGroup.AddView(_btnOpenExternal);
 
-            _btnShare = new DWButton(YIN, ApplicationItem.OT)
+            _btnShare = new DWButton(Context, ApplicationItem.OT)
             {
                 LayoutParameters = layoutParams
             };

@@ -105,7 +105,7 @@ namespace A
 
 		private void AddExternalLoginButton(ApplicationUserAccountLoginProvider provider, GI container, Action<DWButton> onCreated)
 		{
-			var button = new DWButton (base.YKT);
+			var button = new DWButton (base.Context);
 			button.LayoutParameters           = new Android.Views.ViewGroup.LayoutParams (44.Ios(), 44.Ios());
 			button.Q<DWButton> (5);
 

@@ -22,8 +22,8 @@ namespace A
 		protected override void CCT()
 		{
 			base.CCT();
-			this.titleView = ((PN)this).YKT<TextView>(2131427452);
-			this.subtitleView = ((PN)this).YKT<TextView>(2131427453);
+			this.titleView = this.FindViewById<TextView>(2131427452);
+			this.subtitleView = this.FindViewById<TextView>(2131427453);
 		}
 
 		/// <summary>

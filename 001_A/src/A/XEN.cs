@@ -908,7 +908,7 @@ namespace A
             // The size is 44 by 44 in converted units, with a spacing of 5. The icon is loaded
             // from the provider URL through an LRU cache.
             DWButton LC =
-				new DWButton( this.YIN);
+				new DWButton( this.Context);
 
             if( ( LC != null))
             {

@@ -423,7 +423,7 @@ namespace A
                 else
                 {
                     this.CLN = MaxTabs;
-                    BX.JL(item, ((OO)this).YIN, null);
+                    BX.JL(item, ((OO)this).Context, null);
                 }
             }
             else

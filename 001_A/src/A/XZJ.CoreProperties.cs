@@ -180,7 +180,7 @@ namespace A
         {
             if (controlInputParameters.Count > 0)
             {
-                searchTemplate = new RF(((PN)this).YKT, ApplicationItem.DP);
+                searchTemplate = new RF(((PN)this).Context, ApplicationItem.DP);
 
                 // The first parameter drives the control; its current value is preferred over its
                 // default.

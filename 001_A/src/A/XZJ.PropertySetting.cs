@@ -14,7 +14,7 @@ namespace A
             // screen gets the new template.
             if (itemTemplate != null)
             {
-                templateAlphabeticalOverlay = BA.TJ(itemTemplate, ((PN)this).YKT, null, ((PN)this).YKT, this);
+                templateAlphabeticalOverlay = BA.TJ(itemTemplate, ((PN)this).Context, null, ((PN)this).Theme, this);
                 if (currentController is MQJ)
                 {
                     (currentController as MQJ).YKT = templateAlphabeticalOverlay;
@@ -23,7 +23,7 @@ namespace A
 
             if (headerTemplate != null)
             {
-                headerTemplateController = BA.TJ(headerTemplate, ((PN)this).YKT, null, ((PN)this).YKT, this);
+                headerTemplateController = BA.TJ(headerTemplate, ((PN)this).Context, null, ((PN)this).Theme, this);
                 if (currentController is MQJ)
                 {
                     (currentController as MQJ).VKT = headerTemplateController;

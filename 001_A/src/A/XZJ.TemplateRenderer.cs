@@ -37,7 +37,7 @@ namespace A
 
                 UpdateLayerButtonForNextView();
 
-                var searchControl = new SE(((PN)this).YKT, ApplicationItem.DP);
+                var searchControl = new SE(((PN)this).Context, ApplicationItem.DP);
                 searchControl.PX += SearchItemSelected;
                 searchControl.EM += SearchTextChanged;
 

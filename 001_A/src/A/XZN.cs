@@ -42,12 +42,12 @@ namespace A
 			// Unsubscribed in OnDestroyView; without that the lock would keep this fragment alive
 			// and call into a dead view.
 			ApplicationItem.ContentLock.D += OnContentLockChanged;
-			ScrollView scrollView = new ScrollView(YIN)
+			ScrollView scrollView = new ScrollView(Context)
 			{
 				FillViewport = true,
 				LayoutParameters = new ViewGroup.LayoutParams(-1, -1)
 			};
-			contentLayout = new LinearLayout(YIN)
+			contentLayout = new LinearLayout(Context)
 			{
 				Orientation = Orientation.Vertical
 			};
@@ -57,7 +57,7 @@ namespace A
 
 			if (!string.IsNullOrEmpty(LockImageUrl))
 			{
-				lockImage = new DWImageView(YIN);
+				lockImage = new DWImageView(Context);
 				lockImage.SetAdjustViewBounds(true);
 				lockImage.ImageScaleType = DWImageView.ES.J;
 				lockImage.ImageUrl = LockImageUrl;
@@ -70,7 +70,7 @@ namespace A
 
 			if (!string.IsNullOrEmpty(LockMessage))
 			{
-				messageWebView = new DWWebView(YIN, ApplicationItem.OT);
+				messageWebView = new DWWebView(Context, ApplicationItem.OT);
                 messageWebView.YIN = OJK.N(15252);
 				messageWebView.YIN(LockMessage, false);
 				layoutParams = new LinearLayout.LayoutParams(-1, -2);

@@ -214,7 +214,7 @@ namespace A
  			}
 
  			if (!string.IsNullOrEmpty (template)) {
- 				cardView = HI.D (BML.QL (template), YIN, this.linContent, ApplicationItem.OT, this);
+ 				cardView = HI.D (BML.QL (template), Context, this.linContent, ApplicationItem.OT, this);
  				DWImageView backgroundImage = cardView.QL<DWImageView> (OJK.N (248256));
 				if (null != backgroundImage) {
 					backgroundImage.TQN (QE.I (ApplicationItem.OT, 2130837687, (int)backgroundImage.YIN));
@@ -443,7 +443,7 @@ namespace A
 
 			qrPage.Arguments[OJK.N (248631)] = CurrentUser.Id;
 			qrPage.Arguments[OJK.N (243725)] = SelectedContent.Id;
-			TKN (qrPage, true);
+			ShowChild(qrPage, true);
 		}
 
 		/// <summary>
@@ -615,7 +615,7 @@ namespace A
 
 		private void BuildView()
 		{
-			var view = HI.D(BML.QL(OJK.N (249153)), YIN, this.ScrollView, ApplicationItem.OT, this);
+			var view = HI.D(BML.QL(OJK.N (249153)), Context, this.ScrollView, ApplicationItem.OT, this);
 			view.QL<DWWebView>(OJK.N (18391)).YIN(Description, false);
 			var qrImage = view.QL<DWImageView>(OJK.N (72035));
 			RenderQrCode(qrImage);
@@ -814,7 +814,7 @@ namespace A
             page.Arguments[OJK.N (243545)] = ((UR<CMSListContent>)this).YIN;
             page.Arguments[OJK.N (248310)] = content;
             VZ.Q(page, content);
-            TKN (page, true);
+            ShowChild(page, true);
         }
     }
 

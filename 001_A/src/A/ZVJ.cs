@@ -46,7 +46,7 @@ namespace A
 		{
 			base.CCT();
 			
-			var inf = LayoutInflater.From(((PN)this).YKT);
+			var inf = LayoutInflater.From(((PN)this).Context);
 			if (inf == null)
 				return;
 			_header = VO.W(inf.Inflate(2130903172, ER, false));

@@ -240,7 +240,7 @@ namespace Pelvedor.Droid {
 
           this.pageIndicator.SetViewPager(viewPager);
 
-          this.pageIndicator.SetOnPageChangeListener(new DLK(((OO)this).YIN, OnPageSelected));
+          this.pageIndicator.SetOnPageChangeListener(new DLK(((OO)this).Context, OnPageSelected));
 
           CMSListContent selected = null;
 
