@@ -40,7 +40,7 @@ namespace A
                 introButton.KHL += OnIntroButtonClicked;
             }
 
-            WebViewProxy webView = BaseLayoutTemplate.V["WelcomeWebView"] as WebViewProxy;
+            WebViewProxy webView = BaseLayoutTemplate.Controls["WelcomeWebView"] as WebViewProxy;
 
             if (webView != null)
             {
@@ -60,7 +60,7 @@ namespace A
 
             try
             {
-                authorized = await UBL.ZBL.H.R(
+                authorized = await AppData.Services.IApplicationUserAccountService.IsInRoleAsync(
                     Pelvedor.Environment.AuthorizationLevel.Authorized,
                     true,
                     "widgetController");
@@ -80,13 +80,13 @@ namespace A
                 ShowChild(ApplicationItem, true);
                 ReloadItem();
             }
-            else if (UBL.ZBL.H.G.ApplicationUserInstance.AccountId != Guid.Empty)
+            else if (AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId != Guid.Empty)
             {
                 ShowMessage(
                     AK.J[OJK.N(218745)],
                     AK.J[OJK.N(579554)],
                     new [] { AK.J[OJK.N(275231)] },
-                    index => UBL.ZBL.H.G.ApplicationUserInstance.asm());
+                    index => AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.SignOut());
             }
             else
             {
@@ -106,7 +106,7 @@ namespace A
         {
             try
             {
-                BX.IL(ApplicationItem);
+                UIManager.Pop(ApplicationItem);
             }
             catch
             {
@@ -120,7 +120,7 @@ namespace A
         internal static void PreInitializeWidget(
             GPL applicationItem)
         {
-            if (UBL.ZBL.H.D(
+            if (AppData.Services.IApplicationUserAccountService.HasRequiredAuthorizationLevel(
                 Pelvedor.Environment.AuthorizationLevel.Authorized))
             {
                 if (UBL.MitaDex.QN.ApplicationUserInstance.AccountId != Guid.Empty)

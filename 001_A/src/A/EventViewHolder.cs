@@ -28,16 +28,16 @@ namespace A {
 		/// through the other constructors.
 		/// </summary>
 		public EventViewHolder(VO view, Style style) : base(view, style) {
-			TextViewDay = view.W<TextView>(2131427513);
-			TextViewMonth = view.W<TextView>(2131427514);
-			TextViewTitle = view.W<TextView>(2131427518);
-			TextViewSubtitle = view.W<TextView>(2131427519);
-			TextViewDateTime = view.W<TextView>(2131427520);
-			DateSector = view.W<LinearLayout>(2131427512);
-			TimeSector = view.W<LinearLayout>(2131427515);
-			TextViewStartTime = view.W<TextView>(2131427516);
-			TextViewEndTime = view.W<TextView>(2131427517);
-			Calendar = view.W<DWImageView>(2131427511);
+			TextViewDay = view.FindView<TextView>(2131427513);
+			TextViewMonth = view.FindView<TextView>(2131427514);
+			TextViewTitle = view.FindView<TextView>(2131427518);
+			TextViewSubtitle = view.FindView<TextView>(2131427519);
+			TextViewDateTime = view.FindView<TextView>(2131427520);
+			DateSector = view.FindView<LinearLayout>(2131427512);
+			TimeSector = view.FindView<LinearLayout>(2131427515);
+			TextViewStartTime = view.FindView<TextView>(2131427516);
+			TextViewEndTime = view.FindView<TextView>(2131427517);
+			Calendar = view.FindView<DWImageView>(2131427511);
 		}
 		public TextView TextViewDay { get => textViewDay; private set => textViewDay = value; }
 		public TextView TextViewMonth { get => textViewMonth; private set => textViewMonth = value; }

@@ -13,14 +13,14 @@ namespace A
     [EN("7E2CB463-2CC1-4A4D-B422-226D6BB52B7E")]
     internal sealed class CEN : OO
     {
-        private LC usernameField;
+        private DWTextField usernameField;
         private DWWebView webView;
         private DWButton sendButton;
 
         protected override void AMSetupControls()
         {
             base.AMSetupControls();
-            this.usernameField = this.FindControl<LC>("Username");
+            this.usernameField = this.FindControl<DWTextField>("Username");
             this.usernameField.ParameterBinding = new Pelvedor.DataModel.WSInputParameter()
             {
                 Name = "Username",
@@ -31,7 +31,7 @@ namespace A
             this.sendButton.KHL += this.OnSendButtonClick;
             this.webView = this.FindControl<DWWebView>("WebView");
             // The help text is loaded from the localized "ForgotPassword.html" resource.
-            this.webView.YIN(AK.J["ForgotPassword.html"], false);
+            this.webView.LoadHtml(AK.J["ForgotPassword.html"], false);
         }
 
         private async void OnSendButtonClick(object sender, System.EventArgs e)
@@ -39,14 +39,14 @@ namespace A
             if (!((OO)this).ScreenProxy.Validate())
             {
                 // Validation failure shows a message with an empty title, and nothing is sent.
-                this.PKN(string.Empty, AK.J["El nombre ingresado o usuario es incorrecto."], null, null);
+                this.ShowMessage(string.Empty, AK.J["El nombre ingresado o usuario es incorrecto."], null, null);
             }
             else
             {
                 ShowActivityIndicator(null);
                 // The activity indicator is hidden on both branches before the result message is
                 // shown, so it never stays visible after a reply.
-                if (await UBL.ZBL.H.H(BN.aeo(this.usernameField.GetValue())))
+                if (await AppData.Services.IApplicationUserAccountService.ResetPasswordAsync(BN.aeo(this.usernameField.GetValue())))
                 {
                     HideActivityIndicator();
                     // The screen closes only after the success message is dismissed.

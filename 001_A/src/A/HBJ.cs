@@ -310,7 +310,7 @@ namespace A
 		}
 		public VO Wrap(ViewGroup parent, XGT valvonix)
 		{
-			var holder = VO.W(layoutInflater.Inflate(2130903130, parent, false));
+			var holder = VO.GetInstance(layoutInflater.Inflate(2130903130, parent, false));
 			if (valvonix != null)
 			{
 				var mHolder = new QBJ(mContext.TypedTarget, style, internalStyle, holder, true);
@@ -339,7 +339,7 @@ namespace A
 		/// </summary>
 		public VO Wrap(XGT valvonix, bool highlightSelected = false, bool update = true)
 		{
-			var holder = VO.W(layoutInflater.Inflate(2130903130, (ViewGroup)null, false));
+			var holder = VO.GetInstance(layoutInflater.Inflate(2130903130, (ViewGroup)null, false));
 			holder.SetBackgroundColor(style.H[BWU.J(92210)]);
 			if (valvonix != null)
 			{

@@ -297,7 +297,7 @@ namespace A
 			VO tag = cell as VO;
 			if (tag == null)
 			{
-				var vo = VO.W(cell);
+				var vo = VO.GetInstance(cell);
 				cell = vo;
 				tag = (VO)vo;
 			}
@@ -328,7 +328,7 @@ namespace A
 			VO vo = cell as VO;
 			if (!(cell is VO))
 			{
-				vo = VO.W(cell);
+				vo = VO.GetInstance(cell);
 				cell = vo;
 			}
 			VO viewHolder = (VO)vo;
@@ -507,7 +507,7 @@ namespace A
 			VO basicView = view as VO;
 			if (!(view is VO))
 			{
-				var temp = VO.W(view);
+				var temp = VO.GetInstance(view);
 				view = temp;
 				basicView = (VO)temp;
 			}
@@ -523,9 +523,9 @@ namespace A
 			LST.G("item", header);
 			if (SupportsTheme)
 			{
-				header.W<View>(Resource.Id.Ticker_Border).SetBackgroundColor(KAT.TitleColor);
-				header.W<LinearLayout>(Resource.Id.Ticker_TextLayout).SetBackgroundColor(KAT.H["TableColor"]);
-				TextView text = header.W<TextView>(Resource.Id.Ticker_Text);
+				header.FindView<View>(Resource.Id.Ticker_Border).SetBackgroundColor(KAT.TitleColor);
+				header.FindView<LinearLayout>(Resource.Id.Ticker_TextLayout).SetBackgroundColor(KAT.H["TableColor"]);
+				TextView text = header.FindView<TextView>(Resource.Id.Ticker_Text);
 				text.SetTextColor(KAT.TitleColor);
 				text.SetTextSize(ComplexUnitType.Dip, 14f);
 			}

@@ -47,15 +47,15 @@ namespace A
         public MVJ(VO view, Style style) :
             base(view, style)
         {
-            TextViewTitle = view.W<TextView>(Resource.Id.idTextViewTitle);
-            TextViewDuration = view.W<TextView>(Resource.Id.idTextViewDuration);
-            TextViewPlacedAt = view.W<TextView>(Resource.Id.idTextViewPlacedAt);
-            TextViewNumberOfViews = view.W<TextView>(Resource.Id.idTextViewNumberOfViews);
-            Image = view.W<DWImageView>(Resource.Id.idImage);
+            TextViewTitle = view.FindView<TextView>(Resource.Id.idTextViewTitle);
+            TextViewDuration = view.FindView<TextView>(Resource.Id.idTextViewDuration);
+            TextViewPlacedAt = view.FindView<TextView>(Resource.Id.idTextViewPlacedAt);
+            TextViewNumberOfViews = view.FindView<TextView>(Resource.Id.idTextViewNumberOfViews);
+            Image = view.FindView<DWImageView>(Resource.Id.idImage);
             // Default thumbnail request of 250x150. Subclasses such as QVJ override it after
             // binding.
             Image.RequestedDimensions = new System.Drawing.Size(250, 150);
-            VideoInformation = view.W<LinearLayout>(Resource.Id.idLinearLayoutVideoInformation);
+            VideoInformation = view.FindView<LinearLayout>(Resource.Id.idLinearLayoutVideoInformation);
         }
         #endregion
 

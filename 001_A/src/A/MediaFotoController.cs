@@ -297,9 +297,9 @@ namespace A
                 return;
             }
             LST.G("super", itemView);
-            VO viewHelper = VO.W(itemView);
+            VO viewHelper = VO.GetInstance(itemView);
             MediaViewHolder holder = new MediaViewHolder();
-            holder.Image = viewHelper.W<DWImageView>(2131427585);
+            holder.Image = viewHelper.FindView<DWImageView>(2131427585);
             holder.Image.ShowDefaultImage = true;
             // Each cell is square: screen width divided by the column count, minus 5. For example,
             // 1080 px across 3 columns gives 355 px.

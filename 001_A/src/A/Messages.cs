@@ -197,7 +197,7 @@ using Pelvedor.DataModel;
             protected Task<bool> DeleteMessageAsync(CMSListContent message) {
                 var task = Task.Run(() => {
                     if (!this.CurrentUser.IsBoss) {
-                        VO.W("Delete Messages not Allowed");
+                        Log.Debug("Delete Messages not Allowed");
                         return false;
                     }
                     try {
@@ -233,14 +233,14 @@ using Pelvedor.DataModel;
             /// </summary>
             protected void ShowDetails(CMSListContent message) {
                 if (!this.CurrentUser.IsBoss) {
-                    VO.W("Can not see Messages Details not Allowed");
+                    Log.Debug("Can not see Messages Details not Allowed");
                     return;
                 }
             }
 
             protected void CreateNewMessage() {
                 if (!this.CurrentUser.IsBoss) {
-                    VO.W("Can not see Create Messages not Allowed");
+                    Log.Debug("Can not see Create Messages not Allowed");
                     return;
                 }
                 // The create item is built once and reused. OpenSameApplication is set only on

@@ -112,7 +112,7 @@ using Newtonsoft.Json.Linq;
                           }
                       }
                   } catch (Exception ex) {
-                      var log = VO.Z("QRHistory:OnShare", ex);
+                      var log = Log.Error("QRHistory:OnShare", ex);
                   }
                   JS.AH(TVT.H(string.Empty, Strings.share_with, string.Empty, string.Empty, null, uri),
                       ((NZ) this).RYT);
@@ -168,7 +168,7 @@ using Newtonsoft.Json.Linq;
                       try {
                           action.Invoke();
                       } catch (Exception ex) {
-                          VO.Z(ex);
+                          Log.Error(ex);
                       }
                   }
 
@@ -239,7 +239,7 @@ using Newtonsoft.Json.Linq;
                           }
                       }
                   } catch (Exception ex) {
-                      VO.W(ex);
+                      Log.Debug(ex);
                   } finally {
                       this.historyItems = list;
                       this.ATT(list);
@@ -295,7 +295,7 @@ using Newtonsoft.Json.Linq;
                           return bol;
                       }
                   } catch (Exception ex) {
-                      VO.W(ex);
+                      Log.Debug(ex);
                   }
                   return false;
               }

@@ -921,7 +921,7 @@ namespace A
 						if (string.IsNullOrEmpty (rangeFilter)) {
 							return null;
 						}
-						return this.collectionRange = MDL.N (DataContainer.YIN, rangeFilter);
+						return this.collectionRange = AMFilterParser.Parse (DataContainer.YIN, rangeFilter);
 					}
 				}
 				// The parsed range filter is cached. An empty filter setting yields null each time
@@ -940,7 +940,7 @@ namespace A
 							// is absent, optionally filtered by the range.
 							return DataContainer.UnGroupedResult.Take (SliderItemCount).ToList ();
 						}
-						return DataContainer.UnGroupedResult.Where (item => range.Z (item)).Take (SliderItemCount).ToList ();
+						return DataContainer.UnGroupedResult.Where (item => range.Function (item)).Take (SliderItemCount).ToList ();
 					}
 				}
 				return null;

@@ -285,7 +285,7 @@ namespace A {
               this.lastSearch = null;
             }
           }
-          result = result.Where(search.SearchFilter.Z);
+          result = result.Where(search.SearchFilter.Function);
           // Materialized so the cached search result does not re-run the search.
           this.filterCache[key] = result.ToList();
           this.lastSearch = new KeyValuePair<string, IEnumerable<Pelvedor.CMSListContent>>(phrase, result);
@@ -297,7 +297,7 @@ namespace A {
       }
       if (this.ShowOnlyFavorites) {
         if (this.favoritesFilter == null) {
-          this.favoritesFilter = new MDL(this.DataList).N(OJK.N(284354));
+          this.favoritesFilter = new AMFilterParser(this.DataList).FromString(OJK.N(284354));
         }
         key = new IVN(key);
         key.J(this.favoritesFilter);
@@ -305,7 +305,7 @@ namespace A {
           result = this.filterCache[key];
         }
         else {
-          result = result.Where(this.favoritesFilter.Z);
+          result = result.Where(this.favoritesFilter.Function);
           this.filterCache[key] = result;
         }
       }
@@ -324,17 +324,17 @@ namespace A {
       if (item.Arguments.ContainsKey("relationToFilter")) {
         string relation = CSL.Q<string>(this.ApplicationItem, "relationToFilter", string.Empty);
         if (!string.IsNullOrWhiteSpace(relation)) {
-          XDL relationCondition = MDL.N(list, relation);
+          XDL relationCondition = AMFilterParser.Parse(list, relation);
           if (relationCondition != null) {
             if (previous != null) {
-              VDL group = new VDL(list, VDL.UDL.Q);
+              AMFilter group = new AMFilter(list, AMFilter.LogicOperator.And);
               group.Add(previous);
               group.Add(relationCondition);
               combined = group;
-              return combined.Z;
+              return combined.Function;
             }
             combined = relationCondition;
-            return combined.Z;
+            return combined.Function;
           }
         }
       }
@@ -375,7 +375,7 @@ namespace A {
         YK.QL("Cannot apply filter.");
         return null;
       }
-      XDL itemFilter = DLExtensions.Q(item);
+      XDL itemFilter = DLExtensions.GetFilterForRelatedParent(item);
       if (CSL.Q<bool>(item, OJK.N(284493), false)) {
         YK.H("Skip all filters.");
         itemFilter = null;
@@ -387,22 +387,22 @@ namespace A {
           // before being parsed as a condition.
           selected = Pelvedor.DataModel.WSInputParameter.I(selected, (NTN) null).ToString();
         }
-        XDL selectedCondition = MDL.N(list, selected);
+        XDL selectedCondition = AMFilterParser.Parse(list, selected);
         condition = selectedCondition;
         if (!BN.W(item[OJK.N(284493)]) && itemFilter != null) {
-          VDL group = new VDL(list, VDL.UDL.Q);
+          AMFilter group = new AMFilter(list, AMFilter.LogicOperator.And);
           group.Add(selectedCondition);
           group.Add(itemFilter);
           condition = group;
         }
-        return condition.Z;
+        return condition.Function;
       }
       else {
         string queryFields = item[OJK.N(118863)] ?? string.Empty;
         if (string.IsNullOrEmpty(queryFields)) {
           if (itemFilter != null) {
             condition = itemFilter;
-            return itemFilter.Z;
+            return itemFilter.Function;
           }
           return null;
         }
@@ -414,15 +414,15 @@ namespace A {
           YK.U("Count of query string parameters is unequal to argument parameter.");
           return null;
         }
-        VDL combined = new VDL(this.dataList, VDL.UDL.Q);
+        AMFilter combined = new AMFilter(this.dataList, AMFilter.LogicOperator.And);
         for (int index = 0; index < fields.Length; index++) {
-          combined.V(fields[index], VDL.EDL.Q, values[index]);
+          combined.AddFilter(fields[index], AMFilter.Operator.Equals, values[index]);
         }
         if (itemFilter != null) {
           combined.Add(itemFilter);
         }
         condition = combined;
-        return combined.Z;
+        return combined.Function;
       }
     }
 

@@ -25,12 +25,12 @@ namespace A
 		public YFJ(Style style) : base(style) { }
 		public YFJ(VO itemView, Style style) : base(itemView, style)
 		{
-			Title = itemView.W<TextView>(2131427560);
-			Description = itemView.W<TextView>(2131427561);
+			Title = itemView.FindView<TextView>(2131427560);
+			Description = itemView.FindView<TextView>(2131427561);
 			// Views are found by resource id, so the row layout must contain all five.
-			AdditionalInformation = itemView.W<TextView>(2131427577);
-			ImageView = itemView.W<DWImageView>(2131427559);
-			Date = itemView.W<TextView>(2131427659);
+			AdditionalInformation = itemView.FindView<TextView>(2131427577);
+			ImageView = itemView.FindView<DWImageView>(2131427559);
+			Date = itemView.FindView<TextView>(2131427659);
 			// Rows without an image URL still show the default image.
 			ImageView.ShowDefaultImage = true;
 		}

@@ -49,11 +49,11 @@ namespace A
 			var inf = LayoutInflater.From(((PN)this).Context);
 			if (inf == null)
 				return;
-			_header = VO.W(inf.Inflate(2130903172, ER, false));
-			_textViewTitle = _header.W<TextView>(2131427776);
-			_textViewDescription = _header.W<TextView>(2131427778);
-			_textViewCounter = _header.W<TextView>(2131427777);
-			_footerDivider = _header.W<View>(2131427779);
+			_header = VO.GetInstance(inf.Inflate(2130903172, ER, false));
+			_textViewTitle = _header.FindView<TextView>(2131427776);
+			_textViewDescription = _header.FindView<TextView>(2131427778);
+			_textViewCounter = _header.FindView<TextView>(2131427777);
+			_footerDivider = _header.FindView<View>(2131427779);
 		}
 
 		protected override void NUT()

@@ -183,6 +183,12 @@ namespace Pelvedor
 			remove { clicked -= value; }
 		}
 
+		public event EventHandler KHL
+		{
+			add { clicked += value; }
+			remove { clicked -= value; }
+		}
+
 		/// <summary>
 		/// Raises OnClick with the button as sender.
 		/// </summary>
