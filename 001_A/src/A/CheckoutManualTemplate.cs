@@ -77,26 +77,26 @@ namespace A
 			billingChoicePanel = BaseLayoutTemplate.WJ<ControlProxy>(BWU.J(518237));
 			alternativeAddressPanel = BaseLayoutTemplate.WJ<ControlProxy>(BWU.J(519705));
 
-			headerWebView = this.YKT<DWWebView>(BWU.J(196496));
-			headerWebView.YKT(this[BWU.J(167609)], false);
+			headerWebView = this.FindControl<DWWebView>(BWU.J(196496));
+			headerWebView.LoadHtml(this[BWU.J(167609)], false);
 
-			loginButton = this.YKT<DWButton>(BWU.J(519742));
+			loginButton = this.FindControl<DWButton>(BWU.J(519742));
 			loginButton.QI += OnLoginClicked;
 
-			checkoutButton = this.YKT<DWButton>(BWU.J(519781));
+			checkoutButton = this.FindControl<DWButton>(BWU.J(519781));
 			checkoutButton.QI += OnCheckoutClicked;
 
-			firstNameInput = this.YKT<DWTextField>(BWU.J(519794));
+			firstNameInput = this.FindControl<DWTextField>(BWU.J(519794));
 			firstNameInput.Value = MRT.HRT.V.R(BWU.J(519819), (object)null);
 			firstNameInput.ParameterBinding = new WSInputParameter { Name = BWU.J(517562), IsRequired = true };
 			firstNameInput.LKT(DCT.anb(firstNameInput.Value));
 
-			lastNameInput = this.YKT<DWTextField>(BWU.J(519856));
+			lastNameInput = this.FindControl<DWTextField>(BWU.J(519856));
 			lastNameInput.Value = MRT.HRT.V.R(BWU.J(519879), (object)null);
 			lastNameInput.ParameterBinding = new WSInputParameter { Name = BWU.J(517581), IsRequired = true };
 			lastNameInput.LKT(DCT.anb(lastNameInput.Value));
 
-			phoneInput = this.YKT<DWTextField>(BWU.J(181339));
+			phoneInput = this.FindControl<DWTextField>(BWU.J(181339));
 			phoneInput.Value = MRT.HRT.V.R(BWU.J(519914), (object)null);
 			// IsRequired is set both on the parameter binding and on the input itself, so the two
 			// must be changed together if the phone rule changes. The same applies to the
@@ -108,77 +108,77 @@ namespace A
 			phoneInput.OKT(phoneInput.IsRequired ? phoneInput.YKT : IZT.U[BWU.J(322326)]);
 			phoneInput.LKT(DCT.anb(phoneInput.Value));
 
-			emailInput = this.YKT<DWTextField>(BWU.J(181264));
+			emailInput = this.FindControl<DWTextField>(BWU.J(181264));
 			emailInput.Value = MRT.HRT.V.R(BWU.J(519943), (object)null);
 			emailInput.ParameterBinding = new WSInputParameter { Name = BWU.J(83883), IsRequired = true, DataTypeId = JD.TT.Q };
 			emailInput.LKT(DCT.anb(emailInput.Value));
 
-			promotionCodeInput = this.YKT<DWTextField>(BWU.J(519972));
+			promotionCodeInput = this.FindControl<DWTextField>(BWU.J(519972));
 			promotionCodeInput.ParameterBinding = new WSInputParameter { Name = BWU.J(150378), IsRequired = IsPromotionCodeRequired() };
 			promotionCodeInput.IsRequired = IsPromotionCodeRequired();
 			promotionCodeInput.OKT(promotionCodeInput.IsRequired ? "" : IZT.U[BWU.J(322326)]);
 
-			addressLine1Input = this.YKT<DWTextField>(BWU.J(520001));
+			addressLine1Input = this.FindControl<DWTextField>(BWU.J(520001));
 			addressLine1Input.Value = MRT.HRT.V.R(BWU.J(520032), (object)null);
 			addressLine1Input.ParameterBinding = new WSInputParameter { Name = BWU.J(517643), IsRequired = true };
 			addressLine1Input.LKT(DCT.anb(addressLine1Input.Value));
 
-			addressLine2Input = this.YKT<DWTextField>(BWU.J(520089));
+			addressLine2Input = this.FindControl<DWTextField>(BWU.J(520089));
 			addressLine2Input.Value = MRT.HRT.V.R(BWU.J(520120), (object)null);
 			addressLine2Input.ParameterBinding = new WSInputParameter { Name = BWU.J(517705), IsRequired = false };
 			addressLine2Input.LKT(DCT.anb(addressLine2Input.Value));
 
-			postalCodeInput = this.YKT<DWTextField>(BWU.J(520177));
+			postalCodeInput = this.FindControl<DWTextField>(BWU.J(520177));
 			postalCodeInput.Value = MRT.HRT.V.R(BWU.J(520204), (object)null);
 			postalCodeInput.ParameterBinding = new WSInputParameter { Name = BWU.J(517771), IsRequired = IsPostalCodeRequired() };
 			postalCodeInput.IsRequired = IsPostalCodeRequired();
 			postalCodeInput.OKT(postalCodeInput.IsRequired ? "" : IZT.U[BWU.J(322326)]);
 			postalCodeInput.LKT(DCT.anb(postalCodeInput.Value));
 
-			cityInput = this.YKT<DWTextField>(BWU.J(520249));
+			cityInput = this.FindControl<DWTextField>(BWU.J(520249));
 			cityInput.Value = MRT.HRT.V.R(BWU.J(520264), (object)null);
 			cityInput.ParameterBinding = new WSInputParameter { Name = BWU.J(517784), IsRequired = true };
 			cityInput.LKT(DCT.anb(cityInput.Value));
 
-			countryInput = this.YKT<DWTextField>(BWU.J(520305));
+			countryInput = this.FindControl<DWTextField>(BWU.J(520305));
 			countryInput.Value = MRT.HRT.V.R(BWU.J(520326), (object)null);
 			countryInput.ParameterBinding = new WSInputParameter { Name = BWU.J(243474), IsRequired = IsCountryRequired() };
 			countryInput.IsRequired = IsCountryRequired();
 			countryInput.OKT(countryInput.IsRequired ? "" : IZT.U[BWU.J(322326)]);
 			countryInput.LKT(DCT.anb(countryInput.Value));
 
-			alternativeAddressLine1Input = this.YKT<DWTextField>(BWU.J(520373));
+			alternativeAddressLine1Input = this.FindControl<DWTextField>(BWU.J(520373));
 			alternativeAddressLine1Input.ParameterBinding = new WSInputParameter { Name = BWU.J(517828), IsRequired = false };
 
-			alternativeAddressLine2Input = this.YKT<DWTextField>(BWU.J(520420));
+			alternativeAddressLine2Input = this.FindControl<DWTextField>(BWU.J(520420));
 			alternativeAddressLine2Input.ParameterBinding = new WSInputParameter { Name = BWU.J(518031), IsRequired = false };
 
-			alternativePostalCodeInput = this.YKT<DWTextField>(BWU.J(520467));
+			alternativePostalCodeInput = this.FindControl<DWTextField>(BWU.J(520467));
 			// The alternative postal code and country only have their optional-field text set
 			// here. Whether they are required is decided by SetAlternativeAddressRequired, and it
 			// depends on the billing selection.
 			alternativePostalCodeInput.OKT(IsPostalCodeRequired() ? "" : IZT.U[BWU.J(322326)]);
 			alternativePostalCodeInput.ParameterBinding = new WSInputParameter { Name = BWU.J(518115), IsRequired = false };
 
-			alternativeCityInput = this.YKT<DWTextField>(BWU.J(520510));
+			alternativeCityInput = this.FindControl<DWTextField>(BWU.J(520510));
 			alternativeCityInput.ParameterBinding = new WSInputParameter { Name = BWU.J(518144), IsRequired = false };
 
-			alternativeCountryInput = this.YKT<DWTextField>(BWU.J(520541));
+			alternativeCountryInput = this.FindControl<DWTextField>(BWU.J(520541));
 			alternativeCountryInput.OKT(IsCountryRequired() ? "" : IZT.U[BWU.J(322326)]);
 			alternativeCountryInput.ParameterBinding = new WSInputParameter { Name = BWU.J(518206), IsRequired = false };
 
-			commentInput = this.YKT<AE>(BWU.J(162463));
+			commentInput = this.FindControl<AE>(BWU.J(162463));
 			commentInput.ParameterBinding = new WSInputParameter { Name = BWU.J(150480), IsRequired = false };
 
-			fulfillmentSelector = this.YKT<NF>(BWU.J(520578));
+			fulfillmentSelector = this.FindControl<NF>(BWU.J(520578));
 			fulfillmentSelector.OnSelect = OnFulfillmentSelected;
 			fulfillmentSelector.ParameterBinding = new WSInputParameter { Name = BWU.J(517353), IsRequired = true };
 
-			billingAddressSelector = this.YKT<NF>(BWU.J(520597));
+			billingAddressSelector = this.FindControl<NF>(BWU.J(520597));
 			billingAddressSelector.OnSelect = OnBillingAddressSelected;
 			billingAddressSelector.ParameterBinding = new WSInputParameter { Name = BWU.J(520597), IsRequired = true };
 
-			deliveryTimeSelector = this.YKT<NF>(BWU.J(520636));
+			deliveryTimeSelector = this.FindControl<NF>(BWU.J(520636));
 			deliveryTimeSelector.ParameterBinding = new WSInputParameter { Name = BWU.J(520636), IsRequired = true };
 
 			List<object> timeSlots = new List<object>();

@@ -96,7 +96,7 @@ namespace A
                 // The edit button is always hidden when it exists.
                 editButton.Visibility = ViewStates.Gone;
             }
-            cmsButton = YIN<Pelvedor.DWButton>(OJK.N(274262));
+            cmsButton = FindControl<Pelvedor.DWButton>(OJK.N(274262));
             cmsButton.KHL += OnCmsClicked;
             var cmsButtonProxy = V<Pelvedor.Scripting.ButtonProxy>(OJK.N(274262));
             if (cmsButtonProxy != null)
@@ -104,7 +104,7 @@ namespace A
             ApplicationUserAccountLoginProvider provider = UBL.ZBL.H.G.ApplicationUserInstance.Provider;
             if (provider != null)
             {
-                SD providerField = YIN<SD>(OJK.N(275343));
+                SD providerField = FindControl<SD>(OJK.N(275343));
                 if (providerField != null)
                 {
                     providerField.Value =

@@ -58,7 +58,7 @@ namespace A
             base.OnWidgetStart();
 
             wvContent.YIN = N.N(15252);
-            wvContent.YIN(ContentHtml, false);
+            wvContent.LoadHtml(ContentHtml, false);
 
             editConfirmationCode.SetBorder(Color.Black, 1);
             editConfirmationCode.Hint = AK.J[N.N(246693)];

@@ -403,7 +403,7 @@ namespace A
             webView.YKT =  BWU.J(83294);
             // Assumes the HTML row is built at most once. Each call adds another pair of lifecycle
             // handlers.
-            webView.YKT(html, !AZT.C(ApplicationItem[BWU.J(174352)], false));
+            webView.LoadHtml(html, !AZT.C(ApplicationItem[BWU.J(174352)], false));
             row.AddView(webView);
             // These pause/resume handlers also forward to the map fragment, but they are
             // registered only when a description row is built.

@@ -206,7 +206,7 @@ namespace A
                 layoutParams.SetMargins(margin, margin, margin, margin);
                 webView.YIN = "site-content dynamic";
                 this.FindViewById<LinearLayout>(2131493001).AddView(webView, 0);
-                webView.YIN(html);
+                webView.LoadHtml(html);
                 // Height is read straight after loading and may still be 0 here.
                 headerHtmlHeight = webView.Height;
             }

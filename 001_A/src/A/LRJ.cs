@@ -44,19 +44,19 @@ namespace A
         protected override void AMSetupControls()
         {
             base.AMSetupControls();
-            passwordInput = YKT<DWTextField>(nameof(MGJ));
+            passwordInput = FindControl<DWTextField>(nameof(MGJ));
             passwordInput.ParameterBinding = new WSInputParameter { Name = "Password", IsRequired = true };
-            newPasswordInput = YKT<DWTextField>(nameof(DGJ));
+            newPasswordInput = FindControl<DWTextField>(nameof(DGJ));
             newPasswordInput.ParameterBinding = new WSInputParameter { Name = "NewPassword", IsRequired = true };
-            confirmPasswordInput = YKT<DWTextField>(nameof(NaJ));
+            confirmPasswordInput = FindControl<DWTextField>(nameof(NaJ));
             // The confirmation field is bound under the Description key rather than its own
             // parameter name.
             confirmPasswordInput.ParameterBinding = new WSInputParameter { Name = DescriptionKey, IsRequired = true };
-            changeButton = YKT<DWButton>(nameof(M0));
+            changeButton = FindControl<DWButton>(nameof(M0));
             changeButton.QI += new EventHandler(OnChangeClicked);
             webView = FindControl<DWWebView>("WebView");
             // The stored content is loaded into the web view once, when the view is set up.
-            webView.YKT(Content, false);
+            webView.LoadHtml(Content, false);
         }
 
         private async void OnChangeClicked(object sender, EventArgs e)

@@ -386,7 +386,7 @@ namespace A
 			viewGroup.ForEachChildRecursive((View obj) => obj.Y());
 			viewGroup.AddView(preview);
 			
-			preview.YKT(string.Format(BWU.J(216618), height, video.PlayerUrl), false);
+			preview.LoadHtml(string.Format(BWU.J(216618), height, video.PlayerUrl), false);
 		}
 		
 		/// <summary>

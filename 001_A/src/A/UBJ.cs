@@ -199,7 +199,7 @@ namespace A
 
 		private void SetUpWebView()
 		{
-			webView = YKT<DWWebView> (BWU.J (196496));
+			webView = FindControl<DWWebView>(BWU.J (196496));
 			CHT.G (MRT.HRT.V.SJ.ApplicationWidget [BWU.J (196898)], new Action<string> (LoadHtml));
 		}
 
@@ -228,7 +228,7 @@ namespace A
 
 			// Without the container neither the custom-layout controls nor the external login
 			// buttons are set up.
-			var container = YKT<GI> (BWU.J (197028)); if (container == null) {return;}
+			var container = FindControl<GI>(BWU.J (197028)); if (container == null) {return;}
 
 			// A custom layout already holds the sign-in controls, so the listed controls are
 			// hidden here.
@@ -557,7 +557,7 @@ namespace A
 
 		private void LoadHtml(string html)
 		{
-				this.webView.YKT(html, false);
+				this.webView.LoadHtml(html, false);
 		}
 
 		private void OnLinkClicked(object sender, EventArgs e)

@@ -1056,7 +1056,7 @@ namespace A
         {
             // Assumes the web view was found. Content can arrive asynchronously after
             // initialization.
-            this.termsWebView.YIN( content, false);
+            this.termsWebView.LoadHtml( content, false);
         }
 
 		/// <summary>

@@ -297,7 +297,7 @@ namespace A {
       }
       if (this.ShowOnlyFavorites) {
         if (this.favoritesFilter == null) {
-          this.favoritesFilter = new AMFilterParser(this.DataList).FromString(OJK.N(284354));
+          this.favoritesFilter = new Pelvedor.AMFilterParser(this.DataList).FromString(OJK.N(284354));
         }
         key = new IVN(key);
         key.J(this.favoritesFilter);
@@ -324,10 +324,10 @@ namespace A {
       if (item.Arguments.ContainsKey("relationToFilter")) {
         string relation = CSL.Q<string>(this.ApplicationItem, "relationToFilter", string.Empty);
         if (!string.IsNullOrWhiteSpace(relation)) {
-          XDL relationCondition = AMFilterParser.Parse(list, relation);
+          XDL relationCondition = Pelvedor.AMFilterParser.Parse(list, relation);
           if (relationCondition != null) {
             if (previous != null) {
-              AMFilter group = new AMFilter(list, AMFilter.LogicOperator.And);
+              Pelvedor.AMFilter group = new Pelvedor.AMFilter(list, Pelvedor.AMFilter.LogicOperator.And);
               group.Add(previous);
               group.Add(relationCondition);
               combined = group;
@@ -387,10 +387,10 @@ namespace A {
           // before being parsed as a condition.
           selected = Pelvedor.DataModel.WSInputParameter.I(selected, (NTN) null).ToString();
         }
-        XDL selectedCondition = AMFilterParser.Parse(list, selected);
+        XDL selectedCondition = Pelvedor.AMFilterParser.Parse(list, selected);
         condition = selectedCondition;
         if (!BN.W(item[OJK.N(284493)]) && itemFilter != null) {
-          AMFilter group = new AMFilter(list, AMFilter.LogicOperator.And);
+          Pelvedor.AMFilter group = new Pelvedor.AMFilter(list, Pelvedor.AMFilter.LogicOperator.And);
           group.Add(selectedCondition);
           group.Add(itemFilter);
           condition = group;
@@ -414,9 +414,9 @@ namespace A {
           YK.U("Count of query string parameters is unequal to argument parameter.");
           return null;
         }
-        AMFilter combined = new AMFilter(this.dataList, AMFilter.LogicOperator.And);
+        Pelvedor.AMFilter combined = new Pelvedor.AMFilter(this.dataList, Pelvedor.AMFilter.LogicOperator.And);
         for (int index = 0; index < fields.Length; index++) {
-          combined.AddFilter(fields[index], AMFilter.Operator.Equals, values[index]);
+          combined.AddFilter(fields[index], Pelvedor.AMFilter.Operator.Equals, values[index]);
         }
         if (itemFilter != null) {
           combined.Add(itemFilter);

@@ -72,7 +72,7 @@ namespace A
 			{
 				messageWebView = new DWWebView(Context, ApplicationItem.OT);
                 messageWebView.YIN = OJK.N(15252);
-				messageWebView.YIN(LockMessage, false);
+				messageWebView.LoadHtml(LockMessage, false);
 				layoutParams = new LinearLayout.LayoutParams(-1, -2);
 				layoutParams.SetMargins(10, 10, 10, 10);
 				layoutParams.Gravity = GravityFlags.CenterHorizontal;

@@ -863,7 +863,7 @@ namespace A
 			txtTitle.SetTextColor (ApplicationItem.OT.TitleColor);
 
 			wvContent.YIN = OJK.N (15252);
-			wvContent.YIN (Content, false);
+			wvContent.LoadHtml(Content, false);
 		}
 		
 		protected string Content {

@@ -189,6 +189,12 @@ namespace Pelvedor
 			remove { clicked -= value; }
 		}
 
+		public event EventHandler QI
+		{
+			add { clicked += value; }
+			remove { clicked -= value; }
+		}
+
 		/// <summary>
 		/// Raises OnClick with the button as sender.
 		/// </summary>
