@@ -382,7 +382,7 @@ namespace A
 				return;
 
 			if (_innerContainer == null)
-				_innerContainer = this.SIN<LinearLayout> (2131492998);
+				_innerContainer = this.FindView<LinearLayout>(2131492998);
 
 			// Only one widget is kept in each container; a rebuild replaces the previous one.
 			_innerContainer.RemoveAllViews ();
@@ -397,7 +397,7 @@ namespace A
 				return;
 
 			if (_bottomContainer == null)
-				_bottomContainer = this.SIN<LinearLayout> (2131493044);
+				_bottomContainer = this.FindView<LinearLayout>(2131493044);
 
 			_bottomContainer.RemoveAllViews ();
 			_bottomContainer.AddView (_summaryWidget.VisualRoot, new LinearLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));

@@ -14,7 +14,7 @@ namespace A
 	/// </summary>
 	[EN("DCB1E29E-A068-4F67-B152-8F9C126451F1", "Shake")]
 	[CN("Shake")]
-	[Preserve(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal sealed class EKL : OO
 	{
 		public EKL()

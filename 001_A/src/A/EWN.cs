@@ -57,7 +57,7 @@ namespace A
         {
             base.OnWidgetStart();
 
-            wvContent.YIN = N.N(15252);
+            wvContent.ContentStyle = N.N(15252);
             wvContent.LoadHtml(ContentHtml, false);
 
             editConfirmationCode.SetBorder(Color.Black, 1);
@@ -98,7 +98,7 @@ namespace A
         /// </summary>
         void OnNextClick(object sender, System.EventArgs e)
         {
-            var inputManager = (InputMethodManager)YIN.GetSystemService(N.N(22473));
+            var inputManager = (InputMethodManager)Context.GetSystemService(N.N(22473));
             var hidden = inputManager.HideSoftInputFromWindow(editConfirmationCode.WindowToken, HideSoftInputFlags.None);
 
             ConfirmCode(editConfirmationCode.Text);

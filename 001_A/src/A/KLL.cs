@@ -43,8 +43,8 @@ namespace A
         {
             base.YQN();
 
-            Pager = SIN<Android.Support.V4.View.ViewPager>(2131493161);
-            Indicator = SIN<CirclePageIndicator>(2131493162);
+            Pager = FindView<Android.Support.V4.View.ViewPager>(2131493161);
+            Indicator = FindView<CirclePageIndicator>(2131493162);
         }
 
         protected override void ELN()
@@ -204,7 +204,7 @@ namespace A
                 webView.LayoutParameters = layoutParams;
                 var margin = 10.Ios();
                 layoutParams.SetMargins(margin, margin, margin, margin);
-                webView.YIN = "site-content dynamic";
+                webView.ContentStyle = "site-content dynamic";
                 this.FindViewById<LinearLayout>(2131493001).AddView(webView, 0);
                 webView.LoadHtml(html);
                 // Height is read straight after loading and may still be 0 here.

@@ -15,10 +15,10 @@ internal sealed class KUN : XO<LinearLayout>
 
     protected override void YQN() {
       base.YQN();
-      webView = SIN<WebView>(2131493019);
+      webView = FindView<WebView>(2131493019);
       webView.ScrollBarStyle = ScrollbarStyles.InsideOverlay;
       webView.RequestFocus(FocusSearchDirection.Down);
-      progressBar = SIN<ProgressBar>(2131492996);
+      progressBar = FindView<ProgressBar>(2131492996);
     }
 
     /// <summary>

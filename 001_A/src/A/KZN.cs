@@ -62,24 +62,24 @@ namespace A
 			webView = new GenericWeakReference<DWWebView> (rootView.Y<DWWebView> (2131493019));
 
 			webView.TypedTarget.Style = style;
-			webView.TypedTarget.YIN	 = OJK.N (15252);
-			webView.TypedTarget.YIN (content [OJK.N (16854)] as string ?? string.Empty, false);
+			webView.TypedTarget.ContentStyle	 = OJK.N (15252);
+			webView.TypedTarget.LoadHtml (content [OJK.N (16854)] as string ?? string.Empty, false);
 
 			return rootView;
 		}
 
-		public override void UVL ()
+		public override void OnHide ()
 		{
-			base.UVL ();
+			base.OnHide ();
 
-			webView.TypedTarget.NotDestroyed (J => J.SIN ());
+			webView.TypedTarget.NotDestroyed (J => J.Pause ());
 		}
 
-		public override void EVL ()
+		public override void OnShow ()
 		{
-			base.EVL ();
+			base.OnShow ();
 
-			webView.TypedTarget.NotDestroyed (J => J.DIN ());
+			webView.TypedTarget.NotDestroyed (J => J.Resume ());
 		}
 
 		public override void OnDestroyView()

@@ -81,8 +81,8 @@ internal abstract class PUN : BW, BYL
       base.OnSaveInstanceState(outState);
     }
 
-    public override void EVL() {
-      base.EVL();
+    public override void OnShow() {
+      base.OnShow();
 
       // Loads only when nothing is shown: skip while updating, show existing DataObject via VPN,
       // otherwise request QP(true).

@@ -104,13 +104,13 @@ namespace A
             base.OnShow();
             // The web view is called only if it has not been destroyed, since the page can resume
             // after teardown.
-            this.WebView.NotDestroyed(new Action<DWWebView>(p => p.DIN()));
+            this.WebView.NotDestroyed(new Action<DWWebView>(p => p.Resume()));
         }
 
         public override void OnHide()
         {
             base.OnHide();
-            this.WebView.NotDestroyed(new Action<DWWebView>(p => p.SIN()));
+            this.WebView.NotDestroyed(new Action<DWWebView>(p => p.Pause()));
         }
 
         private void OnLoadProgress(object sender, MPL e)

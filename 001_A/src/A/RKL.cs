@@ -50,28 +50,28 @@ namespace A
 
 		public override void OnViewCreated(View view, Bundle savedInstanceState)
 		{
-			tvTitle = this.SIN<TextView>(Resource.Id.tvTitle);
+			tvTitle = this.FindView<TextView>(Resource.Id.tvTitle);
 			float fv = XM.U(tvTitle.TextSize);
 
 			tvTitle.SetTextSize(Android.Util.ComplexUnitType.Dip, XM.LL(fv, false));
 
-			tvSubtitle = this.SIN<TextView>(Resource.Id.tvSubtitle);
+			tvSubtitle = this.FindView<TextView>(Resource.Id.tvSubtitle);
 			fv = XM.U(tvSubtitle.TextSize);
 			tvSubtitle.SetTextSize(Android.Util.ComplexUnitType.Dip, XM.LL(fv, false));
 
-			btnShowWeb = this.SIN<DWButton>(Resource.Id.btnOpenWeb);
+			btnShowWeb = this.FindView<DWButton>(Resource.Id.btnOpenWeb);
 			// Removing the handler before adding it leaves exactly one handler, even if the view
 			// is created again.
 			btnShowWeb.KHL -= OpenWebClicked;
 			btnShowWeb.KHL += OpenWebClicked;
 
-			btnShare = this.SIN<DWButton>(Resource.Id.btnShare);
+			btnShare = this.FindView<DWButton>(Resource.Id.btnShare);
 			btnShare.KHL -= ShareClicked;
 			btnShare.KHL += ShareClicked;
 
-			contentScrollView = this.SIN<DWScrollView>(Resource.Id.content_scroll_view);
+			contentScrollView = this.FindView<DWScrollView>(Resource.Id.content_scroll_view);
 
-			wbReader = this.SIN<DWWebView>(Resource.Id.wbReader);
+			wbReader = this.FindView<DWWebView>(Resource.Id.wbReader);
 
 			fv = wbReader.Settings.DefaultFontSize;
 			wbReader.Settings.SetTextSize(XM.agm(XM.LL(fv, false)));
@@ -88,7 +88,7 @@ namespace A
 		public override void UVL()
 		{
 			base.UVL();
-			wbReader.NotDestroyed(w => w.SIN());
+			wbReader.NotDestroyed(w => w.Pause());
 		}
 
 		private void ShowCurrentItem()
@@ -152,7 +152,7 @@ namespace A
 		{
 			base.EVL();
 
-			wbReader.NotDestroyed(w => w.DIN());
+			wbReader.NotDestroyed(w => w.Resume());
 
 			string webStreamUrl = currentItem.GetValue(OJK.N(73647)) as string;
 

@@ -138,9 +138,9 @@ namespace A
 			return container;
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 
 			// With no process, the camera runs. For an XZN process, it runs only if that process's
 			// item is UBL.IL and its ContentLock.bi_ is true. Any other process type leaves the
@@ -184,7 +184,7 @@ namespace A
 			}
 		}
 
-		public override void UVL()
+		public override void OnHide()
 		{
 			if(!laser.aje())
 				laser.ClearAnimation();
@@ -195,7 +195,7 @@ namespace A
 			// nuluje se sadrzaj
 			container.NotDestroyed(fl => fl.RemoveAllViews());
 
-			base.UVL();
+			base.OnHide();
 		}
 
 		internal void Pause()

@@ -296,7 +296,7 @@ namespace A
             base.EVL();
             webView.NotDestroyed(_ =>
             {
-                _.DIN();
+                _.Resume();
             });
             // When offline this returns before the back handler is hooked up and the share button
             // is added, so neither exists for this show.
@@ -342,7 +342,7 @@ namespace A
             base.UVL();
             webView.NotDestroyed(_ =>
             {
-                _.SIN();
+                _.Pause();
             });
             BX.f_ = previousBackHandling;
             BX.N -= HandleBackPressed;

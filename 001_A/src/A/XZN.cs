@@ -123,7 +123,7 @@ namespace A
 			// through NotDestroyed.
 			messageWebView.NotDestroyed(delegate(DWWebView webView)
 			{
-				webView.DIN();
+				webView.Resume();
 			});
 			(lockView as JZN)?.V();
 		}
@@ -133,7 +133,7 @@ namespace A
 			base.OnHide();
 			messageWebView.NotDestroyed(delegate(DWWebView webView)
 			{
-				webView.SIN();
+				webView.Pause();
 			});
 		}
 

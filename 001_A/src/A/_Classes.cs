@@ -91,8 +91,8 @@ namespace A {
 			base.OnResume();
 			AndroidExtensions.NotDestroyed(ViewPager, p => p.PagingEnabled = UsePaging);
 		}
-		public override void EVL() {
-			base.EVL();
+		public override void OnShow() {
+			base.OnShow();
 			AndroidExtensions.NotDestroyed(ViewPager, p => p.PagingEnabled = UsePaging);
 		}
 		public int CurrentItem {
