@@ -39,17 +39,17 @@ namespace A
             set => indicator = value;
         }
 
-        protected override void YQN()
+        protected override void Initialize()
         {
-            base.YQN();
+            base.Initialize();
 
             Pager = FindView<Android.Support.V4.View.ViewPager>(2131493161);
             Indicator = FindView<CirclePageIndicator>(2131493162);
         }
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
-            base.ELN();
+            base.OnWidgetStart();
 
             currentPage = 0;
             layout = new TEL();
@@ -150,9 +150,9 @@ namespace A
             }
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
 
             this.AMActionBar.ZL(ApplicationItem);
         }

@@ -13,8 +13,8 @@ internal sealed class KUN : XO<LinearLayout>
 
     public KUN() : base(2130903099, 2131493130) { }
 
-    protected override void YQN() {
-      base.YQN();
+    protected override void Initialize() {
+      base.Initialize();
       webView = FindView<WebView>(2131493019);
       webView.ScrollBarStyle = ScrollbarStyles.InsideOverlay;
       webView.RequestFocus(FocusSearchDirection.Down);
@@ -34,8 +34,8 @@ internal sealed class KUN : XO<LinearLayout>
       }
     }
 
-    protected override void HVL() {
-      base.HVL();
+    protected override void ActivityDidWire() {
+      base.ActivityDidWire();
 
       // With no scopes the list stays empty and the address gets an empty scope value.
       string scopeList = string.Empty;
@@ -76,8 +76,8 @@ internal sealed class KUN : XO<LinearLayout>
     }
 
     void CloseWithSuccess() {
-      YIN(Android.App.Result.Ok);
-      CNN();
+      SetResult(Android.App.Result.Ok);
+      Finish();
     }
   }
 }

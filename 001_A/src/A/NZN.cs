@@ -104,7 +104,7 @@ namespace A
 			get { return filterBar != null; }
 		}
 		
-		internal override bool GNN {
+		internal override bool IsSharingEnabled {
 			get { return false; }
 		}
 
@@ -133,9 +133,9 @@ namespace A
 		/// calls either reload stale data or just refresh the pages. Action bar buttons are
 		/// re-added every time, because UVL removes them.
 		/// </summary>
-		public override void EVL ()
+		public override void OnShow ()
 		{
-			base.EVL ();
+			base.OnShow ();
 
 			AttachHandlers ();
 			if (!this.initialized) {
@@ -170,14 +170,14 @@ namespace A
 		/// Buttons are removed before the handlers are detached and before calling the base.
 		/// RemoveActionBarButtons returns early once IsShown is false.
 		/// </summary>
-		public override void UVL ()
+		public override void OnHide ()
 		{
 			this.RemoveActionBarButtons ();
 
 			this.DetachHandlers ();
 			this.HideActivityIndicator ();
 
-			base.UVL ();
+			base.OnHide ();
 		}
 
 		internal override void VQN ()

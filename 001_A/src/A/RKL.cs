@@ -79,15 +79,15 @@ namespace A
 			base.OnViewCreated(view, savedInstanceState);
 		}
 
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
+			base.ActivityDidWire();
 			IAN();
 		}
 
-		public override void UVL()
+		public override void OnHide()
 		{
-			base.UVL();
+			base.OnHide();
 			wbReader.NotDestroyed(w => w.Pause());
 		}
 
@@ -148,9 +148,9 @@ namespace A
 			FQN.Q(currentItem, showImages, new FQN.UVL(ResolveImageUrl), new Action<string>(LoadHtml), useFullContent);
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 
 			wbReader.NotDestroyed(w => w.Resume());
 

@@ -82,9 +82,9 @@ namespace A
 			}
 		}
 		
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
+			base.ActivityDidWire();
 			this.mPager = base.YIN<ViewPager>(2131493161);
 			this.mIndicator.SetBackgroundColor(Android.Graphics.Color.Black.Q(0.7f));
 			// The order rule is registered before the first data binding; the pager then starts on
@@ -93,9 +93,9 @@ namespace A
 			this.currentPage = 0;
 		}
 		
-		protected override void ELN()
+		protected override void OnWidgetStart()
 		{
-			base.ELN();
+			base.OnWidgetStart();
 			try
 			{
 				this.TNN<LJL>(null, false);

@@ -106,7 +106,7 @@ namespace A
             }
         }
 
-        internal override bool GNN
+        internal override bool IsSharingEnabled
         {
             get
             {
@@ -116,9 +116,9 @@ namespace A
             }
         }
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
-            base.ELN();
+            base.OnWidgetStart();
             if (!this.isLoaded)
             {
                 // The share button is created only on the first pass before loading, and only when
@@ -291,9 +291,9 @@ namespace A
             }
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
             webView.NotDestroyed(_ =>
             {
                 _.Resume();
@@ -337,9 +337,9 @@ namespace A
             }
         }
 
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
+            base.OnHide();
             webView.NotDestroyed(_ =>
             {
                 _.Pause();

@@ -43,9 +43,9 @@ namespace A
 		{
 		}
 		
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 			if (!this.isFirstShow)
 			{
 				return;
@@ -55,9 +55,9 @@ namespace A
             if (intent != null)
 			{
 				base.StartActivity(intent);
-				// CNN runs only after an activity was started, never when no intent could be
+				// Finish runs only after an activity was started, never when no intent could be
 				// built.
-				this.CNN();
+				this.Finish();
 			}
 		}
 	}

@@ -33,16 +33,16 @@ namespace Pelvedor.Droid {
 
     public ONL():  base(2130903151, 2131493001) {}
 
-    protected override void YQN() {
-       base.YQN();
+    protected override void Initialize() {
+       base.Initialize();
       SubscribeLoadEvents();
-      this.viewPager = SIN<CustomViewPager>(2131493161);
+      this.viewPager = FindView<CustomViewPager>(2131493161);
       this.viewPager.EnableSwipe = true;
-      this.pageIndicator = SIN<Pelvedor.Controls.CirclePageIndicator>(2131493162);
+      this.pageIndicator = FindView<Pelvedor.Controls.CirclePageIndicator>(2131493162);
     }
 
-    protected  override void HVL() {
-       base.HVL();
+    protected  override void ActivityDidWire() {
+       base.ActivityDidWire();
        VZ.ajp(ApplicationItem, true);
     }
 
@@ -59,8 +59,8 @@ namespace Pelvedor.Droid {
       base.OnStart();
     }
 
-    public override void EVL() {
-      base.EVL();
+    public override void OnShow() {
+      base.OnShow();
       AMActionBar ab = AMActionBar;
       if (ab != null) {
         AMActionBar abc = ab.GL(TZL.Q(ApplicationItem));
@@ -74,8 +74,8 @@ namespace Pelvedor.Droid {
       SNN();
     }
 
-    public override void UVL() {
-      base.UVL();
+    public override void OnHide() {
+      base.OnHide();
       BX.f_ = restoreBackPressed;
       BX.e_ = this.restoreCloseButton;
 
