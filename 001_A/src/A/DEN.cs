@@ -55,15 +55,15 @@ namespace A
             Initialize();
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
             AMActionBar.AddButton(AK.J[OJK.N(275231)], ConfirmLogout);
         }
 
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
+            base.OnHide();
             AMActionBar.RemoveButton(AK.J[OJK.N(275231)]);
         }
 
@@ -75,9 +75,9 @@ namespace A
 			}
 		}
 
-        protected override void UNN()
+        protected override void AMSetupControls()
         {
-            base.UNN();
+            base.AMSetupControls();
             fullNameField = QL<SD>(OJK.N(275248));
 			fullNameField.Value = CurrentUser.FullName;
 			string email = CurrentUser.EmailAddress ?? "";
@@ -96,7 +96,7 @@ namespace A
                 // The edit button is always hidden when it exists.
                 editButton.Visibility = ViewStates.Gone;
             }
-            cmsButton = YIN<Pelvedor.DWButton>(OJK.N(274262));
+            cmsButton = FindControl<Pelvedor.DWButton>(OJK.N(274262));
             cmsButton.KHL += OnCmsClicked;
             var cmsButtonProxy = V<Pelvedor.Scripting.ButtonProxy>(OJK.N(274262));
             if (cmsButtonProxy != null)
@@ -104,7 +104,7 @@ namespace A
             ApplicationUserAccountLoginProvider provider = UBL.ZBL.H.G.ApplicationUserInstance.Provider;
             if (provider != null)
             {
-                SD providerField = YIN<SD>(OJK.N(275343));
+                SD providerField = FindControl<SD>(OJK.N(275343));
                 if (providerField != null)
                 {
                     providerField.Value =
@@ -138,7 +138,7 @@ namespace A
             var user = UBL.MitaDex.QN.ApplicationUserInstance;
             if (user != null)
             {
-                PKN(string.Empty, AK.J[OJK.N(275405)], new[] { AK.J[OJK.N(72709)], AK.J[OJK.N(72704)] }, choice =>
+                ShowMessage(string.Empty, AK.J[OJK.N(275405)], new[] { AK.J[OJK.N(72709)], AK.J[OJK.N(72704)] }, choice =>
                 {
                     // Index 0 is the first button label. Any other choice leaves the user signed
                     // in.

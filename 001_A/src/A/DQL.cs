@@ -19,7 +19,7 @@ namespace A
 		double latitude;
 		double longitude;
 		string content;
-		JTK share;
+		Pelvedor.Controls.ActionBar.DelegateAction share;
 
 		GoogleMap map;
 		LatLng position;
@@ -40,7 +40,7 @@ namespace A
 		{
 		}
 
-		internal override bool GNN
+		internal override bool IsSharingEnabled
 		{
 			get
 			{
@@ -69,9 +69,9 @@ namespace A
 			return root;
 		}
 
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
+			base.ActivityDidWire();
 
 			content = CSL.Q<string>(ApplicationItem, "Title", string.Empty);
 			if (ApplicationItem.Arguments.ContainsKey("Data"))
@@ -104,26 +104,26 @@ namespace A
 			customizeMap();
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 
 			// add an Action Button Sharing
 			if (position != null)
 			{
-				share = new JTK(onDoSharing, Resource.Drawable.IconShare);
-				var shareButton = AMActionBar.ZL(share, true, GravityFlags.CenterVertical);
+				share = new Pelvedor.Controls.ActionBar.DelegateAction(onDoSharing, Resource.Drawable.IconShare);
+				var shareButton = AMActionBar.AddAction(share, true, GravityFlags.CenterVertical);
 			}
 		}
 
-		public override void UVL()
+		public override void OnHide()
 		{
-			base.UVL();
+			base.OnHide();
 
 			// remove the Action Button
 			if (share != null)
 			{
-				var shareButton = AMActionBar.awn(share);
+				var shareButton = AMActionBar.RemoveAction(share);
 			}
 		}
 
@@ -137,7 +137,7 @@ namespace A
 			if (mapfragment == null)
 				mapfragment = this.ChildFragmentManager.FindFragmentByTag("map") as Com.Androidmapsextensions.SupportMapFragment;
 
-			var callback = new TYN();
+			var callback = new GoogleMapReadyCallback();
 			callback.N += (sender, e) =>
 			{
 				// Cleared before checking the map, so a callback with no map lets a later

@@ -37,12 +37,12 @@ namespace A
             base.OnDestroyView();
         }
 
-        protected override void NUT()
+        protected override void ActivityDidWire()
         {
-            base.NUT();
-            contentView = new FR(((PN)this).YKT);
+            base.ActivityDidWire();
+            contentView = new FR(((PN)this).Context);
             var fragment = Feature.O(contentView, ApplicationItem.DP);
-            YKT<ViewGroup>(false).AddView(contentView);
+            GetRootViewAs<ViewGroup>(false).AddView(contentView);
         }
 
         internal static XGT YKT(XGT applicationItem, string context, DDU specialContentFeature)

@@ -53,12 +53,12 @@ namespace A
             set { nextButton = value; }
         }
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
-            base.ELN();
+            base.OnWidgetStart();
 
-            wvContent.YIN = N.N(15252);
-            wvContent.YIN(ContentHtml, false);
+            wvContent.ContentStyle = N.N(15252);
+            wvContent.LoadHtml(ContentHtml, false);
 
             editConfirmationCode.SetBorder(Color.Black, 1);
             editConfirmationCode.Hint = AK.J[N.N(246693)];
@@ -67,17 +67,17 @@ namespace A
             btnNext.KHL += OnNextClick;
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
             // Subscribed while the screen is active and removed in UVL, so a hidden screen never
             // handles back.
             BX.N += OnBackRequested;
         }
 
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
+            base.OnHide();
             BX.N -= OnBackRequested;
         }
 
@@ -98,7 +98,7 @@ namespace A
         /// </summary>
         void OnNextClick(object sender, System.EventArgs e)
         {
-            var inputManager = (InputMethodManager)YIN.GetSystemService(N.N(22473));
+            var inputManager = (InputMethodManager)Context.GetSystemService(N.N(22473));
             var hidden = inputManager.HideSoftInputFromWindow(editConfirmationCode.WindowToken, HideSoftInputFlags.None);
 
             ConfirmCode(editConfirmationCode.Text);
@@ -146,7 +146,7 @@ namespace A
             // A blank or whitespace-only code is rejected locally and never sent to the server.
             if (string.IsNullOrWhiteSpace(code))
             {
-                PKN(AK.J[N.N(0)], AK.J[N.N(577183)]);
+                ShowMessage(AK.J[N.N(0)], AK.J[N.N(577183)]);
                 return;
             }
 
@@ -168,7 +168,7 @@ namespace A
             {
                 HideActivityIndicator();
 
-                PKN(AK.J[N.N(218745)], AK.J[N.N(577256)]);
+                ShowMessage(AK.J[N.N(218745)], AK.J[N.N(577256)]);
             }
         }
 
@@ -190,7 +190,7 @@ namespace A
             if (confirmed)
                 NU.J(YIN);
 
-            CNN();
+            Finish();
         }
     }
 }

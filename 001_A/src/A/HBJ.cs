@@ -25,29 +25,29 @@ namespace A
 		public PushMessageFragment(nint a, JniHandleOwnership b) : base(a, b)
 		{
 		}
-		protected override void KUT()
+		protected override void OnWidgetStart()
 		{
-			base.KUT();
+			base.OnWidgetStart();
 			actionBar = new SM(OnBtnSendClick, 17301584);
 			if (IsShown)
 			{
 				actionBarView = AndroidExtensions.N(AMActionBar.OJ(actionBar, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
 			}
 			var margin = AndroidExtensions.Ios(10);
-			var mainLayout = new LinearLayout(((PN)this).YKT) 
+			var mainLayout = new LinearLayout(((PN)this).Context) 
 			{
 				Orientation = Android.Widget.Orientation.Vertical,
 				LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
 			};
 			AndroidExtensions.N<LinearLayout>(mainLayout, AndroidExtensions.Ios(10));
-			titleTextView = new SB(((PN)this).YKT);
+			titleTextView = new SB(((PN)this).Context);
 			titleTextView.VNT = IZT.U[BWU.J(166740)];
 			titleTextView.SetTextColor(ApplicationItem.DP.TitleColor);
 			var titleParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			titleParams.SetMargins(margin, AndroidExtensions.Ios(20), margin, 5);
 			titleTextView.LayoutParameters = titleParams;
 			mainLayout.AddView(titleTextView);
-			editText = new AE(((PN)this).YKT, ApplicationItem.DP);
+			editText = new AE(((PN)this).Context, ApplicationItem.DP);
 			// Limit used by the counter shown in the title.
 			editText.aa_ = 140;
 			editText.SetBackgroundColor(Color.White);
@@ -55,14 +55,14 @@ namespace A
 			textParams.SetMargins(margin, 2, margin, 10);
 			editText.LayoutParameters = textParams;
 			mainLayout.AddView(editText);
-			var addTxt = new SB(((PN)this).YKT);
+			var addTxt = new SB(((PN)this).Context);
 			addTxt.VNT = IZT.U[BWU.J(198144)];
 			addTxt.SetTextColor(ApplicationItem.DP.TitleColor);
 			var addParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			addParams.SetMargins(margin, margin, margin, 5);
 			addTxt.LayoutParameters = addParams;
 			mainLayout.AddView(addTxt);
-			editText2 = new IR(((PN)this).YKT, ApplicationItem.DP);
+			editText2 = new IR(((PN)this).Context, ApplicationItem.DP);
 			editText2.Hint = IZT.U[BWU.J(198237)];
 			var editParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			editParams.SetMargins(margin, 2, margin, 3);
@@ -72,17 +72,17 @@ namespace A
 			mainLayout.AddView(editText2);
 			SKT(mainLayout);
 		}
-		public override void CUT()
+		public override void OnShow()
 		{
-			base.CUT();
+			base.OnShow();
 			if(actionBar != null)
 			{
 				actionBarView = AndroidExtensions.N(AMActionBar.OJ(actionBar, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
 			}
 		}
-		public override void DUT()
+		public override void OnHide()
 		{
-			base.DUT();
+			base.OnHide();
 			if(actionBar != null)
 			{
 				var iconId = AMActionBar.xj(actionBar);
@@ -310,7 +310,7 @@ namespace A
 		}
 		public VO Wrap(ViewGroup parent, XGT valvonix)
 		{
-			var holder = VO.W(layoutInflater.Inflate(2130903130, parent, false));
+			var holder = VO.GetInstance(layoutInflater.Inflate(2130903130, parent, false));
 			if (valvonix != null)
 			{
 				var mHolder = new QBJ(mContext.TypedTarget, style, internalStyle, holder, true);
@@ -339,7 +339,7 @@ namespace A
 		/// </summary>
 		public VO Wrap(XGT valvonix, bool highlightSelected = false, bool update = true)
 		{
-			var holder = VO.W(layoutInflater.Inflate(2130903130, (ViewGroup)null, false));
+			var holder = VO.GetInstance(layoutInflater.Inflate(2130903130, (ViewGroup)null, false));
 			holder.SetBackgroundColor(style.H[BWU.J(92210)]);
 			if (valvonix != null)
 			{

@@ -41,29 +41,29 @@ namespace A
         protected System.Action OnCompleted => THT.G<System.Action>(ApplicationItem, OnCompletedHandlerKey, (System.Action)null);
         protected System.Action OnFailed => THT.G<System.Action>(ApplicationItem, OnFailedHandlerKey, (System.Action)null);
 
-        protected override void LUT()
+        protected override void AMSetupControls()
         {
-            base.LUT();
-            passwordInput = YKT<DWTextField>(nameof(MGJ));
+            base.AMSetupControls();
+            passwordInput = FindControl<DWTextField>(nameof(MGJ));
             passwordInput.ParameterBinding = new WSInputParameter { Name = "Password", IsRequired = true };
-            newPasswordInput = YKT<DWTextField>(nameof(DGJ));
+            newPasswordInput = FindControl<DWTextField>(nameof(DGJ));
             newPasswordInput.ParameterBinding = new WSInputParameter { Name = "NewPassword", IsRequired = true };
-            confirmPasswordInput = YKT<DWTextField>(nameof(NaJ));
+            confirmPasswordInput = FindControl<DWTextField>(nameof(NaJ));
             // The confirmation field is bound under the Description key rather than its own
             // parameter name.
             confirmPasswordInput.ParameterBinding = new WSInputParameter { Name = DescriptionKey, IsRequired = true };
-            changeButton = YKT<DWButton>(nameof(M0));
+            changeButton = FindControl<DWButton>(nameof(M0));
             changeButton.QI += new EventHandler(OnChangeClicked);
-            webView = YKT<DWWebView>("WebView");
+            webView = FindControl<DWWebView>("WebView");
             // The stored content is loaded into the web view once, when the view is set up.
-            webView.YKT(Content, false);
+            webView.LoadHtml(Content, false);
         }
 
         private async void OnChangeClicked(object sender, EventArgs e)
         {
             // An empty required field is reported before the passwords are compared, so the
             // mismatch message only appears once every field is filled.
-            if (!YKT.Validate())
+            if (!ScreenProxy.Validate())
             {
                 this.HCT(string.Empty, IZT.U[Localization.LKJ.CCARequiredInput], null, null);
             }

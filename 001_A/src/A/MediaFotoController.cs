@@ -297,9 +297,9 @@ namespace A
                 return;
             }
             LST.G("super", itemView);
-            VO viewHelper = VO.W(itemView);
+            VO viewHelper = VO.GetInstance(itemView);
             MediaViewHolder holder = new MediaViewHolder();
-            holder.Image = viewHelper.W<DWImageView>(2131427585);
+            holder.Image = viewHelper.FindView<DWImageView>(2131427585);
             holder.Image.ShowDefaultImage = true;
             // Each cell is square: screen width divided by the column count, minus 5. For example,
             // 1080 px across 3 columns gives 355 px.
@@ -517,7 +517,7 @@ namespace A
             // The adapter is built once. Later loads only swap its item list.
             if (adapter == null)
             {
-                adapter = new VAJ<CMSListContent>(((PN)this).YKT, 2130903143, mediaItems, new VAJ<CMSListContent>.EAJ(CreateItemView), new VAJ<CMSListContent>.YAJ(BindItemView));
+                adapter = new VAJ<CMSListContent>(((PN)this).Context, 2130903143, mediaItems, new VAJ<CMSListContent>.EAJ(CreateItemView), new VAJ<CMSListContent>.YAJ(BindItemView));
                 IListAdapter boundAdapter = AndroidExtensions.NotDestroyed(gridView, c => c.Adapter = adapter);
             }
             else

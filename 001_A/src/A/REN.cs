@@ -99,18 +99,18 @@ namespace A
             }
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
             // The web view is called only if it has not been destroyed, since the page can resume
             // after teardown.
-            this.WebView.NotDestroyed(new Action<DWWebView>(p => p.DIN()));
+            this.WebView.NotDestroyed(new Action<DWWebView>(p => p.Resume()));
         }
 
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
-            this.WebView.NotDestroyed(new Action<DWWebView>(p => p.SIN()));
+            base.OnHide();
+            this.WebView.NotDestroyed(new Action<DWWebView>(p => p.Pause()));
         }
 
         private void OnLoadProgress(object sender, MPL e)

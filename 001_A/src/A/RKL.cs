@@ -50,28 +50,28 @@ namespace A
 
 		public override void OnViewCreated(View view, Bundle savedInstanceState)
 		{
-			tvTitle = this.SIN<TextView>(Resource.Id.tvTitle);
+			tvTitle = this.FindView<TextView>(Resource.Id.tvTitle);
 			float fv = XM.U(tvTitle.TextSize);
 
 			tvTitle.SetTextSize(Android.Util.ComplexUnitType.Dip, XM.LL(fv, false));
 
-			tvSubtitle = this.SIN<TextView>(Resource.Id.tvSubtitle);
+			tvSubtitle = this.FindView<TextView>(Resource.Id.tvSubtitle);
 			fv = XM.U(tvSubtitle.TextSize);
 			tvSubtitle.SetTextSize(Android.Util.ComplexUnitType.Dip, XM.LL(fv, false));
 
-			btnShowWeb = this.SIN<DWButton>(Resource.Id.btnOpenWeb);
+			btnShowWeb = this.FindView<DWButton>(Resource.Id.btnOpenWeb);
 			// Removing the handler before adding it leaves exactly one handler, even if the view
 			// is created again.
 			btnShowWeb.KHL -= OpenWebClicked;
 			btnShowWeb.KHL += OpenWebClicked;
 
-			btnShare = this.SIN<DWButton>(Resource.Id.btnShare);
+			btnShare = this.FindView<DWButton>(Resource.Id.btnShare);
 			btnShare.KHL -= ShareClicked;
 			btnShare.KHL += ShareClicked;
 
-			contentScrollView = this.SIN<DWScrollView>(Resource.Id.content_scroll_view);
+			contentScrollView = this.FindView<DWScrollView>(Resource.Id.content_scroll_view);
 
-			wbReader = this.SIN<DWWebView>(Resource.Id.wbReader);
+			wbReader = this.FindView<DWWebView>(Resource.Id.wbReader);
 
 			fv = wbReader.Settings.DefaultFontSize;
 			wbReader.Settings.SetTextSize(XM.agm(XM.LL(fv, false)));
@@ -79,16 +79,16 @@ namespace A
 			base.OnViewCreated(view, savedInstanceState);
 		}
 
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
+			base.ActivityDidWire();
 			IAN();
 		}
 
-		public override void UVL()
+		public override void OnHide()
 		{
-			base.UVL();
-			wbReader.NotDestroyed(w => w.SIN());
+			base.OnHide();
+			wbReader.NotDestroyed(w => w.Pause());
 		}
 
 		private void ShowCurrentItem()
@@ -127,7 +127,7 @@ namespace A
 
 		private void OpenWebClicked(object a, EventArgs b)
 		{
-			bool _b = BX.JL(currentItem.Url, ((OO) this).YIN, !openInBrowser, true, true, false, false, true, null, false);
+			bool _b = BX.JL(currentItem.Url, ((OO) this).Context, !openInBrowser, true, true, false, false, true, null, false);
 		}
 
 		private void ShareClicked(object a, EventArgs b)
@@ -135,7 +135,7 @@ namespace A
 			string content = string.Format(OJK.N(28482), currentItem.Name, currentItem.Url, Environment.NewLine);
 			string title = string.Concat(AK.J[OJK.N(25037)], OJK.N(7625));
 
-			BX.JL(FYN.N(content, title), ((OO) this).YIN);
+			BX.JL(FYN.N(content, title), ((OO) this).Context);
 		}
 
 		private void ResolveImageUrl(string imageId, Action<string, string> cb)
@@ -148,11 +148,11 @@ namespace A
 			FQN.Q(currentItem, showImages, new FQN.UVL(ResolveImageUrl), new Action<string>(LoadHtml), useFullContent);
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 
-			wbReader.NotDestroyed(w => w.DIN());
+			wbReader.NotDestroyed(w => w.Resume());
 
 			string webStreamUrl = currentItem.GetValue(OJK.N(73647)) as string;
 

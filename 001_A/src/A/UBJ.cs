@@ -64,9 +64,9 @@ namespace A
 		}
 		
 
-		protected override void KUT()
+		protected override void OnWidgetStart()
 		{
-			base.KUT();
+			base.OnWidgetStart();
 
 			//set up touch interceptor
 			touchInterceptor = new ODJ (Activity);
@@ -105,7 +105,7 @@ namespace A
 
 		private void AddExternalLoginButton(ApplicationUserAccountLoginProvider provider, GI container, Action<DWButton> onCreated)
 		{
-			var button = new DWButton (base.YKT);
+			var button = new DWButton (base.Context);
 			button.LayoutParameters           = new Android.Views.ViewGroup.LayoutParams (44.Ios(), 44.Ios());
 			button.Q<DWButton> (5);
 
@@ -172,9 +172,9 @@ namespace A
 		#endregion
 
 
-		protected override void LUT()
+		protected override void AMSetupControls()
 		{
-			base.LUT();
+			base.AMSetupControls();
 
 			SetUpWebView ();							//fetch web view
 			SetUpLoginField ();							//login label and placeholder
@@ -189,17 +189,17 @@ namespace A
 		/// A non-empty value overrides the layout name, and it also switches on the custom-layout
 		/// handling used by the external login setup.
 		/// </summary>
-		internal override string OUT(string name)
+		internal override string PrepareWidgetLayout(string name)
 		{	string a = this[BWU.J(196931)];
 			if (!string.IsNullOrEmpty (a))
 			{
 				usesCustomLayout = true; return a;
-			} return base.OUT(name);
+			} return base.PrepareWidgetLayout(name);
 		}
 
 		private void SetUpWebView()
 		{
-			webView = YKT<DWWebView> (BWU.J (196496));
+			webView = FindControl<DWWebView>(BWU.J (196496));
 			CHT.G (MRT.HRT.V.SJ.ApplicationWidget [BWU.J (196898)], new Action<string> (LoadHtml));
 		}
 
@@ -228,7 +228,7 @@ namespace A
 
 			// Without the container neither the custom-layout controls nor the external login
 			// buttons are set up.
-			var container = YKT<GI> (BWU.J (197028)); if (container == null) {return;}
+			var container = FindControl<GI>(BWU.J (197028)); if (container == null) {return;}
 
 			// A custom layout already holds the sign-in controls, so the listed controls are
 			// hidden here.
@@ -557,7 +557,7 @@ namespace A
 
 		private void LoadHtml(string html)
 		{
-				this.webView.YKT(html, false);
+				this.webView.LoadHtml(html, false);
 		}
 
 		private void OnLinkClicked(object sender, EventArgs e)

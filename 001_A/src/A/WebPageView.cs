@@ -106,7 +106,7 @@ namespace A
             }
         }
 
-        internal override bool GNN
+        internal override bool IsSharingEnabled
         {
             get
             {
@@ -116,9 +116,9 @@ namespace A
             }
         }
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
-            base.ELN();
+            base.OnWidgetStart();
             if (!this.isLoaded)
             {
                 // The share button is created only on the first pass before loading, and only when
@@ -291,12 +291,12 @@ namespace A
             }
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
             webView.NotDestroyed(_ =>
             {
-                _.DIN();
+                _.Resume();
             });
             // When offline this returns before the back handler is hooked up and the share button
             // is added, so neither exists for this show.
@@ -337,12 +337,12 @@ namespace A
             }
         }
 
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
+            base.OnHide();
             webView.NotDestroyed(_ =>
             {
-                _.SIN();
+                _.Pause();
             });
             BX.f_ = previousBackHandling;
             BX.N -= HandleBackPressed;

@@ -143,9 +143,9 @@ namespace A
 			}
 		}
 
-		protected override void ELN()
+		protected override void OnWidgetStart()
 		{
-			base.ELN();
+			base.OnWidgetStart();
 
             this.MessagingReceiver = new NU(
 				this.Activity);
@@ -288,9 +288,9 @@ namespace A
 		/// <summary>
 		/// Fills the captions.
 		/// </summary>
-		protected override void UNN()
+		protected override void AMSetupControls()
         {
-            base.UNN();
+            base.AMSetupControls();
 			
 			// Init WebView
 			
@@ -908,7 +908,7 @@ namespace A
             // The size is 44 by 44 in converted units, with a spacing of 5. The icon is loaded
             // from the provider URL through an LRU cache.
             DWButton LC =
-				new DWButton( this.YIN);
+				new DWButton( this.Context);
 
             if( ( LC != null))
             {
@@ -1056,7 +1056,7 @@ namespace A
         {
             // Assumes the web view was found. Content can arrive asynchronously after
             // initialization.
-            this.termsWebView.YIN( content, false);
+            this.termsWebView.LoadHtml( content, false);
         }
 
 		/// <summary>

@@ -29,9 +29,9 @@ namespace A
 		{
 		}
 
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
+			base.ActivityDidWire();
 			// With no lock there is nothing to show, so the item is handed straight to BX.IL and
 			// no views are built.
 			if (ApplicationItem.ContentLock == null)
@@ -42,12 +42,12 @@ namespace A
 			// Unsubscribed in OnDestroyView; without that the lock would keep this fragment alive
 			// and call into a dead view.
 			ApplicationItem.ContentLock.D += OnContentLockChanged;
-			ScrollView scrollView = new ScrollView(YIN)
+			ScrollView scrollView = new ScrollView(Context)
 			{
 				FillViewport = true,
 				LayoutParameters = new ViewGroup.LayoutParams(-1, -1)
 			};
-			contentLayout = new LinearLayout(YIN)
+			contentLayout = new LinearLayout(Context)
 			{
 				Orientation = Orientation.Vertical
 			};
@@ -57,7 +57,7 @@ namespace A
 
 			if (!string.IsNullOrEmpty(LockImageUrl))
 			{
-				lockImage = new DWImageView(YIN);
+				lockImage = new DWImageView(Context);
 				lockImage.SetAdjustViewBounds(true);
 				lockImage.ImageScaleType = DWImageView.ES.J;
 				lockImage.ImageUrl = LockImageUrl;
@@ -70,9 +70,9 @@ namespace A
 
 			if (!string.IsNullOrEmpty(LockMessage))
 			{
-				messageWebView = new DWWebView(YIN, ApplicationItem.OT);
+				messageWebView = new DWWebView(Context, ApplicationItem.OT);
                 messageWebView.YIN = OJK.N(15252);
-				messageWebView.YIN(LockMessage, false);
+				messageWebView.LoadHtml(LockMessage, false);
 				layoutParams = new LinearLayout.LayoutParams(-1, -2);
 				layoutParams.SetMargins(10, 10, 10, 10);
 				layoutParams.Gravity = GravityFlags.CenterHorizontal;
@@ -116,24 +116,24 @@ namespace A
 			((ViewGroup)(FB as LinearLayout)).AddView(scrollView);
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 			// messageWebView stays null when the lock has no message, so it is only reached
 			// through NotDestroyed.
 			messageWebView.NotDestroyed(delegate(DWWebView webView)
 			{
-				webView.DIN();
+				webView.Resume();
 			});
 			(lockView as JZN)?.V();
 		}
 
-		public override void UVL()
+		public override void OnHide()
 		{
-			base.UVL();
+			base.OnHide();
 			messageWebView.NotDestroyed(delegate(DWWebView webView)
 			{
-				webView.SIN();
+				webView.Pause();
 			});
 		}
 

@@ -138,9 +138,9 @@ namespace A
  			Refresh (true);
 		}
 
-		protected override void HVL ()
+		protected override void ActivityDidWire ()
 		{
-			base.HVL ();
+			base.ActivityDidWire ();
 
  			btnRedeem.Text = AK.J [OJK.N (248232)];
 			btnRedeem.KHL += OnRedeemClicked;
@@ -214,7 +214,7 @@ namespace A
  			}
 
  			if (!string.IsNullOrEmpty (template)) {
- 				cardView = HI.D (BML.QL (template), YIN, this.linContent, ApplicationItem.OT, this);
+ 				cardView = HI.D (BML.QL (template), Context, this.linContent, ApplicationItem.OT, this);
  				DWImageView backgroundImage = cardView.QL<DWImageView> (OJK.N (248256));
 				if (null != backgroundImage) {
 					backgroundImage.TQN (QE.I (ApplicationItem.OT, 2130837687, (int)backgroundImage.YIN));
@@ -443,7 +443,7 @@ namespace A
 
 			qrPage.Arguments[OJK.N (248631)] = CurrentUser.Id;
 			qrPage.Arguments[OJK.N (243725)] = SelectedContent.Id;
-			TKN (qrPage, true);
+			ShowChild(qrPage, true);
 		}
 
 		/// <summary>
@@ -606,16 +606,16 @@ namespace A
 			}
 		}
 		#endregion
-		protected override void ELN()
+		protected override void OnWidgetStart()
 		{
 			// The content is built before the base call runs.
 			BuildView ();
-			base.ELN();
+			base.OnWidgetStart();
 		}
 
 		private void BuildView()
 		{
-			var view = HI.D(BML.QL(OJK.N (249153)), YIN, this.ScrollView, ApplicationItem.OT, this);
+			var view = HI.D(BML.QL(OJK.N (249153)), Context, this.ScrollView, ApplicationItem.OT, this);
 			view.QL<DWWebView>(OJK.N (18391)).YIN(Description, false);
 			var qrImage = view.QL<DWImageView>(OJK.N (72035));
 			RenderQrCode(qrImage);
@@ -697,18 +697,18 @@ namespace A
             HQN();
         }
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
-            base.ELN();
+            base.OnWidgetStart();
 
             // The load is not awaited. ConfigureAwait(false) means the code after the await may
             // resume off the UI thread.
             FNN<List<CMSListContent>>(items => items, false).ConfigureAwait(false);
         }
 
-        protected override void HVL()
+        protected override void ActivityDidWire()
         {
-            base.HVL();
+            base.ActivityDidWire();
 
             BM = typeof(SR);
             CellLayout = 2130903170;
@@ -814,7 +814,7 @@ namespace A
             page.Arguments[OJK.N (243545)] = ((UR<CMSListContent>)this).YIN;
             page.Arguments[OJK.N (248310)] = content;
             VZ.Q(page, content);
-            TKN (page, true);
+            ShowChild(page, true);
         }
     }
 
@@ -855,15 +855,15 @@ namespace A
 			}
 		}
 		#endregion
-		protected override void ELN ()
+		protected override void OnWidgetStart ()
 		{
-			base.ELN ();
+			base.OnWidgetStart ();
 
 			txtTitle.Text = Title;
 			txtTitle.SetTextColor (ApplicationItem.OT.TitleColor);
 
 			wvContent.YIN = OJK.N (15252);
-			wvContent.YIN (Content, false);
+			wvContent.LoadHtml(Content, false);
 		}
 		
 		protected string Content {
