@@ -78,7 +78,7 @@ namespace A
             image.SetBackgroundColor(Android.Graphics.Color.Transparent);
             label.SetBackgroundColor(Android.Graphics.Color.Transparent);
 
-            Pelvedor.AndroidExtensions.T(shade, false);
+            Pelvedor.AndroidExtensions.SetInteractive(shade, false);
             // Fades from transparent at the top to the darker colour at the bottom, so the white
             // caption stays readable over bright pictures.
             shade.SetBackgroundDrawable(

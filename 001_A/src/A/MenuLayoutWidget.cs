@@ -9,11 +9,11 @@ namespace A
         public MenuLayoutWidget() { }
 
         /// <summary>
-        /// Hands the item to NHI.aqo, like the other menu widgets.
+        /// Hands the item to the shared menu setup (MenuLayoutData.PreInitializeMenuWidget), like the other menu widgets.
         /// </summary>
         public static void PreInitializeWidget(DPI item)
         {
-            NHI.aqo(item);
+            Pelvedor.MenuLayoutData.PreInitializeMenuWidget(item);
         }
     }
 }

@@ -87,7 +87,7 @@ namespace A
 			// Standaard output als ingesteld
 			if (_trace)
 			{
-				Logger.Trace(KOZ.Z(490725), this._segment, ticksPassed, TYC.G(GC.GetTotalMemory(false) - _startMemory), nstr, (ticks - _startTicks));
+				Logger.Trace(KOZ.Z(490725), this._segment, ticksPassed, Pelvedor.ByteFormatter.Format(GC.GetTotalMemory(false) - _startMemory), nstr, (ticks - _startTicks));
 			}
 
 			// Overschrijding en ingesteld? Dan ALTIJD LOGGEN

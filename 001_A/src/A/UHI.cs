@@ -19,7 +19,7 @@ namespace A
         // One lock serializes every call.
         lock (SyncRoot)
         {
-			    var result = EWI.O<T>(typeof(T));
+			    var result = Pelvedor.DataExtensions.CreateInstance<T>(typeof(T));
           // The JSON text is handed to the serializer as UTF-16 bytes.
           using (var stream = new MemoryStream(Encoding.Unicode.GetBytes(json)))
           {

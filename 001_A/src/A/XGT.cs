@@ -3,5 +3,5 @@ namespace A
     /// <summary>
     /// Takes a single KGT argument.
     /// </summary>
-    internal delegate void XGT(KGT e);
+    internal delegate void KGTHandler(KGT e);
 }

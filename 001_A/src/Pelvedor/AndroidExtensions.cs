@@ -390,6 +390,16 @@ namespace Pelvedor
 			return self;
 		}
 
+		/// <summary>
+		/// As GenerateId; with overwrite a view that already has an id gets a new one too.
+		/// </summary>
+		internal static TView GenerateId<TView>(this TView self, bool overwrite) where TView : View
+		{
+			if (overwrite && !MemoryUtils.IsDestroyed(self))
+				self.Id = View.NoId;
+			return self.GenerateId();
+		}
+
 		#endregion
 
 		#region Layout

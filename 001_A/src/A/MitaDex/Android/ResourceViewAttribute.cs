@@ -1,4 +1,5 @@
 using System;
+using Pelvedor;
 
 namespace A.MitaDex.Android
 {
