@@ -76,6 +76,11 @@ namespace A
 			return Global.DBDateTimeNull(value);
 		}
 
+		internal static bool R(string value, bool defaultValue)
+		{
+			return Global.StringToBool(value, defaultValue);
+		}
+
 		internal static DataRow R(DataTable table)
 		{
 			return Global.FirstRow(table);

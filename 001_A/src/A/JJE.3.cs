@@ -3,5 +3,5 @@ namespace A {
 	/// Takes input bytes and a request, returns TResult, and must always assign the compressed
 	/// output.
 	/// </summary>
-	internal delegate TResult JJE<TRequest,TResult>(byte[] input,ZWE<TRequest> request,out byte[] compressed);
+	internal delegate TResult JJE<TRequest,TResult>(byte[] input,global::Pelvedor.ICacheRequest<TRequest> request,out byte[] compressed);
 }

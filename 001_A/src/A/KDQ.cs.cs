@@ -3,5 +3,5 @@ namespace A
     /// <summary>
     /// Parses a result from raw bytes together with the request it belongs to.
     /// </summary>
-    internal delegate TResult ByteResultParser<TRequest, TResult>(byte[] input, VAQ<TRequest> request);
+    internal delegate TResult ByteResultParser<TRequest, TResult>(byte[] input, global::Pelvedor.ICacheRequest<TRequest> request);
 }

@@ -310,7 +310,7 @@ namespace A {
             if (methods.Count == 0) { return methods; }
             // The cached list is shared, so the predicate result is built as a new collection and
             // never stored, and the predicate is run again on every call.
-            var filtered = methods.Where(method => { TAttribute attribute = LSI.N<TAttribute>((object)method); return attribute != null && predicate(attribute); });
+            var filtered = methods.Where(method => { TAttribute attribute = A.AttributeExtensions.GetAttribute<TAttribute>((object)method); return attribute != null && predicate(attribute); });
             return new ReadOnlyCollection<MethodInfo>(filtered.ToList());
         }
         internal ReadOnlyCollection<MethodInfo> GetMethodsForType(Type type, BindingFlags flags, params Type[] withCustomAttributes) {

@@ -1,4 +1,3 @@
-using DRABELIO.MitaDex.UT;
 
 namespace A
 {

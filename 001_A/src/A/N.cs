@@ -1,9 +1,9 @@
 namespace A {
 
 	/// <summary>
-	/// Exposes a replaceable AIO payload.
+	/// Exposes a replaceable payload, a cache request (AIO in the copies).
 	/// </summary>
 	internal interface IRequestPayload<T> {
-		AIO<T> Payload{get;set;}
+		global::Pelvedor.ICacheRequest<T> Payload{get;set;}
 	}
 }

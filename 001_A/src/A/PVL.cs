@@ -47,7 +47,7 @@ namespace A
                 TrackType = FEL.KEL.T,
                 Title = item.Title,
                 Artists = item.Artist,
-                ArtworkUrl = !string.IsNullOrEmpty(item.ArtworkUrl) ? item.ArtworkUrl : (channel.ItunesImage ?? NestedHref.Q).Href,
+                ArtworkUrl = !string.IsNullOrEmpty(item.ArtworkUrl) ? item.ArtworkUrl : (channel.ItunesImage ?? NestedHref.Empty).Href,
                 Duration = item.Duration,
                 PublicationDate = item.PublicationDate,
                 PublicationDateString = item.CreatedAt,

@@ -34,7 +34,7 @@ namespace A
 
 			// The stored value is cast directly. Platform, Default and any value outside the enum
 			// match no case and apply no override.
-			return (EEC)NQ.vm("m", account);
+			return (EEC)Pelvedor.Theme.Transition("m", account);
 		}
 
 		/// <summary>

@@ -35,7 +35,7 @@ namespace A
 			Url = url;
 			// Folder and file name are resolved under the app base directory, and the directory is
 			// created up front so a later write cannot fail on a missing path.
-			OutputPath = System.IO.Path.Combine(RTL.Current.BaseDir, folder, fileName);
+			OutputPath = System.IO.Path.Combine(Pelvedor.CacheObj.Current.BaseDir, folder, fileName);
 			string directoryName = System.IO.Path.GetDirectoryName(OutputPath);
 			if (!System.IO.Directory.Exists(directoryName))
 			{

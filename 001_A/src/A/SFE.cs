@@ -5,7 +5,6 @@ using Android.Views;
 using Com.Nostra13.Universalimageloader.Core.Display;
 using F = Android.Support.V4.App.Fragment;
 using Com.NineOldAndroids.Animations;
-using Pelvedor.Components.Pagination;
 using Pelvedor.Interfaces;
 using Pelvedor;
 namespace A

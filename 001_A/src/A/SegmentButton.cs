@@ -45,7 +45,7 @@ namespace A
             {
                 AntiAlias = true,
                 TextSize = textSize,
-                TextAlign = Paint.Align.Center
+                TextAlign = global::Android.Graphics.Paint.Align.Center
             };
 
             float offset = paint.MeasureText(OJK.N(97186));

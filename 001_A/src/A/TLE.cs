@@ -13,7 +13,6 @@ using Android.Widget;
 using Pelvedor;
 using Pelvedor.Components.Animation;
 using Pelvedor.Components.Animation.Transition;
-using Pelvedor.Components.Navigation;
 using Pelvedor.Services;
 using Com.NineOldAndroids.Animations;
 using System;

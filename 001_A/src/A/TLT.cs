@@ -42,6 +42,17 @@ namespace A
 		public Animator BackwardOut { get => backwardout; private set => backwardout = value; }
 
 		/// <summary>
+		/// Builds the four animators, each set up by its method below (as RotationYAnimation.Initialize).
+		/// </summary>
+		void Init ()
+		{
+			ForwardIn = new ObjectAnimator ().With<ObjectAnimator> (Init);
+			ForwardOut = new ObjectAnimator ().With<ObjectAnimator> (init2);
+			BackwardIn = new ObjectAnimator ().With<ObjectAnimator> (init3);
+			BackwardOut = new ObjectAnimator ().With<ObjectAnimator> (init4);
+		}
+
+		/// <summary>
 		/// Forward entry: turns the page in from -90 to 0 degrees about the Y axis, slowing as it
 		/// lands. It waits one full duration, so it starts when the exit ends; at the default 250
 		/// ms the whole flip takes 500 ms.

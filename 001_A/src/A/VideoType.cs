@@ -1,4 +1,3 @@
-using RalraTia.Data;
 
 namespace A
 {

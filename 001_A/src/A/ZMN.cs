@@ -152,7 +152,7 @@ namespace A
             // Hash depends only on Tag, so two items with the same tag count as one item in the
             // queue.
             var hashValue = new[] { this._Tag.GetHashCode() };
-            return XEL.Q(hashValue);
+            return Pelvedor.HashHelper.CombineHash(hashValue);
         }
 
         public override bool Equals(object obj)

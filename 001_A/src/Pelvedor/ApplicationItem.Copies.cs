@@ -21,6 +21,12 @@ namespace Pelvedor
             return CreateChild(caption, controllerType, appendToApp, dataObject, customProperties);
         }
 
+        /// <summary>CreateChild under the name that other copies (GPL's users, WebService, ViewQr) give it.</summary>
+        internal ApplicationItem BT(string caption, Type controllerType, bool appendToApp = true, object dataObject = null, params KeyValuePair<string, string>[] customProperties)
+        {
+            return CreateChild(caption, controllerType, appendToApp, dataObject, customProperties);
+        }
+
         /// <summary>UpdateFrom under the copies' name.</summary>
         internal ApplicationItem ME(ApplicationItem other, bool excludeIsClientOnly = false, bool includeArguments = false, bool includeCustomProperties = true)
         {

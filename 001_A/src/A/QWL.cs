@@ -1,0 +1,29 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// The list helpers of <see cref="DataManager"/> under the names that copies of the framework in this
+	/// folder call them by (the copies give one name, Y, to several of them; the arguments tell which):
+	/// Y with an item, a flag and a table id is GetCMSList, Y with two lists and two items is
+	/// MakeTemplatedItems, C is Order.
+	/// </summary>
+	internal static class QWL
+	{
+		internal static CMSList Y(ApplicationItem appItem, bool recursive, Guid? dataTableId)
+		{
+			return DataManager.GetCMSList(appItem, recursive, dataTableId);
+		}
+
+		internal static ApplicationItem Y(CMSList activeList, CMSListContent activeItem, ApplicationItem original, ApplicationItem parentToAdd, bool rawCopy)
+		{
+			return DataManager.MakeTemplatedItems(activeList, activeItem, original, parentToAdd, rawCopy);
+		}
+
+		internal static CMSList C(CMSList instance, ApplicationItem filter)
+		{
+			return DataManager.Order(instance, filter);
+		}
+	}
+}
