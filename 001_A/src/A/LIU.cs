@@ -15,7 +15,7 @@ namespace A
 		private object syncRoot = new object();
 		private ICollection<KeyValuePair<TKey, TValue>> collection;
 		private int capacity;
-		private GXU<TKey> order = new GXU<TKey>();
+		private Pelvedor.Collections.LruQueue<TKey> order = new Pelvedor.Collections.LruQueue<TKey>();
 		public LIU(int capacity)
 		{
 			// A zero or negative capacity falls back to 10.
@@ -64,7 +64,7 @@ namespace A
 					(value as Object)?.Dispose();
 				}
 				bool removed = this.dictionary.Remove(key);
-				this.order.R(key);
+				this.order.Remove(key);
 				return removed;
 			}
 		}
@@ -92,8 +92,8 @@ namespace A
 				lock(this.syncRoot)
 				{
 					value = this.dictionary[key];
-					this.order.R(key);
-					this.order.I(key);
+					this.order.Remove(key);
+					this.order.Add(key);
 					return value;
 				}
 			}
@@ -102,14 +102,14 @@ namespace A
 				lock(this.syncRoot)
 				{
 					this.dictionary[key] = value;
-					this.order.R(key);
-					this.order.I(key);
+					this.order.Remove(key);
+					this.order.Add(key);
 					// At most one entry is evicted per set, so the count stays at capacity + 1 at
 					// most before it returns to capacity.
 					if(this.dictionary.Count > this.capacity)
 					{
-						this.Remove(this.order.R);
-						this.order.I();
+						this.Remove(this.order.Oldest);
+						this.order.RemoveOldest();
 					}
 				}
 			}
@@ -123,7 +123,7 @@ namespace A
 				if(dispose)
 					this.dictionary.Values.All(DisposeValue);
 				this.dictionary.Clear();
-				this.order.aji();
+				this.order.Clear();
 			}
 		}
 		public bool Contains(KeyValuePair<TKey, TValue> item)
@@ -137,8 +137,8 @@ namespace A
 		public void D(int count)
 		{
 			lock(this.syncRoot)
-				while((--count >= 0) && (this.order.R != null))
-					this.Remove(this.order.R);
+				while((--count >= 0) && (this.order.Count > 0))
+					this.Remove(this.order.Oldest);
 		}
 		public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex)
 		{
@@ -161,7 +161,7 @@ namespace A
 				bool removed = this.collection.Remove(item);
 				if(removed)
 				{
-					this.order.R(item.Key);
+					this.order.Remove(item.Key);
 					(item.Value as IDisposable)?.Dispose();
 				}
 				return removed;
@@ -181,7 +181,7 @@ namespace A
 			lock(this.syncRoot)
 				return this.dictionary.GetEnumerator();
 		}
-		public TKey Z => this.order.R;
+		public TKey Z => this.order.Oldest;
 		/// <summary>
 		/// Reading through the indexer marks the oldest key as just used, so it stops being the
 		/// oldest.
@@ -190,7 +190,7 @@ namespace A
 		internal void D()
 		{
 			lock(this.syncRoot)
-				this.order.R();
+				this.order.RequeueOldest();
 		}
 		private static bool DisposeValue(TValue value)
 		{

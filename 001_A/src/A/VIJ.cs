@@ -16,7 +16,7 @@ namespace A
 		Dictionary<TKey, TValue> items;
 		ICollection<KeyValuePair<TKey, TValue>> entries;
 		readonly Object syncRoot = new Object ();
-		readonly JQJ<TKey> keyOrder = new JQJ<TKey>();
+		readonly Pelvedor.Collections.LruQueue<TKey> keyOrder = new Pelvedor.Collections.LruQueue<TKey>();
 		int capacity;
 
 		public VIJ(Int32 capacity)
@@ -99,7 +99,7 @@ namespace A
 					}
 				}
 				Boolean result = this.items.Remove (key);
-				TKey garbage = keyOrder.V (key);
+				TKey garbage = keyOrder.Remove (key);
 				return result;
 			}
 		}
@@ -138,8 +138,8 @@ namespace A
 					// A missing key throws KeyNotFoundException.
 					result = items [key];
 					// Reads also update keyOrder, so they affect which key is evicted next.
-					TKey garbage = keyOrder.V (key);
-					TKey garbage2 = keyOrder.G (key);
+					TKey garbage = keyOrder.Remove (key);
+					TKey garbage2 = keyOrder.Add (key);
 				}
 				return result;
 			}
@@ -148,14 +148,14 @@ namespace A
 				lock (syncRoot)
 				{
 					items [key] = value;
-					TKey garbage = keyOrder.V (key);
-					TKey garbage2 = keyOrder.G (key);
-					// Inserting one key past the capacity evicts the key at keyOrder.V through
+					TKey garbage = keyOrder.Remove (key);
+					TKey garbage2 = keyOrder.Add (key);
+					// Inserting one key past the capacity evicts the key at keyOrder.Oldest through
 					// Remove, which disposes its value.
 					if (items.Count > capacity)
 					{
-						Boolean garbage3 = Remove (keyOrder.V);
-						TKey garbage4 = keyOrder.G ();
+						Boolean garbage3 = Remove (keyOrder.Oldest);
+						TKey garbage4 = keyOrder.RemoveOldest ();
 					}
 				}
 			}
@@ -199,7 +199,7 @@ namespace A
 					Boolean garbage = items.Values.All (DisposeValue);
 				}
 				items.Clear ();
-				keyOrder.ajh();
+				keyOrder.Clear();
 			}
 		}
 
@@ -214,7 +214,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// Evicts up to count keys from keyOrder.V and stops early when no key is left.
+		/// Evicts up to count keys from keyOrder.Oldest and stops early when no key is left.
 		/// </summary>
 		public void Z (Int32 count)
 		{
@@ -222,11 +222,11 @@ namespace A
 			{
 				while ((count = count - 1) >= 0)
 				{
-					if (keyOrder.V == null)
+					if (keyOrder.Count == 0)
 					{
 						break;
 					}
-					Boolean garbage = Remove (keyOrder.V);
+					Boolean garbage = Remove (keyOrder.Oldest);
 				}
 			}
 		}
@@ -269,7 +269,7 @@ namespace A
 				result = entries.Remove (item);
 				if (result)
 				{
-					TKey garbage = keyOrder.V (item.Key);
+					TKey garbage = keyOrder.Remove (item.Key);
 					IDisposable disposable = item.Value as IDisposable;
 					if (disposable != null)
 					{
@@ -305,7 +305,7 @@ namespace A
 		{
 			get
 			{
-				return keyOrder.V;
+				return keyOrder.Oldest;
 			}
 		}
 
@@ -321,7 +321,7 @@ namespace A
 		{
 			lock (this.syncRoot)
 			{
-				keyOrder.V ();
+				keyOrder.RequeueOldest ();
 			}
 		}
 	}
