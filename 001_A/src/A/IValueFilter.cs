@@ -13,7 +13,7 @@ namespace A
 
         bool MatchesName(string name);
 
-        bool Accepts(SS parameter);
+        bool Accepts(Pelvedor.IInputControl parameter);
 
         bool Accepts(Pelvedor.DataModel.WSInputParameter parameter);
     }

@@ -11,7 +11,7 @@ namespace A
     bool I(string parameterName);
     bool V(string parameterName);
     bool J(string parameterName);
-    bool R(AC value);
+    bool R(Pelvedor.IInputControl value);
     bool R(Pelvedor.DataModel.WSInputParameter value);
   }
 }

@@ -6,7 +6,7 @@ namespace A
 	/// <summary>
 	/// H is overloaded to take either a string or a JToken along with an HttpListenerContext.
 	/// </summary>
-	internal interface UGA : GEA
+	internal interface UGA : Pelvedor.ICommandHandler
 	{
 		bool H(string H, HttpListenerContext Y);
 

@@ -5,8 +5,7 @@ namespace A
 	/// <summary>
 	/// The log under the name that copies of the framework in this folder give <see cref="Logger"/> (as CZ
 	/// does for another copy): G writes an error (a failed window, a broken argument), U a warning (data that
-	/// does not match), QL a note (the environment switched), V a trace (the service addresses, rows read), H a debug line
-	/// (a broken XML document, as the framework's XmlParser logs it). Each returns the log so that calls can be chained.
+	/// does not match), QL a note (the environment switched), V a trace (the service addresses, rows read). Each returns the log so that calls can be chained.
 	/// </summary>
 	internal sealed class YK
 	{
@@ -43,18 +42,6 @@ namespace A
 		internal static YK QL(string format, params object[] args)
 		{
 			Logger.Info(format, args);
-			return written;
-		}
-
-		internal static YK H(string format, params object[] args)
-		{
-			Logger.Debug(format, args);
-			return written;
-		}
-
-		internal static YK H(Exception exception)
-		{
-			Logger.Debug(exception);
 			return written;
 		}
 

@@ -15,7 +15,7 @@ namespace A
 
         bool D(string T);
 
-        bool G(TOT T);
+        bool G(Pelvedor.IInputControl T);
 
         bool G(Pelvedor.DataModel.WSInputParameter T);
     }
