@@ -1,0 +1,40 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// The widget registry of <see cref="Widget"/> under the names that copies of the framework in this
+	/// folder call it by: R is the name of the application's own settings item (Widget.Application, the
+	/// item that InstagramService and SBI look up among the root's children, as the framework's
+	/// InstagramAccess and MitaDexManager do), D registers a view type or finds one, Z registers a data
+	/// connector.
+	/// </summary>
+	internal static class FGI
+	{
+		internal static string R
+		{
+			get { return Widget.Application; }
+		}
+
+		internal static void D(Type type, string name, int weergave, string viewname)
+		{
+			Widget.RegisterView(type, name, weergave, viewname);
+		}
+
+		internal static Type D(string name)
+		{
+			return Widget.FindView(name);
+		}
+
+		internal static Type D(string name, int weergave)
+		{
+			return Widget.FindView(name, weergave);
+		}
+
+		internal static void Z(Type type, string name, int weergave, string dataname)
+		{
+			Widget.RegisterDataconnector(type, name, weergave, dataname);
+		}
+	}
+}
