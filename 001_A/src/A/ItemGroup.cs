@@ -8,6 +8,6 @@ namespace A
     internal struct ItemGroup
     {
         public string Name;
-        public List<IRG> Items;
+        public List<Pelvedor.SettingsRow> Items;
     }
 }

@@ -29,7 +29,7 @@ namespace A
 
                 if (null != propertyType)
                 {
-                    variable = new FSZ(this.properties, name, propertyType);
+                    variable = new PropertyVariableSymbol(this.properties, name, propertyType);
 
                     Symbols.Add(name, variable);
 

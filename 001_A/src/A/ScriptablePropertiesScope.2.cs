@@ -20,7 +20,7 @@ namespace A {
                 // A null property type means the name is unknown here, so the lookup goes to the
                 // parent.
                 if (propertyType != null) {
-                    QXT symbol = new QXT(properties, name, propertyType);
+                    PropertyVariableSymbol symbol = new PropertyVariableSymbol(properties, name, propertyType);
                     Symbols.Add(name, symbol);
                     return symbol;
                 }
