@@ -20,7 +20,7 @@ namespace A
     [MQF("iOS")]
     [MQF("Entity")]
     [MQF("WindowsPhoneNew")]
-    internal sealed class SQF : QR
+    internal sealed class SQF : Pelvedor.ISupportsApplicationItem
 	{
 		/// <summary>
 		/// Setting key names for the built app.

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using ET;
 using Debug = System.Diagnostics.Debug;
 using Encoding = System.Text.Encoding;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
