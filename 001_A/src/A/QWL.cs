@@ -7,13 +7,18 @@ namespace A
 	/// The list helpers of <see cref="DataManager"/> under the names that copies of the framework in this
 	/// folder call them by (the copies give one name, Y, to several of them; the arguments tell which):
 	/// Y with an item, a flag and a table id is GetCMSList, Y with two lists and two items is
-	/// MakeTemplatedItems, C is Order.
+	/// MakeTemplatedItems, D is GetCMSList by list type, C is Order.
 	/// </summary>
 	internal static class QWL
 	{
 		internal static CMSList Y(ApplicationItem appItem, bool recursive, Guid? dataTableId)
 		{
 			return DataManager.GetCMSList(appItem, recursive, dataTableId);
+		}
+
+		internal static CMSList D(ApplicationItem appItem, Guid? cmsListTypeId, bool recursive)
+		{
+			return DataManager.GetCMSList(appItem, cmsListTypeId, recursive);
 		}
 
 		internal static ApplicationItem Y(CMSList activeList, CMSListContent activeItem, ApplicationItem original, ApplicationItem parentToAdd, bool rawCopy)

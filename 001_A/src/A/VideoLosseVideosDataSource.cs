@@ -18,6 +18,6 @@ namespace A {
 		/// </summary>
 		protected override string CKN(GPL Q){ return string.Format("Item{{id:{0}}}", Q.Id); }
 
-		protected override TCL RKN(GPL Q){ return new QCL(Q, default(Guid?), true); }
+		protected override TCL RKN(GPL Q){ return new CmsListDataSource(Q, default(Guid?), true); }
 	}
 }
