@@ -8,10 +8,10 @@ namespace A
 	/// </summary>
 	internal interface IQuestionViewModel
 	{
-		IFI QuestionType { get; set; }
-		AFI Question { get; set; }
-		List<QFI> AnswerOptions { get; set; }
-		IEnumerable<MFI> GetSelectedAnswers();
+		VTQuestionType QuestionType { get; set; }
+		VTQuestion Question { get; set; }
+		List<VTAnswerOption> AnswerOptions { get; set; }
+		IEnumerable<VTAnswer> GetSelectedAnswers();
 		void ResetAnswers();
 	}
 }

@@ -40,7 +40,7 @@ namespace A {
   /// <summary>
   /// Attribute applies to all members.
   /// </summary>
-  [QB(AllMembers= true)]
+  [Pelvedor.Preserve(AllMembers = true)]
   internal interface ISI {
     long I { get;}
     string V { get;}

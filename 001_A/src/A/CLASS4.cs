@@ -22,7 +22,7 @@ internal interface IItemNavigator<T> {
 }
 
 internal interface IAnimatedTransition {
-	void Animate(Transition.TransitionInfo info);
+	void Animate(Pelvedor.Components.Animation.Transition.TransitionInfo info);
 }
 
 
@@ -90,16 +90,16 @@ internal interface ISessionStorage {
 	bool Load();
 	object GetValue(string key, object defaultValue);
 	object GetValue(string key, object defaultValue, GPL scope);
-	object GetValue(string key, object defaultValue, GPL scope, JL kind);
+	object GetValue(string key, object defaultValue, GPL scope, CoffeeEncryption kind);
 	ApplicationUser GetUser();
 	ApplicationUser GetUser(Guid id);
-	Dictionary<string, BFN> GetItems();
+	Dictionary<string, AMUserSetting> GetItems();
 	void Save();
 	void Clear();
 	void Reset();
 	void SetValue(string key, object value);
 	void SetValue(string key, object value, GPL scope);
-	void SetValue(string key, object value, GPL scope, JL kind);
+	void SetValue(string key, object value, GPL scope, CoffeeEncryption kind);
 	void SetUser(ApplicationUser user);
 }
 

@@ -1,6 +1,6 @@
 namespace A {
     using System.Collections.Generic;
-    [MFH(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     interface IItemStore<T> where T : LUJ {
         List<T> Items { get; }
         void Initialize();

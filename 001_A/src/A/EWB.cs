@@ -21,7 +21,7 @@ namespace A{
 		/// </summary>
 		Object V(String key, Object defaultValue);
 		Object V(String key, Object defaultValue, ApplicationItem context);
-		Object V(String key, Object defaultValue, ApplicationItem context, C scope);
+		Object V(String key, Object defaultValue, ApplicationItem context, CoffeeEncryption scope);
 		ApplicationUser J();
 		ApplicationUser J(Guid userId);
 		Dictionary<String, ARC> I();
@@ -33,7 +33,7 @@ namespace A{
 		/// </summary>
 		void CC(String key, Object value);
 		void CC(String key, Object value, ApplicationItem context);
-		void CC(String key, Object value, ApplicationItem context, C scope);
+		void CC(String key, Object value, ApplicationItem context, CoffeeEncryption scope);
 		void BC(ApplicationUser user);
 	}
 }

@@ -12,14 +12,14 @@ namespace A
         Dictionary<string, object> U (BHL H);
         object R (string H, object O);
         object R (string H, object O, BHL I);
-        object R (string H, object O, BHL I, H D);
+        object R (string H, object O, BHL I, CoffeeEncryption D);
 
         Pelvedor.DataModel.ApplicationUser T ();
         /// <summary>
         /// Overload that takes a user Guid.
         /// </summary>
         Pelvedor.DataModel.ApplicationUser T (Guid H);
-        Dictionary<string, FZE> J ();
+        Dictionary<string, Pelvedor.DataModel.AMUserSetting> J ();
         void G ();
         void LE (Pelvedor.DataModel.ApplicationUser H);
         bool Y ();
@@ -30,7 +30,7 @@ namespace A
         /// </summary>
         void EE (string H, object O);
         void EE (string H, object O, BHL I);
-        void EE (string H, object O, BHL I, H D);
+        void EE (string H, object O, BHL I, CoffeeEncryption D);
         bool X ();
         void HE ();
     }

@@ -1,6 +1,6 @@
 namespace A
 {
-	[WSH(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface GLA
 	{
 		string ImageUrl { get; set; }

@@ -40,7 +40,7 @@ namespace A
 		/// <summary>
 		/// The scope narrows the lookup beyond the view.
 		/// </summary>
-		object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem view, YD scope);
+		object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem view, CoffeeEncryption scope);
 
 
 		ApplicationUser GetUser();
@@ -49,7 +49,7 @@ namespace A
 		ApplicationUser GetUser(Guid userId);
 
 
-		Dictionary<string, HGJ> GetAll();
+		Dictionary<string, AMUserSetting> GetAll();
 
 
 		/// <summary>
@@ -75,7 +75,7 @@ namespace A
 		void SetValue(string key, object value, Pelvedor.ApplicationItem view);
 
 
-		void SetValue(string key, object value, Pelvedor.ApplicationItem view, YD scope);
+		void SetValue(string key, object value, Pelvedor.ApplicationItem view, CoffeeEncryption scope);
 
 
 		/// <summary>

@@ -12,13 +12,13 @@ namespace A
 
 		void Bind(string text);
 
-		void Bind(RET item);
+		void Bind(PropertyBag item);
 
 		void Bind(CJT value);
 
 		void Bind(List<string> texts);
 
-		void Bind(List<RET> items);
+		void Bind(List<PropertyBag> items);
 
 		void SetTitle(string title);
 	}

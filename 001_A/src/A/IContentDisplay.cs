@@ -6,10 +6,7 @@ using Android.Views;
 using Android.Widget;
 
 using Pelvedor;
-using Pelvedor.CSharpEval;
 using Pelvedor.DataModel;
-using Pelvedor.OpenTK;
-using Pelvedor.Dialogs;
 using Pelvedor.Framework;
 
 using Uri = Android.Net.Uri;

@@ -10,10 +10,10 @@ namespace A
     {
         void Show(CMSListContent content);
         void Show(string text);
-        void Show(NMI item);
-        void Show(VJI content);
+        void Show(PropertyBag item);
+        void Show(CMSList content);
         void Show(List<string> texts);
-        void Show(List<NMI> items);
+        void Show(List<PropertyBag> items);
         void ShowMessage(string message);
     }
 }

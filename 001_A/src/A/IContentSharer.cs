@@ -14,7 +14,7 @@ namespace A
 
 		void Share(string text);
 
-		void Share(MSD item);
+		void Share(PropertyBag item);
 
 		void Share(XND content);
 
@@ -23,7 +23,7 @@ namespace A
 		/// </summary>
 		void Share(List<string> texts);
 
-		void Share(List<MSD> items);
+		void Share(List<PropertyBag> items);
 
 		void OpenUrl(string url);
 	}

@@ -1,6 +1,6 @@
 namespace A
 {
-    [YPJ(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface IGalleryItem
     {
         string ImageUrl { get; set; }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace A
 {
-    [YPJ(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface IGallerySource<TItem> where TItem : IGalleryItem
     {
         /// <summary>

@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 
 namespace A
 {
-    [XKE(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     sealed class IHR
     {
         public DateTime R, Q;

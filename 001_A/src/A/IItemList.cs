@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace A
 {
-	[TDI(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface IItemList<TItem>
 	where TItem:NNH
 	{

@@ -7,14 +7,11 @@ using Android.Views;
 using Android.Widget;
 
 using Pelvedor.DataModel;
-using Pelvedor.OpenTK;
-using Pelvedor.Dialogs;
 using Pelvedor.Services;
 
 using Java.Interop;
 using Java.Text;
 
-using WU = System.Threading.Tasks.Task<Pelvedor.DataModel.WSResult>;
 using Java.Util;
 using System.Security.Cryptography;
 using A;

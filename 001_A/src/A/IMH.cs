@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace A
 {
-	[PO(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface IMH
 	{
 		string ImageUrl {

@@ -7,10 +7,10 @@ namespace A
     {
         void Prefetch(Pelvedor.CMSListContent content);
         void Prefetch(string url);
-        void Prefetch(GYQ item);
+        void Prefetch(PropertyBag item);
         void Prefetch(SAQ list);
         void Prefetch(System.Collections.Generic.List<string> urls);
-        void Prefetch(System.Collections.Generic.List<GYQ> items);
+        void Prefetch(System.Collections.Generic.List<PropertyBag> items);
         void Cancel(string url);
     }
 }

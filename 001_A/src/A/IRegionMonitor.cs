@@ -7,7 +7,7 @@ namespace A
     /// <summary>
     /// Allowed is settable on its own, apart from Start/Stop and Pause/Resume.
     /// </summary>
-    [OBJ(AllMembers=true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface IRegionMonitor
     {
         void Register(ApplicationItem application);

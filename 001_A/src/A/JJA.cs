@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace A
 {
-	[WSH(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface CLA<H> where H : GLA
 	{
 		List<H> BI { get; }

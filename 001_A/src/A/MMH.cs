@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 
 namespace A
 {
-	[PO(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface MMH<H> where H : IMH
 	{
 		/// <summary>

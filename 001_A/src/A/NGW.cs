@@ -9,7 +9,7 @@ namespace A
     /// <summary>
     /// The TGL attribute applies to all members. Items must be gallery items.
     /// </summary>
-    [TGL(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     interface IGallery<TItem> where TItem : IGalleryItem
     {
         List<TItem> Items {

@@ -4,7 +4,7 @@ using Pelvedor.Scripting;
 
 namespace A
 {
-	[YPJ(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal sealed class OBA : Pelvedor.Scripting.ControlProxy
 	{
 		public OBA (VQ control) : base (control)

@@ -5,7 +5,7 @@ namespace A {
   /// <summary>
   /// Attribute applies to all members.
   /// </summary>
-  [PB(AllMembers= true)]
+  [Pelvedor.Preserve(AllMembers = true)]
   internal interface CLI<I> where I: XLI {
     event BUI EBI;
 

@@ -12,7 +12,7 @@ namespace A {
 	/// <summary>
 	/// Attribute applies to all members, so any property added here falls under it too.
 	/// </summary>
-	[PB(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface XLI {
 		/// <summary>
 		/// Each photo has a full image URL, a thumbnail URL and a caption.

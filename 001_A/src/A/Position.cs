@@ -14,7 +14,7 @@ using Pelvedor;
 
 namespace A
 {
-	[OBJ(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	sealed class GBG {
 		public DateTime J;
 		public DateTime I;

@@ -9,10 +9,10 @@ namespace A
     {
         void O(Pelvedor.CMSListContent content);
         void O(string value);
-        void O(UYJ item);
-        void O(ESO item);
+        void O(PropertyBag item);
+        void O(Pelvedor.CMSList item);
         void O(List<string> values);
-        void O(List<UYJ> items);
+        void O(List<PropertyBag> items);
         void J(string value);
     }
 }
