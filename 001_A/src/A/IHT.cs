@@ -4,22 +4,22 @@ namespace A
 {
 	internal interface IHT
 	{
-		SHT QuestionType {
+		Pelvedor.VTQuestionType QuestionType {
 			get;
 			set;
 		}
-		CHT Question {
+		Pelvedor.VTQuestion Question {
 			get;
 			set;
 		}
-		List<YHT> AnswerOptions {
+		List<VTAnswerOption> AnswerOptions {
 			get;
 			set;
 		}
 		/// <summary>
 		/// Returns a lazy sequence, which may be re-evaluated on each enumeration.
 		/// </summary>
-		IEnumerable<UHT> MQT();
+		IEnumerable<Pelvedor.VTAnswer> MQT();
 		void DHT();
 	}
 }

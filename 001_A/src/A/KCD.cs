@@ -2,7 +2,7 @@ using System.Data;
 
 namespace A
 {
-	internal sealed class KCD : QCD
+	internal sealed class KCD : Pelvedor.DataModel.AMWebserviceOnSuccessEventArgs
 	{
 		private bool _hasMoreData;
 

@@ -17,16 +17,16 @@ namespace A {
     /// </summary>
     object N(string I,object V);
     object N(string I,object V,CMI G);
-    object N(string I,object V,CMI G,MI T);
+    object N(string I,object V,CMI G,CoffeeEncryption T);
     Pelvedor.DataModel.ApplicationUser EI();
     Pelvedor.DataModel.ApplicationUser EI(Guid I);
-    Dictionary<string,QSV> Z ();
+    Dictionary<string,AMUserSetting> Z ();
     void X ();
     void R ();
     void C ();
     void D (string I,object V);
     void D (string I,object V,CMI G);
-    void D (string I,object V,CMI G,MI T);
+    void D (string I,object V,CMI G,CoffeeEncryption T);
     void II(Pelvedor.DataModel.ApplicationUser I);
   }
 }

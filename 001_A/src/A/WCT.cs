@@ -26,8 +26,8 @@ namespace A
 		/// <summary>
 		/// X defaults to FCT.H.
 		/// </summary>
-		Guid G(string H, DateTime T, string O, BLH Q, FCT X = FCT.H);
-		Guid G(Guid H, string T, DateTime O, string Q, BLH X, FCT G = FCT.H);
+		Guid G(string H, DateTime T, string O, Pelvedor.ArgumentStore Q, FCT X = FCT.H);
+		Guid G(Guid H, string T, DateTime O, string Q, Pelvedor.ArgumentStore X, FCT G = FCT.H);
 		void U(Guid H);
 		void Y(string H);
 		void C(Type H);

@@ -16,16 +16,16 @@ namespace A {
 		bool HasChanges();
 		object GetValue(string key, object defaultValue);
 		object GetValue(string key, object defaultValue, HPY page);
-		object GetValue(string key, object defaultValue, HPY page, O owner);
+		object GetValue(string key, object defaultValue, HPY page, CoffeeEncryption owner);
 		Pelvedor.DataModel.ApplicationUser GetCurrentUser();
 		Pelvedor.DataModel.ApplicationUser GetUser(Guid id);
-		Dictionary<string, KLO> GetDatabases();
+		Dictionary<string, Pelvedor.DataModel.AMUserSetting> GetDatabases();
 		void Load();
 		void Save();
 		void Reset();
 		void SetValue(string key, object value);
 		void SetValue(string key, object value, HPY page);
-		void SetValue(string key, object value, HPY page, O owner);
+		void SetValue(string key, object value, HPY page, CoffeeEncryption owner);
 		void SetCurrentUser(Pelvedor.DataModel.ApplicationUser user);
 	}
 }

@@ -1,0 +1,3 @@
+// EDJ is the name that a copy in this folder of IVTQuestionTypeControl (IQuizQuestion, RVJ, IQuestion.2) gives to
+// Pelvedor.VTQuestionType; the alias makes both one class.
+global using EDJ = Pelvedor.VTQuestionType;

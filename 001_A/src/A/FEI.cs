@@ -1,0 +1,3 @@
+// FEI is the name that copies in this folder give to Pelvedor.ArgumentStore, the arguments handed with a local
+// notification or a content-lock unlock; the alias makes both one class.
+global using FEI = Pelvedor.ArgumentStore;
