@@ -5,7 +5,8 @@ namespace A
 	/// <summary>
 	/// The log under the name that copies of the framework in this folder give <see cref="Logger"/> (as CZ
 	/// does for another copy): G writes an error (a failed window, a broken argument), U a warning (data that
-	/// does not match), QL a note (the environment switched), V a trace (the service addresses, rows read). Each returns the log so that calls can be chained.
+	/// does not match), QL a note (the environment switched), V a trace (the service addresses, rows read), H with a category a note under that category (as the framework's
+	/// InfoWithCategory at the same places of MitaDexManager) and without one a debug line. Each returns the log so that calls can be chained.
 	/// </summary>
 	internal sealed class YK
 	{
@@ -48,6 +49,18 @@ namespace A
 		internal static YK V(string format, params object[] args)
 		{
 			Logger.Trace(format, args);
+			return written;
+		}
+
+		internal static YK H(string category, string format, params object[] args)
+		{
+			Logger.CategoryInfo(category, format, args);
+			return written;
+		}
+
+		internal static YK H(string format, params object[] args)
+		{
+			Logger.Debug(format, args);
 			return written;
 		}
 	}

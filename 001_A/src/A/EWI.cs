@@ -1,0 +1,38 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// <see cref="DataExtensions"/> under the names that other copies of the framework in this folder (ZIK,
+	/// LUI, DateTimeHelper, Utilities) give its members, as NDL does for others: N strips
+	/// HTML tags, O decodes HTML entities, Y writes a date with its time, T the date alone, X the time alone.
+	/// </summary>
+	internal static class EWI
+	{
+		internal static string N(string html)
+		{
+			return DataExtensions.RemoveHtmlTags(html);
+		}
+
+		internal static string O(string html)
+		{
+			return DataExtensions.HtmlDecode(html);
+		}
+
+		internal static string Y(DateTime value)
+		{
+			return DataExtensions.FormatDateNormal(value);
+		}
+
+		internal static string T(DateTime value)
+		{
+			return DataExtensions.FormatDatumNormaalWithoutTime(value);
+		}
+
+		internal static string X(DateTime value)
+		{
+			return DataExtensions.FormatTijd(value);
+		}
+	}
+}

@@ -1,0 +1,24 @@
+namespace A
+{
+	/// <summary>
+	/// The argument checks under the name that copies of the framework in this folder (XmlNamespaceMapping, ContentView, PRO, YTY) give
+	/// <see cref="Pelvedor.Arg"/>: O is NotNull (with only values it checks each of them), Y is NotNullOrEmpty for a text.
+	/// </summary>
+	internal static class GIY
+	{
+		internal static void O(string argumentName, object arg)
+		{
+			Pelvedor.Arg.NotNull(argumentName, arg);
+		}
+
+		internal static void O(params object[] args)
+		{
+			Pelvedor.Arg.NotNull(args);
+		}
+
+		internal static void Y(string argumentName, string arg)
+		{
+			Pelvedor.Arg.NotNullOrEmpty(argumentName, arg);
+		}
+	}
+}

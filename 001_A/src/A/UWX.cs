@@ -1,0 +1,22 @@
+using System.Xml.Linq;
+
+namespace A
+{
+	/// <summary>
+	/// The xml helpers under the name that copies of the framework in this folder (SRX, CCD, CrossRestHelper) give
+	/// <see cref="Pelvedor.XmlHelper"/>: X is Deserialze (xml text to an object), D is GetAttributeValues (an attribute of an
+	/// element, or the default when it is missing).
+	/// </summary>
+	internal static class UWX
+	{
+		internal static T X<T>(string input)
+		{
+			return Pelvedor.XmlHelper.Deserialze<T>(input);
+		}
+
+		internal static string D(XElement input, string attributeName, string defaultValue = "")
+		{
+			return Pelvedor.XmlHelper.GetAttributeValues(input, attributeName, defaultValue);
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using System.Xml.Linq;
+
+namespace A
+{
+	/// <summary>
+	/// The xml helpers under the name that copies of the framework in this folder (LWA, KBA, QTA, Pelvedor's DAN) give
+	/// <see cref="Pelvedor.XmlHelper"/>: J is Deserialze (xml text to an object), N is GetAttributeValues (an attribute of an
+	/// element, or the default when it is missing).
+	/// </summary>
+	internal static class WSA
+	{
+		internal static T J<T>(string input)
+		{
+			return Pelvedor.XmlHelper.Deserialze<T>(input);
+		}
+
+		internal static string N(XElement input, string attributeName, string defaultValue = "")
+		{
+			return Pelvedor.XmlHelper.GetAttributeValues(input, attributeName, defaultValue);
+		}
+	}
+}
