@@ -12,6 +12,6 @@ namespace A
 		List<TItem> Items {get;}
 		void Load();
 		event ListChangedHandler Changed;
-		event XWH Failed;
+		event FailedHandler Failed;
 	}
 }

@@ -18,7 +18,7 @@ namespace A
             for (int i = 0; i < matches.Count; i++)
             {
                 var language = matches[i].Groups[1].Value.ToLower();
-                var currentLanguage = HGI.R;
+                var currentLanguage = System.L.Language;
                 // With no current language set, nothing is picked and evaluation falls back to
                 // DefaultValue.
                 if (!string.IsNullOrEmpty(currentLanguage))

@@ -99,7 +99,7 @@ namespace A {
 							++fileCount;
 							// An entry declaring over 64 MiB aborts the whole extraction.
 							if (nextEntry.Size > 67108864L)
-								throw new ApplicationException(String.Format(OJK.N(126815), (Object)nextEntry.Name, (Object)IU.T(nextEntry.Size)));
+								throw new ApplicationException(String.Format(OJK.N(126815), (Object)nextEntry.Name, (Object)Pelvedor.Util.BytesSize(nextEntry.Size)));
 							String path = EntryPath(destination, nextEntry.Name);
 							if (path == null)
 								continue;
@@ -134,7 +134,7 @@ namespace A {
 				}
 			}
 			finally {
-				YK.QL(OJK.N(126870), IU.T(totalBytes), A.TZL.Q(utcNow), (Object)fileCount, (Object)directoryCount);
+				YK.QL(OJK.N(126870), Pelvedor.Util.BytesSize(totalBytes), A.TZL.Q(utcNow), (Object)fileCount, (Object)directoryCount);
 			}
 		}
 	}

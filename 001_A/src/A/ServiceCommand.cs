@@ -340,7 +340,7 @@ namespace A
 
 			// Each Write replaces the previous "QBL" table in Data.
 			AddTable(CreateCommandTable());
-			QFL.D(Data, stream, true);
+			global::MitaDex.DataStreamConverter.DataTableToStream(Data, stream, true);
 
 			return this;
 		}
@@ -355,7 +355,7 @@ namespace A
 			try
 			{
 				// On a read failure the partial DataSet is disposed and null is returned.
-				QFL.D(stream, result);
+				global::MitaDex.DataStreamConverter.StreamToDataTable(stream, result);
 			} catch (Exception exception)
 			{
 				IIL.D("QBL.E_XWSTR ERR: {0}", new object[] { exception.Message });

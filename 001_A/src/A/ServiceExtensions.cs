@@ -15,10 +15,10 @@ namespace A
 		{
 			PEL.Q("Item", service);
 			PEL.N("InputParameter", name);
-			WSInputParameter inputParameter = service.OT.FirstOrDefault((WSInputParameter x) => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
+			WSInputParameter inputParameter = service.InputParameters.FirstOrDefault((WSInputParameter x) => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
 			if (inputParameter != null)
 			{
-				inputParameter.I(value, false);
+				inputParameter.SetValue(value, false);
 			}
 			return service;
 		}

@@ -54,7 +54,7 @@ namespace A {
             var matches = Regex.Matches( key, "(.+)\\((.+)\\)" );
             for ( int i = 0; i < matches.Count; i++ ) {
                 var c = matches[i].Groups[1].Value.ToLower();
-                var cc = AK.J;
+                var cc = System.L.Language;
                 if ( !string.IsNullOrEmpty( cc ) ) {
                     cc = cc.ToLower();
                     // An exact match ends the search. A match on the first two characters only, as

@@ -58,7 +58,7 @@ namespace A
         /// </summary>
         internal XDT addDoubleValue(string key, double value)
         {
-            Require.NonEmptyString(nameof(key), key);
+            Guard.NotNullOrEmpty(nameof(key), key);
 
             var acquired = false;
             try
@@ -69,7 +69,7 @@ namespace A
                 if (!acquired)
                 {
                     // The caller is not interested in a potential exception, it refuses to catch it, thus, we should not generate one
-                    Logging.Warn("Failed to gain exclusive access to the mutex.");
+                    Logger.Warning("Failed to gain exclusive access to the mutex.");
                     return this;
                 }
 
@@ -92,7 +92,7 @@ namespace A
         /// </summary>
         internal int getIntValue(string key)
         {
-            Require.NonEmptyString(nameof(key), key);
+            Guard.NotNullOrEmpty(nameof(key), key);
 
             var acquired = false;
             try
@@ -124,7 +124,7 @@ namespace A
 
         internal double getDoubleValue(string key)
         {
-            Require.NonEmptyString(nameof(key), key);
+            Guard.NotNullOrEmpty(nameof(key), key);
 
             var acquired = false;
             try

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using Pelvedor;
 namespace A
 {
     [DebuggerDisplay("Prefix: '{Prefix}', Uri: '{Uri}'")]

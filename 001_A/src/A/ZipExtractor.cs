@@ -308,7 +308,7 @@ namespace A
                                                 496931
                                             ),
                                             entry.Name,
-                                            QAJ.D(
+                                            Pelvedor.Util.BytesSize(
                                                 entry.Size
                                             )
                                         )
@@ -438,9 +438,9 @@ namespace A
                     BWU.J(
                         496986
                     ),
-                    new object[]{QAJ.D(
+                    new object[]{Pelvedor.Util.BytesSize(
                         totalSize
-                    ), RYT.G(
+                    ), TZL.Q(
                         started
                     ), fileCount, directoryCount}
                 );
