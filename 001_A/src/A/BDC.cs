@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Support.V4.App;
 using Android.Views;
 using Pelvedor;
-using Pelvedor.Droid.Extensions;
 
 namespace A
 {

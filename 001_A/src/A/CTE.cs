@@ -25,7 +25,7 @@ namespace A
             set;
         }
 
-        IEnumerable<QuestionAnswer> YWL ();
+        IEnumerable<Pelvedor.VTAnswer> YWL ();
         void EPL ();
     }
 }

@@ -3,7 +3,8 @@ namespace A
 	/// <summary>
 	/// The argument checks under the name that copies of the framework in this folder give <see
 	/// cref="Pelvedor.Guard"/>: Q is NotNull (with only values it checks each of them), N is NotNullOrEmpty
-	/// for a text, T is NotEqual for a number and X is AtLeast.
+	/// for a text, T is NotEqual for a number and X is AtLeast;
+	/// C checks that a type derives from another (Arg.IsSubclassOfType, as TypeSignature checks an attribute type).
 	/// </summary>
 	internal static class PEL
 	{
@@ -34,6 +35,11 @@ namespace A
 		internal static void X(string parameterName, double value, double minimum)
 		{
 			Pelvedor.Guard.AtLeast(parameterName, value, minimum);
+		}
+
+		internal static void C(string parameterName, System.Type type, System.Type parentType)
+		{
+			Pelvedor.Arg.IsSubclassOfType(parameterName, type, parentType);
 		}
 	}
 }

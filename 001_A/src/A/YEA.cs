@@ -2,7 +2,8 @@ namespace A
 {
 	/// <summary>
 	/// The argument check under the name that a copy of the framework in this folder gives <see
-	/// cref="Pelvedor.Guard"/>: J is NotNull, for one named value, and for each of a whole array of values.
+	/// cref="Pelvedor.Guard"/>: J is NotNull, for one named value, and for each of a whole array of values; V checks that a type
+	/// derives from another (Arg.IsSubclassOfType, as TypeSignature checks an attribute type).
 	/// </summary>
 	internal static class YEA
 	{
@@ -18,6 +19,11 @@ namespace A
 			{
 				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
 			}
+		}
+
+		internal static void V(string parameterName, System.Type type, System.Type parentType)
+		{
+			Pelvedor.Arg.IsSubclassOfType(parameterName, type, parentType);
 		}
 	}
 }
