@@ -1,3 +1,3 @@
-// AHR is the name that copies of the location service in this folder give to Android's Location (the user's
+// AHR is the name that copies of the location service in this folder give to Pelvedor.Services.Location (the user's
 // position); the alias makes both one class.
-global using AHR = global::Android.Locations.Location;
+global using AHR = Pelvedor.Services.Location;

@@ -1,3 +1,3 @@
-// EMW is the name that a copy of the location service in this folder gives to Android's Location (the user's
+// EMW is the name that a copy of the location service in this folder gives to Pelvedor.Services.Location (the user's
 // position); the alias makes both one class.
-global using EMW = global::Android.Locations.Location;
+global using EMW = Pelvedor.Services.Location;

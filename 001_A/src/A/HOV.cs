@@ -14,10 +14,10 @@ namespace A {
   internal interface HOV {
     void I(CMSListContent I);
     void I(String I);
-    void I(PropertyBag I);
+    void I(Pelvedor.PropertyBag I);
     void I(BTI I);
     void I(List<string> I);
-    void I(List<PropertyBag> I);
+    void I(List<Pelvedor.PropertyBag> I);
     void V(String I);
   }
 }

@@ -12,13 +12,13 @@ namespace A
 
 		void Bind(string text);
 
-		void Bind(PropertyBag item);
+		void Bind(Pelvedor.PropertyBag item);
 
 		void Bind(CJT value);
 
 		void Bind(List<string> texts);
 
-		void Bind(List<PropertyBag> items);
+		void Bind(List<Pelvedor.PropertyBag> items);
 
 		void SetTitle(string title);
 	}

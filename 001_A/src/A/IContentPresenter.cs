@@ -10,10 +10,10 @@ namespace A
     {
         void Show(CMSListContent content);
         void Show(string text);
-        void Show(PropertyBag item);
+        void Show(Pelvedor.PropertyBag item);
         void Show(CMSList content);
         void Show(List<string> texts);
-        void Show(List<PropertyBag> items);
+        void Show(List<Pelvedor.PropertyBag> items);
         void ShowMessage(string message);
     }
 }

@@ -14,7 +14,7 @@ namespace A
 
 		void Share(string text);
 
-		void Share(PropertyBag item);
+		void Share(Pelvedor.PropertyBag item);
 
 		void Share(XND content);
 
@@ -23,7 +23,7 @@ namespace A
 		/// </summary>
 		void Share(List<string> texts);
 
-		void Share(List<PropertyBag> items);
+		void Share(List<Pelvedor.PropertyBag> items);
 
 		void OpenUrl(string url);
 	}

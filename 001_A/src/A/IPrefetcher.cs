@@ -7,10 +7,10 @@ namespace A
     {
         void Prefetch(Pelvedor.CMSListContent content);
         void Prefetch(string url);
-        void Prefetch(PropertyBag item);
+        void Prefetch(Pelvedor.PropertyBag item);
         void Prefetch(SAQ list);
         void Prefetch(System.Collections.Generic.List<string> urls);
-        void Prefetch(System.Collections.Generic.List<PropertyBag> items);
+        void Prefetch(System.Collections.Generic.List<Pelvedor.PropertyBag> items);
         void Cancel(string url);
     }
 }

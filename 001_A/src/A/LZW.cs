@@ -6,10 +6,10 @@ namespace A
     {
         void I(CMSListContent I);
         void I(string I);
-        void I(PropertyBag I);
+        void I(Pelvedor.PropertyBag I);
         void I(CMSList I);
         void I(List<string> I);
-        void I(List<PropertyBag> I);
+        void I(List<Pelvedor.PropertyBag> I);
         void W(string I);
     }
 }

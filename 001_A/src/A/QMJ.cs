@@ -1,3 +1,3 @@
-// QMJ is the name that a copy of the location service in this folder gives to Android's Location (the user's
+// QMJ is the name that a copy of the location service in this folder gives to Pelvedor.Services.Location (the user's
 // position); the alias makes both one class.
-global using QMJ = global::Android.Locations.Location;
+global using QMJ = Pelvedor.Services.Location;

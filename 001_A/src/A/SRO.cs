@@ -9,10 +9,10 @@ namespace A
     {
         void O(Pelvedor.CMSListContent content);
         void O(string value);
-        void O(PropertyBag item);
+        void O(Pelvedor.PropertyBag item);
         void O(Pelvedor.CMSList item);
         void O(List<string> values);
-        void O(List<PropertyBag> items);
+        void O(List<Pelvedor.PropertyBag> items);
         void J(string value);
     }
 }

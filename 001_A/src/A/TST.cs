@@ -9,7 +9,7 @@ namespace A
 		bool LocationServiceIsAvailable {
 			get;
 		}
-		global::Android.Locations.Location MyLocation {
+		Pelvedor.Services.Location MyLocation {
 			get;
 		}
 		event EventHandler<MYT> DidEnterRegion;
@@ -36,6 +36,6 @@ namespace A
 		/// <summary>
 		/// Async fetch, in addition to the MyLocation property.
 		/// </summary>
-		Task<global::Android.Locations.Location> GetLocationAsync();
+		Task<Pelvedor.Services.Location> GetLocationAsync();
 	}
 }

@@ -209,7 +209,7 @@ namespace A {
 			}
 			// The title is only returned when the widget's flag reads true. The second argument is
 			// passed as the default, presumably for when the flag is absent.
-			if (LSL.T(XM.agq(OJK.N(122561), widget), true))
+			if (Validation.TryParseBoolDefault(Theme.GetValueAsString(OJK.N(122561), widget), true))
 			{
 				return NDL.J(NDL.I(widget.Caption)) ?? string.Empty;
 			}
@@ -280,7 +280,7 @@ namespace A {
 			{
 				isTopLevel = (widget.Parent.Parent == null);
 			}
-			string image = widget.OT.agf(OJK.N(122580));
+			string image = widget.Style.GetValueAsString(OJK.N(122580));
 			// Only set title image for children of the top widget list
 			if (isTopLevel)
 			{

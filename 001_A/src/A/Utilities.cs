@@ -84,7 +84,7 @@ namespace A
             } 
             int 
             number; 
-            if(OUI.I(value, out number)) 
+            if(Validation.TryParseInt(value, out number)) 
             { 
                 return (DWAlignment)number; 
             } 
@@ -191,7 +191,7 @@ namespace A
                     return string.Empty; 
                 } 
             } 
-            if(OUI.Z(FL.agp(@"caption", widget), true)) 
+            if(Validation.TryParseBoolDefault(Theme.GetValueAsString(@"caption", widget), true)) 
             { 
                 return EWI.O(EWI.N(widget.Caption)) ?? string.Empty; 
             } 
@@ -250,7 +250,7 @@ namespace A
             bool 
             isRoot = null == widget.Parent || null == widget.Parent.Parent ? true : false; 
             string 
-            titleImage = widget.XE.age("titleImage"); 
+            titleImage = widget.Style.GetValueAsString("titleImage"); 
             // Only a root widget with no image of its own falls back to the app-level title image.
             if(isRoot && string.IsNullOrEmpty(titleImage)) 
             { 

@@ -35,7 +35,7 @@ namespace A {
 		}
 		internal VBK O(string key, object value) {
 			BHI.I(MBZ.I(50360), key);
-			Arguments.O(key, value);
+			Arguments.Add(key, value);
 			return this;
 		}
 	}

@@ -1,3 +1,3 @@
-// WGU is the name that copies of the location service in this folder give to Android's Location (the user's
+// WGU is the name that copies of the location service in this folder give to Pelvedor.Services.Location (the user's
 // position); the alias makes both one class.
-global using WGU = global::Android.Locations.Location;
+global using WGU = Pelvedor.Services.Location;
