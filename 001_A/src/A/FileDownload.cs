@@ -7,7 +7,7 @@ namespace A
     /// Describes one file download; a chain of follow-ups can share one base path through an index
     /// suffix.
     /// </summary>
-    internal sealed class FileDownload : SSJ
+    internal sealed class FileDownload : Pelvedor.IDataRequest
     {
         private int index;
         private string outputPath;
@@ -22,7 +22,7 @@ namespace A
         {
             Url = url;
             // The target folder is created at construction, before any download starts.
-            OutputPath = Path.Combine(OST.Current.BaseDir, folder, fileName);
+            OutputPath = Path.Combine(Pelvedor.CacheObj.Current.BaseDir, folder, fileName);
             string directory = Path.GetDirectoryName(OutputPath);
             if (!Directory.Exists(directory))
             {

@@ -19,7 +19,7 @@ try {
 lockTaken = false;
 try {
 // The serializer detects the encoding from the bytes, so UTF-16 input is read correctly.
-Monitor.Enter(lockObject = SyncRoot, ref lockTaken); result = WDZ.W<T>(typeof(T)); stream = new MemoryStream(Encoding.Unicode.GetBytes(json));
+Monitor.Enter(lockObject = SyncRoot, ref lockTaken); result = Pelvedor.DataExtensions.CreateInstance<T>(typeof(T)); stream = new MemoryStream(Encoding.Unicode.GetBytes(json));
 try {
 serializer = new DataContractJsonSerializer(typeof(T)); result = (T)serializer.ReadObject(stream); stream.Close(); }
 finally {
@@ -31,7 +31,7 @@ if (lockTaken) { Monitor.Exit(lockObject); }
 }
 }
 catch (Exception ex) {
-XFZ log = XFZ.V(XMO.W(499851), new object[] { ex });
+Logger log = Logger.Warning(XMO.W(499851), new object[] { ex });
 value = default(T);
 }
 return value; }

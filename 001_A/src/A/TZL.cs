@@ -96,7 +96,7 @@ namespace A {
             int number;
             // The cast does not check that the number is a defined DWAlignment member, so any
             // integer passes through.
-            if (LSL.N(value, out number))
+            if (Validation.TryParseInt(value, out number))
                 return (DWAlignment)number;
 
             return DWAlignment.Default;
