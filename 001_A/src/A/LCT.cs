@@ -6,13 +6,13 @@ namespace A
 	{
 		void H(CMSListContent H);
 		void H(string H);
-		void H(OZH H);
-		void H(TUH H);
+		void H(Pelvedor.PropertyBag H);
+		void H(Pelvedor.CMSList H);
 		/// <summary>
 		/// Takes System.Collections.Generic fully qualified, since the file has no using for it.
 		/// </summary>
 		void H(System.Collections.Generic.List<string> H);
-		void H(System.Collections.Generic.List<OZH> H);
+		void H(System.Collections.Generic.List<Pelvedor.PropertyBag> H);
 		void T(string H);
 	}
 }

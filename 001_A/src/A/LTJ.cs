@@ -6,7 +6,7 @@ namespace A
     /// Item list whose elements must derive from GTJ.
     /// </summary>
     [GKO(AllMembers = true)]
-    internal interface LTJ<TItem> where TItem : GTJ
+    internal interface LTJ<TItem> where TItem : IGalleryItem
     {
         List<TItem> NH
         {

@@ -6,11 +6,11 @@ namespace A
     {
         void T(string T, string C);
 
-        void T(string T, string C, VNC D);
+        void T(string T, string C, Pelvedor.Services.MessageType D);
 
         void T(string T, string C, int D);
 
-        void T(string T, string C, VNC D, int G);
+        void T(string T, string C, Pelvedor.Services.MessageType D, int G);
         
         /// <summary>
         /// The params array must stay last. A callback with an int parameter comes before it.
