@@ -1,0 +1,3 @@
+// GradientColorDrawable is the name that the copy A/ChildDrawable (of UIGradientSelector) gives to
+// Pelvedor.Helpers.UIGradientDrawable, a drawable filled with a colour gradient; the alias makes both one class.
+global using GradientColorDrawable = Pelvedor.Helpers.UIGradientDrawable;
