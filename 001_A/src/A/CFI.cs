@@ -35,12 +35,12 @@ namespace A {
   /// Reports the sender, the exception object and the request that failed.
   /// </summary>
   internal delegate void SSI(GSI sender,Object exceptionObject,
-    A.UFI request);
+    UFI request);
 
   /// <summary>
   /// Attribute applies to all members.
   /// </summary>
-  [QB(AllMembers= true)]
+  [Pelvedor.Preserve(AllMembers = true)]
   internal interface ISI {
     long I { get;}
     string V { get;}

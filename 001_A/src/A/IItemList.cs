@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace A
 {
-	[TDI(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface IItemList<TItem>
 	where TItem:NNH
 	{
@@ -12,6 +12,6 @@ namespace A
 		List<TItem> Items {get;}
 		void Load();
 		event ListChangedHandler Changed;
-		event XWH Failed;
+		event FailedHandler Failed;
 	}
 }
