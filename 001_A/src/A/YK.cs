@@ -69,6 +69,5 @@ namespace A
 			Logger.CategoryInfo(category, format, args);
 			return written;
 		}
-
 	}
 }
