@@ -88,7 +88,7 @@ namespace MitaDex
         /// <typeparam name="T">Generic object</typeparam>
         /// <param name="dt">DataTable to convert</param>
         /// <returns>Returns a list with generic objects</returns>
-        internal static List<T> ConvertTo<T>(DataTable dt, string leftovers = null) where T : new()
+        internal static List<T> ConvertTo<T>(this DataTable dt, string leftovers = null) where T : new()
         {
             if (null == dt)
                 return null;

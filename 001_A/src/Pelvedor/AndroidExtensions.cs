@@ -799,6 +799,12 @@ namespace Pelvedor
 			return SetHtmlOrHide(self, html, visibleIfTextEmpty);
 		}
 
+		// Another version's name: with showWhenStringNotNullOrEmpty, empty text hides the view; without, it stays shown.
+		internal static TView SetHtmlText<TView>(this TView self, string html, bool showWhenStringNotNullOrEmpty = false) where TView : TextView
+		{
+			return SetHtmlOrHide(self, html, !showWhenStringNotNullOrEmpty);
+		}
+
 		/// <summary>
 		/// The style's font for the key ("Default" when none is given) in the given weight; where the
 		/// theme names no font the system font is kept, in that weight.

@@ -1,4 +1,5 @@
 using System;
+using A;
 using Android.Runtime;
 using Com.NineOldAndroids.Animations;
 

@@ -16,7 +16,7 @@ namespace Pelvedor
 	/// writes ExtraFields only; GetValue reads a property of that name first (ignoring case), then
 	/// ExtraFields.
 	/// </summary>
-	internal class CMSListContent : AMObject
+	internal partial class CMSListContent : AMObject
 	{
 		/// <summary>
 		/// Name of the table that holds content rows in a data set.

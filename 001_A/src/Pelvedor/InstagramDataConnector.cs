@@ -108,7 +108,7 @@ namespace Pelvedor
             // token gives a new cache entry.
             var ds = new InstagramDataSource<InstagramUserSearchRootObject>(new NetworkRequest(userInfoEndPoint, userInfoEndPoint.GetHashCode().ToString(), "Instagram/user"), cache, access);
             ds.UpdateFailed += ex => { onResult(null, "Could not update InstagramUser"); };
-            ds.UpdateCompleted += () => { onResult(ds.DataObject, null); };
+            ds.UpdateCompleted += () => { onResult(ds.TypedObject, null); };
             ds.Update();
             return ds;
         }
@@ -124,7 +124,7 @@ namespace Pelvedor
             var userInfoEndPoint = string.Format("https://api.instagram.com/v1/users/{0}/?access_token={1}", user, access.Token);
             var ds = new InstagramDataSource<InstagramUserSelfRootObject>(new NetworkRequest(userInfoEndPoint, userInfoEndPoint.GetHashCode().ToString(), "Instagram/user"), cache, access);
             ds.UpdateFailed += ex => { onResult(null, "Could not update InstagramUser"); };
-            ds.UpdateCompleted += () => { onResult(ds.DataObject, null); };
+            ds.UpdateCompleted += () => { onResult(ds.TypedObject, null); };
             ds.Update();
             return ds;
         }

@@ -116,9 +116,9 @@ namespace Pelvedor
                 // Als er geen error bekend is opnieuw proberen
                 if (!this._playbackError)
                 {
-                    // From Lollipop onward the Stream source is used; older versions use
-                    // StreamNotLollipop.
-                    audioService.Play(this._track, (int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.Lollipop ? AudioSource.Stream : AudioSource.StreamNotLollipop);
+                    // This version has one streaming source (AudioSource.Streaming) for every Android
+                    // version, where an older one had Stream and StreamNotLollipop.
+                    audioService.Play(this._track, AudioSource.Streaming);
                 }
 
                 if (!audioService.IsMusicPlayerDisplayed)

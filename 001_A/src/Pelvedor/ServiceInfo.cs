@@ -72,12 +72,12 @@ namespace Pelvedor
             {
                 // The tag's own GetHashCode decides the key. A tag whose hash changes after
                 // registration will no longer find its entry.
-                var hash = WQG.Z(new int[] { Type.GetHashCode(), this.Tag.GetHashCode() });
+                var hash = HashHelper.CombineHash(new int[] { Type.GetHashCode(), this.Tag.GetHashCode() });
                 this.HashCode = hash;
             }
             else
             {
-                var hash = WQG.Z(new int[] { Type.GetHashCode(), 0 });
+                var hash = HashHelper.CombineHash(new int[] { Type.GetHashCode(), 0 });
                 this.HashCode = hash;
             }
         }

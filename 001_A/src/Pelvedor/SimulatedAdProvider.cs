@@ -89,7 +89,7 @@ namespace Pelvedor
 			// Only a valid provider injects a placeholder view, so an invalid one shows nothing.
 			if (IsValid)
 			{
-				inject(AdService.DummyAd(" [ Ads are shown here in real app. ] "), host);
+				inject((global::Android.Views.View)AdService.DummyAd(" [ Ads are shown here in real app. ] "), host);
 			}
 		}
 		
@@ -97,7 +97,7 @@ namespace Pelvedor
 		{
 			if (IsValid)
 			{
-				inject(AdService.DummyAd(" [ Ads are shown here in real app. ] "), host);
+				inject((global::Android.Views.View)AdService.DummyAd(" [ Ads are shown here in real app. ] "), host);
 			}
 		}
 	}

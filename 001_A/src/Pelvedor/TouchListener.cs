@@ -1,4 +1,5 @@
 using System;
+using A;
 using Android.Runtime;
 using Android.Views;
 
@@ -25,7 +26,7 @@ namespace Pelvedor
         /// </summary>
         public bool OnTouch(View v, MotionEvent e)
         {
-            return WG.Q<bool, View, MotionEvent>(Handler, v, e);
+            return WG.Q(Handler, v, e);
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Pelvedor.Services
 			var updateUrl = new Uri (AppData.MitaDex.UpdateUrl);
 			// In the Dev environment the key is always taken from the fixed dev server, whatever
 			// update URL is configured; the log line only fires when the two differ.
-			if (AppData.Environment == Core.PelveDorEnvironment.Dev) {
+			if (AppData.Environment == AMEnvironment.Development) {
 				if (updateUrl.Scheme + "://" + updateUrl.Authority != "http://usage.dev.vendor.example") {
 					Log.Info ("!!!Forcing crypto key to DEV for updates!!!");
 				}

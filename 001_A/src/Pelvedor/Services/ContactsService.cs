@@ -5,7 +5,6 @@ using Android.App;
 using Android.Content;
 using Android.Database;
 using Android.Provider;
-using AppData.Services;
 using Pelvedor.IoC;
 using MitaDex;
 using ZXing;
@@ -143,7 +142,7 @@ namespace Pelvedor.Services
 
 				// The text is wrapped as a QR result so ZXing's result parser can recognise
 				// address-book formats. Any other kind of result becomes null through "as".
-				var parsedResult = ResultParser.parseResult (new Result (vcardData, vcardData.StringToByteArray(), null, BarcodeFormat.QR_CODE)) as AddressBookParsedResult;
+				var parsedResult = ResultParser.parseResult (new ZXing.Result (vcardData, vcardData.StringToByteArray(), null, BarcodeFormat.QR_CODE)) as AddressBookParsedResult;
 
 				if (parsedResult == null)
 					return;

@@ -441,7 +441,7 @@ namespace Pelvedor.Widgets
                     L.S["Yes"],
                 }, async index => {
                     if (index == 1) {
-                        if (await UserAccountService.IsInRoleAsync (Environment.AuthorizationLevel.Authorized, true, "application")) {
+                        if (await AppData.Services.IApplicationUserAccountService.IsInRoleAsync (Environment.AuthorizationLevel.Authorized, true, "application")) {
                             InternalShowRedeemController ();
                         }
                     }                

@@ -27,10 +27,10 @@ namespace Pelvedor.Dataconnectors.Instagram
             if (string.IsNullOrEmpty(properties["post"]))
                 return null;
 
-            var url = String.Format("https://api.instagram.com/v1/media/{0}/comments?access_token={1}", properties["post"], Dataconnectors.Instagram.InstagramDataConnector.Access.Token);
+            var url = String.Format("https://api.instagram.com/v1/media/{0}/comments?access_token={1}", properties["post"], Pelvedor.InstagramDataConnector.Access.Token);
             // The URL hash names the cache entry, so a changed token gives a new entry.
             var network = new NetworkRequest(url, url.GetHashCode().ToString(), "Instagram/comments", null, null);
-            return new InstagramDataSource<InstagramCommentRootObject<Caption>>(network, Dataconnectors.Instagram.InstagramDataConnector.Instance.cache, Dataconnectors.Instagram.InstagramDataConnector.Access)
+            return new InstagramDataSource<InstagramCommentRootObject<Caption>>(network, Pelvedor.InstagramDataConnector.Instance.cache, Pelvedor.InstagramDataConnector.Access)
             {
                 HasNextPage = (rootObject, request) => { return false; },
                 ParseDataAsListHandler = (Type type, InstagramCommentRootObject<Caption> x) => {

@@ -39,7 +39,7 @@ namespace Pelvedor.Components.Fragments.Generic
 				_view.GenerateId();
 			IsViewAvailable = true;
 
-			this.BindLayoutAttributes(null);
+			AndroidExtensions.BindLayoutAttributes(this, null);
 
 			return _view;
 		}
