@@ -1133,6 +1133,12 @@ namespace Pelvedor
 			transaction.CommitAllowingStateLoss();
 		}
 
+		// A child fragment of the parent fragment (shown with DisplayAt(parent, ...)), through the parent's child manager.
+		internal static void Destroy(this global::Android.Support.V4.App.Fragment fragment, global::Android.Support.V4.App.Fragment parent, int animationIn = -1, int animationOut = -1)
+		{
+			Destroy(fragment, animationIn, animationOut, parent?.ChildFragmentManager);
+		}
+
 		/// <summary>
 		/// Detaches the fragment (its view goes, the manager keeps it to attach again) through the
 		/// fragment manager (its own when none is given), with the animations (resource ids; -1: none).

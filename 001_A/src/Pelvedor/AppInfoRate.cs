@@ -8,6 +8,8 @@ using Android.Text;
 using Android.Widget;
 using Android.Views;
 using Pelvedor.Services;
+using Pelvedor.Helpers;
+using Pelvedor.IoC;
 
 namespace Pelvedor
 {

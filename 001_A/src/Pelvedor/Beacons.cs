@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using Foundation;
 using Pelvedor.IoC;
-using AppData.Services;
 using MitaDex;
 
-using AppData.Services.Notification;
 using Pelvedor;
 using Pelvedor.Scripting;
 

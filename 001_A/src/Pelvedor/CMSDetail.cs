@@ -15,7 +15,6 @@ using System.Web;
 using Pelvedor.Components.Animation.Transition;
 using Pelvedor.Controls;
 using Pelvedor.Helpers;
-using AndroidActionBars;
 using MitaDex;
 using SupportViewPager = Android.Support.V4.View.ViewPager;
 using Color = Android.Graphics.Color;

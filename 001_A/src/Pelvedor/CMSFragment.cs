@@ -621,7 +621,7 @@ namespace Pelvedor
 				this._mapFragment.Zoom = 2;
 				this._mapFragment.Center = centerLocation;
 			};
-			this._mapFragment.DisplayAt(this, mapFrame, tagPrefix: "map");
+			this._mapFragment.DisplayAt(this, mapFrame, tag: "map");
 			this.OnFragmentHide += (s, a) => this._mapFragment.PauseMap();
 			this.OnFragmentShow += (s, a) => this._mapFragment.ResumeMap();
 

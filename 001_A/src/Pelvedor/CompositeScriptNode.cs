@@ -9,7 +9,7 @@ namespace Pelvedor
 	/// <summary>
 	/// Script node evaluating its attributes before it runs.
 	/// </summary>
-	internal abstract class CompositeScriptNode : ScriptNode, IUnwireEvents
+	internal abstract class CompositeScriptNode : ScriptNode, ICanUnwireEvents
 	{
 		protected List<ScriptNode> AttributeNodes;
 
@@ -54,7 +54,7 @@ namespace Pelvedor
 			if (values.TryGetValue(key, out value))
 			{
 				// A missing key gives an empty string instead of null.
-				return ScriptConvert.ToText(value);
+				return ControlProxy.ToText(value);
 			}
 
 			return string.Empty;
@@ -112,9 +112,9 @@ namespace Pelvedor
 		{
 			foreach (var child in ChildNodes)
 			{
-				if (child is IUnwireEvents)
+				if (child is ICanUnwireEvents)
 				{
-					(child as IUnwireEvents).DoUnwireEvents();
+					(child as ICanUnwireEvents).DoUnwireEvents();
 				}
 			}
 
@@ -122,9 +122,9 @@ namespace Pelvedor
 			{
 				foreach (var attribute in AttributeNodes)
 				{
-					if (attribute is IUnwireEvents)
+					if (attribute is ICanUnwireEvents)
 					{
-						(attribute as IUnwireEvents).DoUnwireEvents();
+						(attribute as ICanUnwireEvents).DoUnwireEvents();
 					}
 				}
 			}

@@ -165,6 +165,14 @@ namespace Pelvedor
 
             private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, 0);
 
+            /// <summary>
+            /// Whole seconds since the Unix epoch (UTC), the time unit of the __utma cookie values.
+            /// </summary>
+            int ToTimestamp(DateTime value)
+            {
+                return (int)(value.ToUniversalTime() - UnixEpoch).TotalSeconds;
+            }
+
             public string PageDomain { get; set; }
             /// <summary>
             /// Optional: Any extra tracking information to attach to each call.

@@ -198,7 +198,7 @@ namespace Pelvedor {
 		/// <param name="key">The key.</param>
 		/// <param name="defaultValue">The default value.</param>
 		/// <returns></returns>
-		internal TType Get<TType>(string key, TType defaultValue)
+		internal TType Get<TType>(string key, TType defaultValue = default(TType))
 			{
 			lock (syncRoot) {
 				if (sessionObjects.ContainsKey (key)) {

@@ -183,7 +183,7 @@ namespace Pelvedor
             return DWAlignment.Default;
         }
 
-        internal static string GetDisplayTileForAppitem(ApplicationItem ApplicationItem)
+        internal static string GetDisplayTileForAppitem(this ApplicationItem ApplicationItem)
         {
             if (ApplicationItem == null)
                 return String.Empty;

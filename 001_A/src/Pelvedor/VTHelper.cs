@@ -1,4 +1,3 @@
-using AppData;
 using MitaDex;
 using System;
 using System.Collections.Generic;

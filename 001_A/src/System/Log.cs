@@ -457,6 +457,12 @@ namespace System
 			return Current.Write(Level.Trace, fmt, args);
 		}
 
+		// The name other versions give the most detailed level.
+		internal static Log Verbose(string fmt, params object[] args)
+		{
+			return Trace(fmt, args);
+		}
+
 		internal static Log TraceWithCategory(string category, Exception ex)
 		{
 			return Current.WriteWithCategory(category, Level.Trace, string.Format("{0}", ex));

@@ -117,7 +117,7 @@ namespace Pelvedor.Helpers
     /// <summary>
     /// With one or no matching app the plain intent is returned, so no chooser is shown.
     /// </summary>
-    internal static Intent CreateShareIntent(string message, string chooserText = null)
+    internal static Intent CreateShareIntent(this string message, string chooserText = null)
     {
       Intent intent = new Intent("android.intent.action.SEND");
       intent.PutExtra("android.intent.extra.TEXT", message.OrEmpty());

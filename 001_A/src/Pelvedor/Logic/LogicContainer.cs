@@ -1,4 +1,5 @@
 using System;
+using ScriptablePropertiesScope = A.ScriptablePropertiesScope;
 using System.Linq;
 using System.Xml.Linq;
 using Pelvedor.Scripting;
@@ -502,7 +503,7 @@ namespace Pelvedor.Logic
 
                         // Inputs are cleared only after a successful non-GET call that asks for
                         // it.
-                        if (webService.HttpMethod != AMHttpMethod.Get)
+                        if (webService.HttpMethod != Environment.DataProviderMethod.GET)
                         {
                             if (webService.ClearInputAfterSuccess)
                             {
@@ -572,7 +573,7 @@ namespace Pelvedor.Logic
             webService.OnInvalidInputParameters += _onInvalidParameters;
 
             // The indicator is shown only for non-GET calls, matching the hide logic.
-            if (screenProxy != null && webService.HttpMethod != AMHttpMethod.Get)
+            if (screenProxy != null && webService.HttpMethod != Environment.DataProviderMethod.GET)
             {
                 UIManager.Execute(() => 
                 {
