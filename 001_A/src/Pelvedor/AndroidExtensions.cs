@@ -737,6 +737,16 @@ namespace Pelvedor
 			self.NotDestroyed(v => v.TranslationY = value);
 		}
 
+		internal static float Get_Alpha(this View self)
+		{
+			return MemoryUtils.IsDestroyed(self) ? 0f : self.Alpha;
+		}
+
+		internal static void Set_Alpha(this View self, float value)
+		{
+			self.NotDestroyed(v => v.Alpha = value);
+		}
+
 		#endregion
 
 		#region Text

@@ -203,7 +203,8 @@ namespace Pelvedor
 				// Swiping is disabled when the transition is None, so pages then change only
 				// through the previous and next buttons.
 				mPager.EnableSwipe = TransitionEffect != TransitionEffect.None;
-				mPager.PageMargin = TransitionEffect.In(TransitionEffect.Slide) ? 20.Dip() : 0;
+				// The plain slide (Slide in an older version) is Default in this one.
+				mPager.PageMargin = TransitionEffect.In(TransitionEffect.Default) ? 20.Dip() : 0;
 			}
 
 			mIndicator = this.FindView<CirclePageIndicator>(Resource.Id.indicator);

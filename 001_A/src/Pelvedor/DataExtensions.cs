@@ -93,6 +93,16 @@ namespace Pelvedor
 		}
 
 		/// <summary>
+		/// The moment as a Java date (what Android's intents take for times): a value of unspecified kind counts as
+		/// local time.
+		/// </summary>
+		internal static global::Java.Util.Date ToJavaDate(this DateTime value)
+		{
+			var utc = value.Kind == DateTimeKind.Utc ? value : value.ToUniversalTime();
+			return new global::Java.Util.Date((long)(utc - DateTime.UnixEpoch).TotalMilliseconds);
+		}
+
+		/// <summary>
 		/// Display function for values of the Time data type: the time of the value, "" for no value.
 		/// </summary>
 		internal static string FormatTime(object value)

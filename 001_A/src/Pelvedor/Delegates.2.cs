@@ -4,7 +4,7 @@ namespace Pelvedor
 	/// Returns the decoded result and hands back the raw compressed bytes through the out
 	/// parameter, so the caller can keep them.
 	/// </summary>
-	internal delegate TResult DecompressHandler<TRequest, TResult>(byte[] input, DataRequest<TRequest> request, out byte[] compressed);
+	internal delegate TResult DecompressHandler<TRequest, TResult>(byte[] input, ICacheRequest<TRequest> request, out byte[] compressed);
 
 	internal delegate void UnhandledExceptionHandler(object exceptionObject);
 
@@ -14,9 +14,9 @@ namespace Pelvedor
 	/// Receives the fallback value and returns the result to use instead; it may return the
 	/// fallback unchanged.
 	/// </summary>
-	internal delegate TResult FallbackHandler<TRequest, TResult>(TResult fallback, DataRequest<TRequest> request);
+	internal delegate TResult FallbackHandler<TRequest, TResult>(TResult fallback, ICacheRequest<TRequest> request);
 
-	internal delegate TResult FileLoadHandler<TRequest, TResult>(string filepath, DataRequest<TRequest> request);
+	internal delegate TResult FileLoadHandler<TRequest, TResult>(string filepath, ICacheRequest<TRequest> request);
 
 	internal delegate void ErrorHandler(object exception);
 

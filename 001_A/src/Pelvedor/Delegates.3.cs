@@ -13,7 +13,7 @@ namespace Pelvedor
     /// <summary>
     /// Takes a file path plus the request and returns an R result.
     /// </summary>
-    internal delegate R KCT<T, R>(string filepath, ACT<T> request);
+    internal delegate R KCT<T, R>(string filepath, ICacheRequest<T> request);
 
     /// <summary>
     /// Completion signature carries the result, the raw output bytes and any error together.
@@ -27,12 +27,12 @@ namespace Pelvedor
     /// <summary>
     /// The fallback value is passed in alongside the request and has the result type R.
     /// </summary>
-    internal delegate R RCT<T, R>(R fallback, ACT<T> request);
+    internal delegate R RCT<T, R>(R fallback, ICacheRequest<T> request);
 
     /// <summary>
     /// Besides the result, the compressed bytes come back through the out parameter.
     /// </summary>
-    internal delegate R TCT<T, R>(byte[] input, ACT<T> request, out byte[] compressed);
+    internal delegate R TCT<T, R>(byte[] input, ICacheRequest<T> request, out byte[] compressed);
 
     internal delegate byte[] TLT<T>(T input);
 
@@ -45,5 +45,5 @@ namespace Pelvedor
 
     internal delegate void UYK(object ex);
 
-    internal delegate R WET<T, R>(byte[] input, ACT<T> request);
+    internal delegate R WET<T, R>(byte[] input, ICacheRequest<T> request);
 }

@@ -9,8 +9,6 @@ namespace Pelvedor
 	using Pelvedor.Core.Interfaces;
 	using System;
 	using System.Collections.ObjectModel;
-	using Ultimate.DataCore;
-	using Ultimate.DataCore.DataQueries;
 
     /// <summary>
     /// Next,previous controller to be used as view controller.

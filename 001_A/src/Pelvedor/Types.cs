@@ -27,7 +27,7 @@ namespace Pelvedor
 
 		void Stop();
 
-		List<NEQ> GetPendingRequests();
+		List<IDataRequest> GetPendingRequests();
 	}
 
 	internal delegate void QueueFinishedHandler(IRequestQueue sender);
@@ -36,7 +36,7 @@ namespace Pelvedor
 	/// exceptionObject is typed object, so handlers must check its type before treating it as an
 	/// Exception.
 	/// </summary>
-	internal delegate void QueueFailedHandler(IRequestQueue sender, object exceptionObject, EAQ request);
+	internal delegate void QueueFailedHandler(IRequestQueue sender, object exceptionObject, IDataRequest request);
 
 
 

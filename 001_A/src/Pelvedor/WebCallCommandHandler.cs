@@ -1,5 +1,4 @@
 using System;
-using Pelvedor.Controllers;
 using Pelvedor.DataModel;
 using Pelvedor.IoC;
 using Java.Interop;

@@ -130,7 +130,7 @@ namespace Pelvedor
     /// parameter; the request is passed in so decoding can depend on what was asked for.
     /// </summary>
     internal delegate TResponse ResponseDecoder<TRequest, TResponse>(
-        byte[] input, ServiceRequest<TRequest> request, out byte[] compressed);
+        byte[] input, ICacheRequest<TRequest> request, out byte[] compressed);
 
 
     internal interface IDataService

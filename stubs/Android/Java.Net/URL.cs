@@ -23,6 +23,23 @@ namespace Java.Net
 			get { return Uri.Scheme; }
 		}
 
+		public string Host
+		{
+			get { return Uri.Host; }
+		}
+
+		/// <summary>The port the URL names, -1 when it names none.</summary>
+		public int Port
+		{
+			get { return Uri.IsDefaultPort && !Uri.OriginalString.Contains(":" + Uri.Port) ? -1 : Uri.Port; }
+		}
+
+		/// <summary>The path with the query, "" when there is neither.</summary>
+		public string File
+		{
+			get { return Uri.PathAndQuery == "/" && !Uri.OriginalString.EndsWith("/") ? string.Empty : Uri.PathAndQuery; }
+		}
+
 		public static void SetURLStreamHandlerFactory(IURLStreamHandlerFactory fac)
 		{
 			lock (sync)

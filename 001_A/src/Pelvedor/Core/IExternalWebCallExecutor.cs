@@ -10,13 +10,13 @@ namespace Pelvedor.Core
     /// </summary>
     internal interface IExternalWebCallExecutor
     {
-        ExternalWebCallResult Execute(XSG call);
-        Task<ExternalWebCallResult> ExecuteAsync(XSG call);
+        ExternalWebCallResult Execute(ExternalWebCall call);
+        Task<ExternalWebCallResult> ExecuteAsync(ExternalWebCall call);
 
         /// <summary>
         /// ExecuteAsync replaces this and is the one to use in new code.
         /// </summary>
         [Obsolete ("Please use ExecuteAsync instead")]
-        void ExecuteInBackground(XSG call, Action onSuccess = null, Action<Exception> onError = null);
+        void ExecuteInBackground(ExternalWebCall call, Action onSuccess = null, Action<Exception> onError = null);
     }
 }

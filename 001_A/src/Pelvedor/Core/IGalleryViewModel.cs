@@ -13,6 +13,6 @@ namespace Pelvedor.Core
 		void Load();
 
 		event GalleryLoadedHandler Loaded;
-		event RBG LoadFailed;
+		event DataSourceUpdateFailedEventHandler LoadFailed;
 	}
 }

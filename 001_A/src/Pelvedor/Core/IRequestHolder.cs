@@ -5,6 +5,6 @@ namespace Pelvedor.Core
 	/// </summary>
 	internal interface IRequestHolder
 	{
-		FQX Request { get; set; }
+		NetworkRequest Request { get; set; }
 	}
 }

@@ -5,6 +5,6 @@ namespace Pelvedor.Scripting
 	/// </summary>
 	internal interface LMC<T>
 	{
-		ORB<T> MK { get; set; }
+		ICacheRequest<T> MK { get; set; }
 	}
 }

@@ -5,14 +5,10 @@ using System.Data;
 
 using Pelvedor.IoC;
 using MitaDex;
-using MitaDex.ExtendedProperties;
-using AppData.MitaDex;
 
 using System.IO;
 using System.Threading.Tasks;
 using System.Threading;
-using Pelvedor.MainService.Model;
-using ToqUtil;
 
 namespace Pelvedor.Services
 {

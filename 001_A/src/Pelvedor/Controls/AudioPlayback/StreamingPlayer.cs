@@ -176,7 +176,7 @@ namespace Pelvedor.Controls.AudioPlayback
             // position may differ from the request.
             _extractor.NotDisposed((e) =>
             {
-                e.SeekTo(pos, Android.Media.MediaExtractorSeekTo.ClosestSync);
+                e.SeekTo(pos, global::Android.Media.MediaExtractorSeekTo.ClosestSync);
             });
         }
 

@@ -8,10 +8,10 @@ namespace Pelvedor.Dataconnectors.Photos
     /// </summary>
     class PhotoDataManager : IDataSource
     {
-        private CMS.CMSList listInstance;
+        private CMSList listInstance;
         private ApplicationItem DatasourceFilter;
 
-        public System.Collections.Generic.List<CMS.CMSListContent> Photos
+        public System.Collections.Generic.List<CMSListContent> Photos
         {
             get
             {
@@ -19,14 +19,14 @@ namespace Pelvedor.Dataconnectors.Photos
                 {
                     // Only items with an image id or URL are shown, sorted by Order; copies are
                     // returned so callers cannot change the shared list.
-                    return new System.Collections.Generic.List<CMS.CMSListContent>(from photo in listInstance where !string.IsNullOrEmpty(photo.ImageId) || !string.IsNullOrEmpty(photo.Url) orderby photo.Order select new CMS.CMSListContent(photo));
+                    return new System.Collections.Generic.List<CMSListContent>(from photo in listInstance where !string.IsNullOrEmpty(photo.ImageId) || !string.IsNullOrEmpty(photo.Url) orderby photo.Order select new CMSListContent(photo));
                 }
             }
         }
 
-        public CMS.CMSListContent ActivePhoto { get; set; }
+        public CMSListContent ActivePhoto { get; set; }
 
-        public PhotoDataManager(CMS.CMSList cmsList, ApplicationItem DatasourceFilter)
+        public PhotoDataManager(CMSList cmsList, ApplicationItem DatasourceFilter)
         {
             this.DatasourceFilter = DatasourceFilter;
             if (cmsList == null)
@@ -36,7 +36,7 @@ namespace Pelvedor.Dataconnectors.Photos
                 listInstance = cmsList;
             }
         }
-        public System.Collections.Generic.List<CMS.CMSListContent> ApplyFilter()
+        public System.Collections.Generic.List<CMSListContent> ApplyFilter()
         {
             if (DatasourceFilter == null)
             {
@@ -45,7 +45,7 @@ namespace Pelvedor.Dataconnectors.Photos
             lock (listInstance)
             {
                 // Unlike Photos, this returns the shared instances unfiltered for image or URL.
-                return new System.Collections.Generic.List<CMS.CMSListContent>(from photo in listInstance where photo.ApplicationItemId.Equals(DatasourceFilter.Id) orderby photo.Order select photo);
+                return new System.Collections.Generic.List<CMSListContent>(from photo in listInstance where photo.ApplicationItemId.Equals(DatasourceFilter.Id) orderby photo.Order select photo);
             }
         }
         public event DataSourceUpdateCompletedEventHandler UpdateCompleted;

@@ -4,10 +4,6 @@ using System.Linq;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using Pelvedor.DataModelExtensions;
-using DataModel;
-using Environment;
-using SharedComponentsAndroid;
 using Widgets;
 
 namespace Pelvedor.Widgets.Facebook {

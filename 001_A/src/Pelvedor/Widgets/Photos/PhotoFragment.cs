@@ -6,8 +6,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using AppData.Utils;
-using Pelvedor.Extensions;
 using MitaDex;
 using Pelvedor.Resources;
 using String = System.String;
@@ -155,8 +153,9 @@ namespace Pelvedor.Widgets.Photos
 					}
 
 					ImageView.ImageScaleType = DWImageView.DWScaleType.AutoAdjustHeight;
-					// Devices older than Jelly Bean request the smaller image size.
-					ImageView.RequestSize = Build.VERSION.SdkInt >= BuildVersionCodes.JellyBean ? ImageRequestSize.Medium : ImageRequestSize.Small;
+					// Devices older than Jelly Bean request the smaller image size; the others the server's mobile
+					// size (Medium in an older version of the enum).
+					ImageView.RequestSize = Build.VERSION.SdkInt >= BuildVersionCodes.JellyBean ? ImageRequestSize.Mobile : ImageRequestSize.Small;
 					ImageView.ImageUrl = _imageUrl;
 				}
 

@@ -1,4 +1,5 @@
 using System;
+using A;
 
 namespace Pelvedor.Components.Animation.Transition
 {
@@ -28,7 +29,7 @@ namespace Pelvedor.Components.Animation.Transition
 
         public void Animate(TransitionInfo info)
         {
-            if (info.Direction == Direction.Nothing)
+            if (info.Direction == TransitionDirection.None)
             {
                 return;
             }

@@ -1,3 +1,4 @@
+using A;
 using Pelvedor.Components.Animation.Transition;
 
 namespace Pelvedor.Components.Animation.Transition
@@ -32,7 +33,7 @@ namespace Pelvedor.Components.Animation.Transition
 
         public void Animate(TransitionInfo info)
         {
-            if (info.Direction == Direction.Nothing)
+            if (info.Direction == TransitionDirection.None)
             {
                 return;
             }

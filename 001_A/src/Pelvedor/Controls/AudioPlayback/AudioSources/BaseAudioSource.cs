@@ -207,10 +207,10 @@ namespace Pelvedor.Controls.AudioPlayback.AudioSources {
 
             if (this.ActiveTrack != track) {
                 if (this.ActiveTrack != null)
-                    Analytics.Mark(Analytics.ActionGroups.InApp, Analytics.Actions.ListenMusicStop, label: "Track title: " + this.ActiveTrack.Title + ", External ID: " + this.ActiveTrack.ExternalId);
+                    Analytics.Mark(Analytics.ActionGroups.InApp, Analytics.Actions.ListenMusicStop, extra: "Track title: " + this.ActiveTrack.Title + ", External ID: " + this.ActiveTrack.ExternalId);
 
                 if (track != null)
-                    Analytics.Mark(Analytics.ActionGroups.InApp, Analytics.Actions.ListenMusicStart, label: "Track title: " + track.Title + ", External ID: " + track.ExternalId);
+                    Analytics.Mark(Analytics.ActionGroups.InApp, Analytics.Actions.ListenMusicStart, extra: "Track title: " + track.Title + ", External ID: " + track.ExternalId);
 
                 this.ActiveTrack = track;
                 // A track can come from a different album than the active one. The album is
