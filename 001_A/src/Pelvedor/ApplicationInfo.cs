@@ -248,6 +248,12 @@ namespace Pelvedor
 			get { return ApplicationSetting("OpenAllUrlsInExternalBrowser"); }
 		}
 
+		/// <summary>Push messages by the user's location are on when the app's settings enable them (EnableGeoPush).</summary>
+		internal bool IsGeoBasedPushNotificationEnabled
+		{
+			get { return ApplicationSetting("EnableGeoPush"); }
+		}
+
 		/// <summary>Chat is on when the app has a chat data source.</summary>
 		internal bool IsChatEnabled
 		{

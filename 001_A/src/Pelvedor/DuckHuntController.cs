@@ -40,7 +40,7 @@ namespace Pelvedor
 		/// </summary>
 		protected void StartMonitoringBeaconChanges()
 		{
-			var beaconService = blp.DataObject as Widgets.Miscellaneous.BeaconService;
+			var beaconService = bjl.DataObject as BeaconService;
 
 			if (beaconService != null)
 			{
@@ -62,7 +62,7 @@ namespace Pelvedor
 		/// </summary>
 		protected void StopMonitoringBeaconChanges()
 		{
-			var beaconService = blp.DataObject as Widgets.Miscellaneous.BeaconService;
+			var beaconService = bjl.DataObject as BeaconService;
 
 			if (beaconService != null)
 			{

@@ -11,7 +11,6 @@ namespace Pelvedor
     using global::Android.Views.Animations;
     using global::Android.Widget;
     using Pelvedor.Core.Interfaces;
-    using Appmachine.Portable.UI;
     using Pelvedor.UI;
     using Pelvedor.IoC;
     using Pelvedor.Services;
@@ -165,9 +164,9 @@ namespace Pelvedor
 
             // The header is built only for datasource 3 with a media RSS feed; any other source
             // keeps it hidden.
-            if (this["datasource"].DBInt() == 3 && TaskWithData != null && TaskWithData.DataObject != null)
+            if (this["datasource"].DBInt() == 3 && bjl != null && bjl.DataObject != null)
             {
-                var feed = TaskWithData.DataObject as BaseRssFeed<MediaRssChannel>;
+                var feed = bjl.DataObject as BaseRssFeed<MediaRssChannel>;
                 if (feed != null)
                 {
                     var channel = feed.Channels.FirstOrDefault();

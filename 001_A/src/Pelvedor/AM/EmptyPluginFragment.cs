@@ -7,7 +7,7 @@ namespace Pelvedor.AM
 	/// <summary>
 	/// Plugin page with no content of its own.
 	/// </summary>
-	sealed class EmptyPluginFragment : AMPluginFragment
+	sealed class EmptyPluginFragment : AMFragment
 	{
 		public EmptyPluginFragment()
 		{

@@ -4,7 +4,6 @@ using System.Linq;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using Widgets;
 
 namespace Pelvedor.Widgets.Facebook {
     /// <summary>

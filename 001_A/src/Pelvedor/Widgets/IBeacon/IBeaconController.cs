@@ -36,7 +36,7 @@ namespace Pelvedor.Widgets.IBeacon
         /// </summary>
         protected virtual void StartMonitoringBeaconChanges()
         {
-            var beaconService = blp.DataObject as BeaconService;
+            var beaconService = bjl.DataObject as BeaconService;
             if (beaconService != null)
             {
                 beaconService.OnUpdated += HandleOnUpdated;
@@ -55,7 +55,7 @@ namespace Pelvedor.Widgets.IBeacon
         /// </summary>
         protected virtual void StopMonitoringBeaconChanges()
         {
-            var beaconService = blp.DataObject as BeaconService;
+            var beaconService = bjl.DataObject as BeaconService;
             if (beaconService != null)
             {
                 beaconService.OnUpdated -= HandleOnUpdated;
