@@ -96,6 +96,36 @@ namespace Pelvedor
             return field == null ? null : field.Name;
         }
 
+        /// <summary>
+        /// As above, and when no field of this list matches, through the lists it relates to (RelatedCmsLists), at
+        /// most maxDepth relations deep; a match there is named by the path of relation columns to it, e.g. "Place.Lat".
+        /// </summary>
+        public string GetPathForFieldWithExpression(Func<AMDataField, bool> expression, int maxDepth)
+        {
+            var own = GetPathForFieldWithExpression(expression);
+            if (own != null || maxDepth <= 0 || RelatedCmsLists == null)
+            {
+                return own;
+            }
+
+            foreach (var relation in RelatedCmsLists)
+            {
+                var foreign = relation.ForeignCMSList;
+                if (foreign == null || foreign == this || relation.LocalColumn == null)
+                {
+                    continue;
+                }
+
+                var path = foreign.GetPathForFieldWithExpression(expression, maxDepth - 1);
+                if (path != null)
+                {
+                    return relation.LocalColumn.Name + "." + path;
+                }
+            }
+
+            return null;
+        }
+
         #region Scripting functions
 
         [Obfuscation(Exclude = true)]

@@ -1153,7 +1153,7 @@ namespace Pelvedor
             return parent.Children.Where(child => !child.IsClientOnly && child.ControllerType != null).ToList();
         }
 
-        internal static ApplicationItem FindParentOfWidgetType(ApplicationItem instance, string widgetId, bool onlyServerItems = false)
+        internal static ApplicationItem FindParentOfWidgetType(this ApplicationItem instance, string widgetId, bool onlyServerItems = false)
         {
             Arg.NotNull("instance", instance);
             Arg.NotNullOrWhiteSpace("widgetId", widgetId);
