@@ -1172,6 +1172,38 @@ namespace Pelvedor
 
 		#endregion
 
+		#region Seek bars
+
+		/// <summary>
+		/// The bar's track from two pictures: the background under the progress, as one layer drawable whose layers carry
+		/// the platform's background and progress ids, so that the bar shows the progress up to its value.
+		/// </summary>
+		internal static void SetProgressDrawable(this ProgressBar self, Drawable progress, Drawable background)
+		{
+			if (MemoryUtils.IsDestroyed(self) || progress == null || background == null)
+				return;
+			var layers = new LayerDrawable(new[] { background, progress });
+			layers.SetId(0, global::Android.Resource.Id.Background);
+			layers.SetId(1, global::Android.Resource.Id.Progress);
+			self.SetProgressDrawable(layers);
+		}
+
+		/// <summary>
+		/// The thumb picture at the size given in pixels (a bitmap is scaled to it; another drawable gets it as bounds).
+		/// </summary>
+		internal static void SetThumb(this AbsSeekBar self, Drawable thumb, int width, int height)
+		{
+			if (MemoryUtils.IsDestroyed(self) || thumb == null)
+				return;
+			var bitmap = (thumb as BitmapDrawable)?.Bitmap;
+			if (bitmap != null && width > 0 && height > 0)
+				thumb = new BitmapDrawable(self.Resources, Bitmap.CreateScaledBitmap(bitmap, width, height, true));
+			thumb.SetBounds(0, 0, width, height);
+			self.SetThumb(thumb);
+		}
+
+		#endregion
+
 		#region Pagers
 
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<global::Android.Support.V4.View.ViewPager, object> scrollDurations =

@@ -24,6 +24,7 @@ namespace Android
 			public const int Background = 16908288;
 			public const int Content = 16908290;
 			public const int Empty = 16908292;
+			public const int Progress = 16908301;
 			public const int Tabhost = 16908306;
 			public const int Text1 = 16908308;
 			public const int Home = 16908332;
