@@ -747,6 +747,16 @@ namespace Pelvedor
 			self.NotDestroyed(v => v.TranslationY = value);
 		}
 
+		internal static float Get_Alpha(this View self)
+		{
+			return MemoryUtils.IsDestroyed(self) ? 0f : self.Alpha;
+		}
+
+		internal static void Set_Alpha(this View self, float value)
+		{
+			self.NotDestroyed(v => v.Alpha = value);
+		}
+
 		#endregion
 
 		#region Text
@@ -807,6 +817,12 @@ namespace Pelvedor
 		internal static TView SetFormattedText<TView>(this TView self, string html, bool visibleIfTextEmpty = false) where TView : TextView
 		{
 			return SetHtmlOrHide(self, html, visibleIfTextEmpty);
+		}
+
+		// Another version's name: with showWhenStringNotNullOrEmpty, empty text hides the view; without, it stays shown.
+		internal static TView SetHtmlText<TView>(this TView self, string html, bool showWhenStringNotNullOrEmpty = false) where TView : TextView
+		{
+			return SetHtmlOrHide(self, html, !showWhenStringNotNullOrEmpty);
 		}
 
 		/// <summary>
@@ -1137,6 +1153,12 @@ namespace Pelvedor
 			transaction.CommitAllowingStateLoss();
 		}
 
+		// A child fragment of the parent fragment (shown with DisplayAt(parent, ...)), through the parent's child manager.
+		internal static void Destroy(this global::Android.Support.V4.App.Fragment fragment, global::Android.Support.V4.App.Fragment parent, int animationIn = -1, int animationOut = -1)
+		{
+			Destroy(fragment, animationIn, animationOut, parent?.ChildFragmentManager);
+		}
+
 		/// <summary>
 		/// Detaches the fragment (its view goes, the manager keeps it to attach again) through the
 		/// fragment manager (its own when none is given), with the animations (resource ids; -1: none).
@@ -1156,6 +1178,38 @@ namespace Pelvedor
 		internal static TFragment DisplayAt<TFragment>(this TFragment fragment, global::Android.Support.V4.App.FragmentActivity activity, int containerId, int animationIn = -1, int animationOut = -1, bool addToBackStack = false, string tag = null) where TFragment : global::Android.Support.V4.App.Fragment
 		{
 			return DisplayAt(fragment, containerId, activity.SupportFragmentManager, animationIn, animationOut, addToBackStack, tag);
+		}
+
+		#endregion
+
+		#region Seek bars
+
+		/// <summary>
+		/// The bar's track from two pictures: the background under the progress, as one layer drawable whose layers carry
+		/// the platform's background and progress ids, so that the bar shows the progress up to its value.
+		/// </summary>
+		internal static void SetProgressDrawable(this ProgressBar self, Drawable progress, Drawable background)
+		{
+			if (MemoryUtils.IsDestroyed(self) || progress == null || background == null)
+				return;
+			var layers = new LayerDrawable(new[] { background, progress });
+			layers.SetId(0, global::Android.Resource.Id.Background);
+			layers.SetId(1, global::Android.Resource.Id.Progress);
+			self.SetProgressDrawable(layers);
+		}
+
+		/// <summary>
+		/// The thumb picture at the size given in pixels (a bitmap is scaled to it; another drawable gets it as bounds).
+		/// </summary>
+		internal static void SetThumb(this AbsSeekBar self, Drawable thumb, int width, int height)
+		{
+			if (MemoryUtils.IsDestroyed(self) || thumb == null)
+				return;
+			var bitmap = (thumb as BitmapDrawable)?.Bitmap;
+			if (bitmap != null && width > 0 && height > 0)
+				thumb = new BitmapDrawable(self.Resources, Bitmap.CreateScaledBitmap(bitmap, width, height, true));
+			thumb.SetBounds(0, 0, width, height);
+			self.SetThumb(thumb);
 		}
 
 		#endregion
