@@ -205,11 +205,11 @@ namespace A
 	{
 		private   Dictionary<string, RFA>   choices;
 
-		private   SLJ   dialogs;
+		private   Pelvedor.Services.IMessageService   dialogs;
 
 		public PBA(System.Xml.Linq.XElement element) : base(element)
 		{
-			dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<SLJ>();
+			dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IMessageService>();
 
 			if (element.Elements().Count() == 0)
 			{
@@ -242,12 +242,12 @@ namespace A
 		{
 			// Keys are localized only for display. The chosen action is found by index, not by
 			// text.
-			if (choices != null) dialogs.J(IVA.AA(results, "Title"), IVA.AA(results, "Image"), delegate(int index) { RunChoice(index, scope, callback); }, choices.Keys.Select(Localized).ToArray());
+			if (choices != null) dialogs.ShowMessage(IVA.AA(results, "Title"), IVA.AA(results, "Image"), delegate(int index) { RunChoice(index, scope, callback); }, choices.Keys.Select(Localized).ToArray());
 		}
 
 		static string GetTitle(XElement element)
 		{
-			var   title = HMA.T(element, "title", null, false);
+			var   title = Pelvedor.XmlHelper.GetAttributeValue(element, "title", null, false);
 			if (title == null) title = element.Name.LocalName;
 
 			return title;

@@ -84,15 +84,15 @@ namespace A
             {
                 // A null target still takes the UJ path on the application rather than being
                 // ignored.
-                application.UJ();
+                application.GoHome();
                 return;
             }
-            Guid currentControllerId = GTA.IJ.cf_;
+            Guid currentControllerId = Pelvedor.AppData.CurrentItem.ServerIdWithoutParent;
             // On phones, a target whose AMA.J list already contains the current controller goes
             // through TJ instead of a plain navigation.
-            if (!GTA.IsTablet && AMA.J(target, false).Any(controller => Equals(controller.cf_, currentControllerId)))
+            if (!GTA.IsTablet && target.GetChildren(false).Any(controller => Equals(controller.ServerIdWithoutParent, currentControllerId)))
             {
-                application.TJ(target);
+                application.Goto(target);
                 return;
             }
             application.Navigate(target);
@@ -125,7 +125,7 @@ namespace A
 				if (body == null) {
 					body = string.Empty;
 				}
-				application2.Email (recipient, subject, HMA.T (body), WWA.amu (args [3]));
+				application2.Email (recipient, subject, body.HtmlDecode (), WWA.amu (args [3]));
 			}), new string[] { BIN.N(83445), BIN.N(141019), BIN.N(91059), BIN.N(141043) })));
 			KBA.factories.Add (BIN.N(479863), new Func<XElement, RFA> (KBA.CreateNavigateAction));
 			KBA.factories.Add (BIN.N(270742), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.Call (WWA.amu (args [0]))), new string[] { BIN.N(595673) })));
@@ -282,7 +282,7 @@ namespace A
 		
 		private static void Share (object[] args)
 		{
-			GTA.ITA.X.Share (WWA.amu (args [0]), WWA.amu (args [1]), WWA.amu (args [2]));
+			Pelvedor.AppData.Services.IShareService.Share (WWA.amu (args [0]), WWA.amu (args [1]), WWA.amu (args [2]));
 		}
 	}
 }

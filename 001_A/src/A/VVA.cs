@@ -32,7 +32,7 @@ namespace A
 
 			// The name lookup ignores case. If the name is missing or matches nothing, message
 			// stays null and PA does nothing.
-			message = GTA.MitaDex.NA.WL(Name, StringComparison.OrdinalIgnoreCase);
+			message = GTA.MitaDex.NA.GetWebserviceByName(Name, StringComparison.OrdinalIgnoreCase);
 			if (message == null)
 			{
 				KBA.R("Unkown MessageBox Action '{0}'.", Name);
@@ -79,7 +79,7 @@ namespace A
 								screen.HideActivityIndicator();
 								// The screen is reset only when the message type is not KA and KL
 								// is set. KA messages never showed the indicator.
-								if (message.WL != MesterType.KA && message.KL) screen.Reset();
+								if (message.WL != Pelvedor.Environment.DataProviderMethod.GET && message.KL) screen.Reset();
 							});
 					   YI.XJ(delegate { OnSuccess(scope, callback); });
 				   };
@@ -95,8 +95,8 @@ namespace A
 			alertHandler = delegate (object sender, EventArgs e)
 				   {
 					   UnwireEvents(message);
-					   var   dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<SLJ>();
-					   dialogs.J(GTA.MitaDex.NA.Name, TCA.O["OK"]);
+					   var   dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IMessageService>();
+					   dialogs.ShowMessage(GTA.MitaDex.NA.Name, TCA.O["OK"]);
 					   YI.XJ(delegate { if (screen != null) screen.HideActivityIndicator(); });
 				   };
 
@@ -105,7 +105,7 @@ namespace A
 			message.ZA += cancelledHandler;
 			message.UA += alertHandler;
 
-			if (screen != null && message.WL != MesterType.KA) YI.XJ(delegate { screen.ShowActivityIndicator();	});
+			if (screen != null && message.WL != Pelvedor.Environment.DataProviderMethod.GET) YI.XJ(delegate { screen.ShowActivityIndicator();	});
 
 			// Handlers are attached before execution so no outcome event is missed. With begin
 			// steps, the message executes only once those steps call back.

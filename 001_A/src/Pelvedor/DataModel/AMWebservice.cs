@@ -25,7 +25,7 @@ using Pelvedor.Services;
 namespace Pelvedor.DataModel
 {
 	[DebuggerDisplay("{Name} ({HttpMethod} {BodyContentType} {Url})")]
-	internal class AMWebservice : IDisposable, IScriptableProperties
+	internal partial class AMWebservice : IDisposable, IScriptableProperties
 	{
 		#region Constants
 

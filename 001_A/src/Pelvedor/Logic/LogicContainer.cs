@@ -485,7 +485,7 @@ namespace Pelvedor.Logic
                 screenProxy = screenVariable.Value as ScreenProxy;
             }
 
-            scope = new ScriptablePropertiesScope(scope, webService);
+            scope = new A.ScriptablePropertiesScope(scope, webService);
 
             // make sure we do not handle old events for previous execution
             UnwireWebservice(webService);
@@ -502,7 +502,7 @@ namespace Pelvedor.Logic
 
                         // Inputs are cleared only after a successful non-GET call that asks for
                         // it.
-                        if (webService.HttpMethod != AMHttpMethod.Get)
+                        if (webService.HttpMethod != Environment.DataProviderMethod.GET)
                         {
                             if (webService.ClearInputAfterSuccess)
                             {
@@ -572,7 +572,7 @@ namespace Pelvedor.Logic
             webService.OnInvalidInputParameters += _onInvalidParameters;
 
             // The indicator is shown only for non-GET calls, matching the hide logic.
-            if (screenProxy != null && webService.HttpMethod != AMHttpMethod.Get)
+            if (screenProxy != null && webService.HttpMethod != Environment.DataProviderMethod.GET)
             {
                 UIManager.Execute(() => 
                 {

@@ -5,7 +5,7 @@ namespace Pelvedor.Scripting
 	/// which opens an item as a new screen (where Goto goes back to it).
 	/// </summary>
 	[Preserve(AllMembers = true)]
-	internal sealed class Application : AppCommands
+	internal sealed partial class Application : AppCommands
 	{
 		internal void Navigate(ApplicationItem item)
 		{

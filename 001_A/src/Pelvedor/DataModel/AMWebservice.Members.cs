@@ -1,0 +1,46 @@
+using System;
+
+namespace Pelvedor.DataModel
+{
+	/// <summary>
+	/// The web service's events and properties under the names that copies of the framework in A/ give them (LPA is
+	/// this class there): GA is OnSuccess, FA OnFailure, ZA OnCancelled, UA OnInvalidInputParameters, WL the
+	/// HttpMethod and KL ClearInputAfterSuccess.
+	/// </summary>
+	internal partial class AMWebservice
+	{
+		internal event EventHandler<AMWebserviceOnSuccessEventArgs> GA
+		{
+			add { OnSuccess += value; }
+			remove { OnSuccess -= value; }
+		}
+
+		internal event EventHandler<AMWebserviceOnFailedEventArgs> FA
+		{
+			add { OnFailure += value; }
+			remove { OnFailure -= value; }
+		}
+
+		internal event EventHandler ZA
+		{
+			add { OnCancelled += value; }
+			remove { OnCancelled -= value; }
+		}
+
+		internal event EventHandler UA
+		{
+			add { OnInvalidInputParameters += value; }
+			remove { OnInvalidInputParameters -= value; }
+		}
+
+		internal Environment.DataProviderMethod WL
+		{
+			get { return HttpMethod; }
+		}
+
+		internal bool KL
+		{
+			get { return ClearInputAfterSuccess; }
+		}
+	}
+}
