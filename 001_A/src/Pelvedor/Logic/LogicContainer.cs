@@ -486,7 +486,7 @@ namespace Pelvedor.Logic
                 screenProxy = screenVariable.Value as ScreenProxy;
             }
 
-            scope = new ScriptablePropertiesScope(scope, webService);
+            scope = new A.ScriptablePropertiesScope(scope, webService);
 
             // make sure we do not handle old events for previous execution
             UnwireWebservice(webService);
