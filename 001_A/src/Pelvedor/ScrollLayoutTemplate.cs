@@ -44,6 +44,13 @@ namespace Pelvedor
 			BuildTemplate();
 		}
 
+		public override void OnDestroyView()
+		{
+			// WidgetBase disposes the template with the view; a new view builds it again.
+			templateBuilt = false;
+			base.OnDestroyView();
+		}
+
 		void BuildTemplate()
 		{
 			// WidgetBase calls AMSetupControls after Initialize; the template is built only once.
