@@ -321,7 +321,7 @@ namespace Pelvedor
 		}
 
 		/// <summary>
-		/// Fills the owner's fields and properties marked [BindView(id)] with the views of those ids
+		/// Fills the owner's fields and properties marked [BindView(id)] (properties also [AMLayoutID(id)]) with the views of those ids
 		/// under the view (the owner's own View when none is given); a view that is missing or of
 		/// another type leaves the member as it was.
 		/// </summary>
@@ -342,7 +342,9 @@ namespace Pelvedor
 				foreach (var property in type.GetProperties(flags))
 				{
 					var bind = (BindViewAttribute)Attribute.GetCustomAttribute(property, typeof(BindViewAttribute));
-					var found = bind == null || !property.CanWrite ? null : view.FindViewById(bind.ViewId);
+					var layoutId = (Pelvedor.UI.AMLayoutIDAttribute)Attribute.GetCustomAttribute(property, typeof(Pelvedor.UI.AMLayoutIDAttribute));
+					var viewId = bind != null ? bind.ViewId : layoutId != null ? layoutId.ResourceID : 0;
+					var found = viewId == 0 || !property.CanWrite ? null : view.FindViewById(viewId);
 					if (found != null && property.PropertyType.IsInstanceOfType(found))
 						property.SetValue(owner, found);
 				}
