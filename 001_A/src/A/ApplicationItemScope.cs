@@ -36,7 +36,7 @@ namespace A {
             }
 
             {
-                XGT applicationItem = application.DP(name, activeItem);
+                XGT applicationItem = application.FindByVariableName(name, activeItem);
                 if (applicationItem != null) {
                     // For this widget kind the item is swapped for the application item whose
                     // custom block definition has the same id, and then, if possible, for the item

@@ -16,7 +16,7 @@ namespace A
 		internal static T GetAttribute<T>(this Object value) where T : Attribute
 		{
 			PEL.Q(OJK.N(38217), value);
-			return value.GetAttribute<T>(false);
+			return GetAttribute<T>(value, false);
 		}
 
 		internal static T GetAttribute<T>(this Object value, Boolean inherit) where T : Attribute

@@ -8,7 +8,7 @@ using System.IO;
 namespace A {
 	static class EZL {
 		internal static String Q(this XElement element, String path) {
-			return element.Q(path, (String)null);
+			return Q(element, path, (String)null);
 		}
 		/// <summary>
 		/// Follows a chain of child element names; any missing step yields defaultValue, while a

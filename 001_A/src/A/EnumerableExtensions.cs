@@ -165,7 +165,7 @@ namespace A
                 // nodes and their subtrees are left out.
                 if (child.Parent == this.Root)
                 {
-                    this.Result.AddRange(child.Flatten(false));
+                    this.Result.AddRange(EnumerableExtensions.Flatten(child, false));
                 }
             }
         }

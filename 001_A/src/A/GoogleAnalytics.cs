@@ -36,7 +36,7 @@ namespace A
             // Saved state is four semicolon-separated fields: visitor id, first visit, previous
             // visit and session count. Fewer than four fields (including an empty or missing
             // entry) leaves all of them at zero.
-            string[] state = MOL.YL(str, string.Empty).Split(';', StringSplitOptions.None);
+            string[] state = MOL.GetValue(str, string.Empty).Split(';', StringSplitOptions.None);
             if (state.Length > 3)
             {
                 // A field that fails to parse becomes zero, which the tracker treats as "not yet
@@ -80,7 +80,7 @@ namespace A
         {
             if (field == null) return;
             // Written in the same four-field order that T reads back.
-            MOL.ML(str, string.Format(OJK.N(136707), field.VisitorID, field.FirstVisit, field.PrevVisit, field.SessionCount));
+            MOL.SetValue(str, string.Format(OJK.N(136707), field.VisitorID, field.FirstVisit, field.PrevVisit, field.SessionCount));
         }
 
         public void J()

@@ -55,7 +55,7 @@ namespace A
             {
 
                 // This lock flag swaps in a fixed type regardless of the controller type.
-                if (item.ContentLock.bi_)
+                if (item.ContentLock.IsLocked)
                 {
                     type = IMI.U(Guid.Parse(MBZ.I(108812)));
                 }

@@ -157,7 +157,7 @@ namespace A
 	/// Like YVA, but "model" and "parent" (any case) come from the screen's DataList and
 	/// SelectedItem when a screen is present. Other names match result keys ignoring case.
 	/// </summary>
-	sealed class XVA : IVA
+	sealed partial class XVA : IVA
 	{
 		private   string[]          parameterNames;
 		private   Action<object[]>  receiver;

@@ -47,7 +47,7 @@ namespace A
 
                 DateTime? endDate;
                 // Also reports whether the end value carries a time.
-                endDate = VDI.Q(content, out hasEndTime);
+                endDate = EVHelper.EndDate(content, out hasEndTime);
                 if (endDate.HasValue)
                     end = endDate.Value;
 

@@ -57,6 +57,11 @@ namespace A
 			return value.DBDouble();
 		}
 
+		internal static DateTime? aew(object value)
+		{
+			return value.DBDateTimeNull();
+		}
+
 		internal static object X(DataRow row, params string[] fields)
 		{
 			return Global.FirstField(row, fields);
