@@ -24,11 +24,11 @@ namespace A
         /// </summary>
         void Recommend(SAQ list, System.EventHandler<ESJ> completed);
         void Recommend(Pelvedor.CMSListContent content, System.EventHandler<ESJ> completed);
-        void Recommend(VAQ item, System.EventHandler<ESJ> completed);
+        void Recommend(Pelvedor.ApplicationItem item, System.EventHandler<ESJ> completed);
         bool CanComment();
         void Comment(SAQ list, string comment, System.EventHandler<ESJ> completed);
         void Comment(Pelvedor.CMSListContent content, string comment, System.EventHandler<ESJ> completed);
-        void Comment(VAQ item, string comment, System.EventHandler<ESJ> completed);
+        void Comment(Pelvedor.ApplicationItem item, string comment, System.EventHandler<ESJ> completed);
         bool CanShareContent();
     }
 }

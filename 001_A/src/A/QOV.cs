@@ -9,9 +9,9 @@ namespace A {
 
     NXI SV { get;}
 
-    GXI GV { get;}
+    Pelvedor.DWTrack GV { get;}
 
-    GXI FV { get;}
+    Pelvedor.DWTrack FV { get;}
 
     string SB { get;}
 
@@ -33,7 +33,7 @@ namespace A {
     /// <summary>
     /// Overload of HV that also takes a POV.
     /// </summary>
-    void HV(GXI I,POV V);
+    void HV(Pelvedor.DWTrack I,POV V);
     void VB();
     void BB();
     void CV();

@@ -15,6 +15,6 @@ namespace A
 		/// <summary>
 		/// C is an out parameter, so implementations must assign it on every path.
 		/// </summary>
-		void G(Pelvedor.ApplicationInfo T, out MLC C);
+		void G(Pelvedor.ApplicationInfo T, out Pelvedor.DataModel.AMDeploymentInfo C);
 	}
 }
