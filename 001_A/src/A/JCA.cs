@@ -8,7 +8,7 @@ namespace A
 	/// </summary>
 	internal interface JCA
 	{
-		ZTH Request { get; set; }
+		Pelvedor.NetworkRequest Request { get; set; }
 		object DataObject { get; set; }
 		bool CanRefresh { get; }
 		DateTime IP { get; }
