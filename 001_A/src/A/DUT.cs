@@ -31,8 +31,8 @@ namespace A
 			get;
 			set;
 		}
-		event EventHandler<IUT> V;
-		event EventHandler<MUT> J;
+		event EventHandler<Pelvedor.Services.ApplicationChangedEventArgs> V;
+		event EventHandler<Pelvedor.Services.ApplicationItemChangedEventArgs> J;
 		bool D(string H);
 		void BH(EUT H);
 		/// <summary>
