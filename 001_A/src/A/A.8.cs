@@ -397,7 +397,7 @@ namespace A
 {
 	internal sealed class HPI<U>:A.TFI<U,string>
 	{
-		public HPI(NetworkRequest request,SHU<string,string> source,EIU authenticator):base(request,source,null,null,null)
+		public HPI(NetworkRequest request,UrlCache<string,string> source,EIU authenticator):base(request,source,null,null,null)
 		{
 			this.authenticator=authenticator;
 		}
@@ -422,7 +422,7 @@ namespace A
 			// The load is still repeated after the callback.
 			if(!force)
 			{
-				if(Cache.T(Request)>DateTime.MinValue)
+				if(Cache.DataAge(Request)>DateTime.MinValue)
 				{
 					base.AY(force);
 				}
@@ -583,7 +583,7 @@ namespace A
 		{
 			// The response is read as raw text. Entries are cached for one hour, which is the
 			// TimeSpan of 1,0,0.
-			RX=new SHU<string,string>(25,"https://picasaweb.google.com/data/feed/api/user/{0}/album/{1}?alt=json&{2}","",(stream=>
+			RX=new UrlCache<string,string>(25,"https://picasaweb.google.com/data/feed/api/user/{0}/album/{1}?alt=json&{2}","",(stream=>
 			{
 				using(var reader=new StreamReader(stream))
 					return reader.ReadToEnd();
@@ -600,7 +600,7 @@ namespace A
 		{
 			return new AXI(settings[WEB.U(135650)],settings[WEB.U(221602)],settings[WEB.U(499408)]);
 		}
-		internal static SHU<string,string> RX;
+		internal static UrlCache<string,string> RX;
 	}
 }
 namespace A

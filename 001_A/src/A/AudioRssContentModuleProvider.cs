@@ -9,7 +9,7 @@ namespace A
 		/// <summary>
 		/// Shared across instances: entries keyed by the request URL's hash and kept for one hour.
 		/// </summary>
-		internal static SHU<string, string> FeedCache = new SHU<string, string>(10, WEB.U(566208), string.Empty, (request) => {
+		internal static UrlCache<string, string> FeedCache = new UrlCache<string, string>(10, WEB.U(566208), string.Empty, (request) => {
 			return ((object)request.Url).GetHashCode().ToString();
 		}, new TimeSpan(1, 0, 0), 8, null);
 		public AudioRssContentModuleProvider ()
@@ -31,7 +31,7 @@ namespace A
 			if (ZGI.R(YVI(config), out url, false, true))
 			{
 				NetworkRequest request = new NetworkRequest(url, url.GetHashCode().ToString(), WEB.U(566177), null, null);
-				SHU<string, string> cache = AudioRssContentModuleProvider.FeedCache;
+				UrlCache<string, string> cache = AudioRssContentModuleProvider.FeedCache;
 				// The downloaded stream is read as text and the reader is disposed even if reading
 				// throws.
 				return new DFI<BaseRssFeed<MediaRssChannel>, string, string>(request, cache, (MemoryStream stream) => {

@@ -189,11 +189,11 @@ namespace A
 			if (markup == null)
 				return null;
 
-			BML widget = HI.D (markup, null, ((OO)this).Theme, null);
+			BML widget = HI.BuildView(markup, null, ((OO)this).Theme, null);
 			if (widget == null)
 				return null;
 
-			widget.V (null, false);
+			widget.DataBind (null, false);
 
 			return widget;
 		}
@@ -336,7 +336,7 @@ namespace A
 			if (string.IsNullOrEmpty (this [OJK.N (62392)]))
 				return;
 
-			QML markup = BML.QL (OJK.N (236420));
+			QML markup = BML.LoadDefinition(OJK.N (236420));
 
 			// Add it to the element.
 			AddTemplateWidget (markup);
@@ -349,7 +349,7 @@ namespace A
 		{
 			decimal total = GetTotalPrice (FilteredItems);
 
-			QML markup = BML.QL (string.Format (_summaryMarkup, SSL.N (total.ToString (OJK.N (193211))), (FilteredItems.Count >= 1).ToString (), UG.N (UG.N (((OO)this).YIN.C [OJK.N (25110)], 0.2f), true, false), UG.N (UG.N (((OO)this).YIN.SubscriptColor, 0.4f), true, false)));
+			QML markup = BML.LoadDefinition(string.Format (_summaryMarkup, SSL.N (total.ToString (OJK.N (193211))), (FilteredItems.Count >= 1).ToString (), UG.N (UG.N (((OO)this).YIN.C [OJK.N (25110)], 0.2f), true, false), UG.N (UG.N (((OO)this).YIN.SubscriptColor, 0.4f), true, false)));
 
 			// Add it to the element.
 			AddSummaryWidget (markup);

@@ -33,23 +33,23 @@ namespace A // Pelvedor
 
                     return
                                 (!useAlternateFormat)
-                                    ? QHT.O(v)
-                                    : QHT.GJ(v)
+                                    ? NDL.O(v)
+                                    : NDL.Z(v)
                         ;
                 }
 
 
                 return
                             (!useAlternateFormat)
-                                ? QHT.O(date)
-                                : QHT.GJ(date)
+                                ? NDL.O(date)
+                                : NDL.Z(date)
                     ;
             }
 
             return
                         (!useAlternateFormat)
-                            ? QHT.O(date)
-                            : QHT.GJ(date)
+                            ? NDL.O(date)
+                            : NDL.Z(date)
                 ;
         }
 

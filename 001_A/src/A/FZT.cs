@@ -25,7 +25,7 @@ namespace A
 
                 if (content.ExtraFields.Keys.Contains(BWU.J(465377)))
                 {
-                    DateTime? startTime = DCT.anl(content[BWU.J(465377)]);
+                    DateTime? startTime = global::MitaDex.Global.DBDateTimeNull(content[BWU.J(465377)]);
                     if (startTime.HasValue && startTime.Value.Date != DateTime.MinValue.Date)
                     {
                         hasStartTime = true;
@@ -50,11 +50,11 @@ namespace A
 
                     if (hasStartTime)
                     {
-                        builder.Append(QHT.GJ(start));
+                        builder.Append(NDL.Z(start));
                     }
                     else
                     {
-                        builder.Append(QHT.O(start));
+                        builder.Append(NDL.O(start));
                     }
 
                     if (end.Date != DateTime.MinValue)
@@ -65,18 +65,18 @@ namespace A
                         {
                             if (showEndTime)
                             {
-                                builder.Append(BWU.J(465394) + QHT.Y(end));
+                                builder.Append(BWU.J(465394) + NDL.R(end));
                             }
                         }
                         else
                         {
                             if (showEndTime)
                             {
-                                builder.Append(BWU.J(465394) + QHT.GJ(end));
+                                builder.Append(BWU.J(465394) + NDL.Z(end));
                             }
                             else
                             {
-                                builder.Append(BWU.J(465394) + QHT.O(end));
+                                builder.Append(BWU.J(465394) + NDL.O(end));
                             }
                         }
                     }

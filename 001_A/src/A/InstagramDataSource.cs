@@ -19,7 +19,7 @@ namespace A
 		/// Both queues are built the same way: the response body is read whole as text, and entries
 		/// keep for one hour.
 		/// </summary>
-		public SHU<string, string> InstagramRequestQueue = new SHU<string, string> (DefaultImagesCountPerRequest, WEB.U (568347), String.Empty,
+		public UrlCache<string, string> InstagramRequestQueue = new UrlCache<string, string> (DefaultImagesCountPerRequest, WEB.U (568347), String.Empty,
 			delegate(MemoryStream stream) {
 				using (var reader = new StreamReader (stream)) {
 					return reader.ReadToEnd ();
@@ -27,7 +27,7 @@ namespace A
 			},
 			TimeSpan.FromHours (1), 8, null);
 		
-		public SHU<string, string> InstagramUserRequestQueue = new SHU<string, string> (DefaultImagesCountPerRequest, WEB.U (568376), String.Empty,
+		public UrlCache<string, string> InstagramUserRequestQueue = new UrlCache<string, string> (DefaultImagesCountPerRequest, WEB.U (568376), String.Empty,
 			delegate(MemoryStream stream) {
 				using (var reader = new StreamReader (stream)) {
 					return reader.ReadToEnd ();
@@ -337,7 +337,7 @@ namespace A
 			{
 				// Looks up the value on the shared queue of the registered instance, not on this
 				// handler's owner.
-				handler (InstagramDataSource.TheOne.InstagramRequestQueue.T (input, null));
+				handler (InstagramDataSource.TheOne.InstagramRequestQueue.GetData (input, null));
 			}
 
 			internal delegate void ResultHandler (string input);

@@ -5,7 +5,7 @@ namespace A
 	sealed class InstagramRequest<U> : TFI<U, string>
 	{
 		ZRB dataProvider;
-		public InstagramRequest (Pelvedor.NetworkRequest request, SHU<string, string> queue, ZRB dataProvider) : base (request, queue, null, null, null)
+		public InstagramRequest (Pelvedor.NetworkRequest request, Pelvedor.UrlCache<string, string> queue, ZRB dataProvider) : base (request, queue, null, null, null)
 		{
 			DataProvider = dataProvider;	
 		}
@@ -37,7 +37,7 @@ namespace A
 				
 			// A user-initiated refresh skips the cached copy and waits for fresh data.
 			if (!userInitiatedRequest) {
-				if (Cache.T ((LHU)Request) > DateTime.MinValue) {
+				if (Cache.DataAge ((LHU)Request) > DateTime.MinValue) {
 					base.AY (userInitiatedRequest);
 				}
 			}

@@ -52,7 +52,7 @@ namespace A
         protected override void G()
         {
             Pelvedor.Scripting.ControlProxy proxy;
-            Layout.V.TryGetValue("titleLabel", out proxy);
+            Layout.Controls.TryGetValue("titleLabel", out proxy);
             base.G();
         }
 

@@ -13,8 +13,8 @@ namespace A
 		/// Shared string cache of 25 entries. Its loader reads each stream to the end as text, and
 		/// the TimeSpan passed is five minutes.
 		/// </summary>
-		internal static SHU<string, string> RX =
-			new SHU<string, string>(25, WEB.U(135613), string.Empty,
+		internal static Pelvedor.UrlCache<string, string> RX =
+			new Pelvedor.UrlCache<string, string>(25, WEB.U(135613), string.Empty,
 				delegate(System.IO.MemoryStream stream){ using(var reader =
 				new System.IO.StreamReader(stream)) return reader.ReadToEnd(); },
 				new System.TimeSpan(0, 5, 0), 8, null);

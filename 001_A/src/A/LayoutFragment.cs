@@ -60,7 +60,7 @@ namespace A
                 this.content = value;
                 if (this.Layout != null)
                 {
-                    this.Layout.V(value, false);
+                    this.Layout.DataBind(value, false);
                 }
             }
         }
@@ -83,11 +83,11 @@ namespace A
 
             if (this.Layout == null)
             {
-                this.Layout = HI.D(BML.QL(this.Template), base.Activity, null, this.Style, this);
+                this.Layout = HI.BuildView(BML.LoadDefinition(this.Template), base.Activity, null, this.Style, this);
             }
 
             // Runs on every attach, because content set while no layout existed was never shown.
-            this.Layout.V(this.Content, false);
+            this.Layout.DataBind(this.Content, false);
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -96,7 +96,7 @@ namespace A
             // OnCreateView.
             var view = this.Layout.VisualRoot;
             // The root is detached from any earlier parent so the new container can take it.
-            return AndroidExtensions.RemoveFromParent<View>(view);
+            return global::Pelvedor.AndroidExtensions.RemoveFromParent<View>(view);
         }
 
         public override void OnDestroyView()

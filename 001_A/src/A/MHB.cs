@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 
+using AMSize = Pelvedor.AMSize;
+
 namespace A
 {
 	internal sealed class MHB

@@ -666,13 +666,13 @@ namespace A {
         static TokenWSItem()
         {
             // One request queue is shared by all instances, with a 60-second timeout per request.
-            _tokenRequests = new MXU<string, string>(string.Empty, new ZXU<string, string>(DecodeResponse), (YXU<string, string>)null, Path.Combine(RHI.Current.BaseDir, WEB.U(251948))) {
+            _tokenRequests = new Cache<string, string>(string.Empty, new DynamicConvertorDelegate<string, string>(DecodeResponse), (DynamicFromFileDelegate<string, string>)null, Path.Combine(RHI.Current.BaseDir, WEB.U(251948))) {
                 Timeout = new TimeSpan(0, 0, 60)
             };
             _lastRequestTime = DateTime.MinValue;
         }
 
-        private static MXU<string, string> _tokenRequests;
+        private static Cache<string, string> _tokenRequests;
         private static DateTime _lastRequestTime;
 
         public TokenWSItem(CLI source) : base(source) {
@@ -703,7 +703,7 @@ namespace A {
         /// On success the stored response is parsed into a token and applied before TokenReceived
         /// is raised. A response that cannot be parsed is logged and raises neither event.
         /// </summary>
-        private void OnTokenResponse(object sender, SXU<string> e) {
+        private void OnTokenResponse(object sender, CacheRequestCompletedEventArgs<string> e) {
             if (e.Exception != null) {
                 TokenFailed?.Invoke(this, EventArgs.Empty);
 
@@ -725,7 +725,7 @@ namespace A {
                 }
             }
 
-            e.Request.Q -= OnTokenResponse;
+            e.Request.RequestCompleted -= OnTokenResponse;
         }
 
         /// <summary>
@@ -769,16 +769,16 @@ namespace A {
                 EncryptionToken = base.C.ToString()
             };
 
-            request.Q += OnTokenResponse;
+            request.RequestCompleted += OnTokenResponse;
 
-            _tokenRequests.QU(request, true);
+            _tokenRequests.RequestData(request, true);
         }
 
         /// <summary>
         /// The bytes are returned unchanged as rawData and decoded with the platform default
         /// encoding.
         /// </summary>
-        internal static string DecodeResponse(byte[] data, PXU<string> request, out byte[] rawData) {
+        internal static string DecodeResponse(byte[] data, ICacheRequest<string> request, out byte[] rawData) {
             rawData = data;
             BHI.N(WEB.U(120871), data);
             return Encoding.Default.GetString(data);

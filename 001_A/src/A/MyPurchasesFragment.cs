@@ -149,7 +149,7 @@ namespace A
 			CurrentItem[OJK.N(235686)] = amount * BN.aev(item.GetValue(OJK.N(236009)));
 			// The content view is redrawn from CurrentItem, so it only shows the quantity and
 			// subtotal once both fields have been written.
-			this.contentView.V(CurrentItem, false);
+			this.contentView.DataBind(CurrentItem, false);
 			}
 
 		protected void RemoveItem()
@@ -178,8 +178,8 @@ namespace A
 			container = new BD(this.Context);
 			container.YIN(Android.Widget.Orientation.Vertical);
 
-			this.contentView	= HI.D(BML.QL(GSL.Q(ApplicationItem[OJK.N(238488)], OJK.N(238525))), this.Context, this.container, ApplicationItem.OT, this);
-			this.contentView.V(CurrentItem, false);
+			this.contentView	= HI.BuildView(BML.LoadDefinition(GSL.Q(ApplicationItem[OJK.N(238488)], OJK.N(238525))), this.Context, this.container, ApplicationItem.OT, this);
+			this.contentView.DataBind(CurrentItem, false);
 
 			// The change handler is attached before G is set, so the handler may run during setup.
 			this.amountInput	= new RON(this.Context, ApplicationItem.OT);

@@ -13,16 +13,16 @@ namespace A
     /// </summary>
     internal class NWI<G, D, Z> : WJI, XAI<D>
     {
-        readonly MXU<D, Z> cache;
+        readonly Cache<D, Z> cache;
         NWI() { }
 
-        internal NWI(MXU<D, Z> cache, PXU<D> request)
+        internal NWI(Cache<D, Z> cache, ICacheRequest<D> request)
         {
             BHI.N(WEB.U(484446), cache); BHI.N(WEB.U(488665), request);
             this.cache = cache;
             VZI = request;
         }
-        internal NWI(MXU<D, Z> cache)
+        internal NWI(Cache<D, Z> cache)
         {
             BHI.N(WEB.U(484446), cache);
             this.cache = cache;
@@ -47,9 +47,9 @@ namespace A
         /// <summary>
         /// Time the cached data was stored, or MinValue when no request is set.
         /// </summary>
-        public virtual DateTime SKI { get { if (VZI != null) return cache.ajk(VZI); else return DateTime.MinValue; } }
-        PXU<D> dataRequest;
-        public virtual PXU<D> VZI
+        public virtual DateTime SKI { get { if (VZI != null) return cache.GetDataAge(VZI); else return DateTime.MinValue; } }
+        ICacheRequest<D> dataRequest;
+        public virtual ICacheRequest<D> VZI
         {
             get { return dataRequest; }
             set
@@ -58,12 +58,12 @@ namespace A
                 // never reach two sources.
                 if (dataRequest != null)
                 {
-                    dataRequest.Q -= OnRequestCompleted;
-                    dataRequest.V -= OnRequestFailed;
+                    dataRequest.RequestCompleted -= OnRequestCompleted;
+                    dataRequest.RequestFailed -= OnRequestFailed;
                 }
                 // Assigning null throws here, after the old handlers are already detached.
-                value.Q += OnRequestCompleted;
-                value.V += OnRequestFailed;
+                value.RequestCompleted += OnRequestCompleted;
+                value.RequestFailed += OnRequestFailed;
                 dataRequest = value;
             }
         }
@@ -125,7 +125,7 @@ namespace A
 
             // The refresh event is raised before the cache is asked for data.
             TZI();
-            var data = cache.QU(VZI, force);
+            var data = cache.RequestData(VZI, force);
             // A forced load is not parsed here; the result arrives through OnRequestCompleted.
             if (!force)
             {
@@ -175,13 +175,13 @@ namespace A
             RaiseFailed(new NotSupportedException(WEB.U(488505)), VZI);
         }
 
-        void RaiseFailed(object error, PXU<D> request)
+        void RaiseFailed(object error, ICacheRequest<D> request)
         {
             var failed = this.failed;
             if (failed != null) failed(error);
             if (request != null)
             {
-                var log = ZWI.UU(WEB.U(488586), request.UU, error);
+                var log = ZWI.UU(WEB.U(488586), request.URL, error);
             }
         }
 
@@ -197,12 +197,12 @@ namespace A
             if (parsed != null) parsed();
         }
 
-        bool IsExpired(PXU<D> request)
+        bool IsExpired(ICacheRequest<D> request)
         {
             BHI.N(WEB.U(218284), request);
             // Data counts as expired once its age reaches cache.Timeout; any error reading the
             // timestamp also counts as expired.
-            try { return DateTime.Now - cache.ajk(request) >= cache.Timeout; }
+            try { return DateTime.Now - cache.GetDataAge(request) >= cache.Timeout; }
             catch { }
 
             return true;
@@ -236,7 +236,7 @@ namespace A
             // returned as true.
             return list != null;
         }
-        void OnRequestCompleted(object sender, SXU<D> args)
+        void OnRequestCompleted(object sender, CacheRequestCompletedEventArgs<D> args)
         {
             // Exceptions on completion are only logged here, not raised as failures.
             if (args.Exception != null)
@@ -249,7 +249,7 @@ namespace A
             // args.
             ParseData(cache[args.Request.ID]);
         }
-        void OnRequestFailed(object sender, SXU<D> args) { RaiseFailed(args.Exception, args.Request); }
+        void OnRequestFailed(object sender, CacheRequestCompletedEventArgs<D> args) { RaiseFailed(args.Exception, args.Request); }
         NetworkRequest request;
         [Obsolete("This request goes along with the old cache, and should not be used in this datasource.", true)]
         public NetworkRequest Request { get { return request; } set { request = value; } }

@@ -579,7 +579,7 @@ namespace A
 			if (headerId.HasValue && this.headerTemplate != null) {
 				var header = result.GetProperty (headerId.Value.ToString ()) as LJL;
 				if (header != null)
-					BX.IL (() => this.headerTemplate.V (header.First, false));
+					BX.IL (() => this.headerTemplate.DataBind (header.First, false));
 			}
 		}
 
@@ -627,19 +627,19 @@ namespace A
 					dataTemplate = string.Format (OJK.N (250964), other [OJK.N (17417)]);
 			}
 
-			header = string.IsNullOrEmpty (dataTemplate) ? null : BML.QL (dataTemplate);
+			header = string.IsNullOrEmpty (dataTemplate) ? null : BML.LoadDefinition(dataTemplate);
 
 			dataTemplate = this [OJK.N (251142)];
-			extra = string.IsNullOrEmpty (dataTemplate) ? null : BML.QL (dataTemplate);
+			extra = string.IsNullOrEmpty (dataTemplate) ? null : BML.LoadDefinition(dataTemplate);
 
 			if (header != null || extra != null) {
 				this.ApplyTemplates (header, extra);
 
 				object context = ((OO)this).YIN;
 				if (this.headerTemplate != null)
-					this.headerTemplate.V (context, false);
+					this.headerTemplate.DataBind (context, false);
 				if (this.extraTemplate != null)
-					this.extraTemplate.V (context, false);
+					this.extraTemplate.DataBind (context, false);
 
 				return true;
 			}
@@ -959,12 +959,12 @@ namespace A
 		private void ApplyTemplates (QML header, QML extra)
 		{
 			if (header != null) {
-				this.headerTemplate = HI.D (header, ((OO)this).Context, (Android.Views.View) null, ((OO)this).Theme, this);
+				this.headerTemplate = HI.BuildView(header, ((OO)this).Context, (Android.Views.View) null, ((OO)this).Theme, this);
 				if (this.currentPage is THN listPage)
 					listPage.YIN = this.headerTemplate;
 			}
 			if (extra != null) {
-				this.extraTemplate = HI.D (extra, ((OO)this).Context, (Android.Views.View) null, ((OO)this).Theme, this);
+				this.extraTemplate = HI.BuildView(extra, ((OO)this).Context, (Android.Views.View) null, ((OO)this).Theme, this);
 				if (this.currentPage is THN listPage)
 					listPage.SIN = this.extraTemplate;
 			}

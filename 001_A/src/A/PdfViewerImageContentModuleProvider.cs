@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Pelvedor;
 namespace A
 {
 	[RCU("PDFViewer", 1)]
@@ -11,7 +12,7 @@ namespace A
 			DocumentCache.Timeout = TimeSpan.MaxValue;
 			DocumentCache.WaitForDiskCache = true;
 		}
-		private static readonly MXU<string, string> DocumentCache = new MXU<string, string>(string.Empty, ResolveLocalPath, null, Path.Combine(RHI.Current.BaseDir, WEB.U(217412)));
+		private static readonly Cache<string, string> DocumentCache = new Cache<string, string>(string.Empty, ResolveLocalPath, null, Path.Combine(RHI.Current.BaseDir, WEB.U(217412)));
 		protected override string YVI (Pelvedor.ApplicationItem config)
 		{
 			return config[WEB.U(160447)];
@@ -38,7 +39,7 @@ namespace A
 			}
 			return string.Empty;
 		}
-		private static string DecodeDocument(byte[] data, PXU<string> identifier, out byte[] output)
+		private static string DecodeDocument(byte[] data, ICacheRequest<string> identifier, out byte[] output)
 		{
 			// Bytes 1 to 3 equal to 80, 68, 70 spell "PDF"; such data is stored unchanged without
 			// decoding.

@@ -333,7 +333,7 @@ namespace A
 		/// result starts as the input bytes and becomes null only when the retry fails. Callers
 		/// compare its length to decide on caching.
 		/// </summary>
-		private static DWBitmapDrawable DecodeBitmap(byte[] data, PXU<string> source, out byte[] result, int retries=1)
+		private static DWBitmapDrawable DecodeBitmap(byte[] data, ICacheRequest<string> source, out byte[] result, int retries=1)
 		{
 			WE.XU(false);
 			var size = data.Length;
@@ -349,7 +349,7 @@ namespace A
 					if (source.Arguments.ContainsKey(WEB.U(138022)) && source.Arguments.ContainsKey(WEB.U(85266)))
 					{
 						measured = true;
-						measureBitmap = new Size(source.LU<int>(WEB.U(138022), -1), source.LU<int>(WEB.U(85266), -1));
+						measureBitmap = new Size(source.GetArgument<int>(WEB.U(138022), -1), source.GetArgument<int>(WEB.U(85266), -1));
 						if (measureBitmap.Width > -1 && measureBitmap.Height > -1)
 						{
 							options.InJustDecodeBounds = true;
@@ -391,7 +391,7 @@ namespace A
 		/// bytes differ in length from the file, and a cache error is logged without failing the
 		/// decode.
 		/// </summary>
-		internal static Drawable G(string path, PXU<string> source)
+		internal static Drawable G(string path, ICacheRequest<string> source)
 		{
 			WE.XU(false);
 			var fileData = ReadAllBytes(path);
@@ -409,12 +409,12 @@ namespace A
 					}
 			return drawable;
 		}
-		internal static Drawable G(Drawable drawable, PXU<string> source)
+		internal static Drawable G(Drawable drawable, ICacheRequest<string> source)
 		{
 			WE.XU(false);
 			return drawable;
 		}
-		internal static Drawable G(byte[] data, PXU<string> source, out byte[] result)
+		internal static Drawable G(byte[] data, ICacheRequest<string> source, out byte[] result)
 		{
 			return DecodeBitmap(data, source, out result, 1);
 		}

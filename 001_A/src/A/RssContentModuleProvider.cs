@@ -19,7 +19,7 @@ namespace A
 		{
 		}
 
-		static readonly MXU<string, string> FeedCache = new MXU<string, string>(string.Empty, ParseFeed, null, Path.Combine(RHI.Current.BaseDir, WEB.U(566398)));
+		static readonly Cache<string, string> FeedCache = new Cache<string, string>(string.Empty, ParseFeed, null, Path.Combine(RHI.Current.BaseDir, WEB.U(566398)));
 
 		internal NWI<List<CMSListContent>, string, string> CurrentDataSource {
 			get {
@@ -112,7 +112,7 @@ namespace A
 			}
 			return null;
 		}
-		internal static string DecodeFeed (byte[] data, PXU<string> identifier, out byte[] output)
+		internal static string DecodeFeed (byte[] data, ICacheRequest<string> identifier, out byte[] output)
 		{
 			// Raw bytes are passed through unchanged as output; only the returned text is decoded.
 			output = data;

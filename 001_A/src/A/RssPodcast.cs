@@ -77,11 +77,11 @@ namespace A
                 }
 
                 // Grab Website Content
-                var metaData = BML.QL(url);
+                var metaData = BML.LoadDefinition(url);
 
                 // The player is created only when a URL is set; without one the buttons are never
                 // made.
-                _mediaPlayer = HI.D(metaData, Context, ContentView, this.ApplicationItem.OT, this);
+                _mediaPlayer = HI.BuildView(metaData, Context, ContentView, this.ApplicationItem.OT, this);
 
                 SetupOpenExternalComponent();
             }
@@ -236,7 +236,7 @@ namespace A
             // This runs for every item, including non-Facebook ones.
             YIN.Description = FQN.N(YIN.Description);
 
-            _mediaPlayer.V(YIN, false);
+            _mediaPlayer.DataBind(YIN, false);
         }
 
         private void btnOpenExternal_Click(object sender, EventArgs e)

@@ -32,7 +32,7 @@ namespace A
         {
             get
             {
-                return base.Layout.QL<DWSwitch>("control");
+                return base.Layout.FindControl<DWSwitch>("control");
             }
         }
 
@@ -40,13 +40,13 @@ namespace A
         {
             // The starting value is set before the change handler is attached below, so applying
             // it is not reported through OnChanged.
-            DWSwitch control = layout.QL<DWSwitch>("control");
+            DWSwitch control = layout.FindControl<DWSwitch>("control");
             if (control != null)
             {
                 control.Value = this.initialValue;
                 control.UpdateControl();
             }
-            SwitchProxy xlayout = layout.V<SwitchProxy>("control");
+            SwitchProxy xlayout = layout.FindProxy<SwitchProxy>("control");
             if (xlayout != null)
             {
                 xlayout.ValueChanged += (sender, e) => {

@@ -491,9 +491,9 @@ namespace A
 				this.slider.T = ItemSelected;
 				// The slider template is bound to the first group so that the measured height
 				// reflects real content.
-				BML sliderBinding = HI.D (BML.QL (SliderTemplate), this.Activity, null, this.AQN, this);
+				BML sliderBinding = HI.BuildView(BML.LoadDefinition(SliderTemplate), this.Activity, null, this.AQN, this);
 				if (ActiveData != null) {
-					sliderBinding.V (ActiveData.FirstOrDefault (), true);
+					sliderBinding.DataBind (ActiveData.FirstOrDefault (), true);
 				}
 				// The slider height is measured from its template at the grid's inner width, that
 				// is, the width minus the left and right padding.
@@ -510,10 +510,10 @@ namespace A
 		private View CreateSliderItemView (int position, CMSListContent item)
 		{
 			if (this.sliderItemLayout == null) {
-				this.sliderItemLayout = BML.QL (SliderTemplate);
+				this.sliderItemLayout = BML.LoadDefinition(SliderTemplate);
 			}
-			BML itemBinding = HI.D (this.sliderItemLayout, this.Activity, null, this.AQN, this);
-			itemBinding.V (item, false);
+			BML itemBinding = HI.BuildView(this.sliderItemLayout, this.Activity, null, this.AQN, this);
+			itemBinding.DataBind (item, false);
 			return itemBinding.VisualRoot;
 		}
 

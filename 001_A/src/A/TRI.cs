@@ -6,6 +6,8 @@ using Android.OS;
 using System.Resources;
 using Android.Graphics;
 
+using AMSize = Pelvedor.AMSize;
+
 namespace A
 {
 	/// <summary>

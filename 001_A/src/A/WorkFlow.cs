@@ -59,8 +59,8 @@ class AQN {
 	/// </summary>
 	public BML V(object parent, Pelvedor.Style style) {
 		if(Layout == null) {
-			QML template = BML.QL(this.Q);
-			Layout = HI.D(template, parent as Android.Views.View, style, null);
+			QML template = BML.LoadDefinition(this.Q);
+			Layout = HI.BuildView(template, parent as Android.Views.View, style, null);
 		}
 		// Launch event
 		G();

@@ -164,7 +164,7 @@ namespace A
  			// avoids calling back into Refresh repeatedly.
  			if (NB || force) {
 	 			if (null != cardView) {
-	 				cardView.V (SelectedContent, false);
+	 				cardView.DataBind (SelectedContent, false);
 	 			} else {
 					BuildCardView ();
 
@@ -214,13 +214,13 @@ namespace A
  			}
 
  			if (!string.IsNullOrEmpty (template)) {
- 				cardView = HI.D (BML.QL (template), Context, this.linContent, ApplicationItem.OT, this);
- 				DWImageView backgroundImage = cardView.QL<DWImageView> (OJK.N (248256));
+ 				cardView = HI.BuildView(BML.LoadDefinition(template), Context, this.linContent, ApplicationItem.OT, this);
+ 				DWImageView backgroundImage = cardView.FindControl<DWImageView> (OJK.N (248256));
 				if (null != backgroundImage) {
 					backgroundImage.TQN (QE.I (ApplicationItem.OT, 2130837687, (int)backgroundImage.YIN));
 				}
 
-				DWImageView overlayImage = cardView.QL<DWImageView> (OJK.N (248289));
+				DWImageView overlayImage = cardView.FindControl<DWImageView> (OJK.N (248289));
 				if (null != overlayImage) {
 					overlayImage.TQN (DE.X (2130837686));
 				}
@@ -615,9 +615,9 @@ namespace A
 
 		private void BuildView()
 		{
-			var view = HI.D(BML.QL(OJK.N (249153)), Context, this.ScrollView, ApplicationItem.OT, this);
-			view.QL<DWWebView>(OJK.N (18391)).YIN(Description, false);
-			var qrImage = view.QL<DWImageView>(OJK.N (72035));
+			var view = HI.BuildView(BML.LoadDefinition(OJK.N (249153)), Context, this.ScrollView, ApplicationItem.OT, this);
+			view.FindControl<DWWebView>(OJK.N (18391)).YIN(Description, false);
+			var qrImage = view.FindControl<DWImageView>(OJK.N (72035));
 			RenderQrCode(qrImage);
 		}
 

@@ -47,8 +47,8 @@ namespace Pelvedor
             CKI();
 
             TKey bvHashKey = CreateKeyDelegate(Request);
-            TRaw cached = Cache.T(bvHashKey, Request, this, forceReload, UZI);
-            TRaw tempCache = Cache.T(bvHashKey, new ZHU(NZI));
+            TRaw cached = Cache.RequestData(bvHashKey, Request, this, forceReload, UZI);
+            TRaw tempCache = Cache.GetData(bvHashKey, new ZHU(NZI));
 
 
             // On a forced reload, the data arrives later through the cache callback, so the
@@ -71,7 +71,7 @@ namespace Pelvedor
 
         protected bool TZI(NetworkRequest request)
         {
-            return (DateTime.Now - Cache.T((LHU)request) >= Cache.CacheTimeOut);
+            return (DateTime.Now - Cache.DataAge((LHU)request) >= Cache.CacheTimeOut);
         }
 
         protected virtual void NZI(object state)
@@ -132,10 +132,10 @@ namespace Pelvedor
         private EFI createKeyDelegate;
 
         private NetworkRequest request;
-        private SHU<TKey, TRaw> cache;
+        private UrlCache<TKey, TRaw> cache;
 
 
-        public DFI(NetworkRequest request, SHU<TKey, TRaw> cache, EFI createKey)
+        public DFI(NetworkRequest request, UrlCache<TKey, TRaw> cache, EFI createKey)
         {
             Request = request;
             Cache = cache;
@@ -144,7 +144,7 @@ namespace Pelvedor
             DataObject = null;
         }
 
-        public DFI(Func<NetworkRequest> requestFactory, SHU<TKey, TRaw> cache, EFI createKey)
+        public DFI(Func<NetworkRequest> requestFactory, UrlCache<TKey, TRaw> cache, EFI createKey)
         {
             BHI.N(WEB.U(484403), requestFactory);
             BHI.N(WEB.U(484446), cache);
@@ -226,9 +226,9 @@ namespace Pelvedor
         {
             TRaw priv;
             if (HXU != null)
-                priv = Cache.T(key, new ZHU(ForwardCacheEvent));
+                priv = Cache.GetData(key, new ZHU(ForwardCacheEvent));
             else
-                priv = Cache.T(key, (ZHU)null);
+                priv = Cache.GetData(key, (ZHU)null);
             BZI(priv);
         }
 
@@ -237,7 +237,7 @@ namespace Pelvedor
         {
             get
             {
-                return Cache.T((LHU)Request);
+                return Cache.DataAge((LHU)Request);
             }
         }
 
@@ -288,7 +288,7 @@ namespace Pelvedor
             set { request = value; }
         }
 
-        public SHU<TKey, TRaw> Cache
+        public UrlCache<TKey, TRaw> Cache
         {
             get { return cache; }
             private set { cache = value; }

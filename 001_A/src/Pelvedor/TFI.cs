@@ -27,7 +27,7 @@ namespace Pelvedor
 		public event EventHandler EHU;
 
         
-        public TFI(NetworkRequest request, SHU<string, TRaw> cache, ZFI hasNextPage, YFI getNextPage, DFI<TData, string, TRaw>.EFI createKey = null)
+        public TFI(NetworkRequest request, UrlCache<string, TRaw> cache, ZFI hasNextPage, YFI getNextPage, DFI<TData, string, TRaw>.EFI createKey = null)
             : base(request, cache, null)
         {
             firstRequest = request;
@@ -163,7 +163,7 @@ namespace Pelvedor
         {
             get
             {
-                return Cache.T((LHU)firstRequest);
+                return Cache.DataAge((LHU)firstRequest);
             }
         }
     }

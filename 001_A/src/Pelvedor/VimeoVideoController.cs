@@ -22,7 +22,7 @@ namespace Pelvedor
         /// One cache shared by every instance. The provider, the request and the cache-key
         /// functions below all rely on it.
         /// </summary>
-        static readonly SHU<String, String> ResultCache = new SHU<String, String>(10, FBI.N(new Byte[] { 114, 101, 115, 117, 108, 116, 67, 97, 99, 104, 101 }), String.Empty, new SHU<String, String>.YHU(WXU.N), new TimeSpan(0, 30, 0), 8, null);
+        static readonly UrlCache<String, String> ResultCache = new UrlCache<String, String>(10, FBI.N(new Byte[] { 114, 101, 115, 117, 108, 116, 67, 97, 99, 104, 101 }), String.Empty, new UrlCache<String, String>.ProcessDataDelegate(WXU.N), new TimeSpan(0, 30, 0), 8, null);
 
         #endregion Cache
 
