@@ -17,20 +17,20 @@ namespace A {
         event EventHandler<UJN> ContentChanged;
         List<Pelvedor.CMSListContent> GetItems(DFN definition, Pelvedor.CMSListContent parent);
         LJL GetList(Guid id);
-        List<Pelvedor.DataModel.AMDataField> GetFields<T>(KJL<T> query) where T : Pelvedor.DataModel.AMObject;
-        XFN GetContent<T>(KJL<T> query) where T : Pelvedor.DataModel.AMObject;
+        List<Pelvedor.DataModel.AMDataField> GetFields<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
+        XFN GetContent<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
         object GetValue(string path, Pelvedor.CMSListContent content);
         /// <summary>
         /// Tells whether the value is already held in the cache.
         /// </summary>
         bool IsCached(object value);
         ReadOnlyCollection<DFN> GetDefinitions(LJL list);
-        ReadOnlyCollection<DFN> GetDefinitions<T>(KJL<T> query) where T : Pelvedor.DataModel.AMObject;
+        ReadOnlyCollection<DFN> GetDefinitions<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
         /// <summary>
         /// The local variants return only definitions that are cached on the device.
         /// </summary>
         ReadOnlyCollection<DFN> GetLocalDefinitions(LJL list);
-        ReadOnlyCollection<DFN> GetLocalDefinitions<T>(KJL<T> query) where T : Pelvedor.DataModel.AMObject;
+        ReadOnlyCollection<DFN> GetLocalDefinitions<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
         /// <summary>
         /// Marks the list as stale, so it is fetched again.
         /// </summary>

@@ -11,7 +11,7 @@ namespace A
 	[RCU ("Foto2", 4)]
 	[RCU ("FotoInstagramDataSource", 4, "Instagram")]
 	[PNU (AllMembers = true)]
-	sealed class InstagramDataSource : GIU<WJI>, QFI
+	sealed class InstagramDataSource : GIU<WJI>, INetworkRequest
 	{
 		ZRB tokenProvider = new ZRB ();
 		public const int DefaultImagesCountPerRequest = 25;
@@ -333,7 +333,7 @@ namespace A
 				this.handler = handler;
 			}
 
-			public void Handle (string input)
+			public void AKI (string input)
 			{
 				// Looks up the value on the shared queue of the registered instance, not on this
 				// handler's owner.

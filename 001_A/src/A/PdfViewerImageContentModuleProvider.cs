@@ -12,7 +12,7 @@ namespace A
 			DocumentCache.Timeout = TimeSpan.MaxValue;
 			DocumentCache.WaitForDiskCache = true;
 		}
-		private static readonly Cache<string, string> DocumentCache = new Cache<string, string>(string.Empty, ResolveLocalPath, null, Path.Combine(RHI.Current.BaseDir, WEB.U(217412)));
+		private static readonly Cache<string, string> DocumentCache = new Cache<string, string>(string.Empty, DecodeDocument, null, Path.Combine(RHI.Current.BaseDir, WEB.U(217412)));
 		protected override string YVI (Pelvedor.ApplicationItem config)
 		{
 			return config[WEB.U(160447)];
@@ -26,7 +26,7 @@ namespace A
 				fileName = fileName.ToLowerInvariant();
 				string url = string.Format(WEB.U(566583), AJI.MitaDex.DocumentsUrl, fileName);
 				NWI<string, string, string> dataSource = new NWI<string, string, string>(DocumentCache, new CXU(fileName, url, string.Format(string.Concat(fileName.GetHashCode().ToString(), WEB.U(120159)), new object[0]), ""));
-				dataSource.ParseHandler = DecodeDocument;
+				dataSource.ParseHandler = ResolveLocalPath;
 				return dataSource;
 			}
 			return null;

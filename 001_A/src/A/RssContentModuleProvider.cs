@@ -19,7 +19,7 @@ namespace A
 		{
 		}
 
-		static readonly Cache<string, string> FeedCache = new Cache<string, string>(string.Empty, ParseFeed, null, Path.Combine(RHI.Current.BaseDir, WEB.U(566398)));
+		static readonly Cache<string, string> FeedCache = new Cache<string, string>(string.Empty, DecodeFeed, null, Path.Combine(RHI.Current.BaseDir, WEB.U(566398)));
 
 		internal NWI<List<CMSListContent>, string, string> CurrentDataSource {
 			get {
@@ -42,7 +42,7 @@ namespace A
 		protected override WJI TVI (ApplicationItem config)
 		{
 			NWI<List<CMSListContent>, string, string> dataSource = new NWI<List<CMSListContent>, string, string>(FeedCache, CreateCacheIdentifier(config));
-			dataSource.ParseHandler = DecodeFeed;
+			dataSource.ParseHandler = ParseFeed;
 			dataSource.CanRefresh = true;
 			CurrentDataSource = dataSource;
 			return CurrentDataSource;

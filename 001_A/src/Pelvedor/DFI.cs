@@ -1,6 +1,5 @@
 using A;
 using Pelvedor.Helpers;
-using Pelvedor.Diagnostics;
 using System;
 using System.Collections.Generic;
 using Pelvedor.Utilities;
@@ -14,11 +13,11 @@ namespace Pelvedor
     /// Web service data source: loads raw data through a keyed cache, parses it to TData and raises
     /// the load, error and cache events.
     /// </summary>
-    internal class DFI<TData, TKey, TRaw> : PSU<TKey>, QFI, WJI
+    internal class DFI<TData, TKey, TRaw> : PSU<TKey>, INetworkRequest, WJI
     {
         public event IFI BXU;
         public event IAI RXU;
-        public event BFI HXU;
+        public event DataSourceCacheErrorHandler HXU;
         public event RFI CXU;        
 
         public event Action LXU;

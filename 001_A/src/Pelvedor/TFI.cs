@@ -1,5 +1,4 @@
 using A;
-using Pelvedor.Diagnostics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,7 +108,7 @@ namespace Pelvedor
             DataObject = null;
             
             if (Request != null)
-                WDI.Z(Request, WEB.U(484518));
+                Request.UnwireEvents(WEB.U(484518));
 
 			Request = request;
 		}
@@ -155,7 +154,7 @@ namespace Pelvedor
         protected override void UZI(object error, LHU request)
         {
             lastLoadFailed = true;
-			BDI.N(EHU, this, EventArgs.Empty);
+			EHU.SafeInvoke(this, EventArgs.Empty);
             base.UZI(error, request);
         }
 
