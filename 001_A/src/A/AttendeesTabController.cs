@@ -118,7 +118,7 @@ namespace A
                 badgeView.SetBackgroundColor(Android.Graphics.Color.Red);
                 badgeView.SetTextColor(Android.Graphics.Color.White);
                 badgeView.Gravity = Android.Views.GravityFlags.Center;
-                badgeView.LPN = "Chat_" + "_CountBadge";
+                badgeView.Text = "Chat_" + "_CountBadge";
                 AndroidExtensions.T(badgeView, 5);
                 badgeView.LayoutParameters = new Android.Widget.FrameLayout.LayoutParams(
                     Android.Views.ViewGroup.LayoutParams.WrapContent,

@@ -7,10 +7,19 @@ namespace A
 	internal sealed class AudioRssContentModuleProvider: GIU<WJI>
 	{
 		/// <summary>
-		/// Shared across instances: entries keyed by the request URL's hash and kept for one hour.
+		/// Shared across instances, entries kept for one hour: the downloaded stream is read as text and the reader is
+		/// disposed even if reading throws.
 		/// </summary>
-		internal static UrlCache<string, string> FeedCache = new UrlCache<string, string>(10, WEB.U(566208), string.Empty, (request) => {
-			return ((object)request.Url).GetHashCode().ToString();
+		internal static UrlCache<string, string> FeedCache = new UrlCache<string, string>(10, WEB.U(566208), string.Empty, (MemoryStream stream) => {
+			StreamReader reader = new StreamReader(stream);
+			try
+			{
+				return reader.ReadToEnd();
+			}
+			finally
+			{
+				reader.Dispose();
+			}
 		}, new TimeSpan(1, 0, 0), 8, null);
 		public AudioRssContentModuleProvider ()
 		{
@@ -32,18 +41,9 @@ namespace A
 			{
 				NetworkRequest request = new NetworkRequest(url, url.GetHashCode().ToString(), WEB.U(566177), null, null);
 				UrlCache<string, string> cache = AudioRssContentModuleProvider.FeedCache;
-				// The downloaded stream is read as text and the reader is disposed even if reading
-				// throws.
-				return new DFI<BaseRssFeed<MediaRssChannel>, string, string>(request, cache, (MemoryStream stream) => {
-					StreamReader reader = new StreamReader(stream);
-					try
-					{
-						return reader.ReadToEnd();
-					}
-					finally
-					{
-						reader.Dispose();
-					}
+				// Entries are keyed by the request URL's hash.
+				return new DFI<BaseRssFeed<MediaRssChannel>, string, string>(request, cache, (request) => {
+					return ((object)request.Url).GetHashCode().ToString();
 				});
 			}
 			return null;

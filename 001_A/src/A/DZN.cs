@@ -59,7 +59,7 @@ namespace A
 
             //Subject / Title.
             titleLabel = new SD(Context);
-            titleLabel.LPN = AK.J[OJK.N(219131)];
+            titleLabel.Text = AK.J[OJK.N(219131)];
 			titleLabel.SetTextColor(ApplicationItem.OT.TitleColor);
 
             LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(-1, -2);
@@ -80,7 +80,7 @@ namespace A
 
             //Date.
 			SD dateLabel = new SD(Context);
-			dateLabel.LPN = AK.J[OJK.N(253443)];
+			dateLabel.Text = AK.J[OJK.N(253443)];
 			dateLabel.SetTextColor(ApplicationItem.OT.TitleColor);
 			layoutParams = new LinearLayout.LayoutParams(-1, -2);
 			layoutParams.SetMargins(margin, margin, margin, 5);
@@ -147,7 +147,7 @@ namespace A
 			// BX.IL.
 			BX.IL(delegate
 			{
-                titleLabel.LPN = AK.J[OJK.N(219131)] + string.Format(OJK.N(577599), text.Length, messageBox.l_);
+                titleLabel.Text = AK.J[OJK.N(219131)] + string.Format(OJK.N(577599), text.Length, messageBox.l_);
 			});
 		}
 

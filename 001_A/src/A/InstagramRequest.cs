@@ -2,7 +2,7 @@ using System;
 
 namespace A
 {
-	sealed class InstagramRequest<U> : TFI<U, string>
+	sealed class InstagramRequest<U> : Pelvedor.TFI<U, string>
 	{
 		ZRB dataProvider;
 		public InstagramRequest (Pelvedor.NetworkRequest request, Pelvedor.UrlCache<string, string> queue, ZRB dataProvider) : base (request, queue, null, null, null)

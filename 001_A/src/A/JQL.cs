@@ -123,7 +123,7 @@ namespace A
 			// The text is set through BX.IL because H also runs after an await.
 			BX.IL(delegate
 			{
-				this.loginInfoView.LPN = info;
+				this.loginInfoView.Text = info;
 			});
 		}
 	}

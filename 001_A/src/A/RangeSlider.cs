@@ -173,7 +173,7 @@ namespace A {
                 try {
                     // Both steps share one try. If the label update throws, the bar's TickStart is
                     // not changed.
-                    string valueLabel = AndroidExtensions.NotDestroyed<SD, string>(this.MinLabel, (SD label) => label.LPN = BN.aeo(value));
+                    string valueLabel = AndroidExtensions.NotDestroyed<SD, string>(this.MinLabel, (SD label) => label.Text = BN.aeo(value));
                     float tickStart = AndroidExtensions.NotDestroyed<SliderBar, float>(this.Bar, (SliderBar e) => e.TickStart = value);
                 } catch (Exception exception) {
                     AndroidExtensions.Debug(exception, null, true, false);
@@ -187,7 +187,7 @@ namespace A {
             }
             set {
                 try {
-                    string valueLabel = AndroidExtensions.NotDestroyed<SD, string>(this.MaxLabel, (SD label) => label.LPN = BN.aeo(value));
+                    string valueLabel = AndroidExtensions.NotDestroyed<SD, string>(this.MaxLabel, (SD label) => label.Text = BN.aeo(value));
                     float tickEnd = AndroidExtensions.NotDestroyed<SliderBar, float>(this.Bar, (SliderBar e) => e.TickEnd = value);
                 } catch (Exception exception) {
                     AndroidExtensions.Debug(exception, null, true, false);

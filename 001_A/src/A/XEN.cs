@@ -596,7 +596,7 @@ namespace A
 				
                 if(target != null)
 				{
-					target.LPN =
+					target.Text =
 						this.BPN;
 				
 					TextFieldProxy p =
@@ -747,7 +747,7 @@ namespace A
             {
                 // The whole footer text gets an underline so it reads as a link. The span covers 0
                 // to Length, so empty text produces an empty span.
-                using (global::Android.Text.SpannableString PZT = new global::Android.Text.SpannableString(O.LPN))
+                using (global::Android.Text.SpannableString PZT = new global::Android.Text.SpannableString(O.Text))
                 {
                     using (global::Android.Text.Style.UnderlineSpan IZT = new Android.Text.Style.UnderlineSpan ())
                     {

@@ -121,7 +121,7 @@ namespace A
 			// UI update marshalled through BX.IL because it can run after an await.
 			BX.IL(delegate
 			{
-				this.loginInfoView.LPN = info;
+				this.loginInfoView.Text = info;
 			});
 		}
 	}

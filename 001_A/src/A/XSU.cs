@@ -247,7 +247,7 @@ namespace A
         {
             ZWI trace = ZWI.UU(WEB.U(213331), forceReload);
             this.isLoading = true;
-            this.ApplyResponse(KIU.RX.T(this.SearchPhrase.GetHashCode().ToString(), this.Request, this, forceReload, new KHU(this.OnRequestCompleted)));
+            this.ApplyResponse(KIU.RX.RequestData(this.SearchPhrase.GetHashCode().ToString(), this.Request, this, forceReload, new Pelvedor.RequestDataErrorHandler(this.OnRequestCompleted)));
         }
 
         /// <summary>
@@ -286,7 +286,7 @@ namespace A
         {
             ZWI trace = ZWI.UU(WEB.U(213346));
             this.isLoading = false;
-            this.ApplyResponse(KIU.RX.T(cacheKey, new ZHU(this.OnRequestCompleted)));
+            this.ApplyResponse(KIU.RX.GetData(cacheKey, new ZHU(this.OnRequestCompleted)));
         }
 
         /// <summary>
