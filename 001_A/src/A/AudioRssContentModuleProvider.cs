@@ -7,10 +7,19 @@ namespace A
 	internal sealed class AudioRssContentModuleProvider: GIU<WJI>
 	{
 		/// <summary>
-		/// Shared across instances: entries keyed by the request URL's hash and kept for one hour.
+		/// Shared across instances, entries kept for one hour: the downloaded stream is read as text and the reader is
+		/// disposed even if reading throws.
 		/// </summary>
-		internal static SHU<string, string> FeedCache = new SHU<string, string>(10, WEB.U(566208), string.Empty, (request) => {
-			return ((object)request.Url).GetHashCode().ToString();
+		internal static UrlCache<string, string> FeedCache = new UrlCache<string, string>(10, WEB.U(566208), string.Empty, (MemoryStream stream) => {
+			StreamReader reader = new StreamReader(stream);
+			try
+			{
+				return reader.ReadToEnd();
+			}
+			finally
+			{
+				reader.Dispose();
+			}
 		}, new TimeSpan(1, 0, 0), 8, null);
 		public AudioRssContentModuleProvider ()
 		{
@@ -31,19 +40,10 @@ namespace A
 			if (ZGI.R(YVI(config), out url, false, true))
 			{
 				NetworkRequest request = new NetworkRequest(url, url.GetHashCode().ToString(), WEB.U(566177), null, null);
-				SHU<string, string> cache = AudioRssContentModuleProvider.FeedCache;
-				// The downloaded stream is read as text and the reader is disposed even if reading
-				// throws.
-				return new DFI<BaseRssFeed<MediaRssChannel>, string, string>(request, cache, (MemoryStream stream) => {
-					StreamReader reader = new StreamReader(stream);
-					try
-					{
-						return reader.ReadToEnd();
-					}
-					finally
-					{
-						reader.Dispose();
-					}
+				UrlCache<string, string> cache = AudioRssContentModuleProvider.FeedCache;
+				// Entries are keyed by the request URL's hash.
+				return new DFI<BaseRssFeed<MediaRssChannel>, string, string>(request, cache, (request) => {
+					return ((object)request.Url).GetHashCode().ToString();
 				});
 			}
 			return null;

@@ -1,6 +1,5 @@
 using A;
 using Pelvedor.Helpers;
-using Pelvedor.Diagnostics;
 using System;
 using System.Collections.Generic;
 using Pelvedor.Utilities;
@@ -14,11 +13,11 @@ namespace Pelvedor
     /// Web service data source: loads raw data through a keyed cache, parses it to TData and raises
     /// the load, error and cache events.
     /// </summary>
-    internal class DFI<TData, TKey, TRaw> : PSU<TKey>, QFI, WJI
+    internal class DFI<TData, TKey, TRaw> : PSU<TKey>, INetworkRequest, WJI
     {
         public event IFI BXU;
         public event IAI RXU;
-        public event BFI HXU;
+        public event DataSourceCacheErrorHandler HXU;
         public event RFI CXU;        
 
         public event Action LXU;
@@ -47,8 +46,8 @@ namespace Pelvedor
             CKI();
 
             TKey bvHashKey = CreateKeyDelegate(Request);
-            TRaw cached = Cache.T(bvHashKey, Request, this, forceReload, UZI);
-            TRaw tempCache = Cache.T(bvHashKey, new ZHU(NZI));
+            TRaw cached = Cache.RequestData(bvHashKey, Request, this, forceReload, UZI);
+            TRaw tempCache = Cache.GetData(bvHashKey, new ZHU(NZI));
 
 
             // On a forced reload, the data arrives later through the cache callback, so the
@@ -71,7 +70,7 @@ namespace Pelvedor
 
         protected bool TZI(NetworkRequest request)
         {
-            return (DateTime.Now - Cache.T((LHU)request) >= Cache.CacheTimeOut);
+            return (DateTime.Now - Cache.DataAge((LHU)request) >= Cache.CacheTimeOut);
         }
 
         protected virtual void NZI(object state)
@@ -132,10 +131,10 @@ namespace Pelvedor
         private EFI createKeyDelegate;
 
         private NetworkRequest request;
-        private SHU<TKey, TRaw> cache;
+        private UrlCache<TKey, TRaw> cache;
 
 
-        public DFI(NetworkRequest request, SHU<TKey, TRaw> cache, EFI createKey)
+        public DFI(NetworkRequest request, UrlCache<TKey, TRaw> cache, EFI createKey)
         {
             Request = request;
             Cache = cache;
@@ -144,7 +143,7 @@ namespace Pelvedor
             DataObject = null;
         }
 
-        public DFI(Func<NetworkRequest> requestFactory, SHU<TKey, TRaw> cache, EFI createKey)
+        public DFI(Func<NetworkRequest> requestFactory, UrlCache<TKey, TRaw> cache, EFI createKey)
         {
             BHI.N(WEB.U(484403), requestFactory);
             BHI.N(WEB.U(484446), cache);
@@ -226,9 +225,9 @@ namespace Pelvedor
         {
             TRaw priv;
             if (HXU != null)
-                priv = Cache.T(key, new ZHU(ForwardCacheEvent));
+                priv = Cache.GetData(key, new ZHU(ForwardCacheEvent));
             else
-                priv = Cache.T(key, (ZHU)null);
+                priv = Cache.GetData(key, (ZHU)null);
             BZI(priv);
         }
 
@@ -237,7 +236,7 @@ namespace Pelvedor
         {
             get
             {
-                return Cache.T((LHU)Request);
+                return Cache.DataAge((LHU)Request);
             }
         }
 
@@ -288,7 +287,7 @@ namespace Pelvedor
             set { request = value; }
         }
 
-        public SHU<TKey, TRaw> Cache
+        public UrlCache<TKey, TRaw> Cache
         {
             get { return cache; }
             private set { cache = value; }

@@ -1,5 +1,4 @@
 using A;
-using Pelvedor.Diagnostics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,7 +26,7 @@ namespace Pelvedor
 		public event EventHandler EHU;
 
         
-        public TFI(NetworkRequest request, SHU<string, TRaw> cache, ZFI hasNextPage, YFI getNextPage, DFI<TData, string, TRaw>.EFI createKey = null)
+        public TFI(NetworkRequest request, UrlCache<string, TRaw> cache, ZFI hasNextPage, YFI getNextPage, DFI<TData, string, TRaw>.EFI createKey = null)
             : base(request, cache, null)
         {
             firstRequest = request;
@@ -109,7 +108,7 @@ namespace Pelvedor
             DataObject = null;
             
             if (Request != null)
-                WDI.Z(Request, WEB.U(484518));
+                Request.UnwireEvents(WEB.U(484518));
 
 			Request = request;
 		}
@@ -155,7 +154,7 @@ namespace Pelvedor
         protected override void UZI(object error, LHU request)
         {
             lastLoadFailed = true;
-			BDI.N(EHU, this, EventArgs.Empty);
+			EHU.SafeInvoke(this, EventArgs.Empty);
             base.UZI(error, request);
         }
 
@@ -163,7 +162,7 @@ namespace Pelvedor
         {
             get
             {
-                return Cache.T((LHU)firstRequest);
+                return Cache.DataAge((LHU)firstRequest);
             }
         }
     }
