@@ -144,7 +144,7 @@ namespace A
                         showAlert = false;
                         KXL.EN.EN = BN.ael(baseUrl.ToString());
                     }
-                    else if (!application.IsUserLoginRequired || UBL.ZBL.H.D(Pelvedor.Environment.AuthorizationLevel.Authorized))
+                    else if (!application.IsUserLoginRequired || Pelvedor.AppData.Services.IApplicationUserAccountService.HasRequiredAuthorizationLevel(Pelvedor.Environment.AuthorizationLevel.Authorized))
                     {
                         showAlert = false;
                         BX.ahc(baseUrl);

@@ -643,7 +643,7 @@ namespace A
 			new JM(null, false);
 			YXL.D = new YXL();
 			UBL.apc();
-			UBL.ZBL.H();
+			AppData.Services.RegisterServices();
 		}
 
 		/// <summary>
@@ -1400,7 +1400,7 @@ namespace A
 					}
 					if (!string.IsNullOrEmpty(text))
 					{
-						if (!KXL.EN.SingleAppMode || UBL.ZBL.H.T)
+						if (!KXL.EN.SingleAppMode || AppData.Services.INotificationService.NotificationsEnabled)
 						{
 							this.RegisterPushToken(text);
 						}

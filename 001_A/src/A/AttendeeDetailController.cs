@@ -23,7 +23,7 @@ namespace A
             {
                 return string.Equals(
                     BN.aeo(YIN.GetValue("AccountId")),
-                    UBL.ZBL.H.G.ApplicationUserInstance.AccountId.ToString(),
+                    AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId.ToString(),
                     StringComparison.OrdinalIgnoreCase);
             }
         }
@@ -48,7 +48,7 @@ namespace A
             inviteControl = BI.V<ControlProxy>("InviteToEventButton_Control");
 
             // Invite is hidden when chat is off or when the attendee is the signed-in user.
-            inviteControl.Visible = UBL.ZBL.H.G.IsChatEnabled && !IsCurrentUser;
+            inviteControl.Visible = AppData.Services.IApplicationService.CurrentApplication.IsChatEnabled && !IsCurrentUser;
 
             saveToPhoneButton = BI.QL<DWButton>("SaveToPhone_Control");
             saveToPhoneButton.KHL += OnSaveToPhoneClicked;
@@ -67,7 +67,7 @@ namespace A
         /// </summary>
         private void OpenChat()
         {
-            GPL conversationItem = UBL.ZBL.H.G.Items
+            GPL conversationItem = AppData.Services.IApplicationService.CurrentApplication.Items
                 .FirstOrDefault(item => string.Equals(item.WidgetId, "9394bec5-deb2-442b-80d7-b689f52d0ee5", StringComparison.OrdinalIgnoreCase));
 
             if (conversationItem != null)

@@ -99,14 +99,14 @@ namespace A
             // not reach this call.
             itemsRequest = NTN.OT(ApplicationItem, ApplicationItem.Caption, FavoritesApiUrl, "IsFavoritesEnabled", false.ToString(), BN.ael("items"), Pelvedor.Environment.DataProviderMethod.GET);
             itemsRequest.be_ = true;
-            itemsRequest.SetParameterValue(OJK.N(285510), UBL.ZBL.H.G.ApplicationWidget[OJK.N(285529)]);
-            itemsRequest.SetParameterValue(OJK.N(285548), UBL.ZBL.H.G.ApplicationWidget[OJK.N(285573)]);
+            itemsRequest.SetParameterValue(OJK.N(285510), Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[OJK.N(285529)]);
+            itemsRequest.SetParameterValue(OJK.N(285548), Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[OJK.N(285573)]);
 
             // The sync request posts to the favourites address with "/update" appended.
             favoritesSyncRequest = NTN.OT(ApplicationItem.Caption + "_sync", $"{FavoritesApiUrl}/update", "ATController_FavItemsSync", OJK.N(286299), Pelvedor.Environment.DataProviderMethod.POST);
-            favoritesSyncRequest.SetParameterValue(OJK.N(262702), UBL.ZBL.H.G.ApplicationUserInstance.AccountId);
-            favoritesSyncRequest.SetParameterValue(OJK.N(285510), UBL.ZBL.H.G.ApplicationWidget[OJK.N(285529)]);
-            favoritesSyncRequest.SetParameterValue(OJK.N(285548), UBL.ZBL.H.G.ApplicationWidget[OJK.N(285573)]);
+            favoritesSyncRequest.SetParameterValue(OJK.N(262702), Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId);
+            favoritesSyncRequest.SetParameterValue(OJK.N(285510), Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[OJK.N(285529)]);
+            favoritesSyncRequest.SetParameterValue(OJK.N(285548), Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[OJK.N(285573)]);
 
             // Handlers are attached on every CreateRequests call, each time to a newly created
             // request.
@@ -122,13 +122,13 @@ namespace A
             object sender,
             WFN e)
         {
-            if (BN.W(UBL.ZBL.H.G("ChatAlertNotificationReceived", false)) ||
-                BN.W(UBL.ZBL.H.G("ChatAlertNotificationHandled", false)))
+            if (BN.W(Pelvedor.AppData.Services.IApplicationSettingsService.LoadValue("ChatAlertNotificationReceived", false)) ||
+                BN.W(Pelvedor.AppData.Services.IApplicationSettingsService.LoadValue("ChatAlertNotificationHandled", false)))
             {
                 return;
             }
 
-            UBL.ZBL.H.V("ChatAlertNotificationHandled", true);
+            Pelvedor.AppData.Services.IApplicationSettingsService.SaveValue("ChatAlertNotificationHandled", true);
             PKN(
                 AK.J[OJK.N(218745)],
                 AK.J[OJK.N(286488)],
@@ -143,12 +143,12 @@ namespace A
             object sender,
             CFN e)
         {
-            if (BN.W(UBL.ZBL.H.G("ChatAlertNotificationReceived", false)))
+            if (BN.W(Pelvedor.AppData.Services.IApplicationSettingsService.LoadValue("ChatAlertNotificationReceived", false)))
             {
                 return;
             }
 
-            UBL.ZBL.H.V("ChatAlertNotificationReceived", true);
+            Pelvedor.AppData.Services.IApplicationSettingsService.SaveValue("ChatAlertNotificationReceived", true);
 
             if (qv != null)
             {
@@ -196,7 +196,7 @@ namespace A
                 m[OJK.N(45771)] = RIL.anf(OJK.N(286755));
             }
 
-            if (UBL.ZBL.H.J.Any(
+            if (Pelvedor.AppData.Services.IApplicationUserAccountService.SupportedLoginProviders.Any(
                 account => string.Equals(
                     account.Name,
                     OJK.N(63083),

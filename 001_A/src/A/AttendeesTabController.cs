@@ -245,7 +245,7 @@ namespace A
 
             // The conversation tab appears only when an item with this fixed widget id exists; the
             // badge depends on the same item.
-            conversationItem = UBL.ZBL.H.G.Items.FirstOrDefault(
+            conversationItem = AppData.Services.IApplicationService.CurrentApplication.Items.FirstOrDefault(
                 item => string.Equals(
                     item.WidgetId,
                     "9394bec5-deb2-442b-80d7-b689f52d0ee5",

@@ -313,12 +313,12 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
             Format.Translucent)
         {
             Gravity = GravityFlags.Top | GravityFlags.Left,
-            Y = (MOL.XL - BX.JL - hBase) + y
+            Y = (MOL.XL - UIManager.StatusBarHeight - hBase) + y
 
         };
         buttonContainer.LayoutParameters = buttonLayoutParams;
         buttonContainer.SetGravity(GravityFlags.Bottom);
-        buttonContainer.SetY(MOL.XL - BX.JL - hBase + y);
+        buttonContainer.SetY(MOL.XL - UIManager.StatusBarHeight - hBase + y);
 
     }
     /// <summary>
@@ -346,7 +346,7 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
             LayoutButtonContainer();
             try
             {
-                    (BX.JL as ViewGroup).AddView(buttonContainer, buttonLayoutParams);
+                    (UIManager.ContentView as ViewGroup).AddView(buttonContainer, buttonLayoutParams);
             }
             catch (System.Exception e)
             {
@@ -375,12 +375,12 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
 
             var
                 h = playerView.View.MeasureHeight(MOL.ML);
-            contentContainer.SetY(MOL.XL - BX.JL - h);
+            contentContainer.SetY(MOL.XL - UIManager.StatusBarHeight - h);
 
 
             try
             {
-                    (BX.JL as ViewGroup).AddView(contentContainer, contentLayoutParams);
+                    (UIManager.ContentView as ViewGroup).AddView(contentContainer, contentLayoutParams);
             }
             catch (System.Exception e)
             {
@@ -475,7 +475,7 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
     private bool ReattachIfHostChanged()
     {
         var
-            view = BX.JL;
+            view = UIManager.ContentView;
         if (view != null && contentContainer != null)
         {
 
@@ -488,7 +488,7 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
                 var
                     removedButton = buttonContainer.RemoveFromParent();
 
-                    (BX.JL as ViewGroup).T(contentContainer, buttonContainer);
+                    (UIManager.ContentView as ViewGroup).T(contentContainer, buttonContainer);
                 return true;
             }
         }
@@ -521,7 +521,7 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
         {
             if (buttonContainer.Parent != null)
             {
-                    (BX.JL as ViewGroup).UpdateViewLayout(buttonContainer, buttonContainer.LayoutParameters);
+                    (UIManager.ContentView as ViewGroup).UpdateViewLayout(buttonContainer, buttonContainer.LayoutParameters);
             }
         }
         AnimateVertical(-MOL.ML, 0, null, 500);
@@ -727,7 +727,7 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
 
                     buttonContainer.Y();
 
-                        (BX.JL as ViewGroup).UpdateViewLayout(buttonContainer, buttonContainer.LayoutParameters);
+                        (UIManager.ContentView as ViewGroup).UpdateViewLayout(buttonContainer, buttonContainer.LayoutParameters);
                 }
             }
         }

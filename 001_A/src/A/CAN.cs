@@ -206,7 +206,7 @@ namespace A
                     intent.PutExtra(OJK.N(258661), vcard.Addresses[0]);
                 }
 
-                BX.JL(intent, null);
+                UIManager.StartActivity(intent, null);
             }, null);
         }
         #region private methods

@@ -56,7 +56,7 @@ namespace A
         /// </summary>
         void ShowMessage(string message)
         {
-            UBL.ZBL.H.J(string.Empty, message, new string[] { AK.J[OJK.N(25629)] }, null, false);
+            Pelvedor.AppData.Services.IUIService.ShowAlertMessage(string.Empty, message, new string[] { AK.J[OJK.N(25629)] }, null, false);
         }
 
         public override GPL ApplicationItem
@@ -194,7 +194,7 @@ namespace A
             // the background and are refused.
             if(user == null || object.Equals(user.AccountId, Guid.Empty))
             {
-                Task.Run(() => UBL.ZBL.H.C(Pelvedor.Environment.AuthorizationLevel.Authorized, true, "100-2545"));
+                Task.Run(() => Pelvedor.AppData.Services.IApplicationUserAccountService.IsInRole(Pelvedor.Environment.AuthorizationLevel.Authorized, true, "100-2545"));
                 return false;
             }
 

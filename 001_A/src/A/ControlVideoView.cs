@@ -655,7 +655,7 @@ namespace A
 						if (this.IsFullScreen)
 							WG.Q(this.FullScreenClicked, this, (System.Func<System.EventArgs>)null);
 						else
-							BX.JL((GPL)null, null, false);
+							UIManager.Back((GPL)null, null, false);
 						return true;
 					}
 				}
@@ -763,7 +763,7 @@ namespace A
 			{
 				this.IsInitialized = true;
 				// Ready is raised through BX.JL rather than directly from this callback.
-				BX.JL(new System.Action(this.RaiseReady), 10L);
+				UIManager.PostDelayed(new System.Action(this.RaiseReady), 10L);
 			}
 
 			/// <summary>

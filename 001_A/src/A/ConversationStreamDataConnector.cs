@@ -25,14 +25,14 @@ namespace A
         /// </summary>
         private string GetStreamKey(GPL item)
         {
-            return String.Format("pelvedor_appuser_{0}_conversation_stream_{1}", UBL.ZBL.H.G.ApplicationUserInstance.AccountId, item[OJK.N(234596)]);
+            return String.Format("pelvedor_appuser_{0}_conversation_stream_{1}", Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId, item[OJK.N(234596)]);
         }
 
         protected override TCL RKN(GPL item)
         {
             ApplicationItem = item;
            
-            string streamKey = String.Format("pelvedor_appuser_{0}_conversation_stream_{1}", UBL.ZBL.H.G.ApplicationUserInstance.AccountId, item[OJK.N(234596)]);
+            string streamKey = String.Format("pelvedor_appuser_{0}_conversation_stream_{1}", Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId, item[OJK.N(234596)]);
 
             // The file-status key is the lower-cased stream key plus "_filestatus". For example,
             // "pelvedor_appuser_7_conversation_stream_X" gives
@@ -49,8 +49,8 @@ namespace A
                 return String.Empty;
             }
 
-            Pelvedor.ApplicationInfo application = UBL.ZBL.H.G;
-            ulong revision = BN.aej(UBL.ZBL.H.G(GetRevisionKey(), 0));
+            Pelvedor.ApplicationInfo application = Pelvedor.AppData.Services.IApplicationService.CurrentApplication;
+            ulong revision = BN.aej(Pelvedor.AppData.Services.IApplicationSettingsService.LoadValue(GetRevisionKey(), 0));
 
             return String.Format("pelvedor_appuser_{0}_conversation_stream_{1}_file_status_full?token={2}&revision={3}", application.Id, null, application.ApplicationUserInstance.AccountId, ApplicationItem[OJK.N(234596)], revision);
         }
@@ -67,7 +67,7 @@ namespace A
             using(System.Data.DataTable filesTable = dataSet.Tables["files"])
             {
                 ulong revision = BN.aej(BN.R(filesTable, new string[] { "revision" }));
-                UBL.ZBL.H.V(GetRevisionKey(), revision);
+                Pelvedor.AppData.Services.IApplicationSettingsService.SaveValue(GetRevisionKey(), revision);
             }
         }
 
@@ -77,7 +77,7 @@ namespace A
         /// </summary>
         private string GetRevisionKey()
         {
-            return String.Format("pelvedor_appuser_{0}_conversation_stream_{1}_revision", UBL.ZBL.H.G.ApplicationUserInstance.AccountId, ApplicationItem[OJK.N(234596)]);
+            return String.Format("pelvedor_appuser_{0}_conversation_stream_{1}_revision", Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId, ApplicationItem[OJK.N(234596)]);
         }
     }
 }

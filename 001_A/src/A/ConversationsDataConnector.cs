@@ -13,7 +13,7 @@ namespace A
         {
             // There is one conversations key per user and it does not depend on the item, so every
             // item maps to the same store.
-            return String.Format("pelvedor_appuser_{0}_conversation", UBL.ZBL.H.G.ApplicationUserInstance.AccountId);
+            return String.Format("pelvedor_appuser_{0}_conversation", Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId);
         }
 
         protected override TCL RKN(GPL item)
@@ -32,8 +32,8 @@ namespace A
 
             // This reads the revision saved by OnPostProcessDataSet under the same key, or 0 if
             // none has been stored yet.
-            ulong revision = BN.aej(UBL.ZBL.H.G(OJK.N(258008), 0));
-            return String.Format("pelvedor_appuser_{0}_conversation_full?token={1}&revision={2}", UBL.ZBL.H.G.Id, null, UBL.ZBL.H.G.ApplicationUserInstance.AccountId, revision);
+            ulong revision = BN.aej(Pelvedor.AppData.Services.IApplicationSettingsService.LoadValue(OJK.N(258008), 0));
+            return String.Format("pelvedor_appuser_{0}_conversation_full?token={1}&revision={2}", Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Id, null, Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId, revision);
         }
 
         private void OnPostProcessDataSet(YZL connector, System.Data.DataSet dataSet)
@@ -49,7 +49,7 @@ namespace A
             using(System.Data.DataTable conversationTable = dataSet.Tables["conversation"])
             {
                 ulong revision = BN.aej(BN.R(conversationTable, new string[] { "revision" }));
-                UBL.ZBL.H.V(OJK.N(258008), revision);
+                Pelvedor.AppData.Services.IApplicationSettingsService.SaveValue(OJK.N(258008), revision);
             }
         }
     }

@@ -100,8 +100,8 @@ namespace A
             cmsButton.KHL += OnCmsClicked;
             var cmsButtonProxy = V<Pelvedor.Scripting.ButtonProxy>(OJK.N(274262));
             if (cmsButtonProxy != null)
-                cmsButtonProxy.Visible = UBL.ZBL.H.G.ApplicationUserInstance.IsCMSUser;
-            ApplicationUserAccountLoginProvider provider = UBL.ZBL.H.G.ApplicationUserInstance.Provider;
+                cmsButtonProxy.Visible = AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.IsCMSUser;
+            ApplicationUserAccountLoginProvider provider = AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.Provider;
             if (provider != null)
             {
                 SD providerField = FindControl<SD>(OJK.N(275343));
@@ -130,7 +130,7 @@ namespace A
 
         private async void OnCmsClicked(object Q, EventArgs N)
         {
-            await UBL.ZBL.H.X(AK.J[OJK.N(578521)]);
+            await AppData.Services.IApplicationUserAccountService.ChangePasswordAsync(AK.J[OJK.N(578521)]);
         }
 
         private void ConfirmLogout()
@@ -144,15 +144,15 @@ namespace A
                     // in.
                     if (choice == 0)
                     {
-                        UBL.ZBL.H.Z();
+                        AppData.Services.IApplicationUserAccountService.LogOff();
                         user.asm();
                         // The returned task is not awaited, so navigation goes ahead without
                         // waiting for it.
                         user.OT().ConfigureAwait(false);
 
-                        UBL.ZBL.H.LL(user);
+                        AppData.Services.IApplicationSettingsService.SaveApplicationUser(user);
 
-                        var applicationInfo = UBL.ZBL.H.G;
+                        var applicationInfo = AppData.Services.IApplicationService.CurrentApplication;
                         // When login is required, go to the login screen and return so the main
                         // menu is not opened as well.
                         if (applicationInfo != null && applicationInfo.IsUserLoginRequired)
@@ -160,7 +160,7 @@ namespace A
                             KXL.UN(applicationInfo, false, false);
                             return;
                         }
-                        BX.IL(UBL.MitaDex.QN.MainMenu.Id, true, false);
+                        UIManager.NavigateTo(UBL.MitaDex.QN.MainMenu.Id, true, false);
                     }
                 });
             }

@@ -60,17 +60,17 @@ namespace A {
         BN.ael(OJK.N(285437)),
         Pelvedor.Environment.DataProviderMethod.GET);
       System.Guid accountId =
-        UBL.ZBL.H.G.ApplicationUserInstance.AccountId;
+        Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId;
       // Resource flag set before the parameters are filled in.
       this.usersResource.be_ = true;
       this.usersResource.SetParameterValue(OJK.N(262702), accountId);
       this.usersResource.SetParameterValue(
         OJK.N(285510),
-        UBL.ZBL.H.G.ApplicationWidget[
+        Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[
           OJK.N(285529)]);
       this.usersResource.SetParameterValue(
         OJK.N(285548),
-        UBL.ZBL.H.G.ApplicationWidget[
+        Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[
           OJK.N(285573)]);
       this[OJK.N(98785)] =
         OJK.N(285598) +

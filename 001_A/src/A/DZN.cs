@@ -264,7 +264,7 @@ namespace A
 
 		private void CloseItem()
 		{
-			BX.IL(ApplicationItem);
+			UIManager.Pop(ApplicationItem);
 		}
 
 		private void ResetForm()

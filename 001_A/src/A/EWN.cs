@@ -154,7 +154,7 @@ namespace A
 
             // The server check calls OnConfirmationError on failure; the user-facing message below
             // is shown whenever the check returns false.
-            if (await UBL.ZBL.H.KL(code, OnConfirmationError))
+            if (await AppData.Services.IApplicationUserAccountService.VerifyAsync(code, OnConfirmationError))
             {
                 // Refreshes the user's data before closing, so later screens see the confirmed
                 // state.

@@ -70,7 +70,7 @@ namespace A
         {
             // The list is assigned before NotifyDataSetChanged inside the same delegate, so the
             // refresh reads the new elements and count.
-            BX.JL(delegate () { data.Q = elements; NotifyDataSetChanged(); });
+            UIManager.Post(delegate () { data.Q = elements; NotifyDataSetChanged(); });
         }
 
         internal override Fragment WL(int position)

@@ -143,7 +143,7 @@ namespace A
                         // The dialog callback fires later, after this method has returned a
                         // cancelled result, so choosing the second button only queues the job and
                         // does not change that result.
-                        UBL.ZBL.H.J(AK.J[OJK.N(351634)], AK.J[OJK.N(351698)], new string[] { AK.J[OJK.N(25048)], AK.J[OJK.N(352098)] }, (int buttonIndex) =>
+                        Pelvedor.AppData.Services.IUIService.ShowAlertMessage(AK.J[OJK.N(351634)], AK.J[OJK.N(351698)], new string[] { AK.J[OJK.N(25048)], AK.J[OJK.N(352098)] }, (int buttonIndex) =>
                         {
                             if (buttonIndex == 1)
                             {

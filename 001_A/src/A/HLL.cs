@@ -517,7 +517,7 @@ namespace A
                 MoveToPage (this.selectedItem, show);
             }
 
-            BX.JL(()=> {
+            UIManager.PostDelayed(()=> {
                 UKN();
             }, 200);
         }
@@ -793,7 +793,7 @@ namespace A
                 return;
             
             if (this.GetSlidingMenu ().NotDisposed (sm => sm.IsMenuShowing())) {
-                BX.JL (this.ApplicationItem, this, true);
+                UIManager.Back (this.ApplicationItem, this, true);
                 return;
             }
 

@@ -190,7 +190,7 @@ namespace A
                 bool forceDownload = UBL.GL || UBL.InLiveviewSession;
                 if (!forceDownload && PackageModified.HasValue)
                 {
-                    DateTimeOffset? storedModified = BN.aet(UBL.ZBL.H.G(PackageModifiedKey, null));
+                    DateTimeOffset? storedModified = BN.aet(AppData.Services.IApplicationSettingsService.LoadValue(PackageModifiedKey, null));
                     if (!storedModified.HasValue || storedModified.Value < PackageModified.Value)
                     {
                         forceDownload = true;
@@ -396,8 +396,8 @@ namespace A
                 Guid ownerId = CSL.aor(CurrentWindow.ApplicationItem);
                 string scopedKey = string.Format(scopedFormat, ownerId.ToString(OJK.N(98494)), key);
                 string globalKey = string.Format(OJK.N(155000), key);
-                UBL.ZBL.H.V(scopedKey, null);
-                UBL.ZBL.H.V(globalKey, null);
+                AppData.Services.IApplicationSettingsService.SaveValue(scopedKey, null);
+                AppData.Services.IApplicationSettingsService.SaveValue(globalKey, null);
             }
             return emptyResponse;
         }
@@ -424,10 +424,10 @@ namespace A
                     ownerId = CSL.aor(block);
                 }
                 string scopedKey = string.Format(scopedFormat, ownerId.ToString(OJK.N(98494)), key);
-                object value = UBL.ZBL.H.G(scopedKey, null);
+                object value = AppData.Services.IApplicationSettingsService.LoadValue(scopedKey, null);
                 if (value == null)
                 {
-                    value = UBL.ZBL.H.G(string.Format(OJK.N(155000), key), null);
+                    value = AppData.Services.IApplicationSettingsService.LoadValue(string.Format(OJK.N(155000), key), null);
                 }
                 SendCallback(query, value);
             }
@@ -458,7 +458,7 @@ namespace A
                 }
                 string owner = ownerId.ToString(OJK.N(98494));
                 string storageKey = scoped ? string.Format(OJK.N(154975), owner, key) : string.Format(OJK.N(155000), key);
-                UBL.ZBL.H.V(storageKey, value);
+                AppData.Services.IApplicationSettingsService.SaveValue(storageKey, value);
             }
             return emptyResponse;
         }
@@ -539,7 +539,7 @@ namespace A
                     {
                         YK.H(ex);
                     }
-                    Guid id = UBL.ZBL.H.X(query[OJK.N(54468)], date.Value, string.Empty, null, type);
+                    Guid id = AppData.Services.INotificationService.CreateLocalNotification(query[OJK.N(54468)], date.Value, string.Empty, null, type);
                     if (id != Guid.Empty)
                     {
                         JObject result = new JObject(
@@ -564,7 +564,7 @@ namespace A
                 Guid? id = BN.aem(query[OJK.N(155074)]);
                 if (id.HasValue && id.Value != Guid.Empty)
                 {
-                    UBL.ZBL.H.Y(id.Value);
+                    AppData.Services.INotificationService.CancelLocalNotification(id.Value);
                     if (HasFeature(OJK.N(154742)))
                     {
                         CurrentWindow.Browser.TFN(string.Format(OJK.N(155103), query[OJK.N(154705)]), false, 1000);
@@ -581,10 +581,10 @@ namespace A
             {
                 string name = query[OJK.N(50315)];
                 string value = query[OJK.N(48580)];
-                VariableSymbol variable = UBL.ZBL.H.G.ScriptScope.GetVariable(name);
+                VariableSymbol variable = AppData.Services.IApplicationService.CurrentApplication.ScriptScope.GetVariable(name);
                 if (variable == null)
                 {
-                    variable = UBL.ZBL.H.G.ScriptScope.DefineVariable(name, typeof(string), true);
+                    variable = AppData.Services.IApplicationService.CurrentApplication.ScriptScope.DefineVariable(name, typeof(string), true);
                 }
                 if (variable != null)
                 {
@@ -600,7 +600,7 @@ namespace A
             if (query != null)
             {
                 string name = query[OJK.N(50315)];
-                VariableSymbol variable = UBL.ZBL.H.G.ScriptScope.GetVariable(name);
+                VariableSymbol variable = AppData.Services.IApplicationService.CurrentApplication.ScriptScope.GetVariable(name);
                 if (variable != null)
                 {
                     JObject result = new JObject(new JProperty(OJK.N(48580), new JValue(variable.Value)));
@@ -635,7 +635,7 @@ namespace A
                 Guid? itemId = BN.aem(query[OJK.N(46285)]);
                 if (itemId.HasValue)
                 {
-                    GPL item = UBL.ZBL.H.G.Items.FirstOrDefault(candidate => candidate.Id == itemId.Value);
+                    GPL item = AppData.Services.IApplicationService.CurrentApplication.Items.FirstOrDefault(candidate => candidate.Id == itemId.Value);
                     if (item != null && item.ControllerType != null)
                     {
                         BX.IL(() => CurrentWindow.TKN(item, true));
@@ -644,7 +644,7 @@ namespace A
                 else
                 {
                     string name = BN.aeo(query[OJK.N(46285)]);
-                    GPL item = UBL.ZBL.H.G.Items.FirstOrDefault(candidate => string.Equals(candidate.Caption, name, StringComparison.OrdinalIgnoreCase) || string.Equals(candidate.VariableName, name, StringComparison.OrdinalIgnoreCase));
+                    GPL item = AppData.Services.IApplicationService.CurrentApplication.Items.FirstOrDefault(candidate => string.Equals(candidate.Caption, name, StringComparison.OrdinalIgnoreCase) || string.Equals(candidate.VariableName, name, StringComparison.OrdinalIgnoreCase));
                     if (item != null && item.ControllerType != null)
                     {
                         BX.IL(() => CurrentWindow.TKN(item, true));
@@ -736,7 +736,7 @@ namespace A
                 Guid? serviceId = BN.aem(query[OJK.N(87050)]);
                 if (serviceId.HasValue)
                 {
-                    NTN service = UBL.ZBL.H.G.Webservices.FirstOrDefault(candidate => candidate.OT == serviceId.Value);
+                    NTN service = AppData.Services.IApplicationService.CurrentApplication.Webservices.FirstOrDefault(candidate => candidate.OT == serviceId.Value);
                     if (service != null)
                     {
                         if (HasFeature(OJK.N(154742)))
@@ -788,7 +788,7 @@ namespace A
                 {
                     if (result != null && result.AllGranted)
                     {
-                        Camera camera = UBL.ZBL.H.G.ScriptScope.GetVariable(OJK.N(86799)).Value as Camera;
+                        Camera camera = AppData.Services.IApplicationService.CurrentApplication.ScriptScope.GetVariable(OJK.N(86799)).Value as Camera;
                         if (camera != null)
                         {
                             EventHandler<ResultEventArgs> completed = null;
@@ -887,7 +887,7 @@ namespace A
                 string subject = query[OJK.N(26062)] ?? string.Empty;
                 string text = query[OJK.N(71821)] ?? string.Empty;
                 string link = query[OJK.N(18494)] ?? string.Empty;
-                UBL.ZBL.H.Share(subject, text, link);
+                AppData.Services.IShareService.Share(subject, text, link);
             }
             return emptyResponse;
         }
@@ -900,7 +900,7 @@ namespace A
                 string subject = query[OJK.N(26062)] ?? string.Empty;
                 string text = query[OJK.N(71821)] ?? string.Empty;
                 string link = query[OJK.N(18494)] ?? string.Empty;
-                UBL.ZBL.H.ShareWithFacebook(subject, text, link);
+                AppData.Services.IShareService.ShareWithFacebook(subject, text, link);
             }
             return emptyResponse;
         }
@@ -912,7 +912,7 @@ namespace A
             {
                 string subject = query[OJK.N(26062)] ?? string.Empty;
                 string text = query[OJK.N(71821)] ?? string.Empty;
-                UBL.ZBL.H.ShareWithTwitter(subject, text);
+                AppData.Services.IShareService.ShareWithTwitter(subject, text);
             }
             return emptyResponse;
         }
@@ -925,7 +925,7 @@ namespace A
                 string recipient = query[OJK.N(155914)] ?? string.Empty;
                 string subject = query[OJK.N(26062)] ?? string.Empty;
                 string text = query[OJK.N(71821)] ?? string.Empty;
-                UBL.ZBL.H.ShareWithEmail(recipient, subject, text);
+                AppData.Services.IShareService.ShareWithEmail(recipient, subject, text);
             }
             return emptyResponse;
         }
@@ -941,7 +941,7 @@ namespace A
                     return null;
                 }
                 string[] options = items.Select(item => BN.aeo((item as JValue).Value)).ToArray();
-                UBL.ZBL.H.J(query[OJK.N(16336)], query[OJK.N(54468)], options, new Action<int>(index =>
+                AppData.Services.IUIService.ShowAlertMessage(query[OJK.N(16336)], query[OJK.N(54468)], options, new Action<int>(index =>
                 {
                     JObject result = new JObject(
                         new JProperty(OJK.N(176175), new JValue((long)index)),
@@ -1010,7 +1010,7 @@ namespace A
         private void RunScript(string script, Action completed = null)
         {
             PEL.Q(OJK.N(156733), script);
-            ScriptEngine engine = new ScriptEngine(UBL.ZBL.H.G.ScriptScope);
+            ScriptEngine engine = new ScriptEngine(AppData.Services.IApplicationService.CurrentApplication.ScriptScope);
             engine.ParseScript(script);
             engine.ExecuteEvent(OJK.N(125595), OJK.N(156746), completed, 0);
         }
@@ -1035,7 +1035,7 @@ namespace A
                 return webservicesScript;
             }
             StringBuilder builder = new StringBuilder();
-            List<NTN> services = UBL.ZBL.H.G.Webservices;
+            List<NTN> services = AppData.Services.IApplicationService.CurrentApplication.Webservices;
             if (services == null)
             {
                 return string.Empty;
@@ -1084,12 +1084,12 @@ namespace A
             {
                 return userScript;
             }
-            ApplicationUser user = UBL.ZBL.H.G.ApplicationUserInstance;
+            ApplicationUser user = AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance;
             if (user == null)
             {
                 return string.Empty;
             }
-            string userId = XEL.Q(new int[] { WSL.Q((object)user.AccountId), WSL.Q((object)UBL.ZBL.H.G.Id) }).ToString();
+            string userId = XEL.Q(new int[] { WSL.Q((object)user.AccountId), WSL.Q((object)AppData.Services.IApplicationService.CurrentApplication.Id) }).ToString();
             JObject info = new JObject(
                 new JProperty(OJK.N(12341), new JValue(userId)),
                 new JProperty(OJK.N(18023), new JValue(user.FullName)),
@@ -1104,10 +1104,10 @@ namespace A
             string platform = MOL.PlatformName;
             string model = MOL.Model;
             string userId = string.Empty;
-            ApplicationUser user = UBL.ZBL.H.G.ApplicationUserInstance;
+            ApplicationUser user = AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance;
             if (user != null)
             {
-                userId = XEL.Q(new int[] { WSL.Q((object)user.Id), WSL.Q((object)UBL.ZBL.H.G.Id) }).ToString();
+                userId = XEL.Q(new int[] { WSL.Q((object)user.Id), WSL.Q((object)AppData.Services.IApplicationService.CurrentApplication.Id) }).ToString();
             }
             JObject info = new JObject(
                 new JProperty(OJK.N(97192), new JValue(MOL.PlatformOS)),
@@ -1127,7 +1127,7 @@ namespace A
             JObject properties = new JObject(
                 new JProperty(OJK.N(157096), new JValue(CurrentWindow.ApplicationItem.Id)),
                 new JProperty(OJK.N(157688), new JValue(CurrentWindow.ApplicationItem.Parent.Id)),
-                new JProperty(OJK.N(157709), new JValue(UBL.ZBL.H.G.Id)),
+                new JProperty(OJK.N(157709), new JValue(AppData.Services.IApplicationService.CurrentApplication.Id)),
                 new JProperty(OJK.N(157740), new JValue(UBL.IL(CurrentWindow.ApplicationItem.Image, -1, null, false))),
                 new JProperty(OJK.N(157753), new JValue(CurrentWindow.ApplicationItem.Caption)),
                 new JProperty(OJK.N(157772), new JValue(UBL.MitaDex.ApiUrl)),
@@ -1349,7 +1349,7 @@ namespace A
         {
             if (PackageModified.HasValue)
             {
-                UBL.ZBL.H.V(PackageModifiedKey, PackageModified.Value);
+                AppData.Services.IApplicationSettingsService.SaveValue(PackageModifiedKey, PackageModified.Value);
             }
             BX.IL(LoadCurrentPackage);
         }

@@ -306,10 +306,10 @@ namespace A {
             }
             internal Object GetValue(Object item) {
                 if(string.Equals(this.Name, OJK.N(16545), StringComparison.InvariantCultureIgnoreCase) || string.Equals(this.Name, OJK.N(16528), StringComparison.InvariantCultureIgnoreCase)) {
-                    return UBL.ZBL.H.MyLocation.Latitude;
+                    return Pelvedor.AppData.Services.IUserLocationService.MyLocation.Latitude;
                 }
                 if(string.Equals(this.Name, OJK.N(16571), StringComparison.InvariantCultureIgnoreCase) || string.Equals(this.Name, OJK.N(16552), StringComparison.InvariantCultureIgnoreCase)) {
-                    return UBL.ZBL.H.MyLocation.Longitude;
+                    return Pelvedor.AppData.Services.IUserLocationService.MyLocation.Longitude;
                 }
                 return string.Empty;
             }
@@ -320,7 +320,7 @@ namespace A {
             public UserResolver() {
             }
             internal Object GetValue(Object item) {
-                ApplicationUser zk = UBL.ZBL.H.G.ApplicationUserInstance;
+                ApplicationUser zk = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance;
                 if(zk != null) {
                     if(string.Equals(this.Name, OJK.N(15841), StringComparison.InvariantCultureIgnoreCase)) {
                         // An email equal to the compared constant is reported as null and not
@@ -334,7 +334,7 @@ namespace A {
                         return zk.FullName;
                     }
                     if(string.Equals(this.Name, OJK.N(12341), StringComparison.InvariantCultureIgnoreCase)) {
-                        return XEL.Q((WSL.Q(zk.AccountId)), WSL.Q(UBL.ZBL.H.G.Id)).ToString();
+                        return XEL.Q((WSL.Q(zk.AccountId)), WSL.Q(Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Id)).ToString();
                     }
                     if(string.Equals(this.Name, OJK.N(157554), StringComparison.InvariantCultureIgnoreCase)) {
                         return zk.Level.ToString();
@@ -362,9 +362,9 @@ namespace A {
                     return MOL.Model;
                 }
                 if(string.Equals(this.Name, OJK.N(12341), StringComparison.InvariantCultureIgnoreCase)) {
-                    ApplicationUser zk = UBL.ZBL.H.G.ApplicationUserInstance;
+                    ApplicationUser zk = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance;
                     if(zk != null) {
-                        return XEL.Q((WSL.Q(zk.Id)), WSL.Q(UBL.ZBL.H.G.Id)).ToString();
+                        return XEL.Q((WSL.Q(zk.Id)), WSL.Q(Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Id)).ToString();
                     }
                 }
                 if(string.Equals(this.Name, OJK.N(565655), StringComparison.InvariantCultureIgnoreCase)) {
@@ -717,10 +717,10 @@ namespace A {
             // object.
             outerThis.Style = (this.DataObject as Pelvedor.Style);
             if(outerThis.Style == null) {
-                if(UBL.ZBL.H.U == null) {
+                if(Pelvedor.AppData.Services.IApplicationService.CurrentApplicationItem == null) {
                     return null;
                 }
-                outerThis.Style = UBL.ZBL.H.U.OT;
+                outerThis.Style = Pelvedor.AppData.Services.IApplicationService.CurrentApplicationItem.OT;
             }
             outerThis.Parts = name.Split('.');
             switch(outerThis.Parts[0][0]) {
@@ -961,7 +961,7 @@ namespace A {
         {
             if (this.ApplicationItem == null)
             {
-                this.ApplicationItem = UBL.ZBL.H.U;
+                this.ApplicationItem = Pelvedor.AppData.Services.IApplicationService.CurrentApplicationItem;
             }
             return this.ApplicationItem;
         }
@@ -1025,7 +1025,7 @@ namespace A {
             }
             internal Object GetApplication()
             {
-                return UBL.ZBL.H.G;
+                return Pelvedor.AppData.Services.IApplicationService.CurrentApplication;
             }
         }
 

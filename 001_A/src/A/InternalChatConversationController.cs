@@ -260,7 +260,7 @@ namespace A
 
 		private void ScrollToBottom ()
 		{
-			BX.JL (ScrollListToBottom);
+			UIManager.Post (ScrollListToBottom);
 		}
 
 		private void OnSendMessage (object sender, EventArgs e)
@@ -341,14 +341,14 @@ namespace A
 					}
 
 					// Send it...
-					Guid userId = UBL.ZBL.H.G.ApplicationUserInstance.AccountId;
+					Guid userId = AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId;
 					string userName = userId.ToString ();
 
 					DataSet dsChatReturned = null;
 
 					try
 					{
-						OIL service = UBL.ZBL.H;
+						OIL service = AppData.Services.IPelvedorUsageService;
 						Guid? locationId = null;
 
 						// No location is sent with the message.
@@ -384,13 +384,13 @@ namespace A
 
 		private void UpdateChatReminder ()
 		{
-			List<GPL> widgets = UBL.ZBL.H.G.Items;
+			List<GPL> widgets = AppData.Services.IApplicationService.CurrentApplication.Items;
 			GPL chatMessages = widgets.FirstOrDefault (widget => string.Equals (widget.WidgetId, OJK.N (518088), StringComparison.OrdinalIgnoreCase));
 
 			string reminderId = GetChatReminderId (this [OJK.N (234596)]);
 
 			// Stamps the reminder for this conversation with the current local time.
-			UBL.ZBL.H.V (reminderId, DateTimeOffset.Now, chatMessages);
+			AppData.Services.IApplicationSettingsService.SaveValue (reminderId, DateTimeOffset.Now, chatMessages);
 		}
 
 		private void StopRefreshTimer ()

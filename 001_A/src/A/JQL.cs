@@ -91,7 +91,7 @@ namespace A
 		internal override bool H(VBL lockContext)
 		{
 			PEL.Q(OJK.N(65050), lockContext);
-			Pelvedor.DataModel.ApplicationUser applicationUser = UBL.ZBL.H.QL();
+			Pelvedor.DataModel.ApplicationUser applicationUser = AppData.Services.IApplicationSettingsService.LoadApplicationUser();
 			// A null user or an empty account id counts as not signed in.
 			if (applicationUser == null || applicationUser.AccountId == System.Guid.Empty)
 			{
@@ -114,7 +114,7 @@ namespace A
 		{
 			// Sign-in is awaited and then the lock is checked again whatever the result; async
 			// void means exceptions are not seen by the caller.
-			bool result = await UBL.ZBL.H.R(Pelvedor.Environment.AuthorizationLevel.Authorized, true, OJK.N(45108));
+			bool result = await AppData.Services.IApplicationUserAccountService.IsInRoleAsync(Pelvedor.Environment.AuthorizationLevel.Authorized, true, OJK.N(45108));
 			bool flag = this.H(new VBL());
 		}
 		

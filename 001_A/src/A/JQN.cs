@@ -116,7 +116,7 @@ namespace A
             if (base.H())
                 if (target != null)
                 {
-                    BX.JL(target, null);
+                    Pelvedor.UIManager.StartActivity(target);
                     return true;
                 }
 

@@ -143,7 +143,7 @@ namespace A
 			base.NLN(row);
 			if (CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
 			{
-				UBL.ZBL.H.J(_sni.CMC.On.CMSListContent[6], _sni.CMC.On.CMSListContent[8],
+				Pelvedor.AppData.Services.IUIService.ShowAlertMessage(_sni.CMC.On.CMSListContent[6], _sni.CMC.On.CMSListContent[8],
 															new[] { _sni.CMC.On.CMSListContent[1], _sni.CMC.On.CMSListContent[0] }, async seri =>
 															{
 																if (seri == 0)
@@ -244,9 +244,9 @@ namespace A
 				}
 				try
 				{
-					if (UBL.ZBL.H.DeletePushMessage(UBL.MitaDex.QN.Id, message.Id) == null)
+					if (Pelvedor.AppData.Services.IPelvedorUsageService.DeletePushMessage(UBL.MitaDex.QN.Id, message.Id) == null)
 					{
-						UBL.ZBL.H.J(_sni.SMpring.HP[13], _sni.SMpring.HP[415],
+						Pelvedor.AppData.Services.IUIService.ShowAlertMessage(_sni.SMpring.HP[13], _sni.SMpring.HP[415],
 							new[] { _sni.SMpring.HP[17], _sni.SMpring.HP[18] }, seri =>
 							{
 								if (seri == 1)

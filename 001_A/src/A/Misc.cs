@@ -426,7 +426,7 @@ namespace A
         {
             foreach (KeyValuePair<string, GPL> keyValuePair in tabs)
             {
-                Intent intent = BX.JL(activity, keyValuePair.Value);
+                Intent intent = UIManager.CreateIntent(activity, keyValuePair.Value);
                 intent.AddFlags(ActivityFlags.NewTask);
                 Android.Widget.TabHost.TabSpec tabSpec = activity.TabHost.NewTabSpec(keyValuePair.Key);
                 tabSpec.SetIndicator(keyValuePair.Key);
@@ -516,7 +516,7 @@ namespace A
             foreach (GPL gpl in items)
             {
                 View indicator = StyleHelper.CreateTabIndicator(style, gpl.Caption, buttonType, list, null);
-                Intent intent = BX.JL(tabHost.Context, gpl);
+                Intent intent = UIManager.CreateIntent(tabHost.Context, gpl);
                 intent.AddFlags(ActivityFlags.NewTask);
                 // The item id is the tab tag, so two items with the same id get the same tag.
                 Android.Widget.TabHost.TabSpec tabSpec = tabHost.NewTabSpec(gpl.Id.ToString());

@@ -591,7 +591,7 @@ namespace A
 		/// <summary>
 		/// A reload is needed only when all of these hold: a webservice is configured, UD has fired
 		/// (reloadAllowed), the connector has loaded at least once (GFN is not MinValue), its last
-		/// load is more than 5 minutes old, and the check on UBL.ZBL.H.H returns false. Example: if
+		/// load is more than 5 minutes old, and the check on IsWebServiceRequestPending returns false. Example: if
 		/// GFN is 10:00, the data counts as stale from 10:05 on.
 		/// </summary>
 		protected bool NeedsReload {
@@ -601,7 +601,7 @@ namespace A
 					if (this.reloadAllowed && this.dataConnector != null)
 						if (this.dataConnector.GFN != DateTime.MinValue)
 							if (this.dataConnector.GFN.AddMinutes (5) < DateTime.Now)
-								return !UBL.ZBL.H.H (webservice);
+								return !Pelvedor.AppData.Services.IExternalCMSDataService.IsWebServiceRequestPending (webservice);
 
 				return false;
 			}
@@ -815,7 +815,7 @@ namespace A
 		/// <summary>
 		/// Forces a reload on first display in three cases. The first is when webservice.OT is
 		/// true. The second is when the webservice's refresh interval is over 5 seconds and more
-		/// time than that has passed since UBL.ZBL.H.G. The third is when the data table is not
+		/// time than that has passed since GetLastSuccessfulUpdateDateTime. The third is when the data table is not
 		/// shared with another item and a parameter is bound, and in that case only outside a
 		/// live-view session.
 		/// </summary>
@@ -827,7 +827,7 @@ namespace A
 
 			if (webservice != null && webservice.OT.HasValue)
 				if (webservice.OT.Value.TotalSeconds > 5)
-					if ((DateTime.Now - UBL.ZBL.H.G (webservice)).TotalSeconds > webservice.OT.Value.TotalSeconds)
+					if ((DateTime.Now - Pelvedor.AppData.Services.IExternalCMSDataService.GetLastSuccessfulUpdateDateTime (webservice)).TotalSeconds > webservice.OT.Value.TotalSeconds)
 						return true;
 
 			if (!CSL.Q (ApplicationItem, new System.Func<GPL, bool> (this.HasSameDataTable)) && webservice != null && webservice.OT.Any (parameter => parameter.IsParameterBound))
@@ -1256,7 +1256,7 @@ namespace A
 			try {
 				Guid? id = BN.aem (this [OJK.N (251860)]);
 				if (id.HasValue) {
-					NTN webservice = UBL.ZBL.H.G.amp (id.Value);
+					NTN webservice = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.amp (id.Value);
 					if (webservice != null) {
 						webservice.GF += this.OnWebserviceResult;
 						webservice.OT (true);
@@ -1320,7 +1320,7 @@ namespace A
 
 				// SetupSearch runs through BX.IL. It returns early once a filter bar exists, so
 				// repeating it on every refresh is a no-op after the first success.
-				BX.IL (() => this.SetupSearch (), this);
+				Pelvedor.UIManager.Execute (() => this.SetupSearch (), this);
 			} catch (Exception ex) {
 				YK.U (ex);
 			}
@@ -1377,7 +1377,7 @@ namespace A
 
 		private void OnSearchItemSelected (GPL item)
 		{
-			BX.JL (item, new System.Action<OO> (this.YIN));
+			Pelvedor.UIManager.StartActivity (item, new System.Action<OO> (this.YIN));
 		}
 	}
 }

@@ -208,7 +208,7 @@ namespace A
 
         private void ShowOverview()
         {
-            BX.IL(ApplicationItem);
+            UIManager.Pop(ApplicationItem);
             TKN(CreateOverviewItem(), true);
         }
 

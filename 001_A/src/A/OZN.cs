@@ -77,7 +77,7 @@ namespace A
 		{
 			get
 			{
-				ApplicationInfo info = UBL.ZBL.H.G;
+				ApplicationInfo info = AppData.Services.IApplicationService.CurrentApplication;
 				if (info != null && info.PushNotificationWidget != null)
 				{
 					return GSL.Q(info.PushNotificationWidget[OJK.N(253860)], AK.J[OJK.N(253654)]);
@@ -90,7 +90,7 @@ namespace A
 		{
 			get
 			{
-				ApplicationInfo info = UBL.ZBL.H.G;
+				ApplicationInfo info = AppData.Services.IApplicationService.CurrentApplication;
 				if (info != null && info.PushNotificationWidget != null)
 				{
                     return GSL.Q(info.PushNotificationWidget[OJK.N(254411)], OJK.N(253901));
@@ -128,13 +128,13 @@ namespace A
 			{
 				if (IsSubscribed(item))
 				{
-					if (await UBL.ZBL.H.Z(item.Id))
+					if (await AppData.Services.INotificationService.UnsubscribeFromCategoryAsync(item.Id))
 					{
 						item.SaveValue(OJK.N(254460), OJK.N(33118));
 						return true;
 					}
 				}
-				else if (await UBL.ZBL.H.W(item.Id))
+				else if (await AppData.Services.INotificationService.SubscribeToCategoryAsync(item.Id))
 				{
 					item.SaveValue(OJK.N(254460), OJK.N(15054));
 					return true;

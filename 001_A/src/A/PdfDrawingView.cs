@@ -93,7 +93,7 @@ namespace A
         {
             // The folder holds the drawing number in upper case, so numbers that differ only in
             // case share one folder.
-            string drawingNo = UBL.ZBL.H.G.DrawingNo.ToUpperInvariant();
+            string drawingNo = AppData.Services.IApplicationService.CurrentApplication.DrawingNo.ToUpperInvariant();
             Java.IO.File directory = Android.OS.Environment.GetExternalStoragePublicDirectory(
                 Android.OS.Environment.DirectoryDownloads + "RQS002" + drawingNo + "RQS002");
             if (!directory.Exists())
@@ -211,7 +211,7 @@ namespace A
                 Intent w = intent.SetDataAndType(uri, "RQS006");
                 Intent x = intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearWhenTaskReset);
                 Intent y = intent.SetFlags(ActivityFlags.GrantReadUriPermission);
-                BX.JL(intent, null);
+                UIManager.StartActivity(intent, null);
             }
             catch (ActivityNotFoundException)
             {
@@ -240,7 +240,7 @@ namespace A
                 _openAction = new JTK(OnOpenActionClicked, 2130837677);
             }
 
-            View item = BX.JL.NotDestroyed<AMActionBar, View>(bar => bar.ZL(_openAction, true, GravityFlags.CenterVertical));
+            View item = UIManager.ActionBar.NotDestroyed<AMActionBar, View>(bar => bar.ZL(_openAction, true, GravityFlags.CenterVertical));
         }
 
         protected override void OnVisibilityChanged(View changedView, ViewStates visibility)
@@ -255,7 +255,7 @@ namespace A
 
             if (_openAction != null)
             {
-                BX.JL.NotDestroyed<AMActionBar>(bar =>
+                UIManager.ActionBar.NotDestroyed<AMActionBar>(bar =>
                 {
                     if (visibility == ViewStates.Visible)
                     {

@@ -126,7 +126,7 @@ namespace A
             }
         }
         /// <summary>
-        /// Saves the sender id and token, then queues one of two calls depending on UBL.ZBL.H.T.
+        /// Saves the sender id and token, then queues one of two calls depending on NotificationsEnabled.
         /// Exceptions are logged only, never rethrown.
         /// </summary>
         internal static void J(string token, string senderId)
@@ -138,12 +138,12 @@ namespace A
 
                 MOL.ML(OJK.N(189525), senderId);
                 MOL.ML(OJK.N(60002), token);
-                if (UBL.ZBL.H.T)
+                if (Pelvedor.AppData.Services.INotificationService.NotificationsEnabled)
                 {
                     UBL.MitaDex.QN(new JPL.APL((progress, state) => UBL.MitaDex.JN((string)state)), token, (Action)null, 1, 0);
                 }
                 else
-                    UBL.MitaDex.QN(new JPL.APL((progress, state) => UBL.ZBL.H.H()), null, (Action)null, 1, 0);
+                    UBL.MitaDex.QN(new JPL.APL((progress, state) => Pelvedor.AppData.Services.INotificationService.DisablePushNotifications()), null, (Action)null, 1, 0);
             }
 			catch (Exception ex)
 			{

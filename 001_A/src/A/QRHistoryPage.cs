@@ -136,7 +136,7 @@ namespace A
 				YK.G(_sni.HP[122], ex);
 			}
 
-			BX.JL(FYN.Q(string.Empty, _sni.SMpring.HP[76], string.Empty, string.Empty, null, fileUri), ((OO)this).Context);
+			Pelvedor.UIManager.StartActivity(FYN.Q(string.Empty, _sni.SMpring.HP[76], string.Empty, string.Empty, null, fileUri), ((OO)this).Context);
 		}
 
 

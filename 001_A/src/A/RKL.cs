@@ -127,7 +127,7 @@ namespace A
 
 		private void OpenWebClicked(object a, EventArgs b)
 		{
-			bool _b = BX.JL(currentItem.Url, ((OO) this).Context, !openInBrowser, true, true, false, false, true, null, false);
+			bool _b = UIManager.OpenUrl(currentItem.Url, ((OO) this).Context, !openInBrowser, true, true, false, false, true, null, false);
 		}
 
 		private void ShareClicked(object a, EventArgs b)
@@ -135,7 +135,7 @@ namespace A
 			string content = string.Format(OJK.N(28482), currentItem.Name, currentItem.Url, Environment.NewLine);
 			string title = string.Concat(AK.J[OJK.N(25037)], OJK.N(7625));
 
-			BX.JL(FYN.N(content, title), ((OO) this).Context);
+			UIManager.StartActivity(FYN.N(content, title), ((OO) this).Context);
 		}
 
 		private void ResolveImageUrl(string imageId, Action<string, string> cb)

@@ -521,7 +521,7 @@ namespace A
 							applicationItem = VZ.Q(value);
 							// Uses the hosted activity as context, or JM.EN.Y when none is loaded
 							// yet.
-							Intent = BX.JL((Android.Content.Context)HostActivity ?? JM.EN.Y, value);
+							Intent = UIManager.CreateIntent((Android.Content.Context)HostActivity ?? JM.EN.Y, value);
 						}
 						return;
 					}

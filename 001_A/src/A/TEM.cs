@@ -371,7 +371,7 @@ namespace A
             if (item != null)
             {
                 // Context is held weakly; after Dispose clears it this must not run.
-                var intent = BX.JL(contextRef.TypedTarget, item);
+                var intent = UIManager.CreateIntent(contextRef.TypedTarget, item);
                 contextRef.TypedTarget.StartActivity(intent);
             }
         }

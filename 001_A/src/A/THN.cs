@@ -400,7 +400,7 @@ namespace A
 
 		protected void ShowEmptyMessage ()
 		{
-			BX.IL (false);
+			UIManager.CheckRunningOnUI (false);
 			this.emptyLabel.NotDestroyed (delegate (TextView theLabel) {
 				if (theLabel.Visibility != ViewStates.Visible) {
 					theLabel.Visibility = ViewStates.Visible;
@@ -411,7 +411,7 @@ namespace A
 
 		protected void HideEmptyMessage ()
 		{
-			BX.IL (false);
+			UIManager.CheckRunningOnUI (false);
 			this.emptyLabel.NotDestroyed (delegate(TextView label) {
 				return label.Visibility = ViewStates.Gone;
 			});
@@ -526,7 +526,7 @@ namespace A
 				return;
 			}
 			try {
-				await BX.JL (new Action (() => this.ApplyGroups (activeGroups)), default (CancellationToken)).ConfigureAwait (false);
+				await UIManager.RunOnUiThreadAsync (new Action (() => this.ApplyGroups (activeGroups)), default (CancellationToken)).ConfigureAwait (false);
 			} catch (ThreadAbortException) {
 			} catch (Exception e) {
 				YK.G (OJK.N (579109), e.ToString ());

@@ -180,7 +180,7 @@ namespace A
 			// again.
 			if(AddLaserImage)
 			{
-				BX.JL(new Action(StartLaserAnimation));
+				UIManager.Post(new Action(StartLaserAnimation));
 			}
 		}
 
@@ -230,7 +230,7 @@ namespace A
 
 			if(AddLaserImage)
 			{
-				BX.JL(new Action(StartLaserAnimation2));
+				UIManager.Post(new Action(StartLaserAnimation2));
 			}
 		}
 

@@ -126,7 +126,7 @@ namespace A {
         }
 
         protected void ShowEmptyView() {
-            BX.IL(false);
+            UIManager.CheckRunningOnUI(false);
             EnsureEmptyView();
             AndroidExtensions.NotDestroyed<TextView>(emptyView, view => {
                             if (view.Visibility != ViewStates.Visible) {
@@ -139,7 +139,7 @@ namespace A {
         }
 
         protected void HideEmptyView() {
-            BX.IL(false);
+            UIManager.CheckRunningOnUI(false);
             AndroidExtensions.NotDestroyed<TextView, ViewStates>(emptyView, view => view.Visibility = ViewStates.Gone);
         }
 

@@ -320,7 +320,7 @@ namespace A
             else
             {
                 isExternalActivityStarted = false;
-                BX.IL(ApplicationItem);
+                UIManager.Pop(ApplicationItem);
             }
 
             // The host's current flag must be saved before it is overwritten, because UVL writes

@@ -652,7 +652,7 @@ namespace A
         private void OpenProfileSetup()
         {
             YK.QL(OJK.N(205086), Array.Empty<object>());
-            ((Android.Content.Context)JM.EN.Y).StartActivity(BX.JL((Android.Content.Context)JM.EN.Y, ApplicationItem.BT(OJK.N(205135), typeof(UKL), true, null, new KeyValuePair<string, string>[] { new KeyValuePair<string, string>(OJK.N(15973), ApplicationItem[OJK.N(205061)]) })));
+            ((Android.Content.Context)JM.EN.Y).StartActivity(Pelvedor.UIManager.CreateIntent((Android.Content.Context)JM.EN.Y, ApplicationItem.BT(OJK.N(205135), typeof(UKL), true, null, new KeyValuePair<string, string>[] { new KeyValuePair<string, string>(OJK.N(15973), ApplicationItem[OJK.N(205061)]) })));
         }
 
         private void ShowSearchingToast()
@@ -721,7 +721,7 @@ namespace A
 
         private void StartConnectionActivity()
         {
-            ((Android.Content.Context)JM.EN.Y).StartActivity(BX.JL((Android.Content.Context)JM.EN.Y, connectionItem));
+            ((Android.Content.Context)JM.EN.Y).StartActivity(Pelvedor.UIManager.CreateIntent((Android.Content.Context)JM.EN.Y, connectionItem));
         }
     }
 }

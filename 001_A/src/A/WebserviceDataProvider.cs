@@ -1179,7 +1179,7 @@ namespace A
                 return;
             }
             YK.QL(OJK.N(222239), new object[0]);
-            GPL loginItem = CSL.N(XEN.YIN(UBL.ZBL.H.U, AK.J[OJK.N(18865)], AK.J[OJK.N(186609)], AK.J[OJK.N(222298)], false, new Func<string, string, bool>((userName, password) =>
+            GPL loginItem = CSL.N(XEN.YIN(AppData.Services.IApplicationService.CurrentApplicationItem, AK.J[OJK.N(18865)], AK.J[OJK.N(186609)], AK.J[OJK.N(222298)], false, new Func<string, string, bool>((userName, password) =>
             {
                 provider.O(OJK.N(94795), (object)userName, true);
                 provider.O(OJK.N(83673), (object)password, true);
@@ -1187,7 +1187,7 @@ namespace A
                 dataSource.Execute();
                 return true;
             }), (Action)null, OJK.N(106333)), OJK.N(222351), (object)true);
-            UBL.ZBL.H.T(loginItem, new ModalViewOptions()
+            AppData.Services.IUIService.ShowModalView(loginItem, new ModalViewOptions()
             {
                 IsAnimated = true,
                 IsStylingEnabled = true,
@@ -1227,7 +1227,7 @@ namespace A
             dataSource.QT += resetHandler;
             if (!provider.O)
                 return;
-            GPL parentItem = UBL.ZBL.H.U;
+            GPL parentItem = AppData.Services.IApplicationService.CurrentApplicationItem;
             GPL loginItem = XEN.YIN(parentItem);
             if (loginItem == null)
             {
@@ -1269,7 +1269,7 @@ namespace A
             bool showLogin = !BN.W((object)provider.ApplicationItem[OJK.N(222701)]);
             if (showLogin)
             {
-                UBL.ZBL.H.T(loginItem, new ModalViewOptions()
+                AppData.Services.IUIService.ShowModalView(loginItem, new ModalViewOptions()
                 {
                     IsAnimated = true,
                     IsStylingEnabled = true,

@@ -139,7 +139,7 @@ namespace A
             {
                 base.SkipScreenOnBackNavigation = value;
 				
-                BX.JL( this, true);
+                UIManager.Pop( this, true);
 			}
 		}
 
@@ -279,7 +279,7 @@ namespace A
 			get
             {
                 GPL applicationWidget =
-					UBL.ZBL.H.G.ApplicationWidget;
+					AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget;
 
 				return applicationWidget != null ? applicationWidget[ OJK.N(274672)] : null;
             }
@@ -338,7 +338,7 @@ namespace A
         {
             this.termsWebView = this.YIN< DWWebView> ( OJK.N(260666));
 
-			WSL.Q( UBL.ZBL.H.G.ApplicationWidget[OJK.N(274672)], new Action< String> ( this.LoadTerms));
+			WSL.Q( AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[OJK.N(274672)], new Action< String> ( this.LoadTerms));
 		}
 
 		/// <summary>
@@ -347,7 +347,7 @@ namespace A
         void InitLoginControls()
         {
             ApplicationInfo application =
-				UBL.ZBL.H.G;
+				AppData.Services.IApplicationService.CurrentApplication;
 
             if( application != null)
             {
@@ -359,7 +359,7 @@ namespace A
                         // disabled, login is not required, no provider matches the excluded name,
                         // there is no loyalty card and the flag at this key is not true. If any
                         // one of these holds, it stays as the layout defines it.
-                        if( !UBL.ZBL.H.J.Any( G => String.Equals( G.Name, OJK.N(218724), StringComparison.OrdinalIgnoreCase)))
+                        if( !AppData.Services.IApplicationUserAccountService.SupportedLoginProviders.Any( G => String.Equals( G.Name, OJK.N(218724), StringComparison.OrdinalIgnoreCase)))
                         {
                             if( application.LoyaltyCard == null)
                             {
@@ -409,7 +409,7 @@ namespace A
             // The provider with the excluded name never gets a button. If it is the only provider,
             // the list is empty and the element below is hidden.
             List< ApplicationUserAccountLoginProvider> JYR =
-				UBL.ZBL.H.J.Where( G => !String.Equals( G.Name,
+				AppData.Services.IApplicationUserAccountService.SupportedLoginProviders.Where( G => !String.Equals( G.Name,
 					OJK.N(218724), StringComparison.OrdinalIgnoreCase)).ToList();
 
             ControlProxy ajw =
@@ -439,7 +439,7 @@ namespace A
 						{
 							MJ.VK M;
 
-							M = await UBL.ZBL.H.TL( LD, this.ApplicationItem);
+							M = await AppData.Services.IApplicationUserAccountService.LoginWithExternalProviderAsync( LD, this.ApplicationItem);
 
 							this.HandleSignInResult( M);
 						};
@@ -653,7 +653,7 @@ namespace A
             GPL item =
 				this.ApplicationItem.BT( AK.J[OJK.N(275007)], typeof(CEN), System.Array.Empty< KeyValuePair<String, String>>());
 
-			UBL.ZBL.H.T( item, new ModalViewOptions()
+			AppData.Services.IUIService.ShowModalView( item, new ModalViewOptions()
 			{
 				IsAnimated = true,
 				IsStylingEnabled = false,
@@ -681,7 +681,7 @@ namespace A
 						OJK.N(45083), (Object) this.ONN),
 					OJK.N(247147), (Object) this.DPN);
 
-			UBL.ZBL.H.T( GJ, new ModalViewOptions()
+			AppData.Services.IUIService.ShowModalView( GJ, new ModalViewOptions()
 			{
 				IsAnimated = true,
 				IsStylingEnabled = false,
@@ -732,7 +732,7 @@ namespace A
         {
             BX.ML();
 
-            UBL.ZBL.H.I( this);
+            AppData.Services.IUIService.DismissModalView( this);
         }
 
 		/// <summary>
@@ -844,7 +844,7 @@ namespace A
             // The platform call reads Value, while the custom handler and registration read
             // GetValue(). Both are converted through the same helper before use.
             MJ.VK result =
-				await UBL.ZBL.H.O( BN.aeo( this.usernameField.Value), BN.aeo( this.passwordField.Value));
+				await AppData.Services.IApplicationUserAccountService.LoginAsync( BN.aeo( this.usernameField.Value), BN.aeo( this.passwordField.Value));
 
             // On success and on the X result, the screen is marked to be skipped on back
             // navigation before login completes. The setter also triggers a refresh through the
@@ -1045,7 +1045,7 @@ namespace A
         {
             // A messaging notification re-runs this controller's refresh action through the
             // platform.
-            UBL.ZBL.H.X(this, this.CNN);
+            AppData.Services.IUIService.DismissModalViewWithCallback(this, this.CNN);
         }
 
 		/// <summary>

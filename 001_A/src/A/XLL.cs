@@ -423,7 +423,7 @@ namespace A
                 else
                 {
                     this.CLN = MaxTabs;
-                    BX.JL(item, ((OO)this).Context, null);
+                    UIManager.StartActivity(item, ((OO)this).Context, null);
                 }
             }
             else

@@ -91,7 +91,7 @@ namespace A
 		internal override bool H(VBL lockContext)
 		{
 			PEL.Q(OJK.N(65050), lockContext);
-			Pelvedor.DataModel.ApplicationUser applicationUser = UBL.ZBL.H.QL();
+			Pelvedor.DataModel.ApplicationUser applicationUser = AppData.Services.IApplicationSettingsService.LoadApplicationUser();
 			// A null user or an empty account id counts as signed out.
 			if (applicationUser == null || applicationUser.AccountId == System.Guid.Empty)
 			{
@@ -112,7 +112,7 @@ namespace A
 		private async void OnLoginClick(object sender, System.EventArgs e)
 		{
 			// The lock is checked again after sign-in regardless of its result.
-			bool result = await UBL.ZBL.H.R(Pelvedor.Environment.AuthorizationLevel.Authorized, true, OJK.N(45108));
+			bool result = await AppData.Services.IApplicationUserAccountService.IsInRoleAsync(Pelvedor.Environment.AuthorizationLevel.Authorized, true, OJK.N(45108));
 			bool flag = this.H(new VBL());
 		}
 		

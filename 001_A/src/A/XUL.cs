@@ -42,7 +42,7 @@ namespace A
 
             // The ad slot is set before widgets are touched.
             EU.Slot = GSL.Q(BN.aeo(settings["Media"]), OJK.N(56035));
-            var widgets = UBL.ZBL.H.G.Items;
+            var widgets = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Items;
 
             widgets.ForEach(w => {
                 // Only the banner and interstitial ad widgets get the setting switched; matching

@@ -36,7 +36,7 @@ namespace A
 			// no views are built.
 			if (ApplicationItem.ContentLock == null)
 			{
-                BX.IL(ApplicationItem);
+                UIManager.Pop(ApplicationItem);
 				return;
 			}
 			// Unsubscribed in OnDestroyView; without that the lock would keep this fragment alive
@@ -167,7 +167,7 @@ namespace A
                     });
                 }
 
-                BX.IL(ApplicationItem);
+                UIManager.Pop(ApplicationItem);
                 BX.ML(ApplicationItem, true, true);
             }
 		}

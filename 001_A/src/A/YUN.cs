@@ -498,7 +498,7 @@ namespace A
                     return;
                 }
 
-                BX.IL(ApplicationItem.OT.Value, true, false);
+                UIManager.NavigateTo(ApplicationItem.OT.Value, true, false);
             }
 		}
 
@@ -551,7 +551,7 @@ namespace A
 
             // The QR page opens only if the login step reports success, so a cancelled login
             // leaves the card as it is.
-            if (!await UBL.ZBL.H.R(Pelvedor.Environment.AuthorizationLevel.Authorized, true, OJK.N (45108)))
+            if (!await AppData.Services.IApplicationUserAccountService.IsInRoleAsync(Pelvedor.Environment.AuthorizationLevel.Authorized, true, OJK.N (45108)))
                 return;
 
             OpenQrPage();

@@ -163,7 +163,7 @@ namespace A
         this.reloadPending = false;
         try
         {
-          BX.JL(() => Pelvedor.AndroidExtensions.NotDisposed<SupportMapFragment>(this.mapFragment, ClearMap), token).ConfigureAwait(false);
+          UIManager.RunOnUiThreadAsync(() => Pelvedor.AndroidExtensions.NotDisposed<SupportMapFragment>(this.mapFragment, ClearMap), token).ConfigureAwait(false);
         }
         catch (Exception)
         {
@@ -190,7 +190,7 @@ namespace A
         this.markerData = items;
         try
         {
-          BX.JL(() => this.UpdateCameraIfAttached(), token).ConfigureAwait(false);
+          UIManager.RunOnUiThreadAsync(() => this.UpdateCameraIfAttached(), token).ConfigureAwait(false);
         }
         catch (Exception ex)
         {
@@ -222,7 +222,7 @@ namespace A
       {
         try
         {
-          BX.IL(() => this.ShowNoData(), token);
+          UIManager.Execute(() => this.ShowNoData(), token);
         }
         catch
         {
@@ -287,7 +287,7 @@ namespace A
     {
       try
       {
-        BX.JL(() =>
+        UIManager.RunOnUiThreadAsync(() =>
         {
           if (markerOptions == null || Pelvedor.AndroidExtensions.T(this) || Pelvedor.AndroidExtensions.T(this.Activity) || Pelvedor.AndroidExtensions.aje(this.View) || token.IsCancellationRequested)
             return;
@@ -553,7 +553,7 @@ namespace A
       get
       {
         if (BN.W(GSL.Q(this[OJK.N(280760)], OJK.N(15054))))
-          return UBL.ZBL.H.LocationServiceIsAvailable;
+          return AppData.Services.IUserLocationService.LocationServiceIsAvailable;
         return false;
       }
     }

@@ -116,7 +116,7 @@ namespace A {
 			}
 		}
 		public void SetAdapter(PagerAdapter Adapter) {
-			BX.JL(() => this.Adapter = Adapter);
+			UIManager.Post(() => this.Adapter = Adapter);
 		}
 		protected override void XLN(bool visible) {
 			AndroidExtensions.NotDisposed(AndroidExtensions.GetCurrentFragment(ViewPager), p => p.UserVisibleHint = visible);

@@ -218,12 +218,12 @@ namespace MitaDex_Android
                 {
                     var orderUrl = UBL.MitaDex.ApiUrl;
 
-                    var request = new DWL(string.Format("{0}/v3/Shops/{1}/Orders/{2}/Complete", orderUrl, UBL.ZBL.H.G.Id, CSL.Q<string>(ApplicationItem, "OrderID", string.Empty)), Pelvedor.Environment.DataProviderMethod.POST)
-                        .Z("shopdomain", UBL.ZBL.H.G.ApplicationWidget["shopdomain"])
-                        .Z("shopapikey", UBL.ZBL.H.G.ApplicationWidget["shopapikey"])
+                    var request = new DWL(string.Format("{0}/v3/Shops/{1}/Orders/{2}/Complete", orderUrl, AppData.Services.IApplicationService.CurrentApplication.Id, CSL.Q<string>(ApplicationItem, "OrderID", string.Empty)), Pelvedor.Environment.DataProviderMethod.POST)
+                        .Z("shopdomain", AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget["shopdomain"])
+                        .Z("shopapikey", AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget["shopapikey"])
                         .W(this["DataObj"]);
 
-                    var result = await UBL.ZBL.H.N(request);
+                    var result = await AppData.Services.IWebWorkerService.ExecuteAsync(request);
 
                     // Did we fail?
                     if (result != null)

@@ -524,7 +524,7 @@ namespace Pelvedor
                 {
                     d_parent.Children.Remove(_pageItem);
                 }
-                var item = UBL.ZBL.H.G;
+                var item = AppData.Services.IApplicationService.CurrentApplication;
                 if (item != null)
                 {
                     item.Items.Remove(_pageItem);

@@ -153,7 +153,7 @@ namespace Pelvedor
 
             factory.Add("Share", new Func<XElement, NKN>(e => new CallElement(e, args =>
             {
-                UBL.ZBL.H.Share(Converter.ToString(args[0]), Converter.ToString(args[1]), Converter.ToString(args[2]));
+                AppData.Services.IShareService.Share(Converter.ToString(args[0]), Converter.ToString(args[1]), Converter.ToString(args[2]));
             }, new string[] { ValidAttributes.SubjectTag, ValidAttributes.TextTag, ValidAttributes.UrlTag })));
 
             factory.Add("Flush", new Func<XElement, NKN>(e => new CallElement(e, args =>

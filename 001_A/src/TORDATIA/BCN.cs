@@ -249,7 +249,7 @@ namespace TORDATIA
 				// clicked entry.
 				var actions = new Dictionary<IMenuItem, Action>();
 				foreach (var infoItem in infoItems)
-					actions[popup.Menu.Add(infoItem.Caption)] = () => BX.JL(infoItem, null, null);
+					actions[popup.Menu.Add(infoItem.Caption)] = () => UIManager.StartActivity(infoItem, null, null);
 				actions[popup.Menu.Add(PelveDorResource.StringResource.SPLScreenPermissionsButtonTitle)] =
 				Pelvedor.PermissionsManager.DisplayAppPermissionSettings;
 				// The Exit entry is left out in single-app mode, as in AddOptionsMenuItems.
@@ -395,7 +395,7 @@ namespace TORDATIA
 
 		private void GoBack()
 		{
-			BX.JL(ApplicationItem, this, true);
+			UIManager.Back(ApplicationItem, this, true);
 		}
 
 		private sealed class MenuItemClickListener : Java.Lang.Object, Android.Support.V7.Widget.PopupMenu.IOnMenuItemClickListener

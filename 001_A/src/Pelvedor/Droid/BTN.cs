@@ -42,7 +42,7 @@ namespace Pelvedor.Droid
 
 		internal override bool O()
 		{
-			ApplicationUser user = UBL.ZBL.H.QL();
+			ApplicationUser user = AppData.Services.IApplicationSettingsService.LoadApplicationUser();
 			if (user == null)
 			{
 				return true;
