@@ -416,7 +416,7 @@ namespace A
 		{
 			// The same image reference is passed for both image arguments, and the name goes
 			// through NDL.I.
-			this.photos.Add(new UGL(UBL.IL(content.ImageId, -1, new Guid?(), false), UBL.IL(content.ImageId, -1, new Guid?(), false), NDL.I(content.Name)));
+			this.photos.Add(new UGL(AppData.GetImageUrl(content.ImageId, -1, new Guid?(), false), AppData.GetImageUrl(content.ImageId, -1, new Guid?(), false), NDL.I(content.Name)));
 			// Returning true keeps All visiting every item, so each entry becomes a photo.
 			return true;
 		}

@@ -90,7 +90,7 @@ namespace A
 		{
 			// A direct Url takes precedence; otherwise the URL is looked up from ImageId. The same
 			// URL serves as both image and thumbnail.
-			string url = (!string.IsNullOrEmpty (content.Url) ? content.Url : UBL.IL(content.ImageId, -1, null, false));
+			string url = (!string.IsNullOrEmpty (content.Url) ? content.Url : Pelvedor.AppData.GetImageUrl(content.ImageId, -1, null, false));
 			ImageUrl = url;
 			ThumbUrl = url;
 			// A null Name becomes an empty caption.

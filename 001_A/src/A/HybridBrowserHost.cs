@@ -618,7 +618,7 @@ namespace A
             NameValueCollection query = HttpUtility.ParseQueryString(arguments);
             if (query != null)
             {
-                string url = UBL.IL(query[OJK.N(34149)], -1, null, false);
+                string url = AppData.GetImageUrl(query[OJK.N(34149)], -1, null, false);
                 if (url != null && HasFeature(OJK.N(154742)))
                 {
                     CurrentWindow.Browser.TFN(string.Format(OJK.N(154824), query[OJK.N(154705)], url), false, 1000);
@@ -1128,7 +1128,7 @@ namespace A
                 new JProperty(OJK.N(157096), new JValue(CurrentWindow.ApplicationItem.Id)),
                 new JProperty(OJK.N(157688), new JValue(CurrentWindow.ApplicationItem.Parent.Id)),
                 new JProperty(OJK.N(157709), new JValue(AppData.Services.IApplicationService.CurrentApplication.Id)),
-                new JProperty(OJK.N(157740), new JValue(UBL.IL(CurrentWindow.ApplicationItem.Image, -1, null, false))),
+                new JProperty(OJK.N(157740), new JValue(AppData.GetImageUrl(CurrentWindow.ApplicationItem.Image, -1, null, false))),
                 new JProperty(OJK.N(157753), new JValue(CurrentWindow.ApplicationItem.Caption)),
                 new JProperty(OJK.N(157772), new JValue(UBL.MitaDex.ApiUrl)),
                 new JProperty(OJK.N(157789), new JValue(AK.J)));

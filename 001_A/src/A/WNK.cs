@@ -82,12 +82,12 @@ namespace A
             if (_listSliderItems.Count > 0)
             {
                 // Entries without their own link fall back to one built from the image number.
-                var _imageurl = string.IsNullOrEmpty(_listSliderItems[i].Url) ? UBL.IL(_listSliderItems[i].ImageId, -1, null, false) : _listSliderItems[i].Url;
+                var _imageurl = string.IsNullOrEmpty(_listSliderItems[i].Url) ? Pelvedor.AppData.GetImageUrl(_listSliderItems[i].ImageId, -1, null, false) : _listSliderItems[i].Url;
                 imageView.ImageUrl = _imageurl;
             }
 
             imageView.SetScaleType(ImageView.ScaleType.CenterInside);
-            imageView.SetBackgroundDrawable(QE.I(itemBackground));
+            imageView.SetBackgroundDrawable(Pelvedor.QE.I(itemBackground));
 
             return imageView;
         }
