@@ -43,7 +43,7 @@ namespace A
         private string GetFullUrl()
         {
             // With no reference id, an empty address is returned instead of throwing.
-            if(!ApplicationItem.OT.HasValue)
+            if(!ApplicationItem.ServerId.HasValue)
             {
                 YK.U("Can't get references - invalid reference id found on connector item");
                 return String.Empty;

@@ -24,7 +24,7 @@ namespace A
 
         private string GetFullUrl()
         {
-            if(!ApplicationItem.OT.HasValue)
+            if(!ApplicationItem.ServerId.HasValue)
             {
                 YK.U("Can't get references - invalid reference id found on connector item");
                 return String.Empty;

@@ -44,7 +44,7 @@ namespace A
 			return new YZL (
                         new Func<string> (BuildQuery),
                         "Lijst",
-                        string.Format (OJK.N(263768), item.OT.Value))
+                        string.Format (OJK.N(263768), item.ServerId.Value))
 			{
                 PostProcessDataSetHandler = new Action<YZL, DataSet> (PostProcessDataSet)
 			};
@@ -53,7 +53,7 @@ namespace A
 		string BuildQuery ()
 		{
 			// An empty query string is returned when there is no linked item id or no container.
-			if (!ApplicationItem.OT.HasValue)
+			if (!ApplicationItem.ServerId.HasValue)
 			{
 				YK.U (OJK.N(263841));
 				return string.Empty;
@@ -75,7 +75,7 @@ namespace A
 				// The stored experience value goes into the query, and PostProcessDataSet
 				// refreshes it after every load.
 				ulong experience = BN.aej (store.G (OJK.N(214662), 0, container));
-				return string.Format (OJK.N(264094), ApplicationItem.OT.Value, experience);
+				return string.Format (OJK.N(264094), ApplicationItem.ServerId.Value, experience);
 			}
 
 			return string.Empty;
@@ -156,7 +156,7 @@ namespace A
             }
 		}
 
-        bool IsCurrentContainer (GPL container) => container.Id == ApplicationItem.OT.Value;
-        bool IsPostProcessContainer (GPL container) => container.Id == ApplicationItem.OT.Value;
+        bool IsCurrentContainer (GPL container) => container.Id == ApplicationItem.ServerId.Value;
+        bool IsPostProcessContainer (GPL container) => container.Id == ApplicationItem.ServerId.Value;
 	}
 }

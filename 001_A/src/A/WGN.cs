@@ -29,7 +29,7 @@ namespace A
 		protected override string CKN (GPL item)
 		{
 			Guid accountId = CSL.Q <Guid>(item, "AccountId", Guid.Empty);
-			return string.Format(OJK.N(264374), accountId, item.OT.Value);
+			return string.Format(OJK.N(264374), accountId, item.ServerId.Value);
 		}
 
 		protected override TCL RKN (GPL item)
@@ -42,7 +42,7 @@ namespace A
             return new YZL (
                         new Func<string> (BuildQuery),
                         OJK.N(264492),
-                        string.Format(OJK.N(264521), accountId, item.OT.Value))
+                        string.Format(OJK.N(264521), accountId, item.ServerId.Value))
 
                         {
                           PreProcessDataSetHandler = new Action<YZL, DataSet> (PreProcessDataSet)
@@ -116,7 +116,7 @@ namespace A
 
 		string BuildQuery ()
 		{
-			if (!ApplicationItem.OT.HasValue)
+			if (!ApplicationItem.ServerId.HasValue)
 			{
 				YK.U(OJK.N(264741));
 				return string.Empty;
@@ -167,12 +167,12 @@ namespace A
             return new YZL (
                         new Func<string> (BuildQuery),
                         OJK.N(264962),
-                        string.Format(OJK.N(264993), item.OT.Value), true);
+                        string.Format(OJK.N(264993), item.ServerId.Value), true);
 		}
 
 		string BuildQuery ()
 		{
-			if (!ApplicationItem.OT.HasValue)
+			if (!ApplicationItem.ServerId.HasValue)
 			{
 				YK.U(OJK.N(263841));
 				return string.Empty;

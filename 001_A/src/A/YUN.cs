@@ -375,14 +375,14 @@ namespace A
 				YK.U (OJK.N (248362));
 				return;
 			}
-			if (!ApplicationItem.OT.HasValue) {
+			if (!ApplicationItem.ServerId.HasValue) {
 				YK.U (OJK.N (248401));
 				return;
 			}
 			// The campaign fetch runs on a pool thread. SelectedContent is written from this
 			// thread, and only the refresh is sent back through BX.IL.
 			ThreadPool.QueueUserWorkItem (delegate {
- 				var data = loyaltyService.GetCampaigns (ApplicationItem.OT.Value, 0);
+ 				var data = loyaltyService.GetCampaigns (ApplicationItem.ServerId.Value, 0);
  				if (null != data) {
  					if (data.Tables.Contains (OJK.N (263749))) {
  						using (var table = data.Tables [OJK.N (263749)]) {
@@ -408,9 +408,9 @@ namespace A
  		/// </summary>
  		private void StartRedeem()
  		{
- 			// Redeeming needs ApplicationItem.OT to have a value, because RedeemCampaign reads
+ 			// Redeeming needs ApplicationItem.ServerId to have a value, because RedeemCampaign reads
  			// .Value without checking it.
- 			if (!ApplicationItem.OT.HasValue) {
+ 			if (!ApplicationItem.ServerId.HasValue) {
  				YK.U (OJK.N (248401));
  				return;
  			}
@@ -482,7 +482,7 @@ namespace A
 		{
             // This runs on a pool thread. A null or missing result table shows a generic error,
             // and a non-zero status shows the message looked up by the returned key.
-            System.Data.DataSet data = loyaltyService.RedeemCampaign(ApplicationItem.OT.Value, SelectedContent.Id, CustomerId);
+            System.Data.DataSet data = loyaltyService.RedeemCampaign(ApplicationItem.ServerId.Value, SelectedContent.Id, CustomerId);
 
 			if (null == data || !data.Tables.Contains (OJK.N (199173)))
             {
@@ -498,7 +498,7 @@ namespace A
                     return;
                 }
 
-                UIManager.NavigateTo(ApplicationItem.OT.Value, true, false);
+                UIManager.NavigateTo(ApplicationItem.ServerId.Value, true, false);
             }
 		}
 
