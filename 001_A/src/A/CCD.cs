@@ -43,15 +43,15 @@ namespace A
 
 			var application = new Pelvedor.Scripting.Application();
 			if (target == null)
-				application.QX();
+				application.GoHome();
 			else
 			{
-				Guid current = FQX.NX.ah_;
+				Guid current = Pelvedor.AppData.CurrentItem.ServerIdWithoutParent;
 
 				// On a phone, a target whose MZX.X list contains the current page's ah_ goes
 				// through AX instead of Navigate; tablets always use Navigate.
-				if (!FQX.IsTablet && MZX.X(target, false).Any(i => object.Equals(i.ah_, current)))
-					application.AX(target);
+				if (!Pelvedor.AppData.IsTablet && MZX.X(target, false).Any(i => object.Equals(i.ServerIdWithoutParent, current)))
+					application.Goto(target);
 				else
 					application.Navigate(target);
 			}
@@ -83,7 +83,7 @@ namespace A
 			// reads, so args[0] matches the first name; reordering one without the other swaps
 			// arguments.
 			factories.Add(HNB.D(15839), element => new WBD(element,
-				args => application.Email(ED.aen(args[0]), ED.aen(args[1]), IAX.G(ED.aen(args[2]) ?? string.Empty), ED.aen(args[3])),
+				args => application.Email(ED.aen(args[0]), ED.aen(args[1]), Pelvedor.DataExtensions.HtmlDecode(ED.aen(args[2]) ?? string.Empty), ED.aen(args[3])),
 				new string[] { HNB.D(15839), HNB.D(156499), HNB.D(54552), HNB.D(226861) }));
 
 			factories.Add(HNB.D(194294), element => new WBD(element,
@@ -119,7 +119,7 @@ namespace A
 				new string[] { HNB.D(194427) }));
 
 			factories.Add(HNB.D(25130), element => new WBD(element,
-				args => FQX.UEX.U.Share(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2])),
+				args => Pelvedor.AppData.Services.IShareService.Share(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2])),
 				new string[] { HNB.D(15971), HNB.D(18359), HNB.D(30080) }));
 
 			factories.Add(HNB.D(194438), element => new WBD(element,
@@ -133,7 +133,7 @@ namespace A
 			// This handler takes nine inputs; args[0] and args[8] are passed as objects (CNX and
 			// CMSListContent) rather than converted with ED.aen.
 			factories.Add(HNB.D(194468), element => new UBD(element,
-				args => application.PlayAlbum(args[0] as CNX, ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3]), ED.aen(args[4]), ED.aen(args[5]), ED.aen(args[6]), ED.aen(args[7]), args[8] as Pelvedor.CMSListContent),
+				args => application.PlayAlbum(args[0] as Pelvedor.CMSList, ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3]), ED.aen(args[4]), ED.aen(args[5]), ED.aen(args[6]), ED.aen(args[7]), args[8] as Pelvedor.CMSListContent),
 				new string[] { HNB.D(570569), HNB.D(570777), HNB.D(570794), HNB.D(570815), HNB.D(570848), HNB.D(570869), HNB.D(570894), HNB.D(570927), HNB.D(570600) }));
 		}
 
@@ -160,12 +160,12 @@ namespace A
 
 		public static void G(String message, params object[] args)
 		{
-			var entry = ZB.T(message, args);
+			var entry = WDA.R(message, args);
 		}
 
 		public static void V(string message, params object[] args)
 		{
-			var entry = ZB.T(message, args);
+			var entry = WDA.R(message, args);
 		}
 
 		Pelvedor.Scripting.Scope currentScope;

@@ -63,7 +63,7 @@ namespace Pelvedor
 
 			((NC <Tweet, LinearLayout, TV>)this).WW.AddHeaderView (WW ());
 
-			feed = YVA.Z <KGA> (UQI.Z(173740), ApplicationItem, 1);
+			feed = DataConnectors.GetDataSource <KGA> (UQI.Z(173740), ApplicationItem, 1);
 		}
 
 		public override void QA ()

@@ -1,0 +1,31 @@
+using System;
+using System.Xml.Linq;
+using Pelvedor;
+using Pelvedor.Scripting;
+
+namespace A
+{
+	/// <summary>
+	/// CCD's if statement: it runs the framework's Pelvedor.Logic.IfLogic of the same element (the true or the
+	/// false steps, as its test parameter gives).
+	/// </summary>
+	internal sealed class ABD : DBD, ICanUnwireEvents
+	{
+		private readonly Pelvedor.Logic.IfLogic statement;
+
+		public ABD(XElement element) : base(element)
+		{
+			this.statement = new Pelvedor.Logic.IfLogic(element);
+		}
+
+		public override void TX(Scope scope, Action<object> callback = null)
+		{
+			this.statement.Execute(scope, callback);
+		}
+
+		public void DoUnwireEvents()
+		{
+			this.statement.DoUnwireEvents();
+		}
+	}
+}

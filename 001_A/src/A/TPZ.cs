@@ -1,0 +1,31 @@
+using System;
+using System.Xml.Linq;
+using Pelvedor;
+using Pelvedor.Scripting;
+
+namespace A
+{
+	/// <summary>
+	/// RuleSet's track list statement: it runs the framework's Pelvedor.Logic.MusicMethodeStatement of the same
+	/// element, a method statement that takes the screen's data list and selected item from the screen in scope.
+	/// </summary>
+	internal sealed class TPZ : STZ, ICanUnwireEvents
+	{
+		private readonly Pelvedor.Logic.MusicMethodeStatement statement;
+
+		public TPZ(XElement element, Action<object[]> execute, params string[] parameterNames) : base(element)
+		{
+			this.statement = new Pelvedor.Logic.MusicMethodeStatement(element, execute, parameterNames);
+		}
+
+		public override void H(Scope scope, Action<object> callback = null)
+		{
+			this.statement.Execute(scope, callback);
+		}
+
+		public void DoUnwireEvents()
+		{
+			this.statement.DoUnwireEvents();
+		}
+	}
+}
