@@ -28,9 +28,9 @@ namespace A
 		System.Collections.Generic.Dictionary<string, object> Arguments { get; set; }
 		System.Net.WebHeaderCollection WebHeaderCollection { get; set; }
 		
-		event EventHandler<LGT<T>> V;
+		event EventHandler<Pelvedor.YAQ<T>> V;
 		
-		event EventHandler<LGT<T>> R;
+		event EventHandler<Pelvedor.YAQ<T>> R;
 		
 		void CT();
 		

@@ -28,10 +28,10 @@ namespace A
         Dictionary<string, object> Arguments { get; set; }
         WebHeaderCollection WebHeaderCollection { get; set; }
         /// <summary>
-        /// Completed and Failed both carry FQJ&lt;TId&gt; arguments.
+        /// Completed and Failed both carry Pelvedor.YAQ&lt;TId&gt; arguments.
         /// </summary>
-        event EventHandler<FQJ<TId>> Completed;
-        event EventHandler<FQJ<TId>> Failed;
+        event EventHandler<Pelvedor.YAQ<TId>> Completed;
+        event EventHandler<Pelvedor.YAQ<TId>> Failed;
         void Complete();
         void Fail(Exception exception);
         /// <summary>

@@ -24,8 +24,8 @@ namespace A
 		Dictionary<string, object> Arguments { get; set; }
 		System.Net.WebHeaderCollection WebHeaderCollection { get; set; }
 		
-		event EventHandler<XAH<T>> Completed;
-		event EventHandler<XAH<T>> Failed;
+		event EventHandler<YAQ<T>> Completed;
+		event EventHandler<YAQ<T>> Failed;
 		
 		void Complete();
 		/// <summary>

@@ -72,9 +72,9 @@ namespace A
         /// <summary>
         /// Completed and Failed carry event args with the request ID type.
         /// </summary>
-        event EventHandler<XGJ<TId>> Completed;
+        event EventHandler<Pelvedor.YAQ<TId>> Completed;
 
-        event EventHandler<XGJ<TId>> Failed;
+        event EventHandler<Pelvedor.YAQ<TId>> Failed;
         /// <summary>
         /// Marks success and should raise Completed.
         /// </summary>

@@ -24,8 +24,8 @@ namespace A {
 		JSE<I> ContinueWith { get; set; }
 		Dictionary<string, object> Arguments { get; set; }
 		WebHeaderCollection WebHeaderCollection { get; set; }
-		event EventHandler<VSE<I>> G;
-		event EventHandler<VSE<I>> Y;
+		event EventHandler<Pelvedor.YAQ<I>> G;
+		event EventHandler<Pelvedor.YAQ<I>> Y;
 		void WE();
 		void VE(Exception T);
 		bool JE(string I, bool W);

@@ -64,8 +64,8 @@ namespace A
 			get;
 			set;
 		}
-		event EventHandler<TGH<H>> W;
-		event EventHandler<TGH<H>> D;
+		event EventHandler<Pelvedor.YAQ<H>> W;
+		event EventHandler<Pelvedor.YAQ<H>> D;
 		void TH();
 		void OH(Exception H);
 		bool QH(string H, bool T);

@@ -23,9 +23,9 @@ namespace A {
     /// <summary>
     /// C and D both pass BFI&lt;I&gt;.
     /// </summary>
-    event EventHandler<BFI<I>> C;
+    event EventHandler<Pelvedor.YAQ<I>> C;
 
-    event EventHandler<BFI<I>> D;
+    event EventHandler<Pelvedor.YAQ<I>> D;
     void VI();
     void BI(Exception exception);
     bool SI(string key,bool V);

@@ -30,8 +30,8 @@ namespace A
         Dictionary< string, Object > Arguments { get; set; }
         WebHeaderCollection WebHeaderCollection { get; set; }
 
-        event EventHandler< XXD< V > > H;
-        event EventHandler< XXD< V > > W;
+        event EventHandler< Pelvedor.YAQ< V > > H;
+        event EventHandler< Pelvedor.YAQ< V > > W;
 
         void JD();
         void UD( Exception p0 );
