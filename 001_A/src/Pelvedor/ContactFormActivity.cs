@@ -22,7 +22,7 @@ namespace Pelvedor
     [LayoutResource(Resource.Layout.ContactForm)]
     [ContentViewResource(Resource.Id.svContactForm)]
     [WidgetName("ContactForm")]
-    [WidgetBinding("875ABE5B-BCF1-4E8C-AD4D-232C5B27D6F0", "Contact Form widget")]
+    [PelvedorID("875ABE5B-BCF1-4E8C-AD4D-232C5B27D6F0", "Contact Form widget")]
     sealed class ContactFormActivity : WidgetActivity
     {
         /// <summary>

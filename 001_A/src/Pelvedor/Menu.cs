@@ -15,9 +15,9 @@ namespace Pelvedor
     [Widget("Menu", 5, "Iconen 5 breed")]
     internal sealed class Thumbnails : FragmentWithNavigationMenu<global::Android.Widget.LinearLayout>
     {
-        public PagedFragmentAdapter<AppItem> PagerAdapter;
+        public Pelvedor.Controls.FragmentAdapter<AppItem> PagerAdapter;
         public global::Android.Support.V4.View.ViewPager Pager;
-        public IPageIndicator PageIndicator;
+        public Pelvedor.Controls.IPageIndicator PageIndicator;
 
         const int ThumbnailColumns = 2;
         int currentPage;
@@ -63,10 +63,10 @@ namespace Pelvedor
             else
                 this.rowsPerPage = 3;
 
-            this.Pager.Adapter = new PagedFragmentAdapter<AppItem>(this.ChildFragmentManager, _children, this.CreatePage, this.CountPages);
+            this.Pager.Adapter = new Pelvedor.Controls.FragmentAdapter<AppItem>(this.ChildFragmentManager, _children, this.CreatePage, this.CountPages);
             this.PageIndicator.SetViewPager(this.Pager);
             // The listener only records the page index so OnResume can restore it.
-            this.PageIndicator.SetOnPageChangeListener(new PageChangeListener(this.Activity, this.OnPageChanged));
+            this.PageIndicator.SetOnPageChangeListener(new Pelvedor.Controls.FragmentPageChangeListener(this.Activity, this.OnPageChanged));
         }
 
         public override void OnResume()
@@ -89,7 +89,7 @@ namespace Pelvedor
         {
             // Page n takes the slice starting at rowsPerPage * 2 * n; with 3 rows, page 2 shows
             // items 12 to 17, and the last page may hold fewer.
-            return new ThumbnailPage(items.Skip(this.rowsPerPage * ThumbnailColumns * page).Take(this.rowsPerPage * ThumbnailColumns).ToList(), this.rowsPerPage, ThumbnailColumns, this.ApplicationItem.Style);
+            return new Pelvedor.Controls.MenuPager.MenuFragment(items.Skip(this.rowsPerPage * ThumbnailColumns * page).Take(this.rowsPerPage * ThumbnailColumns).ToList(), ThumbnailColumns, this.rowsPerPage, this.ApplicationItem.Style);
         } 
 
         int CountPages(IList<AppItem> items)

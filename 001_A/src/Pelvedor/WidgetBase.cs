@@ -29,7 +29,7 @@ namespace Pelvedor
     /// <summary>
     /// Base class of the widgets.
     /// </summary>
-    class WidgetBase : GenericViewFragment<WidgetBaseView>, IActionBarActivity, ISupportsApplicationItem, IApplyTheme
+    partial class WidgetBase : GenericViewFragment<WidgetBaseView>, IActionBarActivity, ISupportsApplicationItem, IApplyTheme
     {
         protected volatile bool disposed;
         #region -- Fields --

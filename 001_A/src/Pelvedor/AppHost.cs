@@ -1,0 +1,39 @@
+using System;
+using Android.OS;
+
+namespace Pelvedor
+{
+	/// <summary>
+	/// AppHost is what screens of an older framework version call the runtime on Android: its app-wide
+	/// state is <see cref="Runtime.ApplicationInstance"/>, its saved state is kept by <see cref="Runtime"/>
+	/// and its work on the main thread goes through <see cref="UIManager.Execute(Action)"/>.
+	/// </summary>
+	internal static class AppHost
+	{
+		/// <summary>The app-wide state: the current activity and the image cache.</summary>
+		internal static Application Current
+		{
+			get { return Runtime.ApplicationInstance; }
+		}
+
+		internal static void SaveInstanceState(Bundle outState)
+		{
+			Runtime.SaveInstanceState(outState);
+		}
+
+		internal static bool RestoreInstanceState(Bundle savedInstanceState)
+		{
+			return Runtime.RestoreInstanceState(savedInstanceState);
+		}
+
+		internal static void RunOnUiThread(Action action)
+		{
+			UIManager.Execute(action);
+		}
+
+		internal static void RunOnMainThread(Action action)
+		{
+			UIManager.Execute(action);
+		}
+	}
+}
