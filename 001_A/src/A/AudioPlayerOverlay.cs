@@ -113,7 +113,7 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
     /// Fades the collapsed button out while the keyboard is shown and back in once it closes. While
     /// the full player is displayed, or when the button has been disposed, nothing is done.
     /// </summary>
-    private void OnKeyboardMayChange(object sender, BX.YM args)
+    private void OnKeyboardMayChange(object sender, UIManager.KeyboardChangedEventArgs args)
     {
         var
             button = playerView.WL;

@@ -205,12 +205,12 @@ namespace A
 
 			// The three BX flags are saved before they are overwritten, so ExitFullScreen can put
 			// back the values it found.
-			this.savedGlobalFlag1 = BX.ML;
+			this.savedGlobalFlag1 = UIManager.KeepScreenOn;
 			this.savedGlobalFlag2 = BX.e_;
 			this.savedGlobalFlag3 = BX.f_;
 			try
 			{
-				BX.ML = true;
+				UIManager.KeepScreenOn = true;
 				BX.e_ = true;
 				BX.f_ = true;
 
@@ -292,7 +292,7 @@ namespace A
 
 			// Restores the flags saved by EnterFullScreen. It must run after a matching
 			// EnterFullScreen, or stale values are written.
-			BX.ML = this.savedGlobalFlag1;
+			UIManager.KeepScreenOn = this.savedGlobalFlag1;
 			BX.e_ = this.savedGlobalFlag2;
 			BX.f_ = this.savedGlobalFlag3;
 			(this.RootView as ViewGroup).ForEachChild(child =>

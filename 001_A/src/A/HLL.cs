@@ -208,7 +208,7 @@ namespace A
 
             var view = AMActionBar.NotDestroyed (bar => bar.AddHomeButton (()=>
                 {
-                    BX.ML();
+                    UIManager.HideKeyboard();
 
                     EKN();
                 }, DWButtonType.HomeButton));
@@ -309,7 +309,7 @@ namespace A
         protected override void OnPause ()
         {
             base.OnPause ();
-            BX.SL (this.ApplicationItem);
+            UIManager.DeactivateWidget(this.ApplicationItem);
             BX.H -= BX_BorderVisibilityChanged;
         }
 
@@ -789,7 +789,7 @@ namespace A
 
         public override void OnBackPressed()
         {
-            if (BX.SL ())
+            if (UIManager.CustomBackPressedAction())
                 return;
             
             if (this.GetSlidingMenu ().NotDisposed (sm => sm.IsMenuShowing())) {

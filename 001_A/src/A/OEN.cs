@@ -46,7 +46,7 @@ namespace A
         {
             base.OnPause();
 
-            BX.ML();
+            UIManager.HideKeyboard();
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace A
                 Button button = this.BI.QL<Button>("ns__PayButton");
                 if (button != null)
                 {
-                    BX.ML();
+                    UIManager.HideKeyboard();
                     button.Enabled = enabled;
                 }
             }));

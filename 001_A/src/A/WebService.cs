@@ -570,7 +570,7 @@ namespace A
                         return true;
                     });
             }
-            BX.ML(exchangeItem, true, true);
+            Pelvedor.UIManager.Display(exchangeItem, true, true);
         }
 
         private void SubscribeHandlers()

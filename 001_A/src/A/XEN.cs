@@ -730,7 +730,7 @@ namespace A
 		/// </summary>
         void DismissController()
         {
-            BX.ML();
+            UIManager.HideKeyboard();
 
             AppData.Services.IUIService.DismissModalView( this);
         }

@@ -168,7 +168,7 @@ namespace A
                 }
 
                 UIManager.Pop(ApplicationItem);
-                BX.ML(ApplicationItem, true, true);
+                UIManager.Display(ApplicationItem, true, true);
             }
 		}
 
