@@ -488,7 +488,7 @@ namespace A
 				// application, so nothing of it shows under the new one.
 				YXL.D.D = new List<CMSListContent>();
 				YXL.D.D((KeyValuePair<string, object> entry) => entry.Key.StartsWith(OJK.N(563286)));
-				BX.GL();
+				UIManager.ClearWebViewCache();
 			}
 			if (flag2)
 			{

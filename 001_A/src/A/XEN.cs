@@ -716,7 +716,7 @@ namespace A
                     this.HideActivityIndicator();
                     this.HideLoginActivityIndicator();
 
-                    BX.DL( this.ApplicationItem);
+                    UIManager.Refresh( this.ApplicationItem);
                 }
             }
             catch( Exception IR)
