@@ -716,7 +716,7 @@ namespace A
                     this.HideActivityIndicator();
                     this.HideLoginActivityIndicator();
 
-                    BX.DL( this.ApplicationItem);
+                    UIManager.Refresh( this.ApplicationItem);
                 }
             }
             catch( Exception IR)
@@ -730,7 +730,7 @@ namespace A
 		/// </summary>
         void DismissController()
         {
-            BX.ML();
+            UIManager.HideKeyboard();
 
             AppData.Services.IUIService.DismissModalView( this);
         }
