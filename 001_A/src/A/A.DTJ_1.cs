@@ -54,7 +54,7 @@ namespace A
 			string headerText = this[UXG.I(197886)];
 			if (!string.IsNullOrEmpty(headerText))
 			{
-				WebView webView = new WebView(((RA)this).NNI);
+				WebView webView = new WebView(((RA)this).Context);
 				webView.LayoutParameters = new AbsListView.LayoutParams(-1, -2);
 				headerWebView = webView;
 				headerWebView.SetBackgroundColor(Color.Transparent);

@@ -49,8 +49,8 @@ namespace A
 		protected override void QGI()
 		{
 			base.QGI();
-			MGJ = ((RA)this).NNI<ViewPager>(2131427607);
-			OGJ = ((RA)this).NNI<CirclePageIndicator>(2131427608);
+			MGJ = FindView<ViewPager>(2131427607);
+			OGJ = FindView<CirclePageIndicator>(2131427608);
 		}
 
 		protected override void VGI()
@@ -85,7 +85,7 @@ namespace A
 			}
 			MGJ.Adapter = new YK<ApplicationItem>(ChildFragmentManager, value, CreatePage, GetPageCount);
 			OGJ.SetViewPager(MGJ);
-			OGJ.SetOnPageChangeListener(new TK(((RA)this).NNI, OnPageSelected));
+			OGJ.SetOnPageChangeListener(new TK(((RA)this).Context, OnPageSelected));
 		}
 
 		public override void OnResume()

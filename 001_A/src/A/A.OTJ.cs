@@ -58,7 +58,7 @@ namespace A
 			string text = ApplicationItem[UXG.I(197886)];
 			if (!string.IsNullOrEmpty(text))
 			{
-				WebView webView = new WebView(((RA)this).NNI);
+				WebView webView = new WebView(((RA)this).Context);
 				webView.LayoutParameters = new AbsListView.LayoutParams(-1, -2);
 				webView.SetBackgroundColor(Color.Transparent);
 				string html = string.Format(UXG.I(197897), AndroidExtensions.ToHtmlString(ApplicationItem.IW.BodyColor, false), AndroidExtensions.ToHtmlString(ApplicationItem.IW.LinkColor, false), HttpUtility.HtmlDecode(text).Replace(UXG.I(96067), UXG.I(133972)), AndroidExtensions.ToHtmlString(((int)ApplicationItem.IW.C[UXG.I(198593)] == 0) ? Color.Black : ApplicationItem.IW.C[UXG.I(198593)], false));
@@ -108,7 +108,7 @@ namespace A
 			// Matches the clicked row by the id stored in its tag; a missing match gives null to
 			// HX.QJ.
 			ApplicationItem clickedItem = ApplicationItem.Children.FirstOrDefault((ApplicationItem child) => child.Id.ToString() == (e.View.Tag as HJJ).Tag.ToString());
-			StartActivity(HX.QJ(((RA)this).NNI, clickedItem));
+			StartActivity(HX.QJ(((RA)this).Context, clickedItem));
 		}
 
 		public static void PreInitializeWidget(ApplicationItem item)

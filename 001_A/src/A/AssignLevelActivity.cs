@@ -354,7 +354,7 @@ namespace A
 		{
 			// Skips the update when either check on the activity or base.SS is true, so a late
 			// reload does not touch views that are no longer usable.
-			if (AndroidExtensions.D(this) || AndroidExtensions.jkm(base.SS))
+			if (AndroidExtensions.D(this) || AndroidExtensions.jkm(base.ContentView))
 				return;
 			value.Text = TEL.D(Value, BEL.D[IPC.D(176437)], BEL.D[IPC.D(173390)]);
 			name.Text = UserFullName;

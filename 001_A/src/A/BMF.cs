@@ -53,13 +53,13 @@ namespace A
             LinearLayout.LayoutParams LayoutParams;
 
             LinearLayout linearLayout;
-            (linearLayout = new LinearLayout(RS)).Orientation = Android.Widget.Orientation.Vertical;
+            (linearLayout = new LinearLayout(Context)).Orientation = Android.Widget.Orientation.Vertical;
             linearLayout.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             layout = linearLayout;
 
             AndroidExtensions.C(layout, 10.Ios());
 
-            titleLabel = new NX(RS);
+            titleLabel = new NX(Context);
             titleLabel.ZR = BEL.D[IPC.D(163728)];
             titleLabel.SetTextColor(ApplicationItem.R.TitleColor);
             LayoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
@@ -67,7 +67,7 @@ namespace A
             titleLabel.LayoutParameters = LayoutParams;
             layout.AddView(titleLabel);
 
-            messageInput = new GY(RS, ApplicationItem.R);
+            messageInput = new GY(Context, ApplicationItem.R);
             // This limit of 140 is also shown as the maximum in the title counter, for example
             // "12/140".
             messageInput.w_ = 140;
@@ -76,7 +76,7 @@ namespace A
             messageInput.LayoutParameters = LayoutParams;
             layout.AddView(messageInput);
 
-            var idLabel = new NX(RS);
+            var idLabel = new NX(Context);
             idLabel.ZR = BEL.D[IPC.D(191943)];
             idLabel.SetTextColor(ApplicationItem.R.TitleColor);
             LayoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
@@ -84,7 +84,7 @@ namespace A
             idLabel.LayoutParameters = LayoutParams;
             layout.AddView(idLabel);
 
-            dateInput = new IM(RS, ApplicationItem.R);
+            dateInput = new IM(Context, ApplicationItem.R);
             dateInput.Hint = BEL.D[IPC.D(192036)];
             LayoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             LayoutParams.SetMargins(margin, 2, margin, 3);
@@ -168,7 +168,7 @@ namespace A
         void SetProgress(float progress)
         {
             // The progress fraction becomes a percentage, so 0.35 is sent as 35 and 1 as 100.
-            base.RS(((int)(progress * 100)));
+            base.SetProgress(((int)(progress * 100)));
         }
         void ShowApplicationItem()
         {

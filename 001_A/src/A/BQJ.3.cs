@@ -21,13 +21,13 @@ namespace A
 			{
 				// If the viewer cannot be built or started, the code falls back to a button that
 				// offers to open the document in another app.
-				m_pdfview = new KQ(((RA)this).NNI, ApplicationItem.IW);
+				m_pdfview = new KQ(((RA)this).Context, ApplicationItem.IW);
 				m_pdfview.LayoutParameters = new ViewGroup.LayoutParams(-1, -1);
 				m_pdfview.G += OnPdfError;
 				m_pdfview.J += OnPdfLoading;
 				m_pdfview.I += OnPdfLoaded;
 
-				((RA)this).NNI(m_pdfview);
+				((RA)this).SetContent(m_pdfview);
 				m_pdfview.U(url);
 			}
 			catch(Exception ex)
@@ -70,10 +70,10 @@ namespace A
 		/// </summary>
 		private void ShowOpenExternal(string url, string name, Android.Content.Intent intent = null)
 		{
-			var layout = ((RA)this).NNI<LinearLayout>(false);
+			var layout = ((RA)this).GetRootViewAs<LinearLayout>(false);
 			layout.LayoutParameters = new RelativeLayout.LayoutParams(-1, -1);
 			layout.SetGravity(GravityFlags.Center);
-			var button = new DWButton(((RA)this).NNI, ApplicationItem.IW);
+			var button = new DWButton(((RA)this).Context, ApplicationItem.IW);
 			button.LayoutParameters = new LinearLayout.LayoutParams(-2, -2);
 			button.Text = EZI.V[UXG.I(126424)] + UXG.I(140559) + name.ToUpper();
 			layout.RemoveAllViews();
@@ -102,7 +102,7 @@ namespace A
 			}
 			catch(Android.Content.ActivityNotFoundException)
 			{
-				Toast.MakeText(((RA)this).NNI, EZI.V[UXG.I(217639)] + UXG.I(140559) + name, ToastLength.Long).Show();
+				Toast.MakeText(((RA)this).Context, EZI.V[UXG.I(217639)] + UXG.I(140559) + name, ToastLength.Long).Show();
 			}
 			catch(Net.URISyntaxException ex)
 			{

@@ -236,7 +236,7 @@ namespace A
 
 		private void OnProgressChanged(object sender, WPJ e)
 		{
-			((RA)this).NNI(e.Percentage);
+			((RA)this).SetProgress(e.Percentage);
 		}
 
 		public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig)

@@ -23,7 +23,7 @@ namespace A
             // When AJI.WU is set, a message is shown and the enabled flag is left untouched.
             if (AJI.WU)
             {
-                global::Android.Widget.Toast.MakeText(((VK)this).TZI, HGI.R[WEB.U(162806)], global::Android.Widget.ToastLength.Long).Show();
+                global::Android.Widget.Toast.MakeText(((VK)this).Context, HGI.R[WEB.U(162806)], global::Android.Widget.ToastLength.Long).Show();
                 return;
             }
 
@@ -62,7 +62,7 @@ namespace A
         private void ShowFallback()
         {
             var message = HGI.R[WEB.U(162865)];
-            global::Android.Widget.Toast.MakeText(((VK)this).TZI, message, global::Android.Widget.ToastLength.Short).Show();
+            global::Android.Widget.Toast.MakeText(((VK)this).Context, message, global::Android.Widget.ToastLength.Short).Show();
 
             // Only the toast is shown when this check on the root view is true. Otherwise a
             // centered text view is added.
@@ -71,7 +71,7 @@ namespace A
                 return;
             }
 
-            var textView = new global::Android.Widget.TextView(((VK)this).TZI)
+            var textView = new global::Android.Widget.TextView(((VK)this).Context)
                     {
                         LayoutParameters = new global::Android.Widget.FrameLayout.LayoutParams(global::Android.Views.ViewGroup.LayoutParams.MatchParent, global::Android.Views.ViewGroup.LayoutParams.MatchParent)
                                 {

@@ -65,7 +65,7 @@ namespace A
             UpdateLastSeen();
 
             showSendButton = ALL.C(TEL.D(this[IPC.D(163690)], true.ToString()));
-            Send = ((PS)this).SS<Button>(2131427549);
+            Send = FindView<Button>(2131427549);
             if (showSendButton)
                 Send.Visibility = ViewStates.Visible;
             else
@@ -75,7 +75,7 @@ namespace A
             AndroidExtensions.D(Send, ApplicationItem.R, "");
             Send.Click += OnSend;
 
-            ConversationEntry = ((PS)this).SS<EditText>(2131427548);
+            ConversationEntry = FindView<EditText>(2131427548);
             AndroidExtensions.D(ConversationEntry, ApplicationItem.R, "");
             ConversationEntry.Hint = Placeholder;
             AndroidExtensions.SetBorder(ConversationEntry, Color.Black, 2);

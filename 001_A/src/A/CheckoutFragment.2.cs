@@ -80,7 +80,7 @@ namespace A
                 return;
 
             if (_headerContainer == null)
-                _headerContainer = ((PS)this).SS<LinearLayout>(2131427431);
+                _headerContainer = FindView<LinearLayout>(2131427431);
 
             _headerContainer.RemoveAllViews();
             _headerContainer.AddView(_headerWidget.VisualRoot, new LinearLayout.LayoutParams(-1,-2));
@@ -93,7 +93,7 @@ namespace A
                 return;
 
             if (_footerContainer == null)
-                _footerContainer = ((PS)this).SS<LinearLayout>(2131427475);
+                _footerContainer = FindView<LinearLayout>(2131427475);
 
             _footerContainer.RemoveAllViews();
             _footerContainer.AddView(_footerWidget.VisualRoot, new LinearLayout.LayoutParams(-1, -2));

@@ -202,7 +202,7 @@ namespace A
 		{
 			this.CreateLabel(out label, caption);
 
-			MM entryView = new MM(this.RS, this.ApplicationItem.R);
+			MM entryView = new MM(this.Context, this.ApplicationItem.R);
 
 			// Set layout and customs
 			entryView.Tag = new global::Java.Lang.Integer((int)field);
@@ -210,7 +210,7 @@ namespace A
 			global::Pelvedor.AndroidExtensions.SetBorder(entryView, this.ApplicationItem.R.TextEntryColor, 1);
 			entry = entryView;
 
-			QX contentView = new QX(this.RS);
+			QX contentView = new QX(this.Context);
 			contentView.RS(global::Android.Widget.Orientation.Vertical);
 			contentView.AddView(label);
 			global::Android.Views.View view = entry as global::Android.Views.View;
@@ -227,7 +227,7 @@ namespace A
 		{
 			this.CreateLabel(out label, caption);
 
-			MM contentEdit = new MM(this.RS, this.ApplicationItem.R);
+			MM contentEdit = new MM(this.Context, this.ApplicationItem.R);
 			contentEdit.TextSize = 16f;
 			contentEdit.Tag = new global::Java.Lang.Integer((int)field);
 
@@ -238,7 +238,7 @@ namespace A
 			contentEdit.Gravity = global::Android.Views.GravityFlags.Top | global::Android.Views.GravityFlags.Left;
 			entry = contentEdit;
 
-			QX contentView = new QX(this.RS);
+			QX contentView = new QX(this.Context);
 			contentView.RS(global::Android.Widget.Orientation.Vertical);
 			contentView.AddView(label);
 			global::Android.Views.View view = entry as global::Android.Views.View;
@@ -255,7 +255,7 @@ namespace A
 		/// </summary>
 		private void CreateLabel(out NX label, string caption)
 		{
-			NX nif = new NX(this.RS);
+			NX nif = new NX(this.Context);
 			nif.ZR = BEL.D[caption];
 			nif.TextSize = 15f;
 			label = nif;
@@ -271,14 +271,14 @@ namespace A
 		{
 			this.CreateLabel(out label, caption);
 
-			LX contentEdit = new LX(this.RS, this.ApplicationItem.R);
+			LX contentEdit = new LX(this.Context, this.ApplicationItem.R);
 			// Set layout and customs
 			contentEdit.Tag = new global::Java.Lang.Integer((int)field);
 			contentEdit.SetBackgroundColor(global::Android.Graphics.Color.White);
 			global::Pelvedor.AndroidExtensions.SetBorder(contentEdit, this.ApplicationItem.R.TextEntryColor, 1);
 			entry = contentEdit;
 
-			QX contentView = new QX(this.RS);
+			QX contentView = new QX(this.Context);
 			contentView.RS(global::Android.Widget.Orientation.Vertical);
 			contentView.AddView(label);
 			contentView.AddView(contentEdit);
@@ -344,7 +344,7 @@ namespace A
 		{
 			OE.C(delegate
 			{
-				GM.D(this.RS, string.Empty, message);
+				GM.D(this.Context, string.Empty, message);
 			});
 		}
 

@@ -48,9 +48,9 @@ namespace A
 
 			sections = new List<TKU> ();
 			clickHandlers = new Dictionary<View, EventHandler> ();
-			scrollView = base.TZI<ScrollView> (2131427449);
-			tableLayout = base.TZI<TableLayout> (2131427492);
-			emptyTextView = base.TZI<TextView> (16908292);
+			scrollView = base.FindView<ScrollView> (2131427449);
+			tableLayout = base.FindView<TableLayout> (2131427492);
+			emptyTextView = base.FindView<TextView> (16908292);
 
 			// The empty-state text is set up front; it is only made visible when no section ends
 			// up with rows.
@@ -63,11 +63,11 @@ namespace A
 			// and last rows shaped to form a rounded group.
 			foreach (TKU section in sections) {
 				if (!string.IsNullOrEmpty (section.Title)) {
-					TableRow titleRow = new TableRow (TZI);
+					TableRow titleRow = new TableRow (Context);
 					titleRow.LayoutParameters = new TableLayout.LayoutParams (-1, -2);
 					titleRow.SetPadding (RowPadding, RowPadding, RowPadding, RowPadding);
 
-					TextView titleView = new TextView (TZI);
+					TextView titleView = new TextView (Context);
 					var titleParams = new TableRow.LayoutParams (-2, -2);
 
 					titleParams.SetMargins (8, 5, 8, 0);
@@ -172,7 +172,7 @@ namespace A
 		void AddHeaderImage ()
 		{
 			DWImageView image = wn ();
-			LinearLayout header = base.TZI<LinearLayout> (2131427450);
+			LinearLayout header = base.FindView<LinearLayout> (2131427450);
 
 			if (!image.aay ()) {
 				if (!header.aay ()) {
@@ -255,7 +255,7 @@ namespace A
 					twitter = Regex.Match (twitter, pattern).Groups [WEB.U(85645)].Value;
 				}
 			}
-			AddRow (socialSection, twitter, HGI.R [WEB.U(175037)], () => StartActivity (QLU.N (TZI, twitter)), null);
+			AddRow (socialSection, twitter, HGI.R [WEB.U(175037)], () => StartActivity (QLU.N (Context, twitter)), null);
 
 			string facebook = ZGI.Q (GetItemValue (WEB.U(175052)));
 			AddRow (socialSection, facebook, HGI.R [WEB.U(175069)], () => {
@@ -329,12 +329,12 @@ namespace A
 
 		TableRow CreateRow (string label, string value, Action onClick = null, Action<TextView> onCreated = null)
 		{
-			TableRow row = new TableRow (TZI);
+			TableRow row = new TableRow (Context);
 			row.LayoutParameters = new TableLayout.LayoutParams (-1, -2);
 			row.SetBackgroundColor (ApplicationItem.BV.Z [WEB.U(123002)]);
 			row.SetPadding (RowPadding, RowPadding, RowPadding, RowPadding);
 
-			TextView labelView = new TextView (TZI);
+			TextView labelView = new TextView (Context);
 			var labelParams = new TableRow.LayoutParams (-2, -2);
 			labelParams.SetMargins (15, 15, 8, 15);
 			labelParams.Column = 1;
@@ -346,7 +346,7 @@ namespace A
 			labelView.abc (label ?? string.Empty, false);
 			labelView.SetTextColor (ApplicationItem.BV.TitleColor);
 
-			TextView valueView = new TextView (TZI);
+			TextView valueView = new TextView (Context);
 			var valueParams = new TableRow.LayoutParams (-1, -2);
 			valueParams.Column = 2;
 			valueParams.Weight = 1f;
@@ -384,12 +384,12 @@ namespace A
 
 		TableRow CreateWebRow (string html)
 		{
-			TableRow row = new TableRow (TZI);
+			TableRow row = new TableRow (Context);
 			row.LayoutParameters = new TableLayout.LayoutParams (-1, -2);
 			row.SetBackgroundColor (ApplicationItem.BV.Z [WEB.U(123002)]);
 			row.SetPadding (RowPadding, RowPadding, RowPadding, RowPadding);
 
-			DWWebView webView = new DWWebView (TZI, ApplicationItem.BV);
+			DWWebView webView = new DWWebView (Context, ApplicationItem.BV);
 			var webParams = new TableRow.LayoutParams (-1, -2);
 			webParams.Span = 2;
 			webParams.Column = 1;
@@ -434,11 +434,11 @@ namespace A
 			containerParams.Weight = 1f;
 			var frameParams = containerParams;
 
-			TableRow row = new TableRow (TZI);
+			TableRow row = new TableRow (Context);
 			row.LayoutParameters = new TableLayout.LayoutParams (-1, (int)JQU.V(150f, Android.Util.ComplexUnitType.Dip));
 			row.SetBackgroundColor (ApplicationItem.BV.Z [WEB.U(123002)]);
 
-			FrameLayout container = new FrameLayout (TZI);
+			FrameLayout container = new FrameLayout (Context);
 			container.LayoutParameters = frameParams;
 			// The fixed id lets the map fragment be displayed into this container.
 			container.Id = MapContainerId;

@@ -22,9 +22,9 @@ namespace A
 		{
 			base.ABI();
 		
-			this.menuButton=this.TZI<NM>($@"MenuButton");
+			this.menuButton=this.FindControl<NM>($@"MenuButton");
 			
-			DWButton button=this.TZI<DWButton>($@"LogoutButton");
+			DWButton button=this.FindControl<DWButton>($@"LogoutButton");
 			if(button!=null)
 			{
 				this.logoutButton=button;
@@ -79,11 +79,11 @@ namespace A
 		{
 			if(this.scannerContainer==null)
 			{
-				this.scannerContainer=new RelativeLayout(this.TZI);
+				this.scannerContainer=new RelativeLayout(this.Context);
 				this.scannerContainer.LayoutParameters=new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent,LinearLayout.LayoutParams.MatchParent){BottomMargin=50,RightMargin=50,TopMargin=50,LeftMargin=50,Weight=1
 				};
 				this.scannerContainer.Id=12382;
-				this.TZI<LinearLayout>(false).AddView(this.scannerContainer,0);
+				this.GetRootViewAs<LinearLayout>(false).AddView(this.scannerContainer,0);
 			}
 			// The flag keeps overlapping calls, such as NBI and ShowContentAsync both starting,
 			// from asking for the camera permission twice.
@@ -195,9 +195,9 @@ namespace A
 					this.RemoveHeaderControls();
 					LinearLayout.LayoutParams layoutParameters=new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent,LinearLayout.LayoutParams.WrapContent);
 					layoutParameters.SetMargins(10,10,10,10);
-					this.cardView=new CCCardView(this.TZI);
+					this.cardView=new CCCardView(this.Context);
 					this.cardView.LayoutParameters=layoutParameters;
-					Pelvedor.AndroidExtensions.NotDestroyed<LinearLayout>(this.TZI<LinearLayout>(false),this.AddCardView);
+					Pelvedor.AndroidExtensions.NotDestroyed<LinearLayout>(this.GetRootViewAs<LinearLayout>(false),this.AddCardView);
 				}
 				this.ShowCardBarcode();
 			}
@@ -210,11 +210,11 @@ namespace A
 					{
 						LinearLayout.LayoutParams layoutParameters=new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent,LinearLayout.LayoutParams.WrapContent);
 						layoutParameters.SetMargins(10,10,10,10);
-						this.invitationButton=new DWButton(this.TZI,this.ApplicationItem.BV);
+						this.invitationButton=new DWButton(this.Context,this.ApplicationItem.BV);
 						this.invitationButton.LayoutParameters=layoutParameters;
 						Pelvedor.AndroidExtensions.abc(this.invitationButton,HGI.R[$@"MenuRequestInvitation"],false);
 						this.invitationButton.YM+=new System.EventHandler(this.OnInvitationButtonClicked);
-						Pelvedor.AndroidExtensions.NotDestroyed<LinearLayout>(this.TZI<LinearLayout>(false),this.AddInvitationButton);
+						Pelvedor.AndroidExtensions.NotDestroyed<LinearLayout>(this.GetRootViewAs<LinearLayout>(false),this.AddInvitationButton);
 					}
 				}
 				this.EnsureScannerAsync();
@@ -279,7 +279,7 @@ namespace A
 				if(!this.ShowsCustomerCard || !this.wasShowingCard)
 					return;
 		
-				GenericWeakReference<LinearLayout> container=new GenericWeakReference<LinearLayout>(this.TZI<LinearLayout>(false));
+				GenericWeakReference<LinearLayout> container=new GenericWeakReference<LinearLayout>(this.GetRootViewAs<LinearLayout>(false));
 				if(this.cardView!=null)
 				{
 					if(container.IsAlive)

@@ -87,7 +87,7 @@ namespace A
 				return;
 			}
 
-			viewSwitchButton = ((IP)this).JP<ImageButton>(2131427494);
+			viewSwitchButton = FindView<ImageButton>(2131427494);
 			if (!viewSwitchButton.jkn())
 			{
 				viewSwitchButton.Click += OnViewSwitchButtonClick;
@@ -241,7 +241,7 @@ namespace A
 		{
 			if (parentFilter != null)
 			{
-				filterParentControl = UV.G(parentFilter, ((IP)this).JP, null, ((IP)this).JP, this);
+				filterParentControl = UV.G(parentFilter, ((IP)this).Context, null, ((IP)this).Context, this);
 				if (currentView is QRF)
 				{
 					(currentView as QRF).JP = filterParentControl;
@@ -249,7 +249,7 @@ namespace A
 			}
 			if (filter != null)
 			{
-				filterControl = UV.G(filter, ((IP)this).JP, null, ((IP)this).JP, this);
+				filterControl = UV.G(filter, ((IP)this).Context, null, ((IP)this).Context, this);
 				if (currentView is QRF)
 				{
 					(currentView as QRF).ZP = filterControl;
@@ -356,7 +356,7 @@ namespace A
 		{
 			if (parameters.Count > 0)
 			{
-				searchBar = new SH(((IP)this).JP, ApplicationItem.V)
+				searchBar = new SH(((IP)this).Context, ApplicationItem.V)
 				{
 					ZP = (parameters.FirstOrDefault().Value ?? parameters.FirstOrDefault().DefaultValue).jvr(), 
 					JP =
@@ -1364,7 +1364,7 @@ namespace A
 					return;
 				}
 				UpdateViewSwitchButtonState();
-				var fieldSearchBar = new CX(((IP)this).JP, ApplicationItem.V);
+				var fieldSearchBar = new CX(((IP)this).Context, ApplicationItem.V);
 				fieldSearchBar.JP += OnSearchItemSelected;
 				fieldSearchBar.HO += OnSearchTextChanged;
 				var searchFields = this.SearchFields.Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);

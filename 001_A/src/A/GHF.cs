@@ -11,10 +11,10 @@ namespace A {
         
         protected override void JF() {
             base.JF();
-            DWImageView DWImageView = this.SS<DWImageView>(2131427566);
+            DWImageView DWImageView = this.FindView<DWImageView>(2131427566);
             // Increase max image max zoom
             DWImageView.SetMaxZoom(4f);
-            DWImageView.XS();
+            DWImageView.EnableZoom();
             DWImageView.ImageUrl = this[IPC.D(87101)];
         }
     }

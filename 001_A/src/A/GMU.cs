@@ -69,8 +69,8 @@ namespace A
         protected override void CBI()
         {
             base.CBI();
-            Pager = OZI<ViewPager>(Resource.Id.Pager);
-            Indicator = OZI<CirclePageIndicator>(Resource.Id.PageIndicator);
+            Pager = FindView<ViewPager>(Resource.Id.Pager);
+            Indicator = FindView<CirclePageIndicator>(Resource.Id.PageIndicator);
         }
 
         protected override void VBI()

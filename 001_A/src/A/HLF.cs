@@ -39,7 +39,7 @@ namespace A
     {
       base.OnCreate(bundle);
 
-      ZP(2130903144);
+      SetContentView(2130903144);
     }
 
     public override void OnViewCreated(Android.Views.View view, Bundle savedInstanceState)
@@ -48,12 +48,12 @@ namespace A
 
       // The container and text view are disposed right after styling; the styling itself stays on
       // the views.
-      using (RelativeLayout container = JP<RelativeLayout>(2131427568))
+      using (RelativeLayout container = FindView<RelativeLayout>(2131427568))
       {
         container.SetBackgroundColor(KS.G[XVA.G(112051)]);
       }
 
-      using (TextView messageView = JP<TextView>(2131427545))
+      using (TextView messageView = FindView<TextView>(2131427545))
       {
         messageView.SetTextColor(KS.I);
         messageView.SetBackgroundColor(KS.G[XVA.G(124553)]);

@@ -57,8 +57,8 @@ namespace A
         protected override void CBI()
         {
             base.CBI();
-            this.questionLabel = this.OZI<Android.Widget.TextView>(2131427781);
-            this.answerContainer = this.OZI<Android.Widget.LinearLayout>(2131427488);
+            this.questionLabel = this.FindView<Android.Widget.TextView>(2131427781);
+            this.answerContainer = this.FindView<Android.Widget.LinearLayout>(2131427488);
         }
 
         public override void OnStart()
@@ -145,7 +145,7 @@ namespace A
             {
                 // No next item: a message is shown instead of navigating, so the user stays on
                 // this page.
-                A.QJ.U(((VK)this).TZI, HGI.R[""], HGI.R[WEB.U(217061)]);
+                A.QJ.U(((VK)this).Context, HGI.R[""], HGI.R[WEB.U(217061)]);
             }
         }
 

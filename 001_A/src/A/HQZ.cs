@@ -36,7 +36,7 @@ namespace A
         protected override void JF()
         {
             base.JF();
-            mPager = ((PS)this).RS<ViewPager>(2131427592);
+            mPager = FindView<ViewPager>(2131427592);
             mIndicator.SetBackgroundColor(DZF.D(Android.Graphics.Color.Black, 0.7f));
 
             // Pages are sorted by Order before the pager is built, and paging restarts at the
@@ -128,7 +128,7 @@ namespace A
             if (_cmsListContents.Count > 0)
             {
                 mIndicator.SetViewPager(mPager);
-                mIndicator.SetOnPageChangeListener(new XT(((PS)this).RS, new XT.MT(SetPageIndex)));
+                mIndicator.SetOnPageChangeListener(new XT(((PS)this).Context, new XT.MT(SetPageIndex)));
                 // Restores the remembered page on both the state and the indicator after a
                 // rebuild.
                 SetPageIndex(_pageIndex);

@@ -22,7 +22,7 @@ namespace A
 			base.OnCreate (bundle);
 
 			// Layout is set here so the views looked up in OnViewCreated exist.
-			this.SS(Resource.Layout.CMSItem_Placeholder);
+			this.SetContentView(Resource.Layout.CMSItem_Placeholder);
 		}
 		
 		public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -31,11 +31,11 @@ namespace A
 			
 			// Looked-up views are disposed after styling; only the managed wrapper is released,
 			// the Android view stays on screen.
-			using (var mainLayout = this.RS<RelativeLayout> (Resource.Id.CMSItemPlaceholder_Main)) {
+			using (var mainLayout = this.FindView<RelativeLayout> (Resource.Id.CMSItemPlaceholder_Main)) {
 				mainLayout.SetBackgroundColor (MB.D ["containerBackground"]);
 			}	
 
-			using (var emptyContent = this.RS<TextView> (Resource.Id.TitleTextView)) {
+			using (var emptyContent = this.FindView<TextView> (Resource.Id.TitleTextView)) {
 				emptyContent.SetTextColor (MB.G);
 				emptyContent.SetBackgroundColor (MB.D ["placeholderBackground"]);
 				// Shows the localized "no results" text.

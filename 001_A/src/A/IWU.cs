@@ -23,7 +23,7 @@ namespace A
         {
             imageView = new DWImageView(base.Activity);
             imageView.LayoutParameters = new Android.Views.ViewGroup.LayoutParams(-1, -1);
-            var contentView = this.TZI(imageView);
+            var contentView = this.SetContent(imageView);
             imageView.SetMaxZoom(10.0f);
             imageView.SZI();
 

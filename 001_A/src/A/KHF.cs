@@ -63,7 +63,7 @@ namespace A {
             this.Frame.AddView(this.WebView);
             // The scroll container becomes the content area, while the base view is what is
             // returned.
-            base.SS = this.Container;
+            base.ContentView = this.Container;
             return View;
         }
         
@@ -96,7 +96,7 @@ namespace A {
         }
 
         private void OnProgressChanged(object D, ZWF C) {
-            base.RS(C.Percentage);
+            base.SetProgress(C.Percentage);
         }
         
         /// <summary>

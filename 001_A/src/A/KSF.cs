@@ -122,13 +122,13 @@ namespace A
         }
 
         /// <summary>
-        /// SGF.D(RS) runs only on success, and always before OF() closes the screen.
+        /// SGF.D(Context) runs only on success, and always before OF() closes the screen.
         /// </summary>
         private void btnBack_OnClick(bool success)
         {
             if (success)
             {
-                SGF.D(RS);
+                SGF.D(Context);
             }
             OF();
         }
@@ -139,7 +139,7 @@ namespace A
         private void btnNext_OnClick(object sender, EventArgs e)
         {
             // The soft keyboard is hidden before the code is read and checked.
-            InputMethodManager imm = (InputMethodManager)RS.GetSystemService(Context.InputMethodService);
+            InputMethodManager imm = (InputMethodManager)Context.GetSystemService(Context.InputMethodService);
             bool hiddebKeyboard = imm.HideSoftInputFromWindow(editConfirmationCode.WindowToken, 0);
 
             this.HandleNext(editConfirmationCode.Text);
@@ -155,7 +155,7 @@ namespace A
             // indicator is shown or the code is checked.
             if (string.IsNullOrWhiteSpace(code))
             {
-                SL(BEL.D["Error!"], BEL.D[IPC.D(583324)], null, null);
+                ShowMessage(BEL.D["Error!"], BEL.D[IPC.D(583324)], null, null);
                 return;
             }
 
@@ -174,7 +174,7 @@ namespace A
             else
             {
                 this.HideActivityIndicator();
-                this.SL(BEL.D[IPC.D(158390)], BEL.D[IPC.D(583397)], null, null);
+                this.ShowMessage(BEL.D[IPC.D(158390)], BEL.D[IPC.D(583397)], null, null);
             }
         }
         private void OnComplianceResult(int compliance, string hash, string details)

@@ -155,7 +155,7 @@ namespace A
 			}								
 			
 			// Create e-mail
-			OE.D (AZF.D (string.Empty, BEL.D ["C_QR_History_MailSubject"], string.Empty, string.Empty, null, fileUri), ((PS)this).RS);
+			OE.D (AZF.D (string.Empty, BEL.D ["C_QR_History_MailSubject"], string.Empty, string.Empty, null, fileUri), ((PS)this).Context);
 		}
 		
 		/// <summary>
@@ -167,7 +167,7 @@ namespace A
 			base.UZ (item);
 			CMSListContent dataObject = item.DataObject;
 			
-			GM.C (((PS)this).RS,
+			GM.C (((PS)this).Context,
 				BEL.D["C_Alert_Augument_Delete_Title"],
 				BEL.D["C_Alert_Augument_Delete_Message"],
 				BEL.D["C_Alert_Augument_Delete_Ok"], new EventHandler<DialogClickEventArgs>(delegate(object sender, DialogClickEventArgs e) {				

@@ -59,9 +59,9 @@ namespace A
 			sections = new List<QZF> ();
 			clickHandlers = new Dictionary<View, EventHandler> ();
 
-			scrollView = JP<ScrollView> (Resource.Id.scroll_view);
-			contentTable = JP<TableLayout> (Resource.Id.content);
-			emptyView = JP<TextView> (Android.Resource.Id.Empty);
+			scrollView = FindView<ScrollView> (Resource.Id.scroll_view);
+			contentTable = FindView<TableLayout> (Resource.Id.content);
+			emptyView = FindView<TextView> (Android.Resource.Id.Empty);
 
 			// The empty-state text is set up front; it stays hidden unless no section ends up with
 			// rows.
@@ -72,12 +72,12 @@ namespace A
 
 			foreach (QZF section in sections) {
 				if (!string.IsNullOrEmpty (section.Title)) {
-					TableRow titleRow = new TableRow (((IP)this).JP);
+					TableRow titleRow = new TableRow (((IP)this).Context);
 					titleRow.LayoutParameters = new TableLayout.LayoutParams (
 						ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 					titleRow.SetPadding (RowPadding, RowPadding, RowPadding, RowPadding);
 
-					TextView titleView = new TextView (((IP)this).JP);
+					TextView titleView = new TextView (((IP)this).Context);
 					TableRow.LayoutParams titleParams = new TableRow.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 					titleParams.SetMargins (8, 5, 8, 0);
 					titleParams.Column = 1;
@@ -159,7 +159,7 @@ namespace A
 		void AddHeaderImage ()
 		{
 			DWImageView headerImage = jgb ();
-			LinearLayout linear = JP<LinearLayout> (Resource.Id.linear);
+			LinearLayout linear = FindView<LinearLayout> (Resource.Id.linear);
 			if (headerImage.jkn () == false) {
 				if (linear.jkn () == false) {
 					linear.AddView (headerImage, 0);
@@ -253,7 +253,7 @@ namespace A
 				}
 			}
 			AddRow (socialSection, profileName, MMN.G [XVA.G (171930)], delegate {
-				StartActivity (FIF.G (((IP)this).JP, profileName));
+				StartActivity (FIF.G (((IP)this).Context, profileName));
 			});
 
 			string facebookId = CSN.N (GetSetting (XVA.G (171945)));
@@ -331,12 +331,12 @@ namespace A
 		}
 		TableRow CreateRow (string title, string value, System.Action onClick = null, System.Action<TextView> onCreated = null)
 		{
-			TableRow row = new TableRow (((IP)this).JP);
+			TableRow row = new TableRow (((IP)this).Context);
 			row.LayoutParameters = new TableLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			row.SetBackgroundColor (ApplicationItem.V.G [XVA.G (124553)]);
 			row.SetPadding (RowPadding, RowPadding, RowPadding, RowPadding);
 
-			TextView titleView = new TextView (((IP)this).JP);
+			TextView titleView = new TextView (((IP)this).Context);
 			TableRow.LayoutParams titleParams = new TableRow.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 			titleParams.SetMargins (15, 15, 8, 15);
 			titleParams.Column = 1;
@@ -348,7 +348,7 @@ namespace A
 			TextView titleText = titleView.jkr (title ?? string.Empty, false);
 			titleView.SetTextColor (ApplicationItem.V.TitleColor);
 
-			TextView valueView = new TextView (((IP)this).JP);
+			TextView valueView = new TextView (((IP)this).Context);
 			TableRow.LayoutParams valueParams = new TableRow.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			valueParams.Column = 2;
 			valueParams.Weight = 1;
@@ -384,12 +384,12 @@ namespace A
 		}
 		TableRow CreateWebRow(string url)
 		{
-			TableRow row = new TableRow (((IP)this).JP);
+			TableRow row = new TableRow (((IP)this).Context);
 			row.LayoutParameters = new TableLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			row.SetBackgroundColor (ApplicationItem.V.G [XVA.G (124553)]);
 			row.SetPadding (RowPadding, RowPadding, RowPadding, RowPadding);
 
-			DWWebView webView = new DWWebView (((IP)this).JP, ApplicationItem.V);
+			DWWebView webView = new DWWebView (((IP)this).Context, ApplicationItem.V);
 			TableRow.LayoutParams webParams = new TableRow.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			webParams.Span = 2;
 			webParams.Column = 1;
@@ -423,12 +423,12 @@ namespace A
 			mapParams.Weight = 1;
 			TableRow.LayoutParams frameParams = mapParams;
 
-			TableRow row = new TableRow (((IP)this).JP);
+			TableRow row = new TableRow (((IP)this).Context);
 			row.LayoutParameters = new TableLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent,
 				(int)NVF.G (150f, Android.Util.ComplexUnitType.Dip));
 			row.SetBackgroundColor (ApplicationItem.V.G [XVA.G (124553)]);
 
-			FrameLayout mapContainer = new FrameLayout (((IP)this).JP);
+			FrameLayout mapContainer = new FrameLayout (((IP)this).Context);
 			mapContainer.LayoutParameters = frameParams;
 			// The fixed id lets the map be attached into this container by id; only one map row
 			// per screen can use it.

@@ -35,7 +35,7 @@ namespace A
         protected override void CBI()
         {
             base.CBI();
-            this.backgroundImage = this.OZI<Pelvedor.DWImageView>(2131427782);
+            this.backgroundImage = this.FindView<Pelvedor.DWImageView>(2131427782);
             // Set before OnStart assigns ImageUrl so the first load uses the mobile size.
             this.backgroundImage.RequestSize = Pelvedor.ImageRequestSize.Mobile;
         }

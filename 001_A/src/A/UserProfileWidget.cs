@@ -52,7 +52,7 @@ namespace A
 			if (email.ToLowerInvariant().Contains(UXG.I(197603)))
 				email				= "";
 			emailLabel.Value		= email;
-			editButton				= NNI			<DWButton>		(UXG.I(196182));
+			editButton				= FindControl			<DWButton>		(UXG.I(196182));
 			editButton.ND			+= OnEditButtonClick;
 			
 			var editProxy =  BaseLayoutTemplate.XJ<ButtonProxy>(UXG.I(196182));
@@ -62,7 +62,7 @@ namespace A
 			var provider = CEI.WEI.O.QJ.ApplicationUserInstance.Provider;
 			if (provider != null) {
 
-				var providerLabel = NNI<KT>(UXG.I(197634));
+				var providerLabel = FindControl<KT>(UXG.I(197634));
 				if (providerLabel != null)
 					providerLabel.Value = provider.DisplayName;
 			}
@@ -86,7 +86,7 @@ namespace A
 				return;
 
 			// Button index 0 is the confirming choice; any other index leaves the user signed in.
-			GVI(string.Empty, EZI.V[UXG.I(197696)], new[]{ EZI.V[UXG.I(176526)], EZI.V[UXG.I(176521)] }, button => {
+			ShowMessage(string.Empty, EZI.V[UXG.I(197696)], new[]{ EZI.V[UXG.I(176526)], EZI.V[UXG.I(176521)] }, button => {
 				if (button != 0)
 					return;
 				var session = CEI.WEI.O.O();
@@ -173,11 +173,11 @@ namespace A
 			if (IsShown)
 				sendButtonView = AMActionBar.PJ(sendButton, true, GravityFlags.CenterVertical).N(28.Ios(), 28.Ios());
 			var margin		= 10.Ios();
-			var layout		= new LinearLayout(NNI) {
+			var layout		= new LinearLayout(Context) {
 				Orientation = Android.Widget.Orientation.Vertical,
 				LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent),
 			}.N(10.Ios());
-			counterLabel = new KT(NNI) {
+			counterLabel = new KT(Context) {
 				FAI = EZI.V[UXG.I(166461)],
 				LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent) {
 					LeftMargin = margin,
@@ -189,7 +189,7 @@ namespace A
 			counterLabel.SetTextColor(ApplicationItem.IW.TitleColor);
 			layout.AddView(counterLabel);
 			
-			reportInput = new RM(NNI, ApplicationItem.IW) {
+			reportInput = new RM(Context, ApplicationItem.IW) {
 				aa_ = 140,
 				LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ULJ.W(100)) {
 					LeftMargin = margin,
@@ -201,7 +201,7 @@ namespace A
 			reportInput.SetBackgroundColor(Color.White);
 			layout.AddView(reportInput);
 			
-			var timeLabel = new KT(NNI) {
+			var timeLabel = new KT(Context) {
 				FAI = EZI.V[UXG.I(197765)],
 				LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent) {
 					LeftMargin = margin,
@@ -213,7 +213,7 @@ namespace A
 			timeLabel.SetTextColor(ApplicationItem.IW.TitleColor);
 			layout.AddView(timeLabel);
 			
-			timeInput = new EE(NNI, ApplicationItem.IW) {
+			timeInput = new EE(Context, ApplicationItem.IW) {
 				Hint = EZI.V[UXG.I(197858)],
 				LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent) {
 					LeftMargin = margin,
@@ -223,7 +223,7 @@ namespace A
 				},
 				Focusable = false
 			}; layout.AddView(timeInput);
-			UNI(layout);
+			SetContent(layout);
 		}
 
 		public override void SII()
@@ -303,7 +303,7 @@ namespace A
 		/// Converts a 0–1 fraction to a percent, e.g. 0.35 becomes 35.
 		/// </summary>
 		void SetProgress(float fraction) =>
-			base.NNI((int)(fraction * 100));
+			base.SetProgress((int)(fraction * 100));
 		
 		void CloseWidget() =>
 			HX.SJ(ApplicationItem);

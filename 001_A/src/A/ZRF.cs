@@ -51,7 +51,7 @@ namespace A
 		bool Close()
 		{
 			// Always returns true so the action-bar handler can report the close as consumed.
-			SGF.D(((PS)this).RS);
+			SGF.D(Context);
 			OF();
 			return true;
 		}
