@@ -39,7 +39,7 @@ namespace A
     protected override void CBI()
     {
       base.CBI();
-      this.wvContent.TZI = WEB.U(82856);
+      this.wvContent.BaseUrl = WEB.U(82856);
       // Overview mode and a wide viewport are off, so content is laid out at device width rather
       // than zoomed out.
       this.wvContent.Settings.LoadWithOverviewMode = false;
@@ -57,7 +57,7 @@ namespace A
 
     private void ShowContent()
     {
-      this.wvContent.TZI(this.WebContent, false);
+      this.wvContent.LoadHtml(this.WebContent, false);
       Pelvedor.Controls.ActionBar.AMActionBar amActionBar = this.AMActionBar;
       // Without an action bar, the content is shown but no button is added.
       if (amActionBar == null)

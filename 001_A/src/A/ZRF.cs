@@ -37,7 +37,7 @@ namespace A
 			base.GL();
 			// Overview mode and wide viewport are turned off so content renders at device width
 			// instead of zoomed out.
-			this.wvContent.RS = IPC.D(83818);
+			this.wvContent.BaseUrl = IPC.D(83818);
 			this.wvContent.Settings.LoadWithOverviewMode = false;
 			this.wvContent.Settings.UseWideViewPort = false;
 		}
@@ -58,7 +58,7 @@ namespace A
 
 		void LoadContent()
 		{
-			this.wvContent.RS(this.at_, false);
+			this.wvContent.LoadHtml(this.at_, false);
 			// The action bar is configured only if it is still alive; the back button is replaced
 			// by a close button.
 			Pelvedor.AndroidExtensions.NotDestroyed<AMActionBar>(this.AMActionBar, this.SetupActionBar);
