@@ -49,7 +49,7 @@ namespace A
 			base.GL();
 			// The content is loaded as HTML without the overview or wide viewport scaling, so it
 			// renders at normal device width.
-			this.wvContent.RS = "text/html";
+			this.wvContent.MimeType = "text/html";
 			this.wvContent.Settings.LoadWithOverviewMode = false;
 			this.wvContent.Settings.UseWideViewPort = false;
 		}
@@ -64,7 +64,7 @@ namespace A
 		{
 			// Shows the configured content, not the submitted values, so the page is the same
 			// after every send.
-			this.wvContent.RS(this.Content, false);
+			this.wvContent.LoadHtml(this.Content, false);
 
 			global::Pelvedor.Controls.ActionBar.AMActionBar mbb = AMActionBar;
 			if (mbb != null)

@@ -185,7 +185,7 @@ namespace A
             DWImageView image = wn();
             if (image != null)
             {
-                ((ViewGroup)TZI<LinearLayout>(Resource.Id.Content)).AddView(image, 0);
+                ((ViewGroup)FindView<LinearLayout>(Resource.Id.Content)).AddView(image, 0);
                 // The height is used at once if the image already has it, otherwise setup waits
                 // for the size event.
                 if (image.Height > 0)
@@ -227,9 +227,9 @@ namespace A
                 webView.LayoutParameters = layoutParams;
                 int margin = AndroidExtensions.Ios(10);
                 layoutParams.SetMargins(margin, margin, margin, margin);
-                webView.Name = WEB.U(82856);
-                ((ViewGroup)TZI<LinearLayout>(Resource.Id.Content)).AddView(webView, 0);
-                webView.TZI(text, true);
+                webView.MimeType = WEB.U(82856);
+                ((ViewGroup)FindView<LinearLayout>(Resource.Id.Content)).AddView(webView, 0);
+                webView.LoadHtml(text, true);
                 // The web view isn't laid out yet at this point, so this height may still be 0.
                 headerTextHeight = webView.Height;
             }

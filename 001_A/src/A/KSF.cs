@@ -122,13 +122,13 @@ namespace A
         }
 
         /// <summary>
-        /// SGF.D(Context) runs only on success, and always before OF() closes the screen.
+        /// CloseBroadcastReceiver.Send(Context) runs only on success, and always before OF() closes the screen.
         /// </summary>
         private void btnBack_OnClick(bool success)
         {
             if (success)
             {
-                SGF.D(Context);
+                CloseBroadcastReceiver.Send(Context);
             }
             OF();
         }

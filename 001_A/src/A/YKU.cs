@@ -39,7 +39,7 @@ namespace A
     protected override void CBI()
     {
       base.CBI();
-      this.wvContent.BaseUrl = WEB.U(82856);
+      this.wvContent.MimeType = WEB.U(82856);
       // Overview mode and a wide viewport are off, so content is laid out at device width rather
       // than zoomed out.
       this.wvContent.Settings.LoadWithOverviewMode = false;

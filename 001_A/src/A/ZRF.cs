@@ -37,7 +37,7 @@ namespace A
 			base.GL();
 			// Overview mode and wide viewport are turned off so content renders at device width
 			// instead of zoomed out.
-			this.wvContent.BaseUrl = IPC.D(83818);
+			this.wvContent.MimeType = IPC.D(83818);
 			this.wvContent.Settings.LoadWithOverviewMode = false;
 			this.wvContent.Settings.UseWideViewPort = false;
 		}
@@ -51,7 +51,7 @@ namespace A
 		bool Close()
 		{
 			// Always returns true so the action-bar handler can report the close as consumed.
-			SGF.D(Context);
+			CloseBroadcastReceiver.Send(Context);
 			OF();
 			return true;
 		}

@@ -137,6 +137,11 @@ namespace Pelvedor
 		public string BaseUrl { get; set; }
 
 		/// <summary>
+		/// The type LoadHtml gives its page; "text/html" when not set.
+		/// </summary>
+		public string MimeType { get; set; }
+
+		/// <summary>
 		/// In pixels; 0 leaves the page's own size.
 		/// </summary>
 		public int FontSize { get; set; }
@@ -204,7 +209,7 @@ namespace Pelvedor
 			contentRaised = false;
 			var template = string.IsNullOrEmpty(HtmlTemplate) ? DefaultTemplate : HtmlTemplate;
 			var page = string.Format(template, Css(applyTheme), html);
-			LoadDataWithBaseURL(BaseUrl, page, "text/html", "utf-8", null);
+			LoadDataWithBaseURL(BaseUrl, page, MimeType ?? "text/html", "utf-8", null);
 		}
 
 		/// <summary>
