@@ -113,10 +113,10 @@ namespace A
 					{
 						// Show the header webview
 						this.wvHeader.Visibility = global::Android.Views.ViewStates.Visible;
-						this.wvHeader.RS = "text/html";
+						this.wvHeader.MimeType = "text/html";
 
 						// Load the HTML into the header webview
-						this.wvHeader.RS(this[new[] { "descriptionField", "description" }], !NBL.C(this.ApplicationItem["hideheads"], false));
+						this.wvHeader.LoadHtml(this[new[] { "descriptionField", "description" }], !NBL.C(this.ApplicationItem["hideheads"], false));
 					}
 
 					// Slots stay null for fields with no matching parameter or an unknown kind,

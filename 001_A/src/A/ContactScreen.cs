@@ -396,8 +396,8 @@ namespace A
 			webParams.Weight = 1f;
 			webParams.SetMargins (15, 15, 15, 15);
 			webView.LayoutParameters = webParams;
-			webView.TZI = WEB.U(82856);
-			webView.TZI (html, !ZGI.Q (ApplicationItem [WEB.U(174447)], false));
+			webView.MimeType = WEB.U(82856);
+			webView.LoadHtml (html, !ZGI.Q (ApplicationItem [WEB.U(174447)], false));
 
 			row.AddView (webView);
 

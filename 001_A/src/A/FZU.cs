@@ -74,7 +74,7 @@ namespace A
 			// to AJI.JJI.H.Y.
 			this.navigationWatcher = new UQU((Android.App.Activity)this.Activity);
 			this.navigationWatcher.U += this.OnNavigationWatcherTriggered;
-			this.introWebView.TZI(this.IntroContent, false);
+			this.introWebView.LoadHtml(this.IntroContent, false);
 			this.nameField.Hint = this.nameHint;
 			this.emailField.Hint = this.emailHint;
 			this.numberField.Hint = this.numberHint;

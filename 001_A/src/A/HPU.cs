@@ -135,11 +135,11 @@ namespace A
 
             if (this.nextItem == NVB.axf(this.ApplicationItem))
             {
-                ((VK)this).TZI(NVB.Y(this.ApplicationItem, typeof(NXU)));
+                StartActivity(NVB.Y(this.ApplicationItem, typeof(NXU)));
             }
             else if (this.nextItem != null)
             {
-                ((VK)this).TZI(this.nextItem);
+                StartActivity(this.nextItem);
             }
             else if (this.nextItem == null)
             {

@@ -396,10 +396,10 @@ namespace A
 			webParams.Weight = 1;
 			webParams.SetMargins (15, 15, 15, 15);
 			webView.LayoutParameters = webParams;
-			webView.JP = XVA.G (83818);
+			webView.MimeType = XVA.G (83818);
 			// The second argument is the negation of the setting read here, which defaults to
 			// false.
-			webView.JP (url, !CSN.N (ApplicationItem [XVA.G (171340)], false));
+			webView.LoadHtml (url, !CSN.N (ApplicationItem [XVA.G (171340)], false));
 			row.AddView (webView);
 
 			((WZ)this).ZP += delegate {
