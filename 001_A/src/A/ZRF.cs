@@ -37,7 +37,7 @@ namespace A
 			base.GL();
 			// Overview mode and wide viewport are turned off so content renders at device width
 			// instead of zoomed out.
-			this.wvContent.RS = IPC.D(83818);
+			this.wvContent.MimeType = IPC.D(83818);
 			this.wvContent.Settings.LoadWithOverviewMode = false;
 			this.wvContent.Settings.UseWideViewPort = false;
 		}
@@ -51,14 +51,14 @@ namespace A
 		bool Close()
 		{
 			// Always returns true so the action-bar handler can report the close as consumed.
-			SGF.D(((PS)this).RS);
+			CloseBroadcastReceiver.Send(Context);
 			OF();
 			return true;
 		}
 
 		void LoadContent()
 		{
-			this.wvContent.RS(this.at_, false);
+			this.wvContent.LoadHtml(this.at_, false);
 			// The action bar is configured only if it is still alive; the back button is replaced
 			// by a close button.
 			Pelvedor.AndroidExtensions.NotDestroyed<AMActionBar>(this.AMActionBar, this.SetupActionBar);
