@@ -330,7 +330,7 @@ namespace A
 		{
 			YK.U("Configuration", "Storing default configuration to file: {0}", new object[] { AN.ads(ds) });
 
-			UBL.MitaDex.QN(ds, file, serializer, app);
+			AppData.MitaDex.SaveEncryptedDataSet(ds, file, serializer, app);
 		}
 
 		private void UpdateUsageUrl(YFN info)
@@ -493,7 +493,7 @@ namespace A
 			// merged and saved only if AN.C reports changed rows.
 			if (RIL.ang(application, NIL.J) == false)
 			{
-				UBL.MitaDex.QN(dt, NIL.J, YXL.D.R, application);
+				AppData.MitaDex.SaveEncryptedDataTable(dt, NIL.J, YXL.D.R, application);
 
 				return;
 			}
@@ -506,7 +506,7 @@ namespace A
 					SN.U(strm, def);
 					if (AN.C(def, dt) > 0)
 					{
-						UBL.MitaDex.QN(def, NIL.J, YXL.D.R, application);
+						AppData.MitaDex.SaveEncryptedDataTable(def, NIL.J, YXL.D.R, application);
 					}
 				}
 			}
@@ -524,7 +524,7 @@ namespace A
 			   .Where(_ => _.TableName.StartsWith(".new"))
 			   .All(t =>
 				{
-					UBL.MitaDex.QN(t, t.TableName + ".ds", YXL.D.R, application);
+					AppData.MitaDex.SaveEncryptedDataTable(t, t.TableName + ".ds", YXL.D.R, application);
 					attachmentNames.Add(t.TableName);
 					return true;
 				});

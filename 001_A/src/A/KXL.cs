@@ -1453,7 +1453,7 @@ namespace A
                     manager.NextUpdateCheckInterval = NIL.NextUpdateCheckInterval;
                 }
 
-                UBL.MitaDex.QN(new JPL.APL((callback, state) => OnLoadProgress((ApplicationInfo)state)), application, null, 1, 0);
+                AppData.MitaDex.StartTask(new JPL.APL((callback, state) => OnLoadProgress((ApplicationInfo)state)), application, null, 1, 0);
             }
             else
             {

@@ -295,7 +295,7 @@ namespace A
                 // No stored table yet means nothing to restore.
                 if (!RIL.ang(null, OJK.N(224020)))
                     return;
-                using (var queueDataTable = UBL.MitaDex.QN(OJK.N(224020), this.JanitorDb, null))
+                using (var queueDataTable = Pelvedor.AppData.MitaDex.ReadEncryptedDataTable(OJK.N(224020), this.JanitorDb, null))
                 {
                     var queuedTasks = AN.D<ZMN>(queueDataTable, null);
                     if (queuedTasks != null)
@@ -356,7 +356,7 @@ namespace A
                 var tasks = this._Queue.ToList();
                 if (tasks != null)
                     using (var queue_DataTable = AN.C<ZMN>(tasks, OJK.N(224394)))
-                        UBL.MitaDex.QN(queue_DataTable, OJK.N(224020), this.JanitorDb, null);
+                        Pelvedor.AppData.MitaDex.SaveEncryptedDataTable(queue_DataTable, OJK.N(224020), this.JanitorDb, null);
             }/* lock QueueLock*/
         }
         private void EnqueueRestoredTask(ZMN task) => this.W(task);

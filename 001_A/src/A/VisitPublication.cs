@@ -303,7 +303,7 @@ namespace A
 						}
 						VisitPublication.counters[1]++;
 						dataSet.Tables.Add(dataTable);
-						if (!UBL.MitaDex.QN(application, dataSet))
+						if (!AppData.MitaDex.SaveAnalytics(application, dataSet))
 						{
 							YK.QL("Failed to publish visit", new object[0]);
 							VisitPublication.counters[3]++;

@@ -127,7 +127,7 @@ namespace A
                             YXL.D.D.Applications = list;
                             // The background refresh re-runs the full login, so it also replaces
                             // AMUser.Current and the signed-in user when it succeeds.
-                            UBL.MitaDex.QN(new JPL.APL((callback, state) =>
+                            AppData.MitaDex.StartTask(new JPL.APL((callback, state) =>
                             {
                                 List<ApplicationInfo> refreshed = J(email, password);
                                 if (refreshed != null)
@@ -210,7 +210,7 @@ namespace A
                     if (list != null)
                     {
                         YXL.D.D.Applications = list;
-                        UBL.MitaDex.QN(new JPL.APL((callback, state) =>
+                        AppData.MitaDex.StartTask(new JPL.APL((callback, state) =>
                         {
                             List<ApplicationInfo> refreshed = J(guid);
                             if (refreshed != null)
@@ -245,7 +245,7 @@ namespace A
         {
             if (UBL.RL)
             {
-                UBL.MitaDex.QN(new JPL.APL(LoadAppProfile), null, null, 1, 0);
+                AppData.MitaDex.StartTask(new JPL.APL(LoadAppProfile), null, null, 1, 0);
             }
         }
 
@@ -438,7 +438,7 @@ namespace A
             }
             try
             {
-                return UBL.MitaDex.QN(whereCondition, YXL.D.D);
+                return AppData.MitaDex.ReadEncryptedDataTable(whereCondition, YXL.D.D);
             }
             catch
             {
@@ -522,7 +522,7 @@ namespace A
                 if (updatedRows > 0)
                 {
                     YK.QL(OJK.N(101043), updatedRows);
-                    UBL.MitaDex.QN(dataTable,
+                    AppData.MitaDex.SaveEncryptedDataTable(dataTable,
                         whereCondition,
                         YXL.D.D);
 
@@ -620,7 +620,7 @@ namespace A
                         CJL profile = new CJL();
                         profile.T(currentAppInfo);
                         YXL.D.D = profile;
-                        UBL.MitaDex.QN(currentAppInfo, NIL.T, YXL.D.C);
+                        AppData.MitaDex.SaveEncryptedDataTable(currentAppInfo, NIL.T, YXL.D.C);
                         currentAppInfo.Dispose();
                     }
                 }
@@ -651,10 +651,10 @@ namespace A
             JL dataContext = YXL.D.C;
             if (!RIL.ang(null, NIL.J))
             {
-                UBL.MitaDex.QN(surveys, NIL.J, dataContext);
+                AppData.MitaDex.SaveEncryptedDataTable(surveys, NIL.J, dataContext);
                 return;
             }
-            using (DataTable dataTable = UBL.MitaDex.QN(NIL.J, dataContext))
+            using (DataTable dataTable = AppData.MitaDex.ReadEncryptedDataTable(NIL.J, dataContext))
             {
                 if (AN.R(dataTable, surveys, new string[2]
 				{
@@ -663,7 +663,7 @@ namespace A
 				}) > 0)
                 {
                     YK.H(OJK.N(101533), OJK.N(101546));
-                    UBL.MitaDex.QN(dataTable, NIL.J, dataContext);
+                    AppData.MitaDex.SaveEncryptedDataTable(dataTable, NIL.J, dataContext);
                 }
             }
         }

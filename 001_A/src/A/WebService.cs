@@ -554,7 +554,7 @@ namespace A
                 return;
             }
             // The arguments here are an empty progress callback, two nulls, 1 and 0.
-            UBL.MitaDex.QN((progress, state) => { }, null, null, 1, 0);
+            Pelvedor.AppData.MitaDex.StartTask((progress, state) => { }, null, null, 1, 0);
             if (!string.IsNullOrEmpty(peerData))
             {
                 exchangeItem[OJK.N(204939)] = peerData;

@@ -225,7 +225,7 @@ namespace A
 			// Timeout old; a missing file gives DateTime.MinValue, so it always counts as stale.
 			if (DataObject == null || force || DateTime.Now - this.GFN >= Timeout)
 			{
-				UBL.MitaDex.QN(this.DownloadData, null, null, 1, 0);
+				AppData.MitaDex.StartTask(this.DownloadData, null, null, 1, 0);
 			}
 		}
 
@@ -324,7 +324,7 @@ namespace A
 					// and therefore the staleness check unchanged otherwise.
 					if (num > 0)
 					{
-						UBL.MitaDex.QN(existingDataTable, FileName, YXL.D.R, this.appSettings.G);
+						AppData.MitaDex.SaveEncryptedDataTable(existingDataTable, FileName, YXL.D.R, this.appSettings.G);
 					}
 
 					// DataObject is rebuilt after a change, or when nothing has been loaded yet
@@ -379,7 +379,7 @@ namespace A
 		{
 			if (RIL.ang(this.appSettings.G, this.FileName))
 			{
-				return UBL.MitaDex.QN(this.FileName, YXL.D.R, this.appSettings.G);
+				return AppData.MitaDex.ReadEncryptedDataTable(this.FileName, YXL.D.R, this.appSettings.G);
 			}
 
 			return null;

@@ -232,7 +232,7 @@ namespace Pelvedor
         {
             // Both config lookups go through the unsecured path, because they run before any
             // session exists.
-            return GetUnsecured(UBL.MitaDex.QN("GetApplicationConfigItem", null)
+            return GetUnsecured(AppData.MitaDex.BuildCall("GetApplicationConfigItem", null)
                     .C("apikey", randomKey)
                     .C("webserviceID", specialKey)
                     .C("kind", kind));
@@ -244,7 +244,7 @@ namespace Pelvedor
         /// <returns>The config item DataSet</returns>
         public DataSet GetApplicationConfigItem(Guid authorizationToken, string kind)
         {
-            return GetUnsecured(UBL.MitaDex.QN("GetApplicationConfigItemByToken", null)
+            return GetUnsecured(AppData.MitaDex.BuildCall("GetApplicationConfigItemByToken", null)
                     .C("authorizationToken", authorizationToken)
                     .C("kind", kind));
         }
@@ -269,7 +269,7 @@ namespace Pelvedor
         /// <param name="version">Version.</param>
         public DataSet SwitchHeadline(ulong version)
         {
-            return GetUnsecured(UBL.MitaDex.QN("SwitchHeadline", null)
+            return GetUnsecured(AppData.MitaDex.BuildCall("SwitchHeadline", null)
                        .C("version", version));
         }
         /// <summary>
@@ -278,7 +278,7 @@ namespace Pelvedor
         /// <param name="name">Name.</param>
         public DataSet GetExportConverter(string name)
         {
-            return GetUnsecured(UBL.MitaDex.QN("GetExportConverter", null)
+            return GetUnsecured(AppData.MitaDex.BuildCall("GetExportConverter", null)
                         .C("name", name));
         }
         /// <summary>
@@ -288,7 +288,7 @@ namespace Pelvedor
         /// <param name="revision">Revision.</param>
         public DataSet GetEntity(string name, ulong revision)
         {
-            return GetUnsecured(UBL.MitaDex.QN("GetEntity", null)
+            return GetUnsecured(AppData.MitaDex.BuildCall("GetEntity", null)
                         .C("revision", revision)
                         .C("name", name));
         }
@@ -299,7 +299,7 @@ namespace Pelvedor
         /// <param name="revision">Revision.</param>
         public DataSet GetEntityChanges(string name, ulong revision)
         {
-            return GetUnsecured(UBL.MitaDex.QN("GetEntityChanges", null)
+            return GetUnsecured(AppData.MitaDex.BuildCall("GetEntityChanges", null)
                         .C("revision", revision)
                         .C("name", name));
         }
