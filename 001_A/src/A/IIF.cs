@@ -39,7 +39,7 @@ namespace A
 				emptyContent.SetTextColor (MB.G);
 				emptyContent.SetBackgroundColor (MB.D ["placeholderBackground"]);
 				// Shows the localized "no results" text.
-				AndroidExtensions.jkq (emptyContent, BEL.D ["TBL_NoResultsAvailable"], false);
+				global::Pelvedor.AndroidExtensions.SetTextIfChanged (emptyContent, BEL.D ["TBL_NoResultsAvailable"], false);
 			}
 		}
 	}
