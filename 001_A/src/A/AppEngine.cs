@@ -1445,7 +1445,7 @@ namespace A
 		/// and then runs completed. The job is added before it starts, so CancelJobs can reach it
 		/// even if W fires at once.
 		/// </summary>
-		internal void RunJob(JPL.APL work, object state = null, Action completed = null, int waitTimeForCompletion = 1, int delayToStart = 0)
+		internal void RunJob(BootLoader.WorkActionDelegate work, object state = null, Action completed = null, int waitTimeForCompletion = 1, int delayToStart = 0)
 		{
 			JPL jPL = new JPL();
 			jobs.Add(jPL);

@@ -584,7 +584,7 @@ namespace A
                         YK.U(OJK.N(566511));
                     }
                 };
-                task.O(new JPL.APL((progress, state) =>
+                task.O(new Pelvedor.BootLoader.WorkActionDelegate((progress, state) =>
                 {
                     try
                     {

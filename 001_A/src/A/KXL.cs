@@ -1453,7 +1453,7 @@ namespace A
                     manager.NextUpdateCheckInterval = NIL.NextUpdateCheckInterval;
                 }
 
-                AppData.MitaDex.StartTask(new JPL.APL((callback, state) => OnLoadProgress((ApplicationInfo)state)), application, null, 1, 0);
+                AppData.MitaDex.StartTask(new BootLoader.WorkActionDelegate((callback, state) => OnLoadProgress((ApplicationInfo)state)), application, null, 1, 0);
             }
             else
             {

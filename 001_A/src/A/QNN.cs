@@ -140,10 +140,10 @@ namespace A
                 MOL.ML(OJK.N(60002), token);
                 if (Pelvedor.AppData.Services.INotificationService.NotificationsEnabled)
                 {
-                    Pelvedor.AppData.MitaDex.StartTask(new JPL.APL((progress, state) => UBL.MitaDex.JN((string)state)), token, (Action)null, 1, 0);
+                    Pelvedor.AppData.MitaDex.StartTask(new Pelvedor.BootLoader.WorkActionDelegate((progress, state) => UBL.MitaDex.JN((string)state)), token, (Action)null, 1, 0);
                 }
                 else
-                    Pelvedor.AppData.MitaDex.StartTask(new JPL.APL((progress, state) => Pelvedor.AppData.Services.INotificationService.DisablePushNotifications()), null, (Action)null, 1, 0);
+                    Pelvedor.AppData.MitaDex.StartTask(new Pelvedor.BootLoader.WorkActionDelegate((progress, state) => Pelvedor.AppData.Services.INotificationService.DisablePushNotifications()), null, (Action)null, 1, 0);
             }
 			catch (Exception ex)
 			{

@@ -69,24 +69,24 @@ namespace A
 		/// </summary>
 		public bool SubmitChanges(Guid applicationId, DataSet changeset)
 		{
-			KSL command = AppData.MitaDex.BuildCall(OJK.N(82652), new Guid?(applicationId)).C(changeset, OJK.N(82679));
+			WebCall command = AppData.MitaDex.BuildCall(OJK.N(82652), new Guid?(applicationId)).AddDataTable(changeset, OJK.N(82679));
 			DataSet dataSet = this.Execute(command);
 			return !command.GotError;
 		}
 
 		public void SendDataSet(Guid applicationId, DataSet data)
 		{
-			DataSet dataSet = this.Execute(AppData.MitaDex.BuildCall(OJK.N(82698), null).C(data, OJK.N(10770)));
+			DataSet dataSet = this.Execute(AppData.MitaDex.BuildCall(OJK.N(82698), null).AddDataTable(data, OJK.N(10770)));
 		}
 
 		public void SendAlternateDataSet(Guid applicationId, DataSet data)
 		{
-			DataSet dataSet = this.Execute(AppData.MitaDex.BuildCall(OJK.N(82717), null).C(data, OJK.N(13318)));
+			DataSet dataSet = this.Execute(AppData.MitaDex.BuildCall(OJK.N(82717), null).AddDataTable(data, OJK.N(13318)));
 		}
 
 		public void SendLocation(decimal lat, decimal lng)
 		{
-			DataSet dataSet = this.ExecuteIgnoringContext(AppData.MitaDex.BuildCall(OJK.N(82734), null).C(OJK.N(16528), lat).C(OJK.N(16552), lng));
+			DataSet dataSet = this.ExecuteIgnoringContext(AppData.MitaDex.BuildCall(OJK.N(82734), null).AddParameter(OJK.N(16528), lat).AddParameter(OJK.N(16552), lng));
 		}
 
 		public void SendApplicationLocation(double lat, double lng)
@@ -99,7 +99,7 @@ namespace A
 			}
 			else
 			{
-				DataSet dataSet = this.Execute(AppData.MitaDex.BuildCall(OJK.N(82985), null).C(OJK.N(83028), UBL.MitaDex.QN.Id).C(OJK.N(16528), lat).C(OJK.N(16552), lng));
+				DataSet dataSet = this.Execute(AppData.MitaDex.BuildCall(OJK.N(82985), null).AddParameter(OJK.N(83028), UBL.MitaDex.QN.Id).AddParameter(OJK.N(16528), lat).AddParameter(OJK.N(16552), lng));
 			}
 		}
 
@@ -115,12 +115,12 @@ namespace A
 
 		public DataSet GetMerchantDetails(Guid merchantId)
 		{
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83141), null).C(OJK.N(83200), merchantId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83141), null).AddParameter(OJK.N(83200), merchantId));
 		}
 
 		public DataSet GetMerchantOffers(Guid merchantId)
 		{
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83221), null).C(OJK.N(83200), merchantId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83221), null).AddParameter(OJK.N(83200), merchantId));
 		}
 
 		[UN]
@@ -136,17 +136,17 @@ namespace A
 
 		public DataSet SaveNotificationSettings(DataTable changeset)
 		{
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83392), null).C(changeset));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83392), null).AddDataTable(changeset));
 		}
 
 		public DataSet GetNotifications(ulong modified)
 		{
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83441), null).C(OJK.N(82297), modified));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83441), null).AddParameter(OJK.N(82297), modified));
 		}
 
 		public DataSet SaveItemTable(Guid ownerId, Guid applicationItemId, Guid targetId, DataTable changeset)
 		{
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83488), null).C(OJK.N(83513), applicationItemId).C(OJK.N(20834), ownerId).C(OJK.N(83548), targetId).C(changeset));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83488), null).AddParameter(OJK.N(83513), applicationItemId).AddParameter(OJK.N(20834), ownerId).AddParameter(OJK.N(83548), targetId).AddDataTable(changeset));
 		}
 
 		public DataSet GetStatus()
@@ -157,13 +157,13 @@ namespace A
 		public DataSet RegisterUser(Guid applicationId, string email, string name)
 		{
 			// The two trailing fields are always sent as empty strings.
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83618), null).C(OJK.N(83028), applicationId).C(OJK.N(15841), email).C(OJK.N(18023), name).C(OJK.N(83643), string.Empty).C(OJK.N(83656), string.Empty));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83618), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(15841), email).AddParameter(OJK.N(18023), name).AddParameter(OJK.N(83643), string.Empty).AddParameter(OJK.N(83656), string.Empty));
 		}
 
 		public DataSet RegisterUser(Guid applicationId, string email, string password, string name, string phonenumber)
 		{
 			// A null phone number is sent as an empty string, so the parameter is always present.
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83618), null).C(OJK.N(83028), applicationId).C(OJK.N(15841), email).C(OJK.N(83673), password).C(OJK.N(18023), name).C(OJK.N(83643), string.Empty).C(OJK.N(83656), string.Empty).C(OJK.N(83690), phonenumber ?? string.Empty));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83618), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(15841), email).AddParameter(OJK.N(83673), password).AddParameter(OJK.N(18023), name).AddParameter(OJK.N(83643), string.Empty).AddParameter(OJK.N(83656), string.Empty).AddParameter(OJK.N(83690), phonenumber ?? string.Empty));
 		}
 
 		public DataSet Login(Guid applicationId, string email, string password)
@@ -171,13 +171,13 @@ namespace A
 			PEL.Q(OJK.N(83028), applicationId);
 			PEL.N(OJK.N(83713), email);
 			PEL.N(OJK.N(83673), password);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(18865), null).C(OJK.N(83028), applicationId).C(OJK.N(15841), email).C(OJK.N(83673), password));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(18865), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(15841), email).AddParameter(OJK.N(83673), password));
 		}
 
 		public DataSet Logout(Guid applicationId)
 		{
 			PEL.Q(OJK.N(83028), applicationId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83746), null).C(OJK.N(83028), applicationId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83746), null).AddParameter(OJK.N(83028), applicationId));
 		}
 
 		public DataSet ChangePassword(Guid applicationId, string email, string oldPassword, string newPassword)
@@ -186,14 +186,14 @@ namespace A
 			PEL.N(OJK.N(83759), email);
 			PEL.N(OJK.N(83784), oldPassword);
 			PEL.N(OJK.N(83807), newPassword);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83830), null).C(OJK.N(83028), applicationId).C(OJK.N(15841), email).C(OJK.N(83859), oldPassword).C(OJK.N(83882), newPassword));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83830), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(15841), email).AddParameter(OJK.N(83859), oldPassword).AddParameter(OJK.N(83882), newPassword));
 		}
 
 		public DataSet ResetPassword(Guid applicationId, string email)
 		{
 			PEL.Q(OJK.N(83028), applicationId);
 			PEL.N(OJK.N(83759), email);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83905), null).C(OJK.N(83028), applicationId).C(OJK.N(15841), email));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(83905), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(15841), email));
 		}
 
 		public DataSet SubmitUserCode(Guid applicationId, string code, Guid applicationUserId)
@@ -201,13 +201,13 @@ namespace A
 			PEL.Q(OJK.N(83028), applicationId);
 			PEL.Q(OJK.N(83932), code);
 			PEL.Q(OJK.N(83965), applicationUserId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84024), null).C(OJK.N(83028), applicationId).C(OJK.N(83932), code).C(OJK.N(83965), applicationUserId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84024), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(83932), code).AddParameter(OJK.N(83965), applicationUserId));
 		}
 
 		public DataSet ValidateCode(string identifier, Guid code)
 		{
 			PEL.Q(OJK.N(84051), code);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84088), null).C(OJK.N(84125), identifier).C(OJK.N(83932), code));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84088), null).AddParameter(OJK.N(84125), identifier).AddParameter(OJK.N(83932), code));
 		}
 
 		public DataSet RequestCode(Guid applicationId, string identifier, string email, string message)
@@ -215,14 +215,14 @@ namespace A
 			PEL.Q(OJK.N(83028), applicationId);
 			PEL.Q(OJK.N(84125), identifier);
 			// Null email and message are sent as empty strings.
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84148), null).C(OJK.N(83028), applicationId).C(OJK.N(84125), identifier).C(OJK.N(83759), email ?? string.Empty).C(OJK.N(84195), message ?? string.Empty));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84148), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(84125), identifier).AddParameter(OJK.N(83759), email ?? string.Empty).AddParameter(OJK.N(84195), message ?? string.Empty));
 		}
 
 		[UN]
 		public DataSet GetRegisteredUsers(Guid applicationId)
 		{
 			PEL.Q(OJK.N(83028), applicationId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84212), null).C(OJK.N(83028), applicationId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84212), null).AddParameter(OJK.N(83028), applicationId));
 		}
 
 		[UN]
@@ -231,46 +231,46 @@ namespace A
 			PEL.Q(OJK.N(84249), targetApplicationUserId);
 			// authorizationLevel is checked against -1 before it is sent.
 			PEL.T(OJK.N(84296), authorizationLevel, -1);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84333), null).C(OJK.N(84249), targetApplicationUserId).C(OJK.N(84296), authorizationLevel));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84333), null).AddParameter(OJK.N(84249), targetApplicationUserId).AddParameter(OJK.N(84296), authorizationLevel));
 		}
 
 		[UN]
 		public DataSet GetUserInfo(Guid? applicationUserId, Guid? applicationUserAccountId)
 		{
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84382), null).C(OJK.N(84405), applicationUserId).C(OJK.N(84440), applicationUserAccountId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84382), null).AddParameter(OJK.N(84405), applicationUserId).AddParameter(OJK.N(84440), applicationUserAccountId));
 		}
 
 		[UN]
 		public DataSet GetUserAccountInfo(Guid applicationId, Guid applicationUserId)
 		{
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84489), null).C(OJK.N(83028), applicationId).C(OJK.N(84405), applicationUserId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84489), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(84405), applicationUserId));
 		}
 
 		[UN]
 		public DataSet UpdateUserInfo(Guid applicationId, Guid applicationUserId, Guid applicationUserAccountId, string name, string email, string phonenumber)
 		{
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84526), null).C(OJK.N(83028), applicationId).C(OJK.N(84405), applicationUserId).C(OJK.N(84440), applicationUserAccountId).C(OJK.N(18023), name).C(OJK.N(15841), email).C(OJK.N(84555), string.Empty).C(OJK.N(15926), phonenumber));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84526), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(84405), applicationUserId).AddParameter(OJK.N(84440), applicationUserAccountId).AddParameter(OJK.N(18023), name).AddParameter(OJK.N(15841), email).AddParameter(OJK.N(84555), string.Empty).AddParameter(OJK.N(15926), phonenumber));
 		}
 
 		[UN]
 		public DataSet UpdateAccount(Guid customerApplicationUserId, int value)
 		{
 			PEL.Q(OJK.N(84572), customerApplicationUserId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84623), null).C(OJK.N(84572), customerApplicationUserId).C(OJK.N(48580), value));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84623), null).AddParameter(OJK.N(84572), customerApplicationUserId).AddParameter(OJK.N(48580), value));
 		}
 
 		[UN]
 		public DataSet CreateCampaign(Guid applicationItemId, string name, Guid imageId, int campaignType, string campaignTypeValue, string condition, DateTimeOffset? validFrom, DateTimeOffset? validUntill, int usageType, int usageCount)
 		{
 			PEL.Q(OJK.N(83513), applicationItemId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84650), null).C(OJK.N(83513), applicationItemId).C(OJK.N(18023), name).C(OJK.N(84679), imageId).C(OJK.N(84694), campaignType).C(OJK.N(84719), campaignTypeValue).C(OJK.N(84754), condition).C(OJK.N(84773), validFrom).C(OJK.N(84792), validUntill).C(OJK.N(84815), usageType).C(OJK.N(84834), usageCount));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84650), null).AddParameter(OJK.N(83513), applicationItemId).AddParameter(OJK.N(18023), name).AddParameter(OJK.N(84679), imageId).AddParameter(OJK.N(84694), campaignType).AddParameter(OJK.N(84719), campaignTypeValue).AddParameter(OJK.N(84754), condition).AddParameter(OJK.N(84773), validFrom).AddParameter(OJK.N(84792), validUntill).AddParameter(OJK.N(84815), usageType).AddParameter(OJK.N(84834), usageCount));
 		}
 
 		[UN]
 		public DataSet GetCampaigns(Guid applicationItemId, ulong modified)
 		{
 			PEL.Q(OJK.N(83513), applicationItemId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84855), null).C(OJK.N(83513), applicationItemId).C(OJK.N(82297), modified));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84855), null).AddParameter(OJK.N(83513), applicationItemId).AddParameter(OJK.N(82297), modified));
 		}
 
 		[UN]
@@ -279,20 +279,20 @@ namespace A
 			PEL.Q(OJK.N(84880), loyaltyCardApplicationItemId);
 			PEL.Q(OJK.N(84937), campaignId);
 			PEL.Q(OJK.N(84572), customerApplicationUserId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84958), null).C(OJK.N(84880), loyaltyCardApplicationItemId).C(OJK.N(84937), campaignId).C(OJK.N(84572), customerApplicationUserId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84958), null).AddParameter(OJK.N(84880), loyaltyCardApplicationItemId).AddParameter(OJK.N(84937), campaignId).AddParameter(OJK.N(84572), customerApplicationUserId));
 		}
 
 		[UN]
 		public DataSet GetAccountHistory(Guid customerApplicationUserId)
 		{
 			PEL.Q(OJK.N(84572), customerApplicationUserId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84987), null).C(OJK.N(84572), customerApplicationUserId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(84987), null).AddParameter(OJK.N(84572), customerApplicationUserId));
 		}
 
 		public DataSet QueryItems(Guid applicationId, string where, int count)
 		{
 			PEL.N(OJK.N(85022), where);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85043), null).C(OJK.N(83028), applicationId).C(OJK.N(85022), where).C(OJK.N(85116), count));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85043), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(85022), where).AddParameter(OJK.N(85116), count));
 		}
 
 		[UN]
@@ -300,7 +300,7 @@ namespace A
 		{
 			PEL.Q(OJK.N(83028), applicationId);
 			PEL.N(OJK.N(54468), message);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85145), null).C(OJK.N(83028), applicationId).C(OJK.N(54468), message).C(OJK.N(85176), sendDate));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85145), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(54468), message).AddParameter(OJK.N(85176), sendDate));
 		}
 
 		[UN]
@@ -309,7 +309,7 @@ namespace A
 			PEL.Q(OJK.N(83028), applicationId);
 			PEL.Q(OJK.N(84249), targetApplicationUserId);
 			PEL.N(OJK.N(54468), message);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85193), null).C(OJK.N(83028), applicationId).C(OJK.N(84249), targetApplicationUserId).C(OJK.N(54468), message).C(OJK.N(85176), sendDate));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85193), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(84249), targetApplicationUserId).AddParameter(OJK.N(54468), message).AddParameter(OJK.N(85176), sendDate));
 		}
 
 		[UN]
@@ -317,7 +317,7 @@ namespace A
 		{
 			PEL.Q(OJK.N(83028), applicationId);
 			PEL.Q(OJK.N(84405), applicationUserId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85272), null).C(OJK.N(83028), applicationId).C(OJK.N(84405), applicationUserId).C(OJK.N(82297), modified));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85272), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(84405), applicationUserId).AddParameter(OJK.N(82297), modified));
 		}
 
 		[UN]
@@ -325,13 +325,13 @@ namespace A
 		{
 			PEL.Q(OJK.N(83028), applicationId);
 			PEL.Q(OJK.N(85319), pushMessageId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85346), null).C(OJK.N(83028), applicationId).C(OJK.N(85319), pushMessageId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85346), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(85319), pushMessageId));
 		}
 
 		public DataSet GetApplicationData(Guid applicationId)
 		{
 			PEL.Q(OJK.N(83028), applicationId);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85381), null).C(OJK.N(83028), applicationId));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85381), null).AddParameter(OJK.N(83028), applicationId));
 		}
 
 		[UN]
@@ -339,7 +339,7 @@ namespace A
 		{
 			PEL.Q(OJK.N(83028), applicationId);
 			PEL.Q(OJK.N(85458), userIdentifier);
-			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85487), null).C(OJK.N(83028), applicationId).C(OJK.N(83513), applicationItemId).C(OJK.N(85458), userIdentifier).C(OJK.N(82297), modified));
+			return this.Execute(AppData.MitaDex.BuildCall(OJK.N(85487), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(83513), applicationItemId).AddParameter(OJK.N(85458), userIdentifier).AddParameter(OJK.N(82297), modified));
 		}
 
 		[UN]
@@ -348,7 +348,7 @@ namespace A
 			PEL.Q(OJK.N(83028), applicationId);
 			PEL.Q(OJK.N(85458), userIdentifier);
 			PEL.Q(OJK.N(85504), targetUserIdentifier);
-			KSL command = AppData.MitaDex.BuildCall(OJK.N(85545), null).C(OJK.N(83028), applicationId).C(OJK.N(83513), applicationItemId).C(OJK.N(85458), userIdentifier).C(OJK.N(85504), targetUserIdentifier).C(OJK.N(82297), modified).C(OJK.N(85576), page).C(OJK.N(85585), count);
+			WebCall command = AppData.MitaDex.BuildCall(OJK.N(85545), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(83513), applicationItemId).AddParameter(OJK.N(85458), userIdentifier).AddParameter(OJK.N(85504), targetUserIdentifier).AddParameter(OJK.N(82297), modified).AddParameter(OJK.N(85576), page).AddParameter(OJK.N(85585), count);
 			// Chat message paging gets a 30-second timeout. It applies only while this command
 			// runs, and Send restores the previous value afterwards.
 			command.Timeout = TimeSpan.FromSeconds(30.0);
@@ -364,7 +364,7 @@ namespace A
 			PEL.Q(OJK.N(54468), message);
 			// The sender is written under the same parameter name that GetChats and
 			// GetChatMessages use for the user identifier, not the name checked just above.
-			KSL command = AppData.MitaDex.BuildCall(OJK.N(85633), null).C(OJK.N(83028), applicationId).C(OJK.N(83513), applicationItemId).C(OJK.N(85458), fromUserIdentifier).C(OJK.N(85504), targetUserIdentifier).C(OJK.N(54468), message);
+			WebCall command = AppData.MitaDex.BuildCall(OJK.N(85633), null).AddParameter(OJK.N(83028), applicationId).AddParameter(OJK.N(83513), applicationItemId).AddParameter(OJK.N(85458), fromUserIdentifier).AddParameter(OJK.N(85504), targetUserIdentifier).AddParameter(OJK.N(54468), message);
 			// Sending a chat message gets a 20-second timeout, restored after the call.
 			command.Timeout = TimeSpan.FromSeconds(20.0);
 			return this.Execute(command);
@@ -455,12 +455,12 @@ namespace A
             }
         }
 
-        internal DataSet Execute(KSL command)
+        internal DataSet Execute(WebCall command)
 		{
 			return this.Send(command, false);
 		}
 
-		internal DataSet ExecuteIgnoringContext(KSL command)
+		internal DataSet ExecuteIgnoringContext(WebCall command)
 		{
 			return this.Send(command, true);
 		}
@@ -470,7 +470,7 @@ namespace A
 		/// command has no usable context id, when the call fails, or when the reply is under 5
 		/// bytes; callers must treat null as "no result".
 		/// </summary>
-		private DataSet Send(KSL command, bool ignoreMissingContext = false)
+		private DataSet Send(WebCall command, bool ignoreMissingContext = false)
 		{
 			bool noService = this.webService == null;
 			if (noService)
@@ -516,7 +516,7 @@ namespace A
 				{
 					using (MemoryStream memoryStream = new MemoryStream())
 					{
-						command.C(memoryStream);
+						command.WriteTo(memoryStream);
 						// The stream is rewound after writing the command, though only its length
 						// and ToArray are used below, and neither depends on the position.
 						memoryStream.Position = 0L;
@@ -552,23 +552,23 @@ namespace A
 							// Transport failures are recorded on the command instead of thrown, so
 							// callers check the command's error state (as SubmitChanges does with
 							// GotError) instead of catching.
-							command.C(ex);
+							command.ProcessServerError(ex);
 						}
 						catch (System.Net.Http.HttpRequestException requestException)
 						{
-							command.C(VTL.Q(requestException));
+							command.ProcessServerError(VTL.Q(requestException));
 						}
 						catch (ThreadAbortException)
 						{
 						}
 						catch (System.Net.Sockets.SocketException socketException)
 						{
-							command.C(socketException);
+							command.ProcessServerError(socketException);
 						}
 						catch (Exception ex2)
 						{
 							YK.U(ex2);
-							command.C(ex2);
+							command.ProcessServerError(ex2);
 						}
 						// A reply of fewer than 5 bytes is treated as empty. This also covers
 						// every failed call above, since array stays null.

@@ -127,7 +127,7 @@ namespace A
                             YXL.D.D.Applications = list;
                             // The background refresh re-runs the full login, so it also replaces
                             // AMUser.Current and the signed-in user when it succeeds.
-                            AppData.MitaDex.StartTask(new JPL.APL((callback, state) =>
+                            AppData.MitaDex.StartTask(new BootLoader.WorkActionDelegate((callback, state) =>
                             {
                                 List<ApplicationInfo> refreshed = J(email, password);
                                 if (refreshed != null)
@@ -210,7 +210,7 @@ namespace A
                     if (list != null)
                     {
                         YXL.D.D.Applications = list;
-                        AppData.MitaDex.StartTask(new JPL.APL((callback, state) =>
+                        AppData.MitaDex.StartTask(new BootLoader.WorkActionDelegate((callback, state) =>
                         {
                             List<ApplicationInfo> refreshed = J(guid);
                             if (refreshed != null)
@@ -245,7 +245,7 @@ namespace A
         {
             if (UBL.RL)
             {
-                AppData.MitaDex.StartTask(new JPL.APL(LoadAppProfile), null, null, 1, 0);
+                AppData.MitaDex.StartTask(new BootLoader.WorkActionDelegate(LoadAppProfile), null, null, 1, 0);
             }
         }
 

@@ -7,7 +7,7 @@ namespace Pelvedor {
 	/// <summary>
 	///   The Session class keeps global values for a user session
 	/// </summary>
-	sealed class Session {
+	sealed partial class Session {
 
 		/// <summary>
 		/// Process-wide session, created lazily and replaceable through Current.
