@@ -4,9 +4,8 @@ using Android.OS;
 using Android.Support.V4.App;
 using Android.Views;
 using Pelvedor;
-using Pelvedor.Core.Controls;
+using Pelvedor.Components.Fragments.Generic;
 using Pelvedor.Core.Navigation;
-using Pelvedor.Droid.Extensions;
 using Android.Content;
 
 namespace A
@@ -15,7 +14,7 @@ namespace A
 	/// Replace the BackgroundActivity with ActivityLoader
 	/// </summary>
 	[Obsolete("Rewrite your Activity to a Fragment")]
-	internal class NIC : SA<View>, IActivityLoader
+	internal class NIC : GenericViewFragment<View>, IActivityLoader
 	{
 		/// <summary>
 		/// The key "intent" names the Intent argument that OnCreateView reads from Arguments when
@@ -37,11 +36,11 @@ namespace A
 		/// </summary>
 		public NIC(Intent intent, ActivityLoader activityLoader = null) : this(activityLoader) => Intent = intent;
 
-		public NIC() => ActivityLoader = VCC.T;
+		public NIC() => ActivityLoader = NavigationController.ActivityLoader;
 		/// <summary>
-		/// A null loader argument falls back to VCC.T.
+		/// A null loader argument falls back to NavigationController.ActivityLoader.
 		/// </summary>
-		public NIC(ActivityLoader activityLoader) => ActivityLoader = activityLoader ?? VCC.T;
+		public NIC(ActivityLoader activityLoader) => ActivityLoader = activityLoader ?? NavigationController.ActivityLoader;
 
 		public Intent Intent { get => intent; set => intent = value; }
 		public BackgroundActivity BackgroundActivity { get => backgroundActivity; protected set => backgroundActivity = value; }
@@ -57,7 +56,7 @@ namespace A
 					return BackgroundActivity.View.RemoveFromParent();
 
 				// If we have a parent, remove it.
-				BB?.O();
+				_view?.Destroy();
 
 				// Load the intent on first creation.
 				if (Intent == null)
@@ -72,15 +71,15 @@ namespace A
 					BackgroundActivity = WED();
 					// The view is detached from any earlier parent first, because an Android view
 					// can have only one parent.
-					KVD = BackgroundActivity.View.RemoveFromParent<View>();
-					return BB;
+					View = BackgroundActivity.View.RemoveFromParent<View>();
+					return _view;
 				}
 
 				return null;
 			}
 			catch (Exception ex)
 			{
-				QKD.W(RMB.C(132039), ex.Message, ex.ToString());
+				Log.Error(RMB.C(132039), ex.Message, ex.ToString());
 			}
 			return null;
 		}
@@ -91,8 +90,8 @@ namespace A
 		protected virtual BackgroundActivity WED()
 		{
 			// The property setter accepts null, so the fallback is repeated here. Loading throws
-			// only if VCC.T is null as well.
-			var activityLoader = ActivityLoader ?? VCC.T;
+			// only if NavigationController.ActivityLoader is null as well.
+			var activityLoader = ActivityLoader ?? NavigationController.ActivityLoader;
 
 			if (activityLoader == null)
 				throw new Exception(RMB.C(132124));
@@ -165,14 +164,14 @@ namespace A
 				if (BackgroundActivity != null)
 				{
 					ActivityLoader.OnResume(BackgroundActivity.Id);
-					BackgroundActivity.View.NotDestroyed(item => item.N(true, false));
+					BackgroundActivity.View.NotDestroyed(item => item.SetVisible(true, false));
 				}
 				else
-					QKD.U(RMB.C(132169));
+					Log.Warning(RMB.C(132169));
 			}
 			catch (Exception ex)
 			{
-				AndroidExtensions.Debug(ex, OBC.I(RMB.C(132333), BackgroundActivity.Id, BackgroundActivity.Activity), true, false);
+				Pelvedor.AndroidExtensions.Debug(ex, string.Format(RMB.C(132333), BackgroundActivity.Id, BackgroundActivity.Activity), true, false);
 			}
 		}
 
@@ -183,12 +182,12 @@ namespace A
 				if (BackgroundActivity != null)
 				{
 					ActivityLoader.OnPause(BackgroundActivity.Id, IsRemoving);
-					BackgroundActivity.View.NotDestroyed(item => item.N(false, false));
+					BackgroundActivity.View.NotDestroyed(item => item.SetVisible(false, false));
 				}
 			}
 			catch (Exception ex)
 			{
-				AndroidExtensions.Debug(ex, OBC.I(RMB.C(132420), BackgroundActivity.Id, BackgroundActivity.Activity), true, false);
+				Pelvedor.AndroidExtensions.Debug(ex, string.Format(RMB.C(132420), BackgroundActivity.Id, BackgroundActivity.Activity), true, false);
 			}
 		}
 
@@ -203,7 +202,7 @@ namespace A
 			}
 			catch (Exception ex)
 			{
-				AndroidExtensions.Debug(ex, OBC.I(RMB.C(132505), BackgroundActivity.Id, BackgroundActivity.Activity), true, false);
+				Pelvedor.AndroidExtensions.Debug(ex, string.Format(RMB.C(132505), BackgroundActivity.Id, BackgroundActivity.Activity), true, false);
 			}
 		}
 
@@ -218,7 +217,7 @@ namespace A
 			}
 			catch (Exception ex)
 			{
-				AndroidExtensions.Debug(ex, OBC.I(RMB.C(132592), BackgroundActivity.Id, BackgroundActivity.Activity), true, false);
+				Pelvedor.AndroidExtensions.Debug(ex, string.Format(RMB.C(132592), BackgroundActivity.Id, BackgroundActivity.Activity), true, false);
 			}
 			BackgroundActivity = null;
 		}
