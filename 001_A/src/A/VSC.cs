@@ -38,5 +38,12 @@ namespace A {
         public void V(out int width, out int height) {
             width = height = 0;
         }
+
+        /// <summary>
+        /// Look-up of a hidden string by its number; the number goes to <see cref="UXG.I"/>.
+        /// </summary>
+        internal static string A(int offset) {
+            return UXG.I(offset);
+        }
     }
 }

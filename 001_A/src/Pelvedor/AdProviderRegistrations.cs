@@ -17,7 +17,7 @@ namespace Pelvedor
     [ProviderRegistration("AdMob", 0, "systemview")]
     [ProviderRegistration("InMobi", 0, "systemview")]
     [ProviderRegistration("Smaato", 0, "systemview")]
-    internal sealed class AdProviderRegistrations : AdProviderHost
+    internal sealed class AdProviderRegistrations : AdViewController
     {
         public AdProviderRegistrations()
         {

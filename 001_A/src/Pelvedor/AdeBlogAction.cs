@@ -2,7 +2,7 @@ namespace Pelvedor
 {
     [YGE("ADEBlog")]
     [AHE(AllMembers = true)]
-    internal sealed class AdeBlogAction : PLE<ZHL>
+    internal sealed class AdeBlogAction : PLE<CMSList>
     {
         public AdeBlogAction()
             : base()
@@ -31,9 +31,9 @@ namespace Pelvedor
             return string.Format("ceyt{0}", FindServerNode(node).Id);
         }
 
-        protected override ZHL WPL(BHL node)
+        protected override CMSList WPL(BHL node)
         {
-            Pelvedor.ZHL rootCMS = OUL.U(node, true, null);
+            Pelvedor.CMSList rootCMS = DataManager.GetCMSList(node, true, null);
             return rootCMS;
         }
     }

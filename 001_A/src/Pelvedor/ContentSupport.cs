@@ -34,7 +34,7 @@ namespace Pelvedor
 
 	internal interface INavigationHandler
 	{
-		void Open(MSC item);
+		void Open(global::A.MSC item);
 	}
 
 	internal interface IDataServiceClient
@@ -65,7 +65,7 @@ namespace Pelvedor
 
 	internal interface IQuestion
 	{
-		CPB QuestionType
+		VTQuestionType QuestionType
 		{
 			get;
 			set;
@@ -83,7 +83,7 @@ namespace Pelvedor
 			set;
 		}
 
-		IEnumerable<KLB> GetAnswers();
+		IEnumerable<VTAnswer> GetAnswers();
 
 		void Reset();
 	}

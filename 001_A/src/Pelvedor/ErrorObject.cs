@@ -50,9 +50,9 @@ namespace Pelvedor
         {
             get
             {
-                // Reported trace comes from GFG.Y over InnerException, not from this exception's
+                // Reported trace comes from DebugUtil.StackTraceVerbose over InnerException, not from this exception's
                 // own trace.
-                return GFG.Y(2, null, true, base.InnerException);
+                return DebugUtil.StackTraceVerbose(2, null, true, base.InnerException);
             }
         }
 

@@ -10,7 +10,7 @@ using Android.OS;
 using Pelvedor;
 using Pelvedor.Controls.AudioPlayback;
 
-using static Pelvedor.Log;
+using static System.Log;
 
 namespace Pelvedor.Controls.AudioPlayback
 {
@@ -318,7 +318,7 @@ namespace Pelvedor.Controls.AudioPlayback
 				{
 					Log.Debug(ex);
 					Cleanup(extractor, null, null);
-					WeakEventManager.Raise(PlaybackError, this, () => new PlaybackErrorEventArgs(ex));
+					SystemExtensions.Dispatch(PlaybackError, this, () => new PlaybackErrorEventArgs(ex));
 					return;
 				}
 
@@ -352,7 +352,7 @@ namespace Pelvedor.Controls.AudioPlayback
 				{
 					Cleanup(extractor, null, null);
 					var message = format == null ? "Failed to get track format" : $"Invalid content type: {ContentType}";
-					WeakEventManager.Raise(PlaybackError, this, () => new PlaybackErrorEventArgs(new Exception(message)));
+					SystemExtensions.Dispatch(PlaybackError, this, () => new PlaybackErrorEventArgs(new Exception(message)));
 					return;
 				}
 
@@ -361,7 +361,7 @@ namespace Pelvedor.Controls.AudioPlayback
 				{
 					Cleanup(extractor, null, null);
 					var message = "Failed to create codec";
-					WeakEventManager.Raise(PlaybackError, this, () => new PlaybackErrorEventArgs(new Exception(message)));
+					SystemExtensions.Dispatch(PlaybackError, this, () => new PlaybackErrorEventArgs(new Exception(message)));
 					return;
 				}
 
@@ -369,7 +369,7 @@ namespace Pelvedor.Controls.AudioPlayback
 				{
 					return;
 				}
-				WeakEventManager.Raise(Started, this);
+				SystemExtensions.Dispatch(Started, this);
 
 				codec.Configure(format, null, null, MediaCodecConfigFlags.None);
 				codec.Start();
@@ -435,7 +435,7 @@ namespace Pelvedor.Controls.AudioPlayback
 								else
 								{
 									CurrentPosition = extractor.SampleTime;
-									WeakEventManager.Raise(PositionChanged, this);
+									SystemExtensions.Dispatch(PositionChanged, this);
 								}
 								codec.QueueInputBuffer(inputIndex, 0, sampleSize, CurrentPosition,
 									inputComplete ? MediaCodecBufferFlags.EndOfStream : MediaCodecBufferFlags.None);
@@ -506,17 +506,17 @@ namespace Pelvedor.Controls.AudioPlayback
 				Cleanup(extractor, codec, audioTrack);
 				if (outputDone)
 				{
-					WeakEventManager.Raise(Finished, this);
+					SystemExtensions.Dispatch(Finished, this);
 				}
 				if (frameFails >= frameFailsMax)
 				{
 					// Reached max frame fails => error
-					WeakEventManager.Raise(PlaybackError, this, () => new PlaybackErrorEventArgs(new Exception("Stream could not be decoded")));
+					SystemExtensions.Dispatch(PlaybackError, this, () => new PlaybackErrorEventArgs(new Exception("Stream could not be decoded")));
 				}
 				else
 				{
 					// Call play timer ticked to tell the view the Done state was reached
-					WeakEventManager.Raise(PlaybackTimerTicked, this); 
+					SystemExtensions.Dispatch(PlaybackTimerTicked, this); 
 				}
 			}
 			catch (Exception ex)
