@@ -23,7 +23,7 @@ namespace Pelvedor
 			{
 				try
 				{
-					MethodInfo methodInfo = EAE.D(item.ControllerType, "CustomSettings", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+					MethodInfo methodInfo = DataManager.TypeFactory[item.ControllerType, "CustomSettings", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic];
 					if (methodInfo != null)
 					{
 						object obj = methodInfo.Invoke(null, new object[]
@@ -38,26 +38,26 @@ namespace Pelvedor
 				}
 				catch (Exception ex)
 				{
-					MV.X(ex);
+					Log.Error(ex);
 				}
 				Type type = item.ControllerType;
-				if (item.ContentLock != null && item.ContentLock.bi_)
+				if (item.ContentLock != null && item.ContentLock.IsLocked)
 				{
-					type = EAE.D(Guid.Parse("9222223c-a7e0-417b-9306-e843f59b47a7"));
+					type = DataManager.TypeFactory[Guid.Parse("9222223c-a7e0-417b-9306-e843f59b47a7")];
 				}
 				T0 t;
 				try
 				{
-					t = EAE.as_.H<T0>(type, true);
+					t = DataManager.TypeFactory.CreateInstance<T0>(type, true);
 				}
 				catch (TypeLoadException)
 				{
-					MV.X("Import controller path for dynamic loading. This will only happen in the designer.", new object[0]);
+					Log.Error("Import controller path for dynamic loading. This will only happen in the designer.", new object[0]);
 					t = (T0)((object)Activator.CreateInstance(this.I));
 				}
 				catch (Exception ex2)
 				{
-					MV.X("{0} Type conversion exception. Controller needs conversion to {1}", new object[]
+					Log.Error("{0} Type conversion exception. Controller needs conversion to {1}", new object[]
 					{
 						item.Widget,
 						type.FullName,
@@ -66,7 +66,7 @@ namespace Pelvedor
 					});
 					t = (T0)((object)Activator.CreateInstance(this.I));
 				}
-				YOE controller = (object)t as YOE;
+				ISupportsApplicationItem controller = (object)t as ISupportsApplicationItem;
 				if (controller != null)
 				{
 					controller.ApplicationItem = item;

@@ -561,12 +561,12 @@ namespace Pelvedor.Caching
 						}
 						else if (request.SaveEncrypted)
 						{
-							H encryption = new H(request.EncryptionToken);
+							CoffeeEncryption encryption = new CoffeeEncryption(request.EncryptionToken);
 							using (MemoryStream memoryStream = new MemoryStream())
 							{
 								using (FileStream fileStream = File.OpenRead(path))
 								{
-									encryption.D(fileStream, memoryStream);
+									encryption.DecryptStream(fileStream, memoryStream);
 								}
 								memoryStream.Position = 0L;
 								value = ByteConvertor(memoryStream.ToArray(), request, out converted);
@@ -640,10 +640,10 @@ namespace Pelvedor.Caching
 						using (MemoryStream memoryStream = new MemoryStream(data))
 						{
 							memoryStream.Position = 0L;
-							H encryption = new H(request.EncryptionToken);
+							CoffeeEncryption encryption = new CoffeeEncryption(request.EncryptionToken);
 							using (FileStream fileStream = File.Create(path))
 							{
-								encryption.V(memoryStream, fileStream);
+								encryption.EncryptStream(memoryStream, fileStream);
 							}
 						}
 					}
@@ -687,7 +687,7 @@ namespace Pelvedor.Caching
 			{
 				// Offline, and any error while checking connectivity, fail every waiter at once
 				// rather than queueing.
-				if (!UJE.IsOnline)
+				if (!NetworkManager.IsOnline)
 				{
 					QXL.EE(GPO.O(218680), new object[] { request.URL });
 					FailRequest(request, new WebException(GPO.O(218896)));
@@ -704,7 +704,7 @@ namespace Pelvedor.Caching
 			{
 				string resolvedUrl = string.Empty;
 				// A custom request whose URL cannot be resolved fails without running its handler.
-				if (!AVL.D(customRequest.URL, out resolvedUrl, false, true))
+				if (!Validation.TryParseUrl(customRequest.URL, out resolvedUrl, false, true))
 				{
 					QXL.LE(GPO.O(219058));
 					FailRequest(request, new WebException(GPO.O(219117)));
@@ -815,7 +815,7 @@ namespace Pelvedor.Caching
 			}
 			// The download is asynchronous. Disposing the client here does not stop the completion
 			// callback, which still signals completed.
-			using (HFL client = new HFL())
+			using (PelvedorWebClient client = new PelvedorWebClient())
 			{
 				if (request.WebHeaderCollection != null)
 				{
