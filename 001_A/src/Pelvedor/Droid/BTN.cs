@@ -6,7 +6,7 @@ using Pelvedor.DataModel;
 
 namespace Pelvedor.Droid
 {
-	internal sealed class BTN : XTN
+	internal sealed class BTN : UserBoundContentLock
 	{
 		private List<Guid> allowedGroups;
 
@@ -24,23 +24,23 @@ namespace Pelvedor.Droid
 			                .Select(group => BN.ael(group)).ToList();
 		}
 
-		internal override bool G(VBL Q)
+		internal override bool PerformInitialSetup(VBL Q)
 		{
 			return false;
 		}
 
-		internal override bool W
+		internal override bool RequiredInitialUserSetup
 		{
 			get { return false; }
 		}
 
-		internal override bool Z(VBL Q)
+		internal override bool TryToUnlock(VBL Q)
 		{
-			// Z is always the negation of O.
-			return O() == false;
+			// TryToUnlock is always the negation of IsLocked.
+			return IsLocked() == false;
 		}
 
-		internal override bool O()
+		internal override bool IsLocked()
 		{
 			ApplicationUser user = AppData.Services.IApplicationSettingsService.LoadApplicationUser();
 			if (user == null)
