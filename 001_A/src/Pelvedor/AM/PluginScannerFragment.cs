@@ -41,7 +41,7 @@ namespace Pelvedor.AM
 			base.OnAwake();
 
 			captureFragment = new ScanningFragment(HandleBarcodeResult, null, true);
-			var fragment = FragmentsHelper.AddFragment<ScanningFragment>(captureFragment, Resource.Id.captureContainer, -1, -1, false, "qrscanning", null);
+			var fragment = captureFragment.DisplayAt(Resource.Id.captureContainer, -1, -1, false, "qrscanning", null);
 		}
 
 		/// <summary>
