@@ -9,7 +9,7 @@ namespace A
     /// A download request that carries its target paths, optional follow-up request, headers and
     /// free-form arguments, and raises completion and failure events.
     /// </summary>
-    internal sealed class BVI<T0, T1> : LVI<T0>
+    internal sealed class BVI<T0, T1> : Pelvedor.Core.IDownloadRequest<T0>
     {
         private T0 id;
         private object result;
@@ -17,7 +17,7 @@ namespace A
         private string outputPath;
         private string fallBackOutputPath;
         private RVI<T1> performRequestHandler;
-        private LVI<T0> continueWith;
+        private Pelvedor.Core.IDownloadRequest<T0> continueWith;
         private Dictionary<string, object> arguments;
         private WebHeaderCollection webHeaderCollection;
         private bool saveEncrypted;
@@ -107,7 +107,7 @@ namespace A
             }
         }
 
-        public LVI<T0> ContinueWith
+        public Pelvedor.Core.IDownloadRequest<T0> ContinueWith
         {
             get
             {
@@ -167,21 +167,21 @@ namespace A
             }
         }
 
-        public event EventHandler<YVI<T0>> D;
+        public event EventHandler<Pelvedor.Core.KQX<T0>> Completed;
 
-        public event EventHandler<YVI<T0>> I;
+        public event EventHandler<Pelvedor.Core.KQX<T0>> Failed;
 
         /// <summary>
         /// Raises the completion event with a null exception; a throwing handler is logged and
         /// swallowed so it cannot break the caller.
         /// </summary>
-        public void H()
+        public void Start()
         {
-            if (this.D != null)
+            if (this.Completed != null)
             {
                 try
                 {
-                    this.D((object) this, new YVI<T0>(this, null));
+                    this.Completed((object) this, new Pelvedor.Core.KQX<T0>(this, null));
                 }
                 catch (Exception ex)
                 {
@@ -192,15 +192,15 @@ namespace A
 
         /// <summary>
         /// Raises the failure event carrying the given exception; handler errors are logged and
-        /// swallowed as in H.
+        /// swallowed as in Start.
         /// </summary>
-        public void C(Exception exception)
+        public void Fail(Exception exception)
         {
-            if (this.I != null)
+            if (this.Failed != null)
             {
                 try
                 {
-                    this.I((object) this, new YVI<T0>(this, exception));
+                    this.Failed((object) this, new Pelvedor.Core.KQX<T0>(this, exception));
                 }
                 catch (Exception ex)
                 {
@@ -213,7 +213,7 @@ namespace A
         /// A missing key gives the default; a present key is converted by IMH.I whatever its stored
         /// type.
         /// </summary>
-        public bool X(string key, bool defaultValue)
+        public bool GetFlag(string key, bool defaultValue)
         {
             if (this.Arguments.ContainsKey(key))
             {
@@ -227,7 +227,7 @@ namespace A
         /// A stored value that cannot be cast to T is logged and the default is returned instead of
         /// throwing.
         /// </summary>
-        public T Q<T>(string key, T defaultValue)
+        public T GetArgument<T>(string key, T defaultValue)
         {
             if (this.Arguments.ContainsKey(key))
             {

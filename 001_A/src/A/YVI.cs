@@ -9,9 +9,9 @@ namespace A
     internal sealed class YVI<T0> : EventArgs
     {
         private Exception exception;
-        private LVI<T0> request;
+        private Pelvedor.Core.IDownloadRequest<T0> request;
 
-        internal YVI(LVI<T0> request, Exception exception)
+        internal YVI(Pelvedor.Core.IDownloadRequest<T0> request, Exception exception)
         {
             // The request is required so handlers can always tell which request raised the event.
             if (request == null)
@@ -34,7 +34,7 @@ namespace A
             }
         }
 
-        internal LVI<T0> Request
+        internal Pelvedor.Core.IDownloadRequest<T0> Request
         {
             get
             {

@@ -49,7 +49,7 @@ namespace A
 	/// request failed.
 	/// </summary>
 	internal delegate void RequestCompletedHandler<TResult>(TResult result,byte[]output,Exception ex);
-	internal delegate TRequest RequestFactory<TResult,TRequest>(string filepath,LVI<TResult>request);
+	internal delegate TRequest RequestFactory<TResult,TRequest>(string filepath,Pelvedor.Core.IDownloadRequest<TResult>request);
 	internal delegate void ListChangedHandler();
 	/// <summary>
 	/// ScaleMode values start at 1, so the default value 0 matches no named mode.
