@@ -1,27 +1,4 @@
-using System;
-
-namespace A
-{
-	/// <summary>
-	/// Tags the class with a widget name and display id, the same shape as WidgetAttribute;
-	/// no scanner of this runtime reads it, so it only records them.
-	/// </summary>
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
-	internal sealed class KKDAttribute : Attribute
-	{
-		public KKDAttribute(string name) : this(name, 0, "default")
-		{
-		}
-
-		private KKDAttribute(string name, int weergaveId, string weergave)
-		{
-			Name = name;
-			WeergaveId = weergaveId;
-			Weergave = weergave;
-		}
-
-		public string Name { get; private set; }
-		public int WeergaveId { get; private set; }
-		public string Weergave { get; private set; }
-	}
-}
+// [KKD] is the name that copies of the framework give to WidgetAttribute; the alias makes both one
+// attribute, so that MitaDexManager.RegisterClasses registers the class as a view of the widget
+// (the first class registered for a name and id is kept).
+global using KKDAttribute = Pelvedor.WidgetAttribute;

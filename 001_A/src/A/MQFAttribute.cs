@@ -1,29 +1,4 @@
-using System;
-
-/// <summary>
-/// Tags the class with a widget name and display id, the same shape as WidgetAttribute;
-/// no scanner of this runtime reads it, so it only records them.
-/// In the global namespace because its users sit in namespaces that import no common one.
-/// </summary>
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
-internal sealed class MQFAttribute : Attribute
-{
-	public MQFAttribute(string name) : this(name, 0, "default")
-	{
-	}
-
-	public MQFAttribute(string name, int weergaveId) : this(name, weergaveId, weergaveId.ToString())
-	{
-	}
-
-	public MQFAttribute(string name, int weergaveId, string weergave)
-	{
-		Name = name;
-		WeergaveId = weergaveId;
-		Weergave = weergave;
-	}
-
-	public string Name { get; private set; }
-	public int WeergaveId { get; private set; }
-	public string Weergave { get; private set; }
-}
+// [MQF] is the name that copies of the framework give to WidgetAttribute; the alias makes both one
+// attribute, so that MitaDexManager.RegisterClasses registers the class as a view of the widget
+// (the first class registered for a name and id is kept).
+global using MQFAttribute = Pelvedor.WidgetAttribute;

@@ -1,31 +1,4 @@
-using System;
-
-namespace A
-{
-	/// <summary>
-	/// Tags the class with a widget name and data source id, the same shape as DataConnectorAttribute;
-	/// no scanner of this runtime reads it, so it only records them.
-	/// </summary>
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
-	internal sealed class NOHAttribute : Attribute
-	{
-		public NOHAttribute(string name) : this(name, 0, "default")
-		{
-		}
-
-		public NOHAttribute(string name, int dataSourceId) : this(name, dataSourceId, dataSourceId.ToString())
-		{
-		}
-
-		public NOHAttribute(string name, int dataSourceId, string dataSource)
-		{
-			Name = name;
-			DataSourceId = dataSourceId;
-			DataSource = dataSource;
-		}
-
-		public string Name { get; private set; }
-		public int DataSourceId { get; private set; }
-		public string DataSource { get; private set; }
-	}
-}
+// [NOH] is the name that copies of the framework give to DataConnectorAttribute; the alias makes both one
+// attribute, so that MitaDexManager.RegisterClasses registers the class as a data connector
+// (the first class registered for a name and id is kept).
+global using NOHAttribute = Pelvedor.DataConnectorAttribute;
