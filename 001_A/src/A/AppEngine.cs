@@ -1029,7 +1029,7 @@ namespace A
 		private void RegisterWidgetTypes()
 		{
 			QWL.Y();
-			ReadOnlyCollection<Type> w = NZL.W;
+			ReadOnlyCollection<Type> w = NZL.AllTypes;
 			if (!widgetTypesRegistered)
 			{
 				using (IEnumerator<Type> enumerator = w.GetEnumerator())

@@ -89,7 +89,7 @@ namespace A
 
                 KXL.instance = this;
 
-                Pelvedor.IoC.ServiceLocator.Default.RegisterByServiceRegistrationAttribute(NZL.W);
+                Pelvedor.IoC.ServiceLocator.Default.RegisterByServiceRegistrationAttribute(NZL.AllTypes);
                 appManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
                 dataService = Pelvedor.IoC.ServiceLocator.Default.Resolve<HJN>();
             }

@@ -45,7 +45,7 @@ namespace A
         readonly Dictionary<KeyValuePair<Type, BindingFlags>, List<MethodInfo>> methodsList = new Dictionary<KeyValuePair<Type, BindingFlags>, List<MethodInfo>>();
 
         /// <summary>
-        /// FZL keys carry a member-kind marker (KZL.N, KZL.T, KZL.Q, KZL.J) so different member
+        /// FZL keys carry a member-kind marker (KZL.Properties, KZL.Fields, KZL.Methods, KZL.Constructors) so different member
         /// kinds on the same type and flags get different keys.
         /// </summary>
         readonly Dictionary<FZL, ReadOnlyCollection<PropertyInfo>> propertiesCache = new Dictionary<FZL, ReadOnlyCollection<PropertyInfo>>();
@@ -253,17 +253,17 @@ namespace A
                     // Constructors without parameters are filtered out here; that case is handled
                     // by Activator below.
                     var ctors = GetConstructors(type, BindingFlags.Instance | BindingFlags.Public)
-                            .Select(ctor => new KL<ConstructorInfo, ParameterInfo[]>(ctor, ctor.GetParameters()))
+                            .Select(ctor => new { constructor = ctor, parameters = ctor.GetParameters() })
                             .Where(ctor => ctor.parameters != null && ctor.parameters.Count() > 0)
                             .OrderByDescending(ctor => ctor.parameters.Count())
-                            .Select(ctor => new FL<ConstructorInfo, Type[]>(ctor.constructor,
+                            .Select(ctor => new { ConstructorInfo = ctor.constructor, ParameterTypes =
                                                                             ctor
                                                                                     .parameters
                                                                                     .Select(
                                                                                             param =>
                                                                                             param
                                                                                                     .ParameterType)
-                                                                                    .ToArray()))
+                                                                                    .ToArray() })
                             .ToList();
 
                     if (ctors.Count > 0)
@@ -349,7 +349,7 @@ namespace A
 
             // The property cache key has no attribute filter, so it is separate from the filtered
             // entries built with X(typeArguments).
-            var tupleCacheKey = new FZL(type, KZL.N, flags);
+            var tupleCacheKey = new FZL(type, KZL.Properties, flags);
             if (propertiesCache.ContainsKey(tupleCacheKey))
             {
                 return propertiesCache[tupleCacheKey];
@@ -362,7 +362,7 @@ namespace A
         {
             PEL.Q(OJK.N(15063), type);
 
-            var tupleCacheKey = new FZL(type, KZL.N, flags);
+            var tupleCacheKey = new FZL(type, KZL.Properties, flags);
             var result = new ReadOnlyCollection<PropertyInfo>(type.GetProperties(flags).ToList());
             // Add throws if the key is already present. Callers check the cache first.
             propertiesCache.Add(tupleCacheKey, result);
@@ -380,7 +380,7 @@ namespace A
             PEL.Q(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
-            var tupleCacheKey = new FZL(type, KZL.N, flags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, KZL.Properties, flags).X(typeArguments);
             if (propertiesCache.ContainsKey(tupleCacheKey))
             {
                 return propertiesCache[tupleCacheKey];
@@ -402,7 +402,7 @@ namespace A
 
             // The cache is checked again here because this method is also reachable without the
             // outer lookup.
-            var tupleCacheKey = new FZL(type, KZL.N, flags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, KZL.Properties, flags).X(typeArguments);
             if (propertiesCache.ContainsKey(tupleCacheKey))
             {
                 return propertiesCache[tupleCacheKey];
@@ -431,7 +431,7 @@ namespace A
             PEL.Q(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
-            var tupleCacheKey = new FZL(type, KZL.T, flags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, KZL.Fields, flags).X(typeArguments);
             if (fieldsCache.ContainsKey(tupleCacheKey))
             {
                 return fieldsCache[tupleCacheKey];
@@ -453,7 +453,7 @@ namespace A
 
             // Same filtering rule as properties: a field must carry every listed attribute; an
             // empty array keeps all fields.
-            var tupleCacheKey = new FZL(type, KZL.T, flags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, KZL.Fields, flags).X(typeArguments);
             if (fieldsCache.ContainsKey(tupleCacheKey))
             {
                 return fieldsCache[tupleCacheKey];
@@ -494,7 +494,7 @@ namespace A
                 {
                     // A method is kept only when its T attribute exists and satisfies the
                     // predicate.
-                    var attr = BOL.Q<T>(x);
+                    var attr = BOL.GetAttribute<T>(x);
                     if(attr!=null)
                     {
                         return predicate(attr);
@@ -511,7 +511,7 @@ namespace A
             PEL.Q(typeArguments);
 
             // Only methods that carry the attribute directly are kept, the same as for properties.
-            var tupleCacheKey = new FZL(type, KZL.Q, flags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, KZL.Methods, flags).X(typeArguments);
             if (methodsCache.ContainsKey(tupleCacheKey))
             {
                 return methodsCache[tupleCacheKey];
@@ -525,7 +525,7 @@ namespace A
             PEL.Q(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
-            var tupleCacheKey = new FZL(type, KZL.Q, methodReadFlags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, KZL.Methods, methodReadFlags).X(typeArguments);
             if (methodsCache.ContainsKey(tupleCacheKey))
             {
                 return methodsCache[tupleCacheKey];
@@ -546,7 +546,7 @@ namespace A
         {
             PEL.Q(OJK.N(15063), type);
 
-            var tupleCacheKey = new FZL(type, KZL.J, flags);
+            var tupleCacheKey = new FZL(type, KZL.Constructors, flags);
             if (ctorCache.ContainsKey(tupleCacheKey))
             {
                 return ctorCache[tupleCacheKey];
@@ -563,7 +563,7 @@ namespace A
             // Y builds a signature key that differs from the X attribute-filter keys, so an
             // exact-constructor entry does not clash with the full constructor list for the same
             // type and flags.
-            var tupleCacheKey = new FZL(type, KZL.J, flags).Y(typeArguments);
+            var tupleCacheKey = new FZL(type, KZL.Constructors, flags).Y(typeArguments);
             if (ctorCache.ContainsKey(tupleCacheKey))
             {
                 var ret = ctorCache[tupleCacheKey];
@@ -580,14 +580,14 @@ namespace A
             PEL.Q(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
-            var tupleCacheKey = new FZL(type, KZL.J, flags).Y(typeArguments);
+            var tupleCacheKey = new FZL(type, KZL.Constructors, flags).Y(typeArguments);
             if (ctorCache.ContainsKey(tupleCacheKey))
             {
                 return ctorCache[tupleCacheKey].FirstOrDefault();
             }
 
             // Only constructors with the same parameter count as typeArguments are considered.
-            var result = GetConstructors(type, flags).Select(q => new KL<ConstructorInfo, ParameterInfo[]>(q, q.GetParameters())).Where(x => x.parameters.Count() == typeArguments.Count()).Select(q => new TL<ConstructorInfo, ParameterInfo[]>(q.constructor, q.parameters));
+            var result = GetConstructors(type, flags).Select(q => new { constructor = q, parameters = q.GetParameters() }).Where(x => x.parameters.Count() == typeArguments.Count()).Select(q => new { Constructor = q.constructor, Parameters = q.parameters });
             foreach (var ctor in result)
             {
                 var canCreateWithArgs = true;
@@ -621,7 +621,7 @@ namespace A
         {
             PEL.Q(OJK.N(15063), type);
 
-            var tupleCacheKey = new FZL(type, KZL.J, ctorReadFlags);
+            var tupleCacheKey = new FZL(type, KZL.Constructors, ctorReadFlags);
             if (ctorCache.ContainsKey(tupleCacheKey))
             {
                 return ctorCache[tupleCacheKey];

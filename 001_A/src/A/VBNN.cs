@@ -227,7 +227,7 @@ namespace A {
         }
 
         public void R () {
-            R( NZL.W );
+            R( NZL.AllTypes );
         }
 
         /// <summary>

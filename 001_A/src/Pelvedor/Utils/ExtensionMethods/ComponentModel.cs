@@ -102,7 +102,7 @@ namespace Pelvedor.Utilities.ExtensionMethods
                 throw new ArgumentNullException("widgetTypeGuid", "widgetTypeGuid cannot be empty");
             }
             List<T> result = new List<T>();
-            List<Type> types = typeRegistry.W(widgetTypeGuid);
+            List<Type> types = typeRegistry.GetTypesWithID(widgetTypeGuid);
             if (types == null || types.Count == 0)
             {
                 YK.QL("ToType: Try get unexist DataType for widget {0}", new object[]
@@ -127,12 +127,12 @@ namespace Pelvedor.Utilities.ExtensionMethods
 
         internal static List<PropertyInfo> GetProperties(Type type)
         {
-            return typeRegistry.W(type, AllMembers).ToList<PropertyInfo>();
+            return typeRegistry.GetPropertiesForType(type, AllMembers).ToList<PropertyInfo>();
         }
 
         internal static PropertyInfo GetProperty(Type type, string name)
         {
-            return typeRegistry.W(type, AllMembers, name);
+            return typeRegistry.GetPropertyWithName(type, AllMembers, name);
         }
 
         internal static MethodInfo GetMethod(Type type, string name, BindingFlags flags)
@@ -805,7 +805,7 @@ namespace Pelvedor.Utilities.ExtensionMethods
             {
                 return null;
             }
-            PropertyInfo propertyInfo = typeRegistry.W(typeof(T), AllMembers, field.Name);
+            PropertyInfo propertyInfo = typeRegistry.GetPropertyWithName(typeof(T), AllMembers, field.Name);
             if (propertyInfo != null)
             {
                 return propertyInfo.GetValue(item, null);
@@ -1415,7 +1415,7 @@ namespace Pelvedor.Utilities.ExtensionMethods
             // isComponent has already been computed.
             if (editWidget == null | isComponent)
             {
-                List<Type> types = TypeRegistry.W(new Guid(OJK.N(119505)));
+                List<Type> types = TypeRegistry.GetTypesWithID(new Guid(OJK.N(119505)));
                 if (types != null)
                 {
                     if (types.Count > 0)
