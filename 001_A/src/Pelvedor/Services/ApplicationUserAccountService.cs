@@ -1,10 +1,6 @@
-using AppData.Services;
-using AppData.MitaDex;
 using MitaDex;
 using System;
 using System.Data;
-using Pelvedor.DataManager;
-using Pelvedor.Domains;
 using System.Collections.Generic;
 using Pelvedor.IoC;
 using System.Collections.ObjectModel;
@@ -12,7 +8,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using System.Linq;
-using RuntimeBase;
 
 namespace Pelvedor.Services
 {
@@ -124,7 +119,7 @@ namespace Pelvedor.Services
                             case AuthenticationStatus.EmailSent:
                             case AuthenticationStatus.AlreadyRegisteredOnOtherDevice:
 
-                                settingService.SaveValue("AuthenticationToken", row["VerificationCode"], passPhrase: this.CurrentUserCrypto);
+                                settingService.SaveValue("AuthenticationToken", row["VerificationCode"], null, this.CurrentUserCrypto);
 
                                 return true;
                         }
@@ -144,11 +139,11 @@ namespace Pelvedor.Services
             var waitHandle  = new System.Threading.ManualResetEvent (initialState: false);
 
             var loginApplicationItem = Widgets.Login.UserLoginController.CreateLoginControllerApplicationItem (
-                                                                containinWidget: application.ApplicationWidget, 
-                                                                widgetTitle: L.S ["Login"],
-                                                                isCMSUser: null,
-                                                                isSignUpAllowed: application.IsUserRegistrationEnabled,
-                                                                backButtonActionHandler: () => waitHandle.Set(),
+                                                                parentApplicationItem: application.ApplicationWidget, 
+                                                                caption: L.S ["Login"],
+                                                                usernameLabelText: null, usernamePlaceHolder: null, loginHandler: null,
+                                                                showRegistrationButton: application.IsUserRegistrationEnabled,
+                                                                loginCompleteHandler: () => waitHandle.Set(),
                                                                 loginContext: loginContext);
 
             if (loginApplicationItem != null)
@@ -196,17 +191,17 @@ namespace Pelvedor.Services
 
         private void ShowLoginPopup(ApplicationInfo application, bool allowUserToCancelLogin, string loginContext = null)
         {
-            if (!IApplicationService.CurrentApplication.IsUserRegistrationEnabled && SupportedLoginProviders != null &&
+            if (!this.applicationService.CurrentApplication.IsUserRegistrationEnabled && SupportedLoginProviders != null &&
                 SupportedLoginProviders.Count == 1 && !string.Equals(SupportedLoginProviders.First().Name, "pelvedor", StringComparison.OrdinalIgnoreCase))
             {
                 var socialLoginResult = this.LoginWithExternalProvider(SupportedLoginProviders.First(), application.ApplicationWidget.CreateChild(L.S["Login"], typeof(int)));
                 if (socialLoginResult == Environment.LoginResult.Failed)
                 {
-                    IUIService.ShowAlertMessage(L.S["Something went wrong"], L.S["We couldn't validate your credentials, please try again."], new[] { L.S["Ok"] }, null, false);
+                    AppData.Services.IUIService.ShowAlertMessage(L.S["Something went wrong"], L.S["We couldn't validate your credentials, please try again."], new[] { L.S["Ok"] }, null, false);
                 }
                 else if (socialLoginResult == Environment.LoginResult.PendingVerification)
                 {
-                    IUIService.ShowAlertMessage(L.S["Something went wrong"], L.S["Your account has pending verification, please verify your account."], new[] { L.S["Ok"] }, null, false);
+                    AppData.Services.IUIService.ShowAlertMessage(L.S["Something went wrong"], L.S["Your account has pending verification, please verify your account."], new[] { L.S["Ok"] }, null, false);
                 }
             }
             else
@@ -220,7 +215,7 @@ namespace Pelvedor.Services
             var application = this.applicationService.CurrentApplication;
             var settingService = ServiceLocator.Default.Resolve<IApplicationSettingsService>(application.Id);
 
-            var authenticationTokenString = settingService.LoadValue("AuthenticationToken", passPhrase: this.CurrentUserCrypto);
+            var authenticationTokenString = settingService.LoadValue("AuthenticationToken", null, null, this.CurrentUserCrypto);
 
             var authenticationToken = authenticationTokenString.DBGuidNull();
 
@@ -228,7 +223,7 @@ namespace Pelvedor.Services
             {
                 try
                 {
-                    DataSet ds = AppData.MitaDex.UsageService.FinishRegisterUser(verificationCode: verificationCode, authenticationToken: authenticationToken.Value);
+                    DataSet ds = AppData.MitaDex.UsageService.FinishRegisterUser(verificationCode: verificationCode, authorizationToken: authenticationToken.Value);
                     if (ds != null)
                     {
                         DataRow row = ds.Tables ["Result"].Rows [0];
@@ -240,7 +235,7 @@ namespace Pelvedor.Services
                             {
                                 case RegistrationStatus.RegistrationCompleted:
 
-                                    settingService.SaveValue("UserDidAuthorize", true, passPhrase: this.CurrentUserCrypto);
+                                    settingService.SaveValue("UserDidAuthorize", true, null, this.CurrentUserCrypto);
 
                                     application.ApplicationUserInstance =  new Pelvedor.DataModel.ApplicationUser 
                                     {
@@ -284,7 +279,7 @@ namespace Pelvedor.Services
                 Success = false
             };
 
-            var application = IApplicationService.CurrentApplication;
+            var application = this.applicationService.CurrentApplication;
             if (application == null)
             {
                 return result;
@@ -298,7 +293,7 @@ namespace Pelvedor.Services
 
             try
             {
-                var ds = IPelvedorUsageService.ChangePassword(application.Id, user.EmailAddress, SecurePassword(currentPassword), SecurePassword(newPassword));
+                var ds = this.pelvedorUsageService.ChangePassword(application.Id, user.EmailAddress, SecurePassword(currentPassword), SecurePassword(newPassword));
                 if(ds != null && ds.Tables.Contains("Result"))
                 {
                     var table = ds.Tables["Result"];
@@ -329,7 +324,7 @@ namespace Pelvedor.Services
         {
             return Task.Run(() => 
             {
-                var application = IApplicationService.CurrentApplication;
+                var application = this.applicationService.CurrentApplication;
                 if (application == null)
                 {
                     return false;
@@ -347,8 +342,8 @@ namespace Pelvedor.Services
 
                     MethodInfo method = DataManager.TypeFactory.GetMethodsDefiningAttributeWithConstraint<PelvedorMethodAttribute>(
                             type: viewType, 
-                            flags: DataManager.AllFields,
-                            constraintFunc: attr => attr.MethodName == "CreateChangePasswordApplicationItem"
+                            bindingFlags: DataManager.AllFields,
+                            constraint: attr => attr.MethodName == "CreateChangePasswordApplicationItem"
                         ).FirstOrDefault();
 
                     if (method != null)
@@ -359,7 +354,7 @@ namespace Pelvedor.Services
                                 null, 
                                 new object[]
                                 {
-                                    IApplicationService.CurrentApplicationItem, 
+                                    this.applicationService.CurrentApplicationItem, 
                                     L.S ["Change password"],
                                     reason,
                                     new Action (() => waitHandle.Set ()),
@@ -385,7 +380,7 @@ namespace Pelvedor.Services
                                 UIManager.Execute (() =>
                                 {
                                     controllerInstance = UIManager.CreateForm (changePasswordApplicationItem);
-                                    IUIService.ShowModalView (controllerInstance, modalOptions);
+                                    AppData.Services.IUIService.ShowModalView (controllerInstance, modalOptions);
                                 });
 
                                 waitHandle.WaitOne();
@@ -394,7 +389,7 @@ namespace Pelvedor.Services
 
                                 UIManager.Execute(() => 
                                 {
-                                    IUIService.DismissModalViewWithCallback (controllerInstance, () => waitHandle.Set ());
+                                    AppData.Services.IUIService.DismissModalViewWithCallback (controllerInstance, () => waitHandle.Set ());
                                 });
 
                                 waitHandle.WaitOne ();
@@ -413,7 +408,7 @@ namespace Pelvedor.Services
 
         public bool UpdateUserProfile(string name, string email, string phonenumber)
         {
-            var application = IApplicationService.CurrentApplication;
+            var application = this.applicationService.CurrentApplication;
             if (application == null)
             {
                 return false;
@@ -440,7 +435,7 @@ namespace Pelvedor.Services
 
         public bool DeletePelvedorUserAccount()
         {
-            var application = IApplicationService.CurrentApplication;
+            var application = this.applicationService.CurrentApplication;
             if (application == null)
             {
                 return false;
@@ -475,7 +470,7 @@ namespace Pelvedor.Services
 
         public bool HasRequiredAuthorizationLevel(Environment.AuthorizationLevel requiredAuthorizationLevel)
         {
-            if(requiredAuthorizationLevel == Environment.AuthorizationLevel.None)
+            if(requiredAuthorizationLevel == Environment.AuthorizationLevel.Unauthorized)
             {
                 return true;
             }
@@ -498,7 +493,7 @@ namespace Pelvedor.Services
 
         public bool IsInRole(Environment.AuthorizationLevel requiredAuthorizationLevel, bool allowUserToCancelLogin = true, string loginContext = null)
         {
-            if(requiredAuthorizationLevel == Environment.AuthorizationLevel.None)
+            if(requiredAuthorizationLevel == Environment.AuthorizationLevel.Unauthorized)
             {
                 return true;
             }
@@ -582,7 +577,7 @@ namespace Pelvedor.Services
 
                             if(verificationAuthorizationCode != null)
                             {
-                                settingService.SaveValue("VerificationAuthorizationCode", verificationAuthorizationCode.Value, passPhrase: this.CurrentUserCrypto);
+                                settingService.SaveValue("VerificationAuthorizationCode", verificationAuthorizationCode.Value, null, this.CurrentUserCrypto);
                             }
 
                             return Environment.LoginResult.PendingVerification;
@@ -642,13 +637,13 @@ namespace Pelvedor.Services
 
             try
             {
-                var application = IApplicationService.CurrentApplication;
+                var application = this.applicationService.CurrentApplication;
                 if (application == null)
                 {
                     return false;
                 }
 
-                var ds = IPelvedorUsageService.ResetPassword(application.Id, emailAddress);
+                var ds = this.pelvedorUsageService.ResetPassword(application.Id, emailAddress);
                 if (ds != null && ds.Tables.Contains ("Result"))
                 {
                     DataTable table = ds.Tables ["Result"];
@@ -712,8 +707,8 @@ namespace Pelvedor.Services
                             var accountId = MitaDex.Global.DBGuid(row ["AccountId"]);
                             var verification = Global.DBGuid (row ["VerificationAuthorizationCode"]);
 
-                            settingService.SaveValue("AccountId", accountId, passPhrase: this.CurrentUserCrypto);
-                            settingService.SaveValue("VerificationAuthorizationCode", verification, passPhrase: this.CurrentUserCrypto);
+                            settingService.SaveValue("AccountId", accountId, null, this.CurrentUserCrypto);
+                            settingService.SaveValue("VerificationAuthorizationCode", verification, null, this.CurrentUserCrypto);
 
                             return true;
                         }
@@ -757,7 +752,7 @@ namespace Pelvedor.Services
 
             try
             {
-                var accountId = applicationSettingsService.LoadValue("VerificationAuthorizationCode", passPhrase: this.CurrentUserCrypto).DBGuidNull();
+                var accountId = applicationSettingsService.LoadValue("VerificationAuthorizationCode", null, null, this.CurrentUserCrypto).DBGuidNull();
                 if (accountId != null && accountId.Value != Guid.Empty)
                 {
                     DataSet dataSet = this.pelvedorUsageService.VerifyAccount(application.Id, verifiationCode, accountId.Value);
@@ -771,7 +766,7 @@ namespace Pelvedor.Services
 
                             if (status == 0)
                             {
-                                applicationSettingsService.SaveValue("UserDidAuthorize", true, passPhrase: this.CurrentUserCrypto);
+                                applicationSettingsService.SaveValue("UserDidAuthorize", true, null, this.CurrentUserCrypto);
 
                                 application.ApplicationUserInstance =  new Pelvedor.DataModel.ApplicationUser 
                                 {
@@ -869,12 +864,12 @@ namespace Pelvedor.Services
                     applicationUser.IsCMSUser = false;
                     applicationUser.Provider = provider;
 
-                    applicationUser.Save ();
+                    AppData.Services.IApplicationSettingsService.SaveApplicationUser (applicationUser);
                 }
 
                 await applicationUser.Update();
 
-                IUIService.DismissModalViewWithCallback(socialLoginController, () => 
+                AppData.Services.IUIService.DismissModalViewWithCallback(socialLoginController, () => 
                 {
                     loginResult = Environment.LoginResult.Success;
 
@@ -903,7 +898,7 @@ namespace Pelvedor.Services
 
             UIManager.Execute(() =>
             {
-                IUIService.ShowModalView(socialLoginApplicationItem, modalOptions);
+                AppData.Services.IUIService.ShowModalView(socialLoginApplicationItem, modalOptions);
             });
 
             waitHandle.WaitOne();
