@@ -59,7 +59,7 @@ namespace A
                                 {
                                     var mainMenu = UBL.MitaDex.QN.Items.FirstOrDefault((GPL item) => item.Widget == "AccountPageSettingsMenu");
                                 },
-                                JL = ActionIcon.Info,
+                                ActionIcon = ActionIcon.Info,
                                 DisplayName = AK.J["InfomationsActionText"],
                                 Priority = ActionPriority.Normal
                             }
@@ -142,7 +142,7 @@ namespace A
             {
                 DisplayName = (displayName ?? AK.J[name]),
                 Name = name,
-                JL = icon,
+                ActionIcon = icon,
                 Action = action,
                 Priority = priority
             };

@@ -11,19 +11,19 @@ namespace A
 	{
 		private Func<T, Object> orderExpression;
 
-		private NCC orderDirection;
+		private Pelvedor.SortDirection orderDirection;
 
 		private BEC()
 		{
 		}
 
-		public BEC(Func<T, Object> expression) : this(NCC.A, expression)
+		public BEC(Func<T, Object> expression) : this(Pelvedor.SortDirection.Ascending, expression)
 		{
 		}
 
-		public BEC(NCC direction, Func<T, Object> expression) : this()
+		public BEC(Pelvedor.SortDirection direction, Func<T, Object> expression) : this()
 		{
-			EIC.A("expression", expression);
+			Pelvedor.Arg.NotNull("expression", expression);
 
 			Direction = direction;
 			Expression = expression;
@@ -42,7 +42,7 @@ namespace A
 			}
 		}
 
-		internal NCC Direction
+		internal Pelvedor.SortDirection Direction
 		{
 			get
 			{
@@ -57,12 +57,12 @@ namespace A
 
 		internal IOrderedEnumerable<T> A(IEnumerable<T> list)
 		{
-			EIC.A("list", list);
+			Pelvedor.Arg.NotNull("list", list);
 
 			var direction = Direction;
 
-			// Any direction other than NCC.B sorts ascending.
-			if (direction == NCC.B)
+			// Any direction other than Pelvedor.SortDirection.Descending sorts ascending.
+			if (direction == Pelvedor.SortDirection.Descending)
 				return list.OrderByDescending(Expression);
 			else
 				return list.OrderBy(Expression);
@@ -70,17 +70,17 @@ namespace A
 
 		internal IOrderedEnumerable<T> A(IOrderedEnumerable<T> list, Boolean thenBy = true)
 		{
-			EIC.A("list", list);
+			Pelvedor.Arg.NotNull("list", list);
 
 			// With thenBy false, or a direction matching neither case, earlier orderings are
 			// discarded and the list is sorted afresh.
 			if (thenBy)
 				switch (Direction)
 				{
-				case NCC.B:
+				case Pelvedor.SortDirection.Descending:
 					return list.ThenByDescending(Expression);
 
-				case NCC.A:
+				case Pelvedor.SortDirection.Ascending:
 					return list.ThenBy(Expression);
 				}
 

@@ -8,20 +8,20 @@ namespace  A                 {
 
     private Func<T0, Object> expression;
     private IComparer  <Object> comparer;
-    private YKM direction;
+    private Pelvedor.SortDirection direction;
 
     /// <summary>
-    /// The default direction is YKM.T, which the ThenBy switch treats as ascending.
+    /// The default direction is Pelvedor.SortDirection.Ascending, which the ThenBy switch treats as ascending.
     /// </summary>
-    public DOM(Func<T0, Object                                    > T) : this(YKM.T, T     , null){}
-    public DOM(YKM T , Func<T0, Object                            > C) : this(T    , C     , null){}
+    public DOM(Func<T0, Object                                    > T) : this(Pelvedor.SortDirection.Ascending, T     , null){}
+    public DOM(Pelvedor.SortDirection T , Func<T0, Object                            > C) : this(T    , C     , null){}
     /// <summary>
     /// A null comparer makes OrderBy use the default comparer.
     /// </summary>
-    public DOM(YKM T , Func<T0, Object                            > C
+    public DOM(Pelvedor.SortDirection T , Func<T0, Object                            > C
                      , IComparer    <Object                       > G) : this()
             {  
-             GXM.T(OYF.C(42782),C);
+             Pelvedor.Arg.NotNull(OYF.C(42782),C);
              Direction  = T;
              Expression = C;
              Comparer   = G;
@@ -30,14 +30,14 @@ namespace  A                 {
             {get {return expression;}     private set {expression=value;}}
     internal IComparer    <Object                       >  Comparer
             {get {return comparer;}     private set {comparer=value;}}
-    internal YKM              Direction
+    internal Pelvedor.SortDirection              Direction
             {get {return direction;}     private set {direction=value;}}
 
  internal IOrderedEnumerable<T0>         Y(IEnumerable<T0>
                                            T)
             {
-             // YKM.C sorts descending; every other value sorts ascending.
-             GXM.T(OYF.C(42610),T); return     this.Direction==YKM.C   ? 
+             // Pelvedor.SortDirection.Descending sorts descending; every other value sorts ascending.
+             Pelvedor.Arg.NotNull(OYF.C(42610),T); return     this.Direction==Pelvedor.SortDirection.Descending   ? 
                                          System.Linq.Enumerable.OrderByDescending(T,Expression,Comparer):
                                          System.Linq.Enumerable.     OrderBy     (T,Expression,Comparer);
             }
@@ -46,10 +46,10 @@ namespace  A                 {
             {
              // With Fr true, the rule is added as a secondary key. With false, or an unknown
              // direction, the existing order is replaced by a fresh sort on this key alone.
-             GXM.T(OYF.C(42610),T);if(Fr)
+             Pelvedor.Arg.NotNull(OYF.C(42610),T);if(Fr)
                   {switch(Direction)
-                          {case YKM.   T:return    Enumerable.     ThenBy(T,Expression,Comparer);
-                           case YKM.C   :return    Enumerable.ThenByDescending(T,Expression,Comparer);
+                          {case Pelvedor.SortDirection.Ascending:return    Enumerable.     ThenBy(T,Expression,Comparer);
+                           case Pelvedor.SortDirection.Descending   :return    Enumerable.ThenByDescending(T,Expression,Comparer);
                }}return  Y((IEnumerable<T0>)T);
             }
     }

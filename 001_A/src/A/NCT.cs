@@ -1,5 +1,6 @@
 using System;
 using Pelvedor;
+using Pelvedor.DataModel;
 using Android.Net;
 using System.Data;
 using System.Xml.Linq;
@@ -12,21 +13,21 @@ namespace A
 		/// <summary>
 		/// O defaults to true.
 		/// </summary>
-		void Y(DataSet H, BXT T, bool O = true);
+		void Y(DataSet H, AMWebservice T, bool O = true);
 		/// <summary>
 		/// V, C and J build a DataSet from JSON, a string, and XML respectively.
 		/// </summary>
-		DataSet V(BXT H, JToken T);
-		DataSet C(BXT H, string T);
-		DataSet J(BXT H, XDocument T);
-		void N(BXT H);
-		DataSet R(BXT H);
+		DataSet V(AMWebservice H, JToken T);
+		DataSet C(AMWebservice H, string T);
+		DataSet J(AMWebservice H, XDocument T);
+		void N(AMWebservice H);
+		DataSet R(AMWebservice H);
 		/// <summary>
 		/// R has an extra bool variant.
 		/// </summary>
-		DataSet R(BXT H, bool T);
-		DateTime Z(BXT H);
-		string I(BXT H);
-		bool W(BXT H);
+		DataSet R(AMWebservice H, bool T);
+		DateTime Z(AMWebservice H);
+		string I(AMWebservice H);
+		bool W(AMWebservice H);
 	}
 }

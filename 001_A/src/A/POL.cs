@@ -8,25 +8,25 @@ namespace A
 	{
 		Func<T0, object> hrh;
 		IComparer<object> hri;
-		VXL hrj;
+		Pelvedor.SortDirection hrj;
 
 		POL()
 		{
 		}
 
-		public POL(Func<T0, object> keyExpression) : this(VXL.D, keyExpression)
+		public POL(Func<T0, object> keyExpression) : this(Pelvedor.SortDirection.Ascending, keyExpression)
 		{
 			//no-op
 		}
 
-		public POL(VXL direction, Func<T0, object> keyExpression) : this(direction, keyExpression, null)
+		public POL(Pelvedor.SortDirection direction, Func<T0, object> keyExpression) : this(direction, keyExpression, null)
 		{
 			//no-op
 		}
 
-		public POL(VXL direction, Func<T0, object> keyExpression, IComparer<object> comparer) : this()
+		public POL(Pelvedor.SortDirection direction, Func<T0, object> keyExpression, IComparer<object> comparer) : this()
 		{
-			Requires.NotNull("keyExpression", keyExpression);
+			Pelvedor.Arg.NotNull("keyExpression", keyExpression);
 
 			Direction = direction;
 			Expression = keyExpression;
@@ -45,24 +45,24 @@ namespace A
 			private set { hri = value; }
 		}
 
-		internal VXL Direction
+		internal Pelvedor.SortDirection Direction
 		{
 			get { return hrj; }
 			private set { hrj = value; }
 		}
 
 		/// <summary>
-		/// VXL.C sorts descending; VXL.D and any other value sort ascending. A null comparer uses
+		/// Pelvedor.SortDirection.Descending sorts descending; Pelvedor.SortDirection.Ascending and any other value sort ascending. A null comparer uses
 		/// the default one.
 		/// </summary>
 		internal IOrderedEnumerable<T0> D(IEnumerable<T0> data)
 		{
-			Requires.NotNull("data", data);
+			Pelvedor.Arg.NotNull("data", data);
 			switch (Direction)
 			{
-				case VXL.C:
+				case Pelvedor.SortDirection.Descending:
 					return data.OrderByDescending(Expression, Comparer);
-				case VXL.D:
+				case Pelvedor.SortDirection.Ascending:
 				default:
 					return data.OrderBy(Expression, Comparer);
 			}
@@ -74,14 +74,14 @@ namespace A
 		/// </summary>
 		internal IOrderedEnumerable<T0> D(IOrderedEnumerable<T0> data, bool thenBy = true)
 		{
-			Requires.NotNull("data", data);
+			Pelvedor.Arg.NotNull("data", data);
 			if (thenBy)
 			{
 				switch (Direction)
 				{
-					case VXL.C:
+					case Pelvedor.SortDirection.Descending:
 						return data.ThenByDescending(Expression, Comparer);
-					case VXL.D:
+					case Pelvedor.SortDirection.Ascending:
 						return data.ThenBy(Expression, Comparer);
 				}
 			}

@@ -16,7 +16,7 @@ namespace A
 		internal Func<TEntity, object> Expression{ get; private set; }
 
 		// Direction for this order.
-		internal BDB Direction { get; private set; }
+		internal Pelvedor.SortDirection Direction { get; private set; }
 
 
 		/// Empty constructor.
@@ -28,7 +28,7 @@ namespace A
 		/// Propertie constructor. The passed lambda is expected to return a property of the involved entity.
 		/// </summary>
 		/// <param name="expression"></param>
-		public SEB(Func<TEntity, object> expression) : this(BDB.A, expression)
+		public SEB(Func<TEntity, object> expression) : this(Pelvedor.SortDirection.Ascending, expression)
 		{ 
 		}
 
@@ -37,11 +37,11 @@ namespace A
 		/// </summary>
 		/// <param name="direction"></param>
 		/// <param name="expression"></param>
-    public SEB(BDB direction, Func<TEntity, object> expression) : this()
+    public SEB(Pelvedor.SortDirection direction, Func<TEntity, object> expression) : this()
 		{
       // The expression is required. The single-argument constructor defaults the direction to
-      // BDB.A.
-      THB.A(VQB.A(35616), expression);
+      // Pelvedor.SortDirection.Ascending.
+      Pelvedor.Arg.NotNull(VQB.A(35616), expression);
 			this.Direction = direction;
       this.Expression = expression;
 		}
@@ -53,14 +53,14 @@ namespace A
 		/// <param name="target"></param>
 		internal IOrderedEnumerable<TEntity> A(IEnumerable<TEntity> target)
     {
-			THB.A(VQB.A(35490), target);
+			Pelvedor.Arg.NotNull(VQB.A(35490), target);
 			switch (this.Direction)
 			{
-				case BDB.A:
+				case Pelvedor.SortDirection.Ascending:
 					return Enumerable.OrderBy(target, Expression);
-				case BDB.B:
+				case Pelvedor.SortDirection.Descending:
 					return Enumerable.OrderByDescending(target, Expression);
-				// Any direction other than BDB.B sorts ascending.
+				// Any direction other than Pelvedor.SortDirection.Descending sorts ascending.
 				default:
           return Enumerable.OrderBy(target, Expression);
 			}
@@ -73,16 +73,16 @@ namespace A
     /// <param name="thenBy"></param>
     internal IOrderedEnumerable<TEntity> A(IOrderedEnumerable<TEntity> target, bool thenBy = true)
 		{
-			THB.A(VQB.A(35490), target);
+			Pelvedor.Arg.NotNull(VQB.A(35490), target);
 			// When thenBy is false, or the direction is neither A nor B, the existing ordering is
 			// dropped and this clause becomes the primary sort key.
 			if (thenBy)
 			{
 				switch (this.Direction)
 				{
-					case BDB.A:
+					case Pelvedor.SortDirection.Ascending:
 						return Enumerable.ThenBy(target, Expression);
-					case BDB.B:
+					case Pelvedor.SortDirection.Descending:
 						return Enumerable.ThenByDescending(target, Expression);
 				}
 			}

@@ -24,21 +24,21 @@ namespace A // Pelvedor
         private IComparer<object> comparer = null;
 
         /// <summary>
-        /// Enum for <see cref="TFT.J"/> or <see cref="TFT.G"/>
+        /// Enum for <see cref="Pelvedor.SortDirection.Descending"/> or <see cref="Pelvedor.SortDirection.Ascending"/>
         /// </summary>
-        private TFT direction;
+        private Pelvedor.SortDirection direction;
 
         private SortCriterion()
         {
         }
         /// <summary>
-        /// The single-argument form sorts in TFT.G direction.
+        /// The single-argument form sorts in Pelvedor.SortDirection.Ascending direction.
         /// </summary>
         public SortCriterion(Func<T0, object> expression)
-            : this(TFT.G, expression)
+            : this(Pelvedor.SortDirection.Ascending, expression)
         {
         }
-        public SortCriterion(TFT direction, Func<T0, object> expression)
+        public SortCriterion(Pelvedor.SortDirection direction, Func<T0, object> expression)
             : this(direction, expression, null)
         {
         }
@@ -46,7 +46,7 @@ namespace A // Pelvedor
         /// A null comparer makes OrderBy and ThenBy fall back to the default comparer for the key
         /// objects. The keys must then be mutually comparable, or sorting throws at enumeration.
         /// </summary>
-        public SortCriterion(TFT direction, Func<T0, object> expression, IComparer<object> comparer)
+        public SortCriterion(Pelvedor.SortDirection direction, Func<T0, object> expression, IComparer<object> comparer)
             : this()
         {
             // Checks the expression argument before anything is stored, so no criterion is built
@@ -90,7 +90,7 @@ namespace A // Pelvedor
         /// <summary>
         /// Enum for Direction (DESC or ASC)
         /// </summary>
-        internal TFT Direction
+        internal Pelvedor.SortDirection Direction
         {
             get
             {
@@ -113,9 +113,9 @@ namespace A // Pelvedor
             LST.G(BWU.J(121150), source) ;
 
 
-            // Only TFT.J sorts descending. Any other value, including unnamed enum values, sorts
+            // Only Pelvedor.SortDirection.Descending sorts descending. Any other value, including unnamed enum values, sorts
             // ascending.
-            if (this.Direction == TFT.J)
+            if (this.Direction == Pelvedor.SortDirection.Descending)
             {
                 return source.OrderByDescending(Expression, Comparer);
             }
@@ -132,17 +132,17 @@ namespace A // Pelvedor
             // Checks source before the lazy ordering is built.
             LST.G(BWU.J(121150), source) ;
 
-            // With thenBy, this criterion becomes a secondary key under the existing order. A TFT
+            // With thenBy, this criterion becomes a secondary key under the existing order. A Pelvedor.SortDirection
             // value other than J or G falls through to the full re-sort below.
             if (thenBy)
             {
                 switch (this.Direction)
                 {
-                    case TFT.J:
+                    case Pelvedor.SortDirection.Descending:
                         return
                             source.ThenByDescending(this.Expression, this.Comparer);
 
-                    case TFT.G:
+                    case Pelvedor.SortDirection.Ascending:
                         return
                             source.ThenBy(this.Expression, this.Comparer);
                 }

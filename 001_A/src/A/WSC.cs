@@ -27,7 +27,7 @@ namespace A {
         /// <summary>
         /// Sorting direction of result.
         /// </summary>
-        internal UOC Direction {
+        internal Pelvedor.SortDirection Direction {
             get { return this.direction; }
             private set { this.direction = value; }
         }
@@ -35,7 +35,7 @@ namespace A {
 
         private Func<T0, object> expression;
         private System.Collections.Generic.IComparer<object> comparer;
-        private UOC direction;
+        private Pelvedor.SortDirection direction;
         /// <summary>
         /// Empty ctor, useless without a key parser.
         /// </summary>
@@ -44,20 +44,20 @@ namespace A {
         /// Default ctor.
         /// </summary>
         /// <param name="expression">Key mapping expression to get data value from entity.</param>
-        public WSC(Func<T0, object> expression) : this(UOC.Z, expression) { }
+        public WSC(Func<T0, object> expression) : this(Pelvedor.SortDirection.Ascending, expression) { }
         /// <summary>
         /// Ctor with known direction preference.
         /// </summary>
         /// <param name="direction">Direction.</param>
         /// <param name="expression">Key mapping Expression to get data value from entity.</param>
-        public WSC(UOC direction, Func<T0, object> expression) : this(direction, expression, null) { }
+        public WSC(Pelvedor.SortDirection direction, Func<T0, object> expression) : this(direction, expression, null) { }
         /// <summary>
         /// Ctor with known direction preference and comparer.
         /// </summary>
         /// <param name="direction">Direction.</param>
         /// <param name="expression">Key mapping Expression to get data value from entity.</param>
         /// <param name="comparer">Comparer for the keys.</param>
-        public WSC(UOC direction, Func<T0, object> expression, System.Collections.Generic.IComparer<object> comparer):this() {
+        public WSC(Pelvedor.SortDirection direction, Func<T0, object> expression, System.Collections.Generic.IComparer<object> comparer):this() {
             // Only the key expression is required. A null comparer makes Enumerable use
             // Comparer<object>.Default.
             IAC.Z(MGB.Q(120856), expression);
@@ -72,11 +72,11 @@ namespace A {
         internal System.Linq.IOrderedEnumerable<T0> N(System.Collections.Generic.IEnumerable<T0> source) {
             IAC.Z(MGB.Q(120705), source);
             switch (Direction) {
-                // Any value other than UOC.Q sorts ascending.
+                // Any value other than Pelvedor.SortDirection.Descending sorts ascending.
                 default:
-                case UOC.Z:
+                case Pelvedor.SortDirection.Ascending:
                     return System.Linq.Enumerable.OrderBy(source, Expression,this.Comparer);
-                case UOC.Q:
+                case Pelvedor.SortDirection.Descending:
                     return System.Linq.Enumerable.OrderByDescending(source, Expression, this.Comparer);
             }
         }
@@ -89,9 +89,9 @@ namespace A {
             // ordering and starts a new primary sort.
             if (thenBy)
                 switch (Direction) {
-                    case UOC.Q:
+                    case Pelvedor.SortDirection.Descending:
                         return System.Linq.Enumerable.ThenByDescending(source, Expression,this.Comparer);
-                    case UOC.Z:
+                    case Pelvedor.SortDirection.Ascending:
                         return System.Linq.Enumerable.ThenBy(source, Expression,this.Comparer);
                 }
             return N((System.Collections.Generic.IEnumerable<T0>)source);

@@ -1,4 +1,5 @@
 using System;
+using Pelvedor.DataModel;
 using System.Data;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
@@ -10,15 +11,15 @@ namespace A
 	/// </summary>
 	internal interface WZA
 	{
-		void H(DataSet H, BJH Y, bool V = true);
-		DataSet Y(BJH H, JToken Y);
-		DataSet V(BJH H, string Y);
-		DataSet Q(BJH H, XDocument Y);
-		void U(BJH H);
-		DataSet R(BJH H);
-		DataSet R(BJH H, bool Y);
-		DateTime I(BJH H);
-		string N(BJH H);
-		bool D(BJH H);
+		void H(DataSet H, AMWebservice Y, bool V = true);
+		DataSet Y(AMWebservice H, JToken Y);
+		DataSet V(AMWebservice H, string Y);
+		DataSet Q(AMWebservice H, XDocument Y);
+		void U(AMWebservice H);
+		DataSet R(AMWebservice H);
+		DataSet R(AMWebservice H, bool Y);
+		DateTime I(AMWebservice H);
+		string N(AMWebservice H);
+		bool D(AMWebservice H);
 	}
 }
