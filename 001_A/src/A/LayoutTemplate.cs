@@ -5,8 +5,8 @@ namespace A
 	class LayoutTemplate
 	{
 		protected string layoutName;
-		private KLI layout;
-		private Action<KLI> onBindLayout;
+		private Pelvedor.LayoutTemplate layout;
+		private Action<Pelvedor.LayoutTemplate> onBindLayout;
 
 		private Action cleanUp;
 
@@ -20,7 +20,7 @@ namespace A
 			
 		}
 		
-		public KLI Layout {
+		public Pelvedor.LayoutTemplate Layout {
 			get {
 				return layout;
 			}
@@ -29,7 +29,7 @@ namespace A
 			}
 		}
 		
-		public Action<KLI> OnBindLayout {
+		public Action<Pelvedor.LayoutTemplate> OnBindLayout {
 			get {
 				return onBindLayout;
 			}
@@ -51,11 +51,11 @@ namespace A
 		/// The layout is built once on the first call and reused after that, with binding run again
 		/// on every call. A different obj or style later has no effect.
 		/// </summary>
-		public KLI GetLayout (object obj, Pelvedor.Style style)
+		public Pelvedor.LayoutTemplate GetLayout (object obj, Pelvedor.Style style)
 		{
 			if (Layout == null) {
-				var layoutSpecification = KLI.GU (layoutName);
-				Layout = FQ.IU (layoutSpecification, obj as Android.Views.View, style, null);
+				var layoutSpecification = Pelvedor.LayoutTemplate.LoadFromFile (layoutName);
+				Layout = Pelvedor.LayoutManager.BuildView (layoutSpecification, obj as Android.Views.View, style, null);
 			}
 			BindLayout ();
 			return Layout;

@@ -7,13 +7,13 @@ using System;
 namespace A
 {
 	/// <summary>
-	/// Snapshot of connectivity passed to subscribers; type defaults to FJE.I.
+	/// Snapshot of connectivity passed to subscribers; type defaults to NetworkType.Unknown.
 	/// </summary>
 	internal sealed class QJE : EventArgs
 	{
 		private bool isOnline;
 
-		private FJE type;
+		private NetworkType type;
 
 		public bool IsOnline
 		{
@@ -27,7 +27,7 @@ namespace A
 			}
 		}
 
-		public FJE Type
+		public NetworkType Type
 		{
 			get
 			{
@@ -39,7 +39,7 @@ namespace A
 			}
 		}
 
-		public QJE(bool isOnline, FJE type = FJE.I)
+		public QJE(bool isOnline, NetworkType type = NetworkType.Unknown)
 		{
 			this.IsOnline = isOnline;
 			this.Type = type;
@@ -53,7 +53,7 @@ namespace A
 	{
 		private static bool isOnline;
 
-		private static FJE type;
+		private static NetworkType type;
 
 		internal static bool IsOnline
 		{
@@ -67,7 +67,7 @@ namespace A
 			}
 		}
 
-		internal static FJE Type
+		internal static NetworkType Type
 		{
 			get
 			{
@@ -103,19 +103,19 @@ namespace A
 		}
 
 		/// <summary>
-		/// Re-reads the active network. Mobile variants map to FJE.O, Wifi, Wimax and Ethernet to
-		/// FJE.H, and anything else to FJE.I.
+		/// Re-reads the active network. Mobile variants map to NetworkType.MobileCarrier, Wifi, Wimax and Ethernet to
+		/// NetworkType.WiFi, and anything else to NetworkType.Unknown.
 		/// </summary>
 		internal static void D()
 		{
 			try
 			{
 				NetworkInfo networkInfo = UJE.ActiveNetwork;
-				// When Q holds, the device is treated as offline with type FJE.I.
-				if (networkInfo.Q())
+				// When the network info is disposed, the device is treated as offline with type NetworkType.Unknown.
+				if (networkInfo.IsDisposed())
 				{
 					UJE.IsOnline = false;
-					UJE.Type = FJE.I;
+					UJE.Type = NetworkType.Unknown;
 				}
 				else
 				{
@@ -128,15 +128,15 @@ namespace A
 					case ConnectivityType.MobileSupl:
 					case ConnectivityType.MobileDun:
 					case ConnectivityType.MobileHipri:
-						UJE.Type = FJE.O;
+						UJE.Type = NetworkType.MobileCarrier;
 						break;
 					case ConnectivityType.Wifi:
 					case ConnectivityType.Wimax:
 					case ConnectivityType.Ethernet:
-						UJE.Type = FJE.H;
+						UJE.Type = NetworkType.WiFi;
 						break;
 					default:
-						UJE.Type = FJE.I;
+						UJE.Type = NetworkType.Unknown;
 						break;
 					}
 				}

@@ -37,7 +37,7 @@ namespace A
 							dateTime = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime3.Value.Hour, dateTime3.Value.Minute, dateTime3.Value.Second, DateTimeKind.Utc);
 						}
 					}
-					DateTime? nullable2 = UGG.R(content, out endHasTime);
+					DateTime? nullable2 = Pelvedor.EVHelper.EndDate(content, out endHasTime);
 					if (nullable2 != null)
 					{
 						dateTime2 = nullable2.Value;
@@ -47,11 +47,11 @@ namespace A
 						StringBuilder stringBuilder = new StringBuilder();
 						if (hasOpeningTime)
 						{
-							stringBuilder.Append(NCI.BJ(dateTime));
+							stringBuilder.Append(Pelvedor.DataExtensions.FormatDateNormal(dateTime));
 						}
 						else
 						{
-							stringBuilder.Append(NCI.Q(dateTime));
+							stringBuilder.Append(Pelvedor.DataExtensions.FormatDatumNormaalWithoutTime(dateTime));
 						}
 						if (dateTime2.Date != DateTime.MinValue)
 						{
@@ -61,18 +61,18 @@ namespace A
 							{
 								if (endHasTime)
 								{
-									stringBuilder.Append(UXG.I(464565) + NCI.H(dateTime2));
+									stringBuilder.Append(UXG.I(464565) + Pelvedor.DataExtensions.FormatTijd(dateTime2));
 								}
 							}
 							else
 							{
 								if (endHasTime)
 								{
-									stringBuilder.Append(UXG.I(464565) + NCI.BJ(dateTime2));
+									stringBuilder.Append(UXG.I(464565) + Pelvedor.DataExtensions.FormatDateNormal(dateTime2));
 								}
 								else
 								{
-									stringBuilder.Append(UXG.I(464565) + NCI.Q(dateTime2));
+									stringBuilder.Append(UXG.I(464565) + Pelvedor.DataExtensions.FormatDatumNormaalWithoutTime(dateTime2));
 								}
 							}
 						}
