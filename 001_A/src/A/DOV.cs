@@ -10,7 +10,7 @@ namespace A{
   /// <summary>
   /// Allowed can be read and written by callers.
   /// </summary>
-  [PB(AllMembers= true)]
+  [Pelvedor.Preserve(AllMembers = true)]
   internal interface DOV {
     Boolean Allowed { get; set;}
 

@@ -15,7 +15,7 @@ namespace A
 
         void FRJ();
         void SRJ();
-        void ERJ( XMJ V );
+        void ERJ( Pelvedor.Services.ShakeInfo V );
 
         bool Allowed { get; set; }
 
@@ -27,10 +27,10 @@ namespace A
         /// Subscribers receive the whole sequence in one call; LRJ gives the current list on
         /// demand.
         /// </summary>
-        event Action< IEnumerable< XMJ > > EXD;
-        event Action< XMJ > HXD;
+        event Action< IEnumerable< Pelvedor.Services.ShakeInfo > > EXD;
+        event Action< Pelvedor.Services.ShakeInfo > HXD;
 
-        List< XMJ > LRJ { get; }
+        List< Pelvedor.Services.ShakeInfo > LRJ { get; }
     }
 
     /// <summary>
