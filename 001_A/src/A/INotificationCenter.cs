@@ -3,12 +3,12 @@ using System.Collections.Generic;
 
 namespace A
 {
-	[YGJ(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface INotificationCenter
 	{
 		void RegisterView(XGT view);
 
-		void RegisterItem(RET item);
+		void RegisterItem(Pelvedor.PropertyBag item);
 
 		void Start();
 
@@ -17,7 +17,7 @@ namespace A
 		/// <summary>
 		/// Marks one notification as read.
 		/// </summary>
-		void MarkAsRead(PGU notification);
+		void MarkAsRead(Pelvedor.Services.ShakeInfo notification);
 
 		bool Allowed { get; set; }
 
@@ -25,15 +25,15 @@ namespace A
 
 		void Clear();
 
-		List<PGU> Notifications { get; }
+		List<Pelvedor.Services.ShakeInfo> Notifications { get; }
 
 		event Action Changed;
 
 		/// <summary>
 		/// Receives the new batch of notifications; Opened fires for one notification.
 		/// </summary>
-		event Action<IEnumerable<PGU>> Received;
+		event Action<IEnumerable<Pelvedor.Services.ShakeInfo>> Received;
 
-		event Action<PGU> Opened;
+		event Action<Pelvedor.Services.ShakeInfo> Opened;
 	}
 }

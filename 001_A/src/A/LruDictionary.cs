@@ -16,7 +16,7 @@ namespace A
 		ICollection<KeyValuePair<TKey, TValue>> collection;
 		int capacity;
 		object sync = new object();
-		JSJ<TKey> usage = new JSJ<TKey>();
+		Pelvedor.Collections.LruQueue<TKey> usage = new Pelvedor.Collections.LruQueue<TKey>();
 
 		public LruDictionary(int capacity)
 		{
@@ -79,7 +79,7 @@ namespace A
 				}
 
 				var removed = items.Remove(key);
-				usage.U(key);
+				usage.Remove(key);
 				return removed;
 			}
 		}
@@ -108,8 +108,8 @@ namespace A
 					var value = items[key];
 					// Removing and re-adding the key moves it to the newest end of the usage
 					// order.
-					usage.U(key);
-					usage.T(key);
+					usage.Remove(key);
+					usage.Add(key);
 					return value;
 				}
 			}
@@ -118,15 +118,15 @@ namespace A
 				lock (sync)
 				{
 					items[key] = value;
-					usage.U(key);
-					usage.T(key);
+					usage.Remove(key);
+					usage.Add(key);
 
 					// Only one entry can be over the limit after a single set, so evicting the
 					// oldest one is enough. The evicted value is disposed.
 					if (items.Count > capacity)
 					{
-						Remove(usage.U);
-						usage.T();
+						Remove(usage.Oldest);
+						usage.RemoveOldest();
 					}
 				}
 			}
@@ -152,7 +152,7 @@ namespace A
 					items.Values.All(DisposeValue);
 
 				items.Clear();
-				usage.ajo();
+				usage.Clear();
 			}
 		}
 
@@ -168,8 +168,8 @@ namespace A
 			{
 				// Stops early once no oldest key remains, so a count larger than Count empties the
 				// cache without throwing.
-				while (--count >= 0 && usage.U != null)
-					Remove(usage.U);
+				while (--count >= 0 && usage.Oldest != null)
+					Remove(usage.Oldest);
 			}
 		}
 
@@ -200,7 +200,7 @@ namespace A
 				var removed = collection.Remove(item);
 				if (removed)
 				{
-					usage.U(item.Key);
+					usage.Remove(item.Key);
 
 					var disposable = (object)item.Value as IDisposable;
 					if (disposable != null)
@@ -226,7 +226,7 @@ namespace A
 
 		public TKey OldestKey
 		{
-			get { return usage.U; }
+			get { return usage.Oldest; }
 		}
 
 		public TValue OldestValue
@@ -238,7 +238,7 @@ namespace A
 		internal void RefreshUsage()
 		{
 			lock (sync)
-				usage.U();
+				usage.RequeueOldest();
 		}
 
 		static bool DisposeValue(TValue value)
