@@ -11,21 +11,21 @@ namespace A {
   /// Most members come as a blocking and a Task-returning pair with the same parameters.
   /// </summary>
   internal interface AOV {
-    WOV J(string I,string V);
+    Pelvedor.Services.ApplicationUserAccountChangePasswordResult J(string I,string V);
     Task<bool> O(string I);
-    Task<WOV> O(string I,string V);
-    bool Q(TT.AuthorizationLevel I);
+    Task<Pelvedor.Services.ApplicationUserAccountChangePasswordResult> O(string I,string V);
+    bool Q(Pelvedor.Environment.AuthorizationLevel I);
     /// <summary>
     /// V defaults to true and G to "application" in both the blocking and async forms.
     /// </summary>
-    bool Y(TT.AuthorizationLevel I,bool V= true,string G= "application");
-    Task<bool> H(TT.AuthorizationLevel I,bool V= true,string G= "application");
-    TT.KB R(string I,string V);
-    Task<TT.KB> U(string I,string V);
-    TT.KB BI(Pelvedor.Services.ApplicationUserAccountLoginProvider I,CMI V);
-    Task<TT.KB> SI(Pelvedor.Services.ApplicationUserAccountLoginProvider I,CMI V);
-    TT.KB Z();
-    Task<TT.KB> N();
+    bool Y(Pelvedor.Environment.AuthorizationLevel I,bool V= true,string G= "application");
+    Task<bool> H(Pelvedor.Environment.AuthorizationLevel I,bool V= true,string G= "application");
+    Pelvedor.Environment.LoginResult R(string I,string V);
+    Task<Pelvedor.Environment.LoginResult> U(string I,string V);
+    Pelvedor.Environment.LoginResult BI(Pelvedor.Services.ApplicationUserAccountLoginProvider I,CMI V);
+    Task<Pelvedor.Environment.LoginResult> SI(Pelvedor.Services.ApplicationUserAccountLoginProvider I,CMI V);
+    Pelvedor.Environment.LoginResult Z();
+    Task<Pelvedor.Environment.LoginResult> N();
     bool X(string I);
     Task<bool> C(string I);
     bool D(string I,string V,string G,string T,Action<int,string,string> J);

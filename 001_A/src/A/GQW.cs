@@ -19,24 +19,24 @@ namespace A
         /// Most operations come in pairs, a blocking one and an Async one that returns a Task of
         /// the same result.
         /// </summary>
-        XSW CheckCredentials(string userName, string password);
+        Pelvedor.Services.ApplicationUserAccountChangePasswordResult CheckCredentials(string userName, string password);
         Task <bool> IsRegisteredAsync(string userName);
-        Task <XSW> CheckCredentialsAsync(string userName, string password);
-        bool HasAuthorizationLevel(ZJ.AuthorizationLevel level);
+        Task <Pelvedor.Services.ApplicationUserAccountChangePasswordResult> CheckCredentialsAsync(string userName, string password);
+        bool HasAuthorizationLevel(Pelvedor.Environment.AuthorizationLevel level);
         /// <summary>
         /// prompt is true by default. Pass false to check the level without prompting.
         /// </summary>
-        bool RequireAuthorizationLevel(ZJ.AuthorizationLevel level, bool prompt = true);
-        Task <bool> RequireAuthorizationLevelAsync(ZJ.AuthorizationLevel level, bool prompt = true);
-        ZJ.U Login(string userName, string password);
-        Task <ZJ.U> LoginAsync(string userName, string password);
+        bool RequireAuthorizationLevel(Pelvedor.Environment.AuthorizationLevel level, bool prompt = true);
+        Task <bool> RequireAuthorizationLevelAsync(Pelvedor.Environment.AuthorizationLevel level, bool prompt = true);
+        Pelvedor.Environment.LoginResult Login(string userName, string password);
+        Task <Pelvedor.Environment.LoginResult> LoginAsync(string userName, string password);
         /// <summary>
         /// Logs in through an external provider with the given MOL account.
         /// </summary>
-        ZJ.U LoginWithProvider(ApplicationUserAccountLoginProvider provider, MOL account);
-        Task <ZJ.U> LoginWithProviderAsync(ApplicationUserAccountLoginProvider provider, MOL account);
-        ZJ.U RestoreSession();
-        Task <ZJ.U> RestoreSessionAsync();
+        Pelvedor.Environment.LoginResult LoginWithProvider(ApplicationUserAccountLoginProvider provider, MOL account);
+        Task <Pelvedor.Environment.LoginResult> LoginWithProviderAsync(ApplicationUserAccountLoginProvider provider, MOL account);
+        Pelvedor.Environment.LoginResult RestoreSession();
+        Task <Pelvedor.Environment.LoginResult> RestoreSessionAsync();
         bool ResetPassword(string email);
         Task <bool> ResetPasswordAsync(string email);
         /// <summary>

@@ -15,35 +15,35 @@ namespace A
             get;
         }
 
-        IRB FindAccount(string userName, string value);
+        Pelvedor.Services.ApplicationUserAccountChangePasswordResult FindAccount(string userName, string value);
 
         Task<bool> AccountExistsAsync(string userName);
 
-        Task<IRB> FindAccountAsync(string userName, string value);
+        Task<Pelvedor.Services.ApplicationUserAccountChangePasswordResult> FindAccountAsync(string userName, string value);
 
-        bool HasAuthorization(CP.AuthorizationLevel level);
+        bool HasAuthorization(Pelvedor.Environment.AuthorizationLevel level);
 
         /// <summary>
         /// The interactive flag defaults to true when omitted.
         /// </summary>
-        bool RequireAuthorization(CP.AuthorizationLevel level, bool interactive = true);
+        bool RequireAuthorization(Pelvedor.Environment.AuthorizationLevel level, bool interactive = true);
 
-        Task<bool> RequireAuthorizationAsync(CP.AuthorizationLevel level, bool interactive = true);
+        Task<bool> RequireAuthorizationAsync(Pelvedor.Environment.AuthorizationLevel level, bool interactive = true);
 
         /// <summary>
-        /// Username and password login, returning a CP.u value.
+        /// Username and password login, returning a Pelvedor.Environment.LoginResult value.
         /// </summary>
-        CP.u Login(string userName, string password);
+        Pelvedor.Environment.LoginResult Login(string userName, string password);
 
-        Task<CP.u> LoginAsync(string userName, string password);
+        Task<Pelvedor.Environment.LoginResult> LoginAsync(string userName, string password);
 
-        CP.u LoginWithProvider(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, Pelvedor.ApplicationItem state);
+        Pelvedor.Environment.LoginResult LoginWithProvider(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, Pelvedor.ApplicationItem state);
 
-        Task<CP.u> LoginWithProviderAsync(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, Pelvedor.ApplicationItem state);
+        Task<Pelvedor.Environment.LoginResult> LoginWithProviderAsync(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, Pelvedor.ApplicationItem state);
 
-        CP.u LoginAsGuest();
+        Pelvedor.Environment.LoginResult LoginAsGuest();
 
-        Task<CP.u> LoginAsGuestAsync();
+        Task<Pelvedor.Environment.LoginResult> LoginAsGuestAsync();
 
         bool VerifyIdentifier(string identifier);
 

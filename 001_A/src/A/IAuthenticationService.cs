@@ -26,11 +26,11 @@ namespace A
 
 			ReadOnlyCollection<ApplicationUserAccountLoginProvider> LoginProviders { get; }
 
-			SZJ Login(string userName, string password);
+			Pelvedor.Services.ApplicationUserAccountChangePasswordResult Login(string userName, string password);
 
 			Task<bool> LoginAsync(string token);
 
-			Task<SZJ> LoginAsync(string userName, string password);
+			Task<Pelvedor.Services.ApplicationUserAccountChangePasswordResult> LoginAsync(string userName, string password);
 
 			bool IsAuthorized(Pelvedor.Environment.AuthorizationLevel level);
 
@@ -42,17 +42,17 @@ namespace A
 
 			Task<bool> AuthorizeAsync(Pelvedor.Environment.AuthorizationLevel level, bool showLogin = true, string scope = "application");
 
-			XN.WU Register(string userName, string password);
+			Pelvedor.Environment.LoginResult Register(string userName, string password);
 
-			Task<XN.WU> RegisterAsync(string userName, string password);
+			Task<Pelvedor.Environment.LoginResult> RegisterAsync(string userName, string password);
 
-			XN.WU LoginWithProvider(ApplicationUserAccountLoginProvider provider, ApplicationItem view);
+			Pelvedor.Environment.LoginResult LoginWithProvider(ApplicationUserAccountLoginProvider provider, ApplicationItem view);
 
-			Task<XN.WU> LoginWithProviderAsync(ApplicationUserAccountLoginProvider provider, ApplicationItem view);
+			Task<Pelvedor.Environment.LoginResult> LoginWithProviderAsync(ApplicationUserAccountLoginProvider provider, ApplicationItem view);
 
-			XN.WU Logout();
+			Pelvedor.Environment.LoginResult Logout();
 
-			Task<XN.WU> LogoutAsync();
+			Task<Pelvedor.Environment.LoginResult> LogoutAsync();
 
 			bool ResetPassword(string email);
 

@@ -23,28 +23,28 @@ namespace A
 			/// <summary>
 			/// Compression is on by default.
 			/// </summary>
-			void Save(System.Data.DataSet data, QRJ request, bool compress = true);
+			void Save(System.Data.DataSet data, AMWebservice request, bool compress = true);
 
-			System.Data.DataSet FromJson(QRJ request, Newtonsoft.Json.Linq.JToken json);
+			System.Data.DataSet FromJson(AMWebservice request, Newtonsoft.Json.Linq.JToken json);
 			
-      System.Data.DataSet FromText(QRJ request, string text);
+      System.Data.DataSet FromText(AMWebservice request, string text);
 
-      System.Data.DataSet FromXml(QRJ request, XDocument document);
+      System.Data.DataSet FromXml(AMWebservice request, XDocument document);
 
-			void Delete(QRJ request);
+			void Delete(AMWebservice request);
 
-			System.Data.DataSet Load(QRJ request);
+			System.Data.DataSet Load(AMWebservice request);
 
 			/// <summary>
 			/// Pass ignoreExpiry as true to return stale data as well.
 			/// </summary>
-			System.Data.DataSet Load(QRJ request, bool ignoreExpiry);
+			System.Data.DataSet Load(AMWebservice request, bool ignoreExpiry);
 
-			DateTime GetLastModified(QRJ request);
+			DateTime GetLastModified(AMWebservice request);
 
-			string GetFilePath(QRJ request);
+			string GetFilePath(AMWebservice request);
 
-			bool Exists(QRJ request);
+			bool Exists(AMWebservice request);
 		} 
 	#endregion
 }

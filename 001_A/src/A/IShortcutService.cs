@@ -43,25 +43,25 @@ namespace A
 	{
 		CMSListContent SelectedShortcut { get; }
 		
-		event EventHandler<DBS> ShortcutSelected;
+		event EventHandler<CMSListContentItemChangedEventArgs> ShortcutSelected;
 		
-		List<CMSListContent> GetMainShortcuts(CNH shortcut, CMSListContent parent);
+		List<CMSListContent> GetMainShortcuts(AMForeignKey shortcut, CMSListContent parent);
 		BHS FindListById(Guid id);
-		List<KNH> GetListItems<T>(SHS<T> list) where T: AMObject;
-		JNH GetListInfo<T>(SHS<T> list) where T: AMObject;
+		List<Pelvedor.DataModel.AMDataField> GetListItems<T>(CMSList<T> list) where T: AMObject;
+		AMDataTable GetListInfo<T>(CMSList<T> list) where T: AMObject;
 		
 		object GetShortcutTagValue(string tag, CMSListContent shortcut);
 		
 		bool GetFavoritesViewVisibilityStatus(object r);
 		
 		/// <summary>
-		/// Each lookup has an untyped BHS overload and a generic SHS overload constrained to
+		/// Each lookup has an untyped BHS overload and a generic CMSList<T> overload constrained to
 		/// AMObject. Keep both overloads in step when changing one.
 		/// </summary>
-		ReadOnlyCollection<CNH> FindShortcutByListIds(BHS list);
-		ReadOnlyCollection<CNH> FindShortcutByListIds<T>(SHS<T> list) where T: AMObject;
-		ReadOnlyCollection<CNH> FindShortcutsInList(BHS list);
-		ReadOnlyCollection<CNH> FindShortcutsInList<T>(SHS<T> list) where T: AMObject;
+		ReadOnlyCollection<AMForeignKey> FindShortcutByListIds(BHS list);
+		ReadOnlyCollection<AMForeignKey> FindShortcutByListIds<T>(CMSList<T> list) where T: AMObject;
+		ReadOnlyCollection<AMForeignKey> FindShortcutsInList(BHS list);
+		ReadOnlyCollection<AMForeignKey> FindShortcutsInList<T>(CMSList<T> list) where T: AMObject;
 		void SetActiveList(BHS list);
 		/// <summary>
 		/// Expected to update SelectedShortcut, which is what ShortcutSelected subscribers observe.

@@ -6,7 +6,6 @@ using Pelvedor.Services;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using static A.AU;
 
 namespace A
 {
@@ -18,27 +17,27 @@ namespace A
 		ReadOnlyCollection<ApplicationUserAccountLoginProvider> Q {
 			get;
 		}
-		SCT X(string H, string T);
+		Pelvedor.Services.ApplicationUserAccountChangePasswordResult X(string H, string T);
 		Task<bool> G(string H);
 		/// <summary>
 		/// G is overloaded, and the two overloads return different task types.
 		/// </summary>
-		Task<SCT> G(string H, string T);
-		bool Y(AU.AuthorizationLevel H);
+		Task<Pelvedor.Services.ApplicationUserAccountChangePasswordResult> G(string H, string T);
+		bool Y(Pelvedor.Environment.AuthorizationLevel H);
 		/// <summary>
 		/// T defaults to true and O to "application"; V takes the same defaults.
 		/// </summary>
-		bool C(AU.AuthorizationLevel H, bool T = true, string O = "application");
-		Task<bool> V(AU.AuthorizationLevel H, bool T = true, string O = "application");
-		AU.EO J(string H, string T);
-		Task<AU.EO> R(string H, string T);
+		bool C(Pelvedor.Environment.AuthorizationLevel H, bool T = true, string O = "application");
+		Task<bool> V(Pelvedor.Environment.AuthorizationLevel H, bool T = true, string O = "application");
+		Pelvedor.Environment.LoginResult J(string H, string T);
+		Task<Pelvedor.Environment.LoginResult> R(string H, string T);
 		/// <summary>
 		/// OH and QH are the sync and async pair for a login provider.
 		/// </summary>
-		AU.EO OH(ApplicationUserAccountLoginProvider H, FAH T);
-		Task<AU.EO> QH(ApplicationUserAccountLoginProvider H, FAH T);
-		AU.EO N();
-		Task<AU.EO> Z();
+		Pelvedor.Environment.LoginResult OH(ApplicationUserAccountLoginProvider H, FAH T);
+		Task<Pelvedor.Environment.LoginResult> QH(ApplicationUserAccountLoginProvider H, FAH T);
+		Pelvedor.Environment.LoginResult N();
+		Task<Pelvedor.Environment.LoginResult> Z();
 		bool I(string H);
 		Task<bool> W(string H);
 		/// <summary>
