@@ -14,15 +14,15 @@ namespace A {
     void J(string I, Uri V, string G);
     bool O ();
     /// <summary>
-    /// Results come back through EventHandler&lt;WMI&gt;.
+    /// Results come back through EventHandler&lt;Pelvedor.CompletedEventArgs&gt;.
     /// </summary>
-    void W(BTI I, EventHandler<WMI> V);
-    void W(CMSListContent I, EventHandler<WMI> V);
-    void W(CMI I, EventHandler<WMI> V);
+    void W(BTI I, EventHandler<Pelvedor.CompletedEventArgs> V);
+    void W(CMSListContent I, EventHandler<Pelvedor.CompletedEventArgs> V);
+    void W(CMI I, EventHandler<Pelvedor.CompletedEventArgs> V);
     bool Q ();
-    void Y(BTI I, string V, EventHandler<WMI> G);
-    void Y(CMSListContent I, string V, EventHandler<WMI> G);
-    void Y(CMI I, string V, EventHandler<WMI> G);
+    void Y(BTI I, string V, EventHandler<Pelvedor.CompletedEventArgs> G);
+    void Y(CMSListContent I, string V, EventHandler<Pelvedor.CompletedEventArgs> G);
+    void Y(CMI I, string V, EventHandler<Pelvedor.CompletedEventArgs> G);
     String I { get;}
     Boolean V { get;}
     Boolean G { get;}

@@ -31,10 +31,10 @@ namespace A
         Pelvedor.Environment.LoginResult Login(string userName, string password);
         Task <Pelvedor.Environment.LoginResult> LoginAsync(string userName, string password);
         /// <summary>
-        /// Logs in through an external provider with the given MOL account.
+        /// Logs in through an external provider with the given Pelvedor.ApplicationItem account.
         /// </summary>
-        Pelvedor.Environment.LoginResult LoginWithProvider(ApplicationUserAccountLoginProvider provider, MOL account);
-        Task <Pelvedor.Environment.LoginResult> LoginWithProviderAsync(ApplicationUserAccountLoginProvider provider, MOL account);
+        Pelvedor.Environment.LoginResult LoginWithProvider(ApplicationUserAccountLoginProvider provider, Pelvedor.ApplicationItem account);
+        Task <Pelvedor.Environment.LoginResult> LoginWithProviderAsync(ApplicationUserAccountLoginProvider provider, Pelvedor.ApplicationItem account);
         Pelvedor.Environment.LoginResult RestoreSession();
         Task <Pelvedor.Environment.LoginResult> RestoreSessionAsync();
         bool ResetPassword(string email);

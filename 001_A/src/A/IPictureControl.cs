@@ -35,20 +35,20 @@ namespace A
         /// </summary>
         bool CanTakePicture();
         /// <summary>
-        /// The picture can target a list definition, a content or an MOL item. The result arrives
-        /// through completed as DSL.
+        /// The picture can target a list definition, a content or an Pelvedor.ApplicationItem item. The result arrives
+        /// through completed as Pelvedor.CompletedEventArgs.
         /// </summary>
-        void TakePicture(LGW listDefinition, EventHandler<DSL> completed);
-        void TakePicture(CMSListContent content, EventHandler<DSL> completed);
-        void TakePicture(MOL item, EventHandler<DSL> completed);
+        void TakePicture(LGW listDefinition, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void TakePicture(CMSListContent content, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void TakePicture(Pelvedor.ApplicationItem item, EventHandler<Pelvedor.CompletedEventArgs> completed);
         /// <summary>
         /// Check CanSelectPicture before calling SelectPicture. The selection overloads also take a
         /// field name.
         /// </summary>
         bool CanSelectPicture();
-        void SelectPicture(LGW listDefinition, string field, EventHandler<DSL> completed);
-        void SelectPicture(CMSListContent content, string field, EventHandler<DSL> completed);
-        void SelectPicture(MOL item, string field, EventHandler<DSL> completed);
+        void SelectPicture(LGW listDefinition, string field, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void SelectPicture(CMSListContent content, string field, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void SelectPicture(Pelvedor.ApplicationItem item, string field, EventHandler<Pelvedor.CompletedEventArgs> completed);
         /// <summary>
         /// Returns whether a picture was removed.
         /// </summary>

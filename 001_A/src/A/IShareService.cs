@@ -22,13 +22,13 @@ namespace A
         /// <summary>
         /// Post and Comment report their result through the completed handler.
         /// </summary>
-        void Post(PKR item, EventHandler<KHE> completed);
-        void Post(CMSListContent content, EventHandler<KHE> completed);
-        void Post(GKR context, EventHandler<KHE> completed);
+        void Post(PKR item, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Post(CMSListContent content, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Post(GKR context, EventHandler<Pelvedor.CompletedEventArgs> completed);
         bool CanComment();
-        void Comment(PKR item, string text, EventHandler<KHE> completed);
-        void Comment(CMSListContent content, string text, EventHandler<KHE> completed);
-        void Comment(GKR context, string text, EventHandler<KHE> completed);
+        void Comment(PKR item, string text, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Comment(CMSListContent content, string text, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Comment(GKR context, string text, EventHandler<Pelvedor.CompletedEventArgs> completed);
         bool IsAvailable();
     }
 }

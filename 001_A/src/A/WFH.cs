@@ -27,15 +27,15 @@ namespace A
 		void X(string H, Uri T, string O);
 		bool G();
 		/// <summary>
-		/// U and C each accept TUH, CMSListContent or FAH with a CAH handler.
+		/// U and C each accept TUH, CMSListContent or FAH with a Pelvedor.CompletedEventArgs handler.
 		/// </summary>
-		void U(TUH H, EventHandler<CAH> T);
-		void U(CMSListContent H, EventHandler<CAH> T);
-		void U(FAH H, EventHandler<CAH> T);
+		void U(TUH H, EventHandler<Pelvedor.CompletedEventArgs> T);
+		void U(CMSListContent H, EventHandler<Pelvedor.CompletedEventArgs> T);
+		void U(FAH H, EventHandler<Pelvedor.CompletedEventArgs> T);
 		bool Y();
-		void C(TUH H, string T, EventHandler<CAH> O);
-		void C(CMSListContent H, string T, EventHandler<CAH> O);
-		void C(FAH H, string T, EventHandler<CAH> O);
+		void C(TUH H, string T, EventHandler<Pelvedor.CompletedEventArgs> O);
+		void C(CMSListContent H, string T, EventHandler<Pelvedor.CompletedEventArgs> O);
+		void C(FAH H, string T, EventHandler<Pelvedor.CompletedEventArgs> O);
 		bool V();
 	}
 }
