@@ -14,32 +14,32 @@ namespace A
   {
     ReadOnlyCollection<ApplicationUserAccountLoginProvider> I { get; }
 
-    MQV V(string I, string V);
+    Pelvedor.Services.ApplicationUserAccountChangePasswordResult V(string I, string V);
 
     Task<bool> J(string I);
 
-    Task<MQV> J(string I, string V);
+    Task<Pelvedor.Services.ApplicationUserAccountChangePasswordResult> J(string I, string V);
 
-    bool R(VY.AuthorizationLevel I);
+    bool R(Pelvedor.Environment.AuthorizationLevel I);
 
     /// <summary>
     /// V defaults to true here and in G.
     /// </summary>
-    bool Y(VY.AuthorizationLevel I, bool V = true);
+    bool Y(Pelvedor.Environment.AuthorizationLevel I, bool V = true);
 
-    Task<bool> G(VY.AuthorizationLevel I, bool V = true);
+    Task<bool> G(Pelvedor.Environment.AuthorizationLevel I, bool V = true);
 
-    VY.O H(string I, string V);
+    Pelvedor.Environment.LoginResult H(string I, string V);
 
-    Task<VY.O> N(string I, string V);
+    Task<Pelvedor.Environment.LoginResult> N(string I, string V);
 
-    VY.O U(ApplicationUserAccountLoginProvider I, SEI V);
+    Pelvedor.Environment.LoginResult U(ApplicationUserAccountLoginProvider I, SEI V);
 
-    Task<VY.O> O(ApplicationUserAccountLoginProvider I, SEI V);
+    Task<Pelvedor.Environment.LoginResult> O(ApplicationUserAccountLoginProvider I, SEI V);
 
-    VY.O C();
+    Pelvedor.Environment.LoginResult C();
 
-    Task<VY.O> W();
+    Task<Pelvedor.Environment.LoginResult> W();
 
     bool Z(string I);
 

@@ -3,9 +3,9 @@ using Pelvedor;
 
 namespace A {
   internal interface NXI {
-    BXI ActiveAlbum { get;}
+    DWAlbum ActiveAlbum { get;}
 
-    GXI ActiveTrack { get;}
+    DWTrack ActiveTrack { get;}
 
     Pelvedor.AudioState OV { get;}
 
@@ -20,9 +20,9 @@ namespace A {
 
     bool TV { get;}
 
-    event Action<GXI> V;
+    event Action<DWTrack> V;
 
-    event Action<BXI> G;
+    event Action<DWAlbum> G;
 
     event EventHandler<Pelvedor.DurationChangedEventArgs> T;
 
@@ -31,11 +31,11 @@ namespace A {
     event EventHandler O;
     void YV();
     void HV();
-    void HV(GXI I);
+    void HV(DWTrack I);
     /// <summary>
     /// V defaults to 0.
     /// </summary>
-    void HV(BXI I,int V= 0);
+    void HV(DWAlbum I,int V= 0);
     void UV();
     void RV();
     void LV();

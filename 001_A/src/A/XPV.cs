@@ -6,7 +6,7 @@ namespace A
 
   /// <summary>
   /// Y has five overloads that add a string or Uri plus an optional string. H and U each take a
-  /// JBV, a list content or an SEI, with a YQI handler.
+  /// JBV, a list content or an SEI, with a Pelvedor.CompletedEventArgs handler.
   /// </summary>
   interface XPV
   {
@@ -30,19 +30,19 @@ namespace A
 
     bool G();
 
-    void H(JBV I, EventHandler<YQI> V);
+    void H(JBV I, EventHandler<Pelvedor.CompletedEventArgs> V);
 
-    void H(Pelvedor.CMSListContent I, EventHandler<YQI> V);
+    void H(Pelvedor.CMSListContent I, EventHandler<Pelvedor.CompletedEventArgs> V);
 
-    void H(SEI I, EventHandler<YQI> V);
+    void H(SEI I, EventHandler<Pelvedor.CompletedEventArgs> V);
 
     bool N();
 
-    void U(JBV I, string V, EventHandler<YQI> J);
+    void U(JBV I, string V, EventHandler<Pelvedor.CompletedEventArgs> J);
 
-    void U(Pelvedor.CMSListContent I, string V, EventHandler<YQI> J);
+    void U(Pelvedor.CMSListContent I, string V, EventHandler<Pelvedor.CompletedEventArgs> J);
 
-    void U(SEI I, string V, EventHandler<YQI> J);
+    void U(SEI I, string V, EventHandler<Pelvedor.CompletedEventArgs> J);
 
     bool O();
   }
