@@ -8,9 +8,7 @@ using Android.Locations;
 using Android.Widget;
 
 using Pelvedor;
-using Pelvedor.Data;
 using Pelvedor.DataModel;
-using Pelvedor.Dialogs;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -27,19 +25,19 @@ namespace A
 				/// <summary>
 				/// Raised when the current content changes.
 				/// </summary>
-				event EventHandler<GQJ> ContentChanged; 
-        List<CMSListContent> GetContents(EGJ list, CMSListContent parent);
+				event EventHandler<Pelvedor.Services.CMSListContentItemChangedEventArgs> ContentChanged; 
+        List<CMSListContent> GetContents(AMForeignKey list, CMSListContent parent);
 
         #region GetParentContent
         XND GetParentContent(Guid contentId); 
         #endregion
 
         #region List
-        List<OGJ> GetList<T>(NND<T> data) where T : AMObject; 
+        List<Pelvedor.DataModel.AMDataField> GetList<T>(CMSList<T> data) where T : AMObject; 
         #endregion
 
         #region Single
-        FGJ GetSingle<T>(NND<T> data) where T : AMObject; 
+        AMDataTable GetSingle<T>(CMSList<T> data) where T : AMObject; 
         #endregion
 
         #region GetValue string functions
@@ -56,16 +54,16 @@ namespace A
         /// </summary>
         bool IsEmpty(object value);
 
-        ReadOnlyCollection<EGJ> GetChildren(XND parent);
+        ReadOnlyCollection<AMForeignKey> GetChildren(XND parent);
 
         #region GetParentChilds
-        ReadOnlyCollection<EGJ> GetChildren<T>(NND<T> data) where T : AMObject; 
+        ReadOnlyCollection<AMForeignKey> GetChildren<T>(CMSList<T> data) where T : AMObject; 
         #endregion
 
-        ReadOnlyCollection<EGJ> GetPreviousSiblings(XND child);
+        ReadOnlyCollection<AMForeignKey> GetPreviousSiblings(XND child);
 
         #region GetPreviousSiblings
-        ReadOnlyCollection<EGJ> GetPreviousSiblings<T>(NND<T> data) where T : AMObject; 
+        ReadOnlyCollection<AMForeignKey> GetPreviousSiblings<T>(CMSList<T> data) where T : AMObject; 
         #endregion
 
         void SetCurrent(XND content);

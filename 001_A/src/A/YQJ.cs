@@ -14,24 +14,24 @@ namespace A
         DateTime NextUpdateCheck { get; set; }
         TimeSpan NextUpdateCheckInterval { get; set; }
 
-        event EventHandler< JQJ > Q;
-        event EventHandler< UQJ > Z;
+        event EventHandler< Pelvedor.Services.ApplicationChangedEventArgs > Q;
+        event EventHandler< Pelvedor.Services.ApplicationItemChangedEventArgs > Z;
 
         bool W( string V );
-        void VD( XQJ V );
+        void VD( Pelvedor.Services.ApplicationCacheType V );
         /// <summary>
         /// Overloads with a TimeSpan take an extra duration argument; the rest omit it.
         /// </summary>
-        void VD( XQJ V, TimeSpan D );
-        void VD( Pelvedor.ApplicationInfo V, XQJ D );
-        void VD( Pelvedor.ApplicationInfo V, XQJ D, TimeSpan J );
-        void VD( string V, XQJ D );
-        void VD( string V, XQJ D, TimeSpan J );
+        void VD( Pelvedor.Services.ApplicationCacheType V, TimeSpan D );
+        void VD( Pelvedor.ApplicationInfo V, Pelvedor.Services.ApplicationCacheType D );
+        void VD( Pelvedor.ApplicationInfo V, Pelvedor.Services.ApplicationCacheType D, TimeSpan J );
+        void VD( string V, Pelvedor.Services.ApplicationCacheType D );
+        void VD( string V, Pelvedor.Services.ApplicationCacheType D, TimeSpan J );
         void DD( string V );
 
-        long JD( XQJ V );
-        long JD( XQJ V, Pelvedor.ApplicationInfo D );
-        string UD( Pelvedor.ApplicationInfo V, XQJ D );
+        long JD( Pelvedor.Services.ApplicationCacheType V );
+        long JD( Pelvedor.Services.ApplicationCacheType V, Pelvedor.ApplicationInfo D );
+        string UD( Pelvedor.ApplicationInfo V, Pelvedor.Services.ApplicationCacheType D );
 
         void GD();
         void GD( bool V );
