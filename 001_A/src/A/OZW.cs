@@ -1,5 +1,5 @@
 using Pelvedor.Services;
-using RR;
+using static Pelvedor.Environment;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
@@ -9,21 +9,21 @@ namespace A {
 	/// </summary>
 	internal interface OZW {
 		ReadOnlyCollection<ApplicationUserAccountLoginProvider> J { get; }
-		MZW Q(string I, string W);
+		ApplicationUserAccountChangePasswordResult Q(string I, string W);
 		Task<Boolean> R(string I);
-		Task<MZW> R(string I, string W);
+		Task<ApplicationUserAccountChangePasswordResult> R(string I, string W);
 		Boolean Z(AuthorizationLevel I);
 		/// <summary>
 		/// By default W is true and V is "application".
 		/// </summary>
 		Boolean O(AuthorizationLevel I, Boolean W = true, string V = "application");
 		Task<Boolean> T(AuthorizationLevel I, Boolean W = true, string V = "application");
-		FV H(string I, string W);
-		Task<FV> N(string I, string W);
-		FV VE(ApplicationUserAccountLoginProvider I, FQE W);
-		Task<FV> JE(ApplicationUserAccountLoginProvider I, FQE W);
-		FV U();
-		Task<FV> X();
+		LoginResult H(string I, string W);
+		Task<LoginResult> N(string I, string W);
+		LoginResult VE(ApplicationUserAccountLoginProvider I, FQE W);
+		Task<LoginResult> JE(ApplicationUserAccountLoginProvider I, FQE W);
+		LoginResult U();
+		Task<LoginResult> X();
 		Boolean C(string I);
 		Task<bool> G(string I);
 		/// <summary>
