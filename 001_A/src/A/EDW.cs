@@ -16,16 +16,16 @@ namespace A
 	/// </summary>
 	internal interface EDW
 	{
-		event EventHandler<CRW> J;
+		event EventHandler<Pelvedor.Services.CMSListContentItemChangedEventArgs> J;
 		CMSListContent Q { get; }
-		List<CMSListContent> R(TJW I, CMSListContent W);
+		List<CMSListContent> R(Pelvedor.DataModel.AMForeignKey I, CMSListContent W);
 		VRE D(Guid I);
 		/// <summary>
 		/// The generic overloads accept only AMObject-derived load types, per the where clause.
 		/// </summary>
-		List<DJW> Z<I>(KRE<I> dataObjectLoad)
+		List<Pelvedor.DataModel.AMDataField> Z<I>(CMSList<I> dataObjectLoad)
 			where I : Pelvedor.DataModel.AMObject;
-		ZJW O<I>(KRE<I> dataObjectLoad)
+		Pelvedor.DataModel.AMDataTable O<I>(CMSList<I> dataObjectLoad)
 			where I : Pelvedor.DataModel.AMObject;
 		object H(string I, CMSListContent W);
 		bool T(object I);
@@ -33,11 +33,11 @@ namespace A
 		/// Each reader comes as a pair: one takes a list definition (VRE), the other a typed load
 		/// request.
 		/// </summary>
-		ReadOnlyCollection<TJW> N(VRE I);
-		ReadOnlyCollection<TJW> N<I>(KRE<I> dataObjectLoad)
+		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> N(VRE I);
+		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> N<I>(CMSList<I> dataObjectLoad)
 			where I : Pelvedor.DataModel.AMObject;
-		ReadOnlyCollection<TJW> U(VRE I);
-		ReadOnlyCollection<TJW> U<I>(KRE<I> dataObjectLoad)
+		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> U(VRE I);
+		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> U<I>(CMSList<I> dataObjectLoad)
 			where I : Pelvedor.DataModel.AMObject;
 		void X(VRE I);
 		void C(CMSListContent I);

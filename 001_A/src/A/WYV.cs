@@ -13,30 +13,30 @@ namespace A
   {
     CMSListContent I { get; }
 
-    event EventHandler<HGV> V;
+    event EventHandler<Pelvedor.Services.CMSListContentItemChangedEventArgs> V;
 
-    List<CMSListContent> J(ZQI I, CMSListContent V);
+    List<CMSListContent> J(AMForeignKey I, CMSListContent V);
 
     JBV R(Guid I);
 
     /// <summary>
     /// The type parameter must be an AMObject.
     /// </summary>
-    List<SQI> Y<I>(QEI<I> p0) where I : AMObject;
+    List<Pelvedor.DataModel.AMDataField> Y<I>(CMSList<I> p0) where I : AMObject;
 
-    AQI G<I>(QEI<I> p0) where I : AMObject;
+    AMDataTable G<I>(CMSList<I> p0) where I : AMObject;
 
     object H(string I, CMSListContent V);
 
     bool N(object I);
 
-    ReadOnlyCollection<ZQI> U(JBV I);
+    ReadOnlyCollection<AMForeignKey> U(JBV I);
 
-    ReadOnlyCollection<ZQI> U<I>(QEI<I> p0) where I : AMObject;
+    ReadOnlyCollection<AMForeignKey> U<I>(CMSList<I> p0) where I : AMObject;
 
-    ReadOnlyCollection<ZQI> O(JBV I);
+    ReadOnlyCollection<AMForeignKey> O(JBV I);
 
-    ReadOnlyCollection<ZQI> O<I>(QEI<I> p0) where I : AMObject;
+    ReadOnlyCollection<AMForeignKey> O<I>(CMSList<I> p0) where I : AMObject;
 
     void C(JBV I);
 
