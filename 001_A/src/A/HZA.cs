@@ -11,21 +11,21 @@ namespace A
 	{
 		System.Collections.ObjectModel.ReadOnlyCollection<ApplicationUserAccountLoginProvider> H { get; }
 
-		UMA Y(string H, string Y);
+		ApplicationUserAccountChangePasswordResult Y(string H, string Y);
 		System.Threading.Tasks.Task<bool> V(string H);
-		System.Threading.Tasks.Task<UMA> V(string H, string Y);
-		bool Q(BV.AuthorizationLevel H);
+		System.Threading.Tasks.Task<ApplicationUserAccountChangePasswordResult> V(string H, string Y);
+		bool Q(Pelvedor.Environment.AuthorizationLevel H);
 		/// <summary>
 		/// Y defaults to true when the caller leaves it out.
 		/// </summary>
-		bool U(BV.AuthorizationLevel H, bool Y = true);
-		System.Threading.Tasks.Task<bool> R(BV.AuthorizationLevel H, bool Y = true);
-		BV.C I(string H, string Y);
-		System.Threading.Tasks.Task<BV.C> N(string H, string Y);
-		BV.C D(ApplicationUserAccountLoginProvider H, NJH Y);
-		System.Threading.Tasks.Task<BV.C> C(ApplicationUserAccountLoginProvider H, NJH Y);
-		BV.C O();
-		System.Threading.Tasks.Task<BV.C> X();
+		bool U(Pelvedor.Environment.AuthorizationLevel H, bool Y = true);
+		System.Threading.Tasks.Task<bool> R(Pelvedor.Environment.AuthorizationLevel H, bool Y = true);
+		Pelvedor.Environment.LoginResult I(string H, string Y);
+		System.Threading.Tasks.Task<Pelvedor.Environment.LoginResult> N(string H, string Y);
+		Pelvedor.Environment.LoginResult D(ApplicationUserAccountLoginProvider H, Pelvedor.ApplicationItem Y);
+		System.Threading.Tasks.Task<Pelvedor.Environment.LoginResult> C(ApplicationUserAccountLoginProvider H, Pelvedor.ApplicationItem Y);
+		Pelvedor.Environment.LoginResult O();
+		System.Threading.Tasks.Task<Pelvedor.Environment.LoginResult> X();
 		bool W(string H);
 		System.Threading.Tasks.Task<bool> G(string H);
 		/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using Pelvedor;
-using Pelvedor.Components.Media;
 using Pelvedor.Services;
 
 namespace A
@@ -10,25 +9,25 @@ namespace A
     /// </summary>
     internal interface UCE
     {
-        VCE ActiveAlbum { get; }
-        KCE ActiveTrack { get; }
+        DWAlbum ActiveAlbum { get; }
+        DWTrack ActiveTrack { get; }
         AudioState ZW { get; }
         int Duration { get; }
         int QW { get; }
         float Volume { get; set; }
         bool RW { get; }
-        event Action<KCE> W;
-        event Action<VCE> V;
+        event Action<DWTrack> W;
+        event Action<DWAlbum> V;
         event EventHandler<DurationChangedEventArgs> J;
         event EventHandler<AudioStateChangedEventArgs> Q;
         event EventHandler R;
         void PW();
         void LW();
-        void LW(KCE I);
+        void LW(DWTrack I);
         /// <summary>
         /// W defaults to 0.
         /// </summary>
-        void LW(VCE I, int W = 0);
+        void LW(DWAlbum I, int W = 0);
         void AW();
         void NW();
         void XW();
