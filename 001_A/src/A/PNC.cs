@@ -1,25 +1,26 @@
 using System;
 using Android.Media;
+using Pelvedor;
 using Pelvedor.Services;
 using Newtonsoft.Json;
 
 namespace A
 {
     /// <summary>
-    /// Extends OQT and also exposes a separate OQT through DC.
+    /// Extends IAudioSource and also exposes a separate IAudioSource through DC.
     /// </summary>
-    internal interface PNC : OQT
+    internal interface PNC : IAudioSource
     {
         /// <summary>
         /// The only settable member, and it can also be supplied through ZC.
         /// </summary>
-        ZNC LC { get; set; }
+        AudioSource LC { get; set; }
 
-        OQT DC { get; }
+        IAudioSource DC { get; }
 
-        IQT GC { get; }
+        DWTrack GC { get; }
 
-        IQT YC { get; }
+        DWTrack YC { get; }
 
         string DF { get; }
         
@@ -40,9 +41,9 @@ namespace A
         event EventHandler<CurrentAudioSourceChangedEventArgs> T;
 
         /// <summary>
-        /// Takes an IQT and a ZNC together.
+        /// Takes an DWTrack and a AudioSource together.
         /// </summary>
-        void ZC(IQT T, ZNC C);
+        void ZC(DWTrack T, AudioSource C);
 
         void FF();
 
