@@ -5,33 +5,33 @@ namespace A
 {
 	/// <summary>
 	/// Every member forwards to XZB with the same selector, XZB.TZB.C, so all of them act on one
-	/// flag.
+	/// flag. A copy of Pelvedor.Droid.FavortieHelper: XZB is FavoriteStorageHelper, TZB.C its FavoriteUrls.Default.
 	/// </summary>
 	internal static class VZB
 	{
 		internal static bool C(AMObject obj)
 		{
-			return XZB.ame(obj, XZB.TZB.C);
+			return Pelvedor.Droid.FavoriteStorageHelper.IsFavourite(obj, Pelvedor.Droid.FavoriteStorageHelper.FavoriteUrls.Default);
 		}
 
 		internal static bool C(Guid id)
 		{
-			return XZB.amd(id, XZB.TZB.C);
+			return Pelvedor.Droid.FavoriteStorageHelper.IsFavourite(id, Pelvedor.Droid.FavoriteStorageHelper.FavoriteUrls.Default);
 		}
 
 		internal static void C(AMObject obj, bool value)
 		{
-			XZB.Y(obj, value, XZB.TZB.C);
+			Pelvedor.Droid.FavoriteStorageHelper.SetFavourite(obj, value, Pelvedor.Droid.FavoriteStorageHelper.FavoriteUrls.Default);
 		}
 
 		internal static void amh(AMObject obj)
 		{
-			XZB.amg(obj, XZB.TZB.C);
+			Pelvedor.Droid.FavoriteStorageHelper.AddFavourite(obj, Pelvedor.Droid.FavoriteStorageHelper.FavoriteUrls.Default);
 		}
 
 		internal static void Z(AMObject obj)
 		{
-			XZB.O(obj, XZB.TZB.C);
+			Pelvedor.Droid.FavoriteStorageHelper.RemoveFavourite(obj, Pelvedor.Droid.FavoriteStorageHelper.FavoriteUrls.Default);
 		}
 	}
 }

@@ -104,9 +104,9 @@ namespace A
                 // dialog to the user. Other IO errors are ignored without logging.
                 if (ex.Message.ToLower().Contains(WEB.U(145752)))
                 {
-                    YV.SB.G(delegate
+                    Pelvedor.Runtime.ApplicationInstance.RunOnUIThread(delegate
                     {
-                        QJ.U(VL.G, HGI.R[WEB.U(146153)], HGI.R[WEB.U(146200)]);
+                        Pelvedor.DWAlertView.Show(Pelvedor.Application.MainContext, HGI.R[WEB.U(146153)], HGI.R[WEB.U(146200)]);
                     });
                 }
             }
@@ -287,7 +287,7 @@ namespace A
         /// </summary>
         public static void Vibrate(long milliseconds = 250)
         {
-            var vibrator = (Vibrator)VL.G.GetSystemService(WEB.U(146022));
+            var vibrator = (Vibrator)Pelvedor.Application.MainContext.GetSystemService(WEB.U(146022));
             try
             {
                 if (vibrator != null)

@@ -37,7 +37,7 @@ namespace A
 		{
 			string url;
 			// A null or unusable URL makes this return null, so no data source is created.
-			if (ZGI.R(YVI(config), out url, false, true))
+			if (Pelvedor.Validation.TryParseUrl(YVI(config), out url, false, true))
 			{
 				NetworkRequest request = new NetworkRequest(url, url.GetHashCode().ToString(), WEB.U(566177), null, null);
 				UrlCache<string, string> cache = AudioRssContentModuleProvider.FeedCache;

@@ -12,7 +12,7 @@ namespace A {
     /// <summary>
     /// Passed through from the wrapped filter, not inverted.
     /// </summary>
-    public RPK ListDefinition {
+    public Pelvedor.CMSList ListDefinition {
       get {
         return inner.ListDefinition;
       }

@@ -2,7 +2,7 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// Holds the three display lines derived from a track or a channel.
+	/// Holds the three display lines derived from a track or a channel (a copy of Pelvedor.MSTitle).
 	/// </summary>
 	internal sealed class DataModelParser
 	{
@@ -13,12 +13,12 @@ namespace A
 		DataModelParser()
 		{
 		}
-		public DataModelParser (CXI track)
+		public DataModelParser (DWTrack track)
 		{
 			string title;
 			string subTitle;
 			string footerText = string.Empty;
-			WDI.Z(track, out title, out subTitle, out footerText);
+			track.ParseTrackTitle(out title, out subTitle, out footerText);
 			TextOne = title;
 			TextTwo = subTitle;
 			TextThree = footerText;
@@ -28,10 +28,10 @@ namespace A
 			string title;
 			string subTitle;
 			string footerText = string.Empty;
-			WDI.Z(channel.Title, channel.ItunesAuthor, channel.Copyright, out title, out subTitle, out footerText);
-			TextOne = WDI.Z(WDI.Y(title));
-			TextTwo = WDI.Z(WDI.Y(subTitle));
-			TextThree = WDI.Z(WDI.Y(footerText));
+			DataExtensions.ParseAlbumTitle(channel.Title, channel.ItunesAuthor, channel.Copyright, out title, out subTitle, out footerText);
+			TextOne = DataExtensions.RemoveHtmlTags(DataExtensions.HtmlDecode(title));
+			TextTwo = DataExtensions.RemoveHtmlTags(DataExtensions.HtmlDecode(subTitle));
+			TextThree = DataExtensions.RemoveHtmlTags(DataExtensions.HtmlDecode(footerText));
 		}
 
 		internal string TextOne {

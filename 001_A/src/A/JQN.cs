@@ -1,6 +1,5 @@
 using System;
 
-using A.MPO;
 namespace A
 {
     internal class PQN : AQN

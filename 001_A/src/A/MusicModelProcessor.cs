@@ -8,7 +8,7 @@ namespace A
 	/// Returns null when the item is null or its stream URL cannot be resolved; both failures are
 	/// logged.
 	/// </summary>
-	internal static CXI CreateTrackModel(Pelvedor.ApplicationItem item)
+	internal static Pelvedor.DWTrack CreateTrackModel(Pelvedor.ApplicationItem item)
 	{
 		if (item == null)
 		{
@@ -17,7 +17,7 @@ namespace A
 		string streamUrl;
 		try
 		{
-			if (!ZGI.R(item[WEB.U(111599)], out streamUrl, false, true))
+			if (!Pelvedor.Validation.TryParseUrl(item[WEB.U(111599)], out streamUrl, false, true))
 			{
 				ZWI.IU(WEB.U(566235), new object[]{ item[WEB.U(111599)] });
 				return null;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using Pelvedor.DataModel;
-using SecretSquirrel;
 using Task = System.Threading.Tasks.Task;
 
 #pragma warning disable 67
@@ -26,10 +25,10 @@ namespace A{
 		Dictionary<String, Object> Arguments { get; set; }
 		WebHeaderCollection WebHeaderCollection { get; set; }
 		/// <summary>
-		/// O and G hand handlers a KLC&lt;C&gt; carrying the request's own type argument.
+		/// O and G hand handlers a Pelvedor.YAQ&lt;C&gt; (the copies' KLC) carrying the request's own type argument.
 		/// </summary>
-		event EventHandler<KLC<C>> O;
-		event EventHandler<KLC<C>> G;
+		event EventHandler<Pelvedor.YAQ<C>> O;
+		event EventHandler<Pelvedor.YAQ<C>> G;
 		void BC();
 		void ZC(Exception exception);
 		Boolean HC(String key, Boolean defaultValue);
