@@ -4,7 +4,7 @@ namespace A
 
     internal sealed class ControlValueBinding : TUB
     {
-        public ControlValueBinding(ControlProxy control, VXB context) : base(control, context)
+        public ControlValueBinding(ControlProxy control, Pelvedor.Expressions.IExpression context) : base(control, context)
         {
         }
 
@@ -30,7 +30,7 @@ namespace A
             ControlProxy control = base.C;
             if (control != null)
             {
-                object result = dge.A(value);
+                object result = dge.Evaluate(value);
                 // A null conversion result is shown as empty text; anything else goes through
                 // ToString.
                 control.Value = (result == null) ? string.Empty : result.ToString();

@@ -4,7 +4,7 @@ namespace A
 
     internal sealed class ControlVisibilityBinding : TUB
     {
-        public ControlVisibilityBinding(ControlProxy control, VXB context) : base(control, context)
+        public ControlVisibilityBinding(ControlProxy control, Pelvedor.Expressions.IExpression context) : base(control, context)
         {
         }
 
@@ -22,7 +22,7 @@ namespace A
         {
             // This runs regardless of current visibility, since this binding is what shows a
             // hidden control again.
-            base.C.Visible = GUB.iov(dge.A(value));
+            base.C.Visible = global::MitaDex.Global.DBBool(dge.Evaluate(value));
         }
     }
 }

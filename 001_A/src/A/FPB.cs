@@ -21,7 +21,7 @@ namespace A
 		public void C (object value)
 		{
 			// No visibility check here, so a hidden control can be shown again.
-			base.C.Visible = OOB.hnj (cwm.A (value));
+			base.C.Visible = global::MitaDex.Global.DBBool (cwm.A (value));
 		}
 	}
 }

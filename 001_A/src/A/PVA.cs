@@ -9,7 +9,7 @@ namespace A
 	/// </summary>
 	internal interface PVA
 	{
-		NZH Client { get; set; }
+		Pelvedor.IPelvedorService Client { get; set; }
 
 		void H();
 		List<string> Y(string H, Pelvedor.ProgressCallback Y = null, bool V = false);

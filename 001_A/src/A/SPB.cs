@@ -21,7 +21,7 @@ namespace A
 		public void C(object value)
 		{
 			// Applied even while hidden, so a later true result reshows it.
-			base.C.Visible = BPB.hto(cyi.A(value));
+			base.C.Visible = global::MitaDex.Global.DBBool(cyi.A(value));
 		}
 	}
 }

@@ -3,7 +3,7 @@ using Pelvedor.Scripting;
 namespace A {
 	sealed class SetValueAction : OQB {
 
-		public SetValueAction(ControlProxy control, PTB context) : base(control, context) {
+		public SetValueAction(ControlProxy control, Pelvedor.Expressions.IExpression context) : base(control, context) {
 		}
 
 		/// <summary>
@@ -26,7 +26,7 @@ namespace A {
 			if (control == null) {
 				return;
 			}
-			object resolved = day.A(value);
+			object resolved = day.Evaluate(value);
 			// A null resolved value writes an empty string.
 			control.Value = ((resolved != null) ? resolved.ToString() : string.Empty);
 		}

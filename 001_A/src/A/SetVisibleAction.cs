@@ -3,7 +3,7 @@ using Pelvedor.Scripting;
 namespace A {
 	sealed class SetVisibleAction : OQB {
 
-		public SetVisibleAction(ControlProxy control, PTB context) : base(control, context) {
+		public SetVisibleAction(ControlProxy control, Pelvedor.Expressions.IExpression context) : base(control, context) {
 		}
 
 		/// <summary>
@@ -18,7 +18,7 @@ namespace A {
 		}
 
 		public void Apply(object value) {
-			base.C.Visible = BQB.hzd(day.A(value));
+			base.C.Visible = global::MitaDex.Global.DBBool(day.Evaluate(value));
 		}
 
 	}

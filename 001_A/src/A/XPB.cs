@@ -22,7 +22,7 @@ namespace A
 		public void C(object value)
 		{
 			// No Visible guard here, so a hidden control can reappear.
-			base.C.Visible = GPB.hqt(cxv.A(value));
+			base.C.Visible = global::MitaDex.Global.DBBool(cxv.A(value));
 		}
 	}
 }

@@ -1,0 +1,42 @@
+using Pelvedor.Expressions;
+using Pelvedor.Scripting;
+
+namespace A
+{
+	/// <summary>
+	/// A control binding as QPB and SPB (copies of Pelvedor.ControlValueAssignment and VisibilityAssignment, and of
+	/// their map and callback siblings) name it: <see cref="Pelvedor.ControlAssignment"/> with its members renamed
+	/// (C the control, cyi the bound expression, A the run, B the run in measure mode). The framework's Execute
+	/// and ExecuteForMeasureMode hand on to A and B.
+	/// </summary>
+	internal abstract class OPB : Pelvedor.ControlAssignment
+	{
+		protected OPB(ControlProxy control, PSB context) : base(control, context)
+		{
+		}
+
+		public ControlProxy C
+		{
+			get { return Control; }
+		}
+
+		protected PSB cyi
+		{
+			get { return (PSB)value; }
+		}
+
+		public abstract void A(object value);
+
+		public abstract void B(object value);
+
+		public override void Execute(object context)
+		{
+			A(context);
+		}
+
+		public override void ExecuteForMeasureMode(object context)
+		{
+			B(context);
+		}
+	}
+}
