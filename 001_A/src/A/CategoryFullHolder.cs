@@ -3,15 +3,15 @@ using Android.Widget;
 using static Android.Widget.TextView;
 
 namespace A {
-	sealed class CategoryFullHolder<X>:VK<X> {
+	sealed class CategoryFullHolder<X>:Pelvedor.DWSingleListItemWithImage<X> {
 		
 		/// <summary>
 		/// Colours are set once here; ApplyTheme only runs the base version, so these views keep
 		/// their constructor colours.
 		/// </summary>
-		public CategoryFullHolder (GP a,Pelvedor.Style D) : base(a,D) {
-			DateView = a.N<TextView> (2131427583);
-			UserView = a.N<TextView> (2131427579);
+		public CategoryFullHolder (Pelvedor.BaseView a,Pelvedor.Style D) : base(a,D) {
+			DateView = a.FindView<TextView> (2131427583);
+			UserView = a.FindView<TextView> (2131427579);
 			UserView.SetTextColor (D.TitleColor);
 			Title.SetLinkTextColor (D.LinkColor);
 			DateView.SetTextColor (D.SubscriptColor);

@@ -8,7 +8,7 @@ namespace A {
     /// <summary>
     /// Row view for a forum post, adding a date line and an author line to the base row.
     /// </summary>
-    internal sealed class JHB<T0> : DS<T0> {
+    internal sealed class JHB<T0> : DWSingleListItemWithImage<T0> {
         
         #region Private Members
 
@@ -19,11 +19,11 @@ namespace A {
 
         #region Constructors
 
-        public JHB(KT view__, Style style__)
+        public JHB(BaseView view__, Style style__)
             : base(view__, style__) {
 
-            this.DateView = view__.A<TextView>(2131034283);
-            this.UserView = view__.A<TextView>(2131034279);
+            this.DateView = view__.FindView<TextView>(2131034283);
+            this.UserView = view__.FindView<TextView>(2131034279);
             // The author and date colours are set once here from the constructor's style. They are
             // not reapplied when the row is restyled.
             this.UserView.SetTextColor(style__.TitleColor);
@@ -59,8 +59,8 @@ namespace A {
 
         #region Methods
 
-        public override void CB() {
-            base.CB();
+        public override void ApplyTheme() {
+            base.ApplyTheme();
         }
 
         #endregion

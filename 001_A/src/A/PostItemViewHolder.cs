@@ -5,7 +5,7 @@ namespace A {
 	/// <summary>
 	/// Row holder for a post, with date and user text colored from the style when it is built.
 	/// </summary>
-	sealed class PostItemViewHolder<T> : QL<T> {
+	sealed class PostItemViewHolder<T> : Pelvedor.DWSingleListItemWithImage<T> {
 		TextView dateView;
 		TextView userView;
 		public PostItemViewHolder(VO view, Style style) : base(view, style) {

@@ -7,16 +7,16 @@ namespace A
     /// Comment row. Date, user and link colours are set once from the style passed in; this class's
     /// ApplyTheme adds nothing to them.
     /// </summary>
-    internal sealed class UBJ<T> : VX<T>
+    internal sealed class UBJ<T> : DWSingleListItemWithImage<T>
     {
         private TextView dateView;
 
         private TextView userView;
 
-        public UBJ(SR view, Style style) : base(view, style)
+        public UBJ(BaseView view, Style style) : base(view, style)
         {
-            this.DateView = view.G<TextView>(2131427565);
-            this.UserView = view.G<TextView>(2131427561);
+            this.DateView = view.FindView<TextView>(2131427565);
+            this.UserView = view.FindView<TextView>(2131427561);
             this.UserView.SetTextColor(style.TitleColor);
             this.Title.SetLinkTextColor(style.LinkColor);
             this.DateView.SetTextColor(style.SubscriptColor);
