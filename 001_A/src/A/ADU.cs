@@ -102,7 +102,7 @@ namespace A
         protected override void I()
         {
             ControlProxy checkProxy;
-            var isPresent = Layout.WJ.TryGetValue(BWU.J(571420), out checkProxy);
+            var isPresent = Layout.Controls.TryGetValue(BWU.J(571420), out checkProxy);
             base.I();
         }
     }

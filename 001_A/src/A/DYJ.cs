@@ -16,7 +16,7 @@ namespace A
 
     internal sealed class DYJ : PN
     {
-        private FR contentView;
+        private DWFrameLayout contentView;
 
         public DYJ()
         {
@@ -40,8 +40,8 @@ namespace A
         protected override void ActivityDidWire()
         {
             base.ActivityDidWire();
-            contentView = new FR(((PN)this).Context);
-            var fragment = Feature.O(contentView, ApplicationItem.DP);
+            contentView = new DWFrameLayout(((PN)this).Context);
+            var fragment = Feature.LoadLayout(contentView, ApplicationItem.DP);
             GetRootViewAs<ViewGroup>(false).AddView(contentView);
         }
 
@@ -49,7 +49,7 @@ namespace A
         {
             // The feature travels on the new item's DataObject, which Feature reads back when the
             // screen is built.
-            XGT result = applicationItem.CP(context, typeof(DYJ));
+            XGT result = applicationItem.CreateChild(context, typeof(DYJ));
             result.DataObject = specialContentFeature;
             return result;
         }

@@ -11,7 +11,7 @@ namespace A
 
 	internal sealed class GKL : OO
 	{
-		private AMWebView contentView;
+		private DWFrameLayout contentView;
 
 		public GKL()
 		{ }
@@ -43,7 +43,7 @@ namespace A
 		protected override void ActivityDidWire()
 		{
 			base.ActivityDidWire();
-			contentView = new AMWebView(base.Context);
+			contentView = new DWFrameLayout(base.Context);
 			var visualRoot = DataItem.V(contentView, ApplicationItem.OT);
 			base.GetRootViewAs<ViewGroup>(false).AddView(contentView);
 		}
@@ -53,7 +53,7 @@ namespace A
 		/// </summary>
 		internal static GPL YIN(GPL Q, string N, AQN T)
 		{
-			var item = Q.BT(N, typeof(GKL), new KeyValuePair<string, string>[0]);
+			var item = Q.CreateChild(N, typeof(GKL), new KeyValuePair<string, string>[0]);
 			item.DataObject = T;
 			return item;
 		}

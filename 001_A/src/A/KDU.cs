@@ -20,13 +20,13 @@ namespace A
             // id.
             OnBindLayout = vg =>
             {
-                var swControl = vg.ZJ<DWSwitch>(BWU.J(572549));
+                var swControl = vg.FindControl<DWSwitch>(BWU.J(572549));
                 if (swControl != null)
                 {
                     swControl.Value = _value;
                     swControl.UpdateControl();
                 }
-                var swValueProxy = vg.WJ<SwitchProxy>(BWU.J(572549));
+                var swValueProxy = vg.FindProxy<SwitchProxy>(BWU.J(572549));
 
                 EventHandler valueChanged = null;
                 if (swValueProxy != null)
@@ -42,7 +42,7 @@ namespace A
                             var changed = OnChanged;
                             if (changed != null)
                             {
-                                var b = DCT.Q(swControl.GetValue());
+                                var b = global::MitaDex.Global.DBBool(swControl.GetValue());
                                 changed(b);
                             }
                         }
@@ -62,7 +62,7 @@ namespace A
         
         internal DWSwitch SettingSwitch
         {
-            get { return Layout.ZJ<DWSwitch>(BWU.J(572549)); }
+            get { return Layout.FindControl<DWSwitch>(BWU.J(572549)); }
         }
     }
 }

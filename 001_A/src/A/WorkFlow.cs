@@ -6,7 +6,6 @@ using Android.Support.V4.App;
 using Android.Views;
 using Pelvedor;
 using Pelvedor.DataModel;
-using Pelvedor.AdParameters;
 
 /// <summary>
 /// Layout template that inflates an XML resource once and reuses it afterwards.
@@ -92,7 +91,7 @@ sealed class IQN : PQN {
 	/// </summary>
 	public override Boolean H() {
 		if(base.H()) {
-			UBL.MitaDex.Android.BX.JL(GKL.YIN(UBL.MitaDex.Android.IL.V, name, template), null, null);
+			UIManager.StartActivity(GKL.YIN(AppData.CurrentItem, name, template), null, null);
 			return true;
 		}
 		return false;
