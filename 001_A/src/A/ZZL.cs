@@ -171,7 +171,7 @@ namespace A {
 				if (this.handler != null) {
 					// The custom handler sees the raw unescaped path and, by returning true, owns
 					// the response completely.
-					if (this.handler.W(path, httpListenerContext))
+					if (this.handler.HandleCommand(path, httpListenerContext))
 						return;
 				}
 				// The original casing is kept for the file lookup, since the file system may be
@@ -225,7 +225,7 @@ namespace A {
 				httpListenerContext.Response.OutputStream.Close();
 			}
 			catch (Exception ex2) {
-				YK.QL(ex2);
+				Logger.Info(ex2);
 				httpListenerContext.Response.StatusCode = 404;
 				httpListenerContext.Response.OutputStream.Close();
 				Thread.Sleep(25);
