@@ -135,7 +135,7 @@ namespace A
             topPaint.Color = Color.White;
             topPaint.TextSize = 16f*a;
 
-            var topLayout = new StaticLayout(TopText, topPaint, canvas.Width, Layout.Alignment.AlignCenter,
+            var topLayout = new StaticLayout(TopText, topPaint, canvas.Width, global::Android.Text.Layout.Alignment.AlignCenter,
                 1f, 0.0f, false);
             int topState = canvas.Save();
             var topbounds = new Rect();
@@ -147,7 +147,7 @@ namespace A
 
             // Draw bottom text        
 
-            var botText = new StaticLayout(BottomText, topPaint, canvas.Width, Layout.Alignment.AlignCenter,
+            var botText = new StaticLayout(BottomText, topPaint, canvas.Width, global::Android.Text.Layout.Alignment.AlignCenter,
                 1f, 0.0f, false);
 
             int bottomState = canvas.Save();

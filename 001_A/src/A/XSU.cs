@@ -63,8 +63,8 @@ namespace A
         {
             // Tokens are fetched per request build; the signed headers and credentials are copied
             // into the Pelvedor.NetworkRequest so the cache layer can replay the request.
-            Pelvedor.OAuthTokens tokens = CSU.TZI();
-            string url = string.Format(CSU.GWU + WEB.U(213258), this.SearchPhrase, this.ResultsPerPage);
+            Pelvedor.OAuthTokens tokens = Pelvedor.TwitterDataUserManager.TwitterTokens();
+            string url = string.Format(Pelvedor.TwitterDataUserManager.TWITTER_SEARCH + WEB.U(213258), this.SearchPhrase, this.ResultsPerPage);
             Pelvedor.TwitterWebRequestBuilder builder = new Pelvedor.TwitterWebRequestBuilder(new System.Uri(url), Pelvedor.HTTPVerb.GET, tokens, "");
             System.Net.HttpWebRequest webRequest = builder.PrepareRequest();
             // The cache key uses SearchPhrase.GetHashCode, which is only stable within one process

@@ -12,8 +12,6 @@ using Android.Support.V4.App;
 using Android.Support.V4.Widget;
 using Collections = System.Collections;
 using Pelvedor;
-using Pelvedor.Shared;
-using Pelvedor.Shared.Logging;
 using Java.Interop;
 using Android.Graphics.Drawables;
 using Android.Graphics;
