@@ -54,7 +54,7 @@ namespace A
 			View view = base.GetView(position, convertView, parent);
 			if (view is TextView textView)
 			{
-				textView.SetTextColor(XM.U);
+				textView.SetTextColor(Pelvedor.Theme.TextEntryColor);
 			}
 
 			return view;
@@ -78,7 +78,7 @@ namespace A
 			View view = base.GetDropDownView(position, null, parent);
 			if (view is TextView textView)
 			{
-				textView.SetTextColor(XM.U);
+				textView.SetTextColor(Pelvedor.Theme.TextEntryColor);
 			}
 			return view;
 		}

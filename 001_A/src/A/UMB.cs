@@ -54,7 +54,7 @@ namespace A {
       var view= base.GetView(position, convertView, parent);
       var textView= view as TextView;
       if (textView!= null) {
-        textView.SetTextColor(OO.X);
+        textView.SetTextColor(Pelvedor.Theme.TextEntryColor);
       }
       return view;
     }
@@ -80,7 +80,7 @@ namespace A {
       var view= base.GetDropDownView(position, null, parent);
       var textView= view as TextView;
       if (textView!= null) {
-        textView.SetTextColor(OO.X);
+        textView.SetTextColor(Pelvedor.Theme.TextEntryColor);
       }
       return view;
     }
