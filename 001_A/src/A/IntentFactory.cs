@@ -137,7 +137,7 @@ namespace A
         internal static Intent CreateShareTextIntent(string text, string chooserTitle = null)
         {
             var Intent_ = new Intent(OJK.N(24912));
-            var Intent_Result_One = Intent_.PutExtra(OJK.N(24965), WG.ajx(text));
+            var Intent_Result_One = Intent_.PutExtra(OJK.N(24965), Pelvedor.StringExtensions.OrEmpty(text));
             var Intent_Text_Plain = Intent_.SetType(OJK.N(25016));
 
             chooserTitle = string.IsNullOrEmpty(chooserTitle) ? AK.J[OJK.N(59392)] : chooserTitle;
@@ -154,7 +154,7 @@ namespace A
         }
         internal static Intent CreateAppIntent(Context context, string id)
         {
-            if (XU.N(context, OJK.N(225676), OJK.N(24912)))
+            if (Pelvedor.Utils.IsIntentAvailable(context, OJK.N(225676), OJK.N(24912)))
             {
                 return new Intent(OJK.N(20643), Uri.Parse(string.Format(OJK.N(225715), id)));
             }
@@ -204,7 +204,7 @@ namespace A
                     }
                     // Values from the parameters override the subject, body and cc arguments; the
                     // last duplicate wins.
-                    switch (KDL.Q(String_Parameter_Names, Strings_Parameter[0].ToLowerInvariant(), StringComparison.OrdinalIgnoreCase))
+                    switch (LinqExtensions.IndexOf(String_Parameter_Names, Strings_Parameter[0].ToLowerInvariant(), StringComparison.OrdinalIgnoreCase))
                     {
                         case 0:
                             {
@@ -311,7 +311,7 @@ namespace A
             {
                 // Inserts an empty image row whose content URI becomes the camera output; storage
                 // is chosen by XU.r_.
-                output = resolver.Insert(XU.r_ ? Android.Provider.MediaStore.Images.Media.ExternalContentUri : Android.Provider.MediaStore.Images.Media.InternalContentUri, new ContentValues());
+                output = resolver.Insert(Pelvedor.Utils.IsExternalStorageMounted ? Android.Provider.MediaStore.Images.Media.ExternalContentUri : Android.Provider.MediaStore.Images.Media.InternalContentUri, new ContentValues());
 
                 return IntentFactory.CreateCaptureIntent(output);
             }
