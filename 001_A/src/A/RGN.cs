@@ -74,7 +74,7 @@ namespace A
 			{
 				// The stored experience value goes into the query, and PostProcessDataSet
 				// refreshes it after every load.
-				ulong experience = BN.aej (store.G (OJK.N(214662), 0, container));
+				ulong experience = BN.aej (store.LoadValue (OJK.N(214662), 0, container));
 				return string.Format (OJK.N(264094), ApplicationItem.ServerId.Value, experience);
 			}
 
@@ -151,7 +151,7 @@ namespace A
                 using(DataTable dataTable = dataSet.Tables [OJK.N(24877)])
                 {
                     ulong experience = BN.aej (BN.R (dataTable, new string[] { "experience" }));
-                    store.V (OJK.N(214662), experience, container);
+                    store.SaveValue (OJK.N(214662), experience, container);
                 }
             }
 		}
