@@ -10,7 +10,7 @@ using Pelvedor;
 namespace A
 {
   [CN("News")]
-  internal sealed class TNL:NW<CMSListContent,LinearLayout,RR<CMSListContent>>
+  internal sealed class TNL:BaseList<CMSListContent,LinearLayout,DWViewHolder<CMSListContent>>
   {
     GPL detailItem;
 
@@ -26,56 +26,56 @@ namespace A
     {
     }
 
-    internal override bool GNN => false;
+    internal override bool IsSharingEnabled => false;
 
-    protected override void ELN()
+    protected override void OnWidgetStart()
     {
-      base.ELN();
-      FCL<List<CMSListContent>,CMSListContent> N=new FCL<List<CMSListContent>,CMSListContent>((List<CMSListContent> list) => list);
-      // This is not awaited, so ELN returns before loading finishes.
-      FNN<List<CMSListContent>>(N,false).ConfigureAwait(false);
+      base.OnWidgetStart();
+      ResolveDataSource<List<CMSListContent>,CMSListContent> N=new ResolveDataSource<List<CMSListContent>,CMSListContent>((List<CMSListContent> list) => list);
+      // This is not awaited, so OnWidgetStart returns before loading finishes.
+      AutoAssignDataSourceAsync<List<CMSListContent>>(N,false).ConfigureAwait(false);
     }
 
-    protected override void HVL()
+    protected override void ActivityDidWire()
     {
       // Values of zero, below zero or missing become 1, so only a count above 1 switches to the
       // grid layout and sets the column count.
       int columns=Math.Max(BN.aen(this[OJK.N(17402)]),1);
       if(columns>1)
       {
-        rf=2130903109;
-        XNN();
-        ((NW<CMSListContent,LinearLayout,RR<CMSListContent>>)this).YIN.SetNumColumns(columns);
+        bjm=2130903109;
+        Init();
+        GridView.SetNumColumns(columns);
       }
-      base.HVL();
-      BM=typeof(SR);
+      base.ActivityDidWire();
+      viewHolderType=typeof(DWTemplateViewHolder);
       CellLayout=2130903170;
       ApplySorting();
     }
 
-    protected override void LQN(RR<CMSListContent> Q)
+    protected override void CreateCell(DWViewHolder<CMSListContent> Q)
     {
-      SR AU=(Q as SR);
+      DWTemplateViewHolder AU=(Q as DWTemplateViewHolder);
       if(AU!=null)
       {
         if(!string.IsNullOrEmpty(this[OJK.N(68059)]))
-          AU.YIN(this[OJK.N(68059)]);
+          AU.SetItemTemplate(this[OJK.N(68059)]);
         else
-          AU.YIN(NU);
+          AU.SetItemTemplate(NU);
       }
-      base.LQN(Q);
+      base.CreateCell(Q);
     }
 
-    protected override void QQN(int Q,RR<CMSListContent> N,CMSListContent T)
+    protected override void DrawCell(int Q,DWViewHolder<CMSListContent> N,CMSListContent T)
     {
-      base.QQN(Q,N,T);
-      N.QP();
+      base.DrawCell(Q,N,T);
+      N.Update();
     }
 
-    protected override void VVL(RR<CMSListContent> Q)
+    protected override void ItemClick(DWViewHolder<CMSListContent> Q)
     {
-      base.VVL(Q);
-      OpenDetail(Q.DataObject,((UR<CMSListContent>)this).YIN);
+      base.ItemClick(Q);
+      OpenDetail(Q.DataObject,Data);
     }
 
     public static void PreInitializeWidget(GPL item)
@@ -96,14 +96,14 @@ namespace A
           {
             case 1:
               this[OJK.N(68111)]=OJK.N(68132);
-              ((XO<CMSListContent>)this).YIN(new IOL<CMSListContent>(JWL.N,(CMSListContent item) =>
+              AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Descending,(CMSListContent item) =>
             {
               return item.PublishDateTime;
             }));
               break;
             case 2:
               this[OJK.N(68111)]=OJK.N(68173);
-              ((XO<CMSListContent>)this).YIN(new IOL<CMSListContent>(JWL.Q,(CMSListContent item) =>
+              AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending,(CMSListContent item) =>
             {
               return item.PublishDateTime;
             }));
@@ -116,13 +116,13 @@ namespace A
       if(this[OJK.N(42799)]==OJK.N(3026))
       {
         this[OJK.N(68111)]=OJK.N(68212);
-        ((XO<CMSListContent>)this).YIN(new IOL<CMSListContent>(JWL.Q,(CMSListContent item) =>
+        AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending,(CMSListContent item) =>
       {
         return item.Order;
-      })).YIN(new IOL<CMSListContent>(JWL.N,(CMSListContent item) =>
+      })).AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Descending,(CMSListContent item) =>
       {
         return item.PublishDateTime;
-      })).YIN(new IOL<CMSListContent>(JWL.Q,(CMSListContent item) =>
+      })).AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending,(CMSListContent item) =>
       {
         return item.Name;
       }));
@@ -139,14 +139,14 @@ namespace A
             {
               case 1:
                 this[OJK.N(68111)]=OJK.N(68132);
-                ((XO<CMSListContent>)this).YIN.Add(new IOL<CMSListContent>(JWL.N,(CMSListContent item) =>
+                SortExpressions.Add(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Descending,(CMSListContent item) =>
               {
                 return item.PublishDateTime;
               }));
                 break;
               case 2:
                 this[OJK.N(68111)]=OJK.N(68173);
-                ((XO<CMSListContent>)this).YIN.Add(new IOL<CMSListContent>(JWL.Q,(CMSListContent item) =>
+                SortExpressions.Add(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending,(CMSListContent item) =>
               {
                 return item.PublishDateTime;
               }));
@@ -164,13 +164,13 @@ namespace A
       // The detail item is built on the first tap and reused on later taps, with its arguments
       // rewritten each time.
       detailItem=CreateDetailItem(ApplicationItem,detailItem,Q,N);
-      TKN(detailItem,true);
+      ShowChild(detailItem,true);
     }
 
     static GPL CreateDetailItem(GPL Q,GPL N,CMSListContent T,IList<CMSListContent> J)
     {
       if(N==null)
-        N=Q.BT(Q.Caption,typeof(FNL),Array.Empty<KeyValuePair<string,string>>());
+        N=Q.CreateChild(Q.Caption,typeof(NEWSDetailController),Array.Empty<KeyValuePair<string,string>>());
       if(N.Arguments.ContainsKey(OJK.N(44399)))
         N.Arguments[OJK.N(44399)]=null;
       // Every open makes a new list with a fresh Guid, so each open gets its own copy of the
@@ -178,7 +178,7 @@ namespace A
       LJL I=new LJL(Q);
       I.AddRange(J);
       I.Id=Guid.NewGuid();
-      UBL.MitaDex.QN.OT(I);
+      UBL.MitaDex.QN.AddCmsList(I);
       string X=string.Format(OJK.N(44467),I.Name);
       // The key is built from the list's Name and holds the tapped article's id.
       N.Arguments[X]=T.Id;
@@ -194,7 +194,7 @@ namespace A
     {
       if(Q[OJK.N(42799)]==OJK.N(3026))
       {
-        QCL I=new QCL(Q,default(Guid?),true);
+        BaseCMSDataSource I=new BaseCMSDataSource(Q,default(Guid?),true);
         if(I!=null)
         {
           IList<CMSListContent> X=(I.DataObject as IList<CMSListContent>);
@@ -205,8 +205,8 @@ namespace A
             if(X.Count==1)
             {
               CreateDetailItem(Q,Q,X[0],X);
-              GPL AS=VZ.Q(Q,true);
-              Q.ControllerType=typeof(FNL);
+              GPL AS=Q.SetSibling(true);
+              Q.ControllerType=typeof(NEWSDetailController);
             }
           }
         }
