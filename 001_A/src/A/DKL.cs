@@ -13,7 +13,7 @@ using Pelvedor;
 namespace A
 {
 	[CN("RSS")]
-	internal sealed class DKL: NW<CMSListContent, LinearLayout, XR<CMSListContent>>
+	internal sealed class DKL: BaseList<CMSListContent, LinearLayout, DWDoubleListItemWithImage<CMSListContent>>
 	{
 		private bool showPublishDate;
 		private bool showImages;
@@ -22,11 +22,11 @@ namespace A
 		public DKL(IntPtr a, Android.Runtime.JniHandleOwnership b)
 			: base(a, b) { }
 
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
+			base.ActivityDidWire();
 
-			((UR<CMSListContent>) this).YIN = AK.J[OJK.N(73213)];
+			EmptyText = AK.J[OJK.N(73213)];
 
 			if(ApplicationItem == null)
 				return;
@@ -38,11 +38,11 @@ namespace A
 				switch(BN.aep(ApplicationItem["mqh"]))
 				{
 					case 1:
-					((XO<CMSListContent>) this).YIN.Add(new IOL<CMSListContent>(JWL.N, d => d.PublishDateTime));
+					SortExpressions.Add(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Descending, d => d.PublishDateTime));
 					break;
 
 					case 2:
-					((XO<CMSListContent>) this).YIN.Add(new IOL<CMSListContent>(JWL.Q, d => d.PublishDateTime));
+					SortExpressions.Add(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending, d => d.PublishDateTime));
 					break;
 				}
 			}
@@ -63,10 +63,10 @@ namespace A
 			}
 
 			// The load is started without being awaited.
-			FNN<CMSListContent>(null, false).ConfigureAwait(false);
+			AutoAssignDataSourceAsync<CMSListContent>(null, false).ConfigureAwait(false);
 		}
 
-		protected override void SQN(ICollection<CMSListContent> items)
+		protected override void SetDataSource(ICollection<CMSListContent> items)
 		{
 			if(items != null)
 			{
@@ -79,28 +79,28 @@ namespace A
 				}
 			}
 
-			base.SQN(items);
+			base.SetDataSource(items);
 		}
 
-		protected override void UQN(IList<CMSListContent> items)
+		protected override void BuildTopContent(IList<CMSListContent> items)
 		{
 			// At most five items are passed on. A list of 3 items passes all 3.
-			base.UQN(items.Take(Math.Min(5, items.Count)).ToList());
+			base.BuildTopContent(items.Take(Math.Min(5, items.Count)).ToList());
 		}
 
-		public override void HQN()
+		public override void RefreshData()
 		{
-			ALN();
-			JLN();
-			if(qv != null)
+			DataTaskInitialized();
+			DataTaskStarted();
+			if(bjl != null)
 			{
-				qv.QP(true);
+				bjl.Update(true);
 			}
 		}
 
-		protected override void VVL(XR<CMSListContent> row)
+		protected override void ItemClick(DWDoubleListItemWithImage<CMSListContent> row)
 		{
-			base.VVL(row);
+			base.ItemClick(row);
 
 			if(detailItem == null)
 			{
@@ -117,17 +117,17 @@ namespace A
 			detailItem[OJK.N(73340)] = this[OJK.N(73340)];
 			detailItem[OJK.N(73371)] = this[OJK.N(73371)];
 			detailItem[OJK.N(30010)] = this[OJK.N(30010)];
-			detailItem[OJK.N(25037)] = BN.aeo(GNN);
-			VZ.Q(detailItem, row.DataObject);
+			detailItem[OJK.N(25037)] = BN.aeo(IsSharingEnabled);
+			detailItem.SetSelectedObject(row.DataObject);
 
-			((OO) this).YIN(detailItem);
+			StartActivity(detailItem);
 		}
 
-		protected override void QQN(int position, XR<CMSListContent> row, CMSListContent item)
+		protected override void DrawCell(int position, DWDoubleListItemWithImage<CMSListContent> row, CMSListContent item)
 		{
-			base.QQN(position, row, item);
+			base.DrawCell(position, row, item);
 
-			if(row.Image.aje() || item == null)
+			if(row.Image.IsDestroyed() || item == null)
 				return;
 
 			// Without images, the image view is hidden so that the row does not reserve space for
@@ -138,19 +138,19 @@ namespace A
 				return;
 			}
 
-			row.Image.ImageUrl = FQN.N(this[OJK.N(30010)], item.ImageId);
+			row.Image.ImageUrl = RssHelper.ConvertRelativeToAbsoluteUri(this[OJK.N(30010)], item.ImageId);
 		}
 
-		internal override void VQN()
+		internal override void HandleDataTaskCompleted()
 		{
-			base.VQN();
-			YIN = true;
+			base.HandleDataTaskCompleted();
+			PullToRefreshEnabled = true;
 		}
 
-		internal override void QLN()
+		internal override void HandleDataTaskFailed()
 		{
-			base.QLN();
-			YIN = true;
+			base.HandleDataTaskFailed();
+			PullToRefreshEnabled = true;
 		}
 	}
 }
