@@ -9,7 +9,7 @@ namespace A
     /// Lists account history entries grouped by calendar day, with the newest day's group first.
     /// </summary>
     [CN("InternalCCAccountHistory")]
-    sealed class ZWN : ER<Pelvedor.CMSListContent>
+    sealed class ZWN : TemplateBaseList<Pelvedor.CMSListContent>
     {
 
         public ZWN()
@@ -21,26 +21,26 @@ namespace A
 
         static readonly string ListKey = N.N(244127);
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
-            base.ELN();
+            base.OnWidgetStart();
 
-            this.DQN(AK.J[N.N(244046)]);
-            base.YIN = ListKey;
+            this.SetEmptyViewText(AK.J[N.N(244046)]);
+            base.Template = ListKey;
 
             ConfigureGrouping();
 
             // Casts the loaded data to the entry list; data of any other type becomes null.
-            TNN<object>(data => data as List<Pelvedor.CMSListContent>, true);
+            AutoAssignDataSource<object>(data => data as List<Pelvedor.CMSListContent>, true);
         }
 
         public override void OnResume()
         {
             base.OnResume();
 
-            if (qv != null)
+            if (bjl != null)
             {
-                qv.QP(false);
+                bjl.Update(false);
             }
         }
 
@@ -51,16 +51,16 @@ namespace A
                 // An entry whose date does not parse falls into one shared fallback group rather
                 // than being dropped.
                 var date = BN.aex(content[N.N(577131)]);
-                return date.HasValue ? NDL.D(date.Value.Date) : AK.J[N.N(577140)];
+                return date.HasValue ? DataExtensions.FormatDateTimeToTimePassed(date.Value.Date) : AK.J[N.N(577140)];
             };
-            ((XO<Pelvedor.CMSListContent>)this).YIN(new IOL<Pelvedor.CMSListContent>(JWL.N, content => BN.aex(content[N.N(577131)])));
+            AddSortExpression(new SortExpression<Pelvedor.CMSListContent>(Pelvedor.SortDirection.Descending, content => BN.aex(content[N.N(577131)])));
         }
 
-        protected override IEnumerable<IGrouping<string, Pelvedor.CMSListContent>> PNN(IList<Pelvedor.CMSListContent> items)
+        protected override IEnumerable<IGrouping<string, Pelvedor.CMSListContent>> ApplyGroupBy(IList<Pelvedor.CMSListContent> items)
         {
             // Groups are re-sorted by the first entry's date, so every entry in a group must carry
             // a date that BN.aeq can read.
-            return base.PNN(items).OrderByDescending(group => BN.aeq(group.First()[N.N(577131)]).Date);
+            return base.ApplyGroupBy(items).OrderByDescending(group => BN.aeq(group.First()[N.N(577131)]).Date);
         }
     }
 }
