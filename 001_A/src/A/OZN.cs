@@ -11,7 +11,7 @@ namespace A
 {
 	[CN("MessagesCategories")]
 	[EN("86142FF4-B586-4E75-8980-CE086B18927C")]
-	internal sealed class OZN : ER<CMSListContent>
+	internal sealed class OZN : TemplateBaseList<CMSListContent>
 	{
         internal const string FAL = "<container direction=\"horizontal\" margin=\"3,10,3,10\">  <label field=\"name\" fontSize=\"15\" bold=\"true\" textColor=\"title\" height=\"34\" />  <image width=\"13\" height=\"13\" name=\"checkbox\" padding=\"0,0,0,5\" gravity=\"right\" /></container>";
         internal const string KSL = "<container direction=\"vertical\" margin=\"10\">  <label name=\"lblHeaderText\" value=\"AM:Translate([Select one or more categories that you find interesting and would like to receive notifications about.])\" textColor=\"body\" height=\"wrap_content\" /></container>";
@@ -20,56 +20,56 @@ namespace A
 
 		public OZN()
 		{
-			base.YIN = OJK.N(254512);
+			base.Template = OJK.N(254512);
 		}
 
 		public OZN(IntPtr handle, Android.Runtime.JniHandleOwnership ownership) : base(handle, ownership)
 		{
 		}
 
-		protected override void ELN()
+		protected override void OnWidgetStart()
 		{
-			base.ELN();
-			((UR<CMSListContent>)this).YIN = AK.J[OJK.N(253559)];
+			base.OnWidgetStart();
+			EmptyText = AK.J[OJK.N(253559)];
             FrameLayout header = new FrameLayout(((OO)this).Context)
 			{
 				LayoutParameters = new AbsListView.LayoutParams(-1, -2)
 			};
 			// The header layout comes from the app's push notification widget settings, with a
 			// built-in fallback.
-			KKN(HeaderLayout, header, delegate(BML view)
+			RenderTemplate(HeaderLayout, header, delegate(BML view)
 			{
-				view?.V(new object(), false);
+				view?.DataBind(new object(), false);
 			});
-			((NW<CMSListContent, LinearLayout, DR<CMSListContent>>)this).YIN.AddHeaderView(header);
+			ListView.AddHeaderView(header);
 			SetUpList();
 			// Loads the list without waiting for it; ConfigureAwait(false) keeps the continuation
 			// off the UI thread.
-			FNN<CMSListContent>(null, false).ConfigureAwait(false);
+			AutoAssignDataSourceAsync<CMSListContent>(null, false).ConfigureAwait(false);
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 		}
 
-		protected override void QQN(int position, DR<CMSListContent> holder, CMSListContent item)
+		protected override void DrawCell(int position, DWTemplateViewHolder<CMSListContent> holder, CMSListContent item)
 		{
-			base.QQN(position, holder, item);
+			base.DrawCell(position, holder, item);
 			Drawable drawable = (IsSubscribed(item) ? QE.I(ApplicationItem.OT, 2130837605, (int)ApplicationItem.OT.SubscriptColor) : null);
-			holder.YIN.QL<DWImageView>(OJK.N(33167)).SetImageDrawable(drawable);
+			holder.Layout.FindControl<DWImageView>(OJK.N(33167)).SetImageDrawable(drawable);
 		}
 
-		protected override async void VVL(DR<CMSListContent> holder)
+		protected override async void ItemClick(DWTemplateViewHolder<CMSListContent> holder)
 		{
-			base.VVL(holder);
+			base.ItemClick(holder);
 			await ToggleSubscription(holder.DataObject);
 			// The toggle finishes on a worker thread, so the row image is refreshed on the UI
 			// thread.
 			BX.IL(delegate
 			{
                 Drawable drawable = ((!IsSubscribed(holder.DataObject)) ? null : QE.I(ApplicationItem.OT, 2130837605, (int)ApplicationItem.OT.SubscriptColor));
-                holder.YIN.QL<DWImageView>(OJK.N(33167)).SetImageDrawable(drawable);
+                holder.Layout.FindControl<DWImageView>(OJK.N(33167)).SetImageDrawable(drawable);
             });
 		}
 
@@ -103,7 +103,7 @@ namespace A
 		{
             // Rows with an empty Id or a blank name are hidden.
             FilterExpression = (CMSListContent item) => item.Id != Guid.Empty && !string.IsNullOrWhiteSpace(item.Name);
-            ((XO<CMSListContent>)this).YIN(new IOL<CMSListContent>(default(JWL), item => item.Name));
+            AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending, item => item.Name));
 		}
 
         protected bool IsSubscribed(CMSListContent item)
@@ -139,7 +139,7 @@ namespace A
 					item.SaveValue(OJK.N(254460), OJK.N(15054));
 					return true;
 				}
-				PKN(AK.J[OJK.N(218745)], AK.J[OJK.N(346797)], new string[1] { AK.J[OJK.N(283703)] }, null);
+				ShowMessage(AK.J[OJK.N(218745)], AK.J[OJK.N(346797)], new string[1] { AK.J[OJK.N(283703)] }, null);
 				return false;
 			});
 		}
