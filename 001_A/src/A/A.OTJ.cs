@@ -17,7 +17,7 @@ namespace A
 	[HSJ("Menu", 0, "default")]
 	[HSJ("Menu", 3, "infinity")]
 	[HSJ("TableWithHeader")]
-	internal sealed class OTJ : HP<ApplicationItem>
+	internal sealed class OTJ : BaseListActivity<ApplicationItem>
 	{
 		private int firstVisiblePosition;
 
@@ -50,7 +50,7 @@ namespace A
 		{
 			// Restores the first visible row saved when an item was clicked.
 			base.OnResume();
-			((AdapterView)NNI).SetSelection(firstVisiblePosition);
+			((AdapterView)ListView).SetSelection(firstVisiblePosition);
 		}
 
 		private void XXI()
@@ -58,15 +58,15 @@ namespace A
 			string text = ApplicationItem[UXG.I(197886)];
 			if (!string.IsNullOrEmpty(text))
 			{
-				WebView webView = new WebView(((RA)this).Context);
+				WebView webView = new WebView(Context);
 				webView.LayoutParameters = new AbsListView.LayoutParams(-1, -2);
 				webView.SetBackgroundColor(Color.Transparent);
-				string html = string.Format(UXG.I(197897), AndroidExtensions.ToHtmlString(ApplicationItem.IW.BodyColor, false), AndroidExtensions.ToHtmlString(ApplicationItem.IW.LinkColor, false), HttpUtility.HtmlDecode(text).Replace(UXG.I(96067), UXG.I(133972)), AndroidExtensions.ToHtmlString(((int)ApplicationItem.IW.C[UXG.I(198593)] == 0) ? Color.Black : ApplicationItem.IW.C[UXG.I(198593)], false));
+				string html = string.Format(UXG.I(197897), global::Pelvedor.AndroidExtensions.ToHtmlString(ApplicationItem.Style.BodyColor, false), global::Pelvedor.AndroidExtensions.ToHtmlString(ApplicationItem.Style.LinkColor, false), HttpUtility.HtmlDecode(text).Replace(UXG.I(96067), UXG.I(133972)), global::Pelvedor.AndroidExtensions.ToHtmlString(((int)ApplicationItem.Style.C[UXG.I(198593)] == 0) ? Color.Black : ApplicationItem.Style.C[UXG.I(198593)], false));
 				webView.LoadDataWithBaseURL(null, html, UXG.I(117500), UXG.I(117568), null);
-				NNI.AddHeaderView(webView);
+				ListView.AddHeaderView(webView);
 			}
-			QVI();
-			SVI();
+			DataTaskInitialized();
+			DataTaskStarted();
 			List<ApplicationItem> source = ApplicationItem.Children;
 			if (visibleItemFilter == null)
 			{
@@ -84,8 +84,8 @@ namespace A
 			{
 				captionSortSelector = (ApplicationItem child) => child.Caption;
 			}
-			ZRI(orderedEnumerable.ThenBy(captionSortSelector).ToList());
-			List<ApplicationItem> loadedItems = NNI;
+			SetDataSource(orderedEnumerable.ThenBy(captionSortSelector).ToList());
+			List<ApplicationItem> loadedItems = DataSource;
 			if (hasImageFilter == null)
 			{
 				hasImageFilter = (ApplicationItem child) => !string.IsNullOrEmpty(child.Image);
@@ -99,16 +99,16 @@ namespace A
 				}
 				GetImage = imageSelector;
 			}
-			PVI();
+			DataTaskCompleted();
 		}
 
-		public override void ILI(object sender, AdapterView.ItemClickEventArgs e)
+		public override void ItemClick(object sender, AdapterView.ItemClickEventArgs e)
 		{
-			firstVisiblePosition = ((AdapterView)NNI).FirstVisiblePosition;
+			firstVisiblePosition = ((AdapterView)ListView).FirstVisiblePosition;
 			// Matches the clicked row by the id stored in its tag; a missing match gives null to
 			// HX.QJ.
-			ApplicationItem clickedItem = ApplicationItem.Children.FirstOrDefault((ApplicationItem child) => child.Id.ToString() == (e.View.Tag as HJJ).Tag.ToString());
-			StartActivity(HX.QJ(((RA)this).Context, clickedItem));
+			ApplicationItem clickedItem = ApplicationItem.Children.FirstOrDefault((ApplicationItem child) => child.Id.ToString() == (e.View.Tag as SingleListItemWithImage).Tag.ToString());
+			StartActivity(UIManager.CreateIntent(Context, clickedItem));
 		}
 
 		public static void PreInitializeWidget(ApplicationItem item)
