@@ -11,28 +11,28 @@ namespace A
 	/// List screen for CMSListContent rows; tapping a row opens either a linked page or the
 	/// swipeable detail view, reusing one detail item.
 	/// </summary>
-	sealed class BFJ : EY<CMSListContent, LinearLayout, YFJ<CMSListContent>>
+	sealed class BFJ : BaseList<CMSListContent, LinearLayout, YFJ<CMSListContent>>
 	{
 		XGT detailItem;
 		public BFJ(System.IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
-		internal override bool VUT => false;
+		internal override bool IsSharingEnabled => false;
 
-		protected override void NUT()
+		protected override void ActivityDidWire()
 		{
-			base.NUT();
-			var task = NDT<object>(null, false).ConfigureAwait(false);
+			base.ActivityDidWire();
+			var task = AutoAssignDataSourceAsync<object>(null, false).ConfigureAwait(false);
 		}
 
-		protected override void ZAT(int position, YFJ<CMSListContent> holder, CMSListContent content)
+		protected override void DrawCell(int position, YFJ<CMSListContent> holder, CMSListContent content)
 		{
-			base.ZAT(position, holder, content);
+			base.DrawCell(position, holder, content);
 			holder.SetAdditionalInformation((content[BWU.J(208116)] as string) ?? string.Empty);
 		}
 
-		protected override void HAT(YFJ<CMSListContent> holder)
+		protected override void ItemClick(YFJ<CMSListContent> holder)
 		{
-			base.HAT(holder);
+			base.ItemClick(holder);
 			if (holder.DataObject == null) return;
 			string link;
 			if ((link = holder.DataObject[BWU.J(208139)] as string) != null)

@@ -12,7 +12,7 @@ namespace A
     /// News list. The column count, cell layout and sort order all come from widget settings.
     /// </summary>
     [FLJ("News")]
-    internal sealed class DFJ : EY<CMSListContent, LinearLayout, ML<CMSListContent>>
+    internal sealed class DFJ : BaseList<CMSListContent, LinearLayout, DWViewHolder<CMSListContent>>
     {
     	#region Private Storage
     	private XGT PanelApplicationItem;
@@ -36,7 +36,7 @@ namespace A
         #endregion
 
         #region Implementation of virtual functions
-        internal override bool VUT
+        internal override bool IsSharingEnabled
         {
             get
             {
@@ -44,61 +44,61 @@ namespace A
             }
         }
 
-        protected override void KUT()
+        protected override void OnWidgetStart()
         {
-        	base.KUT();
+        	base.OnWidgetStart();
 
         	// Loading is started without being awaited and without returning to the captured
         	// context.
-        	ConfiguredTaskAwaitable loading = this.NDT<List<CMSListContent>>(items => items, false).ConfigureAwait(false);
+        	ConfiguredTaskAwaitable loading = this.AutoAssignDataSourceAsync<List<CMSListContent>>(items => items, false).ConfigureAwait(false);
         }
 
-        protected override void NUT()
+        protected override void ActivityDidWire()
         {
         	// The column count is clamped to at least 1; a grid layout is used only when more than
         	// one column is set.
         	int num = Math.Max(DCT.ana(this[BWU.J(85462)]), 1);
         	if (num > 1)
         	{
-        		fj = 2130903109;
-        		MUT();
-        		((EY<CMSListContent, LinearLayout, ML<CMSListContent>>)this).YKT.SetNumColumns(num);
+        		bjm = 2130903109;
+        		Init();
+        		GridView.SetNumColumns(num);
         	}
-        	base.NUT();
+        	base.ActivityDidWire();
         	// The cell type and layout are set after the base setup, and containers are configured
         	// last.
-        	SR = typeof(BL);
+        	viewHolderType = typeof(DWTemplateViewHolder);
         	CellLayout = 2130903163;
         	this.InitContainers();
         }
 
-        protected override void WAT(ML<CMSListContent> cell)
+        protected override void CreateCell(DWViewHolder<CMSListContent> cell)
         {
-        	BL listItem = cell as BL;
+        	DWTemplateViewHolder listItem = cell as DWTemplateViewHolder;
         	if (listItem != null)
         	{
         		if (!string.IsNullOrEmpty(this[BWU.J(204477)]))
         		{
-        			listItem.YKT(this[BWU.J(204477)]);
+        			listItem.SetItemTemplate(this[BWU.J(204477)]);
         		}
         		else
         		{
-        			listItem.YKT(MBJ);
+        			listItem.SetItemTemplate(MBJ);
         		}
         	}
-        	base.WAT(cell);
+        	base.CreateCell(cell);
         }
 
-        protected override void ZAT(int position, ML<CMSListContent> cell, CMSListContent item)
+        protected override void DrawCell(int position, DWViewHolder<CMSListContent> cell, CMSListContent item)
         {
-        	base.ZAT(position, cell, item);
-        	cell.EM();
+        	base.DrawCell(position, cell, item);
+        	cell.Update();
         }
 
-        protected override void HAT(ML<CMSListContent> cell)
+        protected override void ItemClick(DWViewHolder<CMSListContent> cell)
         {
-        	base.HAT(cell);
-        	this.OpenDetailPanel(cell.DataObject, ((XY<CMSListContent>)this).YKT);
+        	base.ItemClick(cell);
+        	this.OpenDetailPanel(cell.DataObject, Data);
         }
         #endregion
 
@@ -124,13 +124,13 @@ namespace A
         				return;
                     case 1:
                         this[BWU.J(157616)] = BWU.J(204529);
-                        MY<CMSListContent> byDateDescending = ((MY<CMSListContent>)this).YKT(new YET<CMSListContent>(TFT.Descending, (CMSListContent content) => content.PublishDateTime));
+                        DataWidgetBase<CMSListContent> byDateDescending = AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Descending, (CMSListContent content) => content.PublishDateTime));
         				return;
         			case 2:
         				break;
         			}
         			this[BWU.J(157616)] = BWU.J(204570);
-        			MY<CMSListContent> byDateAscending = ((MY<CMSListContent>)this).YKT(new YET<CMSListContent>(TFT.Ascending, (CMSListContent content) => content.PublishDateTime));
+        			DataWidgetBase<CMSListContent> byDateAscending = AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending, (CMSListContent content) => content.PublishDateTime));
         		}
         		return;
         	}
@@ -139,9 +139,9 @@ namespace A
         	if (this[BWU.J(105034)] == BWU.J(84734))
         	{
         		this[BWU.J(157616)] = BWU.J(204609);
-        		MY<CMSListContent> byOrder = ((MY<CMSListContent>)this).YKT(new YET<CMSListContent>(TFT.Ascending, (CMSListContent content) => content.Order));
-        		MY<CMSListContent> thenByDate = byOrder.YKT(new YET<CMSListContent>(TFT.Descending, (CMSListContent content) => content.PublishDateTime));
-        		MY<CMSListContent> thenByName = thenByDate.YKT(new YET<CMSListContent>(TFT.Ascending, (CMSListContent content) => content.Name));
+        		DataWidgetBase<CMSListContent> byOrder = AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending, (CMSListContent content) => content.Order));
+        		DataWidgetBase<CMSListContent> thenByDate = byOrder.AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Descending, (CMSListContent content) => content.PublishDateTime));
+        		DataWidgetBase<CMSListContent> thenByName = thenByDate.AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending, (CMSListContent content) => content.Name));
         		return;
         	}
         	if (this[BWU.J(105034)] == BWU.J(83828))
@@ -157,13 +157,13 @@ namespace A
         					return;
         				case 1:
                             this[BWU.J(157616)] = BWU.J(204529);
-                            ((MY<CMSListContent>)this).YKT.Add(new YET<CMSListContent>(TFT.Descending, (CMSListContent content) => content.PublishDateTime));
+                            SortExpressions.Add(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Descending, (CMSListContent content) => content.PublishDateTime));
                             return;
         				case 2:
         					break;
         				}
         				this[BWU.J(157616)] = BWU.J(204570);
-        				((MY<CMSListContent>)this).YKT.Add(new YET<CMSListContent>(TFT.Ascending, (CMSListContent content) => content.PublishDateTime));
+        				SortExpressions.Add(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending, (CMSListContent content) => content.PublishDateTime));
         			}
         		}
         	}
@@ -173,7 +173,7 @@ namespace A
         	LST.G(BWU.J(204703), item);
         	LST.G(BWU.J(86715), items);
         	this.PanelApplicationItem = PrepareDetailItem(this.ApplicationItem, this.PanelApplicationItem, item, items);
-        	this.WCT(this.PanelApplicationItem, true);
+        	this.ShowChild(this.PanelApplicationItem, true);
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace A
         {
         	if (target == null)
         	{
-        		target = source.CP(source.Caption, typeof(CFJ), new KeyValuePair<string, string>[0]);
+        		target = source.CreateChild(source.Caption, typeof(CFJ), new KeyValuePair<string, string>[0]);
         	}
         	if (target.Arguments.ContainsKey(BWU.J(103976)))
         	{
@@ -194,7 +194,7 @@ namespace A
         	CJT content = new CJT(source);
         	content.AddRange(items);
         	content.Id = Guid.NewGuid();
-        	MRT.MitaDex.UT.DP(content);
+        	MRT.MitaDex.UT.AddCmsList(content);
         	string key = string.Format(BWU.J(104044), content.Name);
             target.Arguments[key] = item.Id;
         	target.Arguments[BWU.J(103976)] = content.Id;
@@ -215,7 +215,7 @@ namespace A
         {
         	if (item[BWU.J(105034)] == BWU.J(84734))
         	{
-        		YRT arrayItem = new YRT(item, (Guid?)null, true);
+        		BaseCMSDataSource arrayItem = new BaseCMSDataSource(item, (Guid?)null, true);
         		if (arrayItem != null)
         		{
         			IList<CMSListContent> list = arrayItem.DataObject as IList<CMSListContent>;
@@ -224,7 +224,7 @@ namespace A
         				if (list.Count == 1)
         				{
         					XGT prepared = PrepareDetailItem(item, item, list[0], list);
-        					XGT children = CUJ.G(item, true);
+        					XGT children = item.SetSibling(true);
         					item.ControllerType = typeof(CFJ);
         				}
         			}
