@@ -39,7 +39,7 @@ namespace A
 			{
 				// The detail item is created once and reused, so its controller type is reset here
 				// in case the last tap opened the other kind of screen.
-				if (detailItem == null) detailItem = ApplicationItem.CP(string.Empty, typeof(RFJ));
+				if (detailItem == null) detailItem = ApplicationItem.CreateChild(string.Empty, typeof(RFJ));
 				if (detailItem.ControllerType != typeof(RFJ)) detailItem.ControllerType = typeof(RFJ);
 				detailItem.Caption = ApplicationItem.Caption;
 				detailItem.Widget = ApplicationItem.Widget;
@@ -47,13 +47,13 @@ namespace A
 				detailItem[BWU.J(208170)] = link;
 				detailItem.Arguments[BWU.J(207813)] = holder.DataObject;
 				QAJ.H(ApplicationItem)[BWU.J(207757)] = BWU.J(83096);
-				((PN)this).YKT(detailItem);
+				StartActivity(detailItem);
 			}
 			else
 			{
 				// Rows without a link open FFJ, which later finds the tapped row again by this Id
 				// or by ExternalDataSourceID.
-				if (detailItem == null) detailItem = ApplicationItem.CP(ApplicationItem.Caption, typeof(FFJ));
+				if (detailItem == null) detailItem = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(FFJ));
 				if (detailItem.ControllerType != typeof(FFJ)) detailItem.ControllerType = typeof(FFJ);
 				detailItem.Caption = ApplicationItem.Caption;
 				detailItem.Widget = ApplicationItem.Widget;
@@ -61,7 +61,7 @@ namespace A
 				// case.
 				detailItem.DataObject = holder.DataObject.Id.ToString();
 				detailItem.Arguments[BWU.J(207861)] = holder.DataObject.ExternalDataSourceID;
-				((PN)this).YKT(detailItem);
+				StartActivity(detailItem);
 			}
 		}
 
