@@ -9,7 +9,7 @@ using Pelvedor;
 using Color = Android.Graphics.Color;
 namespace A
 {
-	internal partial class DiscussionAdapter<THolder> : EY<XGT, LinearLayout, THolder> where THolder : Java.Lang.Object, KL<XGT>
+	internal partial class DiscussionAdapter<THolder> : BaseList<XGT, LinearLayout, THolder> where THolder : Java.Lang.Object, KL<XGT>
 	{
 	    private WebView introView;
 		public DiscussionAdapter(int a) : this(a, 2130903118)
@@ -18,9 +18,9 @@ namespace A
 		public DiscussionAdapter(nint a, JniHandleOwnership J) : base(a, J)
 		{ 
 		}
-		protected override void NUT()
+		protected override void ActivityDidWire()
 		{
-			base.NUT();
+			base.ActivityDidWire();
 			this.AddIntro();
 			// Children are passed on only when both the item and its children are present.
 			if (ApplicationItem != null)
@@ -46,15 +46,15 @@ namespace A
 		        // A null base URL means relative links in the intro have no base to resolve
 		        // against.
 		        introView.LoadDataWithBaseURL(null, html, BWU.J(117779), BWU.J(117847), null);
-		        ((EY<XGT, LinearLayout, THolder>) this).YKT.AddHeaderView(introView);
+		        ListView.AddHeaderView(introView);
 		    }
 		}
 	   
-		protected override void HAT(THolder holder)
+		protected override void ItemClick(THolder holder)
 		{
-			base.HAT(holder);
+			base.ItemClick(holder);
 			var item = holder.DataObject;
-			((PN)this).YKT(item);
+			StartActivity(item);
 		}
 		public static void PreInitializeWidget(XGT item)
 		{

@@ -8,7 +8,7 @@ namespace A {
 	using System.Linq;
 
 	[FLJ("Events")]
-	sealed class EventsPage : EY<CMSListContent, LinearLayout, EventViewHolder<CMSListContent>> {
+	sealed class EventsPage : BaseList<CMSListContent, LinearLayout, EventViewHolder<CMSListContent>> {
 		XGT detailPage;
 		List<CMSListContent> regularGroupItems;
 		List<CMSListContent> reversedGroupItems;
@@ -18,8 +18,8 @@ namespace A {
 		/// Chooses the load path from a setting: 0 shows no loaded items, 4 first resolves the
 		/// signed-in social-network user, any other value loads items in the background.
 		/// </summary>
-		protected override void KUT() {
-			YKT = IZT.U[BWU.J(192383)];
+		protected override void OnWidgetStart() {
+			EmptyText = IZT.U[BWU.J(192383)];
 			switch (A.DCT.ana(this[BWU.J(192446)])) {
 				case 0:
 					HideActivityIndicator();
@@ -29,17 +29,17 @@ namespace A {
 					YVT.YKT.YKT(ApplicationItem[BWU.J(192467)], OnFacebookUserLoaded);
 					break;
 				default:
-					NDT<object>(LoadItems, false).ConfigureAwait(false);
+					AutoAssignDataSourceAsync<object>(LoadItems, false).ConfigureAwait(false);
 					break;
 			}
-			base.KUT();
+			base.OnWidgetStart();
 		}
 		/// <summary>
 		/// Rows flagged by the item setting use the time layout; all others show the day and month
 		/// block.
 		/// </summary>
-		protected override void ZAT(int position, EventViewHolder<CMSListContent> holder, CMSListContent item) {
-			base.ZAT(position, holder, item);
+		protected override void DrawCell(int position, EventViewHolder<CMSListContent> holder, CMSListContent item) {
+			base.DrawCell(position, holder, item);
 			bool useTimeLayout = A.DCT.Q(item[BWU.J(192492)]);
 			bool hasEndTime;
 			if (item.PublishDateTime != null) {
@@ -58,29 +58,29 @@ namespace A {
 				holder.TextViewDateTime.abh(string.Empty, false);
 			}
 		}
-		protected override void HAT(EventViewHolder<CMSListContent> holder) {
-			base.HAT(holder);
+		protected override void ItemClick(EventViewHolder<CMSListContent> holder) {
+			base.ItemClick(holder);
 
 			if (detailPage == null) detailPage = IUU.C(ApplicationItem, typeof(LHJ));
 
 			List<CMSListContent> items = null;
 			// When no grouping has run, the detail page gets the full list; otherwise it gets the
 			// group the tapped item belongs to, in display order.
-			if (reversedGroupItems == null && regularGroupItems == null) items = YKT.ToList();
+			if (reversedGroupItems == null && regularGroupItems == null) items = Data.ToList();
 			else items = IUU.avz(holder.DataObject) ? reversedGroupItems : regularGroupItems;
 			List<Pelvedor.DataModel.AMDataField> pages = null;
 			if (A.DCT.ana(this[BWU.J(105034)]) == 1) pages = ((OGT<CMSListContent>)(ke.DataObject as CJT)).PJ;
 			detailPage[BWU.J(105034)] = this[BWU.J(105034)];
 			detailPage[BWU.J(104693)] = A.DCT.anb(VUT);
 			IUU.C(detailPage, holder.DataObject, items, pages);
-			((PN)this).YKT(detailPage);
+			StartActivity(detailPage);
 		}
 		/// <summary>
 		/// Keeps a copy of each known group so a tap can hand the detail page the same order the
 		/// list shows.
 		/// </summary>
-		protected override IList<CMSListContent> HDT(IEnumerable<CMSListContent> source) {
-			IList<CMSListContent> items = base.HDT(source);
+		protected override IList<CMSListContent> ApplySort(IEnumerable<CMSListContent> source) {
+			IList<CMSListContent> items = base.ApplySort(source);
 			if (items == null) return items;
 			IGrouping<string, CMSListContent> group = source as IGrouping<string, CMSListContent>;
 			if (group != null) {
@@ -99,7 +99,7 @@ namespace A {
 			}
 			return items;
 		}
-		protected override void MDT(IList<CMSListContent> items) {
+		protected override void HandleResult(IList<CMSListContent> items) {
 			CJT pagedList = (object)items as CJT;
 			if (pagedList != null) items = pagedList.WJ();
 			foreach (var item in items) {
@@ -131,7 +131,7 @@ namespace A {
 					}
 				}
 			}
-			base.MDT(items);
+			base.HandleResult(items);
 		}
 		static string TitleOf(CMSListContent item) => IUU.C(item);
 		static string SubtitleOf(CMSListContent item) => IUU.D(item);
@@ -146,7 +146,7 @@ namespace A {
 			if (user != null) {
 				if (error == null) {
 					ApplicationItem[BWU.J(192467)] = user.id;
-					NDT<object>(LoadUserItems, false).ConfigureAwait(false);
+					AutoAssignDataSourceAsync<object>(LoadUserItems, false).ConfigureAwait(false);
 				}
 			}
 		}

@@ -18,7 +18,7 @@ namespace A
     /// </summary>
     [FLJ("Voting")]
     sealed class FVJ :
-        EY<RAU, LinearLayout, XL<RAU>>
+        BaseList<RAU, LinearLayout, XL<RAU>>
     {
         XGT votingItem;
 
@@ -33,22 +33,22 @@ namespace A
             this.NDT(new ORT<object, RAU>(LoadItems), false).ConfigureAwait(false);
         }
 
-        protected override void WAT(XL<RAU> viewModel)
+        protected override void CreateCell(XL<RAU> viewModel)
         {
-            base.WAT(viewModel);
+            base.CreateCell(viewModel);
             viewModel.Image.RequestedDimensions = new System.Drawing.Size(100, 100);
         }
 
-        protected override void ZAT(int position, XL<RAU> viewModel, RAU item)
+        protected override void DrawCell(int position, XL<RAU> viewModel, RAU item)
         {
-            base.ZAT(position, viewModel, item);
+            base.DrawCell(position, viewModel, item);
             // Passes the bound subtitle text back to H once the base binding is done.
             viewModel.SubTitle.H(viewModel.SubTitle.Text);
         }
 
-        protected override void HAT(XL<RAU> viewModel)
+        protected override void ItemClick(XL<RAU> viewModel)
         {
-            base.HAT(viewModel);
+            base.ItemClick(viewModel);
             // The availability check runs first, so an unavailable entry shows its notice before
             // any date is checked.
             if (!SAU.axm(viewModel.DataObject))
@@ -77,7 +77,7 @@ namespace A
             votingItem = SAU.axi(viewModel.DataObject, ApplicationItem);
             if (votingItem != null)
             {
-                ((PN)this).YKT(votingItem);
+                StartActivity(votingItem);
             }
         }
 

@@ -13,7 +13,7 @@ namespace A
     /// List screen for picking one gym: tapping a row toggles the selection, confirming polls the
     /// list until the reserved gym reports bookable, then the agenda opens.
     /// </summary>
-    internal sealed class GymReservationAdapter : EY<CMSListContent, LinearLayout, ML<CMSListContent>>
+    internal sealed class GymReservationAdapter : BaseList<CMSListContent, LinearLayout, ML<CMSListContent>>
     {
         private OPJ _gymsManager;
         private string _selectedPageId;
@@ -37,9 +37,9 @@ namespace A
         public GymReservationAdapter(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
 
-        protected override void NUT()
+        protected override void ActivityDidWire()
         {
-            base.NUT();
+            base.ActivityDidWire();
             _gymsManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<OPJ>();
             SR = typeof(BL);
             CellLayout = 2130903163;
@@ -49,10 +49,10 @@ namespace A
         /// Runs at setup: clears any pending reservation, builds the rows and adds the two agenda
         /// buttons. A single-gym list starts with that gym selected.
         /// </summary>
-        protected override void KUT()
+        protected override void OnWidgetStart()
         {
             List<CMSListContent> items;
-            base.KUT();
+            base.OnWidgetStart();
 
             _reservedPageId = string.Empty;
 
@@ -65,7 +65,7 @@ namespace A
             _selectedPageId = items.Count == 1 ? DCT.anb(items[0][BWU.J(213006)]) : string.Empty;
 
             _agendaButton = null;
-            _agendaButton = new DWButton(YKT, ApplicationItem.DP)
+            _agendaButton = new DWButton(Context, ApplicationItem.DP)
             {
                 LayoutParameters = new LinearLayout.LayoutParams(
                     ViewGroup.LayoutParams.MatchParent,
@@ -75,7 +75,7 @@ namespace A
 
             _agendaButton.QI += OnAgendaClick;
 
-            _allAgendaButton = new DWButton(YKT, ApplicationItem.DP)
+            _allAgendaButton = new DWButton(Context, ApplicationItem.DP)
             {
                 Text = IZT.U[BWU.J(110717)],
                 LayoutParameters = new LinearLayout.LayoutParams(
@@ -146,9 +146,9 @@ namespace A
         /// A tap toggles: tapping the selected row clears the selection, and tapping another row
         /// moves the selection there.
         /// </summary>
-        protected override void HAT(ML<CMSListContent> cell)
+        protected override void ItemClick(ML<CMSListContent> cell)
         {
-            base.HAT(cell);
+            base.ItemClick(cell);
             CMSListContent item = cell.DataObject;
             string pageId = DCT.anb(item[BWU.J(213006)]);
             bool isSelected = _selectedPageId.Equals(pageId);
@@ -168,12 +168,12 @@ namespace A
             }
         }
 
-        protected override void ZAT(int position, ML<CMSListContent> cell, CMSListContent dataObject)
+        protected override void DrawCell(int position, ML<CMSListContent> cell, CMSListContent dataObject)
         {
-            base.ZAT(position, cell, dataObject);
+            base.DrawCell(position, cell, dataObject);
             BL listCell = cell as BL;
             string pageId = DCT.anb(cell.DataObject[BWU.J(213006)]);
-            DWImageView checkView = listCell.YKT.ZJ<DWImageView>(BWU.J(123569));
+            DWImageView checkView = listCell.Layout.FindControl<DWImageView>(BWU.J(123569));
             if (checkView != null)
             {
                 bool isSelected = _selectedPageId == pageId;
@@ -184,14 +184,14 @@ namespace A
             }
         }
 
-        protected override void WAT(ML<CMSListContent> cell)
+        protected override void CreateCell(ML<CMSListContent> cell)
         {
             BL listCell = cell as BL;
             if (listCell != null)
             {
-                listCell.YKT(this[BWU.J(85477)]);
+                listCell.SetItemTemplate(this[BWU.J(85477)]);
             }
-            base.WAT(cell);
+            base.CreateCell(cell);
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace A {
 	/// Audio.
 	/// </summary>
 	[FLJ("Muziek", 3)]
-	internal sealed class JFJ : EY<EST, LinearLayout, FL<EST>> {
+	internal sealed class JFJ : BaseList<EST, LinearLayout, FL<EST>> {
 		private LinearLayout GBJ;
 		private DWImageView JBJ;
 		private TextView TBJ, UBJ;
@@ -82,7 +82,7 @@ namespace A {
 		}
 		#endregion
 
-		internal override bool VUT { get { return false; } }
+		internal override bool IsSharingEnabled { get { return false; } }
 		internal IST RssAlbum { get; set; }
 		internal int CurrentTracksHashcode { get; set; }
 
@@ -91,16 +91,16 @@ namespace A {
 			this.linAlbumInfo.Visibility = ViewStates.Gone;
 		}
 
-		protected override void KUT() {
-			base.KUT();
+		protected override void OnWidgetStart() {
+			base.OnWidgetStart();
 			var header = DCU.D(this.ApplicationItem);
 			if (header != null) ((MY<EST>)this).YKT(header);
 			// Track loading is started without being awaited; the result is not observed here.
-			var loading = this.NDT<object>(new ORT<object, EST>(this.LoadTracks), false).ConfigureAwait(false);
+			var loading = this.AutoAssignDataSourceAsync<object>(new ORT<object, EST>(this.LoadTracks), false).ConfigureAwait(false);
 		}
 
-		protected override void ZAT(int position, FL<EST> holder, EST item) {
-			base.ZAT(position, holder, item);
+		protected override void DrawCell(int position, FL<EST> holder, EST item) {
+			base.DrawCell(position, holder, item);
 			var dur = AndroidExtensions.abh(holder.TextDuration, DCU.D(item, false), false);
 			var num = AndroidExtensions.abh(holder.TextTrackNr, DCU.D(item), false);
 			var text3 = AndroidExtensions.abh(holder.Text3, item.AJ.TextThree, true);
@@ -112,8 +112,8 @@ namespace A {
 		/// The album object is rebuilt only when the track list instance changes, detected by hash
 		/// code. Tracks are numbered from 1 and linked to the album.
 		/// </summary>
-		protected override void HAT(FL<EST> holder) {
-			base.HAT(holder);
+		protected override void ItemClick(FL<EST> holder) {
+			base.ItemClick(holder);
 			var player = Pelvedor.IoC.ServiceLocator.Default.Resolve<OAJ>() as QPJ;
 			IList<EST> tracks = YR.R;
 			if (this.CurrentTracksHashcode != tracks.GetHashCode()) {

@@ -17,7 +17,7 @@ namespace A
     /// </summary>
     [FLJ("VideoNew", 1)]
     [FLJ("VideoNew", 0)]
-    sealed class KVJ : EY<XGT, LinearLayout, QL<XGT>>
+    sealed class KVJ : BaseList<XGT, LinearLayout, QL<XGT>>
     {
         XGT targetItem;        
         CJT cmsContents;
@@ -26,12 +26,12 @@ namespace A
             base(handle, transfer)
         { }
 
-        protected override void NUT()
+        protected override void ActivityDidWire()
         {            
-            base.NUT();
+            base.ActivityDidWire();
             // Sort keys are added in order, so entries sort by Order first and Caption second.
-            this.YKT(new YET<XGT>(default(TFT), OrderSortKey)).
-                YKT(new YET<XGT>(default(TFT), CaptionSortKey));
+            this.AddSortExpression(new SortExpression<XGT>(default(Pelvedor.SortDirection), OrderSortKey)).
+                AddSortExpression(new SortExpression<XGT>(default(Pelvedor.SortDirection), CaptionSortKey));
             cmsContents = EIT.Q(ApplicationItem, true, null);
             GetImage = ResolveImage;
             // The load is started without awaiting. ConfigureAwait(false) means any continuation
@@ -40,9 +40,9 @@ namespace A
                 false).ConfigureAwait(false);
         }
 
-        protected override void HAT(QL<XGT> viewModel)
+        protected override void ItemClick(QL<XGT> viewModel)
         {
-            base.HAT(viewModel);
+            base.ItemClick(viewModel);
             // An empty WidgetId creates a new ZVJ item on every tap. Any other id reuses one
             // targetItem, repopulated with the tapped entry's data and Id.
             if (string.Equals(viewModel.DataObject.WidgetId, 
@@ -53,7 +53,7 @@ namespace A
                     typeof(ZVJ));
                 THT.J(videoItem, QSS.UHH, VUT);
                 WAU.J(videoItem, viewModel.DataObject);
-                this.YKT(videoItem);
+                this.StartActivity(videoItem);
             }
             else
             {                
@@ -66,7 +66,7 @@ namespace A
                 // by the previous tap.
                 targetItem[QSS.CHH] = viewModel.DataObject.Id.ToString();
                 THT.J(targetItem, QSS.UHH, VUT);
-                this.YKT(targetItem);
+                this.StartActivity(targetItem);
             }
         }
 

@@ -17,7 +17,7 @@ namespace A
     /// Feed list screen bound to an MYJ source: subscribes to its load and failure events, shows
     /// merged items, and opens a detail item when a row is tapped.
     /// </summary>
-    internal sealed class YYJ : EY<ZYJ, LinearLayout, VL>
+    internal sealed class YYJ : BaseList<ZYJ, LinearLayout, VL>
     {
         MYJ source;
         static Func<ZYJ, string> imageUrlSelector;
@@ -31,9 +31,9 @@ namespace A
             if (imageUrlSelector == null) imageUrlSelector = item => GetImageUrl(item);
             GetImage = imageUrlSelector;
         }
-        public override void CUT()
+        public override void OnShow()
         {
-            base.CUT();
+            base.OnShow();
             if (source != null)
             {
                 ODT();
@@ -46,9 +46,9 @@ namespace A
                 source.EM();
             }
         }
-        public override void DUT()
+        public override void OnHide()
         {
-            base.DUT();
+            base.OnHide();
             if (source != null)
             {
                 // Unsubscribing here keeps the long-lived source from holding this screen alive
@@ -61,7 +61,7 @@ namespace A
         /// With a source, EM(true) forces every source to reload; the base behaviour runs only when
         /// no source is set.
         /// </summary>
-        public override void PDT()
+        public override void RefreshData()
         {
             if (source != null)
             {
@@ -69,23 +69,23 @@ namespace A
             }
             else
             {
-                base.PDT();
+                base.RefreshData();
             }
         }
 
-        internal override void BDT()
+        internal override void HandleDataTaskCompleted()
         {
-            base.BDT();
+            base.HandleDataTaskCompleted();
             base.YKT = true;
             YDT();
         }
-        internal override void IDT()
+        internal override void HandleDataTaskFailed()
         {
-            base.IDT();
+            base.HandleDataTaskFailed();
             base.YKT = false;
         }
 
-        protected override void HAT(VL holder)
+        protected override void ItemClick(VL holder)
         {
             // The detail item is created once and reused; each tap only overwrites its arguments.
             if (detailItem == null) detailItem = ApplicationItem.CP(IZT.U[BWU.J(214864)], typeof(JVJ), true);
@@ -103,7 +103,7 @@ namespace A
         {
             RDT(source.ONT());
             ADT();
-            ((XY<ZYJ>)this).YKT = IZT.U[BWU.J(214888)];
+            EmptyText = IZT.U[BWU.J(214888)];
         }
         void OnLoadFailed(MYJ sender, object error, SSJ info)
         {
@@ -113,7 +113,7 @@ namespace A
             else PET.O(BWU.J(214996), error);
             // An empty list is bound only when nothing was shown before, so a failed refresh keeps
             // earlier results on screen.
-            if (((XY<ZYJ>)this).YKT == null)
+            if (Data == null)
             {
                 RDT(new List<ZYJ>());
             }
@@ -127,11 +127,11 @@ namespace A
                     // message instead of the error text; other web errors show nothing further.
                     if ((int)(w.Response as HttpWebResponse).StatusCode == 400)
                     {
-                        ((XY<ZYJ>)this).YKT = IZT.U[BWU.J(214888)];
+                        EmptyText = IZT.U[BWU.J(214888)];
                         return;
                     }
                 }
-                else ((XY<ZYJ>)this).YKT = IZT.U[BWU.J(214888)];
+                else EmptyText = IZT.U[BWU.J(214888)];
                 return;
             }
             // Non-web failures show the full exception text; a non-Exception error formats as an
@@ -139,9 +139,9 @@ namespace A
             UCT(string.Format(BWU.J(215047), (error as Exception)?.ToString() ?? string.Empty), false);
         }
 
-        protected override void ZAT(int position, VL holder, ZYJ item)
+        protected override void DrawCell(int position, VL holder, ZYJ item)
         {
-            base.ZAT(position, holder, item);
+            base.DrawCell(position, holder, item);
             var view = holder;
             // The + binds before ??, so a null item.C still yields the prefix alone and the ??
             // fallback never applies.

@@ -20,7 +20,7 @@ namespace A
 	[FLJ("Video")]
 	[FLJ("InternalVideo", 0)]
 	internal partial class ZVJ 
-		: EY<CAU, LinearLayout, MVJ<CAU>>, BAJ
+		: BaseList<CAU, LinearLayout, MVJ<CAU>>, BAJ
 	{
 		private XGT _detailContext;
 		private VO _header;
@@ -56,15 +56,15 @@ namespace A
 			_footerDivider = _header.FindView<View>(2131427779);
 		}
 
-		protected override void NUT()
+		protected override void ActivityDidWire()
 		{
-			base.NUT();
+			base.ActivityDidWire();
 			
 			//	Get the header model for this cool view
 			ZAU model = WAU.J(ApplicationItem);
 			if (model != null)
 			{
-				((EY<CAU, LinearLayout, MVJ<CAU>>)this).YKT.AddHeaderView(_header);
+				ListView.AddHeaderView(_header);
 				var title = _textViewTitle.abh(model.C, true);
 				var description = _textViewDescription.abh(model.G, true);
 				// Chooses the singular label only when the count is exactly 1, so 0 items takes
@@ -73,7 +73,7 @@ namespace A
 			}
 			
 			// Loading is started but not awaited; items arrive through the base list machinery.
-			var items = NDT<object>(new ORT<object, CAU>(LoadItems), false).ConfigureAwait(false);
+			var items = AutoAssignDataSourceAsync<object>(new ORT<object, CAU>(LoadItems), false).ConfigureAwait(false);
 		}
 
 
@@ -119,7 +119,7 @@ namespace A
 			// The call is posted so that it runs after the current pass.
 			if (ke != null)
 			{
-				if (((XY<CAU>)this).YKT.Count == 1)
+				if (Data.Count == 1)
 				{
 					YW.LJ(ShowSingleItem);
 					return;
@@ -131,7 +131,7 @@ namespace A
 		
 		private void ShowDetail(CAU item) 
 		{
-			((PN)this).YKT(CreateDetailContext(item));
+			StartActivity(CreateDetailContext(item));
 		}
 		
 		private XGT CreateDetailContext(CAU item) 
@@ -142,7 +142,7 @@ namespace A
 			{
 				_detailContext = WAU.J(ApplicationItem, typeof(PVJ));
 			}
-			WAU.J(_detailContext, item, ((XY<CAU>)this).YKT.ToList());
+			WAU.J(_detailContext, item, Data.ToList());
 			// Copies this view's VUT flag into the detail context under the key PVJ.VUT reads
 			// back.
 			var maximized = THT.J(_detailContext, BWU.J(104660), VUT);
@@ -150,17 +150,17 @@ namespace A
 			return _detailContext;
 		}
 		
-		protected override void ZAT(int position, MVJ<CAU> holder, CAU item) 
+		protected override void DrawCell(int position, MVJ<CAU> holder, CAU item) 
 		{
-			base.ZAT(position, holder, item);
+			base.DrawCell(position, holder, item);
 			
 			var uploaded = holder.TextViewPlacedAt.abh(item.UploadDate, true);
 			var views = holder.TextViewNumberOfViews.abh(string.Format(BWU.J(100822), item.GetFormattedViews(), (item.Views == 1 ? IZT.U[BWU.J(86509)] : IZT.U[BWU.J(216567)])), false);
 		}
 		
-		protected override void HAT(MVJ<CAU> holder) 
+		protected override void ItemClick(MVJ<CAU> holder) 
 		{
-			base.HAT(holder);
+			base.ItemClick(holder);
 			ShowDetail(holder.DataObject);
 		}
 		
@@ -207,7 +207,7 @@ namespace A
 		
 		private void ShowSingleItem() 
 		{
-			var context = CreateDetailContext(((XY<CAU>)this).YKT[0]);
+			var context = CreateDetailContext(Data[0]);
 			try
 			{
 				SUJ.G<RPT>(_singleItemRequested, this, () => new RPT(ApplicationItem, context));
@@ -222,11 +222,11 @@ namespace A
 		{
 			// Jumps past the header only when the list check fails and a header is actually
 			// present.
-			if (!((EY<CAU, LinearLayout, MVJ<CAU>>)this).YKT.abd())
+			if (!ListView.IsDestroyed())
 			{
-				if (((EY<CAU, LinearLayout, MVJ<CAU>>)this).YKT.HeaderViewsCount > 0)
+				if (ListView.HeaderViewsCount > 0)
 				{
-					((EY<CAU, LinearLayout, MVJ<CAU>>)this).YKT.SetSelectionAfterHeaderView();
+					ListView.SetSelectionAfterHeaderView();
 				}
 			}
 		}
