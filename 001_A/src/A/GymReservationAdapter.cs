@@ -58,7 +58,7 @@ namespace A
 
             items = _gymsManager.ZWT.ConvertAll<CMSListContent>(CreateListContent);
 
-            MDT(items);
+            HandleResult(items);
 
             // With exactly one gym there is nothing to choose, so it is preselected. With zero or
             // several gyms nothing is selected.
@@ -127,7 +127,7 @@ namespace A
                 _selectedPageId = DCT.anb(items[0][BWU.J(213006)]);
             }
             YDT();
-            MDT(items);
+            HandleResult(items);
             if (!string.IsNullOrEmpty(_reservedPageId))
             {
                 // Navigation happens only when the reserved gym is present and flagged; otherwise

@@ -14,7 +14,7 @@ namespace A
 
 	using PlacesContent = global::Pelvedor.CMSListContent;
 
-	internal sealed class HKL : NW<PlacesContent, LinearLayout, RR<PlacesContent>>
+	internal sealed class HKL : BaseList<PlacesContent, LinearLayout, DWViewHolder<PlacesContent>>
 	{
 		private QXN placesService;
 		private string currentPlaceId;
@@ -31,17 +31,17 @@ namespace A
 		public HKL(IntPtr Q, JniHandleOwnership N):base(Q, N)
 		{ }
 
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
+			base.ActivityDidWire();
 			placesService = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<QXN>();
 			BM = typeof(SR);
 			CellLayout = 2130903170;
 		}
 
-		protected override void ELN()
+		protected override void OnWidgetStart()
 		{
-			base.ELN();
+			base.OnWidgetStart();
 
 			// выделенный магазин
 			selectedPlaceId = string.Empty;
@@ -133,9 +133,9 @@ namespace A
 			}
 		}
 
-		protected override void VVL(RR<PlacesContent> Q)
+		protected override void ItemClick(DWViewHolder<PlacesContent> Q)
 		{
-			base.VVL(Q);
+			base.ItemClick(Q);
 			var placeId = BN.aeo(Q.DataObject[OJK.N(74562)]);
 			// Tapping the ticked place again clears the tick; tapping another moves it there.
 			currentPlaceId = currentPlaceId.Equals(placeId) ? string.Empty : placeId;
@@ -147,9 +147,9 @@ namespace A
 			}
 		}
 
-		protected override void QQN(int Q, RR<PlacesContent> N, PlacesContent T)
+		protected override void DrawCell(int Q, DWViewHolder<PlacesContent> N, PlacesContent T)
 		{
-			base.QQN(Q, N, T);
+			base.DrawCell(Q, N, T);
 			var holder = N as SR;
 			var placeId = BN.aeo(N.DataObject[OJK.N(74562)]);
 			var tick = holder.YIN.QL<DWImageView>(OJK.N(33167));
@@ -162,7 +162,7 @@ namespace A
 			}
 		}
 
-		protected override void LQN(RR<PlacesContent> Q)
+		protected override void CreateCell(DWViewHolder<PlacesContent> Q)
 		{
 			var holder = Q as SR;
 			if (holder != null)
@@ -170,7 +170,7 @@ namespace A
 				holder.YIN(this[OJK.N(17417)]);
 			}
 
-			base.LQN(Q);
+			base.CreateCell(Q);
 		}
 
 		#region subroutnes

@@ -59,7 +59,7 @@ namespace A
 		{
 			base.OnViewCreated (view, savedInstanceState);
 
-			((NW<CMSListContent, LinearLayout, DR<CMSListContent>>)this).YIN.TranscriptMode = TranscriptMode.Normal;
+			((BaseList<CMSListContent, LinearLayout, DR<CMSListContent>>)this).YIN.TranscriptMode = TranscriptMode.Normal;
 
 			base.YIN = GSL.Q (this [OJK.N (17417)], RIL.anf (OJK.N (235058)));
 
@@ -153,17 +153,17 @@ namespace A
 			UpdateChatReminder ();
 		}
 
-		public override void EVL ()
+		public override void OnShow()
 		{
-			base.EVL ();
+			base.OnShow();
 
 			StartRefreshTimer ();
 			UpdateChatReminder ();
 		}
 
-		public override void UVL ()
+		public override void OnHide()
 		{
-			base.UVL ();
+			base.OnHide();
 
 			StopRefreshTimer ();
 		}
@@ -172,7 +172,7 @@ namespace A
 		{
 			base.ApplyTheme ();
 
-			ListView listView = ((NW<CMSListContent, LinearLayout, DR<CMSListContent>>)this).YIN;
+			ListView listView = ((BaseList<CMSListContent, LinearLayout, DR<CMSListContent>>)this).YIN;
 			if (listView != null)
 			{
 				listView.DividerHeight = 0;
@@ -230,7 +230,7 @@ namespace A
 			base.OnDestroyView ();
 		}
 
-		protected override void ANN (IList<CMSListContent> items)
+		protected override void HandleResult (IList<CMSListContent> items)
 		{
 			// Logs the items before any filtering.
 			PEL.Q (OJK.N (42820), items);
@@ -251,7 +251,7 @@ namespace A
 				}
 			}
 
-			base.ANN (items);
+			base.HandleResult(items);
 		}
 
 		#endregion
@@ -430,7 +430,7 @@ namespace A
 
 		private void ScrollListToBottom ()
 		{
-			ListView listView = ((NW<CMSListContent, LinearLayout, DR<CMSListContent>>)this).YIN;
+			ListView listView = ((BaseList<CMSListContent, LinearLayout, DR<CMSListContent>>)this).YIN;
 
 			// The last index is count - 1; for example a list of 12 rows selects row 11.
 			AndroidExtensions.NotDestroyed (listView, list => list.SetSelection (list.Adapter.Count - 1));

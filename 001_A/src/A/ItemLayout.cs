@@ -7,7 +7,7 @@ using System.Net;
 
 namespace A
 {
-    internal sealed class ItemLayout : NW<VKL, LinearLayout, ZR>
+    internal sealed class ItemLayout : BaseList<VKL, LinearLayout, ZR>
     {
         private IFeed _feed;
         private GPL _articleWidget;
@@ -25,9 +25,9 @@ namespace A
                 : img.N;
         }
 
-        public override void EVL()
+        public override void OnShow()
         {
-            base.EVL();
+            base.OnShow();
             if (_feed != null)
             {
                 // Handlers are attached before Refresh, so a load that finishes quickly still
@@ -41,9 +41,9 @@ namespace A
             }
         }
 
-        public override void UVL()
+        public override void OnHide()
         {
-            base.UVL();
+            base.OnHide();
             if (_feed != null)
             {
                 _feed.FeedSuccess -= FeedSuccessHandler;
@@ -54,30 +54,30 @@ namespace A
         /// <summary>
         /// With a feed, pull-to-refresh forces a new request rather than using the base behaviour.
         /// </summary>
-        public override void HQN()
+        public override void RefreshData()
         {
             if (_feed != null)
             {
                 _feed.Refresh(true);
                 return;
             }
-            base.HQN();
+            base.RefreshData();
         }
 
-        internal override void VQN()
+        internal override void HandleDataTaskCompleted()
         {
-            base.VQN();
+            base.HandleDataTaskCompleted();
             base.YIN = true;
             MQN();
         }
 
-        internal override void QLN()
+        internal override void HandleDataTaskFailed()
         {
-            base.QLN();
+            base.HandleDataTaskFailed();
             base.YIN = false;
         }
 
-        protected override void VVL(ZR holder)
+        protected override void ItemClick(ZR holder)
         {
             if (_articleWidget == null)
             {
@@ -93,7 +93,7 @@ namespace A
                 // between posts.
                 _articleWidget.Arguments[OJK.N(76395)] = _feed.GetItems();
                 VZ.Q(_articleWidget, widgetObject);
-                TKN(_articleWidget, true);
+                ShowChild(_articleWidget, true);
             }
         }
 
@@ -149,9 +149,9 @@ namespace A
             KLN(String.Format(OJK.N(76567), ((exception != null ? exception.ToString() : null) ?? String.Empty)), new object[] { false });
         }
 
-        protected override void QQN(int position, ZR holder, VKL dataItem)
+        protected override void DrawCell(int position, ZR holder, VKL dataItem)
         {
-            base.QQN(position, holder, dataItem);
+            base.DrawCell(position, holder, dataItem);
             var articleHolder = holder;
             // A missing account shows as an empty string, never null.
             bool hasAccount = (dataItem.J != null);

@@ -11,7 +11,7 @@ namespace A
     /// range per row, and opens a details item on tap with the group the tapped row belongs to.
     /// </summary>
     [CN("Events")]
-    internal sealed class LQL : global::A.NW<global::Pelvedor.CMSListContent, global::Android.Widget.LinearLayout, global::A.NQL<global::Pelvedor.CMSListContent>>
+    internal sealed class LQL : BaseList<global::Pelvedor.CMSListContent, global::Android.Widget.LinearLayout, global::A.NQL<global::Pelvedor.CMSListContent>>
     {
         List<CMSListContent> upcomingEvents;
         List<CMSListContent> pastEvents;
@@ -19,7 +19,7 @@ namespace A
         public LQL(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
             ((UR<CMSListContent>)this).YIN = AK.J[OJK.N(64709)];
             // The value picks the load path: 0 shows the inline items at once, 4 waits for the
@@ -37,15 +37,15 @@ namespace A
                     break;
                 default:
                     // The load is not awaited, so base.ELN runs before the data arrives.
-                    var loadTask = FNN<object>(ParseEvents, false).ConfigureAwait(false);
+                    var loadTask = AutoAssignDataSourceAsync<object>(ParseEvents, false).ConfigureAwait(false);
                     break;
             }
            
-            base.ELN();
+            base.OnWidgetStart();
         }
-        protected override void QQN(int position, global::A.NQL<global::Pelvedor.CMSListContent> viewHolder, CMSListContent dataObject)
+        protected override void DrawCell(int position, global::A.NQL<global::Pelvedor.CMSListContent> viewHolder, CMSListContent dataObject)
         {
-            base.QQN(position, viewHolder, dataObject);
+            base.DrawCell(position, viewHolder, dataObject);
             // Rows flagged for every day show a start and end time range; all other rows show a
             // day and month badge.
             bool isEveryDay = BN.W(dataObject[OJK.N(64818)]);
@@ -73,9 +73,9 @@ namespace A
             }
         }
 
-        protected override void VVL(global::A.NQL<global::Pelvedor.CMSListContent> viewHolder)
+        protected override void ItemClick(global::A.NQL<global::Pelvedor.CMSListContent> viewHolder)
         {
-            base.VVL(viewHolder);
+            base.ItemClick(viewHolder);
             // The details item is built once and reused on every later tap; each tap overwrites
             // its values below.
             if (detailsItem == null)
@@ -109,9 +109,9 @@ namespace A
             VHL.Q(detailsItem, viewHolder.DataObject, dataSourceList, backgroundItems);
             ((OO)this).YIN(detailsItem);
         }
-        protected override IList<global::Pelvedor.CMSListContent> KNN(global::System.Collections.Generic.IEnumerable<Pelvedor.CMSListContent> dataList)
+        protected override IList<global::Pelvedor.CMSListContent> ApplySort(global::System.Collections.Generic.IEnumerable<Pelvedor.CMSListContent> dataList)
         {
-            var dataSource = base.KNN(dataList);
+            var dataSource = base.ApplySort(dataList);
             if (dataSource == null) { return dataSource; }
             // Only grouped input gets its list cached; other input passes through with no cached
             // copy.
@@ -134,7 +134,7 @@ namespace A
             }
             return dataSource;
         }
-        protected override void ANN(IList<global::Pelvedor.CMSListContent> dataSource)
+        protected override void HandleResult(IList<global::Pelvedor.CMSListContent> dataSource)
         {           
             IList<CMSListContent> dataSourceList = dataSource;
             // This list type is unwrapped to its item list before the dates are computed.
@@ -190,7 +190,7 @@ namespace A
                     }
                 }
             }
-            base.ANN(dataSourceList);
+            base.HandleResult(dataSourceList);
             
         }
 
@@ -205,7 +205,7 @@ namespace A
                 if (message == null)
                 {
                     ApplicationItem[OJK.N(64793)] = user.id;
-                    var loadTask = FNN<object>(ParseUserEvents, false).ConfigureAwait(false);
+                    var loadTask = AutoAssignDataSourceAsync<object>(ParseUserEvents, false).ConfigureAwait(false);
                 }
             }
         }

@@ -12,7 +12,7 @@ using Pelvedor;
 namespace A
 	{
 	[CN("InternalCCRegisteredUsers")]
-	internal sealed class RegisteredUsersList : NW<CMSListContent, LinearLayout, RR<CMSListContent>>
+	internal sealed class RegisteredUsersList : BaseList<CMSListContent, LinearLayout, DWViewHolder<CMSListContent>>
 		{
 		private const string RowTemplate =	"<container direction=\"horizontal\" padding=\"10\">" +
 									"\t<container direction=\"vertical\" padding=\"0, 10, 0, 0\">" +
@@ -52,20 +52,20 @@ namespace A
 			UpdateActionBar();
 			// The load is started without waiting for it, so OnStart returns before the data
 			// arrives.
-			this.FNN<List<CMSListContent>>(new FCL<List<CMSListContent>, CMSListContent>(users => users), true).ConfigureAwait(false);
+			this.AutoAssignDataSourceAsync<List<CMSListContent>>(new FCL<List<CMSListContent>, CMSListContent>(users => users), true).ConfigureAwait(false);
 		}
 
-		public override void EVL() {
-			base.EVL();
+		public override void OnShow() {
+			base.OnShow();
 			UpdateActionBar();
 		}
 
-        public override void UVL()
+        public override void OnHide()
 		{
 			// The button is removed before the base teardown so that it does not stay on the
 			// shared action bar.
 			RemoveActionBarButton();
-			base.UVL();
+			base.OnHide();
 		}
 
 		private void UpdateActionBar() {
@@ -85,21 +85,21 @@ namespace A
 			GroupByExpression = GetGroupKeySelector();
 		}
 
-        protected override void LQN(RR<CMSListContent> holder) {
+        protected override void CreateCell(DWViewHolder<CMSListContent> holder) {
 			SR row = holder as SR;
 			if(row != null) {
 				row.YIN(String.Format(OJK.N(241812), AK.J[OJK.N(243022)]));
 			}
-			base.LQN(holder);
+			base.CreateCell(holder);
 		}
 
-		protected override void QQN(Int32 position, RR<CMSListContent> holder, CMSListContent item) {
-			base.QQN(position, holder, item);
+		protected override void DrawCell(Int32 position, DWViewHolder<CMSListContent> holder, CMSListContent item) {
+			base.DrawCell(position, holder, item);
 			holder.QP();
 		}
 
-		protected override void VVL(RR<CMSListContent> holder) {
-			base.VVL(holder);
+		protected override void ItemClick(DWViewHolder<CMSListContent> holder) {
+			base.ItemClick(holder);
 			ShowUserDetails(holder.DataObject.Id);
 		}
 
@@ -107,13 +107,13 @@ namespace A
 		/// Users with an empty value in the grouping field are dropped, because the group key
 		/// selector reads the first character of that field.
 		/// </summary>
-		protected override void ANN(IList<CMSListContent> items) {
+		protected override void HandleResult(IList<CMSListContent> items) {
 			List<CMSListContent> users = items.Where<CMSListContent> (delegate(CMSListContent user) {
 						return !string.IsNullOrEmpty(BN.aeo(user.GetValue(OJK.N(88753))));
 					}
 				).GroupBy(user => user[OJK.N(34127)], (key, group) => group.FirstOrDefault()).ToList();
 
-            base.ANN(users);
+            base.HandleResult(users);
 		}
 
 		private void ShowUserDetails(Guid userId) {
@@ -125,7 +125,7 @@ namespace A
 				detailsFragment.Widget           = OJK.N(243083);
 			}
 			detailsFragment.Arguments[OJK.N(243134)] = userId;
-			TKN(detailsFragment, true);		
+			ShowChild(detailsFragment, true);		
 		}
 
 		private Func<CMSListContent, String> GetGroupKeySelector() {

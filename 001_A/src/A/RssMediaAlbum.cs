@@ -14,7 +14,7 @@ using Pelvedor;
 namespace A
 {
     [CN("Muziek", 3)]
-    sealed class RssMediaAlbum : NW<FEL, LinearLayout, BR<FEL>>
+    sealed class RssMediaAlbum : BaseList<FEL, LinearLayout, BR<FEL>>
     {
         public RssMediaAlbum(IntPtr javaRef, JniHandleOwnership transfer) : base(javaRef, transfer)
         {
@@ -39,7 +39,7 @@ namespace A
         [XAN(2131493110)]
         protected TextView tvCopyright { get; set; }
 
-        internal override bool GNN { get { return false; } }
+        internal override bool IsSharingEnabled { get { return false; } }
 
         internal NEL RssAlbum { get; set; }
 
@@ -53,9 +53,9 @@ namespace A
             linAlbumInfo.Visibility = ViewStates.Gone;
         }
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
-            base.ELN();
+            base.OnWidgetStart();
 
             var channel = PVL.Q(ApplicationItem);
 
@@ -64,12 +64,12 @@ namespace A
                 var received = YIN(channel);
             }
 
-            var ignore = FNN<object>(new FCL<object, FEL>(FetchData), false).ConfigureAwait(false);
+            var ignore = AutoAssignDataSourceAsync<object>(new FCL<object, FEL>(FetchData), false).ConfigureAwait(false);
         }
 
-        protected override void QQN(int position, BR<FEL> viewHolder, FEL item)
+        protected override void DrawCell(int position, BR<FEL> viewHolder, FEL item)
         {
-            base.QQN(position, viewHolder, item);
+            base.DrawCell(position, viewHolder, item);
 
             var durationView = AndroidExtensions.ajh(viewHolder.TextDuration, PVL.Q(item, false), false);
             var trackNrView = AndroidExtensions.ajh(viewHolder.TextTrackNr, PVL.Q(item), false);
@@ -79,9 +79,9 @@ namespace A
             AndroidExtensions.T(viewHolder.View.Y<RelativeLayout>(2131493295), viewHolder.TextDuration.Text);
         }
 
-        protected override void VVL(BR<FEL> viewHolder)
+        protected override void ItemClick(BR<FEL> viewHolder)
         {
-            base.VVL(viewHolder);
+            base.ItemClick(viewHolder);
 
             var audioPlayer = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<BMN>() as XH;
             var playList = SM.W;

@@ -678,7 +678,7 @@ namespace A
     /// Rewards list tab.
     /// </summary>
     [CN("InternalRewards")]
-    internal sealed class LoyaltyRewardsFragment : NW<CMSListContent, Android.Widget.LinearLayout, RR<CMSListContent>>
+    internal sealed class LoyaltyRewardsFragment : BaseList<CMSListContent, Android.Widget.LinearLayout, DWViewHolder<CMSListContent>>
     {
         public LoyaltyRewardsFragment() : base(2130903118, 2131493001, 2130903093, 2130903069, 2131492999)
         {
@@ -694,7 +694,7 @@ namespace A
         {
             base.OnResume();
 
-            HQN();
+            RefreshData();
         }
 
         protected override void OnWidgetStart()
@@ -703,60 +703,60 @@ namespace A
 
             // The load is not awaited. ConfigureAwait(false) means the code after the await may
             // resume off the UI thread.
-            FNN<List<CMSListContent>>(items => items, false).ConfigureAwait(false);
+            AutoAssignDataSourceAsync<List<CMSListContent>>(items => items, false).ConfigureAwait(false);
         }
 
         protected override void ActivityDidWire()
         {
             base.ActivityDidWire();
 
-            BM = typeof(SR);
+            viewHolderType = typeof(DWTemplateViewHolder);
             CellLayout = 2130903170;
         }
 
-        protected override void LQN(RR<CMSListContent> cell)
+        protected override void CreateCell(DWViewHolder<CMSListContent> cell)
         {
-            if (cell is SR rewardCell)
+            if (cell is DWTemplateViewHolder rewardCell)
             {
-                rewardCell.YIN(ItemTemplate);
-                DWImageView backgroundImage = rewardCell.YIN.QL<DWImageView>(OJK.N (248256));
-                if (!backgroundImage.aje())
+                rewardCell.SetItemTemplate(ItemTemplate);
+                DWImageView backgroundImage = rewardCell.Layout.FindControl<DWImageView>(OJK.N (248256));
+                if (!backgroundImage.IsDestroyed())
                 {
                     backgroundImage.TQN(QE.I(ApplicationItem.OT, 2130837687, (int)backgroundImage.YIN));
                 }
 
-                DWImageView overlayImage = rewardCell.YIN.QL<DWImageView>(OJK.N (248289));
-                if (!overlayImage.aje())
+                DWImageView overlayImage = rewardCell.Layout.FindControl<DWImageView>(OJK.N (248289));
+                if (!overlayImage.IsDestroyed())
                 {
                     overlayImage.SetImageResource(2130837686);
                 }
             }
 
-            base.LQN(cell);
+            base.CreateCell(cell);
         }
 
-        protected override void QQN(int position, RR<CMSListContent> cell, CMSListContent item)
+        protected override void DrawCell(int position, DWViewHolder<CMSListContent> cell, CMSListContent item)
         {
-            base.QQN(position, cell, item);
+            base.DrawCell(position, cell, item);
 
-            cell.QP();
+            cell.Update();
         }
 
-        protected override void VVL(RR<CMSListContent> cell)
+        protected override void ItemClick(DWViewHolder<CMSListContent> cell)
         {
-            base.VVL(cell);
+            base.ItemClick(cell);
 
             OpenCard(cell.DataObject);
         }
-        protected override void YQN()
+        protected override void Initialize()
         {
-            base.YQN();
+            base.Initialize();
 
-            ((UR<CMSListContent>)this).YIN = AK.J[OJK.N (249534)];
+            EmptyText = AK.J[OJK.N (249534)];
             // The availability filter runs on the client, so rewards that are out of stock or
             // outside their dates are hidden even if the server returns them.
             FilterExpression = IsRewardAvailable;
-            ((XO<CMSListContent>)this).YIN(new IOL<CMSListContent>(JWL.Q, item => BN.aen(item.GetValue(OJK.N (577426)))));
+            AddSortExpression(new SortExpression<CMSListContent>(Pelvedor.SortDirection.Ascending, item => BN.aen(item.GetValue(OJK.N (577426)))));
         }
 
         private static bool IsRewardAvailable(CMSListContent item)
@@ -811,9 +811,9 @@ namespace A
             var page = ApplicationItem.BT(AK.J[OJK.N (24877)], typeof(LoyaltyCardFragment));
             // The current reward list and the tapped reward go into the arguments that
             // LoyaltyCardFragment reads for its content list and SelectedContent.
-            page.Arguments[OJK.N (243545)] = ((UR<CMSListContent>)this).YIN;
+            page.Arguments[OJK.N (243545)] = Data;
             page.Arguments[OJK.N (248310)] = content;
-            VZ.Q(page, content);
+            page.SetSelectedObject(content);
             ShowChild(page, true);
         }
     }
