@@ -35,7 +35,7 @@ namespace A
 		{
 			base.ActivityDidWire();
 			placesService = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<QXN>();
-			BM = typeof(SR);
+			viewHolderType = typeof(DWTemplateViewHolder);
 			CellLayout = 2130903170;
 		}
 
@@ -150,9 +150,9 @@ namespace A
 		protected override void DrawCell(int Q, DWViewHolder<PlacesContent> N, PlacesContent T)
 		{
 			base.DrawCell(Q, N, T);
-			var holder = N as SR;
+			var holder = N as DWTemplateViewHolder;
 			var placeId = BN.aeo(N.DataObject[OJK.N(74562)]);
-			var tick = holder.YIN.QL<DWImageView>(OJK.N(33167));
+			var tick = holder.Layout.FindControl<DWImageView>(OJK.N(33167));
 			if (tick != null)
 			{
 				// The tick is drawn only on the current place and tinted with the theme's
@@ -164,10 +164,10 @@ namespace A
 
 		protected override void CreateCell(DWViewHolder<PlacesContent> Q)
 		{
-			var holder = Q as SR;
+			var holder = Q as DWTemplateViewHolder;
 			if (holder != null)
 			{
-				holder.YIN(this[OJK.N(17417)]);
+				holder.SetItemTemplate(this[OJK.N(17417)]);
 			}
 
 			base.CreateCell(Q);

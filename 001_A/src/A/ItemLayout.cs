@@ -101,7 +101,7 @@ namespace A
         {
             SQN(_feed.GetItems());
             ILN();
-            ((UR<VKL>)this).YIN = AK.J[OJK.N(76408)];
+            EmptyText = AK.J[OJK.N(76408)];
         }
 
         private void FeedErrorHandler(IFeed feed, object errorData, CAL request)
@@ -120,7 +120,7 @@ namespace A
             }
             // An empty list is set only when nothing has loaded yet, so an error keeps posts
             // already shown.
-            if (((UR<VKL>)this).YIN == null)
+            if (Data == null)
             {
                 SQN(new List<VKL>());
             }
@@ -135,12 +135,12 @@ namespace A
                     bool isRequestError = (webExceptionResponse.Response as HttpWebResponse).StatusCode == HttpStatusCode.BadRequest;
                     if (isRequestError == true)
                     {
-                        ((UR<VKL>)this).YIN = AK.J[OJK.N(76408)];
+                        EmptyText = AK.J[OJK.N(76408)];
                     }
                 }
                 else
                 {
-                    ((UR<VKL>)this).YIN = AK.J[OJK.N(76408)];
+                    EmptyText = AK.J[OJK.N(76408)];
                 }
                 return;
             }

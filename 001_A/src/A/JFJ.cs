@@ -86,8 +86,8 @@ namespace A {
 		internal IST RssAlbum { get; set; }
 		internal int CurrentTracksHashcode { get; set; }
 
-		protected override void CCT() {
-			base.CCT();
+		protected override void Initialize() {
+			base.Initialize();
 			this.linAlbumInfo.Visibility = ViewStates.Gone;
 		}
 
@@ -136,14 +136,14 @@ namespace A {
 			player.JU(this.RssAlbum, location);
 		}
 
-		protected override void GAT(object sender, EventArgs args) {
-			base.GAT(sender, args);
+		protected override void InternalHandleDataTaskCompleted(object sender, EventArgs args) {
+			base.InternalHandleDataTaskCompleted(sender, args);
 			// The album header is built only when this setting equals 3 and the feed has at least
 			// one channel.
 			if (DCT.ana(this[BWU.J(105034)]) == 3) {
-				if (ke != null) {
-					if (ke.DataObject != null) {
-						var feed = ke.DataObject as Pelvedor.BaseRssFeed<MediaRssChannel>;
+				if (bjl != null) {
+					if (bjl.DataObject != null) {
+						var feed = bjl.DataObject as Pelvedor.BaseRssFeed<MediaRssChannel>;
 						if (feed != null) {
 							var rssItem = feed.Channels.FirstOrDefault();
 							if (rssItem != null) {

@@ -45,14 +45,14 @@ namespace A
 		{
 			base.OnStart();
 
-			BM			= typeof(SR);
+			viewHolderType			= typeof(DWTemplateViewHolder);
 			CellLayout  = 2130903170;
 			OrderGroupsBy = group => group.Key;
 			SetGroupByExpression();
 			UpdateActionBar();
 			// The load is started without waiting for it, so OnStart returns before the data
 			// arrives.
-			this.AutoAssignDataSourceAsync<List<CMSListContent>>(new FCL<List<CMSListContent>, CMSListContent>(users => users), true).ConfigureAwait(false);
+			this.AutoAssignDataSourceAsync<List<CMSListContent>>(new ResolveDataSource<List<CMSListContent>, CMSListContent>(users => users), true).ConfigureAwait(false);
 		}
 
 		public override void OnShow() {
@@ -86,16 +86,16 @@ namespace A
 		}
 
         protected override void CreateCell(DWViewHolder<CMSListContent> holder) {
-			SR row = holder as SR;
+			DWTemplateViewHolder row = holder as DWTemplateViewHolder;
 			if(row != null) {
-				row.YIN(String.Format(OJK.N(241812), AK.J[OJK.N(243022)]));
+				row.SetItemTemplate(String.Format(OJK.N(241812), AK.J[OJK.N(243022)]));
 			}
 			base.CreateCell(holder);
 		}
 
 		protected override void DrawCell(Int32 position, DWViewHolder<CMSListContent> holder, CMSListContent item) {
 			base.DrawCell(position, holder, item);
-			holder.QP();
+			holder.Update();
 		}
 
 		protected override void ItemClick(DWViewHolder<CMSListContent> holder) {

@@ -45,9 +45,9 @@ namespace A
 
         internal int CurrentTracksHashcode { get; set; }
 
-        protected override void YQN()
+        protected override void Initialize()
         {
-            base.YQN();
+            base.Initialize();
 
             // Album info stays hidden until a media feed with a channel arrives.
             linAlbumInfo.Visibility = ViewStates.Gone;
@@ -64,7 +64,7 @@ namespace A
                 var received = YIN(channel);
             }
 
-            var ignore = AutoAssignDataSourceAsync<object>(new FCL<object, FEL>(FetchData), false).ConfigureAwait(false);
+            var ignore = AutoAssignDataSourceAsync<object>(new ResolveDataSource<object, FEL>(FetchData), false).ConfigureAwait(false);
         }
 
         protected override void DrawCell(int position, BR<FEL> viewHolder, FEL item)
@@ -119,18 +119,18 @@ namespace A
             audioPlayer.RN(RssAlbum, playListIndex);
         }
 
-        protected override void RQN(object sender, EventArgs e)
+        protected override void InternalHandleDataTaskCompleted(object sender, EventArgs e)
         {
-            base.RQN(sender, e);
+            base.InternalHandleDataTaskCompleted(sender, e);
 
             // The header is built only when this setting reads 3.
             if (BN.aen(this[OJK.N(42799)]) == 3)
             {
-                if (this.qv != null)
+                if (this.bjl != null)
                 {
-                    if (this.qv.DataObject != null)
+                    if (this.bjl.DataObject != null)
                     {
-                        if (this.qv.DataObject is BaseRssFeed<MediaRssChannel> rssFeed)
+                        if (this.bjl.DataObject is BaseRssFeed<MediaRssChannel> rssFeed)
                         {
                             var channel = rssFeed.Channels.FirstOrDefault();
                             if (channel != null)

@@ -42,9 +42,9 @@ namespace A
 		/// When no inflater is available, the header fields stay null, and NUT,
 		/// ApplicationItem-driven theming and OnDestroyView would then dereference them.
 		/// </summary>
-		protected override void CCT()
+		protected override void Initialize()
 		{
-			base.CCT();
+			base.Initialize();
 			
 			var inf = LayoutInflater.From(((PN)this).Context);
 			if (inf == null)
@@ -164,9 +164,9 @@ namespace A
 			ShowDetail(holder.DataObject);
 		}
 		
-		protected override void GAT(object sender, EventArgs e) 
+		protected override void InternalHandleDataTaskCompleted(object sender, EventArgs e) 
 		{
-			base.GAT(sender, e);
+			base.InternalHandleDataTaskCompleted(sender, e);
 			YW.LJ(ScrollToFirstItem);
 		}
 		
