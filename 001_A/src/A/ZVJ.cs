@@ -117,7 +117,7 @@ namespace A
 		{
 			// With exactly one loaded item, the list is skipped and that item is shown directly.
 			// The call is posted so that it runs after the current pass.
-			if (ke != null)
+			if (bjl != null)
 			{
 				if (Data.Count == 1)
 				{
