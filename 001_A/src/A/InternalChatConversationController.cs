@@ -25,7 +25,7 @@ namespace A
 	/// Internal chat conversation controller.
 	/// </summary>
 	[CN ("InternalChatConversation", 0, "Conversation controller")]
-	internal sealed class InternalChatConversationController : ER<CMSListContent>
+	internal sealed class InternalChatConversationController : TemplateBaseList<CMSListContent>
 	{
 		#region Private fields
 
@@ -59,11 +59,11 @@ namespace A
 		{
 			base.OnViewCreated (view, savedInstanceState);
 
-			((BaseList<CMSListContent, LinearLayout, DR<CMSListContent>>)this).YIN.TranscriptMode = TranscriptMode.Normal;
+			ListView.TranscriptMode = TranscriptMode.Normal;
 
-			base.YIN = GSL.Q (this [OJK.N (17417)], RIL.anf (OJK.N (235058)));
+			base.Template = GSL.Q (this [OJK.N (17417)], RIL.anf (OJK.N (235058)));
 
-			((UR<CMSListContent>)this).YIN = AK.J [OJK.N (235161)];
+			EmptyText = AK.J [OJK.N (235161)];
 
 			AllowAlternatingColors = false;
 
@@ -172,7 +172,7 @@ namespace A
 		{
 			base.ApplyTheme ();
 
-			ListView listView = ((BaseList<CMSListContent, LinearLayout, DR<CMSListContent>>)this).YIN;
+			ListView listView = ListView;
 			if (listView != null)
 			{
 				listView.DividerHeight = 0;
@@ -183,16 +183,16 @@ namespace A
 
 		#region Overriden Methods
 
-		internal override void IQN ()
+		internal override void BindData ()
 		{
 			// Rebinding happens only when the item count grows past the count already shown, so a
 			// refresh that brings no new messages neither rebinds nor scrolls.
-			int count = ((ICollection<CMSListContent>)((UR<CMSListContent>)this).YIN).Count;
+			int count = ((ICollection<CMSListContent>)Data).Count;
 			if (count > 0)
 			{
 				if (SM == null || count > SM.Count)
 				{
-					base.IQN ();
+					base.BindData ();
 					ScrollToBottom ();
 
 					// The flag is only read here and set to true inside the same branch, so the
@@ -210,7 +210,7 @@ namespace A
 		{
 			// The base is called only while the bound list is null; once items exist they are left
 			// alone.
-			if (((UR<CMSListContent>)this).YIN != null)
+			if (Data != null)
 				return;
 
 			base.BQN ();
@@ -278,9 +278,9 @@ namespace A
 			message [OJK.N (235380)] = true;
 			message [OJK.N (235399)] = true;
 
-			if (((UR<CMSListContent>)this).YIN != null)
+			if (Data != null)
 			{
-				((ICollection<CMSListContent>)((UR<CMSListContent>)this).YIN).Add (message);
+				((ICollection<CMSListContent>)Data).Add (message);
 			}
 			else
 			{
@@ -304,7 +304,7 @@ namespace A
 
 		private void ApplySorting ()
 		{
-			((XO<CMSListContent>)this).YIN (new IOL<CMSListContent> (default (JWL), item => BN.aes (item.GetValue (OJK.N (235367)))));
+			AddSortExpression (new SortExpression<CMSListContent> (Pelvedor.SortDirection.Ascending, item => BN.aes (item.GetValue (OJK.N (235367)))));
 		}
 
 		private Task SendMessageAsync (string message)
@@ -368,7 +368,7 @@ namespace A
 					if (dsChatReturned == null)
 					{
 						// Notify about the failure.
-						PKN (string.Empty, AK.J [OJK.N (598271)], null, null);
+						ShowMessage (string.Empty, AK.J [OJK.N (598271)], null, null);
 						return;
 					}
 
@@ -377,8 +377,8 @@ namespace A
 					await Task.Delay (1000);
 
 					// Refresh - remote operations will take processing time on the server.
-					if (qv != null)
-						qv.QP (true);
+					if (bjl != null)
+						bjl.Update (true);
 				});
 		}
 
@@ -430,7 +430,7 @@ namespace A
 
 		private void ScrollListToBottom ()
 		{
-			ListView listView = ((BaseList<CMSListContent, LinearLayout, DR<CMSListContent>>)this).YIN;
+			ListView listView = ListView;
 
 			// The last index is count - 1; for example a list of 12 rows selects row 11.
 			AndroidExtensions.NotDestroyed (listView, list => list.SetSelection (list.Adapter.Count - 1));
@@ -440,7 +440,7 @@ namespace A
 		{
 			try
 			{
-				ANN (((UR<CMSListContent>)this).YIN);
+				HandleResult (Data);
 				IQN ();
 			}
 			catch (Exception ex)
@@ -461,13 +461,13 @@ namespace A
 
 		private void OnRefreshTimer ()
 		{
-			if (qv != null)
+			if (bjl != null)
 			{
 				// Skips the reload while a message is being sent so the optimistic entry is not
 				// replaced mid-send.
 				if (!_isSending)
 				{
-					qv.QP (true);
+					bjl.Update (true);
 				}
 			}
 		}

@@ -113,7 +113,7 @@ namespace A
 			}
 		}
 
-		internal override void EDT()
+		internal override void BindData()
 		{
 			// With exactly one loaded item, the list is skipped and that item is shown directly.
 			// The call is posted so that it runs after the current pass.
@@ -126,7 +126,7 @@ namespace A
 				}
 			}
 			
-			base.EDT();
+			base.BindData();
 		}
 		
 		private void ShowDetail(CAU item) 
@@ -202,7 +202,7 @@ namespace A
 		
 		private void ShowList() 
 		{
-			base.EDT();
+			base.BindData();
 		}
 		
 		private void ShowSingleItem() 
