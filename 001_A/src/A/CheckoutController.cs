@@ -21,7 +21,7 @@ using Pelvedor;
 namespace A
 {
     [CN ("Checkout", 0)]
-	internal sealed class CheckoutController : ER<CMSListContent>
+	internal sealed class CheckoutController : TemplateBaseList<CMSListContent>
 	{
 		#region Constructors
 
@@ -58,11 +58,11 @@ namespace A
 		#endregion
 		#region Protected methods
 
-		protected override void ELN ()
+		protected override void OnWidgetStart()
 		{
-			base.ELN ();
+			base.OnWidgetStart();
 
-			((UR<CMSListContent>)this).YIN = AK.J [OJK.N (235482)];
+			EmptyText = AK.J [OJK.N (235482)];
 
 			UpdateTitle ();
 			BuildTemplateWidget ();
@@ -70,16 +70,16 @@ namespace A
 
 			// The title, widgets and item list are built in this order; the summary reads
 			// FilteredItems, which builds the grouped list on first access.
-			this.ANN (FilteredItems);
+			this.HandleResult (FilteredItems);
 		}
 
 		/// <summary>
 		/// Called on ItemClick.
 		/// </summary>
 		/// <param name="dataRow">Data row.</param>
-		protected override void VVL (DR<CMSListContent> dataRow)
+		protected override void ItemClick(DWTemplateViewHolder<CMSListContent> dataRow)
 		{
-			base.VVL (dataRow);
+			base.ItemClick(dataRow);
 
 			ShowItemDetails (dataRow.DataObject);
 		}
@@ -88,20 +88,20 @@ namespace A
 
 		#region Public methods
 
-		public override void EVL ()
+		public override void OnShow()
 		{
-			base.EVL ();
+			base.OnShow();
 
 			HQN ();
 			UpdateCheckoutButton ();
 		}
 
-		public override void UVL ()
+		public override void OnHide()
 		{
 			// Hide the checkout button.
 			RemoveCheckoutButton ();
 
-			base.UVL ();
+			base.OnHide();
 		}
 
 		public override void INN ()
@@ -114,13 +114,13 @@ namespace A
 		/// <summary>
 		/// Handles the refresh.
 		/// </summary>
-		public override void HQN ()
+		public override void RefreshData()
 		{
 			// Clear the list used by this controller.
 			_filterList = null;
 
 			BuildSummaryWidget ();
-			this.ANN (FilteredItems);
+			this.HandleResult (FilteredItems);
 
 			UpdateCheckoutButton ();
 		}
@@ -357,7 +357,7 @@ namespace A
 
 		protected void UpdateTitle ()
 		{
-			base.YIN = GSL.Q (this [OJK.N (17417)], RIL.anf (OJK.N (236720)));
+			base.Template = GSL.Q (this [OJK.N (17417)], RIL.anf (OJK.N (236720)));
 		}
 
 		private void UpdateCheckoutButton ()

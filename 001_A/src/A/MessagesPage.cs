@@ -26,7 +26,7 @@ using C = Pelvedor.Constants;
 namespace A
 {
 	[CN("Messages")]
-	sealed class MessagesPage : ER<Pelvedor.CMSListContent>
+	sealed class MessagesPage : TemplateBaseList<Pelvedor.CMSListContent>
 	{
 		JTK addMenuItem;
 		Android.Views.View addMenuView;
@@ -41,7 +41,7 @@ namespace A
 
 		public MessagesPage()
 		{
-			base.YIN = _sni.BI.CASH_BAG;
+			base.Template = _sni.BI.CASH_BAG;
 		}
 
 		// Required for Binding class initialization
@@ -50,38 +50,38 @@ namespace A
 		/// <summary>
 		/// The title differs by level: Boss users get one string, everyone else another.
 		/// </summary>
-		protected override void YQN()
+		protected override void Initialize()
 		{
-			base.YQN();
+			base.Initialize();
 
 			if (!CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
 			{
-				((UR<Pelvedor.CMSListContent>)this).YIN = _sni.L.CLOUDFRONTDISTRIBUTION[8];
+				EmptyText = _sni.L.CLOUDFRONTDISTRIBUTION[8];
 			}
 			else
 			{
-				((UR<Pelvedor.CMSListContent>)this).YIN = _sni.L.JOBQUEUEEVENTDEFINITIONS_PARSE[9];
+				EmptyText = _sni.L.JOBQUEUEEVENTDEFINITIONS_PARSE[9];
 			}
 		}
 
-		protected override void XNN()
+		protected override void Init()
 		{
 			LongClickEnabled = true;
-			base.XNN();
+			base.Init();
 		}
 
 		/// <summary>
 		/// Async void, so the add button appears only after the user loads; if the page is not
 		/// shown by then, EVL adds it later.
 		/// </summary>
-		protected override async void ELN()
+		protected override async void OnWidgetStart()
 		{
-			base.ELN();
+			base.OnWidgetStart();
 			// Every group gets the same key, so the order comes from PNN rather than from group
 			// names.
 			OrderGroupsBy = group => string.Empty;
 			SetupGrouping();
-			TNN<object>(list => list as List<Pelvedor.CMSListContent>, true);
+			AutoAssignDataSource<object>(list => list as List<Pelvedor.CMSListContent>, true);
 
 			var loadedUser = await CurrentUser.OT();
 			if (loadedUser != null)
@@ -104,9 +104,9 @@ namespace A
 		/// Re-adds the add button each time the page is shown, once the user has been found to be
 		/// Boss level.
 		/// </summary>
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 			if (addMenuItem != null)
 			{
 				addMenuView = Pelvedor.AndroidExtensions.J(AMActionBar.ZL(addMenuItem, true, Android.Views.GravityFlags.CenterVertical), Pelvedor.AndroidExtensions.Ios(28), Pelvedor.AndroidExtensions.Ios(28));
@@ -116,9 +116,9 @@ namespace A
 		/// <summary>
 		/// Takes the add button off the shared action bar so it does not linger on other pages.
 		/// </summary>
-		public override void UVL()
+		public override void OnHide()
 		{
-			base.UVL();
+			base.OnHide();
 			if (addMenuItem != null)
 			{
 				AMActionBar.awn(addMenuItem);
@@ -128,9 +128,9 @@ namespace A
 		public override void OnResume()
 		{
 			base.OnResume();
-			if (qv != null)
+			if (bjl != null)
 			{
-				qv.QP(true);
+				bjl.Update(true);
 			}
 		}
 
@@ -138,9 +138,9 @@ namespace A
 		/// Long press offers deletion only to Boss users; choice 0 deletes, then the list reloads
 		/// through INN.
 		/// </summary>
-		protected override void NLN(DR<Pelvedor.CMSListContent> row)
+		protected override void ItemLongClick(DWTemplateViewHolder<Pelvedor.CMSListContent> row)
 		{
-			base.NLN(row);
+			base.ItemLongClick(row);
 			if (CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
 			{
 				Pelvedor.AppData.Services.IUIService.ShowAlertMessage(_sni.CMC.On.CMSListContent[6], _sni.CMC.On.CMSListContent[8],
@@ -179,9 +179,9 @@ namespace A
 		/// Puts the group whose first item has a send date still in the future ahead of the rest,
 		/// since true sorts above false when descending.
 		/// </summary>
-		protected override IEnumerable<IGrouping<string, Pelvedor.CMSListContent>> PNN(IList<Pelvedor.CMSListContent> items)
+		protected override IEnumerable<IGrouping<string, Pelvedor.CMSListContent>> ApplyGroupBy(IList<Pelvedor.CMSListContent> items)
 		{
-			var groups = base.PNN(items);
+			var groups = base.ApplyGroupBy(items);
 			return groups.OrderByDescending(group => BN.aes(group.First().GetValue(_sni.CMC.On.CMSListContent[10])) > DateTimeOffset.Now);
 		}
 
@@ -196,7 +196,7 @@ namespace A
 				GroupByExpression = GetGroupName;
 			}
 
-			((XO<Pelvedor.CMSListContent>)this).YIN(new IOL<Pelvedor.CMSListContent>(JWL.N, item => BN.aet(item.GetValue(_sni.CMC.On.CMSListContent[10]))));
+			AddSortExpression(new SortExpression<Pelvedor.CMSListContent>(Pelvedor.SortDirection.Descending, item => BN.aet(item.GetValue(_sni.CMC.On.CMSListContent[10]))));
 		}
 
 		string GetGroupName(Pelvedor.CMSListContent message)
@@ -256,9 +256,9 @@ namespace A
 							}, false);
 						return false;
 					}
-					if (qv != null)
+					if (bjl != null)
 					{
-						qv.QP(true);
+						bjl.Update(true);
 					}
 					return true;
 				}
@@ -292,7 +292,7 @@ namespace A
 				newMessagePage = ApplicationItem.BT(_sni.SMpring.HP[418], typeof(DZN));
 				newMessagePage.Arguments[_sni.SMpring.HP[419]] = true;
 			}
-			TKN(newMessagePage, true);
+			ShowChild(newMessagePage, true);
 		}
 
 		void AddMessage()

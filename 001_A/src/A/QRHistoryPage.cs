@@ -29,7 +29,7 @@ namespace A
 	/// shared.
 	/// </summary>
 	[CN("QRHistory")]
-	sealed class QRHistoryPage : ER<Pelvedor.CMSListContent>
+	sealed class QRHistoryPage : TemplateBaseList<Pelvedor.CMSListContent>
 	{
 		Android.Views.View shareButton;
 		protected const string ItemLayout = "<container direction=\"vertical\">" +
@@ -47,39 +47,39 @@ namespace A
 		// Required for Binding class initialization
 		public QRHistoryPage(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
-		protected override void XNN()
+		protected override void Init()
 		{
 			LongClickEnabled = true;
-			base.XNN();
+			base.Init();
 
 		}
 
 		/// <summary>
 		/// Sort order and titles are set before LoadHistory, which fills the list through ANN.
 		/// </summary>
-		protected override void HVL()
+		protected override void ActivityDidWire()
 		{
-			base.HVL();
+			base.ActivityDidWire();
 			SetSortOrder();
-			base.YIN = _sni.BI.CASH_BAG;
-			((UR<Pelvedor.CMSListContent>)this).YIN = _sni.HP[120];
+			base.Template = _sni.BI.CASH_BAG;
+			EmptyText = _sni.HP[120];
 			BQN();
 			LoadHistory();
 		}
 
-		public override void EVL()
+		public override void OnShow()
 		{
-			base.EVL();
+			base.OnShow();
 			AddShareButton();
 		}
 
 		/// <summary>
 		/// The share button is removed before the base runs, the reverse of EVL.
 		/// </summary>
-		public override void UVL()
+		public override void OnHide()
 		{
 			RemoveShareButton();
-			base.UVL();
+			base.OnHide();
 		}
 
 		void AddShareButton()
@@ -144,17 +144,17 @@ namespace A
 		/// Long press asks for confirmation; the row leaves the list only if the stored file was
 		/// changed too.
 		/// </summary>
-		protected override void NLN(DR<Pelvedor.CMSListContent> row)
+		protected override void ItemLongClick(DWTemplateViewHolder<Pelvedor.CMSListContent> row)
 		{
-			base.NLN(row);
+			base.ItemLongClick(row);
 
 			var selected = row.DataObject;
 			NS.N(((OO)this).Context, _sni.CMC.IB, _sni.SMpring.HP[123], _sni.SMpring.HP[17], (sender, args) =>
 			   {
 				   if (RemoveFromHistory(selected))
 				   {
-					   ((ICollection<Pelvedor.CMSListContent>)((UR<Pelvedor.CMSListContent>)this).YIN).Remove(selected);
-					   ANN(((UR<Pelvedor.CMSListContent>)this).YIN);
+					   ((ICollection<Pelvedor.CMSListContent>)Data).Remove(selected);
+					   HandleResult(Data);
 				   }
 
 			   }, _sni.SMpring.HP[18], null, "", null);
@@ -165,9 +165,9 @@ namespace A
 		/// Text that does not start with the AEK prefix goes to the parent's filter page when one
 		/// exists; otherwise QRScanHelper decides the action. Blank text does nothing.
 		/// </summary>
-		protected override void VVL(DR<Pelvedor.CMSListContent> row)
+		protected override void ItemClick(DWTemplateViewHolder<Pelvedor.CMSListContent> row)
 		{
-			base.VVL(row);
+			base.ItemClick(row);
 
 			var text = BN.aeo(row.DataObject[_sni.CMC.On.CMSListContent[10]]);
 			var handled = false;
@@ -189,7 +189,7 @@ namespace A
 					var page = filterItem.ET(ApplicationItem);
 					page.Arguments[_sni.SMpring.HP[124]] =
 									string.Format(_sni.SMpring.HP[125], Pelvedor.QRScanHelper.aly(ApplicationItem.Parent), text.Trim());
-					TKN(page, true);
+					ShowChild(page, true);
 					return;
 				}
 			}
@@ -229,7 +229,7 @@ namespace A
 
 		protected void SetSortOrder()
 		{
-			((XO<Pelvedor.CMSListContent>)this).YIN(new IOL<Pelvedor.CMSListContent>(JWL.N, item => item[_sni.CMC.On.CMSListContent[15]]));
+			AddSortExpression(new SortExpression<Pelvedor.CMSListContent>(Pelvedor.SortDirection.Descending, item => item[_sni.CMC.On.CMSListContent[15]]));
 		}
 
 		/// <summary>
@@ -306,7 +306,7 @@ namespace A
 			finally
 			{
 				items = loaded;
-				ANN(loaded);
+				HandleResult(loaded);
 			}
 
 
