@@ -26,7 +26,7 @@ using C = Pelvedor.Constants;
 namespace A
 {
 	[CN("Messages")]
-	sealed class MessagesPage : TemplateBaseList<Pelvedor.CMSListContent>
+	sealed class MessagesPage : Pelvedor.TemplateBaseList<Pelvedor.CMSListContent>
 	{
 		JTK addMenuItem;
 		Android.Views.View addMenuView;
@@ -138,7 +138,7 @@ namespace A
 		/// Long press offers deletion only to Boss users; choice 0 deletes, then the list reloads
 		/// through INN.
 		/// </summary>
-		protected override void ItemLongClick(DWTemplateViewHolder<Pelvedor.CMSListContent> row)
+		protected override void ItemLongClick(Pelvedor.DWTemplateViewHolder<Pelvedor.CMSListContent> row)
 		{
 			base.ItemLongClick(row);
 			if (CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
@@ -196,7 +196,7 @@ namespace A
 				GroupByExpression = GetGroupName;
 			}
 
-			AddSortExpression(new SortExpression<Pelvedor.CMSListContent>(Pelvedor.SortDirection.Descending, item => BN.aet(item.GetValue(_sni.CMC.On.CMSListContent[10]))));
+			AddSortExpression(new Pelvedor.SortExpression<Pelvedor.CMSListContent>(Pelvedor.SortDirection.Descending, item => BN.aet(item.GetValue(_sni.CMC.On.CMSListContent[10]))));
 		}
 
 		string GetGroupName(Pelvedor.CMSListContent message)

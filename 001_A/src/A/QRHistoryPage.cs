@@ -29,7 +29,7 @@ namespace A
 	/// shared.
 	/// </summary>
 	[CN("QRHistory")]
-	sealed class QRHistoryPage : TemplateBaseList<Pelvedor.CMSListContent>
+	sealed class QRHistoryPage : Pelvedor.TemplateBaseList<Pelvedor.CMSListContent>
 	{
 		Android.Views.View shareButton;
 		protected const string ItemLayout = "<container direction=\"vertical\">" +
@@ -144,7 +144,7 @@ namespace A
 		/// Long press asks for confirmation; the row leaves the list only if the stored file was
 		/// changed too.
 		/// </summary>
-		protected override void ItemLongClick(DWTemplateViewHolder<Pelvedor.CMSListContent> row)
+		protected override void ItemLongClick(Pelvedor.DWTemplateViewHolder<Pelvedor.CMSListContent> row)
 		{
 			base.ItemLongClick(row);
 
@@ -165,7 +165,7 @@ namespace A
 		/// Text that does not start with the AEK prefix goes to the parent's filter page when one
 		/// exists; otherwise QRScanHelper decides the action. Blank text does nothing.
 		/// </summary>
-		protected override void ItemClick(DWTemplateViewHolder<Pelvedor.CMSListContent> row)
+		protected override void ItemClick(Pelvedor.DWTemplateViewHolder<Pelvedor.CMSListContent> row)
 		{
 			base.ItemClick(row);
 
@@ -229,7 +229,7 @@ namespace A
 
 		protected void SetSortOrder()
 		{
-			AddSortExpression(new SortExpression<Pelvedor.CMSListContent>(Pelvedor.SortDirection.Descending, item => item[_sni.CMC.On.CMSListContent[15]]));
+			AddSortExpression(new Pelvedor.SortExpression<Pelvedor.CMSListContent>(Pelvedor.SortDirection.Descending, item => item[_sni.CMC.On.CMSListContent[15]]));
 		}
 
 		/// <summary>
