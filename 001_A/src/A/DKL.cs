@@ -138,7 +138,7 @@ namespace A
 				return;
 			}
 
-			row.Image.ImageUrl = RssHelper.ConvertRelativeToAbsoluteUri(this[OJK.N(30010)], item.ImageId);
+			row.Image.ImageUrl = global::Pelvedor.RssHelper.ConvertRelativeToAbsoluteUri(this[OJK.N(30010)], item.ImageId);
 		}
 
 		internal override void HandleDataTaskCompleted()

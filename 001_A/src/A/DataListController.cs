@@ -75,7 +75,7 @@ namespace A
         }
 
 
-        internal override bool VUT
+        internal override bool IsSharingEnabled
         {
             get { return false; }
         }
@@ -106,9 +106,9 @@ namespace A
         }
 
 
-        public override void CUT()
+        public override void OnShow()
         {
-            base.CUT();
+            base.OnShow();
             RegisterBasicScriptableEvents();
 
             // View fragments and templates are built only once per instance; later calls only
@@ -139,7 +139,7 @@ namespace A
 
                 // The load runs in the background; ConfigureAwait(false) keeps its continuation
                 // off the UI thread.
-                var loadTaskIgnored = NDT<object>(null, DataProviderReloadRequired()).ConfigureAwait(false);
+                var loadTaskIgnored = AutoAssignDataSourceAsync<object>(null, DataProviderReloadRequired()).ConfigureAwait(false);
             }
             else if (DataIsOutdated)
             {
@@ -157,34 +157,34 @@ namespace A
         }
 
 
-        public override void DUT()
+        public override void OnHide()
         {
             // Buttons go first, while the screen still counts as shown; RemoveActionBarButtons
             // does nothing once IsShown is false.
             RemoveActionBarButtons();
             UnregisterBasicScriptableEvents();
             HideActivityIndicator();
-            base.DUT();
+            base.OnHide();
         }
 
 
-        internal override void BDT()
+        internal override void HandleDataTaskCompleted()
         {
-            base.BDT();
+            base.HandleDataTaskCompleted();
 
             HideActivityIndicator();
         }
 
 
-        internal override void IDT()
+        internal override void HandleDataTaskFailed()
         {
-            base.IDT();
+            base.HandleDataTaskFailed();
         }
 
 
-        protected override void RDT(ICollection<CMSListContent> items)
+        protected override void SetDataSource(ICollection<CMSListContent> items)
         {
-            base.RDT(items);
+            base.SetDataSource(items);
             var reloadTask = ReloadControllers();
         }
 

@@ -27,7 +27,7 @@ namespace A
 			{
 				if (ApplicationItem.Children != null)
 				{
-					MDT(ApplicationItem.Children);
+					HandleResult(ApplicationItem.Children);
 				}
 			}
 		}
@@ -41,7 +41,7 @@ namespace A
 		        introView.SetBackgroundColor(Color.Transparent);
 		        // The intro is HTML-decoded and inserted with body, link and background colours; a
 		        // background of 0 falls back to black.
-		        var htmlString = string.Format(BWU.J(198276), AndroidExtensions.ToHtmlString(ApplicationItem.DP.BodyColor, false), AndroidExtensions.ToHtmlString(ApplicationItem.DP.LinkColor, false), HttpUtility.HtmlDecode(intro).Replace(BWU.J(96346), BWU.J(134251)), AndroidExtensions.ToHtmlString((int) ApplicationItem.DP.H[BWU.J(198972)] == 0 ? Color.Black : ApplicationItem.DP.H[BWU.J(198972)], false));
+		        var htmlString = string.Format(BWU.J(198276), global::Pelvedor.AndroidExtensions.ToHtmlString(ApplicationItem.DP.BodyColor, false), global::Pelvedor.AndroidExtensions.ToHtmlString(ApplicationItem.DP.LinkColor, false), HttpUtility.HtmlDecode(intro).Replace(BWU.J(96346), BWU.J(134251)), global::Pelvedor.AndroidExtensions.ToHtmlString((int) ApplicationItem.DP.H[BWU.J(198972)] == 0 ? Color.Black : ApplicationItem.DP.H[BWU.J(198972)], false));
 		        var html = htmlString;
 		        // A null base URL means relative links in the intro have no base to resolve
 		        // against.

@@ -28,17 +28,17 @@ namespace A
 
 		public FFJ(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
-		protected override void CCT()
+		protected override void Initialize()
 		{
-			base.CCT();
+			base.Initialize();
 			DAT();
 			pager = VKT<CustomViewPager>(2131427607);
 			pager.EnableSwipe = true;
 			pageIndicator = VKT<global::Pelvedor.Controls.CirclePageIndicator>(2131427608);
 		}
-		protected override void NUT()
+		protected override void ActivityDidWire()
 		{
-			base.NUT();
+			base.ActivityDidWire();
 			CUJ.abp(ApplicationItem, true);
 		}
 		public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -50,13 +50,13 @@ namespace A
 
 		public override void OnStart()
 		{
-			var task = NDT<object>(null, false).ConfigureAwait(false);
+			var task = AutoAssignDataSourceAsync<object>(null, false).ConfigureAwait(false);
 			base.OnStart();
 		}
 
-		public override void CUT()
+		public override void OnShow()
 		{
-			base.CUT();
+			base.OnShow();
 			AMActionBar?.GT(RYT.G(ApplicationItem));
 			// The shared YW flags are saved on show and restored on hide, so this screen's
 			// overrides do not leak to other screens.
@@ -66,9 +66,9 @@ namespace A
 			XUT();
 		}
 
-		public override void DUT()
+		public override void OnHide()
 		{
-			base.DUT();
+			base.OnHide();
 			YW.e_ = savedFlagE;
 			YW.d_ = savedFlagD;
 			BUT();
@@ -94,7 +94,7 @@ namespace A
 		}
 		protected override void RDT(global::System.Collections.Generic.ICollection<CMSListContent> G)
 		{
-			base.RDT(G);
+			base.SetDataSource(G);
 			items = G.ToList();
 		}
 

@@ -30,15 +30,15 @@ namespace A
 			columns = 3;
 		}
 		
-		protected override void CCT()
+		protected override void Initialize()
 		{
-			base.CCT();
+			base.Initialize();
 			Pager = this.FindViewById<Android.Support.V4.View.ViewPager>(2131427607);
 			Indicator = this.FindViewById<Pelvedor.Controls.CirclePageIndicator>(2131427608);
 		}
-		protected override void NUT()
+		protected override void ActivityDidWire()
 		{
-			base.NUT();
+			base.ActivityDidWire();
 			currentPage = 0;
 			// With no ApplicationItem an empty item stands in, giving no pages.
 			var items = (ApplicationItem ?? new XGT()).Children.OrderBy(x => x.Order).ToList();

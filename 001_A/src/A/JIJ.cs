@@ -70,8 +70,8 @@ namespace A {
 		}
 		#endregion
 		
-		protected override void CCT() {
-			base.CCT();
+		protected override void Initialize() {
+			base.Initialize();
 			#region Bind controls
 			Pager = this.VKT<Android.Support.V4.View.ViewPager>(Resource.Id.Pager);
 			Indicator = this.VKT<Pelvedor.Controls.CirclePageIndicator>(Resource.Id.Indicator);
@@ -82,8 +82,8 @@ namespace A {
 		/// ShowPages runs here only when there are no headers; otherwise it runs from the header
 		/// height callbacks.
 		/// </summary>
-		protected override void KUT() {
-			base.KUT();
+		protected override void OnWidgetStart() {
+			base.OnWidgetStart();
 			this.currentPage = 0;
 			layoutSettings = new VST();
 			var used = layoutSettings.MJ(ApplicationItem, true);
@@ -146,8 +146,8 @@ namespace A {
 			}
 		}
 
-		public override void CUT() {
-			base.CUT();
+		public override void OnShow() {
+			base.OnShow();
 			AMActionBar.OJ(ApplicationItem, true);
 		}
 

@@ -96,15 +96,15 @@ namespace A
             base.OnViewCreated(view, savedInstanceState);
         }
 
-        protected override void NUT()
+        protected override void ActivityDidWire()
         {
-            base.NUT();
+            base.ActivityDidWire();
             RWT();
         }
 
-        public override void DUT()
+        public override void OnHide()
         {
-            base.DUT();
+            base.OnHide();
             webView.NotDestroyed(static view => view.VKT());
         }
 
@@ -165,9 +165,9 @@ namespace A
             UDU.G(currentContent, contentFlag, ProvideValue, ShowHtml, renderFlag);
         }
 
-        public override void CUT()
+        public override void OnShow()
         {
-            base.CUT();
+            base.OnShow();
 
             webView.NotDestroyed(static view => view.SKT());
 

@@ -63,7 +63,7 @@ namespace A
             base(javaReference, transfer)
         { }
 
-        internal override bool VUT
+        internal override bool IsSharingEnabled
         {
             get
             {
@@ -92,9 +92,9 @@ namespace A
 
         private bool isLoadingMore;
         
-        protected override void CCT()
+        protected override void Initialize()
         {
-            base.CCT();
+            base.Initialize();
             if (AndroidExtensions.H(this))
             {
                 return;
@@ -122,9 +122,9 @@ namespace A
             return obj;
         }
 
-        protected override void NUT()
+        protected override void ActivityDidWire()
         {
-            base.NUT();
+            base.ActivityDidWire();
             emptyView.Text = IZT.U["Detail_noMedia"];
 
             if (ApplicationItem != null)
@@ -137,11 +137,11 @@ namespace A
             }
         }
 
-        protected override void KUT()
+        protected override void OnWidgetStart()
         {
-            ConfiguredTaskAwaitable loadTask = NDT<object>(null, false).ConfigureAwait(false);
+            ConfiguredTaskAwaitable loadTask = AutoAssignDataSourceAsync<object>(null, false).ConfigureAwait(false);
             UpdateDetailPanel();
-            base.KUT();
+            base.OnWidgetStart();
         }
         
         public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -157,21 +157,21 @@ namespace A
             }
         }
 
-        public override void CUT()
+        public override void OnShow()
         {
-            base.CUT();
+            base.OnShow();
             AttachHandlers();
 
             // Reassigning the property pushes the stored flag onto loadMoreHelper.
             RefreshEnabled = refreshEnabled;
 
-            ConfiguredTaskAwaitable loadTask = NDT<object>(null, false).ConfigureAwait(false);
+            ConfiguredTaskAwaitable loadTask = AutoAssignDataSourceAsync<object>(null, false).ConfigureAwait(false);
         }
 
-        public override void DUT()
+        public override void OnHide()
         {
             DetachHandlers();
-            base.DUT();
+            base.OnHide();
         }
 
         /// <summary>
@@ -216,9 +216,9 @@ namespace A
             }
         }
 
-        protected override void RDT(ICollection<CMSListContent> items)
+        protected override void SetDataSource(ICollection<CMSListContent> items)
         {
-            base.RDT(items);
+            base.SetDataSource(items);
             mediaItems = items.ToList();
         }
 

@@ -47,8 +47,8 @@ namespace A {
 		private View header;
 		#endregion
 
-		protected override void CCT() {
-			base.CCT();
+		protected override void Initialize() {
+			base.Initialize();
 			#region Bind controls
 			headerContainer = this.VKT<FrameLayout>(Resource.Id.HeaderContainer);
 			pagerContainer = this.VKT<ScrollView>(Resource.Id.PagerContainer);
@@ -60,8 +60,8 @@ namespace A {
 		/// Settings must load before the headers are built and the widgets laid out, because both
 		/// read layoutSettings; any exception is logged, so a failure leaves the page partly built.
 		/// </summary>
-		protected override void NUT() {
-			base.NUT();
+		protected override void ActivityDidWire() {
+			base.ActivityDidWire();
 			try {
 				this.layoutSettings = new VST();
 				bool loaded = this.layoutSettings.MJ(ApplicationItem, true);
@@ -77,8 +77,8 @@ namespace A {
 			}
 		}
 		#region - Action bar button events -
-		public override void CUT() {
-			base.CUT();
+		public override void OnShow() {
+			base.OnShow();
 			AMActionBar bar = AMActionBar.OJ(ApplicationItem);
 		}
 		#endregion

@@ -17,15 +17,15 @@ namespace A
 		/// </summary>
 		private bool isFirstStart = true;
 
-		public override void CUT()
+		public override void OnShow()
 		{
-			base.CUT(); if (!isFirstStart) {return;} isFirstStart = false;
+			base.OnShow(); if (!isFirstStart) {return;} isFirstStart = false;
 
 			var intent = CDJ.C (SUU.J (ApplicationItem), SUU.G (ApplicationItem), SUU.T (ApplicationItem)); if (null != intent)
 			{
 				// The screen leaves right after handing off to the mail app. If no intent is
 				// built, it stays open.
-				StartActivity (intent); this.IUT ();
+				StartActivity (intent); this.Finish ();
 			}
 		}
 

@@ -197,7 +197,7 @@ namespace A
 		/// name the maximize flag and the hide text, and PCT is reached from the hide button only
 		/// when this holds.
 		/// </summary>
-		internal override bool VUT
+		internal override bool IsSharingEnabled
 		{
 			get
 			{
@@ -208,9 +208,9 @@ namespace A
 			}
 		}
 
-		protected override void CCT()
+		protected override void Initialize()
 		{
-			base.CCT();
+			base.Initialize();
 			
 			var desc = AndroidExtensions.NotDestroyed<TextView, MatchOptions>(
 				TextViewContent,
@@ -236,9 +236,9 @@ namespace A
 			WAU.J(ApplicationItem, out _video, out _videos);
 		}
 
-		protected override void KUT()
+		protected override void OnWidgetStart()
 		{
-			base.KUT();
+			base.OnWidgetStart();
 			// Content must be filled before XUT runs, since XUT reads VUT and the hide button
 			// belongs on a page that already shows its video.
 			InitializeContent();

@@ -71,7 +71,7 @@ namespace A
 		private void UpdateActionBar() {
 			// Only managers get the e-mail request button. Removing it first keeps a repeated call
 			// from adding it twice.
-			if(UBL.MitaDex.QN.ApplicationUserInstance.OT(Pelvedor.Environment.AuthorizationLevel.Manager)) {
+			if(UBL.MitaDex.QN.ApplicationUserInstance.HasAuthorizationLevel(Pelvedor.Environment.AuthorizationLevel.Manager)) {
 				RemoveActionBarButton();
 				AMActionBar.AddButton(AK.J[OJK.N(241799)], delegate { ConfirmEmailRequest(); });
 			}

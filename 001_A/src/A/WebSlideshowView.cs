@@ -33,9 +33,9 @@ namespace A
         [BWJ(2131427608)]
         protected global::Pelvedor.Controls.CirclePageIndicator mIndicator { get; set; }
 
-        protected override void NUT ()
+        protected override void ActivityDidWire()
 		{
-            base.NUT ();
+            base.ActivityDidWire();
 
             mPager = YKT<ViewPager>(2131427607);
             // Black at 0.7 opacity.
@@ -46,9 +46,9 @@ namespace A
             CurrentPageNumber = 0;
         }
 
-        protected override void KUT()
+        protected override void OnWidgetStart()
         {
-            base.KUT ();
+            base.OnWidgetStart();
 
             // A failure here is logged and swallowed so the rest of setup still runs.
             try{ KDT<CJT> (null, false); } catch (Exception e){ PET.V ("Error {0}", e.ToString()); }
@@ -101,9 +101,9 @@ namespace A
 			Refresh ();
 		}
 
-		protected override void RDT(ICollection<CMSListContent> result)
+		protected override void SetDataSource(ICollection<CMSListContent> result)
  		{
-			base.RDT(result);
+			base.SetDataSource(result);
 
 			// A copy is kept because the pager adapter and page count need indexed access.
 			_items = result.ToList();

@@ -19,9 +19,9 @@ namespace A
 		static readonly string DownloadButtonTitle = IZT.U[BWU.J(157108)];
 		static readonly string ShareButtonTitle = IZT.U[BWU.J(157147)];
 
-		protected override void CCT()
+		protected override void Initialize()
 		{
-			base.CCT();
+			base.Initialize();
 			this.titleView = this.FindViewById<TextView>(2131427452);
 			this.subtitleView = this.FindViewById<TextView>(2131427453);
 		}
@@ -48,9 +48,9 @@ namespace A
 			return string.Format(BWU.J(100822), text, this.downloadUrl);
 		}
 
-		protected override void NUT()
+		protected override void ActivityDidWire()
 		{
-			base.NUT();
+			base.ActivityDidWire();
 			var stateService = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>();
 			var isWhiteLabelled = stateService.SJ.IsWhiteLabeled;
 			// White-labelled apps take the store link from a matching item, else build one from
