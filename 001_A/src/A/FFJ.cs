@@ -92,7 +92,7 @@ namespace A
 					break;
 			}
 		}
-		protected override void RDT(global::System.Collections.Generic.ICollection<CMSListContent> G)
+		protected override void SetDataSource(global::System.Collections.Generic.ICollection<CMSListContent> G)
 		{
 			base.SetDataSource(G);
 			items = G.ToList();
@@ -117,7 +117,7 @@ namespace A
 			if (!IsViewAvailable) return;
 			lock (GR)
 			{
-				// Checked under the lock because RDT may replace items at any time.
+				// Checked under the lock because SetDataSource may replace items at any time.
 				if (items == null) return;
 				YW.LJ(BindPager);
 			}
