@@ -15,7 +15,7 @@ namespace A
 	/// QR history.
 	/// </summary>
 	[MQF("QRHistory")]
-	sealed class LOF : SA<CMSListContent>
+	sealed class LOF : TemplateBaseList<CMSListContent>
 	{
 		#region Constants
 		/// <summary>
@@ -52,43 +52,43 @@ namespace A
 		/// <param name="transfer">Transfer.</param>
 		public LOF (IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base (handle, transfer) {}
 		
-		protected override void VF ()
+		protected override void Init ()
 		{
 			// Enable long touch.
 			LongClickEnabled = true;
 			
-			base.VF ();
+			base.Init ();
 		}
 
-		protected override void JF()
+		protected override void ActivityDidWire ()
 		{
-			base.JF ();
+			base.ActivityDidWire ();
 			
 			// Sorting is set before the history loads so the first MC call already shows sorted
 			// rows.
 			this.SetupSorting ();
 			
-			base.RS = AHI.D [7];
-			((UN<CMSListContent>)this).RS = BEL.D ["result"];
-			this.DZ ();			
+			base.Template = AHI.D [7];
+			EmptyText = BEL.D ["result"];
+			this.ShowBusyView ();			
 			
 			this.LoadScanningHistory ();
 		}
 		#endregion
 
 		#region Life cycle   
-		public override void PF()
+		public override void OnShow ()
 		{
-			base.PF ();
+			base.OnShow ();
 			
 			AddEmailButton ();
 		}
 		
-		public override void BF()
+		public override void OnHide ()
 		{
 			RemoveEmailButton ();
 						
-			base.BF ();
+			base.OnHide ();
 		}
 		#endregion
 		
@@ -155,36 +155,36 @@ namespace A
 			}								
 			
 			// Create e-mail
-			OE.D (AZF.D (string.Empty, BEL.D ["C_QR_History_MailSubject"], string.Empty, string.Empty, null, fileUri), ((PS)this).Context);
+			OE.D (AZF.D (string.Empty, BEL.D ["C_QR_History_MailSubject"], string.Empty, string.Empty, null, fileUri), Context);
 		}
 		
 		/// <summary>
 		/// Raises the list item long click event.
 		/// </summary>
 		/// <param name="item">Item.</param>
-		protected override void UZ(JW<CMSListContent> item)
+		protected override void ItemLongClick (DWTemplateViewHolder<CMSListContent> item)
 		{
-			base.UZ (item);
+			base.ItemLongClick (item);
 			CMSListContent dataObject = item.DataObject;
 			
-			GM.C (((PS)this).Context,
+			GM.C (Context,
 				BEL.D["C_Alert_Augument_Delete_Title"],
 				BEL.D["C_Alert_Augument_Delete_Message"],
 				BEL.D["C_Alert_Augument_Delete_Ok"], new EventHandler<DialogClickEventArgs>(delegate(object sender, DialogClickEventArgs e) {				
 					// Row is removed from the list only after storage was updated, so the list and
 					// the stored history stay in step.
 					if(this.DeleteFromScanningHistory(dataObject)) {			
-						bool removed = ((UN<CMSListContent>)this).RS.Remove(dataObject);
-						this.MC(((UN<CMSListContent>)this).RS);
+						bool removed = Data.Remove(dataObject);
+						this.HandleResult(Data);
 					}
 				}),
 				BEL.D["C_Alert_Augument_Delete_Cancel"], (EventHandler<DialogClickEventArgs>)null,
 				"", (EventHandler<DialogClickEventArgs>)null);
 		}
 		
-		protected override void JZ (JW<CMSListContent> item)
+		protected override void ItemClick (DWTemplateViewHolder<CMSListContent> item)
 		{
-			base.JZ (item);
+			base.ItemClick (item);
 			
 			CMSListContent dataObject = item.DataObject;
 			
