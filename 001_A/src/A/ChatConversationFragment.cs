@@ -14,7 +14,7 @@ using Pelvedor;
 namespace A
 {
     [MQF("InternalChatConversation", 0, "Conversation controller")]
-    sealed class ChatConversationFragment : SA<CMSListContent>
+    sealed class ChatConversationFragment : TemplateBaseList<CMSListContent>
     {
         bool showSendButton;
         int ItemSize = 0;
@@ -39,9 +39,9 @@ namespace A
         {
             base.OnViewCreated(view, savedInstanceState);
 
-            ((IN<CMSListContent, LinearLayout, JW<CMSListContent>>)this).RS.TranscriptMode = TranscriptMode.Normal;
-            base.RS = TEL.D(this[IPC.D(85963)], QLL.jvh(IPC.D(163419)));
-            ((UN<CMSListContent>)this).RS = BEL.D[IPC.D(163522)];
+            ListView.TranscriptMode = TranscriptMode.Normal;
+            base.Template = TEL.D(this[IPC.D(85963)], QLL.jvh(IPC.D(163419)));
+            EmptyText = BEL.D[IPC.D(163522)];
             AllowAlternatingColors = false;
 
             if (ALL.C(this[IPC.D(163593)]))
@@ -100,16 +100,16 @@ namespace A
             UpdateLastSeen();
         }
 
-        public override void PF()
+        public override void OnShow()
         {
-            base.PF();
+            base.OnShow();
             InitiateRefreshTimer();
             UpdateLastSeen();
         }
 
-        public override void BF()
+        public override void OnHide()
         {
-            base.BF();
+            base.OnHide();
             StopRefreshTimer();
         }
 
@@ -132,9 +132,9 @@ namespace A
             data[IPC.D(163756)] = true;
             data[IPC.D(163775)] = true;
 
-            if (((UN<CMSListContent>)this).RS != null)
+            if (Data != null)
             {
-                ((UN<CMSListContent>)this).RS.Add(data);
+                Data.Add(data);
             }
             else
             {
@@ -150,20 +150,20 @@ namespace A
             _hasNewItems = true;
         }
 
-        internal override void DZ()
+        internal override void ShowBusyView()
         {
-            if (((UN<CMSListContent>)this).RS != null)
+            if (Data != null)
                 return;
             
-            base.DZ();
+            base.ShowBusyView();
         }
 
         public override void ApplyTheme()
         {
             base.ApplyTheme();
 
-            if (((IN<CMSListContent, LinearLayout, JW<CMSListContent>>)this).RS != null)
-                ((IN<CMSListContent, LinearLayout, JW<CMSListContent>>)this).RS.DividerHeight = 0;
+            if (ListView != null)
+                ListView.DividerHeight = 0;
         }
 
         public override void OnDestroyView()
@@ -179,7 +179,7 @@ namespace A
             LPF.C();
         }
 
-        protected override void MC(IList<CMSListContent> dataObject)
+        protected override void HandleResult(IList<CMSListContent> dataObject)
         {
             KTL.D(IPC.D(122560), dataObject);
             if (_isCurrentlySending)
@@ -195,7 +195,7 @@ namespace A
                 }
             }
 
-            base.MC(dataObject);
+            base.HandleResult(dataObject);
         }
 
         void ApplySortOrder()
@@ -254,7 +254,7 @@ namespace A
 
         void ScrollList()
         {
-            AndroidExtensions.NotDestroyed(((IN<CMSListContent, LinearLayout, JW<CMSListContent>>)this).RS, RunScroll);
+            AndroidExtensions.NotDestroyed(ListView, RunScroll);
         }
 
         private static void RunScroll(ListView list)
@@ -266,7 +266,7 @@ namespace A
         {
             try
             {
-                MC(((UN<CMSListContent>)this).RS);
+                HandleResult(Data);
                 TC();
             }
             catch (Exception ex)

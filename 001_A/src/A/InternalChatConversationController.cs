@@ -206,14 +206,14 @@ namespace A
 			}
 		}
 
-		internal override void BQN ()
+		internal override void ShowBusyView ()
 		{
 			// The base is called only while the bound list is null; once items exist they are left
 			// alone.
 			if (Data != null)
 				return;
 
-			base.BQN ();
+			base.ShowBusyView ();
 		}
 
 		/// <summary>
