@@ -11,35 +11,35 @@ namespace A
 	/// List screen for CMSListContent rows; tapping a row opens either a linked page or the
 	/// swipeable detail view, reusing one detail item.
 	/// </summary>
-	sealed class BFJ : EY<CMSListContent, LinearLayout, YFJ<CMSListContent>>
+	sealed class BFJ : BaseList<CMSListContent, LinearLayout, YFJ<CMSListContent>>
 	{
 		XGT detailItem;
 		public BFJ(System.IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
-		internal override bool VUT => false;
+		internal override bool IsSharingEnabled => false;
 
-		protected override void NUT()
+		protected override void ActivityDidWire()
 		{
-			base.NUT();
-			var task = NDT<object>(null, false).ConfigureAwait(false);
+			base.ActivityDidWire();
+			var task = AutoAssignDataSourceAsync<object>(null, false).ConfigureAwait(false);
 		}
 
-		protected override void ZAT(int position, YFJ<CMSListContent> holder, CMSListContent content)
+		protected override void DrawCell(int position, YFJ<CMSListContent> holder, CMSListContent content)
 		{
-			base.ZAT(position, holder, content);
+			base.DrawCell(position, holder, content);
 			holder.SetAdditionalInformation((content[BWU.J(208116)] as string) ?? string.Empty);
 		}
 
-		protected override void HAT(YFJ<CMSListContent> holder)
+		protected override void ItemClick(YFJ<CMSListContent> holder)
 		{
-			base.HAT(holder);
+			base.ItemClick(holder);
 			if (holder.DataObject == null) return;
 			string link;
 			if ((link = holder.DataObject[BWU.J(208139)] as string) != null)
 			{
 				// The detail item is created once and reused, so its controller type is reset here
 				// in case the last tap opened the other kind of screen.
-				if (detailItem == null) detailItem = ApplicationItem.CP(string.Empty, typeof(RFJ));
+				if (detailItem == null) detailItem = ApplicationItem.CreateChild(string.Empty, typeof(RFJ));
 				if (detailItem.ControllerType != typeof(RFJ)) detailItem.ControllerType = typeof(RFJ);
 				detailItem.Caption = ApplicationItem.Caption;
 				detailItem.Widget = ApplicationItem.Widget;
@@ -47,13 +47,13 @@ namespace A
 				detailItem[BWU.J(208170)] = link;
 				detailItem.Arguments[BWU.J(207813)] = holder.DataObject;
 				QAJ.H(ApplicationItem)[BWU.J(207757)] = BWU.J(83096);
-				((PN)this).YKT(detailItem);
+				StartActivity(detailItem);
 			}
 			else
 			{
 				// Rows without a link open FFJ, which later finds the tapped row again by this Id
 				// or by ExternalDataSourceID.
-				if (detailItem == null) detailItem = ApplicationItem.CP(ApplicationItem.Caption, typeof(FFJ));
+				if (detailItem == null) detailItem = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(FFJ));
 				if (detailItem.ControllerType != typeof(FFJ)) detailItem.ControllerType = typeof(FFJ);
 				detailItem.Caption = ApplicationItem.Caption;
 				detailItem.Widget = ApplicationItem.Widget;
@@ -61,7 +61,7 @@ namespace A
 				// case.
 				detailItem.DataObject = holder.DataObject.Id.ToString();
 				detailItem.Arguments[BWU.J(207861)] = holder.DataObject.ExternalDataSourceID;
-				((PN)this).YKT(detailItem);
+				StartActivity(detailItem);
 			}
 		}
 

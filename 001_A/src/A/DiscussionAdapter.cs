@@ -9,7 +9,7 @@ using Pelvedor;
 using Color = Android.Graphics.Color;
 namespace A
 {
-	internal partial class DiscussionAdapter<THolder> : EY<XGT, LinearLayout, THolder> where THolder : Java.Lang.Object, KL<XGT>
+	internal partial class DiscussionAdapter<THolder> : BaseList<XGT, LinearLayout, THolder> where THolder : Java.Lang.Object, KL<XGT>
 	{
 	    private WebView introView;
 		public DiscussionAdapter(int a) : this(a, 2130903118)
@@ -18,16 +18,16 @@ namespace A
 		public DiscussionAdapter(nint a, JniHandleOwnership J) : base(a, J)
 		{ 
 		}
-		protected override void NUT()
+		protected override void ActivityDidWire()
 		{
-			base.NUT();
+			base.ActivityDidWire();
 			this.AddIntro();
 			// Children are passed on only when both the item and its children are present.
 			if (ApplicationItem != null)
 			{
 				if (ApplicationItem.Children != null)
 				{
-					MDT(ApplicationItem.Children);
+					HandleResult(ApplicationItem.Children);
 				}
 			}
 		}
@@ -41,20 +41,20 @@ namespace A
 		        introView.SetBackgroundColor(Color.Transparent);
 		        // The intro is HTML-decoded and inserted with body, link and background colours; a
 		        // background of 0 falls back to black.
-		        var htmlString = string.Format(BWU.J(198276), AndroidExtensions.ToHtmlString(ApplicationItem.DP.BodyColor, false), AndroidExtensions.ToHtmlString(ApplicationItem.DP.LinkColor, false), HttpUtility.HtmlDecode(intro).Replace(BWU.J(96346), BWU.J(134251)), AndroidExtensions.ToHtmlString((int) ApplicationItem.DP.H[BWU.J(198972)] == 0 ? Color.Black : ApplicationItem.DP.H[BWU.J(198972)], false));
+		        var htmlString = string.Format(BWU.J(198276), global::Pelvedor.AndroidExtensions.ToHtmlString(ApplicationItem.DP.BodyColor, false), global::Pelvedor.AndroidExtensions.ToHtmlString(ApplicationItem.DP.LinkColor, false), HttpUtility.HtmlDecode(intro).Replace(BWU.J(96346), BWU.J(134251)), global::Pelvedor.AndroidExtensions.ToHtmlString((int) ApplicationItem.DP.H[BWU.J(198972)] == 0 ? Color.Black : ApplicationItem.DP.H[BWU.J(198972)], false));
 		        var html = htmlString;
 		        // A null base URL means relative links in the intro have no base to resolve
 		        // against.
 		        introView.LoadDataWithBaseURL(null, html, BWU.J(117779), BWU.J(117847), null);
-		        ((EY<XGT, LinearLayout, THolder>) this).YKT.AddHeaderView(introView);
+		        ListView.AddHeaderView(introView);
 		    }
 		}
 	   
-		protected override void HAT(THolder holder)
+		protected override void ItemClick(THolder holder)
 		{
-			base.HAT(holder);
+			base.ItemClick(holder);
 			var item = holder.DataObject;
-			((PN)this).YKT(item);
+			StartActivity(item);
 		}
 		public static void PreInitializeWidget(XGT item)
 		{

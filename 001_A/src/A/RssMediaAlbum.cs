@@ -14,7 +14,7 @@ using Pelvedor;
 namespace A
 {
     [CN("Muziek", 3)]
-    sealed class RssMediaAlbum : NW<FEL, LinearLayout, BR<FEL>>
+    sealed class RssMediaAlbum : BaseList<FEL, LinearLayout, BR<FEL>>
     {
         public RssMediaAlbum(IntPtr javaRef, JniHandleOwnership transfer) : base(javaRef, transfer)
         {
@@ -39,23 +39,23 @@ namespace A
         [XAN(2131493110)]
         protected TextView tvCopyright { get; set; }
 
-        internal override bool GNN { get { return false; } }
+        internal override bool IsSharingEnabled { get { return false; } }
 
         internal NEL RssAlbum { get; set; }
 
         internal int CurrentTracksHashcode { get; set; }
 
-        protected override void YQN()
+        protected override void Initialize()
         {
-            base.YQN();
+            base.Initialize();
 
             // Album info stays hidden until a media feed with a channel arrives.
             linAlbumInfo.Visibility = ViewStates.Gone;
         }
 
-        protected override void ELN()
+        protected override void OnWidgetStart()
         {
-            base.ELN();
+            base.OnWidgetStart();
 
             var channel = PVL.Q(ApplicationItem);
 
@@ -64,12 +64,12 @@ namespace A
                 var received = YIN(channel);
             }
 
-            var ignore = FNN<object>(new FCL<object, FEL>(FetchData), false).ConfigureAwait(false);
+            var ignore = AutoAssignDataSourceAsync<object>(new ResolveDataSource<object, FEL>(FetchData), false).ConfigureAwait(false);
         }
 
-        protected override void QQN(int position, BR<FEL> viewHolder, FEL item)
+        protected override void DrawCell(int position, BR<FEL> viewHolder, FEL item)
         {
-            base.QQN(position, viewHolder, item);
+            base.DrawCell(position, viewHolder, item);
 
             var durationView = AndroidExtensions.ajh(viewHolder.TextDuration, PVL.Q(item, false), false);
             var trackNrView = AndroidExtensions.ajh(viewHolder.TextTrackNr, PVL.Q(item), false);
@@ -79,9 +79,9 @@ namespace A
             AndroidExtensions.T(viewHolder.View.Y<RelativeLayout>(2131493295), viewHolder.TextDuration.Text);
         }
 
-        protected override void VVL(BR<FEL> viewHolder)
+        protected override void ItemClick(BR<FEL> viewHolder)
         {
-            base.VVL(viewHolder);
+            base.ItemClick(viewHolder);
 
             var audioPlayer = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<BMN>() as XH;
             var playList = SM.W;
@@ -119,18 +119,18 @@ namespace A
             audioPlayer.RN(RssAlbum, playListIndex);
         }
 
-        protected override void RQN(object sender, EventArgs e)
+        protected override void InternalHandleDataTaskCompleted(object sender, EventArgs e)
         {
-            base.RQN(sender, e);
+            base.InternalHandleDataTaskCompleted(sender, e);
 
             // The header is built only when this setting reads 3.
             if (BN.aen(this[OJK.N(42799)]) == 3)
             {
-                if (this.qv != null)
+                if (this.bjl != null)
                 {
-                    if (this.qv.DataObject != null)
+                    if (this.bjl.DataObject != null)
                     {
-                        if (this.qv.DataObject is BaseRssFeed<MediaRssChannel> rssFeed)
+                        if (this.bjl.DataObject is BaseRssFeed<MediaRssChannel> rssFeed)
                         {
                             var channel = rssFeed.Channels.FirstOrDefault();
                             if (channel != null)
