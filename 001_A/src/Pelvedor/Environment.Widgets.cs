@@ -26,6 +26,7 @@ namespace Pelvedor
 			public static Guid StoreDesigner { get { return IdOf("StoreDesigner"); } }
 			public static Guid Form { get { return IdOf("Form"); } }
 			public static Guid CommentProvider { get { return IdOf("CommentProvider"); } }
+			public static Guid Attendees { get { return IdOf("Attendees"); } }
 
 			// The analytics providers, by the PelvedorID of their class. Flurry and Segment.io have no provider class
 			// in this code; their ids are made from the name as in IdOf, so no type answers to them.

@@ -606,7 +606,7 @@ namespace Pelvedor
         event EventHandler<CacheRequestCompletedEventArgs<TKey>> RequestFailed;
 
         Boolean GetArgumentBool(String key,Boolean defaultValue);
-        T GetArgument<T>(String key, T defaultValue);
+        T GetArgument<T>(String key, T defaultValue = default(T));
 
 
         ICacheRequest<TKey> ContinueWith { get; set; }

@@ -10,13 +10,10 @@ using Android.OS;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Pelvedor.Helpers;
-using Pelvedor.Controls.Views;
 using MitaDex;
-using Signals;
-using Environment = MitaDex.Environment;
+using Environment = Pelvedor.Environment;
 using View = Android.Views.View;
-using DWImageView = Pelvedor.Controls.Views.DWImageView;
-using SOAP;
+using DWImageView = Pelvedor.DWImageView;
 
 namespace Pelvedor
 {
@@ -46,7 +43,9 @@ namespace Pelvedor
         /// </summary>
         public Photo2() : base(
             item => item.Caption,
-            item => string.Empty
+            item => string.Empty,
+            null,
+            null
         )
         {
         }
@@ -119,11 +118,11 @@ namespace Pelvedor
             // fall back to CellBackgroundColor. Both highlight with body color at 35% alpha.
             if (position % 2 == 0)
             {
-                view.SetBackgroundDrawable(new UIGradientSelector(new[] { ColorUtil.Color(ApplicationItem, "CellBackgroundColor") }, new[] { ApplicationItem.Style.BodyColor.FromAlpha(0.35f) }));
+                view.SetBackgroundDrawable(new UIGradientSelector(new[] { (int)ColorUtil.Color(ApplicationItem, "CellBackgroundColor") }, new[] { (int)ApplicationItem.Style.BodyColor.FromAlpha(0.35f) }));
             }
             else
             {
-                view.SetBackgroundDrawable(new UIGradientSelector(new[] { ColorUtil.Color(ApplicationItem, "CellAlternatingBackgroundColor", "CellBackgroundColor") }, new[] { ApplicationItem.Style.BodyColor.FromAlpha(0.35f) }));
+                view.SetBackgroundDrawable(new UIGradientSelector(new[] { (int)ColorUtil.Color(ApplicationItem, "CellAlternatingBackgroundColor", "CellBackgroundColor") }, new[] { (int)ApplicationItem.Style.BodyColor.FromAlpha(0.35f) }));
             }
 
             DoubleListItemWithImage holder = view.Tag as DoubleListItemWithImage;

@@ -35,6 +35,7 @@ using WSParamterType = Pelvedor.DataModel.WSParamterType;
 using WSInputParameter = Pelvedor.DataModel.WSInputParameter;
 using WSNameSpace = Pelvedor.DataModel.WSNameSpace;
 using OAuth1ServiceProvider = Pelvedor.DataModel.OAuth1ServiceProvider;
+using HttpMethod = Pelvedor.Environment.DataProviderMethod;
 
 using EventArgs = System.EventArgs;
 

@@ -4,11 +4,11 @@ using Android.App;
 using Android.Content;
 using Android.Media;
 using Android.OS;
-using AppData.Services;
+using static Pelvedor.AppData.Services;
 using Pelvedor.IoC;
 using Pelvedor.Services;
 using MitaDex;
-using Environment = AppData.Services.Environment;
+using Environment = Pelvedor.Environment;
 
 namespace Pelvedor.Services
 {

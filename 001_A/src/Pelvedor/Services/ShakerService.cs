@@ -10,10 +10,10 @@ using Android.Widget;
 
 using Pelvedor;
 
-using AppData;
+using static Pelvedor.AppData;
 using MitaDex;
 
-using Environment;
+using static Pelvedor.Environment;
 
 using Pelvedor.IoC;
 
@@ -165,7 +165,7 @@ namespace Pelvedor.Services
 			Log.InfoWithCategory("UI", "[Shake] Shutting down.");
 			// This detaches handlers from this instance. The Shaken subscription is removed
 			// separately on the next line.
-			DataExtensions.UnwireEvents(this, "");
+			AndroidExtensions.UnwireEvents(this, "");
 			DWShaker.Shared.Shaken -= SendShake;
 		}
 

@@ -5,8 +5,8 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.OS;
-using Environment;
-using DataProvider;
+using static Pelvedor.Environment;
+using static Pelvedor.Environment.PropertyDefinitions.DataProvider;
 
 namespace Pelvedor.Widgets.FoodOrdering
 {

@@ -13,7 +13,7 @@ namespace Pelvedor.Widgets.Google.GooglePlus.Data
 	/// Error detail entries from the service's error reply; names match the JSON keys.
 	/// </summary>
 	[System.Serializable]
-	[JP(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	[System.Runtime.Serialization.DataContractAttribute(Name = "Errors")]
 	sealed class GLPInternalError
 	{
@@ -35,7 +35,7 @@ namespace Pelvedor.Widgets.Google.GooglePlus.Data
 	/// </summary>
 	[System.Serializable]
 	[System.Runtime.Serialization.DataContractAttribute(Name = "Error")]
-	[JP(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	sealed class GLPErrorResponse
 	{
 		[System.Runtime.Serialization.DataMemberAttribute]
