@@ -9,7 +9,7 @@ namespace Pelvedor
     [DK(AllMembers = true)]
     [ON("Foto2", 2)]
     [ON("FotoFacebookAlbumDataSource", 2, "Facebook")]
-    internal sealed class FotoToImage : YPL<TCL>
+    internal sealed class FotoToImage : A.YPL<IDataSource>
     {
         public FotoToImage()
         {
@@ -21,13 +21,13 @@ namespace Pelvedor
             return title ?? string.Empty;
         }
 
-        protected override TCL RKN(GPL Item)
+        protected override IDataSource RKN(GPL Item)
         {
             if (string.IsNullOrEmpty(Item["fb_fotoid"]))
                 return null;
 
-            var uy = JGL.YIN.YIN(string.Concat(Item["fb_fotoid"], "?fields=picture"), false);
-            return new AGL<FacebookModel.RootObject<FacebookModel.Album>>(new NetworkRequest(uy, (uy).GetHashCode().ToString(), "FacebookToSyndication_a", null, null), JGL.YIN.IC, JGL.YIN)
+            var uy = FacebookDataConnector.Instance.GraphQuery(string.Concat(Item["fb_fotoid"], "?fields=picture"), false);
+            return new FacebookDataSource<FacebookModel.RootObject<FacebookModel.Album>>(new NetworkRequest(uy, (uy).GetHashCode().ToString(), "FacebookToSyndication_a", null, null), FacebookDataConnector.Instance.cache, FacebookDataConnector.Access)
             {
                 // Empty albums (count 0) are skipped. A null reply gives null, not an empty list.
                 ParseDataAsListHandler = (type, result) =>
@@ -39,7 +39,7 @@ namespace Pelvedor
     [ON("FotoFacebookAlbumDataSource", 3, "Facebook")]
     [ON("Foto2", 3, "facebook")]
     [DK(AllMembers = true)]
-    internal sealed class Foto2ToListContent : YPL<TCL>
+    internal sealed class Foto2ToListContent : A.YPL<IDataSource>
     {
         /// <summary>
         /// The constant is not passed into the request, so the page size comes from the server's
@@ -60,10 +60,10 @@ namespace Pelvedor
         {
             // The field list is joined with "&", so the built path depends on how the helper adds
             // its own query.
-            return JGL.YIN.YIN(string.Concat(Item["fb_alb"], "/photos&fields=images,name,link"), false);
+            return FacebookDataConnector.Instance.GraphQuery(string.Concat(Item["fb_alb"], "/photos&fields=images,name,link"), false);
         }
 
-        protected override TCL RKN(GPL Item)
+        protected override IDataSource RKN(GPL Item)
         {
             if(string.IsNullOrEmpty(Item["fb_alb"]))
             {
@@ -71,7 +71,7 @@ namespace Pelvedor
             }
 
             var uy = GetPhotos(Item);
-            return new AGL<FacebookModel.RootObject<FacebookModel.Photo>>(new NetworkRequest(uy, (uy).GetHashCode().ToString(), "FacebookToSyndication_b", null, null), JGL.YIN.IC, JGL.YIN)
+            return new FacebookDataSource<FacebookModel.RootObject<FacebookModel.Photo>>(new NetworkRequest(uy, (uy).GetHashCode().ToString(), "FacebookToSyndication_b", null, null), FacebookDataConnector.Instance.cache, FacebookDataConnector.Access)
             {
                 HasNextPage = (result, request) =>
                 {
@@ -83,7 +83,7 @@ namespace Pelvedor
                 {
                     // Only called after HasNextPage is true, so paging.next is known to be present
                     // here.
-                    return request.Z(result.paging.next);
+                    return request.MakeNextRequest(result.paging.next);
                 },
                 ParseDataAsListHandler = (type, result) =>
                 {

@@ -20,24 +20,24 @@ namespace Pelvedor
 		{
 		}
 
-		[CommandMethod]
+		[PelvedorMethod]
 		internal void Navigate (string target)
 		{
 			// Exposed by the "Navigation" library name so commands can call it; the Guid overloads
 			// default to animated and pass false as the third argument.
-			NavigationService.Navigate (target);
+			UIManager.NavigateTo (target);
 		}
 
-		[CommandMethod]
+		[PelvedorMethod]
 		internal void Navigate (Guid itemId)
 		{
-			NavigationService.Navigate (itemId, true, false);
+			UIManager.NavigateTo (itemId, true, false);
 		}
 
-		[CommandMethod]
+		[PelvedorMethod]
 		internal void Navigate (Guid itemId, bool animated)
 		{
-			NavigationService.Navigate (itemId, animated, false);
+			UIManager.NavigateTo (itemId, animated, false);
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace Pelvedor
         /// </summary>
         internal static byte[] GZipDecompress(byte[] zippedContent)
         {
-            CJL.H("zippedContent", zippedContent);
+            A.CJL.H("zippedContent", zippedContent);
             using (MemoryStream decompressedStream = new MemoryStream())
             {
                 using (MemoryStream ms = new MemoryStream(zippedContent))
@@ -133,7 +133,7 @@ namespace Pelvedor
                                 string folder = Path.Combine(targetDirectory, theEntry.Name);
                                 if (!IsInsideDirectory(basePath, folder))
                                 {
-                                    QXL.LE("ExtractZipToDirectory() skipping entry [{0}] outside target folder.", new object[] { theEntry.Name });
+                                    A.QXL.LE("ExtractZipToDirectory() skipping entry [{0}] outside target folder.", new object[] { theEntry.Name });
                                     continue;
                                 }
 
@@ -148,7 +148,7 @@ namespace Pelvedor
                                 string fileName = Path.Combine(targetDirectory, theEntry.Name);
                                 if (!IsInsideDirectory(basePath, fileName))
                                 {
-                                    QXL.LE("ExtractZipToDirectory() skipping entry [{0}] outside target folder.", new object[] { theEntry.Name });
+                                    A.QXL.LE("ExtractZipToDirectory() skipping entry [{0}] outside target folder.", new object[] { theEntry.Name });
                                     continue;
                                 }
 
@@ -158,7 +158,7 @@ namespace Pelvedor
                                 // this check and are only counted as they are read below.
                                 if (theEntry.Size > sixtyfourMB)
                                 {
-                                    throw new System.ApplicationException(System.String.Format("File '{0}' exceeds 64MB limit, which is {1}", theEntry.Name, NDE.C(theEntry.Size)));
+                                    throw new System.ApplicationException(System.String.Format("File '{0}' exceeds 64MB limit, which is {1}", theEntry.Name, ByteFormatter.Format(theEntry.Size)));
                                 }
 
                                 if (theEntry.Size >= 0)
@@ -202,11 +202,11 @@ namespace Pelvedor
                                         fi.CreationTime = fi.LastWriteTime = fi.LastAccessTime = System.DateTime.Now.Add(-fileAge);
                                     }
                                 }
-                                catch (Exceptions ex)
+                                catch (System.Exception ex)
                                 {
                                     // A failure on one file is logged, and extraction continues
                                     // with the next entry.
-                                    QXL.G(ex);
+                                    A.QXL.G(ex);
                                 }
                             }
                         }
@@ -217,7 +217,7 @@ namespace Pelvedor
             {
                 // Runs on throw as well, so the sizes and counts logged are those reached before
                 // the failure.
-                QXL.LE("ExtractZipToDirectory() exiting. [{0}] extracted, [{1}], [{2}] files [{3}] folders.", new object[] { NDE.C(totalBytes), ZAL.H(startDateTime), fileCount, folderCount });    
+                A.QXL.LE("ExtractZipToDirectory() exiting. [{0}] extracted, [{1}], [{2}] files [{3}] folders.", new object[] { ByteFormatter.Format(totalBytes), SharedUtil.DurationSince(startDateTime), fileCount, folderCount });    
             }
         }
 
