@@ -1,3 +1,5 @@
+using IntentReceiver = Android.Content.BroadcastReceiver;
+
 namespace Pelvedor
 {
 	interface IUnregisteringBroadcastReceiver

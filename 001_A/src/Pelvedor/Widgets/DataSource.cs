@@ -1,5 +1,4 @@
 using Pelvedor.IoC;
-using Pelvedor.Net;
 using Pelvedor.Services;
 using MitaDex;
 using System;
