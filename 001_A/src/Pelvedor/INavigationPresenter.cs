@@ -1,5 +1,6 @@
 using System;
 using Pelvedor.Services;
+using ViewController = Pelvedor.WidgetBase;
 
 namespace Pelvedor
 {

@@ -96,7 +96,7 @@ namespace Pelvedor
 			queue_.Enqueue(new QueueRecord { Message = message, Type = type });
 			// Each message schedules a drain 100 ms later; a drain that finds the queue empty
 			// returns at once.
-			scheduledTask_ = Scheduler.Delay(100, Do);
+			scheduledTask_ = A.Scheduler.RunAfter(TimeSpan.FromMilliseconds(100), Do);
 		}
 
 		public void ShowMessage(string message)
@@ -118,7 +118,7 @@ namespace Pelvedor
 			public int Duration { get; set; }
 		}
 
-		ScheduledTask scheduledTask_;
+		A.ScheduledTask scheduledTask_;
 		Queue<QueueRecord> queue_;
 		List<ISystemMessageServiveViewClient> views_;
 		bool isFlushed_;
