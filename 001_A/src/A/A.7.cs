@@ -582,11 +582,11 @@ namespace A {
 			XElement styleElement = root.DescendantsAndSelf(BWU.J(264576)).FirstOrDefault<XElement>();
 			if (styleElement != null) {
 				valuesRoot = styleElement;
-				ThemeResources.ActiveTheme.ThemeStyle = QHT.N(styleElement, BWU.J(159161), "", true);
+				ThemeResources.ActiveTheme.ThemeStyle = Pelvedor.XmlHelper.GetAttributeValue(styleElement, BWU.J(159161), "", true);
 				XElement themeElement = styleElement.DescendantsAndSelf(BWU.J(243822)).FirstOrDefault<XElement>();
 				if (themeElement != null) {
 					valuesRoot = themeElement;
-					ThemeResources.ActiveTheme.ThemeName = QHT.N(themeElement, BWU.J(159161), "", true);
+					ThemeResources.ActiveTheme.ThemeName = Pelvedor.XmlHelper.GetAttributeValue(themeElement, BWU.J(159161), "", true);
 				}
 			}
 			colors = this.ReadEntries(root, BWU.J(85243), ThemeResources.ActiveTheme.Colors, prefix);

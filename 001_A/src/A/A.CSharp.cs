@@ -1,3 +1,4 @@
+using MJ = Pelvedor.Environment;
 namespace A
 {
     using global::A;

@@ -39,11 +39,11 @@ namespace A
 
             if (x != null)
             {
-                // Takes the first column of type MJ.MT.Z whose name avoids the excluded
+                // Takes the first Guid column whose name avoids the excluded
                 // substrings; its value on this content item becomes the page key, which lets
                 // entries follow the item rather than its Id.
                 var a = x.PL.Where
-                    (x1 => Object.Equals(x1.DataTypeId, MJ.MT.Z) &&
+                    (x1 => Object.Equals(x1.DataTypeId, Pelvedor.Environment.DataTypes.Guid) &&
                         !
                         (x1.Name.Contains(OJK.N(563830)) || x1.Name.Contains(OJK.N(563851)) || x1.Name.Contains(OJK.N(10832)) ||
                          x1.Name.Contains(OJK.N(95261))

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using DRABELIO.MitaDex.UT;
 using Pelvedor.DataModel;
 using Pelvedor;
+using JD = Pelvedor.Environment;
 
 namespace A
 {
@@ -50,11 +51,11 @@ namespace A
             get
             {
                 var type = GetDataType(DataTypeId);
-                // The TT.Z type maps to DateTime yet gets its own formatter, so this check must
+                // The Time type maps to DateTime yet gets its own formatter, so this check must
                 // stay ahead of the DateTime branch.
-                if(DataTypeId == DRABELIO.MitaDex.UT.JD.TT.Z)
+                if(DataTypeId == JD.DataTypes.Time)
                 {
-                    return new KOJ(QHT.H);
+                    return new KOJ(Pelvedor.DataExtensions.FormatTime);
                 }
                 else if(type == typeof(DateTime))
                 {
@@ -129,19 +130,19 @@ namespace A
             // Each id may be added only once; a duplicate makes Dictionary.Add throw during static
             // initialisation.
             System.Collections.Generic.Dictionary<Guid, Type> types = new Dictionary<Guid, Type>();
-            types.Add(DRABELIO.MitaDex.UT.JD.TT.R, typeof(System.Guid));
-            types.Add(DRABELIO.MitaDex.UT.JD.TT.N, typeof(System.Nullable <double>));
-            types.Add(DRABELIO.MitaDex.UT.JD.TT.H, typeof(bool));
+            types.Add(JD.DataTypes.Guid, typeof(System.Guid));
+            types.Add(JD.DataTypes.Float, typeof(System.Nullable <double>));
+            types.Add(JD.DataTypes.Bool, typeof(bool));
 
-            types.Add(DRABELIO.MitaDex.UT.JD.TT.PT, typeof(double));
-            types.Add(DRABELIO.MitaDex.UT.JD.TT.GJ, typeof(double));
+            types.Add(JD.DataTypes.Range, typeof(double));
+            types.Add(JD.DataTypes.Money, typeof(double));
 
-            Guid[] intValues = { DRABELIO.MitaDex.UT.JD.TT.J, DRABELIO.MitaDex.UT.JD.TT.YJ};
+            Guid[] intValues = { JD.DataTypes.Int, JD.DataTypes.AutoIncrementInteger};
             foreach (Guid id in intValues)
                 types.Add(id, typeof(int));
 
 
-            Guid[] dateValues = { DRABELIO.MitaDex.UT.JD.TT.T, DRABELIO.MitaDex.UT.JD.TT.U, DRABELIO.MitaDex.UT.JD.TT.C, DRABELIO.MitaDex.UT.JD.TT.D, DRABELIO.MitaDex.UT.JD.TT.W, DRABELIO.MitaDex.UT.JD.TT.Z, DRABELIO.MitaDex.UT.JD.TT.O };
+            Guid[] dateValues = { JD.DataTypes.DateTime, JD.DataTypes.Date, JD.DataTypes.DateTimeOffset, JD.DataTypes.DateTime2, JD.DataTypes.UnixTimestamp, JD.DataTypes.Time, JD.DataTypes.TimeStamp };
             foreach (Guid id in dateValues)
                 types.Add(id, typeof(DateTime));
             
@@ -217,7 +218,7 @@ namespace A
             {
                 return CompareInteger;
             }
-            else if (DataTypeId == DRABELIO.MitaDex.UT.JD.TT.PT)
+            else if (DataTypeId == JD.DataTypes.Range)
             {
                 var formatter = ValueFormatter;
                 return (l, r) =>
@@ -286,7 +287,7 @@ namespace A
                 }
                 return result;
             }
-            else if (DataTypeId == DRABELIO.MitaDex.UT.JD.TT.PT)
+            else if (DataTypeId == JD.DataTypes.Range)
             {
                 double result;
                 if (AZT.U(value, out result))
@@ -341,9 +342,9 @@ namespace A
             fields.Add(new AMDataField() { Name = "Id", Order = ++T, DataTypeId = DRABELIO.MitaDex.UT.JD.TT.TJ, IsVisible = true });
             fields.Add(new AMDataField() { Name = "Created", Order = ++T, DataTypeId = DRABELIO.MitaDex.UT.JD.TT.UJ, IsVisible = true });
             fields.Add(new AMDataField() { Name = "Deleted", Order = ++T, DataTypeId = DRABELIO.MitaDex.UT.JD.TT.G, IsVisible = true });
-            fields.Add(new AMDataField() { Name = "Date", Order = ++T, DataTypeId = DRABELIO.MitaDex.UT.JD.TT.T, IsVisible = true });
-            fields.Add(new AMDataField() { Name = "Response#", Order = ++T, DataTypeId = DRABELIO.MitaDex.UT.JD.TT.N, IsVisible = true });
-            fields.Add(new AMDataField() { Name = "Code#", Order = ++T, DataTypeId = DRABELIO.MitaDex.UT.JD.TT.N, IsVisible = true });
+            fields.Add(new AMDataField() { Name = "Date", Order = ++T, DataTypeId = JD.DataTypes.DateTime, IsVisible = true });
+            fields.Add(new AMDataField() { Name = "Response#", Order = ++T, DataTypeId = JD.DataTypes.Float, IsVisible = true });
+            fields.Add(new AMDataField() { Name = "Code#", Order = ++T, DataTypeId = JD.DataTypes.Float, IsVisible = true });
             fields.Add(new AMDataField() { Name = "Data record Has read", Order = ++T, DataTypeId = DRABELIO.MitaDex.UT.JD.TT.PJ, IsVisible = true });
             return fields;
         }
@@ -397,7 +398,7 @@ namespace A
         private static KOJ dateFormatter = null;
         private static string FormatDate(object value)
         {
-            return QHT.CJ(DCT.ane(value));
+            return Pelvedor.DataExtensions.FormatDatum(DCT.ane(value));
         }
     }
 }

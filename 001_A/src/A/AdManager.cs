@@ -249,7 +249,7 @@ namespace A
             try
             {
                 PET.TJ(BWU.J(147597), new object[]{JJ});
-                QHT.H((object)provider, string.Empty);
+                Pelvedor.AndroidExtensions.UnwireEvents((object)provider, string.Empty);
                 provider.Z();
             }
             catch (System.Exception ex)

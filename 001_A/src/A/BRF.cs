@@ -11,7 +11,7 @@ namespace A
 {
 	sealed class BRF : PS
 	{
-		FDL items;
+		CMSList items;
 		List<JWF> fields;
 		CMSListContent currentItem;
 		CustomViewPager viewPager;
@@ -185,7 +185,7 @@ namespace A
 				{
 					idText = id.ToString();
 				}
-				FDL list = null;
+				CMSList list = null;
 				if (!string.IsNullOrEmpty(idText))
 				{
 					list = PXL.C(menu, id, true);
@@ -196,7 +196,7 @@ namespace A
 				}
 				// A data object handed in by the caller takes precedence over the loaded list, but
 				// loading still must succeed.
-				this.items = ApplicationItem.DataObject == null ? list : ApplicationItem.DataObject as FDL;
+				this.items = ApplicationItem.DataObject == null ? list : ApplicationItem.DataObject as CMSList;
 				if (list == null || this.items == null)
 				{
 					IIL.C(IPC.D(170604), new object[0]);
@@ -240,7 +240,7 @@ namespace A
 
 		void LoadVisibleFields()
 		{
-			List<JWF> allFields = this.items.Z.ToList();
+			List<JWF> allFields = this.items.DataFields.ToList();
 			string[] hiddenNames = new string[] { IPC.D(86569), IPC.D(171026), IPC.D(171043), IPC.D(171060), IPC.D(171079) };
 			// Hidden fields and a fixed set of reserved names are excluded; the rest are sorted by
 			// Order, then Name.

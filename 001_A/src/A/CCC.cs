@@ -62,7 +62,7 @@ namespace A
         void D( Pelvedor.CMSListContent D );
         void D( string D );
         void D( FOL D );
-        void D( FDL D );
+        void D( Pelvedor.CMSList D );
         void D( List<string> D );
         void D( List<FOL> D );
         void C( string D );

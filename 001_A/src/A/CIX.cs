@@ -13,7 +13,7 @@ namespace A
     {
         private HVX _detailItem; 
         
-        private CNX _listContents;
+        private CMSList _listContents;
 
         public CIX(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 

@@ -68,17 +68,17 @@ namespace A
             {
                 string beginKey = BWU.J(150000);
                 string endKey = BWU.J(150019);
-                intent.PutExtra(beginKey, QHT.apw(start.Value).Time);
+                intent.PutExtra(beginKey, DataExtensions.ToJavaDate(start.Value).Time);
                 System.Nullable<System.DateTime> end = DCT.anl((object)item[BWU.J(125278)]);
                 if(end.HasValue && end.Value != System.DateTime.MinValue)
                 {
-                    intent.PutExtra(endKey, QHT.apw(end.Value).Time);
+                    intent.PutExtra(endKey, DataExtensions.ToJavaDate(end.Value).Time);
                 }
                 else
                 {
                     // Without an end, the begin time is written again and the event is marked
                     // all-day.
-                    intent.PutExtra(beginKey, QHT.apw(start.Value).Time);
+                    intent.PutExtra(beginKey, DataExtensions.ToJavaDate(start.Value).Time);
                     intent.PutExtra(BWU.J(150034), true);
                 }
             }

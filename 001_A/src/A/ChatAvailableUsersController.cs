@@ -65,7 +65,7 @@ namespace A
 				BWU.J (163011),
 				BWU.J (163134),
 				A.DCT.amy ((object)BWU.J (163259)),
-				A.JD.DataProviderMethod.GET);
+				Pelvedor.Environment.DataProviderMethod.GET);
 
 			// The signed-in account id is sent as a request parameter and is also built into the
 			// setting below, so results are tied to that account.

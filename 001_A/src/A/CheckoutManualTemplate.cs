@@ -1,3 +1,4 @@
+using JD = Pelvedor.Environment;
 namespace A
 {
 	using System;
@@ -101,7 +102,7 @@ namespace A
 			// IsRequired is set both on the parameter binding and on the input itself, so the two
 			// must be changed together if the phone rule changes. The same applies to the
 			// promotion code, postal code and country inputs below.
-			phoneInput.ParameterBinding = new WSInputParameter { Name = BWU.J(83991), IsRequired = IsPhoneRequired(), DataTypeId = JD.TT.X };
+			phoneInput.ParameterBinding = new WSInputParameter { Name = BWU.J(83991), IsRequired = IsPhoneRequired(), DataTypeId = JD.DataTypes.Phone };
 			phoneInput.IsRequired = IsPhoneRequired();
 			// A required field keeps its existing label argument, and an optional field gets the
 			// text looked up from IZT.U instead.
@@ -110,7 +111,7 @@ namespace A
 
 			emailInput = this.FindControl<DWTextField>(BWU.J(181264));
 			emailInput.Value = MRT.HRT.V.R(BWU.J(519943), (object)null);
-			emailInput.ParameterBinding = new WSInputParameter { Name = BWU.J(83883), IsRequired = true, DataTypeId = JD.TT.Q };
+			emailInput.ParameterBinding = new WSInputParameter { Name = BWU.J(83883), IsRequired = true, DataTypeId = JD.DataTypes.Email };
 			emailInput.LKT(DCT.anb(emailInput.Value));
 
 			promotionCodeInput = this.FindControl<DWTextField>(BWU.J(519972));

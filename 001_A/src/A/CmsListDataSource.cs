@@ -52,19 +52,19 @@ namespace A
                 }
                 if (list != null)
                 {
-                    // Lists of type YL keep their order; other lists are copied and sorted when
+                    // Activiteiten lists keep their order; other lists are copied and sorted when
                     // sortByOrder is set.
-                    if (list.CmsListTypeId != MJ.HP.YL && sortByOrder)
+                    if (list.CmsListTypeId != Pelvedor.Environment.CmsTypes.Activiteiten && sortByOrder)
                     {
                         list = CloneSortedByOrder(list);
                     }
                 }
                 if (list != null)
                 {
-                    // For type QN, PublishDateTime is built from the date part of one field and
+                    // For News lists, PublishDateTime is built from the date part of one field and
                     // the hour and minute of the other, with seconds set to zero. Example:
                     // 2020-03-05 with 14:30:45 gives 2020-03-05 14:30:00.
-                    if (list.CmsListTypeId == MJ.HP.QN)
+                    if (list.CmsListTypeId == Pelvedor.Environment.CmsTypes.News)
                     {
                         foreach (Pelvedor.CMSListContent content in list)
                         {

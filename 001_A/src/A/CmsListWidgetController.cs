@@ -203,7 +203,7 @@ namespace A
 			// This reads the application info without a null check, so it must already be loaded
 			// when locations are pre-initialised.
 			var cmsLists = MRT.HRT.V.SJ.akl (applicationItem.Id);
-			var locationList = cmsLists.FirstOrDefault (list => list.CmsListTypeId == A.JD.XC.Q);
+			var locationList = cmsLists.FirstOrDefault (list => list.CmsListTypeId == Pelvedor.Environment.CmsTypes.Locaties);
 			// The map setting is added only when the location list has more than one entry; with
 			// zero or one location no map is set up.
 			if (locationList != null && locationList.Count > 1) {

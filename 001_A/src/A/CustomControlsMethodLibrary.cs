@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using Pelvedor;
 using Pelvedor.DataModel;
-using MJ;
+using static Pelvedor.Environment;
 using System.Linq;
 using GoogleMapsExtensions;
 using System.Runtime.InteropServices;

@@ -158,10 +158,10 @@ namespace A
 				return;
 			}
 			DateTime sendAt = sendAtPicker.YIN;
-			// An unset picker returns DateTime.MinValue, meaning "send now". When MJ.Y or MJ.D is
+			// An unset picker returns DateTime.MinValue, meaning "send now". When IsDevelopment or IsTest is
 			// set, now is moved back three minutes, e.g. 12:00 becomes 11:57, so the send time is
 			// never ahead of the server clock.
-			DateTimeOffset value = ((!(sendAt != DateTime.MinValue)) ? ((!MJ.Y && !MJ.D) ? DateTimeOffset.Now : DateTimeOffset.Now.AddMinutes(-3.0)) : ((DateTimeOffset)sendAt));
+			DateTimeOffset value = ((!(sendAt != DateTime.MinValue)) ? ((!Pelvedor.Environment.IsDevelopment && !Pelvedor.Environment.IsTest) ? DateTimeOffset.Now : DateTimeOffset.Now.AddMinutes(-3.0)) : ((DateTimeOffset)sendAt));
 			DeliverMessage(((TextView)messageBox).Text, value);
 		}
 

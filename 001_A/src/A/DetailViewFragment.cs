@@ -50,13 +50,13 @@ namespace A
 			StreamUrl = listContent.Url;
 			ArtworkUrl = listContent.ImageId;
 			TrackNr = listContent.Order;
-			Artists = QHT.H<string, object> (listContent.ExtraFields, CMSListContent.ACTOR_NAME, string.Empty) as string;
-			iTunesUrl = QHT.H<string, object> (listContent.ExtraFields, CMSListContent.LINK_TO_ITUNES, string.Empty) as string;
-			PurchaseUrl = QHT.H<string, object> (listContent.ExtraFields, CMSListContent.PURCHASE_URL, string.Empty) as string;
-			Offset = Convert.ToDouble (QHT.H<string, object> (listContent.ExtraFields, CMSListContent.OFFSET, 0.0));
-			Duration = Convert.ToInt32 (QHT.H<string, object> (listContent.ExtraFields, CMSListContent.DURATION, 0));
-			DiscNumber = Convert.ToInt32 (QHT.H<string, object> (listContent.ExtraFields, CMSListContent.ALBUM_DISC_NUMBER, 0));
-			TrackNumber = Convert.ToInt32 (QHT.H<string, object> (listContent.ExtraFields, CMSListContent.ALBUM_TRACK_NUMBER, 0));
+			Artists = DataExtensions.TryGetWithDefault<string, object> (listContent.ExtraFields, CMSListContent.ACTOR_NAME, string.Empty) as string;
+			iTunesUrl = DataExtensions.TryGetWithDefault<string, object> (listContent.ExtraFields, CMSListContent.LINK_TO_ITUNES, string.Empty) as string;
+			PurchaseUrl = DataExtensions.TryGetWithDefault<string, object> (listContent.ExtraFields, CMSListContent.PURCHASE_URL, string.Empty) as string;
+			Offset = Convert.ToDouble (DataExtensions.TryGetWithDefault<string, object> (listContent.ExtraFields, CMSListContent.OFFSET, 0.0));
+			Duration = Convert.ToInt32 (DataExtensions.TryGetWithDefault<string, object> (listContent.ExtraFields, CMSListContent.DURATION, 0));
+			DiscNumber = Convert.ToInt32 (DataExtensions.TryGetWithDefault<string, object> (listContent.ExtraFields, CMSListContent.ALBUM_DISC_NUMBER, 0));
+			TrackNumber = Convert.ToInt32 (DataExtensions.TryGetWithDefault<string, object> (listContent.ExtraFields, CMSListContent.ALBUM_TRACK_NUMBER, 0));
 
 			// ExternalId is left unchanged when the source ID is empty.
 			if (!string.IsNullOrEmpty (listContent.ExternalDataSourceID)) {

@@ -788,7 +788,7 @@ namespace A {
                     return true;
                 });
                 if (restrictedCount > 0) {
-                    PET.O(BWU.J(91476), BWU.J(256943), new object[]{restrictedCount, deniedCount, isRunningApp ? BWU.J(257016) : Enum.GetName(typeof(JD.AuthorizationLevel), accessLevel)});
+                    PET.O(BWU.J(91476), BWU.J(256943), new object[]{restrictedCount, deniedCount, isRunningApp ? BWU.J(257016) : Enum.GetName(typeof(Pelvedor.Environment.AuthorizationLevel), accessLevel)});
                 }
 
                 // App types 1 and 2 hide these widgets by the same property that hides
@@ -890,7 +890,7 @@ namespace A {
 
                 foreach (var item in newMachineApp.Items) {
                     if (!String.IsNullOrEmpty(item.Caption)) {
-                        item.Caption = QHT.N(item.Caption);
+                        item.Caption = Pelvedor.DataExtensions.HtmlDecode(item.Caption);
                     }
                 }
 

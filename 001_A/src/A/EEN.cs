@@ -9,7 +9,7 @@ namespace A
     /// List cell that adds a date line and a user line to the base cell. The user uses the title
     /// color, the date uses the subscript color, and links in the title use the link color.
     /// </summary>
-    internal sealed class EEN<T> : YR<T> where T : global::A.MW
+    internal sealed class EEN<T> : YR<T> where T : MW
     {
         private TextView dateView;
         private TextView userView;
@@ -42,8 +42,8 @@ namespace A
         {
             // The cell layout must contain both of these views. Otherwise UserView is null when
             // its color is set and the constructor fails.
-            this.DateView = cell.Y<TextView>(2131493119);
-            this.UserView = cell.Y<TextView>(2131493115);
+            this.DateView = cell.FindView<TextView>(2131493119);
+            this.UserView = cell.FindView<TextView>(2131493115);
             this.UserView.SetTextColor(style.TitleColor);
             this.Title.SetLinkTextColor(style.LinkColor);
             this.DateView.SetTextColor(style.SubscriptColor);

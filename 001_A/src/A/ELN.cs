@@ -11,6 +11,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Pelvedor;
+using MJ = Pelvedor.Environment;
 
 namespace A
 {
@@ -48,7 +49,7 @@ namespace A
         internal static Func<BLN, bool> arr() => survey => DateTimeOffset.Now >= survey.VisibleFrom && DateTimeOffset.Now <= survey.VisibleTill;
         static void LoadQuestions(BLN survey, GPL page)
         {
-            var questionList = QWL.Y(QWL.D(page, MJ.HP.CL, true), OJK.N(188534), survey.Id);
+            var questionList = QWL.Y(QWL.D(page, MJ.CmsTypes.VotingQuestion, true), OJK.N(188534), survey.Id);
             var questionTypes = GetQuestionTypes(page);
             var answerOptions = GetAnswerOptions(page);
             survey.Questions = new List<SLN>(((IEnumerable<CMSListContent>)questionList).Select(item => new SLN(item, survey)));
@@ -71,14 +72,14 @@ namespace A
             // not tied to any application item.
             lock (UBL.MitaDex.QN.CmsData)
             {
-                list = UBL.MitaDex.QN.CmsData.FirstOrDefault(entry => entry.Value.ApplicationItemId == Guid.Empty && entry.Value.CmsListTypeId == MJ.HP.WL).Value;
+                list = UBL.MitaDex.QN.CmsData.FirstOrDefault(entry => entry.Value.ApplicationItemId == Guid.Empty && entry.Value.CmsListTypeId == MJ.CmsTypes.VotingQuestionType).Value;
             }
-            if (!((KJL<CMSListContent>)list).PL) list.PL();
+            if (!((CMSList<CMSListContent>)list).IsLoaded) list.Prepare();
             return new List<DLN>(((IEnumerable<CMSListContent>)list).Select(new Func<CMSListContent, DLN>(item => new DLN(item))));
         }
         static List<YLN> GetAnswerOptions(GPL page)
         {
-            var list = QWL.D(page, MJ.HP.DL, true);
+            var list = QWL.D(page, MJ.CmsTypes.VotingAnswerOptions, true);
             return new List<YLN>(((IEnumerable<CMSListContent>)list).Select(item => new YLN(item)));
         }
         /// <summary>

@@ -104,10 +104,10 @@ namespace A {
 			TimeSector.Visibility = Android.Views.ViewStates.Visible;
 			DateSector.Visibility = Android.Views.ViewStates.Gone;
 			if (start != null) {
-				TextViewStartTime.abh(QHT.Y(start.Value), false);
+				TextViewStartTime.abh(DataExtensions.FormatTijd(start.Value), false);
 				if (hasEndTime) {
 					if (end != null) {
-						if (start.Value != end.Value) TextViewEndTime.abh(QHT.Y(end.Value), false);
+						if (start.Value != end.Value) TextViewEndTime.abh(DataExtensions.FormatTijd(end.Value), false);
 						else TextViewEndTime.abh(string.Empty, false);
 					} else TextViewEndTime.abh(string.Empty, false);
 				} else TextViewEndTime.abh(string.Empty, false);

@@ -10,6 +10,7 @@ using static A.LJ;
 using static A.UTD;
 using static A.XU;
 using DataModel = Pelvedor.DataModel;
+using HL = Pelvedor.DWTextBox;
 
 namespace A
 {
@@ -149,7 +150,7 @@ namespace A
 				Name = D(259883),
 				IsRequired = true
 			};
-			firstNameField.SQJ(aeo(firstNameField.Value));
+			firstNameField.Validate(aeo(firstNameField.Value));
 			lastNameField = FQJ<HL>(D(262238));
 			lastNameField.Value = RCD.JCD.H[D(262261), null];
 			lastNameField.ParameterBinding = new DataModel.WSInputParameter
@@ -157,7 +158,7 @@ namespace A
 				Name = D(259902),
 				IsRequired = true
 			};
-			lastNameField.SQJ(aeo(lastNameField.Value));
+			lastNameField.Validate(aeo(lastNameField.Value));
 			phoneField = FQJ<HL>(D(249095));
 			phoneField.Value = RCD.JCD.H[D(262296), null];
 			phoneField.ParameterBinding = new DataModel.WSInputParameter
@@ -169,8 +170,8 @@ namespace A
 			// The requirement is set both on the binding and on the field itself, and both come
 			// from the same setting. Changing only one lets them disagree.
 			phoneField.IsRequired = IsPhoneRequired();
-			phoneField.BQJ(phoneField.IsRequired ? phoneField.FQJ : U[D(262325)]);
-			phoneField.SQJ(aeo(phoneField.Value));
+			phoneField.SetPlaceHolder(phoneField.IsRequired ? phoneField.PlaceHolder : U[D(262325)]);
+			phoneField.Validate(aeo(phoneField.Value));
 			emailField = FQJ<HL>(D(249053));
 			emailField.Value = RCD.JCD.H[D(262342), null];
 			emailField.ParameterBinding = new DataModel.WSInputParameter
@@ -179,7 +180,7 @@ namespace A
 				IsRequired = true,
 				DataTypeId = XN.NR.Z
 			};
-			emailField.SQJ(aeo(emailField.Value));
+			emailField.Validate(aeo(emailField.Value));
 			additionalField = FQJ<HL>(D(262371));
 			additionalField.ParameterBinding = new DataModel.WSInputParameter
 			{
@@ -187,7 +188,7 @@ namespace A
 				IsRequired = IsAdditionalFieldRequired()
 			};
 			additionalField.IsRequired = IsAdditionalFieldRequired();
-			additionalField.BQJ(additionalField.IsRequired ? "" : U[D(262325)]);
+			additionalField.SetPlaceHolder(additionalField.IsRequired ? "" : U[D(262325)]);
 			invoiceLine1Field = FQJ<HL>(D(262400));
 			invoiceLine1Field.Value = RCD.JCD.H[D(262431), null];
 			invoiceLine1Field.ParameterBinding = new DataModel.WSInputParameter
@@ -195,7 +196,7 @@ namespace A
 				Name = D(259964),
 				IsRequired = true
 			};
-			invoiceLine1Field.SQJ(aeo(invoiceLine1Field.Value));
+			invoiceLine1Field.Validate(aeo(invoiceLine1Field.Value));
 			invoiceLine2Field = FQJ<HL>(D(262488));
 			invoiceLine2Field.Value = RCD.JCD.H[D(262519), null];
 			invoiceLine2Field.ParameterBinding = new DataModel.WSInputParameter
@@ -203,7 +204,7 @@ namespace A
 				Name = D(260026),
 				IsRequired = false
 			};
-			invoiceLine2Field.SQJ(aeo(invoiceLine2Field.Value));
+			invoiceLine2Field.Validate(aeo(invoiceLine2Field.Value));
 			invoicePostalField = FQJ<HL>(D(262576));
 			invoicePostalField.Value = RCD.JCD.H[D(262603), null];
 			invoicePostalField.ParameterBinding = new DataModel.WSInputParameter
@@ -212,8 +213,8 @@ namespace A
 				IsRequired = IsPostalRequired()
 			};
 			invoicePostalField.IsRequired = IsPostalRequired();
-			invoicePostalField.BQJ(invoicePostalField.IsRequired ? "" : U[D(262325)]);
-			invoicePostalField.SQJ(aeo(invoicePostalField.Value));
+			invoicePostalField.SetPlaceHolder(invoicePostalField.IsRequired ? "" : U[D(262325)]);
+			invoicePostalField.Validate(aeo(invoicePostalField.Value));
 			invoiceCityField = FQJ<HL>(D(262648));
 			invoiceCityField.Value = RCD.JCD.H[D(262663), null];
 			invoiceCityField.ParameterBinding = new DataModel.WSInputParameter
@@ -221,7 +222,7 @@ namespace A
 				Name = D(260105),
 				IsRequired = true
 			};
-			invoiceCityField.SQJ(aeo(invoiceCityField.Value));
+			invoiceCityField.Validate(aeo(invoiceCityField.Value));
 			invoiceCountryField = FQJ<HL>(D(262704));
 			invoiceCountryField.Value = RCD.JCD.H[D(262725), null];
 			invoiceCountryField.ParameterBinding = new DataModel.WSInputParameter
@@ -230,8 +231,8 @@ namespace A
 				IsRequired = IsCountryRequired()
 			};
 			invoiceCountryField.IsRequired = IsCountryRequired();
-			invoiceCountryField.BQJ(invoiceCountryField.IsRequired ? "" : U[D(262325)]);
-			invoiceCountryField.SQJ(aeo(invoiceCountryField.Value));
+			invoiceCountryField.SetPlaceHolder(invoiceCountryField.IsRequired ? "" : U[D(262325)]);
+			invoiceCountryField.Validate(aeo(invoiceCountryField.Value));
 			deliveryLine1Field = FQJ<HL>(D(262772));
 			deliveryLine1Field.ParameterBinding = new DataModel.WSInputParameter
 			{
@@ -247,7 +248,7 @@ namespace A
 			deliveryPostalField = FQJ<HL>(D(262866));
 			// The binding stays not required here. SetDeliveryAddressRequired sets the real
 			// requirement once a manual delivery address is chosen.
-			deliveryPostalField.BQJ(IsPostalRequired() ? "" : U[D(262325)]);
+			deliveryPostalField.SetPlaceHolder(IsPostalRequired() ? "" : U[D(262325)]);
 			deliveryPostalField.ParameterBinding = new DataModel.WSInputParameter
 			{
 				Name = D(260470),
@@ -260,7 +261,7 @@ namespace A
 				IsRequired = false
 			};
 			deliveryCountryField = FQJ<HL>(D(262940));
-			deliveryCountryField.BQJ(IsCountryRequired() ? "" : U[D(262325)]);
+			deliveryCountryField.SetPlaceHolder(IsCountryRequired() ? "" : U[D(262325)]);
 			deliveryCountryField.ParameterBinding = new DataModel.WSInputParameter
 			{
 				Name = D(260561),
@@ -681,13 +682,13 @@ namespace A
 					firstName = user.FullName;
 				}
 				firstNameField.Value = firstName;
-				firstNameField.SQJ(aeo(firstNameField.Value));
+				firstNameField.Validate(aeo(firstNameField.Value));
 				lastNameField.Value = lastName;
-				lastNameField.SQJ(aeo(lastNameField.Value));
+				lastNameField.Validate(aeo(lastNameField.Value));
 				emailField.Value = user.EmailAddress;
-				emailField.SQJ(user.EmailAddress);
+				emailField.Validate(user.EmailAddress);
 				phoneField.Value = user.PhoneNumber;
-				phoneField.SQJ(user.PhoneNumber);
+				phoneField.Validate(user.PhoneNumber);
 			}
 		}
 

@@ -81,28 +81,28 @@ namespace A
             }
             AQN = style;
             View = view;
-            messageView = view.Y<TextView>(2131493114);
-            DateTime = view.Y<TextView>(2131493119);
-            ImageCaptionView = view.Y<TextView>(2131493123);
+            messageView = view.FindView<TextView>(2131493114);
+            DateTime = view.FindView<TextView>(2131493119);
+            ImageCaptionView = view.FindView<TextView>(2131493123);
             // Caption, photo and media all route to HandleLinkClick, so a tap on any of them opens
             // the same link or source.
             ImageCaptionView.Click += new EventHandler(HandleLinkClick);
-            photoView = View.Y<DWImageView>(2131493120);
+            photoView = View.FindView<DWImageView>(2131493120);
             // The photo is requested at 160 scaled units wide and 150 high, and its height is
             // capped at 250 scaled units, so tall images cannot stretch the card.
             photoView.RequestedDimensions = new System.Drawing.Size(IU.T(160), 150);
             photoView.SetMaxHeight(IU.T(250));
             photoView.ImageScaleType = DWImageView.ES.N;
             photoView.Click += new EventHandler(HandleLinkClick);
-            mediaView = View.Y<DWImageView>(2131493122);
+            mediaView = View.FindView<DWImageView>(2131493122);
             mediaView.ImageScaleType = DWImageView.ES.N;
             mediaView.Click += new EventHandler(HandleLinkClick);
-            actionBarLayout = View.Y<LinearLayout>(2131493124);
-            BO = view.Y<TextView>(2131493125);
-            RO = view.Y<TextView>(2131493127);
-            CO = view.Y<TextView>(2131493129);
+            actionBarLayout = View.FindView<LinearLayout>(2131493124);
+            BO = view.FindView<TextView>(2131493125);
+            RO = view.FindView<TextView>(2131493127);
+            CO = view.FindView<TextView>(2131493129);
             BO.Text = AK.J[OJK.N(64927)];
-            commentIconView = View.Y<ImageView>(2131493128);
+            commentIconView = View.FindView<ImageView>(2131493128);
             // The comment label, the comment count and the comment icon all raise the same comment
             // callback.
             BO.Click += new EventHandler(HandleCommentClick);
@@ -156,19 +156,19 @@ namespace A
                     {
                         if (value != KQL.N)
                         {
-                            View.Y<View>(2131493121).Visibility = ViewStates.Gone;
-                            View.Y<View>(2131493120).Visibility = ViewStates.Gone;
+                            View.FindView<View>(2131493121).Visibility = ViewStates.Gone;
+                            View.FindView<View>(2131493120).Visibility = ViewStates.Gone;
                         }
                         else
                         {
-                            View.Y<View>(2131493121).Visibility = ViewStates.Gone;
-                            View.Y<View>(2131493120).Visibility = ViewStates.Visible;
+                            View.FindView<View>(2131493121).Visibility = ViewStates.Gone;
+                            View.FindView<View>(2131493120).Visibility = ViewStates.Visible;
                         }
                     }
                     else
                     {
-                        View.Y<View>(2131493121).Visibility = ViewStates.Visible;
-                        View.Y<View>(2131493120).Visibility = ViewStates.Gone;
+                        View.FindView<View>(2131493121).Visibility = ViewStates.Visible;
+                        View.FindView<View>(2131493120).Visibility = ViewStates.Gone;
                     }
                     displayMode = value;
                 }
@@ -220,8 +220,8 @@ namespace A
             Color color = AQN.C[OJK.N(16303)];
             // Both action-bar icons are tinted with the same colour as the three action labels.
             // Only the first icon's result is kept in a local; the second feeds drawable2.
-            Drawable drawable = View.Y<ImageView>(2131493126).Drawable.T<Drawable>(color, false);
-            Drawable drawable2 = View.Y<ImageView>(2131493128).Drawable.T<Drawable>(color, false);
+            Drawable drawable = View.FindView<ImageView>(2131493126).Drawable.T<Drawable>(color, false);
+            Drawable drawable2 = View.FindView<ImageView>(2131493128).Drawable.T<Drawable>(color, false);
 
             BO.SetTextColor(color);
             BO.T(this.AQN, "");

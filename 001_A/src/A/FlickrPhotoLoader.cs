@@ -663,7 +663,7 @@ namespace A
                 {
                     // Takes the attribute from the first matching element only. Elements() never
                     // returns null, so the null check above always passes.
-                    UserID = QHT.N(
+                    UserID = Pelvedor.XmlHelper.GetAttributeValue(
                         users
                             .FirstOrDefault(),
                         BWU.J(

@@ -24,7 +24,7 @@ namespace A
             this.usernameField.ParameterBinding = new Pelvedor.DataModel.WSInputParameter()
             {
                 Name = "Username",
-                DataTypeId = MJ.MT.W,
+                DataTypeId = Pelvedor.Environment.DataTypes.Email,
                 IsRequired = true
             };
             this.sendButton = this.FindControl<DWButton>("Button");

@@ -127,10 +127,10 @@ namespace A
 			var date = editText2.YKT;
 			DateTimeOffset? date2;
 			// No date picked leaves MinValue; the message is then sent for now, or three minutes
-			// earlier when JD.W or JD.Z is set.
+			// earlier when IsDevelopment or IsTest is set.
 			if (date == DateTime.MinValue)
 			{
-				date2 = new Nullable<DateTimeOffset>(JD.W || JD.Z ? DateTimeOffset.Now.AddMinutes(-3) : DateTimeOffset.Now);
+				date2 = new Nullable<DateTimeOffset>(Pelvedor.Environment.IsDevelopment || Pelvedor.Environment.IsTest ? DateTimeOffset.Now.AddMinutes(-3) : DateTimeOffset.Now);
 			}
 			else
 			{

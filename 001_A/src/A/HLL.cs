@@ -728,7 +728,7 @@ namespace A
         {
             var barView = new AMActionBar (this, ApplicationItem.OT);
             barView.ZL (ApplicationItem, true);
-            barView.HL ();
+            barView.RemoveInfoButton ();
             barView.ZL = false;
             barView.RemoveBackButton ();
             AndroidExtensions.Y (barView, AndroidExtensions.Ios (200));

@@ -16,6 +16,7 @@ using Android.Text.Util;
 using Android.Views;
 using Android.Widget;
 using Pelvedor;
+using FDL = Pelvedor.CMSList;
 using Pelvedor.Scripting;
 using Pelvedor.Services;
 using Pelvedor.Views;
@@ -593,7 +594,7 @@ namespace A
 					FDL structure = RS;
 					if (structure != null) {
 						// compute default design
-						var fieldTemplates = structure.Z
+						var fieldTemplates = structure.DataFields
 							.Where (it => it.IsVisible && !it.IsForeign)
 							.OrderBy (it => it.Order).ThenBy (it => it.Name).Select (it => BuildFieldTemplate (it)).ToList ();
 						D = string.Format (IPC.D (185071), string.Join (Environment.NewLine, fieldTemplates));
@@ -885,7 +886,7 @@ namespace A
 			}
 			
 			if (string.IsNullOrEmpty (FK)) {
-                var nameField = ((FDL)RS).Z.FirstOrDefault (it => it.DataTypeId == CG.LL.PF);
+                var nameField = ((FDL)RS).DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.PF);
 				if (nameField != null)
                     name = ALL.jvq (PXL.D<CMSListContent> (RS, nameField));
 			}
@@ -939,7 +940,7 @@ namespace A
 			var items = this.KG as ReadOnlyCollection<CMSListContent>;
 
             var keywords = new string[] { IPC.D (170470), IPC.D (86569), IPC.D (170479), IPC.D (84902) };
-            var titleField = structure.Z.FirstOrDefault (it =>
+            var titleField = structure.DataFields.FirstOrDefault (it =>
             {
                 var fieldName = it.Name.ToLower ();
                 var displayName = it.DisplayName.ToLower ();
@@ -950,7 +951,7 @@ namespace A
             });
 
 			if (titleField == null) {
-                titleField = structure.Z.FirstOrDefault (it => it.DataTypeId == CG.LL.D
+                titleField = structure.DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.D
                     && (items == null || items.Any (item => !string.IsNullOrWhiteSpace (ALL.jvq (PXL.D<CMSListContent> (item, it))))));
 			}
 
@@ -1021,7 +1022,7 @@ namespace A
 			string subject = null;
 
 			if (string.IsNullOrEmpty (VE)) {
-				var imageField = ((FDL)RS).Z.FirstOrDefault (it => it.DataTypeId == CG.LL.CF || it.DataTypeId == CG.LL.ZF);
+				var imageField = ((FDL)RS).DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.CF || it.DataTypeId == CG.LL.ZF);
 				if (imageField != null) {
 					imageId = ALL.jvq (PXL.D<CMSListContent> (RS, imageField));
 				}
@@ -1040,7 +1041,7 @@ namespace A
 			}
 
 			if (string.IsNullOrEmpty (HE)) {
-				var subjectField = ((FDL)RS).Z.FirstOrDefault (it => it.DataTypeId == CG.LL.PF);
+				var subjectField = ((FDL)RS).DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.PF);
 				if (subjectField != null) {
 					subject = ALL.jvq (PXL.D<CMSListContent> (RS, subjectField));
 				}

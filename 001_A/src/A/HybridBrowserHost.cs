@@ -16,6 +16,7 @@ using Pelvedor.Scripting;
 using Pelvedor.Scripting.Internals;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using MJ = Pelvedor.Environment;
 
 namespace A
 {
@@ -69,11 +70,11 @@ namespace A
             };
             propertyConverters = new Dictionary<Guid, Func<object, object>>
             {
-                { MJ.MT.UL, value => BN.aeo(value) },
-                { MJ.MT.T, value => BN.aeq(value) },
-                { MJ.MT.G, value => (decimal)BN.aev(value) },
-                { MJ.MT.N, value => BN.aen(value) },
-                { MJ.MT.C, value => BN.W(value) }
+                { MJ.DataTypes.Text, value => BN.aeo(value) },
+                { MJ.DataTypes.DateTime, value => BN.aeq(value) },
+                { MJ.DataTypes.Decimal, value => (decimal)BN.aev(value) },
+                { MJ.DataTypes.Int, value => BN.aen(value) },
+                { MJ.DataTypes.Bool, value => BN.W(value) }
             };
             DL(window);
         }
@@ -1259,7 +1260,7 @@ namespace A
                 }
                 if (cmsList != null)
                 {
-                    foreach (Pelvedor.DataModel.AMDataField field in ((KJL<CMSListContent>)cmsList).PL)
+                    foreach (Pelvedor.DataModel.AMDataField field in ((CMSList<CMSListContent>)cmsList).DataFields)
                     {
                         if (field.IsVisible && !excludedFields.Contains(field.Name, StringComparer.OrdinalIgnoreCase))
                         {

@@ -1,4 +1,4 @@
-using MJ;
+using static Pelvedor.Environment;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 
@@ -37,12 +37,12 @@ namespace A
         /// <summary>
         /// Logs in with a user name and password, and the async variants do the same work.
         /// </summary>
-        VK Login(string userName, string password);
-        Task<VK> LoginAsync(string userName, string password);
-        VK Login(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, GPL item);
-        Task<VK> LoginAsync(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, GPL item);
-        VK Logout();
-        Task<VK> LogoutAsync();
+        LoginResult Login(string userName, string password);
+        Task<LoginResult> LoginAsync(string userName, string password);
+        LoginResult Login(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, GPL item);
+        Task<LoginResult> LoginAsync(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, GPL item);
+        LoginResult Logout();
+        Task<LoginResult> LogoutAsync();
         bool ResetPassword(string email);
         Task<bool> ResetPasswordAsync(string email);
         /// <summary>

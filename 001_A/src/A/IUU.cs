@@ -5,6 +5,7 @@ using MRT.MitaDex;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using JD = Pelvedor.Environment;
 
 namespace A
 {
@@ -496,21 +497,21 @@ namespace A
                     {
                         Name = BWU.J(159161),
                         Order = new Int32?(1),
-                        DataTypeId = JD.TT.G,
+                        DataTypeId = JD.DataTypes.String,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(189358),
                         Order = new Int32?(5),
-                        DataTypeId = JD.TT.Y,
+                        DataTypeId = JD.DataTypes.Latitude,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
                     {
                         Name = BWU.J(225062),
                         Order = new Int32?(6),
-                        DataTypeId = JD.TT.V,
+                        DataTypeId = JD.DataTypes.Longitude,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
@@ -531,7 +532,7 @@ namespace A
                     {
                         Name = BWU.J(563998),
                         Order = new Int32?(15),
-                        DataTypeId = JD.TT.G,
+                        DataTypeId = JD.DataTypes.String,
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(189922)]
                     });
@@ -539,14 +540,14 @@ namespace A
                     {
                         Name = BWU.J(564088),
                         Order = new Int32?(25),
-                        DataTypeId = JD.TT.HJ,
+                        DataTypeId = JD.DataTypes.Html,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189762),
                         Order = new Int32?(45),
-                        DataTypeId = JD.TT.HJ,
+                        DataTypeId = JD.DataTypes.Html,
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(189762)]
                     });
@@ -556,7 +557,7 @@ namespace A
                         Order = new Int32?(71),
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(269841)],
-                        DataTypeId = JD.TT.PJ
+                        DataTypeId = JD.DataTypes.Uri
                     });
                 }
                 else if (node[BWU.J(105034)] == BWU.J(145808))
@@ -566,7 +567,7 @@ namespace A
                     {
                         Name = BWU.J(159161),
                         Order = new Int32?(1),
-                        DataTypeId = JD.TT.G,
+                        DataTypeId = JD.DataTypes.String,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
@@ -574,7 +575,7 @@ namespace A
                         Name = BWU.J(563998),
                         Order = new Int32?(2),
                         IsVisible = true,
-                        DataTypeId = JD.TT.G,
+                        DataTypeId = JD.DataTypes.String,
                         DisplayName = IZT.U[BWU.J(189922)]
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField
@@ -593,14 +594,14 @@ namespace A
                     {
                         Name = BWU.J(564088),
                         Order = new Int32?(25),
-                        DataTypeId = JD.TT.G,
+                        DataTypeId = JD.DataTypes.String,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189762),
                         Order = new Int32?(45),
-                        DataTypeId = JD.TT.HJ,
+                        DataTypeId = JD.DataTypes.Html,
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(189762)]
                     });
@@ -608,21 +609,21 @@ namespace A
                     {
                         Name = BWU.J(189358),
                         Order = new Int32?(50),
-                        DataTypeId = JD.TT.Y,
+                        DataTypeId = JD.DataTypes.Latitude,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(225062),
                         Order = new Int32?(51),
-                        DataTypeId = JD.TT.V,
+                        DataTypeId = JD.DataTypes.Longitude,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(193516),
                         Order = new Int32?(60),
-                        DataTypeId = JD.TT.PJ,
+                        DataTypeId = JD.DataTypes.Uri,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
@@ -631,7 +632,7 @@ namespace A
                         Order = new Int32?(71),
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(269841)],
-                        DataTypeId = JD.TT.PJ
+                        DataTypeId = JD.DataTypes.Uri
                     });
                 }
                 else if (node[BWU.J(105034)] == BWU.J(207441))
@@ -641,14 +642,14 @@ namespace A
                     {
                         Name = BWU.J(159161),
                         Order = new Int32?(1),
-                        DataTypeId = JD.TT.G,
+                        DataTypeId = JD.DataTypes.String,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189762),
                         Order = new Int32?(10),
-                        DataTypeId = JD.TT.HJ,
+                        DataTypeId = JD.DataTypes.Html,
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(189762)]
                     });
@@ -668,28 +669,28 @@ namespace A
                     {
                         Name = BWU.J(125353),
                         Order = new Int32?(49),
-                        DataTypeId = JD.TT.G,
+                        DataTypeId = JD.DataTypes.String,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189358),
                         Order = new Int32?(50),
-                        DataTypeId = JD.TT.Y,
+                        DataTypeId = JD.DataTypes.Latitude,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(225062),
                         Order = new Int32?(51),
-                        DataTypeId = JD.TT.V,
+                        DataTypeId = JD.DataTypes.Longitude,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(193516),
                         Order = new Int32?(60),
-                        DataTypeId = JD.TT.PJ,
+                        DataTypeId = JD.DataTypes.Uri,
                         IsVisible = true
                     });
                 }
@@ -700,14 +701,14 @@ namespace A
                     {
                         Name = BWU.J(159161),
                         Order = new Int32?(1),
-                        DataTypeId = JD.TT.G,
+                        DataTypeId = JD.DataTypes.String,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189762),
                         Order = new Int32?(10),
-                        DataTypeId = JD.TT.HJ,
+                        DataTypeId = JD.DataTypes.Html,
                         IsVisible = true,
                         DisplayName = IZT.U[BWU.J(189762)]
                     });
@@ -727,28 +728,28 @@ namespace A
                     {
                         Name = BWU.J(125353),
                         Order = new Int32?(49),
-                        DataTypeId = JD.TT.G,
+                        DataTypeId = JD.DataTypes.String,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(189358),
                         Order = new Int32?(50),
-                        DataTypeId = JD.TT.Y,
+                        DataTypeId = JD.DataTypes.Latitude,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(225062),
                         Order = new Int32?(51),
-                        DataTypeId = JD.TT.V,
+                        DataTypeId = JD.DataTypes.Longitude,
                         IsVisible = true
                     });
                     bWT.PJ.Add(new Pelvedor.DataModel.AMDataField()
                     {
                         Name = BWU.J(193516),
                         Order = new Int32?(60),
-                        DataTypeId = JD.TT.PJ,
+                        DataTypeId = JD.DataTypes.Uri,
                         IsVisible = true
                     });
                     // Only this list kind sets this argument on the node.
@@ -763,7 +764,7 @@ namespace A
                 node.DataObject = bWT == null ? null : (object)bWT;
                 // The data object, list argument and flag are written last, once the list is
                 // complete.
-                node.Arguments[BWU.J(173591)] = JD.XC.NJ;
+                node.Arguments[BWU.J(173591)] = JD.CmsTypes.Activiteiten;
                 node[BWU.J(207757)] = false.ToString();
             }
         }

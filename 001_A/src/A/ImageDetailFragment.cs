@@ -140,7 +140,7 @@ namespace A
                 this.description = savedInstanceState.GetString(OJK.N(289207), this.description);
             }
 
-            MW rootView = MW.Y(inflater.Inflate(LayoutId, container, false));
+            MW rootView = MW.GetInstance(inflater.Inflate(LayoutId, container, false));
             if (!rootView.aje())
             {
                 // A transparent background goes through a separate path instead of being painted
@@ -156,12 +156,12 @@ namespace A
 
                 // Disposing releases only the managed wrapper once visibility is applied; the
                 // Android view stays in the layout.
-                using (Android.Widget.RelativeLayout spinnerHost = rootView.Y<Android.Widget.RelativeLayout>(InfoContainerId))
+                using (Android.Widget.RelativeLayout spinnerHost = rootView.FindView<Android.Widget.RelativeLayout>(InfoContainerId))
                 {
                     spinnerHost.NotDestroyed<Android.Widget.RelativeLayout, Android.Views.ViewStates>(this.ApplyInfoVisibility);
                 }
 
-                this.ImageView = rootView.Y<DWImageView>(ImageViewId);
+                this.ImageView = rootView.FindView<DWImageView>(ImageViewId);
                 if (!this.ImageView.aje())
                 {
                     // Zoom limits are set before the URL so they are in place when the image
@@ -177,7 +177,7 @@ namespace A
                     this.ImageView.ImageUrl = this.imageUrl;
                 }
 
-                using (Android.Widget.TextView nameView = rootView.Y<Android.Widget.TextView>(NameViewId))
+                using (Android.Widget.TextView nameView = rootView.FindView<Android.Widget.TextView>(NameViewId))
                 {
                     if (!nameView.aje())
                     {
@@ -186,7 +186,7 @@ namespace A
                     }
                 }
 
-                using (Android.Widget.TextView descriptionView = rootView.Y<Android.Widget.TextView>(DescriptionViewId))
+                using (Android.Widget.TextView descriptionView = rootView.FindView<Android.Widget.TextView>(DescriptionViewId))
                 {
                     if (!descriptionView.aje())
                     {

@@ -282,7 +282,7 @@ namespace A
             return (_A.CompareTo(_B));
         }
 
-        public static JWF R(FDL paletteData, string fieldName)
+        public static JWF R(Pelvedor.CMSList paletteData, string fieldName)
         {
             string fieldname;
             List<MWF> propertyTree;
@@ -297,8 +297,8 @@ namespace A
             }
 
             // get field info
-            if (paletteData != null && paletteData.Z != null)
-                return paletteData.Z.FirstOrDefault(field => string.Equals(field.Name, fieldName, StringComparison.OrdinalIgnoreCase));
+            if (paletteData != null && paletteData.DataFields != null)
+                return paletteData.DataFields.FirstOrDefault(field => string.Equals(field.Name, fieldName, StringComparison.OrdinalIgnoreCase));
             return null;
         }
         public static JWF R(Pelvedor.CMSListContent d, string fieldInfoName)

@@ -43,14 +43,14 @@ namespace A
 
 		public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
-			rootView = MW.Y (inflater.Inflate (2130903115, container, false));
-			titleView = new GenericWeakReference<TextView> (rootView.Y<TextView> (2131493114));
+			rootView = MW.GetInstance (inflater.Inflate (2130903115, container, false));
+			titleView = new GenericWeakReference<TextView> (rootView.FindView<TextView> (2131493114));
 
 			string title = content.Name ?? string.Empty;
 			AndroidExtensions.ajh (titleView.TypedTarget, NDL.J (NDL.I (title)), true);
 			titleView.TypedTarget.SetTextColor (style.TitleColor);
 
-			imageView = new GenericWeakReference<DWImageView> (rootView.Y<DWImageView> (2131493160));
+			imageView = new GenericWeakReference<DWImageView> (rootView.FindView<DWImageView> (2131493160));
 			if (!string.IsNullOrEmpty (content.ImageId)) {
 				imageView.TypedTarget.Visibility		= ViewStates.Visible;
 				imageView.TypedTarget.ImageScaleType 	= DWImageView.ES.N;
@@ -59,7 +59,7 @@ namespace A
 				imageView.TypedTarget.Visibility		= ViewStates.Gone;
 			}
 
-			webView = new GenericWeakReference<DWWebView> (rootView.Y<DWWebView> (2131493019));
+			webView = new GenericWeakReference<DWWebView> (rootView.FindView<DWWebView> (2131493019));
 
 			webView.TypedTarget.Style = style;
 			webView.TypedTarget.ContentStyle	 = OJK.N (15252);

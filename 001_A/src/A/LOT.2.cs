@@ -14,9 +14,11 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Pelvedor.DataModel;
+using MSJ = Pelvedor.CacheRequestCompletedEventArgs<string>;
 using Pelvedor.IoC;
 using Pelvedor.Services;
 using Newtonsoft.Json.Linq;
+using JD = Pelvedor.Environment;
 
 namespace A
 {
@@ -56,10 +58,10 @@ namespace A
 
         private void IndexContent(CJT cmsList)
         {
-            // Only the first field of type JD.TT.R whose name lacks the excluded marker is used as
+            // Only the first field of type JD.DataTypes.Guid whose name lacks the excluded marker is used as
             // the address source. If no field qualifies, row ids are left as they are.
             Pelvedor.DataModel.AMDataField webAddressField = cmsList.PJ.FirstOrDefault(field =>
-                object.Equals(field.DataTypeId, JD.TT.R) && !field.Name.Contains(BWU.J(244534)));
+                object.Equals(field.DataTypeId, JD.DataTypes.Guid) && !field.Name.Contains(BWU.J(244534)));
 
             if (webAddressField == null)
                 return;
@@ -521,7 +523,7 @@ namespace A
                                             if (!string.IsNullOrEmpty(function.Groups[BWU.J(511608)].Value))
                                                 path = string.Concat(BWU.J(229173), function.Groups[BWU.J(511608)].Value, BWU.J(229176), path);
 
-                                            row[i] = fields[i].IsMultilingual ? IZT.U(QHT.N(element, path, "", true)) : QHT.N(element, path, "", true);
+                                            row[i] = fields[i].IsMultilingual ? IZT.U(Pelvedor.XmlHelper.GetAttributeValue(element, path, "", true)) : Pelvedor.XmlHelper.GetAttributeValue(element, path, "", true);
                                         }
                                         else
                                         {
@@ -559,7 +561,7 @@ namespace A
                                         if (!DCT.amz(row[fallBackValue_value_index]).HasValue)
                                         {
                                             //Check if the parent has the id attribute, we use it as the fallback value
-                                            var parentId = DCT.amy(QHT.N(element.Parent, BWU.J(511650), "", true));
+                                            var parentId = DCT.amy(Pelvedor.XmlHelper.GetAttributeValue(element.Parent, BWU.J(511650), "", true));
                                             if (parentId != Guid.Empty)
                                                 row[fallBackValue_value_index] = parentId;
                                         }
@@ -834,8 +836,8 @@ namespace A
             webservice.AP();
             BSJ request = CreateRequest(webservice);
             // Both handlers detach themselves when they fire, so a request never reports twice.
-            request.C += new EventHandler<MSJ<string>>(OnRequestCompleted);
-            request.D += new EventHandler<MSJ<string>>(OnRequestFailed);
+            request.C += new EventHandler<MSJ>(OnRequestCompleted);
+            request.D += new EventHandler<MSJ>(OnRequestFailed);
 
             DataSet data = _webservicesCache.AJ(request, forceFromWeb);
             if (data != null)
@@ -866,10 +868,10 @@ namespace A
             if (webservice.DP(out value, out dataTypeId))
             {
                 BSJ request = CreateRequest(webservice);
-                // A parameter of type JD.TT.OT is reset before the refresh.
-                if (dataTypeId == JD.TT.OT)
+                // A parameter of type JD.DataTypes.NextPageToken is reset before the refresh.
+                if (dataTypeId == JD.DataTypes.NextPageToken)
                 {
-                    var parameter = webservice.DP.FirstOrDefault(p => p.DataTypeId.HasValue && p.DataTypeId.Value == JD.TT.OT);
+                    var parameter = webservice.DP.FirstOrDefault(p => p.DataTypeId.HasValue && p.DataTypeId.Value == JD.DataTypes.NextPageToken);
                     if (parameter != null)
                         parameter.C(null, true);
                 }
@@ -878,7 +880,7 @@ namespace A
                 {
                     if (!string.IsNullOrEmpty(value))
                     {
-                        if (dataTypeId == JD.TT.ST)
+                        if (dataTypeId == JD.DataTypes.NextPageUrl)
                             request.JJ = value;
                     }
 
@@ -894,8 +896,8 @@ namespace A
                     // Clearing OutputPath keeps the refresh from writing over the regular cache
                     // file.
                     request.OutputPath = string.Empty;
-                    request.C += new EventHandler<MSJ<string>>(OnRefreshCompleted);
-                    request.D += new EventHandler<MSJ<string>>(OnRefreshFailed);
+                    request.C += new EventHandler<MSJ>(OnRefreshCompleted);
+                    request.D += new EventHandler<MSJ>(OnRefreshFailed);
                     // The refresh is forced past the cache. Its result arrives in
                     // OnRefreshCompleted or OnRefreshFailed, so null is returned.
                     var data = _webservicesCache.AJ(request, true);
@@ -1479,47 +1481,47 @@ namespace A
             return dataSet;
         }
 
-        void OnRequestCompleted(object sender, MSJ<string> e)
+        void OnRequestCompleted(object sender, MSJ e)
         {
-            var webservice = e.Request.DJ<PGT>(BWU.J(512130), null);
+            var webservice = e.Request.GetArgument<PGT>(BWU.J(512130), null);
             if (webservice == null)
                 return;
 
-            e.Request.C -= new EventHandler<MSJ<string>>(OnRequestCompleted);
-            e.Request.D -= new EventHandler<MSJ<string>>(OnRequestFailed);
+            e.Request.RequestCompleted -= new EventHandler<MSJ>(OnRequestCompleted);
+            e.Request.RequestFailed -= new EventHandler<MSJ>(OnRequestFailed);
             webservice.DP(_webservicesCache[e.Request]);
         }
 
-        void OnRefreshCompleted(object sender, MSJ<string> e)
+        void OnRefreshCompleted(object sender, MSJ e)
         {
-            var webservice = e.Request.DJ<PGT>(BWU.J(512130), null);
+            var webservice = e.Request.GetArgument<PGT>(BWU.J(512130), null);
             if (webservice == null)
                 return;
 
-            e.Request.C -= new EventHandler<MSJ<string>>(OnRefreshCompleted);
-            e.Request.D -= new EventHandler<MSJ<string>>(OnRefreshFailed);
+            e.Request.RequestCompleted -= new EventHandler<MSJ>(OnRefreshCompleted);
+            e.Request.RequestFailed -= new EventHandler<MSJ>(OnRefreshFailed);
             webservice.AP(_webservicesCache[e.Request]);
         }
 
-        void OnRefreshFailed(object sender, MSJ<string> e)
+        void OnRefreshFailed(object sender, MSJ e)
         {
-            var webservice = e.Request.DJ<PGT>(BWU.J(512130), null);
+            var webservice = e.Request.GetArgument<PGT>(BWU.J(512130), null);
             if (webservice == null)
                 return;
 
-            e.Request.C -= new EventHandler<MSJ<string>>(OnRefreshCompleted);
-            e.Request.D -= new EventHandler<MSJ<string>>(OnRefreshFailed);
+            e.Request.RequestCompleted -= new EventHandler<MSJ>(OnRefreshCompleted);
+            e.Request.RequestFailed -= new EventHandler<MSJ>(OnRefreshFailed);
             webservice.DP(e.Exception);
         }
 
-        void OnRequestFailed(object sender, MSJ<string> e)
+        void OnRequestFailed(object sender, MSJ e)
         {
-            var webservice = e.Request.DJ<PGT>(BWU.J(512130), null);
+            var webservice = e.Request.GetArgument<PGT>(BWU.J(512130), null);
             if (webservice == null)
                 return;
 
-            e.Request.C -= new EventHandler<MSJ<string>>(OnRequestCompleted);
-            e.Request.D -= new EventHandler<MSJ<string>>(OnRequestFailed);
+            e.Request.RequestCompleted -= new EventHandler<MSJ>(OnRequestCompleted);
+            e.Request.RequestFailed -= new EventHandler<MSJ>(OnRequestFailed);
             webservice.AP(e.Exception);
         }
     }

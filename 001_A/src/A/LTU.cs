@@ -16,6 +16,7 @@ using Pelvedor.Scripting;
 using Pelvedor.Scripting.Internals;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using JD = Pelvedor.Environment;
 
 namespace A
 {
@@ -65,11 +66,11 @@ namespace A
 			};
 			propertyConverters = new Dictionary<Guid, Func<object, object>>
 			{
-				{ JD.TT.VJ, ConvertText },
-				{ JD.TT.T, ConvertTyped },
-				{ JD.TT.I, ConvertDecimal },
-				{ JD.TT.J, ConvertOther },
-				{ JD.TT.H, ConvertBoolean }
+				{ JD.DataTypes.Text, ConvertText },
+				{ JD.DataTypes.DateTime, ConvertTyped },
+				{ JD.DataTypes.Decimal, ConvertDecimal },
+				{ JD.DataTypes.Int, ConvertOther },
+				{ JD.DataTypes.Bool, ConvertBoolean }
 			};
 			Attach(window);
 		}

@@ -313,14 +313,14 @@ namespace A
                     String
                         .Format(
                             EventsUrlFormat,
-                            QHT.N(
+                            Pelvedor.DataExtensions.HtmlDecode(
                                 ArtistToSearch
                             ),
                             BWU.J(
                                 499657
                             )
                         ),
-                    QHT.N(
+                    Pelvedor.DataExtensions.HtmlDecode(
                         ArtistToSearch
                     ) +
                         BWU.J(
@@ -336,14 +336,14 @@ namespace A
                     String
                         .Format(
                             ContinueWithUrlFormat,
-                            QHT.N(
+                            Pelvedor.DataExtensions.HtmlDecode(
                                 ArtistToSearch
                             ),
                             BWU.J(
                                 499657
                             )
                         ),
-                    QHT.N(
+                    Pelvedor.DataExtensions.HtmlDecode(
                         ArtistToSearch
                     ) +
                         BWU.J(
@@ -370,7 +370,7 @@ namespace A
         private void OnDataReceived(
             object
                 sender,
-            MSJ<
+            Pelvedor.CacheRequestCompletedEventArgs<
                 string
             >
                 args
@@ -422,7 +422,7 @@ namespace A
         private void OnDataFailed(
             object
                 sender,
-            MSJ<
+            Pelvedor.CacheRequestCompletedEventArgs<
                 string
             >
                 args

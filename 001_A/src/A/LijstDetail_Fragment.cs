@@ -841,8 +841,8 @@ namespace A
 			CJT data = CurrentData;
 			if (data == null)
 				return;
-			string latitudeField = A.PHT.G (this[BWU.J (158078)], CMSListExtensions.J (data, field => field.DataTypeId == A.JD.TT.Y, 3));
-			string longitudeField = A.PHT.G (this[BWU.J (158105)], CMSListExtensions.J (data, field => field.DataTypeId == A.JD.TT.V, 3));
+			string latitudeField = A.PHT.G (this[BWU.J (158078)], CMSListExtensions.J (data, field => field.DataTypeId == Pelvedor.Environment.DataTypes.Latitude, 3));
+			string longitudeField = A.PHT.G (this[BWU.J (158105)], CMSListExtensions.J (data, field => field.DataTypeId == Pelvedor.Environment.DataTypes.Longitude, 3));
 			bool showMapButton = false;
 			if (IsNavigateToLocationEnabled
 			    && !string.IsNullOrEmpty (latitudeField)
@@ -908,8 +908,8 @@ namespace A
 				CJT data = CurrentData;
 				if (data == null)
 					return;
-				string latitudeField = A.PHT.G (this[BWU.J (158078)], CMSListExtensions.J (data, field => field.DataTypeId == A.JD.TT.Y, 3));
-				string longitudeField = A.PHT.G (this[BWU.J (158105)], CMSListExtensions.J (data, field => field.DataTypeId == A.JD.TT.V, 3));
+				string latitudeField = A.PHT.G (this[BWU.J (158078)], CMSListExtensions.J (data, field => field.DataTypeId == Pelvedor.Environment.DataTypes.Latitude, 3));
+				string longitudeField = A.PHT.G (this[BWU.J (158105)], CMSListExtensions.J (data, field => field.DataTypeId == Pelvedor.Environment.DataTypes.Longitude, 3));
 				if (!string.IsNullOrEmpty (latitudeField) && !string.IsNullOrEmpty (longitudeField)) {
 					var item = APT as CMSListContent;
 					if (item != null) {
@@ -1080,7 +1080,7 @@ namespace A
 			if (Template != null)
 				message = template.ZJ ((object)CurrentItem);
 			if (message != null)
-				message = A.QHT.H (message.Replace (BWU.J (134251), Environment.NewLine).Replace (BWU.J (192291), Environment.NewLine));
+				message = Pelvedor.DataExtensions.RemoveHtmlTags (message.Replace (BWU.J (134251), Environment.NewLine).Replace (BWU.J (192291), Environment.NewLine));
 
 			// subject
 			if (string.IsNullOrEmpty (ShareTitleField)) {

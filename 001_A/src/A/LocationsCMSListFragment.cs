@@ -1,3 +1,4 @@
+using JD = Pelvedor.Environment;
 namespace A
 {
     using Android.Gms.Location;
@@ -663,7 +664,7 @@ namespace A
                 return 0.0;
             if (this.longitudeFields.ContainsKey(listType.Id))
                 return this.ToDouble(item.GetValue(this.longitudeFields[listType.Id]));
-            string longitudeField = CMSListExtensions.J(listType, field => field.DataTypeId == JD.TT.V, 3);
+            string longitudeField = CMSListExtensions.J(listType, field => field.DataTypeId == JD.DataTypes.Longitude, 3);
             if (longitudeField != null)
             {
                 this.longitudeFields[listType.Id] = longitudeField;
@@ -694,7 +695,7 @@ namespace A
                 return 0.0;
             if (this.latitudeFields.ContainsKey(listType.Id))
                 return this.ToDouble(item.GetValue(this.latitudeFields[listType.Id]));
-            string latitudeField = CMSListExtensions.J(listType, field => field.DataTypeId == JD.TT.Y, 3);
+            string latitudeField = CMSListExtensions.J(listType, field => field.DataTypeId == JD.DataTypes.Latitude, 3);
             if (latitudeField != null)
             {
                 this.latitudeFields[listType.Id] = latitudeField;
@@ -710,7 +711,7 @@ namespace A
             double offsetLatitude;
             double offsetLongitude;
             this.OffsetPosition(latitude, longitude, bearing, distance, out offsetLatitude, out offsetLongitude);
-            return QHT.H<T>(typeof(T), new Type[] { typeof(double), typeof(double) }, new object[2]
+            return TypeExtensions.CreateInstance<T>(typeof(T), new Type[] { typeof(double), typeof(double) }, new object[2]
             { offsetLatitude, offsetLongitude });
         }
 
@@ -788,8 +789,8 @@ namespace A
             {
                 LST.G(BWU.J(189390), content);
                 this.DataItem = content;
-                this.title = QHT.H(content.Name ?? string.Empty);
-                this.description = QHT.H(content.Description ?? string.Empty);
+                this.title = DataExtensions.RemoveHtmlTags(content.Name ?? string.Empty);
+                this.description = DataExtensions.RemoveHtmlTags(content.Description ?? string.Empty);
                 this.GetLatitude = DefaultLatitude;
                 this.GetLongitude = DefaultLongitude;
             }
@@ -797,8 +798,8 @@ namespace A
             internal MapItem(CMSListContent content, string title, string description)
               : this(content)
             {
-                this.title = QHT.H(title ?? string.Empty);
-                this.description = QHT.H(description ?? string.Empty);
+                this.title = DataExtensions.RemoveHtmlTags(title ?? string.Empty);
+                this.description = DataExtensions.RemoveHtmlTags(description ?? string.Empty);
             }
 
             /// <summary>

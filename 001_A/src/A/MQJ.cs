@@ -17,6 +17,7 @@ using Android.Content;
 using Android.Support.V4.View;
 using System.Threading;
 using A;
+using static Pelvedor.Environment;
 
 namespace A
 {
@@ -74,7 +75,7 @@ namespace A
 		}
 
 		internal MQJ(ERT dataContainer, CDT topTemplate, CDT headerTemplate)
-			: base(JD.DataListView.List, dataContainer)
+			: base(DataListView.List, dataContainer)
 		{
 			cellPositions = new HashSet<int>();
 			columnCount = -1;
@@ -1070,7 +1071,7 @@ namespace A
 		internal float Padding { get { return padding; } set { padding = value; } }
 
 		/// Defines the kind of DataListView a element is belonging to
-		internal override JD.DataListView IZT => JD.DataListView.List;
+		internal override DataListView IZT => DataListView.List;
 
 		private string BuildDefaultTemplate()
 		{

@@ -552,8 +552,8 @@ namespace A
             {
                 textColors = StyleHelper.GetTabTextColors(style, default(Android.Graphics.Color));
             }
-            MW mw = MW.Y(((LayoutInflater)BJ.Y.GetSystemService(OJK.N(25598))).Inflate(2130903168, null));
-            DWImageView dwimageView = mw.Y<DWImageView>(2131493288);
+            MW mw = MW.GetInstance(((LayoutInflater)BJ.Y.GetSystemService(OJK.N(25598))).Inflate(2130903168, null));
+            DWImageView dwimageView = mw.FindView<DWImageView>(2131493288);
             // Views for which aje is true are left unstyled.
             if (!((View)dwimageView).aje())
             {
@@ -605,7 +605,7 @@ namespace A
                 }
                 ((View)dwimageView).SetBackgroundDrawable(drawable);
             }
-            TextView textView = mw.Y<TextView>(2131492878);
+            TextView textView = mw.FindView<TextView>(2131492878);
             if (!textView.aje())
             {
                 textView.ajh(caption, false);

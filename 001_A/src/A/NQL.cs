@@ -34,16 +34,16 @@ namespace A
         /// </summary>
         public NQL(MW view, Style itemStyle) : base(view, itemStyle)
         {
-            this.TextViewDay = view.Y<TextView>(2131493067); // day
-            this.TextViewMonth = view.Y<TextView>(2131493068); // month
-            this.TextViewTitle = view.Y<TextView>(2131493072); // title
-            this.TextViewSubtitle = view.Y<TextView>(2131493073); // Subtitle
-            this.TextViewDateTime = view.Y<TextView>(2131493074); //date and time
-            this.DateSector = view.Y<LinearLayout>(2131493066);
-            this.TimeSector = view.Y<LinearLayout>(2131493069);
-            this.TextViewStartTime = view.Y<TextView>(2131493070);
-            this.TextViewEndTime = view.Y<TextView>(2131493071);
-            this.Calendar = view.Y<DWImageView>(2131493065);
+            this.TextViewDay = view.FindView<TextView>(2131493067); // day
+            this.TextViewMonth = view.FindView<TextView>(2131493068); // month
+            this.TextViewTitle = view.FindView<TextView>(2131493072); // title
+            this.TextViewSubtitle = view.FindView<TextView>(2131493073); // Subtitle
+            this.TextViewDateTime = view.FindView<TextView>(2131493074); //date and time
+            this.DateSector = view.FindView<LinearLayout>(2131493066);
+            this.TimeSector = view.FindView<LinearLayout>(2131493069);
+            this.TextViewStartTime = view.FindView<TextView>(2131493070);
+            this.TextViewEndTime = view.FindView<TextView>(2131493071);
+            this.Calendar = view.FindView<DWImageView>(2131493065);
             
         }
         public TextView TextViewDay { get => textViewDay; private set => textViewDay = value; }

@@ -164,7 +164,7 @@ namespace A
         private async void HandleOnClick(object sender,
                                          EventArgs e)
         {
-            await MRT.HRT.V.Q(JD.AuthorizationLevel.Authorized, true);
+            await MRT.HRT.V.Q(Pelvedor.Environment.AuthorizationLevel.Authorized, true);
             TryUnlock(new RRT());
         }
 	}

@@ -2,7 +2,7 @@ namespace A
 {
 	[DWAdapterId("ADEBlog")]
 	[DataSourcePersistent(AllMembers = true)]
-	internal sealed class QYL : CLF<FDL>
+	internal sealed class QYL : CLF<Pelvedor.CMSList>
 	{
 		public QYL()
 		{
@@ -35,7 +35,7 @@ namespace A
 		/// Gets the pipeline.
 		/// </summary>
 		/// <returns>The pipeline.</returns>
-		protected override FDL AG(JAF widget) { return PXL.D(widget, true); }
+		protected override Pelvedor.CMSList AG(JAF widget) { return PXL.D(widget, true); }
 
 	}
 }

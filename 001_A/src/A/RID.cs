@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Pelvedor;
+using CNX = Pelvedor.CMSList;
 
 namespace A
 {
@@ -45,7 +46,7 @@ namespace A
                     item = this.items[key];
             }
             if (item != null)
-                item.GX();
+                item.Prepare();
             return item;
         }
 
@@ -104,7 +105,7 @@ namespace A
                 item = items.Values.FirstOrDefault((CNX candidate) => string.Equals(candidate.Name, name, System.StringComparison.OrdinalIgnoreCase));
             }
             if (item != null)
-                item.GX();
+                item.Prepare();
             else
                 ZB.T(HNB.D(200101), new object[] { name });
             return item;
@@ -125,7 +126,7 @@ namespace A
                 item = items.Values.FirstOrDefault((CNX candidate) => Equals(candidate.DataTableId, tableId));
             }
             if (item != null)
-                item.GX();
+                item.Prepare();
             else
                 ZB.T(HNB.D(200190), new object[] { tableId });
             return item;
@@ -147,7 +148,7 @@ namespace A
                 item = items.Values.FirstOrDefault((CNX candidate) => candidate.DataTableId.Equals(tableId));
             }
             if (item != null)
-                item.GX();
+                item.Prepare();
             else
                 ZB.T(HNB.D(200297), new object[] { tableId });
             return item;
@@ -168,7 +169,7 @@ namespace A
 
             // The filter is lazy. It runs over the snapshot only when the caller enumerates, and
             // GX runs again on each item every time the result is enumerated.
-            return snapshot.Where((CNX ps) => ps.DataTableId == tableId).Select((CNX ps) => ps.GX());
+            return snapshot.Where((CNX ps) => ps.DataTableId == tableId).Select((CNX ps) => ps.Prepare());
         }
 
         /// <summary>
@@ -185,7 +186,7 @@ namespace A
             }
             // The filter is lazy like the table version. GX is called per matching item on every
             // enumeration, not when this method is called.
-            return snapshot.Where((CNX ps) => ps.ApplicationItemId == applicationItemId).Select((CNX ps) => ps.GX());
+            return snapshot.Where((CNX ps) => ps.ApplicationItemId == applicationItemId).Select((CNX ps) => ps.Prepare());
         }
 
         #region IDictionary implementation

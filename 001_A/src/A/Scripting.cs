@@ -549,12 +549,12 @@ namespace A
 
 		public override void C (object dataContext)
 		{
-			HL map = R.View as HL;
+			MapView map = R.View as MapView;
 			if (map != null) {
 				double? latitudeValue = LRR.jun (gam.C (dataContext));
 				double? longitudeValue = LRR.jun (longitude.C (dataContext));
 				if (latitudeValue.HasValue && longitudeValue.HasValue) {
-					map.GS (latitudeValue.Value, longitudeValue.Value, EPR.C (LRR.juh (description.C (dataContext)), string.Empty), string.Empty, true);
+					map.AddMarker (latitudeValue.Value, longitudeValue.Value, EPR.C (LRR.juh (description.C (dataContext)), string.Empty), string.Empty, true);
 				}
 			}
 		}

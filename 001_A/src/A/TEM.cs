@@ -73,7 +73,7 @@ namespace A
             // count below 1 is treated as 1, e.g. 4 columns give 80 before conversion.
             var pageWidth = XM.Z(320f / System.Math.Max(1f, template.YL));
 
-            titleView = view.Y<TextView>(Resource.Id.ImageCell_Title);
+            titleView = view.FindView<TextView>(Resource.Id.ImageCell_Title);
             if (!AndroidExtensions.aje(titleView))
             {
                 if (template.MaxLinesTitle != 0)
@@ -86,7 +86,7 @@ namespace A
                 titleView.SetTextColor(style.TitleColor);
             }
 
-            hintView = view.Y<TextView>(Resource.Id.ImageCell_Hint);
+            hintView = view.FindView<TextView>(Resource.Id.ImageCell_Hint);
             if (!AndroidExtensions.aje(hintView))
             {
                 hintView.SetIncludeFontPadding(false);
@@ -94,9 +94,9 @@ namespace A
                 AndroidExtensions.T(hintView, style, "");
             }
 
-            iconView = view.Y<DWImageView>(Resource.Id.ImageCell_Icon);
-            imageView = view.Y<DWImageView>(Resource.Id.ImageCell_Image);
-            panel = view.Y<LinearLayout>(Resource.Id.ImageCell_Panel);
+            iconView = view.FindView<DWImageView>(Resource.Id.ImageCell_Icon);
+            imageView = view.FindView<DWImageView>(Resource.Id.ImageCell_Image);
+            panel = view.FindView<LinearLayout>(Resource.Id.ImageCell_Panel);
 
             if (!AndroidExtensions.aje(titleView))
             {
@@ -193,7 +193,7 @@ namespace A
             var gfT = AndroidExtensions.NotDestroyed(titleView, _ => _.Gravity = gfH);
             var gfHV = AndroidExtensions.NotDestroyed(hintView, _ => _.Gravity = gfH);
 
-            button = view.Y<Button>(Resource.Id.ImageCell_Button);
+            button = view.FindView<Button>(Resource.Id.ImageCell_Button);
             if (!AndroidExtensions.aje(button))
             {
                 button.Touch += OnButtonTouch;
@@ -459,7 +459,7 @@ namespace A
         /// </summary>
         public MW C(ViewGroup parent, GPL item)
         {
-            var view = MW.Y(inflater.Inflate(Resource.Layout.ImageCell, parent, false));
+            var view = MW.GetInstance(inflater.Inflate(Resource.Layout.ImageCell, parent, false));
 
             // only add cell if item is available
             if (item != null)
@@ -493,7 +493,7 @@ namespace A
 
         public MW C(GPL item, bool background = false, bool limitImageSize = true)
         {
-            var view = MW.Y(inflater.Inflate(Resource.Layout.ImageCell, null, false));
+            var view = MW.GetInstance(inflater.Inflate(Resource.Layout.ImageCell, null, false));
             view.SetBackgroundColor(style.C[OJK.N(19516)]);
 
             // only add cell if item is available

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelvedor;
 using Pelvedor.Resources;
+using JD = Pelvedor.Environment;
 
 namespace A
 {
@@ -70,13 +71,13 @@ namespace A
 
         /// <summary>
         /// Writes a display number onto every item before handing the list to the base; this only
-        /// happens for the JD.JJ.G data source.
+        /// happens for the JD.MusicDataSource.PelveDor data source.
         /// </summary>
         protected override void MDT(IList<CMSListContent> items)
         {
-            JD.JJ dataSource = (JD.JJ)DCT.ana(this[BWU.J(105034)]);
+            JD.MusicDataSource dataSource = (JD.MusicDataSource)DCT.ana(this[BWU.J(105034)]);
 
-            if (dataSource == JD.JJ.G)
+            if (dataSource == JD.MusicDataSource.PelveDor)
             {
                 // If at most one item has Order 0, the stored orders are treated as meaningful and
                 // shifted to be 1-based (0,1,2 becomes 1,2,3). If several items share Order 0, the
@@ -164,22 +165,22 @@ namespace A
         /// </summary>
         public static void PreInitializeWidget(XGT applicationItem)
         {
-            JD.JJ dataSource;
-            dataSource = (JD.JJ)DCT.ana(applicationItem[BWU.J(105034)]);
-            if (dataSource == JD.JJ.G)
+            JD.MusicDataSource dataSource;
+            dataSource = (JD.MusicDataSource)DCT.ana(applicationItem[BWU.J(105034)]);
+            if (dataSource == JD.MusicDataSource.PelveDor)
             {
                 applicationItem[BWU.J(85477)] = TemplateResources.PelveDorCMSMusicListItem;
                 applicationItem[BWU.J(157484)] = IZT.U[BWU.J(203764)];
                 applicationItem.Script = BWU.J(203803);
             }
-            else if (dataSource == JD.JJ.J)
+            else if (dataSource == JD.MusicDataSource.SoundCloud)
             {
                 applicationItem[BWU.J(85477)] = TemplateResources.SoundCloudListItem;
                 applicationItem[BWU.J(157484)] = IZT.U[BWU.J(203764)];
                 applicationItem.Script = BWU.J(204047);
                 AddAlbumImage(applicationItem);
             }
-            else if (dataSource == JD.JJ.T)
+            else if (dataSource == JD.MusicDataSource.MediaRss)
             {
                 // For this data source the item is given a different controller type, chosen by
                 // the data source value.

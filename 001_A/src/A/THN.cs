@@ -294,7 +294,7 @@ namespace A
 			SR sr;
 			MW mWPaperView;
 			if ((mWPaperView = (convertView as MW)) == null) {
-				mWPaperView = (convertView = MW.Y (convertView)) as MW;
+				mWPaperView = (convertView = MW.GetInstance (convertView)) as MW;
 			}
 			var dataSourceFontPackage = UPN () ? this.DataContainer.ApplicationItem : UBL.IL;
 			sr = new SR (mWPaperView, dataSourceFontPackage.OT);
@@ -313,7 +313,7 @@ namespace A
 		{
 			var sr = (convertView as MW);
 			if (!(convertView is MW)) {
-				sr = (convertView = MW.Y (convertView)) as MW;
+				sr = (convertView = MW.GetInstance (convertView)) as MW;
 			}
 			var holder = sr.Tag as SR;
 			if (holder == null) {
@@ -461,7 +461,7 @@ namespace A
 			PEL.Q (OJK.N (38217), convertView);
 			var headerItemView = convertView as MW;
 			if (!(convertView is MW)) {
-				headerItemView = MW.Y (convertView);
+				headerItemView = MW.GetInstance (convertView);
 			}
 			ThemeSectionHeader (headerItemView);
 			return headerItemView;
@@ -471,9 +471,9 @@ namespace A
 		{
 			PEL.Q (OJK.N (38217), headerItemView);
 			if (SupportsTheme) {
-				headerItemView.Y<View> (2131493000).SetBackgroundColor (this.AQN.TitleColor);
-				headerItemView.Y<LinearLayout> (2131492998).SetBackgroundColor (this.AQN.C [OJK.N (25110)]);
-				TextView title = headerItemView.Y<TextView> (2131492999);
+				headerItemView.FindView<View> (2131493000).SetBackgroundColor (this.AQN.TitleColor);
+				headerItemView.FindView<LinearLayout> (2131492998).SetBackgroundColor (this.AQN.C [OJK.N (25110)]);
+				TextView title = headerItemView.FindView<TextView> (2131492999);
 				title.SetTextColor (this.AQN.TitleColor);
 				title.SetTextSize (ComplexUnitType.Dip, 14f);
 			}

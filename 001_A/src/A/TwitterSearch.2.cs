@@ -254,8 +254,8 @@ namespace A
 
         private Pelvedor.NetworkRequest CreateRequest(int numberOfTweets = 40)
         {
-            // Username is escaped through QHT.Y before it goes into the URL that is signed.
-            string url = string.Format(UserTimelineUrl + "?screen_name={0}&count={1}", QHT.Y(Username), numberOfTweets);
+            // Username is escaped through EscapeTwitterUsername before it goes into the URL that is signed.
+            string url = string.Format(UserTimelineUrl + "?screen_name={0}&count={1}", Pelvedor.TwitterExtensions.EscapeTwitterUsername(Username), numberOfTweets);
 
             Pelvedor.TwitterWebRequestBuilder builder = new Pelvedor.TwitterWebRequestBuilder( new Uri(url), Pelvedor.HTTPVerb.GET, GetOAuthTokens(), "" );
             HttpWebRequest webRequest = builder.PrepareRequest();

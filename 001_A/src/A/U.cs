@@ -232,11 +232,11 @@ namespace A {
         void Share(string text, string url, string image);
         void Share(string text, System.Uri url, string image);
         bool CanShare();
-        void Like(CNX item, System.EventHandler<OVX> completed);
+        void Like(Pelvedor.CMSList item, System.EventHandler<OVX> completed);
         void Like(Pelvedor.CMSListContent item, System.EventHandler<OVX> completed);
         void Like(HVX item, System.EventHandler<OVX> completed);
         bool CanLike();
-        void Comment(CNX item, string comment, System.EventHandler<OVX> completed);
+        void Comment(Pelvedor.CMSList item, string comment, System.EventHandler<OVX> completed);
         void Comment(Pelvedor.CMSListContent item, string comment, System.EventHandler<OVX> completed);
         void Comment(HVX item, string comment, System.EventHandler<OVX> completed);
         bool CanComment();

@@ -8,6 +8,7 @@ using Pelvedor.Services;
 using Android.Graphics;
 using Android.Text;
 using Android.Text.Style;
+using JD = Pelvedor.Environment;
 
 namespace A
 {
@@ -279,16 +280,16 @@ namespace A
 		}
 
 
-		private void OnExternalLoginResult(JD.u result)
+		private void OnExternalLoginResult(JD.LoginResult result)
 		{
-			// Any result other than G, J or U is ignored, so the user gets no message for it.
-			if (result == A.JD.u.G) {
+			// Any result other than Success, Failed or PendingVerification is ignored, so the user gets no message for it.
+			if (result == JD.LoginResult.Success) {
 				CompleteLogin ();
-			} else if (result == A.JD.u.J) 
+			} else if (result == JD.LoginResult.Failed) 
 			{
 				HCT(IZT.U[BWU.J(161402)], IZT.U[BWU.J(197189)], null, null);
 			}
-			else if (result == A.JD.u.U) 
+			else if (result == JD.LoginResult.PendingVerification) 
 			{
 				HCT(IZT.U[BWU.J(161402)], IZT.U[BWU.J(197302)], null, null);
 			}
@@ -323,7 +324,7 @@ namespace A
 			if (null != r) {
 				passwordField = r; 
 
-				var v = passwordField; var binding = new WSInputParameter (); binding.DataTypeId = A.JD.TT.G;
+				var v = passwordField; var binding = new WSInputParameter (); binding.DataTypeId = JD.DataTypes.String;
 				binding.IsRequired = true; binding.Name = BWU.J(181247);
 				v.ParameterBinding = binding;
 			}
@@ -349,11 +350,11 @@ namespace A
 
 			var t = BaseLayoutTemplate.ZJ <DWTextField> (BWU.J (197436));
 			if (null != t) {
-				var dataType = A.JD.TT.G;
-				// The data type of the login field becomes Q when the placeholder text contains
-				// the marker string, compared in lower case; otherwise it stays G.
+				var dataType = JD.DataTypes.String;
+				// The data type of the login field becomes Email when the placeholder text contains
+				// the marker string, compared in lower case; otherwise it stays String.
 				if (!string.IsNullOrEmpty (WNT)) {
-					if (WNT.ToLowerInvariant ().Contains (BWU.J (197459))) {dataType = A.JD.TT.Q;}
+					if (WNT.ToLowerInvariant ().Contains (BWU.J (197459))) {dataType = JD.DataTypes.Email;}
 				}
 
 				loginField = t; var field = loginField; var binding = new WSInputParameter ();
@@ -420,31 +421,31 @@ namespace A
 			}
 			else
 			{
-				// Both the success case and the D case complete the login, and both first set
+				// Both the success case and the PendingPasswordReset case complete the login, and both first set
 				// SkipScreenOnBackNavigation so that back navigation passes over this screen.
 				var result = await MRT.HRT.V.R (this.loginField.Value.anb(), this.passwordField.Value.anb()); switch (result)
 				{
-					case JD.u.G:
+					case JD.LoginResult.Success:
 						SkipScreenOnBackNavigation = true;
 						CompleteLogin();
 						break;
 
-					// The U result opens a follow-up screen and passes the completion handler on
+					// The PendingVerification result opens a follow-up screen and passes the completion handler on
 					// to it; this screen is also skipped on back navigation.
-					case JD.u.U:
+					case JD.LoginResult.PendingVerification:
 						SkipScreenOnBackNavigation = true;
 						var screen = THT.G (ApplicationItem.CP (IZT.U[BWU.J(180286)], typeof (AKJ)), BWU.J(180671), (object) ANT);
 						WCT (screen, true); HideActivityIndicator(); HideLoginProgress();
 						break;
 
-					// The C result shows its own message and keeps both field values, unlike the
+					// The UserIsBlocked result shows its own message and keeps both field values, unlike the
 					// default case, which also clears the password.
-					case JD.u.C:
+					case JD.LoginResult.UserIsBlocked:
 						HideActivityIndicator (); HideLoginProgress ();
 						HCT(IZT.U[BWU.J(161402)], IZT.U[BWU.J(318481)], new [] {IZT.U [BWU.J (192198)]}, null);
 						break;
 
-					case JD.u.D:
+					case JD.LoginResult.PendingPasswordReset:
 						SkipScreenOnBackNavigation = true;
 						CompleteLogin();
 						break;

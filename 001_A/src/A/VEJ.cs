@@ -164,7 +164,7 @@ namespace A
                 {
                     scannerFragment = new OFJ(OnScanResult, null, true)
                     {
-                        Text = QHT.H(QHT.N(ScannerText ?? string.Empty)),
+                        Text = DataExtensions.RemoveHtmlTags(DataExtensions.HtmlDecode(ScannerText ?? string.Empty)),
                     };
                 }
                 var fragment = CUJ.G<OFJ>(scannerFragment, 2131427584, -1, -1, false, null, null);

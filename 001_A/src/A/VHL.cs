@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelvedor;
 using Pelvedor.DataModels;
+using MJ = Pelvedor.Environment;
 
 namespace A
 {
@@ -411,53 +412,53 @@ namespace A
 			else if (sender[OJK.N(42799)] == OJK.N(15786))
 			{
 				placeholder.PL.Clear();
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(88753), Order = new int?(1), DataTypeId = MJ.MT.Q, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94821), Order = new int?(5), DataTypeId = MJ.MT.U, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94812), Order = new int?(6), DataTypeId = MJ.MT.H, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(88753), Order = new int?(1), DataTypeId = MJ.DataTypes.String, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94821), Order = new int?(5), DataTypeId = MJ.DataTypes.Latitude, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94812), Order = new int?(6), DataTypeId = MJ.DataTypes.Longitude, IsVisible = true });
 				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177511), Order = new int?(10), IsVisible = true });
 				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(34020), Order = new int?(1000), IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177421), Order = new int?(15), DataTypeId = MJ.MT.Q, IsVisible = true, DisplayName = AK.J[OJK.N(177542)] });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177553), Order = new int?(25), DataTypeId = MJ.MT.XL, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(95162), Order = new int?(45), DataTypeId = MJ.MT.XL, IsVisible = true, DisplayName = AK.J[OJK.N(95162)] });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177375), Order = new int?(71), IsVisible = true, DisplayName = AK.J[OJK.N(177580)], DataTypeId = MJ.MT.JL });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177421), Order = new int?(15), DataTypeId = MJ.DataTypes.String, IsVisible = true, DisplayName = AK.J[OJK.N(177542)] });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177553), Order = new int?(25), DataTypeId = MJ.DataTypes.Html, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(95162), Order = new int?(45), DataTypeId = MJ.DataTypes.Html, IsVisible = true, DisplayName = AK.J[OJK.N(95162)] });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177375), Order = new int?(71), IsVisible = true, DisplayName = AK.J[OJK.N(177580)], DataTypeId = MJ.DataTypes.Uri });
 			}
 			else if (sender[OJK.N(42799)] == OJK.N(71183))
 			{
 				placeholder.PL.Clear();
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(88753), Order = new int?(1), DataTypeId = MJ.MT.Q, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177421), Order = new int?(2), IsVisible = true, DataTypeId = MJ.MT.Q, DisplayName = AK.J[OJK.N(177542)] });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(88753), Order = new int?(1), DataTypeId = MJ.DataTypes.String, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177421), Order = new int?(2), IsVisible = true, DataTypeId = MJ.DataTypes.String, DisplayName = AK.J[OJK.N(177542)] });
 				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177511), Order = new int?(10), IsVisible = true });
 				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(34020), Order = new int?(1000), IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177553), Order = new int?(25), DataTypeId = MJ.MT.Q, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(95162), Order = new int?(45), DataTypeId = MJ.MT.XL, IsVisible = true, DisplayName = AK.J[OJK.N(95162)] });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94821), Order = new int?(50), DataTypeId = MJ.MT.U, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94812), Order = new int?(51), DataTypeId = MJ.MT.H, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(120425), Order = new int?(60), DataTypeId = MJ.MT.JL, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177473), Order = new int?(71), IsVisible = true, DisplayName = AK.J[OJK.N(177580)], DataTypeId = MJ.MT.JL });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177553), Order = new int?(25), DataTypeId = MJ.DataTypes.String, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(95162), Order = new int?(45), DataTypeId = MJ.DataTypes.Html, IsVisible = true, DisplayName = AK.J[OJK.N(95162)] });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94821), Order = new int?(50), DataTypeId = MJ.DataTypes.Latitude, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94812), Order = new int?(51), DataTypeId = MJ.DataTypes.Longitude, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(120425), Order = new int?(60), DataTypeId = MJ.DataTypes.Uri, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177473), Order = new int?(71), IsVisible = true, DisplayName = AK.J[OJK.N(177580)], DataTypeId = MJ.DataTypes.Uri });
 			}
 			else if (sender[OJK.N(42799)] == OJK.N(71186))
 			{
 				placeholder.PL.Clear();
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(88753), Order = new int?(1), DataTypeId = MJ.MT.Q, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(95162), Order = new int?(10), DataTypeId = MJ.MT.XL, IsVisible = true, DisplayName = AK.J[OJK.N(95162)] });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(88753), Order = new int?(1), DataTypeId = MJ.DataTypes.String, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(95162), Order = new int?(10), DataTypeId = MJ.DataTypes.Html, IsVisible = true, DisplayName = AK.J[OJK.N(95162)] });
 				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177511), Order = new int?(20), IsVisible = true });
 				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(34020), Order = new int?(1000), IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(2743), Order = new int?(49), DataTypeId = MJ.MT.Q, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94821), Order = new int?(50), DataTypeId = MJ.MT.U, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94812), Order = new int?(51), DataTypeId = MJ.MT.H, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(120425), Order = new int?(60), DataTypeId = MJ.MT.JL, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(2743), Order = new int?(49), DataTypeId = MJ.DataTypes.String, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94821), Order = new int?(50), DataTypeId = MJ.DataTypes.Latitude, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94812), Order = new int?(51), DataTypeId = MJ.DataTypes.Longitude, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(120425), Order = new int?(60), DataTypeId = MJ.DataTypes.Uri, IsVisible = true });
 			}
 			else if (sender[OJK.N(42799)] == OJK.N(17722))
 			{
 				placeholder.PL.Clear();
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(88753), Order = new int?(1), DataTypeId = MJ.MT.Q, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(95162), Order = new int?(10), DataTypeId = MJ.MT.XL, IsVisible = true, DisplayName = AK.J[OJK.N(95162)] });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(88753), Order = new int?(1), DataTypeId = MJ.DataTypes.String, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(95162), Order = new int?(10), DataTypeId = MJ.DataTypes.Html, IsVisible = true, DisplayName = AK.J[OJK.N(95162)] });
 				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(177511), Order = new int?(20), IsVisible = true });
 				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(34020), Order = new int?(1000), IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(2743), Order = new int?(49), DataTypeId = MJ.MT.Q, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94821), Order = new int?(50), DataTypeId = MJ.MT.U, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94812), Order = new int?(51), DataTypeId = MJ.MT.H, IsVisible = true });
-				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(120425), Order = new int?(60), DataTypeId = MJ.MT.JL, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(2743), Order = new int?(49), DataTypeId = MJ.DataTypes.String, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94821), Order = new int?(50), DataTypeId = MJ.DataTypes.Latitude, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(94812), Order = new int?(51), DataTypeId = MJ.DataTypes.Longitude, IsVisible = true });
+				placeholder.PL.Add(new Pelvedor.DataModel.AMDataField { Name = OJK.N(120425), Order = new int?(60), DataTypeId = MJ.DataTypes.Uri, IsVisible = true });
 				// Only this view kind sets this argument.
 				sender.Arguments[OJK.N(34064)] = true;
 			}
@@ -466,7 +467,7 @@ namespace A
 				placeholder.AddRange(items);
 			}
 			sender.DataObject = placeholder;
-			sender.Arguments[OJK.N(61616)] = MJ.HP.YL;
+			sender.Arguments[OJK.N(61616)] = MJ.CmsTypes.Activiteiten;
 			// The indexer takes text, so this stores "False".
 			sender[OJK.N(71353)] = false.ToString();
 		}

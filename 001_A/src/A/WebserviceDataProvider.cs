@@ -19,6 +19,7 @@ using Pelvedor.DataModel;
 using Pelvedor.IoC;
 using Pelvedor.Services;
 using Newtonsoft.Json.Linq;
+using MJ = Pelvedor.Environment;
 
 namespace A
 {
@@ -49,7 +50,7 @@ namespace A
             // The key column is the first column with the given data type whose name does not
             // contain the excluded text. Without one, the ids set earlier from AMInternalId stay
             // unchanged.
-            Pelvedor.DataModel.AMDataField keyColumn = Enumerable.FirstOrDefault<Pelvedor.DataModel.AMDataField>((IEnumerable<Pelvedor.DataModel.AMDataField>)((KJL<CMSListContent>)list).PL, column => object.Equals((object)column.DataTypeId, (object)MJ.MT.Z) && !column.Name.Contains(OJK.N(563830)));
+            Pelvedor.DataModel.AMDataField keyColumn = Enumerable.FirstOrDefault<Pelvedor.DataModel.AMDataField>((IEnumerable<Pelvedor.DataModel.AMDataField>)((CMSList<CMSListContent>)list).DataFields, column => object.Equals((object)column.DataTypeId, (object)MJ.DataTypes.Guid) && !column.Name.Contains(OJK.N(563830)));
             if (keyColumn == null)
                 return;
             using (SHA256Managed sha256 = new SHA256Managed())
@@ -133,10 +134,10 @@ namespace A
                 string shortName = tableName.ToLower().Replace(OJK.N(220061), string.Empty);
                 string listName = string.Concat((object)shortName, (object)OJK.N(96496), (object)dataSource.OT);
                 LJL list = new LJL(dataSource.ApplicationItem) { Id = Guid.NewGuid(), Name = listName, IsActive = true, DataTableId = new Guid?(tableId) };
-                ((KJL<CMSListContent>)list).PL = Enumerable.ToList<Pelvedor.DataModel.AMDataField>(Enumerable.Select<ZTN, Pelvedor.DataModel.AMDataField>(dataSource.OT(table), new Func<ZTN, Pelvedor.DataModel.AMDataField>(column => column)));
-                ((KJL<CMSListContent>)list).PL = (XFN)table;
-                ((KJL<CMSListContent>)list).PL = true;
-                ((KJL<CMSListContent>)list).PL = EPL.I;
+                ((CMSList<CMSListContent>)list).DataFields = Enumerable.ToList<Pelvedor.DataModel.AMDataField>(Enumerable.Select<ZTN, Pelvedor.DataModel.AMDataField>(dataSource.OT(table), new Func<ZTN, Pelvedor.DataModel.AMDataField>(column => column)));
+                ((CMSList<CMSListContent>)list).DataTable = (XFN)table;
+                ((CMSList<CMSListContent>)list).IsLoaded = true;
+                ((CMSList<CMSListContent>)list).State = EPL.I;
                 list.LoadData = null;
                 list.AddRange((IEnumerable<CMSListContent>)AN.D<CMSListContent>(dataSet.Tables[tableName], OJK.N(124459)));
                 List<LJL> existingLists;
@@ -206,7 +207,7 @@ namespace A
                     LJL current;
                     if (application.CmsData.TryGetValue(replacement.Id, out current))
                     {
-                        ((KJL<CMSListContent>)current).PL = EPL.T;
+                        ((CMSList<CMSListContent>)current).State = EPL.T;
                         application.CmsData.Remove(current.Id);
                     }
                 }
@@ -843,15 +844,15 @@ namespace A
             if (dataSource.OT(out url, out urlType))
             {
                 AAL request = this.CreateRequest(dataSource);
-                if (urlType == MJ.MT.VN)
+                if (urlType == MJ.DataTypes.NextPageToken)
                 {
-                    WSInputParameter parameter = Enumerable.FirstOrDefault<WSInputParameter>((IEnumerable<WSInputParameter>)dataSource.OT, p => p.DataTypeId.HasValue && p.DataTypeId.Value == MJ.MT.VN);
+                    WSInputParameter parameter = Enumerable.FirstOrDefault<WSInputParameter>((IEnumerable<WSInputParameter>)dataSource.OT, p => p.DataTypeId.HasValue && p.DataTypeId.Value == MJ.DataTypes.NextPageToken);
                     if (parameter != null)
                         parameter.I((object)null, true);
                 }
                 if (request != null)
                 {
-                    if (!string.IsNullOrEmpty(url) && urlType == MJ.MT.HN)
+                    if (!string.IsNullOrEmpty(url) && urlType == MJ.DataTypes.NextPageUrl)
                         request.LL = url;
                     YK.H(OJK.N(221341), OJK.N(221362), new object[] { request.ID, request.LL });
                     string originalId = request.ID;

@@ -10,6 +10,7 @@ using Pelvedor;
 using Pelvedor.DataModel;
 using Pelvedor.Scripting;
 using Pelvedor.Services;
+using MJ = Pelvedor.Environment;
 
 namespace A
 {
@@ -437,7 +438,7 @@ namespace A
                     LC.KHL +=
 						async ( Object sender, EventArgs e) =>
 						{
-							MJ.VK M;
+							MJ.LoginResult M;
 
 							M = await AppData.Services.IApplicationUserAccountService.LoginWithExternalProviderAsync( LD, this.ApplicationItem);
 
@@ -498,17 +499,17 @@ namespace A
 		/// Handles the result of a sign in.
 		/// </summary>
 		/// <param name="result">The sign in result.</param>
-        void HandleSignInResult(MJ.VK result)
+        void HandleSignInResult(MJ.LoginResult result)
         {
-            if( result == MJ.VK.Q)
+            if( result == MJ.LoginResult.Success)
             {
                 this.CompleteLogin();
             }
-            else if(result == MJ.VK.N)
+            else if(result == MJ.LoginResult.Failed)
             {
 				this.PKN( AK.J[OJK.N(218745)], AK.J[OJK.N(218786)], null, null);
             }
-            else if( result == MJ.VK.J)
+            else if( result == MJ.LoginResult.PendingVerification)
             {
                 this.PKN( AK.J[OJK.N(218745)], AK.J[OJK.N(218899)], null, null);
             }
@@ -574,7 +575,7 @@ namespace A
                 this.passwordField.ParameterBinding =
 					new WSInputParameter()
 					{
-						DataTypeId = MJ.MT.Q,
+						DataTypeId = MJ.DataTypes.String,
 						IsRequired = true,
 						Name = OJK.N(200096)
 					};
@@ -616,7 +617,7 @@ namespace A
             if( k != null)
             {
                 Guid JWR =
-					MJ.MT.Q;
+					MJ.DataTypes.String;
 				
                 // The getter reads the item each time, so the value can be null. Only a non-empty
                 // placeholder is inspected.
@@ -628,7 +629,7 @@ namespace A
                     if( this.CPN.ToLowerInvariant().Contains(OJK.N(98515)))
                     {
                         JWR =
-							MJ.MT.W;
+							MJ.DataTypes.Email;
                     }
                 }
 				
@@ -843,20 +844,20 @@ namespace A
 
             // The platform call reads Value, while the custom handler and registration read
             // GetValue(). Both are converted through the same helper before use.
-            MJ.VK result =
+            MJ.LoginResult result =
 				await AppData.Services.IApplicationUserAccountService.LoginAsync( BN.aeo( this.usernameField.Value), BN.aeo( this.passwordField.Value));
 
-            // On success and on the X result, the screen is marked to be skipped on back
+            // On success and on PendingPasswordReset, the screen is marked to be skipped on back
             // navigation before login completes. The setter also triggers a refresh through the
             // base helper.
-            if( result == MJ.VK.Q)
+            if( result == MJ.LoginResult.Success)
             {
                 this.SkipScreenOnBackNavigation =
 					true;
 				
                 this.CompleteLogin();
             }
-            else if( result == MJ.VK.J)
+            else if( result == MJ.LoginResult.PendingVerification)
             {
                 this.SkipScreenOnBackNavigation =
 					true;
@@ -870,14 +871,14 @@ namespace A
 				this.HideActivityIndicator();
                 this.HideLoginActivityIndicator();
             }
-            else if(result == MJ.VK.I)
+            else if(result == MJ.LoginResult.UserIsBlocked)
             {
                 this.HideActivityIndicator();
                 this.HideLoginActivityIndicator();
 				
                 this.PKN( AK.J[OJK.N(218745)], AK.J[OJK.N(348889)], new String[] { AK.J[OJK.N(283703)] }, null);
             }
-            else if( result == MJ.VK.X)
+            else if( result == MJ.LoginResult.PendingPasswordReset)
             {
                 this.SkipScreenOnBackNavigation =
 					true;

@@ -4,7 +4,7 @@ using System.Linq;
 
 using Pelvedor;
 using Pelvedor.DataModel;
-using A.JD;
+using static Pelvedor.Environment;
 
 
 namespace A

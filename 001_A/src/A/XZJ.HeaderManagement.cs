@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 
 using Pelvedor;
-using A.JD;
+using static Pelvedor.Environment;
 
 namespace A
 {

@@ -8,6 +8,7 @@ using Android.Views;
 using System.Linq;
 using Android.Webkit;
 using Android.Views.InputMethods;
+using MJ = Pelvedor.Environment;
 
 namespace A
 {

@@ -619,7 +619,7 @@ namespace A
         return 0.0;
       if (this.longitudeFieldNames.ContainsKey(ljl.Id))
         return this.ToDouble(item.GetValue(this.longitudeFieldNames[ljl.Id]));
-      string str1 = Pelvedor.CMSListExtensions.N(ljl, field => field.DataTypeId == MJ.MT.H, 3);
+      string str1 = Pelvedor.CMSListExtensions.N(ljl, field => field.DataTypeId == Pelvedor.Environment.DataTypes.Longitude, 3);
       if (str1 != null)
       {
         this.longitudeFieldNames[ljl.Id] = str1;
@@ -650,7 +650,7 @@ namespace A
         return 0.0;
       if (this.latitudeFieldNames.ContainsKey(ljl.Id))
         return this.ToDouble(item.GetValue(this.latitudeFieldNames[ljl.Id]));
-      string str1 = Pelvedor.CMSListExtensions.N(ljl, field => field.DataTypeId == MJ.MT.U, 3);
+      string str1 = Pelvedor.CMSListExtensions.N(ljl, field => field.DataTypeId == Pelvedor.Environment.DataTypes.Latitude, 3);
       if (str1 != null)
       {
         this.latitudeFieldNames[ljl.Id] = str1;

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using MJ = Pelvedor.Environment;
+using PFN = Pelvedor.DataModel.FieldDisplayFuncDelegate;
 
 namespace A
 {
@@ -24,12 +26,12 @@ namespace A
         internal Dictionary<string, List<FOL>> ExtraProperties { get; private set; }
 
         #region overrides
-        public override bool CT
+        public override bool UseDisplayFunctionInTextTemplate
         {
             get
             {
-                // Only fields of data type MJ.MT.JN report CT as true.
-                return DataTypeId == MJ.MT.JN;
+                // Only fields of data type MJ.DataTypes.Range report UseDisplayFunctionInTextTemplate as true.
+                return DataTypeId == MJ.DataTypes.Range;
             }
         }
 
@@ -42,7 +44,7 @@ namespace A
             // key.
             get
             {
-                if (DataTypeId == MJ.MT.JN)
+                if (DataTypeId == MJ.DataTypes.Range)
                 {
                     return ExtraProperties.ContainsKey(OJK.N(201012));
                 }
@@ -50,22 +52,22 @@ namespace A
             }
         }
 
-        public override PFN RT
+        public override PFN DisplayFunction
         {
             get
             {
-                // Only fields of data type MJ.MT.JN with a range list get range mapping; all
-                // others use the base RT.
-                if (DataTypeId == MJ.MT.JN)
+                // Only fields of data type MJ.DataTypes.Range with a range list get range mapping; all
+                // others use the base DisplayFunction.
+                if (DataTypeId == MJ.DataTypes.Range)
                 {
                     List<FOL> values;
                     if (ExtraProperties.TryGetValue(OJK.N(201012), out values))
                     {
                         return GetDiscreteColor(values);
                     }
-                    return base.RT;
+                    return base.DisplayFunction;
                 }
-                return base.RT;
+                return base.DisplayFunction;
             }
         }
 
