@@ -38,7 +38,7 @@ namespace A
 
                 // Guid.Parse throws on any container whose WidgetId is not a valid Guid, so a
                 // single malformed entry stops this fallback search.
-                return UBL.MitaDex.QN.Items.FirstOrDefault(lc => object.Equals(Guid.Parse(lc.WidgetId), MJ.QA.GK));
+                return UBL.MitaDex.QN.Items.FirstOrDefault(lc => object.Equals(Guid.Parse(lc.WidgetId), Pelvedor.Environment.Widgets.CommentProvider));
             }
         }
 

@@ -6,6 +6,7 @@ using Pelvedor;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
+using JD = Pelvedor.Environment;
 
 namespace A
 {
@@ -123,11 +124,11 @@ namespace A
 			AMActionBar.RemoveButton(PHT.G(this[BWU.J(166925)], IZT.U[BWU.J(166962)]));
 		}
 
-		protected JD.Y PaymentMode
+		protected JD.PaymentProvider PaymentMode
 		{
 			get
 			{
-				return (JD.Y)DCT.ana(this[BWU.J(166983)]);
+				return (JD.PaymentProvider)DCT.ana(this[BWU.J(166983)]);
 			}
 		}
 
@@ -220,7 +221,7 @@ namespace A
 		/// </summary>
 		protected void Pay()
 		{
-			if (PaymentMode == JD.Y.T)
+			if (PaymentMode == JD.PaymentProvider.Manual)
 			{
 				// The payment item is built once and then refreshed with the current cart on each
 				// pay.

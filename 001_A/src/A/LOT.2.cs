@@ -1426,7 +1426,7 @@ namespace A
             LST.G(BWU.J(218753), request);
 
             outputByte = data;
-            var webservice = request.DJ<PGT>(BWU.J(512130), null);
+            var webservice = request.GetArgument<PGT>(BWU.J(512130), null);
             if (webservice == null)
                 return null;
 
@@ -1454,7 +1454,7 @@ namespace A
             // When the flag is set, a copy of the raw bytes is also written to a subfolder next to
             // the cache file. OutputPath is restored afterwards so the parsed data still goes to
             // the normal path.
-            if (request.CJ(BWU.J(512167), false))
+            if (request.GetArgumentBool(BWU.J(512167), false))
             {
                 var outputPath = request.OutputPath;
                 request.OutputPath = Path.Combine(Path.GetDirectoryName(request.OutputPath), BWU.J(513250), Path.GetFileName(request.OutputPath));

@@ -802,8 +802,8 @@ namespace A
 
         internal static void ApplyWidgetDefaults(GPL item)
         {
-            // A default value is written only for items whose widget id converts to MJ.QA.NA.
-            if (BN.ael(item.WidgetId) == MJ.QA.NA)
+            // A default value is written only for items whose widget id converts to StoreDesigner.
+            if (BN.ael(item.WidgetId) == Pelvedor.Environment.Widgets.StoreDesigner)
             {
                 item[OJK.N(30010)] = OJK.N(79839);
             }

@@ -1291,7 +1291,7 @@ namespace A
             // The raw bytes are cached unless parsing succeeds, in which case the serialized
             // DataSet replaces them.
             cachedData = data;
-            NTN dataSource = request.AL<NTN>(OJK.N(221612), null);
+            NTN dataSource = request.GetArgument<NTN>(OJK.N(221612), null);
             if (dataSource == null)
                 return (DataSet)null;
             string content = string.Empty;
@@ -1321,7 +1321,7 @@ namespace A
             }
             if (string.IsNullOrEmpty(content))
                 return (DataSet)null;
-            if (request.TL(OJK.N(221649), false))
+            if (request.GetArgumentBool(OJK.N(221649), false))
             {
                 string outputPath = request.OutputPath;
                 // A raw copy goes into a subfolder under the same file name, and OutputPath is

@@ -313,7 +313,7 @@ namespace A
             // Generated "more" items, marked by this key, are dropped before recomputing, so
             // repeated rebuilds never nest or duplicate them.
             var removed = this.ApplicationItem.Children.RemoveAll(item => !string.IsNullOrEmpty(item[OJK.N(66497)]));
-            tabItems = ApplicationItem.Children.Where(item => item.WidgetId != MJ.QA.O.ToString() && item.Visible).OrderBy(item => item.Order).ToList();
+            tabItems = ApplicationItem.Children.Where(item => item.WidgetId != Pelvedor.Environment.Widgets.AppInfo.ToString() && item.Visible).OrderBy(item => item.Order).ToList();
 
             if (IsShown)
             {
