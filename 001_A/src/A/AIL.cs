@@ -42,7 +42,7 @@ namespace A
                 // Takes the first Guid column whose name avoids the excluded
                 // substrings; its value on this content item becomes the page key, which lets
                 // entries follow the item rather than its Id.
-                var a = x.PL.Where
+                var a = x.DataFields.Where
                     (x1 => Object.Equals(x1.DataTypeId, Pelvedor.Environment.DataTypes.Guid) &&
                         !
                         (x1.Name.Contains(OJK.N(563830)) || x1.Name.Contains(OJK.N(563851)) || x1.Name.Contains(OJK.N(10832)) ||

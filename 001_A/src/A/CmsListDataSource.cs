@@ -37,7 +37,7 @@ namespace A
         private void Refresh()
         {
             LJL list = base.DataObject as LJL;
-            if (list == null || list.PL != EPL.I)
+            if (list == null || list.State != Pelvedor.CMSListState.Done)
             {
                 if (item != null)
                 {
@@ -96,7 +96,7 @@ namespace A
             {
                 return list;
             }
-            LJL copy = list.TL();
+            LJL copy = list.Copy();
             copy.Id = Guid.NewGuid();
             IOrderedEnumerable<Pelvedor.CMSListContent> sorted = list.OrderBy(content => content.Order);
             copy.AddRange(sorted);

@@ -98,7 +98,7 @@ namespace A
             // Names are compared ignoring case with ordinal rules, so "Home" and "HOME" find the
             // same item. If several names match, whichever comes first in dictionary order is
             // returned.
-            NTX.D(HNB.D(18021), name);
+            Arg.NotNullOrWhiteSpace(HNB.D(18021), name);
             CNX item = null;
             lock (this.syncRoot)
             {
@@ -107,7 +107,7 @@ namespace A
             if (item != null)
                 item.Prepare();
             else
-                ZB.T(HNB.D(200101), new object[] { name });
+                System.Log.Warning(HNB.D(200101), new object[] { name });
             return item;
         }
 
@@ -128,7 +128,7 @@ namespace A
             if (item != null)
                 item.Prepare();
             else
-                ZB.T(HNB.D(200190), new object[] { tableId });
+                System.Log.Warning(HNB.D(200190), new object[] { tableId });
             return item;
         }
 
@@ -150,7 +150,7 @@ namespace A
             if (item != null)
                 item.Prepare();
             else
-                ZB.T(HNB.D(200297), new object[] { tableId });
+                System.Log.Warning(HNB.D(200297), new object[] { tableId });
             return item;
         }
 
@@ -277,7 +277,7 @@ namespace A
 
         public void Add(KeyValuePair<System.Guid, CNX> item)
         {
-            NTX.X(HNB.D(46450), item);
+            Arg.NotNull(HNB.D(46450), item);
             lock (this.syncRoot)
             {
                 items.Add(item.Key, item.Value);

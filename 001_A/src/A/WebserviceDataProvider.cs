@@ -137,7 +137,7 @@ namespace A
                 ((CMSList<CMSListContent>)list).DataFields = Enumerable.ToList<Pelvedor.DataModel.AMDataField>(Enumerable.Select<ZTN, Pelvedor.DataModel.AMDataField>(dataSource.OT(table), new Func<ZTN, Pelvedor.DataModel.AMDataField>(column => column)));
                 ((CMSList<CMSListContent>)list).DataTable = (XFN)table;
                 ((CMSList<CMSListContent>)list).IsLoaded = true;
-                ((CMSList<CMSListContent>)list).State = EPL.I;
+                ((CMSList<CMSListContent>)list).State = CMSListState.Done;
                 list.LoadData = null;
                 list.AddRange((IEnumerable<CMSListContent>)AN.D<CMSListContent>(dataSet.Tables[tableName], OJK.N(124459)));
                 List<LJL> existingLists;
