@@ -5,7 +5,7 @@ using System.Linq;
 namespace A
 {
     /// <summary>
-    /// Reloads the list on each DataObject read unless the current list is already in the EPL.I
+    /// Reloads the list on each DataObject read unless the current list is already in the Done
     /// state.
     /// </summary>
     internal sealed class CmsListDataSource : XVN

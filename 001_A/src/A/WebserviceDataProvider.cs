@@ -207,7 +207,7 @@ namespace A
                     LJL current;
                     if (application.CmsData.TryGetValue(replacement.Id, out current))
                     {
-                        ((CMSList<CMSListContent>)current).State = EPL.T;
+                        ((CMSList<CMSListContent>)current).State = CMSListState.Invalid;
                         application.CmsData.Remove(current.Id);
                     }
                 }
