@@ -46,7 +46,7 @@ namespace A
 			string text = string.Empty;
 			if (this.ShareFormatter != null)
 			{
-				text = this.formatter.Z(item);
+				text = this.formatter.BuildText(item);
 				// Formatted text may carry HTML entities, so it is decoded before being shared as
 				// plain text.
 				text = System.Web.HttpUtility.HtmlDecode(text);

@@ -103,14 +103,14 @@ namespace A
             return copy;
         }
 
-        public override void QP(bool value = false)
+        public override void Update(bool value = false)
         {
         }
 
         /// <summary>
         /// Only CMSListContent is supported; every read of DataObject here can reload the list.
         /// </summary>
-        public override bool ZFN<T>(out IList<T> result)
+        public override bool TryParseDataAsList<T>(out IList<T> result)
         {
             if (typeof(T).Equals(typeof(Pelvedor.CMSListContent)))
             {
@@ -129,7 +129,7 @@ namespace A
             }
         }
 
-        public override DateTime GFN
+        public override DateTime DataAge
         {
             get
             {

@@ -1034,7 +1034,7 @@ namespace A
 			}
 
 			if (MB != null) {
-				text = shareTemplate.Z (RS);
+				text = shareTemplate.BuildText (RS);
 			}
 			if (text != null) {
 				text = CKL.D (text.Replace (IPC.D (135376), Environment.NewLine).Replace (IPC.D (186940), Environment.NewLine));

@@ -45,9 +45,9 @@ namespace A
 
 		WebHeaderCollection WebHeaderCollection { get; set; }
 
-		event EventHandler<MSJ<TId>> Completed;
+		event EventHandler<Pelvedor.YAQ<TId>> Completed;
 
-		event EventHandler<MSJ<TId>> Failed;
+		event EventHandler<Pelvedor.YAQ<TId>> Failed;
 
 		void Complete();
 

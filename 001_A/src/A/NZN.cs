@@ -158,7 +158,7 @@ namespace A
 				// before it is hidden by the data event handlers attached above.
 				this.FNN<object> (null, this.ShouldReload ()).ConfigureAwait (false);
 			} else if (this.NeedsReload)
-				this.Connector.QP (true);
+				this.Connector.Update (true);
 			else {
 				Task refresh = this.RefreshAsync ();
 			}
@@ -312,8 +312,8 @@ namespace A
 			ZD += HideIndicatorOnSecondEvent;
 
 			if (this.Connector != null) {
-				this.Connector.VNL += OnDataLoaded;
-				this.Connector.QKL += this.OnDataFailed;
+				this.Connector.UpdateCompleted += OnDataLoaded;
+				this.Connector.UpdateFailed += this.OnDataFailed;
 			}
 		}
 
@@ -328,8 +328,8 @@ namespace A
 			ZD -= HideIndicatorOnSecondEvent;
 
 			if (this.Connector != null) {
-				this.Connector.VNL -= OnDataLoaded;
-				this.Connector.QKL -= this.OnDataFailed;
+				this.Connector.UpdateCompleted -= OnDataLoaded;
+				this.Connector.UpdateFailed -= this.OnDataFailed;
 			}
 		}
 
@@ -510,10 +510,10 @@ namespace A
 				break;
 			}
 
-			if (this.Connector.YIN == null)
+			if (this.Connector.CMSList == null)
 				return null;
 
-			GPL detail = QWL.Y (ApplicationItem, this.Connector.YIN, item, controllerType);
+			GPL detail = QWL.Y (ApplicationItem, this.Connector.CMSList, item, controllerType);
 			if (detail == null)
 				return null;
 
@@ -599,8 +599,8 @@ namespace A
 				NTN webservice = this.Webservice;
 				if (webservice != null)
 					if (this.reloadAllowed && this.dataConnector != null)
-						if (this.dataConnector.GFN != DateTime.MinValue)
-							if (this.dataConnector.GFN.AddMinutes (5) < DateTime.Now)
+						if (this.dataConnector.DataAge != DateTime.MinValue)
+							if (this.dataConnector.DataAge.AddMinutes (5) < DateTime.Now)
 								return !Pelvedor.AppData.Services.IExternalCMSDataService.IsWebServiceRequestPending (webservice);
 
 				return false;
@@ -994,7 +994,7 @@ namespace A
 
 		private void ShowSearchBar ()
 		{
-			if (this.Connector.YIN == null || this.filterBar != null) {
+			if (this.Connector.CMSList == null || this.filterBar != null) {
 				YK.H (OJK.N (251567));
 				return;
 			}
@@ -1134,7 +1134,7 @@ namespace A
 		private static void OpenFirstItem (NZN list, VBL arguments, bool animated)
 		{
 			// Items are flattened across groups in order. An empty list opens nothing.
-			Pelvedor.CMSListContent first = list.Connector.QIN ().SelectMany (group => group.ToList ()).FirstOrDefault ();
+			Pelvedor.CMSListContent first = list.Connector.GetResult ().SelectMany (group => group.ToList ()).FirstOrDefault ();
 			if (first != null)
 				list.OpenItem (first, arguments, animated);
 		}
@@ -1216,7 +1216,7 @@ namespace A
 
 		private void ReloadData ()
 		{
-			this.Connector.QP (true);
+			this.Connector.Update (true);
 		}
 
 		/// <summary>
@@ -1231,20 +1231,20 @@ namespace A
 			var done = new ManualResetEvent (false);
 			LCL loaded = null;
 			loaded = () => {
-				this.Connector.VNL -= loaded;
+				this.Connector.UpdateCompleted -= loaded;
 				done.Set ();
 			};
 
 			NWL failed = null;
 			failed = error => {
-				this.Connector.QKL -= failed;
+				this.Connector.UpdateFailed -= failed;
 				done.Set ();
 			};
 
-			this.Connector.VNL += loaded;
-			this.Connector.QKL += failed;
+			this.Connector.UpdateCompleted += loaded;
+			this.Connector.UpdateFailed += failed;
 
-			this.Connector.QP (true);
+			this.Connector.Update (true);
 			// The timeout return value is ignored. After 30 seconds the method returns even if no
 			// load event came, and in that case both handlers stay subscribed until the connector
 			// raises one of its events later.
@@ -1291,7 +1291,7 @@ namespace A
 					firstLoad = true;
 				}
 
-				var groups = this.Connector.QIN ();
+				var groups = this.Connector.GetResult ();
 				// Auto-open happens only when all of these hold: the list is not filtered to
 				// favourites, SkipSingleItem is set, and at least one non-client-only child exists
 				// to build a detail screen from.
@@ -1337,14 +1337,14 @@ namespace A
 		/// </summary>
 		private string FormatMatch (Match match)
 		{
-			if (this.Connector == null || this.Connector.YIN == null)
+			if (this.Connector == null || this.Connector.CMSList == null)
 				return string.Empty;
 
 			var formatter = new IYL (match.Groups [OJK.N (18468)].Value);
 
 			var builder = new StringBuilder ();
 
-			foreach (var content in this.Connector.YIN.Where (item => item.IsFavorite))
+			foreach (var content in this.Connector.CMSList.Where (item => item.IsFavorite))
 				builder.Append (formatter.JL (content));
 
 			return builder.ToString ();
@@ -1366,7 +1366,7 @@ namespace A
 				searchBar.IJ += this.OnSearchItemSelected;
 				searchBar.QP += this.OnSearchTextChanged;
 
-				this.dataConnector.SearchFilter = searchBar.YIN (this.dataConnector.YIN, this.SearchFields.Split (new string [] { OJK.N (88275) }, StringSplitOptions.RemoveEmptyEntries),
+				this.dataConnector.SearchFilter = searchBar.YIN (this.dataConnector.CMSList, this.SearchFields.Split (new string [] { OJK.N (88275) }, StringSplitOptions.RemoveEmptyEntries),
 					this.SearchLookupFields.Split (new string [] { OJK.N (88275) }, StringSplitOptions.RemoveEmptyEntries));
 
 				this.ShowFilterBar (searchBar);

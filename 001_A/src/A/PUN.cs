@@ -107,7 +107,7 @@ internal abstract class PUN : BW, BYL
             }
           }
 
-          DataContainer.QP(true);
+          DataContainer.Update(true);
         }
       }
     }
@@ -209,7 +209,7 @@ internal abstract class PUN : BW, BYL
 
     internal void YIN(IEnumerable<IGrouping<string, CMSListContent>> Q = null) {
       // A null argument reloads from DataContainer, which must then be set.
-      ActiveData = Q ?? DataContainer.QIN();
+      ActiveData = Q ?? DataContainer.GetResult();
       VPN();
     }
 

@@ -434,10 +434,10 @@ namespace A
 			DetachContainer ();
 			if (this.DataContainer != null) {
 				this.attachedContainer = this.DataContainer;
-				this.attachedContainer.LKL += new Action (this.OnLoadStarted);
-				this.attachedContainer.NKL += new Action (this.OnUpdateStarted);
-				this.attachedContainer.VNL += new LCL (this.OnUpdateFinished);
-				this.attachedContainer.QKL += new NWL (this.OnLoadFinished);
+				this.attachedContainer.DidStartParsing += new Action (this.OnLoadStarted);
+				this.attachedContainer.DidStartUpdating += new Action (this.OnUpdateStarted);
+				this.attachedContainer.UpdateCompleted += new LCL (this.OnUpdateFinished);
+				this.attachedContainer.UpdateFailed += new NWL (this.OnLoadFinished);
 			}
 		}
 
@@ -450,10 +450,10 @@ namespace A
 			// attached.
 			var container = this.attachedContainer;
 			this.attachedContainer = null;
-			container.LKL -= new Action (this.OnLoadStarted);
-			container.NKL -= new Action (this.OnUpdateStarted);
-			container.VNL -= new LCL (this.OnUpdateFinished);
-			container.QKL -= new NWL (this.OnLoadFinished);
+			container.DidStartParsing -= new Action (this.OnLoadStarted);
+			container.DidStartUpdating -= new Action (this.OnUpdateStarted);
+			container.UpdateCompleted -= new LCL (this.OnUpdateFinished);
+			container.UpdateFailed -= new NWL (this.OnLoadFinished);
 		}
 
 		private View CreateSectionHeaderView (View convertView)
@@ -675,7 +675,7 @@ namespace A
 			}
 			bool hasItems = false;
 			if (this.DataContainer != null) {
-				hasItems = this.DataContainer.YIN.Any ();
+				hasItems = this.DataContainer.CMSList.Any ();
 			}
 			BX.IL (new Action (delegate {
 				// Either the container's data or items already in the adapter are enough to hide
@@ -706,7 +706,7 @@ namespace A
 				this.refreshMutex.ReleaseMutex ();
 				return;
 			}
-			DataContainer.SIN ();
+			DataContainer.ClearCache ();
 			this.BindGroups (activeData);
 			this.refreshMutex.ReleaseMutex ();
 		}
@@ -921,7 +921,7 @@ namespace A
 						if (string.IsNullOrEmpty (rangeFilter)) {
 							return null;
 						}
-						return this.collectionRange = AMFilterParser.Parse (DataContainer.YIN, rangeFilter);
+						return this.collectionRange = AMFilterParser.Parse (DataContainer.CMSList, rangeFilter);
 					}
 				}
 				// The parsed range filter is cached. An empty filter setting yields null each time
@@ -973,7 +973,7 @@ namespace A
 
 		private string BuildDefaultTemplate ()
 		{
-			var dbi = DataContainer.YIN;
+			var dbi = DataContainer.CMSList;
 			if (dbi == null) {
 				return string.Empty;
 			}
@@ -1012,7 +1012,7 @@ namespace A
 			// A themed message text is used by default until EmptyMessage is set.
 			this.emptyMessage = AK.J ["Path"];
 			if (this.DataContainer != null) {
-				this.DataContainer.QKL += new NWL (this.OnDataReloaded);
+				this.DataContainer.UpdateFailed += new NWL (this.OnDataReloaded);
 			}
 			base.YQN ();
 		}

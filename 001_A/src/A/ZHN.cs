@@ -564,7 +564,7 @@ namespace A
       {
         if (string.IsNullOrEmpty(this[OJK.N(280801)]))
         {
-          Pelvedor.DataModel.AMDataField mfn = this.GPN(this.DataContainer.YIN, (string) null);
+          Pelvedor.DataModel.AMDataField mfn = this.GPN(this.DataContainer.CMSList, (string) null);
           if (mfn != null)
             this[OJK.N(280801)] = mfn.Name;
         }
@@ -614,7 +614,7 @@ namespace A
         if (!string.IsNullOrEmpty(str))
           return this.ToDouble(item.GetValue(str));
       }
-      LJL ljl = this.DataContainer.YIN;
+      LJL ljl = this.DataContainer.CMSList;
       if (ljl == null)
         return 0.0;
       if (this.longitudeFieldNames.ContainsKey(ljl.Id))
@@ -645,7 +645,7 @@ namespace A
         if (!string.IsNullOrEmpty(str))
           return this.ToDouble(item.GetValue(str));
       }
-      LJL ljl = this.DataContainer.YIN;
+      LJL ljl = this.DataContainer.CMSList;
       if (ljl == null)
         return 0.0;
       if (this.latitudeFieldNames.ContainsKey(ljl.Id))

@@ -98,11 +98,11 @@ namespace Pelvedor
 				// value must be non-null.
 				if (this.request != null)
 				{
-					this.request.C -= new EventHandler<MSJ<Z>>(this.OnRequestCompleted);
-					this.request.D -= new EventHandler<MSJ<Z>>(this.OnRequestFailed);
+					this.request.RequestCompleted -= new EventHandler<CacheRequestCompletedEventArgs<Z>>(this.OnRequestCompleted);
+					this.request.RequestFailed -= new EventHandler<CacheRequestCompletedEventArgs<Z>>(this.OnRequestFailed);
 				}
-				value.C += new EventHandler<MSJ<Z>>(this.OnRequestCompleted);
-				value.D += new EventHandler<MSJ<Z>>(this.OnRequestFailed);
+				value.RequestCompleted += new EventHandler<CacheRequestCompletedEventArgs<Z>>(this.OnRequestCompleted);
+				value.RequestFailed += new EventHandler<CacheRequestCompletedEventArgs<Z>>(this.OnRequestFailed);
 				this.request = value;
 			}
 		}
@@ -279,7 +279,7 @@ namespace Pelvedor
 			return a != null;
 		}
 
-		void OnRequestCompleted(object G, MSJ<Z> J)
+		void OnRequestCompleted(object G, CacheRequestCompletedEventArgs<Z> J)
 		{
 			// An exception here is only logged. No error event is raised.
 			if (J.Exception != null)
@@ -290,7 +290,7 @@ namespace Pelvedor
 			this.ParseData(this.cache[J.Request.ID]);
 		}
 
-		void OnRequestFailed(object G, MSJ<Z> J)
+		void OnRequestFailed(object G, CacheRequestCompletedEventArgs<Z> J)
 		{
 			this.RaiseError(J.Exception, J.Request);
 		}

@@ -102,7 +102,7 @@ namespace Pelvedor
 			{
 				return;
 			}
-			var mappings = DataContainer.YIN;
+			var mappings = DataContainer.CMSList;
 			if (mappings == null)
 			{
 				return;
@@ -128,7 +128,7 @@ namespace Pelvedor
 				{
 					return;
 				}
-				var mappings = DataContainer.YIN;
+				var mappings = DataContainer.CMSList;
 				if (mappings == null)
 				{
 					return;

@@ -24,12 +24,12 @@ namespace Pelvedor.Droid {
     public GNL(Style style): base(style) {}
 
     public GNL(MW view, Style style) : base(view, style) {
-      Title = view.Y<TextView>(2131493114);
-      Description = view.Y<TextView>(2131493115);
-      AdditionalInformation = view.Y<TextView>(2131493131);
+      Title = view.FindView<TextView>(2131493114);
+      Description = view.FindView<TextView>(2131493115);
+      AdditionalInformation = view.FindView<TextView>(2131493131);
 
-      ImageView = view.Y<DWImageView>(2131493113);
-      Date = view.Y<TextView>(2131493213);
+      ImageView = view.FindView<DWImageView>(2131493113);
+      Date = view.FindView<TextView>(2131493213);
 
       // Shows the default image while no image URL is set.
       ImageView.ShowDefaultImage = true;

@@ -81,7 +81,7 @@ namespace Armada.Mobile.Sharp.Model.Metadata
 		{
 			if (this.DataField != null)
 			{
-				var format = this.DataField.C;
+				var format = this.DataField.DisplayFunction;
 				return
 				    String.Equals(format(x.GetValue(_columnName)),
 				        format(y.GetValue(_columnName)));
@@ -100,7 +100,7 @@ namespace Armada.Mobile.Sharp.Model.Metadata
 		{
 			if (this.DataField != null)
 			{
-				var f = this.DataField.C;
+				var f = this.DataField.DisplayFunction;
 				return f(obj.GetValue(_columnName)).GetHashCode();
 			}
 			return ((obj.GetValue(_columnName) ?? String.Empty).ToString()).GetHashCode();
@@ -113,7 +113,7 @@ namespace Armada.Mobile.Sharp.Model.Metadata
 		private Func<object, object, int> GetComparer()
 		{
 			if (this.DataField != null)
-				return this.DataField.jsm();
+				return this.DataField.GetValueCompareFunction();
 			else
 			{
 				var dataType = GetColumnDataType();
@@ -133,7 +133,7 @@ namespace Armada.Mobile.Sharp.Model.Metadata
 		private object GetComparableValue()
 		{
 			if (this.DataField != null)
-				return this.DataField.R(_value);
+				return this.DataField.ConvertValueToTypedValue(_value);
 			else
 			{
 				var dataType = GetColumnDataType();
@@ -200,7 +200,7 @@ namespace Armada.Mobile.Sharp.Model.Metadata
 							if (format != null)
 							{
 								if (this.DataField != null &&
-								    JWF.R(this.DataField.DataTypeId) == typeof(DateTime))
+								    JWF.GetDataType(this.DataField.DataTypeId) == typeof(DateTime))
 								{
 									// Date fields compare by calendar day only, so times of day
 									// are ignored on both sides.
@@ -224,7 +224,7 @@ namespace Armada.Mobile.Sharp.Model.Metadata
 							if (format != null)
 							{
 								if (this.DataField != null &&
-								    JWF.R(this.DataField.DataTypeId) == typeof(DateTime))
+								    JWF.GetDataType(this.DataField.DataTypeId) == typeof(DateTime))
 								{
 									var dv = ((DateTime) comparableValue).Date;
 									return row => ALL.jvs(row.GetValue(_columnName)).Date >= dv;
@@ -244,7 +244,7 @@ namespace Armada.Mobile.Sharp.Model.Metadata
 							if (format != null)
 							{
 								if (this.DataField != null &&
-								    JWF.R(this.DataField.DataTypeId) == typeof(DateTime))
+								    JWF.GetDataType(this.DataField.DataTypeId) == typeof(DateTime))
 								{
 									var dv = ((DateTime) comparableValue).Date;
 									return row => ALL.jvs(row.GetValue(_columnName)).Date < dv;
@@ -264,7 +264,7 @@ namespace Armada.Mobile.Sharp.Model.Metadata
 							if (format != null)
 							{
 								if (this.DataField != null &&
-								    JWF.R(this.DataField.DataTypeId) == typeof(DateTime))
+								    JWF.GetDataType(this.DataField.DataTypeId) == typeof(DateTime))
 								{
 									var dv = ((DateTime) comparableValue).Date;
 									return row => ALL.jvs(row.GetValue(_columnName)).Date <= dv;
@@ -289,7 +289,7 @@ namespace Armada.Mobile.Sharp.Model.Metadata
 							else
 							{
 								if (this.DataField != null &&
-								    JWF.R(this.DataField.DataTypeId) == typeof(DateTime))
+								    JWF.GetDataType(this.DataField.DataTypeId) == typeof(DateTime))
 								{
 									var dv = ((DateTime) comparableValue).Date;
 									return row => ALL.jvs(row.GetValue(_columnName)).Date == dv;
