@@ -56,7 +56,7 @@ namespace A
 			JWF imageField = itemFields.FirstOrDefault(IsImageField);
 			if (imageField != null)
 			{
-				string url = ALL.jvq(PXL.D<CMSListContent>(item, imageField));
+				string url = ALL.jvq(Pelvedor.DataManager.GetValue<CMSListContent>(item, imageField));
 				IIL.G(IPC.D(170317), new object[] { url });
 				imageUrl = url;
 			}
@@ -188,11 +188,11 @@ namespace A
 				CMSList list = null;
 				if (!string.IsNullOrEmpty(idText))
 				{
-					list = PXL.C(menu, id, true);
+					list = Pelvedor.DataManager.GetCMSList(menu, id, true);
 				}
 				else
 				{
-					list = PXL.D(menu, true, default(Guid?));
+					list = Pelvedor.DataManager.GetCMSList(menu, true, default(Guid?));
 				}
 				// A data object handed in by the caller takes precedence over the loaded list, but
 				// loading still must succeed.

@@ -1,10 +1,4 @@
-namespace A
-{
-    using System;
-
-    /// <summary>
-    /// The result comes back through the callback as a value and an Exception together, not as a
-    /// return value.
-    /// </summary>
-    internal delegate void AsyncOperation<T>(Action<T, Exception> onCompleted);
-}
+// BSJ is the name that CachedImageFile, LOT.2 and LastFmEventLoader give to a cached download request of a string
+// id, Pelvedor.InternalDataRequest (ImageDataRequest derives from it as CachedImageFile from BSJ); its events C and D
+// are RequestCompleted and RequestFailed.
+global using BSJ = Pelvedor.InternalDataRequest;

@@ -662,7 +662,7 @@ namespace A
     public Block CloneToParent()
     {
       KTL.D( IPC.D( 226153 ), Parent );
-      return PXL.D( null, null, this, Parent, true );
+      return Pelvedor.DataManager.MakeTemplatedItems( null, null, this, Parent, true );
     }
 
     public Block Duplicate()
@@ -685,7 +685,7 @@ namespace A
 
     internal Block CloneInto( Block target )
     {
-      return PXL.D( null, null, this, target, false );
+      return Pelvedor.DataManager.MakeTemplatedItems( null, null, this, target, false );
     }
 
     internal static string GetFirstValue( string key, params Block[] blocks )

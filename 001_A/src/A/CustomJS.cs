@@ -501,10 +501,10 @@ internal sealed class CustomJS: PS, GJF, PJF, EFF, TY{
                 return null;
             }
 
-            JAF codeModule = PXL.D(ApplicationItem, typeof(WEF), false);
+            JAF codeModule = Pelvedor.DataManager.FindParentOfControllerType(ApplicationItem, typeof(WEF), false);
             if (codeModule != null)
             {
-                return PXL.C(codeModule, base.RS, content, null);
+                return Pelvedor.DataManager.CreateCmsSiblingView(codeModule, base.RS, content, null);
             }
             return null;
         }

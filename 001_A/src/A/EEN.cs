@@ -9,7 +9,7 @@ namespace A
     /// List cell that adds a date line and a user line to the base cell. The user uses the title
     /// color, the date uses the subscript color, and links in the title use the link color.
     /// </summary>
-    internal sealed class EEN<T> : YR<T> where T : MW
+    internal sealed class EEN<T> : DWSingleListItemWithImage<T> where T : MW
     {
         private TextView dateView;
         private TextView userView;

@@ -888,7 +888,7 @@ namespace A
 			if (string.IsNullOrEmpty (FK)) {
                 var nameField = ((FDL)RS).DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.PF);
 				if (nameField != null)
-                    name = ALL.jvq (PXL.D<CMSListContent> (RS, nameField));
+                    name = ALL.jvq (Pelvedor.DataManager.GetValue<CMSListContent> (RS, nameField));
 			}
 			else {
                 name = ALL.jvq (RS.GetValue (FK));
@@ -947,12 +947,12 @@ namespace A
 
                 return (keywords.Contains (fieldName, StringComparer.OrdinalIgnoreCase)
                         || keywords.Contains (displayName, StringComparer.OrdinalIgnoreCase))
-                       && (items == null || items.Any (item => !string.IsNullOrWhiteSpace (ALL.jvq (PXL.D<CMSListContent> (item, it)))));
+                       && (items == null || items.Any (item => !string.IsNullOrWhiteSpace (ALL.jvq (Pelvedor.DataManager.GetValue<CMSListContent> (item, it)))));
             });
 
 			if (titleField == null) {
                 titleField = structure.DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.D
-                    && (items == null || items.Any (item => !string.IsNullOrWhiteSpace (ALL.jvq (PXL.D<CMSListContent> (item, it))))));
+                    && (items == null || items.Any (item => !string.IsNullOrWhiteSpace (ALL.jvq (Pelvedor.DataManager.GetValue<CMSListContent> (item, it))))));
 			}
 
 			return titleField;
@@ -967,10 +967,10 @@ namespace A
 				return null;
 			}
 
-			var detailItem = PXL.D (ApplicationItem, typeof(WEF), false);
+			var detailItem = Pelvedor.DataManager.FindParentOfControllerType (ApplicationItem, typeof(WEF), false);
 			FDL structure = RS;
 			if (detailItem != null && structure != null) {
-				return PXL.C (detailItem, RS, item, (Type) null);
+				return Pelvedor.DataManager.CreateCmsSiblingView (detailItem, RS, item, (Type) null);
 			}
 
 			return null;
@@ -1024,7 +1024,7 @@ namespace A
 			if (string.IsNullOrEmpty (VE)) {
 				var imageField = ((FDL)RS).DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.CF || it.DataTypeId == CG.LL.ZF);
 				if (imageField != null) {
-					imageId = ALL.jvq (PXL.D<CMSListContent> (RS, imageField));
+					imageId = ALL.jvq (Pelvedor.DataManager.GetValue<CMSListContent> (RS, imageField));
 				}
 			} else if (VE.StartsWith (IPC.D (109566))) {
 				imageId = VE;
@@ -1043,7 +1043,7 @@ namespace A
 			if (string.IsNullOrEmpty (HE)) {
 				var subjectField = ((FDL)RS).DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.PF);
 				if (subjectField != null) {
-					subject = ALL.jvq (PXL.D<CMSListContent> (RS, subjectField));
+					subject = ALL.jvq (Pelvedor.DataManager.GetValue<CMSListContent> (RS, subjectField));
 				}
 			} else {
 				subject = ALL.jvq (RS.GetValue (HE));

@@ -196,11 +196,11 @@ namespace A
 			// First choice is a field whose name or display name matches one of the four names,
 			// ignoring case; with items given, at least one item must have non-blank text in that
 			// field.
-			a = ((TAF<Pelvedor.CMSListContent>)source).Z.FirstOrDefault<JWF>(field => (names.Contains(field.Name.ToLower(), StringComparer.OrdinalIgnoreCase) || names.Contains((field.DisplayName ?? field.Name.ToLower()).ToLower(), StringComparer.OrdinalIgnoreCase)) && (items == null || items.Any(x => !string.IsNullOrWhiteSpace(ALL.jvq(PXL.D<Pelvedor.CMSListContent>(x, field))))));
+			a = ((TAF<Pelvedor.CMSListContent>)source).Z.FirstOrDefault<JWF>(field => (names.Contains(field.Name.ToLower(), StringComparer.OrdinalIgnoreCase) || names.Contains((field.DisplayName ?? field.Name.ToLower()).ToLower(), StringComparer.OrdinalIgnoreCase)) && (items == null || items.Any(x => !string.IsNullOrWhiteSpace(ALL.jvq(Pelvedor.DataManager.GetValue<Pelvedor.CMSListContent>(x, field))))));
 			// Fallback is the first field of type CG.LL.D with the same non-blank rule; null when
 			// neither search finds a field.
 			return a ?? ((TAF<Pelvedor.CMSListContent>)source).Z.FirstOrDefault<JWF>(field
-				=> field.DataTypeId == CG.LL.D && (items == null || items.Any(x => !string.IsNullOrWhiteSpace(ALL.jvq(PXL.D<Pelvedor.CMSListContent>(x, field))))));
+				=> field.DataTypeId == CG.LL.D && (items == null || items.Any(x => !string.IsNullOrWhiteSpace(ALL.jvq(Pelvedor.DataManager.GetValue<Pelvedor.CMSListContent>(x, field))))));
 		}
 
 		protected virtual void GL () {

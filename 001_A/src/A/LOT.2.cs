@@ -132,7 +132,7 @@ namespace A
             LST.G(BWU.J(234858), webservice);
 
             if (value == null)
-                PET.GJ(BWU.J(112040), BWU.J(510304), new object[] { webservice.DP });
+                PET.GJ(BWU.J(112040), BWU.J(510304), new object[] { webservice.Name });
 
             List<CJT> allData = new List<CJT>(), tablesToReplace = new List<CJT>();
 
@@ -144,7 +144,7 @@ namespace A
             }
             // Data for a webservice that is no longer part of the current application is dropped.
             // This happens when a reply arrives after the application has switched.
-            if (!applicationInfo.Webservices.Any(w => w.DP == webservice.DP))
+            if (!applicationInfo.Webservices.Any(w => w.Id == webservice.Id))
             {
                 PET.GJ(BWU.J(510397), new object[0]);
                 return;
@@ -163,7 +163,7 @@ namespace A
                 // The definition id is the text after the last underscore of the table name. For
                 // "list_3f2a…", it is the Guid "3f2a…".
                 Guid definitionId = DCT.amy(tableName.Substring(tableName.LastIndexOf('_') + 1));
-                RJT cmsListDefinition = webservice.DP.FirstOrDefault(definition => definition.Id == definitionId);
+                RJT cmsListDefinition = webservice.DataTables.FirstOrDefault(definition => definition.Id == definitionId);
                 if (cmsListDefinition == null)
                 {
                     PET.GJ(BWU.J(510500), new object[] { definitionId });
@@ -171,7 +171,7 @@ namespace A
                 else
                 {
                     string cmsListName = tableName.ToLower().Replace(BWU.J(510579), string.Empty);
-                    string title = string.Concat(cmsListName, BWU.J(134239), webservice.DP);
+                    string title = string.Concat(cmsListName, BWU.J(134239), webservice.Id);
 
                     var newCMSTable = new CJT(webservice.ApplicationItem)
                     {
@@ -180,7 +180,7 @@ namespace A
                         IsActive = true,
                         DataTableId = definitionId,
                     };
-                    newCMSTable.PJ = webservice.DP(cmsListDefinition).Select<XJT, Pelvedor.DataModel.AMDataField>(field => field).ToList();
+                    newCMSTable.PJ = webservice.GetDataFieldsForDataTable(cmsListDefinition).Select<XJT, Pelvedor.DataModel.AMDataField>(field => field).ToList();
                     newCMSTable.PJ = cmsListDefinition;
                     newCMSTable.PJ = true;
                     newCMSTable.PJ = SGT.C;
@@ -208,7 +208,7 @@ namespace A
                             content.CMSListId = newCMSTable.Id;
                             content.Id = content.AMInternalId;
                         });
-                        applicationInfo.DP(newCMSTable);
+                        applicationInfo.AddCmsList(newCMSTable);
                     }
                     else if (deleteOldData)
                     {
@@ -265,7 +265,7 @@ namespace A
                         applicationInfo.CmsData.Remove(oldList.Id);
                     }
                 }
-                applicationInfo.DP(cmsList);
+                applicationInfo.AddCmsList(cmsList);
             }
 
             tableNames.Clear();
@@ -328,7 +328,7 @@ namespace A
                 }
                 catch (Exception error1)
                 {
-                    PET.GJ(BWU.J(510674), new object[] { webservice.DP });
+                    PET.GJ(BWU.J(510674), new object[] { webservice.Name });
                     try
                     {
                         using (var textReader = new StringReader(contents))
@@ -346,7 +346,7 @@ namespace A
                     }
                     catch (Exception error2)
                     {
-                        PET.GJ(BWU.J(510846), new object[] { webservice.DP, error2, error1 });
+                        PET.GJ(BWU.J(510846), new object[] { webservice.Name, error2, error1 });
                     }
                 }
             }
@@ -362,14 +362,14 @@ namespace A
             }
             catch (Exception error)
             {
-                PET.GJ(BWU.J(511022), new object[] { webservice.DP, error });
+                PET.GJ(BWU.J(511022), new object[] { webservice.Name, error });
             }
 
             // Outside production, an unparseable non-empty reply is also reported to the user.
             if (MRT.WJ != Pelvedor.AMEnvironment.Production)
             {
                 if (!string.IsNullOrEmpty(contents))
-                    PET.O(BWU.J(511164), new object[] { webservice.DP });
+                    PET.O(BWU.J(511164), new object[] { webservice.Name });
             }
             return null;
         }
@@ -419,9 +419,9 @@ namespace A
             LST.G(BWU.J(137209), document);
 
             XmlNamespaceManager manager = null;
-            var namespaces = webservice.DP;
+            var namespaces = webservice.NameSpaces;
 
-            var dataSet = new DataSet(webservice.DP);
+            var dataSet = new DataSet(webservice.Name);
             Dictionary<string, Dictionary<int, XJT>> dictionary = new Dictionary<string, Dictionary<int, XJT>>();
 
             if (namespaces != null)
@@ -436,12 +436,12 @@ namespace A
 
             try
             {
-                foreach (var table in webservice.DP)
+                foreach (var table in webservice.DataTables)
                 {
                     // Tables whose path starts with the excluded prefix are skipped entirely.
                     if (string.IsNullOrEmpty(table.Path) || !table.Path.StartsWith(BWU.J(236626)))
                     {
-                        var fields = webservice.DP(table).ToList();
+                        var fields = webservice.GetDataFieldsForDataTable(table).ToList();
                         var cmsTableName = string.Format(BWU.J(511365), table.Name, table.Id);
                         DataTable dataTable = null;
                         Dictionary<int, XJT> tableFields = null;
@@ -595,14 +595,14 @@ namespace A
         {
             LST.G(BWU.J(234858), webservice);
 
-            if (!webservice.ce_)
+            if (!webservice.IsLive)
             {
-                if (webservice.DP == JD.DataProviderMethod.GET)
+                if (webservice.HttpMethod == JD.DataProviderMethod.GET)
                     return LoadLocalData(webservice);
             }
 
-            if (webservice.ce_)
-                LST.G(BWU.J(511675), webservice.AP);
+            if (webservice.IsLive)
+                LST.G(BWU.J(511675), webservice.Url);
 
             bool success;
 
@@ -615,9 +615,9 @@ namespace A
                     return null;
             }
 
-            webservice.ZP();
+            webservice.FireOnPreExecute();
 
-            JD.DataProviderMethod method = webservice.DP;
+            JD.DataProviderMethod method = webservice.HttpMethod;
             // Only GET goes through the cache. Other methods post in the background, and the
             // result is delivered through the webservice's callbacks, so null is returned here.
             if (method == JD.DataProviderMethod.GET)
@@ -635,7 +635,7 @@ namespace A
         {
             LST.G(BWU.J(511704), webservice);
 
-            if (!webservice.ce_ || webservice.DP != JD.DataProviderMethod.GET)
+            if (!webservice.IsLive || webservice.HttpMethod != JD.DataProviderMethod.GET)
                 return;
 
             var result = RefreshInBackground(webservice);
@@ -645,7 +645,7 @@ namespace A
         {
             try
             {
-                if (!UCT.amt(_applicationContext.SJ, string.Format(BWU.J(255068), webservice.DP)))
+                if (!UCT.amt(_applicationContext.SJ, string.Format(BWU.J(255068), webservice.Id)))
                 {
                     PET.V(BWU.J(234858), BWU.J(511725), new object[0]);
                     return null;
@@ -654,7 +654,7 @@ namespace A
                 var responseStream = new MemoryStream();
                 try
                 {
-                    UCT.X(_applicationContext.SJ, string.Format(BWU.J(255068), webservice.DP), FPT.Z.N, responseStream);
+                    UCT.X(_applicationContext.SJ, string.Format(BWU.J(255068), webservice.Id), FPT.Z.N, responseStream);
                     var buffer = responseStream.ToArray();
 
                     // The bytes "PK" are the ZIP signature, so the bundled file is unpacked before
@@ -721,7 +721,7 @@ namespace A
         {
             LST.G(BWU.J(234858), webservice);
 
-            var webserviceUrl = webservice.ajz();
+            var webserviceUrl = webservice.BuildUrl();
             if (webservice.ServiceProvider != null)
             {
                 if (webservice.ServiceProvider.O == Pelvedor.ServiceProviderType.Salesforce)
@@ -733,10 +733,10 @@ namespace A
 
             // The request body is sent with a form-encoded content type for FormUrlEncoded and the
             // default type otherwise.
-            var request = new RFT(webserviceUrl, webservice.DP).Q(webservice.DP()).Q(webservice.aka());
+            var request = new RFT(webserviceUrl, webservice.HttpMethod).Q(webservice.BuildWebHeaderParameters()).Q(webservice.BuildBody());
 
             // This allows 3 retries when cb_ is set.
-            if (webservice.cb_)
+            if (webservice.RetryOnFailure)
                 request.RetriesOnFailure = 3;
 
             CHT.G(request.Body, delegate (string arguments)
@@ -756,7 +756,7 @@ namespace A
 
             request.C += delegate (object sender, LOJ arguments)
             {
-                webservice.DP(arguments.Percentage, arguments.Message);
+                webservice.FireOnProgress(arguments.Percentage, arguments.Message);
             };
 
             if (webservice.ServiceProvider != null)
@@ -807,22 +807,22 @@ namespace A
                             DataSet data = null;
                             CHT.G(result.Result, delegate (string contents)
                             {
-                                if (webservice.DP.Count > 0)
+                                if (webservice.DataTables.Count > 0)
                                     data = HJ(webservice, contents);
                             });
-                            webservice.DP(data);
+                            webservice.FireOnSuccess(data);
                             return;
                         }
 
                         if (result.Cancelled)
-                            webservice.WP();
+                            webservice.FireOnCancelled();
                         else
-                            webservice.AP(result.Error);
+                            webservice.FireOnFailed(result.Error);
                     }
                 }
                 catch (Exception error)
                 {
-                    webservice.AP(error);
+                    webservice.FireOnFailed(error);
                 }
             }).ConfigureAwait(false);
         }
@@ -833,11 +833,11 @@ namespace A
         /// </summary>
         DataSet GetWithCache(PGT webservice, bool forceFromWeb)
         {
-            webservice.AP();
+            webservice.ResetPagingParameter();
             BSJ request = CreateRequest(webservice);
             // Both handlers detach themselves when they fire, so a request never reports twice.
-            request.C += new EventHandler<MSJ>(OnRequestCompleted);
-            request.D += new EventHandler<MSJ>(OnRequestFailed);
+            request.RequestCompleted += new EventHandler<MSJ>(OnRequestCompleted);
+            request.RequestFailed += new EventHandler<MSJ>(OnRequestFailed);
 
             DataSet data = _webservicesCache.AJ(request, forceFromWeb);
             if (data != null)
@@ -865,13 +865,13 @@ namespace A
 
             string value = string.Empty;
             Guid dataTypeId = Guid.Empty;
-            if (webservice.DP(out value, out dataTypeId))
+            if (webservice.PrepareNextPageIfAvailable(out value, out dataTypeId))
             {
                 BSJ request = CreateRequest(webservice);
                 // A parameter of type JD.DataTypes.NextPageToken is reset before the refresh.
                 if (dataTypeId == JD.DataTypes.NextPageToken)
                 {
-                    var parameter = webservice.DP.FirstOrDefault(p => p.DataTypeId.HasValue && p.DataTypeId.Value == JD.DataTypes.NextPageToken);
+                    var parameter = webservice.InputParameters.FirstOrDefault(p => p.DataTypeId.HasValue && p.DataTypeId.Value == JD.DataTypes.NextPageToken);
                     if (parameter != null)
                         parameter.C(null, true);
                 }
@@ -881,30 +881,30 @@ namespace A
                     if (!string.IsNullOrEmpty(value))
                     {
                         if (dataTypeId == JD.DataTypes.NextPageUrl)
-                            request.JJ = value;
+                            request.URL = value;
                     }
 
-                    PET.GJ(BWU.J(511859), BWU.J(511880), new object[] { request.ID, request.JJ });
+                    PET.GJ(BWU.J(511859), BWU.J(511880), new object[] { request.ID, request.URL });
                     string oldId = request.ID;
-                    string newId = TLT.G(new int[] { webservice.akc(), CHT.G((object)webservice.DP), CHT.G((object)value) }).ToString();
+                    string newId = TLT.G(new int[] { webservice.GetIdForCurrentConfiguration(), CHT.G((object)webservice.Id), CHT.G((object)value) }).ToString();
                     if (newId != oldId)
                     {
                         request.ID = newId;
-                        PET.GJ(BWU.J(511859), BWU.J(511947), new object[] { oldId, request.ID, request.JJ });
+                        PET.GJ(BWU.J(511859), BWU.J(511947), new object[] { oldId, request.ID, request.URL });
                     }
 
                     // Clearing OutputPath keeps the refresh from writing over the regular cache
                     // file.
                     request.OutputPath = string.Empty;
-                    request.C += new EventHandler<MSJ>(OnRefreshCompleted);
-                    request.D += new EventHandler<MSJ>(OnRefreshFailed);
+                    request.RequestCompleted += new EventHandler<MSJ>(OnRefreshCompleted);
+                    request.RequestFailed += new EventHandler<MSJ>(OnRefreshFailed);
                     // The refresh is forced past the cache. Its result arrives in
                     // OnRefreshCompleted or OnRefreshFailed, so null is returned.
                     var data = _webservicesCache.AJ(request, true);
                 }
             }
             else
-                webservice.DP((Exception)null);
+                webservice.FireOnNextPageFailed((Exception)null);
 
             return null;
         }
@@ -912,10 +912,10 @@ namespace A
         public DateTime QJ(PGT webservice)
         {
             LST.G(BWU.J(234858), webservice);
-            if (!webservice.ce_)
+            if (!webservice.IsLive)
                 return DateTime.MinValue;
 
-            LST.G(BWU.J(511675), webservice.AP);
+            LST.G(BWU.J(511675), webservice.Url);
             return _webservicesCache.ajq(CreateRequest(webservice));
         }
 
@@ -1040,18 +1040,18 @@ namespace A
             LST.G(BWU.J(234858), webservice);
             foreach (var parameter in webservice.ServiceProvider.O)
             {
-                if (!webservice.DP.Any(p => string.Equals(p.Name, parameter.Name, StringComparison.OrdinalIgnoreCase) && p.ParameterType == parameter.ParameterType))
-                    webservice.DP.Add(parameter);
+                if (!webservice.InputParameters.Any(p => string.Equals(p.Name, parameter.Name, StringComparison.OrdinalIgnoreCase) && p.ParameterType == parameter.ParameterType))
+                    webservice.InputParameters.Add(parameter);
             }
         }
 
         BSJ CreateRequest(PGT webservice)
         {
             LST.G(BWU.J(234858), webservice);
-            LST.G(BWU.J(511675), webservice.AP);
+            LST.G(BWU.J(511675), webservice.Url);
 
-            var requestUrl = webservice.ajz();
-            int requestId = webservice.akc();
+            var requestUrl = webservice.BuildUrl();
+            int requestId = webservice.GetIdForCurrentConfiguration();
             int baseRequestId = requestId;
 
             if (webservice.ServiceProvider != null)
@@ -1065,20 +1065,20 @@ namespace A
 
             // Unless cc_ is set, the hash of DP is mixed into the id so different parameter sets
             // get separate cache entries. The base id's file then serves as FallBackOutputPath.
-            if (!webservice.cc_)
-                requestId = TLT.G(new int[] { requestId, webservice.DP.GetHashCode() });
+            if (!webservice.IsBasedOnStaticDefinition)
+                requestId = TLT.G(new int[] { requestId, webservice.Id.GetHashCode() });
 
-            var request = new BSJ(requestId.ToString(), requestUrl, string.Concat(requestId.ToString(), BWU.J(252370)), webservice.DP);
+            var request = new BSJ(requestId.ToString(), requestUrl, string.Concat(requestId.ToString(), BWU.J(252370)), webservice.Name);
             request.Arguments[BWU.J(512130)] = webservice;
             request.Arguments[BWU.J(512167)] = DCT.Q(webservice[BWU.J(512167)]);
 
             if (requestId != baseRequestId)
             {
-                if (!webservice.DP)
-                    request.FallBackOutputPath = Path.Combine(webservice.DP, string.Format(BWU.J(242766), baseRequestId));
+                if (!webservice.DisableCaching)
+                    request.FallBackOutputPath = Path.Combine(webservice.Name, string.Format(BWU.J(242766), baseRequestId));
             }
 
-            request.WebHeaderCollection = webservice.DP();
+            request.WebHeaderCollection = webservice.BuildWebHeaderParameters();
 
             if (webservice.ServiceProvider != null)
             {
@@ -1104,18 +1104,18 @@ namespace A
                         // Provider query parameters are appended to any query already on the URL,
                         // not replacing it.
                         uriBuilder.Query = query.ToString();
-                        request.JJ = uriBuilder.Uri.ToString();
+                        request.URL = uriBuilder.Uri.ToString();
                     }
 
                     if (webservice.ServiceProvider.O == Pelvedor.ServiceProviderType.OAuth1)
                     {
                         var social = new EDT(webservice.ServiceProvider);
-                        request.JJ = social.O(webservice).ToString();
+                        request.URL = social.O(webservice).ToString();
                     }
                     else if (webservice.ServiceProvider.O == Pelvedor.ServiceProviderType.OAuth1OneLegged)
                     {
                         var social = new EDT(webservice.ServiceProvider);
-                        var authenticationOAuthHeader = Pelvedor.OAuthUtil.GenerateHeader(new Uri(request.JJ), social.JJ, social.TJ, social.O, social.GJ, BWU.J(505417));
+                        var authenticationOAuthHeader = Pelvedor.OAuthUtil.GenerateHeader(new Uri(request.URL), social.JJ, social.TJ, social.O, social.GJ, BWU.J(505417));
                         if (authenticationOAuthHeader != null)
                         {
                             social.O(BWU.J(303360), authenticationOAuthHeader, true);
@@ -1160,7 +1160,7 @@ namespace A
             var loginView = WFJ.YKT(applicationContext.LJ, oauthProvider, delegate (Dictionary<string, string> arguments)
             {
                 webservice.ServiceProvider.O(arguments);
-                var cmsLists = webservice.DP(true);
+                var cmsLists = webservice.Execute(true);
             });
 
             // On a 401, from either WebException or HttpRequestException, the provider is asked to
@@ -1186,7 +1186,7 @@ namespace A
                     EventHandler onReset = null;
                     onAuthenticated = delegate
                     {
-                        var cmsLists = webservice.DP(true);
+                        var cmsLists = webservice.Execute(true);
                         oauthProvider.N -= onAuthenticated;
                     };
                     onReset = delegate
@@ -1197,7 +1197,7 @@ namespace A
                         oauthProvider.TJ();
                         oauthProvider.Q -= onReset;
                         webservice.ServiceProvider.TJ();
-                        var cmsLists = webservice.DP(true);
+                        var cmsLists = webservice.Execute(true);
                     };
                     // Handlers are removed before being added so repeated failures never stack
                     // duplicate subscriptions.
@@ -1224,7 +1224,7 @@ namespace A
                     ModalViewStyle = ModalViewStyle.FlipHorizontal,
                     OnClose = delegate
                     {
-                        webservice.AP(new OperationCanceledException(BWU.J(597257)));
+                        webservice.FireOnFailed(new OperationCanceledException(BWU.J(597257)));
                     },
                 });
             }
@@ -1302,7 +1302,7 @@ namespace A
                 ModalViewStyle = ModalViewStyle.CoverVertical,
                 OnClose = delegate
                 {
-                    webservice.AP(new OperationCanceledException(BWU.J(597348)));
+                    webservice.FireOnFailed(new OperationCanceledException(BWU.J(597348)));
                 },
             });
         }
@@ -1410,7 +1410,7 @@ namespace A
                         // Closing the view counts as cancellation only when no credentials were
                         // entered.
                         if (!DCT.Q(serviceProvider.ApplicationItem[BWU.J(513184)]))
-                            webservice.AP(new OperationCanceledException(BWU.J(597348)));
+                            webservice.FireOnFailed(new OperationCanceledException(BWU.J(597348)));
                     },
                 });
             }
@@ -1489,7 +1489,7 @@ namespace A
 
             e.Request.RequestCompleted -= new EventHandler<MSJ>(OnRequestCompleted);
             e.Request.RequestFailed -= new EventHandler<MSJ>(OnRequestFailed);
-            webservice.DP(_webservicesCache[e.Request]);
+            webservice.FireOnSuccess(_webservicesCache[e.Request]);
         }
 
         void OnRefreshCompleted(object sender, MSJ e)
@@ -1500,7 +1500,7 @@ namespace A
 
             e.Request.RequestCompleted -= new EventHandler<MSJ>(OnRefreshCompleted);
             e.Request.RequestFailed -= new EventHandler<MSJ>(OnRefreshFailed);
-            webservice.AP(_webservicesCache[e.Request]);
+            webservice.FireOnNextPageAvailable(_webservicesCache[e.Request]);
         }
 
         void OnRefreshFailed(object sender, MSJ e)
@@ -1511,7 +1511,7 @@ namespace A
 
             e.Request.RequestCompleted -= new EventHandler<MSJ>(OnRefreshCompleted);
             e.Request.RequestFailed -= new EventHandler<MSJ>(OnRefreshFailed);
-            webservice.DP(e.Exception);
+            webservice.FireOnNextPageFailed(e.Exception);
         }
 
         void OnRequestFailed(object sender, MSJ e)
@@ -1522,7 +1522,7 @@ namespace A
 
             e.Request.RequestCompleted -= new EventHandler<MSJ>(OnRequestCompleted);
             e.Request.RequestFailed -= new EventHandler<MSJ>(OnRequestFailed);
-            webservice.AP(e.Exception);
+            webservice.FireOnFailed(e.Exception);
         }
     }
 }

@@ -353,15 +353,15 @@ namespace A
                 );
             // Both requests report to the same handlers. The follow-up request is attached through
             // ContinueWith, so it runs after the first.
-            ContinueWithRequest.C +=
+            ContinueWithRequest.RequestCompleted +=
                 OnDataReceived;
-            ContinueWithRequest.D +=
+            ContinueWithRequest.RequestFailed +=
                 OnDataFailed;
 
             DataRequest.ContinueWith =
                 ContinueWithRequest;
-            DataRequest.C += OnDataReceived;
-            DataRequest.D += OnDataFailed;
+            DataRequest.RequestCompleted += OnDataReceived;
+            DataRequest.RequestFailed += OnDataFailed;
         } //
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace A
 		/// Gets the pipeline.
 		/// </summary>
 		/// <returns>The pipeline.</returns>
-		protected override Pelvedor.CMSList AG(JAF widget) { return PXL.D(widget, true); }
+		protected override Pelvedor.CMSList AG(JAF widget) { return Pelvedor.DataManager.GetCMSList(widget, true); }
 
 	}
 }
