@@ -13,7 +13,7 @@ namespace A
         {
         }
 
-        public CachedImageFile(string id) : base(id, MRT.WJ(id, 0, default(Guid?)), id + BWU.J(119842), "")
+        public CachedImageFile(string id) : base(id, AppData.GetImageDownloadURL(id, 0, default(Guid?)), id + BWU.J(119842), "")
         {
         }
     }
