@@ -11,7 +11,7 @@ namespace A
 {
 	sealed class BRF : PS
 	{
-		FDL items;
+		CMSList items;
 		List<JWF> fields;
 		CMSListContent currentItem;
 		CustomViewPager viewPager;
@@ -46,7 +46,7 @@ namespace A
 			string text = string.Empty;
 			if (this.ShareFormatter != null)
 			{
-				text = this.formatter.Z(item);
+				text = this.formatter.BuildText(item);
 				// Formatted text may carry HTML entities, so it is decoded before being shared as
 				// plain text.
 				text = System.Web.HttpUtility.HtmlDecode(text);
@@ -56,7 +56,7 @@ namespace A
 			JWF imageField = itemFields.FirstOrDefault(IsImageField);
 			if (imageField != null)
 			{
-				string url = ALL.jvq(PXL.D<CMSListContent>(item, imageField));
+				string url = ALL.jvq(Pelvedor.DataManager.GetValue<CMSListContent>(item, imageField));
 				IIL.G(IPC.D(170317), new object[] { url });
 				imageUrl = url;
 			}
@@ -185,18 +185,18 @@ namespace A
 				{
 					idText = id.ToString();
 				}
-				FDL list = null;
+				CMSList list = null;
 				if (!string.IsNullOrEmpty(idText))
 				{
-					list = PXL.C(menu, id, true);
+					list = Pelvedor.DataManager.GetCMSList(menu, id, true);
 				}
 				else
 				{
-					list = PXL.D(menu, true, default(Guid?));
+					list = Pelvedor.DataManager.GetCMSList(menu, true, default(Guid?));
 				}
 				// A data object handed in by the caller takes precedence over the loaded list, but
 				// loading still must succeed.
-				this.items = ApplicationItem.DataObject == null ? list : ApplicationItem.DataObject as FDL;
+				this.items = ApplicationItem.DataObject == null ? list : ApplicationItem.DataObject as CMSList;
 				if (list == null || this.items == null)
 				{
 					IIL.C(IPC.D(170604), new object[0]);
@@ -240,7 +240,7 @@ namespace A
 
 		void LoadVisibleFields()
 		{
-			List<JWF> allFields = this.items.Z.ToList();
+			List<JWF> allFields = this.items.DataFields.ToList();
 			string[] hiddenNames = new string[] { IPC.D(86569), IPC.D(171026), IPC.D(171043), IPC.D(171060), IPC.D(171079) };
 			// Hidden fields and a fixed set of reserved names are excluded; the rest are sorted by
 			// Order, then Name.

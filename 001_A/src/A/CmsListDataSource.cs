@@ -5,7 +5,7 @@ using System.Linq;
 namespace A
 {
     /// <summary>
-    /// Reloads the list on each DataObject read unless the current list is already in the EPL.I
+    /// Reloads the list on each DataObject read unless the current list is already in the Done
     /// state.
     /// </summary>
     internal sealed class CmsListDataSource : XVN
@@ -37,7 +37,7 @@ namespace A
         private void Refresh()
         {
             LJL list = base.DataObject as LJL;
-            if (list == null || list.PL != EPL.I)
+            if (list == null || list.State != Pelvedor.CMSListState.Done)
             {
                 if (item != null)
                 {
@@ -52,19 +52,19 @@ namespace A
                 }
                 if (list != null)
                 {
-                    // Lists of type YL keep their order; other lists are copied and sorted when
+                    // Activiteiten lists keep their order; other lists are copied and sorted when
                     // sortByOrder is set.
-                    if (list.CmsListTypeId != MJ.HP.YL && sortByOrder)
+                    if (list.CmsListTypeId != Pelvedor.Environment.CmsTypes.Activiteiten && sortByOrder)
                     {
                         list = CloneSortedByOrder(list);
                     }
                 }
                 if (list != null)
                 {
-                    // For type QN, PublishDateTime is built from the date part of one field and
+                    // For News lists, PublishDateTime is built from the date part of one field and
                     // the hour and minute of the other, with seconds set to zero. Example:
                     // 2020-03-05 with 14:30:45 gives 2020-03-05 14:30:00.
-                    if (list.CmsListTypeId == MJ.HP.QN)
+                    if (list.CmsListTypeId == Pelvedor.Environment.CmsTypes.News)
                     {
                         foreach (Pelvedor.CMSListContent content in list)
                         {
@@ -96,21 +96,21 @@ namespace A
             {
                 return list;
             }
-            LJL copy = list.TL();
+            LJL copy = list.Copy();
             copy.Id = Guid.NewGuid();
             IOrderedEnumerable<Pelvedor.CMSListContent> sorted = list.OrderBy(content => content.Order);
             copy.AddRange(sorted);
             return copy;
         }
 
-        public override void QP(bool value = false)
+        public override void Update(bool value = false)
         {
         }
 
         /// <summary>
         /// Only CMSListContent is supported; every read of DataObject here can reload the list.
         /// </summary>
-        public override bool ZFN<T>(out IList<T> result)
+        public override bool TryParseDataAsList<T>(out IList<T> result)
         {
             if (typeof(T).Equals(typeof(Pelvedor.CMSListContent)))
             {
@@ -129,7 +129,7 @@ namespace A
             }
         }
 
-        public override DateTime GFN
+        public override DateTime DataAge
         {
             get
             {

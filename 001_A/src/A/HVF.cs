@@ -16,6 +16,7 @@ using Android.Text.Util;
 using Android.Views;
 using Android.Widget;
 using Pelvedor;
+using FDL = Pelvedor.CMSList;
 using Pelvedor.Scripting;
 using Pelvedor.Services;
 using Pelvedor.Views;
@@ -593,7 +594,7 @@ namespace A
 					FDL structure = RS;
 					if (structure != null) {
 						// compute default design
-						var fieldTemplates = structure.Z
+						var fieldTemplates = structure.DataFields
 							.Where (it => it.IsVisible && !it.IsForeign)
 							.OrderBy (it => it.Order).ThenBy (it => it.Name).Select (it => BuildFieldTemplate (it)).ToList ();
 						D = string.Format (IPC.D (185071), string.Join (Environment.NewLine, fieldTemplates));
@@ -885,9 +886,9 @@ namespace A
 			}
 			
 			if (string.IsNullOrEmpty (FK)) {
-                var nameField = ((FDL)RS).Z.FirstOrDefault (it => it.DataTypeId == CG.LL.PF);
+                var nameField = ((FDL)RS).DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.PF);
 				if (nameField != null)
-                    name = ALL.jvq (PXL.D<CMSListContent> (RS, nameField));
+                    name = ALL.jvq (Pelvedor.DataManager.GetValue<CMSListContent> (RS, nameField));
 			}
 			else {
                 name = ALL.jvq (RS.GetValue (FK));
@@ -939,19 +940,19 @@ namespace A
 			var items = this.KG as ReadOnlyCollection<CMSListContent>;
 
             var keywords = new string[] { IPC.D (170470), IPC.D (86569), IPC.D (170479), IPC.D (84902) };
-            var titleField = structure.Z.FirstOrDefault (it =>
+            var titleField = structure.DataFields.FirstOrDefault (it =>
             {
                 var fieldName = it.Name.ToLower ();
                 var displayName = it.DisplayName.ToLower ();
 
                 return (keywords.Contains (fieldName, StringComparer.OrdinalIgnoreCase)
                         || keywords.Contains (displayName, StringComparer.OrdinalIgnoreCase))
-                       && (items == null || items.Any (item => !string.IsNullOrWhiteSpace (ALL.jvq (PXL.D<CMSListContent> (item, it)))));
+                       && (items == null || items.Any (item => !string.IsNullOrWhiteSpace (ALL.jvq (Pelvedor.DataManager.GetValue<CMSListContent> (item, it)))));
             });
 
 			if (titleField == null) {
-                titleField = structure.Z.FirstOrDefault (it => it.DataTypeId == CG.LL.D
-                    && (items == null || items.Any (item => !string.IsNullOrWhiteSpace (ALL.jvq (PXL.D<CMSListContent> (item, it))))));
+                titleField = structure.DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.D
+                    && (items == null || items.Any (item => !string.IsNullOrWhiteSpace (ALL.jvq (Pelvedor.DataManager.GetValue<CMSListContent> (item, it))))));
 			}
 
 			return titleField;
@@ -966,10 +967,10 @@ namespace A
 				return null;
 			}
 
-			var detailItem = PXL.D (ApplicationItem, typeof(WEF), false);
+			var detailItem = Pelvedor.DataManager.FindParentOfControllerType (ApplicationItem, typeof(WEF), false);
 			FDL structure = RS;
 			if (detailItem != null && structure != null) {
-				return PXL.C (detailItem, RS, item, (Type) null);
+				return Pelvedor.DataManager.CreateCmsSiblingView (detailItem, RS, item, (Type) null);
 			}
 
 			return null;
@@ -1021,9 +1022,9 @@ namespace A
 			string subject = null;
 
 			if (string.IsNullOrEmpty (VE)) {
-				var imageField = ((FDL)RS).Z.FirstOrDefault (it => it.DataTypeId == CG.LL.CF || it.DataTypeId == CG.LL.ZF);
+				var imageField = ((FDL)RS).DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.CF || it.DataTypeId == CG.LL.ZF);
 				if (imageField != null) {
-					imageId = ALL.jvq (PXL.D<CMSListContent> (RS, imageField));
+					imageId = ALL.jvq (Pelvedor.DataManager.GetValue<CMSListContent> (RS, imageField));
 				}
 			} else if (VE.StartsWith (IPC.D (109566))) {
 				imageId = VE;
@@ -1033,16 +1034,16 @@ namespace A
 			}
 
 			if (MB != null) {
-				text = shareTemplate.Z (RS);
+				text = shareTemplate.BuildText (RS);
 			}
 			if (text != null) {
 				text = CKL.D (text.Replace (IPC.D (135376), Environment.NewLine).Replace (IPC.D (186940), Environment.NewLine));
 			}
 
 			if (string.IsNullOrEmpty (HE)) {
-				var subjectField = ((FDL)RS).Z.FirstOrDefault (it => it.DataTypeId == CG.LL.PF);
+				var subjectField = ((FDL)RS).DataFields.FirstOrDefault (it => it.DataTypeId == CG.LL.PF);
 				if (subjectField != null) {
-					subject = ALL.jvq (PXL.D<CMSListContent> (RS, subjectField));
+					subject = ALL.jvq (Pelvedor.DataManager.GetValue<CMSListContent> (RS, subjectField));
 				}
 			} else {
 				subject = ALL.jvq (RS.GetValue (HE));

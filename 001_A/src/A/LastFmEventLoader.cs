@@ -313,14 +313,14 @@ namespace A
                     String
                         .Format(
                             EventsUrlFormat,
-                            QHT.N(
+                            Pelvedor.DataExtensions.HtmlDecode(
                                 ArtistToSearch
                             ),
                             BWU.J(
                                 499657
                             )
                         ),
-                    QHT.N(
+                    Pelvedor.DataExtensions.HtmlDecode(
                         ArtistToSearch
                     ) +
                         BWU.J(
@@ -336,14 +336,14 @@ namespace A
                     String
                         .Format(
                             ContinueWithUrlFormat,
-                            QHT.N(
+                            Pelvedor.DataExtensions.HtmlDecode(
                                 ArtistToSearch
                             ),
                             BWU.J(
                                 499657
                             )
                         ),
-                    QHT.N(
+                    Pelvedor.DataExtensions.HtmlDecode(
                         ArtistToSearch
                     ) +
                         BWU.J(
@@ -353,15 +353,15 @@ namespace A
                 );
             // Both requests report to the same handlers. The follow-up request is attached through
             // ContinueWith, so it runs after the first.
-            ContinueWithRequest.C +=
+            ContinueWithRequest.RequestCompleted +=
                 OnDataReceived;
-            ContinueWithRequest.D +=
+            ContinueWithRequest.RequestFailed +=
                 OnDataFailed;
 
             DataRequest.ContinueWith =
                 ContinueWithRequest;
-            DataRequest.C += OnDataReceived;
-            DataRequest.D += OnDataFailed;
+            DataRequest.RequestCompleted += OnDataReceived;
+            DataRequest.RequestFailed += OnDataFailed;
         } //
 
         /// <summary>
@@ -370,7 +370,7 @@ namespace A
         private void OnDataReceived(
             object
                 sender,
-            MSJ<
+            Pelvedor.CacheRequestCompletedEventArgs<
                 string
             >
                 args
@@ -422,7 +422,7 @@ namespace A
         private void OnDataFailed(
             object
                 sender,
-            MSJ<
+            Pelvedor.CacheRequestCompletedEventArgs<
                 string
             >
                 args

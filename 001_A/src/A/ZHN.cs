@@ -564,7 +564,7 @@ namespace A
       {
         if (string.IsNullOrEmpty(this[OJK.N(280801)]))
         {
-          Pelvedor.DataModel.AMDataField mfn = this.GPN(this.DataContainer.YIN, (string) null);
+          Pelvedor.DataModel.AMDataField mfn = this.GPN(this.DataContainer.CMSList, (string) null);
           if (mfn != null)
             this[OJK.N(280801)] = mfn.Name;
         }
@@ -614,12 +614,12 @@ namespace A
         if (!string.IsNullOrEmpty(str))
           return this.ToDouble(item.GetValue(str));
       }
-      LJL ljl = this.DataContainer.YIN;
+      LJL ljl = this.DataContainer.CMSList;
       if (ljl == null)
         return 0.0;
       if (this.longitudeFieldNames.ContainsKey(ljl.Id))
         return this.ToDouble(item.GetValue(this.longitudeFieldNames[ljl.Id]));
-      string str1 = Pelvedor.CMSListExtensions.N(ljl, field => field.DataTypeId == MJ.MT.H, 3);
+      string str1 = Pelvedor.CMSListExtensions.N(ljl, field => field.DataTypeId == Pelvedor.Environment.DataTypes.Longitude, 3);
       if (str1 != null)
       {
         this.longitudeFieldNames[ljl.Id] = str1;
@@ -645,12 +645,12 @@ namespace A
         if (!string.IsNullOrEmpty(str))
           return this.ToDouble(item.GetValue(str));
       }
-      LJL ljl = this.DataContainer.YIN;
+      LJL ljl = this.DataContainer.CMSList;
       if (ljl == null)
         return 0.0;
       if (this.latitudeFieldNames.ContainsKey(ljl.Id))
         return this.ToDouble(item.GetValue(this.latitudeFieldNames[ljl.Id]));
-      string str1 = Pelvedor.CMSListExtensions.N(ljl, field => field.DataTypeId == MJ.MT.U, 3);
+      string str1 = Pelvedor.CMSListExtensions.N(ljl, field => field.DataTypeId == Pelvedor.Environment.DataTypes.Latitude, 3);
       if (str1 != null)
       {
         this.latitudeFieldNames[ljl.Id] = str1;
