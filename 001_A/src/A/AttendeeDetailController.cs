@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Pelvedor;
 using Pelvedor.Scripting;
+using Pelvedor.Widgets;
 
 namespace A
 {
@@ -22,36 +23,36 @@ namespace A
             get
             {
                 return string.Equals(
-                    BN.aeo(YIN.GetValue("AccountId")),
+                    BN.aeo(ActiveCMSListContentItem.GetValue("AccountId")),
                     AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId.ToString(),
                     StringComparison.OrdinalIgnoreCase);
             }
         }
 
-        protected String AccountId =>  BN.aeo(YIN.GetValue("AccountId"));
+        protected String AccountId =>  BN.aeo(ActiveCMSListContentItem.GetValue("AccountId"));
 
-        protected string ChatCaption => BN.aeo(YIN.GetValue("Chat.Caption"));
+        protected string ChatCaption => BN.aeo(ActiveCMSListContentItem.GetValue("Chat.Caption"));
 
         /// <summary>
-        /// async void: base.UNN runs only after WPN completes, and exceptions here are not observed
+        /// async void: base.AMSetupControls runs only after SetupForm completes, and exceptions here are not observed
         /// by callers.
         /// </summary>
-        protected override async void UNN()
+        protected override async void AMSetupControls()
         {
-            await WPN();
+            await SetupForm();
 
-            base.UNN();
+            base.AMSetupControls();
 
             // Create the controls.
-            inviteButton = BI.QL<DWButton>("InviteToEventButton_Control");
-            inviteButton.KHL += OnInviteClicked;
-            inviteControl = BI.V<ControlProxy>("InviteToEventButton_Control");
+            inviteButton = layout.FindControl<DWButton>("InviteToEventButton_Control");
+            inviteButton.OnClick += OnInviteClicked;
+            inviteControl = layout.FindProxy<ControlProxy>("InviteToEventButton_Control");
 
             // Invite is hidden when chat is off or when the attendee is the signed-in user.
             inviteControl.Visible = AppData.Services.IApplicationService.CurrentApplication.IsChatEnabled && !IsCurrentUser;
 
-            saveToPhoneButton = BI.QL<DWButton>("SaveToPhone_Control");
-            saveToPhoneButton.KHL += OnSaveToPhoneClicked;
+            saveToPhoneButton = layout.FindControl<DWButton>("SaveToPhone_Control");
+            saveToPhoneButton.OnClick += OnSaveToPhoneClicked;
         }
 
         private void OnInviteClicked(
@@ -62,7 +63,7 @@ namespace A
         }
 
         /// <summary>
-        /// Reuses the existing chat with this attendee when there is one; otherwise LWN.YIN creates
+        /// Reuses the existing chat with this attendee when there is one; otherwise CreateConversationApplicationItem creates
         /// one and it gets the attendee's chat caption.
         /// </summary>
         private void OpenChat()
@@ -78,14 +79,14 @@ namespace A
 
                 if (chatItem == null)
                 {
-                    chatItem = LWN.YIN(
+                    chatItem = CHATController.CreateConversationApplicationItem(
                         conversationItem,
                         AccountId);
 
                     chatItem.Caption = ChatCaption;
                 }
 
-                TKN(chatItem, true);
+                ShowChild(chatItem, true);
             }
         }
 
@@ -99,19 +100,19 @@ namespace A
         private void OpenNotes()
         {
             // A new notes item is built on every click; it is not reused.
-            String notesKey = string.Format(OJK.N(44467), YIN.Name);
+            String notesKey = string.Format(OJK.N(44467), ActiveCMSList.Name);
 
-            GPL notesItem = CSL.Q(
-                CSL.Q(
-                    ApplicationItem.BT(
+            GPL notesItem = ApplicationItemExtensions.AddArgument(
+                ApplicationItemExtensions.AddArgument(
+                    ApplicationItem.CreateChild(
                         AK.J[OJK.N(287666)],
                         typeof(AttendeeNotesController)),
                     OJK.N(44399),
-                    YIN.Id),
+                    ActiveCMSListContentItem.Id),
                 notesKey,
-                YIN.Id);
+                ActiveCMSListContentItem.Id);
 
-            TKN(notesItem, true);
+            ShowChild(notesItem, true);
         }
 
         private bool IsChatWithAttendee(
