@@ -23,7 +23,7 @@ namespace A
         public NVE() : base()
         {
             if (Preferences == null)
-                Preferences = PreferenceManager.GetDefaultSharedPreferences(VM.W);
+                Preferences = PreferenceManager.GetDefaultSharedPreferences(Pelvedor.Application.MainContext);
         }
 
         string deviceId;
@@ -37,20 +37,20 @@ namespace A
         {
             try
             {
-                MAL.DeviceName = Android.OS.Build.Model;
-                MAL.PlatformOS = GPO.O(153762) + Android.OS.Build.VERSION.Release;
+                Pelvedor.SystemInfo.DeviceName = Android.OS.Build.Model;
+                Pelvedor.SystemInfo.PlatformOS = GPO.O(153762) + Android.OS.Build.VERSION.Release;
 
-                MAL.Country = VM.W.Resources.Configuration.Locale.Country;
-                MAL.Language = DCL.D;
+                Pelvedor.SystemInfo.Country = Pelvedor.Application.MainContext.Resources.Configuration.Locale.Country;
+                Pelvedor.SystemInfo.Language = System.L.Language;
 
-                Console.WriteLine(MAL.Country);
+                Console.WriteLine(Pelvedor.SystemInfo.Country);
 
-                var country = MAL.Country;
-                // Three country codes turn WE off; any other country, including null, turns it on.
+                var country = Pelvedor.SystemInfo.Country;
+                // Three country codes turn UsesMetricSystem off; any other country, including null, turns it on.
                 if (country != null && (country == GPO.O(153779) || country == GPO.O(153784) || country == GPO.O(153789)))
-                    MAL.WE = false;
+                    Pelvedor.SystemInfo.UsesMetricSystem = false;
                 else
-                    MAL.WE = true;
+                    Pelvedor.SystemInfo.UsesMetricSystem = true;
             }
             catch (Exception ex)
             {
@@ -119,15 +119,15 @@ namespace A
             {
                 // In landscape, height and width are swapped so the results are always portrait
                 // values; on failure both stay zero.
-                if (VM.W.Resources.Configuration.Orientation == Android.Content.Res.Orientation.Landscape) 
+                if (Pelvedor.Application.MainContext.Resources.Configuration.Orientation == Android.Content.Res.Orientation.Landscape) 
                 {
-                    portraitWidth = VM.W.Resources.DisplayMetrics.HeightPixels;
-                    portraitHeight = VM.W.Resources.DisplayMetrics.WidthPixels;
+                    portraitWidth = Pelvedor.Application.MainContext.Resources.DisplayMetrics.HeightPixels;
+                    portraitHeight = Pelvedor.Application.MainContext.Resources.DisplayMetrics.WidthPixels;
                 } 
                 else 
                 {
-                    portraitHeight = VM.W.Resources.DisplayMetrics.HeightPixels;
-                    portraitWidth = VM.W.Resources.DisplayMetrics.WidthPixels;
+                    portraitHeight = Pelvedor.Application.MainContext.Resources.DisplayMetrics.HeightPixels;
+                    portraitWidth = Pelvedor.Application.MainContext.Resources.DisplayMetrics.WidthPixels;
                 }
             } 
             catch (Exception ex)

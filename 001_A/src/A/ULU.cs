@@ -44,8 +44,8 @@ namespace A
 			Android.Graphics.Drawables.Drawable drawable;
 			lock(this.syncRoot)
 			{
-				drawable = HBU.N<string, Android.Graphics.Drawables.Drawable>(this.drawables, key);
-				if(!Pelvedor.AndroidExtensions.Z((Java.Lang.Object)drawable))
+				drawable = Pelvedor.DataExtensions.GetOrDefault(this.drawables, key);
+				if(!Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
 				{
 					this.acm(drawable, view);
 					return drawable;
@@ -57,18 +57,18 @@ namespace A
 		{
 			if((key == null) || (drawable == null))
 				throw new System.NullReferenceException(WEB.U(139142));
-			if(Pelvedor.AndroidExtensions.Z((Java.Lang.Object)drawable))
+			if(Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
 				return false;
-			int size = Pelvedor.AndroidExtensions.Z(drawable);
+			int size = Pelvedor.AndroidExtensions.Memory(drawable);
 			// A single drawable larger than a quarter of the limit is refused, e.g. over 4 MiB
 			// with the default 16 MiB.
 			if(((size * 4) > this.maxSize))
 				return false;
 			if(size > (1024 * 1024))
-				ZWI.H(WEB.U(94362), WEB.U(139199), JQU.V(size));
+				ZWI.H(WEB.U(94362), WEB.U(139199), Pelvedor.Util.BytesSize(size));
 			Android.Graphics.Drawables.Drawable existing;
 			lock(this.syncRoot)
-				existing = HBU.N<string, Android.Graphics.Drawables.Drawable>(this.drawables, key);
+				existing = Pelvedor.DataExtensions.GetOrDefault(this.drawables, key);
 			// A different drawable already stored under the same key is released first, so its
 			// size is subtracted before the new one is counted.
 			if(existing != null && existing != drawable)
@@ -87,11 +87,11 @@ namespace A
 		}
 		public bool D(string key, Android.Graphics.Drawables.Drawable drawable = null, Android.Graphics.Drawables.Drawable keep = null)
 		{
-			HBU.N<string>(key, WEB.U(138456));
+			Pelvedor.Arg.Assert(key, WEB.U(138456));
 			Android.Graphics.Drawables.Drawable current;
 			lock(this.syncRoot)
 			{
-				current = drawable ?? HBU.N<string, Android.Graphics.Drawables.Drawable>(this.drawables, key);
+				current = drawable ?? Pelvedor.DataExtensions.GetOrDefault(this.drawables, key);
 				// Removes unless the drawable is the one to keep or still used by a view;
 				// removeInUse overrides both checks.
 				if((current != keep && !this.acl(current)) || this.removeInUse)
@@ -107,11 +107,11 @@ namespace A
 		}
 		private void Release(Android.Graphics.Drawables.Drawable drawable)
 		{
-			if(Pelvedor.AndroidExtensions.Z((Java.Lang.Object)drawable))
+			if(Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
 				return;
 			_ = this.usages.Remove(drawable.Handle);
-			this.currentSize -= Pelvedor.AndroidExtensions.Z(drawable);
-			Pelvedor.AndroidExtensions.Z(drawable, false);
+			this.currentSize -= Pelvedor.AndroidExtensions.Memory(drawable);
+			Pelvedor.AndroidExtensions.Destroy(drawable, false);
 		}
 		public System.Collections.Generic.ICollection<string> Keys
 		{
@@ -159,20 +159,20 @@ namespace A
 			{
 				var count = this.usages.Count;
 				// Drops handles whose views have all been collected, except the one given by keep.
-				HBU.N<System.IntPtr, System.Collections.Generic.HashSet<System.GenericWeakReference<Android.Views.View>>>(this.usages,
+				Pelvedor.CollectionExtensions.RemoveAll(this.usages,
 					entry => entry.Key != keep && !System.Linq.Enumerable.Any(entry.Value, reference => reference.IsAlive));
-				var text = HBU.N(WEB.U(139371), (object)(count - this.usages.Count), this.usages.Count);
+				var text = Pelvedor.StringExtensions.F(WEB.U(139371), (object)(count - this.usages.Count), this.usages.Count);
 				ZWI.NU(text);
 				return text;
 			}
 		}
 		public override string ToString()
 		{
-			return HBU.N(WEB.U(139608), (object)this.maxSize);
+			return Pelvedor.StringExtensions.F(WEB.U(139608), (object)this.maxSize);
 		}
 		internal bool Z(string key)
 		{
-			if(HBU.I(key))
+			if(string.IsNullOrEmpty(key))
 				return false;
 			return this.drawables.ContainsKey(key);
 		}
@@ -201,7 +201,7 @@ namespace A
 			if(handle == System.IntPtr.Zero)
 				return;
 			// A view that is null or released ends its tracking rather than starting it.
-			if(Pelvedor.AndroidExtensions.Z((Java.Lang.Object)view))
+			if(Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)view))
 			{
 				var _ = this.D(drawable, view);
 				return;
@@ -220,7 +220,7 @@ namespace A
 		}
 		internal bool acl(Android.Graphics.Drawables.Drawable drawable)
 		{
-			if(Pelvedor.AndroidExtensions.Z((Java.Lang.Object)drawable))
+			if(Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
 				return false;
 			return this.usages.ContainsKey(drawable.Handle);
 		}

@@ -12,18 +12,18 @@ namespace A {
         /// </summary>
         private static int actionN;
 
-        private readonly Dictionary<string, BC> _actions;
+        private readonly Dictionary<string, AMAction> _actions;
 
         private DPI item;
 
         internal UUI(DPI dPI)
         {
-            this._actions = new Dictionary<string, BC>();
+            this._actions = new Dictionary<string, AMAction>();
 
             this.SetItem(dPI);
         }
 
-        static Dictionary<string, BC> GlobalActionMap
+        static Dictionary<string, AMAction> GlobalActionMap
         {
             get
             {
@@ -31,21 +31,21 @@ namespace A {
                 var info = QGI.MitaDex.VI;
                 if (info == null)
                 {
-                    return new Dictionary<string, BC>();
+                    return new Dictionary<string, AMAction>();
                 }
 
                 var actions = info.Actions;
                 if (actions == null)
                 {
-                    actions = new Dictionary<string, BC>
+                    actions = new Dictionary<string, AMAction>
                     {
-                        {MBZ.I(4599), new BC {
+                        {MBZ.I(4599), new AMAction {
                                 Name = MBZ.I(4599),
                                 Action =()=> {
                     var menu = QGI.MitaDex.VI.Items.FirstOrDefault(r => r.Widget == MBZ.I(111044));
                 },
-                                PI = ActionIcon.Info,
-                                DisplayName = NZ.O[MBZ.I(111183)],
+                                ActionIcon = ActionIcon.Info,
+                                DisplayName = System.L.S[MBZ.I(111183)],
                                 Priority = ActionPriority.Normal
                             } }
                     };
@@ -58,52 +58,52 @@ namespace A {
             }
         }
 
-        public static IEnumerable<BC> GlobalActions
+        public static IEnumerable<AMAction> GlobalActions
         {
             get { return GlobalActionMap.Values; }
         }
 
-        public IEnumerable<BC> Actions => this._actions.Values;
+        public IEnumerable<AMAction> Actions => this._actions.Values;
 
-        public BC GetAction(string key)
+        public AMAction GetAction(string key)
         {
-            if (this._actions.TryGetValue(key, out BC value))
+            if (this._actions.TryGetValue(key, out AMAction value))
             {
                 return value;
             }
             if (UUI.GlobalActionMap.TryGetValue(key, out value))
             {
-                // A new BC built from the global entry is cached locally, so later calls return
+                // A new AMAction built from the global entry is cached locally, so later calls return
                 // that instance rather than the global one.
-                value = new BC(value);
+                value = new AMAction(value);
                 this._actions.Add(key, value);
                 return value;
             }
             return null;
         }
 
-        internal BC this[string key] => this.GetAction(key);
+        internal AMAction this[string key] => this.GetAction(key);
 
         internal void SetItem(DPI dPI)
         {
             this.item = dPI;
         }
 
-        internal BC AddAction(string displayName, Action action, ActionIcon icon = ActionIcon.None, ActionPriority priority = ActionPriority.Normal)
+        internal AMAction AddAction(string displayName, Action action, ActionIcon icon = ActionIcon.None, ActionPriority priority = ActionPriority.Normal)
         {
             var name = (actionN++).ToString();
             return this.AddAction(name, icon, action, displayName, priority);
         }
 
-        internal BC AddAction(string name, ActionIcon icon, Action action, string displayName = null,
+        internal AMAction AddAction(string name, ActionIcon icon, Action action, string displayName = null,
                    ActionPriority priority = ActionPriority.Normal)
         {
-            var a = new BC
+            var a = new AMAction
             {
                 Name = name,
-                PI = icon,
+                ActionIcon = icon,
                 Action = action,
-                DisplayName = displayName ?? NZ.O[name],
+                DisplayName = displayName ?? System.L.S[name],
                 Priority = priority
             };
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Pelvedor;
 
 namespace A
 {
@@ -19,8 +20,8 @@ namespace A
         /// Dictionary over actions we are keen to register on the current menu.
         /// </summary>
         /// <value>The actions.</value>
-        Dictionary<string, LK> actions
-            = new Dictionary<string, LK>();
+        Dictionary<string, AMAction> actions
+            = new Dictionary<string, AMAction>();
         /// <summary>
         /// Initializes a new instance of the <see cref="VZT"/> class. 
         /// </summary>
@@ -32,7 +33,7 @@ namespace A
         /// Gets the defaults.
         /// </summary>
         /// <value>The defaults.</value>
-        static Dictionary<string, LK> Defaults
+        static Dictionary<string, AMAction> Defaults
         {
             get
             {
@@ -40,17 +41,17 @@ namespace A
                 var info = MRT.MitaDex.UT;
                 if (info == null)
                 {
-                    return new Dictionary<string, LK>();
+                    return new Dictionary<string, AMAction>();
                 }
 
                 var defaults = info.Actions;
 
                 if (defaults == null)
                 {
-                    defaults = new Dictionary<string, LK>
+                    defaults = new Dictionary<string, AMAction>
                         {
                             {
-                                BWU.J(465518), new LK{ 
+                                BWU.J(465518), new AMAction{ 
                                     Name = BWU.J(465518), 
                                     Action = () => 
                                     {
@@ -61,7 +62,7 @@ namespace A
                                         where item.Widget == BWU.J(91376)
                                         select item).FirstOrDefault();
                                     },
-                                    PJ = Pelvedor.ActionIcon.Info,
+                                    ActionIcon = Pelvedor.ActionIcon.Info,
                                     DisplayName = IZT.U[BWU.J(302470)],
                                     Priority = Pelvedor.ActionPriority.Normal
                                 }
@@ -78,7 +79,7 @@ namespace A
         /// Gets the default actions.
         /// </summary>
         /// <value>The default actions.</value>
-        public static IEnumerable<LK> DefaultActions
+        public static IEnumerable<AMAction> DefaultActions
         {
             get
             {
@@ -89,7 +90,7 @@ namespace A
         /// Gets the actions of the current menu.
         /// </summary>
         /// <value>The actions.</value>
-        public IEnumerable<LK> W
+        public IEnumerable<AMAction> W
         {
             get
             {
@@ -97,13 +98,13 @@ namespace A
             }
         }
         /// <summary>
-        /// Gets the <see cref="LK"/> with the specified name.
+        /// Gets the <see cref="AMAction"/> with the specified name.
         /// </summary>
         /// <param name="name">The name of the action.</param>
         /// <returns>The action with that name.</returns>
-        public LK D(string name)
+        public AMAction D(string name)
         {
-            LK action;
+            AMAction action;
             if (this.actions.TryGetValue(name, out action))
             {
                 return action;
@@ -113,7 +114,7 @@ namespace A
             {
                 // Defaults are copied before being stored, so changes to this menu's action never
                 // reach the shared defaults.
-                LK copy = action = new LK(action);
+                AMAction copy = action = new AMAction(action);
                 // The copy is cached, so later lookups of the same name return this instance.
                 this.actions.Add(name, copy);
                 return copy;
@@ -122,11 +123,11 @@ namespace A
             return null;
         }
         /// <summary>
-        /// Gets the <see cref="LK"/> with the specified name.
+        /// Gets the <see cref="AMAction"/> with the specified name.
         /// </summary>
         /// <value></value>
         /// <returns></returns>
-        internal LK this[string name]
+        internal AMAction this[string name]
         {
             get
             {
@@ -149,7 +150,7 @@ namespace A
         /// <param name="icon">The icon.</param>
         /// <param name="priority">The priority.</param>
         /// <returns></returns>
-        internal LK D(string displayName, System.Action action, Pelvedor.ActionIcon icon = Pelvedor.ActionIcon.None, Pelvedor.ActionPriority priority = Pelvedor.ActionPriority.Normal)
+        internal AMAction D(string displayName, System.Action action, Pelvedor.ActionIcon icon = Pelvedor.ActionIcon.None, Pelvedor.ActionPriority priority = Pelvedor.ActionPriority.Normal)
         {
             // The counter value becomes the action name, so each call adds a new entry instead of
             // replacing one.
@@ -165,15 +166,15 @@ namespace A
         /// <param name="displayName">The display name of the button. If null, the localized name is used.</param>
         /// <param name="priority">The priority.</param>
         /// <returns></returns>
-        internal LK D(string name, Pelvedor.ActionIcon icon, System.Action action, string displayName = null, Pelvedor.ActionPriority priority = Pelvedor.ActionPriority.Normal)
+        internal AMAction D(string name, Pelvedor.ActionIcon icon, System.Action action, string displayName = null, Pelvedor.ActionPriority priority = Pelvedor.ActionPriority.Normal)
         {
-            LK result;
+            AMAction result;
             // Adding under an existing name replaces that action.
-            this.actions[name] = result = new LK
+            this.actions[name] = result = new AMAction
             {
                 DisplayName = displayName == null ? IZT.U[name] : displayName,
                 Name = name,
-                PJ = icon,
+                ActionIcon = icon,
                 Action = action,
                 Priority = priority
             };

@@ -78,8 +78,8 @@ namespace A {
     sealed class PTC: AMObject {
         public PTC()
         : base() {
-            Questions=new List<STC>();
-            Answers=new List<UTC>();
+            Questions=new List<VTQuestion>();
+            Answers=new List<VTAnswer>();
         }
 
         /// <summary>
@@ -110,8 +110,8 @@ namespace A {
         /// This stays false unless Load reads it from the content.
         /// </summary>
         bool allowMultipleSubmissions;
-        List<STC> questions;
-        List<UTC> answers;
+        List<VTQuestion> questions;
+        List<VTAnswer> answers;
 
         /// <summary>
         /// Nom du sondage.
@@ -260,7 +260,7 @@ namespace A {
         /// <summary>
         /// Questions du sondage.
         /// </summary>
-        internal List<STC> Questions {
+        internal List<VTQuestion> Questions {
             get {
                 return questions;
             }
@@ -272,7 +272,7 @@ namespace A {
         /// <summary>
         /// Réponses au sondage.
         /// </summary>
-        internal List<UTC> Answers {
+        internal List<VTAnswer> Answers {
             private set {
                 answers=value;
             }
@@ -296,15 +296,15 @@ namespace A {
             ImageUrl=content.ImageId;
             // Each key is assembled from concatenated pieces. The resulting string must match the
             // server field name exactly, so any edit to the pieces changes which field is read.
-            VotingEnabledFrom=MC.aes(content['V'+"V"+'E'+"D"+'a'+"t"+'e'+"F"+'r'+"o"+'m']);
-            VotingEnabledTill=MC.aes(content['V'+"V"+'E'+'D'+"a"+"t"+"e"+'T'+"i"+'l'+"l"]);
-            VisibleFrom=MC.aes(content['V'+"a"+"l"+"i"+"d"+'l'+"y"+'D'+"a"+"t"+"e"+'F'+'r'+"o"+'m']);
-            VisibleTill=MC.aes(content['V'+"a"+"l"+"i"+"d"+'l'+"y"+'D'+"a"+"t"+"e"+'T'+'i'+"l"+'l']);
-            AllowMultipleSubmissions=MC.U(content['A'+"l"+"l"+"o"+"w"+'M'+"u"+"l"+"t"+"i"+"p"+'l'+"e"+'S'+"u"+"b"+"m"+"i"+"s"+'s'+"i"+"o"+'n']);
-            IntroductionMessage=MC.aeo(content['I'+"n"+"t"+"r"+"o"+"d"+"u"+"c"+"t"+"i"+'o'+"n"+'M'+'e'+"s"+"s"+"a"+"g"+'e']);
-            ThankYouMessage=MC.aeo(content['T'+"h"+"a"+"n"+"k"+'Y'+"o"+"u"+"M"+'e'+"s"+"s"+"a"+"g"+'e']);
-            ThankYouBackgroundImageUrl=MC.aeo(content["T"+"h"+"a"+"n"+"k"+"Y"+"o"+"u"+"B"+"a"+"c"+"k"+"g"+"r"+"o"+"u"+"n"+"d"+"I"+"m"+"a"+"g"+"e"+"T"+"B"+"S"+"o"+"u"+"r"+"c"+"e"]);
-            SendResultTo=MC.aeo(content['S'+"e"+"n"+"d"+"R"+"e"+"s"+"u"+"l"+"t"+'T'+"o"]);
+            VotingEnabledFrom=BN.aes(content['V'+"V"+'E'+"D"+'a'+"t"+'e'+"F"+'r'+"o"+'m']);
+            VotingEnabledTill=BN.aes(content['V'+"V"+'E'+'D'+"a"+"t"+"e"+'T'+"i"+'l'+"l"]);
+            VisibleFrom=BN.aes(content['V'+"a"+"l"+"i"+"d"+'l'+"y"+'D'+"a"+"t"+"e"+'F'+'r'+"o"+'m']);
+            VisibleTill=BN.aes(content['V'+"a"+"l"+"i"+"d"+'l'+"y"+'D'+"a"+"t"+"e"+'T'+'i'+"l"+'l']);
+            AllowMultipleSubmissions=BN.W(content['A'+"l"+"l"+"o"+"w"+'M'+"u"+"l"+"t"+"i"+"p"+'l'+"e"+'S'+"u"+"b"+"m"+"i"+"s"+'s'+"i"+"o"+'n']);
+            IntroductionMessage=BN.aeo(content['I'+"n"+"t"+"r"+"o"+"d"+"u"+"c"+"t"+"i"+'o'+"n"+'M'+'e'+"s"+"s"+"a"+"g"+'e']);
+            ThankYouMessage=BN.aeo(content['T'+"h"+"a"+"n"+"k"+'Y'+"o"+"u"+"M"+'e'+"s"+"s"+"a"+"g"+'e']);
+            ThankYouBackgroundImageUrl=BN.aeo(content["T"+"h"+"a"+"n"+"k"+"Y"+"o"+"u"+"B"+"a"+"c"+"k"+"g"+"r"+"o"+"u"+"n"+"d"+"I"+"m"+"a"+"g"+"e"+"T"+"B"+"S"+"o"+"u"+"r"+"c"+"e"]);
+            SendResultTo=BN.aeo(content['S'+"e"+"n"+"d"+"R"+"e"+"s"+"u"+"l"+"t"+'T'+"o"]);
         }
     }
 }

@@ -112,17 +112,17 @@ namespace  A
    //-------------------
       internal static void  Y()
     {
-                                           NF.W(OYF.C(122272),new object[0]{} );
+                                           ZWI.NU(OYF.C(122272),new object[0]{} );
                                            Shared.Workers.Where(T=>T!=null).All(T=>{ T.Pause()    ;return true;});
     }//$------
       
       internal static void  D()
-    {                                      NF.W(OYF.C(122309),new object[0]{});
+    {                                      ZWI.NU(OYF.C(122309),new object[0]{});
                                            Shared.Workers.Where(T=>T!=null).All(T=>{ T.Wake()     ;return true;});
     }//$------
 
       internal static void  H()
-    {                                      NF.W(OYF.C(122344),new object[0]{});
+    {                                      ZWI.NU(OYF.C(122344),new object[0]{});
                                            Shared.Workers.Where(T=>T!=null).All(T=>{ T.Stop()     ;return true;});
     }//$
 
@@ -218,7 +218,7 @@ namespace  A
              }
              catch(Exception fault)
              {
-              NF.U(OYF.C(568176), new object[]{ fault.ToString() });
+              ZWI.C(OYF.C(568176), new object[]{ fault.ToString() });
               // A job that throws is logged and removed for good.
               Expired.Add(Item);
               Nearest = Previous;
@@ -244,16 +244,16 @@ namespace  A
         catch(Exception error)
         {
          Failures++;
-         NF.X(error);
+         ZWI.H(error);
          // More than five failures with less than 15 seconds between each end the thread. A longer
          // gap resets the count.
          if(Environment.TickCount - LastFailure < 15000L)
-           { if(Failures > 5) { NF.U(OYF.C(568233), new object[0]); return; } }
+           { if(Failures > 5) { ZWI.C(OYF.C(568233), new object[0]); return; } }
          else Failures = 0;
          LastFailure = Environment.TickCount;
         }
        }
-       catch(Exception error) { NF.X(error); }
+       catch(Exception error) { ZWI.H(error); }
      }//$*******
 
      private void Remove(GOM T) { Items.Remove(T); }
