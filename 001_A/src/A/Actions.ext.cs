@@ -8,12 +8,12 @@ namespace A
     {
         private static int nextActionId;
         private Pelvedor.ApplicationItem widget;
-        private Dictionary<string, QN> actions;
+        private Dictionary<string, Pelvedor.AMAction> actions;
         private static Action infoActionHandler;
         private static Func<Pelvedor.ApplicationItem, bool> targetWidgetPredicate;
         internal WidgetActions(Pelvedor.ApplicationItem widget)
         {
-            this.actions = new Dictionary<string, QN>();
+            this.actions = new Dictionary<string, Pelvedor.AMAction>();
             this.SetWidget(widget);
         }
         /// <summary>
@@ -21,29 +21,29 @@ namespace A
         /// the application info. Without application info, a new empty map is returned on every
         /// call and is never stored.
         /// </summary>
-        private static Dictionary<string, QN> SharedActionMap
+        private static Dictionary<string, Pelvedor.AMAction> SharedActionMap
         {
             get
             {
                 Pelvedor.ApplicationInfo applicationInfo = CEI.MitaDex.GI;
                 if (applicationInfo == null)
                 {
-                    return new Dictionary<string, QN>();
+                    return new Dictionary<string, Pelvedor.AMAction>();
                 }
 
-                Dictionary<string, QN> dictionary = applicationInfo.Actions;
+                Dictionary<string, Pelvedor.AMAction> dictionary = applicationInfo.Actions;
                 if (dictionary == null)
                 {
-                    dictionary = new Dictionary<string, QN>
+                    dictionary = new Dictionary<string, Pelvedor.AMAction>
                     {
                         {
                             UXG.I(464689), 
-                            new QN
+                            new Pelvedor.AMAction
                             {
                                 Name = UXG.I(464689),
                                 Action = WidgetActions.infoActionHandler ?? (WidgetActions.infoActionHandler = new Action(WidgetActions.HandleInfoAction)),
-                                WJ = Pelvedor.ActionIcon.Info,
-                                DisplayName = EZI.V[UXG.I(301650)],
+                                ActionIcon = Pelvedor.ActionIcon.Info,
+                                DisplayName = System.L.S[UXG.I(301650)],
                                 Priority = Pelvedor.ActionPriority.Normal
                             }
                         }
@@ -55,14 +55,14 @@ namespace A
                 return dictionary;
             }
         }
-        public static IEnumerable<QN> SharedActions
+        public static IEnumerable<Pelvedor.AMAction> SharedActions
         {
             get
             {
                 return SharedActionMap.Values;
             }
         }
-        public IEnumerable<QN> Actions
+        public IEnumerable<Pelvedor.AMAction> Actions
         {
             get
             {
@@ -70,25 +70,25 @@ namespace A
             }
         }
         /// <summary>
-        /// Local actions take priority. A shared action is copied through new QN on first use and
+        /// Local actions take priority. A shared action is copied through new Pelvedor.AMAction on first use and
         /// cached locally, so edits to it do not reach the shared table.
         /// </summary>
-        public QN GetAction(string name)
+        public Pelvedor.AMAction GetAction(string name)
         {
-            QN qN;
+            Pelvedor.AMAction qN;
             if (this.actions.TryGetValue(name, out qN))
             {
                 return qN;
             }
             if (SharedActionMap.TryGetValue(name, out qN))
             {
-                qN = new QN(qN);
+                qN = new Pelvedor.AMAction(qN);
                 this.actions.Add(name, qN);
                 return qN;
             }
             return null;
         }
-        internal QN this[string name]
+        internal Pelvedor.AMAction this[string name]
         {
             get
             {
@@ -99,25 +99,25 @@ namespace A
         {
             this.widget = widget;
         }
-        internal QN AddAction(string displayName, Action action, Pelvedor.ActionIcon icon = Pelvedor.ActionIcon.None, Pelvedor.ActionPriority priority = Pelvedor.ActionPriority.Normal)
+        internal Pelvedor.AMAction AddAction(string displayName, Action action, Pelvedor.ActionIcon icon = Pelvedor.ActionIcon.None, Pelvedor.ActionPriority priority = Pelvedor.ActionPriority.Normal)
         {
             // The counter is static and not synchronized. Ids are unique across all instances only
             // when calls come from a single thread.
             int num = WidgetActions.nextActionId++;
             return this.AddAction(num.ToString(), icon, action, displayName, priority);
         }
-        internal QN AddAction(string name, Pelvedor.ActionIcon icon, Action action, string displayName = null, Pelvedor.ActionPriority priority = Pelvedor.ActionPriority.Normal)
+        internal Pelvedor.AMAction AddAction(string name, Pelvedor.ActionIcon icon, Action action, string displayName = null, Pelvedor.ActionPriority priority = Pelvedor.ActionPriority.Normal)
         {
-            Dictionary<string, QN> target = this.actions;
+            Dictionary<string, Pelvedor.AMAction> target = this.actions;
             string key = name;
-            QN value;
+            Pelvedor.AMAction value;
             // The indexer assignment replaces any action with the same name instead of throwing.
             // The display name falls back to a lookup by name.
-            target[key] = (value = new QN
+            target[key] = (value = new Pelvedor.AMAction
             {
-                DisplayName = (displayName) ?? EZI.V[name],
+                DisplayName = (displayName) ?? System.L.S[name],
                 Name = name,
-                WJ = icon,
+                ActionIcon = icon,
                 Action = action,
                 Priority = priority
             });

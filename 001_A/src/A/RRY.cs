@@ -8,11 +8,11 @@ namespace A
   {
     private static int nextActionId;
     private JEA item;
-    private Dictionary<string, AN> actions;
+    private Dictionary<string, Pelvedor.AMAction> actions;
 
     internal RRY(JEA item)
     {
-      actions = new Dictionary<string, AN>();
+      actions = new Dictionary<string, Pelvedor.AMAction>();
       this.V(item);
     }
 
@@ -20,32 +20,32 @@ namespace A
     /// With no application info, a fresh empty map is returned each time, so nothing added to it is
     /// kept.
     /// </summary>
-    private static Dictionary<string, AN> SharedActions
+    private static Dictionary<string, Pelvedor.AMAction> SharedActions
     {
       get
       {
-        Pelvedor.ApplicationInfo applicationInfo = KMY.MitaDex.V;
+        Pelvedor.ApplicationInfo applicationInfo = Pelvedor.AppData.MitaDex?.DreamApp;
 
         if (applicationInfo == null)
         {
-          return new Dictionary<string, AN>();
+          return new Dictionary<string, Pelvedor.AMAction>();
         }
 
-        Dictionary<string, AN> sharedActions = applicationInfo.Actions;
+        Dictionary<string, Pelvedor.AMAction> sharedActions = applicationInfo.Actions;
 
         // The default shared actions are created once and stored on the application info, so later
         // calls share the same map.
         if (sharedActions == null)
         {
-          sharedActions = new Dictionary<string, AN>()
+          sharedActions = new Dictionary<string, Pelvedor.AMAction>()
               {
                 {
                     ZQH.V(456124),
-                    new AN()
+                    new Pelvedor.AMAction()
                     {
                       Name = ZQH.V(456124),
                       Action = FindMetaItem,
-                      V = Pelvedor.ActionIcon.Info,
+                      ActionIcon = Pelvedor.ActionIcon.Info,
                       DisplayName = XRY.V[ZQH.V(292146)],
                       Priority =
                           Pelvedor.ActionPriority.Normal,
@@ -63,7 +63,7 @@ namespace A
     /// <summary>
     /// Lists the shared actions themselves, not the per-item copies.
     /// </summary>
-    public static IEnumerable<AN> SharedActionList
+    public static IEnumerable<Pelvedor.AMAction> SharedActionList
     {
       get
       {
@@ -71,7 +71,7 @@ namespace A
       }
     }
 
-    public IEnumerable<AN> Y
+    public IEnumerable<Pelvedor.AMAction> Y
     {
       get
       {
@@ -82,9 +82,9 @@ namespace A
     /// <summary>
     /// Returns the action with the given name, copying a shared one on first use.
     /// </summary>
-    public AN V(string name)
+    public Pelvedor.AMAction V(string name)
     {
-      AN result;
+      Pelvedor.AMAction result;
       if (actions.TryGetValue(name, out result))
       {
         return result;
@@ -94,7 +94,7 @@ namespace A
       // action do not reach the shared one.
       if (SharedActions.TryGetValue(name, out result))
       {
-        result = new AN(result);
+        result = new Pelvedor.AMAction(result);
         actions.Add(name, result);
 
         return result;
@@ -103,7 +103,7 @@ namespace A
       return null;
     }
 
-    internal AN this[string name]
+    internal Pelvedor.AMAction this[string name]
     {
       get
       {
@@ -128,7 +128,7 @@ namespace A
     /// <param name="icon">Icon associated</param>
     /// <param name="priority">Priority of the action</param>
     /// <returns>Constructed action</returns>
-    internal AN V(
+    internal Pelvedor.AMAction V(
         string title,
         System.Action action,
         Pelvedor.ActionIcon icon = Pelvedor.ActionIcon.None,
@@ -155,21 +155,21 @@ namespace A
     /// <param name="title">Title displayed in user options</param>
     /// <param name="priority">Priority of the action</param>
     /// <returns>Constructed action</returns>
-    internal AN V(
+    internal Pelvedor.AMAction V(
         string name,
         Pelvedor.ActionIcon icon,
         System.Action action,
         string title = null,
         Pelvedor.ActionPriority priority = Pelvedor.ActionPriority.Normal)
     {
-      AN result;
+      Pelvedor.AMAction result;
 
       // An existing action with the same name is replaced without notice.
-      actions[name] = result = new AN
+      actions[name] = result = new Pelvedor.AMAction
       {
         DisplayName = title ?? XRY.V[name],
         Name = name,
-        V = icon,
+        ActionIcon = icon,
         Action = action,
         Priority = priority
       };
@@ -189,7 +189,7 @@ namespace A
     private static void FindMetaItem()
     {
       JEA metaItem =
-          KMY.MitaDex.V.Items.FirstOrDefault(
+          Pelvedor.AppData.MitaDex.DreamApp.Items.FirstOrDefault(
             (JEA candidate) =>
                 candidate.Widget == ZQH.V(84741));
     }
