@@ -11,30 +11,30 @@ namespace A
 		CMSListContent X {
 			get;
 		}
-		event EventHandler<FUT> Q;
+		event EventHandler<Pelvedor.Services.CMSListContentItemChangedEventArgs> Q;
 		/// <summary>
-		/// Returns a List built from the given VQT and CMSListContent.
+		/// Returns a List built from the given AMForeignKey and CMSListContent.
 		/// </summary>
-		List<CMSListContent> G(VQT H, CMSListContent T);
-		TUH U(Guid H);
+		List<CMSListContent> G(AMForeignKey H, CMSListContent T);
+		CMSList U(Guid H);
 		/// <summary>
-		/// Restricted to AMObject sources, like the other QUH&lt;H&gt; members here.
+		/// Restricted to AMObject sources, like the other CMSList&lt;H&gt; members here.
 		/// </summary>
-		List<UQT> Y<H>(QUH<H> source) where H : AMObject;
-		YQT C<H>(QUH<H> source) where H : AMObject;
+		List<AMDataField> Y<H>(CMSList<H> source) where H : AMObject;
+		AMDataTable C<H>(CMSList<H> source) where H : AMObject;
 		object J(string H, CMSListContent T);
 		bool V(object H);
 		/// <summary>
 		/// Read-only views, so callers cannot add or remove items.
 		/// </summary>
-		ReadOnlyCollection<VQT> R(TUH H);
-		ReadOnlyCollection<VQT> R<H>(QUH<H> source) where H : AMObject;
+		ReadOnlyCollection<AMForeignKey> R(CMSList H);
+		ReadOnlyCollection<AMForeignKey> R<H>(CMSList<H> source) where H : AMObject;
 		/// <summary>
-		/// Has the same TUH and QUH&lt;H&gt; overloads as R.
+		/// Has the same CMSList and CMSList&lt;H&gt; overloads as R.
 		/// </summary>
-		ReadOnlyCollection<VQT> N(TUH H);
-		ReadOnlyCollection<VQT> N<H>(QUH<H> source) where H : AMObject;
-		void Z(TUH H);
+		ReadOnlyCollection<AMForeignKey> N(CMSList H);
+		ReadOnlyCollection<AMForeignKey> N<H>(CMSList<H> source) where H : AMObject;
+		void Z(CMSList H);
 		void I(CMSListContent H);
 	}
 }

@@ -10,19 +10,19 @@ namespace A
     {
         Pelvedor.CMSListContent CurrentContent { get; }
         
-        event System.EventHandler<CNA> ContentChanged;
+        event System.EventHandler<Pelvedor.Services.CMSListContentItemChangedEventArgs> ContentChanged;
         
-        System.Collections.Generic.List<Pelvedor.CMSListContent> GetChildContents(GJQ field, Pelvedor.CMSListContent content);
+        System.Collections.Generic.List<Pelvedor.CMSListContent> GetChildContents(AMForeignKey field, Pelvedor.CMSListContent content);
 
-        AQA FindById(System.Guid id);
+        Pelvedor.CMSList FindById(System.Guid id);
 
         /// <summary>
         /// Every generic member here constrains T to AMObject, so queries over any other type are
         /// rejected at compile time.
         /// </summary>
-        System.Collections.Generic.List<UJQ> GetItems<T>(KMA<T> query) where T : Pelvedor.DataModel.AMObject;
+        System.Collections.Generic.List<AMDataField> GetItems<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
 
-        HJQ GetSummary<T>(KMA<T> query) where T : Pelvedor.DataModel.AMObject;
+        AMDataTable GetSummary<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
         
         object GetValue(string key, Pelvedor.CMSListContent content);
         
@@ -35,15 +35,15 @@ namespace A
         /// Field lookups return ReadOnlyCollection, so callers cannot add or remove fields through
         /// the returned list.
         /// </summary>
-        System.Collections.ObjectModel.ReadOnlyCollection<GJQ> GetFields(AQA item);
+        System.Collections.ObjectModel.ReadOnlyCollection<AMForeignKey> GetFields(Pelvedor.CMSList item);
         
-        System.Collections.ObjectModel.ReadOnlyCollection<GJQ> GetFields<T>(KMA<T> query) where T : Pelvedor.DataModel.AMObject;
+        System.Collections.ObjectModel.ReadOnlyCollection<AMForeignKey> GetFields<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
         
-        System.Collections.ObjectModel.ReadOnlyCollection<GJQ> GetVisibleFields(AQA item);
+        System.Collections.ObjectModel.ReadOnlyCollection<AMForeignKey> GetVisibleFields(Pelvedor.CMSList item);
         
-        System.Collections.ObjectModel.ReadOnlyCollection<GJQ> GetVisibleFields<T>(KMA<T> query) where T : Pelvedor.DataModel.AMObject;
+        System.Collections.ObjectModel.ReadOnlyCollection<AMForeignKey> GetVisibleFields<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
         
-        void Load(AQA item);
+        void Load(Pelvedor.CMSList item);
         
         void Refresh(Pelvedor.CMSListContent content);
     }

@@ -17,16 +17,16 @@ namespace A
     [MQF("Menu", 6, "Iconen 4 breed")]
     [MQF("Menu", 7, "Iconen 3 breed")]
     [MQF("Menu", 9, "Iconen 2 breed")]
-    sealed class IMF : SN<LinearLayout>
+    sealed class IMF : FragmentWithNavigationMenu<LinearLayout>
     {
         /// <summary>
         /// Each page holds two rows, so 3 columns means 6 icons on a page.
         /// </summary>
         const int RowCount = 2;
 
-        public HT<JAF> eme;
+        public Pelvedor.Controls.FragmentAdapter<JAF> eme;
         public Android.Support.V4.View.ViewPager emf;
-        public FJ emg;
+        public Pelvedor.Controls.IPageIndicator emg;
 
         int currentPage;
         int columns;
@@ -34,21 +34,21 @@ namespace A
         public IMF(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public IMF() : base(Resource.Layout.pelvedor_tabhost, Resource.Id.pelvedor_master_activity)
         {
-            // Three columns is the default until JF reads the layout setting.
+            // Three columns is the default until OnReload reads the layout setting.
             columns = 3;
         }
 
-        protected override void GL()
+        protected override void OnCreateViewBase()
         {
-            base.GL();
+            base.OnCreateViewBase();
 
-            emf = RS<Android.Support.V4.View.ViewPager>(Resource.Id.viewpager_foreground);
-            emg = RS<CirclePageIndicator>(Resource.Id.indicator);
+            emf = GetElement<Android.Support.V4.View.ViewPager>(Resource.Id.viewpager_foreground);
+            emg = GetElement<CirclePageIndicator>(Resource.Id.indicator);
         }
 
-        protected override void JF()
+        protected override void OnReload()
         {
-            base.JF();
+            base.OnReload();
 
             currentPage = 0;
 
@@ -67,12 +67,12 @@ namespace A
             else
                 columns = 3;
 
-            emf.Adapter = new HT<JAF>(ChildFragmentManager, children, CreatePage, GetPageCount);
+            emf.Adapter = new Pelvedor.Controls.FragmentAdapter<JAF>(ChildFragmentManager, children, CreatePage, GetPageCount);
 
             emg.SetViewPager(emf);
 
             // The page that is shown is recorded so OnResume can go back to it.
-            emg.SetOnPageChangeListener(new XT(RS, SetCurrentPage));
+            emg.SetOnPageChangeListener(new Pelvedor.Controls.FragmentPageChangeListener(Activity, SetCurrentPage));
         }
 
         public override void OnResume()
@@ -96,7 +96,7 @@ namespace A
             // and holds up to 8 items.
             var widgets = items.Skip(columns * page * RowCount).Take(columns * RowCount).ToList();
 
-            return new DQ(widgets, columns, RowCount, ApplicationItem.R);
+            return new Pelvedor.Controls.MenuPager.MenuFragment(widgets, columns, RowCount, ApplicationItem.Style);
         }
         int GetPageCount(IList<JAF> items)
         {
@@ -110,7 +110,7 @@ namespace A
 
         public static void PreInitializeWidget(JAF item)
         {
-            BTL.kcg(item);
+            WidgetSettings.PreInitialize(item);
         }
     }
 }

@@ -14,11 +14,11 @@ namespace A
     {
         #region Private Static Fields
 
-        private static OTF connectivityChanged;
+        private static NetworkChangedEventHandler connectivityChanged;
 
         private static bool isOnline;
 
-        private static XTF type;
+        private static NetworkType type;
         #endregion
 
         static YTF ()
@@ -40,7 +40,7 @@ namespace A
             }
         }
 
-        internal static XTF Type
+        internal static NetworkType Type
         {
             get
             {
@@ -76,29 +76,29 @@ namespace A
 
 		#region Static Events
 
-		internal static event OTF ConnectivityChanged
+		internal static event NetworkChangedEventHandler ConnectivityChanged
         {
             add
             {
-                OTF oTF = connectivityChanged;
-                OTF oTF2;
+                NetworkChangedEventHandler oTF = connectivityChanged;
+                NetworkChangedEventHandler oTF2;
                 do
                 {
                     oTF2 = oTF;
-                    OTF value2 = (OTF)Delegate.Combine(oTF2, value);
-                    oTF = System.Threading.Interlocked.CompareExchange<OTF>(ref connectivityChanged, value2, oTF2);
+                    NetworkChangedEventHandler value2 = (NetworkChangedEventHandler)Delegate.Combine(oTF2, value);
+                    oTF = System.Threading.Interlocked.CompareExchange<NetworkChangedEventHandler>(ref connectivityChanged, value2, oTF2);
                 }
                 while (oTF != oTF2);
             }
             remove
             {
-                OTF oTF = connectivityChanged;
-                OTF oTF2;
+                NetworkChangedEventHandler oTF = connectivityChanged;
+                NetworkChangedEventHandler oTF2;
                 do
                 {
                     oTF2 = oTF;
-                    OTF value2 = (OTF)Delegate.Remove(oTF2, value);
-                    oTF = System.Threading.Interlocked.CompareExchange<OTF>(ref connectivityChanged, value2, oTF2);
+                    NetworkChangedEventHandler value2 = (NetworkChangedEventHandler)Delegate.Remove(oTF2, value);
+                    oTF = System.Threading.Interlocked.CompareExchange<NetworkChangedEventHandler>(ref connectivityChanged, value2, oTF2);
                 }
                 while (oTF != oTF2);
             }
@@ -113,12 +113,12 @@ namespace A
 			try
 			{
 				NetworkInfo networkInfo = YTF.ActiveNetwork;
-                // The D extension on NetworkInfo decides the offline case, which covers having no
+                // IsDisposed on NetworkInfo decides the offline case, which covers having no
                 // active network at all.
-                if (networkInfo.D ())
+                if (networkInfo.IsDisposed ())
                 {
                     YTF.IsOnline = false;
-					YTF.Type = XTF.Z;
+					YTF.Type = NetworkType.Unknown;
 				}
 				else
 				{
@@ -132,22 +132,22 @@ namespace A
 					case ConnectivityType.MobileSupl:
 					case ConnectivityType.MobileDun:
 					case ConnectivityType.MobileHipri:
-						YTF.Type = XTF.C;
+						YTF.Type = NetworkType.MobileCarrier;
 						break;
 					case ConnectivityType.Wifi:
 					case ConnectivityType.Wimax:
 					case ConnectivityType.Ethernet:
-						YTF.Type = XTF.D;
+						YTF.Type = NetworkType.WiFi;
 						break;
 					default:
-						YTF.Type = XTF.Z;
+						YTF.Type = NetworkType.Unknown;
 						break;
 					}
 				}
 				// Listeners are told on every refresh, even when nothing changed.
 				if (YTF.connectivityChanged != null)
 				{
-					YTF.connectivityChanged (new ITF (YTF.IsOnline, YTF.Type));
+					YTF.connectivityChanged (new NetworkChangedEventArgs (YTF.IsOnline, YTF.Type));
 				}
 			}
 			catch (Exception ex)
