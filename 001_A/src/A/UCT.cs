@@ -41,17 +41,17 @@ namespace A
         /// </summary>
         private static string GetFilePath(ApplicationInfo application, string fileName)
         {
-            var folder = application != null ? application.CacheFolder : VET.CacheFolder;
+            var folder = application != null ? application.CacheFolder : SystemInfo.CacheFolder;
             if (folder == null)
                 return null;
 
             if (IsSimulatorFile(fileName))
             {
-                if (string.IsNullOrEmpty(WP.IU.SimulatorConfiguration[BWU.J(244647)]))
+                if (string.IsNullOrEmpty(RuntimeBase.Base.SimulatorConfiguration[BWU.J(244647)]))
                     PET.O(BWU.J(244678));
                 else
                 {
-                    folder = Path.Combine(WP.IU.SimulatorConfiguration[BWU.J(244647)], VET.NJ(BWU.J(225564)) ?? BWU.J(155450));
+                    folder = Path.Combine(RuntimeBase.Base.SimulatorConfiguration[BWU.J(244647)], SystemInfo.LoadSetting(BWU.J(225564)) ?? BWU.J(155450));
                     if (application != null && application != ApplicationInfo.Empty)
                         folder = Path.Combine(folder, application.Id.ToString());
                 }
@@ -106,6 +106,30 @@ namespace A
         internal static void amu(ApplicationInfo application, string fileName)
         {
             Q(application, fileName, (string[])null);
+        }
+
+        /// <summary>
+        /// A cache folder loses all its files (subfolders included) except those named in except; a
+        /// cache file is deleted as X does.
+        /// </summary>
+        internal static void Q(ApplicationInfo application, string fileName, string[] except)
+        {
+            lock (SyncRoot)
+            {
+                string folderPath = GetFilePath(application, fileName);
+                if (folderPath == null || !Directory.Exists(folderPath))
+                {
+                    X(application, fileName);
+                    return;
+                }
+                foreach (var file in Directory.GetFiles(folderPath, "*", SearchOption.AllDirectories))
+                {
+                    if (except == null || !except.Contains(Path.GetFileName(file), StringComparer.OrdinalIgnoreCase))
+                    {
+                        amv(file);
+                    }
+                }
+            }
         }
 
         /// <summary>
@@ -279,7 +303,7 @@ namespace A
         /// </param>
         internal static void R(ApplicationInfo application, string fileName, Action<string> read, Action<string> create = null)
         {
-            using (new MET(BWU.J(245020) + fileName, false))
+            using (new PerformanceTimer(BWU.J(245020) + fileName, false))
                 lock (SyncRoot)
                 {
                     var path = GetFilePath(application, fileName);
@@ -323,7 +347,7 @@ namespace A
         /// Compresses source and saves the result through the atomic write without keeping backups.
         /// A null compressor makes this a no-op.
         /// </summary>
-        internal static void Q(ApplicationInfo application, string fileName, G compressor, MemoryStream source)
+        internal static void Q(ApplicationInfo application, string fileName, CoffeeEncryption compressor, MemoryStream source)
         {
             if (compressor == null) return;
 
@@ -331,7 +355,7 @@ namespace A
             {
                 using (var buffer = new MemoryStream())
                 {
-                    compressor.C(source, buffer);
+                    compressor.EncryptStream(source, buffer);
                     buffer.Position = 0;
                     Q(application, fileName, buffer.ToArray(), false);
                 }
@@ -340,11 +364,11 @@ namespace A
 
         internal static void Q(ApplicationInfo application, string fileName, Action<string> write, bool keepBackups = false)
         {
-            using (new MET(BWU.J(245035) + fileName, false))
+            using (new PerformanceTimer(BWU.J(245035) + fileName, false))
                 lock (SyncRoot)
                 {
                     const int MaxSuffix = 100;
-                    var folder = VET.CacheFolder;
+                    var folder = SystemInfo.CacheFolder;
                     if (application != null)
                     {
                         if (!Directory.Exists(application.CacheFolder))
@@ -487,7 +511,7 @@ namespace A
         /// the raw bytes are copied instead. Either way target is rewound to 0 so the caller can
         /// read it from the start.
         /// </summary>
-        internal static void X(ApplicationInfo application, string fileName, G compressor, MemoryStream target)
+        internal static void X(ApplicationInfo application, string fileName, CoffeeEncryption compressor, MemoryStream target)
         {
             lock (SyncRoot)
                 Q(application, fileName, path =>
@@ -498,7 +522,7 @@ namespace A
                         {
                             try
                             {
-                                compressor.U(source, target);
+                                compressor.DecryptStream(source, target);
                             }
                             catch (SecurityException)
                             {
@@ -531,7 +555,7 @@ namespace A
         /// <returns>The paths of the files found</returns>
         internal static List<string> Q(ApplicationInfo application, string searchPattern, int maxAgeHours = 8, bool keepFiles = false, int reserved = 3)
         {
-            var folder = application != null ? application.CacheFolder : VET.CacheFolder;
+            var folder = application != null ? application.CacheFolder : SystemInfo.CacheFolder;
 
             var files = new List<string>();
             if (string.IsNullOrEmpty(searchPattern))
@@ -596,7 +620,7 @@ namespace A
             {
                 // Only runs when the cache folder path contains the given marker, and otherwise
                 // leaves the folders as they are.
-                if (!VET.CacheFolder.Contains(BWU.J(245128)))
+                if (!SystemInfo.CacheFolder.Contains(BWU.J(245128)))
                     return;
 
                 try
@@ -604,7 +628,7 @@ namespace A
                     var originals = new List<string>();
                     var renamed = new List<string>();
 
-                    new DirectoryInfo(VET.CacheFolder).GetDirectories().Where(IsApplicationFolder).Where(HasLowerCaseName).
+                    new DirectoryInfo(SystemInfo.CacheFolder).GetDirectories().Where(IsApplicationFolder).Where(HasLowerCaseName).
                                              All(i =>
                                                 {
                                                     var upper = new DirectoryInfo(Path.Combine(i.Parent.FullName, BWU.J(134239) + i.Name.ToUpperInvariant()));
@@ -764,7 +788,7 @@ namespace A
             {
                 // Any failure, such as a missing asset, is logged and yields an empty string, so
                 // callers cannot tell a missing file from an empty one.
-                using (var reader = new StreamReader(AD.AssetManager.Open(fileName)))
+                using (var reader = new StreamReader(Application.AssetManager.Open(fileName)))
                     return reader.ReadToEnd();
             }
             catch (Exception e)
@@ -811,11 +835,11 @@ namespace A
         {
             // Drops the first character of the name, which is the one-character prefix added when
             // the copy was made.
-            string target = Path.Combine(VET.CacheFolder, name.Remove(0, 1));
+            string target = Path.Combine(SystemInfo.CacheFolder, name.Remove(0, 1));
             if (Directory.Exists(target))
                 Directory.Delete(target);
 
-            Directory.Move(Path.Combine(VET.CacheFolder, name), target);
+            Directory.Move(Path.Combine(SystemInfo.CacheFolder, name), target);
         }
 
         #endregion

@@ -5,7 +5,7 @@ using A;
 namespace A
 {
     [System.Diagnostics.DebuggerDisplay("{Name}")]
-    sealed class WID : JCD
+    sealed class WID : Pelvedor.DataModel.AMDataField
     {
         /// <summary>
         /// A range includes both its From and To bounds.
@@ -46,19 +46,19 @@ namespace A
             set { isMultilingual = value; }
         }
 
-        private Dictionary<string, List<IYX>> extraProperties;
+        private Dictionary<string, List<Pelvedor.PropertyBag>> extraProperties;
 
         /// <summary>
         /// Gets the extra properties.
         /// </summary>
         /// <value>The extra properties.</value>
-        internal Dictionary<string, List<IYX>> ExtraProperties { get { return extraProperties; } private set { extraProperties = value; } }
+        internal Dictionary<string, List<Pelvedor.PropertyBag>> ExtraProperties { get { return extraProperties; } private set { extraProperties = value; } }
 
         public WID()
             : base
                 ()
         {
-            ExtraProperties = new Dictionary<string, List<IYX>>();
+            ExtraProperties = new Dictionary<string, List<Pelvedor.PropertyBag>>();
         }
 
 
@@ -68,34 +68,34 @@ namespace A
         /// <value>
         /// <c>true</c> if this instance is computed; otherwise, <c>false</c>.
         /// </value>
-        public override bool EI
+        public override bool UseDisplayFunctionInTextTemplate
         {
-            // Only fields of data type ND count as computed.
-            get { return DataTypeId == VN.RI.ND; }
+            // Only fields of the Range data type count as computed.
+            get { return DataTypeId == Pelvedor.Environment.DataTypes.Range; }
         }
 
         /// <summary>
         /// Gets the computer.
         /// </summary>
         /// <value>The computer.</value>
-        public override VCD QI
+        public override Pelvedor.DataModel.FieldDisplayFuncDelegate DisplayFunction
         {
             get
             {
-                if (DataTypeId == VN.RI.ND)
+                if (DataTypeId == Pelvedor.Environment.DataTypes.Range)
                 {
-                    List<IYX> ranges;
+                    List<Pelvedor.PropertyBag> ranges;
                     // If the ranges property is missing, the base computer is used.
                     if (ExtraProperties.TryGetValue(HNB.D(201584), out ranges))
                     {
                         return CreateRangeComputer(ranges);
                     }
 
-                    return base.QI;
+                    return base.DisplayFunction;
                 }
                 else
                 {
-                    return base.QI;
+                    return base.DisplayFunction;
                 }
             }
         }
@@ -104,11 +104,11 @@ namespace A
         /// Gets a value indicating whether this instance has value ranges.
         /// </summary>
         /// <value><c>true</c> if it has value ranges; otherwise, <c>false</c>.</value>
-        public bool PI
+        public bool ContainsRange
         {
             get
             {
-                return DataTypeId == VN.RI.ND
+                return DataTypeId == Pelvedor.Environment.DataTypes.Range
                                         ? ExtraProperties.ContainsKey(HNB.D(201584))
                                         : false;
             }
@@ -141,11 +141,11 @@ namespace A
         /// </summary>
         /// <returns>The value.</returns>
         /// <param name="rows">The range definitions.</param>
-        private VCD CreateRangeComputer(IReadOnlyList<IYX> rows)
+        private Pelvedor.DataModel.FieldDisplayFuncDelegate CreateRangeComputer(IReadOnlyList<Pelvedor.PropertyBag> rows)
         {
             // Ranges are sorted by upper bound so the lookup below can stop at the first range
             // whose To is not below the number.
-            var ranges = rows.Select((IYX v) => new RangeEntry()
+            var ranges = rows.Select((Pelvedor.PropertyBag v) => new RangeEntry()
             {
                 From = ToNumber(v[HNB.D(571228)]),
                 To = ToNumber(v[HNB.D(571237)]),
@@ -172,7 +172,7 @@ namespace A
                     return ED.aen(v);
             };
 
-            return new VCD(compute);
+            return new Pelvedor.DataModel.FieldDisplayFuncDelegate(compute);
         }
     }
 }
