@@ -15,7 +15,7 @@ namespace A
     {
         internal delegate GJ DLJ(MemoryStream stream);
 
-        private CTJ<O, GJ> cache;
+        private Pelvedor.LRUCache<O, GJ> cache;
 
         internal delegate bool ALJ(
           MemoryStream oldData,
@@ -27,7 +27,7 @@ namespace A
         /// </summary>
         public MLJ(int Capacity, string CacheName, GJ DefaultData, MLJ<O, GJ>.DLJ ProcessData, TimeSpan CacheTimeOut, int concurrency = 8, MLJ<O, GJ>.ALJ CompareData = null)
         {
-            this.cache = new CTJ<O, GJ>(Capacity);
+            this.cache = new Pelvedor.LRUCache<O, GJ>(Capacity);
             this.ProcessData = ProcessData;
             this.CompareData = CompareData;
             this.Capacity = Capacity;
@@ -58,7 +58,7 @@ namespace A
         /// Returns DefaultData on a miss or on any failure; a miss is also reported to
         /// errorCallback if one is given.
         /// </summary>
-        public GJ Q(O tempData, CLJ errorCallback = null)
+        public GJ Q(O tempData, Pelvedor.GetDataErrorHandler errorCallback = null)
         {
             GJ result = this.DefaultData;
             lock (this.cache)
@@ -91,7 +91,7 @@ namespace A
         /// Gives the creation time of the cached file, or DateTime.MinValue when the argument is
         /// null, the file is absent or reading its time throws.
         /// </summary>
-        public DateTime Q(SSJ requestparam)
+        public DateTime Q(Pelvedor.IDataRequest requestparam)
         {
             if (requestparam != null)
             {
@@ -110,14 +110,14 @@ namespace A
             return DateTime.MinValue;
         }
 
-        public GJ Q(O tempData, Pelvedor.NetworkRequest requestparam, QYJ<O> finishHandler, bool forceNewData = false, ULJ errorCallBack = null)
+        public GJ Q(O tempData, Pelvedor.NetworkRequest requestparam, Pelvedor.IUrlDataUpdated<O> finishHandler, bool forceNewData = false, Pelvedor.RequestDataErrorHandler errorCallBack = null)
         {
-            return this.Q(tempData, (SSJ) requestparam, finishHandler, forceNewData, errorCallBack);
+            return this.Q(tempData, (Pelvedor.IDataRequest) requestparam, finishHandler, forceNewData, errorCallBack);
         }
 
-        public GJ Q(O tempData, TLJ<GJ> requestparam, QYJ<O> finishHandler, bool forceNewData = false, ULJ errorCallBack = null)
+        public GJ Q(O tempData, Pelvedor.ExternalRequest<GJ> requestparam, Pelvedor.IUrlDataUpdated<O> finishHandler, bool forceNewData = false, Pelvedor.RequestDataErrorHandler errorCallBack = null)
         {
-            return this.Q(tempData, (SSJ) requestparam, finishHandler, forceNewData, errorCallBack);
+            return this.Q(tempData, (Pelvedor.IDataRequest) requestparam, finishHandler, forceNewData, errorCallBack);
         }
 
         /// <summary>
@@ -126,10 +126,10 @@ namespace A
         /// </summary>
         public GJ Q(
           O tempData,
-          SSJ requestparam,
-          QYJ<O> finishHandler,
+          Pelvedor.IDataRequest requestparam,
+          Pelvedor.IUrlDataUpdated<O> finishHandler,
           bool forceNewData = false,
-          ULJ errorCallBack = null)
+          Pelvedor.RequestDataErrorHandler errorCallBack = null)
         {
             // requestparam is dereferenced here without a null test, so a null argument throws
             // rather than returning DefaultData.
@@ -190,7 +190,7 @@ namespace A
             try
             {
                 // Offline, the stale or default value is returned and no fetch starts.
-                if (!VSJ.IsOnline)
+                if (!Pelvedor.NetworkManager.IsOnline)
                 {
                     if (errorCallBack != null)
                         errorCallBack(new WebException(BWU.J(218908)), requestparam);
@@ -205,9 +205,9 @@ namespace A
             }
             // TLJ requests fetch through their own handler and may save through SaveHandler; Pelvedor.NetworkRequest
             // requests are fetched here as raw bytes.
-            if (requestparam is TLJ<GJ>)
+            if (requestparam is Pelvedor.ExternalRequest<GJ>)
             {
-                TLJ<GJ> tljPerformRequest = requestparam as TLJ<GJ>;
+                Pelvedor.ExternalRequest<GJ> tljPerformRequest = requestparam as Pelvedor.ExternalRequest<GJ>;
                 this.taskFactory.StartNew(() =>
                 {
                     try
@@ -230,7 +230,7 @@ namespace A
                                 return;
                             this.Q(tempData, NewData);
                             if (finishHandler != null)
-                                finishHandler.GKT(tempData);
+                                finishHandler.UrlDataUpdated(tempData);
                             lock (this.fileLock)
                             {
                                 try
@@ -323,7 +323,7 @@ namespace A
                                             File.WriteAllBytes(requestparam.OutputPath, newBytes);
                                         }
                                         if (finishHandler != null)
-                                            finishHandler.GKT(tempData);
+                                            finishHandler.UrlDataUpdated(tempData);
                                     }
                                 }
                             }
