@@ -348,14 +348,14 @@ namespace A
         }
 
         /// <summary>
-        /// Passes a quarter of the current entry count to Z on the store; with 100 entries that is
+        /// Passes a quarter of the current entry count to ReclaimLRU on the store; with 100 entries that is
         /// 25.
         /// </summary>
         public void Q()
         {
             lock (this.cache)
             {
-                this.cache.Z(this.cache.Count / 4);
+                this.cache.ReclaimLRU(this.cache.Count / 4);
             }
         }
     }

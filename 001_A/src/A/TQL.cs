@@ -15,8 +15,6 @@ using Android.Support.V4.View;
 using Android.Support.V4.Widget;
 using Collections = System.Collections;
 using Pelvedor;
-using Pelvedor.Shared;
-using Pelvedor.Shared.Logging;
 using Java.Interop;
 using Android.Graphics.Drawables;
 using Android.Graphics;
@@ -85,8 +83,8 @@ namespace A
 		protected override void ActivityDidWire()
 		{
 			base.ActivityDidWire();
-			this.mPager = base.YIN<ViewPager>(2131493161);
-			this.mIndicator.SetBackgroundColor(Android.Graphics.Color.Black.Q(0.7f));
+			this.mPager = base.FindViewById<ViewPager>(2131493161);
+			this.mIndicator.SetBackgroundColor(ColorUtil.FromAlpha(Android.Graphics.Color.Black, 0.7f));
 			// The order rule is registered before the first data binding; the pager then starts on
 			// the first page.
 			this.ApplyOrdering();
@@ -98,7 +96,7 @@ namespace A
 			base.OnWidgetStart();
 			try
 			{
-				this.TNN<LJL>(null, false);
+				this.AutoAssignDataSource<LJL>(null, false);
 			}
 			catch (Exception ex)
 			{
@@ -132,11 +130,11 @@ namespace A
 		
 		public override void OnDestroyView()
 		{
-			// The cached view is dropped, and the pager is destroyed, before the base class tears
+			// The data source is dropped, and the pager is destroyed, before the base class tears
 			// the view down.
-			if (this.qv != null)
+			if (this.bjl != null)
 			{
-				this.qv = null;
+				this.bjl = null;
 			}
 			this.mPager.Destroy();
 			base.OnDestroyView();
@@ -144,7 +142,7 @@ namespace A
 		
 		private void ApplyOrdering()
 		{
-			XO<Pelvedor.CMSListContent> resultsFragment = this.YIN(new Func<Pelvedor.CMSListContent, object>(delegate(Pelvedor.CMSListContent content)
+			DataWidgetBase<Pelvedor.CMSListContent> resultsFragment = this.AddSortExpression(new Func<Pelvedor.CMSListContent, object>(delegate(Pelvedor.CMSListContent content)
 			{
 				return content.Order;
 			}));
@@ -155,9 +153,9 @@ namespace A
 			this.RefreshPager();
 		}
 		
-		protected override void SQN(ICollection<Pelvedor.CMSListContent> Q)
+		protected override void SetDataSource(ICollection<Pelvedor.CMSListContent> Q)
 		{
-			base.SQN(Q);
+			base.SetDataSource(Q);
 			// A copy of the list is taken, so later changes to the passed collection do not alter
 			// the pages already bound.
 			this.items = Q.ToList<Pelvedor.CMSListContent>();
@@ -165,17 +163,17 @@ namespace A
 		
 		protected void SubscribeDataChanged()
 		{
-			lock (this.GB)
+			lock (this.cleanupLock)
 			{
-				this.ZD += new EventHandler<EventArgs>(this.OnDataChanged);
+				this.OnDataTaskCompleted += new EventHandler<EventArgs>(this.OnDataChanged);
 			}
 		}
 		
 		protected void UnsubscribeDataChanged()
 		{
-			lock (this.GB)
+			lock (this.cleanupLock)
 			{
-				this.ZD -= new EventHandler<EventArgs>(this.OnDataChanged);
+				this.OnDataTaskCompleted -= new EventHandler<EventArgs>(this.OnDataChanged);
 			}
 		}
 		
@@ -194,17 +192,17 @@ namespace A
 		{
 			// Binding stops if the fragment or either view is no longer usable, because it can run
 			// after teardown.
-			if (this.T() || (this.mPager.aje() || this.mIndicator.aje()))
+			if (this.IsDisposed() || (this.mPager.IsDestroyed() || this.mIndicator.IsDestroyed()))
 			{
 				return;
 			}
-			this.mPager.Adapter = new YLK<Pelvedor.CMSListContent>(this.ChildFragmentManager, this.items, new YLK<Pelvedor.CMSListContent>.JLK(this.CreatePage), null);
+			this.mPager.Adapter = new Pelvedor.Controls.FragmentAdapter<Pelvedor.CMSListContent>(this.ChildFragmentManager, this.items, this.CreatePage, null);
 			// With no items the indicator is hidden and no page listener is attached; the stored
 			// current page is reapplied so a rebind keeps the user's position.
 			if (this.items.Count > 0)
 			{
 				this.mIndicator.SetViewPager(this.mPager);
-				this.mIndicator.SetOnPageChangeListener(new DLK(base.YIN, new DLK.SLK(this.OnPageSelected)));
+				this.mIndicator.SetOnPageChangeListener(new Pelvedor.Controls.FragmentPageChangeListener(base.Context, this.OnPageSelected));
 				this.OnPageSelected(this.currentPage);
 				this.mIndicator.SetCurrentItem(this.currentPage);
 				return;

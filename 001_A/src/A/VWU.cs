@@ -13,7 +13,7 @@ namespace A
     /// Fragment hosting the ZXing camera surface, optionally with a sweeping laser strip and a
     /// message line at the bottom.
     /// </summary>
-    internal sealed class VWU : TD
+    internal sealed class VWU : BaseFragment
     {
         private ZXingSurfaceView scannerView;
         private FrameLayout rootLayout;
@@ -117,15 +117,15 @@ namespace A
                     messageView.TextSize = 18;
                     messageView.SetPadding(10, 10, 10, 10);
                     // The translucent gray backing appears only when there is text.
-                    messageView.SetBackgroundColor(!string.IsNullOrEmpty(Text) ? VRU.I(Android.Graphics.Color.Gray, 0.4f) : Android.Graphics.Color.Transparent);
+                    messageView.SetBackgroundColor(!string.IsNullOrEmpty(Text) ? ColorUtil.FromAlpha(Android.Graphics.Color.Gray, 0.4f) : Android.Graphics.Color.Transparent);
                     messageView.SetTextColor(Android.Graphics.Color.White);
 
                     // The strip slides from the parent's top to its bottom in 1800 ms, then back.
                     // A count of -1 repeats forever, so one round trip takes 3600 ms.
-                    laserAnimation = new TranslateAnimation(Dimension.Absolute, 0, Dimension.Absolute, 0, Dimension.RelativeToParent, 0, Dimension.RelativeToParent, 1);
+                    laserAnimation = new TranslateAnimation(Android.Views.Animations.Dimension.Absolute, 0, Android.Views.Animations.Dimension.Absolute, 0, Android.Views.Animations.Dimension.RelativeToParent, 0, Android.Views.Animations.Dimension.RelativeToParent, 1);
                     laserAnimation.Duration = 1800;
                     laserAnimation.RepeatCount = -1;
-                    laserAnimation.RepeatMode = RepeatMode.Reverse;
+                    laserAnimation.RepeatMode = Android.Views.Animations.RepeatMode.Reverse;
                     laserAnimation.Interpolator = new AccelerateDecelerateInterpolator();
                 }
             }
@@ -138,16 +138,16 @@ namespace A
         }
 
         /// <summary>
-        /// Children are attached here and removed in UBI, so each NBI adds them again.
+        /// Children are attached here and removed in OnHide, so each OnShow adds them again.
         /// RemoveFromParent first detaches a view from any earlier parent.
         /// </summary>
-        public override void NBI()
+        public override void OnShow()
         {
-            base.NBI();
+            base.OnShow();
 
             // The camera surface is added first, so the laser and message added after it draw
             // above it in the FrameLayout.
-            if (!scannerView.aay())
+            if (!scannerView.IsDestroyed())
             {
                 if (!object.ReferenceEquals(scannerView.Parent, rootLayout))
                 {
@@ -155,7 +155,7 @@ namespace A
                 }
             }
 
-            if (!laserImage.aay())
+            if (!laserImage.IsDestroyed())
             {
                 if (!object.ReferenceEquals(laserImage.Parent, rootLayout))
                 {
@@ -163,7 +163,7 @@ namespace A
                 }
             }
 
-            if (!messageView.aay())
+            if (!messageView.IsDestroyed())
             {
                 if (!object.ReferenceEquals(messageView.Parent, rootLayout))
                 {
@@ -173,21 +173,21 @@ namespace A
 
             if (AddLaserImage)
             {
-                WE.XU(StartLaser);
+                UIManager.Post(StartLaser);
             }
         }
 
-        public override void UBI()
+        public override void OnHide()
         {
-            if (!laserImage.aay())
+            if (!laserImage.IsDestroyed())
             {
                 laserImage.ClearAnimation();
             }
 
-            // All children are removed so the next NBI can attach them again.
+            // All children are removed so the next OnShow can attach them again.
             rootLayout.NotDestroyed((FrameLayout layout) => { layout.RemoveAllViews(); });
             
-            base.UBI();
+            base.OnHide();
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace A
             isPaused = true;
             scannerView.Pause();
 
-            if (!laserImage.aay())
+            if (!laserImage.IsDestroyed())
             {
                 try
                 {
@@ -232,7 +232,7 @@ namespace A
 
             if (AddLaserImage)
             {
-                WE.XU(() => laserImage.NotDestroyed(ResumeLaserAnimation));
+                UIManager.Post(() => laserImage.NotDestroyed(ResumeLaserAnimation));
             }
         }
 
@@ -243,10 +243,10 @@ namespace A
 
         public override void OnDestroyView()
         {
-            laserImage.X();            
-            scannerView.X();
-            messageView.X();
-            rootLayout.X();
+            laserImage.Destroy();            
+            scannerView.Destroy();
+            messageView.Destroy();
+            rootLayout.Destroy();
             base.OnDestroyView();
         }
 
