@@ -19,22 +19,22 @@ namespace A
     {
         CMSListContent Y { get; }
 
-        event EventHandler<BJC> G;
+        event EventHandler<Pelvedor.Services.CMSListContentItemChangedEventArgs> G;
         
         /// <summary>
         /// The key and the abstract parent are passed together, and the result is a list rather
         /// than a single item.
         /// </summary>
-        List<CMSListContent> I(ZLC key, CMSListContent abstractParent);
+        List<CMSListContent> I(AMForeignKey key, CMSListContent abstractParent);
         
-        LIT J(Guid objectID);
+        CMSList J(Guid objectID);
         
         /// <summary>
-        /// Only AMObject-derived types can be passed through GIT&lt;T&gt; here.
+        /// Only AMObject-derived types can be passed through CMSList&lt;T&gt; here.
         /// </summary>
-        List<WLC> N<T>(GIT<T> type) where T : AMObject;
+        List<AMDataField> N<T>(CMSList<T> type) where T : AMObject;
         
-        ULC X<T>(GIT<T> type) where T : AMObject;
+        AMDataTable X<T>(CMSList<T> type) where T : AMObject;
         
         object U(string childName, CMSListContent dataObject);
         
@@ -43,18 +43,18 @@ namespace A
         /// <summary>
         /// One overload takes a single item and one takes a type. H below splits the same way.
         /// </summary>
-        System.Collections.ObjectModel.ReadOnlyCollection<ZLC> Z(LIT cmsItem);
+        System.Collections.ObjectModel.ReadOnlyCollection<AMForeignKey> Z(CMSList cmsItem);
         
         /// <summary>
         /// The same type constraint as N and X applies.
         /// </summary>
-        System.Collections.ObjectModel.ReadOnlyCollection<ZLC> Z<T>(GIT<T> type) where T : AMObject;
+        System.Collections.ObjectModel.ReadOnlyCollection<AMForeignKey> Z<T>(CMSList<T> type) where T : AMObject;
         
-        System.Collections.ObjectModel.ReadOnlyCollection<ZLC> H(LIT cmsItem);
+        System.Collections.ObjectModel.ReadOnlyCollection<AMForeignKey> H(CMSList cmsItem);
         
-        System.Collections.ObjectModel.ReadOnlyCollection<ZLC> H<T>(GIT<T> type) where T : AMObject;
+        System.Collections.ObjectModel.ReadOnlyCollection<AMForeignKey> H<T>(CMSList<T> type) where T : AMObject;
         
-        void Q(LIT amObject);
+        void Q(CMSList amObject);
         
         void O(CMSListContent cmsItem);
     }

@@ -440,16 +440,16 @@ namespace A
         }
 
         public CSD(Func<T0, object> expression)
-            : this(TFD.V, expression)
+            : this(Pelvedor.Core.SortDirection.Ascending, expression)
         {
         }
 
-        public CSD(TFD direction, Func<T0, object> expression)
+        public CSD(Pelvedor.Core.SortDirection direction, Func<T0, object> expression)
             : this(direction, expression, null)
         {
         }
 
-        public CSD(TFD direction, Func<T0, object> expression, IComparer<object> comparer)
+        public CSD(Pelvedor.Core.SortDirection direction, Func<T0, object> expression, IComparer<object> comparer)
             : this()
         {
             // The expression is checked at construction, so every instance has a key selector. A
@@ -464,17 +464,17 @@ namespace A
 
         internal IComparer<object> Comparer { get; private set; }
 
-        internal TFD Direction { get; private set; }
+        internal Pelvedor.Core.SortDirection Direction { get; private set; }
 
         /// <summary>
-        /// Starts a new ordering. TFD.D sorts descending; any other value sorts ascending.
+        /// Starts a new ordering. Descending sorts descending; any other value sorts ascending.
         /// </summary>
         internal IOrderedEnumerable<T0> U(IEnumerable<T0> items)
         {
             THD.V("items", items);
             switch (Direction)
             {
-                case TFD.D:
+                case Pelvedor.Core.SortDirection.Descending:
                     return items.OrderByDescending(Expression, Comparer);
                 default:
                     return items.OrderBy(Expression, Comparer);
@@ -483,7 +483,7 @@ namespace A
 
         /// <summary>
         /// When authoritative, the rule is added as a secondary key after the existing ordering.
-        /// Otherwise, or for a direction other than V or D, the existing ordering is dropped and
+        /// Otherwise, or for a direction other than Ascending or Descending, the existing ordering is dropped and
         /// replaced by this key alone.
         /// </summary>
         internal IOrderedEnumerable<T0> U(IOrderedEnumerable<T0> items, bool authoritative = true)
@@ -493,9 +493,9 @@ namespace A
             {
                 switch (Direction)
                 {
-                    case TFD.V:
+                    case Pelvedor.Core.SortDirection.Ascending:
                         return items.ThenBy(Expression, Comparer);
-                    case TFD.D:
+                    case Pelvedor.Core.SortDirection.Descending:
                         return items.ThenByDescending(Expression, Comparer);
                 }
             }

@@ -120,7 +120,7 @@ namespace A
 		
 		private Fragment CreatePage(int position, IList<Pelvedor.CMSListContent> pages)
 		{
-			return new KZN(pages.J<Pelvedor.CMSListContent>(position), ApplicationItem.OT);
+			return new global::Pelvedor.Widgets.INFragment(pages.FromIndex(position), ApplicationItem.Style);
 		}
 		
 		private void OnPageSelected(int position)
