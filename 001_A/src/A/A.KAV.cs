@@ -17,7 +17,7 @@ namespace A
 		/// </summary>
 		const int DefaultMaxSize = 16 * 1024 * 1024;
 		const int LargeImageSize = 1024 * 1024;
-		private CZ<string, Drawable> cache;
+		private LIU<string, Drawable> cache;
 		private int maxSize;
 		private int size;
 		private bool forceRemoval;
@@ -37,7 +37,7 @@ namespace A
 
 			// The inner cache is given int.MaxValue as its limit, so the byte limit is enforced
 			// only by TrimToSize here.
-			this.cache = new CZ<string, Drawable>(Int32.MaxValue);
+			this.cache = new LIU<string, Drawable>(Int32.MaxValue);
 		}
 		internal int MaxSize
 		{
@@ -85,9 +85,9 @@ namespace A
 
 			lock (this.syncRoot)
 			{
-				var drawable = YL.I<string, Drawable>(this.cache, key);
+				var drawable = Pelvedor.DataExtensions.GetOrDefault(this.cache, key);
 
-				if (!Pelvedor.AndroidExtensions.G((Java.Lang.Object)drawable))
+				if (!Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
 				{
 					this.Bind(drawable, view);
 
@@ -106,12 +106,12 @@ namespace A
 				throw new NullReferenceException("key == null || value == null");
 			}
 
-			if (Pelvedor.AndroidExtensions.G((Java.Lang.Object)drawable))
+			if (Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
 			{
 				return false;
 			}
 
-			var byteCount = Pelvedor.AndroidExtensions.G(drawable);
+			var byteCount = Pelvedor.AndroidExtensions.Memory(drawable);
 
 			// A drawable larger than a quarter of the limit is not cached, e.g. anything over 4
 			// MiB with the 16 MiB default.
@@ -122,13 +122,13 @@ namespace A
 
 			if (byteCount > LargeImageSize)
 			{
-				WB.N("TAG_LRU", "Having a large image in the memory cache : {0} bytes", MC.G((long)byteCount));
+				Logger.CategoryDebug("TAG_LRU", "Having a large image in the memory cache : {0} bytes", Pelvedor.Util.BytesSize((long)byteCount));
 			}
 
 			Drawable previous;
 			lock (this.syncRoot)
 			{
-				previous = YL.I<string, Drawable>(this.cache, key);
+				previous = Pelvedor.DataExtensions.GetOrDefault(this.cache, key);
 			}
 			// The old entry is removed under its own key before the new one is added; if it is
 			// bound and cannot be removed, the key stays taken, so the new drawable is not added
@@ -162,16 +162,16 @@ namespace A
 			Drawable drawable = null,
 			Drawable keep = null)
 		{
-			YL.I<string>(key, nameof(key));
+			Pelvedor.Arg.Assert(key, nameof(key));
 			lock (this.syncRoot)
 			{
-				var target = drawable ?? YL.I<string, Drawable>(this.cache, key);
+				var target = drawable ?? Pelvedor.DataExtensions.GetOrDefault(this.cache, key);
 
 				// An entry is removed only if it is not the kept drawable and no view is bound to
 				// it, unless forceRemoval is set.
 				if ((target != keep && !this.IsBound(target)) || this.forceRemoval)
 				{
-					this.cache.W(key, false);
+					this.cache.D(key, false);
 
 					this.Release(target);
 
@@ -183,7 +183,7 @@ namespace A
 		}
 		private void Release(Drawable drawable)
 		{
-			if (Pelvedor.AndroidExtensions.G((Java.Lang.Object)drawable))
+			if (Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
 			{
 				return;
 			}
@@ -192,9 +192,9 @@ namespace A
 
 			// Size goes down by the same measure Put added; a different count here would throw the
 			// inconsistency exception in TrimToSize.
-			this.size -= Pelvedor.AndroidExtensions.G(drawable);
+			this.size -= Pelvedor.AndroidExtensions.Memory(drawable);
 
-			Pelvedor.AndroidExtensions.G(drawable, false);
+			Pelvedor.AndroidExtensions.Destroy(drawable, false);
 		}
 		public System.Collections.Generic.ICollection<string> Keys
 		{
@@ -217,7 +217,7 @@ namespace A
 
 			lock (this.syncRoot)
 			{
-				this.cache.W(false);
+				this.cache.D(false);
 			}
 
 			lock (this.bindings)
@@ -255,14 +255,14 @@ namespace A
 
 			while (remaining > 0 && this.size > targetSize)
 			{
-				var eldestKey = this.cache.Q;
+				var eldestKey = this.cache.Z;
 
 				bool removed = this.Remove(eldestKey, null, keep);
 				if (!removed)
 				{
 					// W is called when an entry cannot be removed, so the loop can get to other
 					// entries.
-					this.cache.W();
+					this.cache.D();
 				}
 				remaining--;
 			}
@@ -274,7 +274,7 @@ namespace A
 			{
 				var before = this.bindings.Count;
 
-				YL.I(this.bindings, pair =>
+				Pelvedor.CollectionExtensions.RemoveAll(this.bindings, pair =>
 				{
 					// A binding is dropped when none of its views are alive, except the binding
 					// for the given handle.
@@ -284,9 +284,9 @@ namespace A
 					});
 				});
 
-				var message = YL.I("Removed {0}, {1} left", before - this.bindings.Count, this.bindings.Count);
+				var message = Pelvedor.StringExtensions.F("Removed {0}, {1} left", before - this.bindings.Count, this.bindings.Count);
 
-				WB.C(message);
+				Logger.Debug(message);
 
 				return message;
 			}
@@ -294,12 +294,12 @@ namespace A
 
 		public override string ToString()
 		{
-			return YL.I("MaxSize = {0}B", this.maxSize);
+			return Pelvedor.StringExtensions.F("MaxSize = {0}B", this.maxSize);
 		}
 
 		internal bool ContainsKey(string key)
 		{
-			return !YL.G(key) && this.cache.ContainsKey(key);
+			return !string.IsNullOrEmpty(key) && this.cache.ContainsKey(key);
 		}
 
 		/// <summary>
@@ -348,7 +348,7 @@ namespace A
 			}
 
 			// A dead view's binding is removed instead of added.
-			if (Pelvedor.AndroidExtensions.G((Java.Lang.Object)view))
+			if (Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)view))
 			{
 				this.Unbind(drawable, view);
 				return;
@@ -378,7 +378,7 @@ namespace A
 		internal bool IsBound(
 			Drawable drawable)
 		{
-			return !Pelvedor.AndroidExtensions.G((Java.Lang.Object)drawable) && this.bindings.ContainsKey(drawable.Handle);
+			return !Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable) && this.bindings.ContainsKey(drawable.Handle);
 		}
 
 		/// <summary>
