@@ -278,13 +278,13 @@ namespace A
 
 		object N(string H, object U, DMU I);
 
-		object N(string H, object U, DMU I, H O);
+		object N(string H, object U, DMU I, CoffeeEncryption O);
 
 		Pelvedor.DataModel.ApplicationUser Y();
 
 		Pelvedor.DataModel.ApplicationUser Y(Guid H);
 
-		Dictionary<string, GBH> X();
+		Dictionary<string, Pelvedor.DataModel.AMUserSetting> X();
 
 		void W();
 
@@ -296,7 +296,7 @@ namespace A
 
 		void HH(string H, object U, DMU I);
 
-		void HH(string H, object U, DMU I, H O);
+		void HH(string H, object U, DMU I, CoffeeEncryption O);
 
 		void UH(Pelvedor.DataModel.ApplicationUser H);
 	}
@@ -330,7 +330,7 @@ namespace A
 
 	internal interface MLU<H>
 	{
-		CSH<H> PZU
+		Pelvedor.ICacheRequest<H> PZU
 		{
 			get;
 			set;
@@ -339,7 +339,7 @@ namespace A
 
 	internal interface MRH
 	{
-		void FDU(DMU H, QLU U);
+		void FDU(DMU H, Pelvedor.PropertyBag U);
 	}
 
 	internal interface PUP
@@ -361,7 +361,7 @@ namespace A
 	/// The fallback has the return type, so an implementation can hand it back unchanged when the
 	/// request yields nothing usable.
 	/// </summary>
-	internal delegate U QWH<H, U>(U fallback, CSH<H> request);
+	internal delegate U QWH<H, U>(U fallback, Pelvedor.ICacheRequest<H> request);
 
 	/// <summary>
 	/// Values are implicit, 0 for H up to 7 for J; reordering shifts them.
@@ -419,7 +419,7 @@ namespace A
 		ROP T(XElement H);
 	}
 
-	internal delegate U SWH<H, U>(string filepath, CSH<H> request);
+	internal delegate U SWH<H, U>(string filepath, Pelvedor.ICacheRequest<H> request);
 
 	internal enum TAU
 	{
@@ -461,7 +461,7 @@ namespace A
 
 	internal interface VSU
 	{
-		void I(QLU H);
+		void I(Pelvedor.PropertyBag H);
 
 		void O();
 
@@ -480,9 +480,9 @@ namespace A
 	/// compressed is an out parameter, so every implementation must assign it on each path that
 	/// returns normally, alongside the returned value.
 	/// </summary>
-	internal delegate U WWH<H, U>(byte[] input, CSH<H> request, out byte[] compressed);
+	internal delegate U WWH<H, U>(byte[] input, Pelvedor.ICacheRequest<H> request, out byte[] compressed);
 
-	internal delegate U XWH<H, U>(byte[] input, CSH<H> request);
+	internal delegate U XWH<H, U>(byte[] input, Pelvedor.ICacheRequest<H> request);
 
 	internal interface YEH
 	{

@@ -20,12 +20,12 @@ namespace Pelvedor.Core
 		/// </summary>
 		object GetValue(string key, object defaultValue);
 		object GetValue(string key, object defaultValue, LZG settings);
-		object GetValue(string key, object defaultValue, LZG settings, Z scope);
+		object GetValue(string key, object defaultValue, LZG settings, CoffeeEncryption scope);
 
 		ApplicationUser GetCurrentUser();
 		ApplicationUser GetUser(Guid id);
 
-		Dictionary<string, CNX> GetProperties();
+		Dictionary<string, AMUserSetting> GetProperties();
 
 		/// <summary>
 		/// Load and Save persist the state, and HasChanges shows whether anything is still unsaved.
@@ -36,7 +36,7 @@ namespace Pelvedor.Core
 
 		void SetValue(string key, object value);
 		void SetValue(string key, object value, LZG settings);
-		void SetValue(string key, object value, LZG settings, Z scope);
+		void SetValue(string key, object value, LZG settings, CoffeeEncryption scope);
 
 		void SetCurrentUser(ApplicationUser user);
 	}
