@@ -10,16 +10,16 @@ namespace A
 {
     /// <summary>
     /// View holder for one list row with title, description, date, extra information and a bordered
-    /// thumbnail, all themed from QQI.
+    /// thumbnail, all themed from Style.
     /// </summary>
-    internal sealed class BWU<N> : TH<N>, IDisposable
+    internal sealed class BWU<N> : DWViewHolder<N>, IDisposable
     {
         private TextView title;
         private TextView description;
         private TextView date;
         private TextView additionalInformation;
         private DWImageView imageView;
-        private XC view;
+        private BaseView view;
         private N dataObject;
         private object tag;
 
@@ -31,13 +31,13 @@ namespace A
         {
         }
 
-        public BWU(XC itemView, Pelvedor.Style style) : base(itemView, style)
+        public BWU(BaseView itemView, Pelvedor.Style style) : base(itemView, style)
         {
-            Title = itemView.G<TextView>(2131427560);
-            Description = itemView.G<TextView>(2131427561);
-            AdditionalInformation = itemView.G<TextView>(2131427577);
-            ImageView = itemView.G<DWImageView>(2131427559);
-            Date = itemView.G<TextView>(2131427659);
+            Title = itemView.FindView<TextView>(2131427560);
+            Description = itemView.FindView<TextView>(2131427561);
+            AdditionalInformation = itemView.FindView<TextView>(2131427577);
+            ImageView = itemView.FindView<DWImageView>(2131427559);
+            Date = itemView.FindView<TextView>(2131427659);
 
             ImageView.ShowDefaultImage = true;
         }
@@ -72,7 +72,7 @@ namespace A
             private set { imageView = value; }
         }
 
-        public override XC View
+        public override BaseView View
         {
             get { return view; }
             set { view = value; }
@@ -90,15 +90,15 @@ namespace A
             set { tag = value; }
         }
 
-        public override void DQI()
+        public override void Cleanup()
         {
             ZWI log = ZWI.UU(WEB.U(208274));
 
             if (ImageView != null)
             {
-                // The image view gets X() before its reference is cleared. After DQI the view
+                // The image view gets Destroy() before its reference is cleared. After Cleanup the view
                 // properties are null, so the setters and ApplyTheme must not run again.
-                ImageView.X();
+                ImageView.Destroy();
             }
 
             ImageView = null;
@@ -107,7 +107,7 @@ namespace A
             AdditionalInformation = null;
             Tag = null;
 
-            base.DQI();
+            base.Cleanup();
         }
 
 	public override void ApplyTheme()
@@ -115,55 +115,55 @@ namespace A
 		var a = new List<KeyValuePair<int, int>>();
 		// Style-specific entries are added only when the style has that color. They come before
 		// the state-0 entry, which is always appended last.
-		if (this.QQI.Y(WEB.U(83835), true))
+		if (this.Style.HasColor(WEB.U(83835), true))
 		{
-			a.Add(new KeyValuePair<int, int>(16842913, (int)this.QQI.Z[WEB.U(83835)]));
-			a.Add(new KeyValuePair<int, int>(16842919, (int)this.QQI.Z[WEB.U(83835)]));
+			a.Add(new KeyValuePair<int, int>(16842913, (int)this.Style.Colors[WEB.U(83835)]));
+			a.Add(new KeyValuePair<int, int>(16842919, (int)this.Style.Colors[WEB.U(83835)]));
 		}
 
-		a.Add(new KeyValuePair<int, int>(0, (int)JV.H));
+		a.Add(new KeyValuePair<int, int>(0, (int)Theme.TitleColor));
 
-		this.Title.SetTextColor(VRU.I(a.ToArray()));
-		this.Title.Z(this.QQI, "");
+		this.Title.SetTextColor(ColorUtil.CreateColorStateList(a.ToArray()));
+		this.Title.SetFont(this.Style, "");
 			
-		Description.SetTextColor(this.QQI.BodyColor);
-		Description.Z(this.QQI, "");
-		this.Description.SetTextColor(this.QQI.BodyColor);
+		Description.SetTextColor(this.Style.BodyColor);
+		Description.SetFont(this.Style, "");
+		this.Description.SetTextColor(this.Style.BodyColor);
 
-		this.Description.Z(this.QQI, "");
+		this.Description.SetFont(this.Style, "");
 
 		this.AdditionalInformation.SetTextColor(Color.Black);
-		this.AdditionalInformation.Z(this.QQI, "");
-		// Extra information starts invisible, keeping its space, until TZI shows it or collapses
+		this.AdditionalInformation.SetFont(this.Style, "");
+		// Extra information starts invisible, keeping its space, until SetAdditionInfo shows it or collapses
 		// it.
 		this.AdditionalInformation.Visibility = ViewStates.Invisible;
 
 
-		this.Date.SetTextColor(this.QQI.SubscriptColor);
-		this.Date.Z(this.QQI, "");
-		// The border uses the body color passed through VRU.I with 0.2f, with a 2 px stroke and 7
+		this.Date.SetTextColor(this.Style.SubscriptColor);
+		this.Date.SetFont(this.Style, "");
+		// The border uses the body color passed through ColorUtil.FromAlpha with 0.2f, with a 2 px stroke and 7
 		// px padding.
-		ApplyImageBorder(VRU.I(this.QQI.BodyColor, 0.2f), 2, 7);
+		ApplyImageBorder(ColorUtil.FromAlpha(this.Style.BodyColor, 0.2f), 2, 7);
 	}
 
-        public override void VQI(string a)
+        public override void SetTitle(string a)
         {
-            TextView textView = Title.abc(a, true);
+            TextView textView = Title.SetNormalText(a, true);
         }
 
-        public override void EQI(string a)
+        public override void SetSubTitle(string a)
         {
-            TextView textView = Description.abc(a, true);
+            TextView textView = Description.SetNormalText(a, true);
         }
 
-        public override void GQI(string a)
+        public override void SetImage(string a)
         {
             ImageView.ImageUrl = a;
         }
 
-        public void TZI(string a)
+        public void SetAdditionInfo(string a)
         {
-            TextView textView = AdditionalInformation.abc(a, false);
+            TextView textView = AdditionalInformation.SetNormalText(a, false);
             // Null or empty text sets Gone, so the view no longer takes space in the row.
             AdditionalInformation.Visibility = ((!string.IsNullOrEmpty(a)) ? ViewStates.Visible : ViewStates.Gone);
         }
@@ -174,7 +174,7 @@ namespace A
         /// </summary>
         void ApplyImageBorder(Color color, int strokeWidth = 1, int padding = 0)
         {
-            if (ImageView.aay())
+            if (ImageView.IsDestroyed())
             {
                 return;
             }
@@ -201,7 +201,7 @@ namespace A
 
         public void Dispose()
         {
-            DQI();
+            Cleanup();
         }
     }
 }

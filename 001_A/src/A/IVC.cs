@@ -11,7 +11,7 @@ using Pelvedor;
 
 namespace A
 {
-    internal sealed class IVC<T> : KW<T>, IDisposable
+    internal sealed class IVC<T> : DWViewHolder<T>, IDisposable
     {
         #region Fields
         private TextView title;
@@ -19,7 +19,7 @@ namespace A
         private TextView date;
         private TextView additionalInformation;
         private DWImageView imageView;
-        private LR view;
+        private BaseView view;
         private T dataObject;
         private Object tag;
         #endregion
@@ -33,13 +33,13 @@ namespace A
         {
         }
 
-        public IVC(LR layout, Style style) : base(layout, style)
+        public IVC(BaseView layout, Style style) : base(layout, style)
         {
-            Title = layout.D<TextView>(Resource.Id.Title);
-            Description = layout.D<TextView>(Resource.Id.Description);
-            AdditionalInformation = layout.D<TextView>(Resource.Id.AdditionalInformation);
-            ImageView = layout.D<DWImageView>(Resource.Id.ImageView);
-            Date = layout.D<TextView>(Resource.Id.Date);
+            Title = layout.FindView<TextView>(Resource.Id.Title);
+            Description = layout.FindView<TextView>(Resource.Id.Description);
+            AdditionalInformation = layout.FindView<TextView>(Resource.Id.AdditionalInformation);
+            ImageView = layout.FindView<DWImageView>(Resource.Id.ImageView);
+            Date = layout.FindView<TextView>(Resource.Id.Date);
             ImageView.ShowDefaultImage = true;
         }
         #endregion
@@ -75,7 +75,7 @@ namespace A
             private set { imageView = value; }
         }
 
-        public override LR View
+        public override BaseView View
         {
             get { return this.view; }
             set { this.view = value; }
@@ -95,13 +95,13 @@ namespace A
         #endregion
 
         #region Methods
-        public override void GYB()
+        public override void Cleanup()
         {
             PJB.CC("inf18DxH");
 
             if (ImageView != null) 
             {
-                ImageView.I ();
+                ImageView.Destroy ();
             }
 
             ImageView = null;
@@ -110,65 +110,65 @@ namespace A
             AdditionalInformation = null;
             Tag = null;
 
-            base.GYB();
+            base.Cleanup();
         }
 
         public override void ApplyTheme()
         {
             var colors = new List<KeyValuePair<Int32, Int32>>();
-            if (PYB.T("Theme.Colors.ffff123f", true))
+            if (Style.HasColor("Theme.Colors.ffff123f", true))
             {
-                colors.Add(new KeyValuePair<Int32, Int32>(16842913, (Int32)PYB.Q["Theme.Colors.ffff123f"]));
-                colors.Add(new KeyValuePair<Int32, Int32>(16842919, (Int32)PYB.Q["Theme.Colors.ffff123f"]));
+                colors.Add(new KeyValuePair<Int32, Int32>(16842913, (Int32)Style.Colors["Theme.Colors.ffff123f"]));
+                colors.Add(new KeyValuePair<Int32, Int32>(16842919, (Int32)Style.Colors["Theme.Colors.ffff123f"]));
             }
 
-            colors.Add(new KeyValuePair<Int32, Int32>(0, (Int32)SM.W));
-            Title.SetTextColor(YHC.H(colors.ToArray()));
+            colors.Add(new KeyValuePair<Int32, Int32>(0, (Int32)Theme.TitleColor));
+            Title.SetTextColor(ColorUtil.CreateColorStateList(colors.ToArray()));
 
-            Title.Q(PYB, "Theme.Fonts.Header.Name");
+            Title.SetFont(Style, "Theme.Fonts.Header.Name");
 
-            Description.SetTextColor(PYB.BodyColor);
-            Description.Q(PYB, "Theme.Fonts.Body.Normal.Name");
+            Description.SetTextColor(Style.BodyColor);
+            Description.SetFont(Style, "Theme.Fonts.Body.Normal.Name");
 
-            Description.SetTextColor(PYB.BodyColor);
-            Description.Q(PYB, "Theme.Fonts.Body.Normal.Name");
+            Description.SetTextColor(Style.BodyColor);
+            Description.SetFont(Style, "Theme.Fonts.Body.Normal.Name");
 
             AdditionalInformation.SetTextColor(Color.Black);
-            AdditionalInformation.Q(PYB, "Theme.Fonts.Body.Normal.Name");
+            AdditionalInformation.SetFont(Style, "Theme.Fonts.Body.Normal.Name");
             AdditionalInformation.Visibility = ViewStates.Invisible;
 
-            Date.SetTextColor(PYB.SubscriptColor);
-            Date.Q(PYB, "Theme.Fonts.Body.Normal.Name");
+            Date.SetTextColor(Style.SubscriptColor);
+            Date.SetFont(Style, "Theme.Fonts.Body.Normal.Name");
 
             #region Profile Image Border
-            SetImageBorder(YHC.H(PYB.BodyColor, 0.2f), 2, 7);
+            SetImageBorder(ColorUtil.FromAlpha(Style.BodyColor, 0.2f), 2, 7);
             #endregion
         }
 
-        public override void YYB(String text)
+        public override void SetTitle(String text)
         {
-            Title.abb(text);
+            Title.SetNormalText(text);
         }
 
-        public override void MYB(String text)
+        public override void SetSubTitle(String text)
         {
-            Description.abb(text);
+            Description.SetNormalText(text);
         }
 
-        public override void OYB(String url)
+        public override void SetImage(String url)
         {
             ImageView.ImageUrl = url;
         }
 
-        public void QNB(String text)
+        public void SetAdditionInfo(String text)
         {
-            AdditionalInformation.abb(text, false);
+            AdditionalInformation.SetNormalText(text, false);
             AdditionalInformation.Visibility = String.IsNullOrEmpty(text) ? ViewStates.Gone : ViewStates.Visible;
         }
 
         private void SetImageBorder(Color color, Int32 width = 1, Int32 padding = 0)
         {
-            if (ImageView.aax())
+            if (ImageView.IsDestroyed())
             {
                 return;
             }
@@ -192,7 +192,7 @@ namespace A
 
         public void Dispose()
         {
-             GYB();
+             Cleanup();
         }
         #endregion
     }

@@ -13,17 +13,17 @@ namespace A
 	/// <summary>
 	/// Row holder with title, description, date, extra text and a framed image.
 	/// </summary>
-	sealed class YFJ<G> : ML<G>, IDisposable where G : CMSListContent
+	sealed class YFJ<G> : DWViewHolder<G>, IDisposable where G : CMSListContent
 	{
 		TextView title, description, date, additionalInformation;
 		DWImageView imageView;
-		VO view;
+		BaseView view;
 		G dataObject;
 		object tag;
 
 		public YFJ(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 		public YFJ(Style style) : base(style) { }
-		public YFJ(VO itemView, Style style) : base(itemView, style)
+		public YFJ(BaseView itemView, Style style) : base(itemView, style)
 		{
 			Title = itemView.FindView<TextView>(2131427560);
 			Description = itemView.FindView<TextView>(2131427561);
@@ -44,17 +44,17 @@ namespace A
 		public TextView AdditionalInformation { get { return additionalInformation; } private set { additionalInformation = value; } }
 
 		public DWImageView ImageView { get { return imageView; } private set { imageView = value; } }
-		public override VO View { get { return view; } set { view = value; } }
+		public override BaseView View { get { return view; } set { view = value; } }
 
 		public override G DataObject { get { return dataObject; } set { dataObject = value; } }
 
 		public override object Tag { get { return tag; } set { tag = value; } }
 
-		public override void RAT()
+		public override void Cleanup()
 		{
 			PET.JJ(BWU.J(208279));
 			if (ImageView != null)
-				ImageView.Y();
+				ImageView.Destroy();
 
 			// Views are released so the holder keeps no references after recycling; Dispose runs
 			// this same cleanup.
@@ -63,7 +63,7 @@ namespace A
 			Description = null;
 			AdditionalInformation = null;
 			Tag = null;
-			base.RAT();
+			base.Cleanup();
 		}
 
 		public override void ApplyTheme()
@@ -71,46 +71,46 @@ namespace A
 			var colors = new System.Collections.Generic.List<KeyValuePair<int, int>>();
 			// Selected and pressed states get the highlight color only when the theme defines it;
 			// the 0 state entry is the fallback for all others.
-			if (KAT.N(BWU.J(84273), true))
+			if (Style.HasColor(BWU.J(84273), true))
 			{
-				colors.Add(new KeyValuePair<int, int>(16842913, (int)KAT.H[BWU.J(84273)]));
-				colors.Add(new KeyValuePair<int, int>(16842919, (int)KAT.H[BWU.J(84273)]));
+				colors.Add(new KeyValuePair<int, int>(16842913, (int)Style.Colors[BWU.J(84273)]));
+				colors.Add(new KeyValuePair<int, int>(16842919, (int)Style.Colors[BWU.J(84273)]));
 			}
-			colors.Add(new KeyValuePair<int, int>(0, (int)BP.V));
-			Title.SetTextColor(DCJ.T(colors.ToArray()));
-			Title.H(KAT);
-			Description.SetTextColor(KAT.BodyColor);
-			Description.H(KAT);
-			Description.SetTextColor(KAT.BodyColor);
-			Description.H(KAT);
+			colors.Add(new KeyValuePair<int, int>(0, (int)Theme.TitleColor));
+			Title.SetTextColor(ColorUtil.CreateColorStateList(colors.ToArray()));
+			Title.SetFont(Style);
+			Description.SetTextColor(Style.BodyColor);
+			Description.SetFont(Style);
+			Description.SetTextColor(Style.BodyColor);
+			Description.SetFont(Style);
 			AdditionalInformation.SetTextColor(Color.Black);
-			AdditionalInformation.H(KAT);
+			AdditionalInformation.SetFont(Style);
 			// Hidden until SetAdditionalInformation sets it, which uses Gone for empty text so it
 			// takes no space.
 			AdditionalInformation.Visibility = ViewStates.Invisible;
-			Date.SetTextColor(KAT.SubscriptColor);
-			Date.H(KAT);
-			ApplyImageBorder(DCJ.T(KAT.BodyColor, 0.2f), 2, 7);
+			Date.SetTextColor(Style.SubscriptColor);
+			Date.SetFont(Style);
+			ApplyImageBorder(ColorUtil.FromAlpha(Style.BodyColor, 0.2f), 2, 7);
 		}
 
-		public override void MAT(String text)
+		public override void SetTitle(String text)
 		{
-			Title.abh(text, true);
+			Title.SetNormalText(text, true);
 		}
 
-		public override void QAT(String text)
+		public override void SetSubTitle(String text)
 		{
-			Description.abh(text, true);
+			Description.SetNormalText(text, true);
 		}
 
-		public override void XAT(String image)
+		public override void SetImage(String image)
 		{
 			ImageView.ImageUrl = image;
 		}
 
 		public void SetAdditionalInformation(String text)
 		{
-			AdditionalInformation.abh(text, false);
+			AdditionalInformation.SetNormalText(text, false);
 			AdditionalInformation.Visibility = string.IsNullOrEmpty(text) ? ViewStates.Gone : ViewStates.Visible;
 		}
 
@@ -118,7 +118,7 @@ namespace A
 		{
 			// Skips the frame when abd() reports true, so the background and padding are left
 			// unchanged.
-			if (ImageView.abd()) return;
+			if (ImageView.IsDestroyed()) return;
 			Rect imageViewRect = new Rect();
 			ImageView.GetDrawingRect(imageViewRect);
 			GradientDrawable drawable = new GradientDrawable();
@@ -133,7 +133,7 @@ namespace A
 
 		public void Dispose()
 		{
-			RAT();
+			Cleanup();
 		}
 	}
 }

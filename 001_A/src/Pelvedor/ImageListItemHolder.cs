@@ -17,7 +17,7 @@ namespace Pelvedor
 	/// Reusable list row holding title, description, extra info, date and image views for a data
 	/// object of type T0.
 	/// </summary>
-	internal sealed class ImageListItemHolder<T0> : LV<T0>, IDisposable
+	internal sealed class ImageListItemHolder<T0> : DWViewHolder<T0>, IDisposable
 	{
 		public ImageListItemHolder (IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(handle, transfer)
@@ -29,14 +29,14 @@ namespace Pelvedor
 		{
 		}
 
-		public ImageListItemHolder (NM itemView, Style style)
+		public ImageListItemHolder (BaseView itemView, Style style)
 			: base(itemView, style)
 		{
-			Title = itemView.Z<TextView>(2131427545);
-			Description = itemView.Z<TextView>(2131427546);
-			AdditionalInformation = itemView.Z<TextView>(2131427562);
-			ImageView = itemView.Z<DWImageView>(2131427544);
-			Date = itemView.Z<TextView>(2131427644);
+			Title = itemView.FindView<TextView>(2131427545);
+			Description = itemView.FindView<TextView>(2131427546);
+			AdditionalInformation = itemView.FindView<TextView>(2131427562);
+			ImageView = itemView.FindView<DWImageView>(2131427544);
+			Date = itemView.FindView<TextView>(2131427644);
 			// Lets the image view fall back to its default image while a URL is unset or loading.
 			ImageView.ShowDefaultImage = true;
 		}
@@ -96,7 +96,7 @@ namespace Pelvedor
 
 		private DWImageView imageView;
 
-		public override NM View {
+		public override BaseView View {
 			get {
 				return view;
 			}
@@ -105,7 +105,7 @@ namespace Pelvedor
 			}
 		}
 
-		private NM view;
+		private BaseView view;
 
 		public override T0 DataObject {
 			get {
@@ -134,11 +134,11 @@ namespace Pelvedor
 		/// Releases the image view and drops view references; after this the text setters must not
 		/// be called.
 		/// </summary>
-		public override void XF ()
+		public override void Cleanup ()
 		{
-			UXE.Q (UQI.Z(204174));
+			System.Log.Trace (UQI.Z(204174));
 			if (ImageView != null) {
-				ImageView.W ();
+				ImageView.Destroy ();
 			}
 			ImageView = null;
 			Title = null;
@@ -146,7 +146,7 @@ namespace Pelvedor
 			AdditionalInformation = null;
 			Tag = null;
 
-			base.XF ();
+			base.Cleanup ();
 		}
 
 		public override void ApplyTheme ()
@@ -155,49 +155,49 @@ namespace Pelvedor
 
 			// Pressed and selected states get the highlight colour only when the theme defines it;
 			// key 0 is the fallback for all other states.
-			if (LF.I (UQI.Z(86768), true)) {
-				colors.Add (new KeyValuePair <int, int>(16842913, (int)LF.Z [UQI.Z(86768)]));
-				colors.Add (new KeyValuePair <int, int>(16842919, (int)LF.Z [UQI.Z(86768)]));
+			if (Style.HasColor (UQI.Z(86768), true)) {
+				colors.Add (new KeyValuePair <int, int>(16842913, (int)Style.Colors [UQI.Z(86768)]));
+				colors.Add (new KeyValuePair <int, int>(16842919, (int)Style.Colors [UQI.Z(86768)]));
 			}
 
-			colors.Add (new KeyValuePair <int, int> (0, (int)JO.Z));
-			Title.SetTextColor (FFA.Z (colors.ToArray ()));
+			colors.Add (new KeyValuePair <int, int> (0, (int)Theme.TitleColor));
+			Title.SetTextColor (ColorUtil.CreateColorStateList (colors.ToArray ()));
 
-			Title.Z (LF);
-			Description.SetTextColor (LF.BodyColor);
-			Description.Z (LF);
+			Title.SetFont (Style);
+			Description.SetTextColor (Style.BodyColor);
+			Description.SetFont (Style);
 
-			Description.SetTextColor (LF.BodyColor);
-			Description.Z (LF);
+			Description.SetTextColor (Style.BodyColor);
+			Description.SetFont (Style);
 			AdditionalInformation.SetTextColor (Color.Black);
-			AdditionalInformation.Z (LF);
-			// Hidden until WW supplies text, which then shows it or removes it from layout.
+			AdditionalInformation.SetFont (Style);
+			// Hidden until SetAdditionInfo supplies text, which then shows it or removes it from layout.
 			AdditionalInformation.Visibility = ViewStates.Invisible;
 
-			Date.SetTextColor (LF.SubscriptColor);
-			Date.Z (LF);
+			Date.SetTextColor (Style.SubscriptColor);
+			Date.SetFont (Style);
 
-			ApplyImageBorder (FFA.Z (LF.BodyColor, 0.2f), 2, 7);
+			ApplyImageBorder (ColorUtil.FromAlpha (Style.BodyColor, 0.2f), 2, 7);
 		}
 
-		public override void KF (string text)
+		public override void SetTitle (string text)
 		{
-			Title.jlj (text, true);
+			Title.SetNormalText (text, true);
 		}
 
-		public override void JF (string text)
+		public override void SetSubTitle (string text)
 		{
-			Description.jlj (text, true);
+			Description.SetNormalText (text, true);
 		}
 
-		public override void RF (string url)
+		public override void SetImage (string url)
 		{
 			ImageView.ImageUrl = url;
 		}
 
-		public void WW (string text)
+		public void SetAdditionInfo (string text)
 		{
-			AdditionalInformation.jlj (text, false);
+			AdditionalInformation.SetNormalText (text, false);
 
 			// Gone rather than Invisible when empty, so the row does not reserve space for it.
 			AdditionalInformation.Visibility = string.IsNullOrEmpty (text) ? ViewStates.Gone : ViewStates.Visible;
@@ -206,7 +206,7 @@ namespace Pelvedor
 		private void ApplyImageBorder (Color color, int strokeWidth = 1, int padding = 0)
 		{
 			// No border is applied when the image view check returns true.
-			if (ImageView.jlf ())
+			if (ImageView.IsDestroyed ())
 				return;
 			Rect rect = new Rect ();
 			ImageView.GetDrawingRect (rect);
@@ -224,11 +224,11 @@ namespace Pelvedor
 		}
 
 		/// <summary>
-		/// Dispose simply runs the same cleanup as XF.
+		/// Dispose simply runs the same cleanup as Cleanup.
 		/// </summary>
 		public void Dispose ()
 		{
-			XF ();
+			Cleanup ();
 		}
 	}
 }

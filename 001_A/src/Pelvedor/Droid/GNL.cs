@@ -10,7 +10,6 @@ namespace Pelvedor.Droid {
   using global::Android.Support.V4.View;
   using global::Android.Views;
   using global::Android.Widget;
-  using Pelvedor.Droid.Support;
   using global::Android.Graphics;
   using Pelvedor.Droid;
   using ZXing.Common;
@@ -18,18 +17,18 @@ namespace Pelvedor.Droid {
   /// <summary>
   /// List-row holder with a title, description, date, extra information text and a framed image.
   /// </summary>
-  internal sealed class GNL<TItem>: RR<TItem>, System.IDisposable {
+  internal sealed class GNL<TItem>: DWViewHolder<TItem>, System.IDisposable {
     public GNL(IntPtr handle , JniHandleOwnership ownership): base(handle, ownership) {}
 
     public GNL(Style style): base(style) {}
 
-    public GNL(MW view, Style style) : base(view, style) {
-      Title = view.Y<TextView>(2131493114);
-      Description = view.Y<TextView>(2131493115);
-      AdditionalInformation = view.Y<TextView>(2131493131);
+    public GNL(BaseView view, Style style) : base(view, style) {
+      Title = view.FindView<TextView>(2131493114);
+      Description = view.FindView<TextView>(2131493115);
+      AdditionalInformation = view.FindView<TextView>(2131493131);
 
-      ImageView = view.Y<DWImageView>(2131493113);
-      Date = view.Y<TextView>(2131493213);
+      ImageView = view.FindView<DWImageView>(2131493113);
+      Date = view.FindView<TextView>(2131493213);
 
       // Shows the default image while no image URL is set.
       ImageView.ShowDefaultImage = true;
@@ -45,7 +44,7 @@ namespace Pelvedor.Droid {
 
     public DWImageView ImageView {get; private set;}
 
-    public override MW View {get; set;}
+    public override BaseView View {get; set;}
 
     public override TItem DataObject {get; set;}
 
@@ -55,11 +54,11 @@ namespace Pelvedor.Droid {
     /// Clears the image and drops the view references so the holder keeps no views after release;
     /// Dispose goes through here too.
     /// </summary>
-    public override void KQN() {
+    public override void Cleanup() {
       YK.V(OJK.N(71838));
 
       if (ImageView != null) {
-        ImageView.C();
+        ImageView.Destroy();
       }
 
       ImageView = null;
@@ -68,63 +67,63 @@ namespace Pelvedor.Droid {
       AdditionalInformation = null;
 
       Tag = null;
-      base.KQN();
+      base.Cleanup();
     }
 
     public override void ApplyTheme() {
       var states = new List<KeyValuePair<int, int>>();
       // Pressed and selected states take the themed color only when that key is present; the 0
       // entry is the fallback for every other state.
-      if (this.AQN.R(OJK.N(16231), true)) {
-        states.Add(new KeyValuePair<int, int>(16842913, (int)this.AQN.C[OJK.N(16231)]));
-        states.Add(new KeyValuePair<int, int>(16842919, (int)this.AQN.C[OJK.N(16231)]));
+      if (this.Style.HasColor(OJK.N(16231), true)) {
+        states.Add(new KeyValuePair<int, int>(16842913, (int)this.Style.Colors[OJK.N(16231)]));
+        states.Add(new KeyValuePair<int, int>(16842919, (int)this.Style.Colors[OJK.N(16231)]));
       }
 
-      states.Add(new KeyValuePair<int, int>(0, (int)XM.Z));
-      Title.SetTextColor(UG.Q(states.ToArray()));
-      Title.T(this.AQN, "");
+      states.Add(new KeyValuePair<int, int>(0, (int)Theme.TitleColor));
+      Title.SetTextColor(ColorUtil.CreateColorStateList(states.ToArray()));
+      Title.SetFont(this.Style, "");
 
-      Description.SetTextColor(this.AQN.BodyColor);
-      Description.T(this.AQN, "");
+      Description.SetTextColor(this.Style.BodyColor);
+      Description.SetFont(this.Style, "");
 
-      Description.SetTextColor(this.AQN.BodyColor);
-      Description.T(this.AQN, "");
+      Description.SetTextColor(this.Style.BodyColor);
+      Description.SetFont(this.Style, "");
 
       AdditionalInformation.SetTextColor(Color.Black);
-      AdditionalInformation.T(this.AQN, "");
+      AdditionalInformation.SetFont(this.Style, "");
 
-      // Hidden but still taking space until YIN sets text, which then switches between Visible and
+      // Hidden but still taking space until SetAdditionInfo sets text, which then switches between Visible and
       // Gone.
       this.AdditionalInformation.Visibility = ViewStates.Invisible;
 
-      Date.SetTextColor(this.AQN.SubscriptColor);
-      Date.T(this.AQN, "");
+      Date.SetTextColor(this.Style.SubscriptColor);
+      Date.SetFont(this.Style, "");
 
       // Border is 20% of the body color, 2 px wide, with 7 px padding between frame and picture.
-      ApplyImageBorder(UG.Q(this.AQN.BodyColor, 0.2f), 2, 7);
+      ApplyImageBorder(ColorUtil.FromAlpha(this.Style.BodyColor, 0.2f), 2, 7);
     }
 
-    public override void FQN(string text) {
-      var textView = Title.ajh(text, true);
+    public override void SetTitle(string text) {
+      var textView = Title.SetNormalText(text, true);
     }
 
-    public override void NQN(string text) {
-      var textView = Description.ajh(text, true);
+    public override void SetSubTitle(string text) {
+      var textView = Description.SetNormalText(text, true);
     }
 
-    public override void TQN(string url) {
+    public override void SetImage(string url) {
       this.ImageView.ImageUrl = url;
     }
 
-    public void YIN(string text) {
-      var textView = AdditionalInformation.ajh(text,false);
+    public void SetAdditionInfo(string text) {
+      var textView = AdditionalInformation.SetNormalText(text,false);
       AdditionalInformation.Visibility = !string.IsNullOrEmpty(text) ? ViewStates.Visible : ViewStates.Gone;
     }
 
 
     void ApplyImageBorder(Color color, int strokeWidth = 1, int padding = 0) {
-      // Skips framing when aje is true.
-      if (ImageView.aje()) {
+      // Skips framing when IsDestroyed is true.
+      if (ImageView.IsDestroyed()) {
         return;
       }
       Rect bounds = new global::Android.Graphics.Rect();
@@ -145,7 +144,7 @@ namespace Pelvedor.Droid {
     }
 
     public void Dispose() {
-      KQN();
+      Cleanup();
     }
   }
 }
