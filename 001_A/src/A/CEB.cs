@@ -10,7 +10,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Android.Graphics.Drawables;
 namespace A {
-	sealed class CEB<T0>: IM<T0>, IDisposable {
+	sealed class CEB<T0>: DWViewHolder<T0>, IDisposable {
 		// Title
 		Android.Widget.TextView title;
 		public Android.Widget.TextView Title {
@@ -42,8 +42,8 @@ namespace A {
 			private set => imageView = value;
 		}
 		// View
-		IN view;
-		public override IN View {
+		BaseView view;
+		public override BaseView View {
 			get => view;
 			set => view = value;
 		}
@@ -61,81 +61,81 @@ namespace A {
 		}
 		// CEB
 		public CEB () {}
-		public CEB (IN itemView) : base (itemView)
+		public CEB (BaseView itemView) : base (itemView)
 		{
 			// These resource ids must exist in the row layout; a missing id leaves the matching
-			// property null and H or the setters would fail on it.
-			Title = itemView.A<TextView> (2131099765);
-			Description = itemView.A<TextView> (2131099766);
-			AdditionalInformation = itemView.A<TextView> (2131099818);
-			ImageView = itemView.A<DWImageView> (2131099764);
-			Date = itemView.A<TextView> (2131099902);
+			// property null and ApplyTheme or the setters would fail on it.
+			Title = itemView.FindView<TextView> (2131099765);
+			Description = itemView.FindView<TextView> (2131099766);
+			AdditionalInformation = itemView.FindView<TextView> (2131099818);
+			ImageView = itemView.FindView<DWImageView> (2131099764);
+			Date = itemView.FindView<TextView> (2131099902);
 		}
-		// CD
-		public override void CD ()
+		// Cleanup
+		public override void Cleanup ()
 		{
-			NDC context = NDC.D (ZQC.A (147500));
+			System.Log context = System.Log.Trace (ZQC.A (147500));
 			// The image view is released only when present, then all references are dropped so the
 			// row holds no views after cleanup.
-			if(ImageView != null) AndroidExtensions.B (ImageView, true, true);
+			if(ImageView != null) ImageView.Destroy ();
 			ImageView = null;
 			Title = null;
 			Description = null;
 			AdditionalInformation = null;
 			Tag = null;
-			base.CD ();
+			base.Cleanup ();
 		}
-		// H
-		public override void H ()
+		// ApplyTheme
+		public override void ApplyTheme ()
 		{
 			var colors = new List<KeyValuePair<int, int>>();
 			// Selected and pressed states get their own colour only when that theme entry is
 			// present; the entry with state 0 is the fallback for every other state and must stay
 			// last.
-			if (OD.B(ZQC.A(40259), true))
+			if (Style.HasColor(ZQC.A(40259), true))
 			{
-				colors.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected, (int)OD.A[ZQC.A(40259)]));
-				colors.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StatePressed, (int)OD.A[ZQC.A(40259)]));
+				colors.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StateSelected, (int)Style.Colors[ZQC.A(40259)]));
+				colors.Add(new KeyValuePair<int, int>(Android.Resource.Attribute.StatePressed, (int)Style.Colors[ZQC.A(40259)]));
 			}
-			colors.Add(new KeyValuePair<int, int>(0, (int)OD.A));
-			Title.SetTextColor(DR.A(colors.ToArray()));
-			Title.A("");
+			colors.Add(new KeyValuePair<int, int>(0, (int)Theme.TitleColor));
+			Title.SetTextColor(ColorUtil.CreateColorStateList(colors.ToArray()));
+			Title.SetFont(Style, "");
 
-			Description.SetTextColor(OD.D);
-			Description.A("");
+			Description.SetTextColor(Style.BodyColor);
+			Description.SetFont(Style, "");
 
-			Description.SetTextColor(OD.D);
-			Description.A("");
+			Description.SetTextColor(Style.BodyColor);
+			Description.SetFont(Style, "");
 
 			AdditionalInformation.SetTextColor(Android.Graphics.Color.Black);
-			AdditionalInformation.A("");
-			// Reset hides the extra text while keeping its space; RH later switches it to Gone or
+			AdditionalInformation.SetFont(Style, "");
+			// Reset hides the extra text while keeping its space; SetAdditionInfo later switches it to Gone or
 			// Visible.
 			AdditionalInformation.Visibility = ViewStates.Invisible;
-			Date.SetTextColor(OD.E);
-			Date.A("");
+			Date.SetTextColor(Style.SubscriptColor);
+			Date.SetFont(Style, "");
 
 			// The border colour is the description colour at 0.2 alpha, drawn 2 pixels wide with 7
 			// pixels of padding on each side.
-			ApplyImageBorder(DR.A(OD.D, 0.2f), 2, 7);
+			ApplyImageBorder(ColorUtil.FromAlpha(Style.BodyColor, 0.2f), 2, 7);
 		}
-		// ZC
-		public override void ZC (string text)
+		// SetTitle
+		public override void SetTitle (string text)
 		{
-			var a = AndroidExtensions.hdo(Title, text, true);
+			var a = Pelvedor.AndroidExtensions.SetNormalText(Title, text, true);
 		}
-		// AD
-		public override void AD (string text)
+		// SetSubTitle
+		public override void SetSubTitle (string text)
 		{
-			var a = AndroidExtensions.hdo(Description, text, true);
+			var a = Pelvedor.AndroidExtensions.SetNormalText(Description, text, true);
 		}
-		// BD
-		public override void BD (string url)
+		// SetImage
+		public override void SetImage (string url)
 		{
 			ImageView.ImageUrl = url;
 		}
-		public void RH(string text){
-			var a = AndroidExtensions.hdo(AdditionalInformation, text, false);
+		public void SetAdditionInfo(string text){
+			var a = Pelvedor.AndroidExtensions.SetNormalText(AdditionalInformation, text, false);
 			// Empty or null text collapses the row so the extra line takes no space.
 			AdditionalInformation.Visibility = string.IsNullOrEmpty(text) ? ViewStates.Gone : ViewStates.Visible;
 		}
@@ -159,8 +159,8 @@ namespace A {
 
 		public void Dispose()
 		{
-			// Dispose only runs CD, so it clears the same references as explicit cleanup.
-			this.CD ();
+			// Dispose only runs Cleanup, so it clears the same references as explicit cleanup.
+			this.Cleanup ();
 		}
 	}
 }
