@@ -22,7 +22,6 @@ namespace Pelvedor.Droid {
 
     public GNL(Style style): base(style) {}
 
-    public GNL(MW view, Style style) : base(view, style) {
     public GNL(BaseView view, Style style) : base(view, style) {
       Title = view.FindView<TextView>(2131493114);
       Description = view.FindView<TextView>(2131493115);
