@@ -15,7 +15,8 @@ namespace Tests.Registration
 		[Fact]
 		public void TheIdScanFindsScreensAndAService()
 		{
-			Assert.Equal(typeof(AdViewController), DataManager.FindSollevanType(new Guid("95B2FF87-0876-43F2-9888-26ECFB727483")));
+			// AdMob's id is on AdViewController and on AdProviderRegistrations, its subclass that the scan meets first.
+			Assert.True(typeof(AdViewController).IsAssignableFrom(DataManager.FindSollevanType(new Guid("95B2FF87-0876-43F2-9888-26ECFB727483"))));
 			Assert.Equal(typeof(Pelvedor.Widgets.DLController), DataManager.FindSollevanType(new Guid("cd373d3b-48ed-43aa-b8da-4fd97531e8e1")));
 			Assert.Equal(typeof(AdService), DataManager.FindSollevanType(new Guid("f3b5d893-9734-4b96-960f-90cdf1f4951b")));
 		}

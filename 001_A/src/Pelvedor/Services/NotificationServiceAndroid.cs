@@ -43,10 +43,6 @@ namespace Pelvedor.Services
             alarmIntent.PutExtra ("title", ctx.PackageManager.GetApplicationLabel (
 						    ctx.PackageManager.GetApplicationInfo (ctx.PackageName, 0)));
             
-            // The request code is the Guid's hash. Cancelling works only if the same receiver
-            // component and request code are rebuilt. Two ids with equal hashes share one alarm,
-            // because UpdateCurrent replaces the earlier intent.
-            var alarmPendingIntent =  PendingIntent.GetBroadcast(ctx, id.GetHashCode(), alarmIntent, PendingIntentFlags.UpdateCurrent);
 			var alarmManager = (AlarmManager)ctx.GetSystemService(Context.AlarmService);
 
 			alarmIntent.PutExtra("__AMLocalNotificationId", id.ToString());
@@ -72,6 +68,10 @@ namespace Pelvedor.Services
                     }
                 }
             }
+            // The request code is the Guid's hash. Cancelling works only if the same receiver
+            // component and request code are rebuilt. Two ids with equal hashes share one alarm,
+            // because UpdateCurrent replaces the earlier intent.
+            var alarmPendingIntent =  PendingIntent.GetBroadcast(ctx, id.GetHashCode(), alarmIntent, PendingIntentFlags.UpdateCurrent);
 
 			// AlarmManager expects UTC milliseconds since the Unix epoch. For example, 1970-01-01
 			// 00:00:01 UTC gives 1000.
