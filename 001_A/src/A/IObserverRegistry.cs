@@ -1,3 +1,6 @@
+// UGU here is the entry of the registry, a copy of Pelvedor.ISubscriptionRegistry's (elsewhere UGU names a helper).
+using UGU = Pelvedor.Subscription;
+
 namespace A
 {
 	/// <summary>

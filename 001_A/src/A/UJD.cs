@@ -1,9 +1,3 @@
-namespace A
-{
-	/// <summary>
-	/// A subscriber that ISubscriptionManager keeps (Subscribe, Unsubscribe, IsSubscribed).
-	/// </summary>
-	internal interface UJD
-	{
-	}
-}
+// UJD is the name that ISubscriptionManager (A/U.cs) gives to the entry it keeps (Subscribe, Unsubscribe,
+// IsSubscribed), a copy of Pelvedor.ISubscriptionRegistry's entry.
+global using UJD = Pelvedor.Subscription;

@@ -25,7 +25,7 @@ namespace Pelvedor
 
 		public override void Invoke (object currentValue)
 		{
-			var map = this.ControlProxy.View as MapView;
+			var map = this.ControlProxy.View as DWMapView;
 			// Controls that are not a MapView are ignored.
 			if (map != null) {
 
@@ -34,7 +34,7 @@ namespace Pelvedor
 				// A marker is added only when both coordinates convert to numbers; a missing title
 				// becomes an empty string.
 				if (nullableLatitude != null && nullableLongtitude != null) {
-					map.AddMarker (nullableLatitude.Value, nullableLongtitude.Value, ValueConverter.ToStringValue (_titleBindable.Invoke (currentValue)).WithFallback (string.Empty), string.Empty, true);
+					map.AddAnnotation (nullableLatitude.Value, nullableLongtitude.Value, ValueConverter.ToStringValue (_titleBindable.Invoke (currentValue)).OrWhenNullOrEmpty (string.Empty), string.Empty, true);
 				}
 			}
 		}

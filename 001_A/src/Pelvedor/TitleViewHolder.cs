@@ -1,4 +1,5 @@
 using System;
+using A;
 using Android.Views;
 using Android.Widget;
 

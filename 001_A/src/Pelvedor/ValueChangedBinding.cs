@@ -15,7 +15,7 @@ namespace Pelvedor
 						   System.Action<ControlProxy, object, bool> changeHandler) : base (controlProxy, boundControlBindable)
 		{
 			// Fails at construction, so Invoke never calls a null handler.
-			changeHandler.ThrowOnNull ();
+			Arg.NotNull (changeHandler);
 			_valueChangedHandler = changeHandler;
 		}
 
