@@ -1,3 +1,6 @@
+// ZCT here is the entry of the registry, a copy of Pelvedor.ISubscriptionRegistry's (elsewhere ZCT names a method of IHJ's base).
+using ZCT = Pelvedor.Subscription;
+
 namespace A
 {
 	internal interface KCT
