@@ -10,6 +10,19 @@ using Newtonsoft.Json.Linq;
 using Pelvedor.DataModel;
 using Pelvedor.IoC;
 
+// The names below are those of the A/ copies of these interfaces, which are built: IDataSetCache takes an AMWebservice,
+// A.IDataSource's Request is a NetworkRequest, A.IInputValidator validates an IInputControl, A.IApplicationSynchronizer's
+// Client is an A.IDataServiceClient, IApplicationParameters' scope is a CoffeeEncryption, IAlertPresenter's is a
+// MessageType, IApplicationDataProcessor's status an AMDeploymentInfo, INavigationHandler's context a PropertyBag.
+using DataSource = Pelvedor.DataModel.AMWebservice;
+using ServiceRequest = Pelvedor.NetworkRequest;
+using InputField = Pelvedor.IInputControl;
+using SyncClient = A.IDataServiceClient;
+using ValueOrigin = global::CoffeeEncryption;
+using DialogCallback = Pelvedor.Services.MessageType;
+using UpdateDetails = Pelvedor.DataModel.AMDeploymentInfo;
+using ScreenContext = Pelvedor.PropertyBag;
+
 namespace Pelvedor
 {
 	internal interface IContextHandler
