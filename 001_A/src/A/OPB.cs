@@ -4,39 +4,18 @@ using Pelvedor.Scripting;
 namespace A
 {
 	/// <summary>
-	/// A control binding as QPB and SPB (copies of Pelvedor.ControlValueAssignment and VisibilityAssignment, and of
-	/// their map and callback siblings) name it: <see cref="Pelvedor.ControlAssignment"/> with its members renamed
-	/// (C the control, cyi the bound expression, A the run, B the run in measure mode). The framework's Execute
-	/// and ExecuteForMeasureMode hand on to A and B.
+	/// A control binding as QPB and SPB (copies of Pelvedor.ControlValueAssignment and VisibilityAssignment) name it:
+	/// <see cref="OQB"/> with the bound expression named cyi.
 	/// </summary>
-	internal abstract class OPB : Pelvedor.ControlAssignment
+	internal abstract class OPB : OQB
 	{
 		protected OPB(ControlProxy control, PSB context) : base(control, context)
 		{
 		}
 
-		public ControlProxy C
-		{
-			get { return Control; }
-		}
-
 		protected PSB cyi
 		{
 			get { return (PSB)value; }
-		}
-
-		public abstract void A(object value);
-
-		public abstract void B(object value);
-
-		public override void Execute(object context)
-		{
-			A(context);
-		}
-
-		public override void ExecuteForMeasureMode(object context)
-		{
-			B(context);
 		}
 	}
 }
