@@ -1,3 +1,4 @@
+using MitaDex;
 namespace A {
 	using System;
 	using System.Reflection;
@@ -127,7 +128,7 @@ namespace A {
 			if (item == null) {
 				return null;
 			}
-			while (item.Parent != null && ((item.IsClientOnly && !item.DP) || item.IsDataSource || DCT.Q(THT.G<bool>(item, BWU.J(159379), false)))) {
+			while (item.Parent != null && ((item.IsClientOnly && !item.DP) || item.IsDataSource || Global.DBBool(THT.G<bool>(item, BWU.J(159379), false)))) {
 				item = item.Parent;
 			}
 			return item;
@@ -743,7 +744,7 @@ namespace A {
 
 		[GOJ]
 		internal void XJ(string target) {
-			YW.vy(target);
+			Pelvedor.UIManager.NavigateTo(target);
 		}
 
 		/// <summary>
@@ -751,12 +752,12 @@ namespace A {
 		/// </summary>
 		[GOJ]
 		internal void XJ(Guid id) {
-			YW.LJ(id, true, false);
+			Pelvedor.UIManager.NavigateTo(id, true, false);
 		}
 
 		[GOJ]
 		internal void XJ(Guid id, bool flag) {
-			YW.LJ(id, flag, false);
+			Pelvedor.UIManager.NavigateTo(id, flag, false);
 		}
 	}
 

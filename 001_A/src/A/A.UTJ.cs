@@ -45,8 +45,8 @@ namespace A
 			this.container = container;
 			this.settings = settings;
 			// Width budget for aspect-scaled images; Math.Max keeps the divisor at least 1, e.g.
-			// FJ 2 gives 320/2 = 160 before conversion by YW.O, and FJ 0.5 still gives 320.
-			int maxWidth = YW.O(320f / Math.Max(1f, settings.FJ));
+			// FJ 2 gives 320/2 = 160 before conversion by Theme.ConvertDimension, and FJ 0.5 still gives 320.
+			int maxWidth = Theme.ConvertDimension(320f / Math.Max(1f, settings.FJ));
 			titleView = container.X<TextView>(2131427560);
 			if (!AndroidExtensions.aax(titleView))
 			{

@@ -6,6 +6,7 @@ using DRABELIO.MitaDex.UT;
 using Pelvedor.DataModel;
 using Pelvedor;
 using JD = Pelvedor.Environment;
+using MitaDex;
 
 namespace A
 {
@@ -68,7 +69,7 @@ namespace A
                     return dateFormatter;
 
                 }
-                return new KOJ(DCT.anb);
+                return new KOJ(Global.DBString);
             }
         }
 
@@ -153,41 +154,41 @@ namespace A
 
         private static int CompareText(object left, object right)
         {
-            string leftValue = DCT.anb(left);
-            string rightValue = DCT.anb(right);
+            string leftValue = Global.DBString(left);
+            string rightValue = Global.DBString(right);
             // Case-insensitive, so "abc" and "ABC" compare equal.
             return string.Compare(leftValue, rightValue, true);
         }
         private static int CompareDate(object left, object right)
         {
-            System.DateTime leftValue = DCT.ane(left);
+            System.DateTime leftValue = Global.DBDateTime(left);
             System.DateTime rightValue;
-            rightValue = DCT.ane(right);
+            rightValue = Global.DBDateTime(right);
             return leftValue.CompareTo(rightValue);
         }
         private static int CompareInteger(object left, object right)
         {
-            int leftValue = DCT.ana(left);
-            int rightValue = DCT.ana(right);
+            int leftValue = Global.DBInt(left);
+            int rightValue = Global.DBInt(right);
             return leftValue.CompareTo(rightValue);
         }
         private static int CompareDouble(object left, object right)
         {
-            double leftValue = DCT.anj(left);
-            double rightValue = DCT.anj(right);
+            double leftValue = Global.DBDouble(left);
+            double rightValue = Global.DBDouble(right);
             return leftValue.CompareTo(rightValue);
         }
 
         private static int CompareGuid(object left, object right)
         {
-            Guid leftValue = DCT.amy(left);
-            Guid rightValue = DCT.amy(right);
+            Guid leftValue = Global.DBGuid(left);
+            Guid rightValue = Global.DBGuid(right);
             return leftValue.CompareTo(rightValue);
         }
         private static int CompareBoolean(object left, object right)
         {
-            bool leftValue = DCT.Q(left);
-            bool rightValue = DCT.Q(right);
+            bool leftValue = Global.DBBool(left);
+            bool rightValue = Global.DBBool(right);
             return leftValue.CompareTo(rightValue);
         }
 
@@ -268,19 +269,19 @@ namespace A
             if (type == typeof(string))
             {
                 string result;
-                result = DCT.anb(value);
+                result = Global.DBString(value);
                 return result;
             }
             else if (type == typeof(DateTime))
             {
                 System.DateTime result;
-                result = DCT.ane(value);
+                result = Global.DBDateTime(value);
 
                 // A MinValue result means the input did not parse; the current-date constant then
                 // becomes DateTime.Now at conversion time.
                 if(result == DateTime.MinValue)
                 {
-                    if(string.Equals(DCT.anb(value), Pelvedor.Constant.DataFieldValueCurrentDateTime, StringComparison.OrdinalIgnoreCase))
+                    if(string.Equals(Global.DBString(value), Pelvedor.Constant.DataFieldValueCurrentDateTime, StringComparison.OrdinalIgnoreCase))
                     {
                         result = DateTime.Now;
                     }
@@ -294,30 +295,30 @@ namespace A
                 {
                     return result;
                 }
-                return DCT.anb(value);
+                return Global.DBString(value);
             }
             else if (type == typeof(bool))
             {
                 bool result;
-                result = DCT.Q(value);
+                result = Global.DBBool(value);
                 return result;
             }
             else if (type == typeof(Guid))
             {
                 Guid result;
-                result = DCT.amy(value);
+                result = Global.DBGuid(value);
                 return result;
             }
             else if (type == typeof(int))
             {
                 int result;
-                result = DCT.ana(value);
+                result = Global.DBInt(value);
                 return result;
             }
             else if (type == typeof(double))
             {
                 double result;
-                result = DCT.anj(value);
+                result = Global.DBDouble(value);
                 return result;
             }
 
@@ -398,7 +399,7 @@ namespace A
         private static KOJ dateFormatter = null;
         private static string FormatDate(object value)
         {
-            return Pelvedor.DataExtensions.FormatDatum(DCT.ane(value));
+            return Pelvedor.DataExtensions.FormatDatum(Global.DBDateTime(value));
         }
     }
 }

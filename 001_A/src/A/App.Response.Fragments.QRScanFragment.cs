@@ -121,7 +121,7 @@ namespace A
 			}
 			if (AddLaserImage)
 			{
-				YW.SJ(() =>
+				UIManager.Post(() =>
 				{
 					_LaserLine.NotDestroyed(G => G.StartAnimation(_LaserAnimation));
 				});
@@ -180,7 +180,7 @@ namespace A
 			// The animation restarts only when a laser line was requested.
 			if (AddLaserImage)
 			{
-				YW.SJ(() =>
+				UIManager.Post(() =>
 				{
 					_LaserLine.NotDestroyed(G => G.StartAnimation(_LaserAnimation));
 				});
@@ -262,7 +262,7 @@ namespace A
 			{
 				if (!string.IsNullOrEmpty(txt))
 				{
-					var folder = YW.Activity.GetExternalCacheDir();
+					var folder = UIManager.CurrentActivity.ExternalCacheDir;
 					if (folder.CanWrite())
 					{
 						var cache_dir_name = folder.AbsolutePath + "/SavedFiles/";

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 
 using I = Android.App.Application;
+using MitaDex;
 
 namespace A // Pelvedor
 {
@@ -578,12 +579,12 @@ namespace A // Pelvedor
 
         /// <summary>
         /// The default is passed to the store as text, so the stored value and the default both go
-        /// through the same DCT.Q conversion.
+        /// through the same Global.DBBool conversion.
         /// </summary>
         internal static bool GetBoolSetting(string key, bool bDefault)
         {
             return
-                DCT.Q(AppEnvironment.GetSetting(key, bDefault.ToString()));
+                Global.DBBool(AppEnvironment.GetSetting(key, bDefault.ToString()));
         }
 
 

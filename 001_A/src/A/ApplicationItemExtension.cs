@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Graphics.Drawables;
 using Fragment = Android.Support.V4.App.Fragment;
 using FragmentActivity = Android.Support.V4.App.FragmentActivity;
+using MitaDex;
 
 namespace A
 {
@@ -35,7 +36,7 @@ namespace A
 
 		internal static bool IsEnabled(this XGT item)
 		{
-			return DCT.Q(item[BWU.J(136312)]);
+			return Global.DBBool(item[BWU.J(136312)]);
 		}
 
 		internal static XGT SetSelection(this XGT item, object selection)
@@ -167,7 +168,7 @@ namespace A
 
 		internal static bool GetContinue(this XGT item)
 		{
-			return DCT.Q(item[BWU.J(136524)]);
+			return Global.DBBool(item[BWU.J(136524)]);
 		}
 
 

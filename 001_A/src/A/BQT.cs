@@ -1,6 +1,7 @@
 using Pelvedor.Scripting;
 using System.Collections.Generic;
 using System.Xml.Linq;
+using MitaDex;
 
 namespace A
 {
@@ -36,9 +37,9 @@ namespace A
             // Without a condition value neither branch runs and callback is never invoked.
             if (values.TryGetValue(BWU.J(480563), out condition))
             {
-                // The condition is interpreted by DCT.Q, so values that are not bool also decide
+                // The condition is interpreted by Global.DBBool, so values that are not bool also decide
                 // the branch.
-                if (DCT.Q(condition))
+                if (Global.DBBool(condition))
                 {
                     // A missing branch query leaves the callback uncalled, and callers must not
                     // wait for it.

@@ -7,6 +7,7 @@ using Android.Views;
 using Android.Widget;
 using Pelvedor;
 using Pelvedor.Services;
+using MitaDex;
 
 namespace A
 {
@@ -139,7 +140,7 @@ namespace A
                 this.shareButton.SetTextSize(Android.Util.ComplexUnitType.Dip, 14);
 				// The share button is shown according to a boolean panel setting. The last-episode
 				// button starts hidden and is revealed in SynchronizeUI.
-				this.shareButton.Visibility = DCT.Q(this[BWU.J(104693)]) ? ViewStates.Visible : ViewStates.Gone;
+				this.shareButton.Visibility = Global.DBBool(this[BWU.J(104693)]) ? ViewStates.Visible : ViewStates.Gone;
                 this.shareButton.QI += new EventHandler(this.OnShareButtonClick);
 				hostView.AddView(this.shareButton);
 

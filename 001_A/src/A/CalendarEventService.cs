@@ -8,6 +8,7 @@ using Android.Net;
 using Android.Webkit;
 using Android.Widget;
 using Java.Lang;
+using MitaDex;
 namespace A
 {
 	/// <summary>
@@ -61,7 +62,7 @@ namespace A
                 }
                 intent.PutExtra(BWU.J(85523), text);
             }
-            System.Nullable<System.DateTime> start = DCT.anl((object)item[BWU.J(125204)]);
+            System.Nullable<System.DateTime> start = Global.DBDateTimeNull((object)item[BWU.J(125204)]);
             // DateTime.MinValue counts as no date. Without a start, no times and no all-day flag
             // are sent, even when an end exists.
             if(start.HasValue && start.Value != System.DateTime.MinValue)
@@ -69,7 +70,7 @@ namespace A
                 string beginKey = BWU.J(150000);
                 string endKey = BWU.J(150019);
                 intent.PutExtra(beginKey, DataExtensions.ToJavaDate(start.Value).Time);
-                System.Nullable<System.DateTime> end = DCT.anl((object)item[BWU.J(125278)]);
+                System.Nullable<System.DateTime> end = Global.DBDateTimeNull((object)item[BWU.J(125278)]);
                 if(end.HasValue && end.Value != System.DateTime.MinValue)
                 {
                     intent.PutExtra(endKey, DataExtensions.ToJavaDate(end.Value).Time);

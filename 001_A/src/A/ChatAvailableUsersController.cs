@@ -2,6 +2,7 @@ using System;
 using Android.Runtime;
 using AndroidOS = Android.OS;
 using Pelvedor;
+using MitaDex;
 
 namespace A
 {
@@ -64,7 +65,7 @@ namespace A
 				UrlValue,
 				BWU.J (163011),
 				BWU.J (163134),
-				A.DCT.amy ((object)BWU.J (163259)),
+				Global.DBGuid ((object)BWU.J (163259)),
 				Pelvedor.Environment.DataProviderMethod.GET);
 
 			// The signed-in account id is sent as a request parameter and is also built into the

@@ -1,4 +1,5 @@
 using JD = Pelvedor.Environment;
+using MitaDex;
 namespace A
 {
 	using System;
@@ -90,12 +91,12 @@ namespace A
 			firstNameInput = this.FindControl<DWTextField>(BWU.J(519794));
 			firstNameInput.Value = MRT.HRT.V.R(BWU.J(519819), (object)null);
 			firstNameInput.ParameterBinding = new WSInputParameter { Name = BWU.J(517562), IsRequired = true };
-			firstNameInput.LKT(DCT.anb(firstNameInput.Value));
+			firstNameInput.LKT(Global.DBString(firstNameInput.Value));
 
 			lastNameInput = this.FindControl<DWTextField>(BWU.J(519856));
 			lastNameInput.Value = MRT.HRT.V.R(BWU.J(519879), (object)null);
 			lastNameInput.ParameterBinding = new WSInputParameter { Name = BWU.J(517581), IsRequired = true };
-			lastNameInput.LKT(DCT.anb(lastNameInput.Value));
+			lastNameInput.LKT(Global.DBString(lastNameInput.Value));
 
 			phoneInput = this.FindControl<DWTextField>(BWU.J(181339));
 			phoneInput.Value = MRT.HRT.V.R(BWU.J(519914), (object)null);
@@ -107,12 +108,12 @@ namespace A
 			// A required field keeps its existing label argument, and an optional field gets the
 			// text looked up from IZT.U instead.
 			phoneInput.OKT(phoneInput.IsRequired ? phoneInput.YKT : IZT.U[BWU.J(322326)]);
-			phoneInput.LKT(DCT.anb(phoneInput.Value));
+			phoneInput.LKT(Global.DBString(phoneInput.Value));
 
 			emailInput = this.FindControl<DWTextField>(BWU.J(181264));
 			emailInput.Value = MRT.HRT.V.R(BWU.J(519943), (object)null);
 			emailInput.ParameterBinding = new WSInputParameter { Name = BWU.J(83883), IsRequired = true, DataTypeId = JD.DataTypes.Email };
-			emailInput.LKT(DCT.anb(emailInput.Value));
+			emailInput.LKT(Global.DBString(emailInput.Value));
 
 			promotionCodeInput = this.FindControl<DWTextField>(BWU.J(519972));
 			promotionCodeInput.ParameterBinding = new WSInputParameter { Name = BWU.J(150378), IsRequired = IsPromotionCodeRequired() };
@@ -122,31 +123,31 @@ namespace A
 			addressLine1Input = this.FindControl<DWTextField>(BWU.J(520001));
 			addressLine1Input.Value = MRT.HRT.V.R(BWU.J(520032), (object)null);
 			addressLine1Input.ParameterBinding = new WSInputParameter { Name = BWU.J(517643), IsRequired = true };
-			addressLine1Input.LKT(DCT.anb(addressLine1Input.Value));
+			addressLine1Input.LKT(Global.DBString(addressLine1Input.Value));
 
 			addressLine2Input = this.FindControl<DWTextField>(BWU.J(520089));
 			addressLine2Input.Value = MRT.HRT.V.R(BWU.J(520120), (object)null);
 			addressLine2Input.ParameterBinding = new WSInputParameter { Name = BWU.J(517705), IsRequired = false };
-			addressLine2Input.LKT(DCT.anb(addressLine2Input.Value));
+			addressLine2Input.LKT(Global.DBString(addressLine2Input.Value));
 
 			postalCodeInput = this.FindControl<DWTextField>(BWU.J(520177));
 			postalCodeInput.Value = MRT.HRT.V.R(BWU.J(520204), (object)null);
 			postalCodeInput.ParameterBinding = new WSInputParameter { Name = BWU.J(517771), IsRequired = IsPostalCodeRequired() };
 			postalCodeInput.IsRequired = IsPostalCodeRequired();
 			postalCodeInput.OKT(postalCodeInput.IsRequired ? "" : IZT.U[BWU.J(322326)]);
-			postalCodeInput.LKT(DCT.anb(postalCodeInput.Value));
+			postalCodeInput.LKT(Global.DBString(postalCodeInput.Value));
 
 			cityInput = this.FindControl<DWTextField>(BWU.J(520249));
 			cityInput.Value = MRT.HRT.V.R(BWU.J(520264), (object)null);
 			cityInput.ParameterBinding = new WSInputParameter { Name = BWU.J(517784), IsRequired = true };
-			cityInput.LKT(DCT.anb(cityInput.Value));
+			cityInput.LKT(Global.DBString(cityInput.Value));
 
 			countryInput = this.FindControl<DWTextField>(BWU.J(520305));
 			countryInput.Value = MRT.HRT.V.R(BWU.J(520326), (object)null);
 			countryInput.ParameterBinding = new WSInputParameter { Name = BWU.J(243474), IsRequired = IsCountryRequired() };
 			countryInput.IsRequired = IsCountryRequired();
 			countryInput.OKT(countryInput.IsRequired ? "" : IZT.U[BWU.J(322326)]);
-			countryInput.LKT(DCT.anb(countryInput.Value));
+			countryInput.LKT(Global.DBString(countryInput.Value));
 
 			alternativeAddressLine1Input = this.FindControl<DWTextField>(BWU.J(520373));
 			alternativeAddressLine1Input.ParameterBinding = new WSInputParameter { Name = BWU.J(517828), IsRequired = false };
@@ -248,7 +249,7 @@ namespace A
 			Tuple<string, string> selection = G as Tuple<string, string>;
 			// Only a selection whose second item matches the delivery value switches to delivery.
 			// A null or unexpected selection falls back to pickup.
-			if (selection != null && DCT.anb(selection.Item2) == BWU.J(84734))
+			if (selection != null && Global.DBString(selection.Item2) == BWU.J(84734))
 			{
 				ApplyFulfillmentMethod(FulfillmentMethod.Delivery);
 				return;
@@ -286,7 +287,7 @@ namespace A
 		private void OnBillingAddressSelected(object G)
 		{
 			Tuple<string, string> selection = G as Tuple<string, string>;
-			if (selection != null && DCT.anb(selection.Item2) == BWU.J(520669))
+			if (selection != null && Global.DBString(selection.Item2) == BWU.J(520669))
 			{
 				SetAlternativeAddressRequired(true);
 			}
@@ -339,42 +340,42 @@ namespace A
 
 		private int GetFulfillmentMode()
 		{
-			return DCT.ana(PHT.G(this[BWU.J(167630)], BWU.J(84734)));
+			return Global.DBInt(PHT.G(this[BWU.J(167630)], BWU.J(84734)));
 		}
 
 		private bool IsInvoiceAddressEnabled()
 		{
-			bool enabled = DCT.Q(PHT.G(this[BWU.J(167711)], BWU.J(83096)));
+			bool enabled = Global.DBBool(PHT.G(this[BWU.J(167711)], BWU.J(83096)));
 			return enabled;
 		}
 
 		private bool IsPhoneRequired()
 		{
-			bool required = DCT.Q(PHT.G(this[BWU.J(167769)], BWU.J(83096)));
+			bool required = Global.DBBool(PHT.G(this[BWU.J(167769)], BWU.J(83096)));
 			return required;
 		}
 
 		private bool IsPromotionCodeRequired()
 		{
-			bool required = DCT.Q(PHT.G(this[BWU.J(167740)], BWU.J(120527)));
+			bool required = Global.DBBool(PHT.G(this[BWU.J(167740)], BWU.J(120527)));
 			return required;
 		}
 
 		private bool IsPostalCodeRequired()
 		{
-			bool required = DCT.Q(PHT.G(this[BWU.J(520680)], BWU.J(83096)));
+			bool required = Global.DBBool(PHT.G(this[BWU.J(520680)], BWU.J(83096)));
 			return required;
 		}
 
 		private bool IsCountryRequired()
 		{
-			bool required = DCT.Q(PHT.G(this[BWU.J(167794)], BWU.J(83096)));
+			bool required = Global.DBBool(PHT.G(this[BWU.J(167794)], BWU.J(83096)));
 			return required;
 		}
 
 		private bool IsDeliveryTimeEnabled()
 		{
-			bool enabled = DCT.Q(PHT.G(this[BWU.J(167823)], BWU.J(120527)));
+			bool enabled = Global.DBBool(PHT.G(this[BWU.J(167823)], BWU.J(120527)));
 			return enabled;
 		}
 
@@ -383,7 +384,7 @@ namespace A
 			// The fulfillment selector's value is converted to an int and cast to
 			// FulfillmentMethod without a range check. The value must map to Pickup (0) or
 			// Delivery (1), or both address branches below are skipped.
-			FulfillmentMethod returnValue = (FulfillmentMethod)DCT.ana(PHT.G(DCT.anb(fulfillmentSelector.GetValue()), BWU.J(198260)));
+			FulfillmentMethod returnValue = (FulfillmentMethod)Global.DBInt(PHT.G(Global.DBString(fulfillmentSelector.GetValue()), BWU.J(198260)));
 			return returnValue;
 		}
 
@@ -458,18 +459,18 @@ namespace A
 				// The timestamp takes the local clock's ticks and labels them as UTC, so no
 				// time-zone conversion is applied. The pickup time below is handled the same way.
 				JObject payload = new JObject(
-					new JProperty(BWU.J(517562), new JValue(DCT.anb(firstNameInput.GetValue()))),
-					new JProperty(BWU.J(517581), new JValue(DCT.anb(lastNameInput.GetValue()))),
-					new JProperty(BWU.J(83991), new JValue(DCT.anb(phoneInput.GetValue()))),
-					new JProperty(BWU.J(83883), new JValue(DCT.anb(emailInput.GetValue()))),
-					new JProperty(BWU.J(150378), new JValue(DCT.anb(promotionCodeInput.GetValue()))),
-					new JProperty(BWU.J(150480), new JValue(DCT.anb(commentInput.GetValue()))),
+					new JProperty(BWU.J(517562), new JValue(Global.DBString(firstNameInput.GetValue()))),
+					new JProperty(BWU.J(517581), new JValue(Global.DBString(lastNameInput.GetValue()))),
+					new JProperty(BWU.J(83991), new JValue(Global.DBString(phoneInput.GetValue()))),
+					new JProperty(BWU.J(83883), new JValue(Global.DBString(emailInput.GetValue()))),
+					new JProperty(BWU.J(150378), new JValue(Global.DBString(promotionCodeInput.GetValue()))),
+					new JProperty(BWU.J(150480), new JValue(Global.DBString(commentInput.GetValue()))),
 					new JProperty(BWU.J(517353), new JValue((long)(int)fulfillmentMethod)),
 					new JProperty(BWU.J(222815), new JValue(MRT.HRT.V.SJ.ApplicationUserInstance.AccountId)),
 					new JProperty(BWU.J(243489), new JValue(IZT.U)),
 					new JProperty(BWU.J(520715), new JValue(new DateTime(DateTime.Now.Ticks, DateTimeKind.Utc))));
 
-				DateTime? fulfillmentDateTime = DCT.anl(deliveryTimeSelector.w_);
+				DateTime? fulfillmentDateTime = Global.DBDateTimeNull(deliveryTimeSelector.w_);
 				// A pickup time is sent only when delivery time is enabled, the order is pickup
 				// and a slot was chosen. In every other case the key is still sent, with an empty
 				// string as its value.
@@ -486,11 +487,11 @@ namespace A
 				// Otherwise empty strings keep the keys present.
 				if (fulfillmentMethod == FulfillmentMethod.Delivery || IsInvoiceAddressEnabled())
 				{
-					addressLine1 = new JValue(DCT.anb(addressLine1Input.GetValue()));
-					addressLine2 = new JValue(DCT.anb(addressLine2Input.GetValue()));
-					postalCode = new JValue(DCT.anb(postalCodeInput.GetValue()));
-					city = new JValue(DCT.anb(cityInput.GetValue()));
-					countryCode = new JValue(DCT.anb(countryInput.GetValue()));
+					addressLine1 = new JValue(Global.DBString(addressLine1Input.GetValue()));
+					addressLine2 = new JValue(Global.DBString(addressLine2Input.GetValue()));
+					postalCode = new JValue(Global.DBString(postalCodeInput.GetValue()));
+					city = new JValue(Global.DBString(cityInput.GetValue()));
+					countryCode = new JValue(Global.DBString(countryInput.GetValue()));
 				}
 				else
 				{
@@ -521,22 +522,22 @@ namespace A
 				{
 					// The comparison is made against the lowercased selector value, so the
 					// constant it is compared with must be lowercase.
-					string billingAddressType = DCT.anb(billingAddressSelector.GetValue()).ToLowerInvariant();
+					string billingAddressType = Global.DBString(billingAddressSelector.GetValue()).ToLowerInvariant();
 					if (billingAddressType == BWU.J(520669))
 					{
-						billingAddressLine1 = new JValue(DCT.anb(alternativeAddressLine1Input.GetValue()));
-						billingAddressLine2 = new JValue(DCT.anb(alternativeAddressLine2Input.GetValue()));
-						billingAddressLine3 = new JValue(DCT.anb(alternativePostalCodeInput.GetValue()));
-						billingAddressLine4 = new JValue(DCT.anb(alternativeCityInput.GetValue()));
-						billingAddressLine5 = new JValue(DCT.anb(alternativeCountryInput.GetValue()));
+						billingAddressLine1 = new JValue(Global.DBString(alternativeAddressLine1Input.GetValue()));
+						billingAddressLine2 = new JValue(Global.DBString(alternativeAddressLine2Input.GetValue()));
+						billingAddressLine3 = new JValue(Global.DBString(alternativePostalCodeInput.GetValue()));
+						billingAddressLine4 = new JValue(Global.DBString(alternativeCityInput.GetValue()));
+						billingAddressLine5 = new JValue(Global.DBString(alternativeCountryInput.GetValue()));
 					}
 					else
 					{
-						billingAddressLine1 = new JValue(DCT.anb(addressLine1Input.GetValue()));
-						billingAddressLine2 = new JValue(DCT.anb(addressLine2Input.GetValue()));
-						billingAddressLine3 = new JValue(DCT.anb(postalCodeInput.GetValue()));
-						billingAddressLine4 = new JValue(DCT.anb(cityInput.GetValue()));
-						billingAddressLine5 = new JValue(DCT.anb(countryInput.GetValue()));
+						billingAddressLine1 = new JValue(Global.DBString(addressLine1Input.GetValue()));
+						billingAddressLine2 = new JValue(Global.DBString(addressLine2Input.GetValue()));
+						billingAddressLine3 = new JValue(Global.DBString(postalCodeInput.GetValue()));
+						billingAddressLine4 = new JValue(Global.DBString(cityInput.GetValue()));
+						billingAddressLine5 = new JValue(Global.DBString(countryInput.GetValue()));
 					}
 				}
 
@@ -555,8 +556,8 @@ namespace A
 				{
 					orderArray.Add(new JObject(
 						new JProperty(BWU.J(86083), PHT.G(x.Name, BWU.J(167406))),
-						new JProperty(BWU.J(124479), DCT.anj(x[BWU.J(167442)]).ToString().Replace(',', '.')),
-						new JProperty(BWU.J(518484), DCT.anb(x[BWU.J(167086)]))));
+						new JProperty(BWU.J(124479), Global.DBDouble(x[BWU.J(167442)]).ToString().Replace(',', '.')),
+						new JProperty(BWU.J(518484), Global.DBString(x[BWU.J(167086)]))));
 				}
 
 				payload.Add(new JProperty(BWU.J(518467), orderArray));
@@ -629,10 +630,10 @@ namespace A
 				}
 
 				firstNameInput.Value = firstName;
-				firstNameInput.LKT(DCT.anb(firstNameInput.Value));
+				firstNameInput.LKT(Global.DBString(firstNameInput.Value));
 
 				lastNameInput.Value = lastName;
-				lastNameInput.LKT(DCT.anb(lastNameInput.Value));
+				lastNameInput.LKT(Global.DBString(lastNameInput.Value));
 
 				emailInput.Value = user.EmailAddress;
 				emailInput.LKT(user.EmailAddress);

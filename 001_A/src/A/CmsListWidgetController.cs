@@ -4,6 +4,7 @@ using System.Linq;
 using Android.Runtime;
 using Pelvedor;
 using Pelvedor.Resources;
+using MitaDex;
 
 
 namespace A
@@ -47,7 +48,7 @@ namespace A
 					itemCaption = ((PN)this).YKT.GetValue (BWU.J (159071));
 				}
 
-				CHT.G (A.DCT.anb (itemCaption), AddShareAction);
+				CHT.G (Global.DBString (itemCaption), AddShareAction);
 			}
 		}
 
@@ -60,7 +61,7 @@ namespace A
 			// switched on; if any of these is missing, no action is added.
 			if (applicationInfo != null && applicationInfo.Checkout != null) {
 				if (string.Equals (ApplicationItem.WidgetId, BWU.J (22488), StringComparison.OrdinalIgnoreCase) &&
-					A.DCT.Q ((object)this [BWU.J (124553)])) {
+					Global.DBBool ((object)this [BWU.J (124553)])) {
 
 					// The action bar is changed only while it has not been destroyed.
 					Pelvedor.AndroidExtensions.NotDestroyed (AMActionBar, actionBar => actionBar.UT ());
@@ -130,7 +131,7 @@ namespace A
 			listItem = THT.J (listItem, BWU.J (159720), TemplateResources.PelveDorCMSFeaturedItems);
 			THT.J (listItem, BWU.J (159249), true);
 
-			if (A.DCT.Q ((object)PHT.G (applicationItem [BWU.J (159763)], BWU.J (83096)))) {
+			if (Global.DBBool ((object)PHT.G (applicationItem [BWU.J (159763)], BWU.J (83096)))) {
 				THT.G (applicationItem, BWU.J (157554), BWU.J (159790), false);
 			}
 
@@ -166,7 +167,7 @@ namespace A
 			listItem = THT.J (listItem, BWU.J (159720), TemplateResources.PelveDorCMSFeaturedItems);
 			THT.J (listItem, BWU.J (159249), true);
 
-			if (A.DCT.Q ((object)PHT.G (applicationItem [BWU.J (159763)], BWU.J (83096)))) {
+			if (Global.DBBool ((object)PHT.G (applicationItem [BWU.J (159763)], BWU.J (83096)))) {
 				THT.G (applicationItem, BWU.J (157554), BWU.J (159790), false);
 			}
 
@@ -242,7 +243,7 @@ namespace A
 			listItem = THT.J (listItem, BWU.J (159720), TemplateResources.PelveDorCMSFeaturedItems);
 			THT.J (listItem, BWU.J (159249), true);
 
-			if (A.DCT.Q ((object)PHT.G (applicationItem [BWU.J (159763)], BWU.J (83096)))) {
+			if (Global.DBBool ((object)PHT.G (applicationItem [BWU.J (159763)], BWU.J (83096)))) {
 				THT.G (applicationItem, BWU.J (157554), BWU.J (159790), false);
 			}
 
@@ -271,7 +272,7 @@ namespace A
 			var listItem = THT.G (applicationItem, BWU.J (85477), TemplateResources.DefaultListItem, true);
 			THT.J (listItem, BWU.J (159249), true);
 
-			if (A.DCT.Q ((object)PHT.G (applicationItem [BWU.J (159763)], BWU.J (83096)))) {
+			if (Global.DBBool ((object)PHT.G (applicationItem [BWU.J (159763)], BWU.J (83096)))) {
 				THT.G (applicationItem, BWU.J (157554), BWU.J (86083), false);
 			}
 
@@ -294,7 +295,7 @@ namespace A
 
 		static void CreatePdfTemplate (XGT applicationItem)
 		{
-			if (A.DCT.Q ((object)PHT.G (applicationItem [BWU.J (159763)], BWU.J (83096)))) {
+			if (Global.DBBool ((object)PHT.G (applicationItem [BWU.J (159763)], BWU.J (83096)))) {
 				THT.G (applicationItem, BWU.J (157554), BWU.J (159790), false);
 			}
 
@@ -363,7 +364,7 @@ namespace A
 				BWU.J (160408),
 				ActionIcon.None,
 				() => {
-					YW.SJ (shareText, null, false, true, true, false, false, true, null, false);
+					UIManager.OpenUrl (shareText, null, false, true, true, false, false, true, null, false);
 				},
 				IZT.U [BWU.J (160415)],
 				ActionPriority.Normal);

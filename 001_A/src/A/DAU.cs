@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Pelvedor;
+using MitaDex;
 
 namespace A
 {
@@ -42,23 +43,23 @@ namespace A
             Description = QHT.N(item.Description);
             Order = item.Order;
             // The duration field is read as a number of seconds.
-            Duration = TimeSpan.FromSeconds(DCT.anj(item[BWU.J(481341)]));
+            Duration = TimeSpan.FromSeconds(Global.DBDouble(item[BWU.J(481341)]));
             ApplicationItemId = item.ApplicationItemId;
             PublishedAt = item.PublishDateTime;
 
-            var updated = DCT.ane(item[BWU.J(577235)]);
+            var updated = Global.DBDateTime(item[BWU.J(577235)]);
             // MinValue is treated as having no date, so UploadDate keeps its empty default.
             if (updated != DateTime.MinValue)
                 UploadDate = QHT.GJ(updated);
-            Likes = DCT.ana(item[BWU.J(221097)]);
+            Likes = Global.DBInt(item[BWU.J(221097)]);
 
-            var rating = DCT.anj(item[BWU.J(577256)]);
+            var rating = Global.DBDouble(item[BWU.J(577256)]);
 
             // The rating is on a five-point scale, rounded to a percentage. For example, 4.2 gives
             // 84.5, which rounds to 84. Zero or negative ratings leave it at 0.
             if (rating > 0)
                 RatingPercentage = (int)((rating / 5) * 100.0 + 0.5);
-            Views = DCT.ana(item[BWU.J(158002)]);
+            Views = Global.DBInt(item[BWU.J(158002)]);
         }
 
         #region special

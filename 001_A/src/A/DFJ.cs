@@ -5,6 +5,7 @@ using Android.Runtime;
 using Android.Widget;
 using Pelvedor;
 using Math = System.Math;
+using MitaDex;
 
 namespace A 
 {
@@ -57,7 +58,7 @@ namespace A
         {
         	// The column count is clamped to at least 1; a grid layout is used only when more than
         	// one column is set.
-        	int num = Math.Max(DCT.ana(this[BWU.J(85462)]), 1);
+        	int num = Math.Max(Global.DBInt(this[BWU.J(85462)]), 1);
         	if (num > 1)
         	{
         		bjm = 2130903109;
@@ -115,7 +116,7 @@ namespace A
         {
         	if (!string.IsNullOrEmpty(this[BWU.J(204510)]))
         	{
-        		int? displayMode = DCT.anc(this[BWU.J(204510)]);
+        		int? displayMode = Global.DBIntNull(this[BWU.J(204510)]);
         		if (displayMode.HasValue)
         		{
         			switch (displayMode.Value)
@@ -148,7 +149,7 @@ namespace A
         	{
         		if (!string.IsNullOrEmpty(this[BWU.J(204692)]))
         		{
-        			int? overrideOrder = DCT.anc(this[BWU.J(204692)]);
+        			int? overrideOrder = Global.DBIntNull(this[BWU.J(204692)]);
         			if (overrideOrder.HasValue)
         			{
         				switch (overrideOrder.Value)

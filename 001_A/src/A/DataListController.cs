@@ -11,6 +11,7 @@ using Android.Widget;
 
 using Pelvedor;
 using A.JD;
+using MitaDex;
 
 
 namespace A
@@ -612,7 +613,7 @@ namespace A
         {
             // When the setting is empty, a default string is used, so a missing value still
             // parses.
-            get { return A.DCT.Q(PHT.G(this[BWU.J(157375)], BWU.J(83096))); }
+            get { return Global.DBBool(PHT.G(this[BWU.J(157375)], BWU.J(83096))); }
             set { this[BWU.J(157375)] = value.ToString(); }
         }
 
@@ -623,7 +624,7 @@ namespace A
             {
                 // Search counts as enabled when the flag is set or when any search field or lookup
                 // field is configured.
-                if (!A.DCT.Q(this[BWU.J(157414)]))
+                if (!Global.DBBool(this[BWU.J(157414)]))
                 {
                     if (string.IsNullOrWhiteSpace(SearchFields))
                     {
@@ -638,7 +639,7 @@ namespace A
 
         internal bool UsesParentItemTemplate
         {
-            get { return A.DCT.Q(this[BWU.J(157439)]); }
+            get { return Global.DBBool(this[BWU.J(157439)]); }
             set { this[BWU.J(157439)] = value.ToString(); }
         }
 
@@ -693,7 +694,7 @@ namespace A
 
         internal bool SendButtonEnabled
         {
-            get { return A.DCT.Q(this[BWU.J(157637)]); }
+            get { return Global.DBBool(this[BWU.J(157637)]); }
         }
 
 
@@ -731,7 +732,7 @@ namespace A
 
         internal DataListView LayoutStyle
         {
-            get { return (DataListView)Enum.ToObject(typeof(DataListView), A.DCT.ana(this[BWU.J(157788)])); }
+            get { return (DataListView)Enum.ToObject(typeof(DataListView), Global.DBInt(this[BWU.J(157788)])); }
         }
 
 
@@ -749,11 +750,11 @@ namespace A
                                             AHT.G(
                                                 AHT.G(
                                                     AHT.G(
-                                                        AHT.G(new List<DataListView>(), A.DCT.Q(this[BWU.J(157811)]), DataListView.List),
-                                                        A.DCT.Q(this[BWU.J(157846)]), DataListView.Map),
-                                                    A.DCT.Q(this[BWU.J(157879)]), DataListView.Graph),
-                                                A.DCT.Q(this[BWU.J(157916)]), DataListView.CoverFlow),
-                                            A.DCT.Q(this[BWU.J(157961)]), DataListView.JavaScript);
+                                                        AHT.G(new List<DataListView>(), Global.DBBool(this[BWU.J(157811)]), DataListView.List),
+                                                        Global.DBBool(this[BWU.J(157846)]), DataListView.Map),
+                                                    Global.DBBool(this[BWU.J(157879)]), DataListView.Graph),
+                                                Global.DBBool(this[BWU.J(157916)]), DataListView.CoverFlow),
+                                            Global.DBBool(this[BWU.J(157961)]), DataListView.JavaScript);
                     // Explicit enable flags take precedence over the separated view list below.
                     if (fromServerList.Count > 0)
                     {
@@ -821,7 +822,7 @@ namespace A
             // of an unnamed one.
             container.GroupByExpression = content =>
             {
-                string groupName = A.DCT.anb(content.GetValue(groupField)) ?? IZT.U[BWU.J(271948)];
+                string groupName = Global.DBString(content.GetValue(groupField)) ?? IZT.U[BWU.J(271948)];
                 if (string.IsNullOrEmpty(groupName))
                 {
                     groupName = IZT.U[BWU.J(271948)];
@@ -840,7 +841,7 @@ namespace A
             // value.
             container.DistinctField = item[BWU.J(158775)];
 
-            bool grouped = A.DCT.Q(item[BWU.J(157203)])
+            bool grouped = Global.DBBool(item[BWU.J(157203)])
                         || !string.IsNullOrEmpty(item[BWU.J(157247)])
                         || !string.IsNullOrEmpty(item[BWU.J(157226)]);
             if (grouped)
@@ -853,7 +854,7 @@ namespace A
                     return;
                 }
 
-                bool groupAlphabetically = A.DCT.Q(PHT.G(item[BWU.J(158897)], BWU.J(83096)));
+                bool groupAlphabetically = Global.DBBool(PHT.G(item[BWU.J(158897)], BWU.J(83096)));
                 container.GroupByExpression = content =>
                 {
                     string groupName = null;
@@ -866,7 +867,7 @@ namespace A
                     }
                     else
                     {
-                        groupName = A.DCT.anb(value);
+                        groupName = Global.DBString(value);
                     }
                     if (!groupAlphabetically)
                     {

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using Pelvedor;
+using MitaDex;
 
 namespace A
 {
@@ -112,7 +113,7 @@ namespace A
 		}
 
 		public bool IsUniform {
-			get { return DCT.Q (configuration [DW.UNIFORMLY_DIVIDE]); }
+			get { return Global.DBBool (configuration [DW.UNIFORMLY_DIVIDE]); }
 		}
 
 		public int MaxLinesTitle { get; private set; }
@@ -232,7 +233,7 @@ namespace A
 			HighlightPadding = MinimalPadding (newPadding, HighlightPadding);
 			ImagePadding = MinimalPadding (newPadding, ImagePadding);
 
-			var textHeight = BP.O (DCT.ana (child [DW.SELLPOINT_HEIGHT_TEXT]));
+			var textHeight = BP.O (Global.DBInt (child [DW.SELLPOINT_HEIGHT_TEXT]));
 
 			// The text height is reserved above or below according to ImagePosition, and half of
 			// each side image padding becomes the outer margin.
@@ -365,16 +366,16 @@ namespace A
 
 			// A true flag gives 2 rows; a numeric value above 2 sets the row count directly, and
 			// 0, 1 or 2 keep the earlier result.
-			if (DCT.Q (widget [DW.WIDGET_DOUBLE])) {
+			if (Global.DBBool (widget [DW.WIDGET_DOUBLE])) {
 				Rows = 2;
 			}
 
-			int rows = (DCT.ana (widget [DW.WIDGET_DOUBLE]));
+			int rows = (Global.DBInt (widget [DW.WIDGET_DOUBLE]));
 			if (rows > 2) {
 				Rows = rows;
 			}
 
-			MaxLinesTitle = DCT.Q (widget [DW.WIDGET_ONELINECELL]) ? 0 : 1;
+			MaxLinesTitle = Global.DBBool (widget [DW.WIDGET_ONELINECELL]) ? 0 : 1;
 			HorizontalItems = AZT.U (widget [BWU.J (503033)], HorizontalItems);
 
 			if (reAssignAlignment) {
@@ -420,7 +421,7 @@ namespace A
 
 				string overlayValue = widget [BWU.J (199109)];
 				if (!string.IsNullOrEmpty (overlayValue)) {
-					HasOverlay = DCT.Q (overlayValue);
+					HasOverlay = Global.DBBool (overlayValue);
 				} else {
 					HasOverlay = false;
 				}

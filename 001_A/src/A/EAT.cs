@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using Pelvedor.IoC;
+using MitaDex;
 
 namespace A {
     /// <summary>
@@ -189,7 +190,7 @@ namespace A {
             LST.G(BWU.J(255638), machineApp);
             machineApp.Items.Where(item => !string.IsNullOrEmpty(item.WidgetId) && item.WidgetId.Equals(BWU.J(24751), StringComparison.OrdinalIgnoreCase) && item.Parent != null).All(item => {
                 var webservice = new PGT(item);
-                var serviceProviderId = DCT.amz(item[BWU.J(251732)]);
+                var serviceProviderId = Global.DBGuidNull(item[BWU.J(251732)]);
                 if (serviceProviderId.HasValue) {
                     var serviceProvider = machineApp.ServiceProviders.FirstOrDefault(provider => provider.O == serviceProviderId.Value);
                     if (serviceProvider != null) {
@@ -718,25 +719,25 @@ namespace A {
                 if (dataSet.Tables.Contains(BWU.J(91353))) {
                     if (dataSet.Tables[BWU.J(91353)].Rows.Count > 0) {
                         var row = dataSet.Tables[BWU.J(91353)].Rows[0];
-                        newMachineApp.Name = DCT.anb(row[BWU.J(159161)]);
-                        newMachineApp.Description = DCT.anb(row[BWU.J(189762)]);
-                        newMachineApp.CreatedOn = DCT.ane(row[BWU.J(256491)]);
-                        newMachineApp.Icon = DCT.anb(row[BWU.J(256510)]);
-                        newMachineApp.Version = DCT.ana(row[BWU.J(252650)]);
-                        newMachineApp.AuthorizationLevel = DCT.ana(row[BWU.J(184038)]);
+                        newMachineApp.Name = Global.DBString(row[BWU.J(159161)]);
+                        newMachineApp.Description = Global.DBString(row[BWU.J(189762)]);
+                        newMachineApp.CreatedOn = Global.DBDateTime(row[BWU.J(256491)]);
+                        newMachineApp.Icon = Global.DBString(row[BWU.J(256510)]);
+                        newMachineApp.Version = Global.DBInt(row[BWU.J(252650)]);
+                        newMachineApp.AuthorizationLevel = Global.DBInt(row[BWU.J(184038)]);
                         // A missing app type column defaults to type 3, which skips the service
                         // widget restriction further down.
-                        newMachineApp.AppType = row.Table.Columns.Contains(BWU.J(256519)) ? DCT.ana(row[BWU.J(256519)]) : 3;
-                        newMachineApp.AppTypeDescription = row.Table.Columns.Contains(BWU.J(256534)) ? DCT.anb(row[BWU.J(256534)]) : string.Empty;
-                        newMachineApp.AppSiteName = row.Table.Columns.Contains(BWU.J(256571)) ? DCT.anb(row[BWU.J(256571)]) : string.Empty;
-                        newMachineApp.DisableAppSharing = row.Table.Columns.Contains(BWU.J(256594)) ? DCT.Q(row[BWU.J(256594)]) : false;
+                        newMachineApp.AppType = row.Table.Columns.Contains(BWU.J(256519)) ? Global.DBInt(row[BWU.J(256519)]) : 3;
+                        newMachineApp.AppTypeDescription = row.Table.Columns.Contains(BWU.J(256534)) ? Global.DBString(row[BWU.J(256534)]) : string.Empty;
+                        newMachineApp.AppSiteName = row.Table.Columns.Contains(BWU.J(256571)) ? Global.DBString(row[BWU.J(256571)]) : string.Empty;
+                        newMachineApp.DisableAppSharing = row.Table.Columns.Contains(BWU.J(256594)) ? Global.DBBool(row[BWU.J(256594)]) : false;
                         if (row.Table.Columns.Contains(BWU.J(236726))) {
                             // The offset is server time minus local UTC time in ticks. Example: a
                             // server clock 2 seconds ahead gives +20,000,000 ticks.
-                            newMachineApp.TimeOffsetServer = -(DateTime.UtcNow.Ticks - DCT.ane(row[BWU.J(236726)]).Ticks);
+                            newMachineApp.TimeOffsetServer = -(DateTime.UtcNow.Ticks - Global.DBDateTime(row[BWU.J(236726)]).Ticks);
                         }
-                        newMachineApp.StructureModified = DCT.amw(DCT.N(row, new string[]{BWU.J(256629)}));
-                        newMachineApp.ContentModified = DCT.amw(DCT.N(row, new string[]{BWU.J(256666)}));
+                        newMachineApp.StructureModified = Global.DBULong(Global.FirstField(row, new string[]{BWU.J(256629)}));
+                        newMachineApp.ContentModified = Global.DBULong(Global.FirstField(row, new string[]{BWU.J(256666)}));
                     }
                     // The properties table is removed from the dataset once it has been read.
                     dataSet.Tables.Remove(BWU.J(91353));
@@ -885,7 +886,7 @@ namespace A {
                     throw new ApplicationException(BWU.J(257377));
                 }
                 newMachineApp.Name = rootItem.Caption;
-                newMachineApp.Id = DCT.amy(DCT.N(dataSet, BWU.J(256851), BWU.J(243850)));
+                newMachineApp.Id = Global.DBGuid(Global.FirstField(dataSet, BWU.J(256851), BWU.J(243850)));
                 newMachineApp.VisualRoot = BuildTree(newMachineApp.Items, rootItem);
 
                 foreach (var item in newMachineApp.Items) {
@@ -958,9 +959,9 @@ namespace A {
                 }
                 newMachineApp.Splashscreen = settingsItem[BWU.J(257736)];
                 newMachineApp.TitleImage = settingsItem[BWU.J(257761)];
-                newMachineApp.ShowNavigationbar = DCT.N(settingsItem[BWU.J(257782)], true);
+                newMachineApp.ShowNavigationbar = Global.StringToBool(settingsItem[BWU.J(257782)], true);
                 // A title image hides the text title whatever the setting says.
-                newMachineApp.ShowTitle = String.IsNullOrEmpty(newMachineApp.TitleImage) && DCT.N(settingsItem[BWU.J(257817)], true);
+                newMachineApp.ShowTitle = String.IsNullOrEmpty(newMachineApp.TitleImage) && Global.StringToBool(settingsItem[BWU.J(257817)], true);
                 newMachineApp.SubTitle = settingsItem[BWU.J(257836)];
                 var settingsWidgetIds = new[]
                 {

@@ -1,3 +1,4 @@
+using MitaDex;
 namespace A {
 	using Android.Runtime;
 	using Android.Widget;
@@ -20,7 +21,7 @@ namespace A {
 		/// </summary>
 		protected override void OnWidgetStart() {
 			EmptyText = IZT.U[BWU.J(192383)];
-			switch (A.DCT.ana(this[BWU.J(192446)])) {
+			switch (Global.DBInt(this[BWU.J(192446)])) {
 				case 0:
 					HideActivityIndicator();
 					ODT();
@@ -40,7 +41,7 @@ namespace A {
 		/// </summary>
 		protected override void DrawCell(int position, EventViewHolder<CMSListContent> holder, CMSListContent item) {
 			base.DrawCell(position, holder, item);
-			bool useTimeLayout = A.DCT.Q(item[BWU.J(192492)]);
+			bool useTimeLayout = Global.DBBool(item[BWU.J(192492)]);
 			bool hasEndTime;
 			if (item.PublishDateTime != null) {
 				DateTime? start = IUU.D(item, out hasEndTime);
@@ -69,9 +70,9 @@ namespace A {
 			if (reversedGroupItems == null && regularGroupItems == null) items = Data.ToList();
 			else items = IUU.avz(holder.DataObject) ? reversedGroupItems : regularGroupItems;
 			List<Pelvedor.DataModel.AMDataField> pages = null;
-			if (A.DCT.ana(this[BWU.J(105034)]) == 1) pages = ((OGT<CMSListContent>)(ke.DataObject as CJT)).PJ;
+			if (Global.DBInt(this[BWU.J(105034)]) == 1) pages = ((OGT<CMSListContent>)(ke.DataObject as CJT)).PJ;
 			detailPage[BWU.J(105034)] = this[BWU.J(105034)];
-			detailPage[BWU.J(104693)] = A.DCT.anb(VUT);
+			detailPage[BWU.J(104693)] = Global.DBString(VUT);
 			IUU.C(detailPage, holder.DataObject, items, pages);
 			StartActivity(detailPage);
 		}

@@ -58,19 +58,19 @@ namespace A
 		{
 			base.OnShow();
 			AMActionBar?.GT(RYT.G(ApplicationItem));
-			// The shared YW flags are saved on show and restored on hide, so this screen's
+			// The shared UIManager flags are saved on show and restored on hide, so this screen's
 			// overrides do not leak to other screens.
-			savedFlagE = YW.e_;
-			savedFlagD = YW.d_;
-			YW.e_ = true;
+			savedFlagE = UIManager.AllowRotation;
+			savedFlagD = UIManager.FullScreen;
+			UIManager.AllowRotation = true;
 			XUT();
 		}
 
 		public override void OnHide()
 		{
 			base.OnHide();
-			YW.e_ = savedFlagE;
-			YW.d_ = savedFlagD;
+			UIManager.AllowRotation = savedFlagE;
+			UIManager.FullScreen = savedFlagD;
 			BUT();
 		}
 		public override void OnConfigurationChanged(Configuration newConfig)
@@ -79,14 +79,14 @@ namespace A
 			switch (newConfig.Orientation)
 			{
 				case global::Android.Content.Res.Orientation.Landscape:
-					YW.d_ = true;
+					UIManager.FullScreen = true;
 					// Landscape hides the bar height (0); leaving it restores
 					// ApplicationItem.DP.H.
 					SUJ.G<WGJ>(Activity, EnterLandscape);
 					((XH<LJJ>)this).YKT.H(0);
 					break;
 				default:
-					YW.d_ = savedFlagD;
+					UIManager.FullScreen = savedFlagD;
 					SUJ.G<WGJ>(Activity, LeaveLandscape);
 					((XH<LJJ>)this).YKT.H(ApplicationItem.DP.H);
 					break;

@@ -98,7 +98,7 @@ namespace A
 
 			loginItem.CustomProperties.Add(BWU.J(134714), appId);
 
-			Intent intent = YW.SJ(activity, loginItem);
+			Intent intent = Pelvedor.UIManager.CreateIntent(activity, loginItem);
 
 			activity.StartActivityForResult(intent, RequestCode);
 		}

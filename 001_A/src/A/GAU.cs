@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using System.IO;
+using MitaDex;
 
 namespace A
 {
@@ -30,7 +31,7 @@ namespace A
                 if (settingsItem == null || string.IsNullOrEmpty(settingsItem[BWU.J(576539)]))
                     missingKey = true;
                 else
-                    DevKey = DCT.anb(settingsItem[BWU.J(576539)]).Trim();
+                    DevKey = Global.DBString(settingsItem[BWU.J(576539)]).Trim();
             }
             catch
             {

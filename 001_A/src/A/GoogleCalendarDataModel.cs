@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Web;
 using Pelvedor;
+using MitaDex;
 
 namespace A
 {
@@ -69,7 +70,7 @@ namespace A
 			// sanity
 			if (widget == null) return String.Empty;
 			// sanity
-			var key = DCT.anb(widget[KeyCalendarID]);
+			var key = Global.DBString(widget[KeyCalendarID]);
 			// sanity
 			if (String.IsNullOrEmpty(key)) return KeyDefault;
 			// default

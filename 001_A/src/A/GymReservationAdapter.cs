@@ -6,6 +6,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Pelvedor;
+using MitaDex;
 
 namespace A
 {
@@ -62,7 +63,7 @@ namespace A
 
             // With exactly one gym there is nothing to choose, so it is preselected. With zero or
             // several gyms nothing is selected.
-            _selectedPageId = items.Count == 1 ? DCT.anb(items[0][BWU.J(213006)]) : string.Empty;
+            _selectedPageId = items.Count == 1 ? Global.DBString(items[0][BWU.J(213006)]) : string.Empty;
 
             _agendaButton = null;
             _agendaButton = new DWButton(Context, ApplicationItem.DP)
@@ -124,7 +125,7 @@ namespace A
             // is kept as it was.
             if (items.Count == 1)
             {
-                _selectedPageId = DCT.anb(items[0][BWU.J(213006)]);
+                _selectedPageId = Global.DBString(items[0][BWU.J(213006)]);
             }
             YDT();
             HandleResult(items);
@@ -150,7 +151,7 @@ namespace A
         {
             base.ItemClick(cell);
             CMSListContent item = cell.DataObject;
-            string pageId = DCT.anb(item[BWU.J(213006)]);
+            string pageId = Global.DBString(item[BWU.J(213006)]);
             bool isSelected = _selectedPageId.Equals(pageId);
             if (isSelected)
             {
@@ -172,7 +173,7 @@ namespace A
         {
             base.DrawCell(position, cell, dataObject);
             BL listCell = cell as BL;
-            string pageId = DCT.anb(cell.DataObject[BWU.J(213006)]);
+            string pageId = Global.DBString(cell.DataObject[BWU.J(213006)]);
             DWImageView checkView = listCell.Layout.FindControl<DWImageView>(BWU.J(123569));
             if (checkView != null)
             {
@@ -268,9 +269,9 @@ namespace A
         /// </summary>
         private bool IsReservableSelection(CMSListContent item)
         {
-            if (DCT.anb(item[BWU.J(213006)]) == _reservedPageId)
+            if (Global.DBString(item[BWU.J(213006)]) == _reservedPageId)
             {
-                return DCT.Q(item[BWU.J(213070)]);
+                return Global.DBBool(item[BWU.J(213070)]);
             }
             return false;
         }

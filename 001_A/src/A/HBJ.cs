@@ -9,6 +9,7 @@ using Android.Views;
 using Android.Widget;
 using Pelvedor;
 using Pelvedor.Controls;
+using MitaDex;
 namespace A
 {
 	[Preserve(AllMembers=true)]
@@ -169,14 +170,14 @@ namespace A
 		{
 			get
 			{
-				return DCT.amy(this[BWU.J(183828)]);
+				return Global.DBGuid(this[BWU.J(183828)]);
 			}
 		}
 		public string AuthorIdentifier
 		{
 			get
 			{
-				return DCT.anb(this[BWU.J(183841)]);
+				return Global.DBString(this[BWU.J(183841)]);
 			}
 		}
 		private void SendMessage(string text, DateTimeOffset? enableDate)
@@ -208,7 +209,7 @@ namespace A
 								// Only the first row of the response table is read; an empty table
 								// would throw here and end in the catch below.
 								var response = updates.Tables[BWU.J(182569)].Rows[0];
-								var state = DCT.ana(response[BWU.J(182750)]);
+								var state = Global.DBInt(response[BWU.J(182750)]);
 								
 								// State 0 is success; states 2 and 3 pick their own message and
 								// every other state shows an empty message.
@@ -269,11 +270,11 @@ namespace A
 		{
 			ActionProgress(0f);
 			ClearMessage();
-			// Returning to the item happens only when the argument exists and DCT.Q reads it as
+			// Returning to the item happens only when the argument exists and Global.DBBool reads it as
 			// true.
 			if (ApplicationItem.Arguments.ContainsKey(BWU.J(183858)))
 			{
-				if (DCT.Q(ApplicationItem.Arguments[BWU.J(183858)]))
+				if (Global.DBBool(ApplicationItem.Arguments[BWU.J(183858)]))
 				{
 					ReturnToItem();
 				}

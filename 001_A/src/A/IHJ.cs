@@ -7,6 +7,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using JD = Pelvedor.Environment;
+using MitaDex;
 
 namespace A
 {
@@ -128,7 +129,7 @@ namespace A
 		{
 			get
 			{
-				return (JD.PaymentProvider)DCT.ana(this[BWU.J(166983)]);
+				return (JD.PaymentProvider)Global.DBInt(this[BWU.J(166983)]);
 			}
 		}
 
@@ -152,7 +153,7 @@ namespace A
 					{
 						var distinctItem = g.First();
 						distinctItem[BWU.J(167086)] = g.Count();
-						distinctItem[BWU.J(167099)] = g.Sum(item => DCT.anj(item.GetValue(BWU.J(167442))));
+						distinctItem[BWU.J(167099)] = g.Sum(item => Global.DBDouble(item.GetValue(BWU.J(167442))));
 						groupedCartItems.Add(distinctItem);
 					}
 				}
@@ -164,7 +165,7 @@ namespace A
 		{
 			get
 			{
-				return (JD.Currency)Enum.ToObject(typeof(JD.Currency), DCT.ana(PHT.G(this[BWU.J(167116)], BWU.J(167133))));
+				return (JD.Currency)Enum.ToObject(typeof(JD.Currency), Global.DBInt(PHT.G(this[BWU.J(167116)], BWU.J(167133))));
 			}
 		}
 
@@ -176,13 +177,13 @@ namespace A
 			// A null list counts as a total of 0.
 			if (items == null)
 				return 0;
-			return System.Convert.ToDecimal(items.Sum(item => DCT.anj(item.GetValue(BWU.J(167099)))));
+			return System.Convert.ToDecimal(items.Sum(item => Global.DBDouble(item.GetValue(BWU.J(167099)))));
 		}
 
 		protected bool TryGetDiscount(out decimal discount)
 		{
 			discount = 0;
-			var discountAmount = DCT.ani(this[BWU.J(167136)]);
+			var discountAmount = Global.DBDoubleNull(this[BWU.J(167136)]);
 			// Zero, negative or missing amounts count as no discount and leave the out value at 0.
 			if (discountAmount != null && discountAmount.Value > 0)
 			{
@@ -202,10 +203,10 @@ namespace A
 				var item = CartItems[i - 1];
 				// Commas are swapped for dots so a price formatted as 12,5 under some cultures is
 				// sent as 12.5.
-				request.X(string.Format(BWU.J(167379), i), HttpUtility.UrlEncode(PHT.G(item.Name, BWU.J(167406)))).X(string.Format(BWU.J(167421), i), DCT.anj(item[BWU.J(167442)]).ToString().Replace(',', '.')).X(string.Format(BWU.J(167453), i), DCT.anb(item[BWU.J(167086)]));
+				request.X(string.Format(BWU.J(167379), i), HttpUtility.UrlEncode(PHT.G(item.Name, BWU.J(167406)))).X(string.Format(BWU.J(167421), i), Global.DBDouble(item[BWU.J(167442)]).ToString().Replace(',', '.')).X(string.Format(BWU.J(167453), i), Global.DBString(item[BWU.J(167086)]));
 			}
 			request.X(BWU.J(167478), ax_.ToString());
-			var discountAmount = DCT.ani(this[BWU.J(167136)]);
+			var discountAmount = Global.DBDoubleNull(this[BWU.J(167136)]);
 			// A discount is only added when it exists and is above zero.
 			if (discountAmount != null && discountAmount.Value > 0)
 			{

@@ -14,6 +14,7 @@ using Newtonsoft.Json;
 using Android.Gms.Maps.Model;
 using Android.Text;
 using System.Text.RegularExpressions;
+using MitaDex;
 
 namespace A
 {
@@ -437,7 +438,7 @@ namespace A
             frame.SetPadding(RowPadding, RowPadding, RowPadding, RowPadding);
             row.AddView(frame);
             LatLng position = new LatLng(latitude, longitude);
-            float zoom = (float)A.DCT.anj(ApplicationItem[BWU.J(175156)]);
+            float zoom = (float)Global.DBDouble(ApplicationItem[BWU.J(175156)]);
             // The stored value is multiplied before use, e.g. 2 becomes a zoom level of 14.
             zoom = ScaleZoom(zoom);
             mapFragment = new GS();

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JD = Pelvedor.Environment;
+using MitaDex;
 
 namespace A
 {
@@ -27,15 +28,15 @@ namespace A
             // hasTime false.
             if (content.ExtraFields.Keys.Count(IsEndDateKey) == 1)
             {
-                var nullable1 = DCT.anl(content[BWU.J(174072)]);
-                var nullable2 = DCT.anl(content[BWU.J(174055)]);
+                var nullable1 = Global.DBDateTimeNull(content[BWU.J(174072)]);
+                var nullable2 = Global.DBDateTimeNull(content[BWU.J(174055)]);
                 if (nullable1.HasValue && nullable1.Value.Date != DateTime.MinValue.Date)
                 {
                     nullable = (DateTime?)nullable1.Value;
                     DateTime? value = null;
                     if (content.ExtraFields.Keys.Contains(BWU.J(174055)))
                     {
-                        value = DCT.anl(content[BWU.J(174055)]);
+                        value = Global.DBDateTimeNull(content[BWU.J(174055)]);
                         if (value.HasValue)
                         {
                             DateTime date = value.Value.Date;
@@ -85,7 +86,7 @@ namespace A
                 nullable = (DateTime?)value;
                 if (content.ExtraFields.Keys.Contains(BWU.J(465377)))
                 {
-                    DateTime? nullable1 = DCT.anl(content[BWU.J(465377)]);
+                    DateTime? nullable1 = Global.DBDateTimeNull(content[BWU.J(465377)]);
                     if (nullable1.HasValue)
                     {
                         DateTime date = nullable1.Value.Date;
@@ -176,7 +177,7 @@ namespace A
 
         /// <summary>
         /// Converts concert listings, keeping events dated no more than six months back and
-        /// dropping those whose date could not be parsed (DCT.ane gives DateTime.MinValue).
+        /// dropping those whose date could not be parsed (Global.DBDateTime gives DateTime.MinValue).
         /// </summary>
         private static CJT C(
             List<BandsInTownRootObject> events,
@@ -192,7 +193,7 @@ namespace A
                 while (enumerator.MoveNext())
                 {
                     bandsInTownRootObject = enumerator.Current;
-                    dateTime = DCT.ane(bandsInTownRootObject.datetime);
+                    dateTime = Global.DBDateTime(bandsInTownRootObject.datetime);
                     if (!(dateTime == DateTime.MinValue))
                     {
 
@@ -206,8 +207,8 @@ namespace A
                                 Name = bandsInTownRootObject.venue.city + BWU.J(97861) + bandsInTownRootObject.venue.country,
                                 PublishDateTime = new DateTime?(dateTime),
                                 Description = (bandsInTownRootObject.description as String) ?? String.Empty,
-                                Long = DCT.ani(bandsInTownRootObject.venue.longitude),
-                                Lat = DCT.ani(bandsInTownRootObject.venue.latitude)
+                                Long = Global.DBDoubleNull(bandsInTownRootObject.venue.longitude),
+                                Lat = Global.DBDoubleNull(bandsInTownRootObject.venue.latitude)
                             };
                             cMSListContent = cMSListContent1;
                             // The start-time field is set with the indexer, so it is written
@@ -267,7 +268,7 @@ namespace A
                 while (enumerator.MoveNext())
                 {
                     lastFMEventDatum = enumerator.Current;
-                    dateTime = DCT.ane(lastFMEventDatum.StartDate);
+                    dateTime = Global.DBDateTime(lastFMEventDatum.StartDate);
                     if (!(dateTime == DateTime.MinValue))
                     {
 
@@ -279,8 +280,8 @@ namespace A
                                 PublishDateTime = new DateTime?(dateTime),
                                 Description = lastFMEventDatum.Venue.VenueName ?? lastFMEventDatum.Description ?? String.Empty,
                                 Url = lastFMEventDatum.Url ?? lastFMEventDatum.Website ?? String.Empty,
-                                Long = DCT.ani(lastFMEventDatum.Venue.Location.GeoLocation.Longitude),
-                                Lat = DCT.ani(lastFMEventDatum.Venue.Location.GeoLocation.Lattitude)
+                                Long = Global.DBDoubleNull(lastFMEventDatum.Venue.Location.GeoLocation.Longitude),
+                                Lat = Global.DBDoubleNull(lastFMEventDatum.Venue.Location.GeoLocation.Lattitude)
                             };
                             cMSListContent = cMSListContent1;
                             cMSListContent.ExtraFields[BWU.J(465377)] = dateTime.ToString();

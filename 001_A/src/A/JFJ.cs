@@ -1,3 +1,4 @@
+using MitaDex;
 namespace A {
 	using System;
 	using System.Collections.Generic;
@@ -140,7 +141,7 @@ namespace A {
 			base.InternalHandleDataTaskCompleted(sender, args);
 			// The album header is built only when this setting equals 3 and the feed has at least
 			// one channel.
-			if (DCT.ana(this[BWU.J(105034)]) == 3) {
+			if (Global.DBInt(this[BWU.J(105034)]) == 3) {
 				if (bjl != null) {
 					if (bjl.DataObject != null) {
 						var feed = bjl.DataObject as Pelvedor.BaseRssFeed<MediaRssChannel>;

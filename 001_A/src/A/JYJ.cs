@@ -146,13 +146,13 @@ namespace A
 
         private void OnViewClicked(object sender, EventArgs e)
         {
-            bool cancel = YW.SJ(currentContent.Url, ((PN)this).Context, !openExternally, true, true, false, false, true, null, false);
+            bool cancel = UIManager.OpenUrl(currentContent.Url, ((PN)this).Context, !openExternally, true, true, false, false, true, null, false);
         }
 
         private void OnShareClicked(object sender, EventArgs e)
         {
             string message = string.Format(BWU.J(114739), currentContent.Name, currentContent.Url, System.Environment.NewLine);
-            YW.SJ(CDJ.J(message, string.Concat(IZT.U[BWU.J(104693)], BWU.J(92154))), ((PN)this).Context);
+            UIManager.StartActivity(CDJ.J(message, string.Concat(IZT.U[BWU.J(104693)], BWU.J(92154))), ((PN)this).Context);
         }
 
         private void ProvideValue(string name, Action<string, string> action)

@@ -19,6 +19,7 @@ using Pelvedor.IoC;
 using Pelvedor.Services;
 using Newtonsoft.Json.Linq;
 using JD = Pelvedor.Environment;
+using MitaDex;
 
 namespace A
 {
@@ -72,7 +73,7 @@ namespace A
             {
                 foreach (var row in cmsList)
                 {
-                    var value = DCT.anb(row[webAddressField.Name]);
+                    var value = Global.DBString(row[webAddressField.Name]);
 
                     // Rows with a blank address keep the id they already had, because hashing an
                     // empty string would give every such row the same Guid.
@@ -110,7 +111,7 @@ namespace A
                     {
                         if (arg.Key.EndsWith(BWU.J(487512)) && arg.Value is Guid)
                         {
-                            var id = DCT.amy(arg.Value);
+                            var id = Global.DBGuid(arg.Value);
                             if (!indexedCMSList.Contains(id))
                                 indexedCMSList.Add(id);
                         }
@@ -162,7 +163,7 @@ namespace A
             {
                 // The definition id is the text after the last underscore of the table name. For
                 // "list_3f2a…", it is the Guid "3f2a…".
-                Guid definitionId = DCT.amy(tableName.Substring(tableName.LastIndexOf('_') + 1));
+                Guid definitionId = Global.DBGuid(tableName.Substring(tableName.LastIndexOf('_') + 1));
                 RJT cmsListDefinition = webservice.DataTables.FirstOrDefault(definition => definition.Id == definitionId);
                 if (cmsListDefinition == null)
                 {
@@ -546,7 +547,7 @@ namespace A
                                         // A row without a valid id gets a new Guid. The Guid is
                                         // also written back onto the element as an attribute so
                                         // lookups by parent id below can see it.
-                                        if (!DCT.amz(row[id_value_index]).HasValue)
+                                        if (!Global.DBGuidNull(row[id_value_index]).HasValue)
                                         {
                                             row[id_value_index] = Guid.NewGuid();
                                             PET.O(BWU.J(91476), BWU.J(511627), new object[] { row[id_value_index] });
@@ -558,10 +559,10 @@ namespace A
                                     {
                                         // An empty fallback field takes the parent element's id
                                         // attribute when that attribute is a non-empty Guid.
-                                        if (!DCT.amz(row[fallBackValue_value_index]).HasValue)
+                                        if (!Global.DBGuidNull(row[fallBackValue_value_index]).HasValue)
                                         {
                                             //Check if the parent has the id attribute, we use it as the fallback value
-                                            var parentId = DCT.amy(Pelvedor.XmlHelper.GetAttributeValue(element.Parent, BWU.J(511650), "", true));
+                                            var parentId = Global.DBGuid(Pelvedor.XmlHelper.GetAttributeValue(element.Parent, BWU.J(511650), "", true));
                                             if (parentId != Guid.Empty)
                                                 row[fallBackValue_value_index] = parentId;
                                         }
@@ -771,7 +772,7 @@ namespace A
                     if (providerParameters.Count > 0)
                     {
                         foreach (var parameter in providerParameters)
-                            request.X(parameter.Name, DCT.anb(parameter.Value ?? parameter.DefaultValue));
+                            request.X(parameter.Name, Global.DBString(parameter.Value ?? parameter.DefaultValue));
                     }
 
                     if (webservice.ServiceProvider.O == Pelvedor.ServiceProviderType.OAuth1)
@@ -1070,7 +1071,7 @@ namespace A
 
             var request = new BSJ(requestId.ToString(), requestUrl, string.Concat(requestId.ToString(), BWU.J(252370)), webservice.Name);
             request.Arguments[BWU.J(512130)] = webservice;
-            request.Arguments[BWU.J(512167)] = DCT.Q(webservice[BWU.J(512167)]);
+            request.Arguments[BWU.J(512167)] = Global.DBBool(webservice[BWU.J(512167)]);
 
             if (requestId != baseRequestId)
             {
@@ -1099,7 +1100,7 @@ namespace A
                         var uriBuilder = new UriBuilder(requestUrl);
                         var query = HttpUtility.ParseQueryString(uriBuilder.Query);
                         foreach (var parameter in providerParameters)
-                            query.Add(parameter.Name, DCT.anb(parameter.Value ?? parameter.DefaultValue));
+                            query.Add(parameter.Name, Global.DBString(parameter.Value ?? parameter.DefaultValue));
 
                         // Provider query parameters are appended to any query already on the URL,
                         // not replacing it.
@@ -1319,7 +1320,7 @@ namespace A
             }
 
             // Basic login is skipped entirely while the provider item carries the bypass flag.
-            if (DCT.Q(serviceProvider.ApplicationItem[BWU.J(251214)]))
+            if (Global.DBBool(serviceProvider.ApplicationItem[BWU.J(251214)]))
                 return;
 
             // An authorization parameter must exist on the provider before a login can be stored.
@@ -1338,7 +1339,7 @@ namespace A
                 webservice.XT -= onExecuted;
                 serviceProvider.O(BWU.J(303360), null, true);
                 serviceProvider.TJ();
-                if (!DCT.Q(serviceProvider.ApplicationItem[BWU.J(513184)]))
+                if (!Global.DBBool(serviceProvider.ApplicationItem[BWU.J(513184)]))
                 {
                     var cmsLists = webservice.Execute();
                 }
@@ -1397,7 +1398,7 @@ namespace A
             }
 
             // The view is not shown again while a just-entered login is still pending.
-            bool showLogin = !DCT.Q(serviceProvider.ApplicationItem[BWU.J(513184)]);
+            bool showLogin = !Global.DBBool(serviceProvider.ApplicationItem[BWU.J(513184)]);
             if (showLogin)
             {
                 MRT.HRT.V.R(loginView, new ModalViewOptions()
@@ -1409,7 +1410,7 @@ namespace A
                     {
                         // Closing the view counts as cancellation only when no credentials were
                         // entered.
-                        if (!DCT.Q(serviceProvider.ApplicationItem[BWU.J(513184)]))
+                        if (!Global.DBBool(serviceProvider.ApplicationItem[BWU.J(513184)]))
                             webservice.FireOnFailed(new OperationCanceledException(BWU.J(597348)));
                     },
                 });

@@ -3,6 +3,7 @@ using Pelvedor.DataModel;
 using Pelvedor.Utility;
 using System;
 using System.Collections.Generic;
+using MitaDex;
 using static Pelvedor.DataContainerComponents;
 
 namespace A
@@ -67,7 +68,7 @@ namespace A
             {
                 this.HCT(string.Empty, IZT.U[Localization.LKJ.CCARequiredInput], null, null);
             }
-            else if (!string.Equals(DCT.anb(newPasswordInput.GetValue()), DCT.anb(confirmPasswordInput.GetValue())))
+            else if (!string.Equals(Global.DBString(newPasswordInput.GetValue()), Global.DBString(confirmPasswordInput.GetValue())))
             {
                 this.HCT(string.Empty, IZT.U[Localization.LKJ.CCAPasswordNotMatching], null, null);
             }
@@ -77,8 +78,8 @@ namespace A
                 // handler runs or the dialog opens.
                 this.ShowActivityIndicator(null);
                 // The confirmation value is sent as the new password; the check above ensures it
-                // equals the new-password field after both pass through DCT.anb.
-                var result = await MRT.HRT.V.Z(DCT.anb(passwordInput.GetValue()), DCT.anb(confirmPasswordInput.GetValue()));
+                // equals the new-password field after both pass through Global.DBString.
+                var result = await MRT.HRT.V.Z(Global.DBString(passwordInput.GetValue()), Global.DBString(confirmPasswordInput.GetValue()));
 
                 if (result.Success)
                 {

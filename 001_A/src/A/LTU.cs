@@ -17,6 +17,7 @@ using Pelvedor.Scripting.Internals;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using JD = Pelvedor.Environment;
+using MitaDex;
 
 namespace A
 {
@@ -134,7 +135,7 @@ namespace A
 		{
 			get
 			{
-				return DCT.anh(CurrentWindow[BWU.J(523913)]);
+				return Global.DBDateTimeOffsetNull(CurrentWindow[BWU.J(523913)]);
 			}
 		}
 
@@ -173,8 +174,8 @@ namespace A
 				LST.G(window);
 				CurrentWindow = window;
 				window.Host = this;
-				ScaleViewport = DCT.Q(window[BWU.J(524072)]);
-				PositionFixed = DCT.Q(window[BWU.J(524099)]);
+				ScaleViewport = Global.DBBool(window[BWU.J(524072)]);
+				PositionFixed = Global.DBBool(window[BWU.J(524099)]);
 				webServer = new DVT(GetServerPort(), false, 12, VET.PlatformOS.IndexOf(BWU.J(492171), StringComparison.OrdinalIgnoreCase) >= 0);
 
 				contentStore.JTT += new EventHandler(OnContentUpdated);
@@ -185,7 +186,7 @@ namespace A
 				{
 					if (LastModified.HasValue)
 					{
-						var storedStamp = DCT.anh(MRT.HRT.V.R(LastModifiedKey, null));
+						var storedStamp = Global.DBDateTimeOffsetNull(MRT.HRT.V.R(LastModifiedKey, null));
 						if (!storedStamp.HasValue || storedStamp.Value < LastModified.Value)
 							forceCacheRefresh = true;
 					}
@@ -409,7 +410,7 @@ namespace A
 			{
 				var url = query[BWU.J(138735)];
 				var value = query[BWU.J(136973)];
-				var isWebservice = DCT.Q(PHT.G(query[BWU.J(540819)], BWU.J(83096)));
+				var isWebservice = Global.DBBool(PHT.G(query[BWU.J(540819)], BWU.J(83096)));
 				if (string.IsNullOrEmpty(url))
 				{
 					return Encoding.UTF8.GetBytes(CreateError(500, BWU.J(540716)));
@@ -486,13 +487,13 @@ namespace A
 			var query = HttpUtility.ParseQueryString(queryString);
 			if (query != null)
 			{
-				var ts = DCT.anl(query[BWU.J(540832)]);
+				var ts = Global.DBDateTimeNull(query[BWU.J(540832)]);
 				if (ts.HasValue)
 				{
 					var dataLevel = DGU.G;
 					try
 					{
-						var nullable = DCT.anc(query[BWU.J(540849)]);
+						var nullable = Global.DBIntNull(query[BWU.J(540849)]);
 						if (nullable.HasValue)
 							dataLevel = (DGU)nullable.Value;
 					}
@@ -522,7 +523,7 @@ namespace A
 			var query = HttpUtility.ParseQueryString(queryString);
 			if (query != null)
 			{
-				var guid = DCT.amz(query[BWU.J(515029)]);
+				var guid = Global.DBGuidNull(query[BWU.J(515029)]);
 				if (guid.HasValue)
 				{
 					if (guid.Value != Guid.Empty)
@@ -550,7 +551,7 @@ namespace A
 				if (symbol == null)
 					symbol = MRT.HRT.V.SJ.ScriptScope.DefineVariable(key, typeof(string), true);
 				if (symbol != null)
-					symbol.Value = DCT.anb(value);
+					symbol.Value = Global.DBString(value);
 			}
 			return NoContent;
 		}
@@ -597,7 +598,7 @@ namespace A
 			var query = HttpUtility.ParseQueryString(queryString);
 			if (query != null)
 			{
-				var optionalModelId = DCT.amz(query[BWU.J(103440)]);
+				var optionalModelId = Global.DBGuidNull(query[BWU.J(103440)]);
 				if (optionalModelId.HasValue)
 				{
 					var behavioralDef = MRT.HRT.V.SJ.Items.FirstOrDefault(k => k.Id == optionalModelId.Value);
@@ -614,7 +615,7 @@ namespace A
 				}
 				else
 				{
-					var name = DCT.anb(query[BWU.J(103440)]);
+					var name = Global.DBString(query[BWU.J(103440)]);
 					var behavioralDef = MRT.HRT.V.SJ.Items.FirstOrDefault(k => string.Equals(k.Caption, name, StringComparison.OrdinalIgnoreCase) || string.Equals(k.VariableName, name, StringComparison.OrdinalIgnoreCase));
 					if (behavioralDef != null)
 					{
@@ -639,7 +640,7 @@ namespace A
 				var recordSelected = THT.G<Action<CMSListContent>>(CurrentWindow.ApplicationItem, BWU.J(188657), null);
 				if (recordSelected != null)
 				{
-					var recordId = DCT.amz(query[BWU.J(540953)]);
+					var recordId = Global.DBGuidNull(query[BWU.J(540953)]);
 					if (recordId.HasValue)
 					{
 						var list = CurrentWindow.DPT as ReadOnlyCollection<CMSListContent>;
@@ -714,7 +715,7 @@ namespace A
 			{
 				if (query.AllKeys.Contains(BWU.J(230898)))
 				{
-					var webserviceId = DCT.amz(query[BWU.J(230898)]);
+					var webserviceId = Global.DBGuidNull(query[BWU.J(230898)]);
 					if (webserviceId.HasValue)
 					{
 						var webservice = MRT.HRT.V.SJ.Webservices.FirstOrDefault(w => w.DP == webserviceId.Value);
@@ -802,7 +803,7 @@ namespace A
 								bool keepOriginal = false;
 								if (query.AllKeys.Contains(BWU.J(598146)))
 								{
-									keepOriginal = DCT.Q(query[BWU.J(598146)]);
+									keepOriginal = Global.DBBool(query[BWU.J(598146)]);
 									keepOriginal = keepOriginal && Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Kitkat;
 								}
 
@@ -1172,7 +1173,7 @@ namespace A
 			}
 
 			string customJsProperties = CurrentWindow.ApplicationItem[BWU.J(487585)];
-			if (DCT.anb(customJsProperties).Length > 0)
+			if (Global.DBString(customJsProperties).Length > 0)
 			{
 				var serializer = new XmlSerializer(typeof(CustomJSPropertiesInfo));
 				using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(customJsProperties)))
@@ -1271,7 +1272,7 @@ namespace A
 		{
 			var TR = Encoding.UTF8;
 			string ae;
-			if (!DCT.Q(CurrentWindow.ApplicationItem[BWU.J(544004)]))
+			if (!Global.DBBool(CurrentWindow.ApplicationItem[BWU.J(544004)]))
 			{
 				ae = coreTemplate.ZJ(null);
 			}
@@ -1326,7 +1327,7 @@ namespace A
 						if (bop1.IsVisible)
 						{
 							if (!customJsPropertiesKws.Contains(bop1.Name, StringComparer.OrdinalIgnoreCase))
-								contentModels[bop1.Name] = DCT.anb(EIT.Q<CMSListContent>(cdb, bop1));
+								contentModels[bop1.Name] = Global.DBString(EIT.Q<CMSListContent>(cdb, bop1));
 						}
 					}
 				}
@@ -1411,27 +1412,27 @@ namespace A
 
 		private static object ConvertText(object value)
 		{
-			return DCT.anb(value);
+			return Global.DBString(value);
 		}
 
 		private static object ConvertTyped(object value)
 		{
-			return DCT.ane(value);
+			return Global.DBDateTime(value);
 		}
 
 		private static object ConvertDecimal(object value)
 		{
-			return (decimal)(double)DCT.anj(value);
+			return (decimal)(double)Global.DBDouble(value);
 		}
 
 		private static object ConvertOther(object value)
 		{
-			return DCT.ana(value);
+			return Global.DBInt(value);
 		}
 
 		private static object ConvertBoolean(object value)
 		{
-			return DCT.Q(value);
+			return Global.DBBool(value);
 		}
 
 		private void OnContentUpdated(object sender, EventArgs e)
@@ -1485,7 +1486,7 @@ namespace A
 
 		private static string TokenToString(JToken token)
 		{
-			return DCT.anb((token as JValue).Value);
+			return Global.DBString((token as JValue).Value);
 		}
 
 		private static bool IsWebserviceIncluded(PGT webservice)
@@ -1495,7 +1496,7 @@ namespace A
 
 		private static object ConvertDefault(object value)
 		{
-			return DCT.anb(value);
+			return Global.DBString(value);
 		}
 
 		private string ColorCssLine(KeyValuePair<string, string> color)

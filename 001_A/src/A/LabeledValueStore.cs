@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Pelvedor.DataModel;
+using MitaDex;
 
 namespace A
 {
@@ -53,8 +54,8 @@ namespace A
 		#region Methods
 
 		// set
-		internal LabeledValueStore Set (String key, Int32 value)     { return Set(key, DCT.anj(value)); }
-		internal LabeledValueStore Set (String key, Single value)    { return Set(key, DCT.anj(value)); }
+		internal LabeledValueStore Set (String key, Int32 value)     { return Set(key, Global.DBDouble(value)); }
+		internal LabeledValueStore Set (String key, Single value)    { return Set(key, Global.DBDouble(value)); }
 		internal LabeledValueStore Set (String key, Double value) {
 			// debug output
 			LST.J(VS.LW, key);
@@ -86,7 +87,7 @@ namespace A
 				// check is saved
 				if (values.ContainsKey(key)) {
 					// get the value
-					return DCT.ana(values[key]); }
+					return Global.DBInt(values[key]); }
 				// fail
 				throw new InvalidOperationException();
 			}

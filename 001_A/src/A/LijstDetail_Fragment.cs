@@ -14,6 +14,7 @@ using Pelvedor.IoC;
 using Pelvedor.Scripting;
 using Pelvedor.Services;
 using Pelvedor.Widgets.DataList;
+using MitaDex;
 
 namespace A
 {
@@ -258,7 +259,7 @@ namespace A
 
 		void ScrollToTop ()
 		{
-			YW.SJ (() => {
+			UIManager.Post (() => {
 				if (!AndroidExtensions.abd (ScrollView))
 					ScrollView.FullScroll (FocusSearchDirection.Up);
 			});
@@ -506,7 +507,7 @@ namespace A
 
 		internal virtual bool IsNavigateToLocationEnabled {
 			get {
-				return A.DCT.Q ((object)this[BWU.J (160165)]);
+				return Global.DBBool ((object)this[BWU.J (160165)]);
 			}
 			set {
 				this[BWU.J (160165)] = value.ToString ();
@@ -515,7 +516,7 @@ namespace A
 
 		internal virtual bool IsCheckoutEnabled {
 			get {
-				if (A.DCT.Q ((object)A.PHT.G (this[BWU.J (124553)], (!string.IsNullOrEmpty (FindPriceField ())).ToString ())))
+				if (Global.DBBool ((object)A.PHT.G (this[BWU.J (124553)], (!string.IsNullOrEmpty (FindPriceField ())).ToString ())))
 					return A.IHJ.aex ();
 				return false;
 			}
@@ -526,7 +527,7 @@ namespace A
 
 		internal virtual bool IsContactEnabled {
 			get {
-				return A.DCT.Q ((object)this[BWU.J (189596)]);
+				return Global.DBBool ((object)this[BWU.J (189596)]);
 			}
 			set {
 				this[BWU.J (189596)] = value.ToString ();
@@ -726,7 +727,7 @@ namespace A
 		string TransformScript (string script, bool storeResult)
 		{
 			var elementPattern = new Regex (BWU.J (190770));
-			var alignmentSetting = (NCT.HCT)A.DCT.ana ((object)A.PHT.G (this[BWU.J (190819)], BWU.J (331)));
+			var alignmentSetting = (NCT.HCT)Global.DBInt ((object)A.PHT.G (this[BWU.J (190819)], BWU.J (331)));
 			string result = script.Replace (BWU.J (190850), BWU.J (190875));
 			result = elementPattern.Replace (result, match => {
 				DWAlignment alignment = DWAlignment.Left;
@@ -850,8 +851,8 @@ namespace A
 			    && Pelvedor.IoC.ServiceLocator.Default.IsTypeRegistered (typeof (MWJ))) {
 				var item = APT as CMSListContent;
 				if (item != null) {
-					double? longitude = A.DCT.ani (item.GetValue (longitudeField));
-					double? latitude = A.DCT.ani (item.GetValue (latitudeField));
+					double? longitude = Global.DBDoubleNull (item.GetValue (longitudeField));
+					double? latitude = Global.DBDoubleNull (item.GetValue (latitudeField));
 					if (longitude.HasValue && latitude.HasValue)
 						showMapButton = true;
 				}
@@ -882,10 +883,10 @@ namespace A
 			if (A.IHJ.aex ()) {
 				if (CurrentItem != null) {
 					var checkoutItem = new CMSListContent (CurrentItem);
-					checkoutItem.Name = A.DCT.anb (CurrentItem.GetValue (WHT));
-					checkoutItem.Description = A.DCT.anb (CurrentItem.GetValue (DescriptionField));
-					checkoutItem.ImageId = A.DCT.anb (CurrentItem.GetValue (ImageField));
-					checkoutItem[BWU.J (167442)] = A.DCT.anb (CurrentItem.GetValue (PriceField));
+					checkoutItem.Name = Global.DBString (CurrentItem.GetValue (WHT));
+					checkoutItem.Description = Global.DBString (CurrentItem.GetValue (DescriptionField));
+					checkoutItem.ImageId = Global.DBString (CurrentItem.GetValue (ImageField));
+					checkoutItem[BWU.J (167442)] = Global.DBString (CurrentItem.GetValue (PriceField));
 					XGT checkoutScreen = A.IHJ.YHT (checkoutItem);
 					if (checkoutScreen != null)
 						WCT (checkoutScreen, true);
@@ -913,8 +914,8 @@ namespace A
 				if (!string.IsNullOrEmpty (latitudeField) && !string.IsNullOrEmpty (longitudeField)) {
 					var item = APT as CMSListContent;
 					if (item != null) {
-						double? longitude = A.DCT.ani (item.GetValue (longitudeField));
-						double? latitude = A.DCT.ani (item.GetValue (latitudeField));
+						double? longitude = Global.DBDoubleNull (item.GetValue (longitudeField));
+						double? latitude = Global.DBDoubleNull (item.GetValue (latitudeField));
 						if (longitude.HasValue && latitude.HasValue)
 							mapService.NavigateToLocation (latitude.Value, longitude.Value);
 					}
@@ -938,32 +939,32 @@ namespace A
 
 			string phoneField = ContactPhoneField;
 			if (!string.IsNullOrEmpty (phoneField))
-				phone = A.DCT.anb (CurrentItem.GetValue (phoneField));
+				phone = Global.DBString (CurrentItem.GetValue (phoneField));
 			if (string.IsNullOrEmpty (phone))
 				PET.O (BWU.J (192213), new object[0]);
 
 			string emailField = ContactEmailField;
 			string websiteField = ContactWebsiteField;
 			if (!string.IsNullOrEmpty (emailField))
-				email = A.DCT.anb (CurrentItem.GetValue (emailField));
+				email = Global.DBString (CurrentItem.GetValue (emailField));
 			if (!string.IsNullOrEmpty (websiteField))
-				website = A.DCT.anb (CurrentItem.GetValue (websiteField));
+				website = Global.DBString (CurrentItem.GetValue (websiteField));
 
 			string addressField = ContactAddressField;
 			if (!string.IsNullOrEmpty (addressField))
-				address = A.DCT.anb (CurrentItem.GetValue (addressField));
+				address = Global.DBString (CurrentItem.GetValue (addressField));
 
 			if (string.IsNullOrEmpty (ContactNameField)) {
 				Pelvedor.DataModel.AMDataField titleField = CurrentData.PJ.FirstOrDefault (field => field.DataTypeId == A.JD.TT.PJ);
 				if (titleField != null)
-					name = A.DCT.anb (EIT.Q<CMSListContent> (CurrentItem, titleField));
+					name = Global.DBString (EIT.Q<CMSListContent> (CurrentItem, titleField));
 			} else {
-				name = A.DCT.anb (CurrentItem.GetValue (ContactNameField));
+				name = Global.DBString (CurrentItem.GetValue (ContactNameField));
 			}
 
 			string noteField = ContactNoteField;
 			if (!string.IsNullOrEmpty (noteField))
-				note = A.DCT.anb (CurrentItem.GetValue (noteField));
+				note = Global.DBString (CurrentItem.GetValue (noteField));
 
 			XPJ contactService = Pelvedor.IoC.ServiceLocator.Default.Resolve<XPJ> ();
 			if (contactService != null) {
@@ -999,7 +1000,7 @@ namespace A
 				string displayName = field.DisplayName.ToLower ();
 				if (titleNames.Contains (fieldName, StringComparer.OrdinalIgnoreCase) || titleNames.Contains (displayName, StringComparer.OrdinalIgnoreCase)) {
 					if (listItems != null)
-						return listItems.Any (item => !string.IsNullOrWhiteSpace (A.DCT.anb (EIT.Q<CMSListContent> (item, field))));
+						return listItems.Any (item => !string.IsNullOrWhiteSpace (Global.DBString (EIT.Q<CMSListContent> (item, field))));
 					return true;
 				}
 				return false;
@@ -1007,7 +1008,7 @@ namespace A
 			if (titleField == null) {
 				titleField = data.PJ.FirstOrDefault (field =>
 					field.DataTypeId == A.JD.TT.G
-					&& (listItems == null || listItems.Any (item => !string.IsNullOrWhiteSpace (A.DCT.anb (EIT.Q<CMSListContent> (item, field))))));
+					&& (listItems == null || listItems.Any (item => !string.IsNullOrWhiteSpace (Global.DBString (EIT.Q<CMSListContent> (item, field))))));
 			}
 			return titleField;
 		}
@@ -1069,11 +1070,11 @@ namespace A
 			if (string.IsNullOrEmpty (ShareImageField)) {
 				Pelvedor.DataModel.AMDataField imageField = CurrentData.PJ.FirstOrDefault (field => field.DataTypeId == A.JD.TT.UJ || field.DataTypeId == A.JD.TT.CJ);
 				if (imageField != null)
-					url = A.DCT.anb (EIT.Q<CMSListContent> (CurrentItem, imageField));
+					url = Global.DBString (EIT.Q<CMSListContent> (CurrentItem, imageField));
 			} else if (ShareImageField.StartsWith (BWU.J (108445))) {
 				url = ShareImageField;
 			} else {
-				url = A.DCT.anb (CurrentItem.GetValue (ShareImageField));
+				url = Global.DBString (CurrentItem.GetValue (ShareImageField));
 			}
 
 			// message
@@ -1086,9 +1087,9 @@ namespace A
 			if (string.IsNullOrEmpty (ShareTitleField)) {
 				Pelvedor.DataModel.AMDataField titleField = CurrentData.PJ.FirstOrDefault (field => field.DataTypeId == A.JD.TT.PJ);
 				if (titleField != null)
-					subject = A.DCT.anb (EIT.Q<CMSListContent> (CurrentItem, titleField));
+					subject = Global.DBString (EIT.Q<CMSListContent> (CurrentItem, titleField));
 			} else {
-				subject = A.DCT.anb (CurrentItem.GetValue (ShareTitleField));
+				subject = Global.DBString (CurrentItem.GetValue (ShareTitleField));
 			}
 			shareService.Share (message, url, subject);
 		}

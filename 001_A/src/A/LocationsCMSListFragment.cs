@@ -1,4 +1,5 @@
 using JD = Pelvedor.Environment;
+using MitaDex;
 namespace A
 {
     using Android.Gms.Location;
@@ -138,7 +139,7 @@ namespace A
                         refreshPending = false;
                         try
                         {
-                            YW.SJ(this.ClearMap, token).ConfigureAwait(false);
+                            UIManager.RunOnUiThreadAsync(this.ClearMap, token).ConfigureAwait(false);
                         }
                         catch (Exception)
                         {
@@ -165,7 +166,7 @@ namespace A
 
                         try
                         {
-                            YW.SJ(this.CenterMapIfVisible, token).ConfigureAwait(false);
+                            UIManager.RunOnUiThreadAsync(this.CenterMapIfVisible, token).ConfigureAwait(false);
                         }
                         catch (Exception ex)
                         {
@@ -198,7 +199,7 @@ namespace A
                     {
                         try
                         {
-                            YW.LJ(this.ShowNoItemsToast, token);
+                            UIManager.Execute(this.ShowNoItemsToast, token);
                         }
                         catch
                         {
@@ -214,7 +215,7 @@ namespace A
 
         private MapItem CreateMapItem(CMSListContent content, string titleField)
         {
-            MapItem item = new MapItem(content, DCT.anb(content.GetValue(titleField)) ?? string.Empty, string.Empty);
+            MapItem item = new MapItem(content, Global.DBString(content.GetValue(titleField)) ?? string.Empty, string.Empty);
             item.GetLatitude = this.ReadLatitude;
             item.GetLongitude = this.ReadLongitude;
             item.MarkerImage = this.GetMarkerImage(content);
@@ -270,7 +271,7 @@ namespace A
         {
             try
             {
-                YW.SJ(delegate
+                UIManager.Post(delegate
                 {
                     if (markerOptions == null || AndroidExtensions.H(this) || AndroidExtensions.H(this.Activity) || AndroidExtensions.abd(this.View))
                         return;
@@ -587,7 +588,7 @@ namespace A
         {
             get
             {
-                int radius = DCT.ana(PHT.G(this[BWU.J(84427)], BWU.J(331)));
+                int radius = Global.DBInt(PHT.G(this[BWU.J(84427)], BWU.J(331)));
                 if (radius >= 50000)
                     return (radius - 50000) / 1000f;
                 return radius;
@@ -598,7 +599,7 @@ namespace A
         {
             get
             {
-                return DCT.Q(PHT.G(this[BWU.J(189192)], BWU.J(83096)))
+                return Global.DBBool(PHT.G(this[BWU.J(189192)], BWU.J(83096)))
                        && MRT.HRT.V.LocationServiceIsAvailable;
             }
         }
@@ -621,7 +622,7 @@ namespace A
         {
             get
             {
-                return DCT.anb(PHT.G(this[BWU.J(189262)], string.Empty));
+                return Global.DBString(PHT.G(this[BWU.J(189262)], string.Empty));
             }
         }
 
@@ -631,13 +632,13 @@ namespace A
         private double ToDouble(object value)
         {
             List<object> objectList = value as List<object>;
-            return DCT.anj(objectList != null ? objectList.FirstOrDefault<object>() : value);
+            return Global.DBDouble(objectList != null ? objectList.FirstOrDefault<object>() : value);
         }
 
         private string ToText(object value)
         {
             List<object> objectList = value as List<object>;
-            return DCT.anb(objectList != null ? objectList.FirstOrDefault<object>() : value);
+            return Global.DBString(objectList != null ? objectList.FirstOrDefault<object>() : value);
         }
 
         /// <summary>
@@ -746,7 +747,7 @@ namespace A
             if (obj is List<object>)
                 value = string.Empty;
             else
-                value = DCT.anb(obj);
+                value = Global.DBString(obj);
             if (this.markerImageField == null)
                 return value;
             return this.markerImageField.DisplayFunction(value);
@@ -756,7 +757,7 @@ namespace A
         {
             get
             {
-                return string.Equals(DCT.anb(this[BWU.J(160025)]), BWU.J(189365));
+                return string.Equals(Global.DBString(this[BWU.J(160025)]), BWU.J(189365));
             }
         }
 
@@ -765,7 +766,7 @@ namespace A
             string valueField = this.ValueField;
             double num = 0.0;
             if (!string.IsNullOrEmpty(valueField))
-                num = DCT.anj(item.GetValue(valueField));
+                num = Global.DBDouble(item.GetValue(valueField));
             return num;
         }
         #endregion
@@ -998,14 +999,14 @@ namespace A
             {
                 if (content.Lat.HasValue)
                     return content.Lat.Value;
-                return DCT.anj(BWU.J(125988));
+                return Global.DBDouble(BWU.J(125988));
             }
 
             private static double DefaultLongitude(CMSListContent content)
             {
                 if (content.Long.HasValue)
                     return content.Long.Value;
-                return DCT.anj(BWU.J(126005));
+                return Global.DBDouble(BWU.J(126005));
             }
         }
         #endregion

@@ -17,6 +17,7 @@ using Android.Content;
 using Android.Support.V4.View;
 using System.Threading;
 using A;
+using MitaDex;
 using static Pelvedor.Environment;
 
 namespace A
@@ -590,9 +591,9 @@ namespace A
 
 			try
 			{
-				// Binding touches views, so it runs through YW.SJ. ConfigureAwait(false) is
+				// Binding touches views, so it runs through UIManager.RunOnUiThreadAsync. ConfigureAwait(false) is
 				// harmless here because nothing after the await touches the UI.
-				await YW.SJ(() => BindData(beta), default(CancellationToken)).ConfigureAwait(false);
+				await UIManager.RunOnUiThreadAsync(() => BindData(beta), default(CancellationToken)).ConfigureAwait(false);
 			}
 			catch (ThreadAbortException)
 			{
@@ -920,7 +921,7 @@ namespace A
 
 					if (item != null)
 					{
-						columnCount = Math.Max(DCT.ana(item["Columns"]), 1);
+						columnCount = Math.Max(Global.DBInt(item["Columns"]), 1);
 
 						if (item.ZoomOptions != null)
 						{
@@ -1015,7 +1016,7 @@ namespace A
 
 		internal string PagerFormName => YZT() ? DataContainer.ApplicationItem["FormName"] : null;
 
-		internal bool UsesPager => YZT() ? DCT.Q(DataContainer.ApplicationItem["AddUploadButton"]) : false;
+		internal bool UsesPager => YZT() ? Global.DBBool(DataContainer.ApplicationItem["AddUploadButton"]) : false;
 
 		internal int PagerItemCount => YZT() ? AZT.U(DataContainer.ApplicationItem["FileSelector"], 5) : 0;
 

@@ -67,8 +67,8 @@ namespace A
         {
             LST.G(BWU.J(153931), (object)item);
             LST.G(BWU.J(153962), (object)options);
-            // The item is turned into content by YW.vv before it is shown as a fragment.
-            R((object)YW.vv(item), options);
+            // The item is turned into content by UIManager.CreateForm before it is shown as a fragment.
+            R((object)UIManager.CreateForm(item), options);
         }
         
         /// <summary>

@@ -13,6 +13,7 @@ using Pelvedor;
 using Android.Text;
 using Android.Text.Style;
 using Android.Text.Util;
+using MitaDex;
 
 namespace A
 {
@@ -204,7 +205,7 @@ namespace A
 				if (!MCT())
 					return false;
 				var value = this[new string[] { BWU.J(104660), BWU.J(104693) }];
-				return A.DCT.Q(PHT.G(value, BWU.J(83096)));
+				return Global.DBBool(PHT.G(value, BWU.J(83096)));
 			}
 		}
 

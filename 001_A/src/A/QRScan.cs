@@ -8,6 +8,7 @@ using Android.Views;
 using Android.Widget;
 using Pelvedor;
 using Pelvedor.DataModel;
+using MitaDex;
 
 namespace A
 {
@@ -242,18 +243,18 @@ namespace A
 
         public double Latitude
         {
-            get { return DCT.anj(ContentLock["CustomLatitude"]); }
+            get { return Global.DBDouble(ContentLock["CustomLatitude"]); }
         }
 
         public double Longitude
         {
-            get { return DCT.anj(ContentLock["CustomLongitude"]); }
+            get { return Global.DBDouble(ContentLock["CustomLongitude"]); }
         }
  
         public double Radius
         {
             // Radius never drops below 50, even when the stored value is smaller or missing.
-            get { return Math.Max(50, DCT.anj(ContentLock["CustomRegionRadius"])); }
+            get { return Math.Max(50, Global.DBDouble(ContentLock["CustomRegionRadius"])); }
         }
 
         private void InitializeServices()

@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
 using System.Web.Services.Protocols;
+using MitaDex;
 
 namespace A
 {
@@ -127,7 +128,7 @@ namespace A
                 PET pET = PET.TJ(BWU.J(220214), new object[0]);
                 return null;
             }
-            Guid? guid = DCT.amz(DCT.N(request.Data, BWU.J(107313), BWU.J(220267)));
+            Guid? guid = Global.DBGuidNull(Global.FirstField(request.Data, BWU.J(107313), BWU.J(220267)));
             if (!guid.HasValue || (!allowEmptyId && (!guid.HasValue || guid.GetValueOrDefault() == Guid.Empty)))
             {
                 PET pET2 = PET.O(BWU.J(220286), new object[]

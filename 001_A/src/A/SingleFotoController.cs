@@ -130,7 +130,7 @@ namespace A
                     dataSources["type"] = "lijst";
                     dataSources.ControllerType = typeof(BFJ);
                 }
-                StartActivity(YW.SJ(((PN)this).Context, dataSources));
+                StartActivity(UIManager.CreateIntent(((PN)this).Context, dataSources));
             }
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using Pelvedor;
 using Pelvedor.Resources;
 using JD = Pelvedor.Environment;
+using MitaDex;
 
 namespace A
 {
@@ -50,7 +51,7 @@ namespace A
             // stacks an old key under the new one.
             MWT.YKT.Clear();
 
-            switch ((MSSortField)DCT.ana(this[BWU.J(202936)]))
+            switch ((MSSortField)Global.DBInt(this[BWU.J(202936)]))
             {
                 // Any unrecognised or unset sort value leaves the list unsorted, in source order.
                 default:
@@ -75,7 +76,7 @@ namespace A
         /// </summary>
         protected override void MDT(IList<CMSListContent> items)
         {
-            JD.MusicDataSource dataSource = (JD.MusicDataSource)DCT.ana(this[BWU.J(105034)]);
+            JD.MusicDataSource dataSource = (JD.MusicDataSource)Global.DBInt(this[BWU.J(105034)]);
 
             if (dataSource == JD.MusicDataSource.PelveDor)
             {
@@ -166,7 +167,7 @@ namespace A
         public static void PreInitializeWidget(XGT applicationItem)
         {
             JD.MusicDataSource dataSource;
-            dataSource = (JD.MusicDataSource)DCT.ana(applicationItem[BWU.J(105034)]);
+            dataSource = (JD.MusicDataSource)Global.DBInt(applicationItem[BWU.J(105034)]);
             if (dataSource == JD.MusicDataSource.PelveDor)
             {
                 applicationItem[BWU.J(85477)] = TemplateResources.PelveDorCMSMusicListItem;

@@ -1,6 +1,7 @@
 using Pelvedor;
 using System;
 using System.Linq;
+using MitaDex;
 
 namespace A
 {
@@ -124,8 +125,8 @@ namespace A
         {
             LST.G(BWU.J(123166), controller);
             LST.J(BWU.J(138735), name);
-            // The value is stored as text through DCT.anb.
-            controller[name] = DCT.anb(val);
+            // The value is stored as text through Global.DBString.
+            controller[name] = Global.DBString(val);
             return controller;
         }
         /// <summary>
@@ -145,7 +146,7 @@ namespace A
             // and overwrite is true, so a non-empty value is never overwritten.
             if (!controller.CustomProperties.AllKeys.Contains(name, StringComparer.OrdinalIgnoreCase))
             {
-                controller[name] = DCT.anb(val);
+                controller[name] = Global.DBString(val);
             }
             else
             {
@@ -154,7 +155,7 @@ namespace A
                 {
                     if (overwrite)
                     {
-                        controller[name] = DCT.anb(val);
+                        controller[name] = Global.DBString(val);
                         return controller;
                     }
                 }
@@ -217,11 +218,11 @@ namespace A
 
             if (item.Arguments.ContainsKey(name))
             {
-                // Booleans go through DCT.Q so that stored text and other values convert, where a
+                // Booleans go through Global.DBBool so that stored text and other values convert, where a
                 // direct cast would fail.
                 if (typeof(TValue) == typeof(Boolean))
                 {
-                    return (TValue)(object)DCT.Q(item.Arguments[name]);
+                    return (TValue)(object)Global.DBBool(item.Arguments[name]);
                 }
                 try
                 {

@@ -56,11 +56,11 @@ namespace A
 			}
 			set
 			{
-				// Setting this also calls YW.SJ on this screen, so the flag change is applied
+				// Setting this also pops this screen (UIManager.Pop), so the flag change is applied
 				// right away.
 				base.SkipScreenOnBackNavigation = value;
 				
-				YW.SJ(this, true);
+				UIManager.Pop(this, true);
 			}
 		}
 		
@@ -100,7 +100,7 @@ namespace A
 
 		private void CloseAfterLogin()
 		{
-			YW.JT ();
+			UIManager.HideKeyboard ();
 			MRT.HRT.V.N (this);
 		}
 
@@ -491,7 +491,7 @@ namespace A
 					if (mode.Equals (BWU.J(154160), StringComparison.OrdinalIgnoreCase))
 					{CloseAfterLogin();}
 					else
-					{HideActivityIndicator (); HideLoginProgress (); YW.UT (ApplicationItem);}
+					{HideActivityIndicator (); HideLoginProgress (); UIManager.Refresh (ApplicationItem);}
 				}
 				catch(Exception ex) {
 					ex.Debug(BWU.J(197555), true, false);

@@ -1,3 +1,4 @@
+using MitaDex;
 namespace A
 {
     using System;
@@ -206,7 +207,7 @@ namespace A
             }
         }
 
-        protected bool IsHistoryEnabled => DCT.Q(this[BWU.J(211502)]);
+        protected bool IsHistoryEnabled => Global.DBBool(this[BWU.J(211502)]);
         protected string ScannerTitle => this[BWU.J(211549)];
         protected string ScannerText => this[BWU.J(211560)];
 

@@ -4,6 +4,7 @@ using System.Linq;
 
 using Pelvedor;
 using Pelvedor.DataModel;
+using MitaDex;
 using static Pelvedor.Environment;
 
 
@@ -129,7 +130,7 @@ namespace A
                 return;
             }
 
-            var pgt = this.DataProviderSource(A.DCT.amy(this[BWU.J(157660)]));
+            var pgt = this.DataProviderSource(Global.DBGuid(this[BWU.J(157660)]));
             if (pgt != null)
             {
                 List<WSInputParameter> inputParameters = pgt.DP;
@@ -189,7 +190,7 @@ namespace A
                 {
                     defaultText = controlInputParameters.FirstOrDefault().DefaultValue;
                 }
-                searchTemplate.VKT = A.DCT.anb(defaultText);
+                searchTemplate.VKT = Global.DBString(defaultText);
                 searchTemplate.YKT.ParameterBinding = controlInputParameters.FirstOrDefault();
                 searchTemplate.YM += () =>
                 {
@@ -309,7 +310,7 @@ namespace A
                 {
                     // The child is copied and given this item's DP.H value before it is handed to
                     // listeners.
-                    childItem = YW.vt(childItem);
+                    childItem = UIManager.PreInitializeWidget(childItem);
                     childItem.DP.H = ApplicationItem.DP.H;
                     try
                     {

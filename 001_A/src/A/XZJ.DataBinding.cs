@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 
 using Pelvedor;
 using Pelvedor.DataModel;
+using MitaDex;
 
 
 namespace A
@@ -89,7 +90,7 @@ namespace A
         {
             try
             {
-                Guid? headerDataProviderId = A.DCT.amz(this[BWU.J(158969)]);
+                Guid? headerDataProviderId = Global.DBGuidNull(this[BWU.J(158969)]);
                 if (headerDataProviderId.HasValue)
                 {
                     PGT headerDataProvider = MRT.HRT.V.SJ.akn(headerDataProviderId.Value);
@@ -136,7 +137,7 @@ namespace A
                 return;
             }
 
-            Guid? headerLayoutDataProviderId = A.DCT.amz(this[BWU.J(158163)]);
+            Guid? headerLayoutDataProviderId = Global.DBGuidNull(this[BWU.J(158163)]);
             if (headerLayoutDataProviderId.HasValue && templateAlphabeticalOverlay != null)
             {
                 var tableFragment = datacollection.GetProperty(headerLayoutDataProviderId.Value.ToString()) as CJT;

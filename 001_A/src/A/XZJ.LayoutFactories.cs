@@ -1,4 +1,5 @@
 using Pelvedor;
+using MitaDex;
 
 namespace A
 {
@@ -23,7 +24,7 @@ namespace A
             // Two key names are accepted for the index setting; grouping by index or header field
             // also enables the indexer.
             string indexSetting = this[new string[] { BWU.J(157170), BWU.J(157203) }];
-            fragment.IsIndexerEnabled = A.DCT.Q(indexSetting)
+            fragment.IsIndexerEnabled = Global.DBBool(indexSetting)
                                      || !string.IsNullOrWhiteSpace(this[BWU.J(157226)])
                                      || !string.IsNullOrWhiteSpace(this[BWU.J(157247)]);
             controllers.Add(fragment);

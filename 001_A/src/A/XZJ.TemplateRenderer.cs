@@ -76,7 +76,7 @@ namespace A
 
         void SearchItemSelected(XGT item)
         {
-            YW.SJ(item, new Action<PN>(YKT));
+            UIManager.StartActivity(item, new Action<PN>(YKT));
         }
 
 

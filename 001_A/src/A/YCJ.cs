@@ -273,12 +273,12 @@ namespace A
 					Looper looper = Looper.MyLooper();
 					request.G += (sender, args) =>
 					{
-						if (!AndroidExtensions.H((Java.Lang.Object)looper)) YW.SJ(looper, () => SUJ.J(onLoaded, request.O));
+						if (!AndroidExtensions.H((Java.Lang.Object)looper)) UIManager.RunOn(looper, () => SUJ.J(onLoaded, request.O));
 						else YW.LJ(() => SUJ.J(onLoaded, request.O));
 					};
 					request.J += (sender, args) =>
 					{
-						if (!AndroidExtensions.H((Java.Lang.Object)looper)) YW.SJ(looper, () => SUJ.J(onError, BWU.J(588192)));
+						if (!AndroidExtensions.H((Java.Lang.Object)looper)) UIManager.RunOn(looper, () => SUJ.J(onError, BWU.J(588192)));
 						else YW.LJ(() => SUJ.J(onError, BWU.J(588192)));
 						AndroidExtensions.H(request.O, view);
 					};

@@ -63,13 +63,13 @@ namespace Pelvedor
             base.OnViewAppearing ();
             // The subscription is added when the view appears and removed when it disappears, so a
             // send-status event only reaches this page while it is visible.
-            YW.VerificationCodeSendStatus += VerificationCodeSendStatus;
+            UIManager.OnBackPressedAction += VerificationCodeSendStatus;
         }
 
         public override void OnViewDisappearing ()
         {
             base.OnViewDisappearing ();
-            YW.VerificationCodeSendStatus -= VerificationCodeSendStatus;
+            UIManager.OnBackPressedAction -= VerificationCodeSendStatus;
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using Android.Text.Style;
 using Pelvedor.Controls;
 using Pelvedor.DataModel;
 using Pelvedor.Services;
+using MitaDex;
 
 namespace Pelvedor
 {
@@ -103,9 +104,9 @@ namespace Pelvedor
             }
 
             ShowActivityIndicator ();
-            // Every field value goes through DCT.anb before it is sent. A hidden country or state
+            // Every field value goes through Global.DBString before it is sent. A hidden country or state
             // dropdown is still sent with whatever value it holds.
-            var result = await MRT.HRT.V.UJ(DCT.anb(emailField.GetValue()),DCT.anb(firstNameField.GetValue()),DCT.anb(lastNameField.GetValue()),DCT.anb(countryDropdown.GetValue()),DCT.anb(stateDropDown.GetValue()),DCT.anb(mobileNumberField.GetValue()),OnRegistrationResult);
+            var result = await MRT.HRT.V.UJ(Global.DBString(emailField.GetValue()),Global.DBString(firstNameField.GetValue()),Global.DBString(lastNameField.GetValue()),Global.DBString(countryDropdown.GetValue()),Global.DBString(stateDropDown.GetValue()),Global.DBString(mobileNumberField.GetValue()),OnRegistrationResult);
 
             if (result) {
                 HideActivityIndicator();
@@ -152,13 +153,13 @@ namespace Pelvedor
 
         protected bool isSupplyState {
             get {
-                return DCT.Q(GetRequirementItem()["_WS#ClientService#New_CustomerInfo#isSupplyState"]);
+                return Global.DBBool(GetRequirementItem()["_WS#ClientService#New_CustomerInfo#isSupplyState"]);
             }
         }
 
         protected bool isSupplyCountry {
             get {
-                return DCT.Q(GetRequirementItem()["_WS#ClientService#New_CustomerInfo#isSupplyCountry"]);
+                return Global.DBBool(GetRequirementItem()["_WS#ClientService#New_CustomerInfo#isSupplyCountry"]);
             }
         }
 
@@ -178,37 +179,37 @@ namespace Pelvedor
             base.CreateContent();
             wvContent = BaseLayoutTemplate.GetWidget<Pelvedor.DWWebView>("wvContent");
             lastNameField = BaseLayoutTemplate.GetWidget<DWTextField>("lastNameField");
-            lastNameField.SetValue(DCT.anb(_location.R("_WS#ClientService#New_CustomerInfo#LastName", string.Empty)));
+            lastNameField.SetValue(Global.DBString(_location.R("_WS#ClientService#New_CustomerInfo#LastName", string.Empty)));
             lastNameField.ParameterBinding = new WSInputParameter {Name = "",IsRequired = true};
             lastNameField.Bind();
             firstNameField = BaseLayoutTemplate.GetWidget<DWTextField>("firstNameField");
             firstNameField.SetValue(THT.G<string>(ApplicationItem, "FirstName_WS#ClientService#New_CustomerInfo#FirstName", string.Empty));
             firstNameField.ParameterBinding = new WSInputParameter {Name = "FirstName_WS#ClientService#New_CustomerInfo#FirstName",IsRequired = true};
             emailField = BaseLayoutTemplate.GetWidget<DWTextField>("emailField");
-            emailField.SetValue(DCT.anb(_location.R("_WS#ClientService#New_CustomerInfo#EmailAddress", THT.G<string>(ApplicationItem, "", string.Empty))));
+            emailField.SetValue(Global.DBString(_location.R("_WS#ClientService#New_CustomerInfo#EmailAddress", THT.G<string>(ApplicationItem, "", string.Empty))));
             emailField.ParameterBinding = new WSInputParameter {Name = "",IsRequired = true,DataTypeId = JD.TT.Q};
             emailField.Bind();
             mobileNumberField = BaseLayoutTemplate.GetWidget<DWTextField>("mobileNumberField");
-            mobileNumberField.SetValue(DCT.anb(_location.R("", string.Empty)));
+            mobileNumberField.SetValue(Global.DBString(_location.R("", string.Empty)));
             mobileNumberField.ParameterBinding = new WSInputParameter {Name = "",IsRequired = false,DataTypeId = JD.TT.X};
             mobileNumberField.Bind();
             countryDropdown = BaseLayoutTemplate.GetWidget<NF>("countryDropdown");
-            // Dropdown values are compared case-insensitively after DCT.anb, so stored selections
+            // Dropdown values are compared case-insensitively after Global.DBString, so stored selections
             // still match when only the letter case differs.
-            countryDropdown.CompareExpression = (lhs, rhs) => string.Equals(DCT.anb(lhs), DCT.anb(rhs), StringComparison.OrdinalIgnoreCase);
+            countryDropdown.CompareExpression = (lhs, rhs) => string.Equals(Global.DBString(lhs), Global.DBString(rhs), StringComparison.OrdinalIgnoreCase);
             var collection = new List<string>() {
                 IZT.U[""],
                 IZT.U[""]
             };
             countryDropdown.DataSource(collection);
-            countryDropdown.SelectedValue = DCT.anb (_location.R("_WS#ClientService#New_CustomerInfo#CountryId", string.Empty));
+            countryDropdown.SelectedValue = Global.DBString (_location.R("_WS#ClientService#New_CustomerInfo#CountryId", string.Empty));
             countryDropdown.ParameterBinding = new WSInputParameter {Name = "",IsRequired = isSupplyCountry};
             // Each dropdown is shown only when the requirement item says it must be supplied, and
             // it is marked as required only in that same case.
             BaseLayoutTemplate.WidgetToViewDictionary["countryDropdown"].Visible = isSupplyCountry;
             stateDropDown = BaseLayoutTemplate.GetWidget<NF>("stateDropDown");
-            stateDropDown.CompareExpression = (lhs, rhs) => string.Equals(DCT.anb(lhs), DCT.anb(rhs), StringComparison.OrdinalIgnoreCase);
-			stateDropDown.SelectedValue = DCT.anb (_location.R("_WS#ClientService#New_CustomerInfo#StateId", string.Empty));
+            stateDropDown.CompareExpression = (lhs, rhs) => string.Equals(Global.DBString(lhs), Global.DBString(rhs), StringComparison.OrdinalIgnoreCase);
+			stateDropDown.SelectedValue = Global.DBString (_location.R("_WS#ClientService#New_CustomerInfo#StateId", string.Empty));
 			stateDropDown.ParameterBinding = new WSInputParameter { Name = "", IsRequired = isSupplyState };
             BaseLayoutTemplate.WidgetToViewDictionary["stateDropDown"].Visible = isSupplyState;
             // The terms row is visible only when the session single value is non-blank.
@@ -273,7 +274,7 @@ namespace Pelvedor
         private XGT GetRequirementItem()
         {
             if (_requirementItem == null) {
-                var customerApplicationXGTItem = MRT.HRT.V.SJ.Items.FirstOrDefault(x => DCT.amy(x.WidgetId) == JD.IT.AC);
+                var customerApplicationXGTItem = MRT.HRT.V.SJ.Items.FirstOrDefault(x => Global.DBGuid(x.WidgetId) == JD.IT.AC);
                 if (customerApplicationXGTItem != null) {
                     _requirementItem = customerApplicationXGTItem;
                 } else {
@@ -285,7 +286,7 @@ namespace Pelvedor
 
         private void TextLinkListener()
         {
-            YW.LJ (ApplicationItem.Parent.Id, true, false);
+            UIManager.NavigateTo (ApplicationItem.Parent.Id, true, false);
         }
 
         private void btnCancel_OnClick(object sender, EventArgs e)
@@ -315,7 +316,7 @@ namespace Pelvedor
                 return;
 
             ShowActivityIndicator ();
-            var result = await MRT.HRT.V.JJ (DCT.anb(emailField.GetValue()));
+            var result = await MRT.HRT.V.JJ (Global.DBString(emailField.GetValue()));
             if (result) {
                 HideActivityIndicator ();
                 ShowAlert (IZT.U[""], IZT.U[""]);
