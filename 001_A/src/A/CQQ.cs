@@ -7,6 +7,7 @@ namespace A
 
 	using Pelvedor;
 	using Pelvedor.Core.Navigation;
+	using Pelvedor.Components.Animation;
 	using Pelvedor.Core.Extensibility;
 
 	using Android.Runtime;
@@ -16,12 +17,12 @@ namespace A
 
 	internal sealed class CQQ : QQQ
 	{
-		private YW<Fragment> animator;
+		private IAnimator<Fragment> animator;
 
 		private string forwardAnimationId;
 		private string backwardAnimationId;
 
-		public CQQ(PQQ container, FragmentManager fragmentManager, YW<Fragment> animator = null, string forwardAnimationId = "forward_animation", string backwardAnimationId = "backward_animation") : base(container, fragmentManager)
+		public CQQ(PQQ container, FragmentManager fragmentManager, IAnimator<Fragment> animator = null, string forwardAnimationId = "forward_animation", string backwardAnimationId = "backward_animation") : base(container, fragmentManager)
 		{
 			ForwardAnimationId = forwardAnimationId;
 			BackwardAnimationId = backwardAnimationId;
@@ -53,7 +54,7 @@ namespace A
 			}
 		}
 
-		internal YW<Fragment> FragmentAnimator
+		internal IAnimator<Fragment> FragmentAnimator
 		{
 			get
 			{
@@ -92,7 +93,7 @@ namespace A
 		{
 			// The animator's current id decides the direction: a forward id means the end of a
 			// push, anything else the end of a back step.
-			if (EBQ.Z<YW<Fragment>, bool>(sender, IsForwardAnimation))
+			if (EBQ.Z<IAnimator<Fragment>, bool>(sender, IsForwardAnimation))
 			{
 				X(e.Data);
 			}
@@ -145,7 +146,7 @@ namespace A
 			return FragmentsContainer.V(aal(fragment).Index);
 		}
 
-		private bool IsForwardAnimation(YW<Fragment> fragmentAnimator)
+		private bool IsForwardAnimation(IAnimator<Fragment> fragmentAnimator)
 		{
 			return fragmentAnimator.AnimationId == ForwardAnimationId;
 		}

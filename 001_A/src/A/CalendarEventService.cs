@@ -52,9 +52,9 @@ namespace A
                 second = item[BWU.J(149972)];
                 first = item[BWU.J(125364)];
                 text = string.Empty;
-                if(!SUJ.T(first))
+                if(!Pelvedor.StringExtensions.IsNullOrEmpty(first))
                     text = first;
-                if(!SUJ.T(second))
+                if(!Pelvedor.StringExtensions.IsNullOrEmpty(second))
                 {
                     if(text != string.Empty)
                         text += BWU.J(149995);

@@ -295,13 +295,13 @@ namespace A
             if (UC != null)
             {
                 // The larger of the two removal results is kept, so the toggle comes back in the
-                // same slot whichever variant was shown. SUJ.J falls back to the old position when
+                // same slot whichever variant was shown. DefaultIfNegative falls back to the old position when
                 // nothing was removed.
-                favoritesButtonPosition = SUJ.J(Math.Max(AMActionBar.RemoveButtonOfType(DWButtonType.FavoriteActive), AMActionBar.RemoveButtonOfType(DWButtonType.FavoriteInactive)), favoritesButtonPosition);
+                favoritesButtonPosition = SystemExtensions.DefaultIfNegative(Math.Max(AMActionBar.RemoveButtonOfType(DWButtonType.FavoriteActive), AMActionBar.RemoveButtonOfType(DWButtonType.FavoriteInactive)), favoritesButtonPosition);
             }
             if (mailButton != null)
             {
-                mailbuttonPosition = SUJ.J(AMActionBar.RemoveButtonOfType(DWButtonType.MailButton), mailbuttonPosition);
+                mailbuttonPosition = SystemExtensions.DefaultIfNegative(AMActionBar.RemoveButtonOfType(DWButtonType.MailButton), mailbuttonPosition);
             }
         }
 

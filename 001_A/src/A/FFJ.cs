@@ -82,12 +82,12 @@ namespace A
 					UIManager.FullScreen = true;
 					// Landscape hides the bar height (0); leaving it restores
 					// ApplicationItem.DP.H.
-					SUJ.G<WGJ>(Activity, EnterLandscape);
+					Pelvedor.AndroidExtensions.Is<WGJ>(Activity, EnterLandscape);
 					((XH<LJJ>)this).YKT.H(0);
 					break;
 				default:
 					UIManager.FullScreen = savedFlagD;
-					SUJ.G<WGJ>(Activity, LeaveLandscape);
+					Pelvedor.AndroidExtensions.Is<WGJ>(Activity, LeaveLandscape);
 					((XH<LJJ>)this).YKT.H(ApplicationItem.DP.H);
 					break;
 			}

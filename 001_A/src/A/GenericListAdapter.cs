@@ -178,7 +178,7 @@ namespace A
             }
             set
             {
-                avoidContainer = SUJ.T<Android.Views.View>(avoidContainer, value);
+                avoidContainer = System.GenericWeakReferenceExtensions.SetTargetOrCreate<Android.Views.View>(avoidContainer, value);
             }
         }
         
@@ -217,7 +217,7 @@ namespace A
         {
             // A row is keyed by position / Columns, so with 3 columns positions 3, 4 and 5 share
             // row 1. A row not yet measured reads as 0.
-            return SUJ.G<int, int>((System.Collections.Generic.IDictionary<int, int>)cache.J, position / Columns, 0);
+            return DataExtensions.GetOrDefault<int, int>((System.Collections.Generic.IDictionary<int, int>)cache.J, position / Columns, 0);
         }
         
         /// <summary>
@@ -264,8 +264,8 @@ namespace A
                     int index = position / Columns * Columns;
                     for (; index < position; index++)
                     {
-                        System.WeakReference<Android.Views.View> reference = SUJ.G<int, System.WeakReference<Android.Views.View>>((System.Collections.Generic.IDictionary<int, System.WeakReference<Android.Views.View>>)cache.T, index);
-                        sibling = SUJ.G<System.WeakReference<Android.Views.View>, Android.Views.View>(reference, new System.Func<System.WeakReference<Android.Views.View>, Android.Views.View>(R));
+                        System.WeakReference<Android.Views.View> reference = DataExtensions.GetOrDefault<int, System.WeakReference<Android.Views.View>>((System.Collections.Generic.IDictionary<int, System.WeakReference<Android.Views.View>>)cache.T, index);
+                        sibling = Pelvedor.AndroidExtensions.NotNull<System.WeakReference<Android.Views.View>, Android.Views.View>(reference, new System.Func<System.WeakReference<Android.Views.View>, Android.Views.View>(R));
                         if (!Pelvedor.AndroidExtensions.abd(sibling))
                         {
                             sibling.SetMinimumHeight(height);

@@ -87,7 +87,7 @@ namespace A {
 			this.currentPage = 0;
 			layoutSettings = new VST();
 			var used = layoutSettings.MJ(ApplicationItem, true);
-			hasHeaderImage = !SUJ.T(CUJ.abo(ApplicationItem));
+			hasHeaderImage = !Pelvedor.StringExtensions.IsNullOrEmpty(CUJ.abo(ApplicationItem));
 			if (!string.IsNullOrEmpty(layoutSettings.AJ)) this[BWU.J(105601)] = layoutSettings.AJ;
 
 			this.AddHtmlHeader();

@@ -82,7 +82,7 @@ namespace A
             // Nothing to show when there are no groups, or only one empty group.
             if (data == null || data.Count() == 0 || (data.Count() == 1 && data.First().Count() == 0))
                 return;
-            if (SUJ.J<IMarker>(this.markers))
+            if (Pelvedor.CollectionExtensions.IsNullOrEmpty<IMarker>(this.markers))
                 this.SZT();
         }
 
@@ -562,7 +562,7 @@ namespace A
         public void OnMapLoaded()
         {
             this.mapLoaded = true;
-            SUJ.G(this.pendingCameraAction);
+            SystemExtensions.Dispatch(this.pendingCameraAction);
             this.pendingCameraAction = null;
             if (this.refreshPending)
                 this.SZT();
@@ -917,9 +917,9 @@ namespace A
             {
                 MarkerOptions markerOptions = new MarkerOptions();
                 markerOptions.Real.SetPosition(this.Position);
-                markerOptions.Real.SetTitle(SUJ.aca(this.Title));
+                markerOptions.Real.SetTitle(Pelvedor.StringExtensions.ConvertRtl(this.Title));
                 if (!string.IsNullOrEmpty(this.Description))
-                    markerOptions.Real.SetSnippet(SUJ.aca(this.Description));
+                    markerOptions.Real.SetSnippet(Pelvedor.StringExtensions.ConvertRtl(this.Description));
                 if (icon != null)
                     markerOptions.InvokeIcon(BitmapDescriptorFactory.FromBitmap(icon));
                 return markerOptions;
@@ -970,7 +970,7 @@ namespace A
             {
                 lock (cacheLock)
                 {
-                    return bitmapCache != null ? SUJ.G<string, Bitmap>(bitmapCache, url) : null;
+                    return bitmapCache != null ? DataExtensions.GetOrDefault<string, Bitmap>(bitmapCache, url) : null;
                 }
             }
 

@@ -688,7 +688,7 @@ namespace A
 				headerView.GJ(key, content[key], 0);
 			}
 
-			int sectionCount = SUJ.G<IList<string>, int>(headerView.GJ, sections => sections.Count);
+			int sectionCount = Pelvedor.AndroidExtensions.NotNull<IList<string>, int>(headerView.GJ, sections => sections.Count);
 			// The index scroller is shown only with more than one section and either at least 8
 			// sections or at least 16 items. For example, 3 sections holding 20 items in total
 			// qualify; 3 sections holding 10 items do not.
@@ -890,7 +890,7 @@ namespace A
 					{
 						string bgImg = KAT.H["TableImage"];
 
-						if (!SUJ.T(bgImg))
+						if (!Pelvedor.StringExtensions.IsNullOrEmpty(bgImg))
 						{
 							string source = bgImg;
 							YCJ.GJ(gridView, source, OnTableImageLoaded, null, Pelvedor.CacheMode.Persistent, default(System.Drawing.Size));

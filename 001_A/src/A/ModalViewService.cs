@@ -101,7 +101,7 @@ namespace A
             // Needs the current activity to be a support FragmentActivity; otherwise this throws.
             if(activity == null)
                 throw new System.InvalidOperationException(BWU.J(154014));
-            SUJ.G<LH>((object)fragment, new System.Action<LH>(ConfigureModalItem));
+            Pelvedor.AndroidExtensions.Is<LH>((object)fragment, new System.Action<LH>(ConfigureModalItem));
             VH dialog = new VH(fragment, activity.SupportFragmentManager);
             // Hiding the close button also makes the dialog not cancelable.
             dialog.Cancelable = !options.HideCloseButton;
@@ -113,7 +113,7 @@ namespace A
             onClosed = closed =>
             {
                 dialog.WU -= onClosed;
-                SUJ.G(options.OnClose, (object)closed, (System.Func<System.EventArgs>)null);
+                SystemExtensions.Dispatch(options.OnClose, (object)closed, (System.Func<System.EventArgs>)null);
                 UnregisterDialog(fragment, closed);
             };
             dialog.WU += onClosed;
@@ -191,7 +191,7 @@ namespace A
             N(content);
             // onDismissed runs right after the dismiss request, not when the dialog has actually
             // closed.
-            SUJ.G(onDismissed);
+            SystemExtensions.Dispatch(onDismissed);
         }
         
         private static void DismissDialog(VH dialog)
@@ -208,8 +208,8 @@ namespace A
         
         private static VH LookupDialog(Android.Support.V4.App.Fragment fragment)
         {
-            System.WeakReference<VH> reference = SUJ.G<System.IntPtr, System.WeakReference<VH>>((System.Collections.Generic.IDictionary<System.IntPtr, System.WeakReference<VH>>)dialogs, fragment.Handle);
-            return SUJ.G<System.WeakReference<VH>, VH>(reference, new System.Func<System.WeakReference<VH>, VH>(Y));
+            System.WeakReference<VH> reference = DataExtensions.GetOrDefault<System.IntPtr, System.WeakReference<VH>>((System.Collections.Generic.IDictionary<System.IntPtr, System.WeakReference<VH>>)dialogs, fragment.Handle);
+            return Pelvedor.AndroidExtensions.NotNull<System.WeakReference<VH>, VH>(reference, new System.Func<System.WeakReference<VH>, VH>(Y));
         }
         
         private static void DismissAllowingStateLoss(VH dialog)

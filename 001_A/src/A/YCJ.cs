@@ -106,7 +106,7 @@ namespace A
 			string key;
 			lock (handleLock)
 			{
-				key = SUJ.G(handleKeys, handle);
+				key = DataExtensions.GetOrDefault(handleKeys, handle);
 			}
 			return JJ(key);
 		}
@@ -114,13 +114,13 @@ namespace A
 		// Tells whether the given key is cached persistently in memory
 		internal static bool JJ(string key)
 		{
-			if (SUJ.T(key))
+			if (Pelvedor.StringExtensions.IsNullOrEmpty(key))
 				return false;
 			Drawable drawable;
 			lock (persistentLock)
 			{
 				// The key is checked again inside the lock before the dictionary lookup.
-				if (SUJ.T(key) || !persistentCache.TryGetValue(key, out drawable))
+				if (Pelvedor.StringExtensions.IsNullOrEmpty(key) || !persistentCache.TryGetValue(key, out drawable))
 					return false;
 				// A stored drawable whose native object is gone no longer counts as cached.
 				return !AndroidExtensions.H((Java.Lang.Object)drawable);
@@ -139,7 +139,7 @@ namespace A
 			string key;
 			lock (handleLock)
 			{
-				key = SUJ.G(handleKeys, handle);
+				key = DataExtensions.GetOrDefault(handleKeys, handle);
 			}
 			// A zero handle is never reported as cached, even if a key was registered for it.
 			return handle != IntPtr.Zero && GJ(key);
@@ -265,7 +265,7 @@ namespace A
 				request = QP.IU.W.C(view, url, size == default(System.Drawing.Size) ? System.Drawing.Size.Empty : size, requestSize, mode);
 				// An already loaded request calls onLoaded synchronously, before this method
 				// returns.
-				if (request.O) SUJ.J(onLoaded, request.O);
+				if (request.O) SystemExtensions.Dispatch(onLoaded, request.O);
 				else
 				{
 					// The calling thread's looper is captured so the callbacks run on that thread;
@@ -273,13 +273,13 @@ namespace A
 					Looper looper = Looper.MyLooper();
 					request.G += (sender, args) =>
 					{
-						if (!AndroidExtensions.H((Java.Lang.Object)looper)) UIManager.RunOn(looper, () => SUJ.J(onLoaded, request.O));
-						else YW.LJ(() => SUJ.J(onLoaded, request.O));
+						if (!AndroidExtensions.H((Java.Lang.Object)looper)) UIManager.RunOn(looper, () => SystemExtensions.Dispatch(onLoaded, request.O));
+						else YW.LJ(() => SystemExtensions.Dispatch(onLoaded, request.O));
 					};
 					request.J += (sender, args) =>
 					{
-						if (!AndroidExtensions.H((Java.Lang.Object)looper)) UIManager.RunOn(looper, () => SUJ.J(onError, BWU.J(588192)));
-						else YW.LJ(() => SUJ.J(onError, BWU.J(588192)));
+						if (!AndroidExtensions.H((Java.Lang.Object)looper)) UIManager.RunOn(looper, () => SystemExtensions.Dispatch(onError, BWU.J(588192)));
+						else YW.LJ(() => SystemExtensions.Dispatch(onError, BWU.J(588192)));
 						AndroidExtensions.H(request.O, view);
 					};
 					request.GJ(view);
@@ -309,7 +309,7 @@ namespace A
 				}, error =>
 				{
 					done.Set();
-					SUJ.J(onError, error);
+					SystemExtensions.Dispatch(onError, error);
 				}, mode, size);
 				// Blocks the pool thread until one of the callbacks runs; a request that never
 				// calls either one keeps this task waiting.
@@ -333,9 +333,9 @@ namespace A
 		// Best method to use to get a drawable, null if not yet available
 		internal static UB GJ(View view, string url, Action<Drawable> onLoaded, Action<string> onError = null, CacheMode mode = CacheMode.Lru, System.Drawing.Size size = default(System.Drawing.Size))
 		{
-			if (SUJ.T(url))
+			if (Pelvedor.StringExtensions.IsNullOrEmpty(url))
 			{
-				SUJ.J(onError, BWU.J(138611));
+				SystemExtensions.Dispatch(onError, BWU.J(138611));
 				return null;
 			}
 			// Cache hits call onLoaded synchronously and return null, so a null result is not
@@ -343,7 +343,7 @@ namespace A
 			Drawable cache = GJ(view, url, mode);
 			if (cache != null)
 			{
-				SUJ.J(onLoaded, cache);
+				SystemExtensions.Dispatch(onLoaded, cache);
 				return null;
 			}
 
@@ -383,7 +383,7 @@ namespace A
 		{
 			switch (mode)
 			{
-				case CacheMode.None: return SUJ.G(loader);
+				case CacheMode.None: return SystemExtensions.Dispatch(loader);
 				case CacheMode.Persistent: return GetPersistent(view, key, loader);
 				case CacheMode.Lru: return GetLru(view, key, loader);
 				case CacheMode.Background: return GetLru(view, key, loader);
@@ -436,7 +436,7 @@ namespace A
 		private static Drawable Load(View view, string key, Func<Drawable> loader, CacheMode mode)
 		{
 			LST.G(BWU.J(138735), key);
-			Drawable loaded = SUJ.G(loader);
+			Drawable loaded = SystemExtensions.Dispatch(loader);
 			if (loaded != null)
 				return acl(key, loaded, CUJ.G(loaded) ? CacheMode.Persistent : mode, null);
 			return null;
@@ -453,14 +453,14 @@ namespace A
 				{
 					// Handle mappings are dropped first, so the following persistent pass releases
 					// drawables whose handles no longer exist.
-					SUJ.G(handleKeys, pair => !HCJ.C(pair.Key));
+					Pelvedor.CollectionExtensions.RemoveAll(handleKeys, pair => !HCJ.C(pair.Key));
 				}
 
 				lock (persistentLock)
 				{
 					firstBackgroundKey = null;
 					lruCache.Z();
-					SUJ.G(persistentCache, pair =>
+					Pelvedor.CollectionExtensions.RemoveAll(persistentCache, pair =>
 					{
 						// Reads handleKeys without handleLock.
 						if (!handleKeys.ContainsKey(((Java.Lang.Object)pair.Value).Handle))
@@ -512,7 +512,7 @@ namespace A
 				(drawable as PR).Register(view);
 			else if (drawable is BitmapDrawable)
 			{
-				string key = SUJ.G(handleKeys, ((Java.Lang.Object)drawable).Handle);
+				string key = DataExtensions.GetOrDefault(handleKeys, ((Java.Lang.Object)drawable).Handle);
 				if (lruCache.H(key))
 					lruCache.acr(drawable, view);
 			}
@@ -566,10 +566,10 @@ namespace A
 			internal string W()
 			{
 				string text = string.Format(BWU.J(139222),
-					SUJ.J(G),
+					MemoryUtils.ToMb(G),
 					J,
-					SUJ.J(T),
-					SUJ.J(U),
+					MemoryUtils.ToMb(T),
+					MemoryUtils.ToMb(U),
 					D,
 					C);
 				return text;
@@ -579,7 +579,7 @@ namespace A
 		// Returns true if cached memory was released
 		internal static bool acn()
 		{
-			PET.GJ(BWU.J(138960), SUJ.J(PersistentMemory), SUJ.J(lruCache.al_));
+			PET.GJ(BWU.J(138960), MemoryUtils.ToMb(PersistentMemory), MemoryUtils.ToMb(lruCache.al_));
 			lock (managementLock)
 			{
 				// Shrinks the LRU limit to zero to free everything it can, then restores the limit
@@ -608,7 +608,7 @@ namespace A
 					});
 				}
 
-				PET.GJ(BWU.J(139090), SUJ.J(PersistentMemory), SUJ.J(lruCache.al_));
+				PET.GJ(BWU.J(139090), MemoryUtils.ToMb(PersistentMemory), MemoryUtils.ToMb(lruCache.al_));
 
 				// True only when the zero limit actually evicted bytes.
 				return delta > 0;

@@ -210,7 +210,7 @@ namespace A
 			var context = CreateDetailContext(Data[0]);
 			try
 			{
-				SUJ.G<RPT>(_singleItemRequested, this, () => new RPT(ApplicationItem, context));
+				SystemExtensions.Dispatch<RPT>(_singleItemRequested, this, () => new RPT(ApplicationItem, context));
 			}
 			catch
 			{
