@@ -17,6 +17,7 @@ using Android.Content;
 using Android.Support.V4.View;
 using System.Threading;
 using A;
+using MitaDex;
 using static Pelvedor.Environment;
 
 namespace A
@@ -590,9 +591,9 @@ namespace A
 
 			try
 			{
-				// Binding touches views, so it runs through YW.SJ. ConfigureAwait(false) is
+				// Binding touches views, so it runs through UIManager.RunOnUiThreadAsync. ConfigureAwait(false) is
 				// harmless here because nothing after the await touches the UI.
-				await YW.SJ(() => BindData(beta), default(CancellationToken)).ConfigureAwait(false);
+				await UIManager.RunOnUiThreadAsync(() => BindData(beta), default(CancellationToken)).ConfigureAwait(false);
 			}
 			catch (ThreadAbortException)
 			{
@@ -687,7 +688,7 @@ namespace A
 				headerView.GJ(key, content[key], 0);
 			}
 
-			int sectionCount = SUJ.G<IList<string>, int>(headerView.GJ, sections => sections.Count);
+			int sectionCount = Pelvedor.AndroidExtensions.NotNull<IList<string>, int>(headerView.GJ, sections => sections.Count);
 			// The index scroller is shown only with more than one section and either at least 8
 			// sections or at least 16 items. For example, 3 sections holding 20 items in total
 			// qualify; 3 sections holding 10 items do not.
@@ -889,7 +890,7 @@ namespace A
 					{
 						string bgImg = KAT.H["TableImage"];
 
-						if (!SUJ.T(bgImg))
+						if (!Pelvedor.StringExtensions.IsNullOrEmpty(bgImg))
 						{
 							string source = bgImg;
 							YCJ.GJ(gridView, source, OnTableImageLoaded, null, Pelvedor.CacheMode.Persistent, default(System.Drawing.Size));
@@ -920,7 +921,7 @@ namespace A
 
 					if (item != null)
 					{
-						columnCount = Math.Max(DCT.ana(item["Columns"]), 1);
+						columnCount = Math.Max(Global.DBInt(item["Columns"]), 1);
 
 						if (item.ZoomOptions != null)
 						{
@@ -1015,7 +1016,7 @@ namespace A
 
 		internal string PagerFormName => YZT() ? DataContainer.ApplicationItem["FormName"] : null;
 
-		internal bool UsesPager => YZT() ? DCT.Q(DataContainer.ApplicationItem["AddUploadButton"]) : false;
+		internal bool UsesPager => YZT() ? Global.DBBool(DataContainer.ApplicationItem["AddUploadButton"]) : false;
 
 		internal int PagerItemCount => YZT() ? AZT.U(DataContainer.ApplicationItem["FileSelector"], 5) : 0;
 
