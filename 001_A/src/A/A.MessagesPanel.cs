@@ -115,7 +115,7 @@ namespace A
                     // The button is added here only if the panel is already on screen; otherwise
                     // OnAttachedToLogicalParent adds it.
                     if (this.IsShown)
-                        this.addButtonView = Pelvedor.AndroidExtensions.AddPadding(this.AMActionBar.AddButtonToRight(this.addButton, true, GravityFlags.CenterVertical), Pelvedor.AndroidExtensions.CalculateAndroidValue(28), Pelvedor.AndroidExtensions.CalculateAndroidValue(28));
+                        this.addButtonView = Pelvedor.AndroidExtensions.AddPadding(this.AMActionBar.AddAction(this.addButton, true, GravityFlags.CenterVertical), Pelvedor.AndroidExtensions.CalculateAndroidValue(28), Pelvedor.AndroidExtensions.CalculateAndroidValue(28));
                 }
             }
         }
@@ -126,7 +126,7 @@ namespace A
         public override void OnAttachedToLogicalParent () {
             base.OnAttachedToLogicalParent();
             if (this.addButton != null)
-                this.addButtonView = Pelvedor.AndroidExtensions.AddPadding(this.AMActionBar.AddButtonToRight(this.addButton, true, GravityFlags.CenterVertical), Pelvedor.AndroidExtensions.CalculateAndroidValue(28), Pelvedor.AndroidExtensions.CalculateAndroidValue(28));
+                this.addButtonView = Pelvedor.AndroidExtensions.AddPadding(this.AMActionBar.AddAction(this.addButton, true, GravityFlags.CenterVertical), Pelvedor.AndroidExtensions.CalculateAndroidValue(28), Pelvedor.AndroidExtensions.CalculateAndroidValue(28));
         }
 
 		/// <summary>

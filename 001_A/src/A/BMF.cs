@@ -45,7 +45,7 @@ namespace A
             // the action bar when the screen is visible; otherwise PF places it later.
             sendButton = new QU(Send, Android.Resource.Drawable.IcMenuSend);
             if (IsShown)
-                sendButtonView = AndroidExtensions.C(AMActionBar.D(sendButton, true, GravityFlags.CenterVertical), 28.Ios(), 28.Ios());
+                sendButtonView = AndroidExtensions.C(AMActionBar.AddAction(sendButton, true, GravityFlags.CenterVertical), 28.Ios(), 28.Ios());
 
             var margin = 10.Ios();
 
@@ -105,14 +105,14 @@ namespace A
         {
             base.PF();
             if (sendButton != null)
-                sendButtonView = AndroidExtensions.C(AMActionBar.D(sendButton, true, GravityFlags.CenterVertical), 28.Ios(), 28.Ios());
+                sendButtonView = AndroidExtensions.C(AMActionBar.AddAction(sendButton, true, GravityFlags.CenterVertical), 28.Ios(), 28.Ios());
         }
 
         public override void BF()
         {
             base.BF();
             if (sendButton != null)
-                AMActionBar.jgr(sendButton);
+                AMActionBar.RemoveAction(sendButton);
         }
 
         public override void OnResume()

@@ -73,7 +73,7 @@ namespace A
 			var actionBar = AMActionBar;
 			if (m_shareButton != null && actionBar != null)
 			{
-				actionBar.PJ(m_shareButton, true, GravityFlags.CenterVertical);
+				actionBar.AddAction(m_shareButton, true, GravityFlags.CenterVertical);
 			}
 		}
 
@@ -89,7 +89,7 @@ namespace A
 			var actionBar = AMActionBar;
 			if (m_shareButton != null && actionBar != null)
 			{
-				actionBar.xd(m_shareButton);
+				actionBar.RemoveAction(m_shareButton);
 			}
 		}
 

@@ -266,12 +266,12 @@ namespace A
 			if (_allowInactiveFavorites)
 			{
 				ButtonFavoriteActive = AMActionBar.AddButtonOfType(DWButtonType.FavoriteActive, ToggleFavorites, 34, topFavoriteMarginLeft).WithAnimation(AndroidExtensions.FadeInAnimation(34));
-				AMActionBar.RebuildConfiguration();
+				AMActionBar.RemoveInfoButton();
 			}
 			else if (_allowEmailIconDisplay)
 			{
 				ButtonFavoriteActive = AMActionBar.AddButtonOfType(DWButtonType.FavoriteInactive, ToggleFavorites, 34, topFavoriteMarginLeft).WithAnimation(AndroidExtensions.FadeInAnimation(34));
-				AMActionBar.RebuildConfiguration();
+				AMActionBar.RemoveInfoButton();
 			}
 
 			if (_sendEmail)

@@ -63,7 +63,7 @@ namespace A
 					A.DCT.Q ((object)this [BWU.J (124553)])) {
 
 					// The action bar is changed only while it has not been destroyed.
-					Pelvedor.AndroidExtensions.NotDestroyed (AMActionBar, actionBar => actionBar.UT ());
+					Pelvedor.AndroidExtensions.NotDestroyed (AMActionBar, actionBar => actionBar.RemoveInfoButton ());
 
 					((PN)this).YKT.D (
 						IZT.U [BWU.J (159094)],

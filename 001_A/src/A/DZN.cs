@@ -45,7 +45,7 @@ namespace A
 			//ActionBar UI
 			if (IsShown)
 			{
-				sendActionView = AMActionBar.ZL(sendAction, true, GravityFlags.CenterVertical).J(28.Ios(), 28.Ios());
+				sendActionView = AMActionBar.AddAction(sendAction, true, GravityFlags.CenterVertical).J(28.Ios(), 28.Ios());
 			}
 
 			//Main UI
@@ -105,7 +105,7 @@ namespace A
 			base.OnShow();
 			if (sendAction != null)
 			{
-				sendActionView = AMActionBar.ZL(sendAction, true, GravityFlags.CenterVertical).J(28.Ios(), 28.Ios());
+				sendActionView = AMActionBar.AddAction(sendAction, true, GravityFlags.CenterVertical).J(28.Ios(), 28.Ios());
 			}
 		}
 
@@ -114,7 +114,7 @@ namespace A
 			base.OnHide();
 			if (sendAction != null)
 			{
-				AMActionBar.awn(sendAction);
+				AMActionBar.RemoveAction(sendAction);
 			}
 		}
 

@@ -191,7 +191,7 @@ namespace A
 		#region Private Methods
 		private void AddBarButtons()
 		{
-			if (!IsShown || AMActionBar.abd())
+			if (!IsShown || AMActionBar.IsDestroyed())
 				return;
 
 			// Existing buttons are removed first so that repeated calls never add duplicates.
@@ -200,12 +200,12 @@ namespace A
 			if (showFavoriteActive)
 			{
 				ES = AMActionBar.AddButtonOfType(DWButtonType.FavoriteActive, RSR, 34, favoriteButtonIndex).N(AndroidExtensions.Ios(34));
-				AMActionBar.QR();
+				AMActionBar.RemoveInfoButton();
 			}
 			else if (showFavoriteInactive)
 			{
 				ES = AMActionBar.AddButtonOfType(DWButtonType.FavoriteInactive, RSR, 34, favoriteButtonIndex).N(AndroidExtensions.Ios(34));
-				AMActionBar.QR();
+				AMActionBar.RemoveInfoButton();
 			}
 
 			if (showMailButton)
@@ -220,7 +220,7 @@ namespace A
 		/// </summary>
 		private void RemoveBarButtons()
 		{
-			if (!IsShown || AMActionBar.abd())
+			if (!IsShown || AMActionBar.IsDestroyed())
 				return;
 
 			MKE master = LY.NQ.D as MKE;

@@ -173,7 +173,7 @@ namespace A
 		/// </summary>
 		private void AddActionBarButtons()
 		{
-			if (IsShown == false || AMActionBar.jkn())
+			if (IsShown == false || AMActionBar.IsDestroyed())
 			{
 				return;
 			}
@@ -182,12 +182,12 @@ namespace A
 			if (showFavoriteActiveButton)
 			{
 				yl = AMActionBar.AddButtonOfType(DWButtonType.FavoriteActive, WN, 34, favoriteButtonIndex).V(AndroidExtensions.Ios(34));
-				AMActionBar.V();
+				AMActionBar.RemoveInfoButton();
 			}
 			else if (showFavoriteInactiveButton)
 			{
 				yl = AMActionBar.AddButtonOfType(DWButtonType.FavoriteInactive, WN, 34, favoriteButtonIndex).V(AndroidExtensions.Ios(34));
-				AMActionBar.V();
+				AMActionBar.RemoveInfoButton();
 			}
 
 			if (showMailButton)
@@ -203,7 +203,7 @@ namespace A
 		/// </summary>
 		private void RemoveActionBarButtons()
 		{
-			if (IsShown == false || AMActionBar.jkn())
+			if (IsShown == false || AMActionBar.IsDestroyed())
 			{
 				return;
 			}

@@ -101,7 +101,7 @@ namespace A
             {
                 directionsButton = new QU(OnDirectionsClicked, Resource.Drawable.direction_arrows);
 
-                var actionView = AMActionBar.D(directionsButton, true, GravityFlags.CenterVertical);
+                var actionView = AMActionBar.AddAction(directionsButton, true, GravityFlags.CenterVertical);
             }
         }
 
@@ -109,7 +109,7 @@ namespace A
         {
             base.BF();
             if (directionsButton == null) return;
-            AMActionBar.jgr(directionsButton);
+            AMActionBar.RemoveAction(directionsButton);
         }
 
         void InitializeMap()

@@ -57,7 +57,7 @@ namespace A
 		public override void OnShow()
 		{
 			base.OnShow();
-			AMActionBar?.GT(RYT.G(ApplicationItem));
+			AMActionBar?.SetTitle(RYT.G(ApplicationItem));
 			// The shared YW flags are saved on show and restored on hide, so this screen's
 			// overrides do not leak to other screens.
 			savedFlagE = YW.e_;

@@ -177,7 +177,7 @@ namespace A
         public override void NBI()
         {
             base.NBI();
-            AMActionBar.CU(ApplicationItem, true);
+            AMActionBar.Style(ApplicationItem, true);
         }
 
         private void AddHeaderImage()

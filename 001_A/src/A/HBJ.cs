@@ -31,7 +31,7 @@ namespace A
 			actionBar = new SM(OnBtnSendClick, 17301584);
 			if (IsShown)
 			{
-				actionBarView = AndroidExtensions.N(AMActionBar.OJ(actionBar, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
+				actionBarView = AndroidExtensions.N(AMActionBar.AddAction(actionBar, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
 			}
 			var margin = AndroidExtensions.Ios(10);
 			var mainLayout = new LinearLayout(((PN)this).Context) 
@@ -77,7 +77,7 @@ namespace A
 			base.OnShow();
 			if(actionBar != null)
 			{
-				actionBarView = AndroidExtensions.N(AMActionBar.OJ(actionBar, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
+				actionBarView = AndroidExtensions.N(AMActionBar.AddAction(actionBar, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
 			}
 		}
 		public override void OnHide()
@@ -85,7 +85,7 @@ namespace A
 			base.OnHide();
 			if(actionBar != null)
 			{
-				var iconId = AMActionBar.xj(actionBar);
+				var iconId = AMActionBar.RemoveAction(actionBar);
 			}
 		}
 		public override void OnResume()

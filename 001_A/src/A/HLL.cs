@@ -727,9 +727,9 @@ namespace A
         private void LoadActionBar()
         {
             var barView = new AMActionBar (this, ApplicationItem.OT);
-            barView.ZL (ApplicationItem, true);
+            barView.Style (ApplicationItem, true);
             barView.RemoveInfoButton ();
-            barView.ZL = false;
+            barView.StatusBarEnabled = false;
             barView.RemoveBackButton ();
             AndroidExtensions.Y (barView, AndroidExtensions.Ios (200));
             barView.AddTo (secondaryMenu.FindViewById<LinearLayout> (2131493266), Int32.MaxValue);

@@ -140,7 +140,7 @@ namespace A
         {
             base.QQK();
 
-            AMActionBar.RI(ApplicationItem, true);
+            AMActionBar.Style(ApplicationItem, true);
         }
 
         private void AddHeaderImage()

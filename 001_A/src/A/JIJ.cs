@@ -148,7 +148,7 @@ namespace A {
 
 		public override void OnShow() {
 			base.OnShow();
-			AMActionBar.OJ(ApplicationItem, true);
+			AMActionBar.Style(ApplicationItem, true);
 		}
 
 		#region Header Logic

@@ -83,7 +83,7 @@ namespace A
             AMActionBar actionBar = this.AMActionBar;
             if (actionBar != null)
             {
-                actionBar.FB(KAB.C(ApplicationItem));
+                actionBar.SetTitle(KAB.C(ApplicationItem));
             }
 
             savedFlagE = JO.e_;

@@ -80,7 +80,7 @@ namespace A
             actionBarSetting = MEC.Z(ApplicationItem);
             if (string.IsNullOrEmpty(actionBarSetting) == false)
             {
-                AMActionBar.ZC(Q: L.S[MGB.Q(107174)]);
+                AMActionBar.SetTitle(title: L.S[MGB.Q(107174)]);
             }
 
             settings = JRC.ct_.X<RLC>();

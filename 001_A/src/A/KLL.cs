@@ -154,7 +154,7 @@ namespace A
         {
             base.OnShow();
 
-            this.AMActionBar.ZL(ApplicationItem);
+            this.AMActionBar.Style(ApplicationItem);
         }
 
         private void AddHeaderImage()

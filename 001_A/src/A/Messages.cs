@@ -69,7 +69,7 @@ using Pelvedor.DataModel;
                         this.createButton = new AXO(this.OnAddMessageClicked, 17301584);
                         if (this.IsShown) {
                             this.createButtonView =
-                                AddButton(this.AMActionBar.AddActionBarButton(this.createButton, true, GravityFlags.CenterVertical),
+                                AddButton(this.AMActionBar.AddAction(this.createButton, true, GravityFlags.CenterVertical),
                                     Ios(28),
                                     Ios(28));
                         }
@@ -85,7 +85,7 @@ using Pelvedor.DataModel;
                 base.EDH();
                 if (this.createButton != null) {
                     this.createButtonView =
-                        AddButton(this.AMActionBar.AddActionBarButton(this.createButton, true, GravityFlags.CenterVertical),
+                        AddButton(this.AMActionBar.AddAction(this.createButton, true, GravityFlags.CenterVertical),
                          Ios(28),
                         Ios(28));
                 }
@@ -99,7 +99,7 @@ using Pelvedor.DataModel;
             public override void DDH() {
                 base.DDH();
                 if (this.createButton != null) {
-                    int removed = this.AMActionBar.RemoveActionBarButton(this.createButton);
+                    int removed = this.AMActionBar.RemoveAction(this.createButton);
                 }
 
             }

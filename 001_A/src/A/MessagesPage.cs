@@ -94,7 +94,7 @@ namespace A
 					{
 						// The button view is 28 by 28 after Ios scaling, centred vertically in the
 						// action bar.
-						addMenuView = Pelvedor.AndroidExtensions.J(AMActionBar.ZL(addMenuItem, true, Android.Views.GravityFlags.CenterVertical), Pelvedor.AndroidExtensions.Ios(28), Pelvedor.AndroidExtensions.Ios(28));
+						addMenuView = Pelvedor.AndroidExtensions.J(AMActionBar.AddAction(addMenuItem, true, Android.Views.GravityFlags.CenterVertical), Pelvedor.AndroidExtensions.Ios(28), Pelvedor.AndroidExtensions.Ios(28));
 					}
 				}
 			}
@@ -109,7 +109,7 @@ namespace A
 			base.OnShow();
 			if (addMenuItem != null)
 			{
-				addMenuView = Pelvedor.AndroidExtensions.J(AMActionBar.ZL(addMenuItem, true, Android.Views.GravityFlags.CenterVertical), Pelvedor.AndroidExtensions.Ios(28), Pelvedor.AndroidExtensions.Ios(28));
+				addMenuView = Pelvedor.AndroidExtensions.J(AMActionBar.AddAction(addMenuItem, true, Android.Views.GravityFlags.CenterVertical), Pelvedor.AndroidExtensions.Ios(28), Pelvedor.AndroidExtensions.Ios(28));
 			}
 		}
 
@@ -121,7 +121,7 @@ namespace A
 			base.OnHide();
 			if (addMenuItem != null)
 			{
-				AMActionBar.awn(addMenuItem);
+				AMActionBar.RemoveAction(addMenuItem);
 			}
 		}
 

@@ -201,10 +201,10 @@ namespace A
 
 			if (this.showFavoriteActive) {
 				TB = Pelvedor.AndroidExtensions.Y<Android.Views.View> (AMActionBar.AddButtonOfType (Pelvedor.DWButtonType.FavoriteActive, JKN, 34, this.favoriteButtonIndex), Pelvedor.AndroidExtensions.Ios (34));
-				AMActionBar.HL ();
+				AMActionBar.RemoveInfoButton ();
 			} else if (this.showFavoriteInactive) {
 				TB = Pelvedor.AndroidExtensions.Y<Android.Views.View> (AMActionBar.AddButtonOfType (Pelvedor.DWButtonType.FavoriteInactive, JKN, 34, this.favoriteButtonIndex), Pelvedor.AndroidExtensions.Ios (34));
-				AMActionBar.HL ();
+				AMActionBar.RemoveInfoButton ();
 			}
 
 			if (this.showMailButton)

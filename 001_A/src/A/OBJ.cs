@@ -79,7 +79,7 @@ namespace A {
 		#region - Action bar button events -
 		public override void OnShow() {
 			base.OnShow();
-			AMActionBar bar = AMActionBar.OJ(ApplicationItem);
+			AMActionBar bar = AMActionBar.SetTitle(ApplicationItem);
 		}
 		#endregion
 		#region Header Logic

@@ -625,7 +625,7 @@ namespace A
                         currentItem = item;
                         ((menuList.Adapter as BaseAdapter)).NotDisposed(adapter => adapter.NotifyDataSetChanged());
 
-                        AMActionBar.NotDestroyed(actionBar => { actionBar.CU(item, true); });
+                        AMActionBar.NotDestroyed(actionBar => { actionBar.Style(item, true); });
 
                         if (showContent)
                         {
@@ -799,9 +799,9 @@ namespace A
         private void SetupActionBar()
         {
             AMActionBar actionBar = new AMActionBar(this, ApplicationItem.BV);
-            actionBar.CU(ApplicationItem, true);
-            actionBar.BI();
-            actionBar.CU = false;
+            actionBar.Style(ApplicationItem, true);
+            actionBar.RemoveInfoButton();
+            actionBar.StatusBarEnabled = false;
             actionBar.RemoveBackButton();
             AMActionBar sized = actionBar.J(200.Ios());
 

@@ -240,7 +240,7 @@ namespace A
                 _openAction = new JTK(OnOpenActionClicked, 2130837677);
             }
 
-            View item = UIManager.ActionBar.NotDestroyed<AMActionBar, View>(bar => bar.ZL(_openAction, true, GravityFlags.CenterVertical));
+            View item = UIManager.ActionBar.NotDestroyed<AMActionBar, View>(bar => bar.AddAction(_openAction, true, GravityFlags.CenterVertical));
         }
 
         protected override void OnVisibilityChanged(View changedView, ViewStates visibility)
@@ -259,10 +259,10 @@ namespace A
                 {
                     if (visibility == ViewStates.Visible)
                     {
-                        View item = bar.ZL(_openAction, true, GravityFlags.CenterVertical);
+                        View item = bar.AddAction(_openAction, true, GravityFlags.CenterVertical);
                         return;
                     }
-                    int removed = bar.awn(_openAction);
+                    int removed = bar.RemoveAction(_openAction);
                 });
             }
         }

@@ -154,10 +154,10 @@ namespace A
 			this.ClearButtonMenuItems();
 			if ( this.showActiveFavoritesButton ) {
 				this.FavoritesTransaction = AndroidExtensions.WithIconSize( this.AMActionBar.AddButtonOfType( Pelvedor.DWButtonType.FavoriteActive, Favorites, 34, favoritesMenuIndex ), AndroidExtensions.ToPixels( 34 ) );
-				this.AMActionBar.DisplayButtons();
+				this.AMActionBar.RemoveInfoButton();
 			} else if ( this.showInactiveFavoritesButton ) {
 				this.FavoritesTransaction = AndroidExtensions.WithIconSize( this.AMActionBar.AddButtonOfType( Pelvedor.DWButtonType.FavoriteInactive, Favorites, 34, favoritesMenuIndex ), AndroidExtensions.ToPixels( 34 ) );
-				this.AMActionBar.DisplayButtons();
+				this.AMActionBar.RemoveInfoButton();
 			}
 			if ( this.showMailButton ) {
 				this.mailButton = this.AMActionBar.AddButtonOfType( Pelvedor.DWButtonType.MailButton, MailFavorites, 34, mailMenuIndex );

@@ -568,7 +568,7 @@ namespace A
 						_pagerAdapter.NotifyDataSetChanged();
 					_currentScreen=item;
 					(_listView.Adapter as BaseAdapter).NotDisposed(adapter => adapter.NotifyDataSetChanged());
-					AMActionBar.NotDestroyed(bar => bar.SetApplicationItem(item, true));
+					AMActionBar.NotDestroyed(bar => bar.Style(item, true));
 					if (show)
 						ShowSelectedScreen(scroll);
 					return true;
@@ -697,9 +697,9 @@ namespace A
 		private void InitActionBar()
 		{
 	        var mainScreen=new AMActionBar(this, ApplicationItem.AppDesign);
-	        mainScreen.SetApplicationItem(ApplicationItem, true);
-	        mainScreen.Refresh();
-			mainScreen.BackActivity=false;
+	        mainScreen.Style(ApplicationItem, true);
+	        mainScreen.RemoveInfoButton();
+			mainScreen.StatusBarEnabled=false;
 			mainScreen.RemoveBackButton();
 			var sizedScreen=AndroidExtensions.WithWidth(mainScreen, AndroidExtensions.IosSize(200));
 			var addedScreen=AndroidExtensions.AddTo(mainScreen, _layoutView.FindViewById<LinearLayout>(Resource.Id.LDpanel), int.MaxValue);

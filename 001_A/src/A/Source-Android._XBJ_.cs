@@ -179,11 +179,11 @@ namespace A {
 			RemoveActionBarButtons();
 			if(showFavoriteActive) {
 				VL=AndroidExtensions.X<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteActive, new Action(TUJ), 34, favoriteButtonIndex), AndroidExtensions.Ios(34));
-				AMActionBar.WD();
+				AMActionBar.RemoveInfoButton();
 			}
 			else if(showFavoriteInactive) {
 				VL=AndroidExtensions.X<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteInactive, new Action(TUJ), 34, favoriteButtonIndex), AndroidExtensions.Ios(34));
-				AMActionBar.WD();
+				AMActionBar.RemoveInfoButton();
 			}
 			if(showMailButton)
 				mailButton=AMActionBar.AddButtonOfType(DWButtonType.MailButton, new Action(ShareByMail), 34, mailButtonIndex);

@@ -171,7 +171,7 @@ namespace A
 			// The action bar button is added here only if the widget is already visible; otherwise
 			// SII adds it when the widget is shown.
 			if (IsShown)
-				sendButtonView = AMActionBar.PJ(sendButton, true, GravityFlags.CenterVertical).N(28.Ios(), 28.Ios());
+				sendButtonView = AMActionBar.AddAction(sendButton, true, GravityFlags.CenterVertical).N(28.Ios(), 28.Ios());
 			var margin		= 10.Ios();
 			var layout		= new LinearLayout(Context) {
 				Orientation = Android.Widget.Orientation.Vertical,
@@ -231,7 +231,7 @@ namespace A
 			base.SII();
 			
 			if (sendButton != null) 
-				sendButtonView = AMActionBar.PJ(sendButton, true, GravityFlags.CenterVertical).N(28.Ios(), 28.Ios());
+				sendButtonView = AMActionBar.AddAction(sendButton, true, GravityFlags.CenterVertical).N(28.Ios(), 28.Ios());
 		}
 
 		public override void PII()
@@ -239,7 +239,7 @@ namespace A
 			base.PII();
 			
 			if (sendButton != null) {
-				var removed = AMActionBar.xd(sendButton);
+				var removed = AMActionBar.RemoveAction(sendButton);
 			}
 		}
 

@@ -114,7 +114,7 @@ namespace A
             if (position != null)
             {
                 directionsButton = new XY(OnDirectionsButtonClick, Resource.Drawable.FAB);
-                View buttonView = AMActionBar.CU(directionsButton, true, GravityFlags.CenterVertical);
+                View buttonView = AMActionBar.AddAction(directionsButton, true, GravityFlags.CenterVertical);
             }
         }
 
@@ -123,7 +123,7 @@ namespace A
             base.UBI();
             if (directionsButton != null)
             {
-                int result = AMActionBar.xe(directionsButton);
+                int result = AMActionBar.RemoveAction(directionsButton);
             }
         }
 

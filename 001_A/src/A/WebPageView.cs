@@ -333,7 +333,7 @@ namespace A
             var actionBar = AMActionBar;
             if ((null != shareButton) && (null != actionBar))
             {
-                actionBar.ZL(shareButton, true, GravityFlags.CenterVertical);
+                actionBar.AddAction(shareButton, true, GravityFlags.CenterVertical);
             }
         }
 
@@ -351,7 +351,7 @@ namespace A
                 var actionBar = AMActionBar;
                 if (null != actionBar)
                 {
-                    actionBar.awn(shareButton);
+                    actionBar.RemoveAction(shareButton);
                 }
             }
         }

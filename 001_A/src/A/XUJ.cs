@@ -89,7 +89,7 @@ namespace A
                     addAction = new SF(() => AddMessageTest(null, null), 17301584);
                     if (IsShown)
                     {
-                        addActionView = AndroidExtensions.T(AMActionBar.RJ(addAction, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
+                        addActionView = AndroidExtensions.T(AMActionBar.AddAction(addAction, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
                     }
                 }
             }
@@ -100,7 +100,7 @@ namespace A
             base.XAA();
             if (addAction != null)
             {
-                addActionView = AndroidExtensions.T(AMActionBar.RJ(addAction, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
+                addActionView = AndroidExtensions.T(AMActionBar.AddAction(addAction, true, GravityFlags.CenterVertical), AndroidExtensions.Ios(28), AndroidExtensions.Ios(28));
             }
         }
 
@@ -109,7 +109,7 @@ namespace A
             base.RAA();
             if (addAction != null)
             {
-                AMActionBar.xd(addAction);
+                AMActionBar.RemoveAction(addAction);
             }
         }
 

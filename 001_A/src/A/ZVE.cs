@@ -58,7 +58,7 @@ namespace A
 
 			if (!string.IsNullOrEmpty(headerText))
 			{
-				AMActionBar.HL(DCL.D[GPO.O(107393)]);
+				AMActionBar.SetTitle(DCL.D[GPO.O(107393)]);
 			}
 			
             var appLib = Pelvedor.IoC.ServiceLocator.Default.Resolve<FML>();

@@ -77,7 +77,7 @@ namespace Pelvedor
 		{
 			base.QA ();
 
-			AMActionBar.Z (ApplicationItem);
+			AMActionBar.Style (ApplicationItem);
 		}
 
 		private void SetupHeader ()

@@ -221,7 +221,7 @@ namespace Pelvedor
 		[System.Obsolete ("Moving to Android ActionBar V7, check ACTIONBAR build flag")]
 		private void InitActionBar()
 		{
-			AMActionBar.NotDestroyed (actionBar => actionBar.Initialize ());
+			AMActionBar.NotDestroyed (actionBar => actionBar.CheckStatusBar ());
 		}
 
 		protected virtual void AddBackButtonIfNeeded ()

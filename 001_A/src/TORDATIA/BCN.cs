@@ -94,7 +94,7 @@ namespace TORDATIA
 		{
 			// Read before base.OnCreate so that code reached from it sees the flag. Defaults to
 			// true when the intent carries no extra.
-			this.APL = this.Intent.GetBooleanExtra(AMActionBar.IEW, true);
+			this.APL = this.Intent.GetBooleanExtra(BaseActionBarActivity.ACTIONBAR_ENABLED_EXTRA, true);
 			base.OnCreate(bundle);
 
 			if (APL)
@@ -121,7 +121,7 @@ namespace TORDATIA
 
 		protected override void OnDestroy()
 		{
-			AMActionBar.C();
+			AMActionBar.Destroy();
 			AMActionBar = null;
 			base.OnDestroy();
 		}
@@ -131,7 +131,7 @@ namespace TORDATIA
 			if (this.Parent is HW parent)
 			{
 				// The bar is refreshed only when the parent is an HW that is not an HLL.
-				if (!(parent is HLL)) AMActionBar.ZL(ApplicationItem);
+				if (!(parent is HLL)) AMActionBar.Style(ApplicationItem, false);
 			}
 		}
 
@@ -160,7 +160,7 @@ namespace TORDATIA
 		/// </param>
 		internal void FQN(string name)
 		{
-			AMActionBar.NotDestroyed(a => a.GL(name));
+			AMActionBar.NotDestroyed(a => a.SetTitle(name));
 		}
 
 		internal void BIN()
@@ -195,7 +195,7 @@ namespace TORDATIA
 			if (ApplicationItem != null)
 			{
 				AMActionBar = new AMActionBar(this, ApplicationItem.OT);
-				AMActionBar.ZL(ApplicationItem, isInitialization: true);
+				AMActionBar.Style(ApplicationItem, isInitialization: true);
 				UTN();
 				OIN();
 			}
@@ -241,8 +241,8 @@ namespace TORDATIA
 		private void ShowInfoMenu()
 		{
 			var infoItems = Pelvedor.SettingsBuilder.arl(QN.AppInfo);
-			var anchor = AMActionBar.awp();
-			if (!anchor.aje())
+			var anchor = AMActionBar.GetInfoButton();
+			if (!anchor.IsDestroyed())
 			{
 				var popup = new Android.Support.V7.Widget.PopupMenu(this, anchor);
 				// Keyed by the item Menu.Add returns, so the listener can find the action for the
@@ -264,7 +264,7 @@ namespace TORDATIA
 
 		private void InitializeActionBar()
 		{
-			AMActionBar.NotDestroyed(a => a.QN());
+			AMActionBar.NotDestroyed(a => a.CheckStatusBar());
 		}
 
 		protected virtual void UTN()
@@ -321,7 +321,7 @@ namespace TORDATIA
 
 		private View WrapContentView(View content)
 		{
-			if (AMActionBar.aje())
+			if (AMActionBar.IsDestroyed())
 			{
 				CreateActionBar();
 			}
@@ -335,7 +335,7 @@ namespace TORDATIA
 			var contentLayout = content.LayoutParameters as RelativeLayout.LayoutParams;
 			if (EU.TL)
 			{
-				if (AdsContainer.aje())
+				if (AdsContainer.IsDestroyed())
 				{
 					CreateAdsContainer();
 				}

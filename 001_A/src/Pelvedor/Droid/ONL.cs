@@ -64,7 +64,7 @@ namespace Pelvedor.Droid {
       base.OnShow();
       AMActionBar ab = AMActionBar;
       if (ab != null) {
-        AMActionBar abc = ab.GL(TZL.Q(ApplicationItem));
+        AMActionBar abc = ab.SetTitle(TZL.Q(ApplicationItem));
       }
 
       // The back-pressed and close-button flags are saved here and put back in UVL, so the

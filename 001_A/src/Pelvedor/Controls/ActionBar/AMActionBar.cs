@@ -111,14 +111,16 @@ namespace Pelvedor.Controls.ActionBar
 			Style(item, isInitialization);
 		}
 
-		public void SetTitle(string title)
+		// Returns the bar, as callers chain on it (PatternActivity.SetTitle's NotDestroyed<AMActionBar, AMActionBar>).
+		public AMActionBar SetTitle(string title)
 		{
 			TitleView.NotDestroyed(t => t.Text = title ?? string.Empty);
+			return this;
 		}
 
-		public void SetTitle(ApplicationItem item)
+		public AMActionBar SetTitle(ApplicationItem item)
 		{
-			SetTitle(SharedUtil.GetDisplayTileForAppitem(item));
+			return SetTitle(SharedUtil.GetDisplayTileForAppitem(item));
 		}
 
 		public void ShowProgressBar()

@@ -203,12 +203,12 @@ namespace Pelvedor.Widgets.Views
 			if (this.showFavoritesActive)
 			{
 				LI = AndroidExtensions.R<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteActive, OIL, 34, this.favoriteButtonIndex), AndroidExtensions.Ios(34));
-				AMActionBar.OL();
+				AMActionBar.RemoveInfoButton();
 			}
 			else if (this.showFavoritesInactive)
 			{
 				LI = AndroidExtensions.R<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteInactive, OIL, 34, this.favoriteButtonIndex), AndroidExtensions.Ios(34));
-				AMActionBar.OL();
+				AMActionBar.RemoveInfoButton();
 			}
 
 			if (this.showMailButton)
