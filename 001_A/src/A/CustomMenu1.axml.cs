@@ -22,7 +22,7 @@ namespace A
             if (!isFirstShow) return;
             isFirstShow = false;
 
-            var intent = NCK.N(IVI.I(ApplicationItem), IVI.Q(ApplicationItem), IVI.Z(ApplicationItem));
+            var intent = Pelvedor.Helpers.IntentHelper.CreateMailIntent(Pelvedor.MLHelper.GetRecipient(ApplicationItem), Pelvedor.MLHelper.GetSubject(ApplicationItem), Pelvedor.MLHelper.GetBody(ApplicationItem));
 
             // When no intent is built, the fragment simply stays on screen.
             if (intent != null)

@@ -11,6 +11,10 @@ namespace Pelvedor
 	/// </summary>
 	class FragmentWithNavigationMenu<TRoot> : WidgetBase where TRoot : View
 	{
+		protected FragmentWithNavigationMenu()
+		{
+		}
+
 		protected FragmentWithNavigationMenu(int layout, int root)
 			: base(layout, root)
 		{

@@ -9,7 +9,7 @@ namespace Pelvedor
     /// Page that opens an email composer from the application item's settings.
     /// </summary>
     [UCU("Mailen")]
-    internal sealed class MailenController : IntentController<global::Android.Widget.LinearLayout>
+    internal sealed class MailenController : A.TS<global::Android.Widget.LinearLayout>
     {
         /// <summary>
         /// Starts as true so the composer opens on the first resume only; after that it is reset so
@@ -29,7 +29,7 @@ namespace Pelvedor
                 return;
             }
             m_ActivityLaunched = false;
-            Intent intent = QLU.Q(NRB.U(ApplicationItem), NRB.N(ApplicationItem), NRB.I(ApplicationItem));
+            Intent intent = Helpers.IntentHelper.CreateMailIntent(ApplicationItem.GetRecipient(), ApplicationItem.GetSubject(), ApplicationItem.GetBody());
             // When no intent can be built nothing is started and the page stays open.
             if (intent != null)
             {
