@@ -6,7 +6,7 @@ using Pelvedor;
 namespace A
 {
 	[QXJ("LockContent")]
-	internal sealed class YTJ : LG
+	internal sealed class YTJ : WidgetBase
     {
 		private DWImageView _logoImage;
 		private DWWebView _webView;
@@ -22,11 +22,11 @@ namespace A
         /// <summary>
         /// The view order decides what is shown on screen: logo on top, then the web text.
         /// </summary>
-        protected override void WNA()
+        protected override void ActivityDidWire()
         {
-			base.WNA();
+			base.ActivityDidWire();
 
-			_logoImage = new DWImageView(base.HHA)
+			_logoImage = new DWImageView(base.Context)
 			{
 				ImageUrl = BIN.N(195356),
 				LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(-2, -2)
@@ -40,7 +40,7 @@ namespace A
 
 			string key = BIN.N(195429);
 
-		    _webView = new DWWebView(base.HHA, ApplicationItem.WL)
+		    _webView = new DWWebView(base.Context, ApplicationItem.Style)
 			{
 				LayoutParameters =  new Android.Widget.LinearLayout.LayoutParams(-1, -2)
 				{
@@ -48,29 +48,29 @@ namespace A
 				}
 			};
 
-			_webView.HHA(key, false);
+			_webView.LoadHtml(key, false);
 
             
-			AndroidExtensions.V(AW as Android.Widget.LinearLayout, new View[]
+			Pelvedor.AndroidExtensions.AddViews(rootview as Android.Widget.LinearLayout, new View[]
 			{
 				_logoImage,
 				_webView
 			});
 	    }
 
-        public override void XAA()
+        public override void OnShow()
         {
-            base.XAA();
+            base.OnShow();
 
 			// Resume and pause are passed on to the web view only while it is still alive.
-			_webView.NotDestroyed(webView => webView.VHA());
+			_webView.NotDestroyed(webView => webView.Resume());
         }
 
-        public override void RAA()
+        public override void OnHide()
         {
-            base.RAA();
+            base.OnHide();
 
-			_webView.NotDestroyed(webView => webView.FHA());
+			_webView.NotDestroyed(webView => webView.Pause());
         }
     }
 }
