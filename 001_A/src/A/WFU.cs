@@ -20,7 +20,7 @@ namespace A
         private double latitude;
         private double longitude;
         private string title;
-        private XY directionsButton;
+        private Pelvedor.Controls.ActionBar.DelegateAction directionsButton;
         private GoogleMap map;
         private LatLng position;
         private float zoom;
@@ -113,7 +113,7 @@ namespace A
 
             if (position != null)
             {
-                directionsButton = new XY(OnDirectionsButtonClick, Resource.Drawable.FAB);
+                directionsButton = new Pelvedor.Controls.ActionBar.DelegateAction(OnDirectionsButtonClick, Resource.Drawable.FAB);
                 View buttonView = AMActionBar.AddAction(directionsButton, true, GravityFlags.CenterVertical);
             }
         }
@@ -141,9 +141,9 @@ namespace A
                 mapFragment = ChildFragmentManager.FindFragmentByTag(WEB.U(86168)) as Com.Androidmapsextensions.SupportMapFragment;
             }
 
-            ALU callback = new ALU();
+            Pelvedor.Helpers.MyOnMapReady callback = new Pelvedor.Helpers.MyOnMapReady();
 
-            callback.N += (sender, e) =>
+            callback.MapReady += (sender, e) =>
             {
                 // Clearing the flag even when the map comes back null lets a later resume request
                 // it again.
@@ -190,11 +190,11 @@ namespace A
             {
                 if (!string.IsNullOrEmpty(address))
                 {
-                    StartActivity(QLU.I(address));
+                    StartActivity(Pelvedor.Helpers.IntentHelper.CreateLocationIntent(address));
                 }
                 else
                 {
-                    StartActivity(QLU.N(position.Latitude.ToString(), position.Longitude.ToString()));
+                    StartActivity(Pelvedor.Helpers.IntentHelper.CreateRouteLocationIntent(position.Latitude.ToString(), position.Longitude.ToString()));
                 }
             }
             catch (Android.Content.ActivityNotFoundException)
