@@ -21,7 +21,7 @@ namespace A
         double latitude;
         double longitude;
         string title;
-        QU directionsButton;
+        Pelvedor.Controls.ActionBar.DelegateAction directionsButton;
 
         GoogleMap map;
         Android.Gms.Maps.Model.LatLng position;
@@ -99,7 +99,7 @@ namespace A
             // Because JF always sets position, the button is shown whenever JF has run before PF.
             if (position != null)
             {
-                directionsButton = new QU(OnDirectionsClicked, Resource.Drawable.direction_arrows);
+                directionsButton = new Pelvedor.Controls.ActionBar.DelegateAction(OnDirectionsClicked, Resource.Drawable.direction_arrows);
 
                 var actionView = AMActionBar.AddAction(directionsButton, true, GravityFlags.CenterVertical);
             }
@@ -160,9 +160,9 @@ namespace A
                 // A configured action takes priority; otherwise directions are opened for the
                 // stored coordinates.
                 if (!String.IsNullOrEmpty(action))
-                    StartActivity(AZF.Z(action));
+                    StartActivity(Pelvedor.Helpers.IntentHelper.CreateLocationIntent(action));
                 else
-                    StartActivity(AZF.D(position.Latitude.ToString(), position.Longitude.ToString()));
+                    StartActivity(Pelvedor.Helpers.IntentHelper.CreateRouteLocationIntent(position.Latitude.ToString(), position.Longitude.ToString()));
             }
             catch (Android.Content.ActivityNotFoundException) { }
         }
