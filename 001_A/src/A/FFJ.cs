@@ -57,10 +57,8 @@ namespace A
 		public override void OnShow()
 		{
 			base.OnShow();
-			AMActionBar?.GT(RYT.G(ApplicationItem));
-			// The shared UIManager flags are saved on show and restored on hide, so this screen's
 			AMActionBar?.SetTitle(RYT.G(ApplicationItem));
-			// The shared YW flags are saved on show and restored on hide, so this screen's
+			// The shared UIManager flags are saved on show and restored on hide, so this screen's
 			// overrides do not leak to other screens.
 			savedFlagE = UIManager.AllowRotation;
 			savedFlagD = UIManager.FullScreen;

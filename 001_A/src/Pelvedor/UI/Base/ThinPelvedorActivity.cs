@@ -151,7 +151,7 @@ namespace Pelvedor.UI.Base
 			pager.CurrentItem = items.IndexOf(ApplicationItem);
 			// Paging can be turned off globally even where the pager itself allows it.
 			pager.PagingEnabled = pager.PagingEnabled && ActivityHelper.IsMenuPagingAllowed;
-			pager.PageSelected += (sender, e) => AMActionBar.Style(adapter.GetApplicationItem(pager.CurrentItem), true);
+			pager.PageSelected += (sender, e) => AMActionBar.UpdateItem(adapter.GetApplicationItem(pager.CurrentItem), true);
 
 			SetContentView(pager);
 
