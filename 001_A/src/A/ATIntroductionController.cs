@@ -12,9 +12,9 @@ namespace A
 	/// Intro screen with a sign-in button. A successful sign-in turns the item into the tabbed
 	/// host.
 	/// </summary>
-	[MK( "Widgets/Attendees/Templates/ATIntroductionController.xml" )]
+	[WidgetLayout( "Widgets/Attendees/Templates/ATIntroductionController.xml" )]
 	[GK( "Attendees" )]
-	internal sealed class ATIntroductionController : XR
+	internal sealed class ATIntroductionController : Pelvedor.WidgetBase
 	{
 		#region Construct
 		// Members.
@@ -27,16 +27,16 @@ namespace A
 		#region WidgetController overrides
 		internal string IntroductionAddress => this[ MBZ.I( 288832 ) ];
 		protected override void
-		IZK()
+		AMSetupControls()
 		{
-			base.IZK();
-			var SignInButton = RAK<Pelvedor.DWButton>( "DWButton-c55337bd-e549-45dc-9c07-e1a630a17b96" );
+			base.AMSetupControls();
+			var SignInButton = this.FindControl<Pelvedor.DWButton>( "DWButton-c55337bd-e549-45dc-9c07-e1a630a17b96" );
 			if( SignInButton != null )
 			{
 				SignInButtonView = SignInButton;
-				SignInButtonView.PDI += OnSignInClicked;
+				SignInButtonView.OnClick += OnSignInClicked;
 			}
-			var WebView = BaseLayoutTemplate.V[ "AttendeesIntroductionDoc" ] as Pelvedor.Scripting.WebViewProxy;
+			var WebView = BaseLayoutTemplate.Controls[ "AttendeesIntroductionDoc" ] as Pelvedor.Scripting.WebViewProxy;
 			if( WebView != null )
 			{
 				IntroductionView = WebView;
@@ -63,21 +63,21 @@ namespace A
 			}
 			if( Logon )
 			{
-				// The controller type is changed before AZK so the item is opened as the host.
+				// The controller type is changed before ShowChild so the item is opened as the host.
 				ApplicationItem.ControllerType = typeof( ATHostController );
-				AZK( ApplicationItem, true );
+				ShowChild( ApplicationItem, true );
 				ReloadApplicationItem();
 			}
 			else if( QGI.JSI.D.H.ApplicationUserInstance.AccountId != Guid.Empty )
 			{
 				// Sign-in failed but an account id exists. The alert's single button calls asl on
 				// the user instance.
-				FZK( NZ.O[ MBZ.I( 219893 ) ], NZ.O[ MBZ.I( 580932 ) ], new string[] { NZ.O[ MBZ.I( 276656 ) ] },
+				ShowMessage( NZ.O[ MBZ.I( 219893 ) ], NZ.O[ MBZ.I( 580932 ) ], new string[] { NZ.O[ MBZ.I( 276656 ) ] },
 				     Index => QGI.JSI.D.H.ApplicationUserInstance.asl() );
 			}
 			else
 			{
-				FZK( NZ.O[ MBZ.I( 219893 ) ], NZ.O[ MBZ.I( 581096 ) ], null, null );
+				ShowMessage( NZ.O[ MBZ.I( 219893 ) ], NZ.O[ MBZ.I( 581096 ) ], null, null );
 			}
 		}
 		#endregion
@@ -88,8 +88,8 @@ namespace A
 			try
 			{
 				// Any exception from the reload is swallowed, because the host has already been
-				// opened by AZK.
-				SF.BI( ApplicationItem );
+				// opened by ShowChild.
+				Pelvedor.UIManager.Pop( ApplicationItem );
 			}
 			catch { }
 		}

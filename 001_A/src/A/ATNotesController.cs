@@ -7,9 +7,9 @@ using Pelvedor.Scripting;
 
 namespace A
 {
-	[MK( "Widgets/Attendees/Templates/ATNotesController.xml" )]
+	[WidgetLayout( "Widgets/Attendees/Templates/ATNotesController.xml" )]
 	[GK( "__AttendeesNotes" )]
-	internal sealed class ATNotesController : XR
+	internal sealed class ATNotesController : WidgetBase
 	{
 		#region Construct
 		// Members.
@@ -21,40 +21,40 @@ namespace A
 		#region WidgetController overrides
 
 		public override void
-		QQK()
+		OnShow()
 		{
-			base.QQK();
-			// NotesControl is assigned in IZK, so focusing here relies on IZK having run first.
+			base.OnShow();
+			// NotesControl is assigned in AMSetupControls, so focusing here relies on AMSetupControls having run first.
 			var FocusView = NotesControl.MainView as View;
 			var RequestFocus = FocusView.RequestFocus();
 		}
 
 		public override void
-		IQK()
+		OnHide()
 		{
-			base.IQK();
+			base.OnHide();
 
-			// Notes are saved under the same key IZK loads them from.
+			// Notes are saved under the same key AMSetupControls loads them from.
 			SaveNotes();
 		}
 
-		internal override bool JKK => false;
+		internal override bool AllowFavorites => false;
 		protected override void
-		IZK()
+		AMSetupControls()
 		{
-			base.IZK();
-			NotesControl = BaseLayoutTemplate.V<ControlProxy>( "AttendeesNotesMessaging" );
-			NotesControl.Value = RAK.LoadValue( MBZ.I( 288902 ) );
+			base.AMSetupControls();
+			NotesControl = BaseLayoutTemplate.FindProxy<ControlProxy>( "AttendeesNotesMessaging" );
+			NotesControl.Value = ActiveCMSListContentItem.LoadValue( MBZ.I( 288902 ) );
 		}
 		#endregion
 		#region Public methods
 		private void
 		SaveNotes()
 		{
-			// Saving is skipped when RAK is null. A null control value goes through SK.aen before
+			// Saving is skipped when ActiveCMSListContentItem is null. A null control value goes through SK.aen before
 			// storing.
-			if( RAK != null )
-				RAK.SaveValue( MBZ.I( 288902 ), SK.aen( NotesControl.Value ) );
+			if( ActiveCMSListContentItem != null )
+				ActiveCMSListContentItem.SaveValue( MBZ.I( 288902 ), SK.aen( NotesControl.Value ) );
 		}
 		#endregion
 	}

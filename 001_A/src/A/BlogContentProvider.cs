@@ -14,7 +14,7 @@ namespace A
     )]
 
     internal sealed class BlogContentProvider :
-        WTJ<
+        Pelvedor.DataConnector<
             CJT>
     {
         #region Methods (1)
@@ -26,7 +26,7 @@ namespace A
                 node
         )
         {
-            // A null node is returned as null unchanged. Note that FPT dereferences the result
+            // A null node is returned as null unchanged. Note that MakeKey dereferences the result
             // without checking for null.
             if (node !=
                 null)
@@ -52,7 +52,7 @@ namespace A
 
         // Protected Methods (2)
 
-        protected override string FPT(
+        protected override string MakeKey(
             XGT
                 node
         )
@@ -70,7 +70,7 @@ namespace A
                 );
         }
 
-        protected override CJT EPT(
+        protected override CJT MakeDataSource(
             XGT
                 node
         )

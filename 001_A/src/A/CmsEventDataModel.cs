@@ -9,7 +9,7 @@ namespace A
     /// This data model is designed for the CM6 event source
     /// </summary>
 	[VLJ("Events", 1, "Pelvedor CMS")]
-	internal sealed class CmsEventDataModel : WTJ<QRT>
+	internal sealed class CmsEventDataModel : Pelvedor.DataConnector<Pelvedor.IDataSource>
 	{
 		/// <summary>
 		/// Construction
@@ -22,17 +22,17 @@ namespace A
 		/// <summary>
 		/// The CMS record id, formatted as text, identifies the source.
 		/// </summary>
-		protected override String FPT(XGT r)
+		protected override String MakeKey(XGT r)
 		{
 			return String.Format("{0}", r.Id);
 		}
 		
 
 	
-		protected override QRT EPT(XGT r)
+		protected override Pelvedor.IDataSource MakeDataSource(XGT r)
 		{
             // Each record is wrapped with a fixed optional Guid and a true flag.
-            return new YRT(r, new Guid?(JD.XC.NJ), true);
+            return new Pelvedor.BaseCMSDataSource(r, new Guid?(Pelvedor.Environment.CmsTypes.Activiteiten), true);
 		}
 	}
 

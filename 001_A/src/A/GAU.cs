@@ -8,7 +8,7 @@ using System.IO;
 namespace A
 {
     [VLJ("VideoNew", 4, "UStream")]
-    internal sealed class GAU : WTJ<QRT>
+    internal sealed class GAU : Pelvedor.DataConnector<Pelvedor.IDataSource>
     {
         private string
           developerKey;
@@ -65,12 +65,12 @@ namespace A
             set { developerKey = value; }
         }
 
-        protected override string FPT(XGT applicationItem)
+        protected override string MakeKey(XGT applicationItem)
         {
             return applicationItem[BWU.J(193516)];
         }
 
-        protected override QRT EPT(XGT applicationItem)
+        protected override Pelvedor.IDataSource MakeDataSource(XGT applicationItem)
         {
             return
               CreateDataSource(YouTubeHelper(

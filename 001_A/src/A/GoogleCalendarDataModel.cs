@@ -11,7 +11,7 @@ namespace A
 	/// </summary>
 	[VLJ("Events", 5, "GoogleCalendar")]
 	[YGJ(AllMembers = true)]
-	internal sealed class GoogleCalendarDataModel : WTJ<QRT>
+	internal sealed class GoogleCalendarDataModel : Pelvedor.DataConnector<Pelvedor.IDataSource>
 	{
 		private const String ApiKey = "YOUR_GOOGLE_API_KEY";
 
@@ -45,7 +45,7 @@ namespace A
 			// The window runs from six months before today to twelve months after; for today 2
 			// March that is 2 September of last year to 2 March next year.
 			String url = String.Format(CalendarEventsUrlFormat,
-				FPT(r), GetApiKey(),
+				MakeKey(r), GetApiKey(),
 
 				// The age of requsted records is half a year.
 				HttpUtility.UrlEncode(DateTime.Now.Date.AddMonths(-6).ToString("yyyy-MM-ddTHH:mm:ssZ")),
@@ -81,13 +81,13 @@ namespace A
 		/// The calendar id comes from the calendar field, else the data table id, else an empty
 		/// string.
 		/// </summary>
-		protected override String FPT(XGT r)
+		protected override String MakeKey(XGT r)
 		{
 			if (String.IsNullOrEmpty(r[KeyCalendar])) return r[KeyDataTableId] ?? String.Empty;
 			return r[KeyCalendar];
 		}
 
-		protected override QRT EPT(XGT r)
+		protected override Pelvedor.IDataSource MakeDataSource(XGT r)
 		{
 			var wsr = GetWebserviceRecord(r);
 			// Create a preset data model source

@@ -8,19 +8,19 @@ namespace A
     [VLJ("VideoVimeoChannelDataSource", 0)]
     [VLJ("VideoUStreamDataSource", 0)]
     [VLJ("VideoNew", 3, "Losse videos")]
-    internal sealed class JAU : WTJ<QRT>
+    internal sealed class JAU : Pelvedor.DataConnector<Pelvedor.IDataSource>
     {
         #region implementation
 
-        protected override string FPT(XGT applicationItem)
+        protected override string MakeKey(XGT applicationItem)
         {
             return string.Format(BWU.J(576708), applicationItem.Id);
         }
 
-        protected override QRT EPT(XGT applicationItem)
+        protected override Pelvedor.IDataSource MakeDataSource(XGT applicationItem)
         {
-            // Passes no remote source. Whatever the two extra arguments do is decided inside YRT.
-            return new YRT(applicationItem, null, true);
+            // Passes no remote source. Whatever the two extra arguments do is decided inside BaseCMSDataSource.
+            return new Pelvedor.BaseCMSDataSource(applicationItem, null, true);
         }
 
         #endregion

@@ -7,7 +7,7 @@ namespace A
 	/// </summary>
 	[YGJ(AllMembers = true)]
 	[VLJ("Events", 3, "LastFM")]
-	internal sealed class LastFMDataModel : WTJ<QRT>
+	internal sealed class LastFMDataModel : Pelvedor.DataConnector<Pelvedor.IDataSource>
 	{
 		/// <summary>
 		/// Construction
@@ -16,16 +16,16 @@ namespace A
 		{
 		}
 
-		protected override String FPT(XGT r)
+		protected override String MakeKey(XGT r)
 		{
             // The data table id is the Last.fm source identifier; missing values become an empty
             // string.
             return r[KeyDataTableId] ?? String.Empty;
 		}
 
-		protected override QRT EPT(XGT r)
+		protected override Pelvedor.IDataSource MakeDataSource(XGT r)
 		{
-			return new LVT(FPT(r));
+			return new LVT(MakeKey(r));
 		}
 	}
 

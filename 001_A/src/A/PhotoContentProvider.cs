@@ -11,7 +11,7 @@ namespace A
         AllMembers = true
     )]
     internal sealed class PhotoContentProvider :
-        WTJ<
+        Pelvedor.DataConnector<
             QST>
     {
         #region Methods (2)
@@ -51,7 +51,7 @@ namespace A
 
         // Protected Methods (2)
 
-        protected override string FPT(
+        protected override string MakeKey(
             XGT
                 node
         )
@@ -81,7 +81,7 @@ namespace A
                 );
         }
 
-        protected override QST EPT(
+        protected override QST MakeDataSource(
             XGT
                 node
         )

@@ -34,14 +34,14 @@ namespace A
         0
     )]
     internal sealed class PhotoDataSourceProvider :
-        WTJ<
-            QRT>
+        Pelvedor.DataConnector<
+            Pelvedor.IDataSource>
     {
         #region Methods (2)
 
         // Protected Methods (2)
 
-        protected override string FPT(
+        protected override string MakeKey(
             XGT
                 node
         )
@@ -57,7 +57,7 @@ namespace A
                 );
         }
 
-        protected override QRT EPT(
+        protected override Pelvedor.IDataSource MakeDataSource(
             XGT
                 node
         )
@@ -134,7 +134,7 @@ namespace A
         )
         {
             // Climbs past client-only nodes. A node with no parent, that is the root, resolves to
-            // null, and FPT would then fail on .Id.
+            // null, and MakeKey would then fail on .Id.
             if (node.IsClientOnly &&
                 node.Parent != null)
             {

@@ -9,7 +9,7 @@ namespace A
 {
     [VLJ("VideoNew", 2, "Vimeo")]
     [YGJ(AllMembers = true)]
-    internal sealed class UAU : WTJ<QRT>
+    internal sealed class UAU : Pelvedor.DataConnector<Pelvedor.IDataSource>
     {
         private readonly string
           token = BWU.J(577122);
@@ -66,7 +66,7 @@ namespace A
         /// Cache id. When the URL contains the marker, the last path segment is returned as is.
         /// Otherwise the first non-empty value wins, with the URL segment as the last fallback.
         /// </summary>
-        protected override string FPT(XGT applicationItem)
+        protected override string MakeKey(XGT applicationItem)
         {
             string vimeoId = string.Empty;
             if (!string.IsNullOrEmpty(applicationItem[BWU.J(102289)]))
@@ -91,7 +91,7 @@ namespace A
               vimeoId);
         }
 
-        protected override QRT EPT(XGT applicationItem)
+        protected override Pelvedor.IDataSource MakeDataSource(XGT applicationItem)
         {
             string playerUrl = applicationItem[BWU.J(102289)];
             string nid = PHT.G(applicationItem[BWU.J(135929)], applicationItem[BWU.J(203747)]);

@@ -10,13 +10,13 @@ namespace A
         "VideoNew"
     )]
     internal sealed class VideoContentProvider :
-        WTJ<QRT>
+        Pelvedor.DataConnector<Pelvedor.IDataSource>
     {
         #region Methods (2)
 
         // Protected Methods (2)
 
-        protected override string FPT(
+        protected override string MakeKey(
             XGT
                 node
         )
@@ -30,12 +30,12 @@ namespace A
                 );
         }
 
-        protected override QRT EPT(
+        protected override Pelvedor.IDataSource MakeDataSource(
             XGT
                 node
         )
         {
-            return new XRT(
+            return new Pelvedor.ApplicationItemDataSource(
                 node,
                 false,
                 false,
