@@ -39,8 +39,8 @@ namespace A {
         protected override void VIK() {
             base.VIK();
             if (RUI.Q<bool>(ApplicationItem, MBZ.I(289144), false)) {
-                var linkValue = ((XR)this).RAK.GetValue(MBZ.I(289167))
-                    ?? ((XR)this).RAK.GetValue(MBZ.I(289186));
+                var linkValue = ActiveCMSListContentItem.GetValue(MBZ.I(289167))
+                    ?? ActiveCMSListContentItem.GetValue(MBZ.I(289186));
                 YUI.Q(SK.aen(linkValue), new Action<string>(AddLinkAction));
             }
         }
@@ -58,7 +58,7 @@ namespace A {
             if (appInfo?.Checkout != null) {
                 if (string.Equals(ApplicationItem.WidgetId, MBZ.I(34091), StringComparison.OrdinalIgnoreCase) && SK.R(this[MBZ.I(34164)])) {
                     AndroidExtensions.NotDestroyed<AMActionBar>(AMActionBar, actionBar => actionBar.JI());
-                    ((XR)this).RAK.O(NZ.O[MBZ.I(289209)], () => AZK(appInfo.Checkout, true), ActionIcon.None, ActionPriority.Normal);
+                    Actions.RegisterAction(NZ.O[MBZ.I(289209)], () => ShowChild(appInfo.Checkout, true), ActionIcon.None, ActionPriority.Normal);
                 }
             }
         }
@@ -302,7 +302,7 @@ namespace A {
         /// The url is captured by the closure. Each call adds one more action.
         /// </summary>
         private void AddLinkAction(string url) {
-            ((XR)this).RAK.O(MBZ.I(290517), ActionIcon.None,
+            Actions.RegisterAction(MBZ.I(290517), ActionIcon.None,
                 () => SF.PI(url, null, false, true, true, false, false, true, null, false),
                 NZ.O[MBZ.I(290524)], ActionPriority.Normal);
         }

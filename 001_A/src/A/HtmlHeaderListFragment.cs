@@ -38,7 +38,7 @@ namespace A
             string html = this[MBZ.I(65297)];
             if (!string.IsNullOrEmpty(html))
             {
-                headerView = new WebView(((XR)this).RAK)
+                headerView = new WebView(Context)
                 {
                     LayoutParameters = new AbsListView.LayoutParams(AbsListView.LayoutParams.MatchParent, AbsListView.LayoutParams.WrapContent)
                 };
@@ -60,7 +60,7 @@ namespace A
         protected override void ZQK(TItemView itemView)
         {
             base.ZQK(itemView);
-            ((XR)this).RAK(((WJ<DPI>)itemView).DataObject);
+            StartActivity(((WJ<DPI>)itemView).DataObject);
         }
 
         public static void PreInitializeWidget(DPI item)

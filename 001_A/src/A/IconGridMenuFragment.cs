@@ -40,8 +40,8 @@ namespace A
         {
             base.GQK();
 
-            Pager = ((XR)this).RAK<ViewPager>(2131493161);
-            Indicator = ((XR)this).RAK<Pelvedor.Controls.CirclePageIndicator>(2131493162);
+            Pager = FindViewById<ViewPager>(2131493161);
+            Indicator = FindViewById<Pelvedor.Controls.CirclePageIndicator>(2131493162);
 
         }
 
@@ -79,7 +79,7 @@ namespace A
 
             Indicator.SetViewPager(Pager);
 
-            Indicator.SetOnPageChangeListener(new WIZ(((XR)this).RAK, OnPageSelected));
+            Indicator.SetOnPageChangeListener(new WIZ(Context, OnPageSelected));
 
 
         }

@@ -118,7 +118,7 @@ namespace A
             }
             Indicator.SetViewPager(Pager);
 
-            Indicator.SetOnPageChangeListener(new WIZ(((XR)this).RAK, OnPageSelected));
+            Indicator.SetOnPageChangeListener(new WIZ(Context, OnPageSelected));
 
 
             Indicator.SetBackgroundColor(HY.Q(Android.Graphics.Color.Black, 0.5f));
@@ -148,7 +148,7 @@ namespace A
             var img = aiq();
             if (img != null)
             {
-                ((XR)this).RAK<LinearLayout>(2131493001).AddView(img, 0);
+                FindViewById<LinearLayout>(2131493001).AddView(img, 0);
 
                 // An image that already has a height is used at once. Otherwise its size arrives
                 // through CO.
@@ -181,14 +181,14 @@ namespace A
             string html = layoutSettings.EI;
             if (!string.IsNullOrEmpty(html))
             {
-                var wv = new Pelvedor.DWWebView(((XR)this).RAK);
+                var wv = new Pelvedor.DWWebView(Context);
                 var layParams = new Android.Widget.LinearLayout.LayoutParams(
                                   Android.Widget.LinearLayout.LayoutParams.MatchParent, Android.Widget.LinearLayout.LayoutParams.WrapContent);
                 wv.LayoutParameters = layParams;
                 var infoMargin = 10.Ios();
                 layParams.SetMargins(infoMargin, infoMargin, infoMargin, infoMargin);
                 wv.RAK = MBZ.I(15258);
-                ((XR)this).RAK<LinearLayout>(2131493001).AddView(wv, 0);
+                FindViewById<LinearLayout>(2131493001).AddView(wv, 0);
                 wv.RAK(html, true);
 
                 // The height is read right after AddView. Before a layout pass Android reports 0,

@@ -70,7 +70,7 @@ namespace A
 		/// <summary>
 		/// Overriding the parent to detect changes in the tokens.
 		/// </summary>
-    protected override void R(object result, XR request)
+    protected override void R(object result, Pelvedor.IDataRequest request)
 		{
       base.R(result, request);
 

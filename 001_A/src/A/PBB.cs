@@ -140,7 +140,7 @@ namespace A
 
 
 
-        protected virtual void OnContentFetched(object data, XR request)
+        protected virtual void OnContentFetched(object data, Pelvedor.IDataRequest request)
         {
             if (L != null)
                 L(data);
@@ -360,7 +360,7 @@ namespace A
             base.OnContentFetchViewComplete();
         }
 
-        protected override void OnContentFetched(object data, XR request)
+        protected override void OnContentFetched(object data, Pelvedor.IDataRequest request)
         {
             lastFetchFailed = true;
             base.OnContentFetched(data, request);
