@@ -144,11 +144,11 @@ namespace A
     /// <summary>
     /// A single intro page; views are held through weak references and cleared in OnDestroyView.
     /// </summary>
-    internal sealed class SHF : UR
+    internal sealed class SHF : BaseFragment
     {
         private CMSListContent content;
         private object syncRoot;
-        private OA _root;
+        private BaseView _root;
         private GenericWeakReference<TextView> _title;
         private GenericWeakReference<DWImageView> _imageView;
         private GenericWeakReference<DWWebView> _webView;
@@ -165,48 +165,48 @@ namespace A
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            _root = OA.D(inflater.Inflate(2130903113, container, false));
-            _title = new GenericWeakReference<TextView>(_root.D<TextView>(2131427545));
+            _root = BaseView.GetInstance(inflater.Inflate(2130903113, container, false));
+            _title = new GenericWeakReference<TextView>(_root.FindView<TextView>(2131427545));
             var text = content.Name ?? string.Empty;
             // The name is shown after two processing steps; a null name shows as empty.
-            _title.TypedTarget.jkq(CKL.D(CKL.C(text)), true);
+            _title.TypedTarget.SetNormalText(text.HtmlDecode().RemoveHtmlTags(), true);
             _title.TypedTarget.SetTextColor(_style.TitleColor);
-            _imageView = new GenericWeakReference<DWImageView>(_root.D<DWImageView>(2131427591));
+            _imageView = new GenericWeakReference<DWImageView>(_root.FindView<DWImageView>(2131427591));
             // The image appears only when the content has an image id; otherwise it takes no
             // space.
             if (!string.IsNullOrEmpty(content.ImageId))
             {
                 _imageView.TypedTarget.Visibility = ViewStates.Visible;
-                _imageView.TypedTarget.ImageScaleType = DWImageView.BX.C;
+                _imageView.TypedTarget.ImageScaleType = DWImageView.DWScaleType.AutoAdjustHeight;
                 _imageView.TypedTarget.ImageUrl = content.ImageId;
             }
             else
             {
                 _imageView.TypedTarget.Visibility = ViewStates.Gone;
             }
-            _webView = new GenericWeakReference<DWWebView>(_root.D<DWWebView>(2131427451));
+            _webView = new GenericWeakReference<DWWebView>(_root.FindView<DWWebView>(2131427451));
             _webView.TypedTarget.Style = _style;
-            _webView.TypedTarget.RS = IPC.D(83818);
+            _webView.TypedTarget.HtmlTemplate = IPC.D(83818);
             // Non-string or missing HTML content renders as an empty page.
             var html = content[IPC.D(85441)] as string ?? string.Empty;
-            _webView.TypedTarget.RS(html, false);
+            _webView.TypedTarget.LoadHtml(html, false);
 
             return _root;
         }
 
-        public override void BF()
+        public override void OnHide()
         {
-            base.BF();
+            base.OnHide();
             _webView.TypedTarget.NotDestroyed(delegate(DWWebView C) {
-                C.SS();
+                C.Pause();
             });
         }
 
-        public override void PF()
+        public override void OnShow()
         {
-            base.PF();
+            base.OnShow();
             _webView.TypedTarget.NotDestroyed(delegate(DWWebView C) {
-                C.JS();
+                C.Resume();
             });
         }
 
@@ -217,7 +217,7 @@ namespace A
         {
             if (this._root != null)
             {
-                this._root.U();
+                this._root.Destroy();
                 this._root = null;
                 if (this._title != null)
                 {

@@ -17,15 +17,15 @@ namespace A
 	using System.Collections;
 
 	[Android.Runtime.PreserveAttribute(AllMembers = true)]
-	internal abstract class XJF : UR, WR
+	internal abstract class XJF : Pelvedor.BaseFragment, Pelvedor.IApplyTheme
 	{
 		protected abstract void BE();
 		protected abstract void EE();
 		internal abstract void KE();
 		IEnumerable<IGrouping<string, Pelvedor.CMSListContent>> activeData;
-		PHL dataContainer;
+		Pelvedor.Widgets.DataList.DLDataContainer dataContainer;
 		Action<Pelvedor.CMSListContent> itemSelected;
-		static Dictionary<string, PHL> savedContainers;
+		static Dictionary<string, Pelvedor.Widgets.DataList.DLDataContainer> savedContainers;
 		Pelvedor.Style style;
 		Action pullToRefreshHandler;
 		Func<System.Threading.Tasks.Task> createPullToRefreshTask;
@@ -35,7 +35,7 @@ namespace A
 			GL ();
 		}
 
-		internal XJF(int unused, PHL container)
+		internal XJF(int unused, Pelvedor.Widgets.DataList.DLDataContainer container)
 		{
 			KTL.D(IPC.D(155769), (object)container);
 			DataContainer = container;
@@ -46,12 +46,12 @@ namespace A
 		{
 		}
 
-		internal XJF(PHL container, Pelvedor.Style style) : this(0, container)
+		internal XJF(Pelvedor.Widgets.DataList.DLDataContainer container, Pelvedor.Style style) : this(0, container)
 		{
 			this.style = style;
 		}
 		
-		internal XJF(PHL container) : this()
+		internal XJF(Pelvedor.Widgets.DataList.DLDataContainer container) : this()
 		{
 			RS(container);
 		}
@@ -67,10 +67,10 @@ namespace A
 			{
 				if (savedContainers != null)
 				{
-					if (WZ != null)
+					if (Identifier != null)
 					{
-						DataContainer = ICF.D<string, PHL>(savedContainers, WZ);
-						savedContainers.Remove(WZ);
+						DataContainer = ICF.D<string, Pelvedor.Widgets.DataList.DLDataContainer>(savedContainers, Identifier);
+						savedContainers.Remove(Identifier);
 					}
 				}
 			}
@@ -82,7 +82,7 @@ namespace A
 			set { activeData = value; }
 		}
 
-		internal virtual PHL DataContainer 
+		internal virtual Pelvedor.Widgets.DataList.DLDataContainer DataContainer 
 		{
 			get { return dataContainer; } 
 			set { dataContainer = value; } 
@@ -95,14 +95,14 @@ namespace A
 
 		public override void OnSaveInstanceState(Android.OS.Bundle outState)
 		{
-			// The container lives in a static map keyed by WZ rather than the bundle, so it
+			// The container lives in a static map keyed by Identifier rather than the bundle, so it
 			// survives recreation within the same process only; a new process finds the map null
 			// and the container stays unset.
 			if (savedContainers == null)
 			{
-				savedContainers = new Dictionary<string, PHL>();
+				savedContainers = new Dictionary<string, Pelvedor.Widgets.DataList.DLDataContainer>();
 			}
-			savedContainers[WZ] = DataContainer;
+			savedContainers[Identifier] = DataContainer;
 			base.OnSaveInstanceState(outState);
 		}
 
@@ -116,18 +116,18 @@ namespace A
 			set { createPullToRefreshTask = value; }
 		}
 
-		public override void PF()
+		public override void OnShow()
 		{
-			base.PF();
+			base.OnShow();
 
-			// Data is loaded only once: with ActiveData already set, PF does nothing beyond the
+			// Data is loaded only once: with ActiveData already set, OnShow does nothing beyond the
 			// base call.
 			if (ActiveData == null)
 			{
 				if (DataContainer != null)
 				{
-					// A JFC that is already updating is left alone so no second load is started.
-					if ((DataContainer is JFC) && (DataContainer as JFC).IsUpdating)
+					// A Pelvedor.Widgets.DLDataSource that is already updating is left alone so no second load is started.
+					if ((DataContainer is Pelvedor.Widgets.DLDataSource) && (DataContainer as Pelvedor.Widgets.DLDataSource).IsUpdating)
 					{
 						return;
 					}
@@ -138,13 +138,13 @@ namespace A
 					}
 					else
 					{
-						// Checked again before OZ(true) so a load is never requested while the JFC
+						// Checked again before Update(true) so a load is never requested while the Pelvedor.Widgets.DLDataSource
 						// is updating.
-						if ((DataContainer is JFC) && (DataContainer as JFC).IsUpdating)
+						if ((DataContainer is Pelvedor.Widgets.DLDataSource) && (DataContainer as Pelvedor.Widgets.DLDataSource).IsUpdating)
 						{
 							return;
 						}
-						DataContainer.OZ(true);
+						DataContainer.Update(true);
 					}
 				}
 			}
@@ -178,7 +178,7 @@ namespace A
 			set { style = value; } 
 		}
 
-		public void RS (PHL container)
+		public void RS (Pelvedor.Widgets.DataList.DLDataContainer container)
 		{
 			KTL.D(IPC.D(155769), (object)container);
 			// Reloading happens only when a different container is set; passing the current one
@@ -211,7 +211,7 @@ namespace A
 		{
 			// Without explicit data this reads from DataContainer, so the container must be set
 			// before this call.
-			ActiveData = data ?? DataContainer.OR();
+			ActiveData = data ?? DataContainer.GetResult();
 			EE ();
 		}
 
@@ -246,7 +246,7 @@ namespace A
 		{
 		}
 		
-		internal BUF(PHL container) : base(0, container)
+		internal BUF(Pelvedor.Widgets.DataList.DLDataContainer container) : base(0, container)
 		{
 		}
 
