@@ -232,7 +232,7 @@ namespace A
         }
     }
 
-    internal sealed class FlickrListController : HO<CMSListContent>
+    internal sealed class FlickrListController : DataWidgetBase<CMSListContent>
     {
         private CMSListContent album;
         private GridView gridView;
@@ -269,7 +269,7 @@ namespace A
         {
         }
 
-        internal override bool QTT
+        internal override bool IsSharingEnabled
         {
             get
             {
@@ -290,9 +290,9 @@ namespace A
             }
         }
 
-        protected override void IPT()
+        protected override void Initialize()
         {
-            base.IPT();
+            base.Initialize();
 
             if (AndroidExtensions.G(this))
             {
@@ -301,21 +301,21 @@ namespace A
 
             this.SubscribeDataEvents();
 
-            this.gridView = this.RDT<GridView>(2131493256);
-            this.emptyTextView = this.RDT<TextView>(Android.Resource.Id.Empty);
-            this.detailsLayout = this.RDT<LinearLayout>(2131493105);
-            this.titleTextView = this.RDT<TextView>(2131493072);
-            this.descriptionTextView = this.RDT<TextView>(2131493073);
-            this.seriesTextView = this.RDT<TextView>(2131493253);
-            this.leftDividerView = this.RDT<View>(2131493254);
-            this.rightDividerView = this.RDT<View>(2131493255);
+            this.gridView = this.FindView<GridView>(2131493256);
+            this.emptyTextView = this.FindView<TextView>(Android.Resource.Id.Empty);
+            this.detailsLayout = this.FindView<LinearLayout>(2131493105);
+            this.titleTextView = this.FindView<TextView>(2131493072);
+            this.descriptionTextView = this.FindView<TextView>(2131493073);
+            this.seriesTextView = this.FindView<TextView>(2131493253);
+            this.leftDividerView = this.FindView<View>(2131493254);
+            this.rightDividerView = this.FindView<View>(2131493255);
 
             AndroidExtensions.NotDestroyed<GridView, View>(this.gridView, this.SetEmptyView);
         }
 
-        protected override void PPT()
+        protected override void ActivityDidWire()
         {
-            base.PPT();
+            base.ActivityDidWire();
 
             this.emptyTextView.Text = LF.Y["MSG_NoItems"];
 
@@ -331,13 +331,13 @@ namespace A
             }
         }
 
-        protected override void UMT()
+        protected override void OnWidgetStart()
         {
-            this.CTT<object>(null, false).ConfigureAwait(false);
+            this.AutoAssignDataSourceAsync<object>(null, false).ConfigureAwait(false);
 
             this.UpdateDetails();
 
-            base.UMT();
+            base.OnWidgetStart();
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -346,7 +346,7 @@ namespace A
 
             // The listener is built here because it needs the grid view; its N flag is copied from
             // PreventRefresh, which also updates it later through the setter.
-            this.scrollListener = new QNT(this.RDT, this.gridView, () => this.PMT(), this.ApplicationItem.KC)
+            this.scrollListener = new QNT(this.ContentView, this.gridView, () => this.PMT(), this.ApplicationItem.Style)
             {
                 N = this.PreventRefresh
             };
@@ -359,9 +359,9 @@ namespace A
             }
         }
 
-        public override void WJM()
+        public override void OnShow()
         {
-            base.WJM();
+            base.OnShow();
 
             this.RegisterEvents();
 
@@ -369,21 +369,21 @@ namespace A
             // have been created after it was last set.
             this.PreventRefresh = this.preventRefresh;
 
-            this.CTT<object>(null, false).ConfigureAwait(false);
+            this.AutoAssignDataSourceAsync<object>(null, false).ConfigureAwait(false);
         }
 
-        public override void JJM()
+        public override void OnHide()
         {
             this.UnregisterEvents();
 
-            base.JJM();
+            base.OnHide();
         }
 
         private void OnLoadError(object sender, UnhandledExceptionEventArgs e)
         {
             // Refresh stays allowed only if the data source reports it can refresh; with no source
             // it is turned off.
-            this.PreventRefresh = base.qu != null ? base.qu.CanRefresh : false;
+            this.PreventRefresh = base.bjl != null ? base.bjl.CanRefresh : false;
             this.scrollListener.bk_ = false;
             this.HideActivityIndicator();
 
@@ -416,9 +416,9 @@ namespace A
             }
         }
 
-        protected override void RPT(ICollection<CMSListContent> items)
+        protected override void SetDataSource(ICollection<CMSListContent> items)
         {
-            base.RPT(items);
+            base.SetDataSource(items);
 
             // The list is copied so later changes to the passed collection do not affect what the
             // adapter shows.
@@ -563,7 +563,7 @@ namespace A
         {
             // Only a source that is an NAM can page, and the isLoadingNextPage flag keeps repeated
             // binds of the last cell from queueing more than one load at a time.
-            if (this.WI || this.isClosed || this.isLoadingNextPage || qu == null || !(qu is NAM))
+            if (this.WI || this.isClosed || this.isLoadingNextPage || bjl == null || !(bjl is NAM))
             {
                 return;
             }
@@ -608,9 +608,9 @@ namespace A
         {
             this.UnregisterEvents();
 
-            if (this.qu != null)
+            if (this.bjl != null)
             {
-                this.qu = null;
+                this.bjl = null;
             }
 
             AndroidExtensions.I(this.gridView);
@@ -672,7 +672,7 @@ namespace A
                 return;
             }
 
-            this.PreventRefresh = qu != null && qu.CanRefresh;
+            this.PreventRefresh = bjl != null && bjl.CanRefresh;
             this.scrollListener.bk_ = false;
             this.HideActivityIndicator();
             this.DisplayData();
@@ -731,18 +731,18 @@ namespace A
         {
             base.ApplyTheme();
 
-            this.titleTextView.SetTextColor(ApplicationItem.KC.TitleColor);
-            this.seriesTextView.SetTextColor(ApplicationItem.KC.SubscriptColor);
-            this.descriptionTextView.SetTextColor(ApplicationItem.KC.BodyColor);
+            this.titleTextView.SetTextColor(ApplicationItem.Style.TitleColor);
+            this.seriesTextView.SetTextColor(ApplicationItem.Style.SubscriptColor);
+            this.descriptionTextView.SetTextColor(ApplicationItem.Style.BodyColor);
 
-            this.leftDividerView.SetBackgroundColor(ApplicationItem.KC.I["Divider", "Vertical"]);
-            this.rightDividerView.SetBackgroundColor(ApplicationItem.KC.I["Divider", "Vertical"]);
+            this.leftDividerView.SetBackgroundColor(ApplicationItem.Style.Colors["Divider", "Vertical"]);
+            this.rightDividerView.SetBackgroundColor(ApplicationItem.Style.Colors["Divider", "Vertical"]);
 
             if (this.emptyTextView != null)
             {
-                AndroidExtensions.G(this.emptyTextView, this.ApplicationItem.KC, "");
-                this.emptyTextView.SetTextColor(ApplicationItem.KC.BodyColor);
-                this.emptyTextView.SetBackgroundColor(ApplicationItem.KC.I["DividerStart"]);
+                AndroidExtensions.G(this.emptyTextView, this.ApplicationItem.Style, "");
+                this.emptyTextView.SetTextColor(ApplicationItem.Style.BodyColor);
+                this.emptyTextView.SetBackgroundColor(ApplicationItem.Style.Colors["DividerStart"]);
             }
         }
 
@@ -791,9 +791,9 @@ namespace A
 
                 this.isLoadingNextPage = true;
 
-                if (base.qu != null)
+                if (base.bjl != null)
                 {
-                    NAM nam = base.qu as NAM;
+                    NAM nam = base.bjl as NAM;
 
                     if (nam != null)
                     {
