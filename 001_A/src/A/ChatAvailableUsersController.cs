@@ -6,7 +6,7 @@ using Pelvedor;
 namespace A
 {
 	[FLJ ("Chat__AvailableUsers")]
-	internal sealed class ChatAvailableUsersController : XZJ
+	internal sealed class ChatAvailableUsersController : Pelvedor.Widgets.DLController
 	{
 		internal const string CallbackParameterName = "Callback";
 
@@ -21,7 +21,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// The provider is built in OnCreate, before LUT runs, so that the account-based setting it
+		/// The provider is built in OnCreate, before AMSetupControls runs, so that the account-based setting it
 		/// writes is already there.
 		/// </summary>
 		public override void OnCreate (AndroidOS.Bundle savedInstanceState)
@@ -46,14 +46,14 @@ namespace A
 		}
 
 		/// <summary>
-		/// The template and layout settings must be written before base.LUT, which reads them.
+		/// The template and layout settings must be written before base.AMSetupControls, which reads them.
 		/// </summary>
-		protected override void LUT ()
+		protected override void AMSetupControls ()
 		{
 			this [BWU.J (85477)] = A.UCT.ams (BWU.J (162908));
 			this [BWU.J (157247)] = BWU.J (86083);
 
-			base.LUT ();
+			base.AMSetupControls ();
 		}
 
 		protected void InitializeDataProvider ()
@@ -83,7 +83,7 @@ namespace A
 		/// Each loaded item gets two more fields: one copied from another value and one from its
 		/// name. After that, an optional callback from the item's setting can change it further.
 		/// </summary>
-		protected override void QWT (CMSListContent item)
+		protected override void HandleItemSelected (CMSListContent item)
 		{
 			item [BWU.J (163352)] = item.GetValue (BWU.J (153558));
 			item [BWU.J (163393)] = item.Name;

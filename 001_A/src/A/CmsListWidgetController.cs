@@ -17,7 +17,7 @@ namespace A
 	[FLJ ("Personen")]
 	[FLJ ("FAQ")]
 	[FLJ ("Discografie")]
-	internal sealed class CmsListWidgetController : XZJ
+	internal sealed class CmsListWidgetController : Pelvedor.Widgets.DLController
 	{
 		internal const string IsTrackListParameterName = "IsTrackList";
 		internal const string IsCheckoutEnabledParameterName = "IsCheckoutEnabled";
@@ -33,9 +33,9 @@ namespace A
 		{
 		}
 
-		protected override void KUT ()
+		protected override void OnWidgetStart ()
 		{
-			base.KUT ();
+			base.OnWidgetStart ();
 
 			// The share action is added only when the flag is set; its text is the first setting
 			// and falls back to the second when the first is null.
@@ -51,9 +51,9 @@ namespace A
 			}
 		}
 
-		protected override void LUT ()
+		protected override void AMSetupControls ()
 		{
-			base.LUT ();
+			base.AMSetupControls ();
 
 			var applicationInfo = MRT.HRT.V.SJ;
 			// The checkout action needs both checkout data and a products widget with checkout
@@ -251,7 +251,7 @@ namespace A
 				detail = applicationItem.CP (applicationItem.Caption, NZT.Z (BWU.J (159825)), new KeyValuePair<string, string>[0]);
 				detail = THT.G (detail, BWU.J (105332), PHT.G (applicationItem [BWU.J (160241)], TemplateResources.ProductsDetailItem), true);
 				detail = THT.J (detail, BWU.J (104660), applicationItem [BWU.J (104693)]);
-				// The checkout setting is copied to the detail so that its LUT can decide whether
+				// The checkout setting is copied to the detail so that its AMSetupControls can decide whether
 				// to show the checkout action.
 				detail = THT.J (detail, BWU.J (124553), applicationItem [BWU.J (124553)]);
 				detail = THT.J (detail, BWU.J (159848), BWU.J (159938));

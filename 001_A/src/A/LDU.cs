@@ -6,7 +6,7 @@ using Android.Runtime;
 namespace A
 {
     [FLJ("Spotify")]
-    internal sealed class LDU : XZJ
+    internal sealed class LDU : Pelvedor.Widgets.DLController
     {
         internal const string ArtistId = "ArtistId";
 

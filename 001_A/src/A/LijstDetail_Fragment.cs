@@ -771,7 +771,7 @@ namespace A
 			    && ApplicationItem.Parent.WidgetId.Equals (BWU.J (24313), StringComparison.OrdinalIgnoreCase))
 				return true;
 			if (ApplicationItem.Parent != null && ApplicationItem.Parent.ControllerType != null)
-				return typeof (XZJ).IsAssignableFrom (ApplicationItem.Parent.ControllerType);
+				return typeof (Pelvedor.Widgets.DLController).IsAssignableFrom (ApplicationItem.Parent.ControllerType);
 			return false;
 		}
 
@@ -1020,7 +1020,7 @@ namespace A
 				PET.O (BWU.J (184859), new object[0]);
 				return null;
 			}
-			XGT listScreen = EIT.Q (ApplicationItem, typeof (XZJ), false);
+			XGT listScreen = EIT.Q (ApplicationItem, typeof (Pelvedor.Widgets.DLController), false);
 			CJT data = CurrentData;
 			if (listScreen != null && data != null)
 				return EIT.X (listScreen, CurrentData, listItem, null);

@@ -9,11 +9,11 @@ namespace A
 {
     /// <summary>
     /// Registered under the "Muziek" tab name; sorting comes from ApplySortField and track
-    /// numbering is done in MDT.
+    /// numbering is done in HandleResult.
     /// </summary>
     [FLJ("Muziek")]
     [OLJ("972C102E-FBD6-E111-BE16-00155D130A1E")]
-    internal sealed class TFJ : XZJ
+    internal sealed class TFJ : Pelvedor.Widgets.DLController
     {
         internal const string AMJ = "datasource";
         internal const string WBJ = "SortField";
@@ -37,9 +37,9 @@ namespace A
         /// The base setup runs first so the sort keys applied afterwards are not cleared or
         /// replaced by it.
         /// </summary>
-        public override void CUT()
+        public override void OnShow()
         {
-            base.CUT();
+            base.OnShow();
 
             ApplySortField();
         }
@@ -48,7 +48,7 @@ namespace A
         {
             // Clearing first keeps the sort list to exactly one key, so changing the setting never
             // stacks an old key under the new one.
-            MWT.YKT.Clear();
+            DataContainer.SortExpressions.Clear();
 
             switch ((MSSortField)DCT.ana(this[BWU.J(202936)]))
             {
@@ -56,15 +56,15 @@ namespace A
                 default:
                     break;
                 case MSSortField.PublicationDate:
-                    MWT.YKT.Add(
-                        new YET<CMSListContent>
-                            (TFT.Descending, (content) => content.PublishDateTime));
+                    DataContainer.SortExpressions.Add(
+                        new SortExpression<CMSListContent>
+                            (SortDirection.Descending, (content) => content.PublishDateTime));
                     break;
                 // Title is sorted descending as well, so names come out Z to A.
                 case MSSortField.Title:
-                    MWT.YKT.Add(
-                        new YET<CMSListContent>
-                            (TFT.Descending, (content) => content.Name));
+                    DataContainer.SortExpressions.Add(
+                        new SortExpression<CMSListContent>
+                            (SortDirection.Descending, (content) => content.Name));
                     break;
             }
         }
@@ -73,7 +73,7 @@ namespace A
         /// Writes a display number onto every item before handing the list to the base; this only
         /// happens for the JD.MusicDataSource.PelveDor data source.
         /// </summary>
-        protected override void MDT(IList<CMSListContent> items)
+        protected override void HandleResult(IList<CMSListContent> items)
         {
             JD.MusicDataSource dataSource = (JD.MusicDataSource)DCT.ana(this[BWU.J(105034)]);
 
@@ -98,7 +98,7 @@ namespace A
                 }
             }
 
-            base.MDT(items);
+            base.HandleResult(items);
         }
 
         #region Script
