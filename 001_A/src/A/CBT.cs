@@ -5,7 +5,7 @@ namespace A
 
     using Newtonsoft.Json;
 
-    internal class CBT<TModel, TKey, TData> : QYJ<TKey>, GBT, QRT
+    internal class CBT<TModel, TKey, TData> : Pelvedor.IUrlDataUpdated<TKey>, Pelvedor.INetworkRequest, QRT
     {
         private Func<Pelvedor.NetworkRequest> requestFactory;
 
@@ -97,7 +97,7 @@ namespace A
         /// </summary>
         public event VIT WSJ;
 
-        public event SRT TLJ;
+        public event Pelvedor.DataSourceCacheErrorHandler TLJ;
 
         public event LRT ULJ;
 
@@ -130,9 +130,9 @@ namespace A
             // The first lookup starts or reuses the server call and routes failures to WKT. The
             // second lookup only registers PKT for cached-data notifications and returns what is
             // cached now.
-            TData result = Cache.Q(cacheKey, Request, this, isForcedToRefresh, new ULJ(WKT));
+            TData result = Cache.Q(cacheKey, Request, this, isForcedToRefresh, new Pelvedor.RequestDataErrorHandler(WKT));
 
-            TData cachedData = Cache.Q(cacheKey, new CLJ(PKT));
+            TData cachedData = Cache.Q(cacheKey, new Pelvedor.GetDataErrorHandler(PKT));
 
             if (!isForcedToRefresh)
             {
@@ -173,7 +173,7 @@ namespace A
             }
         }
 
-        protected virtual void WKT(object error, SSJ request)
+        protected virtual void WKT(object error, Pelvedor.IDataRequest request)
         {
             if (WSJ != null)
             {
@@ -262,7 +262,7 @@ namespace A
                     return;
                 }
 
-                DataObject = PVT.G<TModel>(data as string);
+                DataObject = Pelvedor.XmlHelper.Deserialze<TModel>(data as string);
 
                 if (DataObject != null)
                 {
@@ -300,17 +300,17 @@ namespace A
         /// Updates the model with the Cache for the specified key.
         /// </summary>
         /// <param name="cacheKey">The Cache key.</param>
-        public virtual void GKT(TKey cacheKey)
+        public virtual void UrlDataUpdated(TKey cacheKey)
         {
             TData cachedData;
 
             if (TLJ != null)
             {
-                cachedData = Cache.Q(cacheKey, new CLJ(OnCachedDataAvailable));
+                cachedData = Cache.Q(cacheKey, new Pelvedor.GetDataErrorHandler(OnCachedDataAvailable));
             }
             else
             {
-                cachedData = Cache.Q(cacheKey, (CLJ)null);
+                cachedData = Cache.Q(cacheKey, (Pelvedor.GetDataErrorHandler)null);
             }
 
             HKT(cachedData);
@@ -541,7 +541,7 @@ namespace A
 
             if (Request != null)
             {
-                QHT.H(Request, BWU.J(484946));
+                Pelvedor.AndroidExtensions.UnwireEvents(Request, BWU.J(484946));
             }
 
             Request = request;
@@ -579,7 +579,7 @@ namespace A
             base.ZKT();
         }
 
-        protected override void WKT(object error, SSJ request)
+        protected override void WKT(object error, Pelvedor.IDataRequest request)
         {
             // Blocks further paging through NKT until a later page parses successfully and ZKT
             // clears the flag.

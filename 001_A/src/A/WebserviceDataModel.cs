@@ -10,7 +10,7 @@ namespace A
 	/// <summary>
 	/// Data model that exposes the data object of a webservice data table.
 	/// </summary>
-	internal sealed class WebserviceDataModel : ERT, DBT
+	internal sealed class WebserviceDataModel : Pelvedor.Widgets.DataList.DLDataContainer, DBT
 	{
 		#region Private Storage
 
@@ -39,10 +39,10 @@ namespace A
 		/// These events fire only when handlers are attached; RaiseDataProcessed and
 		/// RaiseUpdateFailed also clear IsUpdating.
 		/// </summary>
-		public override event Action ZSJ;
-		public override event Action HSJ;
-		public override event VRT PSJ;
-		public override event VIT WSJ;
+		public override event Action DidStartParsing;
+		public override event Action DidStartUpdating;
+		public override event VRT UpdateCompleted;
+		public override event VIT UpdateFailed;
 		public event EventHandler KLJ;
 
 		#endregion Events
@@ -65,7 +65,7 @@ namespace A
 		/// <summary>
 		/// Property which identifies the time of the latest successful update
 		/// </summary>
-		public override DateTime TKT
+		public override DateTime DataAge
 		{
 			get { return updateTimes.QJ(Webservice); }
 		}
@@ -166,12 +166,12 @@ namespace A
 		/// Update the data model.
 		/// Set the bool paramter true if you manually update the model to overwrite possibly paged information.
 		/// </summary>
-		public override void EM(Boolean manualUpdate = false)
+		public override void Update(Boolean manualUpdate = false)
 		{
 			// IsUpdating is set before the early returns below, so a skipped update leaves it true
 			// until an event clears it.
 			IsUpdating = true;
-			if (HSJ != null) HSJ();
+			if (DidStartUpdating != null) DidStartUpdating();
 			// check if we need to update our webservice
 			if (Webservice == null || (!Webservice.ce_ && DataObject != null)) return;
 			// if we are denied reading, flush flags
@@ -241,7 +241,7 @@ namespace A
 		/// Before using this method, make sure that the T and the knowledge about the full data model
 		/// matches up.
 		/// </summary>
-		public override Boolean UKT<T>(out IList<T> result)
+		public override Boolean TryParseDataAsList<T>(out IList<T> result)
 		{
 			// Only CMSListContent is supported; any other T yields false with a null result.
 			if (typeof(T).Equals(typeof(CMSListContent)))
@@ -271,22 +271,22 @@ namespace A
 			// Paging continues only if the last load grew the row count and the webservice says
 			// more exists; for example lastCount 20, now 20 stops paging even if HasMoreData is
 			// true.
-			canFetchMore = ((ERT)this).YKT.Count > lastCount;
+			canFetchMore = this.CMSList.Count > lastCount;
 			canFetchMore = canFetchMore ? e.HasMoreData : false;
 			// send off event
 			RaiseDataProcessed();
 			// Recorded after notifying so the next page is compared against this count.
-			lastCount = ((ERT)this).YKT.Count;
+			lastCount = this.CMSList.Count;
 		}
 
 		private void RaiseDataProcessed()
 		{
 			IsUpdating = false;
-			if(PSJ != null) PSJ(); }
+			if(UpdateCompleted != null) UpdateCompleted(); }
 
 		private void RaiseUpdateFailed(Exception error) {
 			IsUpdating = false;
-			if(WSJ != null) WSJ(error); }
+			if(UpdateFailed != null) UpdateFailed(error); }
 
 		#endregion Events
 
