@@ -23,7 +23,7 @@ namespace A
   using System.Threading.Tasks;
   using System.IO;
 
-  internal sealed partial class RLF : RD<CMSListContent>
+  internal sealed partial class RLF : DataWidgetBase<CMSListContent>
   {
     private CMSListContent headerContent;
     private GridView gridView;
@@ -53,7 +53,7 @@ namespace A
     {
     }
 
-    internal override bool EF { get { return false; } }
+    internal override bool IsSharingEnabled { get { return false; } }
 
     internal Boolean bo_
     {
@@ -68,29 +68,29 @@ namespace A
       }
     }
 
-    protected override void IN()
+    protected override void Initialize()
     {
-      base.IN();
+      base.Initialize();
 
       if (AndroidExtensions.G((Java.Lang.Object)this)) { return; }
 
       SO();
 
-      this.gridView = this.ZP<GridView>(2131427681);
-      this.emptyView = this.ZP<TextView>(Android.Resource.Id.Empty);
-      this.headerLayout = this.ZP<LinearLayout>(2131427536);
-      this.titleView = this.ZP<TextView>(2131427503);
-      this.descriptionView = this.ZP<TextView>(2131427504);
-      this.subtitleView = this.ZP<TextView>(2131427678);
-      this.topDivider = this.ZP<View>(2131427679);
-      this.bottomDivider = this.ZP<View>(2131427680);
+      this.gridView = this.FindView<GridView>(2131427681);
+      this.emptyView = this.FindView<TextView>(Android.Resource.Id.Empty);
+      this.headerLayout = this.FindView<LinearLayout>(2131427536);
+      this.titleView = this.FindView<TextView>(2131427503);
+      this.descriptionView = this.FindView<TextView>(2131427504);
+      this.subtitleView = this.FindView<TextView>(2131427678);
+      this.topDivider = this.FindView<View>(2131427679);
+      this.bottomDivider = this.FindView<View>(2131427680);
 
       View attached = AndroidExtensions.NotDestroyed<GridView, View>(this.gridView, this.AttachEmptyView);
     }
 
-    protected override void WF()
+    protected override void ActivityDidWire()
     {
-      base.WF();
+      base.ActivityDidWire();
 
       this.emptyView.Text = MMN.G[XVA.G(201649)];
 
@@ -105,13 +105,13 @@ namespace A
       }
     }
 
-    protected override void RF()
+    protected override void OnWidgetStart()
     {
-      var loading = RA<object>(null, false).ConfigureAwait(false);
+      var loading = AutoAssignDataSourceAsync<object>(null, false).ConfigureAwait(false);
 
       this.BindHeader();
 
-      base.RF();
+      base.OnWidgetStart();
     }
 
     public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -121,7 +121,7 @@ namespace A
       // The helper needs the grid view, so it is created here rather than in the constructor; the
       // current bo_ value is pushed to it right away because a set made earlier had no helper to
       // reach.
-      this.gridHelper = new MIF(((IP)this).ZP, this.gridView, JA, ApplicationItem.V);
+      this.gridHelper = new MIF(this.ContentView, this.gridView, JA, ApplicationItem.Style);
       this.gridHelper.G = bo_;
 
       // Items may arrive before the view exists; CA returns early without a view, so binding is
@@ -130,9 +130,9 @@ namespace A
     }
 
 
-    public override void VF()
+    public override void OnShow()
     {
-      base.VF();
+      base.OnShow();
 
       AttachHandlers();
 
@@ -140,23 +140,23 @@ namespace A
       // resumes.
       bo_ = gridHelperEnabled;
 
-      var loading = RA<object>(null, false).ConfigureAwait(false);
+      var loading = AutoAssignDataSourceAsync<object>(null, false).ConfigureAwait(false);
     }
 
 
-    public override void SF()
+    public override void OnHide()
     {
       DetachHandlers();
 
-      base.SF();
+      base.OnHide();
     }
 
 
-    protected override void HA(ICollection<CMSListContent> G)
+    protected override void SetDataSource(ICollection<CMSListContent> G)
     {
-      base.HA(G);
+      base.SetDataSource(G);
       // The list is copied, so later changes to the passed collection do not reach the grid until
-      // HA runs again.
+      // SetDataSource runs again.
       this.items = G.ToList();
     }
 
@@ -358,15 +358,15 @@ namespace A
       if (this.items == null || this.items.Count == 0) { ShowActivityIndicator(null); }
 
       // Runs once: the handler unsubscribes itself after its first call.
-      base.RP -= this.IO;
+      base.OnDataSourceDidStartParsing -= this.IO;
     }
 
     protected void VO()
     {
-      base.RP -= this.IO;
-      base.TP -= this.OO;
-      base.PP -= this.NO;
-      base.JP -= this.AO;
+      base.OnDataSourceDidStartParsing -= this.IO;
+      base.OnDataSourceDidStartUpdating -= this.OO;
+      base.OnDataTaskCompleted -= this.NO;
+      base.OnDataSourceUpdateFailed -= this.AO;
     }
 
     protected void SO()
@@ -374,28 +374,28 @@ namespace A
       // Unsubscribing first keeps repeated SO calls from attaching each handler twice.
       VO();
 
-      base.RP += this.IO;
-      base.TP += this.OO;
-      base.PP += this.NO;
-      base.JP += this.AO;
+      base.OnDataSourceDidStartParsing += this.IO;
+      base.OnDataSourceDidStartUpdating += this.OO;
+      base.OnDataTaskCompleted += this.NO;
+      base.OnDataSourceUpdateFailed += this.AO;
     }
 
     public override void ApplyTheme()
     {
       base.ApplyTheme();
 
-      this.titleView.SetTextColor(ApplicationItem.V.TitleColor);
-      this.subtitleView.SetTextColor(ApplicationItem.V.SubscriptColor);
-      this.descriptionView.SetTextColor(ApplicationItem.V.BodyColor);
+      this.titleView.SetTextColor(ApplicationItem.Style.TitleColor);
+      this.subtitleView.SetTextColor(ApplicationItem.Style.SubscriptColor);
+      this.descriptionView.SetTextColor(ApplicationItem.Style.BodyColor);
 
-      this.topDivider.SetBackgroundColor(ApplicationItem.V.G[XVA.G(201822), XVA.G(124714)]);
-      this.bottomDivider.SetBackgroundColor(ApplicationItem.V.G[XVA.G(201822), XVA.G(124714)]);
+      this.topDivider.SetBackgroundColor(ApplicationItem.Style.Colors[XVA.G(201822), XVA.G(124714)]);
+      this.bottomDivider.SetBackgroundColor(ApplicationItem.Style.Colors[XVA.G(201822), XVA.G(124714)]);
 
       if (this.emptyView != null)
       {
-        this.emptyView.G(ApplicationItem.V, "");
-        this.emptyView.SetTextColor(ApplicationItem.V.BodyColor);
-        this.emptyView.SetBackgroundColor(ApplicationItem.V.G[XVA.G(124553)]);
+        this.emptyView.G(ApplicationItem.Style, "");
+        this.emptyView.SetTextColor(ApplicationItem.Style.BodyColor);
+        this.emptyView.SetBackgroundColor(ApplicationItem.Style.Colors[XVA.G(124553)]);
       }
     }
 
@@ -417,7 +417,7 @@ namespace A
       // item list in the existing adapter.
       if (this.adapter == null)
       {
-        this.adapter = new ZVF<CMSListContent>(((IP)this).JP, 2130903141, this.items, this.CreateItemView, this.BindItemView);
+        this.adapter = new ZVF<CMSListContent>(this.Context, 2130903141, this.items, this.CreateItemView, this.BindItemView);
         AndroidExtensions.NotDestroyed(this.gridView, grid => grid.Adapter = this.adapter);
       }
       else
