@@ -4,7 +4,7 @@ namespace A
 	using System.Collections.Generic;
 	using System.Linq;
 
-	internal partial class DataListFragment : RD<Pelvedor.CMSListContent>, IVF, TD, VP, KMF
+	internal partial class DataListFragment : DataWidgetBase<Pelvedor.CMSListContent>, IVF, TD, VP, KMF
 	{
 		internal const string ColumnsProperty = "Columns";
 		internal const string ShowParentItemInHeaderProperty = "ShowParentItemInHeader";

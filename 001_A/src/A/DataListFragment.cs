@@ -20,7 +20,7 @@ namespace A
 	[EEF("cd373d3b-48ed-43aa-b8da-4fd97531e8e1")]
 	[QEF("Lijst")]
 	[QEF("Lijst", 1)]
-	internal partial class DataListFragment : RD<Pelvedor.CMSListContent>, IVF, TD, VP, KMF
+	internal partial class DataListFragment : DataWidgetBase<Pelvedor.CMSListContent>, IVF, TD, VP, KMF
 	{
 		/// <summary>
 		/// True once a search bar has been attached; SetupSearch then returns early, so each
@@ -34,7 +34,7 @@ namespace A
 			}
 		}
 
-		internal override bool EF
+		internal override bool IsSharingEnabled
 		{
 			get
 			{
@@ -104,9 +104,9 @@ namespace A
 		/// The first call builds the views, shows the default one and starts the load. Later calls
 		/// either reload through CV.HO or just refresh the existing views from the current data.
 		/// </summary>
-		public override void VF()
+		public override void OnShow()
 		{
-			base.VF();
+			base.OnShow();
 
 			// The event handlers are attached before any load starts, so the first completion or
 			// failure already hides the activity indicator.
@@ -152,18 +152,18 @@ namespace A
 		/// The buttons are removed before the handlers are dropped, and both happen while IsShown
 		/// still holds. RemoveActionBarButtons does nothing once IsShown is false.
 		/// </summary>
-		public override void SF()
+		public override void OnHide()
 		{
 			RemoveActionBarButtons();
 			UnsubscribeEvents();
 
 			HideActivityIndicator();
-			base.SF();
+			base.OnHide();
 		}
 
-		internal override void XA()
+		internal override void HandleDataTaskCompleted()
 		{
-			base.XA();
+			base.HandleDataTaskCompleted();
 			HideActivityIndicator();
 		}
 
@@ -219,9 +219,9 @@ namespace A
 			}
 		}
 
-		protected override void VN()
+		protected override void InitScript()
 		{
-			base.VN();
+			base.InitScript();
 
 			if (filterControl != null)
 			{
@@ -261,7 +261,7 @@ namespace A
 		/// The button flags are set from the favorites-only state: the active button shows while
 		/// only favorites are listed, and the inactive one otherwise.
 		/// </summary>
-		protected override void UF()
+		protected override void SetupFavoriteButtonInternal()
 		{
 			if (!CF)
 			{
@@ -1076,7 +1076,7 @@ namespace A
 			ShowSearch();
 		}
 
-		protected override void WN()
+		protected override void UpdateFavoriteStatus()
 		{
 			if (CV != null)
 			{
@@ -1178,9 +1178,9 @@ namespace A
 			return false;
 		}
 
-		internal override void DA()
+		internal override void HandleDataTaskFailed()
 		{
-			base.DA();
+			base.HandleDataTaskFailed();
 		}
 
 		private void OnLoadError(object error)
@@ -1198,9 +1198,9 @@ namespace A
 			var _ = UpdateViewsAsync();
 		}
 
-		protected override void HA(ICollection<Pelvedor.CMSListContent> items)
+		protected override void SetDataSource(ICollection<Pelvedor.CMSListContent> items)
 		{
-			base.HA(items);
+			base.SetDataSource(items);
 			var _ = UpdateViewsAsync();
 		}
 
@@ -1288,13 +1288,13 @@ namespace A
 			}
 		}
 
-		internal override Scope NN()
+		internal override Scope CreateScriptScope()
 		{
 			if (SetupFilters())
 			{
-				return new HAN(base.NN(), this.filterControl);
+				return new HAN(base.CreateScriptScope(), this.filterControl);
 			}
-			return base.NN(); 
+			return base.CreateScriptScope(); 
 		}
 		#region Scriptengine bindings
 
@@ -1338,7 +1338,7 @@ namespace A
 		}
 		#endregion
 
-		internal override void DF(object item)
+		internal override void UpdateSelectedItem(object item)
 		{
 			if (DV)
 			{
