@@ -18,7 +18,7 @@ namespace A {
 	/// List fragment.
 	/// </summary>
 	[CJ("Lijst"), CJ("Lijst", 1), CJ("DataList"), HJ("cd373d3b-48ed-43aa-b8da-4fd97531e8e1")]
-	internal partial class XBJ:XS<Pelvedor.CMSListContent>, MK, KF, ICJ, XKD {
+	internal partial class XBJ:DataWidgetBase<Pelvedor.CMSListContent>, MK, KF, ICJ, XKD {
 		EventHandler<UQJ> itemOpened;
 		FL searchBar;
 		ImageButton layoutSwitchButton;
@@ -113,7 +113,7 @@ namespace A {
 		/// <summary>
 		/// Gets a value indicating whether this layout should display a toolbar.
 		/// </summary>
-		internal override bool DUJ{get{return false;}}
+		internal override bool IsSharingEnabled{get{return false;}}
 		public override void OnViewCreated(View view, Bundle savedInstanceState) {
 			// Nothing is set up when the view is missing; the base call below is skipped as well.
 			if(AndroidExtensions.aje(view))return;
@@ -129,8 +129,8 @@ namespace A {
 			}
 			base.OnViewCreated(view, savedInstanceState);
 		}
-		public override void UVJ() {
-			base.UVJ();
+		public override void OnShow() {
+			base.OnShow();
 			AttachLoadingHandlers();
 			// Layouts, search and templates are set up once. Later resumes only reload expired
 			// content or refresh the existing layouts.
@@ -159,14 +159,14 @@ namespace A {
 			}
 			UpdateActionBarButtons();
 		}
-		public override void GVJ() {
+		public override void OnHide() {
 			RemoveActionBarButtons();
 			DetachLoadingHandlers();
 			HideActivityIndicator();
-			base.GVJ();
+			base.OnHide();
 		}
-		internal override void XDJ() {
-			base.XDJ();
+		internal override void HandleDataTaskCompleted() {
+			base.HandleDataTaskCompleted();
 			HideActivityIndicator();
 		}
 		/// <summary>
@@ -201,8 +201,8 @@ namespace A {
 			if(mailButton!=null)
 				mailButtonIndex=CE.D(AMActionBar.RemoveButtonOfType(DWButtonType.MailButton), mailButtonIndex);
 		}
-		protected override void NUJ() {
-			base.NUJ();
+		protected override void InitScript() {
+			base.InitScript();
 			if(footerTemplate!=null) {
 				footerTemplate.W=Script;
 			}
@@ -210,7 +210,7 @@ namespace A {
 				headerTemplate.W=Script;
 			}
 		}
-		protected override void FJJ() {
+		protected override void SetupFavoriteButtonInternal() {
 			if(!VUJ)return;
 			showFavoriteActive=ContentManager.ShowOnlyFavorites;
 			// Exactly one of the two favorite button states is set, depending on whether only
@@ -574,7 +574,7 @@ namespace A {
 		/// </summary>
 		/// <returns><c>true</c>, if a template is available, <c>false</c> otherwise.</returns>
 		protected virtual bool SetupTemplates() {
-			// Runs once; XUJ calls it again, and existing templates are then reused.
+			// Runs once; CreateScriptScope calls it again, and existing templates are then reused.
 			if(headerTemplate!=null||footerTemplate!=null)
 				return true;
 			var templateName=this[KNU.D(252366)];
@@ -690,7 +690,7 @@ webrecordGuid
 		/// <summary>
 		/// Toggles showing only favorites.
 		/// </summary>
-		protected override void TUJ() {
+		protected override void UpdateFavoriteStatus() {
 			if(ContentManager!=null) {
 				ContentManager.ShowOnlyFavorites=!ContentManager.ShowOnlyFavorites;
 				LUJ();
@@ -701,8 +701,8 @@ webrecordGuid
 		/// Gets the manager.
 		/// </summary>
 		/// <returns>The manager.</returns>
-		protected override T YUJ<T>() {
-			var result=base.YUJ<T>();
+		protected override T FindDataSource<T>() {
+			var result=base.FindDataSource<T>();
 			var manager=(object)result as LPJ;
 			if(manager!=null) {
 				manager.ApplicationItem=ApplicationItem;
@@ -775,8 +775,8 @@ webrecordGuid
 			}
 			return false;
 		}
-		internal override void YDJ() {
-			base.YDJ();
+		internal override void HandleDataTaskFailed() {
+			base.HandleDataTaskFailed();
 		}
 		void OnSearchError(object error) {
 			var exception=error as Exception;
@@ -794,8 +794,8 @@ webrecordGuid
 		/// <summary>
 		/// Occurs after loading the item source
 		/// </summary>
-		protected override void BVJ(ICollection<CMSListContent> DataSource) {
-			base.BVJ(DataSource);
+		protected override void SetDataSource(ICollection<CMSListContent> DataSource) {
+			base.SetDataSource(DataSource);
 			RefreshLayouts();
 		}
 		/// <summary>
@@ -1087,12 +1087,12 @@ webrecordGuid
 			if(first != null)
 				fragment.SelectItem(first, customRule, openDetail);
 		}
-		internal override Scope XUJ() {
+		internal override Scope CreateScriptScope() {
 			// Setting up the templates here makes sure the footer exists before the script scope
 			// wraps it.
 			if(SetupTemplates())
-				return new BZD(base.XUJ(), footerTemplate);
-			return base.XUJ();
+				return new BZD(base.CreateScriptScope(), footerTemplate);
+			return base.CreateScriptScope();
 		}
 		[BJ("Filter", false)]
 		internal static string GetScriptFilter(ApplicationItem item) {
@@ -1130,7 +1130,7 @@ webrecordGuid
 		/// Focuses the layouts on the given item.
 		/// </summary>
 		/// <param name="item">Context to focus lists on</param>
-		internal override void WJJ(object item) {
+		internal override void UpdateSelectedItem(object item) {
 			// Layouts are only moved to the item when following the selection is enabled and the
 			// item is list content.
 			if(TRJ) {
