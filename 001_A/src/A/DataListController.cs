@@ -223,7 +223,7 @@ namespace A
             set
             {
                 // The value is stored here and also passed to every child view, so a later call to
-                // EUT honours it.
+                // UpdateSelectedItem honours it.
                 narrowResultsEnabled = value;
                 foreach (var controller in controllers)
                 {
@@ -262,12 +262,12 @@ namespace A
             {
                 // The active or inactive favourites button is shown depending on the current
                 // filter mode; 34 is passed both as the size argument and to Ios.
-                UC = AndroidExtensions.R<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteActive, NCT, 34, favoritesButtonPosition), AndroidExtensions.Ios(34));
+                UC = AndroidExtensions.R<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteActive, UpdateFavoriteStatus, 34, favoritesButtonPosition), AndroidExtensions.Ios(34));
                 AMActionBar.UT();
             }
             else if (showInvertFavoritesButton)
             {
-                UC = AndroidExtensions.R<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteInactive, NCT, 34, favoritesButtonPosition), AndroidExtensions.Ios(34));
+                UC = AndroidExtensions.R<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteInactive, UpdateFavoriteStatus, 34, favoritesButtonPosition), AndroidExtensions.Ios(34));
                 AMActionBar.UT();
             }
 
@@ -305,7 +305,7 @@ namespace A
         }
 
 
-        protected override void QUT()
+        protected override void SetupFavoriteButtonInternal()
         {
             // Button state is recalculated only when YUT allows it; otherwise the existing buttons
             // stay as they are.
@@ -326,7 +326,7 @@ namespace A
         }
 
 
-        protected override void NCT()
+        protected override void UpdateFavoriteStatus()
         {
             //Toggle de actie voor het tonen van alleen favorieten
             if (MVController != null)
@@ -385,9 +385,9 @@ namespace A
         }
 
 
-        protected override void DCT()
+        protected override void InitScript()
         {
-            base.DCT();
+            base.InitScript();
 
             if (headerTemplateController != null)
             {
@@ -703,13 +703,13 @@ namespace A
         {
             get
             {
-                // The container is resolved once and then cached. TCT also sets this field when it
+                // The container is resolved once and then cached. FindDataSource also sets this field when it
                 // creates the container.
                 if (this.dataListContainerData == null)
                 {
                     if (ke == null)
                     {
-                        ke = this.TCT<QRT>();
+                        ke = this.FindDataSource<QRT>();
                     }
                     dataListContainerData = ke as ERT;
                     if (dataListContainerData == null)
@@ -786,9 +786,9 @@ namespace A
         #region Data container
 
 
-        protected override T TCT<T>()
+        protected override T FindDataSource<T>()
         {
-            var instance = base.TCT<T>();
+            var instance = base.FindDataSource<T>();
             var data = instance as ERT;
             if (data != null)
             {

@@ -22,7 +22,7 @@ namespace A
         /// </summary>
         protected virtual bool CreateLayerTemplates()
         {
-            // Templates are created only once; JCT calls this again and relies on the early
+            // Templates are created only once; CreateScriptScope calls this again and relies on the early
             // return.
             if (templateAlphabeticalOverlay != null || headerTemplateController != null)
             {

@@ -58,20 +58,20 @@ namespace A
         #endregion
 
 
-        internal override Pelvedor.Scripting.Scope JCT()
+        internal override Pelvedor.Scripting.Scope CreateScriptScope()
         {
             // The template scope is used only when templates exist; this may create them as a side
             // effect.
             if (this.CreateLayerTemplates())
             {
-                return new TDT(base.JCT(), headerTemplateController);
+                return new TDT(base.CreateScriptScope(), headerTemplateController);
             }
-            return base.JCT();
+            return base.CreateScriptScope();
         }
 
 
         internal override
-        void EUT(object property)
+        void UpdateSelectedItem(object property)
         {
             // Only views that support DUU receive the item, and only when the feature is switched
             // on.
