@@ -58,13 +58,13 @@ namespace A
                 case MSSortField.PublicationDate:
                     DataContainer.SortExpressions.Add(
                         new SortExpression<CMSListContent>
-                            (SortDirection.Descending, (content) => content.PublishDateTime));
+                            (Pelvedor.SortDirection.Descending, (content) => content.PublishDateTime));
                     break;
                 // Title is sorted descending as well, so names come out Z to A.
                 case MSSortField.Title:
                     DataContainer.SortExpressions.Add(
                         new SortExpression<CMSListContent>
-                            (SortDirection.Descending, (content) => content.Name));
+                            (Pelvedor.SortDirection.Descending, (content) => content.Name));
                     break;
             }
         }
