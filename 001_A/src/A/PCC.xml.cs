@@ -12,7 +12,7 @@ using Android.Support.V4.Widget;
 
 namespace A
 {
-	internal abstract class PCC<TItem> : XR<TItem>
+	internal abstract class PCC<TItem> : DataWidgetBase<TItem>
 	{
 		const int SwipeMinDistance = 120;
 		AMActionBar navigationActionBar;
@@ -56,9 +56,9 @@ namespace A
 
 		internal XCC SwipeDirection { get => swipeDirection; set => swipeDirection = value; }
 
-		protected override void ABD()
+		protected override void ActivityDidWire()
 		{
-			base.ABD();
+			base.ActivityDidWire();
 
 			QQD();
 		}
@@ -69,9 +69,9 @@ namespace A
 			UpdateNavigationButtons();
 		}
 
-		protected override void TBD()
+		protected override void OnWidgetStart()
 		{
-			base.TBD();
+			base.OnWidgetStart();
 			VQD();
 		}
 

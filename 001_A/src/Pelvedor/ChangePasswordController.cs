@@ -6,10 +6,10 @@ namespace Pelvedor
 	/// <summary>
 	/// Lets the signed-in user change the password.
 	/// </summary>
-	[MK("Widgets/Login/ChangePasswordController.xml")]
+	[WidgetLayout("Widgets/Login/ChangePasswordController.xml")]
 	[HK("A35A3B15-A53D-487B-9D98-E39EF78B3415")]
 	[GK("__UserRegistrationChangePassword")]
-	internal sealed class ChangePasswordController : XR
+	internal sealed class ChangePasswordController : WidgetBase
 	{
 		internal const String OnCompletedHandler = "OnCompletedHandler";
 		internal const String OnFailedHandler = "OnFailedHandler";
@@ -29,9 +29,9 @@ namespace Pelvedor
 
 		}
 
-		VS currentValueTextBox;
-		VS newValueTextBox;
-		VS confirmValueTextBox;
+		DWTextField currentValueTextBox;
+		DWTextField newValueTextBox;
+		DWTextField confirmValueTextBox;
 		Pelvedor.DWWebView contentWebView;
 		DWButton changePasswordButton;
 
@@ -55,35 +55,35 @@ namespace Pelvedor
 		/// <summary>
 		/// Use this handler to initialise all UI elements, initialise theme and event handlers.
 		/// </summary>
-		protected override void IZK()
+		protected override void AMSetupControls()
 		{
-			base.IZK();
+			base.AMSetupControls();
 
 			// Each box is bound as a required input parameter, so validation covers all three
 			// fields.
-			this.currentValueTextBox = this.RAK<VS>(MBZ.I(275541));
+			this.currentValueTextBox = this.FindControl<DWTextField>(MBZ.I(275541));
 			this.currentValueTextBox.ParameterBinding = new Pelvedor.DataModel.WSInputParameter
 			{
 				Name = MBZ.I(220248),
 				IsRequired = true
 			};
-			this.newValueTextBox = this.RAK<VS>(MBZ.I(275578));
+			this.newValueTextBox = this.FindControl<DWTextField>(MBZ.I(275578));
 			this.newValueTextBox.ParameterBinding = new Pelvedor.DataModel.WSInputParameter
 			{
 				Name = MBZ.I(84511),
 				IsRequired = true
 			};
-			this.confirmValueTextBox = this.RAK<VS>(MBZ.I(275607));
+			this.confirmValueTextBox = this.FindControl<DWTextField>(MBZ.I(275607));
 			this.confirmValueTextBox.ParameterBinding = new Pelvedor.DataModel.WSInputParameter
 			{
 				Name = MBZ.I(275650),
 				IsRequired = true
 			};
-			this.changePasswordButton = this.RAK<DWButton>(MBZ.I(275687));
-			this.changePasswordButton.PDI += (sender, e) => OnChangePasswordClick(sender, e);
+			this.changePasswordButton = this.FindControl<DWButton>(MBZ.I(275687));
+			this.changePasswordButton.OnClick += (sender, e) => OnChangePasswordClick(sender, e);
 
-			this.contentWebView = this.RAK<DWWebView>(MBZ.I(261937));
-			this.contentWebView.RAK(this.DescriptionText, false);
+			this.contentWebView = this.FindControl<DWWebView>(MBZ.I(261937));
+			this.contentWebView.LoadHtml(this.DescriptionText, false);
 		}
 
 		/// <summary>
@@ -93,14 +93,14 @@ namespace Pelvedor
 		/// </summary>
 		async void OnChangePasswordClick(object sender, EventArgs e)
 		{
-			if (!base.RAK.Validate())
+			if (!base.ScreenProxy.Validate())
 			{
-				this.FZK(String.Empty, NZ.O[MBZ.I(350855)], null, null);
+				this.ShowMessage(String.Empty, NZ.O[MBZ.I(350855)], null, null);
 				return;
 			}
 			else if (!String.Equals(SK.aen(this.newValueTextBox.GetValue()), SK.aen(this.confirmValueTextBox.GetValue())))
 			{
-				this.FZK(String.Empty, NZ.O[MBZ.I(350633)], null, null);
+				this.ShowMessage(String.Empty, NZ.O[MBZ.I(350633)], null, null);
 				return;
 			}
 
@@ -118,7 +118,7 @@ namespace Pelvedor
 			{
 				this.HideActivityIndicator();
 				// The failure dialog has two buttons. Only the first runs OnFailed.
-				this.FZK(
+				this.ShowMessage(
 					NZ.O[MBZ.I(350368)], result.FailureReason,
 					new[]{ NZ.O[MBZ.I(25054)], NZ.O[MBZ.I(350779)] },
 					this.OnFailureDialogClosed);
