@@ -54,12 +54,12 @@ namespace A
 			bool Logon;
 			try
 			{
-				Logon = await QGI.JSI.D.X( PB.AuthorizationLevel.Authorized, true, MBZ.I( 45153 ) );
+				Logon = await Pelvedor.AppData.Services.IApplicationUserAccountService.IsInRoleAsync( Pelvedor.Environment.AuthorizationLevel.Authorized, true, MBZ.I( 45153 ) );
 			}
 			catch( Exception ex )
 			{
 				Logon = false;
-				var by = CZ.H( MBZ.I( 580865 ), PB.AuthorizationLevel.Authorized, ex.ToString() );
+				var by = CZ.H( MBZ.I( 580865 ), Pelvedor.Environment.AuthorizationLevel.Authorized, ex.ToString() );
 			}
 			if( Logon )
 			{
@@ -68,12 +68,12 @@ namespace A
 				ShowChild( ApplicationItem, true );
 				ReloadApplicationItem();
 			}
-			else if( QGI.JSI.D.H.ApplicationUserInstance.AccountId != Guid.Empty )
+			else if( Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId != Guid.Empty )
 			{
 				// Sign-in failed but an account id exists. The alert's single button calls asl on
 				// the user instance.
 				ShowMessage( NZ.O[ MBZ.I( 219893 ) ], NZ.O[ MBZ.I( 580932 ) ], new string[] { NZ.O[ MBZ.I( 276656 ) ] },
-				     Index => QGI.JSI.D.H.ApplicationUserInstance.asl() );
+				     Index => Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.SignOut() );
 			}
 			else
 			{
@@ -101,7 +101,7 @@ namespace A
 		internal static void
 		PreInitializeWidget( DPI applicationItem )
 		{
-			if( QGI.JSI.D.W( PB.AuthorizationLevel.Authorized ) )
+			if( Pelvedor.AppData.Services.IApplicationUserAccountService.HasRequiredAuthorizationLevel( Pelvedor.Environment.AuthorizationLevel.Authorized ) )
 			{
 				if( QGI.MitaDex.VI.ApplicationUserInstance.AccountId != Guid.Empty )
 				{

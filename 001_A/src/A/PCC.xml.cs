@@ -19,7 +19,7 @@ namespace A
 		float touchStartX, touchStartY;
 		float touchEndX, touchEndY;
 		bool swipeGesturesEnabled;
-		XCC swipeDirection;
+		SwipeGestureDirection swipeDirection;
 
 		/// <summary>
 		/// Collection of pageable items
@@ -36,13 +36,13 @@ namespace A
 		public PCC()
 		{
 			IsSwipeGesturesEnabled = true;
-			SwipeDirection = XCC.I;
+			SwipeDirection = SwipeGestureDirection.Horizontal;
 		}
 
 		public PCC(int layoutId, int menuId) : base(layoutId, menuId)
 		{
 			IsSwipeGesturesEnabled = true;
-			SwipeDirection = XCC.I;
+			SwipeDirection = SwipeGestureDirection.Horizontal;
 		}
 
 		/// <summary>
@@ -54,7 +54,7 @@ namespace A
 
 		internal bool IsSwipeGesturesEnabled { get => swipeGesturesEnabled; set => swipeGesturesEnabled = value; }
 
-		internal XCC SwipeDirection { get => swipeDirection; set => swipeDirection = value; }
+		internal SwipeGestureDirection SwipeDirection { get => swipeDirection; set => swipeDirection = value; }
 
 		protected override void ActivityDidWire()
 		{

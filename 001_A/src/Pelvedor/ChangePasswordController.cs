@@ -7,7 +7,7 @@ namespace Pelvedor
 	/// Lets the signed-in user change the password.
 	/// </summary>
 	[WidgetLayout("Widgets/Login/ChangePasswordController.xml")]
-	[HK("A35A3B15-A53D-487B-9D98-E39EF78B3415")]
+	[PelvedorID("A35A3B15-A53D-487B-9D98-E39EF78B3415")]
 	[GK("__UserRegistrationChangePassword")]
 	internal sealed class ChangePasswordController : WidgetBase
 	{
@@ -125,7 +125,7 @@ namespace Pelvedor
 			}
 		}
 
-		[JK("CreateChangePasswordApplicationItem")]
+		[PelvedorMethod("CreateChangePasswordApplicationItem")]
 		internal static DPI CreateChangePasswordApplicationItem(DPI dpi, string id, string description, Action onCompleted, Action onFailed)
 		{
 			BHI.Q(MBZ.I(275722), dpi);
