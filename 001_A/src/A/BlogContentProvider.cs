@@ -15,7 +15,7 @@ namespace A
 
     internal sealed class BlogContentProvider :
         Pelvedor.DataConnector<
-            CJT>
+            Pelvedor.CMSList>
     {
         #region Methods (1)
 
@@ -70,12 +70,12 @@ namespace A
                 );
         }
 
-        protected override CJT MakeDataSource(
+        protected override Pelvedor.CMSList MakeDataSource(
             XGT
                 node
         )
         {
-            return EIT.Q(
+            return Pelvedor.DataManager.GetCMSList(
                 node,
                 true,
                 default(Guid?)

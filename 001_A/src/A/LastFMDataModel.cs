@@ -25,7 +25,7 @@ namespace A
 
 		protected override Pelvedor.IDataSource MakeDataSource(XGT r)
 		{
-			return new LVT(MakeKey(r));
+			return new Pelvedor.Dataconnectors.LastFMDataSource(MakeKey(r));
 		}
 	}
 
