@@ -44,12 +44,12 @@ namespace Pelvedor
 		protected Action OnCompleted
 		{
 			// Handlers are read from the application item and are null when none was stored.
-			get { return RUI.Q<Action>(ApplicationItem, OnCompletedHandler, (Action)null); }
+			get { return ApplicationItem.GetArgument<Action>(OnCompletedHandler, (Action)null); }
 		}
 
 		protected Action OnFailed
 		{
-			get { return RUI.Q<Action>(ApplicationItem, OnFailedHandler, (Action)null); }
+			get { return ApplicationItem.GetArgument<Action>(OnFailedHandler, (Action)null); }
 		}
 
 		/// <summary>
@@ -112,7 +112,7 @@ namespace Pelvedor
 			if (result.Success)
 			{
 				this.HideActivityIndicator();
-				WUI.Q(this.OnCompleted);
+				EventHandlerExtensions.SafeInvoke(this.OnCompleted);
 			}
 			else
 			{
@@ -149,7 +149,7 @@ namespace Pelvedor
 			// a callback.
 			if (whichButton == 0) 
 			{
-				WUI.Q(this.OnFailed);
+				EventHandlerExtensions.SafeInvoke(this.OnFailed);
 			}
 		}
 	}
