@@ -12,14 +12,14 @@ using Android.Support.V4.Widget;
 
 namespace A
 {
-	internal abstract class PCC<TItem> : XR<TItem>
+	internal abstract class PCC<TItem> : DataWidgetBase<TItem>
 	{
 		const int SwipeMinDistance = 120;
 		AMActionBar navigationActionBar;
 		float touchStartX, touchStartY;
 		float touchEndX, touchEndY;
 		bool swipeGesturesEnabled;
-		XCC swipeDirection;
+		SwipeGestureDirection swipeDirection;
 
 		/// <summary>
 		/// Collection of pageable items
@@ -36,13 +36,13 @@ namespace A
 		public PCC()
 		{
 			IsSwipeGesturesEnabled = true;
-			SwipeDirection = XCC.I;
+			SwipeDirection = SwipeGestureDirection.Horizontal;
 		}
 
 		public PCC(int layoutId, int menuId) : base(layoutId, menuId)
 		{
 			IsSwipeGesturesEnabled = true;
-			SwipeDirection = XCC.I;
+			SwipeDirection = SwipeGestureDirection.Horizontal;
 		}
 
 		/// <summary>
@@ -54,11 +54,11 @@ namespace A
 
 		internal bool IsSwipeGesturesEnabled { get => swipeGesturesEnabled; set => swipeGesturesEnabled = value; }
 
-		internal XCC SwipeDirection { get => swipeDirection; set => swipeDirection = value; }
+		internal SwipeGestureDirection SwipeDirection { get => swipeDirection; set => swipeDirection = value; }
 
-		protected override void ABD()
+		protected override void ActivityDidWire()
 		{
-			base.ABD();
+			base.ActivityDidWire();
 
 			QQD();
 		}
@@ -69,9 +69,9 @@ namespace A
 			UpdateNavigationButtons();
 		}
 
-		protected override void TBD()
+		protected override void OnWidgetStart()
 		{
-			base.TBD();
+			base.OnWidgetStart();
 			VQD();
 		}
 
