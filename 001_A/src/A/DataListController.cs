@@ -263,20 +263,13 @@ namespace A
             {
                 // The active or inactive favourites button is shown depending on the current
                 // filter mode; 34 is passed both as the size argument and to Ios.
-                UC = AndroidExtensions.R<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteActive, NCT, 34, favoritesButtonPosition), AndroidExtensions.Ios(34));
-                AMActionBar.RemoveInfoButton();
-            }
-            else if (showInvertFavoritesButton)
-            {
-                UC = AndroidExtensions.R<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteInactive, NCT, 34, favoritesButtonPosition), AndroidExtensions.Ios(34));
-                AMActionBar.RemoveInfoButton();
                 UC = AndroidExtensions.R<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteActive, UpdateFavoriteStatus, 34, favoritesButtonPosition), AndroidExtensions.Ios(34));
-                AMActionBar.UT();
+                AMActionBar.RemoveInfoButton();
             }
             else if (showInvertFavoritesButton)
             {
                 UC = AndroidExtensions.R<View>(AMActionBar.AddButtonOfType(DWButtonType.FavoriteInactive, UpdateFavoriteStatus, 34, favoritesButtonPosition), AndroidExtensions.Ios(34));
-                AMActionBar.UT();
+                AMActionBar.RemoveInfoButton();
             }
 
             if (showMailButton)
