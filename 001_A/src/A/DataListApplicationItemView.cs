@@ -364,7 +364,7 @@ namespace A
 				return;
 			}
 
-			NZ.PE(CreateFieldSearch);
+			UIManager.Execute(CreateFieldSearch);
 		}
 
 		private void ShowSearchView(UX view)
@@ -391,7 +391,7 @@ namespace A
 				GKR target = CreateApplicationItem(item, null);
 				if (target != null)
 				{
-					target = NZ.vs(target);
+					target = UIManager.PreInitializeWidget(target);
 					target.SY.C = ApplicationItem.SY.C;
 
 					try
@@ -798,7 +798,7 @@ namespace A
 			{
 				var header = result.GetProperty(headerId.Value.ToString()) as PKR;
 				if (header != null)
-					NZ.PE(() => HeaderTemplateView.ZE(header.First, false));
+					UIManager.Execute(() => HeaderTemplateView.ZE(header.First, false));
 			}
 		}
 
@@ -1397,7 +1397,7 @@ namespace A
 
 		private void OpenFromSearch(GKR item)
 		{
-			NZ.WE(item, new Action<YO>(OBR));
+			UIManager.StartActivity(item, new Action<YO>(OBR));
 		}
 
 		private void Subscribe(ZV view)
@@ -1561,7 +1561,7 @@ namespace A
 
 				// Search setup is posted back to the UI thread because it adds views. SetupSearch
 				// returns early once a search view exists, so repeated displays add it only once.
-				NZ.PE(SetupSearch, this);
+				UIManager.Execute(SetupSearch, this);
 			}
 			catch (Exception ex)
 			{

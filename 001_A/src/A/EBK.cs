@@ -395,7 +395,7 @@ namespace A
 			int version = 0;
 			int.TryParse(dpiInfo[MBZ.I(66027)], out version);
 			dpiInfo.ControllerType = AUI.U(text, version);
-			NZ.O.O(dpiInfo);
+			NZ.O.TranslateFields(dpiInfo);
 		}
 
 		/// <summary>
@@ -938,10 +938,10 @@ namespace A
 						text = ((array2.Length != 0) ? array2[0] : MBZ.I(212719));
 					}
 					updatedAppInfo.DefaultLanguage = text;
-					NZ.O.O(EAI.O, updatedAppInfo);
+					NZ.O.LoadFromFile(EAI.O, updatedAppInfo);
 					using (new KRI(MBZ.I(212724), false))
 					{
-						list.ForEach(new Action<POK>(NZ.O.O));
+						list.ForEach(new Action<POK>(NZ.O.TranslateProperty));
 					}
 					// This must run before ResolveControllerType, which reads its version from an
 					// item parameter.

@@ -259,7 +259,7 @@ namespace A
 				}
 				Nullable<Guid> lN = this.ApplicationItem.LN;
 				if (!lN.HasValue) {
-					ERC error = ERC.X (MGB.Q (588251));
+					var error = ERC.X (MGB.Q (588251));
 					this.isSending = false;
 					return;
 				}
@@ -273,7 +273,7 @@ namespace A
 				try {
 					dataSet = CJC.KFC.D.SendChatMessage (CJC.MitaDex.BC.Id, null, accountIdText, userId, message);
 				} catch (Exception exception) {
-					ERC error = ERC.ZQ (exception);
+					var error = ERC.ZQ (exception);
 				} finally {
 					this.isSending = false;
 				}

@@ -212,7 +212,7 @@ namespace A
 						Pelvedor.AndroidExtensions.R (webview);
 						webview = null;
 					} catch (System.Exception ex) {
-						ERC entry = ERC.D (MGB.Q (183960), ex.ToString ());
+						var entry = ERC.D (MGB.Q (183960), ex.ToString ());
 					}
 				}
 			}
@@ -368,7 +368,7 @@ namespace A
 				Z = lastContent;
 
 				if (Z == null) {
-					ERC entry = ERC.ZQ (MGB.Q (184046), MGB.Q (184063), new object[] { });
+					var entry = ERC.ZQ (MGB.Q (184046), MGB.Q (184063), new object[] { });
 					return;
 				}
 			} else {
@@ -526,7 +526,7 @@ namespace A
 			IAC.Z (MGB.Q (184406), Z);
 			var content = Z as CMSListContent;
 			if (content == null) {
-				ERC entry = ERC.X (MGB.Q (184435));
+				var entry = ERC.X (MGB.Q (184435));
 				return null;
 			}
 

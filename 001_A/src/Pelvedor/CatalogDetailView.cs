@@ -1,3 +1,4 @@
+using A;
 namespace Pelvedor {
     using System;
     using System.Linq;

@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.Collections;
 using System.Collections.Generic;
