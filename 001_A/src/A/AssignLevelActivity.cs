@@ -279,7 +279,7 @@ namespace A
 			// A withdrawal larger than the balance is capped so the balance ends at zero: with
 			// Value 30 and amount -50, change is -30; with amount -20, change stays -20.
 			int change = (Value + amount >= 0) ? amount : -Value;
-			VQF service = UIL.ci_.V<VQF>();
+			VQF service = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQF>();
 			return Task.Run(delegate
 			{
 				DataSet result = service.UpdateAccount(ApplicationUserId, change);
@@ -288,7 +288,7 @@ namespace A
 				// alert, and the task yields false.
 				if (result == null || !result.Tables.Contains(IPC.D(176858)))
 				{
-					JWL mailer = UIL.ci_.V<JWL>();
+					JWL mailer = Pelvedor.IoC.ServiceLocator.Default.Resolve<JWL>();
 					string subject = string.Format(IPC.D(583608), TEL.D(change, BEL.D[IPC.D(583673)], BEL.D[IPC.D(173390)]), UserFullName);
 					string MessageBody =
 					string.Format(IPC.D(583684), ApplicationUserId, change);
@@ -374,7 +374,7 @@ namespace A
 				return;
 			}
 			ApplicationUserId = userId;
-			VQF service = UIL.ci_.V<VQF>();
+			VQF service = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQF>();
 			DataSet result = service.GetUserAccountInfo(AVL.MitaDex.D.Id, userId);
 			if (result != null && result.Tables.Contains(IPC.D(176858)))
 			{

@@ -180,9 +180,9 @@ namespace A
         void SendMessage(string message, DateTimeOffset? date)
         {
             KTL.C(IPC.D(83091), message);
-            var dialogs = UIL.ci_.V<IBF>();
-            var pushService = UIL.ci_.V<VQF>();
-            var session = UIL.ci_.V<MZL>();
+            var dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<IBF>();
+            var pushService = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQF>();
+            var session = Pelvedor.IoC.ServiceLocator.Default.Resolve<MZL>();
 
             // The push request runs on the thread pool so the UI thread is not blocked; every
             // dialog and form update below must therefore go through OE.C or the dialog service.

@@ -572,7 +572,7 @@ namespace A
       // The child is registered both under this block and in the current application's item list
       // when one exists; without an application it lives only in Children.
       Children.Add( child );
-      MZL c = UIL.ci_.V<MZL>();
+      MZL c = Pelvedor.IoC.ServiceLocator.Default.Resolve<MZL>();
       ApplicationInfo application = c.C;
       if ( application != null )
         application.Items.Add( child );

@@ -313,7 +313,7 @@ namespace A
         internal static bool TryGetPaymentProvider(out JAF paymentProvider)
         {
             paymentProvider = null;
-            MZL settings = UIL.ci_.V<MZL>();
+            MZL settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<MZL>();
             ApplicationInfo applicationInfo = settings.C;
             if (applicationInfo == null || applicationInfo == ApplicationInfo.Empty)
                 return false;

@@ -116,7 +116,7 @@ namespace A {
         /// user can retry.
         /// </summary>
         private void OnSubmitFailed(object D, YWF C) {
-            ZBF dialog = UIL.ci_.V<ZBF>();
+            ZBF dialog = Pelvedor.IoC.ServiceLocator.Default.Resolve<ZBF>();
             dialog.D(BEL.D[IPC.D(158390)], BEL.D[IPC.D(188230)]);
             SetProgress(0f);
             SetOkButtonEnabled(true);

@@ -762,7 +762,7 @@ namespace A
 			var latitudeField = TEL.D (this [IPC.D (155099)], CMSListExtensions.D (structure, it => it.DataTypeId == CG.LL.T, 3));
 			var longitudeField = TEL.D (this [IPC.D (155126)], CMSListExtensions.D (structure, it => it.DataTypeId == CG.LL.Q, 3));
 			var canNavigate = false;
-			if (ME && !string.IsNullOrEmpty (latitudeField) && !string.IsNullOrEmpty (longitudeField) && UIL.ci_.C (typeof(NBF))) {
+			if (ME && !string.IsNullOrEmpty (latitudeField) && !string.IsNullOrEmpty (longitudeField) && Pelvedor.IoC.ServiceLocator.Default.IsTypeRegistered(typeof(NBF))) {
 				var item = RG as CMSListContent;
 				if (item != null) {
 					var longitude = ALL.jvw (item.GetValue (longitudeField));
@@ -814,13 +814,13 @@ namespace A
 		{
 			// When AVL.Y holds, a message is shown and no navigation is attempted.
 			if (AVL.Y) {
-				var dialogService = UIL.ci_.V<IBF> ();
+				var dialogService = Pelvedor.IoC.ServiceLocator.Default.Resolve<IBF> ();
 				dialogService.G (string.Empty, BEL.D [IPC.D (186711)], new string [] { BEL.D [IPC.D (186847)] }, null, false);
 				return;
 			}
 
 			try {
-				var navigationService = UIL.ci_.V<NBF> ();
+				var navigationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<NBF> ();
 
 				FDL structure = RS;
 				if (structure == null)
@@ -899,7 +899,7 @@ namespace A
 				notes = ALL.jvq (RS.GetValue (notesField));
 			}
 			
-			var contactService = UIL.ci_.V<APF> ();
+			var contactService = Pelvedor.IoC.ServiceLocator.Default.Resolve<APF> ();
 			if (contactService != null) {
 				var contact = new FOL ();
 				
@@ -1012,7 +1012,7 @@ namespace A
 		{
 			if (RS == null || (FDL)RS == null)
 				return;
-			var service = UIL.ci_.V<IShareService> ();
+			var service = Pelvedor.IoC.ServiceLocator.Default.Resolve<IShareService> ();
 
 			if (service == null)
 				return;

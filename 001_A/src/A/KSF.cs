@@ -37,14 +37,14 @@ namespace A
 
         private void Initialize()
         {
-            _detailsModel = UIL.ci_.V<MZL>();
+            _detailsModel = Pelvedor.IoC.ServiceLocator.Default.Resolve<MZL>();
             // Navigation lookup below is keyed by C.Id, so C must be set before this screen is
             // built; otherwise construction fails here rather than later.
             if (_detailsModel.C == null)
             {
                 throw new InvalidOperationException("InitializeUIWithViewModel() has to be invoked");
             }
-            _navigation = UIL.ci_.V<WTL>(_detailsModel.C.Id);
+            _navigation = Pelvedor.IoC.ServiceLocator.Default.Resolve<WTL>(_detailsModel.C.Id);
         }
 
         #endregion

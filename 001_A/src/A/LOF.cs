@@ -245,7 +245,7 @@ namespace A
 		
 		protected void LoadScanningHistory ()
 		{
-			var syncService = UIL.ci_.V <MZL> ();
+			var syncService = Pelvedor.IoC.ServiceLocator.Default.Resolve<MZL> ();
 			var appInfo = syncService.C;
 			
 			var parsedSources = new List<CMSListContent>();

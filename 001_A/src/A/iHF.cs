@@ -49,7 +49,7 @@ namespace A
 
 			if (!this.D(status))
 			{
-			  IBF dialogs = UIL.ci_.V<IBF>();
+			  IBF dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<IBF>();
 			  // On a wrong PIN, a dialog with a single button is shown and no state changes.
 			  dialogs.G(BEL.D["612"], BEL.D["613"], new string[] { BEL.D["505"] }, null, false);
 			}

@@ -79,9 +79,9 @@ namespace A
     {
       // The services must be resolved before StartMonitoring, because it subscribes to
       // locationService and reads its current fix.
-      locationService = UIL.ci_.V<NBF>();
-      statusChanger = UIL.ci_.V<MWL>();
-      contentModifiers = UIL.ci_.V<MZL>();
+      locationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<NBF>();
+      statusChanger = Pelvedor.IoC.ServiceLocator.Default.Resolve<MWL>();
+      contentModifiers = Pelvedor.IoC.ServiceLocator.Default.Resolve<MZL>();
 
       StartMonitoring();
     }
