@@ -46,11 +46,11 @@ namespace A
         /// The login button's handler is removed and then added again, so that calling this more
         /// than once still leaves only one subscription.
         /// </summary>
-        protected override void GWW()
+        protected override void AMSetupControls()
         {
-            base.GWW();
-            _container = TDW<OH>(HRV.W(245266));
-            var button = this.TDW<DWButton>(HRV.W(100513));
+            base.AMSetupControls();
+            _container = FindControl<OH>(HRV.W(245266));
+            var button = this.FindControl<DWButton>(HRV.W(100513));
             if (button != null) {
                 _loginButton = button;
                 _loginButton.KGE -= LoginClick;
@@ -88,9 +88,9 @@ namespace A
                     UnloadControls();
                     var layoutParams = new LinearLayout.LayoutParams(-1, -2);
                     layoutParams.SetMargins(10, 10, 10, 10);
-                    _cardView = new CCCardView(TDW);
+                    _cardView = new CCCardView(Context);
                     _cardView.LayoutParameters = layoutParams;
-                    AndroidExtensions.NotDestroyed<LinearLayout>(TDW<LinearLayout>(false), AddCardView);
+                    AndroidExtensions.NotDestroyed<LinearLayout>(GetRootViewAs<LinearLayout>(false), AddCardView);
                 }
                 // ShowQrCode needs _cardView to be assigned before this point. Otherwise it calls
                 // BuildCardAsync again.
@@ -102,11 +102,11 @@ namespace A
                     if (IsEmployeePlus) {
                         var layoutParams = new LinearLayout.LayoutParams(-1, -2);
                         layoutParams.SetMargins(10, 10, 10, 10);
-                        _employeeButton = new DWButton(TDW, ApplicationItem.NK);
+                        _employeeButton = new DWButton(Context, ApplicationItem.NK);
                         _employeeButton.LayoutParameters = layoutParams;
                         var textView = AndroidExtensions.ajh(_employeeButton, KV.J[HRV.W(187176)], false);
                         _employeeButton.KGE += EmployeeButtonClick;
-                        AndroidExtensions.NotDestroyed<LinearLayout>(TDW<LinearLayout>(false), AddEmployeeButton);
+                        AndroidExtensions.NotDestroyed<LinearLayout>(GetRootViewAs<LinearLayout>(false), AddEmployeeButton);
                     }
                 }
                 // The scanner is started in employee mode even without the extra button. Only
@@ -119,9 +119,9 @@ namespace A
         /// If the view is already loaded, this only restarts the scanner and reloads the user. It
         /// does not build the view again.
         /// </summary>
-        public override async void GYE()
+        public override async void OnShow()
         {
-            base.GYE();
+            base.OnShow();
             ShowButtons();
             ShowActivityIndicator(null);
             var loggedIn = await ILE.FPE.G.T(Pelvedor.Environment.AuthorizationLevel.Authorized, true, HRV.W(45286));
@@ -138,11 +138,11 @@ namespace A
             }
         }
 
-        public override void YYE()
+        public override void OnHide()
         {
             RemoveButtons();
             RemoveScanner();
-            base.YYE();
+            base.OnHide();
         }
 
         private void ShowButtons()
@@ -212,7 +212,7 @@ namespace A
         private async Task StartScannerAsync()
         {
             if (_scannerContainer == null) {
-                _scannerContainer = new RelativeLayout(TDW);
+                _scannerContainer = new RelativeLayout(Context);
                 _scannerContainer.LayoutParameters = new LinearLayout.LayoutParams(-1, -1)
                 {
                     Weight = 1f,
@@ -222,7 +222,7 @@ namespace A
                     LeftMargin = 50
                 };
                 _scannerContainer.Id = 12382;
-                TDW<LinearLayout>(false).AddView(_scannerContainer, 0);
+                GetRootViewAs<LinearLayout>(false).AddView(_scannerContainer, 0);
             }
             if (!_checkingPermission) {
                 _checkingPermission = true;
@@ -296,7 +296,7 @@ namespace A
             if (!ShowCard || !_lastShowCard) {
                 return;
             }
-            var layout = new GenericWeakReference<LinearLayout>(TDW<LinearLayout>(false));
+            var layout = new GenericWeakReference<LinearLayout>(GetRootViewAs<LinearLayout>(false));
             if (_cardView != null) {
                 if (layout.IsAlive && layout.TypedTarget != null && layout.TypedTarget.Handle != IntPtr.Zero) {
                     layout.TypedTarget.RemoveView(_cardView);

@@ -22,9 +22,9 @@ namespace A
         {
         }
 
-        protected override void IIW()
+        protected override void ActivityDidWire()
         {
-            base.IIW();
+            base.ActivityDidWire();
 
             scanner = new YWE(OnScanResult, null, true);
 
@@ -43,8 +43,8 @@ namespace A
             if (hasResult) return;
             hasResult = true;
 
-            TDW(Android.App.Result.Ok, new Intent().PutExtra(HRV.W(259371), result.Text));
-            NWW();
+            SetResult(Android.App.Result.Ok, new Intent().PutExtra(HRV.W(259371), result.Text));
+            Finish();
         }
     }
 }

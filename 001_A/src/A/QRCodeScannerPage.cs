@@ -41,9 +41,9 @@ namespace A
         {
         }
 
-        protected override void IIW()
+        protected override void ActivityDidWire()
         {
-            base.IIW();
+            base.ActivityDidWire();
             // Taking the same lock StartScanner holds makes this step wait until any scanner setup
             // in progress has finished.
             WaitForPendingWork();
@@ -76,9 +76,9 @@ namespace A
         /// The permission check runs once per page and is cached. isStarting keeps a second resume
         /// from starting the scanner while the first is still awaiting the permission result.
         /// </summary>
-        public override async void GYE()
+        public override async void OnShow()
         {
-            base.GYE();
+            base.OnShow();
             isProcessing = false;
             AddHistoryButton();
 
@@ -96,11 +96,11 @@ namespace A
             if (permissionsResult != null) isStarting = false;
         }
 
-        public override void YYE()
+        public override void OnHide()
         {
             RemoveHistoryButton();
             DestroyScanner();
-            base.YYE();
+            base.OnHide();
         }
 
         /// <summary>
@@ -297,7 +297,7 @@ namespace A
         void OnScanResult(ZXing.Result result)
         {
             if (isProcessing) return;
-            var vibrator = (Vibrator)TDW.GetSystemService(HRV.W(55393));
+            var vibrator = (Vibrator)Context.GetSystemService(HRV.W(55393));
             try
             {
                 // Only from API level 11 can HasVibrator be checked; older versions vibrate

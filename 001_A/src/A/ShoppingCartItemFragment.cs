@@ -22,9 +22,9 @@ namespace A
 
         }
 
-        protected override void IIW()
+        protected override void ActivityDidWire()
         {
-            base.IIW();
+            base.ActivityDidWire();
 
             BuildLayout();
         }
@@ -187,17 +187,17 @@ namespace A
 
         private void BuildLayout()
         {
-            var content = TDW<ScrollView>(true);
+            var content = GetRootViewAs<ScrollView>(true);
 
-            container = new OH(TDW);
+            container = new OH(Context);
 
             container.TDW(Orientation.Vertical);
 
-            itemView = FD.Z(AZE.IE(GTE.I(ApplicationItem[HRV.W(240334)], HRV.W(240371))), TDW, container, ApplicationItem.NK, this);
+            itemView = FD.Z(AZE.IE(GTE.I(ApplicationItem[HRV.W(240334)], HRV.W(240371))), Context, container, ApplicationItem.NK, this);
 
             itemView.Y(Item, false);
 
-            quantityPicker = new TBW(TDW, ApplicationItem.NK);
+            quantityPicker = new TBW(Context, ApplicationItem.NK);
 
             // The handler is attached before the initial value and limits are set, so those
             // assignments may raise a change that writes the stored quantity back.
@@ -211,7 +211,7 @@ namespace A
 
             quantityPicker.MaxValue = 1000;
 
-            removeButton = new Pelvedor.DWButton(TDW, ApplicationItem.NK)
+            removeButton = new Pelvedor.DWButton(Context, ApplicationItem.NK)
             {
                 LayoutParameters = new LinearLayout.LayoutParams(-2, -2)
                 {
@@ -226,7 +226,7 @@ namespace A
 
             removeButton.KGE += OnRemoveClick;
 
-            continueShoppingButton = new Pelvedor.DWButton(TDW, ApplicationItem.NK)
+            continueShoppingButton = new Pelvedor.DWButton(Context, ApplicationItem.NK)
             {
                 LayoutParameters = new LinearLayout.LayoutParams(-2, -2)
                 {
@@ -251,7 +251,7 @@ namespace A
                 RightMargin = 15
             });
 
-            var buttonRow = new LinearLayout(TDW);
+            var buttonRow = new LinearLayout(Context);
             buttonRow.Orientation = Orientation.Vertical;
 
             buttonRow.LayoutParameters = new ViewGroup.LayoutParams(-1, -2);
