@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Extensions of the framework under the names that copies in this folder call them by (the files whose hidden
+	/// strings are BWU's; the arguments tell which): G calls an action, function or event when it is set
+	/// (<see cref="SystemExtensions.Dispatch(Action)"/>), reads a dictionary with a default
+	/// (<see cref="DataExtensions.GetOrDefault"/>) or hands an object of the given type to an action
+	/// (<see cref="Pelvedor.AndroidExtensions.Is{T}(object, Action{T})"/>); J keeps the old value for a negative one
+	/// (DefaultIfNegative); T tells whether a text is missing or empty.
+	/// </summary>
+	internal static class SUJ
+	{
+		internal static void G(Action action)
+		{
+			SystemExtensions.Dispatch(action);
+		}
+
+		internal static TResult G<TResult>(Func<TResult> function)
+		{
+			return SystemExtensions.Dispatch(function);
+		}
+
+		internal static void G<TEventArgs>(EventHandler handler, object sender, Func<TEventArgs> createEventArgs) where TEventArgs : EventArgs
+		{
+			SystemExtensions.Dispatch(handler, sender, createEventArgs);
+		}
+
+		internal static void G<TEventArgs>(EventHandler<TEventArgs> handler, object sender, Func<TEventArgs> createEventArgs)
+		{
+			SystemExtensions.Dispatch(handler, sender, createEventArgs);
+		}
+
+		internal static TValue G<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue = default(TValue))
+		{
+			return DataExtensions.GetOrDefault(dictionary, key, defaultValue);
+		}
+
+		internal static void G<T>(object self, Action<T> action)
+		{
+			Pelvedor.AndroidExtensions.Is<T>(self, action);
+		}
+
+		internal static int J(int value, int defaultValue)
+		{
+			return SystemExtensions.DefaultIfNegative(value, defaultValue);
+		}
+
+		internal static bool T(string value)
+		{
+			return Pelvedor.StringExtensions.IsNullOrEmpty(value);
+		}
+	}
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// <see cref="GlobalExtensions"/> under the name that copies of the framework in this folder give all its members
+	/// (the files whose hidden strings are OJK's; the arguments tell which): Q is GetChildren, GetHashCodeSafe,
+	/// AppendLine, Randomize, IfNotNullEmpty and SelectTokenEx. A text passed alone is hashed, as the copies do
+	/// (Q(OJK.N(...)) goes into HashHelper.CombineHash), not shuffled as a sequence of characters.
+	/// </summary>
+	internal static class WSL
+	{
+		internal static List<ApplicationItem> Q(ApplicationItem instance, bool excludeRoot)
+		{
+			return GlobalExtensions.GetChildren(instance, excludeRoot);
+		}
+
+		internal static int Q(object instance)
+		{
+			return GlobalExtensions.GetHashCodeSafe(instance);
+		}
+
+		internal static int Q(string instance)
+		{
+			return GlobalExtensions.GetHashCodeSafe(instance);
+		}
+
+		internal static StringBuilder Q(StringBuilder sb, string frmt, params object[] args)
+		{
+			return GlobalExtensions.AppendLine(sb, frmt, args);
+		}
+
+		internal static IEnumerable<T> Q<T>(IEnumerable<T> target)
+		{
+			return GlobalExtensions.Randomize(target);
+		}
+
+		internal static void Q(string input, Action<string> action)
+		{
+			GlobalExtensions.IfNotNullEmpty(input, action);
+		}
+
+		internal static Newtonsoft.Json.Linq.JToken Q(Newtonsoft.Json.Linq.JToken token, string path)
+		{
+			return GlobalExtensions.SelectTokenEx(token, path);
+		}
+	}
+}
