@@ -82,16 +82,16 @@ namespace A
                     return lockCondition.IsLocked();
                 }
                 string expectedHash;
-                string storedHash = BN.aeo(settingsStore.Value.G(OJK.N(200053), string.Empty, ApplicationItem, settingsScope));
+                string storedHash = BN.aeo(settingsStore.Value.LoadValue(OJK.N(200053), string.Empty, ApplicationItem, settingsScope));
                 expectedHash = XEL.Q(new int[] { WSL.Q(this[OJK.N(200096)]), WSL.Q(OJK.N(200053)) }).ToString();
                 // A set flag with no hash stored is backfilled with the current hash, so it reads
                 // as unlocked.
-                if (BN.W(settingsStore.Value.G(OJK.N(200113), false, ApplicationItem, settingsScope)) && string.IsNullOrEmpty(storedHash))
+                if (BN.W(settingsStore.Value.LoadValue(OJK.N(200113), false, ApplicationItem, settingsScope)) && string.IsNullOrEmpty(storedHash))
                 {
-                    settingsStore.Value.V(OJK.N(200053), expectedHash, ApplicationItem, settingsScope);
+                    settingsStore.Value.SaveValue(OJK.N(200053), expectedHash, ApplicationItem, settingsScope);
                     storedHash = expectedHash;
                 }
-                if (BN.W(settingsStore.Value.G(OJK.N(200113), false, ApplicationItem, settingsScope)))
+                if (BN.W(settingsStore.Value.LoadValue(OJK.N(200113), false, ApplicationItem, settingsScope)))
                 {
                     return !string.Equals(storedHash, expectedHash);
                 }
@@ -191,7 +191,7 @@ namespace A
 
         internal void Relock()
         {
-            settingsStore.Value.V(OJK.N(200113), false, ApplicationItem, settingsScope);
+            settingsStore.Value.SaveValue(OJK.N(200113), false, ApplicationItem, settingsScope);
         }
 
         private void EnsureItemInApplication()
@@ -220,9 +220,9 @@ namespace A
             {
                 // The flag and the hash are both written because IsLocked needs both to be present
                 // to report unlocked.
-                settingsStore.Value.V(OJK.N(200113), true, ApplicationItem, settingsScope);
+                settingsStore.Value.SaveValue(OJK.N(200113), true, ApplicationItem, settingsScope);
                 object hash = XEL.Q(new int[] { WSL.Q(this[OJK.N(200096)]), WSL.Q(OJK.N(200053)) });
-                settingsStore.Value.V(OJK.N(200053), hash, ApplicationItem, settingsScope);
+                settingsStore.Value.SaveValue(OJK.N(200053), hash, ApplicationItem, settingsScope);
             }
             Unlocked?.Invoke(this, EventArgs.Empty);
         }
@@ -347,9 +347,9 @@ namespace A
         /// <summary>
         /// Setup is needed until a PIN has been stored, including an empty one.
         /// </summary>
-        internal override bool RequiresSetup => settingsStore.G(OJK.N(200690), null, LockedApplicationItem, settingsScope) == null;
+        internal override bool RequiresSetup => settingsStore.LoadValue(OJK.N(200690), null, LockedApplicationItem, settingsScope) == null;
 
-        internal string StoredPinCode => BN.aeo(settingsStore.G(OJK.N(200690), null, LockedApplicationItem, settingsScope));
+        internal string StoredPinCode => BN.aeo(settingsStore.LoadValue(OJK.N(200690), null, LockedApplicationItem, settingsScope));
 
         internal override bool IsLocked()
         {
@@ -372,7 +372,7 @@ namespace A
             {
                 throw new ArgumentException(OJK.N(200791));
             }
-            if (object.Equals(settingsStore.G(OJK.N(200690), null, LockedApplicationItem, settingsScope), credentials.J<string>(OJK.N(200776), null)))
+            if (object.Equals(settingsStore.LoadValue(OJK.N(200690), null, LockedApplicationItem, settingsScope), credentials.J<string>(OJK.N(200776), null)))
             {
                 string key = string.Format(OJK.N(200731), LockedApplicationItem);
                 YXL.D[key] = true;
@@ -397,7 +397,7 @@ namespace A
             {
                 return false;
             }
-            settingsStore.V(OJK.N(200690), pinCode, LockedApplicationItem, settingsScope);
+            settingsStore.SaveValue(OJK.N(200690), pinCode, LockedApplicationItem, settingsScope);
             return true;
         }
     }
