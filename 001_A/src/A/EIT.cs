@@ -1,6 +1,5 @@
 using System;
 using Pelvedor;
-using Pelvedor.DataModel;
 
 namespace A
 {
@@ -12,7 +11,7 @@ namespace A
 	/// </summary>
 	internal static class EIT
 	{
-		internal static object Q<TCMSContent>(TCMSContent instance, AMDataField field) where TCMSContent : CMSListContent
+		internal static object Q<TCMSContent>(TCMSContent instance, Pelvedor.DataModel.AMDataField field) where TCMSContent : CMSListContent
 		{
 			return DataManager.GetValue(instance, field);
 		}
