@@ -1,3 +1,4 @@
+using OFJ = Pages.BarcodeScannerFragment;
 namespace A
 {
     using System;
