@@ -272,11 +272,11 @@ namespace A
 
             // The three HM flags are saved before being overwritten, so ExitFullScreen can restore
             // exactly the values that were there before.
-            _savedHmDE = HM.DE; _savedHmE = HM.e_; _savedHmF = HM.f_; try
+            _savedHmDE = UIManager.KeepScreenOn; _savedHmE = UIManager.FullScreen; _savedHmF = UIManager.AllowRotation; try
             {
                 // Every child of the root view is hidden first. The full screen container is then
                 // added on top as the only visible content.
-                HM.DE = true; HM.e_ = true; HM.f_ = true; var rootView = RootView as ViewGroup; AndroidExtensions.ForEachChild(rootView, a => a.Visibility = ViewStates.Gone);
+                UIManager.KeepScreenOn = true; UIManager.FullScreen = true; UIManager.AllowRotation = true; var rootView = RootView as ViewGroup; AndroidExtensions.ForEachChild(rootView, a => a.Visibility = ViewStates.Gone);
                 // The container is created once and reused on later entries into full screen.
                 if (_fullScreenContainer == null)
                 {
@@ -328,7 +328,7 @@ namespace A
 
             // Restores the saved HM flags, shows the root children again and unhooks the root
             // touch handler, undoing EnterFullScreen step by step.
-            HM.DE = _savedHmDE; HM.e_ = _savedHmE; HM.f_ = _savedHmF; AndroidExtensions.ForEachChild(RootView as ViewGroup, a => a.Visibility = ViewStates.Visible); RootView.Touch -= OnRootViewTouch; IsFullScreen = false; _mediaController.IsFullScreen = false;
+            UIManager.KeepScreenOn = _savedHmDE; UIManager.FullScreen = _savedHmE; UIManager.AllowRotation = _savedHmF; AndroidExtensions.ForEachChild(RootView as ViewGroup, a => a.Visibility = ViewStates.Visible); RootView.Touch -= OnRootViewTouch; IsFullScreen = false; _mediaController.IsFullScreen = false;
         }
         #endregion Fullscreen
 
