@@ -1,4 +1,5 @@
 using MitaDex;
+using OFJ = Pages.BarcodeScannerFragment;
 namespace A
 {
     using System;
