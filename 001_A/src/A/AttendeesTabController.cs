@@ -42,16 +42,16 @@ namespace A
         /// <summary>
         /// Configures the tab header button of this widget.
         /// </summary>
-        protected override TEL SFN()
+        protected override MenuLayoutData SFN()
         {
-            TEL button = base.SFN();
-            button.H = 11.4f;
-            button.W = Pelvedor.DWAlignment.ScaleToFill;
-            button.X = Pelvedor.DWPadding.av_;
-            button.I = ApplicationItem.OT.GetCustomButtonImage(
+            MenuLayoutData button = base.SFN();
+            button.FontSize = 11.4f;
+            button.ItemImageAlignment = Pelvedor.DWAlignment.ScaleToFill;
+            button.ItemImagePadding = Pelvedor.DWPadding.av_;
+            button.itemImagePressedId = ApplicationItem.OT.GetCustomButtonImage(
                 DWButtonType.TabHeaderButton,
                 OJK.N(226634));
-            button.Q = 5;
+            button._columns = 5;
             return button;
         }
 

@@ -56,7 +56,7 @@ namespace A
         private GPL selectedItem;
         private GPL lastSelectedItem;
         private GPL firstItem;
-        private TEL menuConfig;
+        private MenuLayoutData menuConfig;
         private ScriptEngine scriptProcessor;
 
         public HLL (System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base (javaReference, transfer){}
@@ -156,13 +156,13 @@ namespace A
             PreLoadStyles ();
 
             // Cargar la configuraci√≥n del men√∫
-            menuConfig = new TEL ();
-            if (!menuConfig.YL (ApplicationItem, true)) {
+            menuConfig = new MenuLayoutData ();
+            if (!menuConfig.ParsMenuWeergave (ApplicationItem, true)) {
                 menuConfig = null;
             }
 
             if (menuConfig != null)
-                MaximumMenuLevel = menuConfig.T;
+                MaximumMenuLevel = menuConfig.MenuDepth;
 
             var screen = ApplicationItem;
             // Inicializa los estilos
@@ -251,7 +251,7 @@ namespace A
             {
                 if (menuConfig != null)
                 {
-                    if (!string.IsNullOrEmpty(menuConfig.IL))
+                    if (!string.IsNullOrEmpty(menuConfig.FacebookVerticalMenuSeperator))
                     {
                         RS background = GetSlidingMenu ().NotDestroyed<SlidingMenu, RS> (LoadActionBarBorder);
                     }
@@ -377,8 +377,8 @@ namespace A
                 };
                 if (menuConfig != null)
                 {
-                    paint.TextSize = IU.T ((float)menuConfig.SL, ComplexUnitType.Dip);
-                    if (menuConfig.U)
+                    paint.TextSize = IU.T ((float)menuConfig.TextSizeForAndroid, ComplexUnitType.Dip);
+                    if (menuConfig.boldFont)
                         paint.FakeBoldText = true;
                 }
 
@@ -599,7 +599,7 @@ namespace A
         /* Funci√≥n que carga el item secundario */
         public void LoadSecondaryMenu(int position, View convertView, GPL item)
         {
-            bool _transparent = (this.menuConfig != null && this.menuConfig.Z == DWAlignment.Top);
+            bool _transparent = (this.menuConfig != null && this.menuConfig.IconAlignment == DWAlignment.Top);
             if (item == selectedItem && !_transparent)
             {
                 convertView.SetBackgroundColor(this.titleSelectedColor);
@@ -623,7 +623,7 @@ namespace A
                 pimc.Title.SetTextColor(item == selectedItem & _transparent ? this.titleSelectedColor: deep > 1 ? this.bodyColor : this.titleColor);
 
                 // Si el Item no tiene √≠cono, ocultar la celda de imagen
-                if (string.IsNullOrEmpty (item.Image) || (menuConfig != null && menuConfig.Z == DWAlignment.Hide)) {
+                if (string.IsNullOrEmpty (item.Image) || (menuConfig != null && menuConfig.IconAlignment == DWAlignment.Hide)) {
                     pimc.Image.CIN ();
                     pimc.Image.Visibility = ViewStates.Gone;
                     AndroidExtensions.T (pimc.Title, leftPadding, 0, 0, 0);
@@ -639,7 +639,7 @@ namespace A
         public void PreLoadViewItem(ref View convertView)
         {
             int height = global::Pelvedor.Theme.ConvertDimension(44f);
-            if (menuConfig != null) height = Math.Max (height, menuConfig.V);
+            if (menuConfig != null) height = Math.Max (height, menuConfig.CellHeight);
 
             convertView.LayoutParameters.Height = height;
 
@@ -653,8 +653,8 @@ namespace A
 
             if (this.menuConfig != null)
             {
-                pimc.Title.TextSize = (float)this.menuConfig.SL;
-                if (this.menuConfig.U)
+                pimc.Title.TextSize = (float)this.menuConfig.TextSizeForAndroid;
+                if (this.menuConfig.boldFont)
                 {
                     pimc.Title.SetTypeface (Typeface.DefaultBold, TypefaceStyle.Bold);
                 }
@@ -664,7 +664,7 @@ namespace A
 
                 var layoutControl = convertView.FindViewById <LinearLayout> (2131493112);
 
-                if (layoutControl != null && menuConfig.Z == DWAlignment.Top)
+                if (layoutControl != null && menuConfig.IconAlignment == DWAlignment.Top)
                 {
                     // Hacemos una disposici√≥n vertical
                     //
@@ -825,7 +825,7 @@ namespace A
         private RS LoadActionBarBorder(SlidingMenu slidingMenu)
         {
             var asigantarBackground = new Action<Android.Graphics.Drawables.Drawable> (AsignarBackground);
-            return XE.G (slidingMenu, this.menuConfig.IL, asigantarBackground, (Action<string>)null, CacheMode.Persistent, default(System.Drawing.Size));
+            return XE.G (slidingMenu, this.menuConfig.FacebookVerticalMenuSeperator, asigantarBackground, (Action<string>)null, CacheMode.Persistent, default(System.Drawing.Size));
         }
 
         private void AsignarBackground(Android.Graphics.Drawables.Drawable drawable)

@@ -16,7 +16,7 @@ namespace A
     internal sealed class KLL : XO<LinearLayout>, ACN
     {
         private int currentPage;
-        private TEL layout;
+        private MenuLayoutData layout;
         private bool hasHeaderImage;
         private bool hasHeaderHtml;
         private Android.Support.V4.View.ViewPager pager;
@@ -52,15 +52,15 @@ namespace A
             base.OnWidgetStart();
 
             currentPage = 0;
-            layout = new TEL();
-            // The layout is loaded before the header checks, since AddHeaderHtml reads layout.AL.
-            var loaded = layout.YL(this.ApplicationItem);
+            layout = new MenuLayoutData();
+            // The layout is loaded before the header checks, since AddHeaderHtml reads layout.HeaderTekst.
+            var loaded = layout.ParsMenuWeergave(this.ApplicationItem);
             hasHeaderImage = !WG.T(VZ.ajo(this.ApplicationItem));
 
-            if (!string.IsNullOrEmpty(layout.JL))
+            if (!string.IsNullOrEmpty(layout.TopImageUrl))
             {
                 // A title from the layout overrides the stored value only when it is non-empty.
-                this[OJK.N(46298)] = layout.JL;
+                this[OJK.N(46298)] = layout.TopImageUrl;
             }
 
             AddHeaderHtml();
@@ -102,20 +102,20 @@ namespace A
 
             // The grid is laid out only once the combined header height is known. For example, a
             // 180 px image plus a 60 px HTML block passes 240.
-            layout.DL(extraHeight);
+            layout.AdjustMenuToFitScreen(extraHeight);
 
-            var padding = layout.C;
+            var padding = layout.GlobalPadding;
 
             // With top alignment and more than one page, 20 units are taken from the top padding.
-            // Because padding is read from layout.C first, this change lands on the same object
+            // Because padding is read from layout.GlobalPadding first, this change lands on the same object
             // the pager's padding is read from.
-            if (layout.G == DWAlignment.Top)
+            if (layout.GlobalAlignment == DWAlignment.Top)
             {
                 if (padding.Top > 0)
                 {
-                    if (layout.YL(children.Count) > 1)
+                    if (layout.CalcNumberOfPages(children.Count) > 1)
                     {
-                        layout.C.Top -= IU.T(20);
+                        layout.GlobalPadding.Top -= IU.T(20);
                     }
                 }
             }
@@ -125,7 +125,7 @@ namespace A
 
             Pager.Adapter = new YLK<GPL>(ChildFragmentManager, children, CreatePage, GetPageCount);
 
-            if (layout.YL(children.Count) <= 1)
+            if (layout.CalcNumberOfPages(children.Count) <= 1)
             {
                 Indicator.Visibility = ViewStates.Gone;
             }
@@ -195,7 +195,7 @@ namespace A
 
         private void AddHeaderHtml()
         {
-            var html = layout.AL;
+            var html = layout.HeaderTekst;
 
             if (!string.IsNullOrEmpty(html))
             {
@@ -232,12 +232,12 @@ namespace A
         {
             // Cells per page are the product of the two layout values. Page n takes items n*size
             // through n*size+size-1, so a 3x4 grid gives page 1 items 12 to 23.
-            int pageSize = (int)layout.YL * layout.YL;
+            int pageSize = (int)layout.Columns * layout.Rows;
             var pageItems = items.Skip(pageSize * page).Take(pageSize).ToList();
             return new AR(pageItems, layout, GetPageCount(items));
         }
 
-        private int GetPageCount(IList<GPL> items) => layout.YL(items.Count);
+        private int GetPageCount(IList<GPL> items) => layout.CalcNumberOfPages(items.Count);
 
         private void OnPageSelected(int page) => currentPage = page;
 

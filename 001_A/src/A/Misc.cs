@@ -545,7 +545,7 @@ namespace A
         /// Builds one tab header view. The text colors default to GetTabTextColors when none are
         /// passed.
         /// </summary>
-        internal static View CreateTabIndicator(Style style, string caption, DWButtonType buttonType = DWButtonType.TabHeaderButton, List<KeyValuePair<int, int>> textColors = null, TEL textStyle = null)
+        internal static View CreateTabIndicator(Style style, string caption, DWButtonType buttonType = DWButtonType.TabHeaderButton, List<KeyValuePair<int, int>> textColors = null, MenuLayoutData textStyle = null)
         {
             bool hasCustomButton = style.HasCustomButton(buttonType, null);
             if (textColors == null)
@@ -614,13 +614,13 @@ namespace A
                 ((View)textView).T(true);
                 if (textStyle != null)
                 {
-                    if (textStyle.U)
+                    if (textStyle.boldFont)
                     {
                         // Bold is the only typeface change; the text size is always set when a
                         // text style is passed.
                         textView.SetTypeface(Typeface.DefaultBold, TypefaceStyle.Bold);
                     }
-                    textView.TextSize = (float)textStyle.SL;
+                    textView.TextSize = (float)textStyle.TextSizeForAndroid;
                 }
             }
             return mw;

@@ -27,7 +27,7 @@ namespace A
         LinearLayout panel;
         DWImageView iconView;
 
-        TEL template;
+        MenuLayoutData template;
         System.GenericWeakReference<Context> contextRef;
 
         GPL item;
@@ -55,7 +55,7 @@ namespace A
             protected set { style = value; }
         }
 
-        internal CQL(Context context, Pelvedor.Style style, TEL template, MW view, bool background = true)
+        internal CQL(Context context, Pelvedor.Style style, MenuLayoutData template, MW view, bool background = true)
         {
             // Without a template nothing is wired and all view fields stay null, so Bind, Select
             // and Dispose on such a cell would reach null views.
@@ -71,7 +71,7 @@ namespace A
 
             // Width available to one tile, assuming a 320 unit page split by the column count; a
             // count below 1 is treated as 1, e.g. 4 columns give 80 before conversion.
-            var pageWidth = XM.Z(320f / System.Math.Max(1f, template.YL));
+            var pageWidth = XM.Z(320f / System.Math.Max(1f, template.Columns));
 
             titleView = view.FindView<TextView>(Resource.Id.ImageCell_Title);
             if (!AndroidExtensions.aje(titleView))
@@ -100,17 +100,17 @@ namespace A
 
             if (!AndroidExtensions.aje(titleView))
             {
-                if (template.H == 0)
+                if (template.FontSize == 0)
                 {
                     titleView.Visibility = ViewStates.Invisible;
                 }
                 else
                 {
                     titleView.Visibility = ViewStates.Visible;
-                    titleView.TextSize = (float)template.SL;
+                    titleView.TextSize = (float)template.TextSizeForAndroid;
                 }
 
-                if (template.U) 
+                if (template.boldFont) 
                     titleView.SetTypeface(Typeface.DefaultBold, TypefaceStyle.Bold);
                 
                 AndroidExtensions.T(titleView, style, "");
@@ -125,28 +125,28 @@ namespace A
 
             if (!AndroidExtensions.aje(iconView))
             {
-                IU.T(iconView, template.D, template.Z, new FrameLayout.LayoutParams(-1, template.SL ? -2 : -1));
-                if (template.SL)
+                IU.T(iconView, template.IconPadding, template.IconAlignment, new FrameLayout.LayoutParams(-1, template.DynamicRowHeight ? -2 : -1));
+                if (template.DynamicRowHeight)
                 {
                     // When the icon has a fixed height its padding is replaced after layout so
                     // later cells of the same template share the change.
-                    template.D = DWPadding.av_;
+                    template.IconPadding = DWPadding.av_;
                     iconView.ImageScaleType = DWImageView.ES.N;
                 }
             }
 
-            if (!string.IsNullOrEmpty(template.J) || !string.IsNullOrEmpty(template.I))
+            if (!string.IsNullOrEmpty(template.itemImageId) || !string.IsNullOrEmpty(template.itemImagePressedId))
             {
                 if (!AndroidExtensions.aje(imageView))
                 {
 
-                    IU.T(imageView, template.X, template.W, new FrameLayout.LayoutParams(-1, -1));
+                    IU.T(imageView, template.ItemImagePadding, template.ItemImageAlignment, new FrameLayout.LayoutParams(-1, -1));
 
                     // With no selected image only the plain url is shown; with one, a state list
                     // switches between both on selection.
-                    if (string.IsNullOrEmpty(template.I))
+                    if (string.IsNullOrEmpty(template.itemImagePressedId))
                     {
-                        imageView.ImageUrl = template.J;
+                        imageView.ImageUrl = template.itemImageId;
                     }
                     else
                     {
@@ -156,12 +156,12 @@ namespace A
                         {
                             // Aspect scaled images are capped to the tile width minus horizontal
                             // padding, keeping decoded bitmaps no wider than needed.
-                            if (template.W == DWAlignment.ScaleAspectFill || template.W == DWAlignment.ScaleAspectFit)
-                                imageDrawable.MaxSize = new System.Drawing.Size(pageWidth - template.X.Left - template.X.Right, 1);
+                            if (template.ItemImageAlignment == DWAlignment.ScaleAspectFill || template.ItemImageAlignment == DWAlignment.ScaleAspectFit)
+                                imageDrawable.MaxSize = new System.Drawing.Size(pageWidth - template.ItemImagePadding.Left - template.ItemImagePadding.Right, 1);
                         }
 
-                        imageDrawable.AddState(imageView, Android.Resource.Attribute.StateSelected, template.I, default(Android.Graphics.Color), default(Android.Graphics.Color), CacheMode.Lru, default(Android.Graphics.Color));
-                        imageDrawable.AddState(imageView, 0, template.J, default(Android.Graphics.Color), default(Android.Graphics.Color), CacheMode.Lru, default(Android.Graphics.Color));
+                        imageDrawable.AddState(imageView, Android.Resource.Attribute.StateSelected, template.itemImagePressedId, default(Android.Graphics.Color), default(Android.Graphics.Color), CacheMode.Lru, default(Android.Graphics.Color));
+                        imageDrawable.AddState(imageView, 0, template.itemImageId, default(Android.Graphics.Color), default(Android.Graphics.Color), CacheMode.Lru, default(Android.Graphics.Color));
 
                         imageView.TQN(imageDrawable);
                     }
@@ -170,7 +170,7 @@ namespace A
 
             // Decides stacking order: the image sits in front when the flag is set, otherwise the
             // icon does.
-            if (template.BL)
+            if (template.IconOnderop)
             {
                 AndroidExtensions.NotDestroyed(imageView, _ => _.BringToFront()); // background
             }
@@ -181,14 +181,14 @@ namespace A
 
             if (!AndroidExtensions.aje(panel))
             {
-                panel.LayoutParameters = IU.T(new FrameLayout.LayoutParams(-1, -2), template.Y, template.O, GravityFlags.Left | GravityFlags.CenterVertical);
+                panel.LayoutParameters = IU.T(new FrameLayout.LayoutParams(-1, -2), template.TextPadding, template.TextAlignment, GravityFlags.Left | GravityFlags.CenterVertical);
                 panel.BringToFront();
 
-                if (template.O == DWAlignment.Hide)
+                if (template.TextAlignment == DWAlignment.Hide)
                     panel.Visibility = ViewStates.Gone;
             }
             
-            var gfH = IU.T(template.O, GravityFlags.Left | GravityFlags.CenterVertical);
+            var gfH = IU.T(template.TextAlignment, GravityFlags.Left | GravityFlags.CenterVertical);
 
             var gfT = AndroidExtensions.NotDestroyed(titleView, _ => _.Gravity = gfH);
             var gfHV = AndroidExtensions.NotDestroyed(hintView, _ => _.Gravity = gfH);
@@ -199,14 +199,14 @@ namespace A
                 button.Touch += OnButtonTouch;
             }
 
-            if (!template.DL)
+            if (!template.IsImageMenu)
             {
                 iconDrawable = new DWStateListDrawable();
 
                 if (background)
                 {
-                    if (template.Z == DWAlignment.ScaleAspectFill || template.Z == DWAlignment.ScaleAspectFit)
-                        iconDrawable.MaxSize = new System.Drawing.Size(pageWidth - template.D.Left - template.D.Right, 1);
+                    if (template.IconAlignment == DWAlignment.ScaleAspectFill || template.IconAlignment == DWAlignment.ScaleAspectFit)
+                        iconDrawable.MaxSize = new System.Drawing.Size(pageWidth - template.IconPadding.Left - template.IconPadding.Right, 1);
                 }
             }
         }
@@ -248,7 +248,7 @@ namespace A
                 titleView.Selected = true;
                 iconView.Selected = true;
 
-                if (template.DL)
+                if (template.IsImageMenu)
                 {
                     button.Selected = true;
                 }
@@ -265,7 +265,7 @@ namespace A
             titleView.Selected = false;
             iconView.Selected = false;
 
-            if (template.DL)
+            if (template.IsImageMenu)
             {
                 button.Selected = false;
             }
@@ -340,7 +340,7 @@ namespace A
 
             if (iconView.Visibility != ViewStates.Gone)
             {
-                if (!template.DL)
+                if (!template.IsImageMenu)
                 {
                     // set image and highlight color
                     var color2 = JM.EN.Y.I(cellItem.Image) ? BlendColor(Style.IconColor, color) : color;
@@ -430,7 +430,7 @@ namespace A
     internal sealed class OQL : System.IDisposable
     {
         LayoutInflater inflater;
-        TEL template;
+        MenuLayoutData template;
         System.GenericWeakReference<Context> contextRef;
 
         List<CQL> cells;
@@ -439,7 +439,7 @@ namespace A
         Android.Graphics.Color marker;
         bool disposed;
 
-        public OQL(Context context, Pelvedor.Style cellStyle, TEL cellTemplate)
+        public OQL(Context context, Pelvedor.Style cellStyle, MenuLayoutData cellTemplate)
         {
             cells = new List<CQL>();
             selectedIndex = -1;
@@ -544,7 +544,7 @@ namespace A
                 for (var col = 0; col < column; ++col)
                 {
                     var item = col < items.Count() ? items.ElementAt(col) : null;
-                    var glp = new LinearLayout.LayoutParams(-1, template.SL ? -2 : -1, 1.0f);
+                    var glp = new LinearLayout.LayoutParams(-1, template.DynamicRowHeight ? -2 : -1, 1.0f);
                     var _i = C(row, item).RemoveFromParent();
 
                     if (!AndroidExtensions.aje(_i))
@@ -561,11 +561,11 @@ namespace A
                 || AndroidExtensions.T((Java.Lang.Object)contextRef.TypedTarget))
                 return null;
 
-            var itemsPerLine = (int)template.YL;
+            var itemsPerLine = (int)template.Columns;
             // A positive count sets the lines; the other branch divides by itemsPerLine, which is
             // zero or negative there, so it cannot compute lines.
-            var lines = template.YL > 0 ? template.YL : (items.Count - 1) / itemsPerLine + 1;
-            var vt = template.V;
+            var lines = template.Rows > 0 ? template.Rows : (items.Count - 1) / itemsPerLine + 1;
+            var vt = template.CellHeight;
 
             var view = new LinearLayout(contextRef.TypedTarget);
             view.SetClipChildren(false);
@@ -573,7 +573,7 @@ namespace A
 
             // Auto height rows share the full container height by weight; fixed heights wrap
             // content.
-            if (!template.SL && vt == 0)
+            if (!template.DynamicRowHeight && vt == 0)
             {
                 // fill the whole space, for first auto-sized
                 view.WeightSum = lines;
@@ -596,7 +596,7 @@ namespace A
                     var root = CreateRow(view, lineItems, itemsPerLine);
 
                     // item has fixed height
-                    if (template.SL)
+                    if (template.DynamicRowHeight)
                         root.LayoutParameters = new LinearLayout.LayoutParams(-1, -2);
                     else if (vt == 0)
                         root.LayoutParameters = new LinearLayout.LayoutParams(-1, -1, 1.0f);
@@ -615,7 +615,7 @@ namespace A
                 }
             }
 
-            var center = IU.T(template.G, GravityFlags.Center);
+            var center = IU.T(template.GlobalAlignment, GravityFlags.Center);
             if (!itemsCompleted && centerIfLowerThanScrollAreaHeight && (center & GravityFlags.CenterVertical) != 0)
             {
                 // remove center flag but keep center horizontal

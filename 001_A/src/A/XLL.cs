@@ -19,7 +19,7 @@ namespace A
     internal partial class XLL : KAK, EYL, TCN, HWL
     {
         private int maxTabs;
-        private TEL layout;
+        private MenuLayoutData layout;
         private bool displayIcons;
         private bool updateTitle;
         private List<GPL> tabItems;
@@ -85,7 +85,7 @@ namespace A
 
         private PR TabAdapter => this.KE as PR;
 
-        internal TEL Layout
+        internal MenuLayoutData Layout
         {
             get => layout;
             private set => layout = value;
@@ -145,35 +145,35 @@ namespace A
             });
         }
 
-        protected virtual TEL SFN()
+        protected virtual MenuLayoutData SFN()
         {
-            TEL tabLayout = new TEL();
-            bool loaded = tabLayout.YL(this.ApplicationItem);
-            tabLayout.W = DWAlignment.ScaleToFill;
-            tabLayout.Z = DWAlignment.ScaleAspectFit;
+            MenuLayoutData tabLayout = new MenuLayoutData();
+            bool loaded = tabLayout.ParsMenuWeergave(this.ApplicationItem);
+            tabLayout.ItemImageAlignment = DWAlignment.ScaleToFill;
+            tabLayout.IconAlignment = DWAlignment.ScaleAspectFit;
 
             // When the image is hidden, the padding is uniform. When no tab has an image, labels
             // are centred and the image slot is hidden. Otherwise, labels sit below the images
             // with asymmetric padding.
-            if (tabLayout.O == DWAlignment.Hide)
+            if (tabLayout.TextAlignment == DWAlignment.Hide)
             {
                 int padding = XM.Z(8.5f);
-                tabLayout.D = new DWPadding(padding, padding, padding, padding);
+                tabLayout.IconPadding = new DWPadding(padding, padding, padding, padding);
             }
             else if (tabItems == null || tabItems.FirstOrDefault(item => !string.IsNullOrEmpty(item.Image)) == null)
             {
-                tabLayout.O = DWAlignment.Center;
-                tabLayout.Y = DWPadding.av_;
-                tabLayout.Z = DWAlignment.Hide;
+                tabLayout.TextAlignment = DWAlignment.Center;
+                tabLayout.TextPadding = DWPadding.av_;
+                tabLayout.IconAlignment = DWAlignment.Hide;
             }
             else
             {
                 int right = XM.G(18);
                 int left = XM.G(6);
                 int vertical = XM.G(15);
-                tabLayout.O = DWAlignment.Bottom;
-                tabLayout.D = new DWPadding(left, vertical, right, vertical);
-                tabLayout.Y = new DWPadding(0, 0, XM.G(3), 0);
+                tabLayout.TextAlignment = DWAlignment.Bottom;
+                tabLayout.IconPadding = new DWPadding(left, vertical, right, vertical);
+                tabLayout.TextPadding = new DWPadding(0, 0, XM.G(3), 0);
             }
 
             return tabLayout;
@@ -286,7 +286,7 @@ namespace A
             }
 
             // The layout's column count is set to the final tab count, after folding.
-            Layout.YL = (float)tabItems.Count;
+            Layout.Columns = (float)tabItems.Count;
 
             QL += CreateTab;
             V += OnPageChanged;
@@ -322,7 +322,7 @@ namespace A
 
             Layout = SFN();
             // A stored bar height below 33 is replaced by 50 scaled units.
-            base.YIN = Layout.V >= 33 ? Layout.V : 50.Ios();
+            base.YIN = Layout.CellHeight >= 33 ? Layout.CellHeight : 50.Ios();
             base.YIN = this.XFN;
 
             UpdateAdapter();
