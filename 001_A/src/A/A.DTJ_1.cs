@@ -61,7 +61,7 @@ namespace A
 				// The header text is HTML-decoded, has one substring replaced, and is then placed
 				// into the page template with body colour, link colour and a colour that falls
 				// back to black when its stored value is 0.
-				string html = string.Format(UXG.I(197897), AndroidExtensions.ToHtmlString(ApplicationItem.IW.BodyColor, false), AndroidExtensions.ToHtmlString(ApplicationItem.IW.LinkColor, false), HttpUtility.HtmlDecode(headerText).Replace(UXG.I(96067), UXG.I(133972)), AndroidExtensions.ToHtmlString(((int)ApplicationItem.IW.C[UXG.I(198593)] == 0) ? Color.Black : ApplicationItem.IW.C[UXG.I(198593)], false));
+				string html = string.Format(UXG.I(197897), AndroidExtensions.ToHtmlString(ApplicationItem.Style.BodyColor, false), AndroidExtensions.ToHtmlString(ApplicationItem.Style.LinkColor, false), HttpUtility.HtmlDecode(headerText).Replace(UXG.I(96067), UXG.I(133972)), AndroidExtensions.ToHtmlString(((int)ApplicationItem.Style.C[UXG.I(198593)] == 0) ? Color.Black : ApplicationItem.Style.C[UXG.I(198593)], false));
 				headerWebView.LoadDataWithBaseURL(null, html, UXG.I(117500), UXG.I(117568), null);
 				base.NNI.AddHeaderView(headerWebView);
 			}

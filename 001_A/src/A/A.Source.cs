@@ -175,7 +175,7 @@ namespace A {
             // creating a new one. This keeps repeated runs from adding duplicate children.
             global::Pelvedor.ApplicationItem child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.playlistsSelectionFilter);
             if (child == null) {
-                child = item.BM(item.Caption, typeof(global::SGC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
+                child = item.CreateChild(item.Caption, typeof(global::SGC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
                             
                         });
                 // The child copies the parent's layout so that the nested screen renders the same
@@ -207,7 +207,7 @@ namespace A {
             }
             global::Pelvedor.ApplicationItem child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.playlistItemsListFilter);
             if (child == null) {
-                child = item.BM(item.Caption, typeof(global::KTC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
+                child = item.CreateChild(item.Caption, typeof(global::KTC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
                             
                         });
                 global::Pelvedor.Extensions.CDB.Z(child, @"layout", item[@"layout"]);
@@ -234,7 +234,7 @@ namespace A {
             }
             global::Pelvedor.ApplicationItem child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.channelInfoSelectionFilter);
             if (child == null) {
-                child = item.BM(item.Caption, typeof(global::SGC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
+                child = item.CreateChild(item.Caption, typeof(global::SGC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
                             
                         });
                 global::Pelvedor.Extensions.CDB.Z(child, @"layout", item[@"layout"]);
@@ -262,7 +262,7 @@ namespace A {
             }
             global::Pelvedor.ApplicationItem child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.channelPlaylistsSelectionFilter);
             if (child == null) {
-                child = item.BM(item.Caption, typeof(global::SGC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
+                child = item.CreateChild(item.Caption, typeof(global::SGC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
                             
                         });
                 global::Pelvedor.Extensions.CDB.Z(child, @"layout", item[@"layout"]);
@@ -292,7 +292,7 @@ namespace A {
             }
             global::Pelvedor.ApplicationItem child = children.FirstOrDefault(global::A.YoutubeMediaWidgetController.channelVideosListFilter);
             if (child == null) {
-                child = item.BM(item.Caption, typeof(global::KTC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
+                child = item.CreateChild(item.Caption, typeof(global::KTC), new global::System.Collections.Generic.KeyValuePair<string, string>[] {
                             
                         });
                 global::Pelvedor.Extensions.CDB.Z(child, @"layout", item[@"layout"]);

@@ -206,18 +206,18 @@ namespace A
 		public override void ApplyTheme()
 		{
 			base.ApplyTheme();
-			name.D(ApplicationItem.R);
+			name.D(ApplicationItem.Style);
 			name.TextSize = 24;
-			name.SetTextColor(ApplicationItem.R.TitleColor);
-			email.D(ApplicationItem.R);
+			name.SetTextColor(ApplicationItem.Style.TitleColor);
+			email.D(ApplicationItem.Style);
 			email.TextSize = 15;
-			email.SetTextColor(ApplicationItem.R.TitleColor);
-			level.D(ApplicationItem.R);
+			email.SetTextColor(ApplicationItem.Style.TitleColor);
+			level.D(ApplicationItem.Style);
 			level.TextSize = 15;
-			level.SetTextColor(ApplicationItem.R.TitleColor);
-			value.D(ApplicationItem.R, Android.Graphics.TypefaceStyle.Bold);
+			level.SetTextColor(ApplicationItem.Style.TitleColor);
+			value.D(ApplicationItem.Style, Android.Graphics.TypefaceStyle.Bold);
 			value.TextSize = 18;
-			value.SetTextColor(ApplicationItem.R.BodyColor);
+			value.SetTextColor(ApplicationItem.Style.BodyColor);
 		}
 		private int GetNearestLevel(int userLevel)
 		{

@@ -61,13 +61,13 @@ namespace A
 
             titleLabel = new NX(Context);
             titleLabel.ZR = BEL.D[IPC.D(163728)];
-            titleLabel.SetTextColor(ApplicationItem.R.TitleColor);
+            titleLabel.SetTextColor(ApplicationItem.Style.TitleColor);
             LayoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             LayoutParams.SetMargins(margin, 20.Ios(), margin, 5);
             titleLabel.LayoutParameters = LayoutParams;
             layout.AddView(titleLabel);
 
-            messageInput = new GY(Context, ApplicationItem.R);
+            messageInput = new GY(Context, ApplicationItem.Style);
             // This limit of 140 is also shown as the maximum in the title counter, for example
             // "12/140".
             messageInput.w_ = 140;
@@ -78,13 +78,13 @@ namespace A
 
             var idLabel = new NX(Context);
             idLabel.ZR = BEL.D[IPC.D(191943)];
-            idLabel.SetTextColor(ApplicationItem.R.TitleColor);
+            idLabel.SetTextColor(ApplicationItem.Style.TitleColor);
             LayoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             LayoutParams.SetMargins(margin, margin, margin, 5);
             idLabel.LayoutParameters = LayoutParams;
             layout.AddView(idLabel);
 
-            dateInput = new IM(Context, ApplicationItem.R);
+            dateInput = new IM(Context, ApplicationItem.Style);
             dateInput.Hint = BEL.D[IPC.D(192036)];
             LayoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             LayoutParams.SetMargins(margin, 2, margin, 3);

@@ -58,7 +58,7 @@ namespace A
                     LayoutParameters = new AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent)
                 };
                 headerView.SetBackgroundColor(Color.Transparent);
-                string html = string.Format(WEB.U(198271), ApplicationItem.BV.BodyColor.ToHtmlString(false), ApplicationItem.BV.LinkColor.ToHtmlString(false), System.Web.HttpUtility.HtmlDecode(text).Replace(WEB.U(96067), WEB.U(133972)), (((int)ApplicationItem.BV.Z[WEB.U(198967)] == 0) ? Android.Graphics.Color.Black : ApplicationItem.BV.Z[WEB.U(198967)]).ToHtmlString(false));
+                string html = string.Format(WEB.U(198271), ApplicationItem.Style.BodyColor.ToHtmlString(false), ApplicationItem.Style.LinkColor.ToHtmlString(false), System.Web.HttpUtility.HtmlDecode(text).Replace(WEB.U(96067), WEB.U(133972)), (((int)ApplicationItem.Style.Z[WEB.U(198967)] == 0) ? Android.Graphics.Color.Black : ApplicationItem.Style.Z[WEB.U(198967)]).ToHtmlString(false));
                 headerView.LoadDataWithBaseURL(null, html, WEB.U(117500), WEB.U(117568), null);
                 // Added before the adapter is set up below, which older list views require.
                 AX.AddHeaderView(headerView);

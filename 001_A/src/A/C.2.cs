@@ -63,7 +63,7 @@ namespace A
       {
         if (this.detailItem == null)
         {
-          this.detailItem = ApplicationItem.I(String.Empty, typeof(RLF));
+          this.detailItem = ApplicationItem.CreateChild(String.Empty, typeof(RLF));
         }
 
         // The detail entry is shared by both branches, so its controller type is reset each time
@@ -85,7 +85,7 @@ namespace A
       {
         if (this.detailItem == null)
         {
-          this.detailItem = ApplicationItem.I(ApplicationItem.Caption, typeof(KLF));
+          this.detailItem = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(KLF));
         }
 
         if (this.detailItem.ControllerType != typeof(KLF)) { this.detailItem.ControllerType = typeof(KLF); }

@@ -259,7 +259,7 @@ namespace A
 		}
 		
 		void OpenSearchView() {
-			ApplicationItem controllerData = ApplicationItem.BM(YDB.C(this["Param_MitaDexSearchBarcode"], ApplicationItem.Caption), typeof(IDC), new KeyValuePair<string, string>[0]);
+			ApplicationItem controllerData = ApplicationItem.CreateChild(YDB.C(this["Param_MitaDexSearchBarcode"], ApplicationItem.Caption), typeof(IDC), new KeyValuePair<string, string>[0]);
 			
 			controllerData["Param_MitaDexSearchBarcode"] = this["Param_MitaDexSearchBarcode"];
 			

@@ -78,9 +78,9 @@ namespace A
                                     Gravity = global::Android.Views.GravityFlags.Center
                                 }
                     };
-            textView.SetRoundedBackground(ApplicationItem.BV.Z[WEB.U(123002)], 14f);
+            textView.SetRoundedBackground(ApplicationItem.Style.Z[WEB.U(123002)], 14f);
             textView.TextSize = 14f;
-            textView.SetTextColor(ApplicationItem.BV.BodyColor);
+            textView.SetTextColor(ApplicationItem.Style.BodyColor);
             AndroidExtensions.abc(textView, message, true);
             textView.Gravity = global::Android.Views.GravityFlags.Center;
             textView.TextAlignment = global::Android.Views.TextAlignment.Center;

@@ -245,7 +245,7 @@ namespace A
                 // its arguments instead of adding another element.
                 if (orderElement == null)
                 {
-                    orderElement = ApplicationItem.LP(DCL.D[GPO.O(166650)], typeof(HEO), new KeyValuePair<string, string>[0]);
+                    orderElement = ApplicationItem.CreateChild(DCL.D[GPO.O(166650)], typeof(HEO), new KeyValuePair<string, string>[0]);
                 }
 
                 QCL.H(orderElement, GPO.O(166667), ApplicationItem.Id.ToString());
@@ -275,7 +275,7 @@ namespace A
         {
             if (editCategory == null)
             {
-                editCategory = ApplicationItem.LP(DCL.D[GPO.O(166650)], typeof(EditCartItemFragment), true, null, new KeyValuePair<string, string>[0]);
+                editCategory = ApplicationItem.CreateChild(DCL.D[GPO.O(166650)], typeof(EditCartItemFragment), true, null, new KeyValuePair<string, string>[0]);
             }
 
             editCategory.Arguments[GPO.O(166530)] = item;

@@ -583,7 +583,7 @@ namespace A
 		{
 			// The success action is built before the payload is attached. The basket total is
 			// stored on the request item alongside it.
-			XGT serverRequestItem = ApplicationItem.CP(IZT.U[BWU.J(520734)], typeof(RJU), new KeyValuePair<string, string>[0]);
+			XGT serverRequestItem = ApplicationItem.CreateChild(IZT.U[BWU.J(520734)], typeof(RJU), new KeyValuePair<string, string>[0]);
 			XGT defaultSuccessAction = serverRequestItem.AP((XGT)null);
 
 			serverRequestItem[BWU.J(517231)] = G;

@@ -202,12 +202,12 @@ namespace A
 		{
 			this.CreateLabel(out label, caption);
 
-			MM entryView = new MM(this.Context, this.ApplicationItem.R);
+			MM entryView = new MM(this.Context, this.ApplicationItem.Style);
 
 			// Set layout and customs
 			entryView.Tag = new global::Java.Lang.Integer((int)field);
 			entryView.SetBackgroundColor(global::Android.Graphics.Color.White);
-			global::Pelvedor.AndroidExtensions.SetBorder(entryView, this.ApplicationItem.R.TextEntryColor, 1);
+			global::Pelvedor.AndroidExtensions.SetBorder(entryView, this.ApplicationItem.Style.TextEntryColor, 1);
 			entry = entryView;
 
 			QX contentView = new QX(this.Context);
@@ -227,14 +227,14 @@ namespace A
 		{
 			this.CreateLabel(out label, caption);
 
-			MM contentEdit = new MM(this.Context, this.ApplicationItem.R);
+			MM contentEdit = new MM(this.Context, this.ApplicationItem.Style);
 			contentEdit.TextSize = 16f;
 			contentEdit.Tag = new global::Java.Lang.Integer((int)field);
 
 			// Set layout and customs
 			contentEdit.SetBackgroundColor(global::Android.Graphics.Color.White);
 			contentEdit.SetSingleLine(false);
-			global::Pelvedor.AndroidExtensions.SetBorder(contentEdit, this.ApplicationItem.R.TitleColor, 2);
+			global::Pelvedor.AndroidExtensions.SetBorder(contentEdit, this.ApplicationItem.Style.TitleColor, 2);
 			contentEdit.Gravity = global::Android.Views.GravityFlags.Top | global::Android.Views.GravityFlags.Left;
 			entry = contentEdit;
 
@@ -260,8 +260,8 @@ namespace A
 			nif.TextSize = 15f;
 			label = nif;
 
-			label.SetTextColor(this.ApplicationItem.R.TitleColor);
-			global::Pelvedor.AndroidExtensions.D(label, this.ApplicationItem.R, global::Android.Graphics.TypefaceStyle.Bold, "");
+			label.SetTextColor(this.ApplicationItem.Style.TitleColor);
+			global::Pelvedor.AndroidExtensions.D(label, this.ApplicationItem.Style, global::Android.Graphics.TypefaceStyle.Bold, "");
 		}
 
 		/// <summary>
@@ -271,11 +271,11 @@ namespace A
 		{
 			this.CreateLabel(out label, caption);
 
-			LX contentEdit = new LX(this.Context, this.ApplicationItem.R);
+			LX contentEdit = new LX(this.Context, this.ApplicationItem.Style);
 			// Set layout and customs
 			contentEdit.Tag = new global::Java.Lang.Integer((int)field);
 			contentEdit.SetBackgroundColor(global::Android.Graphics.Color.White);
-			global::Pelvedor.AndroidExtensions.SetBorder(contentEdit, this.ApplicationItem.R.TextEntryColor, 1);
+			global::Pelvedor.AndroidExtensions.SetBorder(contentEdit, this.ApplicationItem.Style.TextEntryColor, 1);
 			entry = contentEdit;
 
 			QX contentView = new QX(this.Context);

@@ -77,11 +77,11 @@ namespace A
 
 					titleView.LayoutParameters = titleParams;
 					titleView.SetTextSize (Android.Util.ComplexUnitType.Dip, 16);
-					titleView.Z (ApplicationItem.BV, "");
+					titleView.Z (ApplicationItem.Style, "");
 					titleView.SetPadding (3, 3, 3, 3);
 					titleView.abc (section.Title, false);
 					titleView.SetTypeface (null, TypefaceStyle.Bold);
-					titleView.SetTextColor (ApplicationItem.BV.TitleColor);
+					titleView.SetTextColor (ApplicationItem.Style.TitleColor);
 					titleRow.AddView (titleView);
 
 					tableLayout.NotDestroyed (table => {
@@ -134,12 +134,12 @@ namespace A
 					}
 
 					var border = new GradientDrawable ();
-					border.SetStroke (1, ApplicationItem.BV.BodyColor);
+					border.SetStroke (1, ApplicationItem.Style.BodyColor);
 					border.SetColor ((int)Android.Graphics.Color.Transparent);
 					border.SetCornerRadii (radii);
 
 					var fill = new PaintDrawable ();
-					fill.Paint.Color = ApplicationItem.BV.Z [WEB.U(123002)];
+					fill.Paint.Color = ApplicationItem.Style.Z [WEB.U(123002)];
 					fill.SetCornerRadii (radii);
 
 					var background = new LayerDrawable (new Drawable[] { border, fill });
@@ -331,7 +331,7 @@ namespace A
 		{
 			TableRow row = new TableRow (Context);
 			row.LayoutParameters = new TableLayout.LayoutParams (-1, -2);
-			row.SetBackgroundColor (ApplicationItem.BV.Z [WEB.U(123002)]);
+			row.SetBackgroundColor (ApplicationItem.Style.Z [WEB.U(123002)]);
 			row.SetPadding (RowPadding, RowPadding, RowPadding, RowPadding);
 
 			TextView labelView = new TextView (Context);
@@ -340,11 +340,11 @@ namespace A
 			labelParams.Column = 1;
 			labelView.LayoutParameters = labelParams;
 			labelView.SetTextSize (Android.Util.ComplexUnitType.Dip, 16);
-			labelView.Z (ApplicationItem.BV, "");
+			labelView.Z (ApplicationItem.Style, "");
 			labelView.SetPadding (3, 3, 3, 3);
 			labelView.Gravity = GravityFlags.Right;
 			labelView.abc (label ?? string.Empty, false);
-			labelView.SetTextColor (ApplicationItem.BV.TitleColor);
+			labelView.SetTextColor (ApplicationItem.Style.TitleColor);
 
 			TextView valueView = new TextView (Context);
 			var valueParams = new TableRow.LayoutParams (-1, -2);
@@ -353,7 +353,7 @@ namespace A
 			valueParams.SetMargins (0, 15, 15, 15);
 
 			valueView.LayoutParameters = valueParams;
-			valueView.Z (ApplicationItem.BV, "");
+			valueView.Z (ApplicationItem.Style, "");
 			valueView.SetTextSize (Android.Util.ComplexUnitType.Dip, 16);
 			valueView.SetSingleLine (false);
 			valueView.SetTypeface (null, TypefaceStyle.Bold);
@@ -361,7 +361,7 @@ namespace A
 			valueView.SetHorizontallyScrolling (false);
 			valueView.SetPadding (3, 3, 3, 3);
 			valueView.abc (value ?? string.Empty, false);
-			valueView.SetTextColor (ApplicationItem.BV.BodyColor);
+			valueView.SetTextColor (ApplicationItem.Style.BodyColor);
 			
 			if (onClick != null) {
 				// Handlers are kept per view so OnDestroyView can detach exactly the delegate that
@@ -386,10 +386,10 @@ namespace A
 		{
 			TableRow row = new TableRow (Context);
 			row.LayoutParameters = new TableLayout.LayoutParams (-1, -2);
-			row.SetBackgroundColor (ApplicationItem.BV.Z [WEB.U(123002)]);
+			row.SetBackgroundColor (ApplicationItem.Style.Z [WEB.U(123002)]);
 			row.SetPadding (RowPadding, RowPadding, RowPadding, RowPadding);
 
-			DWWebView webView = new DWWebView (Context, ApplicationItem.BV);
+			DWWebView webView = new DWWebView (Context, ApplicationItem.Style);
 			var webParams = new TableRow.LayoutParams (-1, -2);
 			webParams.Span = 2;
 			webParams.Column = 1;
@@ -436,7 +436,7 @@ namespace A
 
 			TableRow row = new TableRow (Context);
 			row.LayoutParameters = new TableLayout.LayoutParams (-1, (int)JQU.V(150f, Android.Util.ComplexUnitType.Dip));
-			row.SetBackgroundColor (ApplicationItem.BV.Z [WEB.U(123002)]);
+			row.SetBackgroundColor (ApplicationItem.Style.Z [WEB.U(123002)]);
 
 			FrameLayout container = new FrameLayout (Context);
 			container.LayoutParameters = frameParams;

@@ -411,7 +411,7 @@ namespace A
 
             var guid = HW.aem(input);
             if (guid != null) {
-                var options = ApplicationItem.TK(KV.J[HRV.W(244902)], typeof(OBW), true, null);
+                var options = ApplicationItem.CreateChild(KV.J[HRV.W(244902)], typeof(OBW), true, null);
                 options.Arguments[HRV.W(244980)] = guid;
                 ScanFeedback();
                 SVW(options, true);
@@ -421,7 +421,7 @@ namespace A
                 if (match != null) {
                     guid = HW.ael(match.Groups[HRV.W(244980)].Value);
                     var asset = HW.ael(match.Groups[HRV.W(245571)].Value);
-                    var options = ApplicationItem.TK(SearchCaption, typeof(IBW), true, null);
+                    var options = ApplicationItem.CreateChild(SearchCaption, typeof(IBW), true, null);
                     options.Arguments[HRV.W(245588)] = guid;
                     options.Arguments[HRV.W(245639)] = asset;
                     ScanFeedback();
@@ -433,7 +433,7 @@ namespace A
         private void GoToEmployeePage()
         {
             if (_employeeItem == null) {
-                _employeeItem = ApplicationItem.TK(KV.J[HRV.W(187176)], typeof(QAW), true, null);
+                _employeeItem = ApplicationItem.CreateChild(KV.J[HRV.W(187176)], typeof(QAW), true, null);
                 _employeeItem.Widget = HRV.W(187205);
             }
             SVW(_employeeItem, true);
@@ -442,7 +442,7 @@ namespace A
         private void GoToSearch()
         {
             if (_searchItem == null) {
-                _searchItem = ApplicationItem.TK(SearchCaption, typeof(WBW), true, null);
+                _searchItem = ApplicationItem.CreateChild(SearchCaption, typeof(WBW), true, null);
                 _searchItem.Widget = HRV.W(245660);
             }
             SVW(_searchItem, true);
@@ -505,7 +505,7 @@ namespace A
             }
             var search = item.Children.FirstOrDefault(x => x.ControllerType == typeof(WBW));
             if (search == null) {
-                search = item.TK(GTE.I(item[HRV.W(245356)], KV.J[HRV.W(245391)]), typeof(WBW));
+                search = item.CreateChild(GTE.I(item[HRV.W(245356)], KV.J[HRV.W(245391)]), typeof(WBW));
                 search.Widget = HRV.W(245660);
             }
 
@@ -521,7 +521,7 @@ namespace A
             var card = item.Children.FirstOrDefault(x => x.ControllerType == typeof(CustomerCardWidgetController));
             if (card == null) {
                 item.ControllerType = typeof(YEE);
-                card = item.TK(string.Empty, typeof(CustomerCardWidgetController));
+                card = item.CreateChild(string.Empty, typeof(CustomerCardWidgetController));
             }
             var py = card.AK(item, true, false, true);
             card.Caption = isEmployee ? KV.J[HRV.W(245713)] : KV.J[HRV.W(245704)];

@@ -568,7 +568,7 @@ namespace A
         private void ADW()
         {
             var _ = MV.IE(HRV.W(206853));
-            ((Android.Content.Context)QZ.XW.D).StartActivity(HM.QE((Android.Content.Context)QZ.XW.D, this.ApplicationItem.TK(HRV.W(206902), typeof(YVE), true, null,
+            ((Android.Content.Context)QZ.XW.D).StartActivity(HM.QE((Android.Content.Context)QZ.XW.D, this.ApplicationItem.CreateChild(HRV.W(206902), typeof(YVE), true, null,
                 new KeyValuePair<string, string>(HRV.W(15979), this.ApplicationItem[HRV.W(206828)]))));
         }
 
@@ -610,7 +610,7 @@ namespace A
                 return;
             }
             this.KSE = true;
-            this.JF = this.ApplicationItem.TK(KV.J[HRV.W(206913)], typeof(IJE), true, null,
+            this.JF = this.ApplicationItem.CreateChild(KV.J[HRV.W(206913)], typeof(IJE), true, null,
                 new KeyValuePair<string, string>(HRV.W(17423), GTE.I(this.ApplicationItem[HRV.W(207010)], HRV.W(207035))));
             HM.RE(this.GDW);
         }

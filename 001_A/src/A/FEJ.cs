@@ -643,7 +643,7 @@ namespace A
 
 		private void OpenPayment(string orderJson)
 		{
-			ApplicationItem page = ApplicationItem.AR(U[D(263225)], typeof(LEJ));
+			ApplicationItem page = ApplicationItem.CreateChild(U[D(263225)], typeof(LEJ));
 			page.FR(null);
 			page[D(259539)] = orderJson;
 			WAD.V(page, D(237528), ApplicationItem.Arguments[D(237528)]);

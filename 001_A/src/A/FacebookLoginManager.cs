@@ -94,7 +94,7 @@ namespace A
 
 		public void Login(Activity activity, XGT item)
 		{
-			XGT loginItem = item.CP(IZT.U[BWU.J(91632)], typeof(OXJ), true);
+			XGT loginItem = item.CreateChild(IZT.U[BWU.J(91632)], typeof(OXJ), true);
 
 			loginItem.CustomProperties.Add(BWU.J(134714), appId);
 

@@ -322,17 +322,17 @@ namespace A
         {
             base.ApplyTheme();
 
-            EP.SetBackgroundColor(ApplicationItem.NK.O["TableRowColor"]);
+            EP.SetBackgroundColor(ApplicationItem.Style.O["TableRowColor"]);
             this.TextViewTitle.V(this.ApplicationItem.NK);
-            this.TextViewTitle.SetTextColor(ApplicationItem.NK.TitleColor);
+            this.TextViewTitle.SetTextColor(ApplicationItem.Style.TitleColor);
             this.TextViewLikes.V(this.ApplicationItem.NK);
-            this.TextViewLikes.SetTextColor(ApplicationItem.NK.SubscriptColor);
+            this.TextViewLikes.SetTextColor(ApplicationItem.Style.SubscriptColor);
             this.TextViewDate.V(this.ApplicationItem.NK);
-            this.TextViewDate.SetTextColor(ApplicationItem.NK.SubscriptColor);
+            this.TextViewDate.SetTextColor(ApplicationItem.Style.SubscriptColor);
             this.TextViewViews.V(this.ApplicationItem.NK);
-            this.TextViewViews.SetTextColor(ApplicationItem.NK.SubscriptColor);
+            this.TextViewViews.SetTextColor(ApplicationItem.Style.SubscriptColor);
             this.TextViewContent.V(this.ApplicationItem.NK);
-            this.TextViewContent.SetTextColor(ApplicationItem.NK.BodyColor);
+            this.TextViewContent.SetTextColor(ApplicationItem.Style.BodyColor);
         }
 
         #region YAE
@@ -410,7 +410,7 @@ namespace A
             FQE fqe = ApplicationItem.Children.FirstOrDefault(item => item.ControllerType == typeof(LKE));
             if (fqe == null)
             {
-                fqe = ApplicationItem.TK(ApplicationItem.Caption, typeof(LKE), true, null);
+                fqe = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(LKE), true, null);
             }
 
             fqe["DataObjectUrl"] = url;
@@ -581,10 +581,10 @@ namespace A
         {
             base.ApplyTheme();
 
-            this.textViewTitle.SetTextColor(ApplicationItem.NK.TitleColor);
-            this.textViewDate.SetTextColor(ApplicationItem.NK.BodyColor);
-            this.textViewCount.SetTextColor(ApplicationItem.NK.SubTitleColor);
-            this.separator.SetBackgroundColor(ApplicationItem.NK.O["BorderBorderColor"]);
+            this.textViewTitle.SetTextColor(ApplicationItem.Style.TitleColor);
+            this.textViewDate.SetTextColor(ApplicationItem.Style.BodyColor);
+            this.textViewCount.SetTextColor(ApplicationItem.Style.SubTitleColor);
+            this.separator.SetBackgroundColor(ApplicationItem.Style.O["BorderBorderColor"]);
         }
 
         private global::System.Collections.Generic.IList<REW> LoadItems(object data)

@@ -84,7 +84,7 @@ namespace A
             ILB.C("signupCompleteCallback", signupCompleteCallback);
 
             ApplicationItem item = (applicationItem
-                .BM(applicationItem.Caption, typeof(GVC))
+                .CreateChild(applicationItem.Caption, typeof(GVC))
                 .C("applicationItem:BrowserItem", browserItem)
                 .C("applicationItem:SignupCompleteAction", signupCompleteCallback)
             );
@@ -99,7 +99,7 @@ namespace A
             ILB.C("signupCompleteCallback", signupCompleteCallback);
 
             ApplicationItem item = (applicationItem
-                .BM(applicationItem.Caption, typeof(GVC))
+                .CreateChild(applicationItem.Caption, typeof(GVC))
                 .C("applicationItem:TargetUrl", url)
                 .C("applicationItem:SignupCompleteAction", signupCompleteCallback)
             );

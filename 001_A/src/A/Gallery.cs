@@ -37,8 +37,8 @@ namespace A
         public override void GMT(ref View view)
         {
             GO holder = new GO { Title = view.FindViewById<TextView>(2131493114), SubTitle = view.FindViewById<TextView>(2131493131), Image = view.FindViewById<DWImageView>(2131493113) };
-            holder.Title.SetTextColor(ApplicationItem.KC.TitleColor);
-            holder.SubTitle.SetTextColor(ApplicationItem.KC.BodyColor);
+            holder.Title.SetTextColor(ApplicationItem.Style.TitleColor);
+            holder.SubTitle.SetTextColor(ApplicationItem.Style.BodyColor);
             // The border is redrawn each time the image reports it has loaded, using a body color
             // adjusted by 0.2, a 2-pixel stroke and 7-pixel padding.
             holder.Image.SB += (sender, loaded, drawable) => this.SetImageBorder(holder.Image, XQ.T(this.ApplicationItem.KC.BodyColor, 0.2f), 2, 7);
@@ -650,7 +650,7 @@ namespace A
             // clears what was set on it before.
             if (this.navigationItem == null)
             {
-                this.navigationItem = this.ApplicationItem.IC(this.ApplicationItem.Caption, typeof(KTM), true, null);
+                this.navigationItem = this.ApplicationItem.CreateChild(this.ApplicationItem.Caption, typeof(KTM), true, null);
             }
 
             this.navigationItem.OC(null);

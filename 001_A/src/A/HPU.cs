@@ -72,8 +72,8 @@ namespace A
         public override void ApplyTheme()
         {
             base.ApplyTheme();
-            Pelvedor.AndroidExtensions.Z(this.questionLabel, this.ApplicationItem.BV, "");
-            this.questionLabel.SetTextColor(this.ApplicationItem.BV.BodyColor);
+            Pelvedor.AndroidExtensions.Z(this.questionLabel, this.ApplicationItem.Style, "");
+            this.questionLabel.SetTextColor(this.ApplicationItem.Style.BodyColor);
         }
         #endregion
 

@@ -231,7 +231,7 @@ namespace A
 					/*
 					 * Generate New
 					 */
-					paymentItem = ApplicationItem.CP(IZT.U[BWU.J(167526)], typeof(FJU), new KeyValuePair<string, string>[0]);
+					paymentItem = ApplicationItem.CreateChild(IZT.U[BWU.J(167526)], typeof(FJU), new KeyValuePair<string, string>[0]);
 				}
 				THT.G(paymentItem, BWU.J(167543), ApplicationItem.Id.ToString());
 				THT.G(paymentItem, BWU.J(167586), CartItems);
@@ -266,7 +266,7 @@ namespace A
 			if (productItem == null)
 			{
 				// The product item is created once and reused for every product opened.
-				productItem = ApplicationItem.CP(IZT.U[BWU.J(167526)], typeof(EHJ), true, null, new KeyValuePair<string, string>[0]);
+				productItem = ApplicationItem.CreateChild(IZT.U[BWU.J(167526)], typeof(EHJ), true, null, new KeyValuePair<string, string>[0]);
 			}
 			productItem.Arguments[BWU.J(167406)] = product;
 			WCT(productItem, true);

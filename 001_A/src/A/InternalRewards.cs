@@ -90,7 +90,7 @@ namespace A
             // Client-only pages are cleared before building the detail page, so repeated taps do
             // not pile up stale entries.
             ApplicationItem.Children.RemoveAll(new Predicate<GKR>(IsClientOnly));
-            GKR gkr = ApplicationItem.QY(MGR.Y[VYQ.Q(0x1A381)], typeof(DBE), new KeyValuePair<string, string>[0]);
+            GKR gkr = ApplicationItem.CreateChild(MGR.Y[VYQ.Q(0x1A381)], typeof(DBE), new KeyValuePair<string, string>[0]);
             // The detail page receives this list's title and the tapped item through its
             // arguments.
             gkr.Arguments[VYQ.Q(0x2AFBD)] = ((IV<CMSListContent>)this).OBR;

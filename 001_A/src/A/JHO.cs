@@ -205,7 +205,7 @@ namespace A
         {
             // Passes on both keys so the follow-up page keeps them. Keeps the listener in a field
             // so OnDestroy can dispose it.
-            BHL item = ApplicationItem.LP(RCL.H(this[GPO.O(166777)], ApplicationItem.Caption), typeof(XBE), new KeyValuePair<string, string>[0]);
+            BHL item = ApplicationItem.CreateChild(RCL.H(this[GPO.O(166777)], ApplicationItem.Caption), typeof(XBE), new KeyValuePair<string, string>[0]);
             item[GPO.O(166777)] = this[GPO.O(166777)];
             item[GPO.O(166804)] = this[GPO.O(166804)];
             this.resultListener = new GME(base.Activity);

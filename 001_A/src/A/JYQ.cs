@@ -214,7 +214,7 @@ namespace A
 			// reused. Every other mode opens the built payment address.
 			if (this.CheckoutMode == QL.R.C) {
 				if (paymentItem == null) {
-					paymentItem = ApplicationItem.MN(L.S[MGB.Q(167102)], typeof(PQB), new KeyValuePair<string, string>[0]);
+					paymentItem = ApplicationItem.CreateChild(L.S[MGB.Q(167102)], typeof(PQB), new KeyValuePair<string, string>[0]);
 				}
 				SWC.Z (paymentItem, MGB.Q (167119), ApplicationItem.Id.ToString ());
 				SWC.Z (paymentItem, MGB.Q (167162), this.CartItems);
@@ -239,7 +239,7 @@ namespace A
 		private void OpenItem(Pelvedor.CMSListContent item)
 		{
 			if (itemDetailsItem == null) {
-				itemDetailsItem = ApplicationItem.MN(L.S[MGB.Q(167102)], typeof(OYQ), true, null, new KeyValuePair<string, string>[0]);
+				itemDetailsItem = ApplicationItem.CreateChild(L.S[MGB.Q(167102)], typeof(OYQ), true, null, new KeyValuePair<string, string>[0]);
 			}
 			itemDetailsItem.Arguments [MGB.Q (166982)] = ((object)item);
 			QMC (itemDetailsItem, true);

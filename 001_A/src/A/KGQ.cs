@@ -213,7 +213,7 @@ namespace A
         {
             if (shareItem == null)
             {
-                shareItem = ApplicationItem.MN(Z: L.S[MGB.Q(104554)], Q: typeof(CWQ));
+                shareItem = ApplicationItem.CreateChild(Z: L.S[MGB.Q(104554)], Q: typeof(CWQ));
             }
         }
 

@@ -102,7 +102,7 @@ namespace A
             id = PHT.G(id, IZT.U[__Application.CMA]);
             // The handlers and the content are stored on the application item under the keys
             // above; OnCompleted, OnFailed and Content read them back from there.
-            XGT result = THT.J(THT.G(THT.G(item.CP(id, typeof(LRJ), new KeyValuePair<string, string>[0]), OnCompletedHandlerKey, (object)onCompleted), OnFailedHandlerKey, (object)onFailed), Default.Data, (object)content);
+            XGT result = THT.J(THT.G(THT.G(item.CreateChild(id, typeof(LRJ), new KeyValuePair<string, string>[0]), OnCompletedHandlerKey, (object)onCompleted), OnFailedHandlerKey, (object)onFailed), Default.Data, (object)content);
             result["Type"] = "Widget";
             result.Widget = nameof(LRJ);
             result.WidgetId = "A35A3B15-A53D-487B-9D98-E39EF78B3415";

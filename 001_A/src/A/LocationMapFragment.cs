@@ -436,7 +436,7 @@ namespace A
             // caption and arguments are rewritten.
             if (this.detailItem == null)
             {
-                this.detailItem = item.Children?.Count(child => child.ControllerType == typeof(PXZ)) > 0 ? item.Children?.FirstOrDefault(child => child.ControllerType == typeof(PXZ)) : item.PV(this.DetailAdress ?? string.Empty, typeof(PXZ), true, null, new KeyValuePair<string, string>[0]);
+                this.detailItem = item.Children?.Count(child => child.ControllerType == typeof(PXZ)) > 0 ? item.Children?.FirstOrDefault(child => child.ControllerType == typeof(PXZ)) : item.CreateChild(this.DetailAdress ?? string.Empty, typeof(PXZ), true, null, new KeyValuePair<string, string>[0]);
             }
             // Arguments are cleared so that no values from a previous tap remain.
             if (this.detailItem.Arguments == null)

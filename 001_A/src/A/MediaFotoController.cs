@@ -265,7 +265,7 @@ namespace A
             // overwritten on every tap.
             if (detailItem == null)
             {
-                detailItem = ApplicationItem.CP(ApplicationItem.Caption, typeof(FFJ), true, null, new KeyValuePair<string, string>[0]);
+                detailItem = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(FFJ), true, null, new KeyValuePair<string, string>[0]);
             }
             var item = detailItem.AP(null);
             detailItem.Caption = titleView.Text;

@@ -84,7 +84,7 @@ namespace A {
 			// Filters the list to this profile's item id under two keys, one fixed and one
 			// formatted from the item name.
 			String a = String.Format(MGB.Q(103905), this.IIC.Name);
-			ApplicationItem b = ApplicationItem.MN(L.S[MGB.Q(321696)], typeof(SWQ)).Z(MGB.Q(103837), this.IIC.Id).Z(a, this.IIC.Id);
+			ApplicationItem b = ApplicationItem.CreateChild(L.S[MGB.Q(321696)], typeof(SWQ)).Z(MGB.Q(103837), this.IIC.Id).Z(a, this.IIC.Id);
 			this.QMC(b, true);
 		}
 		private void InitializeBase() {

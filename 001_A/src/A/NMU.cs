@@ -60,7 +60,7 @@ namespace A
                 headerView.SetBackgroundColor(Color.Transparent);
                 // Colours come from the item's theme. An unset accent colour, stored as 0, falls
                 // back to black so the text stays visible.
-                string html = string.Format(WEB.U(198271), ApplicationItem.BV.BodyColor.ToHtmlString(false), ApplicationItem.BV.LinkColor.ToHtmlString(false), System.Web.HttpUtility.HtmlDecode(text).Replace(WEB.U(96067), WEB.U(133972)), (((int)ApplicationItem.BV.Z[WEB.U(198967)] == 0) ? Android.Graphics.Color.Black : ApplicationItem.BV.Z[WEB.U(198967)]).ToHtmlString(false));
+                string html = string.Format(WEB.U(198271), ApplicationItem.Style.BodyColor.ToHtmlString(false), ApplicationItem.Style.LinkColor.ToHtmlString(false), System.Web.HttpUtility.HtmlDecode(text).Replace(WEB.U(96067), WEB.U(133972)), (((int)ApplicationItem.Style.Z[WEB.U(198967)] == 0) ? Android.Graphics.Color.Black : ApplicationItem.Style.Z[WEB.U(198967)]).ToHtmlString(false));
                 // A null base URL means relative links in the header resolve against nothing.
                 headerView.LoadDataWithBaseURL(null, html, WEB.U(117500), WEB.U(117568), null);
                 // The header has to be added before an adapter is set, because older list views

@@ -97,7 +97,7 @@ namespace A
 
                     // Page items take the screen's own style before they reach the pager; grouping
                     // items that were expanded are skipped by the continue above.
-                    item.BV.Z = base.TZI;
+                    item.Style.Z = base.TZI;
                     pageItems.Add(item);
                     // The first page in sorted order becomes the section shown on start.
                     if (firstItem == null)
@@ -159,19 +159,19 @@ namespace A
                 maxDepth = menuSettings.I;
             }
 
-            iconColor = ApplicationItem.BV.IconColor;
-            titleColor = ApplicationItem.BV.TitleColor;
-            subTitleColor = ApplicationItem.BV.SubTitleColor;
-            secondaryIconColor = ApplicationItem.BV.IconColor;
-            bodyColor = ApplicationItem.BV.BodyColor;
-            evenRowColor = ApplicationItem.BV.Z[WEB.U(123002)];
-            oddRowColor = ApplicationItem.BV.Z[WEB.U(122941)];
+            iconColor = ApplicationItem.Style.IconColor;
+            titleColor = ApplicationItem.Style.TitleColor;
+            subTitleColor = ApplicationItem.Style.SubTitleColor;
+            secondaryIconColor = ApplicationItem.Style.IconColor;
+            bodyColor = ApplicationItem.Style.BodyColor;
+            evenRowColor = ApplicationItem.Style.Z[WEB.U(123002)];
+            oddRowColor = ApplicationItem.Style.Z[WEB.U(122941)];
 
-            selectionColor = ApplicationItem.BV.Y(WEB.U(82375), true)
-                ? ApplicationItem.BV.Z[WEB.U(82375)]
-                : VRU.I(ApplicationItem.BV.TitleColor, 0.35f);
+            selectionColor = ApplicationItem.Style.Y(WEB.U(82375), true)
+                ? ApplicationItem.Style.Z[WEB.U(82375)]
+                : VRU.I(ApplicationItem.Style.TitleColor, 0.35f);
 
-            selectedIconColor = ApplicationItem.BV.Z(WEB.U(120475), selectionColor);
+            selectedIconColor = ApplicationItem.Style.Z(WEB.U(120475), selectionColor);
 
             allItems = new List<ApplicationItem>();
             pageItems = new List<ApplicationItem>();
@@ -454,13 +454,13 @@ namespace A
                 // sets the height to 1 once a drawable is available.
                 menuList.DividerHeight = 0;
 
-                Color borderColor = ApplicationItem.BV.Y(WEB.U(123163), true) ? ApplicationItem.BV.Z[WEB.U(123163)] : default(Color);
+                Color borderColor = ApplicationItem.Style.Y(WEB.U(123163), true) ? ApplicationItem.Style.Z[WEB.U(123163)] : default(Color);
                 if (borderColor != default(Color))
                 {
                     // A border colour with zero alpha is treated the same as having no border.
                     if (Color.GetAlphaComponent((int) borderColor) > 0)
                     {
-                        string dividerImage = ApplicationItem.BV.Z[WEB.U(123126)];
+                        string dividerImage = ApplicationItem.Style.Z[WEB.U(123126)];
                         if (!HBU.I(dividerImage))
                         {
                             // The configured divider image loads asynchronously and is tinted with
@@ -728,7 +728,7 @@ namespace A
                     holder.Title.SetTypeface(Typeface.DefaultBold, TypefaceStyle.Bold);
                 }
 
-                holder.Title.Z(ApplicationItem.BV, "");
+                holder.Title.Z(ApplicationItem.Style, "");
 
                 LinearLayout row = view.FindViewById<LinearLayout>(2131427558);
                 if (row != null)
@@ -766,7 +766,7 @@ namespace A
             try
             {
                 VJ background = new VJ(this);
-                background.EU = ApplicationItem.BV;
+                background.EU = ApplicationItem.Style;
 
                 // The background goes in at the action bar host's position, so it sits below the
                 // bar in drawing order; if the host is not a direct child it goes first.
@@ -798,7 +798,7 @@ namespace A
 
         private void SetupActionBar()
         {
-            AMActionBar actionBar = new AMActionBar(this, ApplicationItem.BV);
+            AMActionBar actionBar = new AMActionBar(this, ApplicationItem.Style);
             actionBar.Style(ApplicationItem, true);
             actionBar.RemoveInfoButton();
             actionBar.StatusBarEnabled = false;

@@ -750,7 +750,7 @@ namespace A
                 return existingLogin;
             }
 
-            var loginItem = parent.QZ(title, typeof(PRO));
+            var loginItem = parent.CreateChild(title, typeof(PRO));
             loginItem = NDY.Y(loginItem, SWQ.Y(196230), showRegister);
             loginItem = NDY.Y(loginItem, SWQ.Y(196292), FDY.O(usernameLabel, DDY.J[SWQ.Y(196327)]));
             // The flag is true when the parent is not the application widget, and

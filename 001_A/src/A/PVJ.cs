@@ -512,7 +512,7 @@ namespace A
 			var child = ApplicationItem.Children.FirstOrDefault(x => x.ControllerType == typeof(GSJ));
 			if (child == null)
 			{
-				child = ApplicationItem.CP(ApplicationItem.Caption, typeof(GSJ), true, null, new KeyValuePair<string, string>[0]);
+				child = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(GSJ), true, null, new KeyValuePair<string, string>[0]);
 			}
 			child[BWU.J(93238)] = url;
 			((PN)this).YKT(child);

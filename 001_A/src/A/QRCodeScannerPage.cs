@@ -249,7 +249,7 @@ namespace A
 
         protected void OpenHistory()
         {
-            if (historyPage == null) historyPage = ApplicationItem.TK(KV.J[HRV.W(251715)], typeof(FUW), true, null, Array.Empty<KeyValuePair<string, string>>());
+            if (historyPage == null) historyPage = ApplicationItem.CreateChild(KV.J[HRV.W(251715)], typeof(FUW), true, null, Array.Empty<KeyValuePair<string, string>>());
             SVW(historyPage, true);
         }
 

@@ -214,7 +214,7 @@ namespace A
       {
         // The detail entry is created once and reused for every tap; only its caption, widget,
         // data object and arguments change per item.
-        this.detailItem = ApplicationItem.I(ApplicationItem.Caption, typeof (KLF));
+        this.detailItem = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof (KLF));
       }
 
       RBF current = this.detailItem.J();

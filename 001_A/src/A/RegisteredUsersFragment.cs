@@ -123,7 +123,7 @@ namespace A
             // between openings.
             if ( detailsItem == null )
             {
-                detailsItem = ApplicationItem.TK( KV.J[HRV.W( 244902 )], typeof( OBW ), true, null );
+                detailsItem = ApplicationItem.CreateChild( KV.J[HRV.W( 244902 )], typeof( OBW ), true, null );
 
                 detailsItem.Widget = HRV.W(244929);
             }

@@ -125,7 +125,7 @@ namespace A
 				if (_video.Duration.HasValue)
 					TextViewDuration.Text = string.Format(HNB.D(10512), (int) _video.Duration.Value.TotalMinutes, _video.Duration.Value.ToString(HNB.D(78846)));
 				if (_video.Likes > 0) {
-					ImageViewLikeIcon.SetImageDrawable(OT.V(2130837638).C(ApplicationItem.PI.BodyColor, false));
+					ImageViewLikeIcon.SetImageDrawable(OT.V(2130837638).C(ApplicationItem.Style.BodyColor, false));
 					TextViewLikes.Text = HZX.X(_video.Likes, GB.I[HNB.D(3162)], GB.I[HNB.D(3171)]);
 				}
 
@@ -221,21 +221,21 @@ namespace A
         {
             base.ApplyTheme();
 
-            this.SA.SetBackgroundColor(ApplicationItem.PI.J[HNB.D(33908)]);
-            TextViewTitle.C(ApplicationItem.PI, "TitleFontStyle");
-            TextViewTitle.SetTextColor(ApplicationItem.PI.TitleColor);
+            this.SA.SetBackgroundColor(ApplicationItem.Style.J[HNB.D(33908)]);
+            TextViewTitle.C(ApplicationItem.Style, "TitleFontStyle");
+            TextViewTitle.SetTextColor(ApplicationItem.Style.TitleColor);
             
-            TextViewLikes.C(ApplicationItem.PI, "SubscriptFontStyle");
-            TextViewLikes.SetTextColor(ApplicationItem.PI.SubscriptColor);
+            TextViewLikes.C(ApplicationItem.Style, "SubscriptFontStyle");
+            TextViewLikes.SetTextColor(ApplicationItem.Style.SubscriptColor);
             
-            TextViewDate.C(ApplicationItem.PI, "SubscriptFontStyle");
-            TextViewDate.SetTextColor(ApplicationItem.PI.SubscriptColor);
+            TextViewDate.C(ApplicationItem.Style, "SubscriptFontStyle");
+            TextViewDate.SetTextColor(ApplicationItem.Style.SubscriptColor);
             
-            TextViewViews.C(ApplicationItem.PI, "SubscriptFontStyle");
-			TextViewViews.SetTextColor(ApplicationItem.PI.SubscriptColor);
+            TextViewViews.C(ApplicationItem.Style, "SubscriptFontStyle");
+			TextViewViews.SetTextColor(ApplicationItem.Style.SubscriptColor);
 
-            TextViewContent.C(ApplicationItem.PI, "BodyFontStyle");
-			TextViewContent.SetTextColor(ApplicationItem.PI.BodyColor);
+            TextViewContent.C(ApplicationItem.Style, "BodyFontStyle");
+			TextViewContent.SetTextColor(ApplicationItem.Style.BodyColor);
         }
 
         public IList WXD => _videos;
@@ -289,7 +289,7 @@ namespace A
 			// child each time.
 			var childController = ApplicationItem.Children.FirstOrDefault(e => e.ControllerType == typeof(KIX));
 			if (childController == null)
-				childController = ApplicationItem.AI(ApplicationItem.Caption, typeof(KIX), true);
+				childController = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(KIX), true);
 
 			childController[HNB.D(20517)] = url;
 			((QY) this).ERD(childController);

@@ -410,7 +410,7 @@ namespace A
                 }
                 return existing;
             }
-            AppItem item = parent.PV(title, typeof(TKD), new KeyValuePair<string, string>[0]);
+            AppItem item = parent.CreateChild(title, typeof(TKD), new KeyValuePair<string, string>[0]);
             item = OHZ.Z(item, EUG.Z(274601), (object)showRegisterButton);
             item = OHZ.Z(item, EUG.Z(274663), (object)EHZ.X(usernameLabelText, AG.G[EUG.Z(274698)]));
             // True for any parent other than the application widget. This keeps such items from

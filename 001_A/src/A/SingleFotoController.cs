@@ -100,16 +100,16 @@ namespace A
             {
                 case "lijst":
                     PET.TJ("single foto", new object[0]);
-                    dataSources = item.CP(item.Caption, typeof(MediaFotoController), true, null, new KeyValuePair<string, string>[] { });
+                    dataSources = item.CreateChild(item.Caption, typeof(MediaFotoController), true, null, new KeyValuePair<string, string>[] { });
                     break;
                 case "polaroid":
-                    dataSources = item.CP(item.Caption, typeof(FFJ), true, null, new KeyValuePair<string, string>[] { });
+                    dataSources = item.CreateChild(item.Caption, typeof(FFJ), true, null, new KeyValuePair<string, string>[] { });
                     break;
                 case "slideshow":
-                    dataSources = item.CP(item.Caption, typeof(BFJ), true, null, new KeyValuePair<string, string>[] { });
+                    dataSources = item.CreateChild(item.Caption, typeof(BFJ), true, null, new KeyValuePair<string, string>[] { });
                     break;
                 default:
-                    dataSources = item.CP(item.Caption, typeof(MediaFotoController), true, null, new KeyValuePair<string, string>[] { });
+                    dataSources = item.CreateChild(item.Caption, typeof(MediaFotoController), true, null, new KeyValuePair<string, string>[] { });
                     break;
             }
             if (dataSources != null)

@@ -434,7 +434,7 @@ namespace A
 					// to it; this screen is also skipped on back navigation.
 					case JD.LoginResult.PendingVerification:
 						SkipScreenOnBackNavigation = true;
-						var screen = THT.G (ApplicationItem.CP (IZT.U[BWU.J(180286)], typeof (AKJ)), BWU.J(180671), (object) ANT);
+						var screen = THT.G (ApplicationItem.CreateChild (IZT.U[BWU.J(180286)], typeof (AKJ)), BWU.J(180671), (object) ANT);
 						WCT (screen, true); HideActivityIndicator(); HideLoginProgress();
 						break;
 
@@ -460,14 +460,14 @@ namespace A
 
 		private void OpenLinkedScreen()
 		{
-			var R = ApplicationItem.CP (IZT.U[BWU.J(197524)], typeof (YUU));
+			var R = ApplicationItem.CreateChild (IZT.U[BWU.J(197524)], typeof (YUU));
 			MRT.HRT.V.R (R, new ModalViewOptions { IsAnimated = true, IsStylingEnabled = false, ModalViewStyle = ModalViewStyle.CoverVertical });
 		}
 
 
 		private void OnCredentialsButtonClicked(object sender, EventArgs e)
 		{
-			var R = THT.G (THT.G (THT.G (ApplicationItem.CP (IZT.U[BWU.J(181057)], typeof (ZKJ)), BWU.J(181314), (object) loginField.GetValue().anb()), BWU.J(181247), (object) passwordField.GetValue().anb()),
+			var R = THT.G (THT.G (THT.G (ApplicationItem.CreateChild (IZT.U[BWU.J(181057)], typeof (ZKJ)), BWU.J(181314), (object) loginField.GetValue().anb()), BWU.J(181247), (object) passwordField.GetValue().anb()),
 			BWU.J(180671), (object) ANT);
 			MRT.HRT.V.R (R, new ModalViewOptions { IsAnimated = true, IsStylingEnabled = false, ModalViewStyle = ModalViewStyle.CoverVertical });
 		}
@@ -527,7 +527,7 @@ namespace A
 			if (null != existing)
 			{PET.TJ (BWU.J (197688)); return existing;}
 
-			var item = THT.G (THT.G (THT.J (THT.J (THT.J (parent.CP (title, typeof (UBJ)),
+			var item = THT.G (THT.G (THT.J (THT.J (THT.J (parent.CreateChild (title, typeof (UBJ)),
 				BWU.J (196735), (object)showAllControls),
 				BWU.J (196797), (object)usernameLabel.G (IZT.U [BWU.J (196832)])),
 				BWU.J (197614), (object)!ReferenceEquals (parent, MRT.MitaDex.UT.ApplicationWidget)),

@@ -456,7 +456,7 @@ namespace A
 			// A bare GUID opens the user-account viewer. Otherwise the text is tried as a card
 			// token.
 			if((userGuid = text.alf()).HasValue) {
-				var viewerItem = ApplicationItem.DU(NVM.U["JyNativeApplicationViewerGuid"], typeof(JZD), true);
+				var viewerItem = ApplicationItem.CreateChild(NVM.U["JyNativeApplicationViewerGuid"], typeof(JZD), true);
 
 				viewerItem.Arguments["App_UserAccount_LookUp_Guid"] = userGuid;
 
@@ -474,7 +474,7 @@ namespace A
 
 					Guid customerAccountGuid = match.Groups["App_LoyaltyProgram_CustomerAccount_LookUp_Guid"].Value.ale();
 
-					var cardItem = ApplicationItem.DU(CardCaption, typeof(GQD), true);
+					var cardItem = ApplicationItem.CreateChild(CardCaption, typeof(GQD), true);
 
 					cardItem.Arguments["App_UserAccount_LookUp_Guid"] = userGuid;
 					cardItem.Arguments["App_LoyaltyProgram_CustomerAccount_LookUp_Guid"] = customerAccountGuid;
@@ -491,7 +491,7 @@ namespace A
 		{
 			// Created on first click and reused afterwards.
 			if(selfServiceItem == null) {
-				selfServiceItem = ApplicationItem.DU(NVM.U["Content_SelfServiceBarcodeLabel"], typeof(MQD), true);
+				selfServiceItem = ApplicationItem.CreateChild(NVM.U["Content_SelfServiceBarcodeLabel"], typeof(MQD), true);
 				selfServiceItem.Widget = "installSCSelfOrderKioskLite";
 			}
 
@@ -501,7 +501,7 @@ namespace A
 		private void OpenOptionalCard()
 		{
 			if(optionalCardItem == null) {
-				optionalCardItem = ApplicationItem.DU(CardCaption, typeof(XQD), true);
+				optionalCardItem = ApplicationItem.CreateChild(CardCaption, typeof(XQD), true);
 				optionalCardItem.Widget = "installSCOptionalCard";
 			}
 
@@ -550,7 +550,7 @@ namespace A
 			var optionalCard = item.Children.FirstOrDefault(child => child.ControllerType == typeof(XQD));
 
 			if(optionalCard == null) {
-				optionalCard = item.DU(JYM.D(item[JIJ.PY.NYY.Y.F.D.NZM], NVM.U["Content_DefaultCardCaption"]), typeof(XQD));
+				optionalCard = item.CreateChild(JYM.D(item[JIJ.PY.NYY.Y.F.D.NZM], NVM.U["Content_DefaultCardCaption"]), typeof(XQD));
 				optionalCard.Widget = "installSCOptionalCard";
 			}
 
@@ -571,7 +571,7 @@ namespace A
 			if(cardItem == null) {
 				item.ControllerType = typeof(DR);
 
-				cardItem = item.DU(string.Empty, typeof(UQD));
+				cardItem = item.CreateChild(string.Empty, typeof(UQD));
 			}
 
 			var parentItem = cardItem.JU(item);

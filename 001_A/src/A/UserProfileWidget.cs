@@ -186,10 +186,10 @@ namespace A
 					BottomMargin = 5,
 				}
 			};
-			counterLabel.SetTextColor(ApplicationItem.IW.TitleColor);
+			counterLabel.SetTextColor(ApplicationItem.Style.TitleColor);
 			layout.AddView(counterLabel);
 			
-			reportInput = new RM(Context, ApplicationItem.IW) {
+			reportInput = new RM(Context, ApplicationItem.Style) {
 				aa_ = 140,
 				LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ULJ.W(100)) {
 					LeftMargin = margin,
@@ -210,10 +210,10 @@ namespace A
 					BottomMargin = 5,
 				}
 			};
-			timeLabel.SetTextColor(ApplicationItem.IW.TitleColor);
+			timeLabel.SetTextColor(ApplicationItem.Style.TitleColor);
 			layout.AddView(timeLabel);
 			
-			timeInput = new EE(Context, ApplicationItem.IW) {
+			timeInput = new EE(Context, ApplicationItem.Style) {
 				Hint = EZI.V[UXG.I(197858)],
 				LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent) {
 					LeftMargin = margin,

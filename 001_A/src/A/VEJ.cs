@@ -328,7 +328,7 @@ namespace A
         {
             if (historyItem == null)
             {
-                historyItem = ApplicationItem.CP(IZT.U[BWU.J(183895)], typeof(AEJ), true, null);
+                historyItem = ApplicationItem.CreateChild(IZT.U[BWU.J(183895)], typeof(AEJ), true, null);
             }
             WCT(historyItem, true);
         }

@@ -37,10 +37,10 @@ namespace A
             header.LayoutParameters = new AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             header.SetBackgroundColor(Color.Transparent);
 
-            var textColor = ApplicationItem.R.D[IPC.D(192771)];
+            var textColor = ApplicationItem.Style.D[IPC.D(192771)];
             var content = String.Format(IPC.D(192075),
-                AndroidExtensions.ToHtmlString(ApplicationItem.R.BodyColor, false),
-                AndroidExtensions.ToHtmlString(ApplicationItem.R.LinkColor, false),
+                AndroidExtensions.ToHtmlString(ApplicationItem.Style.BodyColor, false),
+                AndroidExtensions.ToHtmlString(ApplicationItem.Style.LinkColor, false),
                 HttpUtility.HtmlDecode(html).Replace(IPC.D(97467), IPC.D(135376)),
                 AndroidExtensions.ToHtmlString((int)textColor == 0 ? Color.Black : textColor, false));
 

@@ -54,10 +54,10 @@ namespace A
                 // The format takes body color, link color, decoded HTML and a fourth color, which
                 // falls back to black when that style entry is zero.
                 var cssString = String.Format(YWC.H(194210),
-                    ApplicationItem.W.BodyColor.ToHtmlString(false),
-                    ApplicationItem.W.LinkColor.ToHtmlString(false),
+                    ApplicationItem.Style.BodyColor.ToHtmlString(false),
+                    ApplicationItem.Style.LinkColor.ToHtmlString(false),
                     System.Web.HttpUtility.HtmlDecode(html).Replace(YWC.H(99683), YWC.H(137332)),
-                    (((int)ApplicationItem.W.H[YWC.H(194906)] == 0) ? Android.Graphics.Color.Black : ApplicationItem.W.H[YWC.H(194906)]).ToHtmlString(false));
+                    (((int)ApplicationItem.Style.H[YWC.H(194906)] == 0) ? Android.Graphics.Color.Black : ApplicationItem.Style.H[YWC.H(194906)]).ToHtmlString(false));
 
                 // A null base URL leaves relative links in the HTML unresolved.
                 this.mContentView.LoadDataWithBaseURL(null, cssString, YWC.H(121269), YWC.H(121337), null);

@@ -33,8 +33,8 @@ namespace A
         public override void QEW(ref View view)
         {
             var holder = new QB { Title = view.FindViewById<TextView>(2131493114), SubTitle = view.FindViewById<TextView>(2131493131), Image = view.FindViewById<Pelvedor.DWImageView>(2131493113) };
-            holder.Title.SetTextColor(ApplicationItem.NK.TitleColor);
-            holder.SubTitle.SetTextColor(ApplicationItem.NK.BodyColor);
+            holder.Title.SetTextColor(ApplicationItem.Style.TitleColor);
+            holder.SubTitle.SetTextColor(ApplicationItem.Style.BodyColor);
             // The rounded background is applied each time the image raises this event, because the
             // drawable is sized from the view's current drawing rectangle.
             holder.Image.DJ += (w, js, sk) =>

@@ -50,7 +50,7 @@ namespace A
                 {
                     // The target item is created once and reused; its controller type is reset on
                     // each click in case it was changed.
-                    DataSourceToUse = ApplicationItem.TK(string.Empty, typeof(WidgetLijstControl), true);
+                    DataSourceToUse = ApplicationItem.CreateChild(string.Empty, typeof(WidgetLijstControl), true);
                 }
 
                 // its a gallery item
@@ -80,7 +80,7 @@ namespace A
 
             if (DataSourceToUse == null)
             {
-                DataSourceToUse = ApplicationItem.TK(ApplicationItem.Caption, typeof(BWE), true);
+                DataSourceToUse = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(BWE), true);
             }
             // its a favourite item
             if (DataSourceToUse.ControllerType != typeof(BWE))

@@ -115,7 +115,7 @@ namespace A
         {
             base.OnViewCreated(view, savedInstanceState);
 
-            loadMoreController = new BOW(((BB)this).HDW, gridView, new Action(IEW), ApplicationItem.NK);
+            loadMoreController = new BOW(((BB)this).HDW, gridView, new Action(IEW), ApplicationItem.Style);
             loadMoreController.D = IsRefreshing;
             // Items may arrive before the view exists; they are kept in listItems and bound here
             // once the grid is ready.
@@ -225,7 +225,7 @@ namespace A
             {
                 // The detail item is created once and reused; each click overwrites its caption,
                 // widget, data object and source argument.
-                DataSourceToUse = ApplicationItem.TK(ApplicationItem.Caption, typeof(BWE), true);
+                DataSourceToUse = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(BWE), true);
             }
 
             var variant = DataSourceToUse.AK(null);
@@ -434,17 +434,17 @@ namespace A
         public override void ApplyTheme()
         {
             base.ApplyTheme();
-            lblName.SetTextColor(ApplicationItem.NK.TitleColor);
-            lblSubscript.SetTextColor(ApplicationItem.NK.SubscriptColor);
-            lblDescription.SetTextColor(ApplicationItem.NK.BodyColor);
-            lineTop.SetBackgroundColor(ApplicationItem.NK.O[HRV.W(71655), HRV.W(38444)]);
-            lineBottom.SetBackgroundColor(ApplicationItem.NK.O[HRV.W(71655), HRV.W(38444)]);
+            lblName.SetTextColor(ApplicationItem.Style.TitleColor);
+            lblSubscript.SetTextColor(ApplicationItem.Style.SubscriptColor);
+            lblDescription.SetTextColor(ApplicationItem.Style.BodyColor);
+            lineTop.SetBackgroundColor(ApplicationItem.Style.O[HRV.W(71655), HRV.W(38444)]);
+            lineBottom.SetBackgroundColor(ApplicationItem.Style.O[HRV.W(71655), HRV.W(38444)]);
 
             if (lblRefresh != null)
             {
-                Pelvedor.AndroidExtensions.V(lblRefresh, ApplicationItem.NK, "");
-                lblRefresh.SetTextColor(ApplicationItem.NK.BodyColor);
-                lblRefresh.SetBackgroundColor(ApplicationItem.NK.O[HRV.W(38283)]);
+                Pelvedor.AndroidExtensions.V(lblRefresh, ApplicationItem.Style, "");
+                lblRefresh.SetTextColor(ApplicationItem.Style.BodyColor);
+                lblRefresh.SetBackgroundColor(ApplicationItem.Style.O[HRV.W(38283)]);
             }
         }
 

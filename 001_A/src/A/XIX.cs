@@ -121,10 +121,10 @@ namespace A
 		public override void ApplyTheme()
 		{
 			base.ApplyTheme();
-			_titleText.SetTextColor(ApplicationItem.PI.TitleColor);
-			_subTitleText.SetTextColor(ApplicationItem.PI.BodyColor);
-			_informationText.SetTextColor(ApplicationItem.PI.SubTitleColor);
-			_divider.SetBackgroundColor(ApplicationItem.PI.J[HNB.D(79194)]);
+			_titleText.SetTextColor(ApplicationItem.Style.TitleColor);
+			_subTitleText.SetTextColor(ApplicationItem.Style.BodyColor);
+			_informationText.SetTextColor(ApplicationItem.Style.SubTitleColor);
+			_divider.SetBackgroundColor(ApplicationItem.Style.J[HNB.D(79194)]);
 		}
 
 		private IList<RXD> ParseItems(object data) => VXD.X(data, ApplicationItem);

@@ -126,7 +126,7 @@ namespace A
 
 			// The callbacks and the description are stored on the item under the same keys that
 			// OnCompleted, OnFailed and Description read back.
-			BPA item = PMA.N(PMA.J(PMA.J(parent.AL(title, typeof(XTJ), new KeyValuePair<string, string>[0]), BIN.N(195914), (object)onCompleted), BIN.N(195951), (object)onFailed), BIN.N(189483), (object)description);
+			BPA item = PMA.N(PMA.J(PMA.J(parent.CreateChild(title, typeof(XTJ), new KeyValuePair<string, string>[0]), BIN.N(195914), (object)onCompleted), BIN.N(195951), (object)onFailed), BIN.N(189483), (object)description);
 			item[BIN.N(147166)] = BIN.N(87982);
 			item.Widget = BIN.N(196318);
 			item.WidgetId = BIN.N(196383);

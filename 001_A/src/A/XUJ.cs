@@ -289,7 +289,7 @@ namespace A
             // for the whole life of this controller.
             if (newMessageItem == null)
             {
-                newMessageItem = ApplicationItem.AL(BIN.N(201977), typeof(MZJ), new KeyValuePair<string, string>[0]);
+                newMessageItem = ApplicationItem.CreateChild(BIN.N(201977), typeof(MZJ), new KeyValuePair<string, string>[0]);
                 newMessageItem.Arguments[BIN.N(183579)] = true;
             }
 

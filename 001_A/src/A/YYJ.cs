@@ -88,7 +88,7 @@ namespace A
         protected override void ItemClick(VL holder)
         {
             // The detail item is created once and reused; each tap only overwrites its arguments.
-            if (detailItem == null) detailItem = ApplicationItem.CP(IZT.U[BWU.J(214864)], typeof(JVJ), true);
+            if (detailItem == null) detailItem = ApplicationItem.CreateChild(IZT.U[BWU.J(214864)], typeof(JVJ), true);
             var tweet = holder.DataObject;
             if (tweet != null)
             {

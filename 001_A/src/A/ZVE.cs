@@ -185,7 +185,7 @@ namespace A
         {
             // The about item is created once and reused across view recreations.
             if (aboutItem == null)
-                aboutItem = ApplicationItem.LP(DCL.D[GPO.O(104773)], typeof(LCE), true, null, null);
+                aboutItem = ApplicationItem.CreateChild(DCL.D[GPO.O(104773)], typeof(LCE), true, null, null);
         }
 
         private Android.Content.Intent CreateEmailIntent()

@@ -60,9 +60,9 @@ namespace A
 				case "4925DA53-C046-4C83-A2FD-52D00198050F":
 				case "60D80E8F-25BC-4B49-B395-FCC94EB0E080":
 				case "622E6833-5FE4-41FF-B898-06ACBCE4D974":
-					return widget.BM(widget.Caption, typeof(CLC), true, null, new KeyValuePair<string, string>[0]);
+					return widget.CreateChild(widget.Caption, typeof(CLC), true, null, new KeyValuePair<string, string>[0]);
 				default:
-					return widget.BM(widget.Caption, typeof(RDC), true, null, new KeyValuePair<string, string>[0]);
+					return widget.CreateChild(widget.Caption, typeof(RDC), true, null, new KeyValuePair<string, string>[0]);
 			}
 		}
 
