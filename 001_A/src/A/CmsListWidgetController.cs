@@ -97,7 +97,7 @@ namespace A
 			// created.
 			var trackList = applicationItem.Children.FirstOrDefault (child => string.Equals (child.Widget, BWU.J (159280), StringComparison.OrdinalIgnoreCase));
 			if (trackList == null) {
-				trackList = applicationItem.CP (applicationItem.Caption, NZT.Z (BWU.J (159280)), new KeyValuePair<string, string>[0]);
+				trackList = applicationItem.CreateChild (applicationItem.Caption, NZT.Z (BWU.J (159280)), new KeyValuePair<string, string>[0]);
 				trackList = THT.J (trackList, BWU.J (85477), TemplateResources.DiscographyTrackListItem);
 				trackList = THT.J (trackList, BWU.J (158936), BWU.J (159303));
 				trackList = THT.J (trackList, BWU.J (157247), BWU.J (159358));
@@ -141,7 +141,7 @@ namespace A
 			if (detail == null) {
 				// The FAQ detail gets an empty caption, whereas the people, locations and products
 				// details copy the parent caption.
-				detail = applicationItem.CP (string.Empty, NZT.Z (BWU.J (159825)), new KeyValuePair<string, string>[0]);
+				detail = applicationItem.CreateChild (string.Empty, NZT.Z (BWU.J (159825)), new KeyValuePair<string, string>[0]);
 				detail = THT.G (detail, BWU.J (105332), TemplateResources.FAQDetailItem, true);
 				detail = THT.J (detail, BWU.J (104660), applicationItem [BWU.J (104693)]);
 				detail = THT.J (detail, BWU.J (159848), BWU.J (159875));
@@ -173,7 +173,7 @@ namespace A
 
 			var detail = applicationItem.Children.FirstOrDefault (child => child.ControllerType == NZT.Z (BWU.J (159825)));
 			if (detail == null) {
-				detail = applicationItem.CP (applicationItem.Caption, NZT.Z (BWU.J (159825)), new KeyValuePair<string, string>[0]);
+				detail = applicationItem.CreateChild (applicationItem.Caption, NZT.Z (BWU.J (159825)), new KeyValuePair<string, string>[0]);
 				detail = THT.G (detail, BWU.J (105332), PHT.G (applicationItem [BWU.J (105332)], TemplateResources.PeopleDetailItem), true);
 				detail = THT.J (detail, BWU.J (104660), applicationItem [BWU.J (104693)]);
 				detail = THT.J (detail, BWU.J (159848), BWU.J (159938));
@@ -214,7 +214,7 @@ namespace A
 
 			var detail = applicationItem.Children.FirstOrDefault (child => child.ControllerType == NZT.Z (BWU.J (159825)));
 			if (detail == null) {
-				detail = applicationItem.CP (applicationItem.Caption, NZT.Z (BWU.J (159825)), new KeyValuePair<string, string>[0]);
+				detail = applicationItem.CreateChild (applicationItem.Caption, NZT.Z (BWU.J (159825)), new KeyValuePair<string, string>[0]);
 				detail = THT.G (detail, BWU.J (105332), TemplateResources.PoiDetail, true);
 				detail = THT.J (detail, BWU.J (104660), applicationItem [BWU.J (104693)]);
 				detail = THT.J (detail, BWU.J (159848), BWU.J (160114));
@@ -249,7 +249,7 @@ namespace A
 
 			var detail = applicationItem.Children.FirstOrDefault (child => child.ControllerType == NZT.Z (BWU.J (159825)));
 			if (detail == null) {
-				detail = applicationItem.CP (applicationItem.Caption, NZT.Z (BWU.J (159825)), new KeyValuePair<string, string>[0]);
+				detail = applicationItem.CreateChild (applicationItem.Caption, NZT.Z (BWU.J (159825)), new KeyValuePair<string, string>[0]);
 				detail = THT.G (detail, BWU.J (105332), PHT.G (applicationItem [BWU.J (160241)], TemplateResources.ProductsDetailItem), true);
 				detail = THT.J (detail, BWU.J (104660), applicationItem [BWU.J (104693)]);
 				// The checkout setting is copied to the detail so that its AMSetupControls can decide whether
@@ -278,7 +278,7 @@ namespace A
 
 			var detail = applicationItem.Children.FirstOrDefault (child => child.ControllerType == NZT.Z (BWU.J (160266)));
 			if (detail == null) {
-				detail = applicationItem.CP (applicationItem.Caption, NZT.Z (BWU.J (160266)), new KeyValuePair<string, string>[0]);
+				detail = applicationItem.CreateChild (applicationItem.Caption, NZT.Z (BWU.J (160266)), new KeyValuePair<string, string>[0]);
 				detail = THT.J (detail, BWU.J (102289), BWU.J (160281));
 				detail = THT.J (detail, BWU.J (93249), applicationItem [BWU.J (93249)]);
 				detail = THT.J (detail, BWU.J (160302), applicationItem [BWU.J (160302)]);
@@ -303,7 +303,7 @@ namespace A
 
 			var detail = applicationItem.Children.FirstOrDefault (child => child.ControllerType == NZT.Z (BWU.J (160333)));
 			if (detail == null) {
-				detail = applicationItem.CP (applicationItem.Caption, NZT.Z (BWU.J (160333)), new KeyValuePair<string, string>[0]);
+				detail = applicationItem.CreateChild (applicationItem.Caption, NZT.Z (BWU.J (160333)), new KeyValuePair<string, string>[0]);
 				detail = THT.J (detail, BWU.J (160352), BWU.J (160373));
 
 				THT.G (detail, BWU.J (159379), (object)true);

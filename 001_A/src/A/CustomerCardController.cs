@@ -210,7 +210,7 @@ namespace A
 					{
 						LinearLayout.LayoutParams layoutParameters=new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent,LinearLayout.LayoutParams.WrapContent);
 						layoutParameters.SetMargins(10,10,10,10);
-						this.invitationButton=new DWButton(this.Context,this.ApplicationItem.BV);
+						this.invitationButton=new DWButton(this.Context,this.ApplicationItem.Style);
 						this.invitationButton.LayoutParameters=layoutParameters;
 						Pelvedor.AndroidExtensions.abc(this.invitationButton,HGI.R[$@"MenuRequestInvitation"],false);
 						this.invitationButton.YM+=new System.EventHandler(this.OnInvitationButtonClicked);

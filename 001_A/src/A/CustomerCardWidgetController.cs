@@ -102,7 +102,7 @@ namespace A
                     if (IsEmployeePlus) {
                         var layoutParams = new LinearLayout.LayoutParams(-1, -2);
                         layoutParams.SetMargins(10, 10, 10, 10);
-                        _employeeButton = new DWButton(Context, ApplicationItem.NK);
+                        _employeeButton = new DWButton(Context, ApplicationItem.Style);
                         _employeeButton.LayoutParameters = layoutParams;
                         var textView = AndroidExtensions.ajh(_employeeButton, KV.J[HRV.W(187176)], false);
                         _employeeButton.KGE += EmployeeButtonClick;

@@ -165,9 +165,9 @@ namespace A
             llTable = new EU(ctx);
             llTable.WSL(Orientation.Vertical);
 
-            layoutCheckout = QD.LE(XIL.CE(RCL.H(ApplicationItem[GPO.O(168969)], GPO.O(169006))), ctx, llTable, ApplicationItem.OP, this);
+            layoutCheckout = QD.LE(XIL.CE(RCL.H(ApplicationItem[GPO.O(168969)], GPO.O(169006))), ctx, llTable, ApplicationItem.Style, this);
             layoutCheckout.VE(Article, false);
-            amountContent = new GSE(ctx, ApplicationItem.OP);
+            amountContent = new GSE(ctx, ApplicationItem.Style);
             amountContent.Y += AmountChanged;
             
             amountContent.T = GOL.amu(Article[GPO.O(166210)]);
@@ -175,14 +175,14 @@ namespace A
             // remove button rather than a quantity of 0.
             amountContent.MinValue = 1;
             amountContent.MaxValue = 1000;
-            btnRemove = new DWButton(ctx, ApplicationItem.OP);
+            btnRemove = new DWButton(ctx, ApplicationItem.Style);
             var btnRemoveLayoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent) { Gravity = GravityFlags.CenterVertical, BottomMargin = 15, TopMargin = 15, LeftMargin = 15, RightMargin = 15 };
             btnRemove.LayoutParameters = btnRemoveLayoutParams;
 
             btnRemove.Text = DCL.D[GPO.O(172212)];
             btnRemove.SetPadding( 15, 15, 15, 15);
             btnRemove.SU += RemoveButtonClicked;
-            btnDone = new DWButton(ctx, ApplicationItem.OP);
+            btnDone = new DWButton(ctx, ApplicationItem.Style);
             var btnDoneLayoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent) { Gravity = GravityFlags.CenterVertical, BottomMargin = 15, TopMargin = 15, LeftMargin = 15, RightMargin = 15 };
             btnDone.LayoutParameters = btnDoneLayoutParams;
 

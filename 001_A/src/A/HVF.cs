@@ -134,7 +134,7 @@ namespace A
 				container => container.SetBackgroundColor (DZF.D (ApplicationItem.R.D [IPC.D (112051)], 0.8f)));
 			using (var myButtonView = RS<View> (2131427715))
 				AndroidExtensions.NotDestroyed (myButtonView, 
-					vw => vw.SetBackgroundColor (DZF.D (ApplicationItem.R.SubscriptColor, 0.5f)));
+					vw => vw.SetBackgroundColor (DZF.D (ApplicationItem.Style.SubscriptColor, 0.5f)));
 		}
 
 		public override void OnResume ()
@@ -241,7 +241,7 @@ namespace A
 				ScrollView.RemoveAllViews ();
 
 			// Build the GUI
-			var layout = MP.D (D, RS, ScrollView, ApplicationItem.R, this);
+			var layout = MP.D (D, RS, ScrollView, ApplicationItem.Style, this);
 
 			// Nothing to display, return immediatly
 			if (layout == null) {

@@ -199,10 +199,10 @@ namespace A
       this.container.TZI(Orientation.Vertical);
       // The item view is made from the application item's template value, or from a fallback when
       // that value is absent, and is hosted in the container.
-      this.itemView = FQ.IU(KLI.GU(YDI.N(this.ApplicationItem[WEB.U(169940)], WEB.U(169977))), this.Context, (View) this.container, this.ApplicationItem.BV, (Fragment) this);
+      this.itemView = FQ.IU(KLI.GU(YDI.N(this.ApplicationItem[WEB.U(169940)], WEB.U(169977))), this.Context, (View) this.container, this.ApplicationItem.Style, (Fragment) this);
       this.itemView.EU((object) this.CurrentItem, false);
 
-      this.quantityPicker = new EYU(this.Context, this.ApplicationItem.BV);
+      this.quantityPicker = new EYU(this.Context, this.ApplicationItem.Style);
       // The handler is attached before the initial value is set, so setting W may already raise
       // OnQuantityChanged.
       this.quantityPicker.Y += new Action(this.OnQuantityChanged);
@@ -212,7 +212,7 @@ namespace A
       this.quantityPicker.MinValue = new int?(1);
       this.quantityPicker.MaxValue = new int?(1000);
 
-      this.removeButton = new DWButton(this.Context, this.ApplicationItem.BV);
+      this.removeButton = new DWButton(this.Context, this.ApplicationItem.Style);
       this.removeButton.LayoutParameters = new LinearLayout.LayoutParams(-2, -2)
       {
         Gravity = GravityFlags.CenterVertical,
@@ -225,7 +225,7 @@ namespace A
       this.removeButton.SetPadding(15, 15, 15, 15);
       this.removeButton.YM += new EventHandler(this.OnRemoveClick);
 
-      this.continueButton = new DWButton(this.Context, this.ApplicationItem.BV);
+      this.continueButton = new DWButton(this.Context, this.ApplicationItem.Style);
       this.continueButton.LayoutParameters = new LinearLayout.LayoutParams(-2, -2)
       {
         Gravity = GravityFlags.CenterVertical,

@@ -86,7 +86,7 @@ namespace A
       //TEXT
       if (!string.IsNullOrEmpty(ChallengeBody))
       {
-        bodyWebView = new Pelvedor.DWWebView(RS, ApplicationItem.R);
+        bodyWebView = new Pelvedor.DWWebView(RS, ApplicationItem.Style);
         bodyWebView.RS = "";
         bodyWebView.RS(ChallengeBody, false);
 

@@ -92,7 +92,7 @@ namespace A
 
 			if (!System.String.IsNullOrEmpty(LockDescription))
 			{
-			    _webView = new DWWebView(base.HHA, ApplicationItem.WL)
+			    _webView = new DWWebView(base.HHA, ApplicationItem.Style)
 			    {
 			        HHA = BIN.N(82856),
 			        LayoutParameters = new LinearLayout.LayoutParams(-1, -2)

@@ -193,11 +193,11 @@ namespace A
 
             container.TDW(Orientation.Vertical);
 
-            itemView = FD.Z(AZE.IE(GTE.I(ApplicationItem[HRV.W(240334)], HRV.W(240371))), Context, container, ApplicationItem.NK, this);
+            itemView = FD.Z(AZE.IE(GTE.I(ApplicationItem[HRV.W(240334)], HRV.W(240371))), Context, container, ApplicationItem.Style, this);
 
             itemView.Y(Item, false);
 
-            quantityPicker = new TBW(Context, ApplicationItem.NK);
+            quantityPicker = new TBW(Context, ApplicationItem.Style);
 
             // The handler is attached before the initial value and limits are set, so those
             // assignments may raise a change that writes the stored quantity back.
@@ -211,7 +211,7 @@ namespace A
 
             quantityPicker.MaxValue = 1000;
 
-            removeButton = new Pelvedor.DWButton(Context, ApplicationItem.NK)
+            removeButton = new Pelvedor.DWButton(Context, ApplicationItem.Style)
             {
                 LayoutParameters = new LinearLayout.LayoutParams(-2, -2)
                 {
@@ -226,7 +226,7 @@ namespace A
 
             removeButton.KGE += OnRemoveClick;
 
-            continueShoppingButton = new Pelvedor.DWButton(Context, ApplicationItem.NK)
+            continueShoppingButton = new Pelvedor.DWButton(Context, ApplicationItem.Style)
             {
                 LayoutParameters = new LinearLayout.LayoutParams(-2, -2)
                 {

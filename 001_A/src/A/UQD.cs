@@ -147,7 +147,7 @@ namespace A
 
 						buttonParams.SetMargins(10, 10, 10, 10);
 
-						selfServiceButton = new DWButton(NZM, ApplicationItem.MU);
+						selfServiceButton = new DWButton(NZM, ApplicationItem.Style);
 
 						selfServiceButton.LayoutParameters = buttonParams;
 

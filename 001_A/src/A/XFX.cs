@@ -71,7 +71,7 @@ namespace A
 			#region button
 
 			showButton = null;
-			showButton = new DWButton(((KE)this).YWG, ApplicationItem.GR)
+			showButton = new DWButton(((KE)this).YWG, ApplicationItem.Style)
 			{
 				LayoutParameters = new
 					LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent,
@@ -79,7 +79,7 @@ namespace A
 				Text = RAG.I[QRM.X(181257)]
 			};
 			showButton.EB += OnShowClicked;
-			closeButton = new DWButton(((KE)this).YWG, ApplicationItem.GR)
+			closeButton = new DWButton(((KE)this).YWG, ApplicationItem.Style)
 			{
 				LayoutParameters = new
 					LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent,
@@ -202,8 +202,8 @@ namespace A
 			{
 				bool isSelected = selectedId == id;
 				Drawable icon = isSelected
-					? AIX.H(ApplicationItem.GR, 2130837605,
-						(int) ApplicationItem.GR.SubscriptColor)
+					? AIX.H(ApplicationItem.Style, 2130837605,
+						(int) ApplicationItem.Style.SubscriptColor)
 					: null;
 				subscript.SetImageDrawable(icon);
 			}

@@ -357,7 +357,7 @@ namespace A
                 }
 
                 var descriptionModel = NKA.CJ(itemData);
-                renderer = ZO.AJ(descriptionModel, base.HHA, ContentView, ApplicationItem.WL, this);
+                renderer = ZO.AJ(descriptionModel, base.HHA, ContentView, ApplicationItem.Style, this);
 
                 var buttonsContainer = new LinearLayout(base.HHA);
                 buttonsContainer.Orientation = Android.Widget.Orientation.Horizontal;
@@ -377,7 +377,7 @@ namespace A
                 btnSize.RightMargin = 5.Dip(null);
                 btnSize.BottomMargin = 0;
 
-                openLinkButton = new Pelvedor.DWButton(base.HHA, ApplicationItem.WL);
+                openLinkButton = new Pelvedor.DWButton(base.HHA, ApplicationItem.Style);
                 openLinkButton.LayoutParameters = btnSize;
                 openLinkButton.SetPadding(8.Dip(null), 0, 8.Dip(null), 0);
                 AndroidExtensions.abb(openLinkButton, TCA.O[BIN.N(120575)], false);
@@ -388,7 +388,7 @@ namespace A
                 openLinkButton.FU += OpenLink;
                 buttonsContainer.AddView(openLinkButton);
 
-                shareButton = new Pelvedor.DWButton(base.HHA, ApplicationItem.WL);
+                shareButton = new Pelvedor.DWButton(base.HHA, ApplicationItem.Style);
                 shareButton.SetPadding(8.Dip(null), 0, 8.Dip(null), 0);
                 shareButton.LayoutParameters = btnSize;
                 AndroidExtensions.abb(shareButton, TCA.O[BIN.N(104414)], false);
