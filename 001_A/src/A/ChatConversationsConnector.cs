@@ -38,7 +38,7 @@ namespace A
 
         string BuildRequestUrl()
         {
-            if (!ApplicationItem.NK.HasValue)
+            if (!ApplicationItem.ServerId.HasValue)
             {
                 MV log = MV.C(HRV.W(259539), Array.Empty<object>());
                 return string.Empty;

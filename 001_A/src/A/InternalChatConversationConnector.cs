@@ -45,7 +45,7 @@ namespace A
         string BuildRequestUrl()
         {
             // An empty URL is returned when the item has no NK value.
-            if (!ApplicationItem.NK.HasValue)
+            if (!ApplicationItem.ServerId.HasValue)
             {
                 MV log = MV.C(HRV.W(259539), Array.Empty<object>());
                 return string.Empty;

@@ -253,7 +253,7 @@ namespace A
 			try {
 				// Same path is built in DeleteFromScanningHistory; both must match or deletes go
 				// to a different file.
-				var scanningHistoryPath = string.Format ("Products/{0}_QRScanHistory", ApplicationItem.R.Value);
+				var scanningHistoryPath = string.Format ("Products/{0}_QRScanHistory", ApplicationItem.ServerId.Value);
 				if(QLL.jvi (appInfo, scanningHistoryPath)) {
 					using (var memStream = new System.IO.MemoryStream()) {
 						// Position reset is needed only for reading the stream; ToArray copies
@@ -360,7 +360,7 @@ namespace A
 					var removed = this.ScanningHistory.Remove (result);
 					if(removed) {
 						// Write updated history.
-						var scanningHistoryPath = string.Format ("Products/{0}_QRScanHistory", ApplicationItem.R.Value);
+						var scanningHistoryPath = string.Format ("Products/{0}_QRScanHistory", ApplicationItem.ServerId.Value);
 						// Encoding is chosen from the serialized text and used to write those same
 						// bytes.
 						var encoding = TEL.C (this.ScanningHistory.ToString ());

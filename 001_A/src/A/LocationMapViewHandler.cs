@@ -206,7 +206,7 @@ namespace A
          GHE = CanDeleteComment;
          JHE = DeleteComment;
 
-         QXL logEntry = QXL.EE( CommentsApplication.OP.ToString( ) );
+         QXL logEntry = QXL.EE( CommentsApplication.ServerId.ToString( ) );
 
          base.WSL = DCL.D[GPO.O(270087)];
 
@@ -360,7 +360,7 @@ namespace A
          // The locale comes from the comments application, not from ApplicationItem;
          // CommentsApplication may be null when no app matches.
          provider.SetParameterValue( "applicationLanguage", (OM.R)GOL.amu( CommentsApplication[ "ApplicationLocaleCode"] ) );
-         provider.SetParameterValue( "apiKey", ApplicationItem.OP.ToString() );
+         provider.SetParameterValue( "apiKey", ApplicationItem.ServerId.ToString() );
          var parentGroupCaption = ApplicationItem[ "ParentGroupCaption" ];
          // parentAppKey falls back to "0" when there is no WSL or no ParentGroupCaption, and that
          // case is logged.
@@ -490,7 +490,7 @@ namespace A
 
          DRL ds = new DRL( BuildScoreQuery,
                            GPO.O(524020),
-                           string.Format( GPO.O(524039), application.OP.Value ) );
+                           string.Format( GPO.O(524039), application.ServerId.Value ) );
 
          // After loading, the reward rows get their free places and the stored points are updated
          // from the result.
@@ -500,7 +500,7 @@ namespace A
 
       string BuildScoreQuery()
       {
-         if ( !ApplicationItem.OP.HasValue )
+         if ( !ApplicationItem.ServerId.HasValue )
          {
             QXL logEntry = QXL.Z( "ApplicationItem has invalid OP for Extended connection for Rewards overview" );
             return string.Empty;
@@ -525,7 +525,7 @@ namespace A
 
             //This selects the total available scores done till now for the current app
             return string.Format( GPO.O(524365), 
-                                  ApplicationItem.OP.Value,
+                                  ApplicationItem.ServerId.Value,
                                   score); 
          }
 
@@ -602,12 +602,12 @@ namespace A
       {
          // MatchesLinkedApplication and MatchesScoreApplication use the same rule: the app id must
          // equal ApplicationItem.OP.
-         return application.Id == ApplicationItem.OP.Value;
+         return application.Id == ApplicationItem.ServerId.Value;
       }
 
       bool MatchesScoreApplication(BHL application)
       {
-         return application.Id == ApplicationItem.OP.Value;
+         return application.Id == ApplicationItem.ServerId.Value;
       }
    }
 
@@ -626,7 +626,7 @@ namespace A
       {
          Guid accountId = QCL.H<Guid>(application, "AccountId", Guid.Empty);
 
-         return string.Format("A json array: [{{\"AccountId: {0}, Id: {1}\"}}]", accountId, application.OP.Value);
+         return string.Format("A json array: [{{\"AccountId: {0}, Id: {1}\"}}]", accountId, application.ServerId.Value);
       }
 
       protected override JFL WPL( BHL application)
@@ -642,7 +642,7 @@ namespace A
 
          DRL ds = new DRL( BuildHistoryQuery,
                            GPO.O(524744),
-                           string.Format(GPO.O(524773), accountId, application.OP.Value));
+                           string.Format(GPO.O(524773), accountId, application.ServerId.Value));
          // The score columns are added before the data is processed, so views can bind to them.
          ds.PreProcessDataSetHandler = AddScoreColumns;
 
@@ -706,7 +706,7 @@ namespace A
 
       string BuildHistoryQuery()
       {
-         if ( !ApplicationItem.OP.HasValue )
+         if ( !ApplicationItem.ServerId.HasValue )
          {
             QXL logEntry = QXL.Z( "ApplicationItem has invalid OP for Extended connection for Account history" );
             return string.Empty;
@@ -755,13 +755,13 @@ namespace A
 
          return new DRL( BuildUsersQuery,
                          GPO.O(525214),
-                         string.Format(GPO.O(525245), application.OP.Value), 
+                         string.Format(GPO.O(525245), application.ServerId.Value), 
                          true);
       }
 
       string BuildUsersQuery( )
       {
-         if ( !ApplicationItem.OP.HasValue )
+         if ( !ApplicationItem.ServerId.HasValue )
          {
             QXL logEntry = QXL.Z( "ApplicationItem has invalid OP for Extended connection for Rewards overview" );
             return string.Empty;

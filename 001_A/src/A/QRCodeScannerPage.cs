@@ -205,12 +205,12 @@ namespace A
         /// </summary>
         protected void SaveToHistory(QRResultType resultType, string text)
         {
-            if (!IsHistoryEnabled || !ApplicationItem.NK.HasValue) return;
+            if (!IsHistoryEnabled || !ApplicationItem.ServerId.HasValue) return;
             ThreadPool.QueueUserWorkItem(state => {
 
                 try
                 {
-                    string fileName = String.Format(HRV.W(258913), ApplicationItem.NK.Value);
+                    string fileName = String.Format(HRV.W(258913), ApplicationItem.ServerId.Value);
                     // A missing or unreadable history file leaves arr null, and the list then
                     // starts over as an empty array.
                     JArray arr = null;

@@ -198,7 +198,7 @@ using Newtonsoft.Json.Linq;
                   try {
                       // The file name includes the application item's NX value, so each
                       // application has its own history.
-                      var filename = $"history_{ApplicationItem.NX.Value}.qc";
+                      var filename = $"history_{ApplicationItem.ServerId.Value}.qc";
                       if (KYH.anf(applicationInfo, filename)) {
                           using (var ms = new MemoryStream()) {
                               KYH.X(ERH.MitaDex.DH, filename, JSH.Y.V, ms);
@@ -285,7 +285,7 @@ using Newtonsoft.Json.Linq;
                       if (token != null) {
                           var bol = this.ScanningHistory.Remove(token);
                           if (bol) {
-                              var filename = $"history_{ApplicationItem.NX.Value}.qc";
+                              var filename = $"history_{ApplicationItem.ServerId.Value}.qc";
                               // The whole remaining history is re-encoded with FJH.T and saved
                               // under the same file name that LoadHistory reads.
                               using (var ms = new MemoryStream(FJH.T(this.ScanningHistory.ToString()).GetBytes(this.ScanningHistory.ToString()))) {
