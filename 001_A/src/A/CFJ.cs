@@ -221,7 +221,7 @@ namespace A
 
         public XGT PPT(object currentObject)
         {
-			XGT playlist = this.ApplicationItem.AP();
+			XGT playlist = this.ApplicationItem.CreateSibling();
 
             string key = string.Format(BWU.J(104044), this.YKT.Name);
             // Uses the same key format as PrepareDetailItem, so the selected id is found again.

@@ -351,7 +351,7 @@ namespace A
 
         public FQE AEW(object dataObject)
         {
-            FQE output = ApplicationItem.AK();
+            FQE output = ApplicationItem.CreateSibling();
 
             output.Arguments["DataObject"] = dataObject;
 

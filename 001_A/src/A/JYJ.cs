@@ -232,7 +232,7 @@ namespace A
 
         public XGT PPT(object item)
         {
-            XGT contextualItem = ApplicationItem.AP();
+            XGT contextualItem = ApplicationItem.CreateSibling();
 
             XGT result = CUJ.G(contextualItem, item);
 

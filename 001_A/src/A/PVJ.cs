@@ -482,7 +482,7 @@ namespace A
 		
 		public XGT PPT(object item)
 		{
-			var ctx = ApplicationItem.AP();
+			var ctx = ApplicationItem.CreateSibling();
 			ctx.Arguments[BWU.J(86804)] = item;
 			return ctx;
 		}

@@ -217,7 +217,7 @@ namespace A
 
 		public GPL RLN(object item)
 		{
-			GPL gpl = ApplicationItem.ZT();
+			GPL gpl = ApplicationItem.CreateSibling();
 			VZ.Q(gpl, item);
 
 			return gpl;

@@ -180,7 +180,7 @@ namespace A
 
         public GPL RLN(object item)
         {
-            GPL newApplicationItem = ApplicationItem.ZT();
+            GPL newApplicationItem = ApplicationItem.CreateSibling();
 
             // The argument key is formatted from the current item's name.
             string key = String.Format(OJK.N(44467), YIN.Name);

@@ -247,7 +247,7 @@ namespace A
 
         public HVX YXD(object item)
         {
-            var result = ApplicationItem.YI();
+            var result = ApplicationItem.CreateSibling();
             result.Arguments[HNB.D(18699)] = item;
             return result;
         }

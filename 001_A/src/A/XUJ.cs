@@ -475,7 +475,7 @@ namespace A
 
         public BPA ROA(object item)
         {
-            var res = ApplicationItem.KL();
+            var res = ApplicationItem.CreateSibling();
             string key = string.Format(BIN.N(103765), base.HHA.Name);
             // The argument key is formatted from the item name. The cast expects a CMSListContent,
             // and any other type makes .Id throw a NullReferenceException.

@@ -280,7 +280,7 @@ namespace A
  		#endregion
  		public GPL RLN (object item)
 		{
-			GPL page = ApplicationItem.ZT ();
+			GPL page = ApplicationItem.CreateSibling ();
 			page.Arguments [OJK.N (248310)] = item;
 			return page;
  		}
