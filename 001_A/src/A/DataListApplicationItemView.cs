@@ -343,7 +343,7 @@ namespace A
 		{
 			if (parameters.Count > 0)
 			{
-				searchView = new UX(((YO)this).OBR, ApplicationItem.SY);
+				searchView = new UX(((YO)this).OBR, ApplicationItem.Style);
 				object value = parameters.FirstOrDefault().Value ?? parameters.FirstOrDefault().DefaultValue;
 				searchView.BBR = A.WQR.amu(value);
 				searchView.OBR.ParameterBinding = parameters.FirstOrDefault();
@@ -392,7 +392,7 @@ namespace A
 				if (target != null)
 				{
 					target = UIManager.PreInitializeWidget(target);
-					target.SY.C = ApplicationItem.SY.C;
+					target.Style.C = ApplicationItem.Style.C;
 
 					try
 					{
@@ -445,13 +445,13 @@ namespace A
 			switch (view)
 			{
 			case Pelvedor.Environment.DataListView.List:
-				return ZSE.Z(ApplicationItem.SY, 2130837638, color, QSE.T(color, 0.45f));
+				return ZSE.Z(ApplicationItem.Style, 2130837638, color, QSE.T(color, 0.45f));
 			case Pelvedor.Environment.DataListView.Map:
-				return ZSE.Z(ApplicationItem.SY, 2130837639, color, QSE.T(color, 0.45f));
+				return ZSE.Z(ApplicationItem.Style, 2130837639, color, QSE.T(color, 0.45f));
 			case Pelvedor.Environment.DataListView.Graph:
-				return ZSE.Z(ApplicationItem.SY, 2130837634, color, QSE.T(color, 0.45f));
+				return ZSE.Z(ApplicationItem.Style, 2130837634, color, QSE.T(color, 0.45f));
 			case Pelvedor.Environment.DataListView.CoverFlow:
-				return ZSE.Z(ApplicationItem.SY, 2130837633, color, QSE.T(color, 0.45f));
+				return ZSE.Z(ApplicationItem.Style, 2130837633, color, QSE.T(color, 0.45f));
 			default:
 				return null;
 			}
@@ -1379,7 +1379,7 @@ namespace A
 
 				UpdateSwitchButton();
 
-				var search = new WN(((YO)this).OBR, ApplicationItem.SY);
+				var search = new WN(((YO)this).OBR, ApplicationItem.Style);
 				search.MI += OpenFromSearch;
 				search.VL += OnSearchPerformed;
 

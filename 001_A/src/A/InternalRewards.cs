@@ -51,7 +51,7 @@ namespace A
                 // its current image.
                 if (!imgContent.abd())
                 {
-                    imgContent.TMR(ZSE.Z(ApplicationItem.SY, 0x7F0200AE, (int)imgContent.OBR));
+                    imgContent.TMR(ZSE.Z(ApplicationItem.Style, 0x7F0200AE, (int)imgContent.OBR));
                 }
                 DWImageView imgStamp = cp.OBR.GE<DWImageView>(VYQ.Q(0x2C444));
                 if (!imgStamp.abd())

@@ -246,13 +246,13 @@ namespace A {
 		Drawable GetLayoutIcon(Pelvedor.Environment.DataListView view, Color color) {
 			switch(view) {
 				case Pelvedor.Environment.DataListView.List:
-					return WE.G(ApplicationItem.OR, 2130837635, color, EE.V(color, 0.45f));
+					return WE.G(ApplicationItem.Style, 2130837635, color, EE.V(color, 0.45f));
 				case Pelvedor.Environment.DataListView.Map:
-					return WE.G(ApplicationItem.OR, 2130837636, color, EE.V(color, 0.45f));
+					return WE.G(ApplicationItem.Style, 2130837636, color, EE.V(color, 0.45f));
 				case Pelvedor.Environment.DataListView.Graph:
-					return WE.G(ApplicationItem.OR, 2130837631, color, EE.V(color, 0.45f));
+					return WE.G(ApplicationItem.Style, 2130837631, color, EE.V(color, 0.45f));
 				case Pelvedor.Environment.DataListView.CoverFlow:
-					return WE.G(ApplicationItem.OR, 2130837630, color, EE.V(color, 0.45f));
+					return WE.G(ApplicationItem.Style, 2130837630, color, EE.V(color, 0.45f));
 				default :
 					return null;
 			}
@@ -903,7 +903,7 @@ webrecordGuid
 					record=MM.agw(record);
 					// The copied record keeps this item's value so that the opened item is tied to
 					// it.
-					record.OR.N=ApplicationItem.OR.N;
+					record.Style.N=ApplicationItem.Style.N;
 					try {
 						// An exception thrown by an itemOpened handler refreshes the list, so the
 						// list is shown instead of the item.
@@ -932,7 +932,7 @@ webrecordGuid
 			if(parameters.Count>0) {
 				// Only the first matching parameter is bound. Its current value is used, or its
 				// default value when that is null.
-				searchBar=new FL(((TS)this).FQJ, ApplicationItem.OR);
+				searchBar=new FL(((TS)this).FQJ, ApplicationItem.Style);
 				var bar=searchBar;
 				object value=parameters.FirstOrDefault().Value;
 				if(value==null)
@@ -1291,7 +1291,7 @@ webrecordGuid
 					return;
 				}
 				UpdateSwitchButton();
-				var bar=new AC(((TS)this).FQJ, ApplicationItem.OR);
+				var bar=new AC(((TS)this).FQJ, ApplicationItem.Style);
 				bar.RN+=OnSearchResultSelected;
 				bar.KX+=OnSearchText;
 				// The contentManager field is read directly; AddSearchBar already went through
