@@ -464,7 +464,7 @@ namespace A
 
     string BuildQuery()
     {
-      Guid? itemId = this.ApplicationItem.ZM;
+      Guid? itemId = this.ApplicationItem.ServerId;
       // Without an item id the query is empty and an error is logged.
       if (!itemId.HasValue) {
         PJB.R(KOZ.Z(515721), new object[0]);

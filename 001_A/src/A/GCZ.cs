@@ -57,7 +57,7 @@ namespace A
 		}
 		string BuildNewMessagesQuery()
 		{
-			Guid? opportunityId = this.ApplicationItem.ZM;
+			Guid? opportunityId = this.ApplicationItem.ServerId;
 			if (opportunityId == null)
 			{
 				PJB.R("Cannot conduct instant message conversation, no opportunity to reference the intent of the conversation", new object[0]);

@@ -29,7 +29,7 @@ namespace A
 		{
 			Guid accountid_ = CDB.C<Guid>(o, "AccountId", Guid.Empty);
 
-			return string.Format("{0}:{1}", accountid_, o.ZM.Value);
+			return string.Format("{0}:{1}", accountid_, o.ServerId.Value);
 		}
 
 		protected override NSB QMB(ApplicationItem source)
@@ -44,7 +44,7 @@ namespace A
 			if (ai_ == null) return null;
 
 			// The query is filtered by both the account and the item id, newest first.
-			AAB model_ = new AAB(new Func<string>(HistoryResultSet), tableName, String.Format("select ProtouchAccountId, TransactionType, TransactionDate, Amount, Gratuity, OrderGuid from Cc_TransactionDetails where (ProtouchAccountId='{0}') and (CcTransactionId = '{1}') order by TransactionDate desc", accountid_, source.ZM.Value));
+			AAB model_ = new AAB(new Func<string>(HistoryResultSet), tableName, String.Format("select ProtouchAccountId, TransactionType, TransactionDate, Amount, Gratuity, OrderGuid from Cc_TransactionDetails where (ProtouchAccountId='{0}') and (CcTransactionId = '{1}') order by TransactionDate desc", accountid_, source.ServerId.Value));
 			model_.PreProcessDataSetHandler = PreprocessDataSet;
 			return model_;
 		}
@@ -106,7 +106,7 @@ namespace A
 		/// </summary>
 		string HistoryResultSet()
 		{
-			if (!ApplicationItem.ZM.HasValue)
+			if (!ApplicationItem.ServerId.HasValue)
 			{
 				PJB.R(@"ApplicationItem.Id has no value.", new object[0]);
 				return string.Empty;

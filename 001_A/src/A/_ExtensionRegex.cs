@@ -348,7 +348,7 @@ namespace A
 
 			// All three commands are created only when a content widget resolves. Without one, the
 			// command fields stay null.
-			PJB.CC(ContentWidget != null ? ContentWidget.ZM.ToString() : string.Empty, new object[0]);
+			PJB.CC(ContentWidget != null ? ContentWidget.ServerId.ToString() : string.Empty, new object[0]);
 
 			base.QNB = UGB.Y[@"C2FDADB4-2A49-426C-A2DC-612ED35438BF"];
 			if (ContentWidget != null)
@@ -504,7 +504,7 @@ namespace A
 			// All three commands share the content type, topic id and culture parameters. When the
 			// culture cannot be resolved, it is sent as empty.
 			executable.SetParameterValue(@"contentType", (CP.V)PHB.amt(ContentWidget[@"ContentType"]));
-			executable.SetParameterValue(@"topicId", ApplicationItem.ZM.ToString());
+			executable.SetParameterValue(@"topicId", ApplicationItem.ServerId.ToString());
 
 			string cultureKey = ApplicationItem[@"Culture"];
 			if (((ME)this).QNB != null)
