@@ -21,7 +21,7 @@ namespace A
 			{
 				// If the viewer cannot be built or started, the code falls back to a button that
 				// offers to open the document in another app.
-				m_pdfview = new KQ(((RA)this).Context, ApplicationItem.IW);
+				m_pdfview = new KQ(((RA)this).Context, ApplicationItem.Style);
 				m_pdfview.LayoutParameters = new ViewGroup.LayoutParams(-1, -1);
 				m_pdfview.G += OnPdfError;
 				m_pdfview.J += OnPdfLoading;
@@ -73,7 +73,7 @@ namespace A
 			var layout = ((RA)this).GetRootViewAs<LinearLayout>(false);
 			layout.LayoutParameters = new RelativeLayout.LayoutParams(-1, -1);
 			layout.SetGravity(GravityFlags.Center);
-			var button = new DWButton(((RA)this).Context, ApplicationItem.IW);
+			var button = new DWButton(((RA)this).Context, ApplicationItem.Style);
 			button.LayoutParameters = new LinearLayout.LayoutParams(-2, -2);
 			button.Text = EZI.V[UXG.I(126424)] + UXG.I(140559) + name.ToUpper();
 			layout.RemoveAllViews();

@@ -253,7 +253,7 @@ namespace A
 			}
 
 			QGJ.J<XBJ>(Activity, x => x.YNI());
-			((FC<SJJ>)this).NNI.C(ApplicationItem.IW.C);
+			((FC<SJJ>)this).NNI.C(ApplicationItem.Style.C);
 		}
 
 		public override void OnDestroyView()

@@ -72,11 +72,11 @@ namespace A
                 Send.Visibility = ViewStates.Gone;
 
             Send.Text = BEL.D[IPC.D(163719)];
-            AndroidExtensions.D(Send, ApplicationItem.R, "");
+            AndroidExtensions.D(Send, ApplicationItem.Style, "");
             Send.Click += OnSend;
 
             ConversationEntry = FindView<EditText>(2131427548);
-            AndroidExtensions.D(ConversationEntry, ApplicationItem.R, "");
+            AndroidExtensions.D(ConversationEntry, ApplicationItem.Style, "");
             ConversationEntry.Hint = Placeholder;
             AndroidExtensions.SetBorder(ConversationEntry, Color.Black, 2);
 
