@@ -203,7 +203,7 @@ internal sealed class CustomJS: PS, GJF, PJF, EFF, TY{
                 (Activity as CDF).US();
                 if (((VR<OFF>)this).RS != null)
                 {
-                    ((VR<OFF>)this).RS.D(ApplicationItem.R.D);
+                    ((VR<OFF>)this).RS.D(ApplicationItem.Style.D);
                 }
                 OE.b_ = previousFlagB;
                 OE.c_ = previousFlagC;

@@ -78,7 +78,7 @@ namespace A
 
         private Android.Support.V4.App.Fragment CreatePage(int D, IList<CMSListContent> C)
         {
-            return new SHF(CKL.D(C, D), ApplicationItem.R);
+            return new SHF(CKL.D(C, D), ApplicationItem.Style);
         }
 
         private void SetPageIndex(int D) { _pageIndex = D; }

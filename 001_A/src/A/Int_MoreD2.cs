@@ -174,7 +174,7 @@ namespace A
 		internal Pelvedor.Style VZ {
 			// The style is resolved once and cached from the application item; if neither exists,
 			// a fresh default style is returned on each read and not cached.
-			get { return (style = style ?? (DataContainer != null && DataContainer.ApplicationItem != null? DataContainer.ApplicationItem.R : null)) ?? new Pelvedor.Style((JAF)null); }
+			get { return (style = style ?? (DataContainer != null && DataContainer.ApplicationItem != null? DataContainer.ApplicationItem.Style : null)) ?? new Pelvedor.Style((JAF)null); }
 			set { style = value; } 
 		}
 

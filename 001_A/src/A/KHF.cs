@@ -130,7 +130,7 @@ namespace A {
         }
 
         private void ApplyBackgroundColor(View D) {
-            D.SetBackgroundColor(ApplicationItem.R.D[IPC.D(124492)]);
+            D.SetBackgroundColor(ApplicationItem.Style.D[IPC.D(124492)]);
         }
     }
 }
