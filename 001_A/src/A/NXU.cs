@@ -81,19 +81,19 @@ namespace A
             {
                 if (item.Parent != null)
                 {
-                    WE.vt(item.Parent.BV.Value.ToString());
+                    WE.vt(item.Parent.ServerId.Value.ToString());
                     return;
                 }
             }
 
-            WE.vt(AJI.MitaDex.BI.MainMenu.BV.ToString());
+            WE.vt(AJI.MitaDex.BI.MainMenu.ServerId.ToString());
 
         }
 
         private System.Boolean IsCurrentItem(Pelvedor.ApplicationItem item)
         {
             // Client-only items are skipped so navigation uses the item that has a real parent.
-            return item.BV == ApplicationItem.BV && item.IsClientOnly == false;
+            return item.ServerId == ApplicationItem.ServerId && item.IsClientOnly == false;
         }
         #endregion
     }
