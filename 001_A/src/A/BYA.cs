@@ -446,7 +446,7 @@ namespace A
                                 // {2} : 表示のタイトル名
                                 widget.Caption,
                                 // {3} : 表示の構成要素
-                                widget.WL,
+                                widget.ServerId,
                                 // {4} : 変数名
                                 widget.VariableName
                                 );

@@ -321,7 +321,7 @@ namespace A
         public static string Z(this Pelvedor.ApplicationItem xni, int level = 0)
         {
             var frs = WEB.U(493951);
-            var rs = string.Format(frs, string.Empty.PadLeft(level, '\t'), xni.Order, xni.Caption, xni.BV, xni.VariableName);
+            var rs = string.Format(frs, string.Empty.PadLeft(level, '\t'), xni.Order, xni.Caption, xni.ServerId, xni.VariableName);
 
             if (xni.Children != null)
                 foreach (var item in xni.Children)
