@@ -739,7 +739,7 @@ namespace A
 			if (result.ControllerType == typeof(GIE))
 			{
 				if (string.IsNullOrWhiteSpace(result[VYQ.Q(105412)]))
-					result[VYQ.Q(105412)] = GKR.SY(VYQ.Q(157206), new GKR[] { ApplicationItem });
+					result[VYQ.Q(105412)] = GKR.FindFirst(VYQ.Q(157206), new GKR[] { ApplicationItem });
 			}
 
 			AGR.R(result, VYQ.Q(157235), ApplicationItem[VYQ.Q(157235)], true);

@@ -799,7 +799,7 @@ namespace A
 			{
 				if (string.IsNullOrWhiteSpace(item[XVA.G(106453)]))
 				{
-					item[XVA.G(106453)] = RBF.V(XVA.G(155070), new RBF[]
+					item[XVA.G(106453)] = RBF.FindFirst(XVA.G(155070), new RBF[]
 							{
 								ApplicationItem
 							});

@@ -453,7 +453,7 @@ namespace A
             Type type)
         {
             XGT xGT;
-            xGT = node.CP(node.Caption, type, new KeyValuePair<String, String>[0]);
+            xGT = node.CreateChild(node.Caption, type, new KeyValuePair<String, String>[0]);
             return xGT;
         }
 

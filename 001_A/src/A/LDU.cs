@@ -47,7 +47,7 @@ namespace A
             var templ = children.FirstOrDefault(dl => dl.ControllerType == typeof(ODU));
             if (templ == null)
             {
-                XGT cnt = applicationItem.CP(string.Empty, NZT.Z(BWU.J(575510)), new KeyValuePair<string, string>[0]);
+                XGT cnt = applicationItem.CreateChild(string.Empty, NZT.Z(BWU.J(575510)), new KeyValuePair<string, string>[0]);
                 cnt.Widget = BWU.J(575510);
                 cnt.IsClientOnly = false;
             }

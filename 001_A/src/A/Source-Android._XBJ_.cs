@@ -478,7 +478,7 @@ namespace A {
 				// The value is only filled in when it is still blank, so a value set earlier is
 				// kept.
 				if(string.IsNullOrWhiteSpace(record[KNU.D(45923)])) {
-					record[KNU.D(45923)]=ApplicationItem.OR(KNU.D(120634), new ApplicationItem[]{ApplicationItem});
+					record[KNU.D(45923)]=ApplicationItem.FindFirst(KNU.D(120634), new ApplicationItem[]{ApplicationItem});
 				}
 			}
 			WAD.V(record, KNU.D(218860), ApplicationItem[KNU.D(218860)], true);
