@@ -584,7 +584,7 @@ namespace A
 			// The success action is built before the payload is attached. The basket total is
 			// stored on the request item alongside it.
 			XGT serverRequestItem = ApplicationItem.CreateChild(IZT.U[BWU.J(520734)], typeof(RJU), new KeyValuePair<string, string>[0]);
-			XGT defaultSuccessAction = serverRequestItem.AP((XGT)null);
+			XGT defaultSuccessAction = serverRequestItem.CopyProperties((XGT)null);
 
 			serverRequestItem[BWU.J(517231)] = G;
 			XGT successAction = THT.G(serverRequestItem, BWU.J(167543), ApplicationItem.Arguments[BWU.J(167543)]);

@@ -600,7 +600,7 @@ namespace A
 			string caption = this[Widget.Configuration] ?? this.ApplicationItem.Caption;
 
 			JAF details = item.G(caption, typeof(ContactDetailsFragment), new KeyValuePair<string, string>[0]);
-			details.J(null);
+			details.CopyProperties(null);
 
 			return details;
 		}

@@ -157,7 +157,7 @@ namespace A {
         /// </summary>
         private JAF CreateResultItem() {
             JAF resultItem = ApplicationItem.G(( this[IPC.D(164641)] ?? ApplicationItem.Caption), typeof(VRF), new KeyValuePair<string,string>[0]);
-            resultItem.J((JAF)null);
+            resultItem.CopyProperties((JAF)null);
             return resultItem;
         }
 

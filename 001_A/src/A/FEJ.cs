@@ -644,7 +644,7 @@ namespace A
 		private void OpenPayment(string orderJson)
 		{
 			ApplicationItem page = ApplicationItem.CreateChild(U[D(263225)], typeof(LEJ));
-			page.FR(null);
+			page.CopyProperties(null);
 			page[D(259539)] = orderJson;
 			WAD.V(page, D(237528), ApplicationItem.Arguments[D(237528)]);
 			// The total is computed from the same cart list that produced the order's product

@@ -432,7 +432,7 @@ namespace A
 			// The confirmation step receives the order JSON, the same argument this step had, and
 			// the cart total.
 			SXH confirmationItem = ApplicationItem.J(GQZ.H[YWC.H(518228)], typeof(RXZ));
-			confirmationItem.Q(null);
+			confirmationItem.CopyProperties(null);
 
 			confirmationItem[YWC.H(514721)] = template;
 

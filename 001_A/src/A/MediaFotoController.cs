@@ -267,7 +267,7 @@ namespace A
             {
                 detailItem = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(FFJ), true, null, new KeyValuePair<string, string>[0]);
             }
-            var item = detailItem.AP(null);
+            var item = detailItem.CopyProperties(null);
             detailItem.Caption = titleView.Text;
             detailItem.Widget = ApplicationItem.Widget;
             detailItem.DataObject = media.Id.ToString();

@@ -175,7 +175,7 @@ namespace A
                 caption = ApplicationItem.Caption;
             }
             GPL item = parent.BT(caption, typeof(KV));
-            item.ZT(null);
+            item.CopyProperties(null);
             return item;
         }
 
