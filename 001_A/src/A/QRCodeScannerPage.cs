@@ -176,7 +176,7 @@ namespace A
                 resultType = QRResultType.Filter;
                 SaveToHistory(resultType, text);
 
-                FQE target = filterItem.UK(this.ApplicationItem);
+                FQE target = filterItem.CreateTemplated(this.ApplicationItem);
                 target.Arguments[HRV.W(258857)] = String.Format(HRV.W(258890), QRScanHelper.aly(ApplicationItem), text.Trim());
                 this.SVW(target, true);
                 return;

@@ -231,7 +231,7 @@ namespace A
 
                 SaveToHistory(resultType, result);
 
-                XGT other = people.WP(ApplicationItem);
+                XGT other = people.CreateTemplated(ApplicationItem);
                 other.Arguments[BWU.J(210487)] = string.Format(BWU.J(210520), Pelvedor.QRScanHelper.air(ApplicationItem), result.Trim());
                 WCT(other, true);
             }
