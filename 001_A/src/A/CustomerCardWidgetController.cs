@@ -523,7 +523,7 @@ namespace A
                 item.ControllerType = typeof(YEE);
                 card = item.CreateChild(string.Empty, typeof(CustomerCardWidgetController));
             }
-            var py = card.AK(item, true, false, true);
+            var py = card.UpdateFrom(item, true, false, true);
             card.Caption = isEmployee ? KV.J[HRV.W(245713)] : KV.J[HRV.W(245704)];
 
             card[HRV.W(245691)] = true.ToString();

@@ -118,7 +118,7 @@ namespace A
                 // checks then override "type" for carousel and polaroid sources.
                 dataSources["texts"] = ApplicationItem["texts"];
                 dataSources.Widget = ApplicationItem.Widget;
-                var itemRed = dataSources.AP(item);
+                var itemRed = dataSources.CopyProperties(item);
                 if (item.Widget == "foto_carrousel")
                 {
                     dataSources["type"] = "slideshow";

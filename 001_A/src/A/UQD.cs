@@ -574,7 +574,7 @@ namespace A
 				cardItem = item.CreateChild(string.Empty, typeof(UQD));
 			}
 
-			var parentItem = cardItem.JU(item);
+			var parentItem = cardItem.UpdateFrom(item);
 
 			cardItem.Caption = (ordersFirst ? NVM.U["Content_CCCardCaptionOrder"] : NVM.U["Content_CCCardCaptionBarcode"]);
 

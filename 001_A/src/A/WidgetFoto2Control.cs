@@ -97,7 +97,7 @@ namespace A
             {
                 alt[HRV.W(25043)] = ApplicationItem[HRV.W(25043)];
                 alt.Widget = ApplicationItem.Widget;
-                var tmp = alt.AK(widget);
+                var tmp = alt.CopyProperties(widget);
 
                 // The source widget overrides the layout chosen above: these two kinds set their
                 // own mode key, and the streamer kind also forces the slideshow controller.

@@ -228,7 +228,7 @@ namespace A
                 DataSourceToUse = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(BWE), true);
             }
 
-            var variant = DataSourceToUse.AK(null);
+            var variant = DataSourceToUse.CopyProperties(null);
 
             DataSourceToUse.Caption = lblName.Text;
             DataSourceToUse.Widget = ApplicationItem.Widget;
