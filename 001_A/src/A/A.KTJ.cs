@@ -116,7 +116,7 @@ namespace A
 		/// </summary>
 		private Fragment CreatePage(int page, IList<ApplicationItem> items)
 		{
-			return new IQ(items.Skip(columnCount * RowCount * page).Take(columnCount * RowCount).ToList(), columnCount, RowCount, ApplicationItem.IW);
+			return new IQ(items.Skip(columnCount * RowCount * page).Take(columnCount * RowCount).ToList(), columnCount, RowCount, ApplicationItem.Style);
 		}
 
 		private int GetPageCount(IList<ApplicationItem> items)

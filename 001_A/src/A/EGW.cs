@@ -127,7 +127,7 @@ namespace A
 				indexScroller = new IndexScroller (container.Context, gridView);
 				gridView.GetParent ().AddView (indexScroller);
 			}
-			refreshLayout = new BOW (linearLayout, gridView, PullToRefreshHandler, DataContainer.ApplicationItem.NK);
+			refreshLayout = new BOW (linearLayout, gridView, PullToRefreshHandler, DataContainer.ApplicationItem.Style);
 			ApplyTheme();
 			return refreshLayout.Layout;
 		}
