@@ -176,7 +176,7 @@ namespace A
                 resultType = QRResultType.Filter;
                 SaveToHistory(resultType, text);
 
-                FQE target = filterItem.UK(this.ApplicationItem);
+                FQE target = filterItem.CreateTemplated(this.ApplicationItem);
                 target.Arguments[HRV.W(258857)] = String.Format(HRV.W(258890), QRScanHelper.aly(ApplicationItem), text.Trim());
                 this.SVW(target, true);
                 return;
@@ -205,12 +205,12 @@ namespace A
         /// </summary>
         protected void SaveToHistory(QRResultType resultType, string text)
         {
-            if (!IsHistoryEnabled || !ApplicationItem.NK.HasValue) return;
+            if (!IsHistoryEnabled || !ApplicationItem.ServerId.HasValue) return;
             ThreadPool.QueueUserWorkItem(state => {
 
                 try
                 {
-                    string fileName = String.Format(HRV.W(258913), ApplicationItem.NK.Value);
+                    string fileName = String.Format(HRV.W(258913), ApplicationItem.ServerId.Value);
                     // A missing or unreadable history file leaves arr null, and the list then
                     // starts over as an empty array.
                     JArray arr = null;
@@ -249,7 +249,7 @@ namespace A
 
         protected void OpenHistory()
         {
-            if (historyPage == null) historyPage = ApplicationItem.TK(KV.J[HRV.W(251715)], typeof(FUW), true, null, Array.Empty<KeyValuePair<string, string>>());
+            if (historyPage == null) historyPage = ApplicationItem.CreateChild(KV.J[HRV.W(251715)], typeof(FUW), true, null, Array.Empty<KeyValuePair<string, string>>());
             SVW(historyPage, true);
         }
 

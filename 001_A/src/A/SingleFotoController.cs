@@ -100,16 +100,16 @@ namespace A
             {
                 case "lijst":
                     PET.TJ("single foto", new object[0]);
-                    dataSources = item.CP(item.Caption, typeof(MediaFotoController), true, null, new KeyValuePair<string, string>[] { });
+                    dataSources = item.CreateChild(item.Caption, typeof(MediaFotoController), true, null, new KeyValuePair<string, string>[] { });
                     break;
                 case "polaroid":
-                    dataSources = item.CP(item.Caption, typeof(FFJ), true, null, new KeyValuePair<string, string>[] { });
+                    dataSources = item.CreateChild(item.Caption, typeof(FFJ), true, null, new KeyValuePair<string, string>[] { });
                     break;
                 case "slideshow":
-                    dataSources = item.CP(item.Caption, typeof(BFJ), true, null, new KeyValuePair<string, string>[] { });
+                    dataSources = item.CreateChild(item.Caption, typeof(BFJ), true, null, new KeyValuePair<string, string>[] { });
                     break;
                 default:
-                    dataSources = item.CP(item.Caption, typeof(MediaFotoController), true, null, new KeyValuePair<string, string>[] { });
+                    dataSources = item.CreateChild(item.Caption, typeof(MediaFotoController), true, null, new KeyValuePair<string, string>[] { });
                     break;
             }
             if (dataSources != null)
@@ -118,7 +118,7 @@ namespace A
                 // checks then override "type" for carousel and polaroid sources.
                 dataSources["texts"] = ApplicationItem["texts"];
                 dataSources.Widget = ApplicationItem.Widget;
-                var itemRed = dataSources.AP(item);
+                var itemRed = dataSources.CopyProperties(item);
                 if (item.Widget == "foto_carrousel")
                 {
                     dataSources["type"] = "slideshow";

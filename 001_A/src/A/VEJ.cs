@@ -231,7 +231,7 @@ namespace A
 
                 SaveToHistory(resultType, result);
 
-                XGT other = people.WP(ApplicationItem);
+                XGT other = people.CreateTemplated(ApplicationItem);
                 other.Arguments[BWU.J(210487)] = string.Format(BWU.J(210520), Pelvedor.QRScanHelper.air(ApplicationItem), result.Trim());
                 WCT(other, true);
             }
@@ -328,7 +328,7 @@ namespace A
         {
             if (historyItem == null)
             {
-                historyItem = ApplicationItem.CP(IZT.U[BWU.J(183895)], typeof(AEJ), true, null);
+                historyItem = ApplicationItem.CreateChild(IZT.U[BWU.J(183895)], typeof(AEJ), true, null);
             }
             WCT(historyItem, true);
         }

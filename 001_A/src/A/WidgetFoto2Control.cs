@@ -33,8 +33,8 @@ namespace A
         public override void QEW(ref View view)
         {
             var holder = new QB { Title = view.FindViewById<TextView>(2131493114), SubTitle = view.FindViewById<TextView>(2131493131), Image = view.FindViewById<Pelvedor.DWImageView>(2131493113) };
-            holder.Title.SetTextColor(ApplicationItem.NK.TitleColor);
-            holder.SubTitle.SetTextColor(ApplicationItem.NK.BodyColor);
+            holder.Title.SetTextColor(ApplicationItem.Style.TitleColor);
+            holder.SubTitle.SetTextColor(ApplicationItem.Style.BodyColor);
             // The rounded background is applied each time the image raises this event, because the
             // drawable is sized from the view's current drawing rectangle.
             holder.Image.DJ += (w, js, sk) =>
@@ -97,7 +97,7 @@ namespace A
             {
                 alt[HRV.W(25043)] = ApplicationItem[HRV.W(25043)];
                 alt.Widget = ApplicationItem.Widget;
-                var tmp = alt.AK(widget);
+                var tmp = alt.CopyProperties(widget);
 
                 // The source widget overrides the layout chosen above: these two kinds set their
                 // own mode key, and the streamer kind also forces the slideshow controller.
