@@ -1,3 +1,4 @@
+using Dimension = Android.Views.Animations.Dimension;
 using System;
 using System.Linq;
 using Android.Graphics;

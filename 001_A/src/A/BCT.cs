@@ -1,3 +1,4 @@
+using Action = System.Action;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,6 +4,7 @@ using System.Linq;
 using Android.Content;
 using Android.Provider;
 using Android.Runtime;
+using PreserveAttribute = Android.Runtime.PreserveAttribute;
 using Pelvedor;
 using Pelvedor.DataModel;
 using Pelvedor.IoC;

@@ -9,6 +9,7 @@ namespace A
 
 	using Pelvedor;
 	using Pelvedor.DataModels;
+	using GoogleCalendarRootObject = Pelvedor.GoogleCalendarRootObject;
 
 	internal sealed class PGE
 	{

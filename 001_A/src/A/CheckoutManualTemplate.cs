@@ -8,6 +8,7 @@ namespace A
 	using Android.Runtime;
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;
+	using JValue = Newtonsoft.Json.Linq.JValue;
 	using Pelvedor;
 	using Pelvedor.DataModel;
 	using Pelvedor.Scripting;

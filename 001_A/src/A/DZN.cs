@@ -9,6 +9,7 @@ using Orientation = Android.Widget.Orientation;
 using System.Linq;
 using System.Threading;
 using Android.Runtime;
+using PreserveAttribute = Android.Runtime.PreserveAttribute;
 using Pelvedor;
 using A;
 using Android.Views.InputMethods;

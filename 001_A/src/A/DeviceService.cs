@@ -11,6 +11,7 @@ namespace A
     using Android.Preferences;
     using Android.Provider;
     using Android.Runtime;
+    using PreserveAttribute = Android.Runtime.PreserveAttribute;
     using Android.Support.V4.App;
     using Pelvedor;
     using Pelvedor.IoC;

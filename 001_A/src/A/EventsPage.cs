@@ -4,6 +4,7 @@ namespace A {
 	using Android.Widget;
 	using Pelvedor;
 	using FacebookModel;
+	using User = FacebookModel.User;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;

@@ -2,6 +2,7 @@ using Android.Runtime;
 using Pelvedor;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using JValue = Newtonsoft.Json.Linq.JValue;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,6 +5,7 @@ using System.Threading;
 using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
+using PreserveAttribute = Android.Runtime.PreserveAttribute;
 using Android.Views;
 using Android.Widget;
 using Pelvedor;

@@ -1,3 +1,4 @@
+using GoogleCalendarRootObject = Pelvedor.GoogleCalendarRootObject;
 using Pelvedor;
 using Pelvedor.DataModels;
 using FacebookModel;

@@ -8,6 +8,7 @@ using Android.Views;
 using Pelvedor;
 using Pelvedor.Widgets;
 using Newtonsoft.Json.Linq;
+using JValue = Newtonsoft.Json.Linq.JValue;
 
 namespace A
 {

@@ -1,3 +1,4 @@
+using CollectionExtensions = Pelvedor.ListExtenstions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

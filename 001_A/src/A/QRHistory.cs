@@ -10,6 +10,7 @@ using Android.Views;
       using Pelvedor.Widgets;
 
 using Newtonsoft.Json.Linq;
+using JValue = Newtonsoft.Json.Linq.JValue;
 
       namespace A {
           /// <summary>

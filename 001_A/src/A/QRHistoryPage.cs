@@ -21,6 +21,7 @@ using Pelvedor.Widgets;
 using Pelvedor.DataModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using JValue = Newtonsoft.Json.Linq.JValue;
 
 namespace A
 {

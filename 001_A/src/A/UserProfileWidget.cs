@@ -5,6 +5,7 @@ using System.Data;
 using System.Threading;
 using Android.Graphics;
 using Android.Runtime;
+using PreserveAttribute = Android.Runtime.PreserveAttribute;
 using Android.Text;
 using Android.Views;
 using Android.Widget;

@@ -15,6 +15,7 @@ namespace A
     using Pelvedor;
 
     using Newtonsoft.Json.Linq;
+    using JValue = Newtonsoft.Json.Linq.JValue;
 
     [FLJ("QRCode")]
     [OLJ("A1113604-8E37-4495-9638-4895BE319F58", "QRCode scanner")]

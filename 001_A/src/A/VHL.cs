@@ -1,3 +1,4 @@
+using GoogleCalendarRootObject = Pelvedor.GoogleCalendarRootObject;
 using System;
 using System.Collections.Generic;
 using System.Linq;

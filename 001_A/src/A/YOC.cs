@@ -1,5 +1,6 @@
 using Android.OS;
 using Android.Runtime;
+using PreserveAttribute = Android.Runtime.PreserveAttribute;
 using Android.Views;
 using System;
 using System.Collections;

@@ -12,6 +12,7 @@ using Android.Views;
 using Pelvedor.DWExtensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using JValue = Newtonsoft.Json.Linq.JValue;
 
 namespace Pelvedor
 {

@@ -14,6 +14,7 @@ using Pelvedor.DataModel;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using JValue = Newtonsoft.Json.Linq.JValue;
 
 
 namespace Pelvedor

@@ -1,3 +1,4 @@
+using IList = System.Collections.IList;
 using A;
 using System;
 using System.Collections;

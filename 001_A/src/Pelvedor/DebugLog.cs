@@ -1,3 +1,4 @@
+using Log = Android.Util.Log;
 using Android.OS;
 using Android.Util;
 using Pelvedor.IO;

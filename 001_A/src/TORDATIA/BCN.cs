@@ -1,3 +1,4 @@
+using ScreenOrientation = Android.Content.PM.ScreenOrientation;
 using A;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using AndroidExtensions = Pelvedor.AndroidExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,6 +11,7 @@ using Android.Widget;
 using Pelvedor;
 
 using Newtonsoft.Json.Linq;
+using JValue = Newtonsoft.Json.Linq.JValue;
 using A;
 
 namespace sdkapijavaexemplos

@@ -1,3 +1,4 @@
+using AndroidExtensions = Pelvedor.AndroidExtensions;
 using System;
 using System.Collections.Generic;
 

@@ -19,6 +19,7 @@ using Android.Text;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using JValue = Newtonsoft.Json.Linq.JValue;
 
 using Pelvedor;
 using Pelvedor.Scripting;

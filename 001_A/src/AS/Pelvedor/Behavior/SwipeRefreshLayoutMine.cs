@@ -1,3 +1,4 @@
+using Logger = A.Logger;
 using System;
 using Android.Views;
 using Android.Content;

@@ -8,6 +8,7 @@ using Android.Views;
 using A;
 using Pelvedor.Widgets;
 using Newtonsoft.Json.Linq;
+using JValue = Newtonsoft.Json.Linq.JValue;
 using ZXing;
 
 namespace Pelvedor.QRCode.Views

@@ -1,3 +1,4 @@
+using TextAlignment = Android.Views.TextAlignment;
 using System;
 using Android.Runtime;
 using Android.Views;
