@@ -89,7 +89,7 @@ namespace A
 					// The laser moves from the top of the parent (0.0) to its bottom (1.0) over
 					// 1800 ms, then reverses, and repeats forever because RepeatCount is -1.
 					_LaserAnimation = new TranslateAnimation(Dimension.Absolute, 0.0f, Dimension.Absolute, 0.0f, Dimension.RelativeToParent, 0.0f, Dimension.RelativeToParent, 1.0f);
-					_LaserAnimation.Duration = 1800; _LaserAnimation.RepeatCount = -1; _LaserAnimation.RepeatMode = RepeatMode.Reverse; _LaserAnimation.Interpolator = new AccelerateDecelerateInterpolator();
+					_LaserAnimation.Duration = 1800; _LaserAnimation.RepeatCount = -1; _LaserAnimation.RepeatMode = global::Android.Views.Animations.RepeatMode.Reverse; _LaserAnimation.Interpolator = new AccelerateDecelerateInterpolator();
 				}
 			}
 			catch (Exception ex)
