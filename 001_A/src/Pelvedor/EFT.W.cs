@@ -81,7 +81,7 @@ namespace Pelvedor
 			{
 				if (this.QKT != null)
 				{
-					return this.cache.ajq(this.QKT);
+					return this.cache.GetDataAge(this.QKT);
 				}
 				return DateTime.MinValue;
 			}
@@ -144,7 +144,7 @@ namespace Pelvedor
 				return;
 			}
 			this.YKT();
-			H h = this.cache.AJ(this.QKT, G);
+			H h = this.cache.RequestData(this.QKT, G);
 			if (!G)
 			{
 				if (this.DataObject == null || this.IsExpired(this.QKT))
@@ -247,7 +247,7 @@ namespace Pelvedor
 			{
 				// Any failure reading the cache time counts as expired, so the data is parsed
 				// again.
-				return DateTime.Now - this.cache.ajq(G) >= this.cache.Timeout;
+				return DateTime.Now - this.cache.GetDataAge(G) >= this.cache.Timeout;
 			}
 			catch
 			{

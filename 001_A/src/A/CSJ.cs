@@ -1,0 +1,7 @@
+namespace A
+{
+	/// <summary>
+	/// HSJ's file reader: the framework's DynamicFromFileDelegate in this folder's copy.
+	/// </summary>
+	internal delegate TData CSJ<TKey, TData>(string filepath, Pelvedor.ICacheRequest<TKey> request);
+}
