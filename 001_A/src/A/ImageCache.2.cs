@@ -102,14 +102,14 @@ namespace A
                 if (referenceCounts.ContainsKey(key))
                 {
                     referenceCounts[key] = referenceCounts[key] - 1;
-                    // Going from 1 to 0 evicts; the count is dropped only when BJ succeeds, so a
+                    // Going from 1 to 0 evicts; the count is dropped only when Remove succeeds, so a
                     // failed eviction keeps a zero or negative count that the next removal lowers
                     // further.
                     if (referenceCounts[key] <= 0)
                     {
-                        if (base.BJ(key))
+                        if (base.Remove(key))
                         {
-                            PET.O(BWU.J(219120), BWU.J(219192), new object[] { key, base.BJ });
+                            PET.O(BWU.J(219120), BWU.J(219192), new object[] { key, base.Count });
                             referenceCounts.Remove(key);
                         }
                     }
