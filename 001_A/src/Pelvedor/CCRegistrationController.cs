@@ -58,7 +58,7 @@ namespace Pelvedor
             base.OnInitialized();
         
             fileHelper = new ODJ((Activity)this.Activity);
-            // Raising OnMediaFileAvailable calls btnCancel_OnClick, so it goes through MRT.HRT.V.N
+            // Raising OnMediaFileAvailable calls btnCancel_OnClick, so it goes through IUIService.DismissModalView
             // with this page.
             fileHelper.OnMediaFileAvailable += btnCancel_OnClick;
            
@@ -243,10 +243,10 @@ namespace Pelvedor
         {
             // Fails early without an app instance, because _location is keyed by the id of that
             // instance.
-            if (MRT.HRT.V.SJ == null) {
+            if (AppData.Services.IApplicationService.CurrentApplication == null) {
                 throw new System.InvalidOperationException("An instance of App is required for WebService client instantiation.");
             }
-            _location = Pelvedor.IoC.ServiceLocator.Default.Resolve<MLT>(MRT.HRT.V.SJ.Id);
+            _location = Pelvedor.IoC.ServiceLocator.Default.Resolve<MLT>(AppData.Services.IApplicationService.CurrentApplication.Id);
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace Pelvedor
 
         private void GoToCustomerPendingRegistrationDetails ()
         {
-            MRT.HRT.V.R (GetOtherInputs(), new ModalViewOptions { ModalViewStyle = ModalViewStyle.CoverVertical });
+            AppData.Services.IUIService.ShowModalView (GetOtherInputs(), new ModalViewOptions { ModalViewStyle = ModalViewStyle.CoverVertical });
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace Pelvedor
         private XGT GetRequirementItem()
         {
             if (_requirementItem == null) {
-                var customerApplicationXGTItem = MRT.HRT.V.SJ.Items.FirstOrDefault(x => Global.DBGuid(x.WidgetId) == JD.IT.AC);
+                var customerApplicationXGTItem = AppData.Services.IApplicationService.CurrentApplication.Items.FirstOrDefault(x => Global.DBGuid(x.WidgetId) == JD.IT.AC);
                 if (customerApplicationXGTItem != null) {
                     _requirementItem = customerApplicationXGTItem;
                 } else {
@@ -291,7 +291,7 @@ namespace Pelvedor
 
         private void btnCancel_OnClick(object sender, EventArgs e)
         {
-            MRT.HRT.V.N(this);
+            AppData.Services.IUIService.DismissModalView(this);
         }
 
         private void BindDataItem(string obj)
@@ -316,7 +316,7 @@ namespace Pelvedor
                 return;
 
             ShowActivityIndicator ();
-            var result = await MRT.HRT.V.JJ (Global.DBString(emailField.GetValue()));
+            var result = await AppData.Services.IApplicationUserAccountService.ResetPasswordAsync (Global.DBString(emailField.GetValue()));
             if (result) {
                 HideActivityIndicator ();
                 ShowAlert (IZT.U[""], IZT.U[""]);

@@ -105,7 +105,7 @@ namespace Pelvedor
 			}
 
 			this.ShowActivityIndicator();
-			SLK result = await QGI.JSI.D.C(
+			SLK result = await AppData.Services.IApplicationUserAccountService.ChangePasswordAsync(
 				SK.aen(this.currentValueTextBox.GetValue()),
 				SK.aen(this.confirmValueTextBox.GetValue()));
 			// The activity indicator is hidden on both branches before anything else is shown.

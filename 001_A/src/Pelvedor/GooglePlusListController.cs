@@ -35,7 +35,7 @@ namespace Pelvedor
 
 			// Same key format as the albums controller, built from this item's Id.
 			String key = String.Format(MBZ.I(271219), applicationItem.Id);
-			OEK googleWSI = QGI.JSI.D.H.XE(key, StringComparison.OrdinalIgnoreCase);
+			OEK googleWSI = AppData.Services.IApplicationService.CurrentApplication.GetWebserviceByName(key, StringComparison.OrdinalIgnoreCase);
 			if (googleWSI == null)
 			{
 				googleWSI = OEK.XE(applicationItem, key, MBZ.I(272575), MBZ.I(272713), MBZ.I(272834), new Guid(MBZ.I(272957)), PB.DataProviderMethod.GET);
@@ -45,13 +45,13 @@ namespace Pelvedor
 			googleWSI.SetParameterValue(MBZ.I(130217), DUI.Q(applicationItem[Account], applicationItem[Username]));
 
 			String googleCommentId = String.Format(MBZ.I(273030), applicationItem.Id);
-			OEK googleCommentsDataProviderInfo = QGI.JSI.D.H.XE(googleCommentId, StringComparison.OrdinalIgnoreCase);
+			OEK googleCommentsDataProviderInfo = AppData.Services.IApplicationService.CurrentApplication.GetWebserviceByName(googleCommentId, StringComparison.OrdinalIgnoreCase);
 			if (googleCommentsDataProviderInfo == null)
 			{
 				// This overload takes no owner item, and the result is added to the service list
 				// here.
 				googleCommentsDataProviderInfo = OEK.XE(googleCommentId, MBZ.I(273101), MBZ.I(273202), MBZ.I(273338), PB.DataProviderMethod.GET);
-				QGI.JSI.D.H?.Webservices.Add(googleCommentsDataProviderInfo);
+				AppData.Services.IApplicationService.CurrentApplication?.Webservices.Add(googleCommentsDataProviderInfo);
 
 				// The item is linked to the comments service only when that service is created in
 				// this call.
@@ -77,7 +77,7 @@ namespace Pelvedor
 
 			String moreGoogleCommentId = String.Format(MBZ.I(273592), applicationItem.Id);
 			// This service belongs to the more-comments child, not to this item.
-			if (QGI.JSI.D.H.XE(moreGoogleCommentId, StringComparison.OrdinalIgnoreCase) == null)
+			if (AppData.Services.IApplicationService.CurrentApplication.GetWebserviceByName(moreGoogleCommentId, StringComparison.OrdinalIgnoreCase) == null)
 			{
 				OEK.XE(moreCommentsController, moreGoogleCommentId, MBZ.I(273657), MBZ.I(273784), MBZ.I(273920), new Guid(MBZ.I(274058)), PB.DataProviderMethod.GET);
 			}

@@ -32,7 +32,7 @@ namespace Pelvedor
 			// The key uses the parent's Id, so this item must have a parent.
 			String key = String.Format(MBZ.I(271793), applicationItem.Parent.Id);
 			Guid securityDescriptor = new Guid(MBZ.I(271868));
-			OEK webserviceInfo = QGI.JSI.D.H.XE(key, StringComparison.OrdinalIgnoreCase);
+			OEK webserviceInfo = AppData.Services.IApplicationService.CurrentApplication.GetWebserviceByName(key, StringComparison.OrdinalIgnoreCase);
 			if (webserviceInfo == null)
 			{
 				webserviceInfo = OEK.XE(applicationItem, key, MBZ.I(271941), TAI.ane(MBZ.I(272042)), TAI.ane(MBZ.I(272161)), securityDescriptor, PB.DataProviderMethod.GET);
