@@ -1,0 +1,28 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// <see cref="Widget"/> under the names that a copy of the framework in this folder gives its members:
+	/// U is the Application widget name (the root child holding the app-wide settings), Z finds a view by
+	/// name, H a data connector by name and data source id.
+	/// </summary>
+	internal static class NZT
+	{
+		internal static string U
+		{
+			get { return Widget.Application; }
+		}
+
+		internal static Type Z(string name)
+		{
+			return Widget.FindView(name);
+		}
+
+		internal static Type H(string name, int dataSourceId)
+		{
+			return Widget.FindDataconnector(name, dataSourceId);
+		}
+	}
+}
