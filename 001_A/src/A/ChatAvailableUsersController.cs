@@ -59,7 +59,7 @@ namespace A
 
 		protected void InitializeDataProvider ()
 		{
-			_provider = PGT.DP (
+			_provider = PGT.FromDefinitionForApplicationItem (
 				ApplicationItem,
 				ApplicationItem.Caption,
 				UrlValue,
@@ -70,12 +70,12 @@ namespace A
 
 			// The signed-in account id is sent as a request parameter and is also built into the
 			// setting below, so results are tied to that account.
-			Guid accountId = MRT.HRT.V.SJ.ApplicationUserInstance.AccountId;
+			Guid accountId = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId;
 
-			_provider.cc_ = true;
+			_provider.IsBasedOnStaticDefinition = true;
 			_provider.SetParameterValue (BWU.J (161319), accountId);
-			_provider.SetParameterValue (BWU.J (160931), MRT.HRT.V.SJ.ApplicationWidget [BWU.J (160950)]);
-			_provider.SetParameterValue (BWU.J (160969), MRT.HRT.V.SJ.ApplicationWidget [BWU.J (160994)]);
+			_provider.SetParameterValue (BWU.J (160931), Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget [BWU.J (160950)]);
+			_provider.SetParameterValue (BWU.J (160969), Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget [BWU.J (160994)]);
 
 			this [BWU.J (158936)] = string.Concat (BWU.J (163332), accountId.ToString (), BWU.J (163349));
 		}

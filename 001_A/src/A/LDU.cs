@@ -27,10 +27,10 @@ namespace A
         {
             LST.G(BWU.J(153931), applicationItem);
             string providerName = string.Format(BWU.J(203084), applicationItem.Id);
-            PGT dataProvider = MRT.HRT.V.SJ.DP(providerName, StringComparison.OrdinalIgnoreCase);
+            PGT dataProvider = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.GetWebserviceByName(providerName, StringComparison.OrdinalIgnoreCase);
             if (dataProvider == null)
             {
-                dataProvider = PGT.DP(applicationItem, providerName, BWU.J(575075), UCT.ams(BWU.J(575180)), UCT.ams(BWU.J(575299)), new Guid(BWU.J(575420)), Pelvedor.Environment.DataProviderMethod.GET);
+                dataProvider = PGT.FromDefinitionForApplicationItem(applicationItem, providerName, BWU.J(575075), UCT.ams(BWU.J(575180)), UCT.ams(BWU.J(575299)), new Guid(BWU.J(575420)), Pelvedor.Environment.DataProviderMethod.GET);
                 // The parameter is copied from the item only when the provider is first created.
                 // Later changes to the item are not pushed to an existing provider.
                 dataProvider.SetParameterValue(BWU.J(575493), applicationItem[BWU.J(575493)]);

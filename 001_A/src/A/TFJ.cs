@@ -140,21 +140,21 @@ namespace A
             string providerKey = string.Format(BWU.J(203084), applicationItem.Id);
             // The lookup ignores case, so keys that differ only in letter case refer to the same
             // provider.
-            PGT provider = MRT.HRT.V.SJ.DP(providerKey, StringComparison.OrdinalIgnoreCase);
+            PGT provider = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.GetWebserviceByName(providerKey, StringComparison.OrdinalIgnoreCase);
             // The two branches create providers with different parameters and Guids. Only the
             // second branch adds the extra mapping built from the raw source.
             if (url.Contains(BWU.J(202991)))
             {
                 if (provider == null)
                 {
-                    provider = PGT.DP(applicationItem, applicationItem.Id + BWU.J(203131), string.Format(BWU.J(203172), url), A.UCT.ams(BWU.J(203265)), A.UCT.ams(BWU.J(203356)), new Guid(BWU.J(203449)), JD.DataProviderMethod.GET);
+                    provider = PGT.FromDefinitionForApplicationItem(applicationItem, applicationItem.Id + BWU.J(203131), string.Format(BWU.J(203172), url), A.UCT.ams(BWU.J(203265)), A.UCT.ams(BWU.J(203356)), new Guid(BWU.J(203449)), JD.DataProviderMethod.GET);
                 }
             }
             else
             {
                 if (provider == null)
                 {
-                    provider = PGT.DP(applicationItem, applicationItem.Id + BWU.J(203131), string.Format(BWU.J(203172), url), A.UCT.ams(BWU.J(203522)), A.UCT.ams(BWU.J(203597)), new Guid(BWU.J(203674)), JD.DataProviderMethod.GET);
+                    provider = PGT.FromDefinitionForApplicationItem(applicationItem, applicationItem.Id + BWU.J(203131), string.Format(BWU.J(203172), url), A.UCT.ams(BWU.J(203522)), A.UCT.ams(BWU.J(203597)), new Guid(BWU.J(203674)), JD.DataProviderMethod.GET);
                 }
                 PGT mappedProvider = JHT.G(provider, BWU.J(203747), rawSource);
             }
