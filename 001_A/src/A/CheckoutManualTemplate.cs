@@ -230,7 +230,7 @@ namespace A
 				return;
 			}
 
-			if (!MRT.HRT.V.SJ.IsUserLoginEnabled)
+			if (!Pelvedor.AppData.Services.IApplicationService.CurrentApplication.IsUserLoginEnabled)
 			{
 				loginPanel.Visible = false;
 			}
@@ -466,7 +466,7 @@ namespace A
 					new JProperty(BWU.J(150378), new JValue(Global.DBString(promotionCodeInput.GetValue()))),
 					new JProperty(BWU.J(150480), new JValue(Global.DBString(commentInput.GetValue()))),
 					new JProperty(BWU.J(517353), new JValue((long)(int)fulfillmentMethod)),
-					new JProperty(BWU.J(222815), new JValue(MRT.HRT.V.SJ.ApplicationUserInstance.AccountId)),
+					new JProperty(BWU.J(222815), new JValue(Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId)),
 					new JProperty(BWU.J(243489), new JValue(IZT.U)),
 					new JProperty(BWU.J(520715), new JValue(new DateTime(DateTime.Now.Ticks, DateTimeKind.Utc))));
 
@@ -604,7 +604,7 @@ namespace A
 		private void FillFromUser()
 		{
 			// Autofill when logged in
-			ApplicationUser user = MRT.HRT.V.SJ.ApplicationUserInstance;
+			ApplicationUser user = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance;
 			if (user != null)
 			{
 				// The name is split on single spaces. The first word becomes the first name and

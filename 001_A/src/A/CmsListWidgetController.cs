@@ -56,7 +56,7 @@ namespace A
 		{
 			base.AMSetupControls ();
 
-			var applicationInfo = MRT.HRT.V.SJ;
+			var applicationInfo = Pelvedor.AppData.Services.IApplicationService.CurrentApplication;
 			// The checkout action needs both checkout data and a products widget with checkout
 			// switched on; if any of these is missing, no action is added.
 			if (applicationInfo != null && applicationInfo.Checkout != null) {
@@ -203,7 +203,7 @@ namespace A
 
 			// This reads the application info without a null check, so it must already be loaded
 			// when locations are pre-initialised.
-			var cmsLists = MRT.HRT.V.SJ.akl (applicationItem.Id);
+			var cmsLists = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.akl (applicationItem.Id);
 			var locationList = cmsLists.FirstOrDefault (list => list.CmsListTypeId == Pelvedor.Environment.CmsTypes.Locaties);
 			// The map setting is added only when the location list has more than one entry; with
 			// zero or one location no map is set up.

@@ -1296,7 +1296,7 @@ namespace A
                     return true;
                 }, null), BWU.J(196960), true);
 
-            MRT.HRT.V.R(loginView, new ModalViewOptions()
+            Pelvedor.AppData.Services.IUIService.ShowModalView(loginView, new ModalViewOptions()
             {
                 IsAnimated = true,
                 IsStylingEnabled = true,
@@ -1401,7 +1401,7 @@ namespace A
             bool showLogin = !Global.DBBool(serviceProvider.ApplicationItem[BWU.J(513184)]);
             if (showLogin)
             {
-                MRT.HRT.V.R(loginView, new ModalViewOptions()
+                Pelvedor.AppData.Services.IUIService.ShowModalView(loginView, new ModalViewOptions()
                 {
                     IsAnimated = true,
                     IsStylingEnabled = true,

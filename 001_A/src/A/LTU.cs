@@ -547,9 +547,9 @@ namespace A
 				var key = query[BWU.J(138735)];
 				var value = query[BWU.J(136973)];
 
-				var symbol = MRT.HRT.V.SJ.ScriptScope.GetVariable(key);
+				var symbol = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ScriptScope.GetVariable(key);
 				if (symbol == null)
-					symbol = MRT.HRT.V.SJ.ScriptScope.DefineVariable(key, typeof(string), true);
+					symbol = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ScriptScope.DefineVariable(key, typeof(string), true);
 				if (symbol != null)
 					symbol.Value = Global.DBString(value);
 			}
@@ -562,7 +562,7 @@ namespace A
 			if (query != null)
 			{
 				var key = query[BWU.J(138735)];
-				var symbol = MRT.HRT.V.SJ.ScriptScope.GetVariable(key);
+				var symbol = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ScriptScope.GetVariable(key);
 				if (symbol != null)
 				{
 					var result = new JObject(new JProperty(BWU.J(136973), new JValue(symbol.Value)));
@@ -601,7 +601,7 @@ namespace A
 				var optionalModelId = Global.DBGuidNull(query[BWU.J(103440)]);
 				if (optionalModelId.HasValue)
 				{
-					var behavioralDef = MRT.HRT.V.SJ.Items.FirstOrDefault(k => k.Id == optionalModelId.Value);
+					var behavioralDef = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Items.FirstOrDefault(k => k.Id == optionalModelId.Value);
 					if (behavioralDef != null)
 					{
 						if (behavioralDef.ControllerType != null)
@@ -616,7 +616,7 @@ namespace A
 				else
 				{
 					var name = Global.DBString(query[BWU.J(103440)]);
-					var behavioralDef = MRT.HRT.V.SJ.Items.FirstOrDefault(k => string.Equals(k.Caption, name, StringComparison.OrdinalIgnoreCase) || string.Equals(k.VariableName, name, StringComparison.OrdinalIgnoreCase));
+					var behavioralDef = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Items.FirstOrDefault(k => string.Equals(k.Caption, name, StringComparison.OrdinalIgnoreCase) || string.Equals(k.VariableName, name, StringComparison.OrdinalIgnoreCase));
 					if (behavioralDef != null)
 					{
 						if (behavioralDef.ControllerType != null)
@@ -718,7 +718,7 @@ namespace A
 					var webserviceId = Global.DBGuidNull(query[BWU.J(230898)]);
 					if (webserviceId.HasValue)
 					{
-						var webservice = MRT.HRT.V.SJ.Webservices.FirstOrDefault(w => w.DP == webserviceId.Value);
+						var webservice = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Webservices.FirstOrDefault(w => w.DP == webserviceId.Value);
 						if (webservice != null)
 						{
 							if (IsFeatureEnabled(BWU.J(540546)))
@@ -777,7 +777,7 @@ namespace A
 					{
 						if (res.AllGranted)
 						{
-							var cam = MRT.HRT.V.SJ.ScriptScope.GetVariable(BWU.J(230647)).Value as Camera;
+							var cam = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ScriptScope.GetVariable(BWU.J(230647)).Value as Camera;
 							if (cam != null)
 							{
 								EventHandler<ResultEventArgs> completed = null;
@@ -896,7 +896,7 @@ namespace A
 				Description = Description ?? string.Empty;
 				var Url = query[BWU.J(86597)];
 				Url = Url ?? string.Empty;
-				MRT.HRT.V.Share(Name, Description, Url);
+				Pelvedor.AppData.Services.IShareService.Share(Name, Description, Url);
 			}
 			return NoContent;
 		}
@@ -912,7 +912,7 @@ namespace A
 				urlToPic = urlToPic ?? string.Empty;
 				var Url = query[BWU.J(86597)];
 				Url = Url ?? string.Empty;
-				MRT.HRT.V.ShareWithFacebook(Name, urlToPic, Url);
+				Pelvedor.AppData.Services.IShareService.ShareWithFacebook(Name, urlToPic, Url);
 			}
 			return NoContent;
 		}
@@ -926,7 +926,7 @@ namespace A
 				Name = Name ?? string.Empty;
 				var Description = query[BWU.J(86421)];
 				Description = Description ?? string.Empty;
-				MRT.HRT.V.ShareWithTwitter(Name, Description);
+				Pelvedor.AppData.Services.IShareService.ShareWithTwitter(Name, Description);
 			}
 			return NoContent;
 		}
@@ -942,7 +942,7 @@ namespace A
 				Name = Name ?? string.Empty;
 				var Description = query[BWU.J(86421)];
 				Description = Description ?? string.Empty;
-				MRT.HRT.V.ShareWithEmail(emailto, Name, Description);
+				Pelvedor.AppData.Services.IShareService.ShareWithEmail(emailto, Name, Description);
 			}
 			return NoContent;
 		}
@@ -1039,7 +1039,7 @@ namespace A
 		{
 			LST.G(BWU.J(480656), script);
 
-			var b = new ScriptEngine(MRT.HRT.V.SJ.ScriptScope);
+			var b = new ScriptEngine(Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ScriptScope);
 			if (b != null)
 			{
 				b.ParseScript(script);
@@ -1066,7 +1066,7 @@ namespace A
 				return webservicesScript;
 
 			var builder = new StringBuilder();
-			var webservices = MRT.HRT.V.SJ.Webservices;
+			var webservices = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Webservices;
 			if (webservices == null)
 				return string.Empty;
 
@@ -1118,11 +1118,11 @@ namespace A
 			if (userScript != null)
 				return userScript;
 
-			ApplicationUser user = MRT.HRT.V.SJ.ApplicationUserInstance;
+			ApplicationUser user = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance;
 			if (user == null)
 				return string.Empty;
 
-			string id = TLT.G(new int[] { CHT.G(user.AccountId), CHT.G(MRT.HRT.V.SJ.Id) }).ToString();
+			string id = TLT.G(new int[] { CHT.G(user.AccountId), CHT.G(Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Id) }).ToString();
 			var json = new JObject(
 				new JProperty(BWU.J(106916), new JValue(id)),
 				new JProperty(BWU.J(86083), new JValue(user.FullName)),
@@ -1137,10 +1137,10 @@ namespace A
 			string platform = VET.PlatformName;
 			string model = VET.Model;
 			string id = string.Empty;
-			ApplicationUser user = MRT.HRT.V.SJ.ApplicationUserInstance;
+			ApplicationUser user = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance;
 			if (user != null)
 			{
-				id = TLT.G(new int[] { CHT.G(user.Id), CHT.G(MRT.HRT.V.SJ.Id) }).ToString();
+				id = TLT.G(new int[] { CHT.G(user.Id), CHT.G(Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Id) }).ToString();
 			}
 
 			var json = new JObject(
@@ -1160,7 +1160,7 @@ namespace A
 			var json = new JObject(
 				new JProperty(BWU.J(262191), new JValue(CurrentWindow.ApplicationItem.Id)),
 				new JProperty(BWU.J(543319), new JValue(CurrentWindow.ApplicationItem.Parent.Id)),
-				new JProperty(BWU.J(543340), new JValue(MRT.HRT.V.SJ.Id)),
+				new JProperty(BWU.J(543340), new JValue(Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Id)),
 				new JProperty(BWU.J(543371), new JValue(MRT.WJ(CurrentWindow.ApplicationItem.Image, -1, null, false))),
 				new JProperty(BWU.J(543384), new JValue(CurrentWindow.ApplicationItem.Caption)),
 				new JProperty(BWU.J(543403), new JValue(MRT.MitaDex.ApiUrl)),

@@ -600,7 +600,7 @@ namespace A
             get
             {
                 return Global.DBBool(PHT.G(this[BWU.J(189192)], BWU.J(83096)))
-                       && MRT.HRT.V.LocationServiceIsAvailable;
+                       && Pelvedor.AppData.Services.IUserLocationService.LocationServiceIsAvailable;
             }
         }
 

@@ -436,7 +436,7 @@ namespace A
 			var media = _video;
 			if (media != null)
 			{
-				MRT.HRT.V.Share(media.Title, media.PreviewImageUrl, media.PlayerUrl);
+				Pelvedor.AppData.Services.IShareService.Share(media.Title, media.PreviewImageUrl, media.PlayerUrl);
 			}
 		}
 

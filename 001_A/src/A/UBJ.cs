@@ -101,7 +101,7 @@ namespace A
 		private void CloseAfterLogin()
 		{
 			UIManager.HideKeyboard ();
-			MRT.HRT.V.N (this);
+			Pelvedor.AppData.Services.IUIService.DismissModalView (this);
 		}
 
 		private void AddExternalLoginButton(ApplicationUserAccountLoginProvider provider, GI container, Action<DWButton> onCreated)
@@ -166,7 +166,7 @@ namespace A
 		{
 			get
 			{
-				var a = MRT.HRT.V.SJ.ApplicationWidget;
+				var a = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget;
 				return null == a ? (string) null : a [BWU.J (196898)];
 			}
 		}
@@ -201,7 +201,7 @@ namespace A
 		private void SetUpWebView()
 		{
 			webView = FindControl<DWWebView>(BWU.J (196496));
-			CHT.G (MRT.HRT.V.SJ.ApplicationWidget [BWU.J (196898)], new Action<string> (LoadHtml));
+			CHT.G (Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget [BWU.J (196898)], new Action<string> (LoadHtml));
 		}
 
 		/// <summary>
@@ -210,7 +210,7 @@ namespace A
 		/// </summary>
 		private void SetUpExternalLogins()
 		{
-			var info = MRT.HRT.V.SJ;
+			var info = Pelvedor.AppData.Services.IApplicationService.CurrentApplication;
 			if (info != null) {
 				if (!info.IsUserRegistrationEnabled) {
 					if (!info.IsUserLoginRequired) {
@@ -461,7 +461,7 @@ namespace A
 		private void OpenLinkedScreen()
 		{
 			var R = ApplicationItem.CP (IZT.U[BWU.J(197524)], typeof (YUU));
-			MRT.HRT.V.R (R, new ModalViewOptions { IsAnimated = true, IsStylingEnabled = false, ModalViewStyle = ModalViewStyle.CoverVertical });
+			Pelvedor.AppData.Services.IUIService.ShowModalView(R, new ModalViewOptions { IsAnimated = true, IsStylingEnabled = false, ModalViewStyle = ModalViewStyle.CoverVertical });
 		}
 
 
@@ -469,7 +469,7 @@ namespace A
 		{
 			var R = THT.G (THT.G (THT.G (ApplicationItem.CP (IZT.U[BWU.J(181057)], typeof (ZKJ)), BWU.J(181314), (object) loginField.GetValue().anb()), BWU.J(181247), (object) passwordField.GetValue().anb()),
 			BWU.J(180671), (object) ANT);
-			MRT.HRT.V.R (R, new ModalViewOptions { IsAnimated = true, IsStylingEnabled = false, ModalViewStyle = ModalViewStyle.CoverVertical });
+			Pelvedor.AppData.Services.IUIService.ShowModalView(R, new ModalViewOptions { IsAnimated = true, IsStylingEnabled = false, ModalViewStyle = ModalViewStyle.CoverVertical });
 		}
 
 

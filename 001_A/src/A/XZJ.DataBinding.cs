@@ -93,7 +93,7 @@ namespace A
                 Guid? headerDataProviderId = Global.DBGuidNull(this[BWU.J(158969)]);
                 if (headerDataProviderId.HasValue)
                 {
-                    PGT headerDataProvider = MRT.HRT.V.SJ.akn(headerDataProviderId.Value);
+                    PGT headerDataProvider = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.akn(headerDataProviderId.Value);
                     if (headerDataProvider != null)
                     {
                         // The completion handler also binds the data, so results that arrive later
