@@ -98,14 +98,14 @@ namespace A
 		{
 			AttendeesProvider = OEK.XE( ApplicationItem, ApplicationItem.Caption, AttendeesUrl, "OnSearchAttendees", "SearchAttendees", SK.aek( MBZ.I( 287518 ) ), PB.DataProviderMethod.GET );
 			AttendeesProvider.be_ = true;
-			AttendeesProvider.SetParameterValue( "PageSize", QGI.JSI.D.H.ApplicationWidget[ MBZ.I( 286996 ) ] );
-			AttendeesProvider.SetParameterValue( "NumberOfDisplayPages", QGI.JSI.D.H.ApplicationWidget[ MBZ.I( 287040 ) ] );
+			AttendeesProvider.SetParameterValue( "PageSize", Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[ MBZ.I( 286996 ) ] );
+			AttendeesProvider.SetParameterValue( "NumberOfDisplayPages", Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[ MBZ.I( 287040 ) ] );
 
 			FavoritesProvider = OEK.XE( ApplicationItem.Caption + " Favorites", string.Format( "{0}/attendeefavorites", AttendeesUrl ), "OnSearchAttendees_Attendees_OnSearchFavoriteAttendees",
 			                        "SearchFavoriteAttendees", PB.DataProviderMethod.POST );
-			FavoritesProvider.SetParameterValue( "AccountId", QGI.JSI.D.H.ApplicationUserInstance.AccountId );
-			FavoritesProvider.SetParameterValue( "PageSize", QGI.JSI.D.H.ApplicationWidget[ MBZ.I( 286996 ) ] );
-			FavoritesProvider.SetParameterValue( "NumberOfDisplayPages", QGI.JSI.D.H.ApplicationWidget[ MBZ.I( 287040 ) ] );
+			FavoritesProvider.SetParameterValue( "AccountId", Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId );
+			FavoritesProvider.SetParameterValue( "PageSize", Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[ MBZ.I( 286996 ) ] );
+			FavoritesProvider.SetParameterValue( "NumberOfDisplayPages", Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[ MBZ.I( 287040 ) ] );
 			// Each rebuild creates new provider objects, so these handlers are attached once per
 			// provider.
 			FavoritesProvider.TO += OnFavoritesSearchCompleted;

@@ -187,7 +187,7 @@ namespace A
 				FavoritesTab = AddFilterTab( DUI.Q( this[ MBZ.I( 289083 ) ], NZ.O[ MBZ.I( 289114 ) ] ),
 				    EnsureColorableImage( ApplicationItem.XE.GetCustomButtonImage( DWButtonType.FavoriteActive, null ) ) );
 
-			MessagingItem = QGI.JSI.D.H.Items.FirstOrDefault( Item => string.Equals( Item.WidgetId, "__AttendeesHostMessaging", StringComparison.OrdinalIgnoreCase ) );
+			MessagingItem = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Items.FirstOrDefault( Item => string.Equals( Item.WidgetId, "__AttendeesHostMessaging", StringComparison.OrdinalIgnoreCase ) );
 			if( MessagingItem != null )
 				MessagingTab = AddTab( MessagingItem );
 		}
@@ -241,7 +241,7 @@ namespace A
 		/// The comparison ignores case, so a stored id in upper case still matches the current
 		/// account id's Guid text.
 		/// </summary>
-		protected bool IsOwnProfile => string.Equals( SK.aen( RAK.GetValue( MBZ.I( 206178 ) ) ), QGI.JSI.D.H.ApplicationUserInstance.AccountId.ToString(), StringComparison.OrdinalIgnoreCase );
+		protected bool IsOwnProfile => string.Equals( SK.aen( RAK.GetValue( MBZ.I( 206178 ) ) ), Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId.ToString(), StringComparison.OrdinalIgnoreCase );
 
 		protected string OwnerId => SK.aen( RAK.GetValue( MBZ.I( 206178 ) ) );
 		protected string FullName => SK.aen( RAK.GetValue( "FullName" ) );
@@ -257,7 +257,7 @@ namespace A
 			MessagingControl = UA.V<ControlProxy>( "AttendeesMessagingButton" );
 			// The chat button is hidden when chat is disabled or when the profile is the user's
 			// own.
-			MessagingControl.Visible = QGI.JSI.D.H.IsChatEnabled && !IsOwnProfile;
+			MessagingControl.Visible = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.IsChatEnabled && !IsOwnProfile;
 
 			OpenMessagesButton = UA.QI<Pelvedor.DWButton>( "ATMessagingOpenMessagesButton" );
 			OpenMessagesButton.PDI += OnOpenMessagesClicked;
@@ -268,7 +268,7 @@ namespace A
 		private void
 		OpenMessaging()
 		{
-			var HostMessaging = QGI.JSI.D.H.Items.FirstOrDefault( Item => string.Equals( Item.WidgetId, "__AttendeesHostMessaging", StringComparison.OrdinalIgnoreCase ) );
+			var HostMessaging = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.Items.FirstOrDefault( Item => string.Equals( Item.WidgetId, "__AttendeesHostMessaging", StringComparison.OrdinalIgnoreCase ) );
 			if( HostMessaging != null )
 			{
 				// An existing conversation with this owner is reused. A new one gets the

@@ -54,7 +54,7 @@ namespace A {
             base.IZK();
 
             // The lambda captures this local, so the action keeps using the instance read here.
-            var appInfo = QGI.JSI.D.H;
+            var appInfo = Pelvedor.AppData.Services.IApplicationService.CurrentApplication;
             if (appInfo?.Checkout != null) {
                 if (string.Equals(ApplicationItem.WidgetId, MBZ.I(34091), StringComparison.OrdinalIgnoreCase) && SK.R(this[MBZ.I(34164)])) {
                     AndroidExtensions.NotDestroyed<AMActionBar>(AMActionBar, actionBar => actionBar.JI());
@@ -179,7 +179,7 @@ namespace A {
             listItem = RUI.I(listItem, MBZ.I(119429), MBZ.I(289926));
             RUI.I(listItem, MBZ.I(119398), true);
 
-            var mapItem = QGI.JSI.D.H.amm(item.Id).FirstOrDefault(list => list.CmsListTypeId == PB.YP.R);
+            var mapItem = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.amm(item.Id).FirstOrDefault(list => list.CmsListTypeId == PB.YP.R);
             // The 251724 and 251749 settings are applied only when the map-type list has more than
             // one entry. With none or one, the list keeps its defaults.
             if (mapItem != null && mapItem.Count > 1) {

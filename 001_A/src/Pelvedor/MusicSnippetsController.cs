@@ -109,7 +109,7 @@ namespace Pelvedor
 				text = string.Format(MBZ.I(274172), productId);
 			}
 			String number = String.Format(MBZ.I(271219), applicationItem.Id);
-			OEK webserviceInfo = QGI.JSI.D.H.XE(number, StringComparison.OrdinalIgnoreCase);
+			OEK webserviceInfo = Pelvedor.AppData.Services.IApplicationService.CurrentApplication.GetWebserviceByName(number, StringComparison.OrdinalIgnoreCase);
 			// Two service variants, chosen by the marker in the text. Only the second also gets
 			// the product id as a parameter, and it gets it on every call.
 			if (text.Contains(MBZ.I(274144)))

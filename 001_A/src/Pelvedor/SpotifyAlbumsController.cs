@@ -38,7 +38,7 @@ namespace Pelvedor
 			BHI.Q(MBZ.I(107314), applicationItem);
 			String key = String.Format(MBZ.I(271219), applicationItem.Id);
 			// Keys are compared case-insensitively.
-			if (QGI.JSI.D.H.XE(key, StringComparison.OrdinalIgnoreCase) == null)
+			if (Pelvedor.AppData.Services.IApplicationService.CurrentApplication.GetWebserviceByName(key, StringComparison.OrdinalIgnoreCase) == null)
 			{
 				OEK.XE(applicationItem, key, MBZ.I(271266), TAI.ane(MBZ.I(271371)), TAI.ane(MBZ.I(271490)), new Guid(MBZ.I(271611)), PB.DataProviderMethod.GET)
 					.SetParameterValue(ArtistId, applicationItem[ArtistId]);
