@@ -840,11 +840,11 @@ namespace A
             request.RequestCompleted += new EventHandler<MSJ>(OnRequestCompleted);
             request.RequestFailed += new EventHandler<MSJ>(OnRequestFailed);
 
-            DataSet data = _webservicesCache.AJ(request, forceFromWeb);
+            DataSet data = _webservicesCache.RequestData(request, forceFromWeb);
             if (data != null)
                 return data;
 
-            if (_webservicesCache.PJ(request.ID))
+            if (_webservicesCache.Exists(request.ID))
             {
                 PET.GJ(BWU.J(219355), BWU.J(511799), new object[] { request.ID });
                 return _webservicesCache[request.ID];
@@ -901,7 +901,7 @@ namespace A
                     request.RequestFailed += new EventHandler<MSJ>(OnRefreshFailed);
                     // The refresh is forced past the cache. Its result arrives in
                     // OnRefreshCompleted or OnRefreshFailed, so null is returned.
-                    var data = _webservicesCache.AJ(request, true);
+                    var data = _webservicesCache.RequestData(request, true);
                 }
             }
             else
@@ -917,7 +917,7 @@ namespace A
                 return DateTime.MinValue;
 
             LST.G(BWU.J(511675), webservice.Url);
-            return _webservicesCache.ajq(CreateRequest(webservice));
+            return _webservicesCache.GetDataAge(CreateRequest(webservice));
         }
 
         public string XJ(PGT webservice)
@@ -925,7 +925,7 @@ namespace A
             LST.G(BWU.J(234858), webservice);
             BSJ request = CreateRequest(webservice);
             if (request != null)
-                return _webservicesCache.ajp(request);
+                return _webservicesCache.LocalFile(request);
 
             return string.Empty;
         }
@@ -935,7 +935,7 @@ namespace A
             LST.G(BWU.J(234858), webservice);
             BSJ request = CreateRequest(webservice);
             if (request != null)
-                return _webservicesCache.HJ(request);
+                return _webservicesCache.IsPending(request);
 
             return false;
         }
@@ -957,7 +957,7 @@ namespace A
             }
 
             if (_webservicesCache != null)
-                _webservicesCache.BJ(false);
+                _webservicesCache.ClearMemoryCache(false);
 
             _webservicesCache = new HSJ<string, DataSet>(null, new CSJ<string, DataSet>(LoadCachedData),
                 new DSJ<string, DataSet>(ProcessDownloadedData),
@@ -1459,7 +1459,7 @@ namespace A
             {
                 var outputPath = request.OutputPath;
                 request.OutputPath = Path.Combine(Path.GetDirectoryName(request.OutputPath), BWU.J(513250), Path.GetFileName(request.OutputPath));
-                _webservicesCache.XJ(request, data);
+                _webservicesCache.WriteToDisk(request, data);
                 request.OutputPath = outputPath;
             }
 
