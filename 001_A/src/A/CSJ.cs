@@ -1,7 +1,8 @@
 namespace A
 {
 	/// <summary>
-	/// HSJ's file reader: the framework's DynamicFromFileDelegate in this folder's copy.
+	/// HSJ's byte convertor: the framework's DynamicConvertorDelegate in this folder's copy. The out
+	/// parameter hands back the compressed form of the input.
 	/// </summary>
-	internal delegate TData CSJ<TKey, TData>(string filepath, Pelvedor.ICacheRequest<TKey> request);
+	internal delegate TData CSJ<TKey, TData>(byte[] input, Pelvedor.ICacheRequest<TKey> request, out byte[] compressed);
 }

@@ -1,8 +1,7 @@
 namespace A
 {
 	/// <summary>
-	/// HSJ's byte convertor: the framework's DynamicConvertorDelegate in this folder's copy. The out
-	/// parameter hands back the compressed form of the input.
+	/// HSJ's file reader: the framework's DynamicFromFileDelegate in this folder's copy.
 	/// </summary>
-	internal delegate TData DSJ<TKey, TData>(byte[] input, Pelvedor.ICacheRequest<TKey> request, out byte[] compressed);
+	internal delegate TData DSJ<TKey, TData>(string filepath, Pelvedor.ICacheRequest<TKey> request);
 }

@@ -41,8 +41,8 @@ namespace A
 
             _applicationContext.Z += new EventHandler<XPT>(Handle_ApplicationChanged);
 
-            _webservicesCache = new HSJ<string, DataSet>(null, new CSJ<string, DataSet>(LoadCachedData),
-                new DSJ<string, DataSet>(ProcessDownloadedData),
+            _webservicesCache = new HSJ<string, DataSet>(null, new CSJ<string, DataSet>(ProcessDownloadedData),
+                new DSJ<string, DataSet>(LoadCachedData),
                 Path.Combine(OST.Current.BaseDir, BWU.J(512012)))
             {
                 // Cached replies expire after 5 minutes when MRT.EJ is set, otherwise after 15.
@@ -959,8 +959,8 @@ namespace A
             if (_webservicesCache != null)
                 _webservicesCache.ClearMemoryCache(false);
 
-            _webservicesCache = new HSJ<string, DataSet>(null, new CSJ<string, DataSet>(LoadCachedData),
-                new DSJ<string, DataSet>(ProcessDownloadedData),
+            _webservicesCache = new HSJ<string, DataSet>(null, new CSJ<string, DataSet>(ProcessDownloadedData),
+                new DSJ<string, DataSet>(LoadCachedData),
                 Path.Combine(OST.Current.BaseDir, BWU.J(512012)));
             _webservicesCache.Timeout = MRT.EJ ? TimeSpan.FromMinutes(5) : TimeSpan.FromMinutes(15);
         }

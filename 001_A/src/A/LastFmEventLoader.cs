@@ -280,7 +280,7 @@ namespace A
                         /* unused */
                         LastFMResult
                             loaded =
-                                cache.AJ(
+                                cache.RequestData(
                                     DataRequest
                                 );
                     } /* if */
