@@ -41,8 +41,8 @@ namespace A
 
             _applicationContext.Z += new EventHandler<XPT>(Handle_ApplicationChanged);
 
-            _webservicesCache = new HSJ<string, DataSet>(null, new CSJ<string, DataSet>(LoadCachedData),
-                new DSJ<string, DataSet>(ProcessDownloadedData),
+            _webservicesCache = new HSJ<string, DataSet>(null, new CSJ<string, DataSet>(ProcessDownloadedData),
+                new DSJ<string, DataSet>(LoadCachedData),
                 Path.Combine(OST.Current.BaseDir, BWU.J(512012)))
             {
                 // Cached replies expire after 5 minutes when MRT.EJ is set, otherwise after 15.
@@ -840,11 +840,11 @@ namespace A
             request.RequestCompleted += new EventHandler<MSJ>(OnRequestCompleted);
             request.RequestFailed += new EventHandler<MSJ>(OnRequestFailed);
 
-            DataSet data = _webservicesCache.AJ(request, forceFromWeb);
+            DataSet data = _webservicesCache.RequestData(request, forceFromWeb);
             if (data != null)
                 return data;
 
-            if (_webservicesCache.PJ(request.ID))
+            if (_webservicesCache.Exists(request.ID))
             {
                 PET.GJ(BWU.J(219355), BWU.J(511799), new object[] { request.ID });
                 return _webservicesCache[request.ID];
@@ -901,7 +901,7 @@ namespace A
                     request.RequestFailed += new EventHandler<MSJ>(OnRefreshFailed);
                     // The refresh is forced past the cache. Its result arrives in
                     // OnRefreshCompleted or OnRefreshFailed, so null is returned.
-                    var data = _webservicesCache.AJ(request, true);
+                    var data = _webservicesCache.RequestData(request, true);
                 }
             }
             else
@@ -917,7 +917,7 @@ namespace A
                 return DateTime.MinValue;
 
             LST.G(BWU.J(511675), webservice.Url);
-            return _webservicesCache.ajq(CreateRequest(webservice));
+            return _webservicesCache.GetDataAge(CreateRequest(webservice));
         }
 
         public string XJ(PGT webservice)
@@ -925,7 +925,7 @@ namespace A
             LST.G(BWU.J(234858), webservice);
             BSJ request = CreateRequest(webservice);
             if (request != null)
-                return _webservicesCache.ajp(request);
+                return _webservicesCache.LocalFile(request);
 
             return string.Empty;
         }
@@ -935,7 +935,7 @@ namespace A
             LST.G(BWU.J(234858), webservice);
             BSJ request = CreateRequest(webservice);
             if (request != null)
-                return _webservicesCache.HJ(request);
+                return _webservicesCache.IsPending(request);
 
             return false;
         }
@@ -957,10 +957,10 @@ namespace A
             }
 
             if (_webservicesCache != null)
-                _webservicesCache.BJ(false);
+                _webservicesCache.ClearMemoryCache(false);
 
-            _webservicesCache = new HSJ<string, DataSet>(null, new CSJ<string, DataSet>(LoadCachedData),
-                new DSJ<string, DataSet>(ProcessDownloadedData),
+            _webservicesCache = new HSJ<string, DataSet>(null, new CSJ<string, DataSet>(ProcessDownloadedData),
+                new DSJ<string, DataSet>(LoadCachedData),
                 Path.Combine(OST.Current.BaseDir, BWU.J(512012)));
             _webservicesCache.Timeout = MRT.EJ ? TimeSpan.FromMinutes(5) : TimeSpan.FromMinutes(15);
         }
@@ -1296,7 +1296,7 @@ namespace A
                     return true;
                 }, null), BWU.J(196960), true);
 
-            MRT.HRT.V.R(loginView, new ModalViewOptions()
+            Pelvedor.AppData.Services.IUIService.ShowModalView(loginView, new ModalViewOptions()
             {
                 IsAnimated = true,
                 IsStylingEnabled = true,
@@ -1401,7 +1401,7 @@ namespace A
             bool showLogin = !Global.DBBool(serviceProvider.ApplicationItem[BWU.J(513184)]);
             if (showLogin)
             {
-                MRT.HRT.V.R(loginView, new ModalViewOptions()
+                Pelvedor.AppData.Services.IUIService.ShowModalView(loginView, new ModalViewOptions()
                 {
                     IsAnimated = true,
                     IsStylingEnabled = true,
@@ -1459,7 +1459,7 @@ namespace A
             {
                 var outputPath = request.OutputPath;
                 request.OutputPath = Path.Combine(Path.GetDirectoryName(request.OutputPath), BWU.J(513250), Path.GetFileName(request.OutputPath));
-                _webservicesCache.XJ(request, data);
+                _webservicesCache.WriteToDisk(request, data);
                 request.OutputPath = outputPath;
             }
 
