@@ -461,8 +461,6 @@ namespace A
 		private void OpenLinkedScreen()
 		{
 			var R = ApplicationItem.CreateChild (IZT.U[BWU.J(197524)], typeof (YUU));
-			MRT.HRT.V.R (R, new ModalViewOptions { IsAnimated = true, IsStylingEnabled = false, ModalViewStyle = ModalViewStyle.CoverVertical });
-			var R = ApplicationItem.CP (IZT.U[BWU.J(197524)], typeof (YUU));
 			Pelvedor.AppData.Services.IUIService.ShowModalView(R, new ModalViewOptions { IsAnimated = true, IsStylingEnabled = false, ModalViewStyle = ModalViewStyle.CoverVertical });
 		}
 
