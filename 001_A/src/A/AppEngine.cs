@@ -664,8 +664,8 @@ namespace A
 		/// <summary>
 		/// Turns the start address into BaseUrl and ServiceUrl, then picks the environment from
 		/// ServiceUrl and sets every endpoint. The order matters: ServiceUrl must be built before
-		/// the environment checks, and each MOL.YL lookup can replace a default with a value stored
-		/// earlier. The final MOL.ML calls write the chosen values back.
+		/// the environment checks, and each SystemInfo.LoadSetting lookup can replace a default with a value stored
+		/// earlier. The final SystemInfo.SaveSetting calls write the chosen values back.
 		/// </summary>
 		private void ConfigureUrls(string startUrl)
 		{
@@ -721,55 +721,55 @@ namespace A
 			ServiceUrl = BaseUrl + text;
 			// Forgets these stored endpoint overrides before they are read below, so values left
 			// from an earlier run do not carry over.
-			MOL.ML(new string[] { OJK.N(91421), OJK.N(91448), OJK.N(91473), OJK.N(91506), OJK.N(91531), OJK.N(91568), OJK.N(91599), OJK.N(91638) });
+			SystemInfo.ClearSetting(new string[] { OJK.N(91421), OJK.N(91448), OJK.N(91473), OJK.N(91506), OJK.N(91531), OJK.N(91568), OJK.N(91599), OJK.N(91638) });
 			ServerType = string.Empty;
 			if (ServiceUrl.Contains(OJK.N(91675)) || ServiceUrl.Contains(OJK.N(91686)))
 			{
 				ServerType = OJK.N(91777);
 				UBL.IL = AMEnvironment.Development;
-				UpdateUrl = MOL.YL(OJK.N(91421), BaseUrl + OJK.N(91784));
-				ImageUrl = MOL.YL(OJK.N(91448), BaseUrl + OJK.N(91801));
-				DocumentsUrl = MOL.YL(OJK.N(91473), BaseUrl + OJK.N(91816));
-				UsageUrl = MOL.YL(OJK.N(91506), OJK.N(91837));
-				WebDesignerUrl = MOL.YL(OJK.N(91531), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)));
-				OAuthUrl = MOL.YL(OJK.N(91915), BaseUrl + OJK.N(91940));
-				AppDownloadUrl = MOL.YL(OJK.N(92039), OJK.N(92070));
-				LiveViewUrl = MOL.YL(OJK.N(91568), BaseUrl.Replace(OJK.N(91320), OJK.N(92133)));
-				ServiceProviderUrl = MOL.YL(OJK.N(92152), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)) + OJK.N(92197));
-				ApiUrl = MOL.YL(OJK.N(91599), BaseUrl.Replace(OJK.N(19757), OJK.N(91294)).Replace(OJK.N(91320), OJK.N(92298)) + OJK.N(92307));
-				LiveServiceUrl = MOL.YL(OJK.N(91638), BaseUrl.Replace(OJK.N(91320), OJK.N(92314)));
+				UpdateUrl = SystemInfo.LoadSetting(OJK.N(91421), BaseUrl + OJK.N(91784));
+				ImageUrl = SystemInfo.LoadSetting(OJK.N(91448), BaseUrl + OJK.N(91801));
+				DocumentsUrl = SystemInfo.LoadSetting(OJK.N(91473), BaseUrl + OJK.N(91816));
+				UsageUrl = SystemInfo.LoadSetting(OJK.N(91506), OJK.N(91837));
+				WebDesignerUrl = SystemInfo.LoadSetting(OJK.N(91531), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)));
+				OAuthUrl = SystemInfo.LoadSetting(OJK.N(91915), BaseUrl + OJK.N(91940));
+				AppDownloadUrl = SystemInfo.LoadSetting(OJK.N(92039), OJK.N(92070));
+				LiveViewUrl = SystemInfo.LoadSetting(OJK.N(91568), BaseUrl.Replace(OJK.N(91320), OJK.N(92133)));
+				ServiceProviderUrl = SystemInfo.LoadSetting(OJK.N(92152), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)) + OJK.N(92197));
+				ApiUrl = SystemInfo.LoadSetting(OJK.N(91599), BaseUrl.Replace(OJK.N(19757), OJK.N(91294)).Replace(OJK.N(91320), OJK.N(92298)) + OJK.N(92307));
+				LiveServiceUrl = SystemInfo.LoadSetting(OJK.N(91638), BaseUrl.Replace(OJK.N(91320), OJK.N(92314)));
 			}
 			else if (ServiceUrl.Contains(OJK.N(92339)))
 			{
 				ServerType = OJK.N(92352);
 				UBL.IL = AMEnvironment.Test;
-				UpdateUrl = MOL.YL(OJK.N(91421), BaseUrl + OJK.N(91784));
-				ImageUrl = MOL.YL(OJK.N(91448), BaseUrl + OJK.N(91801));
-				DocumentsUrl = MOL.YL(OJK.N(91473), BaseUrl + OJK.N(91816));
-				UsageUrl = MOL.YL(OJK.N(91506), OJK.N(92359));
-				WebDesignerUrl = MOL.YL(OJK.N(91531), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)));
-				OAuthUrl = MOL.YL(OJK.N(91915), BaseUrl + OJK.N(91940));
-				AppDownloadUrl = MOL.YL(OJK.N(92039), OJK.N(92424));
-				LiveViewUrl = MOL.YL(OJK.N(91568), BaseUrl.Replace(OJK.N(91320), OJK.N(92133)));
-				ServiceProviderUrl = MOL.YL(OJK.N(92152), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)) + OJK.N(92197));
-				LiveServiceUrl = MOL.YL(OJK.N(91638), BaseUrl.Replace(OJK.N(91320), OJK.N(92314)));
-				ApiUrl = MOL.YL(OJK.N(91599), BaseUrl.Replace(OJK.N(19757), OJK.N(91294)).Replace(OJK.N(91320), OJK.N(92298)) + OJK.N(92307));
+				UpdateUrl = SystemInfo.LoadSetting(OJK.N(91421), BaseUrl + OJK.N(91784));
+				ImageUrl = SystemInfo.LoadSetting(OJK.N(91448), BaseUrl + OJK.N(91801));
+				DocumentsUrl = SystemInfo.LoadSetting(OJK.N(91473), BaseUrl + OJK.N(91816));
+				UsageUrl = SystemInfo.LoadSetting(OJK.N(91506), OJK.N(92359));
+				WebDesignerUrl = SystemInfo.LoadSetting(OJK.N(91531), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)));
+				OAuthUrl = SystemInfo.LoadSetting(OJK.N(91915), BaseUrl + OJK.N(91940));
+				AppDownloadUrl = SystemInfo.LoadSetting(OJK.N(92039), OJK.N(92424));
+				LiveViewUrl = SystemInfo.LoadSetting(OJK.N(91568), BaseUrl.Replace(OJK.N(91320), OJK.N(92133)));
+				ServiceProviderUrl = SystemInfo.LoadSetting(OJK.N(92152), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)) + OJK.N(92197));
+				LiveServiceUrl = SystemInfo.LoadSetting(OJK.N(91638), BaseUrl.Replace(OJK.N(91320), OJK.N(92314)));
+				ApiUrl = SystemInfo.LoadSetting(OJK.N(91599), BaseUrl.Replace(OJK.N(19757), OJK.N(91294)).Replace(OJK.N(91320), OJK.N(92298)) + OJK.N(92307));
 			}
 			else if (ServiceUrl.Contains(OJK.N(92489)))
 			{
 				ServerType = OJK.N(92506);
 				UBL.IL = AMEnvironment.Accept;
-				UpdateUrl = MOL.YL(OJK.N(91421), OJK.N(92513));
-				ImageUrl = MOL.YL(OJK.N(91448), OJK.N(92594));
-				DocumentsUrl = MOL.YL(OJK.N(91473), OJK.N(92673));
-				UsageUrl = MOL.YL(OJK.N(91506), OJK.N(92758));
-				WebDesignerUrl = MOL.YL(OJK.N(91531), OJK.N(92827));
-				OAuthUrl = MOL.YL(OJK.N(91915), OJK.N(90547));
-				AppDownloadUrl = MOL.YL(OJK.N(92039), OJK.N(92898));
-				LiveViewUrl = MOL.YL(OJK.N(91568), OJK.N(92967));
-				ServiceProviderUrl = MOL.YL(OJK.N(92152), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)) + OJK.N(92197));
-				LiveServiceUrl = MOL.YL(OJK.N(91638), OJK.N(93044));
-				ApiUrl = MOL.YL(OJK.N(91599), BaseUrl.Replace(OJK.N(19757), OJK.N(91294)).Replace(OJK.N(91320), OJK.N(92298)) + OJK.N(92307));
+				UpdateUrl = SystemInfo.LoadSetting(OJK.N(91421), OJK.N(92513));
+				ImageUrl = SystemInfo.LoadSetting(OJK.N(91448), OJK.N(92594));
+				DocumentsUrl = SystemInfo.LoadSetting(OJK.N(91473), OJK.N(92673));
+				UsageUrl = SystemInfo.LoadSetting(OJK.N(91506), OJK.N(92758));
+				WebDesignerUrl = SystemInfo.LoadSetting(OJK.N(91531), OJK.N(92827));
+				OAuthUrl = SystemInfo.LoadSetting(OJK.N(91915), OJK.N(90547));
+				AppDownloadUrl = SystemInfo.LoadSetting(OJK.N(92039), OJK.N(92898));
+				LiveViewUrl = SystemInfo.LoadSetting(OJK.N(91568), OJK.N(92967));
+				ServiceProviderUrl = SystemInfo.LoadSetting(OJK.N(92152), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)) + OJK.N(92197));
+				LiveServiceUrl = SystemInfo.LoadSetting(OJK.N(91638), OJK.N(93044));
+				ApiUrl = SystemInfo.LoadSetting(OJK.N(91599), BaseUrl.Replace(OJK.N(19757), OJK.N(91294)).Replace(OJK.N(91320), OJK.N(92298)) + OJK.N(92307));
 			}
 			// An empty ServerType means no known non-production marker was found in ServiceUrl, so
 			// production is the fallback.
@@ -777,28 +777,28 @@ namespace A
 			{
 				UBL.IL = AMEnvironment.Production;
 				YK d = YK.QL(OJK.N(93127), new object[0]);
-				UpdateUrl = MOL.YL(OJK.N(91421), OJK.N(93154));
-				ImageUrl = MOL.YL(OJK.N(91448), OJK.N(93221));
-				DocumentsUrl = MOL.YL(OJK.N(91473), OJK.N(93286));
-				UsageUrl = MOL.YL(OJK.N(91506), OJK.N(93357));
-				WebDesignerUrl = MOL.YL(OJK.N(91531), OJK.N(93412));
-				OAuthUrl = MOL.YL(OJK.N(91915), OJK.N(90818));
-				AppDownloadUrl = MOL.YL(OJK.N(92039), OJK.N(93469));
-				LiveViewUrl = MOL.YL(OJK.N(91568), OJK.N(93524));
-				ServiceProviderUrl = MOL.YL(OJK.N(92152), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)) + OJK.N(92197));
-				LiveServiceUrl = MOL.YL(OJK.N(91638), OJK.N(93587));
-				ApiUrl = MOL.YL(OJK.N(91599), BaseUrl.Replace(OJK.N(19757), OJK.N(91294)).Replace(OJK.N(91320), OJK.N(92298)) + OJK.N(92307));
+				UpdateUrl = SystemInfo.LoadSetting(OJK.N(91421), OJK.N(93154));
+				ImageUrl = SystemInfo.LoadSetting(OJK.N(91448), OJK.N(93221));
+				DocumentsUrl = SystemInfo.LoadSetting(OJK.N(91473), OJK.N(93286));
+				UsageUrl = SystemInfo.LoadSetting(OJK.N(91506), OJK.N(93357));
+				WebDesignerUrl = SystemInfo.LoadSetting(OJK.N(91531), OJK.N(93412));
+				OAuthUrl = SystemInfo.LoadSetting(OJK.N(91915), OJK.N(90818));
+				AppDownloadUrl = SystemInfo.LoadSetting(OJK.N(92039), OJK.N(93469));
+				LiveViewUrl = SystemInfo.LoadSetting(OJK.N(91568), OJK.N(93524));
+				ServiceProviderUrl = SystemInfo.LoadSetting(OJK.N(92152), BaseUrl.Replace(OJK.N(91320), OJK.N(91900)) + OJK.N(92197));
+				LiveServiceUrl = SystemInfo.LoadSetting(OJK.N(91638), OJK.N(93587));
+				ApiUrl = SystemInfo.LoadSetting(OJK.N(91599), BaseUrl.Replace(OJK.N(19757), OJK.N(91294)).Replace(OJK.N(91320), OJK.N(92298)) + OJK.N(92307));
 			}
-			MOL.ML(OJK.N(91421), UpdateUrl);
-			MOL.ML(OJK.N(91448), ImageUrl);
-			MOL.ML(OJK.N(91473), DocumentsUrl);
-			MOL.ML(OJK.N(91506), UsageUrl);
-			MOL.ML(OJK.N(91531), WebDesignerUrl);
-			MOL.ML(OJK.N(91915), OAuthUrl);
-			MOL.ML(OJK.N(92039), AppDownloadUrl);
-			MOL.ML(OJK.N(91568), LiveViewUrl);
-			MOL.ML(OJK.N(91638), LiveServiceUrl);
-			MOL.ML(OJK.N(91599), ApiUrl);
+			SystemInfo.SaveSetting(OJK.N(91421), UpdateUrl);
+			SystemInfo.SaveSetting(OJK.N(91448), ImageUrl);
+			SystemInfo.SaveSetting(OJK.N(91473), DocumentsUrl);
+			SystemInfo.SaveSetting(OJK.N(91506), UsageUrl);
+			SystemInfo.SaveSetting(OJK.N(91531), WebDesignerUrl);
+			SystemInfo.SaveSetting(OJK.N(91915), OAuthUrl);
+			SystemInfo.SaveSetting(OJK.N(92039), AppDownloadUrl);
+			SystemInfo.SaveSetting(OJK.N(91568), LiveViewUrl);
+			SystemInfo.SaveSetting(OJK.N(91638), LiveServiceUrl);
+			SystemInfo.SaveSetting(OJK.N(91599), ApiUrl);
 			UsageServiceUrl = UsageUrl;
 			// Makes sure the usage service address ends with the expected suffix. UsageUrl itself
 			// stays as it is.
@@ -905,7 +905,7 @@ namespace A
 			{
 				return false;
 			}
-			if (BN.aen(table.Rows[0][OJK.N(94241)]) < MOL.AppVersion.Major)
+			if (BN.aen(table.Rows[0][OJK.N(94241)]) < SystemInfo.AppVersion.Major)
 			{
 				YK d = YK.QL(OJK.N(94270), new object[0]);
 				return false;
@@ -1160,8 +1160,8 @@ namespace A
 				new DataColumn(OJK.N(94927), typeof(string)),
 				new DataColumn(OJK.N(83028), typeof(string))
 			});
-			DataRow dataRow = dataTable.Rows.Add(application.DrawingNo, application.Version, AMUser.Current.EmailAddress, application.ApplicationUser, MOL.DeviceID, MOL.YL(OJK.N(60002), string.Empty), MOL.Platform, MOL.PlatformVersion, string.Format(OJK.N(94944), MOL.ML, MOL.XL), MOL.AppName, MOL.AppVersion, application.Ticket, AMUser.Current.EmailAddress, AMUser.Current.Password, AMUser.Current.Id, application.AuthorizationLevel, AMUser.Current.EmailAddress, UBL.Latitude.HasValue ? UBL.Latitude.Value : 0.0, UBL.Longitude.HasValue ? UBL.Longitude.Value : 0.0, application.DeploymentId.ToString(), MOL.DeviceName, MOL.Country, MOL.Language, MOL.PlatformOS, RuntimeInfo.ZL.Branding, application.Id);
-			YK d = YK.U(OJK.N(11572), OJK.N(94967), application.ApplicationUser, MOL.DeviceID, MOL.YL(OJK.N(60002), OJK.N(95078)));
+			DataRow dataRow = dataTable.Rows.Add(application.DrawingNo, application.Version, AMUser.Current.EmailAddress, application.ApplicationUser, SystemInfo.DeviceID, SystemInfo.LoadSetting(OJK.N(60002), string.Empty), SystemInfo.Platform, SystemInfo.PlatformVersion, string.Format(OJK.N(94944), SystemInfo.ScreenWidth, SystemInfo.ScreenHeight), SystemInfo.AppName, SystemInfo.AppVersion, application.Ticket, AMUser.Current.EmailAddress, AMUser.Current.Password, AMUser.Current.Id, application.AuthorizationLevel, AMUser.Current.EmailAddress, UBL.Latitude.HasValue ? UBL.Latitude.Value : 0.0, UBL.Longitude.HasValue ? UBL.Longitude.Value : 0.0, application.DeploymentId.ToString(), SystemInfo.DeviceName, SystemInfo.Country, SystemInfo.Language, SystemInfo.PlatformOS, RuntimeInfo.ZL.Branding, application.Id);
+			YK d = YK.U(OJK.N(11572), OJK.N(94967), application.ApplicationUser, SystemInfo.DeviceID, SystemInfo.LoadSetting(OJK.N(60002), OJK.N(95078)));
 			return dataTable;
 		}
 
@@ -1304,14 +1304,14 @@ namespace A
 		/// </summary>
 		internal void ExtractCachePackage()
 		{
-			string text = Path.Combine(MOL.CacheFolder, CachePackageFileName);
+			string text = Path.Combine(SystemInfo.CacheFolder, CachePackageFileName);
 			if (!File.Exists(text))
 			{
 				return;
 			}
 			try
 			{
-				QGL.Q(File.OpenRead(text), MOL.CacheFolder, new TimeSpan(7, 0, 0, 0), false);
+				QGL.Q(File.OpenRead(text), SystemInfo.CacheFolder, new TimeSpan(7, 0, 0, 0), false);
 				RIL.J();
 				repository.PL();
 			}
@@ -1329,7 +1329,7 @@ namespace A
 			}
 			else
 			{
-				MOL.ML(OJK.N(60002), token);
+				SystemInfo.SaveSetting(OJK.N(60002), token);
 				YK d2 = YK.QL(OJK.N(95558), token, CurrentApplication.ApplicationUser);
 				DataSet dataSet = usageClient.R();
 			}
@@ -1380,7 +1380,7 @@ namespace A
 						applicationUser.Token = app.ApplicationUser;
 						ConfiguredTaskAwaitable<ApplicationUser> configuredTaskAwaitable = applicationUser.OT().ConfigureAwait(false);
 					}
-					string text = MOL.YL(OJK.N(60002), null);
+					string text = SystemInfo.LoadSetting(OJK.N(60002), null);
 					string text2 = null;
 					try
 					{
@@ -1389,7 +1389,7 @@ namespace A
 						{
 							YK d4 = YK.QL(OJK.N(563671), text, text2);
 							text = null;
-							MOL.ML(OJK.N(60002), null);
+							SystemInfo.SaveSetting(OJK.N(60002), null);
 							FirebaseInstanceId.Instance.DeleteInstanceId();
 							text2 = FirebaseInstanceId.Instance.Token;
 						}

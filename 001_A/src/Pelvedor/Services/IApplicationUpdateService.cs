@@ -7,7 +7,7 @@ namespace Pelvedor.Services
     /// MergeContent and MergeDataSet return a count of update operations, so a result of 0 means
     /// the update dataset had nothing to apply.
     /// </summary>
-    internal interface IApplicationUpdateService
+    internal partial interface IApplicationUpdateService
     {
         /// <summary>
         /// Settable, so the client used for update calls can be replaced after construction.

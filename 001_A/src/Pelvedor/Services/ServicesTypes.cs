@@ -28,7 +28,7 @@ namespace Pelvedor.Services
         MissingApplicationUser,
     }
 
-    internal interface IApplicationDeploymentService
+    internal partial interface IApplicationDeploymentService
     {
         bool ExtractCmsContent(DataSet dsData, ApplicationInfo application);
 
