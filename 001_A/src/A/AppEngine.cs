@@ -35,7 +35,7 @@ namespace A
 
 		private long syncTimestamp;
 
-		private TOL timer;
+		private PulseTimer timer;
 
 		private RuntimeInfo runtimeInfo;
 
@@ -159,11 +159,11 @@ namespace A
 			}
 		}
 
-		private CJL Widgets
+		private DesignerManager Widgets
 		{
 			get
 			{
-				return YXL.D.D;
+				return YXL.D.DesignerManager;
 			}
 		}
 
@@ -1173,7 +1173,7 @@ namespace A
 		/// </summary>
 		public DataRow UpdatePropertyRow(DataRow row, GPL item, string property)
 		{
-			if (CJL.PJL.Q == Widgets[item.Widget])
+			if (DesignerManager.WidgetDefinition.Unknown == Widgets[item.Widget])
 			{
 				return null;
 			}
@@ -1224,7 +1224,7 @@ namespace A
 			row[OJK.N(95216)] = (object)item.ParentID ?? DBNull.Value;
 			row[OJK.N(88547)] = item.Widget;
 			row[OJK.N(95233)] = (object)item.Theme ?? DBNull.Value;
-			if (Widgets[item.Widget] != CJL.PJL.Q)
+			if (Widgets[item.Widget] != DesignerManager.WidgetDefinition.Unknown)
 			{
 				row[OJK.N(95244)] = Widgets[item.Widget].Id;
 			}
