@@ -6,7 +6,7 @@ namespace A {
 	[ON("VideoUStreamDataSource", 0)]
 	[ON("VideoLosseVideosDataSource", 0)]
 	[ON("VideoNew", 3, "Losse videos")]
-	internal sealed class VideoLosseVideosDataSource : YPL<Pelvedor.IDataSource>
+	internal sealed class VideoLosseVideosDataSource : YPL<IDataSource>
 	{
 		/// <summary>
 		/// Builds a local item source from the list item itself, with no network request.
@@ -18,6 +18,6 @@ namespace A {
 		/// </summary>
 		protected override string CKN(GPL Q){ return string.Format("Item{{id:{0}}}", Q.Id); }
 
-		protected override Pelvedor.IDataSource RKN(GPL Q){ return new CmsListDataSource(Q, default(Guid?), true); }
+		protected override IDataSource RKN(GPL Q){ return new CmsListDataSource(Q, default(Guid?), true); }
 	}
 }
