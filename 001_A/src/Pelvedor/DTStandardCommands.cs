@@ -26,13 +26,13 @@ namespace Pelvedor
         [InitUponWoke]
         internal void openEntry(string entry)
         {
-            BackdropController.OpenEntry(entry);
+            UIManager.NavigateTo(entry);
         }
 
         [InitUponWoke]
         internal void selectEntryByControllerItem(System.Guid controllerItemID)
         {
-            BackdropController.SelectEntry(controllerItemID, true, false);
+            UIManager.NavigateTo(controllerItemID, true, false);
         }
 
 
@@ -42,7 +42,7 @@ namespace Pelvedor
         [InitUponWoke]
         internal void openEntryByControllerItem(System.Guid controllerItemID, bool select)
         {
-            BackdropController.SelectEntry(controllerItemID, select, false);
+            UIManager.NavigateTo(controllerItemID, select, false);
         }
     }
 }

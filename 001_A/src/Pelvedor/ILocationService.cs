@@ -13,13 +13,13 @@ namespace Pelvedor
 
 		event EventHandler<global::Android.Gms.Location.LocationEventArgs> LocationChanged;
 
-		event EventHandler<DXC> DidEnterRegion;
+		event EventHandler<Services.RegionEventArgs> DidEnterRegion;
 
-		event EventHandler<DXC> DidLeaveRegion;
+		event EventHandler<Services.RegionEventArgs> DidLeaveRegion;
 
 		bool LocationServiceIsAvailable{ get; }
 
-		EKC MyLocation{ get; }
+		Services.Location MyLocation{ get; }
 
 		double DistanceToLocation(double latitude, double longitude);
 
@@ -46,6 +46,6 @@ namespace Pelvedor
 
 		void Resume();
 
-		Task<EKC> GetLocationAsync();
+		Task<Services.Location> GetLocationAsync();
 	}
 }
