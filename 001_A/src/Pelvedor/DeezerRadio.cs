@@ -155,9 +155,9 @@ namespace Pelvedor {
             return ret;
         }
 
-        internal A.AOC GetAudioItem ()
+        internal DWTrack GetAudioItem ()
         {
-            var ret = new A.AOC ();
+            var ret = new DWTrack ();
             ret.Title = Title;
             ret.Duration = (int)DurationInSeconds;
             ret.Artists = Artist.Name;
@@ -165,7 +165,7 @@ namespace Pelvedor {
             // both be non-null in this method.
             ret.ArtworkUrl = Album.CoverUrl ?? Artist.PictureUrl;
 
-            var album = new A.YNC ();
+            var album = new DWAlbum ();
             album.Title = Album.Title;
             album.Artists = Artist.Name;
             album.ArtworkUrl = Album.CoverUrl;
