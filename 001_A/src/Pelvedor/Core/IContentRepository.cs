@@ -13,24 +13,24 @@ namespace Pelvedor.Core
 	{
 		CMSListContent Root { get; }
 
-		event EventHandler<HRG> ContentChanged;
+		event EventHandler<Services.CMSListContentItemChangedEventArgs> ContentChanged;
 
-		List<CMSListContent> GetContents(DNX relation, CMSListContent parent);
+		List<CMSListContent> GetContents(AMForeignKey relation, CMSListContent parent);
 		NZG Find(Guid id);
 		/// <summary>
 		/// Queries are limited to AMObject types.
 		/// </summary>
-		List<LNX> Query<TObject>(JZG<TObject> query) where TObject : AMObject;
-		ENX QuerySingle<TObject>(JZG<TObject> query) where TObject : AMObject;
+		List<AMDataField> Query<TObject>(CMSList<TObject> query) where TObject : AMObject;
+		AMDataTable QuerySingle<TObject>(CMSList<TObject> query) where TObject : AMObject;
 		object GetValue(string key, CMSListContent content);
 		bool Contains(object item);
-		ReadOnlyCollection<DNX> GetRelations(NZG item);
-		ReadOnlyCollection<DNX> GetRelations<TObject>(JZG<TObject> query) where TObject : AMObject;
+		ReadOnlyCollection<AMForeignKey> GetRelations(NZG item);
+		ReadOnlyCollection<AMForeignKey> GetRelations<TObject>(CMSList<TObject> query) where TObject : AMObject;
 		/// <summary>
 		/// Reverse relations are read from the target side.
 		/// </summary>
-		ReadOnlyCollection<DNX> GetReverseRelations(NZG item);
-		ReadOnlyCollection<DNX> GetReverseRelations<TObject>(JZG<TObject> query) where TObject : AMObject;
+		ReadOnlyCollection<AMForeignKey> GetReverseRelations(NZG item);
+		ReadOnlyCollection<AMForeignKey> GetReverseRelations<TObject>(CMSList<TObject> query) where TObject : AMObject;
 		void Remove(NZG item);
 		void Refresh(CMSListContent content);
 	}
