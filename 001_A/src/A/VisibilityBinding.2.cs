@@ -24,7 +24,7 @@ namespace A
         /// </summary>
         public void ApplyVisibility(object value)
         {
-            this.C.Visible = HUB.ipc(dgj.A(value));
+            this.C.Visible = global::MitaDex.Global.DBBool(dgj.A(value));
         }
     }
 }
