@@ -28,7 +28,7 @@ namespace A
 			while (num < matchCollection.Count)
 			{
 				string language = matchCollection[num].Groups[1].Value.ToLower();
-				string currentLanguage = RAG.I;
+				string currentLanguage = System.L.Language;
 				if (!string.IsNullOrEmpty(currentLanguage))
 				{
 					currentLanguage = currentLanguage.ToLower();
