@@ -25,7 +25,7 @@ namespace A
 		internal abstract bool O(LJC item);
 		internal abstract void R();
 		internal abstract void D();
-		public NJQ() : base(VN.EB.Y)
+		public NJQ() : base(global::Pelvedor.Runtime.ApplicationInstance.CurrentActivity)
 		{
 		}
 		public NJQ(Context context) : base(context)
