@@ -15,7 +15,7 @@ namespace A
 		public CallbackBinding (ControlProxy proxy, HDC source, System.Action<ControlProxy, object, bool> callback) : base(proxy, source) {
 			// The callback is checked when the binding is built, so A and B invoke it without a
 			// null check.
-			TSC.A(callback);
+			global::Pelvedor.Arg.NotNull(callback);
 			this.callback = callback;
 		}
 		#endregion
