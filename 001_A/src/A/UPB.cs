@@ -4,6 +4,9 @@ namespace A
 
     sealed partial class UPB : TPB
     {
+        private USB cxw;
+        private USB cxx;
+
         /// <summary>
         /// The base class keeps the latitude source, and this class keeps longitude and place name.
         /// </summary>
@@ -26,17 +29,17 @@ namespace A
 
         public override void A(object arg)
         {
-            // Nothing happens unless the control's view is a QK map.
-            QK map = this.C.View as QK;
+            // Nothing happens unless the control's view is a DWMapView.
+            global::Pelvedor.DWMapView map = this.C.View as global::Pelvedor.DWMapView;
             if (map != null)
             {
-                var latitude = GPB.hra(this.cxv.A(arg));
-                var longitude = GPB.hra(this.cxw.A(arg));
+                var latitude = global::MitaDex.Global.DBDoubleNull(this.cxv.A(arg));
+                var longitude = global::MitaDex.Global.DBDoubleNull(this.cxw.A(arg));
                 // If either coordinate fails to convert, no place is shown and no error is raised.
                 if (latitude.HasValue && longitude.HasValue)
                 {
-                    var val = GPB.hqu(this.cxx.A(arg));
-                    map.TH(latitude.Value, longitude.Value, UUB.A(val, string.Empty), string.Empty, true);
+                    var val = global::MitaDex.Global.DBString(this.cxx.A(arg));
+                    map.AddAnnotation(latitude.Value, longitude.Value, global::Pelvedor.BasicExtensions.OrWhenNullOrEmpty(val, string.Empty), string.Empty, true);
                 }
             }
         }
