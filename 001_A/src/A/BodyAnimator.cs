@@ -21,7 +21,7 @@ namespace A
         {
             this.Pager = viewPager;
 
-            if (!effect.Q(new[] { TransitionEffect.Default, TransitionEffect.None }))
+            if (!effect.In(new[] { TransitionEffect.Default, TransitionEffect.None }))
             {
                 if (viewPager.Adapter is ZTK)
                 {
@@ -57,7 +57,7 @@ namespace A
                 // Order matters: the handler must come off the old pager before the reference is
                 // replaced, or it stays attached there.
                 Unsubscribe();
-                viewPagerReference = viewPagerReference.T(value);
+                viewPagerReference = viewPagerReference.SetTargetOrCreate(value);
                 Subscribe();
             }
         }

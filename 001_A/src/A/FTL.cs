@@ -4,14 +4,14 @@ using System.Collections.Generic;
 namespace A
 {
     [AHE(AllMembers = true)]
-    internal interface FTL<H> where H : RTL
+    internal interface FTL<H> where H : IPhoto
     {
         List<H> DSL
         {
             get;
         }
         void RN ();
-        event IUL HJE;
-        event MUL EJE;
+        event PhotoSourceUpdatedEventHandler HJE;
+        event DataSourceUpdateFailedEventHandler EJE;
     }
 }

@@ -56,13 +56,13 @@ internal sealed class KUN : XO<LinearLayout>
         scopeList.TrimEnd(','));
 
       // The client is attached before LoadUrl so the first redirect already reaches HandleUrl.
-      webView.SetWebViewClient(new NUN(HandleUrl, HideProgressBar));
+      webView.SetWebViewClient(new Pelvedor.Widgets.Facebook.FacebookLoginWebViewClient(HandleUrl, HideProgressBar));
       webView.LoadUrl(url);
       webView.RefreshDrawableState();
     }
 
     public void HandleUrl(string Q) {
-      JGL.YIN.D(Q, () => OnUrlHandled());
+      FacebookDataConnector.Access.LoggedInWithToken(Q, () => OnUrlHandled());
     }
 
     public override void ApplyTheme() {
