@@ -50,14 +50,14 @@ namespace A
       // the views.
       using (RelativeLayout container = FindView<RelativeLayout>(2131427568))
       {
-        container.SetBackgroundColor(KS.G[XVA.G(112051)]);
+        container.SetBackgroundColor(Theme.Colors[XVA.G(112051)]);
       }
 
       using (TextView messageView = FindView<TextView>(2131427545))
       {
-        messageView.SetTextColor(KS.I);
-        messageView.SetBackgroundColor(KS.G[XVA.G(124553)]);
-        messageView.jkr(MMN.G[XVA.G(202199)], false);
+        messageView.SetTextColor(Theme.BodyColor);
+        messageView.SetBackgroundColor(Theme.Colors[XVA.G(124553)]);
+        messageView.SetNormalText(IZT.U[XVA.G(202199)], false);
       }
     }
   }

@@ -10,7 +10,7 @@ namespace A
 /// Besides the deserialized result, the handler hands back a second byte array through the out
 /// parameter. It also receives the request it belongs to, so the result can depend on it.
 /// </summary>
-internal delegate TResponse ResponseDeserializer<TRequest,TResponse>(byte[] input,AQX<TRequest> request,out byte[] compressed);
+internal delegate TResponse ResponseDeserializer<TRequest,TResponse>(byte[] input,Pelvedor.ICacheRequest<TRequest> request,out byte[] compressed);
 internal interface IValueReceiver<T>
 {
 void Receive(T value);
