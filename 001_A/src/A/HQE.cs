@@ -3,9 +3,9 @@ using Android.Runtime;
 
 namespace A
 {
-	[AGE("41F84392-9BD2-4510-AF22-7DE7E3E5CA9A")]
+	[Pelvedor.PelvedorID("41F84392-9BD2-4510-AF22-7DE7E3E5CA9A")]
 	[KGE("FoodOrdering")]
-	internal sealed class HQE : NCE
+	internal sealed class HQE : Pelvedor.Widgets.DLController
 	{
 		internal const string DataSourceKey = "DataSource";
 		internal const string OrdrInRestaurantIdKey = "OrdrInRestaurantId";
@@ -19,11 +19,11 @@ namespace A
 		{
 		}
 
-		protected OM.Z DataSource
+		protected OM.FoodOrderingProvider DataSource
 		{
 			// The value is stored as an entry and converted through int, so every OM.Z value must
 			// round-trip through an int.
-			get { return (OM.Z)GOL.amu(this[GPO.O(193080)]); }
+			get { return (OM.FoodOrderingProvider)GOL.amu(this[GPO.O(193080)]); }
 			set { this[GPO.O(193080)] = GOL.amv((int)value); }
 		}
 
@@ -32,7 +32,7 @@ namespace A
 			// A null item is ignored without error.
 			if (applicationItem != null)
 			{
-				applicationItem.ControllerType = ZVL.N(GPO.O(159390));
+				applicationItem.ControllerType = Pelvedor.Widget.FindView(GPO.O(159390));
 				applicationItem[GPO.O(193101)] = applicationItem[GPO.O(193108)];
 				// bool.ToString() stores "True".
 				applicationItem[GPO.O(93189)] = true.ToString();
