@@ -158,6 +158,12 @@ namespace Pelvedor
             {
                 get { return audioService.Value; }
             }
+
+            /// <summary>The registered search service, or null: none is registered unless the app brings one.</summary>
+            internal static IApplicationSearchService IApplicationSearchService
+            {
+                get { return ServiceLocator.Default.IsTypeRegistered(typeof(IApplicationSearchService)) ? ServiceLocator.Default.Resolve<IApplicationSearchService>() : null; }
+            }
         }
 
 		internal static ApplicationItem CurrentItem
