@@ -147,25 +147,25 @@ namespace A
 			}
 		}
 
-		private NCL cacheHandlers;
+		private BackgroundExceptionHandler cacheHandlers;
 
-		public event NCL SKL {
+		public event BackgroundExceptionHandler SKL {
 			add {
-				NCL previous;
-				NCL current = this.cacheHandlers;
+				BackgroundExceptionHandler previous;
+				BackgroundExceptionHandler current = this.cacheHandlers;
 				do {
 					previous = current;
-					NCL combined = (NCL)Delegate.Combine (previous, value);
-					current = System.Threading.Interlocked.CompareExchange<NCL> (ref this.cacheHandlers, combined, previous);
+					BackgroundExceptionHandler combined = (BackgroundExceptionHandler)Delegate.Combine (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<BackgroundExceptionHandler> (ref this.cacheHandlers, combined, previous);
 				} while (current != previous);
 			}
 			remove {
-				NCL previous;
-				NCL current = this.cacheHandlers;
+				BackgroundExceptionHandler previous;
+				BackgroundExceptionHandler current = this.cacheHandlers;
 				do {
 					previous = current;
-					NCL combined = (NCL)Delegate.Remove (previous, value);
-					current = System.Threading.Interlocked.CompareExchange<NCL> (ref this.cacheHandlers, combined, previous);
+					BackgroundExceptionHandler combined = (BackgroundExceptionHandler)Delegate.Remove (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<BackgroundExceptionHandler> (ref this.cacheHandlers, combined, previous);
 				} while (current != previous);
 			}
 		}

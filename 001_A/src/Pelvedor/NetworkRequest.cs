@@ -7,7 +7,8 @@ namespace Pelvedor
     /// <summary>
     /// An object for network data requests.
     /// </summary>
-    internal class NetworkRequest : IDataRequest
+    // Also A.IDownloadRequest (OutputPath, Url), the request that the cache copies of A/ hand to failure handlers.
+    internal class NetworkRequest : IDataRequest, global::A.IDownloadRequest
     {
         /// <summary>
         /// Zero for the first request; each MakeNextRequest adds one.
