@@ -1,0 +1,27 @@
+using System;
+
+namespace A
+{
+	/// <summary>
+	/// The Instagram access token under the name of A's Instagram copies (InstagramRequest, InstagramDataSource):
+	/// Pelvedor's InstagramAccess, with Y and Z the two calls that Pelvedor.InstagramDataSource makes on it.
+	/// </summary>
+	internal sealed class ZRB : Pelvedor.Dataconnectors.Instagram.InstagramAccess
+	{
+		/// <summary>
+		/// True when a token is at hand (HasAccessToken).
+		/// </summary>
+		public bool Y()
+		{
+			return HasAccessToken();
+		}
+
+		/// <summary>
+		/// Gets the token and tells onDone whether it succeeded (GetAccessTokenAsync).
+		/// </summary>
+		public void Z(Action<bool> onDone)
+		{
+			GetAccessTokenAsync(onDone);
+		}
+	}
+}
