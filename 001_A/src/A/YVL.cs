@@ -2,12 +2,12 @@ using System;
 
 namespace A
 {
-    internal sealed class YVL<N> : SCL<N, string>
+    internal sealed class YVL<N> : SCL<N, string> where N : class
     {
         private KNN authenticator;
 
         public YVL(Pelvedor.NetworkRequest dmrequest, NPL<string, string> cache, KNN instagram)
-            : base(dmrequest, cache)
+            : base(dmrequest, cache, null, null)
         {
             Authenticator = instagram;
         }
