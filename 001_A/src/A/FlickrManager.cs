@@ -239,16 +239,16 @@ namespace A
 				// that user's photos.
 				case Pelvedor.FlickrSearchOption.User:
 					var userRequest = new NetworkRequest(string.Format(UserLookupUrlFormat, APIKey, Folder), Folder + OJK.N (129608), OJK.N (129718));
-					ParseUser(YGL.IC.W (OJK.N (129621), userRequest, new FlickrManager.ResultHandler(OnUserLoaded), false, OnError));
+					ParseUser(FlickrProvider.ResponseCache.W (OJK.N (129621), userRequest, new FlickrManager.ResultHandler(OnUserLoaded), false, OnError));
 					break;
 				case Pelvedor.FlickrSearchOption.SearchPhrase:
 					// Spaces become '+' so a multi-word phrase fits into the query string.
 					var searchRequest = new NetworkRequest(string.Format(SearchUrlFormat, APIKey, Folder.Replace(' ', '+')), Folder + OJK.N (129636), OJK.N (129718));
-					ParsePhotos(YGL.IC.W (string.Format(OJK.N (49857), APIKey, Folder), searchRequest, new FlickrManager.ResultHandler(OnSearchLoaded), false, OnError));
+					ParsePhotos(FlickrProvider.ResponseCache.W (string.Format(OJK.N (49857), APIKey, Folder), searchRequest, new FlickrManager.ResultHandler(OnSearchLoaded), false, OnError));
 					break;
 				case Pelvedor.FlickrSearchOption.Url:
 				default:
-					ParsePhotos(YGL.IC.W (string.Format(OJK.N (49857), APIKey, Folder), Request, new FlickrManager.ResultHandler(OnUrlLoaded), false, OnError));
+					ParsePhotos(FlickrProvider.ResponseCache.W (string.Format(OJK.N (49857), APIKey, Folder), Request, new FlickrManager.ResultHandler(OnUrlLoaded), false, OnError));
 					break;
 			}
         }
@@ -272,7 +272,7 @@ namespace A
 				{
 					photosRequest = new NetworkRequest(string.Format(PhotosUrlFormat, APIKey, Page, PerPage), Folder + OJK.N (129737), OJK.N (129718));
 				}
-				ParsePhotos(YGL.IC.W (string.Format(OJK.N (49857), APIKey, Folder), photosRequest, new FlickrManager.ResultHandler(OnPhotosLoaded), false, OnError));
+				ParsePhotos(FlickrProvider.ResponseCache.W (string.Format(OJK.N (49857), APIKey, Folder), photosRequest, new FlickrManager.ResultHandler(OnPhotosLoaded), false, OnError));
 			}
 		}
 
@@ -348,7 +348,7 @@ namespace A
 			public void WFN(string response)
 			{
 				YK entry = YK.H (response, Array.Empty<object>());
-				callback(YGL.IC.W (response));
+				callback(FlickrProvider.ResponseCache.W (response));
 			}
 		}
 		

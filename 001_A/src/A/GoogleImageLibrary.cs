@@ -127,7 +127,7 @@ namespace A
 		
         public void QP()
         {
-			HandleResponse(SGL.IC.W(string.Format(OJK.N (49857), Username, Folder), Request, this, false, OnError));
+			HandleResponse(PicasaProvider.ResponseCache.W(string.Format(OJK.N (49857), Username, Folder), Request, this, false, OnError));
         }
 		
 		private void HandleResponse(string response)
@@ -153,7 +153,7 @@ namespace A
 		
 		public void WFN(string response)
 		{
-			HandleResponse(SGL.IC.W (response));
+			HandleResponse(PicasaProvider.ResponseCache.W (response));
 		}
 
 		public event LWL VNL;
