@@ -3,7 +3,7 @@ using Pelvedor.StaticResources;
 
 namespace Pelvedor
 {
-	internal interface IListSource : DS
+	internal interface IListSource : IAMUpdateable
 	{
 		System.Collections.IList Items
 		{

@@ -22,6 +22,8 @@ using ValueOrigin = global::CoffeeEncryption;
 using DialogCallback = Pelvedor.Services.MessageType;
 using UpdateDetails = Pelvedor.DataModel.AMDeploymentInfo;
 using ScreenContext = Pelvedor.PropertyBag;
+// IPresenterHost is A/IList, whose Presenter YZW is IShakerService (A/EQW, a ShakerService copy, registers as YZW).
+using Presenter = Pelvedor.Services.IShakerService;
 
 namespace Pelvedor
 {

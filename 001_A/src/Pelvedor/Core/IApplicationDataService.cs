@@ -9,7 +9,7 @@ namespace Pelvedor.Core
 		/// The client used for service calls; it is settable, so a caller may replace it after
 		/// construction.
 		/// </summary>
-		LPX Client { get; set; }
+		IDataServiceClient Client { get; set; }
 		void Initialize();
 		List<string> DownloadFiles(string path, ProgressCallback progress = null, bool force = false);
 		int ImportData(DataSet data, ApplicationInfo application);
