@@ -11,8 +11,8 @@ namespace A
 
 		public PQK ( Pelvedor.Scripting.ControlProxy proxy, DVK selector, Action<Pelvedor.Scripting.ControlProxy, object, bool> callback ) : base ( proxy, selector )
 		{
-			// The callback is passed to BAK.T before it is stored.
-			BAK.T ( callback );
+			// The callback is passed to Arg.NotNull before it is stored.
+			Pelvedor.Arg.NotNull ( callback );
 
 			this.callback = callback;
 		}

@@ -63,7 +63,7 @@ namespace A
 			}
 			// Any other data is run through the decoder; if decoding throws, the raw bytes are
 			// kept and still written to the output path.
-			N decoder = new N(AJI.MitaDex.UsageUrl);
+			CoffeeEncryption decoder = new CoffeeEncryption(AJI.MitaDex.UsageUrl);
 			if (decoder != null)
 			{
 				using (MemoryStream input = new MemoryStream(data))
@@ -72,7 +72,7 @@ namespace A
 					{
 						try
 						{
-							decoder.R(input, result);
+							decoder.DecryptStream(input, result);
 							result.Position = 0L;
 							output = result.ToArray();
 						}
