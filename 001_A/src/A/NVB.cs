@@ -1,0 +1,14 @@
+namespace A
+{
+	/// <summary>
+	/// Pelvedor.VTHelper under the names that copies of the survey screens in this folder call it by: T is
+	/// GetCurrentSurvey, the survey of the current application item.
+	/// </summary>
+	internal static class NVB
+	{
+		internal static AQB T()
+		{
+			return Pelvedor.VTHelper.GetCurrentSurvey();
+		}
+	}
+}
