@@ -74,7 +74,7 @@ namespace A
 		{
 			Url = url;
 			// The output directory is created when the request is built, as in QTF.
-			OutputPath = System.IO.Path.Combine(RTL.Current.BaseDir, folder, fileName);
+			OutputPath = System.IO.Path.Combine(Pelvedor.CacheObj.Current.BaseDir, folder, fileName);
 			string directoryName = System.IO.Path.GetDirectoryName(OutputPath);
 			if (!System.IO.Directory.Exists(directoryName))
 			{
