@@ -177,15 +177,15 @@ namespace A
             {
                 return false;
             }
-            // Parents are matched by Id or by their DP id, which catches parents that stand for
+            // Parents are matched by Id or by their ServerId, which catches parents that stand for
             // the given item.
             if (child.Parent.Id == parent.Id)
             {
                 return true;
             }
-            if (child.Parent.DP != null)
+            if (child.Parent.ServerId != null)
             {
-                if (child.Parent.DP.Value == parent.Id)
+                if (child.Parent.ServerId.Value == parent.Id)
                 {
                     return true;
                 }
@@ -202,7 +202,7 @@ namespace A
             }
 
             // A lock on the item or any ancestor makes the item count as locked.
-            if (item.ContentLock != null && item.ContentLock.Q)
+            if (item.ContentLock != null && item.ContentLock.IsUserBoundContentLock)
             {
                 return true;
             }
@@ -248,10 +248,10 @@ namespace A
         internal static Guid aps(this XGT controller)
         {
             LST.G(BWU.J(123166), controller);
-            // The DP id takes precedence, so items that carry one map to the same canonical Id.
-            if (controller.DP != null)
+            // The ServerId takes precedence, so items that carry one map to the same canonical Id.
+            if (controller.ServerId != null)
             {
-                return controller.DP.Value;
+                return controller.ServerId.Value;
             }
             return controller.Id;
         }
