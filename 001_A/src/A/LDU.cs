@@ -38,13 +38,13 @@ namespace A
         }
 
         /// <summary>
-        /// Adds one template child only when no child with an ODU controller exists, so repeated
+        /// Adds one template child only when no child with a TrackListController controller exists, so repeated
         /// calls do not duplicate it.
         /// </summary>
         private static void EnsureTemplateItem(XGT applicationItem)
         {
             List<XGT> children = applicationItem.Children;
-            var templ = children.FirstOrDefault(dl => dl.ControllerType == typeof(ODU));
+            var templ = children.FirstOrDefault(dl => dl.ControllerType == typeof(Pelvedor.Widgets.Spotify.TrackListController));
             if (templ == null)
             {
                 XGT cnt = applicationItem.CreateChild(string.Empty, NZT.Z(BWU.J(575510)), new KeyValuePair<string, string>[0]);

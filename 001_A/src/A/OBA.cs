@@ -7,18 +7,18 @@ namespace A
 	[Pelvedor.Preserve(AllMembers = true)]
 	internal sealed class OBA : Pelvedor.Scripting.ControlProxy
 	{
-		public OBA (VQ control) : base (control)
+		public OBA (DWRatingControl control) : base (control)
 		{
 		}
 		
-		public VQ J { get { return this.view as VQ; } }
+		public DWRatingControl J { get { return this.view as DWRatingControl; } }
 		
 		public override string Value
 		{
-			get { return WWA.amu(J.HHA); }
+			get { return WWA.amu(J.Rating); }
 			// The setter narrows to float through double, so precision beyond float is lost on a
 			// round trip.
-			set { J.HHA = (float)(double)WWA.anb(value); }
+			set { J.Rating = (float)(double)WWA.anb(value); }
 		}
 	}
 }
