@@ -2,7 +2,7 @@ using System;
 
 namespace A
 {
-	internal sealed class MZL : VCL
+	internal sealed class MZL : Pelvedor.CommandHandler
 	{
 		public MZL(string name, Type type)
 			: base(name, type)
@@ -11,7 +11,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// Exceptions are reported through Z and reported as not found, so callers only need to
+		/// Exceptions are reported through HandleError and reported as not found, so callers only need to
 		/// check found.
 		/// </summary>
 		internal object V(string key, out bool found)
@@ -20,14 +20,14 @@ namespace A
 
 			try
 			{
-				VCL.WCL entry = this.R(key);
+				Pelvedor.CommandHandler.Command entry = this.ConvertToCommand(key);
 				object value = null;
-				found = this.G(entry, out value);
+				found = this.InvokeCommand(entry, out value);
 				return value;
 			}
 			catch (Exception error)
 			{
-				this.Z(key, error);
+				this.HandleError(key, error);
 			}
 
 			found = false;

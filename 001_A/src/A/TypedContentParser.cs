@@ -3,31 +3,31 @@ using System.Linq.Expressions;
 
 namespace A 
 {
-    internal sealed class TypedContentParser : KXI 
+    internal sealed class TypedContentParser : Pelvedor.CommandHandler 
     {
         public TypedContentParser(string name, Type type) 
             : base(name, type) 
         { }
         /// <summary>
-        /// Success comes from H. Any exception from parsing or H goes to Y with the content and
-        /// yields null with success false.
+        /// Success comes from InvokeCommand. Any exception from parsing or InvokeCommand goes to
+        /// HandleError with the content and yields null with success false.
         /// </summary>
         internal object Parse(string content, out bool success) 
         { 
             BHI.I(@"content", content); 
             try 
             { 
-                YGI 
-                parsed = this.X(content); 
+                Pelvedor.CommandHandler.Command 
+                parsed = this.ConvertToCommand(content); 
                 object 
                 result = null; 
-                success = this.H(parsed, out result); 
+                success = this.InvokeCommand(parsed, out result); 
                 return result; 
             } 
             catch(Exception 
                 exception) 
             { 
-                this.Y(content, exception);
+                this.HandleError(content, exception);
             } 
             success = false; 
             return null; 

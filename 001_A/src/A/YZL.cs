@@ -182,7 +182,7 @@ namespace A
 		{
 			this.appSettings = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 			this.service = new MZL(OJK.N(124724), typeof(UN));
-			this.service.apd(Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>());
+			this.service.RegisterCommandLibraryInstance(Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>());
 			this.CanRefresh = true;
 			// The cache counts as stale after thirty minutes.
 			Timeout = TimeSpan.FromMinutes(30);
