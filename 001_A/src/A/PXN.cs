@@ -61,7 +61,7 @@ namespace A
             this._QueueLock = new object();
             this._Queue = new Queue<ZMN>();
             this._WebClient = new MZL(OJK.N(224405), typeof(UN));
-            this._WebClient.apd(Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>());
+            this._WebClient.RegisterCommandLibraryInstance(Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>());
             // Must run last: it restores stored items through W, which needs the queue and lock
             // already created.
             this.JanitorInitialize();
@@ -73,7 +73,7 @@ namespace A
             this._QueueLock = new object();
             this._Queue = new Queue<ZMN>();
             this._WebClient = new MZL(OJK.N(224405), typeof(UN));
-            this._WebClient.apd(webClient);
+            this._WebClient.RegisterCommandLibraryInstance(webClient);
             this.JanitorInitialize();
         }
 
