@@ -147,7 +147,7 @@ namespace A
 
                 if (null != exception)
                 {
-                    DDI.N(outSB, WEB.U(493373), new object[] { exception.GetType().Name, YDI.N(exception.StackTrace, WEB.U(493420)) });
+                    EnumerableExtensions.AppendFormatLine(outSB, WEB.U(493373), new object[] { exception.GetType().Name, YDI.N(exception.StackTrace, WEB.U(493420)) });
                 }
 
                 int index = 0;
@@ -199,7 +199,7 @@ namespace A
 
                     // Sorting by Position keeps the parameters in declaration order.
                     var oPars = declaringFrame.GetParameters().OrderBy(p => p.Position);
-                    DDI.N(outSB, fileNames ? WEB.U(493546) : WEB.U(493507), new object[] {
+                    EnumerableExtensions.AppendFormatLine(outSB, fileNames ? WEB.U(493546) : WEB.U(493507), new object[] {
                         fileInfo, extentions,
                         TypeName(declaringFrame.DeclaringType),
                         declaringFrame.Name.Equals(WEB.U(493595), System.StringComparison.OrdinalIgnoreCase) ? TypeName(declaringFrame.DeclaringType) : declaringFrame.Name,
@@ -210,7 +210,7 @@ namespace A
             }
             catch (Exception exc)
             {
-                DDI.N(outSB, WEB.U(493617), new object[] { exc.ToString() });
+                EnumerableExtensions.AppendFormatLine(outSB, WEB.U(493617), new object[] { exc.ToString() });
             }
 
             return outSB.ToString();
