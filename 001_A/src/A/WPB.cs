@@ -6,12 +6,15 @@ namespace A
 
     sealed partial class WPB : TPB
     {
+        // The callback's field, set here and read below; no other piece of WPB declares it.
+        private readonly Action<ControlProxy, object, bool> cxy;
+
         public WPB(
             ControlProxy control,
             USB dateTime,
             Action<ControlProxy, object, bool> callback) : base(control, dateTime)
         {
-            QIC.A(callback);
+            Pelvedor.Arg.NotNull(callback);
             this.cxy = callback;
         }
 
