@@ -22,7 +22,7 @@ namespace A
 			builder.AppendLine("");
 			builder.AppendLine(OJK.N(123139));
 			NIN lists = Pelvedor.IoC.ServiceLocator.Default.Resolve<NIN>();
-			LJL list = lists.Y(content.CMSListId);
+			LJL list = lists.NU(content.CMSListId);
 			if (list == null)
 			{
 				builder.AppendLine(OJK.N(123228));
@@ -33,10 +33,10 @@ namespace A
 			foreach (DFN relation in list.RelatedCmsLists)
 			{
 				builder.AppendLine(relation.ToString());
-				CMSListContent related = QWL.Y(content, relation, null);
+				CMSListContent related = NAI.T(content, relation, null);
 				if (related != null)
 				{
-					builder.AppendLine(string.Format(OJK.N(123364), related.Id, lists.Y(related.CMSListId).Name));
+					builder.AppendLine(string.Format(OJK.N(123364), related.Id, lists.NU(related.CMSListId).Name));
 				}
 			}
 			foreach (DFN relation in list.ExternalRelatedCmsLists)
@@ -44,12 +44,12 @@ namespace A
 				builder.AppendLine(relation.ToString());
 				// This lookup is repeated on the next line, so the lookup runs twice per external
 				// relation.
-				QWL.Y(content, relation, null);
-				var related = QWL.Y(content, relation, null);
+				NAI.T(content, relation, null);
+				var related = NAI.T(content, relation, null);
 
 				if (related != null)
 				{
-					builder.AppendLine(string.Format(OJK.N(123443), related.Id, lists.Y(related.CMSListId).Name));
+					builder.AppendLine(string.Format(OJK.N(123443), related.Id, lists.NU(related.CMSListId).Name));
 				}
 			}
 			builder.AppendLine(OJK.N(123139));
