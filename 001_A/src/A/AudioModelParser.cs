@@ -1,9 +1,9 @@
 namespace A
 {
 	/// <summary>
-	/// Subclass of CXI with no added members, created by MusicModelProcessor.
+	/// Subclass of DWTrack with no added members, created by MusicModelProcessor.
 	/// </summary>
-	internal sealed class AudioModelParser: CXI
+	internal sealed class AudioModelParser: Pelvedor.DWTrack
 	{
 		public AudioModelParser ()
 		{
