@@ -14,7 +14,7 @@ namespace A {
         /// <summary>
         /// Raised whenever cached content changes.
         /// </summary>
-        event EventHandler<UJN> ContentChanged;
+        event EventHandler<Pelvedor.Services.CMSListContentItemChangedEventArgs> ContentChanged;
         List<Pelvedor.CMSListContent> GetItems(DFN definition, Pelvedor.CMSListContent parent);
         LJL GetList(Guid id);
         List<Pelvedor.DataModel.AMDataField> GetFields<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
