@@ -19,7 +19,7 @@ namespace Pelvedor
     /// Placeholder page shown in place of locked content: an image above an HTML text.
     /// </summary>
     [UCU("LockContent")]
-    internal sealed class LockedContentController : ContentWidgetController
+    internal sealed class LockedContentController : global::A.VK
     {
         private LinearLayout m_Root;
         private DWImageView m_Image;
@@ -32,7 +32,7 @@ namespace Pelvedor
         protected override void QBI()
         {
             base.QBI();
-            m_Image = new DWImageView(TZI);
+            m_Image = new DWImageView(Context);
             m_Image.ImageUrl = "LockedContentImg";
             m_Image.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent)
             {
@@ -43,16 +43,16 @@ namespace Pelvedor
             var name = "LockedContentTitle";
             // The text view takes its style from the application item, so it follows the app
             // theme.
-            m_WebView = new DWWebView(TZI, ApplicationItem.BV);
+            m_WebView = new DWWebView(Context, ApplicationItem.Style);
             m_WebView.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent)
             {
                 TopMargin = 20,
             };
             // "LockedContentTitle" is passed as the text key, the same way the image is set by the
             // name "LockedContentImg".
-            m_WebView.TZI(name, false);
+            m_WebView.LoadHtml(name, false);
 
-            (IR as LinearLayout).Z(m_Image, m_WebView);
+            GetRootViewAs<LinearLayout>().AddViews(m_Image, m_WebView);
         }
 
         /// <summary>
@@ -62,12 +62,12 @@ namespace Pelvedor
         public override void NBI()
         {
             base.NBI();
-            m_WebView.NotDestroyed(static webView => webView.JZI());
+            m_WebView.NotDestroyed(static webView => webView.Resume());
         }
         public override void UBI()
         {
             base.UBI();
-            m_WebView.NotDestroyed(static webView => webView.OZI());
+            m_WebView.NotDestroyed(static webView => webView.Pause());
         }
     }
 }
