@@ -10,13 +10,13 @@ namespace Pelvedor
     [AHE(AllMembers = true)]
     internal sealed class FlickrAction : PLE<ATL>
     {
-        internal static VGE<string, string> ResponseCache;
+        internal static UrlCache<string, string> ResponseCache;
 
         static FlickrAction()
         {
-            // Cached responses live for one hour (TimeSpan 1,0,0). The other arguments are as VGE
+            // Cached responses live for one hour (TimeSpan 1,0,0). The other arguments are as UrlCache
             // defines them.
-            FlickrAction.ResponseCache = new VGE<string, string>(5, "flickr", string.Empty, FlickrAction.ReadStreamToString, new System.TimeSpan(1, 0, 0), 8, null);
+            FlickrAction.ResponseCache = new UrlCache<string, string>(5, "flickr", string.Empty, FlickrAction.ReadStreamToString, new System.TimeSpan(1, 0, 0), 8, null);
         }
 
         private Pelvedor.FlickrSearchOption FlickrSearchOption
