@@ -33,5 +33,22 @@ namespace Android.Webkit
 		{
 			SupportZoom = support;
 		}
+
+		/// <summary>The text zoom of the page in percent, as the size steps give it.</summary>
+		int textZoom = (int)TextSize.Normal;
+
+		public void SetTextSize(TextSize size)
+		{
+			textZoom = (int)size;
+		}
+
+		public enum TextSize
+		{
+			Smallest = 50,
+			Smaller = 75,
+			Normal = 100,
+			Larger = 150,
+			Largest = 200,
+		}
 	}
 }
