@@ -4,7 +4,7 @@ using Log = System.Log;
 
 namespace A
 {
-	internal static class AndroidExtensions
+	internal static partial class AndroidExtensions
 	{
 		/// <summary>
 		/// Keeps a strong managed reference in a static set until it is cleared, so the object is
