@@ -1,4 +1,6 @@
 using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Views;
 using Android.Widget;
 
 namespace A
@@ -23,5 +25,18 @@ namespace A
 		internal static TView ajh<TView>(TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => Pelvedor.AndroidExtensions.SetNormalText(self, text, visibleIfTextEmpty);
 		internal static TView abh<TView>(TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => Pelvedor.AndroidExtensions.SetNormalText(self, text, visibleIfTextEmpty);
 		internal static TView abb<TView>(TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => Pelvedor.AndroidExtensions.SetNormalText(self, text, visibleIfTextEmpty);
+
+		// H (one build's overloads; twins A/YCJ.cs = DrawableCache.cs, A/LocationsCMSListFragment.cs = A/ZHN.cs = A/HLL.cs
+		// against SlidingActivity.cs): IsDisposed; Release and Destroy of a drawable; SetWeight; SetFont; HideWhenStringIsNullOrEmpty;
+		// AddViews; SetColor; FadeIn (A/PVJ.cs: shown, then faded in).
+		internal static bool H(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDisposed(self);
+		internal static void H(Drawable self, View view) => Pelvedor.AndroidExtensions.Release(self, view);
+		internal static bool H(Drawable self, bool recycle) => Pelvedor.AndroidExtensions.Destroy(self, recycle);
+		internal static TView H<TView>(TView self, float weight) where TView : View => Pelvedor.AndroidExtensions.SetWeight(self, weight);
+		internal static TView H<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
+		internal static TView H<TView>(TView self, string value) where TView : View => Pelvedor.AndroidExtensions.HideWhenStringIsNullOrEmpty(self, value);
+		internal static TGroup H<TGroup>(TGroup self, params View[] views) where TGroup : ViewGroup => Pelvedor.AndroidExtensions.AddViews(self, views);
+		internal static TDrawable H<TDrawable>(TDrawable self, Color color, bool useAlpha) where TDrawable : Drawable => Pelvedor.AndroidExtensions.SetColor(self, color, useAlpha);
+		internal static Com.NineOldAndroids.Animations.ObjectAnimator H(View self, long duration, System.Action onEnd) => Pelvedor.AndroidExtensions.FadeIn(self, duration, onEnd);
 	}
 }

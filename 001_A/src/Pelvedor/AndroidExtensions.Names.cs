@@ -1,4 +1,6 @@
 using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Views;
 using Android.Widget;
 
 namespace Pelvedor
@@ -24,5 +26,18 @@ namespace Pelvedor
 		internal static TView ajh<TView>(this TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => SetNormalText(self, text, visibleIfTextEmpty);
 		internal static TView abh<TView>(this TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => SetNormalText(self, text, visibleIfTextEmpty);
 		internal static TView abb<TView>(this TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => SetNormalText(self, text, visibleIfTextEmpty);
+
+		// H, plain static so that no x.H() elsewhere binds to it (one build's overloads; twins A/YCJ.cs = DrawableCache.cs, A/LocationsCMSListFragment.cs = A/ZHN.cs = A/HLL.cs
+		// against SlidingActivity.cs): IsDisposed; Release and Destroy of a drawable; SetWeight; SetFont; HideWhenStringIsNullOrEmpty;
+		// AddViews; SetColor; FadeIn (A/PVJ.cs: shown, then faded in).
+		internal static bool H(Java.Lang.Object self) => IsDisposed(self);
+		internal static void H(Drawable self, View view) => Release(self, view);
+		internal static bool H(Drawable self, bool recycle) => Destroy(self, recycle);
+		internal static TView H<TView>(TView self, float weight) where TView : View => SetWeight(self, weight);
+		internal static TView H<TView>(TView self, Style style, string font) where TView : TextView => SetFont(self, style, font);
+		internal static TView H<TView>(TView self, string value) where TView : View => HideWhenStringIsNullOrEmpty(self, value);
+		internal static TGroup H<TGroup>(TGroup self, params View[] views) where TGroup : ViewGroup => AddViews(self, views);
+		internal static TDrawable H<TDrawable>(TDrawable self, Color color, bool useAlpha) where TDrawable : Drawable => SetColor(self, color, useAlpha);
+		internal static Com.NineOldAndroids.Animations.ObjectAnimator H(View self, long duration, System.Action onEnd) => FadeIn(self, duration, onEnd);
 	}
 }
