@@ -38,5 +38,15 @@ namespace A
 		internal static TGroup H<TGroup>(TGroup self, params View[] views) where TGroup : ViewGroup => Pelvedor.AndroidExtensions.AddViews(self, views);
 		internal static TDrawable H<TDrawable>(TDrawable self, Color color, bool useAlpha) where TDrawable : Drawable => Pelvedor.AndroidExtensions.SetColor(self, color, useAlpha);
 		internal static Com.NineOldAndroids.Animations.ObjectAnimator H(View self, long duration, System.Action onEnd) => Pelvedor.AndroidExtensions.FadeIn(self, duration, onEnd);
+
+		// The framework's own names, which the copies call on this class (CS1929 on main): plain forwarders.
+		internal static void NotDestroyed<T>(T self, System.Action<T> action) where T : Java.Lang.Object => Pelvedor.AndroidExtensions.NotDestroyed(self, action);
+		internal static TResult NotDestroyed<T, TResult>(T self, System.Func<T, TResult> func, TResult fallback = default(TResult)) where T : Java.Lang.Object => Pelvedor.AndroidExtensions.NotDestroyed(self, func, fallback);
+		internal static void NotDisposed<T>(T self, System.Action<T> action) where T : Java.Lang.Object => Pelvedor.AndroidExtensions.NotDisposed(self, action);
+		internal static TResult NotDisposed<T, TResult>(T self, System.Func<T, TResult> func, TResult fallback = default(TResult)) where T : Java.Lang.Object => Pelvedor.AndroidExtensions.NotDisposed(self, func, fallback);
+		internal static void Debug(System.Exception exception, string msg = null, bool showStackTrace = true, bool asWarning = false) => Pelvedor.AndroidExtensions.Debug(exception, msg, showStackTrace, asWarning);
+		internal static void Release(View self) => Pelvedor.AndroidExtensions.Release(self);
+		internal static void Destroy(View self) => Pelvedor.AndroidExtensions.Destroy(self);
+		internal static int Dip(int value, global::Android.Content.Context context = null) => Pelvedor.AndroidExtensions.Dip(value, context);
 	}
 }
