@@ -48,5 +48,27 @@ namespace A
 		internal static void Release(View self) => Pelvedor.AndroidExtensions.Release(self);
 		internal static void Destroy(View self) => Pelvedor.AndroidExtensions.Destroy(self);
 		internal static int Dip(int value, global::Android.Content.Context context = null) => Pelvedor.AndroidExtensions.Dip(value, context);
+
+		// T (another build's overloads; twins A/HLL.cs against SlidingActivity.cs, A/LoadingIndicatorView.cs, A/THN.cs and A/WUN.cs
+		// show then fade in): IsDisposed, Release of a drawable, SetMargins, SetFont, SetColor, AddViews, FadeIn, SetSize, Distance.
+		// Not T(view, string) (hide-when-empty in A/RssMediaAlbum.cs, a web view's source in A/PRO.cs) nor T(view, bool, bool).
+		internal static bool T(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDisposed(self);
+		internal static void T(Drawable self, View view) => Pelvedor.AndroidExtensions.Release(self, view);
+		internal static TView T<TView>(TView self, int left, int top, int right, int bottom) where TView : View => Pelvedor.AndroidExtensions.SetMargins(self, left, top, right, bottom);
+		internal static TView T<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
+		internal static TView T<TView>(TView self, Pelvedor.Style style, TypefaceStyle typefaceStyle, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, typefaceStyle, font);
+		internal static TDrawable T<TDrawable>(TDrawable self, Color color, bool useAlpha) where TDrawable : Drawable => Pelvedor.AndroidExtensions.SetColor(self, color, useAlpha);
+		internal static TGroup T<TGroup>(TGroup self, params View[] views) where TGroup : ViewGroup => Pelvedor.AndroidExtensions.AddViews(self, views);
+		internal static Com.NineOldAndroids.Animations.ObjectAnimator T(View self, long duration, System.Action onEnd) => Pelvedor.AndroidExtensions.FadeIn(self, duration, onEnd);
+		internal static TView T<TView>(TView self, int width, int height) where TView : View => Pelvedor.AndroidExtensions.SetSize(self, width, height);
+		internal static double T(Color color, Color other) => Pelvedor.AndroidExtensions.Distance(color, other);
+
+		// C (twins A/HLL.cs against SlidingActivity.cs: Destroy of a view; A/A.UTJ.cs against A/TEM.cs: IsDisposed and Release of a
+		// drawable), SetFont, SetSize (A/BMF.cs as A/XUJ.cs's T).
+		internal static void C(View self) => Pelvedor.AndroidExtensions.Destroy(self);
+		internal static bool C(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDisposed(self);
+		internal static void C(Drawable self, View view) => Pelvedor.AndroidExtensions.Release(self, view);
+		internal static TView C<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
+		internal static TView C<TView>(TView self, int width, int height) where TView : View => Pelvedor.AndroidExtensions.SetSize(self, width, height);
 	}
 }

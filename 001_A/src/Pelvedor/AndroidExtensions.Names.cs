@@ -39,5 +39,27 @@ namespace Pelvedor
 		internal static TGroup H<TGroup>(TGroup self, params View[] views) where TGroup : ViewGroup => AddViews(self, views);
 		internal static TDrawable H<TDrawable>(TDrawable self, Color color, bool useAlpha) where TDrawable : Drawable => SetColor(self, color, useAlpha);
 		internal static Com.NineOldAndroids.Animations.ObjectAnimator H(View self, long duration, System.Action onEnd) => FadeIn(self, duration, onEnd);
+
+		// T (another build's overloads; twins A/HLL.cs against SlidingActivity.cs, A/LoadingIndicatorView.cs, A/THN.cs and A/WUN.cs
+		// show then fade in): IsDisposed, Release of a drawable, SetMargins, SetFont, SetColor, AddViews, FadeIn, SetSize, Distance.
+		// Not T(view, string) (hide-when-empty in A/RssMediaAlbum.cs, a web view's source in A/PRO.cs) nor T(view, bool, bool).
+		internal static bool T(Java.Lang.Object self) => IsDisposed(self);
+		internal static void T(Drawable self, View view) => Release(self, view);
+		internal static TView T<TView>(TView self, int left, int top, int right, int bottom) where TView : View => SetMargins(self, left, top, right, bottom);
+		internal static TView T<TView>(TView self, Style style, string font) where TView : TextView => SetFont(self, style, font);
+		internal static TView T<TView>(TView self, Style style, TypefaceStyle typefaceStyle, string font) where TView : TextView => SetFont(self, style, typefaceStyle, font);
+		internal static TDrawable T<TDrawable>(TDrawable self, Color color, bool useAlpha) where TDrawable : Drawable => SetColor(self, color, useAlpha);
+		internal static TGroup T<TGroup>(TGroup self, params View[] views) where TGroup : ViewGroup => AddViews(self, views);
+		internal static Com.NineOldAndroids.Animations.ObjectAnimator T(View self, long duration, System.Action onEnd) => FadeIn(self, duration, onEnd);
+		internal static TView T<TView>(TView self, int width, int height) where TView : View => SetSize(self, width, height);
+		internal static double T(Color color, Color other) => Distance(color, other);
+
+		// C (twins A/HLL.cs against SlidingActivity.cs: Destroy of a view; A/A.UTJ.cs against A/TEM.cs: IsDisposed and Release of a
+		// drawable), SetFont, SetSize (A/BMF.cs as A/XUJ.cs's T).
+		internal static void C(View self) => Destroy(self);
+		internal static bool C(Java.Lang.Object self) => IsDisposed(self);
+		internal static void C(Drawable self, View view) => Release(self, view);
+		internal static TView C<TView>(TView self, Style style, string font) where TView : TextView => SetFont(self, style, font);
+		internal static TView C<TView>(TView self, int width, int height) where TView : View => SetSize(self, width, height);
 	}
 }
