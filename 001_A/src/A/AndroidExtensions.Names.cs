@@ -70,5 +70,29 @@ namespace A
 		internal static void C(Drawable self, View view) => Pelvedor.AndroidExtensions.Release(self, view);
 		internal static TView C<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
 		internal static TView C<TView>(TView self, int width, int height) where TView : View => Pelvedor.AndroidExtensions.SetSize(self, width, height);
+
+		// More builds' names (same shapes and twins: A/HVF.cs = A/LijstDetail_Fragment.cs, A/IHB.cs and DWEventListItemViewHolder.cs =
+		// EventViewHolder.cs, A/WUN.cs's reflection = A/ETU.Views.cs; jlj is IsDestroyed on an object, SetNormalText on a text view).
+		internal static bool jkm(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDestroyed(self);
+		internal static bool aax(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDestroyed(self);
+		internal static bool jkn(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDestroyed(self);
+		internal static bool jlj(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDestroyed(self);
+		internal static TView jlj<TView>(TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => Pelvedor.AndroidExtensions.SetNormalText(self, text, visibleIfTextEmpty);
+		internal static TView iln<TView>(TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => Pelvedor.AndroidExtensions.SetNormalText(self, text, visibleIfTextEmpty);
+		internal static TView abc<TView>(TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => Pelvedor.AndroidExtensions.SetNormalText(self, text, visibleIfTextEmpty);
+		internal static TView jkq<TView>(TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => Pelvedor.AndroidExtensions.SetNormalText(self, text, visibleIfTextEmpty);
+		internal static TView ajg<TView>(TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => Pelvedor.AndroidExtensions.SetNormalText(self, text, visibleIfTextEmpty);
+		internal static void aji(Bitmap self) => Pelvedor.AndroidExtensions.Destroy(self);
+
+		// aix, aav, aap, aaq, aiw (a new container or pager, (true, true)): MatchParent, as the framework's own screens call it.
+		internal static TView aix<TView>(TView self, bool width = true, bool height = true) where TView : View => Pelvedor.AndroidExtensions.MatchParent(self, width, height);
+		internal static TView aav<TView>(TView self, bool width = true, bool height = true) where TView : View => Pelvedor.AndroidExtensions.MatchParent(self, width, height);
+		internal static TView aap<TView>(TView self, bool width = true, bool height = true) where TView : View => Pelvedor.AndroidExtensions.MatchParent(self, width, height);
+		internal static TView aaq<TView>(TView self, bool width = true, bool height = true) where TView : View => Pelvedor.AndroidExtensions.MatchParent(self, width, height);
+		internal static TView aiw<TView>(TView self, bool width = true, bool height = true) where TView : View => Pelvedor.AndroidExtensions.MatchParent(self, width, height);
+
+		// Names of another version of this class (A/SideNavigationActivity.cs = SlidingActivity.cs; A/QuestionWidget.cs = QuestionFragment.cs).
+		internal static bool IsViewDisposed(View self) => Pelvedor.AndroidExtensions.IsDestroyed(self);
+		internal static TView ShowTextOrHide<TView>(TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => Pelvedor.AndroidExtensions.SetNormalText(self, text, visibleIfTextEmpty);
 	}
 }

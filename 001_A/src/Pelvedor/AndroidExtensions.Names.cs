@@ -61,5 +61,25 @@ namespace Pelvedor
 		internal static void C(Drawable self, View view) => Release(self, view);
 		internal static TView C<TView>(TView self, Style style, string font) where TView : TextView => SetFont(self, style, font);
 		internal static TView C<TView>(TView self, int width, int height) where TView : View => SetSize(self, width, height);
+
+		// More builds' names (same shapes and twins: A/HVF.cs = A/LijstDetail_Fragment.cs, A/IHB.cs and DWEventListItemViewHolder.cs =
+		// EventViewHolder.cs, A/WUN.cs's reflection = A/ETU.Views.cs; jlj is IsDestroyed on an object, SetNormalText on a text view).
+		internal static bool jkm(this Java.Lang.Object self) => IsDestroyed(self);
+		internal static bool aax(this Java.Lang.Object self) => IsDestroyed(self);
+		internal static bool jkn(this Java.Lang.Object self) => IsDestroyed(self);
+		internal static bool jlj(this Java.Lang.Object self) => IsDestroyed(self);
+		internal static TView jlj<TView>(this TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => SetNormalText(self, text, visibleIfTextEmpty);
+		internal static TView iln<TView>(this TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => SetNormalText(self, text, visibleIfTextEmpty);
+		internal static TView abc<TView>(this TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => SetNormalText(self, text, visibleIfTextEmpty);
+		internal static TView jkq<TView>(this TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => SetNormalText(self, text, visibleIfTextEmpty);
+		internal static TView ajg<TView>(this TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => SetNormalText(self, text, visibleIfTextEmpty);
+		internal static void aji(this Bitmap self) => Destroy(self);
+
+		// aix, aav, aap, aaq, aiw (a new container or pager, (true, true)): MatchParent, as the framework's own screens call it.
+		internal static TView aix<TView>(this TView self, bool width = true, bool height = true) where TView : View => MatchParent(self, width, height);
+		internal static TView aav<TView>(this TView self, bool width = true, bool height = true) where TView : View => MatchParent(self, width, height);
+		internal static TView aap<TView>(this TView self, bool width = true, bool height = true) where TView : View => MatchParent(self, width, height);
+		internal static TView aaq<TView>(this TView self, bool width = true, bool height = true) where TView : View => MatchParent(self, width, height);
+		internal static TView aiw<TView>(this TView self, bool width = true, bool height = true) where TView : View => MatchParent(self, width, height);
 	}
 }
