@@ -94,5 +94,23 @@ namespace A
 		// Names of another version of this class (A/SideNavigationActivity.cs = SlidingActivity.cs; A/QuestionWidget.cs = QuestionFragment.cs).
 		internal static bool IsViewDisposed(View self) => Pelvedor.AndroidExtensions.IsDestroyed(self);
 		internal static TView ShowTextOrHide<TView>(TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView => Pelvedor.AndroidExtensions.SetNormalText(self, text, visibleIfTextEmpty);
+
+		// Short names of further builds, by the shapes that the twins above fixed (an object in a test: IsDisposed, beside the
+		// IsDestroyed names; (text view, style, "") SetFont; (view, view.Text) HideWhenStringIsNullOrEmpty; (group, views) AddViews;
+		// (view, 400, null) after showing it FadeIn; (view, 1f) SetWeight). Single-object overloads only where no use is a teardown.
+		internal static bool Z(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDisposed(self);
+		internal static TGroup Z<TGroup>(TGroup self, params View[] views) where TGroup : ViewGroup => Pelvedor.AndroidExtensions.AddViews(self, views);
+		internal static Com.NineOldAndroids.Animations.ObjectAnimator Z(View self, long duration, System.Action onEnd) => Pelvedor.AndroidExtensions.FadeIn(self, duration, onEnd);
+		internal static bool V(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDisposed(self);
+		internal static TView V<TView>(TView self, string value) where TView : View => Pelvedor.AndroidExtensions.HideWhenStringIsNullOrEmpty(self, value);
+		internal static TView V<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
+		internal static Com.NineOldAndroids.Animations.ObjectAnimator V(View self, long duration, System.Action onEnd) => Pelvedor.AndroidExtensions.FadeIn(self, duration, onEnd);
+		internal static bool D(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDisposed(self);
+		internal static TGroup D<TGroup>(TGroup self, params View[] views) where TGroup : ViewGroup => Pelvedor.AndroidExtensions.AddViews(self, views);
+		internal static TView D<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
+		internal static TView G<TView>(TView self, string value) where TView : View => Pelvedor.AndroidExtensions.HideWhenStringIsNullOrEmpty(self, value);
+		internal static TView G<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
+		internal static TView Q<TView>(TView self, float weight) where TView : View => Pelvedor.AndroidExtensions.SetWeight(self, weight);
+		internal static TView Q<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
 	}
 }

@@ -81,5 +81,23 @@ namespace Pelvedor
 		internal static TView aap<TView>(this TView self, bool width = true, bool height = true) where TView : View => MatchParent(self, width, height);
 		internal static TView aaq<TView>(this TView self, bool width = true, bool height = true) where TView : View => MatchParent(self, width, height);
 		internal static TView aiw<TView>(this TView self, bool width = true, bool height = true) where TView : View => MatchParent(self, width, height);
+
+		// Short names of further builds, by the shapes that the twins above fixed (an object in a test: IsDisposed, beside the
+		// IsDestroyed names; (text view, style, "") SetFont; (view, view.Text) HideWhenStringIsNullOrEmpty; (group, views) AddViews;
+		// (view, 400, null) after showing it FadeIn; (view, 1f) SetWeight). Single-object overloads only where no use is a teardown.
+		internal static bool Z(Java.Lang.Object self) => IsDisposed(self);
+		internal static TGroup Z<TGroup>(TGroup self, params View[] views) where TGroup : ViewGroup => AddViews(self, views);
+		internal static Com.NineOldAndroids.Animations.ObjectAnimator Z(View self, long duration, System.Action onEnd) => FadeIn(self, duration, onEnd);
+		internal static bool V(Java.Lang.Object self) => IsDisposed(self);
+		internal static TView V<TView>(TView self, string value) where TView : View => HideWhenStringIsNullOrEmpty(self, value);
+		internal static TView V<TView>(TView self, Style style, string font) where TView : TextView => SetFont(self, style, font);
+		internal static Com.NineOldAndroids.Animations.ObjectAnimator V(View self, long duration, System.Action onEnd) => FadeIn(self, duration, onEnd);
+		internal static bool D(Java.Lang.Object self) => IsDisposed(self);
+		internal static TGroup D<TGroup>(TGroup self, params View[] views) where TGroup : ViewGroup => AddViews(self, views);
+		internal static TView D<TView>(TView self, Style style, string font) where TView : TextView => SetFont(self, style, font);
+		internal static TView G<TView>(TView self, string value) where TView : View => HideWhenStringIsNullOrEmpty(self, value);
+		internal static TView G<TView>(TView self, Style style, string font) where TView : TextView => SetFont(self, style, font);
+		internal static TView Q<TView>(TView self, float weight) where TView : View => SetWeight(self, weight);
+		internal static TView Q<TView>(TView self, Style style, string font) where TView : TextView => SetFont(self, style, font);
 	}
 }
