@@ -112,5 +112,8 @@ namespace A
 		internal static TView G<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
 		internal static TView Q<TView>(TView self, float weight) where TView : View => Pelvedor.AndroidExtensions.SetWeight(self, weight);
 		internal static TView Q<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
+		// SetStyle (A/PollWidget.cs, A/QuestionWidget.cs, A/ContentListWidget.cs: the text view, the style, a font key): SetFont.
+		internal static TView SetStyle<TView>(TView self, Pelvedor.Style style, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, font);
+		internal static TView SetStyle<TView>(TView self, Pelvedor.Style style, TypefaceStyle typefaceStyle, string font) where TView : TextView => Pelvedor.AndroidExtensions.SetFont(self, style, typefaceStyle, font);
 	}
 }
