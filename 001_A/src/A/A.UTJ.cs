@@ -376,13 +376,13 @@ namespace A
 			{
 				contextReference.Target = null;
 			}
-			AndroidExtensions.H(container);
-			AndroidExtensions.H(titleView);
-			AndroidExtensions.H(subtitleView);
-			AndroidExtensions.H(button);
-			AndroidExtensions.H(backgroundImage);
-			AndroidExtensions.H(textLayout);
-			AndroidExtensions.H(iconImage);
+			AndroidExtensions.Destroy(container);
+			AndroidExtensions.Destroy(titleView);
+			AndroidExtensions.Destroy(subtitleView);
+			AndroidExtensions.Destroy(button);
+			AndroidExtensions.Destroy(backgroundImage);
+			AndroidExtensions.Destroy(textLayout);
+			AndroidExtensions.Destroy(iconImage);
 			container = null;
 			titleView = null;
 			subtitleView = null;
@@ -413,7 +413,7 @@ namespace A
 		{
 			view.Touch -= OnButtonTouch;
 			view.Click -= OnItemClick;
-			AndroidExtensions.H(view);
+			AndroidExtensions.Destroy(view);
 		}
 	}
 }

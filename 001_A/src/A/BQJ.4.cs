@@ -241,7 +241,7 @@ namespace A
 
 					Style = null;
 
-					AndroidExtensions.H(this);
+					AndroidExtensions.Destroy(this);
 				}
 
 				base.Dispose(disposing);

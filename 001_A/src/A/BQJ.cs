@@ -261,7 +261,7 @@ namespace A
 			// The web view is handled before the PDF view is released and before the base view
 			// teardown runs.
 			m_webview.NotDisposed(YNI);
-			AndroidExtensions.H(m_pdfview);
+			AndroidExtensions.Destroy(m_pdfview);
 			base.OnDestroyView();
 		}
 	}
