@@ -44,6 +44,24 @@ namespace Pelvedor
             get { return Style; }
         }
 
+        /// <summary>Style under the name of the copies with ApplyStyle named D (CNF, ContactFragment, DataSourceCategoryController, ColorUtils; twin of CNF: Controllers/VideoDetailFragment).</summary>
+        internal Style R
+        {
+            get { return Style; }
+        }
+
+        /// <summary>Style under the name that A/SideNavigationActivity gives it (twin: SlidingActivity reads the same colours from Style).</summary>
+        internal Style AppDesign
+        {
+            get { return Style; }
+        }
+
+        /// <summary>Style under the name that Controllers/VideoDetailFragment and VideoListFromChildsFragment give it (twin of VideoDetailFragment: CNF's R).</summary>
+        internal Style StyledObject
+        {
+            get { return Style; }
+        }
+
         /// <summary>The first eight hex digits of the Id, enough to tell items apart in the debugger and logs.</summary>
         internal string IdDbg
         {

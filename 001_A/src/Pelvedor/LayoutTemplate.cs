@@ -20,7 +20,7 @@ using System.Linq;
 
 namespace Pelvedor
 {
-	class LayoutTemplate: IDisposable
+	partial class LayoutTemplate: IDisposable
 	{
 		/// <summary>
 		/// Rewrites HTML data attributes and inline style into the XML attribute names; the order

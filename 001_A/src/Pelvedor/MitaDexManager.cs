@@ -26,7 +26,7 @@ namespace Pelvedor
 	///
 	/// Deze klasse moet in de reinen applicatie gebruikt worden.
 	/// </summary>
-	internal class MitaDexManager
+	internal partial class MitaDexManager
 	{
 		internal static string DESIGNER_DATA = "designer.dat";
 		internal static string TRANSLATION_DATA = "translations.dat";
