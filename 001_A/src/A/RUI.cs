@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace A
 {
-    internal static class RUI
+    internal static partial class RUI
     {
         /// <summary>
         /// Overwrites any existing value for the key and returns the same item so calls can chain.

@@ -1,0 +1,16 @@
+namespace A
+{
+	/// <summary>
+	/// RUI's members under the names that the copies calling it give them.
+	/// </summary>
+	internal static partial class RUI
+	{
+		/// <summary>SetProperty (ApplicationItemExtensions.AddProperty) under the copies' name: I(item, key, value), chained (twin of
+		/// GooglePlusListController: Widgets/GooglePlus/GooglePlusListController). Q is not written: it is GetArgument, SetArgument
+		/// and SetDefaultProperty by use.</summary>
+		internal static DPI I(DPI dPI, string key, object value)
+		{
+			return SetProperty(dPI, key, value);
+		}
+	}
+}
