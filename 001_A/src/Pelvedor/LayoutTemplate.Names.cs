@@ -19,5 +19,53 @@ namespace Pelvedor
 		{
 			return FindProxy<TProxy>(proxyName);
 		}
+		/// <summary>FindProxy under the name of UBJ and CheckoutManualTemplate (PN screens).</summary>
+		internal TProxy WJ<TProxy>(string proxyName) where TProxy : ControlProxy
+		{
+			return FindProxy<TProxy>(proxyName);
+		}
+
+		/// <summary>FindProxy under the name of ManualInternalCheckout.</summary>
+		internal TProxy GetControlProxy<TProxy>(string proxyName) where TProxy : ControlProxy
+		{
+			return FindProxy<TProxy>(proxyName);
+		}
+
+		/// <summary>FindControl under the name of UBJ and UserProfileWidget.</summary>
+		internal T ZJ<T>(string name)
+		{
+			return FindControl<T>(name);
+		}
+
+		/// <summary>FindControl under the name of FZU.</summary>
+		internal T GU<T>(string name)
+		{
+			return FindControl<T>(name);
+		}
+
+		/// <summary>FindControl under the name of XEN (OO screens; BML's QL). The static QL (LoadDefinition) is not written.</summary>
+		internal T QL<T>(string name)
+		{
+			return FindControl<T>(name);
+		}
+
+		/// <summary>FindControl under the name of CCRegistrationController.</summary>
+		internal T GetWidget<T>(string name)
+		{
+			return FindControl<T>(name);
+		}
+
+		/// <summary>FindControl under the name of CCRegistrationControllerTemplate (its ids are the names of Controls).</summary>
+		internal T FindControlById<T>(string name)
+		{
+			return FindControl<T>(name);
+		}
+
+		/// <summary>FindControl under the name of Droid/UserLoginFragment (twin: Widgets/Login/UserLoginController.Android).</summary>
+		internal T FindView<T>(string name)
+		{
+			return FindControl<T>(name);
+		}
 	}
 }
+
