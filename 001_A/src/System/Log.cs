@@ -13,7 +13,7 @@ namespace System
 	/// Single shared logger. A main ring of 100 items feeds a server ring of 10 and, for errors, an
 	/// error ring of 10 that is appended to the log file.
 	/// </summary>
-	internal class Log
+	internal partial class Log
 	{
 		private static readonly char[] SEPARATORS = ("|,;").ToCharArray();
 		internal static Log Current = new Log();

@@ -8,7 +8,7 @@ namespace Pelvedor.IoC
 	/// registeredTypes says how to build a service; registeredInstances holds already built
 	/// singletons. Every instance entry has a matching type entry.
 	/// </summary>
-	internal class ServiceLocator : IServiceLocator
+	internal partial class ServiceLocator : IServiceLocator
 	{
 		private readonly Dictionary<ServiceInfo, RegisteredServiceInstanceInfo> registeredInstances = new Dictionary<ServiceInfo, RegisteredServiceInstanceInfo>();
 		private readonly Dictionary<ServiceInfo, RegisteredServiceTypeInfo> registeredTypes = new Dictionary<ServiceInfo, RegisteredServiceTypeInfo>();
