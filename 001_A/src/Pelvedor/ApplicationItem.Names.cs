@@ -33,6 +33,18 @@ namespace Pelvedor
 			get { return Style; }
 		}
 
+		/// <summary>Style under the name of FCA.UI (a copy of LNF, whose R it is).</summary>
+		internal Style O
+		{
+			get { return Style; }
+		}
+
+		/// <summary>Style under the name of Widgets/Views/DataListView (twin of its CIE.V calls: Pelvedor.sc.Widgets' DrawableCache.Get with Design).</summary>
+		internal Style OP
+		{
+			get { return Style; }
+		}
+
 		/// <summary>ParentID as Droid/BusinessUtils spells it.</summary>
 		internal Guid? ParentId
 		{

@@ -585,7 +585,7 @@ namespace Pelvedor
     /// ContinueWith links a follow-up request. Mark adds an action to History, so a request keeps a
     /// record of what it went through.
     /// </summary>
-    internal interface ICacheRequest<TKey>
+    internal partial interface ICacheRequest<TKey>
     {
         String History { get; set; }
         void Mark(String action);

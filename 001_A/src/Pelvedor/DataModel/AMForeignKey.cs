@@ -9,7 +9,7 @@ namespace Pelvedor.DataModel;
 /// Links a column of one list to a column of another. Only list ids are held; the list objects are
 /// loaded lazily through the data service.
 /// </summary>
-internal class AMForeignKey
+internal partial class AMForeignKey
 {
 	#region Annonymous field definitions.
 	private readonly object syncRoot;

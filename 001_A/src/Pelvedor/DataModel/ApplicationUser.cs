@@ -14,7 +14,7 @@ namespace Pelvedor.DataModel
 	/// reads the account again from the server.
 	/// </summary>
 	[Serializable]
-	internal class ApplicationUser
+	internal partial class ApplicationUser
 	{
 		public ApplicationUser()
 		{
