@@ -15,7 +15,7 @@ namespace Pelvedor
 	/// pictures for that kind of button (pressed, selected and normal), tinted with DefaultColor.
 	/// Clicks are raised through OnClick (subclasses hook in by overriding HandleClickInternal).
 	/// </summary>
-	internal class DWButton : Button, ILayoutTemplateControl
+	internal partial class DWButton : Button, ILayoutTemplateControl
 	{
 		DWButtonType buttonType = DWButtonType.None;
 		EventHandler clicked;
