@@ -7,5 +7,11 @@ namespace Pelvedor.DataModel
 		{
 			return IsInRole(level);
 		}
+
+		/// <summary>IsInRole under the name of A/XUJ.</summary>
+		internal bool WL(Environment.AuthorizationLevel level)
+		{
+			return IsInRole(level);
+		}
 	}
 }
