@@ -8,7 +8,7 @@ namespace A
 	/// does not match), QL a note (the environment switched), V a trace (the service addresses, rows read), H with a category a note under that category (as the framework's
 	/// InfoWithCategory at the same places of MitaDexManager) and without one a debug line. Each returns the log so that calls can be chained.
 	/// </summary>
-	internal sealed class YK
+	internal sealed partial class YK
 	{
 		private static readonly YK written = new YK();
 
