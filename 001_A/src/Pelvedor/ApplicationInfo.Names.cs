@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Pelvedor.DataModel;
 
 namespace Pelvedor
 {
@@ -17,6 +18,28 @@ namespace Pelvedor
 		internal List<CMSList> amm(Guid applicationItemId)
 		{
 			return GetCmsLists(applicationItemId);
+		}
+		/// <summary>FindById under the copies' name OT (MitaDex/Remote/WidgetCatalog, VisitPublication, OVL) and BV (WidgetCatalog.2, ReferenceController).</summary>
+		internal ApplicationItem OT(Guid id)
+		{
+			return FindById(id);
+		}
+
+		internal ApplicationItem BV(Guid id)
+		{
+			return FindById(id);
+		}
+
+		/// <summary>GetWebserviceByName under the copies' name OT (A/Pelvedor.cs; twin Logic/LogicContainer) and BV (WRIo, gazzo_, Scripting/FOI).
+		/// The other OT forms (a list, none) are not written.</summary>
+		internal AMWebservice OT(string name, StringComparison comparison)
+		{
+			return GetWebserviceByName(name, comparison);
+		}
+
+		internal AMWebservice BV(string name, StringComparison comparison)
+		{
+			return GetWebserviceByName(name, comparison);
 		}
 	}
 }
