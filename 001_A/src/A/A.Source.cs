@@ -155,7 +155,7 @@ namespace A {
         /// child.
         /// </summary>
         private static void AddPlaylistsInput(global::Pelvedor.ApplicationItem item, string definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistInput.xml") {
-            global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubePlaylists", definitionPath, @"PlaylistsID", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), global::A.CP.DataProviderMethod.GET);
+            global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubePlaylists", definitionPath, @"PlaylistsID", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), CP.DataProviderMethod.GET);
             // A null input means the provider method is not registered. The error is logged and
             // nothing else is added.
             if (input == null) {
@@ -194,7 +194,7 @@ namespace A {
             // mediaProvider is written before the registration check, so it stays set even when
             // the input cannot be created.
             item[@"mediaProvider"] = @"GetSingleVideos";
-            global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubePlaylist", definitionPath, @"PlaylistContents", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), global::A.CP.DataProviderMethod.GET);
+            global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubePlaylist", definitionPath, @"PlaylistContents", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), CP.DataProviderMethod.GET);
             if (input == null) {
                 global::A.PJB.BC(@"YouTube service is not registered, please add a method called Get" +
                             "Playlist to the provider MediaYoutubePlaylistsProvider of type WebServiceDataP" +
@@ -221,7 +221,7 @@ namespace A {
         /// selection that has a playlist-items list under it.
         /// </summary>
         private static global::OFB AddChannelInfoInput(global::Pelvedor.ApplicationItem item) {
-            global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubeChannelInfo", @"Widgets/Videos/Definitions/YoutubePlaylistChannelInfoInput.xml", @"YoutubeChannelInfoResponse/ChannelInfo", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), global::A.CP.DataProviderMethod.GET);
+            global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubeChannelInfo", @"Widgets/Videos/Definitions/YoutubePlaylistChannelInfoInput.xml", @"YoutubeChannelInfoResponse/ChannelInfo", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), CP.DataProviderMethod.GET);
             if (input == null) {
                 global::A.PJB.BC(@"YouTube service is not registered, please add a method called Get" +
                             "Playlist to the provider MediaYoutubePlaylistsProvider of type WebServiceDataP" +
@@ -249,7 +249,7 @@ namespace A {
         /// input from YoutubePlaylistsInput.xml and is set up as a playlist selection.
         /// </summary>
         private static global::OFB AddChannelInfoWithPlaylistsInput(global::Pelvedor.ApplicationItem item) {
-            global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubeChannelInfo", @"Widgets/Videos/Definitions/YoutubePlaylistChannelInfoInput.xml", @"YoutubeChannelInfoResponse/ChannelInfo", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), global::A.CP.DataProviderMethod.GET);
+            global::OFB input = global::OFB.ZM(item, item.Caption, @"GetYoutubeChannelInfo", @"Widgets/Videos/Definitions/YoutubePlaylistChannelInfoInput.xml", @"YoutubeChannelInfoResponse/ChannelInfo", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), CP.DataProviderMethod.GET);
             if (input == null) {
                 global::A.PJB.BC(@"YouTube service is not registered, please add a method called Get" +
                             "Playlist to the provider MediaYoutubePlaylistsProvider of type WebServiceDataP" +
@@ -277,7 +277,7 @@ namespace A {
         /// exists and sets that child up as a playlist declaration list.
         /// </summary>
         private static void AddChannelVideosInput(global::Pelvedor.ApplicationItem item) {
-            global::OFB input = global::OFB.ZM(item, item.Caption, @"GetChannelVideos", @"Widgets/Videos/Definitions/YoutubeChannelVideosInput.xml", @"Videos", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), global::A.CP.DataProviderMethod.GET);
+            global::OFB input = global::OFB.ZM(item, item.Caption, @"GetChannelVideos", @"Widgets/Videos/Definitions/YoutubeChannelVideosInput.xml", @"Videos", global::A.PHB.amr("mediaYoutubePlaylistsProvider"), CP.DataProviderMethod.GET);
             if (input == null) {
                 global::A.PJB.BC(@"YouTube service is not registered, please add a method called Get" +
                             "YoutubeChannelVideos to the provider MediaYoutubePlaylistsProvider of type Web" +
@@ -446,7 +446,7 @@ namespace A {
         protected override global::NSB QMB(
                     global::Pelvedor.ApplicationItem C) {
             // Each call creates a new VSB for the given item.
-            return new global::VSB(C, new System.Nullable<global::System.Guid>(global::CP.TH.KC), true);
+            return new global::VSB(C, new System.Nullable<global::System.Guid>(CP.TH.KC), true);
         }
     }
 

@@ -292,7 +292,7 @@ namespace A
 				// is absent.
 				var url = string.Format("{0}/trading/apis/contactpayments/{1}/{2}", apiUrl, ESB.OSB.W.LC.Id, CDB.C<string>(ApplicationItem, "Order", string.Empty));
 				
-				var data = new TVB(url, A.CP.DataProviderMethod.POST).V("Token", ESB.OSB.W.LC.ApplicationWidget["CommunicationToken"]).V("Login", ESB.OSB.W.LC.ApplicationWidget["CommunicationLogin"]).U(this["Order"]);
+				var data = new TVB(url, CP.DataProviderMethod.POST).V("Token", ESB.OSB.W.LC.ApplicationWidget["CommunicationToken"]).V("Login", ESB.OSB.W.LC.ApplicationWidget["CommunicationLogin"]).U(this["Order"]);
 
 				var result = await ESB.OSB.W.Z(data);
 				

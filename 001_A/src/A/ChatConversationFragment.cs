@@ -22,7 +22,7 @@ namespace A
         EditText ConversationEntry;
         Button Send;
         bool userHasSent;
-        LOL _userIsTypingTask;
+        PulseTimer _userIsTypingTask;
         bool _hasNewItems;
         bool _isCurrentlySending;
 
@@ -229,7 +229,7 @@ namespace A
             {
                 if (_userIsTypingTask != null)
                 {
-                    _userIsTypingTask.C = DateTime.Now.AddSeconds(-10);
+                    _userIsTypingTask.StopAt = DateTime.Now.AddSeconds(-10);
                     _userIsTypingTask = null;
                 }
             }
@@ -242,7 +242,7 @@ namespace A
                 if (_userIsTypingTask == null)
                 {
                     int tickInterval = 5000;
-                    _userIsTypingTask = GOL.C(tickInterval, IS);
+                    _userIsTypingTask = PulseTimerManager.CreateRepeatingTimer(tickInterval, IS);
                 }
             }
         }

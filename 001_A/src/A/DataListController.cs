@@ -10,7 +10,7 @@ using Android.Views;
 using Android.Widget;
 
 using Pelvedor;
-using A.JD;
+using static Pelvedor.Environment;
 using MitaDex;
 
 

@@ -25,7 +25,7 @@ namespace A {
     private float acceleration = 0f;
     private String format = IPC.D(178491);
     private int lastValue = 0;
-    private LOL repeatTimer;
+    private global::Pelvedor.PulseTimer repeatTimer;
 
     private int? minValue, maxValue = null;
 
@@ -125,7 +125,7 @@ private void NotifyIfChanged() {
         this.Step();
         // Only one repeat timer is kept, so a second Down event does not start a second timer.
         if (this.repeatTimer == null) {
-            this.repeatTimer = GOL.C(100, this.Step);
+            this.repeatTimer = global::Pelvedor.PulseTimerManager.CreateRepeatingTimer(100, this.Step);
         }
     }
 

@@ -3,6 +3,7 @@ using System.Net;
 using System.Linq;
 using System.Threading;
 using System.Collections.Generic;
+using PreserveAttribute = Pelvedor.PreserveAttribute;
 
 namespace A
 {

@@ -1,3 +1,3 @@
-// JK is the name that copies of the framework in this folder give to Pelvedor.Environment, the holder of the
-// shared enums (ChartType, ContentLockType, DataListView, AuthorizationLevel, ...); the alias makes both one class.
+// JK is the name that copies of the framework give to Pelvedor.Environment (JK.ChartType, JK.DataListView,
+// JK.AuthorizationLevel, JK.ContentLockType); the alias makes both one class.
 global using JK = Pelvedor.Environment;

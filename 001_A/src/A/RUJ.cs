@@ -5,7 +5,7 @@ using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
 using Pelvedor;
-using BR;
+using static Pelvedor.Environment;
 
 namespace A
 {

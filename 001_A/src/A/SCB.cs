@@ -1,6 +1,6 @@
 namespace A
 {
-	using CP;
+	using static Pelvedor.Environment;
 	
 	using Pelvedor.DataModel;
 	using System.Collections.Generic;

@@ -834,7 +834,7 @@ namespace A
 				// case-sensitive, so the rest of the name must already match the enum member.
 				input = string.Format(WEB.U(110078), input.Substring(0, 1).ToUpperInvariant(), input.Substring(1));
 				ApplicationUser user = AJI.JJI.H.XU.ApplicationUserInstance;
-				AuthorizationLevel level;
+				Pelvedor.Environment.AuthorizationLevel level;
 				if (Enum.TryParse(input, out level))
 				{
 					// A missing user gives false instead of an exception.

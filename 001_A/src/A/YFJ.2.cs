@@ -5,7 +5,7 @@ using Android.OS;
 using Android.Support.V4.App;
 using Android.Views;
 using Pelvedor;
-using BR;
+using static Pelvedor.Environment;
 
 namespace A
 {

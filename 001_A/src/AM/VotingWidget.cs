@@ -1,4 +1,5 @@
 using System;
+using PreserveAttribute = Pelvedor.PreserveAttribute;
 
 namespace AM
 {

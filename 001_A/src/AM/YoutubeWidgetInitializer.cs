@@ -2,6 +2,7 @@ using A;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PreserveAttribute = Pelvedor.PreserveAttribute;
 
 namespace AM
 {

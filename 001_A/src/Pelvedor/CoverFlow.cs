@@ -15,6 +15,7 @@ using Android.Views;
 using Android.Widget;
 using Pelvedor.CMSContent;
 using Com.NineOldAndroids.Animations;
+using DataListView = Pelvedor.Environment.DataListView;
 
 namespace Pelvedor
 {
@@ -174,7 +175,7 @@ namespace Pelvedor
 		internal override DataListView DataListView
 		{
 			get {
-				return Pelvedor.DataListView.CoverFlow;
+				return Environment.DataListView.CoverFlow;
 			}
 		}
 

@@ -7,6 +7,7 @@ using Pelvedor.Components.Views;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DataListView = Pelvedor.Environment.DataListView;
 
 namespace Pelvedor
 {

@@ -8,6 +8,7 @@ using Pelvedor.Components.Views;
 using Android.OS;
 using Android.Views;
 using Pelvedor.Components.Pager;
+using DataListView = Pelvedor.Environment.DataListView;
 
 namespace Pelvedor
 {

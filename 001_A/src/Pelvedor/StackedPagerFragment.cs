@@ -13,6 +13,7 @@ using Android.Support.V4.App;
 using Pelvedor;
 using Pelvedor.Components.Views;
 
+using DataListView = Pelvedor.Environment.DataListView;
 
 namespace Pelvedor 
 {
