@@ -20,7 +20,7 @@ namespace A
     [FLJ("Lijst")]
     [FLJ("DataList")]
     [OLJ("cd373d3b-48ed-43aa-b8da-4fd97531e8e1")]
-    internal partial class DataListController : MY<CMSListContent>, BAJ, QY, WN, DZJ
+    internal partial class DataListController : MY<CMSListContent>, BAJ, IBlockSiblingNavigation, WN, DZJ
     {
         ///////////////////////////////////////////////////////
         //Constants
@@ -919,7 +919,7 @@ namespace A
         /// <summary>
         /// De control om te filteren
         /// </summary>
-        private RF searchTemplate;
+        private DWSearchBar searchTemplate;
         private List<DataListView> userViewSelection;
         /// <summary>
         /// This flag stops overlapping reloads; ReloadControllers returns null while it is set.

@@ -185,7 +185,7 @@ namespace A
 
         private Android.Views.View LinkScrollView(FS view)
         {
-            return view.YKT = scrollView;
+            return view.ScrollView = scrollView;
         }
 
         private string GetValue(string key)

@@ -733,7 +733,7 @@ namespace A
 			if (BP.TJ)
 			{
 				var t = TopImage as FS;
-				t.NotDestroyed(image => image.YKT = gridView);
+				t.NotDestroyed(image => image.ScrollView = gridView);
 			}
 
 			// Pager:

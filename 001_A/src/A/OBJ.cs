@@ -147,7 +147,7 @@ namespace A {
 						    bool Added = false;
 						    if (this.header != null) {
 						    	this.layoutContainer.AddView(header, new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));
-						    	if (BP.TJ) (this.header as FS).NotDestroyed<FS, View>(scrollable => scrollable.YKT = this.pagerContainer);
+						    	if (BP.TJ) (this.header as FS).NotDestroyed<FS, View>(scrollable => scrollable.ScrollView = this.pagerContainer);
 						    	if (this.header == null) {
 						    		(header.LayoutParameters as LinearLayout.LayoutParams).TopMargin += padding.Top;
 						    	} else {

@@ -55,7 +55,7 @@ namespace A
             {
                 Frame.AddView(image);
                 // Only when BP.TJ is set does the image, cast to FS, get the scroll container
-                // attached through YKT.
+                // attached through ScrollView.
                 if (BP.TJ)
                 {
                     FS imageContainer = (object)image as FS;
@@ -108,7 +108,7 @@ namespace A
 
         private View AttachContainer(FS c)
         {
-            return c.YKT = Container;
+            return c.ScrollView = Container;
         }
 
         private static void PauseWebView(Pelvedor.DWWebView wv)

@@ -181,7 +181,7 @@ namespace A
         {
             if (controlInputParameters.Count > 0)
             {
-                searchTemplate = new RF(((PN)this).Context, ApplicationItem.DP);
+                searchTemplate = new DWSearchBar(((PN)this).Context, ApplicationItem.DP);
 
                 // The first parameter drives the control; its current value is preferred over its
                 // default.
@@ -190,9 +190,9 @@ namespace A
                 {
                     defaultText = controlInputParameters.FirstOrDefault().DefaultValue;
                 }
-                searchTemplate.VKT = Global.DBString(defaultText);
-                searchTemplate.YKT.ParameterBinding = controlInputParameters.FirstOrDefault();
-                searchTemplate.YM += () =>
+                searchTemplate.SetInputText = Global.DBString(defaultText);
+                searchTemplate.InputView.ParameterBinding = controlInputParameters.FirstOrDefault();
+                searchTemplate.HitSearch += () =>
                 {
                     // Each search runs the provider again with the bound parameter value.
                     var results = dataProvider.Execute();

@@ -26,7 +26,7 @@ namespace A
             Pelvedor.ApplicationInfo applicationInfo = Pelvedor.IoC.ServiceLocator.Default.Resolve<JAT>().SJ;
             if (applicationInfo != null)
             {
-                return applicationInfo.Webservices.FirstOrDefault(webservice => webservice.DP == dataProviderId);
+                return applicationInfo.Webservices.FirstOrDefault(webservice => webservice.Id == dataProviderId);
             }
 
             PET.TJ(BWU.J(158452), dataProviderId);

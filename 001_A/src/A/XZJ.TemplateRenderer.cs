@@ -57,14 +57,14 @@ namespace A
         }
 
 
-        void ShowHeaderControlWithSearchFilter(RF control)
+        void ShowHeaderControlWithSearchFilter(DWSearchBar control)
         {
             if (control == null)
             {
                 return;
             }
             searchTemplate = control;
-            control.YKT = TemplateLayout;
+            control.DefaultSearchText = TemplateLayout;
 
             // The control is added to the header frame and the frame is made visible; a second
             // call would add a second view.
