@@ -200,7 +200,7 @@ namespace A
         }
 
 
-        public bool NWT
+        public bool CanBeMaster
         {
             get
             {
@@ -208,7 +208,7 @@ namespace A
                 {
                     // This is true only if some child view supports the feature and the item has
                     // child screens to open.
-                    if (controllers.Any(controller => controller is DZJ && (controller as DZJ).NWT))
+                    if (controllers.Any(controller => controller is DZJ && (controller as DZJ).CanBeMaster))
                     {
                         return ApplicationItem.Children.Count > 0;
                     }
@@ -218,7 +218,7 @@ namespace A
         }
 
 
-        public bool KWT
+        public bool IsMaster
         {
             get { return narrowResultsEnabled; }
             set
@@ -230,7 +230,7 @@ namespace A
                 {
                     if (controller is DZJ)
                     {
-                        (controller as DZJ).KWT = value;
+                        (controller as DZJ).IsMaster = value;
                     }
                 }
             }

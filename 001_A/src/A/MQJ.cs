@@ -1151,8 +1151,8 @@ namespace A
 
 			return false;
 		}
-		public bool NWT => true;
-		public bool KWT { get { return bindingEnabled; } set { bindingEnabled = value; } }
+		public bool CanBeMaster => true;
+		public bool IsMaster { get { return bindingEnabled; } set { bindingEnabled = value; } }
 
 		private void LoadMoreWorker(object state)
 		{

@@ -10,7 +10,7 @@ namespace A
     {
         internal XMJ getFragmentWithLayout(DataListView layout)
         {
-            var listController = controllers.FirstOrDefault(item => item.IZT == layout);
+            var listController = controllers.FirstOrDefault(item => item.ViewType == layout);
             return listController;
         }
 

@@ -75,7 +75,7 @@ namespace A
         {
             // Only views that support DUU receive the item, and only when the feature is switched
             // on.
-            if (KWT)
+            if (IsMaster)
             {
                 if (property is CMSListContent)
                 {
