@@ -56,7 +56,7 @@ namespace A
         #region Public events
 
 
-        public event EventHandler<RPT> UGJ;
+        public event EventHandler<RPT> OnReplaceApplicationItem;
 
 
         #endregion

@@ -314,7 +314,7 @@ namespace A
                     childItem.DP.H = ApplicationItem.DP.H;
                     try
                     {
-                        SystemExtensions.Dispatch<RPT>(UGJ, this, () => new RPT(ApplicationItem, childItem));
+                        SystemExtensions.Dispatch<RPT>(OnReplaceApplicationItem, this, () => new RPT(ApplicationItem, childItem));
                     }
                     catch
                     {

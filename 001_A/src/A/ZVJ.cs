@@ -87,7 +87,7 @@ namespace A
 		/// <summary>
 		/// Occurs when the only item of the list should be shown directly.
 		/// </summary>
-		public event EventHandler<RPT> UGJ
+		public event EventHandler<RPT> OnReplaceApplicationItem
 		{
 			add
 			{
