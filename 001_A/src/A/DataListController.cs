@@ -10,7 +10,7 @@ using Android.Views;
 using Android.Widget;
 
 using Pelvedor;
-using A.JD;
+using static Pelvedor.Environment;
 using MitaDex;
 
 
@@ -20,7 +20,7 @@ namespace A
     [FLJ("Lijst")]
     [FLJ("DataList")]
     [OLJ("cd373d3b-48ed-43aa-b8da-4fd97531e8e1")]
-    internal partial class DataListController : MY<CMSListContent>, BAJ, QY, WN, DZJ
+    internal partial class DataListController : MY<CMSListContent>, BAJ, IBlockSiblingNavigation, WN, DZJ
     {
         ///////////////////////////////////////////////////////
         //Constants
@@ -56,7 +56,7 @@ namespace A
         #region Public events
 
 
-        public event EventHandler<RPT> UGJ;
+        public event EventHandler<RPT> OnReplaceApplicationItem;
 
 
         #endregion
@@ -200,7 +200,7 @@ namespace A
         }
 
 
-        public bool NWT
+        public bool CanBeMaster
         {
             get
             {
@@ -208,7 +208,7 @@ namespace A
                 {
                     // This is true only if some child view supports the feature and the item has
                     // child screens to open.
-                    if (controllers.Any(controller => controller is DZJ && (controller as DZJ).NWT))
+                    if (controllers.Any(controller => controller is DZJ && (controller as DZJ).CanBeMaster))
                     {
                         return ApplicationItem.Children.Count > 0;
                     }
@@ -218,7 +218,7 @@ namespace A
         }
 
 
-        public bool KWT
+        public bool IsMaster
         {
             get { return narrowResultsEnabled; }
             set
@@ -230,7 +230,7 @@ namespace A
                 {
                     if (controller is DZJ)
                     {
-                        (controller as DZJ).KWT = value;
+                        (controller as DZJ).IsMaster = value;
                     }
                 }
             }
@@ -919,7 +919,7 @@ namespace A
         /// <summary>
         /// De control om te filteren
         /// </summary>
-        private RF searchTemplate;
+        private DWSearchBar searchTemplate;
         private List<DataListView> userViewSelection;
         /// <summary>
         /// This flag stops overlapping reloads; ReloadControllers returns null while it is set.

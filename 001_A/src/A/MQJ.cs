@@ -733,7 +733,7 @@ namespace A
 			if (BP.TJ)
 			{
 				var t = TopImage as FS;
-				t.NotDestroyed(image => image.YKT = gridView);
+				t.NotDestroyed(image => image.ScrollView = gridView);
 			}
 
 			// Pager:
@@ -1151,8 +1151,8 @@ namespace A
 
 			return false;
 		}
-		public bool NWT => true;
-		public bool KWT { get { return bindingEnabled; } set { bindingEnabled = value; } }
+		public bool CanBeMaster => true;
+		public bool IsMaster { get { return bindingEnabled; } set { bindingEnabled = value; } }
 
 		private void LoadMoreWorker(object state)
 		{
