@@ -35,7 +35,7 @@ namespace A
 			VBL parameters = new VBL ()
 				.J (OJK.N (200776), code);
 
-			if (ContentLock.C.G (parameters)) {
+			if (ContentLock.UserBoundLock.PerformInitialSetup (parameters)) {
 				H (parameters);
 			}
 		}
@@ -53,8 +53,8 @@ namespace A
 		{
 			PEL.Q (OJK.N (65050), Q);
 
-			if (ContentLock.C.Z (Q)) {
-				ContentLock.C (Q, default (TimeSpan));
+			if (ContentLock.UserBoundLock.TryToUnlock (Q)) {
+				ContentLock.Unlock (Q, default (TimeSpan));
 				return true;
 			}
 

@@ -47,7 +47,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Gets or sets the scroll view.
 		/// </summary>
-		[global::A.ZSW(2131493030)]
+		[ZSW(2131493030)]
 		protected DWScrollView ScrollView { get; set; }
 		#endregion
 

@@ -98,7 +98,7 @@ namespace Pelvedor
 		#region Protected Properties
 
 
-		[global::A.ZSW(2131493031)]
+		[ZSW(2131493031)]
 		protected TextView tvName
 		{
 			get
@@ -111,7 +111,7 @@ namespace Pelvedor
 			}
 		}
 
-		[global::A.ZSW(2131493032)]
+		[ZSW(2131493032)]
 		protected TextView tvEmail
 		{
 			get
@@ -124,7 +124,7 @@ namespace Pelvedor
 			}
 		}
 
-		[global::A.ZSW(2131493033)]
+		[ZSW(2131493033)]
 		protected TextView tvValue
 		{
 			get
@@ -138,7 +138,7 @@ namespace Pelvedor
 		}
 
 
-		[global::A.ZSW(2131493004)]
+		[ZSW(2131493004)]
 		protected LinearLayout linContent
 		{
 			get { return this.linLayoutContent; }
@@ -146,7 +146,7 @@ namespace Pelvedor
 		}
 
 
-		[global::A.ZSW(2131493034)]
+		[ZSW(2131493034)]
 		protected DWButton btnDeduct
 		{
 			get
@@ -160,7 +160,7 @@ namespace Pelvedor
 		}
 
 
-		[global::A.ZSW(2131493035)]
+		[ZSW(2131493035)]
 		protected DWButton btnRedeem
 		{
 			get
@@ -174,7 +174,7 @@ namespace Pelvedor
 		}
 
 
-		[global::A.ZSW(2131493030)]
+		[ZSW(2131493030)]
 		protected ScrollView scrlContent
 		{
 			get { return scrlBind; }

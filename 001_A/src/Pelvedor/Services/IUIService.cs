@@ -5,7 +5,7 @@ namespace Pelvedor.Services
     /// <summary>
     /// Represents all methods related to displaying modal views, etc.
     /// </summary>
-    internal interface IUIService
+    internal partial interface IUIService
     {
         /// <summary>
         /// Closes all alert messages currently shown.
