@@ -26,7 +26,7 @@ namespace Pelvedor.Services
         Messagebox
     }
 
-    internal interface IMessageService
+    internal partial interface IMessageService
     {
         void ShowMessage(string title, string message);
 
