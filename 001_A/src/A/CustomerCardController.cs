@@ -102,14 +102,14 @@ namespace A
 		}
 		private async void OnLogoutButtonClicked(object sender,EventArgs e)
 		{
-			await AJI.JJI.H.T(A.IL.AuthorizationLevel.Authorized,true);
+			await AJI.JJI.H.T(IL.AuthorizationLevel.Authorized,true);
 		}
 		public override async void NBI()
 		{
 			this.CallBaseNBI();
 			this.AddActionBarButtons();
 			this.ShowActivityIndicator(null);
-			bool authorized=await AJI.JJI.H.T(A.IL.AuthorizationLevel.Authorized,true);
+			bool authorized=await AJI.JJI.H.T(IL.AuthorizationLevel.Authorized,true);
 			this.HideActivityIndicator();
 			// On the first authorized show, the content is built and the method returns. Later
 			// shows only restart the scanner for staff and refresh the user.
@@ -458,7 +458,7 @@ namespace A
 		/// </summary>
 		private void ToggleCardSetting()
 		{
-			if(this.CurrentUser.BV(A.IL.AuthorizationLevel.Employee))
+			if(this.CurrentUser.BV(IL.AuthorizationLevel.Employee))
 				this.userSettings.UU($@"ShowKlantKaart",this.ShowsCustomerCard?-1:10);
 			else
 				this.userSettings.UU($@"ShowKlantKaart",this.ShowsCustomerCard?20:-1);
@@ -497,7 +497,7 @@ namespace A
 				broadcast.Widget=$@"Broadcast";
 			}
 		
-			bool showStaffCard=AJI.JJI.H.XU.ApplicationUserInstance.BV(A.IL.AuthorizationLevel.Employee);
+			bool showStaffCard=AJI.JJI.H.XU.ApplicationUserInstance.BV(IL.AuthorizationLevel.Employee);
 			int setting=AJI.JJI.H.J($@"ShowKlantKaart",-1).amu();
 			// A stored setting overrides the authorization level. Values of 20 or higher mean
 			// staff mode, and -1 keeps the level-based choice.

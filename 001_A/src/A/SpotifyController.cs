@@ -37,7 +37,7 @@ namespace A
 				                            DRI.amm (WEB.U (574677)), 
 				                            DRI.amm (WEB.U (574796)), 
 				                            new Guid (WEB.U (574917)), 
-				                            A.IL.DataProviderMethod.GET);
+				                            IL.DataProviderMethod.GET);
 				spotifyDataSource.SetParameterValue (WEB.U (574990), applicationItem [WEB.U (574990)]);
 			}
 		}
