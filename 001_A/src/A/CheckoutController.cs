@@ -15,6 +15,7 @@ using Android.Content;
 using Android.Views.InputMethods;
 
 using Pelvedor;
+using MJ = Pelvedor.Environment;
 
 #endregion
 
@@ -104,9 +105,9 @@ namespace A
 			base.OnHide();
 		}
 
-		public override void INN ()
+		public override void RebindData ()
 		{
-			base.INN ();
+			base.RebindData ();
 
 			UpdateCheckoutButton ();
 		}
@@ -129,11 +130,11 @@ namespace A
 
 		#region Properties
 
-		protected MJ.FF PaymentProvider
+		protected MJ.PaymentProvider PaymentProvider
 		{
 			get
 			{
-				return (MJ.FF) BN.aen (this [OJK.N (235595)]);
+				return (MJ.PaymentProvider) BN.aen (this [OJK.N (235595)]);
 			}
 		}
 
@@ -276,7 +277,7 @@ namespace A
 		/// </summary>
 		protected void StartCheckout ()
 		{
-			if (PaymentProvider == MJ.FF.T)
+			if (PaymentProvider == MJ.PaymentProvider.Manual)
 			{
 				if (_checkoutFormItem == null)
 					_checkoutFormItem = ApplicationItem.BT (AK.J [OJK.N (236093)], typeof (DGN));

@@ -22,6 +22,7 @@ using Pelvedor.Widgets;
 using Pelvedor.DataModel;
 using Newtonsoft.Json;
 using C = Pelvedor.Constants;
+using MJ = Pelvedor.Environment;
 
 namespace A
 {
@@ -54,7 +55,7 @@ namespace A
 		{
 			base.Initialize();
 
-			if (!CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
+			if (!CurrentUser.OT(MJ.AuthorizationLevel.Boss))
 			{
 				EmptyText = _sni.L.CLOUDFRONTDISTRIBUTION[8];
 			}
@@ -87,7 +88,7 @@ namespace A
 			if (loadedUser != null)
 			{
 				user = loadedUser;
-				if (user.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
+				if (user.OT(MJ.AuthorizationLevel.Boss))
 				{
 					addMenuItem = new JTK(AddMessage, 17301584);
 					if (IsShown)
@@ -141,7 +142,7 @@ namespace A
 		protected override void ItemLongClick(Pelvedor.DWTemplateViewHolder<Pelvedor.CMSListContent> row)
 		{
 			base.ItemLongClick(row);
-			if (CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
+			if (CurrentUser.OT(MJ.AuthorizationLevel.Boss))
 			{
 				Pelvedor.AppData.Services.IUIService.ShowAlertMessage(_sni.CMC.On.CMSListContent[6], _sni.CMC.On.CMSListContent[8],
 															new[] { _sni.CMC.On.CMSListContent[1], _sni.CMC.On.CMSListContent[0] }, async seri =>
@@ -191,7 +192,7 @@ namespace A
 		/// </summary>
 		protected void SetupGrouping()
 		{
-			if (CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
+			if (CurrentUser.OT(MJ.AuthorizationLevel.Boss))
 			{
 				GroupByExpression = GetGroupName;
 			}
@@ -222,7 +223,7 @@ namespace A
 		/// </summary>
 		protected bool IsScheduled(Pelvedor.CMSListContent message)
 		{
-			if (CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
+			if (CurrentUser.OT(MJ.AuthorizationLevel.Boss))
 			{
 				return BN.aes(message.GetValue(_sni.CMC.On.CMSListContent[10])) > DateTimeOffset.Now;
 			}
@@ -237,7 +238,7 @@ namespace A
 		{
 			return Task.Run(() =>
 			{
-				if (!CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
+				if (!CurrentUser.OT(MJ.AuthorizationLevel.Boss))
 				{
 					YK.H(_sni.SMpring.HP[414]);
 					return false;
@@ -270,7 +271,7 @@ namespace A
 
 		protected void ShowMessage(Pelvedor.CMSListContent message)
 		{
-			if (!CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
+			if (!CurrentUser.OT(MJ.AuthorizationLevel.Boss))
 			{
 				YK.H(_sni.SMpring.HP[416]);
 				return;
@@ -282,7 +283,7 @@ namespace A
 		/// </summary>
 		protected void ShowNewMessage()
 		{
-			if (!CurrentUser.OT(Pelvedor.MJ.AuthorizationLevel.Boss))
+			if (!CurrentUser.OT(MJ.AuthorizationLevel.Boss))
 			{
 				YK.H(_sni.SMpring.HP[417]);
 				return;
