@@ -12,6 +12,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Pelvedor;
 using Pelvedor.IoC;
+using J = global::CoffeeEncryption;
 
 namespace A
 {
