@@ -37,7 +37,7 @@ namespace Pelvedor
             // only when the input already existed.
             if (input == null)
             {
-                input = ONI.BV(applicationItem, inputName, "AlbumId", DRI.amm("Spotify/Input/AlbumId.xml"), DRI.amm("PelvedorSpotify/album"), inputId, IL.DataProviderMethod.GET);
+                input = ONI.FromDefinitionForApplicationItem(applicationItem, inputName, "AlbumId", DRI.amm("Spotify/Input/AlbumId.xml"), DRI.amm("PelvedorSpotify/album"), inputId, IL.DataProviderMethod.GET);
                 return;
             }
 

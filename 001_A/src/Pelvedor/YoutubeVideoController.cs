@@ -155,7 +155,7 @@ namespace Pelvedor
         /// </summary>
         private static void AddPlaylistInput(ApplicationItem item, String definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistInput.xml")
         {
-            ONI input = ONI.BV(item, item.Caption, "playlistlink1", definitionPath, "paging.nextPageToken", ZRI.ams("playlistlink"), IL.DataProviderMethod.GET);
+            ONI input = ONI.FromDefinitionForApplicationItem(item, item.Caption, "playlistlink1", definitionPath, "paging.nextPageToken", ZRI.ams("playlistlink"), IL.DataProviderMethod.GET);
             if (input == null)
             {
                 ZWI.IU(WEB.U(578374), new Object[0]);
@@ -183,7 +183,7 @@ namespace Pelvedor
         static ONI AddPlaylistItemsInput(ApplicationItem item, String definitionPath = "Widgets/Videos/Definitions/YoutubePlaylistItemsInput.xml")
         {
             item["dataTemplate"] = "Template_Video_Youtube";
-            ONI input = ONI.BV(item, item.Caption, "playlistlink2", definitionPath, "items.snippet.resourceId.videoId,items", ZRI.ams("Playlist Items"), IL.DataProviderMethod.GET);
+            ONI input = ONI.FromDefinitionForApplicationItem(item, item.Caption, "playlistlink2", definitionPath, "items.snippet.resourceId.videoId,items", ZRI.ams("Playlist Items"), IL.DataProviderMethod.GET);
             if (input == null)
             {
                 ZWI.IU(WEB.U(578856), new Object[0]);
@@ -204,7 +204,7 @@ namespace Pelvedor
 
         static ONI AddPlaylistLinkInput(ApplicationItem item)
         {
-            ONI input = ONI.BV(item, item.Caption, "playlistlink1", "Widgets/Videos/Definitions/YoutubeInput.xml", "paging.nextPageToken", ZRI.ams("playlistlink"), IL.DataProviderMethod.GET);
+            ONI input = ONI.FromDefinitionForApplicationItem(item, item.Caption, "playlistlink1", "Widgets/Videos/Definitions/YoutubeInput.xml", "paging.nextPageToken", ZRI.ams("playlistlink"), IL.DataProviderMethod.GET);
             if (input == null)
             {
                 ZWI.IU(WEB.U(579337), new Object[0]);
@@ -229,7 +229,7 @@ namespace Pelvedor
         /// </summary>
         static ONI AddMergedPlaylistLinkInput(ApplicationItem item)
         {
-            ONI input = ONI.BV(item, item.Caption, "playlistlink1", "Widgets/Videos/Definitions/YoutubeInput.xml", "paging.nextPageToken", ZRI.ams("playlistlink"), IL.DataProviderMethod.GET);
+            ONI input = ONI.FromDefinitionForApplicationItem(item, item.Caption, "playlistlink1", "Widgets/Videos/Definitions/YoutubeInput.xml", "paging.nextPageToken", ZRI.ams("playlistlink"), IL.DataProviderMethod.GET);
             if (input == null)
             {
                 ZWI.IU(WEB.U(579337), new Object[0]);
@@ -254,7 +254,7 @@ namespace Pelvedor
         /// </summary>
         static void AddShareLinkInput(ApplicationItem item)
         {
-            ONI input = ONI.BV(item, item.Caption, "findvideoslink", "Widgets/Videos/Definitions/YoutubeChannelInput.xml", "paging.nextPageToken", ZRI.ams("findVideosLink"), IL.DataProviderMethod.GET);
+            ONI input = ONI.FromDefinitionForApplicationItem(item, item.Caption, "findvideoslink", "Widgets/Videos/Definitions/YoutubeChannelInput.xml", "paging.nextPageToken", ZRI.ams("findVideosLink"), IL.DataProviderMethod.GET);
             if (input == null)
             {
                 ZWI.IU(WEB.U(580049), new Object[0]);
