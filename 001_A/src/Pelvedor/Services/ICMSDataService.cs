@@ -15,7 +15,7 @@ namespace Pelvedor.Services
     /// LoadCMSListFromFile takes object and returns bool, while SaveCMSListToFile takes CMSList and
     /// returns nothing, so only loading reports success.
     /// </summary>
-    internal interface ICMSDataService
+    internal partial interface ICMSDataService
     {
         /// <summary>
         /// Gets the currently selected CMS list content item.
