@@ -19,7 +19,7 @@ namespace A
 		private const int RowCount = 2;
 		public RV<XGT> PagerAdapter;
 		public Android.Support.V4.View.ViewPager Pager;
-		public GK Indicator;
+		public Pelvedor.Controls.IPageIndicator Indicator;
 		private int currentPage;
 		private int columns;
 	    public IconMenuPager(nint a, JniHandleOwnership J) : base(a, J)
