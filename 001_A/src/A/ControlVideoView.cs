@@ -575,7 +575,7 @@ namespace A
 				// Any pending delayed hide is cancelled first, so at most one is queued at a time.
 				if (this.delayedHide != null)
 				{
-					this.delayedHide.T();
+					this.delayedHide.Cancel();
 					this.delayedHide = null;
 				}
 				if (AndroidExtensions.aje(this))
@@ -612,7 +612,7 @@ namespace A
 				{
 					// A nonzero timeout schedules the parameterless Hide, which then checks
 					// AutoHide again.
-					this.delayedHide = JOL.J(timeout,
+					this.delayedHide = Pelvedor.PulseTimerManager.CreateDelayedAction(timeout,
 						new System.Action(this.Hide));
 				}
 			}
@@ -679,7 +679,7 @@ namespace A
 
 			private Android.Graphics.Drawables.Drawable normalDrawable;
 			private Android.Graphics.Drawables.Drawable fullScreenDrawable;
-			private TOL delayedHide;
+			private Pelvedor.PulseTimer delayedHide;
 			private ObjectAnimator slideAnimator;
 
 			private Android.Widget.Button fullScreenButton;

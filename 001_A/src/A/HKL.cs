@@ -21,7 +21,7 @@ namespace A
 		private string selectedPlaceId;
 		private DWButton selectButton;
 		private DWButton confirmButton;
-		private TOL refreshTimer;
+		private Pelvedor.PulseTimer refreshTimer;
 		
 		public static HKL AV;
 
@@ -86,7 +86,7 @@ namespace A
 			// timer.
 			if (refreshTimer == null)
 			{
-				refreshTimer = JOL.J(2500, delegate
+				refreshTimer = Pelvedor.PulseTimerManager.CreateDelayedAction(2500, delegate
 				{
 					// The field is cleared before the refresh so a later tap can schedule another.
 					refreshTimer = null;

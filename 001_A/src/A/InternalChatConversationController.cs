@@ -33,7 +33,7 @@ namespace A
 		private EditText _messageEditText;
 		private Button _sendButton;
 		private bool _newMessageSignaled;
-		private TOL _refreshTimer;
+		private Pelvedor.PulseTimer _refreshTimer;
 		private bool _isResumed;
 		private bool _isSending;
 		protected string messageHint = string.Empty;
@@ -401,7 +401,7 @@ namespace A
 				{
 					// Setting the timer's due time ten seconds in the past and dropping the
 					// reference stops it; a later start then creates a new timer.
-					_refreshTimer.J = DateTime.Now.AddSeconds (-10d);
+					_refreshTimer.StopAt = DateTime.Now.AddSeconds (-10d);
 
 					_refreshTimer = null;
 				}
@@ -417,7 +417,7 @@ namespace A
 				if (_refreshTimer == null)
 				{
 					// Fires every 5000 ms.
-					_refreshTimer = JOL.I (5000, OnRefreshTimer);
+					_refreshTimer = Pelvedor.PulseTimerManager.CreateRepeatingTimer (5000, OnRefreshTimer);
 				}
 			}
 		}

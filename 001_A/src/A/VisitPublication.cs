@@ -18,7 +18,7 @@ namespace A
 		private System.Collections.Generic.Stack<VisitPublication.StackVisit> visitStack = new System.Collections.Generic.Stack<VisitPublication.StackVisit>();
 		private object visitsLock = new object();
 		private int sessionCount;
-		private TOL publishTask;
+		private Pelvedor.PulseTimer publishTask;
 		private int savedRowCount;
 		private System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<VisitPublication.AreaVisit>> areaVisits = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<VisitPublication.AreaVisit>>(System.StringComparer.OrdinalIgnoreCase);
 		private System.DateTime nextSave = System.DateTime.UtcNow.AddDays(-1.0);
@@ -362,7 +362,7 @@ namespace A
 		internal void SchedulePublish()
 		{
 			VisitPublication.counters[5]++;
-			this.publishTask = JOL.J(100, new System.Action(this.PublishPending));
+			this.publishTask = Pelvedor.PulseTimerManager.CreateDelayedAction(100, new System.Action(this.PublishPending));
 		}
 		/// <summary>
 		/// Add open to trace
