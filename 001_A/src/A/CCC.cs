@@ -45,15 +45,18 @@ namespace A
         D = 0, C = 1, Z = 2, G = 3, R = 4
     }
     internal delegate C DTF<D,C>( string filepath, STF<D> request );
-    internal interface EFF:TY
+    internal interface EFF:TY, Pelvedor.IAMNextPrevious
     {
         #region Instance Methods
         JAF SG( object D );
         #endregion
         #region Instance Properties
-        IList KG{get;}
+        System.Collections.IList KG{get;}
         object RG{get;}
         #endregion
+        System.Collections.IList Pelvedor.IAMNextPrevious.CurrentCollection => this.KG;
+        object Pelvedor.IAMNextPrevious.CurrentItem => this.RG;
+        JAF Pelvedor.IAMNextPrevious.MakeSiblingApplicationItem(object newCurrentItem) => this.SG(newCurrentItem);
     }
     internal delegate void EYF( KYF sender, object exceptionObject, NTF request );
     internal interface FBF
