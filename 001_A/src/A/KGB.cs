@@ -15,7 +15,7 @@ namespace A
 		/// <summary>
 		///  -/- 
 		/// </summary>
-    public KGB(ZR request, MS<string, string> settings, CI tokenProvider) : base(request, settings, null, null, null)
+    public KGB(Pelvedor.NetworkRequest request, MS<string, string> settings, CI tokenProvider) : base(request, settings, null, null, null)
 		{
 			this.tokenProvider = tokenProvider;
 		}

@@ -16,7 +16,7 @@ namespace A
 
         public MS<KeyType, RequestDataType> Cache { get; private set; }
 
-        public ZR Request { get; set; }
+        public Pelvedor.NetworkRequest Request { get; set; }
 
         public IBB ParseHandler { get; set; }
 
@@ -71,7 +71,7 @@ namespace A
 
         #endregion
 
-        public LBB(ZR request, MS<KeyType, RequestDataType> content, JBB createKeyDelegate)
+        public LBB(Pelvedor.NetworkRequest request, MS<KeyType, RequestDataType> content, JBB createKeyDelegate)
         {
             this.Request = request;
             this.Cache = content;
@@ -120,7 +120,7 @@ namespace A
         }
 
 
-        protected bool IsTimeOut(ZR request)
+        protected bool IsTimeOut(Pelvedor.NetworkRequest request)
         {
             // An age exactly equal to CacheTimeOut counts as expired. Ages are measured from local
             // time.
@@ -145,7 +145,7 @@ namespace A
             if (L != null)
                 L(data);
 
-            ZR zRequest = request as ZR;
+            Pelvedor.NetworkRequest zRequest = request as Pelvedor.NetworkRequest;
             if(zRequest != null)
             {
                 // When the finished request carries a ContinueWithOnFailed request, that request
@@ -295,7 +295,7 @@ namespace A
         }
 
         internal delegate DataType IBB(RequestDataType data, FBB onErrorHandler = null);
-        internal delegate KeyType JBB(ZR request);
+        internal delegate KeyType JBB(Pelvedor.NetworkRequest request);
         internal delegate object KBB(Type type, DataType DataObject);
     }
 
@@ -305,13 +305,13 @@ namespace A
     internal class PBB<DataType, RequestDataType>
         : LBB<DataType, string, RequestDataType>, MBB
     {
-        private ZR initialRequest;
+        private Pelvedor.NetworkRequest initialRequest;
         private object pageData;
         private object pageList;
         private bool useIscRequestHandler;
         private bool lastFetchFailed;
 
-        public PBB(ZR request, MS<string, RequestDataType> content, NBB hasNextPage, OBB getNextPage, JBB createKeyDelegate = null)
+        public PBB(Pelvedor.NetworkRequest request, MS<string, RequestDataType> content, NBB hasNextPage, OBB getNextPage, JBB createKeyDelegate = null)
             : base(request, content, null)
         {
             this.initialRequest = request;
@@ -338,13 +338,13 @@ namespace A
             base.C(useIscRequestHandler);
         }
 
-        protected virtual string CreateKey(ZR request)
+        protected virtual string CreateKey(Pelvedor.NetworkRequest request)
         {
             // Distinct URLs with equal hash codes share one cache entry.
             return request.Url.GetHashCode().ToString();
         }
 
-        public void AB(ZR request)
+        public void AB(Pelvedor.NetworkRequest request)
         {
             DataObject = null;
             if (Request != null)
@@ -388,7 +388,7 @@ namespace A
             }
         }
 
-        public delegate bool NBB(DataType DataObject, ZR currentRequest);
-        public delegate ZR OBB(DataType DataObject, ZR currentRequest);
+        public delegate bool NBB(DataType DataObject, Pelvedor.NetworkRequest currentRequest);
+        public delegate Pelvedor.NetworkRequest OBB(DataType DataObject, Pelvedor.NetworkRequest currentRequest);
     }
 }

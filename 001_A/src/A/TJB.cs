@@ -15,7 +15,7 @@ namespace A
     /// <summary>
     ///  -/- 
     /// </summary>
-    public TJB(ZR request, MS<string, string> settings, NJB csrfProvider) : base(request, settings, null, null, null)
+    public TJB(Pelvedor.NetworkRequest request, MS<string, string> settings, NJB csrfProvider) : base(request, settings, null, null, null)
     {
       this.csrfProvider = csrfProvider;
     }

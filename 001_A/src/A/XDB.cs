@@ -133,7 +133,7 @@ namespace A
     public WDB ParseDataAsListDelegate { get; set; }
 
     [Obsolete("This request goes along with the old cache, and should not be used in this datasource.", true)]
-    public ZR Request { get; set; }
+    public Pelvedor.NetworkRequest Request { get; set; }
 
     /// <summary>
     /// Loads the result of the request and parses it, when there is no data object yet or it has expired.

@@ -101,6 +101,15 @@ namespace Android.Text
 		}
 
 		// The spans of a kind that touch a range, in the order they were set.
+		public Java.Lang.Object[] GetSpans(int queryStart, int queryEnd, Java.Lang.Class kind)
+		{
+			List<Java.Lang.Object> found = new List<Java.Lang.Object>();
+			foreach (Span span in spans)
+				if (kind.Type.IsInstanceOfType(span.What) && span.Start <= queryEnd && span.End >= queryStart)
+					found.Add(span.What);
+			return found.ToArray();
+		}
+
 		internal T[] GetSpans<T>(int start, int end) where T : class
 		{
 			List<T> found = new List<T>();
