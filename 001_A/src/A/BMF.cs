@@ -180,7 +180,7 @@ namespace A
         void SendMessage(string message, DateTimeOffset? date)
         {
             KTL.C(IPC.D(83091), message);
-            var dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<IBF>();
+            var dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IUIService>();
             var pushService = Pelvedor.IoC.ServiceLocator.Default.Resolve<VQF>();
             var session = Pelvedor.IoC.ServiceLocator.Default.Resolve<MZL>();
 
@@ -212,7 +212,7 @@ namespace A
                             // and the page opens again only when that argument is present and
                             // true.
                             if (result == 0)
-                                dialogs.G(BEL.D[""], BEL.D[IPC.D(307701)], new[] { BEL.D[IPC.D(106497)] }, button => { SetProgress(0); ResetOnUiThread(); if (ApplicationItem.Arguments.ContainsKey(IPC.D(178110))) if (ALL.C(ApplicationItem.Arguments[IPC.D(178110)])) ShowApplicationItem(); }, false);
+                                dialogs.ShowAlertMessage(BEL.D[""], BEL.D[IPC.D(307701)], new[] { BEL.D[IPC.D(106497)] }, button => { SetProgress(0); ResetOnUiThread(); if (ApplicationItem.Arguments.ContainsKey(IPC.D(178110))) if (ALL.C(ApplicationItem.Arguments[IPC.D(178110)])) ShowApplicationItem(); }, false);
                             else
                             {
                                 var title = BEL.D[IPC.D(307567)];
@@ -227,7 +227,7 @@ namespace A
                                 }
                                 #pragma warning restore
                                 SetProgress(0);
-                                dialogs.G(title, text, new[] { BEL.D[IPC.D(106497)] }, null, false);
+                                dialogs.ShowAlertMessage(title, text, new[] { BEL.D[IPC.D(106497)] }, null, false);
                             }
                             SetProgress(1);
                             return;
@@ -237,7 +237,7 @@ namespace A
                     // This point is reached when there is no data set or the expected table is
                     // missing; the second button offers a retry.
                     SetProgress(0);
-                    dialogs.G(
+                    dialogs.ShowAlertMessage(
                        BEL.D[IPC.D(307567)],
                        BEL.D[""],
                        new[] { BEL.D[IPC.D(106497)], BEL.D[IPC.D(585424)] },

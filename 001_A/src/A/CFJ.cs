@@ -207,7 +207,7 @@ namespace A
         /// The read-only wrapper is created once and then cached, so later changes to YKT are not
         /// re-wrapped.
         /// </summary>
-        public IList DPT
+        public System.Collections.IList DPT
 		{
 			get
 			{

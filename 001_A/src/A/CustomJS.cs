@@ -453,7 +453,7 @@ internal sealed class CustomJS: PS, GJF, PJF, EFF, TY{
             }
         }
 
-        public IList KG
+        public System.Collections.IList KG
         {
             get
             {

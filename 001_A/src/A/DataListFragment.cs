@@ -352,7 +352,7 @@ namespace A
 		/// Only the first searchable parameter is bound to the bar. Its current value is preferred,
 		/// with the default value as fallback, and submitting the bar re-executes the webservice.
 		/// </summary>
-		private void ShowParameterSearchBar(IBF webservice, List<Pelvedor.DataModel.WSInputParameter> parameters)
+		private void ShowParameterSearchBar(AMWebservice webservice, List<Pelvedor.DataModel.WSInputParameter> parameters)
 		{
 			if (parameters.Count > 0)
 			{
@@ -652,7 +652,7 @@ namespace A
 			}
 		}
 
-		internal IBF Webservice
+		internal AMWebservice Webservice
 		{
 			get
 			{
@@ -849,7 +849,7 @@ namespace A
 			return Task.Run(new Action(IW));
 		}
 
-		protected virtual void ApplyWebserviceResult(IBF webservice)
+		protected virtual void ApplyWebserviceResult(AMWebservice webservice)
 		{
 			if (webservice == null)
 			{
@@ -1018,7 +1018,7 @@ namespace A
 			UpdateViewSwitchButtonState();
 		}
 
-		private IBF FindWebservice(Guid id)
+		private AMWebservice FindWebservice(Guid id)
 		{
 			if (object.Equals(Guid.Empty, id))
 			{

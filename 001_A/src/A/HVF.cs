@@ -291,7 +291,7 @@ namespace A
 		/// snapshotted on first access and reused afterwards, and it is an empty list when the
 		/// parent has no ungrouped result.
 		/// </summary>
-		public virtual IList KG {
+		public virtual System.Collections.IList KG {
 			get {
 				if (CK ()) {
 					lock (yv) {
@@ -814,8 +814,8 @@ namespace A
 		{
 			// When AVL.Y holds, a message is shown and no navigation is attempted.
 			if (AVL.Y) {
-				var dialogService = Pelvedor.IoC.ServiceLocator.Default.Resolve<IBF> ();
-				dialogService.G (string.Empty, BEL.D [IPC.D (186711)], new string [] { BEL.D [IPC.D (186847)] }, null, false);
+				var dialogService = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IUIService> ();
+				dialogService.ShowAlertMessage (string.Empty, BEL.D [IPC.D (186711)], new string [] { BEL.D [IPC.D (186847)] }, null, false);
 				return;
 			}
 

@@ -227,7 +227,7 @@ namespace A
             }
         }
 
-        public IList DPT => contents;
+        public System.Collections.IList DPT => contents;
         public object APT => currentContent;
 
         public XGT PPT(object item)

@@ -405,7 +405,7 @@ namespace A
 		/// <summary>
 		/// The items of the parent list, if this screen is the detail of a list
 		/// </summary>
-		public virtual IList DPT {
+		public virtual System.Collections.IList DPT {
 			get {
 				if (!IsListDetail ())
 					return null;

@@ -49,9 +49,9 @@ namespace A
 
 			if (!this.D(status))
 			{
-			  IBF dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<IBF>();
+			  var dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IUIService>();
 			  // On a wrong PIN, a dialog with a single button is shown and no state changes.
-			  dialogs.G(BEL.D["612"], BEL.D["613"], new string[] { BEL.D["505"] }, null, false);
+			  dialogs.ShowAlertMessage(BEL.D["612"], BEL.D["613"], new string[] { BEL.D["505"] }, null, false);
 			}
 		}
 

@@ -8,7 +8,7 @@ namespace Pelvedor
     /// An object for network data requests.
     /// </summary>
     // Also A.IDownloadRequest (OutputPath, Url), the request that the cache copies of A/ hand to failure handlers.
-    internal class NetworkRequest : IDataRequest, global::A.IDownloadRequest
+    internal partial class NetworkRequest : IDataRequest, global::A.IDownloadRequest
     {
         /// <summary>
         /// Zero for the first request; each MakeNextRequest adds one.
