@@ -31,7 +31,7 @@ namespace A
           new MLJ<string, string>(10,
                                    BWU.J(576750),
                                    string.Empty,
-                                   new MLJ<string, string>.DLJ(KSJ.G),
+                                   new MLJ<string, string>.DLJ(Pelvedor.CacheProcessHandler.Default),
                                    new TimeSpan(0,
                                                 30,
                                                 0),
