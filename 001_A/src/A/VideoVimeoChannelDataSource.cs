@@ -17,7 +17,7 @@ namespace A {
 		/// <summary>
 		/// Cache entries expire after 60 / 2 = 30 minutes.
 		/// </summary>
-		static readonly NPL<string, string> Cache = new NPL<string, string>(0x0a, "VideoVimeoChannelDataSource", string.Empty, new NPL<string, string>.ZAL(QAL.Q), new System.TimeSpan(0, 60 / 2, 0), 8, null);
+		static readonly NPL<string, string> Cache = new NPL<string, string>(0x0a, "VideoVimeoChannelDataSource", string.Empty, new NPL<string, string>.ZAL(Pelvedor.CacheProcessHandler.Default), new System.TimeSpan(0, 60 / 2, 0), 8, null);
 
 
 		public VideoVimeoChannelDataSource() { }

@@ -64,6 +64,12 @@ namespace A
 			return written;
 		}
 
+		internal static YK V(Exception exception)
+		{
+			Logger.Trace(exception);
+			return written;
+		}
+
 		internal static YK H(string category, string format, params object[] args)
 		{
 			Logger.CategoryInfo(category, format, args);
