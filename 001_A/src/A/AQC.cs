@@ -5,7 +5,7 @@ namespace A
 	/// <summary>
 	/// List of items with two events, an item list and one action.
 	/// </summary>
-	[HW(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface AQC<TItem> where TItem : GQC
 	{
 		event RLC WJ;

@@ -13,7 +13,7 @@ using Pelvedor;
 
 namespace A
 {
-	[OBJ(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	sealed class AQI : JQI<WQI>, UOJ<string>, QEI
 	{
 		private List<WQI> items;

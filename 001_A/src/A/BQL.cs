@@ -65,23 +65,23 @@ namespace A
 
         private bool _waitForDiskCache;
 
-        private WTL<T0, T1> _byteConvertor;
+        private global::Pelvedor.DynamicConvertorDelegate<T0, T1> _byteConvertor;
 
-        private OTL<T0, T1> _fileConvertor;
+        private global::Pelvedor.DynamicFromFileDelegate<T0, T1> _fileConvertor;
 
-        private CTL<T0, T1> _preProcessor;
+        private global::Pelvedor.DynamicPreProcessorDelegate<T0, T1> _preProcessor;
 
-        private ZTL<T0, T1> _processFromFallback;
+        private global::Pelvedor.DynamicProcessFromFallbackDelegate<T0, T1> _processFromFallback;
 
         private TimeSpan _timeout;
 
-        public HTL(T1 defaultValue, WTL<T0, T1> byteConvertor, OTL<T0, T1> fileConvertor, string baseDirectory)
+        public HTL(T1 defaultValue, global::Pelvedor.DynamicConvertorDelegate<T0, T1> byteConvertor, global::Pelvedor.DynamicFromFileDelegate<T0, T1> fileConvertor, string baseDirectory)
             : this(defaultValue, byteConvertor, fileConvertor, Guid.NewGuid().ToString(), baseDirectory, 6) { }
         /// <summary>
         /// Only byteConvertor is required. With no fileConvertor, files are read as bytes and
         /// passed through byteConvertor.
         /// </summary>
-        public HTL(T1 defaultValue, WTL<T0, T1> byteConvertor, OTL<T0, T1> fileConvertor, string identifier, string baseDirectory, int reserved = 6)
+        public HTL(T1 defaultValue, global::Pelvedor.DynamicConvertorDelegate<T0, T1> byteConvertor, global::Pelvedor.DynamicFromFileDelegate<T0, T1> fileConvertor, string identifier, string baseDirectory, int reserved = 6)
         {
             if (byteConvertor == null)
             {
@@ -220,7 +220,7 @@ namespace A
 
         #endregion
 
-        public WTL<T0, T1> ByteConvertor
+        public global::Pelvedor.DynamicConvertorDelegate<T0, T1> ByteConvertor
         {
             get
             {
@@ -232,7 +232,7 @@ namespace A
             }
         }
 
-        public OTL<T0, T1> FileConvertor
+        public global::Pelvedor.DynamicFromFileDelegate<T0, T1> FileConvertor
         {
             get
             {
@@ -244,7 +244,7 @@ namespace A
             }
         }
 
-        public CTL<T0, T1> PreProcessor
+        public global::Pelvedor.DynamicPreProcessorDelegate<T0, T1> PreProcessor
         {
             get
             {
@@ -256,7 +256,7 @@ namespace A
             }
         }
 
-        public ZTL<T0, T1> ProcessFromFallback
+        public global::Pelvedor.DynamicProcessFromFallbackDelegate<T0, T1> ProcessFromFallback
         {
             get
             {

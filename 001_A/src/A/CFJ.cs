@@ -250,12 +250,12 @@ namespace A
 
         private void OnLastEpisodeButtonClick(object sender, EventArgs e)
         {
-			// Reuses an existing child of type GSJ if there is one; otherwise a new one is
+			// Reuses an existing child of type WebViewActivity if there is one; otherwise a new one is
 			// created.
-			XGT theItem = this.ApplicationItem.Children.FirstOrDefault(t => t.ControllerType == typeof(GSJ));
+			XGT theItem = this.ApplicationItem.Children.FirstOrDefault(t => t.ControllerType == typeof(global::Pelvedor.WebViewActivity));
             if (theItem == null)
             {
-            	theItem = MRT.WJ.CP(string.Empty, typeof(GSJ), true, null, new KeyValuePair<string, string>[0]);
+            	theItem = MRT.WJ.CP(string.Empty, typeof(global::Pelvedor.WebViewActivity), true, null, new KeyValuePair<string, string>[0]);
             }
 			// The item URL takes precedence over the fallback field, matching the visibility test
 			// in SynchronizeUI.

@@ -9,7 +9,7 @@ namespace A
     /// Combines several BYJ queries into one feed: waits for all of them, optionally keeps only
     /// matching posts, and sorts newest first.
     /// </summary>
-    [EGJ(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     sealed class EYJ: MYJ
     {
         string[] filters;

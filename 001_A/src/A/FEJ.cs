@@ -96,11 +96,11 @@ namespace A
 
         private DWButton loginButton;
 
-        private HVU methodPicker;
+        private global::Pelvedor.Controls.DWPickerWheelView methodPicker;
 
-        private HVU deliveryAddressPicker;
+        private global::Pelvedor.Controls.DWPickerWheelView deliveryAddressPicker;
 
-        private HVU pickupTimePicker;
+        private global::Pelvedor.Controls.DWPickerWheelView pickupTimePicker;
 
         private VK paymentObserver;
 
@@ -274,21 +274,21 @@ namespace A
 				Name = D(204122),
 				IsRequired = false
 			};
-			methodPicker = FQJ<HVU>(D(262994));
+			methodPicker = FQJ<global::Pelvedor.Controls.DWPickerWheelView>(D(262994));
 			methodPicker.OnSelect = OnMethodSelected;
 			methodPicker.ParameterBinding = new DataModel.WSInputParameter
 			{
 				Name = D(259661),
 				IsRequired = true
 			};
-			deliveryAddressPicker = FQJ<HVU>(D(263013));
+			deliveryAddressPicker = FQJ<global::Pelvedor.Controls.DWPickerWheelView>(D(263013));
 			deliveryAddressPicker.OnSelect = OnDeliveryAddressSelected;
 			deliveryAddressPicker.ParameterBinding = new DataModel.WSInputParameter
 			{
 				Name = D(263013),
 				IsRequired = true
 			};
-			pickupTimePicker = FQJ<HVU>(D(263052));
+			pickupTimePicker = FQJ<global::Pelvedor.Controls.DWPickerWheelView>(D(263052));
 			pickupTimePicker.ParameterBinding = new DataModel.WSInputParameter
 			{
 				Name = D(263052),

@@ -5,7 +5,7 @@ namespace A
     /// <summary>
     /// Implementations expose a list of T items and two events.
     /// </summary>
-    [JP(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     interface HHC<T>
         where T : NHC
     {

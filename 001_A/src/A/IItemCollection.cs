@@ -6,7 +6,7 @@ namespace A
     /// <summary>
     /// TItem must derive from WQI.
     /// </summary>
-    [OBJ(AllMembers=true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface IItemCollection<TItem> where TItem : WQI
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace A
 	/// <summary>
 	/// Tweet with its entities and retweet details.
 	/// </summary>
-	[EGJ(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface ITweet
 	{
 		long Id { get; }

@@ -9,7 +9,7 @@ namespace A
     /// <summary>
     /// Binds link records to LastFM event items.
     /// </summary>
-    [MFH(AllMembers = true), BVH("Events", 3, "LastFM")]
+    [Pelvedor.Preserve(AllMembers = true), BVH("Events", 3, "LastFM")]
     internal sealed class LastFmEventBinder : XJH<UNJ>
     {
         /// <summary>

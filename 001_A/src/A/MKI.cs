@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace A
 {
-    [OBJ(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     [KSJ("FotoFacebookAlbumDataSource", 3, "Facebook"),
     KSJ("Foto2", 3, "facebook")]
     sealed class MKI : XIJ<AEI>

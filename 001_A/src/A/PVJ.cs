@@ -509,10 +509,10 @@ namespace A
 		{
 			// Reuses an existing child of the link-viewer type before creating one, so repeated
 			// taps do not add more children.
-			var child = ApplicationItem.Children.FirstOrDefault(x => x.ControllerType == typeof(GSJ));
+			var child = ApplicationItem.Children.FirstOrDefault(x => x.ControllerType == typeof(global::Pelvedor.WebViewActivity));
 			if (child == null)
 			{
-				child = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(GSJ), true, null, new KeyValuePair<string, string>[0]);
+				child = ApplicationItem.CreateChild(ApplicationItem.Caption, typeof(global::Pelvedor.WebViewActivity), true, null, new KeyValuePair<string, string>[0]);
 			}
 			child[BWU.J(93238)] = url;
 			((PN)this).YKT(child);

@@ -86,12 +86,12 @@ namespace A
         private Dictionary<string, int> referenceCounts;
         private Dictionary<Guid, List<string>> ownerKeys;
 
-        public ImageFileCache(TValue context, WTL<string, TValue> reader, OTL<string, TValue> writer, string directory)
+        public ImageFileCache(TValue context, global::Pelvedor.DynamicConvertorDelegate<string, TValue> reader, global::Pelvedor.DynamicFromFileDelegate<string, TValue> writer, string directory)
           : this(context, reader, writer, OJK.N(80931), directory)
         {
         }
 
-        public ImageFileCache(TValue context, WTL<string, TValue> reader, OTL<string, TValue> writer, string name, string directory)
+        public ImageFileCache(TValue context, global::Pelvedor.DynamicConvertorDelegate<string, TValue> reader, global::Pelvedor.DynamicFromFileDelegate<string, TValue> writer, string name, string directory)
           : base(context, reader, writer, name, directory, 6)
         {
             referenceCounts = new Dictionary<string, int>();

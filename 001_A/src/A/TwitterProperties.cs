@@ -59,7 +59,7 @@ namespace A
 		}
 	}
 
-	[EGJ(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	[VLJ("Twitter", 1, "timeline")]
 	sealed class TwitterTimelineProperties : ItemValueCache<BYJ>
 	{
@@ -93,7 +93,7 @@ namespace A
 		}
 	}
 
-	[EGJ(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	[VLJ("Twitter", 2, "hash")]
 	sealed class TwitterHashtagProperties : ItemValueCache<MYJ>
 	{
@@ -125,7 +125,7 @@ namespace A
 		}
 	}
 
-	[EGJ(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	[VLJ("Twitter", 3, "multiple users")]
 	sealed class TwitterUsersProperties : ItemValueCache<MYJ>
 	{

@@ -9,7 +9,7 @@ using System.Net;
 namespace A
 {
     //streamed object from twitter API
-    [EGJ(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class TwitterStatus
     {
         public string created_at { get; set; }
@@ -31,7 +31,7 @@ namespace A
     /// Search results for a phrase, fetched as a signed GET, cached under the phrase hash code and
     /// reported through VFJ or SFJ.
     /// </summary>
-    [EGJ(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class TwitterSearch : QYJ<string>, MYJ
     {
         public event NYJ VFJ;
@@ -178,7 +178,7 @@ namespace A
     }
 
     //twitter timeline Api call.
-    [EGJ(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class TwitterTimeline : QYJ<string>, MYJ
     {
         private List<Pelvedor.Tweet> _tweets;

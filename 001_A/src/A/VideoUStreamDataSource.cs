@@ -20,7 +20,7 @@ namespace A {
 	{
 
 		string devKey;
-		static readonly HTL<string, string> Cache = new HTL<string, string>(string.Empty, new WTL<string, string>(QAL.Q), (OTL<string, string>)null, System.IO.Path.Combine(JEL.Current.BaseDir, "intruction.txt"));
+		static readonly HTL<string, string> Cache = new HTL<string, string>(string.Empty, new global::Pelvedor.DynamicConvertorDelegate<string, string>(QAL.Q), (global::Pelvedor.DynamicFromFileDelegate<string, string>)null, System.IO.Path.Combine(JEL.Current.BaseDir, "intruction.txt"));
 
 		internal string DevKey
 		{

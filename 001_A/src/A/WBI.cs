@@ -416,7 +416,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
         }
     }
 
-    [SSJ("Flush")]
+    [ScriptMethod("Flush")]
     internal void ClearCache(bool keepAuthentication = false)
     {
         // Flushes the cached requests for this service. Stored credentials are cleared too unless
@@ -428,7 +428,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
         }
     }
 
-    [SSJ("Execute")]
+    [ScriptMethod("Execute")]
     internal ReadOnlyCollection<VJI> Execute()
     {
         // Only dynamic services validate parameters. A failure raises ValidationFailed and returns
@@ -944,7 +944,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
         _namespaces.Add(xmlNamespace);
     }
 
-    [SSJ("SetParameterValue")]
+    [ScriptMethod("SetParameterValue")]
     internal void SetParameterValue(string parameterName, object parameterValue)
     {
         SetParameterValue(parameterName, parameterValue, false);

@@ -41,7 +41,7 @@ namespace A
             this.applicationService = applicationService;
             this.webCallService = webCallService;
             this.applicationService.R += new EventHandler<GJN>(this.OnApplicationChanged);
-            this.cache = new HTL<string, DataSet>((DataSet)null, new WTL<string, DataSet>(this.LoadCachedDataSet), new OTL<string, DataSet>(this.ParseDownloadedData), Path.Combine(JEL.Current.BaseDir, OJK.N(221494)));
+            this.cache = new HTL<string, DataSet>((DataSet)null, new global::Pelvedor.DynamicConvertorDelegate<string, DataSet>(this.ParseDownloadedData), new global::Pelvedor.DynamicFromFileDelegate<string, DataSet>(this.LoadCachedDataSet), Path.Combine(JEL.Current.BaseDir, OJK.N(221494)));
             this.cache.Timeout = UBL.GL ? TimeSpan.FromMinutes(5.0) : TimeSpan.FromMinutes(15.0);
         }
 
@@ -917,7 +917,7 @@ namespace A
                 return;
             if (this.cache != null)
                 this.cache.WL(false);
-            this.cache = new HTL<string, DataSet>((DataSet)null, new WTL<string, DataSet>(this.LoadCachedDataSet), new OTL<string, DataSet>(this.ParseDownloadedData), Path.Combine(JEL.Current.BaseDir, OJK.N(221494)));
+            this.cache = new HTL<string, DataSet>((DataSet)null, new global::Pelvedor.DynamicConvertorDelegate<string, DataSet>(this.ParseDownloadedData), new global::Pelvedor.DynamicFromFileDelegate<string, DataSet>(this.LoadCachedDataSet), Path.Combine(JEL.Current.BaseDir, OJK.N(221494)));
             // Entries expire after 5 minutes when UBL.GL is set, and after 15 minutes otherwise.
             this.cache.Timeout = UBL.GL ? TimeSpan.FromMinutes(5.0) : TimeSpan.FromMinutes(15.0);
         }

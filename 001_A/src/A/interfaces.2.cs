@@ -64,7 +64,7 @@ namespace A
         bool X();
         global::System.Threading.Tasks.Task<bool> O();
     }
-    [OEB(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface IOU
     {
         string ImageUrl { get; set; }
@@ -156,7 +156,7 @@ namespace A
     {
         event global::System.EventHandler<WPU> GP;
     }
-    [OEB(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface MOU<TItem>
         where TItem : IOU
     {

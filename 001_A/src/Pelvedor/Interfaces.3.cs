@@ -51,7 +51,7 @@ namespace Pelvedor
         void J(XMK call, Action onSuccess = null, Action<Exception> onError = null);
     }
 
-    [DPT(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface IEK<T> where T : WEK
     {
         List<T> XU { get; }
