@@ -4,7 +4,7 @@ namespace Pelvedor.DataModel
 {
 	/// <summary>
 	/// The web service's events and properties under the names that copies of the framework in A/ give them (LPA is
-	/// this class there): GA is OnSuccess, FA OnFailure, ZA OnCancelled, UA OnInvalidInputParameters, WL the
+	/// this class there): GA and GF are OnSuccess, FA and UF OnFailure, ZA OnCancelled, UA OnInvalidInputParameters, WL the
 	/// HttpMethod and KL ClearInputAfterSuccess.
 	/// </summary>
 	internal partial class AMWebservice
@@ -16,6 +16,18 @@ namespace Pelvedor.DataModel
 		}
 
 		internal event EventHandler<AMWebserviceOnFailedEventArgs> FA
+		{
+			add { OnFailure += value; }
+			remove { OnFailure -= value; }
+		}
+
+		internal event EventHandler<AMWebserviceOnSuccessEventArgs> GF
+		{
+			add { OnSuccess += value; }
+			remove { OnSuccess -= value; }
+		}
+
+		internal event EventHandler<AMWebserviceOnFailedEventArgs> UF
 		{
 			add { OnFailure += value; }
 			remove { OnFailure -= value; }
