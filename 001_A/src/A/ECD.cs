@@ -135,7 +135,7 @@ namespace A
 			base.DataObject = default(TData);
 			if (base.Request != null)
 			{
-				ZTD.U(base.Request, KNU.D(117700));
+				global::Pelvedor.AndroidExtensions.UnwireEvents(base.Request, KNU.D(117700));
 			}
 			base.Request = request;
 		}
@@ -171,7 +171,7 @@ namespace A
 		{
 			// Set before the event is raised so handlers already see YRJ as false.
 			this.loadFailed = true;
-			SAD.V(this.HUD, this, EventArgs.Empty);
+			global::Pelvedor.EventHandlerExtensions.SafeInvoke(this.HUD, this, EventArgs.Empty);
 			base.GRJ(sender, request);
 		}
 

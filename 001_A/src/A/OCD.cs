@@ -205,7 +205,7 @@ namespace A
 
                 // JSON deserialization is tried only when this yields null. A deserialization
                 // failure is logged and leaves DataObject null.
-                this.DataObject = UED.V<TData>(text);
+                this.DataObject = global::Pelvedor.XmlHelper.Deserialze<TData>(text);
                 if (this.DataObject != null)
                 {
                     this.RRJ();
