@@ -181,7 +181,7 @@ namespace A
 			};
 			writer.Renderer=new ZXing.Rendering.BitmapRenderer();
 			// The QR code holds the current user's token at 200 by 200 pixels.
-			this.cardView.R(writer.Write(this.CurrentUser.Token));
+			this.cardView.UpdateQRCodeImage(writer.Write(this.CurrentUser.Token));
 		}
 		private async Task ShowContentAsync()
 		{

@@ -200,7 +200,7 @@ namespace A
             // The QR code always carries the current user's token at 200 by 200 pixels, so when
             // the token changes the card view has to be rebuilt to show the new code.
             var qrCodeBitmap = barcodeWriter.Write(CurrentUser.Token);
-            _cardView.J(qrCodeBitmap);
+            _cardView.UpdateQRCodeImage(qrCodeBitmap);
         }
 
         /// <summary>

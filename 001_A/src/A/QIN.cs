@@ -21,6 +21,9 @@ namespace Pelvedor.Services
 
 		ApplicationInfo G => CurrentApplication;
 
+		// AQ is the current application too, as RLC's users (JYQ, KGQ) call it.
+		ApplicationInfo AQ => CurrentApplication;
+
 		ApplicationItem U => CurrentApplicationItem;
 
 		event EventHandler<ApplicationChangedEventArgs> R

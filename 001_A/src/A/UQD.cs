@@ -253,7 +253,7 @@ namespace A
 			writer.Options = new ZXing.Common.EncodingOptions() { Width = 200, Height = 200 };
 			writer.Renderer = new ZXing.Rendering.BitmapRenderer();
 
-			cardView.U(writer.Write(CurrentUser.Token));
+			cardView.UpdateQRCodeImage(writer.Write(CurrentUser.Token));
 		}
 
 		private void StartScanner()
@@ -345,7 +345,7 @@ namespace A
 					}
 
 					// Nulled so the BuildLayout below creates a fresh card view.
-					cardView.R();
+					cardView.Destroy();
 					cardView = null;
 				}
 

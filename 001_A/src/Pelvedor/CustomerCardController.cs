@@ -268,7 +268,7 @@ namespace Pelvedor
 			writer.Renderer = new BitmapRenderer();
 			// This renders the user's token as a 200x200 QR bitmap. Without a card view, the whole
 			// view is rendered instead.
-			this.customerCardView.SetBarcode(writer.Write(this.ApplicationUser.Token));
+			this.customerCardView.UpdateQRCodeImage(writer.Write(this.ApplicationUser.Token));
 		}
 
 

@@ -258,7 +258,7 @@ namespace Pelvedor.Controls.CustomerCard
       };
 
       // The QR code is always 200 by 200 pixels and encodes the user's token.
-      this.CustomerCardWidget.SetBarcode(barcodeWriter.Write(this.User.Token));
+      this.CustomerCardWidget.UpdateQRCodeImage(barcodeWriter.Write(this.User.Token));
     }
 
     private async Task InitializeScannerAsync()
