@@ -9,7 +9,7 @@ namespace A
 	/// and the Facebook service): DRJ is DataAge, JUD DidStartUpdating, DUD DidStartParsing, PJD UpdateCompleted,
 	/// VUD UpdateFailed, VRJ TryParseDataAsList and KX Update.
 	/// </summary>
-	internal interface ACD : IDataSource
+	internal interface ACD : global::Pelvedor.IDataSource
 	{
 		DateTime DRJ { get; }
 
@@ -28,34 +28,34 @@ namespace A
 		/// </summary>
 		void KX(bool forceRefresh = false);
 
-		DateTime IDataSource.DataAge => DRJ;
+		DateTime global::Pelvedor.IDataSource.DataAge => DRJ;
 
-		event Action IDataSource.DidStartUpdating
+		event Action global::Pelvedor.IDataSource.DidStartUpdating
 		{
 			add { JUD += value; }
 			remove { JUD -= value; }
 		}
 
-		event Action IDataSource.DidStartParsing
+		event Action global::Pelvedor.IDataSource.DidStartParsing
 		{
 			add { DUD += value; }
 			remove { DUD -= value; }
 		}
 
-		event DataSourceUpdateCompletedEventHandler IDataSource.UpdateCompleted
+		event DataSourceUpdateCompletedEventHandler global::Pelvedor.IDataSource.UpdateCompleted
 		{
 			add { PJD += value; }
 			remove { PJD -= value; }
 		}
 
-		event DataSourceUpdateFailedEventHandler IDataSource.UpdateFailed
+		event DataSourceUpdateFailedEventHandler global::Pelvedor.IDataSource.UpdateFailed
 		{
 			add { VUD += value; }
 			remove { VUD -= value; }
 		}
 
-		bool IDataSource.TryParseDataAsList<T>(out IList<T> list) => VRJ(out list);
+		bool global::Pelvedor.IDataSource.TryParseDataAsList<T>(out IList<T> list) => VRJ(out list);
 
-		void IDataSource.Update(bool forceRefresh) => KX(forceRefresh);
+		void global::Pelvedor.IDataSource.Update(bool forceRefresh) => KX(forceRefresh);
 	}
 }

@@ -8,7 +8,7 @@ namespace A
 	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface AQC<TItem> where TItem : GQC
 	{
-		event RLC WJ;
+		event DDI WJ;
 
 		event SLC XJ;
 

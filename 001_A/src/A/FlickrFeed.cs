@@ -237,19 +237,19 @@ namespace A {
                             // A user search takes two requests: this one resolves the name to an
                             // ID, and ParseUser then asks for that user's photos.
                             OXD request = new OXD(string.Format(this.FindUserUrlFormat, this.APIKey, this.Folder), this.Folder + KNU.D(130446), "", null, null);
-                            this.ParseUser(SED.RC.Z(KNU.D(130459), request, new StringCallback(new StringCallback.Handler(this.OnUserLoaded)), false, new HXD(this.OnError)));
+                            this.ParseUser(SED.RC.Z(KNU.D(130459), request, new StringCallback(new StringCallback.Handler(this.OnUserLoaded)), false, new global::Pelvedor.RequestDataErrorHandler(this.OnError)));
                             break;
                         }
                     case Pelvedor.FlickrSearchOption.SearchPhrase: {
                             // Spaces in the phrase become '+' so the term fits in the query string
                             // of the formatted URL.
                             OXD request = new OXD(string.Format(this.SearchUrlFormat, this.APIKey, this.Folder.Replace(' ', '+')), this.Folder + KNU.D(130474), "", null, null);
-                            this.ParseItems(SED.RC.Z(string.Format(KNU.D(50009), this.APIKey, this.Folder), request, new StringCallback(new StringCallback.Handler(this.OnSearchLoaded)), false, new HXD(this.OnError)));
+                            this.ParseItems(SED.RC.Z(string.Format(KNU.D(50009), this.APIKey, this.Folder), request, new StringCallback(new StringCallback.Handler(this.OnSearchLoaded)), false, new global::Pelvedor.RequestDataErrorHandler(this.OnError)));
                             break;
                         }
                     case Pelvedor.FlickrSearchOption.Url:
                     default: {
-                            this.ParseItems(SED.RC.Z(string.Format(KNU.D(50009), this.APIKey, this.Folder), this.Request, new StringCallback(new StringCallback.Handler(this.OnUrlLoaded)), false, new HXD(this.OnError)));
+                            this.ParseItems(SED.RC.Z(string.Format(KNU.D(50009), this.APIKey, this.Folder), this.Request, new StringCallback(new StringCallback.Handler(this.OnUrlLoaded)), false, new global::Pelvedor.RequestDataErrorHandler(this.OnError)));
                             break;
                         }
                 }
@@ -270,7 +270,7 @@ namespace A {
                     request = new OXD(string.Format(this.PagedPhotosUrlFormat, this.APIKey, this.Page, this.PerPage), this.Folder + KNU.D(130575), "", null, null);
                 }
 
-                this.ParseItems(SED.RC.Z(string.Format(KNU.D(50009), this.APIKey, this.Folder), request, new StringCallback(new StringCallback.Handler(this.OnUserPhotosLoaded)), false, new HXD(this.OnError)));
+                this.ParseItems(SED.RC.Z(string.Format(KNU.D(50009), this.APIKey, this.Folder), request, new StringCallback(new StringCallback.Handler(this.OnUserPhotosLoaded)), false, new global::Pelvedor.RequestDataErrorHandler(this.OnError)));
             }
         }
 

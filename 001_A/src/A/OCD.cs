@@ -90,7 +90,7 @@ namespace A
 
             this.JRJ();
             TKey key = this.CreateKeyDelegate.Invoke(this.Request);
-            this.Cache.Z(key, this.Request, this, readOnlyCache, new HXD(this.GRJ));
+            this.Cache.Z(key, this.Request, this, readOnlyCache, new global::Pelvedor.RequestDataErrorHandler(this.GRJ));
             TCacheValue cacheValue = this.Cache.Z(key, new KXD(this.URJ));
             if (!readOnlyCache)
             {

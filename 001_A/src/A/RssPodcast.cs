@@ -23,7 +23,7 @@ namespace A
         private DWButton _btnShare;
         private bool _isFacebook;
 
-        private IList _items;
+        private System.Collections.IList _items;
 
         public RssPodcast() : base(2130903131, 2131493001)
         {
@@ -163,7 +163,7 @@ namespace A
 
         public object CLN { get { return YIN; } }
 
-        public IList WLN
+        public System.Collections.IList WLN
         {
             get
             {

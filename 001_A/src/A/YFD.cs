@@ -1,2 +1,3 @@
-// YFD is Pelvedor.DataSourceUpdateCompletedEventHandler: FlickrFeed's PJD (the data source's update completed), as QCD.
-global using YFD = Pelvedor.DataSourceUpdateCompletedEventHandler;
+// YFD is Pelvedor.PhotoSourceUpdatedEventHandler: FlickrFeed's PJD, the update completed of a photo source (its shape
+// is IPhotoSource's: a photo list, KX Update, PJD UpdateCompleted, VUD UpdateFailed).
+global using YFD = Pelvedor.PhotoSourceUpdatedEventHandler;

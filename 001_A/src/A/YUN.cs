@@ -285,7 +285,7 @@ namespace A
 			return page;
  		}
 
- 		IList UWL.WLN {
+ 		System.Collections.IList UWL.WLN {
 			get {
 				if (contentItems == null) {
 					contentItems = new System.Collections.ObjectModel.ReadOnlyCollection<CMSListContent> (CSL.Q<List<CMSListContent>> (ApplicationItem, OJK.N (243545), new List<CMSListContent> ()));
