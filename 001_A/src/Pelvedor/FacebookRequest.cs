@@ -6,9 +6,9 @@ namespace Pelvedor
 
   internal sealed class FacebookRequest<D> : ECD<D, string>
   {
-    private VB authentication;
+    private FacebookAccess authentication;
 
-    public FacebookRequest(OXD request, YYD<string, string> cache, VB authentication) : base(request, cache, null, null, null)
+    public FacebookRequest(OXD request, YYD<string, string> cache, FacebookAccess authentication) : base(request, cache, null, null, null)
     {
       this.authentication = authentication;
     }
@@ -16,12 +16,12 @@ namespace Pelvedor
     private void InsertAccessToken()
     {
       // Replaces the placeholder left by BuildGraphUrl with the current token.
-      base.Request.Url = base.Request.Url.Replace(KNU.D(0x1F444), this.authentication.Q);
+      base.Request.Url = base.Request.Url.Replace(KNU.D(0x1F444), this.authentication.AccessToken);
     }
 
     public override void KX(bool refresh = false)
     {
-      if (this.authentication.Y)
+      if (this.authentication.HasAccessToken)
       {
         this.InsertAccessToken();
         base.KX(refresh);
@@ -40,7 +40,7 @@ namespace Pelvedor
           this.JRJ();
         }
       }
-      this.authentication.Y(delegate (bool status, object i) {
+      this.authentication.GetAccessTokenAsync(delegate (bool status, object i) {
         if (status)
         {
           this.InsertAccessToken();
@@ -61,13 +61,13 @@ namespace Pelvedor
       if ((request != null) && !request.Url.Contains(KNU.D(0x1F444)))
       {
         string str;
-        if (VB.Y(error, out str))
+        if (FacebookAccess.TryGetAuthenticateExceptionReason(error, out str))
         {
           IU.VD(KNU.D(0x1F461) + str, new object[0]);
         }
-        if (this.authentication.N(error))
+        if (this.authentication.IsInvalidAccessTokenException(error))
         {
-          this.authentication.Q();
+          this.authentication.InvalidateAccesToken();
         }
       }
     }
