@@ -4,6 +4,6 @@ namespace A
 {
 	#region interface
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
-	internal delegate void ServiceCallCompletedEventHandler (object sender, CXJ e); 
+	internal delegate void ServiceCallCompletedEventHandler (object sender, global::Pelvedor.Core.SVX e); 
 	#endregion
 }
