@@ -176,9 +176,9 @@ namespace A
 		private void DeliverMessage(string message, DateTimeOffset? sendAt)
 		{
 			PEL.N(OJK.N(54468), message);
-			LXN dialogs = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN>();
-			OIL pushService = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>();
-            QIN session = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
+			LXN dialogs = global::Pelvedor.IoC.ServiceLocator.Default.Resolve<LXN>();
+			OIL pushService = global::Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>();
+            QIN session = global::Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
 			// The network call runs on the thread pool so the UI stays responsive; dialogs and
 			// progress are driven from there.
 			ThreadPool.QueueUserWorkItem(delegate

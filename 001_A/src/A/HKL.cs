@@ -34,7 +34,7 @@ namespace A
 		protected override void ActivityDidWire()
 		{
 			base.ActivityDidWire();
-			placesService = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<QXN>();
+			placesService = global::Pelvedor.IoC.ServiceLocator.Default.Resolve<QXN>();
 			viewHolderType = typeof(DWTemplateViewHolder);
 			CellLayout = 2130903170;
 		}

@@ -122,7 +122,7 @@ namespace A
 
         private void OnOrderCanceled(object sender, WFN e)
         {
-            global::A.Pelvedor.IoC.ServiceLocator.Default.Resolve<EMN>().Q(AK.J["Atenção"], AK.J["Order canceled by the user"]);
+            global::Pelvedor.IoC.ServiceLocator.Default.Resolve<EMN>().Q(AK.J["Atenção"], AK.J["Order canceled by the user"]);
             SetProgress(0f);
             SetPayButtonEnabled(true);
         }
@@ -160,7 +160,7 @@ namespace A
 
         private void OnOrderFailed(object sender, System.EventArgs e)
         {
-            global::A.Pelvedor.IoC.ServiceLocator.Default.Resolve<EMN>().Q(QN.Name, AK.J["An error has occurred. Please try again"]);
+            global::Pelvedor.IoC.ServiceLocator.Default.Resolve<EMN>().Q(QN.Name, AK.J["An error has occurred. Please try again"]);
             SetProgress(0f);
             SetPayButtonEnabled(true);
         }

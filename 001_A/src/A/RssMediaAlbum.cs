@@ -83,7 +83,7 @@ namespace A
         {
             base.ItemClick(viewHolder);
 
-            var audioPlayer = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<BMN>() as XH;
+            var audioPlayer = global::Pelvedor.IoC.ServiceLocator.Default.Resolve<BMN>() as XH;
             var playList = SM.W;
 
             // The album and track numbers are rebuilt only when the playlist's hash changes, so

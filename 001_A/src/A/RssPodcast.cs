@@ -252,7 +252,7 @@ namespace A
 
         private void btnShare_Click(object sender, EventArgs e)
         {
-            A.Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IShareService>().Share(YIN.Name + System.Environment.NewLine, YIN.ImageId, YIN.Url);
+            global::Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IShareService>().Share(YIN.Name + System.Environment.NewLine, YIN.ImageId, YIN.Url);
         }
     }
 }

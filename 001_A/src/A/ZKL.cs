@@ -146,7 +146,7 @@ namespace A
 
 		protected void YIN(Pelvedor.Environment.AuthorizationLevel Q)
 		{
-			var service = A.Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>();
+			var service = global::Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>();
 			var user = UBL.MitaDex.QN.ApplicationUserInstance;
 			// The server call runs on a pool thread; results and messages go back through BX.IL.
 			ThreadPool.QueueUserWorkItem(delegate
