@@ -30,7 +30,7 @@ namespace A
         public override void OnStart()
         {
             base.OnStart();
-            this.NDT(new ORT<object, RAU>(LoadItems), false).ConfigureAwait(false);
+            this.NDT(new ResolveDataSource<object, RAU>(LoadItems), false).ConfigureAwait(false);
         }
 
         protected override void CreateCell(XL<RAU> viewModel)

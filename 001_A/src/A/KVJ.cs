@@ -36,7 +36,7 @@ namespace A
             GetImage = ResolveImage;
             // The load is started without awaiting. ConfigureAwait(false) means any continuation
             // may run off the UI thread.
-            this.NDT(new ORT<List<XGT>, XGT>(AsItemList), 
+            this.NDT(new ResolveDataSource<List<XGT>, XGT>(AsItemList), 
                 false).ConfigureAwait(false);
         }
 

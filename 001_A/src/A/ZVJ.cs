@@ -73,7 +73,7 @@ namespace A
 			}
 			
 			// Loading is started but not awaited; items arrive through the base list machinery.
-			var items = AutoAssignDataSourceAsync<object>(new ORT<object, CAU>(LoadItems), false).ConfigureAwait(false);
+			var items = AutoAssignDataSourceAsync<object>(new ResolveDataSource<object, CAU>(LoadItems), false).ConfigureAwait(false);
 		}
 
 
