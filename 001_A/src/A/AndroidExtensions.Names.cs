@@ -18,6 +18,10 @@ namespace A
 		internal static bool ajd(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDestroyed(self);
 		internal static bool aay(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDestroyed(self);
 
+		// Get_TranslationY, Set_TranslationY: the framework's members of the same names.
+		internal static float Get_TranslationY(View self) => Pelvedor.AndroidExtensions.Get_TranslationY(self);
+		internal static void Set_TranslationY(View self, float value) => Pelvedor.AndroidExtensions.Set_TranslationY(self, value);
+
 		// abd on a bitmap: Destroy.
 		internal static void abd(Bitmap self) => Pelvedor.AndroidExtensions.Destroy(self);
 

@@ -11,7 +11,7 @@ namespace A
     /// </summary>
     internal interface CDL
     {
-        BGE Client
+        Pelvedor.IPelvedorService Client
         {
             get;
             set;

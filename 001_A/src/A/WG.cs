@@ -54,5 +54,8 @@ namespace A
 		{
 			return string.IsNullOrEmpty(value);
 		}
+
+		// T with a weak reference: SetTargetOrCreate (the reference, made when missing, now points at the target).
+		internal static WeakReference<T> T<T>(WeakReference<T> reference, T target) where T : class => reference.SetTargetOrCreate(target);
 	}
 }
