@@ -20,6 +20,11 @@ namespace A
 			return Widget.FindView(name);
 		}
 
+		internal static Type Z(string name, int weergave)
+		{
+			return Widget.FindView(name, weergave);
+		}
+
 		internal static Type H(string name, int dataSourceId)
 		{
 			return Widget.FindDataconnector(name, dataSourceId);
