@@ -7,7 +7,7 @@ namespace A
     /// </summary>
     interface IDataFetcher
     {
-        QVL Request {
+        Pelvedor.NetworkRequest Request {
             get;
             set;
         }
