@@ -43,7 +43,7 @@ namespace A
                 case ENB.U: break;
                 case ENB.I: break;
             }
-            QJ.U(title, message);
+            Pelvedor.DWAlertView.Show(title, message);
         }
 
         public void N(string title, string message, System.Action<int> callback, params string[] buttons)
