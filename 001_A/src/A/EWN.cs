@@ -121,7 +121,7 @@ namespace A
 
         internal Action DPN
         {
-            get { return CSL.Q<object>(ApplicationItem, N.N(247147)) as Action; }
+            get { return CSL.Q<object>(ApplicationItem, N.N(247147), null) as Action; }
             set { ApplicationItem.Arguments[N.N(247147)] = value; }
         }
 
@@ -158,7 +158,7 @@ namespace A
             {
                 // Refreshes the user's data before closing, so later screens see the confirmed
                 // state.
-                var user = await session.G.ApplicationUserInstance.OT();
+                await session.G.ApplicationUserInstance.OT();
 
                 HideActivityIndicator();
 
@@ -186,9 +186,9 @@ namespace A
 
         void CloseScreen(bool confirmed)
         {
-            // Only a confirmed close calls NU.J; a cancelled one just closes.
+            // Only a confirmed close sends the close broadcast; a cancelled one just closes.
             if (confirmed)
-                NU.J(YIN);
+                CloseBroadcastReceiver.Send(Context);
 
             Finish();
         }

@@ -13,5 +13,11 @@ namespace Pelvedor.DataModel
 		{
 			return IsInRole(level);
 		}
+
+		/// <summary>Update under the name of A/EWN.</summary>
+		internal System.Threading.Tasks.Task OT()
+		{
+			return Update();
+		}
 	}
 }

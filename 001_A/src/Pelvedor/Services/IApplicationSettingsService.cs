@@ -8,7 +8,7 @@ namespace Pelvedor.Services
     /// <summary>
     /// Insterface for the settingsservice
     /// </summary>
-    internal interface IApplicationSettingsService
+    internal partial interface IApplicationSettingsService
     {
         /// <summary>
         /// Checks if there's a pending authentictaion.

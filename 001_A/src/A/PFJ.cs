@@ -1,0 +1,3 @@
+// PFJ is the name that the IShakerService copy in A/CDO.cs gives to a shake (invitation) entry: the alias makes both
+// names one class, Pelvedor.Services.ShakeInfo.
+global using PFJ = Pelvedor.Services.ShakeInfo;
