@@ -32,12 +32,12 @@ namespace A
 			// Looked-up views are disposed after styling; only the managed wrapper is released,
 			// the Android view stays on screen.
 			using (var mainLayout = this.FindView<RelativeLayout> (Resource.Id.CMSItemPlaceholder_Main)) {
-				mainLayout.SetBackgroundColor (MB.D ["containerBackground"]);
+				mainLayout.SetBackgroundColor (Theme.Colors ["containerBackground"]);
 			}	
 
 			using (var emptyContent = this.FindView<TextView> (Resource.Id.TitleTextView)) {
-				emptyContent.SetTextColor (MB.G);
-				emptyContent.SetBackgroundColor (MB.D ["placeholderBackground"]);
+				emptyContent.SetTextColor (Theme.BodyColor);
+				emptyContent.SetBackgroundColor (Theme.Colors ["placeholderBackground"]);
 				// Shows the localized "no results" text.
 				global::Pelvedor.AndroidExtensions.SetTextIfChanged (emptyContent, BEL.D ["TBL_NoResultsAvailable"], false);
 			}
