@@ -92,7 +92,7 @@ namespace A
 				{
 				// This returns null when the stored cart is missing. Every caller must check for
 				// null and stop.
-				List<CMSListContent> items = YXL.D.D<List<CMSListContent>>(OJK.N(107552), null);
+				List<CMSListContent> items = YXL.D.Get<List<CMSListContent>>(OJK.N(107552), null);
 				if (items == null)
 					{
 					YK.H(OJK.N(238324));

@@ -15,7 +15,7 @@ namespace Pelvedor
     /// Linear layout that can bind to data, reverse the order children are drawn in, and skips
     /// drawing after disposal.
     /// </summary>
-    class DWLinearLayout : LinearLayout, ILayoutTemplateControl
+    partial class DWLinearLayout : LinearLayout, ILayoutTemplateControl
     {
         ViewStates _visibility;
         public override ViewStates Visibility

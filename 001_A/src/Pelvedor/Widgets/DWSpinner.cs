@@ -16,7 +16,7 @@ using Android.Webkit;
 
 namespace Pelvedor.Widgets
 {
-    class DWSpinner : FrameLayout, View.IOnTouchListener
+    partial class DWSpinner : FrameLayout, View.IOnTouchListener
     {
         #region Fields
 
