@@ -76,7 +76,7 @@ namespace A
 
 		private void Initialize()
 		{
-			AndroidExtensions.SetRoundedBackground(this, UG.Q(Color.White, 0.1f), 12f);
+			global::Pelvedor.AndroidExtensions.SetRoundedBackground(this, UG.Q(Color.White, 0.1f), 12f);
 			this.spinner = new ProgressBar(base.Context)
 			{
 				Indeterminate = true,
@@ -94,10 +94,10 @@ namespace A
 			{
 				this.SetSpinnerColor(color);
 			}
-			RelativeLayout.LayoutParams layoutParams = new RelativeLayout.LayoutParams(AndroidExtensions.Ios(35), AndroidExtensions.Ios(35));
+			RelativeLayout.LayoutParams layoutParams = new RelativeLayout.LayoutParams(global::Pelvedor.AndroidExtensions.Ios(35), global::Pelvedor.AndroidExtensions.Ios(35));
 			layoutParams.AddRule(LayoutRules.CenterInParent);
 			this.spinner.LayoutParameters = layoutParams;
-			AndroidExtensions.GenerateId(this.spinner, false);
+			global::Pelvedor.AndroidExtensions.GenerateId(this.spinner, false);
 			this.AddView(this.spinner);
 		}
 
@@ -154,7 +154,7 @@ namespace A
 			}
 			if (this.fadeOutAnimator == null)
 			{
-				this.fadeOutAnimator = AndroidExtensions.J(this, 400, () =>
+				this.fadeOutAnimator = global::Pelvedor.AndroidExtensions.FadeOut(this, 400, () =>
 				{
 					// Cleared before removal so a later X call can start a new fade-out instead of
 					// seeing a finished animator.
@@ -164,7 +164,7 @@ namespace A
 					// be true.
 					if (!AndroidExtensions.aje(this) & removeFromParent)
 					{
-						AndroidExtensions.RemoveFromParent<LoadingIndicatorView>(this);
+						global::Pelvedor.AndroidExtensions.RemoveFromParent<LoadingIndicatorView>(this);
 					}
 				});
 			}
