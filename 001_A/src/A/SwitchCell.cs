@@ -24,7 +24,7 @@ namespace A
 			}
 		}
 
-		private void BindLayout(HPB layout)
+		private void BindLayout(Pelvedor.LayoutTemplate layout)
 		{
 			var switchControl = layout.GC<DWSwitch> (KOZ.Z(571764));
 			if (switchControl != null) {

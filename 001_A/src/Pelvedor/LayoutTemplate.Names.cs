@@ -49,6 +49,12 @@ namespace Pelvedor
 			return FindControl<T>(name);
 		}
 
+		/// <summary>FindControl under the name of A/SwitchCell (twin: SettingsRowSwitch).</summary>
+		internal T GC<T>(string name)
+		{
+			return FindControl<T>(name);
+		}
+
 		/// <summary>FindControl under the name of CCRegistrationController.</summary>
 		internal T GetWidget<T>(string name)
 		{

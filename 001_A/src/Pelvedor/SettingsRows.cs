@@ -75,6 +75,11 @@ namespace Pelvedor
         {
             return $"<label value=\"{value}\" TextColor=\"ThirdTextColor\" width=\"wrap_content\" fontsize=\"15\" Maxlines=\"1\" name=\"valueLabel\" gravity=\"center\" />";
         }
+
+        // The template builders under the names of A/SwitchCell (twin: SettingsRowSwitch).
+        internal static string R(string content) => CreateOuterContainerTemplate(content);
+        internal static string FC(string name) => CreateNameTemplate(name);
+        internal static string R(string switchName, bool value) => CreateSwitchControlTemplate(switchName, value);
     }
 
     /// <summary>
