@@ -31,11 +31,11 @@ namespace A
 		System.Threading.Tasks.Task Y(Pelvedor.ApplicationInfo T = null);
 
 		/// <summary>
-		/// Y defaults to BKC.T when it is omitted.
+		/// Y defaults to LocalNotificationRepeatInterval.None when it is omitted (twin: INotificationService.CreateLocalNotification).
 		/// </summary>
-		Guid I(string T, DateTime C, string D, LST G, BKC Y = BKC.T);
+		Guid I(string T, DateTime C, string D, ArgumentStore G, LocalNotificationRepeatInterval Y = LocalNotificationRepeatInterval.None);
 		
-		Guid I(Guid T, string C, DateTime D, string G, LST Y, BKC I = BKC.T);
+		Guid I(Guid T, string C, DateTime D, string G, ArgumentStore Y, LocalNotificationRepeatInterval I = LocalNotificationRepeatInterval.None);
 
 		void J(Guid T);
 
