@@ -22,21 +22,21 @@ namespace A
 		}
 
 		/// <summary>
-		/// Nothing is drawn unless the view implements IN. Both the width and the height must also
+		/// Nothing is drawn unless the view is a DWMapView. Both the width and the height must also
 		/// convert to numbers.
 		/// </summary>
 		public override void T ( object item )
 		{
-			IN iVis = Q.View as IN;
+			global::Pelvedor.DWMapView iVis = Q.View as global::Pelvedor.DWMapView;
 
 			if ( iVis != null )
 			{
-				double? halfWidth = JKK.jvx ( gbs.T ( item ) );
-				double? halfHeight = JKK.jvx ( this.heightSelector.T ( item ) );
+				double? halfWidth = global::MitaDex.Global.DBDoubleNull ( gbs.T ( item ) );
+				double? halfHeight = global::MitaDex.Global.DBDoubleNull ( this.heightSelector.T ( item ) );
 
 				if ( halfWidth.HasValue && halfHeight.HasValue )
 				{
-					iVis.PY ( halfWidth.Value, halfHeight.Value, ZMK.T ( JKK.jvr ( this.contentSelector.T ( item ) ), string.Empty ), string.Empty, true );
+					iVis.AddAnnotation ( halfWidth.Value, halfHeight.Value, global::Pelvedor.BasicExtensions.OrWhenNullOrEmpty ( global::MitaDex.Global.DBString ( this.contentSelector.T ( item ) ), string.Empty ), string.Empty, true );
 				}
 			}
 		}
