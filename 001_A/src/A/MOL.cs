@@ -389,15 +389,15 @@ namespace A
 
         internal static string GetLocalIP()
         {
-			PAL iface;
+			global::Pelvedor.NetworkType iface;
 			return GetLocalIP(out iface);
 		}
 
-		internal static string GetLocalIP(out PAL iface)
+		internal static string GetLocalIP(out global::Pelvedor.NetworkType iface)
 		{
 			string hostAddress = string.Empty;
-			// iface is always PAL.T, whether or not an address is found.
-			iface = PAL.T;
+			// iface is always NetworkType.Unknown, whether or not an address is found.
+			iface = global::Pelvedor.NetworkType.Unknown;
 			try
 			{
 				var localIPs = Dns.GetHostAddresses(Dns.GetHostName());
