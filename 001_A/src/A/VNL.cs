@@ -126,7 +126,7 @@ namespace A
 					// The animation moves only vertically, from 0 to 1.0 of the parent height, so
 					// one full down-and-up cycle takes 3600 ms.
 					ta.RepeatCount = -1;
-					ta.RepeatMode = RepeatMode.Reverse;
+					ta.RepeatMode = global::Android.Views.Animations.RepeatMode.Reverse;
 					ta.Interpolator = new AccelerateDecelerateInterpolator();
 				}
 			}
