@@ -13,7 +13,7 @@ internal abstract class Wrap : LinearLayout
     protected VerticalSwipeLayout? swipeLayout;
     private Content? content;
 
-    internal abstract bool Handle(KeyEvent? keyEvent);
+    internal abstract bool Handle(global::Android.Views.KeyEvent? keyEvent);
     internal abstract void Collapse();
     internal abstract void Expand();
 
