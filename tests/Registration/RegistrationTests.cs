@@ -1,14 +1,14 @@
 using System;
+using Android.App;
+using Android.Content;
 using Pelvedor;
 using Xunit;
 
 namespace Tests.Registration
 {
-	// The program's id scan (TypeRepository.RegisterTypes, AppmachineID/PelvedorID, read through DataManager) reads only
-	// those attributes and runs over the whole app. The widget scan (MitaDexManager.RegisterClasses) reads every
-	// attribute of every class and the service scan every [ServiceRegistration]; both make Pelvedor.AdService's
-	// [ServiceRegistration] first, whose constructor names its null check by a hidden string
-	// (ServiceRegistrationAttribute.cs: VQG.Z(QRM.X(489841), ..)) that UXG.I cannot read: they stop there (tests/Start).
+	// The program's three scans over the whole app: the id scan (TypeRepository.RegisterTypes, AppmachineID/PelvedorID,
+	// read through DataManager), and, when Main makes the runtime, the widget scan (MitaDexManager.RegisterClasses:
+	// [Widget], [DataConnector]) and the service scan ([ServiceRegistration]).
 	[Collection("Device")]
 	public class RegistrationTests
 	{
@@ -19,6 +19,16 @@ namespace Tests.Registration
 			Assert.True(typeof(AdViewController).IsAssignableFrom(DataManager.FindSollevanType(new Guid("95B2FF87-0876-43F2-9888-26ECFB727483"))));
 			Assert.Equal(typeof(Pelvedor.Widgets.DLController), DataManager.FindSollevanType(new Guid("cd373d3b-48ed-43aa-b8da-4fd97531e8e1")));
 			Assert.Equal(typeof(AdService), DataManager.FindSollevanType(new Guid("f3b5d893-9734-4b96-960f-90cdf1f4951b")));
+		}
+
+		[Fact]
+		public void TheStartRegistersScreensDataConnectorsAndServices()
+		{
+			ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main)));
+
+			Assert.Equal(typeof(SlidingActivity), Widget.FindView("Menu", 15));
+			Assert.Equal(typeof(RssDataConnector), Widget.FindDataconnector("RSS", 1));
+			Assert.IsType<Pelvedor.Services.CalendarService>(Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.ICalendarService>());
 		}
 	}
 }

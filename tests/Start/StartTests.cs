@@ -12,21 +12,17 @@ namespace Tests.Start
 	[Collection("Device")]
 	public class StartTests
 	{
-		// Main creates the runtime, whose constructor fills the services from [ServiceRegistration]. The first of
-		// those attributes logs through a hidden-string look-up (QRM.X), and UXG.I, which reads the strings from a
-		// resource that the first commit lacks, cannot start: the start stops there, after the runtime is made.
+		// Main makes the runtime once; its constructor runs the scans that fill the services and the widget and
+		// data-connector tables. The settings shipped beside the app name one app, so Main stays on its splash
+		// while the runtime starts that app (in this run no deployment is found: the server is this machine).
 		[Fact]
-		public void MainMakesTheRuntimeAndStopsAtTheFirstHiddenString()
+		public void MainMakesTheRuntimeAndStaysOnItsSplash()
 		{
-			var error = Assert.ThrowsAny<Exception>(() => ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main))));
+			var main = ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main)));
 
-			Exception inner = error;
-			while (inner != null && !(inner is TypeInitializationException))
-				inner = inner.InnerException;
-			Assert.NotNull(inner);
-			Assert.Equal("A.UXG", ((TypeInitializationException)inner).TypeName);
-			Assert.Contains("ServiceRegistrationAttribute", inner.StackTrace);
 			Assert.IsType<Runtime>(RuntimeBase.Base);
+			Assert.Same(main, ActivityThread.Top);
+			Assert.True(Runtime.Instance.SingleAppMode);
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace A
     /// <summary>
     /// Opens the device calendar insert screen filled in from the item's fields.
     /// </summary>
-    [IWI(typeof(FVU), RegistrationType.Singleton)]
+    [Pelvedor.IoC.ServiceRegistration(typeof(FVU), RegistrationType.Singleton)]
     sealed class CalendarService : FVU
     {
         public CalendarService() { }

@@ -8,7 +8,7 @@ using Pelvedor.IoC;
 
 namespace A
 {
-    [IWI(typeof(HVU), RegistrationType.Singleton)]
+    [Pelvedor.IoC.ServiceRegistration(typeof(HVU), RegistrationType.Singleton)]
     [SNU(AllMembers = true)]
     sealed class DialogService : HVU
     {

@@ -13,8 +13,8 @@ namespace A
 {
     using N = OJK;
 
-    [MAN(2130903075)]
-    [YAN(2131493003)]
+    [Pelvedor.UI.AMLayout(2130903075)]
+    [Pelvedor.UI.AMRootID(2131493003)]
     sealed class EWN : OO
     {
         Pelvedor.DWWebView contentWebView;
@@ -31,7 +31,7 @@ namespace A
 
         protected EWN(System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 
-        [XAN(2131493019)]
+        [Pelvedor.UI.AMLayoutID(2131493019)]
         protected Pelvedor.DWWebView wvContent
         {
             get { return contentWebView; }
@@ -39,14 +39,14 @@ namespace A
 
         }
 
-        [XAN(2131493029)]
+        [Pelvedor.UI.AMLayoutID(2131493029)]
         protected Android.Widget.EditText editConfirmationCode
         {
             get { return confirmationCodeEdit; }
             set { confirmationCodeEdit = value; }
         }
 
-        [XAN(2131493028)]
+        [Pelvedor.UI.AMLayoutID(2131493028)]
         protected Pelvedor.DWButton btnNext
         {
             get { return nextButton; }

@@ -10,7 +10,7 @@ namespace A
     [VCU("f3b5d893-9734-4b96-960f-90cdf1f4951b", "Ad and monetization framework")]
     [DebuggerDisplay("AdManager({Provider})")]
     [PNU(AllMembers = true)]
-    [IWI(typeof(CQU), RegistrationType.Singleton)]
+    [Pelvedor.IoC.ServiceRegistration(typeof(CQU), RegistrationType.Singleton)]
     sealed partial class FakeAdManager : CQU
     {
         readonly static string ContentFormat = WEB.U(147502);

@@ -8,7 +8,7 @@ using Pelvedor.IoC;
 
 namespace A
 {
-    [IWI(typeof(YNB), RegistrationType.Singleton)]
+    [Pelvedor.IoC.ServiceRegistration(typeof(YNB), RegistrationType.Singleton)]
     internal sealed class IUB : YNB
     {
         public IUB()

@@ -11,8 +11,8 @@ using CirclePageIndicator = Pelvedor.Controls.CirclePageIndicator;
 
 namespace A
 {
-    [MAN(2130903128)]
-    [YAN(2131493001)]
+    [Pelvedor.UI.AMLayout(2130903128)]
+    [Pelvedor.UI.AMRootID(2131493001)]
     internal sealed class KLL : XO<LinearLayout>, ACN
     {
         private int currentPage;

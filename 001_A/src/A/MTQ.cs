@@ -17,8 +17,8 @@ namespace A
 {
 	[AXQ("286C0035-E6A2-4001-8E2E-A436C3307B25", "CustomJS")]
 	[UXQ("CustomJS", 0, "default")]
-	[HGQ(2130903088)]
-	[JGQ(Pelvedor.Resource.Id.webview)]
+	[Pelvedor.UI.AMLayout(2130903088)]
+	[Pelvedor.UI.AMRootID(Pelvedor.Resource.Id.webview)]
 	[UXQ("PhoneGap")]
 	internal sealed class MTQ : MV, ZTQ, QTQ, VQQ, DS
 	{

@@ -44,58 +44,58 @@ namespace A
             tvTrackCount.Visibility = ViewStates.Gone;
         }
 
-        [XAN(2131493277)]
+        [Pelvedor.UI.AMLayoutID(2131493277)]
         protected ImageButton btnClose { get; set; }
 
-        [XAN(2131493287)]
+        [Pelvedor.UI.AMLayoutID(2131493287)]
         protected ImageButton btnShow { get; set; }
 
-        [XAN(2131493282)]
+        [Pelvedor.UI.AMLayoutID(2131493282)]
         protected ImageButton btnPrevious { get; set; }
 
-        [XAN(2131493028)]
+        [Pelvedor.UI.AMLayoutID(2131493028)]
         protected ImageButton btnNext { get; set; }
 
-        [XAN(2131493281)]
+        [Pelvedor.UI.AMLayoutID(2131493281)]
         protected ImageButton btnPlayPause { get; set; }
 
-        [XAN(2131493271)]
+        [Pelvedor.UI.AMLayoutID(2131493271)]
         protected DWImageView imgPlayerBackground { get; set; }
 
-        [XAN(2131493106)]
+        [Pelvedor.UI.AMLayoutID(2131493106)]
         protected DWImageView imgAlbumArt { get; set; }
 
-        [XAN(2131493272)]
+        [Pelvedor.UI.AMLayoutID(2131493272)]
         protected TextView tvTrackCount { get; set; }
 
-        [XAN(2131493285)]
+        [Pelvedor.UI.AMLayoutID(2131493285)]
         protected SeekBar skbScrubber { get; set; }
 
-        [XAN(2131493284)]
+        [Pelvedor.UI.AMLayoutID(2131493284)]
         protected TextView tvCurrentPosition { get; set; }
 
-        [XAN(2131493286)]
+        [Pelvedor.UI.AMLayoutID(2131493286)]
         protected TextView tvDuration { get; set; }
 
-        [XAN(2131493274)]
+        [Pelvedor.UI.AMLayoutID(2131493274)]
         protected TextView tvTrackTitle { get; set; }
 
-        [XAN(2131493275)]
+        [Pelvedor.UI.AMLayoutID(2131493275)]
         protected TextView tvTrackSubTitle { get; set; }
 
-        [XAN(2131493276)]
+        [Pelvedor.UI.AMLayoutID(2131493276)]
         protected TextView tvTrackArtist { get; set; }
 
-        [XAN(2131493265)]
+        [Pelvedor.UI.AMLayoutID(2131493265)]
         protected DWButton btnShare { get; set; }
 
-        [XAN(2131493278)]
+        [Pelvedor.UI.AMLayoutID(2131493278)]
         protected DWButton btnBuy { get; set; }
 
-        [XAN(2131493279)]
+        [Pelvedor.UI.AMLayoutID(2131493279)]
         protected DWButton btnLike { get; set; }
 
-        [XAN(2131493137)]
+        [Pelvedor.UI.AMLayoutID(2131493137)]
         protected RelativeLayout cntRoot { get; set; }
 
         public event Action PreviousClicked;

@@ -9,8 +9,8 @@ using Pelvedor;
 namespace A
 {
 
-	[YAN(2131493045)]
-	[MAN(2130903081)]
+	[Pelvedor.UI.AMRootID(2131493045)]
+	[Pelvedor.UI.AMLayout(2130903081)]
 	internal sealed class MyPurchasesFragment : OO
 		{
 		private RON amountInput;

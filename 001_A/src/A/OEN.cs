@@ -14,8 +14,8 @@ namespace A
     /// button, then shows an overview once the order completes.
     /// </summary>
     [CN("Form", 0, "form")]
-    [MAN(2130903169)]
-    [YAN(2131493001)]
+    [Pelvedor.UI.AMLayout(2130903169)]
+    [Pelvedor.UI.AMRootID(2131493001)]
     internal sealed class OEN : TVN
     {
         private NTN orderModel;

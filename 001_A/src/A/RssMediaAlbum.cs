@@ -21,22 +21,22 @@ namespace A
 
         }
         
-        [XAN(2131493105)]
+        [Pelvedor.UI.AMLayoutID(2131493105)]
         protected LinearLayout linAlbumInfo { get; set; }
 
-        [XAN(2131493106)]
+        [Pelvedor.UI.AMLayoutID(2131493106)]
         protected DWImageView imgAlbumArt { get; set; }
 
-        [XAN(2131493108)]
+        [Pelvedor.UI.AMLayoutID(2131493108)]
         protected TextView tvAlbumTitle { get; set; }
 
-        [XAN(2131493109)]
+        [Pelvedor.UI.AMLayoutID(2131493109)]
         protected TextView tvArtists { get; set; }
 
-        [XAN(2131493111)]
+        [Pelvedor.UI.AMLayoutID(2131493111)]
         protected TextView tvReleaseDate { get; set; }
 
-        [XAN(2131493110)]
+        [Pelvedor.UI.AMLayoutID(2131493110)]
         protected TextView tvCopyright { get; set; }
 
         internal override bool IsSharingEnabled { get { return false; } }

@@ -35,10 +35,10 @@ namespace A
 
         }
 
-        [XAN(2131493030)]
+        [Pelvedor.UI.AMLayoutID(2131493030)]
         protected DWScrollView ScrollView { get; set; }
 
-        [XAN(2131493004)]
+        [Pelvedor.UI.AMLayoutID(2131493004)]
         protected LinearLayout ContentView { get; set; }
 
         protected override void ActivityDidWire()

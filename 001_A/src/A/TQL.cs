@@ -31,10 +31,10 @@ namespace A
 	/// Intro screen that shows CMS list items as pages in a ViewPager, with a circle page
 	/// indicator, ordered by each item's Order.
 	/// </summary>
-	[MAN(2130903116)]
+	[Pelvedor.UI.AMLayout(2130903116)]
 	[EN("153C2BC1-DFB6-44EB-BD6E-34E059E50242", "Intro widget")]
 	[CN("Intro")]
-	[YAN(2131493001)]
+	[Pelvedor.UI.AMRootID(2131493001)]
 	internal sealed class TQL : XO<Pelvedor.CMSListContent>
 	{
 		private ViewPager pager;
@@ -67,7 +67,7 @@ namespace A
 			}
 		}
 
-		[XAN(2131493162)]
+		[Pelvedor.UI.AMLayoutID(2131493162)]
 		protected Pelvedor.Controls.CirclePageIndicator mIndicator
 		{
 			get

@@ -14,8 +14,8 @@ using ZXing;
 
 namespace A
 {
-    [YAN(2131493001)]
-	[MAN(2130903076)]
+    [Pelvedor.UI.AMRootID(2131493001)]
+	[Pelvedor.UI.AMLayout(2130903076)]
 	internal sealed class LoyaltyCardFragment : OO, UWL, HWL
 	{
 		
@@ -32,7 +32,7 @@ namespace A
 
 		#region UI Bindings
 		private Android.Widget.TextView nameView;
-		[XAN(2131493031)]
+		[Pelvedor.UI.AMLayoutID(2131493031)]
 		protected Android.Widget.TextView tvName {
 			get {
 				return nameView;
@@ -44,7 +44,7 @@ namespace A
 		}
 
 		private Android.Widget.TextView emailView;
-		[XAN(2131493032)]
+		[Pelvedor.UI.AMLayoutID(2131493032)]
 		protected Android.Widget.TextView tvEmail {
 			get {
 				return emailView;
@@ -56,7 +56,7 @@ namespace A
 		}
 
 		private Android.Widget.TextView valueView;
-		[XAN(2131493033)]
+		[Pelvedor.UI.AMLayoutID(2131493033)]
 		protected Android.Widget.TextView tvValue {
 			get {
 				return valueView;
@@ -68,7 +68,7 @@ namespace A
 		}
 
 		private Android.Widget.LinearLayout contentLayout;
-		[XAN(2131493004)]
+		[Pelvedor.UI.AMLayoutID(2131493004)]
 		protected Android.Widget.LinearLayout linContent {
 			get {
 				return contentLayout;
@@ -80,7 +80,7 @@ namespace A
 		}
 
 		private DWButton deductButton;
-		[XAN(2131493034)]
+		[Pelvedor.UI.AMLayoutID(2131493034)]
 		protected DWButton btnDeduct {
 			get {
 				return deductButton;
@@ -92,7 +92,7 @@ namespace A
 		}
 
 		private DWButton redeemButton;
-		[XAN(2131493035)]
+		[Pelvedor.UI.AMLayoutID(2131493035)]
 		protected DWButton btnRedeem {
 			get {
 				return redeemButton;
@@ -104,7 +104,7 @@ namespace A
 		}
 
 		private Android.Widget.ScrollView contentScrollView;
-		[XAN(2131493030)]
+		[Pelvedor.UI.AMLayoutID(2131493030)]
 		protected Android.Widget.ScrollView scrlContent {
 			get {
 				return contentScrollView;
@@ -595,7 +595,7 @@ namespace A
 
 		#region UI Bindings
 		private DWScrollView scrollView;
-		[XAN(2131493030)]
+		[Pelvedor.UI.AMLayoutID(2131493030)]
 		protected DWScrollView ScrollView {
 			get {
 				return scrollView;
@@ -818,8 +818,8 @@ namespace A
         }
     }
 
-    [MAN(2130903171)]
-    [YAN(2131493001)]
+    [Pelvedor.UI.AMLayout(2130903171)]
+    [Pelvedor.UI.AMRootID(2131493001)]
     internal sealed class RewardInfoFragment: OO
 	{
 		public RewardInfoFragment ()
@@ -832,7 +832,7 @@ namespace A
 
 		#region UI Bindings
 		private DWWebView contentWebView;
-		[XAN(2131493019)]
+		[Pelvedor.UI.AMLayoutID(2131493019)]
 		protected DWWebView wvContent {
 			get {
 				return contentWebView;
@@ -844,7 +844,7 @@ namespace A
 		}
 
 		private Android.Widget.TextView titleView;
-		[XAN(2131492999)]
+		[Pelvedor.UI.AMLayoutID(2131492999)]
 		protected Android.Widget.TextView txtTitle {
 			get {
 				return titleView;

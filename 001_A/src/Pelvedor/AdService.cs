@@ -16,7 +16,7 @@ namespace Pelvedor
 {
 	[System.AppmachineID ("f3b5d893-9734-4b96-960f-90cdf1f4951b", "Ad and monetization framework")]
 	[Preserve (AllMembers = true)]
-	[ServiceRegistration (typeof (IAdService), RegistrationType.Singleton)]
+	[IoC.ServiceRegistration (typeof (IAdService), RegistrationType.Singleton)]
 	[DebuggerDisplay ("AdManager({Provider})")]
 	internal class AdService : IAdService
 	{

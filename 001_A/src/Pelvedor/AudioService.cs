@@ -32,7 +32,7 @@ using System.Drawing;
 
 namespace Pelvedor
 {
-	[ServiceRegistration (typeof (IAudioService), RegistrationType.Singleton)]
+	[IoC.ServiceRegistration (typeof (IAudioService), RegistrationType.Singleton)]
 	class AudioService : Java.Lang.Object, IAudioService, IAudioSource, AudioManager.IOnAudioFocusChangeListener, global::Android.Media.MediaPlayer.IOnCompletionListener, global::Android.Media.MediaPlayer.IOnPreparedListener
 	{
 		ComponentName _remoteControlReceiver;

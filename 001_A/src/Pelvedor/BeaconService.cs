@@ -12,7 +12,7 @@ namespace Pelvedor
   /// <summary>
   /// Transient registration, so each resolve creates a new list bound to its application item.
   /// </summary>
-  [ServiceRegistration(typeof(IBeaconService), RegistrationType.Transient)]
+  [IoC.ServiceRegistration(typeof(IBeaconService), RegistrationType.Transient)]
   class BeaconService : CMSList, IBeaconService, ISupportsApplicationItem
   {
     internal ApplicationItem context;

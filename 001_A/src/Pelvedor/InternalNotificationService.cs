@@ -6,7 +6,7 @@ using Pelvedor.IoC;
 
 namespace Pelvedor
 {
-	[ServiceRegistration(typeof(IInternalNotificationService), RegistrationType.Singleton)]
+	[IoC.ServiceRegistration(typeof(IInternalNotificationService), RegistrationType.Singleton)]
 	internal class InternalNotificationService : IInternalNotificationService
 	{
 		class Notification

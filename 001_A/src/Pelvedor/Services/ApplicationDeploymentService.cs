@@ -28,7 +28,7 @@ namespace Pelvedor.Services
 	/// 
 	/// </remarks>
 	[Preserve (AllMembers = true)]
-	[ServiceRegistration (typeof (IApplicationDeploymentService), RegistrationType.Singleton)]
+	[IoC.ServiceRegistration (typeof (IApplicationDeploymentService), RegistrationType.Singleton)]
 	partial class ApplicationDeploymentService : IApplicationDeploymentService
 	{
 		#region Constructor.

@@ -12,7 +12,7 @@ using MitaDex;
 using DataType = System.Data.DataSet;
 
 namespace Pelvedor.Services {
-    [ServiceRegistration(typeof(IApplicationService), RegistrationType.Singleton)]
+    [IoC.ServiceRegistration(typeof(IApplicationService), RegistrationType.Singleton)]
     class ApplicationService : IApplicationService {
         Lazy<IApplicationDeploymentService> applicationDeploymentService;
 

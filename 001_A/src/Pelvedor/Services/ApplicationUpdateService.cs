@@ -12,7 +12,7 @@ using System.Threading;
 
 namespace Pelvedor.Services
 {
-    [ServiceRegistration(typeof(IApplicationUpdateService), RegistrationType.Singleton)]
+    [IoC.ServiceRegistration(typeof(IApplicationUpdateService), RegistrationType.Singleton)]
 	class ApplicationUpdateService : IApplicationUpdateService
 	{
 		IApplicationService applicationService;

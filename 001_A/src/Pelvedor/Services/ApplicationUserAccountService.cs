@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace Pelvedor.Services
 {
-    [ServiceRegistration(typeof(IApplicationUserAccountService), RegistrationType.Singleton)]
+    [IoC.ServiceRegistration(typeof(IApplicationUserAccountService), RegistrationType.Singleton)]
     class ApplicationUserAccountService : IApplicationUserAccountService
     {
         readonly IApplicationService applicationService;

@@ -15,7 +15,7 @@ namespace Pelvedor.Services
     /// Registered as a singleton, so the current content item and its change event are shared by
     /// every caller of ICMSDataService.
     /// </summary>
-    [ServiceRegistration(typeof (ICMSDataService), RegistrationType.Singleton)]
+    [IoC.ServiceRegistration(typeof (ICMSDataService), RegistrationType.Singleton)]
     internal class CMSDataService : ICMSDataService
     {
         private readonly object syncRoot;

@@ -16,7 +16,7 @@ namespace Pelvedor.Services
   /// <summary>
   /// Service that adds events to the device calendar.
   /// </summary>
-  [ServiceRegistration( typeof( ICalendarService ), RegistrationType.Singleton )]
+  [IoC.ServiceRegistration( typeof( ICalendarService ), RegistrationType.Singleton )]
   internal class CalendarService : ICalendarService
   {
     public CalendarService()

@@ -15,7 +15,7 @@ namespace Pelvedor.Services
 	/// <summary>
 	/// Registered as a singleton; the class keeps no state between calls.
 	/// </summary>
-	[ServiceRegistration(typeof(IContactsService), RegistrationType.Singleton)]
+	[IoC.ServiceRegistration(typeof(IContactsService), RegistrationType.Singleton)]
     [global::Android.Runtime.Preserve(AllMembers = true)]
 	class ContactsService : IContactsService
 	{

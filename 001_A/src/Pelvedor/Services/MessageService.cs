@@ -3,7 +3,7 @@ using Pelvedor.IoC;
 
 namespace Pelvedor.Services
 {
-	[ServiceRegistration(typeof(IMessageService), RegistrationType.Singleton)]
+	[IoC.ServiceRegistration(typeof(IMessageService), RegistrationType.Singleton)]
     [MonoTouch.Foundation.Preserve(AllMembers = true)]
     class MessageService : IMessageService
     {

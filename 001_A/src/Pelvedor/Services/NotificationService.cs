@@ -11,7 +11,7 @@ using MitaDex;
 namespace Pelvedor.Services
 {
 	[Preserve(AllMembers = true)]
-	[ServiceRegistration(typeof(INotificationService), Pelvedor.IoC.RegistrationType.Singleton)]
+	[IoC.ServiceRegistration(typeof(INotificationService), Pelvedor.IoC.RegistrationType.Singleton)]
 	internal class NotificationService : INotificationService
 	{
 		private readonly Lazy<INotificationServiceAndroid> platformNotificationService;

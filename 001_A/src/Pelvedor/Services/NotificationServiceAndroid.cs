@@ -12,7 +12,7 @@ using Environment = Pelvedor.Environment;
 
 namespace Pelvedor.Services
 {
-	[ServiceRegistration(typeof(INotificationServiceAndroid), RegistrationType.Singleton)]
+	[IoC.ServiceRegistration(typeof(INotificationServiceAndroid), RegistrationType.Singleton)]
 	internal class NotificationServiceAndroid : INotificationServiceAndroid
 	{
 		readonly INotificationService notificationService;

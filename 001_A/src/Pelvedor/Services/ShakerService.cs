@@ -21,7 +21,7 @@ using Pelvedor.IoC;
 namespace Pelvedor.Services
 {
 	[Foundation.Preserve(AllMembers = true)]
-	[ServiceRegistration(typeof(IShakerService), RegistrationType.Singleton, null)]
+	[IoC.ServiceRegistration(typeof(IShakerService), RegistrationType.Singleton, null)]
 	internal class ShakerService
 	  : IShakerService, ISupportsApplicationItem
 	{

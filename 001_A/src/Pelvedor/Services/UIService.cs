@@ -14,7 +14,7 @@ using Android.Support.V4.App;
 
 namespace Pelvedor.Services
 {
-    [ServiceRegistration(typeof(IUIService), RegistrationType.Singleton, null)]
+    [IoC.ServiceRegistration(typeof(IUIService), RegistrationType.Singleton, null)]
 	[Preserve(AllMembers = true)]
     internal class UIService : IUIService
     {

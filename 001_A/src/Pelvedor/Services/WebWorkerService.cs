@@ -11,7 +11,7 @@ using System.Web;
 
 namespace Pelvedor.Services
 {
-	[ServiceRegistration(typeof (IWebWorkerService))]
+	[IoC.ServiceRegistration(typeof (IWebWorkerService))]
 	class WebWorkerService : IWebWorkerService
 	{
 		public async Task<ExternalWebCallResult> Execute (Pelvedor.ExternalWebCall call)

@@ -19,7 +19,7 @@ using MediaPlayer = global::Android.Media.MediaPlayer;
 /// <summary>
 /// Registered as a singleton, so every user shares one player and its state.
 /// </summary>
-[ServiceRegistration(typeof(IAudioSource), RegistrationType.Singleton, Pelvedor.Services.AudioSource.Internal)]
+[IoC.ServiceRegistration(typeof(IAudioSource), RegistrationType.Singleton, Pelvedor.Services.AudioSource.Internal)]
 internal class InternalAudioSource : BaseAudioSource
 {
 	string _url;

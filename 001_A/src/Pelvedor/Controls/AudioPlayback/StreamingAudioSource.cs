@@ -21,7 +21,7 @@ namespace Pelvedor.Controls.AudioPlayback
     /// Registered as a singleton, so one instance and one StreamingPlayer serve every streaming
     /// request; state carries over between tracks.
     /// </summary>
-    [ServiceRegistration(typeof(IAudioSource), RegistrationType.Singleton, AudioSource.Streaming)]
+    [IoC.ServiceRegistration(typeof(IAudioSource), RegistrationType.Singleton, AudioSource.Streaming)]
     class StreamingAudioSource : BaseAudioSource
     {
         private string _url;

@@ -22,7 +22,7 @@ namespace Pelvedor.Controls.AudioPlayback
 	/// Registered as a singleton, so the one instance and its subscription to AudioSourceChanged
 	/// live as long as the service locator does.
 	/// </summary>
-	[ServiceRegistration (typeof(IMusicPlayer), RegistrationType.Singleton)]
+	[IoC.ServiceRegistration (typeof(IMusicPlayer), RegistrationType.Singleton)]
 	internal class MusicPlayer : IMusicPlayer
 	{
 		#region Properties
