@@ -23,6 +23,8 @@ namespace Android.Content
 		public const string ExtraIntent = "android.intent.extra.INTENT";
 		public const string ExtraText = "android.intent.extra.TEXT";
 		public const string ExtraTitle = "android.intent.extra.TITLE";
+		public const string ExtraSubject = "android.intent.extra.SUBJECT";
+		public const string ExtraHtmlText = "android.intent.extra.HTML_TEXT";
 
 		readonly List<string> categories = new List<string>();
 		Bundle extras;
@@ -98,6 +100,12 @@ namespace Android.Content
 		{
 			Data = data;
 			Type = null;
+			return this;
+		}
+
+		public Intent SetPackage(string packageName)
+		{
+			Package = packageName;
 			return this;
 		}
 
