@@ -5,7 +5,7 @@ namespace A
 	[PNU(AllMembers = true)]
 	internal interface GXI<N> where N : OXI
 	{
-		event UAI BXU;
+		event Pelvedor.PhotoSourceUpdatedEventHandler BXU;
 
 		event IAI RXU;
 
