@@ -6,7 +6,7 @@ namespace A
 	/// <summary>
 	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members: EJ is
 	/// IsHosted (the copy forces a cache refresh with EJ || InLiveviewSession where the framework's
-	/// Customjshost tests IsHosted || InLiveviewSession, and keeps cached replies shorter under it);
+	/// Customjshost tests IsHosted || InLiveviewSession, and keeps cached replies shorter under it); ZJ is CanStretchIcons (QAJ);
 	/// MitaDex, IsTablet and InLiveviewSession keep their names.
 	/// </summary>
 	internal static class MRT
@@ -19,6 +19,11 @@ namespace A
 		internal static bool EJ
 		{
 			get { return AppData.IsHosted; }
+		}
+
+		internal static bool ZJ
+		{
+			get { return AppData.CanStretchIcons; }
 		}
 
 		internal static bool IsTablet

@@ -23,7 +23,7 @@ namespace A
 
         internal static float ToPixels(float value, ComplexUnitType unit = ComplexUnitType.Dip)
         {
-            return TypedValue.ApplyDimension(unit, value, AD.W.Resources.DisplayMetrics);
+            return TypedValue.ApplyDimension(unit, value, global::Pelvedor.Application.MainContext.Resources.DisplayMetrics);
         }
 
         internal static int ScaleToScreenWidth(int value)
@@ -64,7 +64,7 @@ namespace A
                         layoutParams.Gravity = ToGravity(alignment);
                         image.SetScaleType(ImageView.ScaleType.FitCenter);
                         if (image is DWImageView)
-                            (image as DWImageView).ImageScaleType = MRT.ZJ ? DWImageView.PB.Z : DWImageView.PB.W;
+                            (image as DWImageView).ImageScaleType = MRT.ZJ ? DWImageView.DWScaleType.Stretch : DWImageView.DWScaleType.KeepAspectDownOnly;
                         break;
                 }
             }

@@ -30,7 +30,7 @@ namespace A
                 return;
 
             object value = this.Q.NQ(source);
-            IList list = value as IList;
+            System.Collections.IList list = value as System.Collections.IList;
 
             // A list shows only its first item, and an empty list shows as blank.
             if (list != null)

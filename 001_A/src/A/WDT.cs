@@ -71,16 +71,16 @@ namespace A
 
         internal static void JsonCompress(System.IO.Stream source, System.IO.Stream sink, Uri uri)
         {
-            G compression = new G(
+            CoffeeEncryption compression = new CoffeeEncryption(
                 WDT.AppDomain(uri));
-            compression.U(source, sink);
+            compression.EncryptStream(source, sink);
         }
 
         internal static void JsonDecompress(System.IO.Stream source, System.IO.Stream sink, Uri uri)
         {
-            G compression = new G(
+            CoffeeEncryption compression = new CoffeeEncryption(
                 WDT.AppDomain(uri));
-            compression.C(source, sink);
+            compression.DecryptStream(source, sink);
         }
 
         /// <summary>
@@ -88,11 +88,11 @@ namespace A
         /// </summary>
         internal static byte[] DecompressByteArray(byte[] compressed, Uri uri)
         {
-            G compression = new G(
+            CoffeeEncryption compression = new CoffeeEncryption(
                 WDT.AppDomain(uri));
             MemoryStream source = new MemoryStream(compressed);
             MemoryStream sink = new MemoryStream();
-            compression.C(source, sink);
+            compression.DecryptStream(source, sink);
             return sink.ToArray();
         }
     }
