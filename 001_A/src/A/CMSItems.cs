@@ -1060,7 +1060,7 @@ namespace A
         [DBA]
         public string FormatCurrency(string value)
         {
-            return LRY.Y(value);
+            return global::Pelvedor.CurrencyExtensions.FormatCurrency(value);
         }
 
         [DBA]
