@@ -75,7 +75,7 @@ namespace A
 			// itself.
 			if (_nextItem == AppItemHandler.GetFinishApplicationItem(ApplicationItem))
             {
-                this.Invalidate(AppItemHandler.GetWidgetItem(ApplicationItem, typeof(ThankYouPageWidget)));
+                this.Invalidate(AppItemHandler.GetWidgetItem(ApplicationItem, typeof(global::Pelvedor.VTFinishActivity)));
                 return;
             }
 
