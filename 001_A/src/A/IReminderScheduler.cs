@@ -11,9 +11,9 @@ namespace A
 		void Schedule(Guid id, string title, string message, DateTime date, string data, RRT repeat);
 
 		/// <summary>
-		/// kind defaults to DGU.G.
+		/// kind defaults to None (no repeat), as INotificationServiceAndroid's repeatInterval.
 		/// </summary>
-		void Schedule(Guid id, string title, DateTime date, string data, RRT repeat, DGU kind = DGU.G);
+		void Schedule(Guid id, string title, DateTime date, string data, RRT repeat, Pelvedor.Services.LocalNotificationRepeatInterval kind = Pelvedor.Services.LocalNotificationRepeatInterval.None);
 
 		/// <summary>
 		/// Cancels by the id used to schedule.
