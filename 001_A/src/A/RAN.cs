@@ -23,27 +23,27 @@ namespace A
     }
     public override void OnPostBindValue(object context) 
     {
-      AL map = O.View as AL;
+      Pelvedor.DWLocationControl map = O.View as Pelvedor.DWLocationControl;
       if (map != null)
       {
-        if (map.bas == AL.YQ.Address)
+        if (map.Mode == Pelvedor.DWLocationControl.LocationMode.Address)
         {
-          string address = GAN.jvr(gbs.G(context));
+          string address = global::MitaDex.Global.DBString(gbs.G(context));
           // A null or empty address leaves the map where it is.
           if (!string.IsNullOrEmpty(address))
           {
-            map.PP(address);
+            map.AddAddressLocation(address);
           }
         }
         else
         {
-          var lat = GAN.jvx(gbs.G(context));
-          var lng = GAN.jvx(gbv.G(context));
+          var lat = global::MitaDex.Global.DBDoubleNull(gbs.G(context));
+          var lng = global::MitaDex.Global.DBDoubleNull(gbv.G(context));
           // The map moves only when both coordinates have values.
           if (lat.HasValue)
           {
             if (lng.HasValue)
-              map.RP(lat.Value, lng.Value);
+              map.AddDraggableAnnotation(lat.Value, lng.Value);
           }
         }
       }
