@@ -8,12 +8,10 @@ namespace A
   /// </summary>
   sealed class CJV:UJV
   {
-    private System.Action<ControlProxy, object, bool> gcq;
     public CJV(ControlProxy I, OGV V, System.Action<ControlProxy, object, bool> J) : base(I, V)
     {
-      // J is checked when the binding is built (Arg.NotNull, as ValueChangedBinding), so I and V call it without a
-      // null check.
-      global::Pelvedor.Arg.NotNull(J);
+      // J goes through MPV.I before it is stored.
+      MPV.I(J);
       this.gcq = J;
     }
     public override void I(object I)

@@ -3,12 +3,10 @@ using Pelvedor.Scripting;
 namespace A
 {
   /// <summary>
-  /// Moves a DWMapView to coordinates taken from three values.
+  /// Moves an FZ view to coordinates taken from three values.
   /// </summary>
   sealed class OJV:UJV
   {
-    private OGV gcn;
-    private OGV gco;
     public OJV(ControlProxy I, OGV V, OGV J, OGV R) : base(I, V)
     {
       this.gcn = J;
@@ -21,20 +19,20 @@ namespace A
     {
     }
     /// <summary>
-    /// Acts only when the view is a DWMapView and both coordinates convert to numbers; otherwise nothing
+    /// Acts only when the view is an FZ and both coordinates convert to numbers; otherwise nothing
     /// is called.
     /// </summary>
     public override void I(object I)
     {
-      Pelvedor.DWMapView a = J.View as Pelvedor.DWMapView;
+      FZ a = J.View as FZ;
       // Comparing as object avoids any overloaded equality operator.
       if ((object)a != null)
       {
-        double? b = global::MitaDex.Global.DBDoubleNull(gcm.I(I));
-        double? c = global::MitaDex.Global.DBDoubleNull(gcn.I(I));
+        double? b = IJV.jwu(gcm.I(I));
+        double? c = IJV.jwu(gcn.I(I));
         if (b.HasValue)
           if (c.HasValue)
-            a.AddAnnotation(b.Value, c.Value, Pelvedor.BasicExtensions.OrWhenNullOrEmpty(global::MitaDex.Global.DBString(gco.I(I)), string.Empty), string.Empty, true);
+            a.NN(b.Value, c.Value, QHV.I(IJV.jwo(gco.I(I)), string.Empty), string.Empty, true);
       }
     }
   }

@@ -23,27 +23,27 @@ namespace A
     }
     public override void OnPostBindValue(object context) 
     {
-      Pelvedor.DWLocationControl map = O.View as Pelvedor.DWLocationControl;
+      AL map = O.View as AL;
       if (map != null)
       {
-        if (map.Mode == Pelvedor.DWLocationControl.LocationMode.Address)
+        if (map.bas == AL.YQ.Address)
         {
-          string address = global::MitaDex.Global.DBString(gbs.G(context));
+          string address = GAN.jvr(gbs.G(context));
           // A null or empty address leaves the map where it is.
           if (!string.IsNullOrEmpty(address))
           {
-            map.AddAddressLocation(address);
+            map.PP(address);
           }
         }
         else
         {
-          var lat = global::MitaDex.Global.DBDoubleNull(gbs.G(context));
-          var lng = global::MitaDex.Global.DBDoubleNull(gbv.G(context));
+          var lat = GAN.jvx(gbs.G(context));
+          var lng = GAN.jvx(gbv.G(context));
           // The map moves only when both coordinates have values.
           if (lat.HasValue)
           {
             if (lng.HasValue)
-              map.AddDraggableAnnotation(lat.Value, lng.Value);
+              map.RP(lat.Value, lng.Value);
           }
         }
       }

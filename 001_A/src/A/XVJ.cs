@@ -8,13 +8,10 @@ namespace A
     /// </summary>
     internal sealed class XVJ : CVJ
     {
-        private System.Action<ControlProxy, object, bool> gbo;
-
         public XVJ(Pelvedor.Scripting.ControlProxy control, RRJ binding, System.Action<ControlProxy, object, bool> apply) : base(control, binding)
         {
-            // The action is checked on construction (Arg.NotNull, as ValueChangedBinding), before it is stored and
-            // later called.
-            global::Pelvedor.Arg.NotNull(apply);
+            // The action is checked on construction, before it is stored and later called.
+            JEJ.O(apply);
             this.gbo = apply;
         }
 
