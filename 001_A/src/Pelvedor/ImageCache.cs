@@ -15,7 +15,7 @@ namespace Pelvedor
     /// Image cache that counts references per image ID and per application item. Memory caching is
     /// off by default, and files expire after 360 days.
     /// </summary>
-    class ImageCache<TImage> : Cache<string, TImage>
+    partial class ImageCache<TImage> : Cache<string, TImage>
     {
         private Dictionary<string, int> references;
         private Dictionary<Guid, List<string>> applicationItemReferences;

@@ -13,7 +13,7 @@ namespace Pelvedor
 	/// also registers the web service clients), shows the splash on the launcher activity, keeps one
 	/// image cache per app and opens an app's first screen when the base class launches it.
 	/// </summary>
-	internal class Runtime : RuntimeBase
+	internal partial class Runtime : RuntimeBase
 	{
 		/// <summary>
 		/// The settings that a branded (single-app) build ships beside the app, as an asset: one
