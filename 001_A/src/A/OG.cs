@@ -1,0 +1,40 @@
+using System;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// <see cref="UIManager"/> under the names that other copies (FYQ, XIQ, DeviceService, the framework's ContentActivity
+	/// and Scripting/DWScriptModule, the contact scan of 5a5a976b-...-fixed) call it by, as <see cref="BX"/>, <see cref="HM"/>
+	/// and <see cref="SF"/> do for theirs. The twins say which: FYQ against InternalChatConversationController (XQ runs an
+	/// action on the main thread, as BX.IL; AQ with an action posts it), DeviceService against Services/UIService (vq makes
+	/// the screen of an item to show as a modal view), DWScriptModule's open (AQ with a url is OpenUrl, its flags in order).
+	/// </summary>
+	internal static class OG
+	{
+		internal static void XQ(Action action)
+		{
+			UIManager.Execute(action);
+		}
+
+		internal static void AQ(Action action)
+		{
+			UIManager.Post(action);
+		}
+
+		internal static bool AQ(string url, global::Android.Content.Context context, bool internalBrowser, bool prevNextButtons, bool allowOpenExternal, bool transparent, bool wideViewPort, bool enableSharing, string title)
+		{
+			return UIManager.OpenUrl(url, context, internalBrowser, prevNextButtons, allowOpenExternal, transparent, wideViewPort, enableSharing, title);
+		}
+
+		internal static void AQ(global::Android.Content.Intent intent, global::Android.Content.Context context)
+		{
+			UIManager.StartActivity(intent, context);
+		}
+
+		internal static global::Android.Support.V4.App.Fragment vq(ApplicationItem Z)
+		{
+			return UIManager.CreateForm(Z);
+		}
+	}
+}
