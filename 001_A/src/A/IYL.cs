@@ -390,7 +390,7 @@ namespace A {
                 return UG.N(this.Style.C[this.Parts[1]], true, this.Alternate);
             }
             internal Object GetFontValue(Object item) {
-                return XM.Z[this.Parts[1]];
+                return Pelvedor.Theme.Fonts[this.Parts[1]];
             }
         }
         private sealed class FieldResolver {

@@ -38,7 +38,7 @@ namespace Pelvedor
 		}
 	}
 
-	static class Theme
+	static partial class Theme
 	{
 		public static bool HasTransparantNavigationBar
 		{
