@@ -40,7 +40,7 @@ using Pelvedor.Controls;
 
 namespace Pelvedor
 {
-  internal class LayoutManager
+  internal partial class LayoutManager
   {
     WeakReference<Context> _context;
     WeakReference<Fragment> _parent;

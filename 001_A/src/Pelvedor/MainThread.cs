@@ -25,6 +25,11 @@ namespace Pelvedor
 			Run(action);
 		}
 
+		internal static void Invoke(Action action)
+		{
+			Run(action);
+		}
+
 		internal static void SwitchToViewThread(Action action)
 		{
 			Run(action);
