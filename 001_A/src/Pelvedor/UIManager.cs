@@ -16,7 +16,7 @@ using Environment = Pelvedor.Environment;
 
 namespace Pelvedor
 {
-    internal static class UIManager
+    internal static partial class UIManager
     {
         public const string PUTEXTRA_WIDGET_ID = "widgetId";
 
