@@ -1,3 +1,4 @@
+using JQU = Pelvedor.Util;
 namespace A
 {
     using System;

@@ -1,3 +1,4 @@
+using JQU = Pelvedor.Util;
 using Pelvedor;
 using Pelvedor.IxvoVo;
 using System;

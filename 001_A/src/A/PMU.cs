@@ -1,3 +1,4 @@
+using JQU = Pelvedor.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using JQU = Pelvedor.Util;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;

@@ -10,7 +10,7 @@ namespace MitaDex
 	/// a value that cannot be read becomes the empty value too. Every reader is also an extension
 	/// on object, so "value.DBString()" and "Global.DBString(value)" are the same.
 	/// </summary>
-	internal static class Global
+	internal static partial class Global
 	{
 		static bool IsEmpty(object value)
 		{

@@ -54,7 +54,7 @@ namespace Pelvedor
 		}
 	}
 
-	static class Util
+	static partial class Util
 	{
 		/// <summary>
 		/// The width is read once and cached. A later rotation or display change is not reflected.
