@@ -14,7 +14,7 @@ namespace Pelvedor
 	/// <summary>
 	/// Static device and app information, filled once by Initialize.
 	/// </summary>
-	internal static class SystemInfo
+	internal static partial class SystemInfo
 	{
 		private static bool? _usesMetricSystem
 			= null;
