@@ -661,7 +661,7 @@ namespace A {
                         // The 100 message differs depending on whether an update was found.
                         WP.IU.RU(85, IZT.U[BWU.J(584814)]);
                         if (MRT.WJ != null) {
-                            WP.IU.IU = MRT.WJ.Id;
+                            WP.IU.StartLocation = MRT.WJ.Id;
                         }
                         WP.FU(machineApp, false, false);
                         WP.IU.RU(100, IZT.U[BWU.J(584855)]);

@@ -16,7 +16,7 @@ using Java.Util;
 
 namespace Pelvedor
 {
-	internal class RuntimeBase
+	internal partial class RuntimeBase
 	{
 		/// <summary>
 		/// The base instance for all the runtimes

@@ -1,0 +1,21 @@
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// The name that copies (AppEnvironment, AppState.2, EAT) give the runtime: IU is the running
+	/// RuntimeBase.Base, FU starts an application (RuntimeBase.StartApplication).
+	/// </summary>
+	internal static class WP
+	{
+		internal static RuntimeBase IU
+		{
+			get { return RuntimeBase.Base; }
+		}
+
+		internal static void FU(ApplicationInfo application, bool force, bool autoRestart)
+		{
+			RuntimeBase.StartApplication(application, force, autoRestart);
+		}
+	}
+}
