@@ -1,0 +1,29 @@
+using System;
+using Android.Content;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// The name that copies (the content locks FZN, JZN, TZN; YUN, WebPageView, ZKL, QRHistoryPage, MessagesPage)
+	/// give the alert dialogs, Pelvedor.DWAlertView: Q is Show with a title and message (and what to do on OK),
+	/// N is Show on a context with one button and its handler.
+	/// </summary>
+	internal static class NS
+	{
+		internal static void Q(string title, string message)
+		{
+			DWAlertView.Show(title, message);
+		}
+
+		internal static void Q(string title, string message, Action onClick)
+		{
+			DWAlertView.Show(title, message, onClick);
+		}
+
+		internal static void N(Context context, string title, string message, string positiveButton, EventHandler<DialogClickEventArgs> positiveButtonPressed)
+		{
+			DWAlertView.Show(context, title, message, positiveButton, positiveButtonPressed);
+		}
+	}
+}
