@@ -39,7 +39,7 @@ namespace Pelvedor
 				HandleError ("Invalid value for the User property.", true);
 			this.ListView.AddHeaderView(CreateHeader());
 
-			this.twdatasource = this.DataConnectors.GetDataSource<TwitterDataUserManager> ("Twitter", this.ApplicationItem, 1);
+			this.twdatasource = DataConnectors.GetDataSource<TwitterDataUserManager> ("Twitter", this.ApplicationItem, 1);
 		}
 
 		public override void OnShow ()
@@ -224,7 +224,7 @@ namespace Pelvedor
 			{
 				// Interception is delegated so horizontal swipes on the header do not fight with
 				// the list's vertical scrolling.
-				return this.AllowInterceptTouchEvent (ev);
+				return this.OnInterceptTouchEventUsuallyOverrided (ev);
 			}
 		}
 
@@ -478,7 +478,7 @@ namespace Pelvedor
 		{
 			base.Initialize ();
 
-			this.TextViewContent.NotDestroyed (tv => tv.AutoLinkMask = Android.Text.Util.MatchOptions.WebUrls);
+			this.TextViewContent.NotDestroyed (tv => tv.AutoLinkMask = global::Android.Text.Util.MatchOptions.WebUrls);
 
 			this.ImageViewThumbnail.NotDestroyed (img => {
 				img.ImageScaleType = DWImageView.DWScaleType.AutoAdjustHeight;
