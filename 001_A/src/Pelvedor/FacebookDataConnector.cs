@@ -8,6 +8,7 @@ namespace Pelvedor
 	/// The Graph API side of the Facebook widgets: builds Graph URLs, holds the response cache and
 	/// the access (app or user token), and reads a user or page and its wall.
 	/// </summary>
+	[DataConnector("Facebook", 0, "facebook")]
 	[Preserve(AllMembers = true)]
 	internal class FacebookDataConnector : DataConnector<IDataSource>
 	{
