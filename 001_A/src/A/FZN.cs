@@ -18,7 +18,7 @@ namespace A {
 	internal sealed class FZN : IZN
 	{
 		KXN locationManager;
-		HMN lockApiManager;
+		Pelvedor.Services.INotificationService lockApiManager;
 		QIN locationUnlockHandler;
 		bool unlockIsValid;
 
@@ -51,13 +51,13 @@ namespace A {
 
 				FrameLayout mapContainer = new FrameLayout (Context);
 				mapContainer.LayoutParameters = new LinearLayout.LayoutParams (-1, 0);
-				mapContainer.T (1f);
+				Pelvedor.AndroidExtensions.SetWeight (mapContainer, 1f);
 				layout.AddView (mapContainer);
 
-				ZLK mapView = new ZLK (position, 15f, true);
-				mapView.YIN (ContentLock.ApplicationItem, position, null, null, null);
-				mapView.YIN (position, Radius);
-				ZLK map = VZ.Q<ZLK> (mapView, mapContainer, -1, -1, false, null);
+				Pelvedor.Controls.MapFragment mapView = new Pelvedor.Controls.MapFragment (position, 15f, showCurrentLocation: true);
+				mapView.InitDetail (ContentLock.ApplicationItem, position, null, null, null);
+				mapView.AddRegionOverlay (position, Radius);
+				Pelvedor.Controls.MapFragment map = VZ.Q<Pelvedor.Controls.MapFragment> (mapView, mapContainer, -1, -1, false, null);
 
 				DWButton button = new Pelvedor.DWButton (O.Activity);
 				button.SetText (AK.J [OJK.N (65037)], TextView.BufferType.Normal);
@@ -94,7 +94,7 @@ namespace A {
 
 		void Initialize () {
 			locationManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<KXN> ();
-			lockApiManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<HMN> ();
+			lockApiManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.INotificationService> ();
 			locationUnlockHandler = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN> ();
 			StartMonitoring ();
 		}
@@ -114,10 +114,10 @@ namespace A {
 					.J (OJK.N (252132), ContentLock.ApplicationItem.Id)
 					.J (OJK.N (10832), item.Id);
 
-				Guid expectedCodeId = lockApiManager.X (ContentLock.ApplicationItem.Id,
+				Guid expectedCodeId = lockApiManager.CreateLocalNotification (ContentLock.ApplicationItem.Id,
 					AK.J [OJK.N (252159)],
 					DateTime.Now.AddSeconds (1),
-					string.Format (OJK.N (252305), ContentLock.ApplicationItem.Id), parameters, UMN.Q);
+					string.Format (OJK.N (252305), ContentLock.ApplicationItem.Id), parameters, Pelvedor.Services.LocalNotificationRepeatInterval.None);
 
 				unlockIsValid = true;
 				H (null);
@@ -135,7 +135,7 @@ namespace A {
 		internal override bool H (VBL Q)
 		{
 			if (unlockIsValid) {
-				ContentLock.C (null, TimeSpan.FromSeconds (5));
+				ContentLock.Unlock (null, TimeSpan.FromSeconds (5));
 	        	return true;
 		    }
 

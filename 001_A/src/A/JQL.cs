@@ -12,8 +12,6 @@ using Android.Support.V4.App;
 using Android.Support.V4.Widget;
 using Collections = System.Collections;
 using Pelvedor;
-using Pelvedor.Shared;
-using Pelvedor.Shared.Logging;
 using Java.Interop;
 using System.Diagnostics;
 using Android.Graphics.Drawables;
@@ -98,12 +96,12 @@ namespace A
 				this.ShowLoginInfo(AK.J[OJK.N(65069)]);
 				return false;
 			}
-			if (this.ContentLock.C.Z(lockContext))
+			if (this.ContentLock.UserBoundLock.TryToUnlock(lockContext))
 			{
 				this.ShowLoginInfo("");
 				// Once the check passes, the message is cleared and the lock is released with a
 				// zero TimeSpan.
-				this.ContentLock.C(lockContext, default(System.TimeSpan));
+				this.ContentLock.Unlock(lockContext, default(System.TimeSpan));
 				return true;
 			}
 			this.ShowLoginInfo(AK.J[OJK.N(65142)]);

@@ -19,7 +19,7 @@ namespace A
         bool isCheckingPermission;
         PermissionsResult permissionsResult;
 
-        public JZN (MTN contentLock, XZN parent) : base (parent.YIN)
+        public JZN (MTN contentLock, XZN parent) : base (parent.Context)
         {
 			PEL.Q (OJK.N (65314), contentLock);
 			PEL.Q (OJK.N (65339), parent);
@@ -36,7 +36,7 @@ namespace A
 
 		internal void V () {
             if (scanner != null) {
-               scanner.EVL();
+               scanner.OnShow();
             }
         }
 
@@ -70,7 +70,7 @@ namespace A
 
             PauseScanning ();
 
-            XU.N (250);
+            Pelvedor.Utils.Vibrate (250);
 
        		if (!H (new VBL ().J (OJK.N (252767), result.Text))) {
 				NS.Q (AK.J [OJK.N (252782)], AK.J [OJK.N (252793)], ResumeScanning);
@@ -114,7 +114,7 @@ namespace A
             }
 
             if (this.ExpectedBarcode.Equals (barcode)) {
-                ContentLock.C (null, default (TimeSpan));
+                ContentLock.Unlock (null, default (TimeSpan));
                 return true;
             }
 

@@ -15,7 +15,7 @@ namespace A
 	{
 		EditText passwordField;
 
-        public TZN (MTN contentLock, XZN parent) : base (parent.YIN)
+        public TZN (MTN contentLock, XZN parent) : base (parent.Context)
         {
 			PEL.Q (OJK.N (65314), contentLock);
 			PEL.Q (OJK.N (65339), parent);
@@ -32,7 +32,7 @@ namespace A
 
         internal override void G ()
         {
-			passwordField = new EditText (O.YIN)
+			passwordField = new EditText (O.Context)
 			{
 				LayoutParameters 	= new LayoutParams (-1,-2),
 				InputType 			= InputTypes.TextVariationPassword,
@@ -44,8 +44,8 @@ namespace A
 			passwordField.Hint 		= AK.J [OJK.N (248114)];
 			passwordField.Gravity 	= GravityFlags.CenterVertical;
 			passwordField.SetBorder (new Color (passwordField.CurrentHintTextColor), 1, 10);
-			passwordField.T (AndroidExtensions.Ios (15));
-			passwordField.D (AndroidExtensions.Ios (25));
+			Pelvedor.AndroidExtensions.SetPadding (passwordField, Pelvedor.AndroidExtensions.Ios (15));
+			Pelvedor.AndroidExtensions.SetMargin (passwordField, Pelvedor.AndroidExtensions.Ios (25));
 
 			AddView (passwordField, passwordField.LayoutParameters);
         }
@@ -66,7 +66,7 @@ namespace A
 
 		internal override void U ()
 		{
-			if (!GE.T (passwordField)) {
+			if (!Pelvedor.AndroidExtensions.IsDisposed (passwordField)) {
 				passwordField.EditorAction -= OnEditorAction;
 			}
 		}
@@ -79,7 +79,7 @@ namespace A
 			string entered = Q.J<string> (OJK.N (200096), null);
 
 			if (expected != null && expected.Equals (entered)) {
-				ContentLock.C (null, default (TimeSpan));
+				ContentLock.Unlock (null, default (TimeSpan));
 				return true;
 			}
 

@@ -42,7 +42,7 @@ namespace A
 			}
 			// Unsubscribed in OnDestroyView; without that the lock would keep this fragment alive
 			// and call into a dead view.
-			ApplicationItem.ContentLock.D += OnContentLockChanged;
+			ApplicationItem.ContentLock.DidUnlock += OnContentLockChanged;
 			ScrollView scrollView = new ScrollView(Context)
 			{
 				FillViewport = true,
@@ -60,7 +60,7 @@ namespace A
 			{
 				lockImage = new DWImageView(Context);
 				lockImage.SetAdjustViewBounds(true);
-				lockImage.ImageScaleType = DWImageView.ES.J;
+				lockImage.ImageScaleType = DWImageView.DWScaleType.iPhoneTrueSize;
 				lockImage.ImageUrl = LockImageUrl;
 				layoutParams = new LinearLayout.LayoutParams(-1, -2);
 				layoutParams.SetMargins(10, 10, 10, 10);
@@ -72,7 +72,7 @@ namespace A
 			if (!string.IsNullOrEmpty(LockMessage))
 			{
 				messageWebView = new DWWebView(Context, ApplicationItem.OT);
-                messageWebView.YIN = OJK.N(15252);
+                messageWebView.HtmlTemplate = OJK.N(15252);
 				messageWebView.LoadHtml(LockMessage, false);
 				layoutParams = new LinearLayout.LayoutParams(-1, -2);
 				layoutParams.SetMargins(10, 10, 10, 10);
@@ -114,7 +114,7 @@ namespace A
 				}
 			}
 			((ViewGroup)scrollView).AddView(contentLayout);
-			((ViewGroup)(FB as LinearLayout)).AddView(scrollView);
+			((ViewGroup)(rootview as LinearLayout)).AddView(scrollView);
 		}
 
 		public override void OnShow()
@@ -146,7 +146,7 @@ namespace A
 			}
 			if (ApplicationItem.ContentLock != null)
 			{
-				ApplicationItem.ContentLock.D -= OnContentLockChanged;
+				ApplicationItem.ContentLock.DidUnlock -= OnContentLockChanged;
 			}
 			base.OnDestroyView();
 		}
@@ -156,13 +156,13 @@ namespace A
             // Acts only while visible and once the lock reports bi_ as false; sibling items
             // sharing this same lock are passed to VZ.N first, so they change state together with
             // this one.
-            if (IsShown && !ApplicationItem.ContentLock.bi_)
+            if (IsShown && !ApplicationItem.ContentLock.IsLocked)
             {
                 GPL parent = ApplicationItem.Parent;
                 if (parent != null)
                 {
                     IEnumerable<GPL> enumerable = ((IEnumerable<GPL>)parent.Children).Where(SharesContentLock);
-                    JDL.Q(enumerable, delegate (GPL child)
+                    Pelvedor.IENumerableExtensions.ForEach(enumerable, delegate (GPL child)
                     {
                         VZ.N(child, true);
                     });
@@ -183,7 +183,7 @@ namespace A
 		/// </summary>
 		private Type GetLockViewType()
 		{
-			switch (ApplicationItem.ContentLock.C)
+			switch (ApplicationItem.ContentLock.LockType)
 			{
 			case MJ.ContentLockType.Password:
 				return typeof(TZN);
