@@ -55,7 +55,8 @@ namespace A
 
 		// T (another build's overloads; twins A/HLL.cs against SlidingActivity.cs, A/LoadingIndicatorView.cs, A/THN.cs and A/WUN.cs
 		// show then fade in): IsDisposed, Release of a drawable, SetMargins, SetFont, SetColor, AddViews, FadeIn, SetSize, Distance.
-		// Not T(view, string) (hide-when-empty in A/RssMediaAlbum.cs, a web view's source in A/PRO.cs) nor T(view, bool, bool).
+		// Not T(view, string) (hide-when-empty in A/RssMediaAlbum.cs, a web view's source in A/PRO.cs). T(view, bool, bool):
+		// SetVisible (A/ControlVideoView.cs's full screen button against DWMovie.Android.cs).
 		internal static bool T(Java.Lang.Object self) => Pelvedor.AndroidExtensions.IsDisposed(self);
 		internal static void T(Drawable self, View view) => Pelvedor.AndroidExtensions.Release(self, view);
 		internal static TView T<TView>(TView self, int left, int top, int right, int bottom) where TView : View => Pelvedor.AndroidExtensions.SetMargins(self, left, top, right, bottom);
@@ -66,6 +67,7 @@ namespace A
 		internal static Com.NineOldAndroids.Animations.ObjectAnimator T(View self, long duration, System.Action onEnd) => Pelvedor.AndroidExtensions.FadeIn(self, duration, onEnd);
 		internal static TView T<TView>(TView self, int width, int height) where TView : View => Pelvedor.AndroidExtensions.SetSize(self, width, height);
 		internal static double T(Color color, Color other) => Pelvedor.AndroidExtensions.Distance(color, other);
+		internal static TView T<TView>(TView self, bool visible, bool collapse) where TView : View => Pelvedor.AndroidExtensions.SetVisible(self, visible, collapse);
 
 		// C (twins A/HLL.cs against SlidingActivity.cs: Destroy of a view; A/A.UTJ.cs against A/TEM.cs: IsDisposed and Release of a
 		// drawable), SetFont, SetSize (A/BMF.cs as A/XUJ.cs's T).

@@ -312,10 +312,10 @@ namespace A
 				this.controller.Hide(0);
 				// Detaches the root touch handler in case disposal happens while in full screen.
 				this.RootView.NotDestroyed<View>(this.RemoveRootTouch);
-				this.videoLayout.C();
-				this.videoView.C();
-				this.controller.C();
-				this.fullScreenLayout.C();
+				AndroidExtensions.C(this.videoLayout);
+				AndroidExtensions.C(this.videoView);
+				AndroidExtensions.C(this.controller);
+				AndroidExtensions.C(this.fullScreenLayout);
 			}
 			base.Dispose(disposing);
 		}
