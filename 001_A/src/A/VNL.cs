@@ -148,7 +148,7 @@ namespace A
 			bool resume = portalProcess == null;
 
 			if(portalProcess is XZN)
-				resume = portalProcess.ApplicationItem == UBL.IL && UBL.IL?.ContentLock?.bi_ == true;
+				resume = portalProcess.ApplicationItem == AppData.CurrentItem && AppData.CurrentItem?.ContentLock?.IsLocked == true;
 
 			YK.H("VNL", string.Concat("ApplicationProcess: ", portalProcess?.GetType().Name ?? "[Unknown]", ": ", portalProcess?.ApplicationItem.Caption, " - ", resume ? "Active" : "Inactive"));
 			
@@ -241,10 +241,10 @@ namespace A
 
 		public override void OnDestroyView()
 		{
-			laser.C();
-			scanner.C();
-			tv.C();
-			container.C();
+			AndroidExtensions.C(laser);
+			AndroidExtensions.C(scanner);
+			AndroidExtensions.C(tv);
+			AndroidExtensions.C(container);
 
 			base.OnDestroyView();
 		}
