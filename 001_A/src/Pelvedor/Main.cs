@@ -46,6 +46,17 @@ namespace Pelvedor
 			Runtime.Instance.ApplicationLaunchFailed += this.HandleApplicationLaunchFailed;
 			Runtime.Instance.InvalidDrawingNumber += this.HandleInvalidDrawingNumber;
 
+			// A branded build ships its app as the asset resources.zip: it is copied into the cache folder once, where
+			// the runtime unpacks it on the first start (RuntimeBase.StartApplication, MitaDexManager.UnpackApplication).
+			try
+			{
+				Utils.CopyResources(this.Assets.Open("resources.zip"));
+			}
+			catch (Java.IO.FileNotFoundException)
+			{
+				Log.Trace("Resource zip file not found");
+			}
+
 			Runtime.StartApplication(Runtime.Instance["drawing"], this);
 		}
 
