@@ -96,12 +96,13 @@ namespace AndroidHost
 			return names;
 		}
 
-		// Waits until the stack of activities and dialogs has not changed for a second (at most 15 seconds).
+		// Waits until the stack of activities and dialogs has not changed for two and a half seconds, longer than a splash
+		// screen stays (at most 15 seconds).
 		static void Settle()
 		{
 			string last = null;
 			int stable = 0;
-			for (int i = 0; i < 150 && stable < 10; i++)
+			for (int i = 0; i < 150 && stable < 25; i++)
 			{
 				Thread.Sleep(100);
 				string now = string.Join(",", ActivityThread.Activities.Select(a => a.GetType().Name)) + "|" + ActivityThread.Dialogs.Count;

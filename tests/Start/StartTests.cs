@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
 using Android.App;
 using Android.Content;
 using Pelvedor;
@@ -7,22 +9,31 @@ using Xunit;
 namespace Tests.Start
 {
 	// The start as the host runs it: the launcher activity through the Android stand-in's lifecycle, with the
-	// settings file shipped beside the app (001_A/Assets/InternalConfiguration).
+	// settings file and the bundled app shipped beside the app (001_A/Assets/InternalConfiguration, and
+	// Assets/resources.zip, which the build makes from 001_A/Assets/resources).
 	// One device: tests that launch activities share the stand-in's one activity stack, so they run one at a time.
 	[Collection("Device")]
 	public class StartTests
 	{
-		// Main makes the runtime once; its constructor runs the scans that fill the services and the widget and
-		// data-connector tables. The settings shipped beside the app name one app, so Main stays on its splash
-		// while the runtime starts that app (in this run no deployment is found: the server is this machine).
+		// Main makes the runtime, which unpacks the bundled app 1234AB, loads it and, after the splash, opens the
+		// screen of its first "Menu" item: the variant 2 list menu (TempMenu) in the screen that hosts fragments.
 		[Fact]
-		public void MainMakesTheRuntimeAndStaysOnItsSplash()
+		public void MainOpensTheBundledAppsMenu()
 		{
 			var main = ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main)));
-
-			Assert.IsType<Runtime>(RuntimeBase.Base);
-			Assert.Same(main, ActivityThread.Top);
 			Assert.True(Runtime.Instance.SingleAppMode);
+
+			for (var clock = Stopwatch.StartNew(); ActivityThread.Top == main && clock.ElapsedMilliseconds < 10000; Thread.Sleep(50))
+			{
+			}
+
+			Assert.True(Runtime.MainMenuLaunched);
+			Assert.Equal("1234AB", AppData.MitaDex.DreamApp.DrawingNo);
+			var menu = UIManager.FetchApplicationItem(ActivityThread.Top);
+			Assert.Equal("Menu", menu.Widget);
+			Assert.Equal(typeof(TempMenu), menu.ControllerType);
+			Assert.IsType<WidgetFragmentActivity>(ActivityThread.Top);
+			Assert.Equal(new[] { "News", "Contact" }, menu.Children.ConvertAll(child => child.Caption));
 		}
 	}
 }
