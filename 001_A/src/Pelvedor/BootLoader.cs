@@ -18,6 +18,7 @@ namespace Pelvedor
         string message = string.Empty;
         AutoResetEvent notify = new AutoResetEvent(false);
         Thread worker = null;
+        volatile bool notifierStopped = false;   // ends the notifier (Thread.Abort is not supported on .NET)
         public int DelayToStart { get; set; }
         public int WaitTimeForCompletion { get; set; }
         public object UserState = null;
@@ -161,7 +162,7 @@ namespace Pelvedor
             {
                 int _perc = -1;
                 string _msg = string.Empty;
-                while (true)
+                while (!notifierStopped)
                 {
                     // Waiting with a timeout keeps the loop alive between signals. The values are
                     // compared below, so repeated Sets with no change raise nothing.
@@ -237,7 +238,7 @@ namespace Pelvedor
                 {
                     // Ends the notifier before sending one last Progress directly, so the final
                     // values are reported even if throttling skipped them.
-                    Notifiertask.Abort();
+                    notifierStopped = true;
                     try { if (Progress != null) Progress(this, new ProgressEventArgs { Percentage = percentage, Message = message }); }
                     catch { }
                 }
