@@ -173,13 +173,19 @@ namespace AndroidHost
 			}
 		}
 
-		// The top dialog's view, else the top activity's window.
+		// The top dialog's view, else the top activity's window, measured and laid out at the display's size as the
+		// device's screen does before it draws (a list makes its rows then).
 		static View Screen()
 		{
 			Dialog dialog = ActivityThread.Dialogs.LastOrDefault(d => d.IsShowing && d.ContentView != null);
-			if (dialog != null)
-				return dialog.ContentView;
-			return ActivityThread.Top?.Window?.DecorView;
+			View root = dialog != null ? dialog.ContentView : ActivityThread.Top?.Window?.DecorView;
+			if (root != null)
+			{
+				var display = Android.Util.DisplayMetrics.Device;
+				root.Measure(View.MeasureSpec.MakeMeasureSpec(display.WidthPixels, MeasureSpecMode.Exactly), View.MeasureSpec.MakeMeasureSpec(display.HeightPixels, dialog != null ? MeasureSpecMode.AtMost : MeasureSpecMode.Exactly));
+				root.Layout(0, 0, root.MeasuredWidth, root.MeasuredHeight);
+			}
+			return root;
 		}
 
 		static void PrintTree(View view, int depth)

@@ -16,15 +16,17 @@ namespace Tests.Start
 	public class StartTests
 	{
 		// Main makes the runtime, which unpacks the bundled app 1234AB, loads it and, after the splash, opens the
-		// screen of its first "Menu" item: the variant 2 list menu (TempMenu) in the screen that hosts fragments.
+		// screen of its first "Menu" item: the variant 2 list menu (TempMenu, a list view) in the screen that hosts fragments.
 		[Fact]
 		public void MainOpensTheBundledAppsMenu()
 		{
-			var main = ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main)));
+			ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main)));
 			Assert.True(Runtime.Instance.SingleAppMode);
 
-			for (var clock = Stopwatch.StartNew(); ActivityThread.Top == main && clock.ElapsedMilliseconds < 10000; Thread.Sleep(50))
+			Android.Widget.ListView list = null;
+			for (var clock = Stopwatch.StartNew(); list == null && clock.ElapsedMilliseconds < 10000; Thread.Sleep(50))
 			{
+				ActivityThread.RunOnMain(() => list = ActivityThread.Top.Window.DecorView.FindViewById<Android.Widget.ListView>(Resource.Id.listview));
 			}
 
 			Assert.True(Runtime.MainMenuLaunched);
@@ -34,6 +36,7 @@ namespace Tests.Start
 			Assert.Equal(typeof(TempMenu), menu.ControllerType);
 			Assert.IsType<WidgetFragmentActivity>(ActivityThread.Top);
 			Assert.Equal(new[] { "News", "Contact" }, menu.Children.ConvertAll(child => child.Caption));
+			Assert.NotNull(list);
 		}
 	}
 }
