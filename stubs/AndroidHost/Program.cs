@@ -96,12 +96,13 @@ namespace AndroidHost
 			return names;
 		}
 
-		// Waits until the stack of activities and dialogs has not changed for a second (at most 15 seconds).
+		// Waits until the stack of activities and dialogs has not changed for two and a half seconds, longer than a splash
+		// screen stays (at most 15 seconds).
 		static void Settle()
 		{
 			string last = null;
 			int stable = 0;
-			for (int i = 0; i < 150 && stable < 10; i++)
+			for (int i = 0; i < 150 && stable < 25; i++)
 			{
 				Thread.Sleep(100);
 				string now = string.Join(",", ActivityThread.Activities.Select(a => a.GetType().Name)) + "|" + ActivityThread.Dialogs.Count;
@@ -172,13 +173,19 @@ namespace AndroidHost
 			}
 		}
 
-		// The top dialog's view, else the top activity's window.
+		// The top dialog's view, else the top activity's window, measured and laid out at the display's size as the
+		// device's screen does before it draws (a list makes its rows then).
 		static View Screen()
 		{
 			Dialog dialog = ActivityThread.Dialogs.LastOrDefault(d => d.IsShowing && d.ContentView != null);
-			if (dialog != null)
-				return dialog.ContentView;
-			return ActivityThread.Top?.Window?.DecorView;
+			View root = dialog != null ? dialog.ContentView : ActivityThread.Top?.Window?.DecorView;
+			if (root != null)
+			{
+				var display = Android.Util.DisplayMetrics.Device;
+				root.Measure(View.MeasureSpec.MakeMeasureSpec(display.WidthPixels, MeasureSpecMode.Exactly), View.MeasureSpec.MakeMeasureSpec(display.HeightPixels, dialog != null ? MeasureSpecMode.AtMost : MeasureSpecMode.Exactly));
+				root.Layout(0, 0, root.MeasuredWidth, root.MeasuredHeight);
+			}
+			return root;
 		}
 
 		static void PrintTree(View view, int depth)
