@@ -4,7 +4,7 @@ using System.Linq;
 namespace Pelvedor
 {
     [AHE(AllMembers = true)]
-    internal sealed class CmsPhotoSource : FTL<RTL>
+    internal sealed class CmsPhotoSource : A.FTL<IPhoto>
     {
         public CmsPhotoSource()
         {
@@ -14,9 +14,9 @@ namespace Pelvedor
         /// <summary>
         /// Null content leaves an empty list.
         /// </summary>
-        public CmsPhotoSource(ZHL content)
+        public CmsPhotoSource(CMSList content)
         {
-            items = new List<RTL>();
+            items = new List<IPhoto>();
             if (content != null)
             {
                 lock (this.syncRoot)
@@ -28,14 +28,14 @@ namespace Pelvedor
             }
         }
 
-        public event IUL HJE;
+        public event PhotoSourceUpdatedEventHandler HJE;
 
         public event MUL EJE;
 
         /// <summary>
         /// The lock only guards reading the reference; callers get the live list, not a copy.
         /// </summary>
-        public System.Collections.Generic.List<RTL> DSL
+        public System.Collections.Generic.List<IPhoto> DSL
         {
             get
             {
@@ -48,7 +48,7 @@ namespace Pelvedor
 
         private bool AddItem(Pelvedor.CMSListContent item)
         {
-            this.items.Add(new JTL(TFL.VE(item.ImageId, -1, null, false), TFL.VE(item.ImageId, -1, null, false), LBL.Y(item.Name)));
+            this.items.Add(new JTL(AppData.GetImageUrl(item.ImageId, -1, null, false), AppData.GetImageUrl(item.ImageId, -1, null, false), DataExtensions.HtmlDecode(item.Name)));
             return true;
         }
 
@@ -68,7 +68,7 @@ namespace Pelvedor
             }
         }
 
-        private System.Collections.Generic.List<RTL> items;
+        private System.Collections.Generic.List<IPhoto> items;
 
         private object syncRoot = new object();
     }

@@ -11,7 +11,7 @@ namespace Pelvedor
 
         protected override CmsPhotoSource WPL(BHL node)
         {
-            ZHL zhl = OUL.U(FindServerNode(node), true, null);
+            CMSList zhl = DataManager.GetCMSList(FindServerNode(node), true, null);
             return new CmsPhotoSource(zhl);
         }
 

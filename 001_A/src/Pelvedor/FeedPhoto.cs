@@ -3,7 +3,7 @@ using System.Xml.Linq;
 namespace Pelvedor
 {
     [AHE(AllMembers = true)]
-    internal sealed class FeedPhoto : RTL
+    internal sealed class FeedPhoto : IPhoto
     {
         /// <summary>
         /// Each instance gets a new GUID. Elements are looked up by the literal name "media:group",
@@ -16,7 +16,7 @@ namespace Pelvedor
 
             try
             {
-                Caption = LBL.Q(entry, "title", "", true);
+                Caption = XmlHelper.GetAttributeValue(entry, "title", "", true);
 
                 if (entry.Element("media:group") != null && entry.Element("media:group").Element("media:thumbnail") != null && entry.Element("media:group").Element("media:thumbnail").Attribute("url") != null)
                 {
@@ -30,7 +30,7 @@ namespace Pelvedor
             }
             catch (System.Exception ex)
             {
-                QXL.G(ex);
+                A.QXL.G(ex);
             }
         }
 
