@@ -115,7 +115,13 @@ namespace Android.Views
 			return Interlocked.Increment(ref nextGeneratedId) & 0x00FFFFFF;
 		}
 
-		public virtual Java.Lang.Object Tag { get; set; }
+		// The tag is kept on the Java side, which a second wrapper over this view shares.
+		public virtual Java.Lang.Object Tag
+		{
+			get { return JavaObject is View view ? view.Tag : tag; }
+			set { if (JavaObject is View view) view.Tag = value; else tag = value; }
+		}
+		Java.Lang.Object tag;
 
 		public virtual Java.Lang.Object GetTag(int key)
 		{
@@ -151,6 +157,8 @@ namespace Android.Views
 		{
 			if (id == NoId)
 				return null;
+			if (JavaObject is View view)
+				return view.FindViewById(id);
 			return FindViewTraversal(id);
 		}
 

@@ -102,6 +102,9 @@ namespace Android.Views
 
 		public virtual void AddView(View child, int index, LayoutParams @params)
 		{
+			// A second wrapper over a view adds that view, as on a device where both are one Java object.
+			if (child?.JavaObject is View view)
+				child = view;
 			if (child == null)
 				throw new ArgumentException("Cannot add a null child view to a ViewGroup");
 			if (child.Parent != null)
@@ -128,6 +131,8 @@ namespace Android.Views
 
 		public virtual void RemoveView(View view)
 		{
+			if (view?.JavaObject is View java)
+				view = java;
 			int index = children.IndexOf(view);
 			if (index >= 0)
 				RemoveViewAt(index);

@@ -37,10 +37,19 @@ namespace Java.Lang
 		public Object(IntPtr handle, JniHandleOwnership transfer)
 		{
 			// As on a device, a binding that hands in no handle creates its Java instance itself afterwards.
+			// A second wrapper over a live object's handle (as Java.Lang.Object.GetObject or a subclass makes one) shares
+			// that object's Java side: the first stays the handle's peer, and JavaObject names it.
 			Handle = handle;
 			if (handle != IntPtr.Zero)
-				Register(this);
+				lock (peers)
+					if (peers.TryGetValue(handle, out var first) && first.TryGetTarget(out var live) && live != this)
+						JavaObject = live;
+					else
+						Register(this);
 		}
+
+		/// <summary>The object whose Java side this one wraps too, when it was made over another's handle; else null.</summary>
+		internal Object JavaObject { get; private set; }
 
 		public IntPtr Handle { get; protected set; }
 
@@ -77,13 +86,20 @@ namespace Java.Lang
 		{
 			lock (peers)
 			{
-				peers.Remove(Handle);
+				Unregister();
 				Handle = value;
 				if (value != IntPtr.Zero)
 					peers[value] = new WeakReference<Object>(this);
 			}
 			if ((transfer & JniHandleOwnership.DoNotRegister) == 0)
 				JNIEnv.RegisterPeer(value, this);
+		}
+
+		// Only the handle's peer takes it out of the table, not a second wrapper over it.
+		void Unregister()
+		{
+			if (peers.TryGetValue(Handle, out var r) && r.TryGetTarget(out var peer) && peer == this)
+				peers.Remove(Handle);
 		}
 
 		static void Register(Object o)
@@ -123,7 +139,7 @@ namespace Java.Lang
 		{
 			Dispose(true);
 			lock (peers)
-				peers.Remove(Handle);
+				Unregister();
 			Handle = IntPtr.Zero;
 			GC.SuppressFinalize(this);
 		}
