@@ -7,5 +7,24 @@ namespace Pelvedor.IoC
 		{
 			get { return Default; }
 		}
+
+		/// <summary>Resolve under the name of A/FJB's users (DrawingDataProvider, YCB, FTB, JPB, A.9).</summary>
+		internal TService R<TService>()
+		{
+			return Resolve<TService>();
+		}
+
+		/// <summary>Resolve of the instance registered under a tag (the application id), under the name of A/FJB's users.</summary>
+		internal TService R<TService>(object tag)
+		{
+			return Resolve<TService>(tag);
+		}
+
+		/// <summary>RemoveInstance under the name of KWB (a copy of Services/ApplicationSettingsService, which removes its
+		/// instance of the old application this way when the application changes).</summary>
+		internal void W(System.Type serviceType, object tag)
+		{
+			RemoveInstance(serviceType, tag);
+		}
 	}
 }
