@@ -1,0 +1,27 @@
+using System;
+using System.Drawing;
+using System.Threading.Tasks;
+using Android.Graphics.Drawables;
+using Android.Views;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// <see cref="DrawableCache"/> under the name that other copies in this folder (CKK, WUN, ZHN, THN, HLL, HybridBrowserHost)
+	/// call it by: G loads the drawable of an image address, awaited (LoadDrawableAsync, as Widgets/DataList/DLMapsControl
+	/// loads its marker icons where ZHN calls G) or handed to a callback (LoadDrawable, its arguments in the same order).
+	/// </summary>
+	internal static class XE
+	{
+		internal static Task<BitmapDrawable> G(View view, string imageUrl, CacheMode cacheMode)
+		{
+			return DrawableCache.LoadDrawableAsync(view, imageUrl, cacheMode);
+		}
+
+		internal static DWImageProxy G(View view, string imageUrl, Action<Drawable> onComplete, Action<string> onError, CacheMode cacheMode, Size dimensions)
+		{
+			return DrawableCache.LoadDrawable(view, imageUrl, onComplete, onError, cacheMode, dimensions);
+		}
+	}
+}
