@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using Pelvedor;
+
+namespace A
+{
+	/// <summary>
+	/// Helpers under the names that other copies in this folder (ColorUtils, oHF, BRF, NNF, Int_MoreD2) call them by. The
+	/// twins say which: Z is the empty-text test (oHF against Widgets/LCQRCodeScannerControl, which skips an empty scan the
+	/// same way), D with a dictionary and a key its value or the default (Int_MoreD2 against Widgets/DataList/DLControl,
+	/// which restores a saved data container so).
+	/// </summary>
+	internal static class ICF
+	{
+		internal static bool Z(string value)
+		{
+			return string.IsNullOrEmpty(value);
+		}
+
+		internal static TValue D<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key)
+		{
+			return dictionary.GetOrDefault(key);
+		}
+	}
+}
