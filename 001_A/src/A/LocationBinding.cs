@@ -25,16 +25,16 @@ namespace A
 		/// </summary>
 		public override void A (object context)
 		{
-			var view = C.View as WP;
+			var view = C.View as global::Pelvedor.DWMapView;
 			if(null != view) {
-				double? latitude = TZB.jqw(fwn.A(context));
-				double? longitude = TZB.jqw(longitudeSource.A(context));
+				double? latitude = global::MitaDex.Global.DBDoubleNull(fwn.A(context));
+				double? longitude = global::MitaDex.Global.DBDoubleNull(longitudeSource.A(context));
 				// Both coordinates must be present; if either one is missing, the view is left
 				// untouched.
 				if(latitude.HasValue) {
 					if(longitude.HasValue) {
 						// A missing label is passed on as an empty string.
-						view.BL(latitude.Value, longitude.Value, NFC.A(TZB.jqq(labelSource.A(context)), string.Empty), string.Empty, true);
+						view.AddAnnotation(latitude.Value, longitude.Value, global::Pelvedor.BasicExtensions.OrWhenNullOrEmpty(global::MitaDex.Global.DBString(labelSource.A(context)), string.Empty), string.Empty, true);
 					}
 				}
 			}
