@@ -28,9 +28,9 @@ namespace A
 			if (match.Success) {
 				var width = match.Groups [KOZ.Z (138022)].Value;
 				if (!String.IsNullOrEmpty (width)) {
-					// PGB.G may rewrite the captured value before parsing; the tag is capped only
+					// TryGetNumbersFromString may rewrite the captured value before parsing; the tag is capped only
 					// when the result parses as an int above the limit.
-					if (PGB.G (width, out width)) {
+					if (global::Pelvedor.Validation.TryGetNumbersFromString (width, out width)) {
 						var wi = 0;
 						if (int.TryParse (width, out wi) && wi > maxWidth) {
 							// This replace runs without IgnoreCase, unlike the match above, so an
@@ -44,7 +44,7 @@ namespace A
 			if (match.Success) {
 				var height = match.Groups [KOZ.Z (85266)].Value;
 				if (!String.IsNullOrEmpty (height)) {
-					if (PGB.G (height, out height)) {
+					if (global::Pelvedor.Validation.TryGetNumbersFromString (height, out height)) {
 						var he = 0;
 						if (int.TryParse (height, out he) && he > maxHeight) {
 							tag = Regex.Replace (tag, heightPattern, KOZ.Z (568602) + maxHeight.ToString () + KOZ.Z (163070));
@@ -290,7 +290,7 @@ namespace A
 													// Drops the reference thumbnail when it already
 													// appears in the description, so it is not prepended
 													// a second time.
-													if (thumb == referenceThumb || thumb == QDB.Q(QDB.T(referenceThumb.Replace(KOZ.Z(264252), KOZ.Z(140559))))) {
+													if (thumb == referenceThumb || thumb == NDL.J(NDL.I(referenceThumb.Replace(KOZ.Z(264252), KOZ.Z(140559))))) {
 														// remove reference
 														referenceThumb = String.Empty;
 													}
