@@ -22,8 +22,8 @@ namespace A
 		/// With force set to true, a load runs even when data is already present.
 		/// </summary>
 		void Load(bool force=false);
-		event QTI Loaded;
-		event YTI Failed;
+		event Pelvedor.DidUpdateEventHandler Loaded;
+		event Pelvedor.DidUpdateFailedEventHandler Failed;
 		void LoadMore();
 		/// <summary>
 		/// GetTweets returns the tweets loaded so far; LoadMore adds further pages and raises
