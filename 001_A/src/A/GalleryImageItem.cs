@@ -4,8 +4,8 @@ using System;
 
 namespace A
 {
-    [IF(AllMembers = true)]
-    internal sealed class GalleryImageItem : QQM
+    [Preserve(AllMembers = true)]
+    internal sealed class GalleryImageItem : Pelvedor.IPhoto
     {
         string imageUrl;
         string thumbUrl;
@@ -33,7 +33,7 @@ namespace A
         public string InternalGuid { get { return this.internalGuid; } set { this.internalGuid = value; } }
 
         /// <summary>
-        /// Reads one gallery entry from its XML element. A failure while reading is handed to NF.X
+        /// Reads one gallery entry from its XML element. A failure while reading is logged as an error
         /// and never thrown, so a half-read entry can still be built.
         /// </summary>
         public GalleryImageItem(System.Xml.Linq.XElement param)
@@ -43,7 +43,7 @@ namespace A
             this.InternalGuid = System.Guid.NewGuid().ToString();
             try
             {
-                this.Caption = BIM.Y(param, OYF.C(16334), "", true);
+                this.Caption = Pelvedor.XmlHelper.GetAttributeValue(param, OYF.C(16334), "", true);
                 // Each level is checked for null before going deeper. A missing element or
                 // attribute leaves ThumbUrl null instead of throwing.
                 if (param.Element(OYF.C(130997)) != null)
@@ -65,7 +65,7 @@ namespace A
             }
             catch (Exception ex)
             {
-                NF.X(ex);
+                Logger.Error(ex);
             }
         }
 
