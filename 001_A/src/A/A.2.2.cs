@@ -1,5 +1,6 @@
 namespace A
 {
+    using Pelvedor.Core;
     using Pelvedor.DataModel;
     using System;
     using System.Collections.Generic;
