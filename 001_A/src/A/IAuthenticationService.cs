@@ -7,7 +7,6 @@ using Pelvedor.Services;
 using Android.Support.V7.App;
 using Android.Views;
 using Android.Widget;
-using Pelvedor.Activities;
 using Java.Interop;
 using A;
 using Android.Graphics.Drawables;

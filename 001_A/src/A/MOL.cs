@@ -306,12 +306,12 @@ namespace A
 			InitializeStorage();
 
 			// Simulated Device Configuration
-			if (KXL.EN.EN)
+			if (global::Pelvedor.RuntimeBase.Base.IsHosted)
             {
 				String simDeviceID;
 				String simDeviceName;
-				bool simDeviceIDParsed = KXL.EN.SimulatorConfiguration.TryGetValue(OJK.N(101846), out simDeviceID);
-				bool simDeviceNameParsed = KXL.EN.SimulatorConfiguration.TryGetValue(OJK.N(122070), out simDeviceName);
+				bool simDeviceIDParsed = global::Pelvedor.RuntimeBase.Base.SimulatorConfiguration.TryGetValue(OJK.N(101846), out simDeviceID);
+				bool simDeviceNameParsed = global::Pelvedor.RuntimeBase.Base.SimulatorConfiguration.TryGetValue(OJK.N(122070), out simDeviceName);
 				// Without a simulator device ID the method returns early, after the real device
 				// ID, address and storage have already been set.
 				if (String.IsNullOrEmpty(simDeviceID))
