@@ -13,7 +13,13 @@ namespace Pelvedor
 	partial class BaseMenuList<TViewHolder> : BaseList<ApplicationItem, LinearLayout, TViewHolder>
 		where TViewHolder : Java.Lang.Object, IViewHolder<ApplicationItem>
 	{
-		public BaseMenuList(int cellLayout) : base(layout: Resource.Layout.List, cellLayout: cellLayout)
+		public BaseMenuList(int cellLayout) : this(cellLayout, Resource.Layout.List)
+		{
+
+		}
+
+		// The rows show the children's captions and images, as in the twin VDSubMenuActivity.
+		public BaseMenuList(int cellLayout, int layout) : base(i => i.Caption, null, i => i.Image, layout: layout, cellLayout: cellLayout)
 		{
 
 		}
