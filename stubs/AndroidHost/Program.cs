@@ -138,7 +138,7 @@ namespace AndroidHost
 					ActivityThread.RunOnMain(() =>
 					{
 						View view = Find(rest);
-						Console.WriteLine(view.PerformClick() ? "clicked" : "clicked (no listener)");
+						Console.WriteLine(view.PerformClick() ? "clicked" : Tap(view) ? "tapped" : "clicked (no listener)");
 					});
 					Settle();
 					PrintState();
@@ -214,6 +214,20 @@ namespace AndroidHost
 			View found = All(root).FirstOrDefault(v => id != 0 && v.Id == id && v.Visibility == ViewStates.Visible)
 				?? All(root).FirstOrDefault(v => v.Visibility == ViewStates.Visible && v is TextView && ((TextView)v).Text == key);
 			return found ?? throw new InvalidOperationException("no view " + key + " on the screen");
+		}
+
+		// A view without a click listener of its own is touched at its middle, as a finger does: the screen hands the
+		// touch down to the view that takes it (a list row's tap becomes the list's item click).
+		static bool Tap(View view)
+		{
+			View root = Screen();
+			var at = new int[2];
+			view.GetLocationInWindow(at);
+			float x = at[0] + view.Width / 2f, y = at[1] + view.Height / 2f;
+			long now = Environment.TickCount64;
+			if (!root.DispatchTouchEvent(MotionEvent.Obtain(now, now, MotionEventActions.Down, x, y, MetaKeyStates.None)))
+				return false;
+			return root.DispatchTouchEvent(MotionEvent.Obtain(now, now, MotionEventActions.Up, x, y, MetaKeyStates.None));
 		}
 
 		static IEnumerable<View> All(View view)
