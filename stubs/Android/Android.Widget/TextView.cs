@@ -3,6 +3,7 @@
 // the device.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
@@ -367,6 +368,22 @@ namespace Android.Widget
 		{
 			MaxHeight = pixels;
 			SetMinimumHeight(pixels);
+		}
+
+		// Measured as the device lays text out: as wide as its widest line allows, and as high as its lines (each given
+		// line wrapped at the width it gets, within MinLines..MaxLines; an empty text is one line) at the font's line
+		// height, inside the padding and the min/max sizes.
+		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+			Paint.TextSize = textSize;
+			Paint.SetTypeface(Typeface);
+			string[] given = (Text ?? string.Empty).Split('\n');
+			float widest = given.Max(line => Paint.MeasureText(line));
+			int width = ResolveSize(Math.Min(MaxWidth, Math.Max(SuggestedMinimumWidth, (int)Math.Ceiling(widest) + PaddingLeft + PaddingRight)), widthMeasureSpec);
+			float room = Math.Max(1, width - PaddingLeft - PaddingRight);
+			int lines = Math.Max(MinLines, Math.Min(MaxLines, given.Sum(line => Math.Max(1, (int)Math.Ceiling(Paint.MeasureText(line) / room)))));
+			int high = (int)Math.Ceiling(lines * (Paint.Descent() - Paint.Ascent())) + PaddingTop + PaddingBottom;
+			SetMeasuredDimension(width, ResolveSize(Math.Min(MaxHeight, Math.Max(SuggestedMinimumHeight, high)), heightMeasureSpec));
 		}
 
 		public bool IncludeFontPadding { get; private set; } = true;
