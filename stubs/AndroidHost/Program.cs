@@ -138,7 +138,8 @@ namespace AndroidHost
 					ActivityThread.RunOnMain(() =>
 					{
 						View view = Find(rest);
-						Console.WriteLine(view.PerformClick() ? "clicked" : Tap(view) ? "tapped" : "clicked (no listener)");
+						// A tap lands on the next frame: the screen is laid out again and the view looked up anew.
+						Console.WriteLine(view.PerformClick() ? "clicked" : Tap(Find(rest)) ? "tapped" : "clicked (no listener)");
 					});
 					Settle();
 					PrintState();
@@ -220,7 +221,9 @@ namespace AndroidHost
 		// touch down to the view that takes it (a list row's tap becomes the list's item click).
 		static bool Tap(View view)
 		{
-			View root = Screen();
+			View root = view;
+			while (root.Parent is View parent)
+				root = parent;
 			var at = new int[2];
 			view.GetLocationInWindow(at);
 			float x = at[0] + view.Width / 2f, y = at[1] + view.Height / 2f;
