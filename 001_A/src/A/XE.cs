@@ -14,12 +14,12 @@ namespace A
 	/// </summary>
 	internal static class XE
 	{
-		internal static Task<BitmapDrawable> G(View view, string imageUrl, CacheMode cacheMode)
+		internal static Task<BitmapDrawable> G(View view, string imageUrl, global::Pelvedor.CacheMode cacheMode)
 		{
 			return DrawableCache.LoadDrawableAsync(view, imageUrl, cacheMode);
 		}
 
-		internal static DWImageProxy G(View view, string imageUrl, Action<Drawable> onComplete, Action<string> onError, CacheMode cacheMode, Size dimensions)
+		internal static DWImageProxy G(View view, string imageUrl, Action<Drawable> onComplete, Action<string> onError, global::Pelvedor.CacheMode cacheMode, Size dimensions)
 		{
 			return DrawableCache.LoadDrawable(view, imageUrl, onComplete, onError, cacheMode, dimensions);
 		}
