@@ -8,9 +8,9 @@ namespace A
 	using Pelvedor.DataModel;
 
 	/// <summary>
-	/// Adds nothing to REN beyond the two constructors.
+	/// Adds nothing to the Information screen (REN in another version) beyond the two constructors.
 	/// </summary>
-	internal sealed class UKL : REN
+	internal sealed class UKL : global::Pelvedor.Widgets.Informatie.Information
 	{
 		public UKL()
 		{ }
