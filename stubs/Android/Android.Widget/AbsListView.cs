@@ -14,7 +14,7 @@ namespace Android.Widget
 {
 	public abstract partial class AbsListView : AdapterView<IListAdapter>
 	{
-		readonly Dictionary<int, Stack<View>> scrap = new Dictionary<int, Stack<View>>();
+		readonly Dictionary<int, Queue<View>> scrap = new Dictionary<int, Queue<View>>();
 		EventHandler<ScrollEventArgs> scroll;
 		int reportedFirst = -1, reportedCount = -1, reportedTotal = -1;
 
@@ -88,8 +88,9 @@ namespace Android.Widget
 		{
 			IListAdapter adapter = Adapter;
 			int type = adapter.GetItemViewType(position);
-			Stack<View> views;
-			View convert = type >= 0 && scrap.TryGetValue(type, out views) && views.Count > 0 ? views.Pop() : null;
+			// Views come back in the order they stood, so a layout that shows the same rows gives each its own view again.
+			Queue<View> views;
+			View convert = type >= 0 && scrap.TryGetValue(type, out views) && views.Count > 0 ? views.Dequeue() : null;
 			View child = adapter.GetView(position, convert, this);
 			if (child == null)
 				throw new Java.Lang.NullPointerException("The adapter returned a null view for position " + position);
@@ -151,11 +152,11 @@ namespace Android.Widget
 			int type = lp != null ? lp.ViewType : 0;
 			if (type < 0)
 				return;
-			Stack<View> views;
+			Queue<View> views;
 			if (!scrap.TryGetValue(type, out views))
-				scrap[type] = views = new Stack<View>();
+				scrap[type] = views = new Queue<View>();
 			if (!views.Contains(child))
-				views.Push(child);
+				views.Enqueue(child);
 		}
 
 		protected override void OnLayout(bool changed, int l, int t, int r, int b)
