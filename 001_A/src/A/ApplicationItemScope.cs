@@ -18,7 +18,7 @@ namespace A {
 
         public ApplicationItemScope(Scope parent, LH activity) : base(parent) {
             activityReference = new GenericWeakReference<LH>(activity);
-            application = AppState.MitaDex.UT;
+            application = AppData.MitaDex.DreamApp;
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace A {
             XGT activeItem;
             // A collected or null activity falls back to the globally current item.
             if (!activityReference.IsAlive || activityReference.TypedTarget == null) {
-                activeItem = AppState.CurrentItem;
+                activeItem = AppData.CurrentItem;
             }
             else {
                 activeItem = activityReference.TypedTarget.ApplicationItem;
