@@ -25,10 +25,10 @@ namespace A {
 			switch (Global.DBInt(this[BWU.J(192446)])) {
 				case 0:
 					HideActivityIndicator();
-					ODT();
+					ShowEmptyView();
 					break;
 				case 4:
-					YVT.YKT.YKT(ApplicationItem[BWU.J(192467)], OnFacebookUserLoaded);
+					FacebookDataConnector.Instance.GetUserInfo(ApplicationItem[BWU.J(192467)], OnFacebookUserLoaded);
 					break;
 				default:
 					AutoAssignDataSourceAsync<object>(LoadItems, false).ConfigureAwait(false);
@@ -45,36 +45,36 @@ namespace A {
 			bool useTimeLayout = Global.DBBool(item[BWU.J(192492)]);
 			bool hasEndTime;
 			if (item.PublishDateTime != null) {
-				DateTime? start = IUU.D(item, out hasEndTime);
+				DateTime? start = EVHelper.BeginDate(item, out hasEndTime);
 				// The same out variable is written by both calls, so the end-time call decides
 				// hasEndTime.
-				DateTime? end = IUU.C(item, out hasEndTime);
+				DateTime? end = EVHelper.EndDate(item, out hasEndTime);
 				if (useTimeLayout) {
-					holder.ShowTime(start, end, hasEndTime);
+					holder.SetTime(start, end, hasEndTime);
 				} else {
-					holder.ShowDate(start);
+					holder.SetDate(start);
 				}
-				holder.TextViewDateTime.abh(FZT.G(item), false);
+				holder.TextViewDateTime.abh(BaseCMSDetailHelper.GetDateString(item), false);
 			} else {
-				holder.ShowDate(default(DateTime?));
+				holder.SetDate(default(DateTime?));
 				holder.TextViewDateTime.abh(string.Empty, false);
 			}
 		}
 		protected override void ItemClick(EventViewHolder<CMSListContent> holder) {
 			base.ItemClick(holder);
 
-			if (detailPage == null) detailPage = IUU.C(ApplicationItem, typeof(LHJ));
+			if (detailPage == null) detailPage = EVHelper.CreateDetailViewChild(ApplicationItem, typeof(CMSDetail));
 
 			List<CMSListContent> items = null;
 			// When no grouping has run, the detail page gets the full list; otherwise it gets the
 			// group the tapped item belongs to, in display order.
 			if (reversedGroupItems == null && regularGroupItems == null) items = Data.ToList();
-			else items = IUU.avz(holder.DataObject) ? reversedGroupItems : regularGroupItems;
+			else items = EVHelper.IsInFuture(holder.DataObject) ? reversedGroupItems : regularGroupItems;
 			List<Pelvedor.DataModel.AMDataField> pages = null;
-			if (Global.DBInt(this[BWU.J(105034)]) == 1) pages = ((OGT<CMSListContent>)(ke.DataObject as CJT)).PJ;
+			if (Global.DBInt(this[BWU.J(105034)]) == 1) pages = (bjl.DataObject as CJT).DataFields;
 			detailPage[BWU.J(105034)] = this[BWU.J(105034)];
-			detailPage[BWU.J(104693)] = Global.DBString(VUT);
-			IUU.C(detailPage, holder.DataObject, items, pages);
+			detailPage[BWU.J(104693)] = Global.DBString(IsSharingEnabled);
+			EVHelper.UpdateDetailViewChild(detailPage, holder.DataObject, items, pages);
 			StartActivity(detailPage);
 		}
 		/// <summary>
@@ -103,12 +103,12 @@ namespace A {
 		}
 		protected override void HandleResult(IList<CMSListContent> items) {
 			CJT pagedList = (object)items as CJT;
-			if (pagedList != null) items = pagedList.WJ();
+			if (pagedList != null) items = pagedList.OrderList();
 			foreach (var item in items) {
 				// Start and end are stored on each item before grouping so group logic and binding
 				// can read them.
-				item[BWU.J(124361)] = IUU.D(item, out bool hasEndTime);
-				item[BWU.J(125305)] = IUU.C(item, out hasEndTime);
+				item[BWU.J(124361)] = EVHelper.BeginDate(item, out bool hasEndTime);
+				item[BWU.J(125305)] = EVHelper.EndDate(item, out hasEndTime);
 			}
 			if (items != null) {
 				if (GroupByExpression != null) {
@@ -117,7 +117,7 @@ namespace A {
 						// Groups for which the check returns less than 1 flag all their members
 						// for the time layout; All is used only to visit every item and always
 						// returns true.
-						if (IUU.C(group.ToList()) < 1) group.All((groupItem) => {
+						if (EVHelper.MaxDayDifference(group.ToList()) < 1) group.All((groupItem) => {
 							CMSListContent match = items.FirstOrDefault((candidate) => candidate.Id == groupItem.Id);
 							if (match != null) match[BWU.J(192492)] = true;
 							return true;
@@ -128,17 +128,17 @@ namespace A {
 					if (groups.Count() == 1) {
 						List<CMSListContent> firstGroup = groups.First().ToList();
 						if (firstGroup.Count > 0) {
-							if (IUU.avz(firstGroup[0])) items = items.Reverse().ToList();
+							if (EVHelper.IsInFuture(firstGroup[0])) items = items.Reverse().ToList();
 						}
 					}
 				}
 			}
 			base.HandleResult(items);
 		}
-		static string TitleOf(CMSListContent item) => IUU.C(item);
-		static string SubtitleOf(CMSListContent item) => IUU.D(item);
+		static string TitleOf(CMSListContent item) => EVHelper.GetTitle(item);
+		static string SubtitleOf(CMSListContent item) => EVHelper.GetSubTitle(item);
 		static bool HasPublishDate(CMSListContent item) => item.PublishDateTime != null;
-		static string GroupKeyOf(CMSListContent item) => IUU.avz(item) ? IZT.U[BWU.J(192526)] : IZT.U[BWU.J(192517)];
+		static string GroupKeyOf(CMSListContent item) => EVHelper.IsInFuture(item) ? IZT.U[BWU.J(192526)] : IZT.U[BWU.J(192517)];
 		static object GroupOrderOf(IGrouping<string, CMSListContent> group) => group.Key.Equals(IZT.U[BWU.J(192526)]) ? 0 : 1;
 		/// <summary>
 		/// Items load only when a user came back and no error was reported; otherwise nothing is
@@ -152,7 +152,7 @@ namespace A {
 				}
 			}
 		}
-		IList<CMSListContent> LoadItems(object data) => IUU.C(data, ApplicationItem);
-		IList<CMSListContent> LoadUserItems(object data) => IUU.C(data, ApplicationItem);
+		IList<CMSListContent> LoadItems(object data) => EVHelper.ProcessResult(data, ApplicationItem);
+		IList<CMSListContent> LoadUserItems(object data) => EVHelper.ProcessResult(data, ApplicationItem);
 	}
 }

@@ -12,18 +12,18 @@ namespace A {
     /// <summary>
     /// Compact one-line row. It keeps the base layout but hides the image and clips the subtitle.
     /// </summary>
-    internal sealed class WIB<T0> : ES<T0> {
+    internal sealed class WIB<T0> : DWDoubleListItemWithImage<T0> {
 
         public WIB(Style style)
             : base(style) {
         }
 
-        public WIB(KT view, Style style)
+        public WIB(BaseView view, Style style)
             : base(view, style) {
         }
 
-        public override void CB() {
-            base.CB();
+        public override void ApplyTheme() {
+            base.ApplyTheme();
 
             // The subtitle is forced to a single line ending in an ellipsis, so every compact row
             // has the same height.
