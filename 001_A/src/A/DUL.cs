@@ -39,7 +39,7 @@ namespace A
 
             return (channel == null)
                 ? new List<CMSListContent>()
-                : channel.Items.Select(item => item.D("")).ToList();
+                : channel.Items.Select(item => item.ToCMSContent("")).ToList();
         }
 
         internal static GPL Q(GPL widget)
@@ -51,10 +51,10 @@ namespace A
                 case /*introduction*/"GB_INTRODUCTORYTEXT":
                 case /*newsgeneric*/"GB_NEWSGENERIC":
                 case /*purple record*/"GB_PURPLENEWS":
-                    return widget.BT(widget.Caption, typeof(DTL), true, default(object), new KeyValuePair<string, string>[0]);
+                    return widget.BT(widget.Caption, typeof(WebViewActivity), true, default(object), new KeyValuePair<string, string>[0]);
 
                 default:
-                    return widget.BT(widget.Caption, typeof(UH), true, default(object), new KeyValuePair<string, string>[0]);
+                    return widget.BT(widget.Caption, typeof(CMSDetail), true, default(object), new KeyValuePair<string, string>[0]);
             }
         }
 
