@@ -23,12 +23,12 @@ namespace A
 				return null;
 
 			// Events are asked for within a window of six months before and after now.
-			int months_future = (int)TYM.Z(DateTime.Now.AddMonths(6));
-			int months_past = (int)TYM.Z(DateTime.Now.AddMonths(-6));
+			int months_future = (int)new DateTimeOffset(DateTime.Now.AddMonths(6)).ToUnixTimeSeconds();
+			int months_past = (int)new DateTimeOffset(DateTime.Now.AddMonths(-6)).ToUnixTimeSeconds();
 
-			string url = FacebookDataSource.Instance.BuildGraphUrl(KHJ.J(501393) + D[KHJ.J(193987)] +
+			string url = Pelvedor.FacebookDataConnector.Instance.GraphQuery(KHJ.J(501393) + D[KHJ.J(193987)] +
 				string.Format(KHJ.J(501404), months_future, months_past), false);
-			return new YRM<FacebookModel.RootObject<FacebookModel.Event>>(new JKD(url, url.GetHashCode().ToString(), KHJ.J(501608), null, null), FacebookDataSource.Instance.DataCache, FacebookDataSource.Session);
+			return new Pelvedor.FacebookDataSource<FacebookModel.RootObject<FacebookModel.Event>>(new JKD(url, url.GetHashCode().ToString(), KHJ.J(501608), null, null), Pelvedor.FacebookDataConnector.Instance.cache, Pelvedor.FacebookDataConnector.Access);
 		}
 
 	}
