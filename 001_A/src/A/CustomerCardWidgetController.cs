@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace A
 {
-    [NW("Widgets/CustomerCard/CCCardControllerTemplate.xml")]
+    [WidgetLayout("Widgets/CustomerCard/CCCardControllerTemplate.xml")]
     [PW("KlantKaart")]
     internal sealed class CustomerCardWidgetController : BB
     {
@@ -37,10 +37,11 @@ namespace A
         bool _handlingScan;
         FQE _employeeItem;
         FQE _searchItem;
-        YRW _sessionManager;
-        ZZW _settings;
+        Pelvedor.Services.IApplicationService _sessionManager;
+        Pelvedor.Services.IApplicationSettingsService _settings;
         DWButton _loginButton;
-        OH _container;
+        DWLinearLayout _container;
+        readonly object cleanupLock = new object();
 
         /// <summary>
         /// The login button's handler is removed and then added again, so that calling this more
@@ -49,7 +50,7 @@ namespace A
         protected override void AMSetupControls()
         {
             base.AMSetupControls();
-            _container = FindControl<OH>(HRV.W(245266));
+            _container = FindControl<DWLinearLayout>(HRV.W(245266));
             var button = this.FindControl<DWButton>(HRV.W(100513));
             if (button != null) {
                 _loginButton = button;
@@ -84,7 +85,7 @@ namespace A
                 return;
             }
             if (ShowCard) {
-                lock (AP) {
+                lock (cleanupLock) {
                     UnloadControls();
                     var layoutParams = new LinearLayout.LayoutParams(-1, -2);
                     layoutParams.SetMargins(10, 10, 10, 10);
@@ -97,7 +98,7 @@ namespace A
                 ShowQrCode();
             }
             else if (IsEmployee) {
-                lock (AP) {
+                lock (cleanupLock) {
                     UnloadControls();
                     if (IsEmployeePlus) {
                         var layoutParams = new LinearLayout.LayoutParams(-1, -2);
@@ -124,17 +125,17 @@ namespace A
             base.OnShow();
             ShowButtons();
             ShowActivityIndicator(null);
-            var loggedIn = await ILE.FPE.G.T(Pelvedor.Environment.AuthorizationLevel.Authorized, true, HRV.W(45286));
+            var loggedIn = await AppData.Services.IApplicationUserAccountService.IsInRoleAsync(Pelvedor.Environment.AuthorizationLevel.Authorized, true, HRV.W(45286));
             HideActivityIndicator();
             if (loggedIn && !_isLoaded) {
-                CurrentUser.NK().ConfigureAwait(false);
+                CurrentUser.Update().ConfigureAwait(false);
                 await RefreshAsync();
             }
             else if (_isLoaded) {
                 if (IsEmployee) {
                     await StartScannerAsync();
                 }
-                CurrentUser.NK().ConfigureAwait(false);
+                CurrentUser.Update().ConfigureAwait(false);
             }
         }
 
@@ -148,7 +149,7 @@ namespace A
         private void ShowButtons()
         {
             if (ShowCard) {
-                if (QZ.XW.SingleAppMode) {
+                if (Runtime.Instance.SingleAppMode) {
                     var reloadButton = AMActionBar.AddButton(KV.J[HRV.W(233256)], ReloadUserClick);
                     return;
                 }
@@ -156,7 +157,7 @@ namespace A
                 return;
             }
             if (IsEmployee) {
-                if (!QZ.XW.SingleAppMode) {
+                if (!Runtime.Instance.SingleAppMode) {
                     var switchButton = AMActionBar.AddButton(KV.J[HRV.W(245312)], SwitchModeClick);
                 }
             }
@@ -177,7 +178,7 @@ namespace A
         {
             // Buttons and scanner are removed before the mode flips, so ToggleMode and the
             // following refresh start from a bare screen.
-            YYE();
+            OnHide();
             ToggleMode();
         }
 
@@ -268,7 +269,7 @@ namespace A
 
         private void ReloadUserClick()
         {
-            CurrentUser.NK().ConfigureAwait(false);
+            CurrentUser.Update().ConfigureAwait(false);
         }
 
         private void EmployeeButtonClick(object sender, EventArgs e) => GoToEmployeePage();
@@ -301,7 +302,7 @@ namespace A
                 if (layout.IsAlive && layout.TypedTarget != null && layout.TypedTarget.Handle != IntPtr.Zero) {
                     layout.TypedTarget.RemoveView(_cardView);
                 }
-                AndroidExtensions.O(_cardView);
+                AndroidExtensions.Destroy(_cardView);
                 _cardView = null;
             }
             // _isLoaded has to be false here, or BuildCardAsync returns without doing anything.
@@ -314,23 +315,23 @@ namespace A
         /// This handler removes itself, so it runs for a single navigation after
         /// ReinitializeParent.
         /// </summary>
-        private void OnNavigated(object sender, TR.ZR e)
+        private void OnNavigated(object sender, global::Pelvedor.Application.ActivityArgs e)
         {
             RemoveButtons();
-            TR.W -= OnNavigated;
+            global::Pelvedor.Application.OnActivityChanged -= OnNavigated;
             HM.RE(ApplicationItem.Parent.Id, true, true);
         }
 
         public override void OnDestroyView()
         {
             UnsubscribeUser();
-            AndroidExtensions.O(_employeeButton);
+            AndroidExtensions.Destroy(_employeeButton);
             base.OnDestroyView();
         }
 
-        protected ApplicationUser CurrentUser => _sessionManager?.X?.ApplicationUserInstance;
+        protected ApplicationUser CurrentUser => _sessionManager?.CurrentApplication?.ApplicationUserInstance;
 
-        protected string SearchCaption => GTE.I(this[HRV.W(245356)], KV.J[HRV.W(245391)]);
+        protected string SearchCaption => this[HRV.W(245356)].OrWhenNullOrEmpty(KV.J[HRV.W(245391)]);
 
         /// <summary>
         /// With no stored override the default is 1, which is below 20, so the result then depends
@@ -340,7 +341,7 @@ namespace A
         {
             get
             {
-                var authLevelOverride = HW.aen(_settings.X(HRV.W(245406), 1));
+                var authLevelOverride = HW.aen(_settings.LoadValue(HRV.W(245406), 1));
                 return CurrentUser.AuthorizationLevel >= 20 || !(authLevelOverride < 20);
             }
         }
@@ -349,7 +350,7 @@ namespace A
         {
             get
             {
-                var authLevelOverride = HW.aen(_settings.X(HRV.W(245406), 1));
+                var authLevelOverride = HW.aen(_settings.LoadValue(HRV.W(245406), 1));
                 return CurrentUser.AuthorizationLevel >= 25 || !(authLevelOverride < 25);
             }
         }
@@ -363,8 +364,8 @@ namespace A
         {
             get
             {
-                var authLevelOverride = HW.aen(_settings.X(HRV.W(245406), -1));
-                if (QZ.XW.SingleAppMode || authLevelOverride == -1) {
+                var authLevelOverride = HW.aen(_settings.LoadValue(HRV.W(245406), -1));
+                if (Runtime.Instance.SingleAppMode || authLevelOverride == -1) {
                     if (CurrentUser.AuthorizationLevel == 1 || CurrentUser.AuthorizationLevel == 10) {
                         return authLevelOverride < 20;
                     }
@@ -376,7 +377,7 @@ namespace A
 
         private async void LoginClick(object sender, EventArgs e)
         {
-            var loggedIn = await ILE.FPE.G.T(Pelvedor.Environment.AuthorizationLevel.Authorized, true, HRV.W(249768));
+            var loggedIn = await AppData.Services.IApplicationUserAccountService.IsInRoleAsync(Pelvedor.Environment.AuthorizationLevel.Authorized, true, HRV.W(249768));
         }
 
         /// <summary>
@@ -385,12 +386,12 @@ namespace A
         /// </summary>
         private void InitControl()
         {
-            _sessionManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<YRW>();
-            if (_sessionManager.X == null) {
+            _sessionManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IApplicationService>();
+            if (_sessionManager.CurrentApplication == null) {
                 throw (new InvalidOperationException(HRV.W(245433)));
             }
             SubscribeUser();
-            _settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<ZZW>(_sessionManager.X.Id);
+            _settings = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IApplicationSettingsService>(_sessionManager.CurrentApplication.Id);
         }
 
         private void OnUserChanged(object sender, EventArgs e)
@@ -411,21 +412,21 @@ namespace A
 
             var guid = HW.aem(input);
             if (guid != null) {
-                var options = ApplicationItem.CreateChild(KV.J[HRV.W(244902)], typeof(OBW), true, null);
+                var options = ApplicationItem.CreateChild(KV.J[HRV.W(244902)], typeof(Pelvedor.Widgets.CCUpdateController), true, null);
                 options.Arguments[HRV.W(244980)] = guid;
                 ScanFeedback();
-                SVW(options, true);
+                ShowChild(options, true);
             }
             else if (ScanPattern.IsMatch(input)) {
                 var match = ScanPattern.Match(input);
                 if (match != null) {
                     guid = HW.ael(match.Groups[HRV.W(244980)].Value);
                     var asset = HW.ael(match.Groups[HRV.W(245571)].Value);
-                    var options = ApplicationItem.CreateChild(SearchCaption, typeof(IBW), true, null);
+                    var options = ApplicationItem.CreateChild(SearchCaption, typeof(Pelvedor.Widgets.CCRewardDetailsController), true, null);
                     options.Arguments[HRV.W(245588)] = guid;
                     options.Arguments[HRV.W(245639)] = asset;
                     ScanFeedback();
-                    SVW(options, true);
+                    ShowChild(options, true);
                 }
             }
         }
@@ -433,19 +434,19 @@ namespace A
         private void GoToEmployeePage()
         {
             if (_employeeItem == null) {
-                _employeeItem = ApplicationItem.CreateChild(KV.J[HRV.W(187176)], typeof(QAW), true, null);
+                _employeeItem = ApplicationItem.CreateChild(KV.J[HRV.W(187176)], typeof(Pelvedor.Widgets.CCAdministrationController), true, null);
                 _employeeItem.Widget = HRV.W(187205);
             }
-            SVW(_employeeItem, true);
+            ShowChild(_employeeItem, true);
         }
 
         private void GoToSearch()
         {
             if (_searchItem == null) {
-                _searchItem = ApplicationItem.CreateChild(SearchCaption, typeof(WBW), true, null);
+                _searchItem = ApplicationItem.CreateChild(SearchCaption, typeof(Pelvedor.Widgets.CCRewardsController), true, null);
                 _searchItem.Widget = HRV.W(245660);
             }
-            SVW(_searchItem, true);
+            ShowChild(_searchItem, true);
         }
 
         /// <summary>
@@ -454,19 +455,19 @@ namespace A
         /// </summary>
         private void ToggleMode()
         {
-            if (CurrentUser.NK(Pelvedor.Environment.AuthorizationLevel.Employee)) {
-                _settings.Y(HRV.W(245406), ShowCard ? -1 : 10);
+            if (CurrentUser.IsInRole(Pelvedor.Environment.AuthorizationLevel.Employee)) {
+                _settings.SaveValue(HRV.W(245406), ShowCard ? -1 : 10);
             }
             else {
-                _settings.Y(HRV.W(245406), ShowCard ? 20 : -1);
+                _settings.SaveValue(HRV.W(245406), ShowCard ? 20 : -1);
             }
             var refresh = RefreshAsync();
         }
 
         private void SubscribeUser()
         {
-            lock (AP) {
-                CurrentUser.VK += OnUserChanged;
+            lock (cleanupLock) {
+                CurrentUser.ApplicationUserDidUpdate += OnUserChanged;
             }
         }
 
@@ -476,9 +477,9 @@ namespace A
         /// </summary>
         private void UnsubscribeUser()
         {
-            lock (AP) {
+            lock (cleanupLock) {
                 if (CurrentUser != null) {
-                    CurrentUser.VK -= OnUserChanged;
+                    CurrentUser.ApplicationUserDidUpdate -= OnUserChanged;
                 }
             }
         }
@@ -490,8 +491,8 @@ namespace A
 
         private void ScanFeedback()
         {
-            MF.W(250L);
-            MF.V();
+            Utils.Vibrate(250L);
+            Utils.PlayNotificationSound();
         }
 
         /// <summary>
@@ -503,15 +504,15 @@ namespace A
             if (HW.H(item[HRV.W(245691)])) {
                 return item;
             }
-            var search = item.Children.FirstOrDefault(x => x.ControllerType == typeof(WBW));
+            var search = item.Children.FirstOrDefault(x => x.ControllerType == typeof(Pelvedor.Widgets.CCRewardsController));
             if (search == null) {
-                search = item.CreateChild(GTE.I(item[HRV.W(245356)], KV.J[HRV.W(245391)]), typeof(WBW));
+                search = item.CreateChild(item[HRV.W(245356)].OrWhenNullOrEmpty(KV.J[HRV.W(245391)]), typeof(Pelvedor.Widgets.CCRewardsController));
                 search.Widget = HRV.W(245660);
             }
 
-            var isEmployee = ILE.FPE.G.X.ApplicationUserInstance.NK(Pelvedor.Environment.AuthorizationLevel.Employee);
+            var isEmployee = AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.IsInRole(Pelvedor.Environment.AuthorizationLevel.Employee);
 
-            var authLevelOverride = HW.aen(ILE.FPE.G.X(HRV.W(245406), -1));
+            var authLevelOverride = HW.aen(AppData.Services.IApplicationSettingsService.LoadValue(HRV.W(245406), -1));
             // A stored override takes the place of the user's own level. -1 means no override is
             // set.
             if (authLevelOverride != -1) {
@@ -520,7 +521,7 @@ namespace A
 
             var card = item.Children.FirstOrDefault(x => x.ControllerType == typeof(CustomerCardWidgetController));
             if (card == null) {
-                item.ControllerType = typeof(YEE);
+                item.ControllerType = typeof(Pelvedor.TabMenuHeader);
                 card = item.CreateChild(string.Empty, typeof(CustomerCardWidgetController));
             }
             var py = card.UpdateFrom(item, true, false, true);
@@ -570,10 +571,10 @@ namespace A
 
         private void ReinitializeParent()
         {
-            ILE.RE = ApplicationItem.Parent;
+            AppData.CurrentItem = ApplicationItem.Parent;
             var item = PreInitializeWidget(ApplicationItem.Parent);
-            TR.W += OnNavigated;
-            var reloaded = HM.QE(ApplicationItem.Parent, false);
+            global::Pelvedor.Application.OnActivityChanged += OnNavigated;
+            var reloaded = UIManager.PopChildInternal(ApplicationItem.Parent, false);
         }
 
         private async void RefreshOnMainThread()
