@@ -16,7 +16,7 @@ namespace A
 		/// Counts an input as missing only when it is required and both its value and default are
 		/// null; an empty string counts as present.
 		/// </summary>
-		internal bool HasMissingRequiredInput { get { return base.R.Any(p => p.IsRequired && p.Value == null && p.DefaultValue == null); } }
+		internal bool HasMissingRequiredInput { get { return base.DataProviderAuthorizationParameters.Any(p => p.IsRequired && p.Value == null && p.DefaultValue == null); } }
 
 		internal string ConfigurationValue1 { get { return ApplicationItem[BIN.N(251174)]; } }
 		internal string ConfigurationValue2 { get { return ApplicationItem[BIN.N(251185)]; } }
@@ -30,7 +30,7 @@ namespace A
 		{
 			YEA.J(BIN.N(233969), request);
 			// Throws UriFormatException for a relative or malformed address.
-			var uri = new Uri(request.KL);
+			var uri = new Uri(request.Url);
 			var query = new Dictionary<string, string>();
 
 			// ParseQueryString accepts the leading '?' of Uri.Query; a duplicated key yields its
@@ -47,10 +47,10 @@ namespace A
 			}
 			return uri;
 		}
-		internal override WebHeaderCollection Y(LPA request)
+		internal override WebHeaderCollection GetWebHeaderCollection(LPA request)
 		{
 			YEA.J(BIN.N(233969), request);
-			var uri = new Uri(request.KL);
+			var uri = new Uri(request.Url);
 			var query = new Dictionary<string, string>();
 
 			var nvc = System.Web.HttpUtility.ParseQueryString(uri.Query);
