@@ -8,7 +8,7 @@ namespace A
 	/// </summary>
 	internal interface IPhotoViewer
 	{
-		void Bind(BYA item);
+		void Bind(IGalleryItem item);
 		void Show();
 		void Hide();
 		void Refresh();
