@@ -43,7 +43,7 @@ void Refresh();
 }
 internal interface IContextHolder
 {
-RHG Context{get;set;}
+global::Android.Content.Context Context{get;set;}
 }
 internal interface IResponseInfo
 {

@@ -38,7 +38,7 @@ namespace A
 	}
 	internal interface IViewBinder
 	{
-		void Bind(BPI view,IOH item);
+		void Bind(global::Android.Views.View view,IOH item);
 	}
 	/// <summary>
 	/// The callback receives either a result or an exception, so callers must check both.
