@@ -82,19 +82,19 @@ namespace A
 		/// Each content type has its own overload, so a null content argument also needs a cast to
 		/// choose one.
 		/// </summary>
-		void Open(VRE content, EventHandler<MQE> callback);
+		void Open(VRE content, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
-		void Open(Pelvedor.CMSListContent content, EventHandler<MQE> callback);
+		void Open(Pelvedor.CMSListContent content, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
-		void Open(FQE content, EventHandler<MQE> callback);
+		void Open(FQE content, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
 		bool IsNamedReady();
 
-		void OpenNamed(VRE content, string name, EventHandler<MQE> callback);
+		void OpenNamed(VRE content, string name, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
-		void OpenNamed(Pelvedor.CMSListContent content, string name, EventHandler<MQE> callback);
+		void OpenNamed(Pelvedor.CMSListContent content, string name, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
-		void OpenNamed(FQE content, string name, EventHandler<MQE> callback);
+		void OpenNamed(FQE content, string name, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
 		bool IsCompleted();
 	}
@@ -120,32 +120,32 @@ namespace A
 
 		FQE CurrentApplicationItem { get; }
 
-		event EventHandler<URW> UpdateAvailable;
+		event EventHandler<Pelvedor.Services.ApplicationChangedEventArgs> UpdateAvailable;
 
-		event EventHandler<XRW> StateChanged;
+		event EventHandler<Pelvedor.Services.ApplicationItemChangedEventArgs> StateChanged;
 
 		bool IsInstalled(string applicationId);
 
-		void ScheduleUpdate(GRW mode);
+		void ScheduleUpdate(Pelvedor.Services.ApplicationCacheType mode);
 
-		void ScheduleUpdate(GRW mode, TimeSpan delay);
+		void ScheduleUpdate(Pelvedor.Services.ApplicationCacheType mode, TimeSpan delay);
 
-		void ScheduleUpdate(Pelvedor.ApplicationInfo application, GRW mode);
+		void ScheduleUpdate(Pelvedor.ApplicationInfo application, Pelvedor.Services.ApplicationCacheType mode);
 
 
-		void ScheduleUpdate(Pelvedor.ApplicationInfo application, GRW mode, TimeSpan delay);
+		void ScheduleUpdate(Pelvedor.ApplicationInfo application, Pelvedor.Services.ApplicationCacheType mode, TimeSpan delay);
 
-		void ScheduleUpdate(string applicationId, GRW mode);
+		void ScheduleUpdate(string applicationId, Pelvedor.Services.ApplicationCacheType mode);
 
-		void ScheduleUpdate(string applicationId, GRW mode, TimeSpan delay);
+		void ScheduleUpdate(string applicationId, Pelvedor.Services.ApplicationCacheType mode, TimeSpan delay);
 
 		void Remove(string applicationId);
 
-		long GetUpdateSize(GRW mode);
+		long GetUpdateSize(Pelvedor.Services.ApplicationCacheType mode);
 
-		long GetUpdateSize(GRW mode, Pelvedor.ApplicationInfo application);
+		long GetUpdateSize(Pelvedor.Services.ApplicationCacheType mode, Pelvedor.ApplicationInfo application);
 
-		string GetUpdatePath(Pelvedor.ApplicationInfo application, GRW mode);
+		string GetUpdatePath(Pelvedor.ApplicationInfo application, Pelvedor.Services.ApplicationCacheType mode);
 
 		void Refresh();
 
@@ -255,7 +255,7 @@ namespace A
 
 		void Stop();
 
-		void Remove(GZW item);
+		void Remove(Pelvedor.Services.ShakeInfo item);
 
 		bool Allowed { get;set; }
 
@@ -263,12 +263,12 @@ namespace A
 
 		void Refresh();
 
-		List<GZW> Items { get; }
+		List<Pelvedor.Services.ShakeInfo> Items { get; }
 
 
 		event Action Cleared;
-		event Action<IEnumerable<GZW>> ItemsChanged;
-		event Action<GZW> ItemChanged;
+		event Action<IEnumerable<Pelvedor.Services.ShakeInfo>> ItemsChanged;
+		event Action<Pelvedor.Services.ShakeInfo> ItemChanged;
 	}
 
 	// ===============================================================================
@@ -294,15 +294,15 @@ namespace A
 		Object GetObject(string key, Object defaultValue);
 		Object GetObject(string key, Object defaultValue, FQE applicationItem);
 		/// <summary>
-		/// The extra QE argument is the scope the value is read from. The shorter overloads take no
+		/// The extra scope argument is the scope the value is read from. The shorter overloads take no
 		/// scope.
 		/// </summary>
-		Object GetObject(string key, Object defaultValue, FQE applicationItem, QE scope);
+		Object GetObject(string key, Object defaultValue, FQE applicationItem, CoffeeEncryption scope);
 
 		Pelvedor.DataModel.ApplicationUser GetUser();
 		Pelvedor.DataModel.ApplicationUser GetUser(Guid id);
 
-		Dictionary<string, HJW> GetEntries();
+		Dictionary<string, Pelvedor.DataModel.AMUserSetting> GetEntries();
 
 		void Clear();
 
@@ -317,7 +317,7 @@ namespace A
 		/// Mirrors the scoped GetObject overload, so a value written with one scope is meant to be
 		/// read back with the same scope.
 		/// </summary>
-		void SetObject(string key, Object value, FQE applicationItem, QE scope);
+		void SetObject(string key, Object value, FQE applicationItem, CoffeeEncryption scope);
 
 		void SetUser(Pelvedor.DataModel.ApplicationUser user);
 	}
