@@ -281,7 +281,7 @@ namespace A
 			}
 			// Several comma-separated entries are tags and are URL-encoded. A single entry is a
 			// user and is passed unchanged.
-			this.FlickrSearchOption = parts.Length != 1 ? FlickrSearchOption.Tags : FlickrSearchOption.User;
+			this.FlickrSearchOption = parts.Length != 1 ? FlickrSearchOption.SearchPhrase : FlickrSearchOption.User;
 			return this.FlickrSearchOption == FlickrSearchOption.User ? settings [ OJK.N ( 128412 ) ] : HttpUtility.UrlEncode ( settings [ OJK.N ( 128412 ) ] );
 		}
 
@@ -416,7 +416,7 @@ namespace A
 		{
 			// The same image reference is passed for both image arguments, and the name goes
 			// through NDL.I.
-			this.photos.Add(new UGL(AppData.GetImageUrl(content.ImageId, -1, new Guid?(), false), AppData.GetImageUrl(content.ImageId, -1, new Guid?(), false), NDL.I(content.Name)));
+			this.photos.Add(new GalleryItem(AppData.GetImageUrl(content.ImageId, -1, new Guid?(), false), AppData.GetImageUrl(content.ImageId, -1, new Guid?(), false), NDL.I(content.Name)));
 			// Returning true keeps All visiting every item, so each entry becomes a photo.
 			return true;
 		}

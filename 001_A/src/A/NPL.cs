@@ -6,9 +6,10 @@ namespace A
 {
 	/// <summary>
 	/// Pelvedor.UrlCache under the name its copies in this folder use (ICL, NVL, WVL, LEL, SCL, the Facebook, Flickr,
-	/// Twitter and Google providers): same constructor, with the look-ups named W.
+	/// Twitter and Google providers): same constructor, with the look-ups named W. It derives from YYD, the same cache
+	/// under the names that FacebookRequest takes, so that A/A.cs hands the Facebook providers' cache to it.
 	/// </summary>
-	internal class NPL<TKey, TData> : UrlCache<TKey, TData>
+	internal class NPL<TKey, TData> : YYD<TKey, TData>
 	{
 		/// <summary>
 		/// Turns a downloaded or stored response into the cached value (UrlCache.ProcessDataDelegate).

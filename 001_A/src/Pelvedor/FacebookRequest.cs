@@ -4,7 +4,7 @@ namespace Pelvedor
 {
   using System;
 
-  internal sealed class FacebookRequest<D> : ECD<D, string>
+  internal sealed partial class FacebookRequest<D> : ECD<D, string>
   {
     private FacebookAccess authentication;
 

@@ -1,0 +1,14 @@
+namespace A
+{
+	internal static partial class NDL
+	{
+		/// <summary>
+		/// Seconds from 1 January 1970 UTC to the date (Utils.DateTimeToUnix of the framework's Facebook events source,
+		/// which asks the Graph API for the same since/until window as A/A.cs's FacebookEventsProvider).
+		/// </summary>
+		internal static double J(System.DateTime date)
+		{
+			return (date.ToUniversalTime() - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
+		}
+	}
+}
