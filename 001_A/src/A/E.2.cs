@@ -40,13 +40,13 @@ namespace A
 		/// </summary>
 		void Load(bool force = false);
 
-		event KSH Loaded;
+		event QueueFinishedHandler Loaded;
 
-		event FSH LoadFailed;
+		event QueueFailedHandler LoadFailed;
 
 		void Cancel();
 
-		List<OSH> GetItems();
+		List<IDataRequest> GetItems();
 	}
 
 	
@@ -76,33 +76,33 @@ namespace A
 	{
 		ReadOnlyCollection<ApplicationUserAccountLoginProvider> LoginProviders { get; }
 
-		DPR Login(string username, string password);
+		Pelvedor.Services.ApplicationUserAccountChangePasswordResult Login(string username, string password);
 
 		Task<bool> ValidateAsync(string token);
 
-		Task<DPR> LoginAsync(string username, string password);
+		Task<Pelvedor.Services.ApplicationUserAccountChangePasswordResult> LoginAsync(string username, string password);
 
-		bool IsAuthorized(RB.AuthorizationLevel level);
+		bool IsAuthorized(Pelvedor.Environment.AuthorizationLevel level);
 
 		/// <summary>
 		/// showLogin defaults to true. Like any default argument, this value is fixed into callers
 		/// at compile time.
 		/// </summary>
-		bool Authorize(RB.AuthorizationLevel level, bool showLogin = true);
+		bool Authorize(Pelvedor.Environment.AuthorizationLevel level, bool showLogin = true);
 
-		Task<bool> AuthorizeAsync(RB.AuthorizationLevel level, bool showLogin = true);
+		Task<bool> AuthorizeAsync(Pelvedor.Environment.AuthorizationLevel level, bool showLogin = true);
 
-		RB.u SignIn(string username, string password);
+		Pelvedor.Environment.LoginResult SignIn(string username, string password);
 
-		Task<RB.u> SignInAsync(string username, string password);
+		Task<Pelvedor.Environment.LoginResult> SignInAsync(string username, string password);
 
-		RB.u SignIn(ApplicationUserAccountLoginProvider provider, AUR user);
+		Pelvedor.Environment.LoginResult SignIn(ApplicationUserAccountLoginProvider provider, ApplicationItem user);
 
-		Task<RB.u> SignInAsync(ApplicationUserAccountLoginProvider provider, AUR user);
+		Task<Pelvedor.Environment.LoginResult> SignInAsync(ApplicationUserAccountLoginProvider provider, ApplicationItem user);
 
-		RB.u SignOut();
+		Pelvedor.Environment.LoginResult SignOut();
 
-		Task<RB.u> SignOutAsync();
+		Task<Pelvedor.Environment.LoginResult> SignOutAsync();
 
 		bool ResetPassword(string username);
 
@@ -218,29 +218,29 @@ namespace A
 	{
 		CMSListContent Root { get; }
 
-		event EventHandler<KFR> ContentChanged;
+		event EventHandler<CMSListContentItemChangedEventArgs> ContentChanged;
 
-		List<CMSListContent> GetContents(WPH field, CMSListContent parent);
+		List<CMSListContent> GetContents(Pelvedor.DataModel.AMForeignKey field, CMSListContent parent);
 
-		HHR GetListDefinition(Guid id);
+		CMSList GetListDefinition(Guid id);
 
-		List<APH> GetFilters<T>(JUR<T> query) where T : Pelvedor.DataModel.AMObject;
+		List<Pelvedor.DataModel.AMDataField> GetFilters<T>(CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
 
-		QPH GetSortOrder<T>(JUR<T> query) where T : Pelvedor.DataModel.AMObject;
+		Pelvedor.DataModel.AMDataTable GetSortOrder<T>(CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
 
 		object GetValue(string fieldName, CMSListContent content);
 
 		bool IsEmpty(object value);
 
-		ReadOnlyCollection<WPH> GetFields(HHR listDefinition);
+		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> GetFields(CMSList listDefinition);
 
-		ReadOnlyCollection<WPH> GetFields<T>(JUR<T> query) where T : Pelvedor.DataModel.AMObject;
+		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> GetFields<T>(CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
 
-		ReadOnlyCollection<WPH> GetVisibleFields(HHR listDefinition);
+		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> GetVisibleFields(CMSList listDefinition);
 
-		ReadOnlyCollection<WPH> GetVisibleFields<T>(JUR<T> query) where T : Pelvedor.DataModel.AMObject;
+		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> GetVisibleFields<T>(CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
 
-		void Refresh(HHR listDefinition);
+		void Refresh(CMSList listDefinition);
 
 		void Refresh(CMSListContent content);
 	}
@@ -254,37 +254,37 @@ namespace A
 
 		ApplicationInfo CurrentApplication { get; }
 
-		AUR CurrentUser { get; }
+		ApplicationItem CurrentUser { get; }
 
 		DateTime NextUpdateCheck { get; set; }
 
 		TimeSpan NextUpdateCheckInterval { get; set; }
 
-		event EventHandler<OFR> UpdateAvailable;
+		event EventHandler<Pelvedor.Services.ApplicationChangedEventArgs> UpdateAvailable;
 
-		event EventHandler<BFR> UpdateCompleted;
+		event EventHandler<Pelvedor.Services.ApplicationItemChangedEventArgs> UpdateCompleted;
 
 		bool HasApplication(string applicationId);
 
-		void ScheduleUpdate(FFR part);
+		void ScheduleUpdate(Pelvedor.Services.ApplicationCacheType part);
 
-		void ScheduleUpdate(FFR part, TimeSpan delay);
+		void ScheduleUpdate(Pelvedor.Services.ApplicationCacheType part, TimeSpan delay);
 
-		void ScheduleUpdate(ApplicationInfo application, FFR part);
+		void ScheduleUpdate(ApplicationInfo application, Pelvedor.Services.ApplicationCacheType part);
 
-		void ScheduleUpdate(ApplicationInfo application, FFR part, TimeSpan delay);
+		void ScheduleUpdate(ApplicationInfo application, Pelvedor.Services.ApplicationCacheType part, TimeSpan delay);
 
-		void ScheduleUpdate(string applicationId, FFR part);
+		void ScheduleUpdate(string applicationId, Pelvedor.Services.ApplicationCacheType part);
 
-		void ScheduleUpdate(string applicationId, FFR part, TimeSpan delay);
+		void ScheduleUpdate(string applicationId, Pelvedor.Services.ApplicationCacheType part, TimeSpan delay);
 
 		void Invalidate(string applicationId);
 
-		long GetVersion(FFR part);
+		long GetVersion(Pelvedor.Services.ApplicationCacheType part);
 
-		long GetVersion(FFR part, ApplicationInfo application);
+		long GetVersion(Pelvedor.Services.ApplicationCacheType part, ApplicationInfo application);
 
-		string GetPath(ApplicationInfo application, FFR part);
+		string GetPath(ApplicationInfo application, Pelvedor.Services.ApplicationCacheType part);
 
 		void CheckForUpdates();
 
@@ -308,8 +308,8 @@ namespace A
 
 		void Remove(ApplicationInfo application);
 
-		void SetUser(AUR user);
+		void SetUser(ApplicationItem user);
 
-		void SetUser(AUR user, bool save);
+		void SetUser(ApplicationItem user, bool save);
 	}
 }
