@@ -20,6 +20,9 @@ namespace A
 			return DataExtensions.HtmlDecode(html);
 		}
 
+		/// <summary>The item at index, or null outside the list (DataExtensions.FromIndex).</summary>
+		internal static T O<T>(System.Collections.Generic.IList<T> list, int index) => DataExtensions.FromIndex(list, index);
+
 		internal static string Y(DateTime value)
 		{
 			return DataExtensions.FormatDateNormal(value);

@@ -43,7 +43,7 @@ namespace A {
 				// In this mode, a page with exactly one entry opens the detail screen directly,
 				// with that video and its one-item list.
 				if ((item[MBZ.I(42756)] == MBZ.I(70939))) {
-					ZGI feed = new ZGI(item, default(Guid?), true);
+					Pelvedor.BaseCMSDataSource feed = new Pelvedor.BaseCMSDataSource(item, default(Guid?), true);
 					Pelvedor.CMSList page = feed.DataObject as Pelvedor.CMSList;
 					if ((page != null) && (page.Count == 1)) {
 						List<BIK> cl = ToVideoList(page, item);
@@ -75,10 +75,10 @@ namespace A {
 
 				item.Widget = ds.Widget;
 				item.WidgetId = ds.WidgetId;
-				item.ControllerType = typeof(QHK);
+				item.ControllerType = typeof(Pelvedor.Widgets.VideoListController);
 				RUI.Q(item, MBZ.I(45176), item[MBZ.I(25043)], false);
 				Q(item, ds, false, ds.CustomProperties.AllKeys.ToArray());
-				QHK.PreInitializeWidget(item);
+				Pelvedor.Widgets.VideoListController.PreInitializeWidget(item);
 				return true;
 			}
 
@@ -149,19 +149,19 @@ namespace A {
 			item.Arguments[MBZ.I(79152)] = list;
 		}
 
-		internal static void Q(DPI item, DPI plfi, PIK playlist) {
+		internal static void Q(DPI item, DPI plfi, Pelvedor.IPlayList playlist) {
 			BHI.Q(MBZ.I(45860), item);
 			BHI.Q(MBZ.I(70457), plfi);
 			BHI.Q(MBZ.I(188420), playlist);
 			item.ME((DPI) null);
 			item[MBZ.I(188077)] = false.ToString();
 			item[MBZ.I(66027)] = plfi[MBZ.I(66027)];
-			item[MBZ.I(29993)] = playlist.Z;
+			item[MBZ.I(29993)] = playlist.PlayListUrl;
 			item[MBZ.I(95476)] = plfi[MBZ.I(95476)];
 			item[MBZ.I(188437)] = true.ToString();
-			item[MBZ.I(188466)] = playlist.Q;
-			item[MBZ.I(188487)] = playlist.N;
-			item[MBZ.I(188514)] = playlist.I.ToString();
+			item[MBZ.I(188466)] = playlist.Title;
+			item[MBZ.I(188487)] = playlist.Description;
+			item[MBZ.I(188514)] = playlist.NumberOfVideos.ToString();
 			item.Arguments[MBZ.I(188543)] = playlist;
 			item.Widget = plfi.Widget;
 		}
@@ -197,9 +197,9 @@ namespace A {
 			return new List<BIK>(Enumerable.Select<Pelvedor.CMSListContent, BIK>(cll, cl => new ZIK(cl)));
 		}
 
-		internal static PIK Q(DPI item) {
+		internal static Pelvedor.IPlayList Q(DPI item) {
 			BHI.Q(MBZ.I(107314), item);
-			return RUI.Q<PIK>(item, MBZ.I(188543), null);
+			return RUI.Q<Pelvedor.IPlayList>(item, MBZ.I(188543), null);
 		}
 
 		internal static String Q(TimeSpan? ts) {

@@ -12,5 +12,10 @@ namespace A
 		{
 			return SetProperty(dPI, key, value);
 		}
+
+		/// <summary>Q(item, key, value, overrideWhenEmpty) is SetDefaultProperty; Q&lt;T&gt;(item, key, default) is GetArgument (NIK).</summary>
+		internal static DPI Q(DPI dPI, string key, object value, bool overrideWhenEmpty) => SetDefaultProperty(dPI, key, value, overrideWhenEmpty);
+
+		internal static T Q<T>(DPI dPI, string key, T defaultValue) => GetArgument(dPI, key, defaultValue);
 	}
 }

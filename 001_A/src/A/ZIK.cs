@@ -164,7 +164,7 @@ namespace A {
 		/// <summary>
 		/// Zero views shows a fixed string instead of a formatted number.
 		/// </summary>
-		public string II() {
+		public string FormattedViews() {
 			return ((Views == 0) ? MBZ.I(13828) : Views.ToString(MBZ.I(187635), CultureInfo.CurrentCulture));
 		}
 	}

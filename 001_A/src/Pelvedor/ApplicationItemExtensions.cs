@@ -216,5 +216,8 @@ namespace Pelvedor
 			Arg.NotNull("instance", instance);
 			return instance.ServerId.HasValue ? instance.ServerId.Value : instance.Id;
 		}
+
+		/// <summary>The CMS list of the item, or of the nearest parent that has one (DataManager.GetCMSList).</summary>
+		internal static CMSList GetCMSList(this ApplicationItem instance) => DataManager.GetCMSList(instance);
 	}
 }

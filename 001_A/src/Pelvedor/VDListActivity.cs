@@ -87,8 +87,8 @@ namespace Pelvedor
 				// InternalHandleDataTaskCompleted whether to skip it.
 				ListView.AddHeaderView(playListHeader);
 
-				tvPlayListTitle.SetNormalText(playList.Title, hideWhenStringIsNullOrEmpty: true);
-				tvPlayListDescription.SetNormalText(playList.Description, hideWhenStringIsNullOrEmpty: true);
+				tvPlayListTitle.SetNormalText(playList.Title, visibleIfTextEmpty: false);
+				tvPlayListDescription.SetNormalText(playList.Description, visibleIfTextEmpty: false);
 				// Plural rule: zero and two or more read "videos", exactly one reads "video".
 				tvPlayListVideoCount.SetNormalText(
 					string.Format(L.S["{0} {1}"], playList.NumberOfVideos, playList.NumberOfVideos != 1 ? L.S["videos"] : L.S["video"])
@@ -166,7 +166,7 @@ namespace Pelvedor
 		{
 			base.DrawCell(position, view, item);
 
-			view.TextViewPlacedAt.SetNormalText(item.UploadDate, hideWhenStringIsNullOrEmpty: true);
+			view.TextViewPlacedAt.SetNormalText(item.UploadDate, visibleIfTextEmpty: false);
 			// Plural rule differs from the playlist count: only exactly one view reads "view", so
 			// zero reads "views".
 			view.TextViewNumberOfViews.SetNormalText(string.Format("{0} {1}", item.FormattedViews(), item.Views == 1 ? L.S["view"] : L.S["views"]));
@@ -462,7 +462,7 @@ namespace Pelvedor
 
 		public override void SetSubTitle(string value)
 		{
-			TextViewDuration.SetNormalText(value, showWhenStringNotNullOrEmpty: true);
+			TextViewDuration.SetNormalText(value, visibleIfTextEmpty: false);
 		}
 
 		public override void SetImage(string imageUrl)

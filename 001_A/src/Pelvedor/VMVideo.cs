@@ -9,7 +9,7 @@ namespace Pelvedor
     /// of the Vimeo API (VimeoVideoController, VideoVimeoChannelDataSource, KIK and UAU map each entry of
     /// a page onto one). The detail screens show the upload date only for this kind of video.
     /// </summary>
-    internal sealed class VMVideo : IVideo, A.ILN, A.BIK, A.CAU
+    internal sealed class VMVideo : IVideo, A.ILN, A.CAU
     {
         readonly VimeoObject video;
 
