@@ -12,9 +12,9 @@ namespace A {
 		}
 
 		protected override BGI HZK(DPI item) {
-			// Unlike QIK, passes PB.YP.WI as the Guid argument. The cache key comes from the item
+			// Unlike QIK, passes PB.CmsTypes.VotingQuestionList as the Guid argument. The cache key comes from the item
 			// Id.
-			return (new ZGI(item, new System.Nullable<System.Guid>(PB.YP.WI), true));
+			return (new Pelvedor.BaseCMSDataSource(item, new System.Nullable<System.Guid>(PB.CmsTypes.VotingQuestionList), true));
 		}
 	}
 }
