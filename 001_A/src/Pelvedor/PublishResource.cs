@@ -176,7 +176,16 @@ namespace Pelvedor
 		    /// <summary>
 		    /// Pelvedor
 		    /// </summary>
-		    PelveDor = 40
+		    PelveDor = 40,
+
+		    /// <summary>
+		    /// The loyalty card's temporary levels ("TempUserLevel"), as its twins write them in numbers
+		    /// (A/CustomerCardWidgetController, A/CustomerCardController): Guest -1 (none stored), Default 1
+		    /// (the default read) and General 10 (the card shown to an employee).
+		    /// </summary>
+		    Guest = -1,
+		    Default = 1,
+		    General = 10
 	    }
 
 		public enum ChartType

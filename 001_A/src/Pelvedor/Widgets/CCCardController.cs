@@ -7,8 +7,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Runtime;
 using MitaDex;
-using MitaDex.Data;
-using MitaDex.UI;
 using System.Text.RegularExpressions;
 using ZXing.Mobile;
 using ZXing.Common;
@@ -402,7 +400,7 @@ namespace Pelvedor.Widgets
                 // rebuilt.
                 UnwireCustomEvents();
 
-                this.UIManager.Execute(() => {
+                UIManager.Execute(() => {
 					AppData.CurrentItem = ApplicationItem.Parent;
 					PreInitializeWidget(ApplicationItem.Parent);
 					// Navigation back to the parent waits for the activity change; the handler
@@ -479,7 +477,7 @@ namespace Pelvedor.Widgets
                 var tempUserLevel = Global.DBInt(applicationSettingsService.LoadValue("TempUserLevel", (int)Pelvedor.Environment.AuthorizationLevel.Default));
 
                 // !(x < Employee) is the same as x >= Employee.
-                return appUserLevel >= Pelvedor.Environment.AuthorizationLevel.Employee || !(tempUserLevel < (int)Pelvedor.Environment.AuthorizationLevel.Employee);
+                return appUserLevel >= (int)Pelvedor.Environment.AuthorizationLevel.Employee || !(tempUserLevel < (int)Pelvedor.Environment.AuthorizationLevel.Employee);
             }
         }
 
@@ -490,7 +488,7 @@ namespace Pelvedor.Widgets
                 var appUserLevel = ApplicationUser.AuthorizationLevel;
                 var tempUserLevel = Global.DBInt(applicationSettingsService.LoadValue("TempUserLevel", (int)Pelvedor.Environment.AuthorizationLevel.Default));
 
-                return appUserLevel >= Pelvedor.Environment.AuthorizationLevel.Manager || !(tempUserLevel < (int)Pelvedor.Environment.AuthorizationLevel.Manager);
+                return appUserLevel >= (int)Pelvedor.Environment.AuthorizationLevel.Manager || !(tempUserLevel < (int)Pelvedor.Environment.AuthorizationLevel.Manager);
             }
         }
 
@@ -508,7 +506,7 @@ namespace Pelvedor.Widgets
                 // Default or Authorized count as customers.
                 if(Runtime.Instance.SingleAppMode || tempUserLevel == (int)Pelvedor.Environment.AuthorizationLevel.Guest)
                 {
-                    return (ApplicationUser.AuthorizationLevel == Pelvedor.Environment.AuthorizationLevel.Default || ApplicationUser.AuthorizationLevel == Pelvedor.Environment.AuthorizationLevel.Authorized) && tempUserLevel < (int)Pelvedor.Environment.AuthorizationLevel.Employee;
+                    return (ApplicationUser.AuthorizationLevel == (int)Pelvedor.Environment.AuthorizationLevel.Default || ApplicationUser.AuthorizationLevel == (int)Pelvedor.Environment.AuthorizationLevel.Authorized) && tempUserLevel < (int)Pelvedor.Environment.AuthorizationLevel.Employee;
                 }
 
                 return tempUserLevel < (int)Pelvedor.Environment.AuthorizationLevel.Employee;
