@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
 using Android.App;
 using Android.Content;
 using Pelvedor;
@@ -18,8 +20,10 @@ namespace Tests.Voting
 		[Fact]
 		public void TheVotingSourceIsFoundAndItsListBecomesSurveysWithTheirQuestions()
 		{
-			if (AppData.MitaDex?.DreamApp == null)
+			// The app is started once (the runtime keeps it), and a start still under way is waited for.
+			if (Runtime.Instance == null)
 				ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main)));
+			for (var clock = Stopwatch.StartNew(); !Runtime.MainMenuLaunched && clock.ElapsedMilliseconds < 10000; Thread.Sleep(50)) { }
 			var item = new ApplicationItem(Guid.NewGuid(), "Polls") { Widget = "Voting", IsClientOnly = false };
 			Assert.IsType<A.AIK>(DataConnectors.FindDataConnectorInstance<IDataSource>(item.Widget, item));
 
