@@ -5,8 +5,8 @@ namespace A
 	internal interface AQU
 	{
 		/// <summary>
-		/// Raised with PVI event data.
+		/// Raised with PVI event data (PVI: the NetworkRequest, as in the UrlCache copy A/EUI.cs).
 		/// </summary>
-		event EventHandler<PVI> BNU;
+		event EventHandler<Pelvedor.NetworkRequest> BNU;
 	}
 }
