@@ -47,7 +47,7 @@ namespace Pelvedor
                 }
             }
 
-            FlickrSearchOption = ((split.Length != 1) ? FlickrSearchOption.Group : FlickrSearchOption.User);
+            FlickrSearchOption = ((split.Length != 1) ? FlickrSearchOption.SearchPhrase : FlickrSearchOption.User);
 
             if (FlickrSearchOption != FlickrSearchOption.User)
             {
