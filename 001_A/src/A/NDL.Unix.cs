@@ -8,7 +8,7 @@ namespace A
 		/// </summary>
 		internal static double J(System.DateTime date)
 		{
-			return (date.ToUniversalTime() - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
+			return new System.DateTimeOffset(date).ToUnixTimeSeconds();
 		}
 	}
 }
