@@ -25,6 +25,7 @@ namespace Pelvedor
 			this.SetContentView(this.splash);
 
 			Pelvedor.Application.AssetManager = this.Assets;
+			UIManager.MainScheduler = System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext();
 			Runtime.ApplicationInstance.CurrentActivity = this;
 
 			// The runtime outlives this screen: it is made once, as on a change of environment.

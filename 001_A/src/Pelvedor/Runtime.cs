@@ -169,12 +169,13 @@ namespace Pelvedor
 		}
 
 		/// <summary>
-		/// Keeps the images of the given app (or of the designer) in the folder of that app, unless
-		/// they are kept there already.
+		/// Keeps the files that the given app (or the designer) caches, its images among them, in the folder of
+		/// that app, unless they are kept there already.
 		/// </summary>
 		internal override void InitImageCache(string drawingNumber)
 		{
 			var folder = System.IO.Path.Combine(SystemInfo.CacheFolder, (drawingNumber ?? string.Empty).ToUpperInvariant(), "images");
+			new CacheObj(System.IO.Path.GetDirectoryName(folder));
 			if (ApplicationInstance.ImageCache != null && ApplicationInstance.ImageCache.BaseDirectory == folder)
 			{
 				return;

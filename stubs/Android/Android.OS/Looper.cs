@@ -40,6 +40,7 @@ namespace Android.OS
 						var thread = new Thread(() =>
 						{
 							current = looper;
+							SynchronizationContext.SetSynchronizationContext(new Android.App.SyncContext());
 							ready.Set();
 							looper.RunLoop();
 						});
