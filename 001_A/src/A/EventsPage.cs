@@ -15,6 +15,9 @@ namespace A {
 		List<CMSListContent> regularGroupItems;
 		List<CMSListContent> reversedGroupItems;
 
+		public EventsPage() : base(TitleOf, SubtitleOf, null, GroupKeyOf, HasPublishDate, rootId: Resource.Id.listview, cellLayout: Resource.Layout.view_cms_image_text_calendar_text) {
+			OrderGroupsBy = GroupOrderOf;
+		}
 		public EventsPage(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 		/// <summary>
 		/// Chooses the load path from a setting: 0 shows no loaded items, 4 first resolves the
