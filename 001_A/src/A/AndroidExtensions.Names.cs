@@ -48,6 +48,7 @@ namespace A
 		internal static TResult NotDestroyed<T, TResult>(T self, System.Func<T, TResult> func, TResult fallback = default(TResult)) where T : Java.Lang.Object => Pelvedor.AndroidExtensions.NotDestroyed(self, func, fallback);
 		internal static void NotDisposed<T>(T self, System.Action<T> action) where T : Java.Lang.Object => Pelvedor.AndroidExtensions.NotDisposed(self, action);
 		internal static TResult NotDisposed<T, TResult>(T self, System.Func<T, TResult> func, TResult fallback = default(TResult)) where T : Java.Lang.Object => Pelvedor.AndroidExtensions.NotDisposed(self, func, fallback);
+		internal static TView SetBorder<TView>(TView self, Color color, int width, float radius) where TView : View => Pelvedor.AndroidExtensions.SetBorder(self, color, width, radius);
 		internal static void Debug(System.Exception exception, string msg = null, bool showStackTrace = true, bool asWarning = false) => Pelvedor.AndroidExtensions.Debug(exception, msg, showStackTrace, asWarning);
 		internal static void Release(View self) => Pelvedor.AndroidExtensions.Release(self);
 		internal static void Destroy(View self) => Pelvedor.AndroidExtensions.Destroy(self);

@@ -24,7 +24,7 @@ namespace A
 	/// <summary>
 	/// Internal chat conversation controller.
 	/// </summary>
-	[CN ("InternalChatConversation", 0, "Conversation controller")]
+	[Widget ("InternalChatConversation", 0, "Conversation controller")]
 	internal sealed class InternalChatConversationController : TemplateBaseList<CMSListContent>
 	{
 		#region Private fields
@@ -69,9 +69,9 @@ namespace A
 
 			if (BN.W (this [OJK.N (235232)]))
 			{
-				if (((OO)this).YIN != null)
+				if (ActiveCMSListContentItem != null)
 				{
-					messageHint = string.Format (AK.J [OJK.N (235271)], ((OO)this).YIN.GetValue (OJK.N (235308)));
+					messageHint = string.Format (AK.J [OJK.N (235271)], ActiveCMSListContentItem.GetValue (OJK.N (235308)));
 				}
 				else if (ApplicationItem.Arguments.ContainsKey (OJK.N (186006)))
 				{
@@ -95,7 +95,7 @@ namespace A
 			// turned off.
 			_showSendButton = BN.W (GSL.Q (this [OJK.N (235329)], true.ToString ()));
 
-			_sendButton = this.SIN<Button> (2131493118);
+			_sendButton = this.FindView<Button> (2131493118);
 			if (_showSendButton)
 			{
 				_sendButton.Visibility = ViewStates.Visible;
@@ -112,7 +112,7 @@ namespace A
 
 			_sendButton.Click += OnSendMessage;
 
-			_messageEditText = this.SIN<EditText> (2131493117);
+			_messageEditText = this.FindView<EditText> (2131493117);
 
 			AndroidExtensions.T (_messageEditText, ApplicationItem.OT, "");
 
@@ -146,7 +146,7 @@ namespace A
 
 			// Reloads the items each time the screen resumes, after the sort order has been
 			// applied.
-			this.TNN<List<CMSListContent>> (null, true);
+			AutoAssignDataSourceAsync<List<CMSListContent>> (null, true);
 
 			StartRefreshTimer ();
 
@@ -190,7 +190,7 @@ namespace A
 			int count = ((ICollection<CMSListContent>)Data).Count;
 			if (count > 0)
 			{
-				if (SM == null || count > SM.Count)
+				if (objectAdapter == null || count > objectAdapter.Count)
 				{
 					base.BindData ();
 					ScrollToBottom ();
@@ -284,8 +284,8 @@ namespace A
 			}
 			else
 			{
-				this.SQN (new List<CMSListContent> { message });
-				CQN ();
+				SetDataSource (new List<CMSListContent> { message });
+				DataTaskCompleted ();
 			}
 
 			// Set before the refresh and the send, so neither the timer nor ANN runs while the
@@ -320,7 +320,7 @@ namespace A
 						return;
 					}
 
-					Guid? applicationId = ApplicationItem.OT;
+					Guid? applicationId = ApplicationItem.ServerId;
 					if (!applicationId.HasValue)
 					{
 						// No app selected.
@@ -395,7 +395,7 @@ namespace A
 
 		private void StopRefreshTimer ()
 		{
-			lock (GB)
+			lock (cleanupLock)
 			{
 				if (_refreshTimer != null)
 				{
@@ -412,7 +412,7 @@ namespace A
 		{
 			// The lock and the null check keep start and stop, which run on different lifecycle
 			// calls, from creating two timers.
-			lock (GB)
+			lock (cleanupLock)
 			{
 				if (_refreshTimer == null)
 				{
@@ -424,8 +424,8 @@ namespace A
 
 		private void SignalNewMessage ()
 		{
-			XU.N (250L);
-			XU.T ();
+			Utils.Vibrate (250L);
+			Utils.PlayNotificationSound ();
 		}
 
 		private void ScrollListToBottom ()
@@ -441,7 +441,7 @@ namespace A
 			try
 			{
 				HandleResult (Data);
-				IQN ();
+				BindData ();
 			}
 			catch (Exception ex)
 			{

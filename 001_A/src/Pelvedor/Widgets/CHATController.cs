@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace Pelvedor.Widgets
 {
@@ -35,6 +36,43 @@ namespace Pelvedor.Widgets
 				new KeyValuePair<string, string>(TargetUserIdentifierKey, targetUserIdentifier));
 			conversation.Widget = ConversationWidget;
 			return conversation;
+		}
+
+		/// <summary>
+		/// Whether a conversation of the chat item has messages that were not loaded into its screen: the item's
+		/// "Chat" list (a row per conversation, TargetUserIdentifier and the change stamp "Modified" of its newest
+		/// message) is updated and each row compared with the stamp that the conversation's own connector saved.
+		/// False when the list cannot be had.
+		/// </summary>
+		internal static Task<bool> HasUnreadMessages(ApplicationItem chatApplicationItem)
+		{
+			var answer = new TaskCompletionSource<bool>();
+			var source = DataConnectors.GetDataSource<IDataSource>("Chat", chatApplicationItem);
+			if (source == null)
+			{
+				answer.TrySetResult(false);
+				return answer.Task;
+			}
+			DataSourceUpdateCompletedEventHandler completed = null;
+			DataSourceUpdateFailedEventHandler failed = null;
+			completed = () =>
+			{
+				source.UpdateCompleted -= completed;
+				source.UpdateFailed -= failed;
+				IList<CMSListContent> conversations;
+				answer.TrySetResult(source.TryParseDataAsList(out conversations) && conversations != null && conversations.Any(conversation =>
+					MitaDex.Global.DBULong(conversation["Modified"]) > CHATConversationDataConnector.LoadedModified(MitaDex.Global.DBString(conversation[TargetUserIdentifierKey]))));
+			};
+			failed = error =>
+			{
+				source.UpdateCompleted -= completed;
+				source.UpdateFailed -= failed;
+				answer.TrySetResult(false);
+			};
+			source.UpdateCompleted += completed;
+			source.UpdateFailed += failed;
+			source.Update(true);
+			return answer.Task;
 		}
 	}
 }

@@ -25,7 +25,18 @@ namespace Pelvedor.Widgets
 
         private string GetTableName(ApplicationItem properties)
         {
-            return string.Format("ChatConversation_{0}_With_{1}", IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId, properties["TargetUserIdentifier"]);
+            return GetTableName(properties["TargetUserIdentifier"]);
+        }
+
+        static string GetTableName(string targetUserIdentifier)
+        {
+            return string.Format("ChatConversation_{0}_With_{1}", IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId, targetUserIdentifier);
+        }
+
+        /// <summary>The server's change stamp of the newest message of the conversation with the user that was loaded.</summary>
+        internal static ulong LoadedModified(string targetUserIdentifier)
+        {
+            return MitaDex.Global.DBULong(IApplicationSettingsService.LoadValue($"Modified_For_{GetTableName(targetUserIdentifier)}", 0));
         }
 
         protected override IDataSource MakeDataSource(ApplicationItem properties)
