@@ -1,0 +1,44 @@
+using Xunit;
+
+namespace Tests.Menus
+{
+	// The menu variants that two classes register: the framework's own class is the one registered (Menu.cs, the other
+	// version's Thumbnails and MenuLayouts, is left out).
+	public class MenuTests
+	{
+		// "Menu" 5-7 and 9 ("Iconen N breed"): MenuPager, the children's icons in pages of a view pager with a page indicator.
+		[Fact]
+		public void AnIconMenuOpensItsPages()
+		{
+			var app = new AppDefinition();
+			var icons = app.Add(AppDefinition.Menu, "Icons", "Menu", "Weergave=5");
+			app.Add(icons, "One", "Informatie", "text=one");
+			app.Add(icons, "Two", "Informatie", "text=two");
+			using var device = new Device(app);
+
+			var screen = Scan.QRTests.After("click Icons", device.Run("click Icons", "tree"));
+
+			Assert.Contains("ViewPager #pager", screen);
+			Assert.Contains("GridView", screen);
+			Assert.Contains("CirclePageIndicator #indicator", screen);
+		}
+
+		// "Menu" 8, 16, 17 and 19: DeprecatedMenus, whose PreInitializeWidget turns an item with a menu styling data
+		// source into the scrolling or paged menu, which opens in a screen of its own.
+		[Fact]
+		public void AnImageMenuWithItsStylingOpensTheLayoutMenu()
+		{
+			var app = new AppDefinition();
+			var menu = app.Add(AppDefinition.Menu, "Paper", "Menu", "Weergave=8");
+			var items = app.Data.Tables["ApplicationItems"];
+			items.Columns.Add("IsDataSource", typeof(bool));
+			app.Item(app.Add(menu, "Styling", "MenuStyling"))["IsDataSource"] = true;
+			app.Add(menu, "One", "Informatie", "text=one");
+			using var device = new Device(app);
+
+			var screen = Scan.QRTests.After("click Paper", device.Run("click Paper", "tree"));
+
+			Assert.Contains("host: activities: WidgetFragmentActivity > WidgetFragmentActivity", screen);
+		}
+	}
+}
