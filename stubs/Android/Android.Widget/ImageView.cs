@@ -93,6 +93,68 @@ namespace Android.Widget
 
 		public Matrix ImageMatrix { get; set; }
 
+		// The drawable's size and the padding, as a device measures an image view: no drawable measures 0 (a wrap_content
+		// view without an image takes no room); with adjustViewBounds a side that is not exact follows the image's aspect.
+		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+			int w = 0, h = 0;
+			float aspect = 0f;
+			bool resizeWidth = false, resizeHeight = false;
+			if (drawable != null)
+			{
+				w = Math.Max(1, drawable.IntrinsicWidth);
+				h = Math.Max(1, drawable.IntrinsicHeight);
+				if (AdjustViewBounds)
+				{
+					resizeWidth = MeasureSpec.GetMode(widthMeasureSpec) != MeasureSpecMode.Exactly;
+					resizeHeight = MeasureSpec.GetMode(heightMeasureSpec) != MeasureSpecMode.Exactly;
+					aspect = (float)w / h;
+				}
+			}
+			int horizontal = PaddingLeft + PaddingRight, vertical = PaddingTop + PaddingBottom;
+			if (!resizeWidth && !resizeHeight)
+			{
+				SetMeasuredDimension(ResolveSize(Math.Max(w + horizontal, SuggestedMinimumWidth), widthMeasureSpec), ResolveSize(Math.Max(h + vertical, SuggestedMinimumHeight), heightMeasureSpec));
+				return;
+			}
+			int width = AdjustedSize(w + horizontal, MaxWidth, widthMeasureSpec), height = AdjustedSize(h + vertical, MaxHeight, heightMeasureSpec);
+			if (Math.Abs((float)(width - horizontal) / (height - vertical) - aspect) > 0.0000001f)
+			{
+				bool done = false;
+				if (resizeWidth)
+				{
+					int newWidth = (int)(aspect * (height - vertical)) + horizontal;
+					if (!resizeHeight)
+						width = AdjustedSize(newWidth, MaxWidth, widthMeasureSpec);
+					if (done = newWidth <= width)
+						width = newWidth;
+				}
+				if (!done && resizeHeight)
+				{
+					int newHeight = (int)((width - horizontal) / aspect) + vertical;
+					if (!resizeWidth)
+						height = AdjustedSize(newHeight, MaxHeight, heightMeasureSpec);
+					if (newHeight <= height)
+						height = newHeight;
+				}
+			}
+			SetMeasuredDimension(width, height);
+		}
+
+		static int AdjustedSize(int desired, int max, int measureSpec)
+		{
+			int size = MeasureSpec.GetSize(measureSpec);
+			switch (MeasureSpec.GetMode(measureSpec))
+			{
+				case MeasureSpecMode.AtMost:
+					return Math.Min(Math.Min(desired, size), max);
+				case MeasureSpecMode.Exactly:
+					return size;
+				default:
+					return Math.Min(desired, max);
+			}
+		}
+
 		// How the image is fitted into the view.
 		public sealed class ScaleType : Java.Lang.Object
 		{
