@@ -311,9 +311,11 @@ namespace Android.Views
 
 		public virtual bool Selected
 		{
-			get { return selected; }
+			get { return JavaObject is View view ? view.Selected : selected; }
 			set
 			{
+				if (JavaObject is View view)
+					view.Selected = value;
 				selected = value;
 				Invalidate();
 			}
@@ -331,7 +333,12 @@ namespace Android.Views
 			set { pressed = value; }
 		}
 
-		public virtual bool Focusable { get; set; }
+		public virtual bool Focusable
+		{
+			get { return JavaObject is View view ? view.Focusable : focusable; }
+			set { if (JavaObject is View view) view.Focusable = value; else focusable = value; }
+		}
+		bool focusable;
 
 		public virtual bool FocusableInTouchMode { get; set; }
 
@@ -417,11 +424,13 @@ namespace Android.Views
 
 		public virtual ViewGroup.LayoutParams LayoutParameters
 		{
-			get { return layoutParameters; }
+			get { return JavaObject is View view ? view.LayoutParameters : layoutParameters; }
 			set
 			{
 				if (value == null)
 					throw new ArgumentNullException("value", "Layout parameters cannot be null");
+				if (JavaObject is View view)
+					view.LayoutParameters = value;
 				layoutParameters = value;
 				RequestLayout();
 			}
@@ -760,9 +769,11 @@ namespace Android.Views
 
 		public virtual Drawable Background
 		{
-			get { return background; }
+			get { return JavaObject is View view ? view.Background : background; }
 			set
 			{
+				if (JavaObject is View view)
+					view.Background = value;
 				background = value;
 				backgroundColor = null;
 				Invalidate();
@@ -781,6 +792,8 @@ namespace Android.Views
 
 		public virtual void SetBackgroundColor(Color color)
 		{
+			if (JavaObject is View view)
+				view.SetBackgroundColor(color);
 			background = null;
 			backgroundColor = color;
 			Invalidate();
@@ -789,7 +802,7 @@ namespace Android.Views
 		// The colour set by SetBackgroundColor, for a screen that draws the tree.
 		internal Color? BackgroundColor
 		{
-			get { return backgroundColor; }
+			get { return JavaObject is View view ? view.BackgroundColor : backgroundColor; }
 		}
 
 		public virtual LayerType LayerType { get; private set; }
@@ -996,6 +1009,8 @@ namespace Android.Views
 
 		// Clicks
 
+		// A second wrapper's handlers become the Java view's click listener and get the wrapper as sender, as the listener
+		// that Xamarin makes for an event of a wrapper does.
 		public event EventHandler Click
 		{
 			add
@@ -1003,12 +1018,31 @@ namespace Android.Views
 				onClickListener = null;
 				click += value;
 				clickable = true;
+				if (JavaObject is View view)
+					view.SetOnClickListener(new ClickForwarder(this));
 			}
 			remove { click -= value; }
 		}
 
+		sealed class ClickForwarder : Java.Lang.Object, IOnClickListener
+		{
+			readonly View wrapper;
+
+			internal ClickForwarder(View wrapper)
+			{
+				this.wrapper = wrapper;
+			}
+
+			public void OnClick(View v)
+			{
+				wrapper.click?.Invoke(wrapper, EventArgs.Empty);
+			}
+		}
+
 		public void SetOnClickListener(IOnClickListener l)
 		{
+			if (JavaObject is View view)
+				view.SetOnClickListener(l);
 			click = null;
 			onClickListener = l;
 			if (l != null)
@@ -1017,6 +1051,8 @@ namespace Android.Views
 
 		public virtual bool PerformClick()
 		{
+			if (JavaObject is View view)
+				return view.PerformClick();
 			if (onClickListener != null)
 			{
 				onClickListener.OnClick(this);
@@ -1108,17 +1144,50 @@ namespace Android.Views
 					pressed = true;
 					if ((Focusable && FocusableInTouchMode) && !focused)
 						RequestFocus();
+					if (longClickable)
+						PostLongPress(() => pressed, PerformLongClick);
 					break;
 				case MotionEventActions.Up:
-					if (pressed)
+					if (pressed && !EndLongPress())
 						PerformClick();
 					pressed = false;
 					break;
 				case MotionEventActions.Cancel:
+					EndLongPress();
 					pressed = false;
 					break;
 			}
 			return true;
+		}
+
+		/// <summary>How long a finger stays down before the press is a long press, as on a device (500 ms).</summary>
+		internal const int LongPressTimeout = 500;
+
+		Action longPress;
+		bool longPressed;
+
+		// A finger that stays down for the long-press timeout long-presses: the check runs then, if the press still holds.
+		internal void PostLongPress(Func<bool> holds, Func<bool> perform)
+		{
+			longPressed = false;
+			longPress = () =>
+			{
+				longPress = null;
+				if (holds())
+					longPressed = perform();
+			};
+			PostDelayed(longPress, LongPressTimeout);
+		}
+
+		// Ends the press: true when it was a long press (the finger lifting then clicks nothing).
+		internal bool EndLongPress()
+		{
+			if (longPress != null)
+				Handler.RemoveCallbacks(longPress);
+			longPress = null;
+			bool was = longPressed;
+			longPressed = false;
+			return was;
 		}
 
 		public event EventHandler<KeyEventArgs> KeyPress

@@ -65,7 +65,7 @@ namespace Android.Views
 
 		public int IndexOfChild(View child)
 		{
-			return children.IndexOf(child);
+			return children.IndexOf(child?.JavaObject as View ?? child);
 		}
 
 		public virtual void AddView(View child)

@@ -181,17 +181,34 @@ namespace Android.Widget
 			return PerformItemClick(item, position, GetItemIdAtPosition(position));
 		}
 
+		// A finger lifted on an item clicks it; one held on it for the long-press timeout long-clicks it instead.
 		public override bool OnTouchEvent(MotionEvent e)
 		{
+			View child = ChildAt(e.GetX(), e.GetY());
+			if (e.Action == MotionEventActions.Down && child != null)
+				PostLongPress(() => child.Parent == this, () =>
+				{
+					int position = GetPositionForView(child);
+					return position != InvalidPosition && PerformItemLongClick(child, position, GetItemIdAtPosition(position));
+				});
+			else if (e.Action == MotionEventActions.Cancel)
+				EndLongPress();
 			if (e.Action != MotionEventActions.Up)
 				return Enabled;
+			if (EndLongPress())
+				return true;
+			return child != null && ClickItemContaining(child);
+		}
+
+		View ChildAt(float x, float y)
+		{
 			for (int i = 0; i < ChildCount; i++)
 			{
 				View child = GetChildAt(i);
-				if (e.GetX() + ScrollX >= child.Left && e.GetX() + ScrollX < child.Right && e.GetY() + ScrollY >= child.Top && e.GetY() + ScrollY < child.Bottom)
-					return ClickItemContaining(child);
+				if (x + ScrollX >= child.Left && x + ScrollX < child.Right && y + ScrollY >= child.Top && y + ScrollY < child.Bottom)
+					return child;
 			}
-			return false;
+			return null;
 		}
 
 		public IOnItemClickListener OnItemClickListener
