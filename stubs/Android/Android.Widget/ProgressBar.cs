@@ -27,11 +27,23 @@ namespace Android.Widget
 		}
 
 		// The style of the bar (the device's platform attribute, e.g. a horizontal bar): a horizontal bar shows
-		// progress, the others spin.
+		// progress, the others spin. As on a device, the horizontal style's progress drawable is a layer drawable of a
+		// track (the background layer) under the secondary progress and the progress.
 		public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)
 		{
 			Style = defStyleAttr;
+			if (defStyleAttr != Android.Resource.Attribute.ProgressBarStyleHorizontal)
+				return;
+			Indeterminate = attrs != null && attrs.GetAttributeBooleanValue(LayoutInflater.AndroidNamespace, "indeterminate", false);
+			var layers = new LayerDrawable(new Drawable[] { new ColorDrawable(new Android.Graphics.Color(0x42, 0x42, 0x42, 0x4d)), new ColorDrawable(new Android.Graphics.Color(0x80, 0xcb, 0xc4, 0x4d)), new ColorDrawable(new Android.Graphics.Color(0x00, 0x96, 0x88)) });
+			layers.SetId(0, Android.Resource.Id.Background);
+			layers.SetId(1, SecondaryProgressId);
+			layers.SetId(2, Android.Resource.Id.Progress);
+			ProgressDrawable = layers;
 		}
+
+		// android.R.id.secondaryProgress
+		const int SecondaryProgressId = 16908303;
 
 		protected ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
