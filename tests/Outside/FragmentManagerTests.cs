@@ -41,28 +41,36 @@ namespace Tests.Outside
 			}
 		}
 
+		// A commit runs later on the main looper, as on a device; ExecutePendingTransactions runs it at once.
 		[Fact]
 		public void ReplacedFragmentComesBackWhenTheBackStackIsPopped()
 		{
-			HostActivity activity = new HostActivity();
-			activity.Show();
-			PageFragment first = new PageFragment();
-			PageFragment second = new PageFragment();
+			ActivityThread.RunOnMain(() =>
+			{
+				HostActivity activity = new HostActivity();
+				activity.Show();
+				PageFragment first = new PageFragment();
+				PageFragment second = new PageFragment();
+				FragmentManager manager = activity.SupportFragmentManager;
 
-			activity.SupportFragmentManager.BeginTransaction().Add(ContainerId, first).Commit();
-			Assert.True(first.IsResumed);
-			Assert.Same(activity.Container, first.View.Parent);
+				manager.BeginTransaction().Add(ContainerId, first).Commit();
+				Assert.False(first.IsAdded);
+				manager.ExecutePendingTransactions();
+				Assert.True(first.IsResumed);
+				Assert.Same(activity.Container, first.View.Parent);
 
-			activity.SupportFragmentManager.BeginTransaction().Replace(ContainerId, second).AddToBackStack(null).Commit();
-			Assert.Null(first.View);
-			Assert.Same(second.View, activity.Container.GetChildAt(0));
-			Assert.Equal(1, activity.Container.ChildCount);
+				manager.BeginTransaction().Replace(ContainerId, second).AddToBackStack(null).Commit();
+				manager.ExecutePendingTransactions();
+				Assert.Null(first.View);
+				Assert.Same(second.View, activity.Container.GetChildAt(0));
+				Assert.Equal(1, activity.Container.ChildCount);
 
-			activity.OnBackPressed();
-			Assert.False(second.IsAdded);
-			Assert.True(first.IsResumed);
-			Assert.Same(first.View, activity.Container.GetChildAt(0));
-			Assert.Same(first, activity.SupportFragmentManager.FindFragmentById(ContainerId));
+				activity.OnBackPressed();
+				Assert.False(second.IsAdded);
+				Assert.True(first.IsResumed);
+				Assert.Same(first.View, activity.Container.GetChildAt(0));
+				Assert.Same(first, manager.FindFragmentById(ContainerId));
+			});
 		}
 	}
 }

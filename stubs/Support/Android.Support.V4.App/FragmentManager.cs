@@ -1,7 +1,8 @@
 // Stand-in for the support library's Android.Support.V4.App.FragmentManager: keeps the fragments of an activity (or of
 // a parent fragment), runs the transactions on them and moves each one through its lifecycle as the host moves.
-// Without a message loop here, a committed transaction runs at once (as CommitNow does); one committed while another
-// runs waits for it to end. The back stack holds the transactions added to it, and popping one undoes it.
+// As on a device, a committed transaction runs later on the main looper (or sooner, when the host moves or
+// ExecutePendingTransactions is called), after the work that committed it. The back stack holds the transactions
+// added to it, and popping one undoes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -172,8 +173,12 @@ namespace Android.Support.V4.App
 				backStack.Add(transaction);
 				index = backStack.Count - 1;
 			}
-			if (!executing && Activity != null)
-				ExecutePendingTransactions();
+			if (pending.Count == 1 && Activity != null)
+				new Handler(Looper.MainLooper).Post(() =>
+				{
+					if (!executing && !IsDestroyed && pending.Count > 0)
+						ExecutePendingTransactions();
+				});
 			return index;
 		}
 
