@@ -39,10 +39,10 @@ namespace Android.Content.PM
 			return info.PackageName;
 		}
 
-		/// <summary>There is no phone radio, camera or other hardware feature here.</summary>
+		/// <summary>The device is a phone: it has the telephony feature (a call is handed to the dialer); no camera or other hardware here.</summary>
 		public bool HasSystemFeature(string name)
 		{
-			return false;
+			return name == FeatureTelephony;
 		}
 
 		public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags)
