@@ -1,8 +1,9 @@
 // Stand-in for the support library's Android.Support.V4.View.ViewPager: a view group that shows one page of its adapter
 // at a time. It holds the current page and OffscreenPageLimit pages on each side as its children (the adapter puts
 // them in, directly or through fragments), tells its listeners when the page changes, and applies the page
-// transformer to each page by its distance from the current one. There is no finger here: a fake drag moves to the
-// next page when it went half a page or more.
+// transformer to each page by its distance from the current one. A finger dragged sideways past the touch slop drags
+// the pages (a drag inside a page becomes the pager's), and lifted it settles on the next page when the drag went half
+// a page or more, as a fake drag does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -157,6 +158,65 @@ namespace Android.Support.V4.View
 			float positionOffset = scrolled - (float)Math.Floor(scrolled);
 			DispatchScrolled(position, positionOffset, (int)(positionOffset * width));
 			TransformPages(scrolled);
+		}
+
+		float downX, downY, lastX;
+		bool dragging;
+
+		public override bool OnInterceptTouchEvent(MotionEvent e)
+		{
+			if (e.Action == MotionEventActions.Down)
+			{
+				downX = lastX = e.GetX();
+				downY = e.GetY();
+				dragging = false;
+			}
+			else if (e.Action == MotionEventActions.Move)
+				StartDrag(e);
+			return dragging;
+		}
+
+		public override bool OnTouchEvent(MotionEvent e)
+		{
+			if (adapter == null || adapter.Count == 0)
+				return false;
+			switch (e.Action)
+			{
+				case MotionEventActions.Down:
+					downX = lastX = e.GetX();
+					downY = e.GetY();
+					break;
+				case MotionEventActions.Move:
+					StartDrag(e);
+					if (dragging)
+					{
+						FakeDragBy(e.GetX() - lastX);
+						lastX = e.GetX();
+					}
+					break;
+				case MotionEventActions.Up:
+				case MotionEventActions.Cancel:
+					if (dragging)
+					{
+						if (e.Action == MotionEventActions.Up)
+							FakeDragBy(e.GetX() - lastX);
+						dragging = false;
+						EndFakeDrag();
+					}
+					break;
+			}
+			return true;
+		}
+
+		// A move further sideways than the touch slop, and more sideways than down, starts dragging the pages.
+		void StartDrag(MotionEvent e)
+		{
+			float dx = Math.Abs(e.GetX() - downX);
+			if (dragging || adapter == null || dx <= ViewConfiguration.Get(Context).ScaledTouchSlop || dx <= Math.Abs(e.GetY() - downY))
+				return;
+			dragging = true;
+			lastX = downX;
+			BeginFakeDrag();
 		}
 
 		public void EndFakeDrag()
