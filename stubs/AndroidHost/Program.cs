@@ -2,11 +2,22 @@
 // [Activity(MainLauncher = true)] through the Android stand-in (ActivityThread runs OnCreate, OnStart and OnResume on
 // the main looper), and then reads commands from standard input, one a line:
 //   tree                 print the view tree of the screen (the top dialog, else the top activity)
-//   click <id|text>      click the view with that id (number or resource name) or that text
+//   click <id|text>      click the view with that id (number or resource name) or that text; the button or item of
+//                        the dialog up, or the item of the popup menu up, with that text
 //   type <id|text> <s>   type s into that field
 //   back                 press the back key
 //   png <file>           write the screen as a PNG image
+//   longpress <view>     press the view long (a finger held on it past the long-press timeout where it has no listener)
+//   drag [<view>] <x,y> <x,y>...  a finger put down at the first point, moved through the others and lifted at the last,
+//                        in pixels from the view's top left corner (else the screen's)
 //   quit                 stop
+// A view that has neither id nor text is named by its class and index: Class[n] is the n-th (from 0) visible view of
+// that class (or a subclass) in the tree, e.g. EditText[0].
+// Beside the tree, the host prints one line for each thing the screen shows that is no view of the app: after a command,
+// each intent sent to another app ("host: intent ...": action, data, type, package, extras), each toast shown ("host:
+// toast ..."); with the tree and after a command, the dialog up ("host: dialog": title, message, [buttons], {items})
+// and the popup menu up ("host: popup menu": [items]). A web view's line in the tree carries its address and the
+// text of the page loaded into it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -116,6 +127,7 @@ namespace AndroidHost
 			Console.WriteLine("host: activities: " + (ActivityThread.Activities.Count == 0 ? "none" : string.Join(" > ", ActivityThread.Activities.Select(a => a.GetType().Name))));
 			if (ActivityThread.Dialogs.Count > 0)
 				Console.WriteLine("host: dialogs: " + ActivityThread.Dialogs.Count);
+			PrintShown(true);
 		}
 
 		static void Execute(string line)
@@ -133,8 +145,16 @@ namespace AndroidHost
 						else
 							PrintTree(root, 0);
 					});
+					PrintShown(false);
 					break;
 				case "click":
+					if (Choose(rest))
+					{
+						Console.WriteLine("chose " + rest);
+						Settle();
+						PrintState();
+						break;
+					}
 					ActivityThread.RunOnMain(() =>
 					{
 						View view = Find(rest);
@@ -162,6 +182,16 @@ namespace AndroidHost
 					Settle();
 					PrintState();
 					break;
+				case "longpress":
+					LongPress(rest);
+					Settle();
+					PrintState();
+					break;
+				case "drag":
+					Drag(rest);
+					Settle();
+					PrintState();
+					break;
 				case "png":
 					if (rest.Length == 0)
 						throw new ArgumentException("png <file>");
@@ -169,7 +199,7 @@ namespace AndroidHost
 					Console.WriteLine("wrote " + System.IO.Path.GetFullPath(rest));
 					break;
 				default:
-					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, back, png <file>, quit");
+					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, back, png <file>, longpress <view>, drag [<view>] <x,y> <x,y>..., quit");
 					break;
 			}
 		}
@@ -199,6 +229,8 @@ namespace AndroidHost
 				line += " \"" + text.Text + "\"";
 			if (view.Visibility != ViewStates.Visible)
 				line += " (" + view.Visibility.ToString().ToLowerInvariant() + ")";
+			if (view is Android.Webkit.WebView web && web.Url != null)
+				line += " <" + web.Url + ">" + (string.IsNullOrEmpty(web.Data) ? "" : " \"" + PageText(web.Data) + "\"");
 			Console.WriteLine(line);
 			var group = view as ViewGroup;
 			if (group != null)
@@ -213,7 +245,8 @@ namespace AndroidHost
 			if (!int.TryParse(key.TrimStart('#'), out id))
 				id = idNames.FirstOrDefault(kv => kv.Value == key.TrimStart('#')).Key;
 			View found = All(root).FirstOrDefault(v => id != 0 && v.Id == id && v.Visibility == ViewStates.Visible)
-				?? All(root).FirstOrDefault(v => v.Visibility == ViewStates.Visible && v is TextView && ((TextView)v).Text == key);
+				?? All(root).FirstOrDefault(v => v.Visibility == ViewStates.Visible && v is TextView && ((TextView)v).Text == key)
+				?? OfClass(root, key);
 			return found ?? throw new InvalidOperationException("no view " + key + " on the screen");
 		}
 
@@ -241,6 +274,149 @@ namespace AndroidHost
 				for (int i = 0; i < group.ChildCount; i++)
 					foreach (View child in All(group.GetChildAt(i)))
 						yield return child;
+		}
+
+		// Class[n]: the n-th visible view of that class or a subclass, in the order of the tree.
+		static View OfClass(View root, string key)
+		{
+			var match = System.Text.RegularExpressions.Regex.Match(key, @"^(\w+)\[(\d+)\]$");
+			if (!match.Success)
+				return null;
+			Func<Type, bool> named = null;
+			named = t => t != null && (t.Name == match.Groups[1].Value || named(t.BaseType));
+			return All(root).Where(v => v.Visibility == ViewStates.Visible && named(v.GetType())).ElementAtOrDefault(int.Parse(match.Groups[2].Value));
+		}
+
+		// The button or list item of the dialog up, else the item of the popup menu up, with that text: tapped as a
+		// finger taps it. False when neither has it.
+		static bool Choose(string text)
+		{
+			bool chosen = false;
+			ActivityThread.RunOnMain(() =>
+			{
+				if (ActivityThread.Dialogs.LastOrDefault() is AlertDialog alert)
+				{
+					foreach (DialogButtonType which in new[] { DialogButtonType.Positive, DialogButtonType.Negative, DialogButtonType.Neutral })
+						if (!chosen && alert.GetButtonText((int)which) == text)
+							chosen = alert.PerformButtonClick((int)which);
+					int item = alert.Items == null ? -1 : alert.Items.IndexOf(text);
+					if (!chosen && item >= 0)
+					{
+						alert.PerformItemClick(item);
+						chosen = true;
+					}
+				}
+				var popup = Android.Support.V7.Widget.PopupMenu.Showing.LastOrDefault();
+				if (!chosen && popup != null)
+					chosen = popup.Choose(text);
+			});
+			return chosen;
+		}
+
+		static int intentsPrinted, toastsPrinted;
+
+		// What the screen shows beside the view tree, one line each: the intents sent to other apps and the toasts shown
+		// since the last print (when asked), the dialog up and the popup menu up.
+		static void PrintShown(bool news)
+		{
+			if (news)
+			{
+				var started = ActivityThread.Started;
+				foreach (Intent intent in started.Skip(intentsPrinted).Where(i => i.Component?.Type == null || !typeof(Activity).IsAssignableFrom(i.Component.Type)))
+					Console.WriteLine("host: intent " + Describe(intent));
+				intentsPrinted = started.Count;
+				var toasts = Toast.History;
+				foreach (Toast toast in toasts.Skip(toastsPrinted))
+					Console.WriteLine("host: toast \"" + toast + "\"");
+				toastsPrinted = toasts.Count;
+			}
+			if (ActivityThread.Dialogs.LastOrDefault() is AlertDialog alert)
+				Console.WriteLine("host: dialog \"" + alert.Title + "\" \"" + alert.Message + "\""
+					+ string.Concat(new[] { DialogButtonType.Positive, DialogButtonType.Negative, DialogButtonType.Neutral }.Select(b => alert.GetButtonText((int)b)).Where(b => b != null).Select(b => " [" + b + "]"))
+					+ (alert.Items == null ? "" : " {" + string.Join("|", alert.Items) + "}"));
+			var popup = Android.Support.V7.Widget.PopupMenu.Showing.LastOrDefault();
+			if (popup != null)
+				Console.WriteLine("host: popup menu" + string.Concat(Enumerable.Range(0, popup.Menu.Size()).Select(i => popup.Menu.GetItem(i)).Where(i => i.IsVisible).Select(i => " [" + i.TitleFormatted + "]")));
+		}
+
+		static string Describe(Intent intent)
+		{
+			string line = intent.Action ?? "(no action)";
+			if (intent.Data != null)
+				line += " " + intent.Data;
+			if (intent.Type != null)
+				line += " type=" + intent.Type;
+			if (intent.Package != null)
+				line += " package=" + intent.Package;
+			if (intent.Extras != null)
+				foreach (string key in intent.Extras.KeySet())
+				{
+					var value = intent.Extras.Get(key);
+					line += " " + key + "=" + (value is Intent inner ? "{" + Describe(inner) + "}" : "\"" + value + "\"");
+				}
+			return line;
+		}
+
+		// The text of an HTML page, on one line.
+		static string PageText(string html)
+		{
+			string text = System.Text.RegularExpressions.Regex.Replace(html, "<(script|style)[^>]*>.*?</\\1>|<[^>]*>", " ", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+			return System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(text), @"\s+", " ").Trim();
+		}
+
+		// A finger held on the view's middle past the long-press timeout, unless the view takes the long click itself.
+		static void LongPress(string key)
+		{
+			bool taken = false;
+			float x = 0, y = 0;
+			ActivityThread.RunOnMain(() =>
+			{
+				View view = Find(key);
+				taken = view.PerformLongClick();
+				var at = new int[2];
+				view.GetLocationInWindow(at);
+				x = at[0] + view.Width / 2f;
+				y = at[1] + view.Height / 2f;
+			});
+			if (taken)
+			{
+				Console.WriteLine("long-pressed");
+				return;
+			}
+			long down = Environment.TickCount64;
+			ActivityThread.RunOnMain(() => Screen().DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, x, y, MetaKeyStates.None)));
+			Thread.Sleep(View.LongPressTimeout + 200);
+			ActivityThread.RunOnMain(() => Screen().DispatchTouchEvent(MotionEvent.Obtain(down, Environment.TickCount64, MotionEventActions.Up, x, y, MetaKeyStates.None)));
+			Console.WriteLine("held");
+		}
+
+		// A finger put down at the first point, moved through the others and lifted at the last, a frame (16 ms) apart.
+		static void Drag(string rest)
+		{
+			var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
+			var points = new List<float[]>();
+			while (words.Count > 0 && System.Text.RegularExpressions.Regex.IsMatch(words[words.Count - 1], @"^-?\d+(\.\d+)?,-?\d+(\.\d+)?$"))
+			{
+				var xy = words[words.Count - 1].Split(',');
+				points.Insert(0, new[] { float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture) });
+				words.RemoveAt(words.Count - 1);
+			}
+			if (points.Count < 2)
+				throw new ArgumentException("drag [<view>] <x,y> <x,y>...");
+			string key = string.Join(" ", words);
+			var origin = new int[2];
+			if (key.Length > 0)
+				ActivityThread.RunOnMain(() => Find(key).GetLocationInWindow(origin));
+			long down = Environment.TickCount64;
+			for (int i = 0; i < points.Count; i++)
+			{
+				var action = i == 0 ? MotionEventActions.Down : i == points.Count - 1 ? MotionEventActions.Up : MotionEventActions.Move;
+				float x = origin[0] + points[i][0], y = origin[1] + points[i][1];
+				if (i > 0)
+					Thread.Sleep(16);
+				ActivityThread.RunOnMain(() => Screen().DispatchTouchEvent(MotionEvent.Obtain(down, Environment.TickCount64, action, x, y, MetaKeyStates.None)));
+			}
+			Console.WriteLine("dragged");
 		}
 
 		static void WritePng(string file)

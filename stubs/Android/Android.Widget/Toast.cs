@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Android.Widget.Toast: a short message over the screen for 2 or 3.5 seconds. The toasts
-// on the screen are kept, the latest last, for the host to show.
+// on the screen, and every toast shown, are kept, the latest last, for the host to show.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -12,6 +12,7 @@ namespace Android.Widget
 	public partial class Toast : Java.Lang.Object
 	{
 		static readonly List<Toast> shown = new List<Toast>();
+		static readonly List<Toast> history = new List<Toast>();
 
 		public Toast(Context context)
 		{
@@ -26,6 +27,12 @@ namespace Android.Widget
 		internal static IReadOnlyList<Toast> Shown
 		{
 			get { return shown; }
+		}
+
+		// Every toast shown, in order.
+		internal static IReadOnlyList<Toast> History
+		{
+			get { lock (history) return history.ToArray(); }
 		}
 
 		public Context Context { get; private set; }
@@ -76,6 +83,8 @@ namespace Android.Widget
 				throw new Java.Lang.RuntimeException("setView must have been called");
 			shown.Remove(this);
 			shown.Add(this);
+			lock (history)
+				history.Add(this);
 			new Handler(Looper.MainLooper).PostDelayed(Cancel, Duration == ToastLength.Long ? 3500 : 2000);
 		}
 
