@@ -17,7 +17,7 @@
 // each intent sent to another app ("host: intent ...": action, data, type, package, extras), each toast shown ("host:
 // toast ..."); with the tree and after a command, the dialog up ("host: dialog": title, message, [buttons], {items})
 // and the popup menu up ("host: popup menu": [items]). A web view's line in the tree carries its address and the
-// text of the page loaded into it.
+// text of the page loaded into it, a pager's the page that it shows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -229,6 +229,8 @@ namespace AndroidHost
 				line += " \"" + text.Text + "\"";
 			if (view.Visibility != ViewStates.Visible)
 				line += " (" + view.Visibility.ToString().ToLowerInvariant() + ")";
+			if (view is Android.Support.V4.View.ViewPager pager && pager.Adapter != null)
+				line += " (page " + (pager.CurrentItem + 1) + " of " + pager.Adapter.Count + ")";
 			if (view is Android.Webkit.WebView web && web.Url != null)
 				line += " <" + web.Url + ">" + (string.IsNullOrEmpty(web.Data) ? "" : " \"" + PageText(web.Data) + "\"");
 			Console.WriteLine(line);
