@@ -6,6 +6,11 @@
 //   type <id|text> <s>   type s into that field
 //   back                 press the back key
 //   png <file>           write the screen as a PNG image
+//   push <title>|<body>|<key>=<value>|...
+//                        a push message reaches the device (empty title and body: a data message)
+//   notification         tap the notification posted last
+//   network down|up      the device loses its network, or gets it back
+//   shake                shake the device
 //   quit                 stop
 using System;
 using System.Collections.Generic;
@@ -168,8 +173,30 @@ namespace AndroidHost
 					ActivityThread.RunOnMain(() => WritePng(rest));
 					Console.WriteLine("wrote " + System.IO.Path.GetFullPath(rest));
 					break;
+				case "push":
+					string[] fields = rest.Split('|');
+					Firebase.Messaging.FirebaseMessagingService.Deliver(fields[0].Length > 0 ? fields[0] : null, fields.Length > 1 && fields[1].Length > 0 ? fields[1] : null,
+						fields.Skip(2).Where(f => f.Contains('=')).ToDictionary(f => f.Substring(0, f.IndexOf('=')), f => f.Substring(f.IndexOf('=') + 1)));
+					Settle();
+					PrintState();
+					break;
+				case "notification":
+					Notification tapped = Android.Support.V4.App.NotificationManagerCompat.TapLatest();
+					Console.WriteLine(tapped == null ? "(no notification)" : "tapped notification \"" + tapped.Extras.GetString(Notification.ExtraTitle) + "\": \"" + tapped.Extras.GetString(Notification.ExtraText) + "\"");
+					Settle();
+					PrintState();
+					break;
+				case "network":
+					Android.Net.ConnectivityManager.SetConnected(rest != "down");
+					Settle();
+					break;
+				case "shake":
+					Android.Hardware.SensorManager.Shake();
+					Settle();
+					PrintState();
+					break;
 				default:
-					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, back, png <file>, quit");
+					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, back, png <file>, push <title>|<body>|<key>=<value>..., notification, network down|up, shake, quit");
 					break;
 			}
 		}

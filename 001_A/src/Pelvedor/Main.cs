@@ -58,6 +58,18 @@ namespace Pelvedor
 				Log.Trace("Resource zip file not found");
 			}
 
+			// A tapped push notification starts this screen with the message's data (MyFirebaseMessagingService): the
+			// running app handles it at once, an app that starts now as it launches.
+			if (this.Intent.GetBooleanExtra("push_notification", false))
+			{
+				IoC.ServiceLocator.Default.Resolve<Services.INotificationServiceAndroid>().ProcessNotification(this.Intent.Extras, !Runtime.MainMenuLaunched);
+				if (Runtime.MainMenuLaunched)
+				{
+					this.Finish();
+					return;
+				}
+			}
+
 			Runtime.StartApplication(Runtime.Instance["drawing"], this);
 		}
 

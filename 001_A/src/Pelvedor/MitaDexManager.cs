@@ -333,7 +333,36 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 				Analytics.ProcessPendingUploads();
 			}
 
+			// A new session of analytics and the app-wide features for an app that opens (not for an update of it).
+			if (!updatedApp && newApp != null && newApp != oldApp)
+			{
+				Analytics.ClearUsage();
+				StartFeatures(newApp);
+			}
+
 			NextUpdateCheck = DateTime.Now.Add(NextUpdateCheckInterval);
+		}
+
+		/// <summary>
+		/// Starts the app-wide features of the app's blocks: each feature provider that serves blocks of the app
+		/// (Widget.FeatureProviders) with those blocks, and the shaker with the app's Shake block.
+		/// </summary>
+		private static void StartFeatures(ApplicationInfo app)
+		{
+			foreach (var feature in Widget.FeatureProviders)
+			{
+				var items = app.Items.Where(item => feature.Value.Contains(item.WidgetId ?? string.Empty, StringComparer.OrdinalIgnoreCase)).ToList();
+				if (items.Count == 0)
+					continue;
+				var provider = (IFeatureProvider)Activator.CreateInstance(feature.Key, true);
+				provider.Prepare();
+				if (provider.Configure(items))
+					provider.Startup();
+			}
+
+			var shakerItem = app.Items.FirstOrDefault(item => string.Equals(item.WidgetId, "DCB1E29E-A068-4F67-B152-8F9C126451F1", StringComparison.OrdinalIgnoreCase));
+			if (shakerItem != null)
+				ServiceLocator.Default.Resolve<IShakerService>().Prepare(shakerItem);
 		}
 
 		private void PrepareApplication(object userinfo)
@@ -736,7 +765,7 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 			{
 				using (MemoryStream original = new MemoryStream())
 				{
-					DataStreamConverter.DataTableToStream(dt, original);
+					DataStreamConverter.DataTableToStream(dt, original, true);
 					original.Position = 0;
 					using (var encrypted = File.Create(path))
 					{
@@ -786,7 +815,7 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 				Log.TraceWithCategory("Liveview,data", "Save[{1}] : {0}", fileName, fid);
 				using (MemoryStream original = new MemoryStream())
 				{
-					DataStreamConverter.DataTableToStream(ds, original);
+					DataStreamConverter.DataTableToStream(ds, original, true);
 					original.Position = 0;
 					wrote = original.Length;
 					using (var encrypted = File.Create(path))
@@ -838,6 +867,10 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 						{
 							DataConnectorAttribute attr = customatt as DataConnectorAttribute;
 							Widget.RegisterDataconnector(LiClass, attr.Name, attr.DataSourceId, attr.DataSource);
+						}
+						else if (customatt is FeatureProviderAttribute)
+						{
+							Widget.RegisterFeatureProvider(LiClass, ((FeatureProviderAttribute)customatt).Block);
 						}
 					}
 				}

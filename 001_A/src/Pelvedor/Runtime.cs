@@ -214,6 +214,12 @@ namespace Pelvedor
 			}
 		}
 
+		/// <summary>Sets up push notifications for the launched app (its push token, once the push widget names a project).</summary>
+		protected override void SetupNotification(ApplicationInfo app)
+		{
+			AppData.Services.INotificationService.SetupAsync(app);
+		}
+
 		/// <summary>Opens the app's first screen once the base class has prepared the app.</summary>
 		protected override void Launch(ApplicationItem mainMenu)
 		{

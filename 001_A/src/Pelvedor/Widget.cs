@@ -27,6 +27,8 @@ namespace Pelvedor
         // Contain the objects that will fill in for decision makers.
         private static Dictionary<string, List<DisplayTypePair>> views = new Dictionary<string, List<DisplayTypePair>>(StringComparer.InvariantCultureIgnoreCase);
         private static Dictionary<string, List<DisplayTypePair>> dataconnectors = new Dictionary<string, List<DisplayTypePair>>(StringComparer.InvariantCultureIgnoreCase);
+        /// <summary>The feature providers, each with the widget ids of the blocks that it serves.</summary>
+        internal static Dictionary<Type, List<string>> FeatureProviders { get; } = new Dictionary<Type, List<string>>();
         internal static string Application = "Application";
         internal static string AppInfo = "AppInfo";
 
@@ -120,6 +122,18 @@ namespace Pelvedor
             {
                 Log.Warning("The widget {0} already has a viewtype {1:D}", name, weergave);
             }
+        }
+
+        internal static void RegisterFeatureProvider(Type type, string block)
+        {
+            List<string> blocks;
+            if (!FeatureProviders.TryGetValue(type, out blocks))
+            {
+                blocks = new List<string>();
+                FeatureProviders.Add(type, blocks);
+            }
+
+            blocks.Add(block);
         }
 
         internal static void RegisterDataconnector(Type type, string name, int weergave, string dataname)

@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.Content.BroadcastReceiver: code run when a matching intent is broadcast.
 // Broadcasts go, on the main looper, to the receiver class an intent names, or else to every registered
-// receiver whose filter takes the intent's action.
+// receiver whose filter takes the intent's action and to a new instance of each receiver class that the app declares
+// with a filter that takes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,8 +45,11 @@ namespace Android.Content
 			if (type != null)
 				targets = new List<BroadcastReceiver> { (BroadcastReceiver)Activator.CreateInstance(type, true) };
 			else
+			{
 				lock (registered)
 					targets = registered.Where(r => r.Value.HasAction(intent.Action)).Select(r => r.Key).ToList();
+				targets.AddRange(DeclaredComponents.For<BroadcastReceiver>(intent.Action).Select(t => (BroadcastReceiver)Activator.CreateInstance(t, true)));
+			}
 			var handler = new Android.OS.Handler(Android.OS.Looper.MainLooper);
 			foreach (var receiver in targets)
 				handler.Post(() => receiver.OnReceive(context.ApplicationContext ?? context, new Intent(intent)));

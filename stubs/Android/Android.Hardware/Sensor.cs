@@ -1,9 +1,9 @@
-// Stand-in for Mono.Android's Android.Hardware.Sensor: a motion sensor (there are none here).
+// Stand-in for Mono.Android's Android.Hardware.Sensor: a motion sensor (the device has an accelerometer).
 namespace Android.Hardware
 {
 	public sealed partial class Sensor : Java.Lang.Object
 	{
-		Sensor()
+		internal Sensor()
 		{
 		}
 	}

@@ -5,8 +5,9 @@ namespace Android.Hardware
 {
 	public partial class SensorEvent : Java.Lang.Object
 	{
-		SensorEvent()
+		internal SensorEvent(IList<float> values)
 		{
+			Values = values;
 		}
 
 		public IList<float> Values { get; private set; }

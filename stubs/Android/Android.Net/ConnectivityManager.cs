@@ -1,4 +1,5 @@
-// Stand-in for Mono.Android's Android.Net.ConnectivityManager: the network of this machine.
+// Stand-in for Mono.Android's Android.Net.ConnectivityManager: the network of this machine, which a host can take
+// down and bring up again (SetConnected); the system then broadcasts CONNECTIVITY_CHANGE, as Android does.
 using System.Linq;
 using System.Net.NetworkInformation;
 
@@ -6,6 +7,8 @@ namespace Android.Net
 {
 	public partial class ConnectivityManager : Java.Lang.Object
 	{
+		static volatile bool down;
+
 		internal ConnectivityManager()
 		{
 		}
@@ -18,10 +21,17 @@ namespace Android.Net
 				var up = NetworkInterface.GetAllNetworkInterfaces()
 					.Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
 					.ToList();
-				if (up.Count == 0)
+				if (down || up.Count == 0)
 					return null;
 				return new NetworkInfo(up.Any(n => n.NetworkInterfaceType == NetworkInterfaceType.Wireless80211) ? ConnectivityType.Wifi : ConnectivityType.Ethernet);
 			}
+		}
+
+		/// <summary>The device loses its network (false) or gets it back (true).</summary>
+		public static void SetConnected(bool connected)
+		{
+			down = !connected;
+			Android.App.Application.Context.SendBroadcast(new Android.Content.Intent("android.net.conn.CONNECTIVITY_CHANGE"));
 		}
 	}
 }

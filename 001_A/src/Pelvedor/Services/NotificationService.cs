@@ -198,9 +198,20 @@ namespace Pelvedor.Services
 			});
 		}
 
+		/// <summary>
+		/// Registers the push token that the push service has issued, when it is not the one stored. A token still to
+		/// be issued reaches FCMIIDService.OnTokenRefresh, which registers it.
+		/// </summary>
 		private bool HandleFCMRegistration()
-		{ 
-			return false;
+		{
+			string token = Firebase.Iid.FirebaseInstanceId.Instance.Token;
+			if (string.IsNullOrEmpty(token) || token == NotificationToken)
+				return false;
+
+			NotificationToken = token;
+			if (NotificationsEnabled)
+				AppData.MitaDex.StartTask((progress, state) => AppData.MitaDex.RegisterPushnotification((string)state), token);
+			return true;
 		}
 
 		/// <summary>

@@ -1,0 +1,25 @@
+using Xunit;
+
+namespace Tests.Notifications
+{
+	// Push (jobs 103-105): the app's push widget names a Firebase project, so the launched app sets up push and
+	// registers the token that the push service issues; a push message shows a notification, and its tap opens the
+	// item that the message names.
+	public class PushTests
+	{
+		[Fact]
+		public void ATappedPushNotificationOpensTheItemItNames()
+		{
+			var app = new AppDefinition();
+			var push = app.Add(AppDefinition.Root, "Push", "Pushberichten", "FirebaseProjectId=demo");
+			app.Item(push)["WidgetId"] = "9d2c102e-fbd6-e111-be16-00155d130a1e";
+			using var device = new Device(app);
+
+			var output = device.Run("push Hello|Come and see the news|ApplicationItemId=a1234ab0-0000-4000-8000-000000000013", "notification", "tree");
+
+			Assert.Contains("Device registered: ", output);
+			Assert.Contains("tapped notification \"Hello\": \"Come and see the news\"", output);
+			Assert.Contains("TextView \"News\"", output.Substring(output.IndexOf("tapped notification")));
+		}
+	}
+}
