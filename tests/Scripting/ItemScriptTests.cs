@@ -1,0 +1,26 @@
+using System;
+using Xunit;
+
+namespace Tests.Scripting
+{
+	// An item's script (its Script column in the app's data, which the app reads with the item's other columns): a
+	// button of the screen's template runs the script's handler for its click, here the form's Send (job 72), which
+	// opens a page.
+	public class ItemScriptTests
+	{
+		[Fact]
+		public void ATemplateButtonRunsTheItemsScript()
+		{
+			var app = new AppDefinition();
+			var form = app.Add(AppDefinition.Menu, "Form", "Form",
+				"Formbuilder=<layout version=\"1\"><container direction=\"V\"><textfield name=\"txtName\" label=\"Name\" /><button name=\"btnSubmit\" value=\"Send\" /></container></layout>");
+			app.Data.Tables["ApplicationItems"].Columns.Add("Script");
+			app.Item(form)["Script"] = "btnSubmit.click => app.openwebsite(\"Thanks\", \"http://127.0.0.1:9/thanks\")";
+			using var device = new Device(app);
+
+			var output = device.Run("click Form", "click Send", "tree");
+
+			Assert.Contains("TextView \"Thanks\"", output.Substring(output.LastIndexOf("clicked", StringComparison.Ordinal)));
+		}
+	}
+}
