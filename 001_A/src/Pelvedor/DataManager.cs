@@ -68,7 +68,8 @@ namespace Pelvedor
                 Log.Warning("No Type specified for cms list.");
                 return default(TType);
             }
-            var type = typerepository[typeId];
+            // Of the types registered under the id (a provider can share its id with a screen), one of the kind asked for.
+            var type = typerepository.TypeCollection(typeId).FirstOrDefault(typeof(TType).IsAssignableFrom) ?? typerepository[typeId];
             if (type == null)
             {
                 Log.Info("Type could not be found, requested type id: {0}", typeId);
