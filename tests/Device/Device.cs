@@ -57,6 +57,9 @@ namespace Tests
 		/// <summary>The web service address that the app's settings give.</summary>
 		internal string Url { get; }
 
+		/// <summary>Variables of the host's environment, such as http_proxy, which points the app's outside requests at a test's listener.</summary>
+		internal Dictionary<string, string> Environment { get; } = new Dictionary<string, string>();
+
 		/// <summary>Starts the app on the device, gives the host the commands one a line and then quit, and returns what it printed.</summary>
 		internal string Run(params string[] commands)
 		{
@@ -68,6 +71,8 @@ namespace Tests
 				WorkingDirectory = Folder,
 			};
 			start.Environment["TMPDIR"] = Folder;
+			foreach (var variable in Environment)
+				start.Environment[variable.Key] = variable.Value;
 			var output = new StringBuilder();
 			using (var process = new Process { StartInfo = start })
 			{
