@@ -187,10 +187,10 @@ namespace Pelvedor
             Func<TObject, bool> filter = null,
             Func<TObject, object> orderBy = null,
             Func<TObject, object> thenBy = null,
-            int layout = Pelvedor.Resource.Layout.layout_list,
             int rootId = Pelvedor.Resource.Id.listContainer,
-            int cellLayout = Pelvedor.Resource.Layout.layout_list_cell,
             int headerLayout = Pelvedor.Resource.Layout.layout_listheader,
+            int layout = Pelvedor.Resource.Layout.layout_list,
+            int cellLayout = Pelvedor.Resource.Layout.layout_list_cell,
             int textViewResourceId = Pelvedor.Resource.Id.textView1)
             : this(
                 layout, 

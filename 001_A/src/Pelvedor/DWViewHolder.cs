@@ -11,7 +11,7 @@ namespace Pelvedor
 	/// Base holder: the setters and theme hooks do nothing here, so subclasses override only what
 	/// their layout shows.
 	/// </summary>
-	internal class DWViewHolder<TObject> : Java.Lang.Object, IViewHolder<TObject>
+	internal class DWViewHolder<TObject> : Java.Lang.Object, IViewHolder<TObject>, IApplyDesignerTheme
 	{
 		protected Style _style;
 
