@@ -18,5 +18,36 @@ namespace Tests.Designer
 			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Demo\"", output);
 			Assert.Contains("TextView #tvTitle2 \"1234AB\"", output);
 		}
+
+		// A tap on the row starts the app behind the loading screen; back from its first screen closes the app and
+		// returns to the list.
+		[Fact]
+		public void BackOutOfAnAppReturnsToTheList()
+		{
+			using var device = new Device(new AppDefinition(), "drawing=");
+
+			var output = device.Run("click Demo", "back");
+
+			Assert.Contains("host: activities: WidgetFragmentActivity\n", output.Replace("\r", ""));
+			Assert.EndsWith("host: activities: WidgetFragmentActivity > InstalledAppsActivity", output.TrimEnd());
+		}
+
+		// Job 6: a build for another environment than production shows a tab per environment; a tap on one switches
+		// the runtime to it and the list shows that environment's installed apps (none in production here).
+		[Fact]
+		public void ATabSwitchesTheEnvironment()
+		{
+			using var device = new Device(new AppDefinition(), "drawing=", "url=http://mobile.accept.localhost:9/mobilewebservice.asmx");
+
+			var output = device.Run("tree", "click Production", "tree");
+
+			var before = output.Substring(0, output.IndexOf("Switch env Accept -> Production"));
+			var after = output.Substring(before.Length);
+			Assert.Contains("TextView #tvEnvironment \"Installed apps: ACCEPT\"", before);
+			Assert.Contains("\"Demo\"", before);
+			Assert.Contains("Live omgeving", after);
+			Assert.Contains("TextView #16908292 \"Er zijn geen gegevens beschikbaar.\"\n", after.Replace("\r", ""));
+			Assert.DoesNotContain("\"Demo\"", after);
+		}
 	}
 }

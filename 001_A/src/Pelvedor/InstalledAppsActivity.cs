@@ -147,6 +147,7 @@ namespace Pelvedor
                 mIndicator.OnTabChanged -= this.SwitchEnvironment;
                 this.OverridePendingTransition(0, 0);
                 MitaDexManager.SwitchEnvironment(environments[idx]);
+                Runtime.CloseApp();
             }
         }
 

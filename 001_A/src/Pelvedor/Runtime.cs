@@ -143,7 +143,7 @@ namespace Pelvedor
 
 		/// <summary>
 		/// Reads the settings file. A drawing number in it makes this a branded single-app runtime; a
-		/// web service address in it replaces the built-in one.
+		/// web service address in it replaces the built-in one, until the designer switches to another environment.
 		/// </summary>
 		protected override void ReadConfig()
 		{
@@ -162,7 +162,7 @@ namespace Pelvedor
 
 			this.SingleAppMode = !string.IsNullOrEmpty(this.Configuration["drawing"]);
 
-			if (!string.IsNullOrEmpty(this.Configuration["url"]))
+			if (!string.IsNullOrEmpty(this.Configuration["url"]) && AppData.BuildServerEnvironment == null)
 			{
 				AppData.Url = this.Configuration["url"];
 			}

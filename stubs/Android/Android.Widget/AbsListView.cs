@@ -94,6 +94,9 @@ namespace Android.Widget
 			View child = adapter.GetView(position, convert, this);
 			if (child == null)
 				throw new Java.Lang.NullPointerException("The adapter returned a null view for position " + position);
+			// A second wrapper over a view (BaseView.GetInstance) stands for that view, as on a device where both are one Java object.
+			if (child.JavaObject is View view)
+				child = view;
 			LayoutParams lp = child.LayoutParameters as LayoutParams;
 			if (lp == null)
 			{
