@@ -31,12 +31,12 @@ namespace Pelvedor
         /// Caption is the row text and the child Id, as a string, is the row tag that ItemClick
         /// matches against; the two null arguments are left unset.
         /// </summary>
-        public MenuList() : base(i => i.Caption, null, i => i.Id.ToString(), null, Resource.Layout.Header, Resource.Layout.TitleText)
+        public MenuList() : base(i => i.Caption, null, i => i.Id.ToString(), null, Resource.Layout.Header, Resource.Layout.TableViewCellSingleWithImage)
         {}
 
-        public override void OnCreate(Bundle bundle)
+        protected override void ActivityDidWire()
         {
-            base.OnCreate(bundle);
+            base.ActivityDidWire();
             Setup();
         }
 
