@@ -156,7 +156,7 @@ namespace Pelvedor
 		protected void LoadSetupTemplate()
 		{
 			var template = LayoutTemplate.LoadDefinition(TemplateSetup);
-			layoutPicker = LayoutManager.BuildView(template, View, Theme);
+			layoutPicker = LayoutManager.BuildView(template, ContentView, Theme);
 			btnDuck = layoutPicker.FindControl<DWButton>("btnDuck");
 			btnDuck.OnClick += DuckButtonClicked;
 			btnHunter = layoutPicker.FindControl<DWButton>("btnHunter");
@@ -185,7 +185,7 @@ namespace Pelvedor
 			// The hunter layout is built here, before LoadOSViewForHunter and monitoring start,
 			// because HandleOnUpdated writes to lblHunter.
 			var template = LayoutTemplate.LoadDefinition(TemplateHunter);
-			layoutHunter = LayoutManager.BuildView(template, View, Theme);
+			layoutHunter = LayoutManager.BuildView(template, ContentView, Theme);
 			lblHunter = layoutHunter.FindControl<DWLabel>("lblHunter");
 
 			LoadOSViewForHunter();
