@@ -50,11 +50,7 @@ namespace Pelvedor
 				return "";
 			},
 			null, null, null, null,
-			Resource.Layout.Widget_Photo_List_Cell,
-			Resource.Drawable.Selector,
-			Resource.Id.text_background,
-			Resource.Id.text_container,
-			Resource.Drawable.Border)
+			cellLayout: Resource.Layout.Widget_Photo_List_Cell)
 		{
 		}
 

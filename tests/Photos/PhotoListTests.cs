@@ -1,0 +1,27 @@
+using Xunit;
+
+namespace Tests.Photos
+{
+	public class PhotoListTests
+	{
+		// Job 45: the photo gallery as a list ("weergave" 4, no album overview) shows a row per album of its CMS list
+		// (title, description without HTML, photo count), and a tap opens the album's photos in the slider.
+		[Fact]
+		public void ThePhotoListShowsTheAlbumsAndOpensOne()
+		{
+			var app = new AppDefinition();
+			var photos = app.Add(AppDefinition.Menu, "Photos", "foto2", "weergave=4", "showalbums=false");
+			app.AddList(photos, "Name=Summer;Description=<b>At the beach</b>;ImageId=a1;aantalFotos=12", "Name=Winter;Description=Snow;ImageId=a2;aantalFotos=3");
+			using var device = new Device(app);
+
+			var output = device.Run("click Photos", "tree", "click Winter", "tree");
+
+			var list = output.Substring(0, output.LastIndexOf("tapped"));
+			Assert.Contains("TextView #photoListTitle \"Summer\"", list);
+			Assert.Contains("TextView #photoListDescription \"At the beach\"", list);
+			Assert.Contains("TextView #photoListInfoLabel \"12\"", list);
+			Assert.Contains("TextView #photoListTitle \"Winter\"", list);
+			Assert.Contains("CustomViewPager #photo_slider_prm", output.Substring(list.Length));
+		}
+	}
+}
