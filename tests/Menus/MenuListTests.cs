@@ -17,7 +17,7 @@ namespace Tests.Menus
 			var output = device.Run("tree", "click Contact", "tree");
 
 			var menu = output.Substring(0, output.IndexOf("tapped"));
-			Assert.Contains("ListView\n              WebView\n", menu.Replace("\r", ""));
+			Assert.Contains("ListView\n              WebView <about:blank> \"Our menu\"\n", menu.Replace("\r", ""));
 			Assert.Contains("TextView #title \"News\"", menu);
 			Assert.Contains("TextView #title \"Contact\"", menu);
 			Assert.Contains("host: activities: WidgetFragmentActivity > WidgetFragmentActivity", output);
