@@ -28,6 +28,8 @@ namespace Pelvedor
 		public ApplicationInfo()
 		{
 			DrawingNo = string.Empty;
+			// No user yet: an empty token, which the calls made without a user (CallWithoutUser) carry.
+			ApplicationUser = Guid.Empty.ToString();
 			Items = new List<ApplicationItem>();
 			Webservices = new List<AMWebservice>();
 			ServiceProviders = new List<ServiceProvider>();

@@ -435,6 +435,17 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 					break;
 			}
 
+			SystemInfo.ClearSetting(new[] {
+                "system.update",
+                "system.image",
+                "system.documents",
+                "system.usage",
+                "system.webdesigner",
+                "system.liveview",
+				"system.https.api.v1",
+                "system.liveservice"
+            });
+
 			RuntimeBase.ClearInstance();
 			new Runtime();
 			Session.Current = new Session();
@@ -510,17 +521,6 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 				path = "/monowebservice.asmx";
 			}
 			ServiceUrl = BaseUrl + path;
-
-			SystemInfo.ClearSetting(new[] {
-                "system.update",
-                "system.image",
-                "system.documents",
-                "system.usage",
-                "system.webdesigner",
-                "system.liveview",
-				"system.https.api.v1",
-                "system.liveservice"
-            });
 
 			ServerType = string.Empty;
 			if (ServiceUrl.Contains(".dev.") || ServiceUrl.Contains("devhost.example/MobileService.Stable"))
@@ -736,7 +736,7 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 			{
 				using (MemoryStream original = new MemoryStream())
 				{
-					DataStreamConverter.DataTableToStream(dt, original);
+					DataStreamConverter.DataTableToStream(dt, original, true);
 					original.Position = 0;
 					using (var encrypted = File.Create(path))
 					{
@@ -786,7 +786,7 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 				Log.TraceWithCategory("Liveview,data", "Save[{1}] : {0}", fileName, fid);
 				using (MemoryStream original = new MemoryStream())
 				{
-					DataStreamConverter.DataTableToStream(ds, original);
+					DataStreamConverter.DataTableToStream(ds, original, true);
 					original.Position = 0;
 					wrote = original.Length;
 					using (var encrypted = File.Create(path))

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
@@ -165,6 +166,13 @@ namespace Pelvedor
 			if (!string.IsNullOrEmpty(this.Configuration["url"]))
 			{
 				AppData.Url = this.Configuration["url"];
+			}
+
+			// The addresses of the other services ("system.usage", "system.https.api.v1", ...) become the device's
+			// settings, which the manager of the apps reads beside the web service address.
+			foreach (var setting in this.Configuration.Where(kv => kv.Key.StartsWith("system.", StringComparison.OrdinalIgnoreCase)))
+			{
+				SystemInfo.SaveSetting(setting.Key, setting.Value);
 			}
 		}
 

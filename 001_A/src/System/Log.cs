@@ -312,7 +312,7 @@ namespace System
 
 		private Log WriteWithCategory(string category, Level level, string fmt, params object[] args)
 		{
-			return Current;
+			return Write(level, "[" + category + "] " + fmt, args);
 		}
 
 		private Log Write (Log.Level level, string fmt, params object[] args)

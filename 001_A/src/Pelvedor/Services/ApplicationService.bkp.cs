@@ -854,7 +854,7 @@ namespace Pelvedor.Services {
                     var userLevel = 0;
                     // The user level stays 0 unless a user was kept on reload and has a non-empty
                     // AccountId.
-                    if (appUserAssigned && application.ApplicationUserInstance.AccountId != Guid.Empty) {
+                    if (appUserAssigned && application.ApplicationUserInstance != null && application.ApplicationUserInstance.AccountId != Guid.Empty) {
                         userLevel = application.ApplicationUserInstance.AuthorizationLevel;
                     }
 
