@@ -1198,6 +1198,7 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 					{
 						user.Id = Global.DBGuid(app.ApplicationUser);
 						user.Token = app.ApplicationUser;
+						app.ApplicationUserInstance = user;
 						user.Update().ConfigureAwait(continueOnCapturedContext: false);
 					}
 					

@@ -1338,6 +1338,7 @@ namespace Pelvedor
 			var user = userService.LoadApplicationUser();
 			if (user != null)
 			{
+				application.ApplicationUserInstance = user;
 				user.Update().ConfigureAwait(false);
 			}
 

@@ -1,0 +1,108 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Pelvedor;
+using Pelvedor.DataModel;
+
+namespace Tests
+{
+	// The app builder's server (stubs/AppServer) started in the tests' process on a free port, serving the test's app
+	// definition from a folder of its own; Device makes a fresh device pointed at it through the app's settings, with
+	// the server's version of the app installed.
+	internal sealed class ServerHost : IDisposable
+	{
+		readonly StringWriter log = new StringWriter();
+
+		internal ServerHost(AppDefinition app)
+		{
+			Folder = Directory.CreateTempSubdirectory("server-").FullName;
+			Directory.CreateDirectory(Path.Combine(Folder, AppDefinition.DrawingNo));
+			app.Data.WriteXml(Path.Combine(Folder, AppDefinition.DrawingNo, "dd.xml"), XmlWriteMode.WriteSchema);
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			Server = new AppServer.Server(port, Folder, TextWriter.Synchronized(log));
+			Server.Start();
+			Base = "http://127.0.0.1:" + port;
+		}
+
+		internal AppServer.Server Server { get; }
+
+		internal string Folder { get; }
+
+		internal string Base { get; }
+
+		/// <summary>What the server printed (the calls it answered, the codes it sent).</summary>
+		internal string Log => log.ToString();
+
+		/// <summary>The last verification code the server printed for the address.</summary>
+		internal string Code(string email) => Regex.Match(Log, "verification code for " + Regex.Escape(email) + @": (\d+)", RegexOptions.RightToLeft).Groups[1].Value;
+
+		/// <summary>A fresh device with the app, pointed at this server, its installed version the server's.</summary>
+		internal Device Device(AppDefinition app, params string[] settings)
+		{
+			var device = new Device(app, Concat(new[] { "url=" + Server.Url, "system.usage=" + Base, "system.https.api.v1=" + Base + "/api/v1",
+				"system.update=" + Base + "/updates", "system.image=" + Base + "/images", "system.documents=" + Base + "/documents" }, settings));
+			var apps = Path.Combine(device.Files, "apps.dat");
+			if (File.Exists(apps))
+				File.WriteAllText(apps, File.ReadAllText(apps).Replace("</DrawingNo>", "</DrawingNo>\n    <DeploymentId>" + Server.Apps.ByDrawing(AppDefinition.DrawingNo).DeploymentId + "</DeploymentId>"));
+			return device;
+		}
+
+		/// <summary>
+		/// Points the app's own web service clients in this process at this server (the app started as the Device
+		/// collection's tests start it) and registers this process's device there, as the start registers a device.
+		/// </summary>
+		internal ApplicationInfo Connect()
+		{
+			if (Runtime.Instance == null)
+				ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main)));
+			for (var waited = 0; !Runtime.MainMenuLaunched && waited < 10000; waited += 50)
+				Thread.Sleep(50);
+			AppData.Services.IPelvedorService.Start(Server.Url);
+			AppData.Services.IPelvedorUsageService.Start(Base + "/usagewebservice.asmx");
+			var app = AppData.Services.IApplicationService.CurrentApplication;
+			app.ApplicationUser = Guid.Empty.ToString();
+			var token = MitaDex.Global.DBGuid(MitaDex.Global.FirstField(AppData.Services.IPelvedorUsageService.RegisterDevice(), "Info", "userToken"));
+			app.ApplicationUser = token.ToString();
+			app.ApplicationUserInstance = new ApplicationUser { Id = token, Token = app.ApplicationUser };
+			return app;
+		}
+
+		/// <summary>Registers an app user on this process's device and verifies it with the code the server printed: it is signed in then.</summary>
+		internal Guid SignUp(string email, string name = "Ann Smit", string password = "secret1")
+		{
+			var accounts = AppData.Services.IApplicationUserAccountService;
+			if (!accounts.SignUp(email, password, name, "0612345678", null) || !accounts.Verify(Code(email), null))
+				throw new InvalidOperationException("Could not register " + email + ":\n" + Log);
+			return AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId;
+		}
+
+		static string[] Concat(string[] a, string[] b)
+		{
+			var all = new string[a.Length + b.Length];
+			a.CopyTo(all, 0);
+			b.CopyTo(all, a.Length);
+			return all;
+		}
+
+		public void Dispose()
+		{
+			Server.Dispose();
+			try
+			{
+				Directory.Delete(Folder, true);
+			}
+			catch (IOException)
+			{
+			}
+		}
+	}
+}
