@@ -347,11 +347,15 @@ namespace AppServer
 
 		#region Push messages and notifications
 
+		/// <summary>Staff send a push message to every user or to one; status 2 without the rights, 3 when the app has no messages.</summary>
 		Reply SendPushMessage(Call call)
 		{
 			var caller = Caller(call);
 			if (caller.Level < Employee)
-				return Denied();
+				return Reply.Result(2, "You do not have sufficient rights to send a push message.");
+			var app = server.Apps.ById(call.AppId);
+			if (app == null || app.Items("Messages").Length == 0)
+				return Reply.Result(3, "Push notifications are not enabled for this app.");
 			var text = call.Text("message");
 			if (string.IsNullOrWhiteSpace(text))
 				return Reply.Result(2, "The message is empty.");

@@ -85,6 +85,21 @@ namespace Tests
 			return AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId;
 		}
 
+		/// <summary>
+		/// Updates a data source of the app (its data connectors' web calls), without the rows it cached on this process's
+		/// device before, and waits until its rows pass the check.
+		/// </summary>
+		internal static System.Collections.Generic.List<CMSListContent> Load(IDataSource source, Func<System.Collections.Generic.List<CMSListContent>, bool> done)
+		{
+			if (source is WebcallDataSource call)
+				File.Delete(Path.Combine(AppData.Services.IApplicationService.CurrentApplication.CacheFolder, call.FileName));
+			source.Update(true);
+			for (var waited = 0; waited < 10000; waited += 50, Thread.Sleep(50))
+				if (source.DataObject is System.Collections.Generic.List<CMSListContent> rows && done(rows))
+					return rows;
+			throw new TimeoutException("The data source did not load the rows.");
+		}
+
 		static string[] Concat(string[] a, string[] b)
 		{
 			var all = new string[a.Length + b.Length];
