@@ -57,7 +57,10 @@ namespace Tests
 		/// <summary>The web service address that the app's settings give.</summary>
 		internal string Url { get; }
 
-		/// <summary>Starts the app on the device, gives the host the commands one a line and then quit, and returns what it printed.</summary>
+		/// <summary>
+		/// Starts the app on the device, gives the host the commands one a line and then quit, and returns what it printed.
+		/// A command "wait &lt;ms&gt;" holds the next one back that long (for what the app does by itself meanwhile).
+		/// </summary>
 		internal string Run(params string[] commands)
 		{
 			var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(host, "AndroidHost.dll") + "\"")
@@ -77,7 +80,16 @@ namespace Tests
 				process.BeginOutputReadLine();
 				process.BeginErrorReadLine();
 				foreach (var command in commands)
+				{
+					// "wait <ms>" is the test's own: the next command goes to the host that much later.
+					if (command.StartsWith("wait "))
+					{
+						process.StandardInput.Flush();
+						System.Threading.Thread.Sleep(int.Parse(command.Substring(5)));
+						continue;
+					}
 					process.StandardInput.WriteLine(command);
+				}
 				process.StandardInput.WriteLine("quit");
 				process.StandardInput.Flush();
 				if (!process.WaitForExit(180000))

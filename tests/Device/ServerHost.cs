@@ -68,6 +68,7 @@ namespace Tests
 				Thread.Sleep(50);
 			AppData.Services.IPelvedorService.Start(Server.Url);
 			AppData.Services.IPelvedorUsageService.Start(Base + "/usagewebservice.asmx");
+			AppData.MitaDex.ApiUrl = Base + "/api/v1";
 			var app = AppData.Services.IApplicationService.CurrentApplication;
 			app.ApplicationUser = Guid.Empty.ToString();
 			var token = MitaDex.Global.DBGuid(MitaDex.Global.FirstField(AppData.Services.IPelvedorUsageService.RegisterDevice(), "Info", "userToken"));
@@ -91,8 +92,9 @@ namespace Tests
 		/// </summary>
 		internal static System.Collections.Generic.List<CMSListContent> Load(IDataSource source, Func<System.Collections.Generic.List<CMSListContent>, bool> done)
 		{
-			if (source is WebcallDataSource call)
-				File.Delete(Path.Combine(AppData.Services.IApplicationService.CurrentApplication.CacheFolder, call.FileName));
+			var cached = source is WebcallDataSource call ? Path.Combine(AppData.Services.IApplicationService.CurrentApplication.CacheFolder, call.FileName) : null;
+			if (File.Exists(cached))
+				File.Delete(cached);
 			source.Update(true);
 			for (var waited = 0; waited < 10000; waited += 50, Thread.Sleep(50))
 				if (source.DataObject is System.Collections.Generic.List<CMSListContent> rows && done(rows))

@@ -1,0 +1,67 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using Pelvedor;
+using Xunit;
+
+namespace Tests.Designer
+{
+	// The designer's side against the app builder's server (stubs/AppServer): the designer signs in (2) and gets the list of
+	// his apps (3) through the manager of the apps as the login screen calls it, and an app named by its drawing number
+	// is fetched and installed (4) as its update check does.
+	[Collection("Device")]
+	public class DesignerTests
+	{
+		// A second app in the server's folder, with its own id, and the designer who owns both.
+		static Guid AddAppAndDesigner(ServerHost server, Guid designer)
+		{
+			var other = new AppDefinition().Data;
+			var id = Guid.NewGuid();
+			foreach (DataRow item in other.Tables["ApplicationItems"].Rows)
+				item["ApplicationId"] = id;
+			other.Tables["Application"].Rows[0]["Name"] = "Second";
+			Directory.CreateDirectory(Path.Combine(server.Folder, "5678CD"));
+			other.WriteXml(Path.Combine(server.Folder, "5678CD", "dd.xml"), XmlWriteMode.WriteSchema);
+			var designers = new DataTable("Designers");
+			foreach (var column in new[] { "Id", "Email", "Password", "Name", "Apps" })
+				designers.Columns.Add(column);
+			designers.Rows.Add(designer.ToString(), "dora@example.org", "design1", "Dora", "1234AB,5678CD");
+			var set = new DataSet("Designers");
+			set.Tables.Add(designers);
+			set.WriteXml(Path.Combine(server.Folder, "designers.xml"), XmlWriteMode.WriteSchema);
+			return id;
+		}
+
+		[Fact]
+		public void TheDesignerSignsInAndGetsTheListOfHisApps()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			server.Connect();
+			var designer = Guid.NewGuid();
+			var second = AddAppAndDesigner(server, designer);
+
+			Assert.False(AppData.MitaDex.Login("dora@example.org", "wrong"));
+			Assert.True(AppData.MitaDex.Login("dora@example.org", "design1"));
+			Assert.Equal(designer, Session.Current.User.Id);
+			var apps = Session.Current.User.Applications;
+			Assert.Equal(new[] { "1234AB", "5678CD" }, apps.Select(a => a.DrawingNo).OrderBy(d => d).ToArray());
+			Assert.Equal(second, apps.Single(a => a.DrawingNo == "5678CD").Id);
+		}
+
+		[Fact]
+		public void AnAppIsFetchedAndInstalledByItsDrawingNumber()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			server.Connect();
+			var second = AddAppAndDesigner(server, Guid.NewGuid());
+			AppData.Services.IApplicationService.DeleteApplication("5678CD");
+
+			AppData.MitaDex.CheckForUpdate("5678CD");
+			var installed = AppData.Services.IApplicationService.InstalledApplications["5678CD"];
+			Assert.Equal(server.Server.Apps.ByDrawing("5678CD").Modified, installed.StructureModified);
+			Assert.True(File.Exists(Path.Combine(installed.CacheFolder, "dd.dat")));
+			AppData.Services.IApplicationService.DeleteApplication("5678CD");
+		}
+	}
+}

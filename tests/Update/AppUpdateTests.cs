@@ -1,0 +1,27 @@
+using System.IO;
+using Xunit;
+
+namespace Tests.Update
+{
+	// An app update (8) from the app builder's server (stubs/AppServer), run as a user runs the app: the device has the
+	// bundled version of the app; the server's version has one more item. After the start the app downloads the server's
+	// version, installs it and starts again with it.
+	public class AppUpdateTests
+	{
+		[Fact]
+		public void TheServersNewerVersionIsDownloadedInstalledAndShown()
+		{
+			var installed = new AppDefinition();
+			var published = new AppDefinition();
+			published.Add(AppDefinition.Menu, "Opening hours", "Informatie", "text=Open daily");
+			using var server = new ServerHost(published);
+			using var device = new Device(installed, "url=" + server.Server.Url, "system.update=" + server.Base + "/updates", "system.usage=" + server.Base);
+
+			var output = device.Run("wait 8000", "tree");
+
+			Assert.Contains("update: 1234AB", server.Log);
+			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Opening hours\"", output);
+			Assert.True(File.Exists(Path.Combine(device.Files, "1234AB", "dd.dat")));
+		}
+	}
+}
