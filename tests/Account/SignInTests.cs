@@ -42,6 +42,7 @@ namespace Tests.Account
 			Assert.Equal(LoginResult.Success, Accounts.Login("ann@example.org", "secret1"));
 			Assert.Equal(account, application.ApplicationUserInstance.AccountId);
 			Assert.Equal("Ann Smit", application.ApplicationUserInstance.FullName);
+			Assert.Equal(account, AppData.Services.IApplicationSettingsService.LoadApplicationUser().AccountId);
 		}
 
 		[Fact]

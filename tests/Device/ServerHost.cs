@@ -57,13 +57,16 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Points the app's own web service clients in this process at this server (the app started as the Device
-		/// collection's tests start it) and registers this process's device there, as the start registers a device.
+		/// Points the app's own web service clients in this process at this server (the bundled app started, or started
+		/// again, as the Device collection's tests start it) and registers this process's device there, as the start does.
 		/// </summary>
 		internal ApplicationInfo Connect()
 		{
+			var current = AppData.MitaDex?.DreamApp;
 			if (Runtime.Instance == null)
 				ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Main)));
+			else if (current.DrawingNo != AppDefinition.DrawingNo || current.VisualRoot == null)
+				Runtime.StartApplication(AppDefinition.DrawingNo, Android.App.Application.Context);
 			for (var waited = 0; !Runtime.MainMenuLaunched && waited < 10000; waited += 50)
 				Thread.Sleep(50);
 			AppData.Services.IPelvedorService.Start(Server.Url);
@@ -83,7 +86,9 @@ namespace Tests
 			var accounts = AppData.Services.IApplicationUserAccountService;
 			if (!accounts.SignUp(email, password, name, "0612345678", null) || !accounts.Verify(Code(email), null))
 				throw new InvalidOperationException("Could not register " + email + ":\n" + Log);
-			return AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId;
+			var user = AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance;
+			user.Update().Wait();
+			return user.AccountId;
 		}
 
 		/// <summary>

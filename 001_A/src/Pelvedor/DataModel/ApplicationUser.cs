@@ -127,8 +127,8 @@ namespace Pelvedor.DataModel
 		}
 
 		/// <summary>
-		/// Reads the user's account of the current app from the server (GetUserAccountInfo) and
-		/// takes over the values it returns. ApplicationUserDidUpdate follows a successful read;
+		/// Reads the user's account of the current app from the server (GetUserAccountInfo), takes over
+		/// the values it returns and keeps the user in the app's settings. ApplicationUserDidUpdate follows a successful read;
 		/// Changed and ApplicationUserChanged follow when a value differs.
 		/// </summary>
 		internal Task Update()
@@ -216,6 +216,8 @@ namespace Pelvedor.DataModel
 			{
 				OnChanged();
 			}
+			// The app's settings keep the user as the server has it (the locks read it from there).
+			AppData.Services.IApplicationSettingsService.SaveApplicationUser(this);
 			var didUpdate = ApplicationUserDidUpdate;
 			if (didUpdate != null)
 			{

@@ -70,7 +70,7 @@ namespace Pelvedor.Services
                 return;
             }
 
-            application.ApplicationWidget ["LoginProviders"].IfNotNullEmpty((string jsonString) => 
+            application.ApplicationWidget?["LoginProviders"].IfNotNullEmpty((string jsonString) => 
             {
                 try
                 {
