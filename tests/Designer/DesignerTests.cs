@@ -40,6 +40,8 @@ namespace Tests.Designer
 			server.Connect();
 			var designer = Guid.NewGuid();
 			var second = AddAppAndDesigner(server, designer);
+			// In the previewer no app is loaded when the designer signs in: the calls go without a user.
+			AppData.Services.IApplicationService.SetCurrentApplication(null);
 
 			Assert.False(AppData.MitaDex.Login("dora@example.org", "wrong"));
 			Assert.True(AppData.MitaDex.Login("dora@example.org", "design1"));

@@ -19,6 +19,7 @@ namespace Tests.Update
 
 			var output = device.Run("wait 8000", "tree");
 
+			Assert.Contains("[Data] Usage:RegisterDevice", output);
 			Assert.Contains("update: 1234AB", server.Log);
 			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Opening hours\"", output);
 			Assert.True(File.Exists(Path.Combine(device.Files, "1234AB", "dd.dat")));
