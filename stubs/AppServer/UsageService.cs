@@ -79,9 +79,14 @@ namespace AppServer
 				return null;
 			lock (store.Lock)
 			{
-				// Every call but the device's own registration comes from a registered device.
+				// Every call but the device's own registration comes from a device with a user token; a token that this
+				// server does not know (it keeps nothing over a restart) makes the device known again.
 				if (!string.Equals(call.Name, "RegisterDevice", StringComparison.OrdinalIgnoreCase) && store.Device(call.Token) == null)
-					throw new InvalidOperationException("Unknown user token " + call.Token + ".");
+				{
+					if (call.Token == Guid.Empty)
+						throw new InvalidOperationException(call.Name + " needs a user token.");
+					store.Devices[call.Token] = new Device { Token = call.Token, AppId = call.AppId, DeviceId = call.DeviceId };
+				}
 				return method(call);
 			}
 		}
@@ -114,24 +119,27 @@ namespace AppServer
 			var appId = call.AppId;
 			var email = (call.Text("email") ?? string.Empty).Trim();
 			if (email.Length == 0 || !email.Contains('@'))
-				return Reply.Result(2, "The e-mail address is not valid.");
+				return Reply.Result(4, "The e-mail address is not valid.");
 			var account = store.Account(appId, email);
 			var password = call.Text("password");
-			if (account != null && account.Verified)
+			// With a password the address can be registered once; without one (the older registration) a user registers
+			// again on another device and proves it with the code.
+			if (account != null && account.Verified && password != null)
 				return Reply.Result(1, "This e-mail address is registered already.", "VerificationCode", null);
+			int status = account?.Verified == true ? 2 : 0;
 			if (account == null)
 			{
 				account = new Account { AppId = appId, Email = email };
 				store.Accounts.Add(account);
 			}
 			account.Name = call.Text("name");
-			account.PhoneNumber = call.Text("phoneNumber");
-			account.Password = password;
+			account.PhoneNumber = call.Text("phoneNumber") ?? account.PhoneNumber;
+			account.Password = password ?? account.Password;
 			account.VerificationCode = RandomNumberGenerator.GetInt32(100000, 1000000).ToString(CultureInfo.InvariantCulture);
 			account.VerificationAuthorizationCode = Guid.NewGuid();
 			server.Write("verification code for {0}: {1}", email, account.VerificationCode);
 			// Without a password (the older registration) the code finishes the registration (FinishRegisterUser).
-			return Reply.Result(0, null, "AccountId", account.Id, "VerificationAuthorizationCode", account.VerificationAuthorizationCode,
+			return Reply.Result(status, null, "AccountId", account.Id, "VerificationAuthorizationCode", account.VerificationAuthorizationCode,
 				"VerificationCode", account.VerificationAuthorizationCode);
 		}
 

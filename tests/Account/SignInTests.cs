@@ -6,7 +6,7 @@ using LoginResult = Pelvedor.Environment.LoginResult;
 namespace Tests.Account
 {
 	// The app's users against the app builder's server (stubs/AppServer), through the account service as the login (84),
-	// profile (85), change and forgotten password (86, 87), registration (88) and verification (89) screens call it.
+	// profile (85, with the account's deletion), change and forgotten password (86, 87), registration (88) and verification (89) screens call it.
 	[Collection("Device")]
 	public class SignInTests
 	{
@@ -60,6 +60,17 @@ namespace Tests.Account
 			Assert.Equal(LoginResult.Success, Accounts.LogOff());
 			application.ApplicationUserInstance.Update().Wait();
 			Assert.Equal(Guid.Empty, application.ApplicationUserInstance.AccountId);
+		}
+
+		[Fact]
+		public void AUserDeletesTheAccount()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			server.Connect();
+			server.SignUp("ann@example.org");
+
+			Assert.True(Accounts.DeletePelvedorUserAccount());
+			Assert.Equal(LoginResult.Failed, Accounts.Login("ann@example.org", "secret1"));
 		}
 
 		[Fact]
