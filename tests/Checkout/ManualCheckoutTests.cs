@@ -1,24 +1,44 @@
+using System;
+using System.Linq;
+using Pelvedor;
 using Xunit;
+using Method = Pelvedor.Environment.DataProviderMethod;
 
 namespace Tests.Checkout
 {
+	// The shop's manual checkout (100, 101) and the attendees (82) against the app builder's server's API
+	// (stubs/AppServer), through the app's own web calls as the confirmation and attendee screens send them.
+	[Collection("Device")]
 	public class ManualCheckoutTests
 	{
-		// The manual checkout form (Widgets/Checkout/Templates/CHOManualTemplate.xml): contact and address fields, the
-		// pickup-or-delivery choice shown for the default service type, and its submit button.
+		static Pelvedor.Services.ExternalWebCallResult Send(ExternalWebCall call) => AppData.Services.IWebWorkerService.ExecuteAsync(call).Result;
+
 		[Fact]
-		public void ManualCheckoutShowsTheOrderForm()
+		public void AnOrderIsPlacedWithTheServer()
 		{
-			var app = new AppDefinition();
-			app.Add(AppDefinition.Menu, "Order", "InternalCheckoutManual");
-			using var device = new Device(app);
+			using var server = new ServerHost(new AppDefinition());
+			var app = server.Connect();
+			var url = $"{AppData.MitaDex.ApiUrl}/checkout/manual/{app.Id}/{Guid.NewGuid()}";
 
-			var output = device.Run("click Order", "tree");
+			var placed = Send(new ExternalWebCall(url, Method.POST).SetBody("{\"Products\":[{\"Name\":\"Tea\",\"Amount\":2}],\"Email\":\"ann@example.org\"}"));
+			Assert.Null(placed.Error);
+			Assert.Contains("\"Tea\"", (string)server.Server.Store.Saved.Single(s => s.Key == "Order").Value.Rows[0]["Order"]);
+			Assert.Contains("not JSON", Send(new ExternalWebCall(url, Method.POST).SetBody("not json")).Result);
+			Assert.Single(server.Server.Store.Saved, s => s.Key == "Order");
+		}
 
-			Assert.Contains("DWLabel \"First name\"", output);
-			Assert.Contains("DWLabel \"Postal code\"", output);
-			Assert.Contains("DWLabel \"Service\"", output);
-			Assert.Contains("DWButton \"Next\"", output);
+		[Fact]
+		public void ASignedInUserBecomesAnAttendee()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			server.Connect();
+			var ann = server.SignUp("ann@example.org", "Ann Smit");
+			var attendees = AppData.MitaDex.ApiUrl + "/attendees/";
+
+			Assert.Equal("[]", Send(new ExternalWebCall(attendees, Method.GET).AddWebHeader("AM-UserId", ann.ToString())).Result);
+			Assert.Null(Send(new ExternalWebCall(attendees + "attendee", Method.POST).AddWebHeader("AM-UserId", ann.ToString())).Error);
+			var list = Newtonsoft.Json.Linq.JArray.Parse(Send(new ExternalWebCall(attendees, Method.GET).AddWebHeader("AM-UserId", ann.ToString())).Result);
+			Assert.Equal("Ann Smit", (string)list.Single()["name"]);
 		}
 	}
 }

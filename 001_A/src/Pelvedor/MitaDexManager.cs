@@ -464,6 +464,17 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 					break;
 			}
 
+			SystemInfo.ClearSetting(new[] {
+                "system.update",
+                "system.image",
+                "system.documents",
+                "system.usage",
+                "system.webdesigner",
+                "system.liveview",
+				"system.https.api.v1",
+                "system.liveservice"
+            });
+
 			RuntimeBase.ClearInstance();
 			new Runtime();
 			Session.Current = new Session();
@@ -539,17 +550,6 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 				path = "/monowebservice.asmx";
 			}
 			ServiceUrl = BaseUrl + path;
-
-			SystemInfo.ClearSetting(new[] {
-                "system.update",
-                "system.image",
-                "system.documents",
-                "system.usage",
-                "system.webdesigner",
-                "system.liveview",
-				"system.https.api.v1",
-                "system.liveservice"
-            });
 
 			ServerType = string.Empty;
 			if (ServiceUrl.Contains(".dev.") || ServiceUrl.Contains("devhost.example/MobileService.Stable"))
@@ -1231,6 +1231,7 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 					{
 						user.Id = Global.DBGuid(app.ApplicationUser);
 						user.Token = app.ApplicationUser;
+						app.ApplicationUserInstance = user;
 						user.Update().ConfigureAwait(continueOnCapturedContext: false);
 					}
 					
