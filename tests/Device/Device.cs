@@ -62,7 +62,8 @@ namespace Tests
 
 		/// <summary>
 		/// Starts the app on the device, gives the host the commands one a line and then quit, and returns what it printed.
-		/// A command "wait &lt;ms&gt;" holds the next one back that long (for what the app does by itself meanwhile).
+		/// A command "wait &lt;ms&gt;" holds the next one back that long (for what the app does by itself meanwhile), and
+		/// "waitfor &lt;text&gt;" until the host has printed the text (at most a minute).
 		/// </summary>
 		internal string Run(params string[] commands)
 		{
@@ -87,6 +88,13 @@ namespace Tests
 				foreach (var command in commands)
 				{
 					// "wait <ms>" is the test's own: the next command goes to the host that much later.
+					if (command.StartsWith("waitfor "))
+					{
+						process.StandardInput.Flush();
+						for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 60000; System.Threading.Thread.Sleep(100))
+							lock (output) if (output.ToString().Contains(command.Substring(8))) break;
+						continue;
+					}
 					if (command.StartsWith("wait "))
 					{
 						process.StandardInput.Flush();
