@@ -68,9 +68,45 @@ namespace Tests
 			row["Value"] = value;
 		}
 
-		/// <summary>Writes the definition as the runtime reads dd.dat: the app's data stream format, encrypted with the web service address.</summary>
+		/// <summary>Gives the item a CMS list (a CmsLists row) with these rows, in this order: a row is its name, or its
+		/// fields as "Name=..;Url=.." (other fields are the row's extra fields). The rows are the list's CmsContent_&lt;id&gt;
+		/// table, which Write stores beside dd.dat as the runtime does.</summary>
+		internal Guid AddList(Guid item, params string[] rows)
+		{
+			var lists = Data.Tables["CmsLists"];
+			foreach (var column in new[] { "ApplicationItemId", "CmsListTypeId" })
+				if (!lists.Columns.Contains(column))
+					lists.Columns.Add(column, typeof(Guid));
+			var id = Guid.NewGuid();
+			lists.Rows.Add(id, item, Guid.Empty);
+			var content = Data.Tables.Add("CmsContent_" + id.ToString("N"));
+			content.Columns.Add("Id", typeof(Guid));
+			content.Columns.Add("CMSListId", typeof(Guid));
+			content.Columns.Add("Order", typeof(int));
+			for (int i = 0; i < rows.Length; i++)
+			{
+				var row = content.Rows.Add(Guid.NewGuid(), id, i);
+				foreach (var field in rows[i].Contains('=') ? rows[i].Split(';') : new[] { "Name=" + rows[i] })
+				{
+					var name = field.Substring(0, field.IndexOf('='));
+					if (!content.Columns.Contains(name))
+						content.Columns.Add(name, typeof(string));
+					row[name] = field.Substring(field.IndexOf('=') + 1);
+				}
+			}
+			return id;
+		}
+
+		/// <summary>Writes the definition as the runtime reads dd.dat: the app's data stream format, encrypted with the web service address;
+		/// the rows of each CMS list go beside it, in CmsContent_&lt;id&gt;.dat in the same format.</summary>
 		internal void Write(string file, string url)
 		{
+			foreach (var content in Data.Tables.Cast<DataTable>().Where(t => t.TableName.StartsWith("CmsContent_")).ToList())
+			{
+				using (var output = File.Create(Path.Combine(Path.GetDirectoryName(file), content.TableName + ".dat")))
+					MitaDex.DataStreamConverter.DataTableToStream(content, output);
+				Data.Tables.Remove(content);
+			}
 			using (var plain = new MemoryStream())
 			{
 				MitaDex.DataStreamConverter.DataTableToStream(Data, plain, true);
