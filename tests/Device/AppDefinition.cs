@@ -47,6 +47,16 @@ namespace Tests
 			return id;
 		}
 
+		/// <summary>Makes the item one of its parent's data sources (such as a menu's MenuStyling), which the runtime
+		/// keeps apart from the parent's children.</summary>
+		internal void MakeDataSource(Guid item)
+		{
+			var items = Data.Tables["ApplicationItems"];
+			if (!items.Columns.Contains("IsDataSource"))
+				items.Columns.Add("IsDataSource", typeof(bool));
+			Item(item)["IsDataSource"] = true;
+		}
+
 		/// <summary>The item's row in ApplicationItems (to set its WidgetId, say).</summary>
 		internal DataRow Item(Guid id)
 		{
