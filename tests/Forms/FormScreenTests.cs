@@ -34,5 +34,18 @@ namespace Tests.Forms
 			Tree.Shows(output, "ScrollView #scrlView", "LinearLayout #Root", "DWImageView #ivLogo", "TextView #tvInfoHeading \"Application\"",
 				"LinearLayout #linButtons", "DWButton #btnRate \"Share this app\"", "DWButton #btnProblem \"I need support\"", "ImageView #imgFooter (gone)");
 		}
+
+		// Job 73: a contact card without any contact details shows its empty text.
+		[Fact]
+		public void ContactCardWithoutDetailsShowsItsEmptyText()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Reach us", "Contact");
+			using var device = new Device(app);
+
+			var output = device.Run("click Reach us", "tree");
+
+			Tree.Shows(output, "FrameLayout #RootContainer", "TextView #16908292 \"No data available\"", "ScrollView #scrlContent (gone)", "TableLayout #tblContact");
+		}
 	}
 }
