@@ -47,5 +47,21 @@ namespace Tests.Menus
 
 			Tree.Shows(output, "TabPageIndicator", "FrameLayout", "DWImageView #iv", "TextView #tv \"News\"", "FrameLayout", "DWImageView #iv", "TextView #tv \"Contact\"");
 		}
+	
+		// Job 17: the icon menu (styled) scrolls its icons (menu_item_view), and a tap on an icon opens its screen.
+		[Fact]
+		public void IconMenuShowsTheIconsAndATapOpensTheChild()
+		{
+			var app = new AppDefinition();
+			app.Set(AppDefinition.Menu, "Weergave", "6");
+			app.MakeDataSource(app.Add(AppDefinition.Menu, "Styling", "MenuStyling"));
+			using var device = new Device(app);
+
+			var output = device.Run("tree", "click Contact", "tree");
+
+			Tree.Shows(output.Substring(0, output.IndexOf("tapped")), "LinearLayout #Outer", "ScrollView #scrollview", "LinearLayout #linearlayout",
+				"LinearLayout #kpi_text", "TextView #kpi_text1 \"News\"", "LinearLayout #kpi_text", "TextView #kpi_text1 \"Contact\"");
+			Tree.Shows(output, "TableLayout #tblContact", "TextView \"012 345 678\"", "AMActionBar", "TextView \"Contact\"");
+		}
 	}
 }
