@@ -57,11 +57,11 @@ namespace Tests.Menus
 			app.MakeDataSource(app.Add(AppDefinition.Menu, "Styling", "MenuStyling"));
 			using var device = new Device(app);
 
-			var output = device.Run("tree", "click Contact", "tree");
+			var output = device.Run("tree", "click News", "tree");
 
 			Tree.Shows(output.Substring(0, output.IndexOf("tapped")), "LinearLayout #Outer", "ScrollView #scrollview", "LinearLayout #linearlayout",
 				"LinearLayout #kpi_text", "TextView #kpi_text1 \"News\"", "LinearLayout #kpi_text", "TextView #kpi_text1 \"Contact\"");
-			Tree.Shows(output, "TableLayout #tblContact", "TextView \"012 345 678\"", "AMActionBar", "TextView \"Contact\"");
+			Tree.Shows(output, "DWWebView <about:blank> \"Welcome to the demo app.\"", "AMActionBar", "TextView \"News\"");
 		}
 	}
 }
