@@ -49,5 +49,32 @@ namespace Tests.Designer
 			Assert.Contains("TextView #16908292 \"Er zijn geen gegevens beschikbaar.\"\n", after.Replace("\r", ""));
 			Assert.DoesNotContain("\"Demo\"", after);
 		}
+
+		// Job 4: the start button opens the drawing-number screen; the number typed into its field (a hint, no text)
+		// starts that app behind the loading screen, which gives way to the app's first screen.
+		[Fact]
+		public void ADrawingNumberStartsItsApp()
+		{
+			using var device = new Device(new AppDefinition(), "drawing=");
+
+			var output = device.Run("click btnStartApp", "type EditText[0] 1234ab", "click Start", "tree");
+
+			Assert.Contains("host: activities: InstalledAppsActivity > DrawingNumberActivity", output);
+			Assert.Contains("host: activities: WidgetFragmentActivity", output);
+			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"News\"", output);
+		}
+
+		// Job 7: a long press on an installed app asks whether to delete it; Yes removes its folder and its row.
+		[Fact]
+		public void ALongPressDeletesAnApp()
+		{
+			using var device = new Device(new AppDefinition(), "drawing=");
+
+			var output = device.Run("longpress Demo", "click Yes", "tree");
+
+			Assert.Contains("host: dialog \"Delete application?\" \"Are you sure you want to delete Demo?\" [Yes] [No]", output);
+			Assert.Contains("TextView #16908292 \"Er zijn geen gegevens beschikbaar.\"\n", output.Replace("\r", ""));
+			Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(device.Files, AppDefinition.DrawingNo)));
+		}
 	}
 }
