@@ -303,8 +303,6 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 				Log.InfoWithCategory("LiveView", "App update. Skip preprocess & analytics");
 			}
 			else
-
-			if (switchedApp)
 			{
 				if (newApp == null)
 				{

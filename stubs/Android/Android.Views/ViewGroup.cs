@@ -11,9 +11,13 @@ namespace Android.Views
 {
 	public abstract partial class ViewGroup : View, IViewParent, IViewManager
 	{
-		readonly List<View> children = new List<View>();
+		readonly List<View> ownChildren = new List<View>();
 		bool disallowIntercept;
 		View touchTarget;
+
+		// A second wrapper over a group (made over its handle) has that group's children, as on a device where both are one
+		// Java object; a child added to or removed from the wrapper is added to or removed from the group.
+		List<View> children => JavaObject is ViewGroup group ? group.children : ownChildren;
 
 		protected ViewGroup(Context context) : base(context)
 		{
@@ -105,6 +109,11 @@ namespace Android.Views
 			// A second wrapper over a view adds that view, as on a device where both are one Java object.
 			if (child?.JavaObject is View view)
 				child = view;
+			if (JavaObject is ViewGroup group)
+			{
+				group.AddView(child, index, @params);
+				return;
+			}
 			if (child == null)
 				throw new ArgumentException("Cannot add a null child view to a ViewGroup");
 			if (child.Parent != null)
@@ -140,6 +149,11 @@ namespace Android.Views
 
 		public virtual void RemoveViewAt(int index)
 		{
+			if (JavaObject is ViewGroup group)
+			{
+				group.RemoveViewAt(index);
+				return;
+			}
 			View child = children[index];
 			if (touchTarget == child)
 				touchTarget = null;

@@ -36,11 +36,14 @@ namespace Android.Widget
 		{
 		}
 
+		// A second wrapper over a layout (made over its handle) reads and sets that layout's orientation.
 		public virtual Orientation Orientation
 		{
-			get { return orientation; }
+			get { return JavaObject is LinearLayout layout ? layout.Orientation : orientation; }
 			set
 			{
+				if (JavaObject is LinearLayout layout)
+					layout.Orientation = value;
 				orientation = value;
 				RequestLayout();
 			}
