@@ -21,5 +21,20 @@ namespace Tests.Notifications
 			Assert.Contains("tapped notification \"Hello\": \"Come and see the news\"", output);
 			Assert.Contains("TextView \"News\"", output.Substring(output.IndexOf("tapped notification")));
 		}
+
+		// A notification tapped before the app runs (here in the previewer) keeps the item it names as the start location:
+		// the app opens at that item instead of its menu.
+		[Fact]
+		public void ATappedNotificationForAnAppNotRunningIsWhereItStarts()
+		{
+			using var device = new Device(new AppDefinition(), "drawing=");
+
+			var output = device.Run("push Hello|Come and see the news|ApplicationItemId=a1234ab0-0000-4000-8000-000000000013", "notification", "click Demo", "tree");
+
+			var app = output.Substring(output.LastIndexOf("host: activities:"));
+			Assert.StartsWith("host: activities: WidgetFragmentActivity", app);
+			Assert.Contains("DWWebView <about:blank> \"Welcome to the demo app.\"", app);
+			Assert.DoesNotContain("\"Contact\"", app);
+		}
 	}
 }

@@ -36,6 +36,19 @@ namespace Pelvedor
 				AppData.Services.RegisterServices();
 			}
 
+			// A tapped push notification starts this screen with the message's data (MyFirebaseMessagingService): the
+			// running app handles it at once, an app that starts now (or that the previewer starts next) as it
+			// launches.
+			if (this.Intent.GetBooleanExtra("push_notification", false))
+			{
+				IoC.ServiceLocator.Default.Resolve<Services.INotificationServiceAndroid>().ProcessNotification(this.Intent.Extras, !Runtime.MainMenuLaunched);
+				if (Runtime.MainMenuLaunched)
+				{
+					this.Finish();
+					return;
+				}
+			}
+
 			if (!Runtime.Instance.SingleAppMode)
 			{
 				this.StartActivity(new Intent(this, typeof(InstalledAppsActivity)));
@@ -56,18 +69,6 @@ namespace Pelvedor
 			catch (Java.IO.FileNotFoundException)
 			{
 				Log.Trace("Resource zip file not found");
-			}
-
-			// A tapped push notification starts this screen with the message's data (MyFirebaseMessagingService): the
-			// running app handles it at once, an app that starts now as it launches.
-			if (this.Intent.GetBooleanExtra("push_notification", false))
-			{
-				IoC.ServiceLocator.Default.Resolve<Services.INotificationServiceAndroid>().ProcessNotification(this.Intent.Extras, !Runtime.MainMenuLaunched);
-				if (Runtime.MainMenuLaunched)
-				{
-					this.Finish();
-					return;
-				}
 			}
 
 			Runtime.StartApplication(Runtime.Instance["drawing"], this);

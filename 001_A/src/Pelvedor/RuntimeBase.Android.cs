@@ -663,7 +663,7 @@ namespace Pelvedor
 				return;
 			}
 
-			ApplicationItem pageElement = null;
+			ApplicationItem pageElement = AppData.MitaDex.DreamApp.FindById(this.StartLocation);
 			if (!this.abort)
 			{
 				try
