@@ -5,7 +5,8 @@ namespace Tests.Comments
 	public class CommentsTests
 	{
 		// A comments block with its provider: the list gets the footer of Widgets/Comments/Templates, a field to write a
-		// comment in and its send button, and its web services are built from the comment definitions.
+		// comment in and its send button, and its web services are built from the comment definitions; the list asks the
+		// comments API (https, under the web service's host: its CONNECT line at the listener) for the feed.
 		[Fact]
 		public void CommentsShowTheFieldToWriteIn()
 		{
@@ -13,13 +14,16 @@ namespace Tests.Comments
 			var provider = app.Add(AppDefinition.Menu, "Provider", "CommentProvider", "DataProviderCompany=1");
 			app.Item(provider)["WidgetId"] = System.Guid.NewGuid().ToString();
 			app.Add(AppDefinition.Menu, "Comments", "Comments", "CommentProviderId=" + provider);
+			using var listener = new Listener();
 			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
 
 			var output = device.Run("click Comments", "tree");
 
 			Assert.Contains("DWTextField", output);
 			Assert.Contains("DWButton \"Send\"", output);
 			Assert.Contains("Read input definition from file.", output);
+			Assert.Contains(listener.Requests, head => head.StartsWith("CONNECT 127.0.0.1:9 "));
 		}
 	}
 }

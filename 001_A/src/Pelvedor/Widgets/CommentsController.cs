@@ -149,16 +149,13 @@ namespace Pelvedor.Widgets
             return base.EnsureHeaderFooterLoaded();
         }
 
-        protected override void Setup()
+        /// <summary>
+        /// The web services are set up as the screen is made, before its first show looks up the list's data source
+        /// (the get service is that source).
+        /// </summary>
+        public override void OnCreate(Bundle savedInstanceState)
         {
-            // The delegates must be set before base.Setup so the list can ask about deleting from
-            // the first render.
-            canDeleteItemDelegate = CanDeleteItem;
-            deleteItemDelegate = DeleteItem;
-
-            Log.Trace(CommentProvider?.ServerId.ToString() ?? string.Empty);
-
-            EmptyViewText = L.S["There are no comments."];
+            base.OnCreate(savedInstanceState);
 
             // Without a provider none of the three web services is created, and they stay null.
             if (CommentProvider != null)
@@ -171,6 +168,18 @@ namespace Pelvedor.Widgets
             {
                 Log.Info("Comment block without provider");
             }
+        }
+
+        protected override void Setup()
+        {
+            // The delegates must be set before base.Setup so the list can ask about deleting from
+            // the first render.
+            canDeleteItemDelegate = CanDeleteItem;
+            deleteItemDelegate = DeleteItem;
+
+            Log.Trace(CommentProvider?.ServerId.ToString() ?? string.Empty);
+
+            EmptyViewText = L.S["There are no comments."];
 
             // Default row layout shows the user and message fields when the block defines no item
             // template.
