@@ -16,11 +16,17 @@ namespace Tests
 	{
 		readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 		readonly List<string> requests = new List<string>();
-		readonly Func<string, string> reply;
+		readonly Func<string, byte[]> reply;
 
 		internal Listener(Func<string, string> reply = null)
+			: this(head => reply?.Invoke(head) is string body ? Encoding.UTF8.GetBytes(body) : null)
 		{
-			this.reply = reply ?? (head => null);
+		}
+
+		/// <summary>A listener whose replies are bytes (a file such as a zip).</summary>
+		internal Listener(Func<string, byte[]> reply)
+		{
+			this.reply = reply;
 			listener.Start();
 			Accept();
 		}
@@ -60,9 +66,8 @@ namespace Tests
 					lock (requests)
 						requests.Add(head);
 					var body = reply(head);
-					var bytes = Encoding.UTF8.GetBytes(body ?? string.Empty);
-					stream.Write(Encoding.ASCII.GetBytes((body == null ? "HTTP/1.1 404 Not Found" : "HTTP/1.1 200 OK") + "\r\nContent-Type: application/json\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n"));
-					stream.Write(bytes);
+					stream.Write(Encoding.ASCII.GetBytes((body == null ? "HTTP/1.1 404 Not Found" : "HTTP/1.1 200 OK") + "\r\nContent-Type: application/json\r\nContent-Length: " + (body?.Length ?? 0) + "\r\nConnection: close\r\n\r\n"));
+					stream.Write(body ?? new byte[0]);
 				}
 			}
 			catch (IOException)
