@@ -40,5 +40,23 @@ namespace Tests.Menus
 
 			Assert.Contains("host: activities: WidgetFragmentActivity > WidgetFragmentActivity", screen);
 		}
+
+		// Job 13: "Menu" 15, the side menu (SlidingActivity), opens its first child's page beside the menu list; a menu
+		// without a menu styling data source measures the list with the default text size.
+		[Fact]
+		public void ASideMenuWithoutStylingOpensItsFirstPage()
+		{
+			var app = new AppDefinition();
+			var side = app.Add(AppDefinition.Menu, "Side", "Menu", "Weergave=15");
+			app.Add(side, "One", "Informatie", "text=one");
+			app.Add(side, "Two", "Informatie", "text=two");
+			using var device = new Device(app);
+
+			var screen = Scan.QRTests.After("click Side", device.Run("click Side", "tree"));
+
+			Assert.Contains("host: activities: WidgetFragmentActivity > SlidingActivity", screen);
+			Assert.Contains("ListView #content_list", screen);
+			Assert.Contains("DWWebView <about:blank> \"one\"", screen);
+		}
 	}
 }

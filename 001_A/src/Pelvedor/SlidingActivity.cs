@@ -404,11 +404,13 @@ namespace Pelvedor
 			{
 				Paint paint = new Paint();
 				paint.LinearText = true;
-				// menuData is dereferenced here without a null check, so this assumes
-				// ParsMenuWeergave succeeded whenever items exist.
-				paint.TextSize = Util.ConvertValueToDimension(this.menuData.TextSizeForAndroid, ComplexUnitType.Dip);
-				if (this.menuData.boldFont)
-					paint.FakeBoldText = true;
+				// A menu without styling (menuData null) measures with the paint's own text size.
+				if (this.menuData != null)
+				{
+					paint.TextSize = Util.ConvertValueToDimension(this.menuData.TextSizeForAndroid, ComplexUnitType.Dip);
+					if (this.menuData.boldFont)
+						paint.FakeBoldText = true;
+				}
 				// Width per entry is its measured caption plus 18 iPhone pixels of indent per
 				// level below the first, plus the left margin; an entry with a Hint counts as the
 				// full maximum. Example: a 200px caption at depth 3 gives 200 + 2*Inspring + left.
