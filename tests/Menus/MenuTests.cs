@@ -24,7 +24,7 @@ namespace Tests.Menus
 		}
 
 		// "Menu" 8, 16, 17 and 19: DeprecatedMenus, whose PreInitializeWidget turns an item with a menu styling data
-		// source into the scrolling or paged menu, which opens in a screen of its own.
+		// source into the scrolling or paged menu (job 18), which opens in a screen of its own with a cell per child.
 		[Fact]
 		public void AnImageMenuWithItsStylingOpensTheLayoutMenu()
 		{
@@ -39,6 +39,7 @@ namespace Tests.Menus
 			var screen = Scan.QRTests.After("click Paper", device.Run("click Paper", "tree"));
 
 			Assert.Contains("host: activities: WidgetFragmentActivity > WidgetFragmentActivity", screen);
+			Assert.Contains("TextView #kpi_text1 \"One\"", screen);
 		}
 
 		// Job 13: "Menu" 15, the side menu (SlidingActivity), opens its first child's page beside the menu list; a menu
