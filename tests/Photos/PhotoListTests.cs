@@ -23,5 +23,24 @@ namespace Tests.Photos
 			Assert.Contains("TextView #photoListTitle \"Winter\"", list);
 			Assert.Contains("CustomViewPager #photo_slider_prm", output.Substring(list.Length));
 		}
+
+		// Job 46: a gallery whose one data source is an upload source (FotoUploadDataSource) shows the rows of its list
+		// that belong to that source, not those of other items.
+		[Fact]
+		public void AnUploadSourceShowsItsOwnRows()
+		{
+			var app = new AppDefinition();
+			var photos = app.Add(AppDefinition.Menu, "Photos", "foto2", "weergave=4");
+			app.Data.Tables["ApplicationItems"].Columns.Add("IsDataSource", typeof(bool));
+			var upload = app.Add(photos, "Upload", "FotoUploadDataSource");
+			app.Item(upload)["IsDataSource"] = true;
+			app.AddList(photos, "Name=Mine;ImageId=a1;ApplicationItemId=" + upload, "Name=Other;ImageId=a2;ApplicationItemId=" + AppDefinition.Menu);
+			using var device = new Device(app);
+
+			var output = device.Run("click Photos", "tree");
+
+			Assert.Contains("TextView #photoListTitle \"Mine\"", output);
+			Assert.DoesNotContain("\"Other\"", output);
+		}
 	}
 }
