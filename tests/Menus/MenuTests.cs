@@ -24,7 +24,7 @@ namespace Tests.Menus
 		}
 
 		// "Menu" 8, 16, 17 and 19: DeprecatedMenus, whose PreInitializeWidget turns an item with a menu styling data
-		// source into the scrolling or paged menu, which opens in a screen of its own.
+		// source into the scrolling or paged menu (job 18), which opens in a screen of its own with a cell per child.
 		[Fact]
 		public void AnImageMenuWithItsStylingOpensTheLayoutMenu()
 		{
@@ -39,6 +39,25 @@ namespace Tests.Menus
 			var screen = Scan.QRTests.After("click Paper", device.Run("click Paper", "tree"));
 
 			Assert.Contains("host: activities: WidgetFragmentActivity > WidgetFragmentActivity", screen);
+			Assert.Contains("TextView #kpi_text1 \"One\"", screen);
+		}
+
+		// Job 13: "Menu" 15, the side menu (SlidingActivity), opens its first child's page beside the menu list; a menu
+		// without a menu styling data source measures the list with the default text size.
+		[Fact]
+		public void ASideMenuWithoutStylingOpensItsFirstPage()
+		{
+			var app = new AppDefinition();
+			var side = app.Add(AppDefinition.Menu, "Side", "Menu", "Weergave=15");
+			app.Add(side, "One", "Informatie", "text=one");
+			app.Add(side, "Two", "Informatie", "text=two");
+			using var device = new Device(app);
+
+			var screen = Scan.QRTests.After("click Side", device.Run("click Side", "tree"));
+
+			Assert.Contains("host: activities: WidgetFragmentActivity > SlidingActivity", screen);
+			Assert.Contains("ListView #content_list", screen);
+			Assert.Contains("DWWebView <about:blank> \"one\"", screen);
 		}
 	}
 }
