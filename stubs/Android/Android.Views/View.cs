@@ -64,6 +64,14 @@ namespace Android.Views
 
 		protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
+			Context = Peer?.Context;
+		}
+
+		// A second wrapper, made over the handle of a view in the tree, acts on that view: on a device both are one Java
+		// object, whose state (id, tags, children, visibility, frame, measure, listeners) they share.
+		internal View Peer
+		{
+			get { return JavaObject as View; }
 		}
 
 		public Context Context { get; private set; }
@@ -105,8 +113,8 @@ namespace Android.Views
 
 		public virtual int Id
 		{
-			get { return id; }
-			set { id = value; }
+			get { return Peer?.Id ?? id; }
+			set { if (Peer != null) Peer.Id = value; else id = value; }
 		}
 
 		public static int GenerateViewId()
@@ -125,28 +133,45 @@ namespace Android.Views
 
 		public virtual Java.Lang.Object GetTag(int key)
 		{
+			if (Peer != null)
+				return Peer.GetTag(key);
 			Java.Lang.Object tag;
 			return keyedTags != null && keyedTags.TryGetValue(key, out tag) ? tag : null;
 		}
 
 		public virtual void SetTag(int key, Java.Lang.Object tag)
 		{
+			if (Peer != null)
+			{
+				Peer.SetTag(key, tag);
+				return;
+			}
 			if (keyedTags == null)
 				keyedTags = new Dictionary<int, Java.Lang.Object>();
 			keyedTags[key] = tag;
 		}
 
-		public virtual string ContentDescription { get; set; }
+		public virtual string ContentDescription
+		{
+			get { return Peer != null ? Peer.ContentDescription : contentDescription; }
+			set { if (Peer != null) Peer.ContentDescription = value; else contentDescription = value; }
+		}
+		string contentDescription;
 
 		// The tree
 
-		public IViewParent Parent { get; internal set; }
+		public IViewParent Parent
+		{
+			get { return Peer != null ? Peer.Parent : parent; }
+			internal set { parent = value; }
+		}
+		IViewParent parent;
 
 		public virtual View RootView
 		{
 			get
 			{
-				View view = this;
+				View view = Peer ?? this;
 				while (view.Parent is View)
 					view = (View)view.Parent;
 				return view;
@@ -179,7 +204,7 @@ namespace Android.Views
 
 		public bool IsAttachedToWindow
 		{
-			get { return attached; }
+			get { return Peer?.IsAttachedToWindow ?? attached; }
 		}
 
 		internal void DispatchAttached(bool value)
@@ -190,12 +215,12 @@ namespace Android.Views
 			if (value)
 			{
 				OnAttachedToWindow();
-				ViewAttachedToWindow?.Invoke(this, new ViewAttachedToWindowEventArgs(this));
+				viewAttachedToWindow?.Invoke(this, new ViewAttachedToWindowEventArgs(this));
 			}
 			else
 			{
 				OnDetachedFromWindow();
-				ViewDetachedFromWindow?.Invoke(this, new ViewDetachedFromWindowEventArgs(this));
+				viewDetachedFromWindow?.Invoke(this, new ViewDetachedFromWindowEventArgs(this));
 			}
 
 			ViewGroup group = this as ViewGroup;
@@ -221,12 +246,23 @@ namespace Android.Views
 		{
 		}
 
-		public event EventHandler<ViewAttachedToWindowEventArgs> ViewAttachedToWindow;
-		public event EventHandler<ViewDetachedFromWindowEventArgs> ViewDetachedFromWindow;
+		public event EventHandler<ViewAttachedToWindowEventArgs> ViewAttachedToWindow
+		{
+			add { if (Peer != null) Peer.ViewAttachedToWindow += value; else viewAttachedToWindow += value; }
+			remove { if (Peer != null) Peer.ViewAttachedToWindow -= value; else viewAttachedToWindow -= value; }
+		}
+		EventHandler<ViewAttachedToWindowEventArgs> viewAttachedToWindow;
+
+		public event EventHandler<ViewDetachedFromWindowEventArgs> ViewDetachedFromWindow
+		{
+			add { if (Peer != null) Peer.ViewDetachedFromWindow += value; else viewDetachedFromWindow += value; }
+			remove { if (Peer != null) Peer.ViewDetachedFromWindow -= value; else viewDetachedFromWindow -= value; }
+		}
+		EventHandler<ViewDetachedFromWindowEventArgs> viewDetachedFromWindow;
 
 		public virtual IBinder WindowToken
 		{
-			get { return attached ? RootWindowToken : null; }
+			get { return IsAttachedToWindow ? RootWindowToken : null; }
 		}
 
 		internal IBinder RootWindowToken
@@ -257,9 +293,14 @@ namespace Android.Views
 
 		public virtual ViewStates Visibility
 		{
-			get { return visibility; }
+			get { return Peer?.Visibility ?? visibility; }
 			set
 			{
+				if (Peer != null)
+				{
+					Peer.Visibility = value;
+					return;
+				}
 				if (visibility == value)
 					return;
 				visibility = value;
@@ -276,7 +317,7 @@ namespace Android.Views
 		{
 			get
 			{
-				View view = this;
+				View view = Peer ?? this;
 				while (view != null)
 				{
 					if (view.visibility != ViewStates.Visible)
@@ -289,9 +330,14 @@ namespace Android.Views
 
 		public virtual bool Enabled
 		{
-			get { return enabled; }
+			get { return Peer?.Enabled ?? enabled; }
 			set
 			{
+				if (Peer != null)
+				{
+					Peer.Enabled = value;
+					return;
+				}
 				enabled = value;
 				Invalidate();
 			}
@@ -299,14 +345,14 @@ namespace Android.Views
 
 		public virtual bool Clickable
 		{
-			get { return clickable; }
-			set { clickable = value; }
+			get { return Peer?.Clickable ?? clickable; }
+			set { if (Peer != null) Peer.Clickable = value; else clickable = value; }
 		}
 
 		public virtual bool LongClickable
 		{
-			get { return longClickable; }
-			set { longClickable = value; }
+			get { return Peer?.LongClickable ?? longClickable; }
+			set { if (Peer != null) Peer.LongClickable = value; else longClickable = value; }
 		}
 
 		public virtual bool Selected
@@ -323,14 +369,14 @@ namespace Android.Views
 
 		public virtual bool Activated
 		{
-			get { return activated; }
-			set { activated = value; }
+			get { return Peer?.Activated ?? activated; }
+			set { if (Peer != null) Peer.Activated = value; else activated = value; }
 		}
 
 		public virtual bool Pressed
 		{
-			get { return pressed; }
-			set { pressed = value; }
+			get { return Peer?.Pressed ?? pressed; }
+			set { if (Peer != null) Peer.Pressed = value; else pressed = value; }
 		}
 
 		public virtual bool Focusable
@@ -340,11 +386,16 @@ namespace Android.Views
 		}
 		bool focusable;
 
-		public virtual bool FocusableInTouchMode { get; set; }
+		public virtual bool FocusableInTouchMode
+		{
+			get { return Peer?.FocusableInTouchMode ?? focusableInTouchMode; }
+			set { if (Peer != null) Peer.FocusableInTouchMode = value; else focusableInTouchMode = value; }
+		}
+		bool focusableInTouchMode;
 
 		public virtual bool IsFocused
 		{
-			get { return focused; }
+			get { return Peer?.IsFocused ?? focused; }
 		}
 
 		public virtual bool HasFocus
@@ -354,6 +405,8 @@ namespace Android.Views
 
 		public virtual View FindFocus()
 		{
+			if (Peer != null)
+				return Peer.FindFocus();
 			return focused ? this : null;
 		}
 
@@ -364,6 +417,8 @@ namespace Android.Views
 
 		public bool RequestFocus(FocusSearchDirection direction)
 		{
+			if (Peer != null)
+				return Peer.RequestFocus(direction);
 			if (!Focusable && !FocusableInTouchMode || visibility != ViewStates.Visible || !enabled)
 				return false;
 			View current = RootView.FindFocus();
@@ -379,6 +434,8 @@ namespace Android.Views
 		// (Forward, Down, Right) or before it (Backward, Up, Left); null at the end.
 		public View FocusSearch(FocusSearchDirection direction)
 		{
+			if (Peer != null)
+				return Peer.FocusSearch(direction);
 			var order = new System.Collections.Generic.List<View>();
 			Collect(RootView, order);
 			int index = order.IndexOf(this);
@@ -404,7 +461,10 @@ namespace Android.Views
 
 		public virtual void ClearFocus()
 		{
-			SetFocused(false);
+			if (Peer != null)
+				Peer.ClearFocus();
+			else
+				SetFocused(false);
 		}
 
 		void SetFocused(bool value)
@@ -438,6 +498,11 @@ namespace Android.Views
 
 		public virtual void SetPadding(int left, int top, int right, int bottom)
 		{
+			if (Peer != null)
+			{
+				Peer.SetPadding(left, top, right, bottom);
+				return;
+			}
 			paddingLeft = left;
 			paddingTop = top;
 			paddingRight = right;
@@ -445,68 +510,83 @@ namespace Android.Views
 			RequestLayout();
 		}
 
-		public virtual int PaddingLeft { get { return paddingLeft; } }
-		public virtual int PaddingTop { get { return paddingTop; } }
-		public virtual int PaddingRight { get { return paddingRight; } }
-		public virtual int PaddingBottom { get { return paddingBottom; } }
+		public virtual int PaddingLeft { get { return Peer?.PaddingLeft ?? paddingLeft; } }
+		public virtual int PaddingTop { get { return Peer?.PaddingTop ?? paddingTop; } }
+		public virtual int PaddingRight { get { return Peer?.PaddingRight ?? paddingRight; } }
+		public virtual int PaddingBottom { get { return Peer?.PaddingBottom ?? paddingBottom; } }
 
 		public int Left
 		{
-			get { return left; }
-			set { left = value; }
+			get { return Peer?.Left ?? left; }
+			set { if (Peer != null) Peer.Left = value; else left = value; }
 		}
 
 		public int Top
 		{
-			get { return top; }
-			set { top = value; }
+			get { return Peer?.Top ?? top; }
+			set { if (Peer != null) Peer.Top = value; else top = value; }
 		}
 
 		public int Right
 		{
-			get { return right; }
-			set { right = value; }
+			get { return Peer?.Right ?? right; }
+			set { if (Peer != null) Peer.Right = value; else right = value; }
 		}
 
 		public int Bottom
 		{
-			get { return bottom; }
-			set { bottom = value; }
+			get { return Peer?.Bottom ?? bottom; }
+			set { if (Peer != null) Peer.Bottom = value; else bottom = value; }
 		}
 
 		public int Width
 		{
-			get { return right - left; }
+			get { return Right - Left; }
 		}
 
 		public int Height
 		{
-			get { return bottom - top; }
+			get { return Bottom - Top; }
 		}
 
-		public virtual float TranslationX { get; set; }
-		public virtual float TranslationY { get; set; }
+		public virtual float TranslationX
+		{
+			get { return Peer?.TranslationX ?? translationX; }
+			set { if (Peer != null) Peer.TranslationX = value; else translationX = value; }
+		}
+
+		public virtual float TranslationY
+		{
+			get { return Peer?.TranslationY ?? translationY; }
+			set { if (Peer != null) Peer.TranslationY = value; else translationY = value; }
+		}
+		float translationX, translationY;
 
 		public float GetX()
 		{
-			return left + TranslationX;
+			return Left + TranslationX;
 		}
 
 		public float GetY()
 		{
-			return top + TranslationY;
+			return Top + TranslationY;
 		}
 
 		public void SetY(float y)
 		{
-			TranslationY = y - top;
+			TranslationY = y - Top;
 		}
 
 		public virtual float Alpha
 		{
-			get { return alpha; }
+			get { return Peer?.Alpha ?? alpha; }
 			set
 			{
+				if (Peer != null)
+				{
+					Peer.Alpha = value;
+					return;
+				}
 				alpha = value;
 				Invalidate();
 			}
@@ -514,11 +594,26 @@ namespace Android.Views
 
 		public virtual float Rotation { get; set; }
 
-		public virtual int ScrollX { get; set; }
-		public virtual int ScrollY { get; set; }
+		public virtual int ScrollX
+		{
+			get { return Peer?.ScrollX ?? scrollX; }
+			set { if (Peer != null) Peer.ScrollX = value; else scrollX = value; }
+		}
+
+		public virtual int ScrollY
+		{
+			get { return Peer?.ScrollY ?? scrollY; }
+			set { if (Peer != null) Peer.ScrollY = value; else scrollY = value; }
+		}
+		int scrollX, scrollY;
 
 		public virtual void ScrollTo(int x, int y)
 		{
+			if (Peer != null)
+			{
+				Peer.ScrollTo(x, y);
+				return;
+			}
 			if (ScrollX == x && ScrollY == y)
 				return;
 			int oldX = ScrollX, oldY = ScrollY;
@@ -534,24 +629,34 @@ namespace Android.Views
 
 		public virtual int MinimumWidth
 		{
-			get { return minimumWidth; }
+			get { return Peer?.MinimumWidth ?? minimumWidth; }
 			set { SetMinimumWidth(value); }
 		}
 
 		public virtual int MinimumHeight
 		{
-			get { return minimumHeight; }
+			get { return Peer?.MinimumHeight ?? minimumHeight; }
 			set { SetMinimumHeight(value); }
 		}
 
 		public virtual void SetMinimumWidth(int minWidth)
 		{
+			if (Peer != null)
+			{
+				Peer.SetMinimumWidth(minWidth);
+				return;
+			}
 			minimumWidth = minWidth;
 			RequestLayout();
 		}
 
 		public virtual void SetMinimumHeight(int minHeight)
 		{
+			if (Peer != null)
+			{
+				Peer.SetMinimumHeight(minHeight);
+				return;
+			}
 			minimumHeight = minHeight;
 			RequestLayout();
 		}
@@ -568,19 +673,27 @@ namespace Android.Views
 
 		public int MeasuredWidth
 		{
-			get { return measuredWidth; }
+			get { return Peer?.MeasuredWidth ?? measuredWidth; }
 		}
 
 		public int MeasuredHeight
 		{
-			get { return measuredHeight; }
+			get { return Peer?.MeasuredHeight ?? measuredHeight; }
 		}
 
-		public bool IsLayoutRequested { get; private set; }
+		public bool IsLayoutRequested
+		{
+			get { return Peer?.IsLayoutRequested ?? layoutRequested; }
+			private set { layoutRequested = value; }
+		}
+		bool layoutRequested;
 
 		public void Measure(int widthMeasureSpec, int heightMeasureSpec)
 		{
-			OnMeasure(widthMeasureSpec, heightMeasureSpec);
+			if (Peer != null)
+				Peer.Measure(widthMeasureSpec, heightMeasureSpec);
+			else
+				OnMeasure(widthMeasureSpec, heightMeasureSpec);
 		}
 
 		protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
@@ -622,6 +735,11 @@ namespace Android.Views
 
 		public void Layout(int l, int t, int r, int b)
 		{
+			if (Peer != null)
+			{
+				Peer.Layout(l, t, r, b);
+				return;
+			}
 			int oldL = left, oldT = top, oldR = right, oldB = bottom;
 			bool changed = l != left || t != top || r != right || b != bottom;
 			left = l;
@@ -643,7 +761,7 @@ namespace Android.Views
 
 			IsLayoutRequested = false;
 			if (changed)
-				LayoutChange?.Invoke(this, new LayoutChangeEventArgs(this, l, t, r, b, oldL, oldT, oldR, oldB));
+				layoutChange?.Invoke(this, new LayoutChangeEventArgs(this, l, t, r, b, oldL, oldT, oldR, oldB));
 		}
 
 		protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom)
@@ -654,18 +772,30 @@ namespace Android.Views
 		{
 		}
 
-		public event EventHandler<LayoutChangeEventArgs> LayoutChange;
+		public event EventHandler<LayoutChangeEventArgs> LayoutChange
+		{
+			add { if (Peer != null) Peer.LayoutChange += value; else layoutChange += value; }
+			remove { if (Peer != null) Peer.LayoutChange -= value; else layoutChange -= value; }
+		}
+		EventHandler<LayoutChangeEventArgs> layoutChange;
 
 		bool inLayout;
 
 		// Marks only this view for layout on the next pass; the parent is not told.
 		public virtual void ForceLayout()
 		{
+			if (Peer != null)
+				Peer.ForceLayout();
 			IsLayoutRequested = true;
 		}
 
 		public virtual void RequestLayout()
 		{
+			if (Peer != null)
+			{
+				Peer.RequestLayout();
+				return;
+			}
 			if (inLayout)
 				return;
 			IsLayoutRequested = true;
@@ -680,7 +810,10 @@ namespace Android.Views
 
 		public void Invalidate()
 		{
-			Invalidated++;
+			if (Peer != null)
+				Peer.Invalidate();
+			else
+				Invalidated++;
 		}
 
 		public void Invalidate(Rect dirty)
@@ -731,7 +864,7 @@ namespace Android.Views
 		public void GetLocationInWindow(int[] location)
 		{
 			float x = 0, y = 0;
-			View view = this;
+			View view = Peer ?? this;
 			while (view != null)
 			{
 				x += view.left + view.TranslationX;
@@ -754,7 +887,7 @@ namespace Android.Views
 		// The view's bounds in its parent's coordinates.
 		public void GetHitRect(Rect outRect)
 		{
-			outRect.Set(left + (int)TranslationX, top + (int)TranslationY, left + (int)TranslationX + Width, top + (int)TranslationY + Height);
+			outRect.Set(Left + (int)TranslationX, Top + (int)TranslationY, Left + (int)TranslationX + Width, Top + (int)TranslationY + Height);
 		}
 
 		public virtual void GetDrawingRect(Rect outRect)
@@ -851,7 +984,7 @@ namespace Android.Views
 		{
 			ViewGroup parent = Parent as ViewGroup;
 			if (parent != null)
-				parent.BringChildToFront(this);
+				parent.BringChildToFront(Peer ?? this);
 		}
 
 		public virtual bool WillNotDraw { get; private set; }
@@ -863,6 +996,11 @@ namespace Android.Views
 
 		public virtual void Draw(Canvas canvas)
 		{
+			if (Peer != null)
+			{
+				Peer.Draw(canvas);
+				return;
+			}
 			OnDraw(canvas);
 			DispatchDraw(canvas);
 		}
@@ -962,6 +1100,11 @@ namespace Android.Views
 
 		public void StartAnimation(Animations.Animation animation)
 		{
+			if (Peer != null)
+			{
+				Peer.StartAnimation(animation);
+				return;
+			}
 			Animation = animation;
 			animation.Start(this);
 		}
@@ -1073,12 +1216,33 @@ namespace Android.Views
 				onLongClickListener = null;
 				longClick += value;
 				longClickable = true;
+				if (Peer != null)
+					Peer.SetOnLongClickListener(new LongClickForwarder(this));
 			}
 			remove { longClick -= value; }
 		}
 
+		sealed class LongClickForwarder : Java.Lang.Object, IOnLongClickListener
+		{
+			readonly View wrapper;
+
+			internal LongClickForwarder(View wrapper)
+			{
+				this.wrapper = wrapper;
+			}
+
+			public bool OnLongClick(View v)
+			{
+				var e = new LongClickEventArgs(true);
+				wrapper.longClick?.Invoke(wrapper, e);
+				return e.Handled;
+			}
+		}
+
 		public void SetOnLongClickListener(IOnLongClickListener l)
 		{
+			if (Peer != null)
+				Peer.SetOnLongClickListener(l);
 			longClick = null;
 			onLongClickListener = l;
 			if (l != null)
@@ -1087,6 +1251,8 @@ namespace Android.Views
 
 		public virtual bool PerformLongClick()
 		{
+			if (Peer != null)
+				return Peer.PerformLongClick();
 			if (onLongClickListener != null)
 				return onLongClickListener.OnLongClick(this);
 			if (longClick != null)
@@ -1106,18 +1272,41 @@ namespace Android.Views
 			{
 				onTouchListener = null;
 				touch += value;
+				if (Peer != null)
+					Peer.SetOnTouchListener(new TouchForwarder(this));
 			}
 			remove { touch -= value; }
 		}
 
+		sealed class TouchForwarder : Java.Lang.Object, IOnTouchListener
+		{
+			readonly View wrapper;
+
+			internal TouchForwarder(View wrapper)
+			{
+				this.wrapper = wrapper;
+			}
+
+			public bool OnTouch(View v, MotionEvent e)
+			{
+				var args = new TouchEventArgs(true, e);
+				wrapper.touch?.Invoke(wrapper, args);
+				return wrapper.touch != null && args.Handled;
+			}
+		}
+
 		public void SetOnTouchListener(IOnTouchListener l)
 		{
+			if (Peer != null)
+				Peer.SetOnTouchListener(l);
 			touch = null;
 			onTouchListener = l;
 		}
 
 		public virtual bool DispatchTouchEvent(MotionEvent e)
 		{
+			if (Peer != null)
+				return Peer.DispatchTouchEvent(e);
 			if (enabled && onTouchListener != null && onTouchListener.OnTouch(this, e))
 				return true;
 			if (enabled && touch != null)
@@ -1192,15 +1381,14 @@ namespace Android.Views
 
 		public event EventHandler<KeyEventArgs> KeyPress
 		{
-			add
-			{
-				keyPress += value;
-			}
-			remove { keyPress -= value; }
+			add { if (Peer != null) Peer.KeyPress += value; else keyPress += value; }
+			remove { if (Peer != null) Peer.KeyPress -= value; else keyPress -= value; }
 		}
 
 		public virtual bool DispatchKeyEvent(KeyEvent e)
 		{
+			if (Peer != null)
+				return Peer.DispatchKeyEvent(e);
 			if (keyPress != null)
 			{
 				KeyEventArgs args = new KeyEventArgs(true, e.KeyCode, e);
@@ -1229,11 +1417,8 @@ namespace Android.Views
 
 		public event EventHandler<FocusChangeEventArgs> FocusChange
 		{
-			add
-			{
-				focusChange += value;
-			}
-			remove { focusChange -= value; }
+			add { if (Peer != null) Peer.FocusChange += value; else focusChange += value; }
+			remove { if (Peer != null) Peer.FocusChange -= value; else focusChange -= value; }
 		}
 
 		public interface IOnClickListener : IJavaObject

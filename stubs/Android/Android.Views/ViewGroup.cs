@@ -40,6 +40,12 @@ namespace Android.Views
 		{
 		}
 
+		// The group in the tree that a second wrapper over it acts on (see View.Peer).
+		ViewGroup Group
+		{
+			get { return Peer as ViewGroup; }
+		}
+
 		public bool ClipChildren { get; set; } = true;
 
 		public void SetClipChildren(bool clipChildren)
@@ -55,16 +61,20 @@ namespace Android.Views
 
 		public int ChildCount
 		{
-			get { return children.Count; }
+			get { return Group?.ChildCount ?? children.Count; }
 		}
 
 		public View GetChildAt(int index)
 		{
+			if (Group != null)
+				return Group.GetChildAt(index);
 			return index >= 0 && index < children.Count ? children[index] : null;
 		}
 
 		public int IndexOfChild(View child)
 		{
+			if (Group != null)
+				return Group.IndexOfChild(child);
 			return children.IndexOf(child?.JavaObject as View ?? child);
 		}
 
@@ -75,6 +85,11 @@ namespace Android.Views
 
 		public virtual void AddView(View child, int index)
 		{
+			if (Group != null)
+			{
+				Group.AddView(child, index);
+				return;
+			}
 			if (child == null)
 				throw new ArgumentException("Cannot add a null child view to a ViewGroup");
 			LayoutParams parameters = child.LayoutParameters;
@@ -89,6 +104,11 @@ namespace Android.Views
 
 		public virtual void AddView(View child, int width, int height)
 		{
+			if (Group != null)
+			{
+				Group.AddView(child, width, height);
+				return;
+			}
 			LayoutParams parameters = GenerateDefaultLayoutParams();
 			parameters.Width = width;
 			parameters.Height = height;
@@ -102,6 +122,11 @@ namespace Android.Views
 
 		public virtual void AddView(View child, int index, LayoutParams @params)
 		{
+			if (Group != null)
+			{
+				Group.AddView(child, index, @params);
+				return;
+			}
 			// A second wrapper over a view adds that view, as on a device where both are one Java object.
 			if (child?.JavaObject is View view)
 				child = view;
@@ -131,6 +156,11 @@ namespace Android.Views
 
 		public virtual void RemoveView(View view)
 		{
+			if (Group != null)
+			{
+				Group.RemoveView(view);
+				return;
+			}
 			if (view?.JavaObject is View java)
 				view = java;
 			int index = children.IndexOf(view);
@@ -140,6 +170,11 @@ namespace Android.Views
 
 		public virtual void RemoveViewAt(int index)
 		{
+			if (Group != null)
+			{
+				Group.RemoveViewAt(index);
+				return;
+			}
 			View child = children[index];
 			if (touchTarget == child)
 				touchTarget = null;
@@ -156,12 +191,23 @@ namespace Android.Views
 
 		public virtual void RemoveAllViews()
 		{
+			if (Group != null)
+			{
+				Group.RemoveAllViews();
+				return;
+			}
 			for (int i = children.Count - 1; i >= 0; i--)
 				RemoveViewAt(i);
 		}
 
 		public void BringChildToFront(View child)
 		{
+			if (Group != null)
+			{
+				Group.BringChildToFront(child);
+				return;
+			}
+			child = child?.Peer ?? child;
 			int index = children.IndexOf(child);
 			if (index < 0)
 				return;
@@ -173,6 +219,12 @@ namespace Android.Views
 
 		public virtual void UpdateViewLayout(View view, LayoutParams @params)
 		{
+			if (Group != null)
+			{
+				Group.UpdateViewLayout(view, @params);
+				return;
+			}
+			view = view.Peer ?? view;
 			if (!CheckLayoutParams(@params))
 				throw new ArgumentException("Invalid LayoutParams supplied to " + this);
 			if (view.Parent != this)
@@ -211,6 +263,8 @@ namespace Android.Views
 
 		public override View FindFocus()
 		{
+			if (Group != null)
+				return Group.FindFocus();
 			if (IsFocused)
 				return this;
 			foreach (View child in children)
@@ -225,7 +279,8 @@ namespace Android.Views
 		public override void ClearFocus()
 		{
 			base.ClearFocus();
-			foreach (View child in children)
+			if (Group == null)
+				foreach (View child in children)
 				child.ClearFocus();
 		}
 
@@ -385,6 +440,11 @@ namespace Android.Views
 
 		public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept)
 		{
+			if (Group != null)
+			{
+				Group.RequestDisallowInterceptTouchEvent(disallowIntercept);
+				return;
+			}
 			this.disallowIntercept = disallowIntercept;
 			if (Parent != null)
 				Parent.RequestDisallowInterceptTouchEvent(disallowIntercept);
@@ -392,6 +452,8 @@ namespace Android.Views
 
 		public override bool DispatchTouchEvent(MotionEvent e)
 		{
+			if (Group != null)
+				return Group.DispatchTouchEvent(e);
 			if (e.Action == MotionEventActions.Down)
 			{
 				touchTarget = null;

@@ -36,11 +36,22 @@ namespace Android.Widget
 		{
 		}
 
+		// A second wrapper over a linear layout in the tree acts on it (see View.Peer).
+		LinearLayout Linear
+		{
+			get { return Peer as LinearLayout; }
+		}
+
 		public virtual Orientation Orientation
 		{
-			get { return orientation; }
+			get { return Linear?.Orientation ?? orientation; }
 			set
 			{
+				if (Linear != null)
+				{
+					Linear.Orientation = value;
+					return;
+				}
 				orientation = value;
 				RequestLayout();
 			}
@@ -51,16 +62,26 @@ namespace Android.Widget
 			Orientation = orientation;
 		}
 
-		public float WeightSum { get; set; } = -1f;
+		public float WeightSum
+		{
+			get { return Linear?.WeightSum ?? weightSum; }
+			set { if (Linear != null) Linear.WeightSum = value; else weightSum = value; }
+		}
+		float weightSum = -1f;
 
 		public GravityFlags Gravity
 		{
-			get { return gravity; }
+			get { return Linear?.Gravity ?? gravity; }
 			set { SetGravity(value); }
 		}
 
 		public virtual void SetGravity(GravityFlags gravity)
 		{
+			if (Linear != null)
+			{
+				Linear.SetGravity(gravity);
+				return;
+			}
 			if ((gravity & GravityFlags.RelativeHorizontalGravityMask) == 0)
 				gravity |= GravityFlags.Start;
 			if ((gravity & GravityFlags.VerticalGravityMask) == 0)
