@@ -19,8 +19,12 @@ namespace Android.Widget
 
 		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
-			if (attrs != null)
-				AdjustViewBounds = attrs.GetAttributeBooleanValue(LayoutInflater.AndroidNamespace, "adjustViewBounds", false);
+			if (attrs == null)
+				return;
+			AdjustViewBounds = attrs.GetAttributeBooleanValue(LayoutInflater.AndroidNamespace, "adjustViewBounds", false);
+			int src = attrs.GetAttributeResourceValue(LayoutInflater.AndroidNamespace, "src", 0);
+			if (src != 0)
+				SetImageResource(src);
 		}
 
 		public ImageView(Context context, IAttributeSet attrs, int defStyle) : this(context, attrs)
