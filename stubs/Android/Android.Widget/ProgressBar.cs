@@ -100,5 +100,21 @@ namespace Android.Widget
 		{
 			ProgressDrawable = d;
 		}
+
+		// As a device measures a progress bar: the size of its drawable (the style's, where none is set here) kept within
+		// the style's minimum and maximum (a spinner 48dp square; a horizontal bar or a seek bar 16dp high and 24 to 48
+		// pixels wide, the defaults of the view), and the padding; a seek bar is at least as high as its thumb.
+		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+			Drawable d = Indeterminate ? IndeterminateDrawable : ProgressDrawable;
+			float density = (Resources?.DisplayMetrics ?? Android.Util.DisplayMetrics.Device).Density;
+			bool bar = this is AbsSeekBar || Style == Android.Resource.Attribute.ProgressBarStyleHorizontal;
+			int minWidth = bar ? 24 : (int)(48 * density), maxWidth = bar ? 48 : minWidth, minHeight = (int)((bar ? 16 : 48) * density), maxHeight = minHeight;
+			int width = Math.Max(minWidth, Math.Min(maxWidth, d?.IntrinsicWidth ?? -1));
+			int height = Math.Max(minHeight, Math.Min(maxHeight, d?.IntrinsicHeight ?? -1));
+			if (this is AbsSeekBar seekBar)
+				height = Math.Max(seekBar.Thumb?.IntrinsicHeight ?? 0, height);
+			SetMeasuredDimension(ResolveSize(width + PaddingLeft + PaddingRight, widthMeasureSpec), ResolveSize(height + PaddingTop + PaddingBottom, heightMeasureSpec));
+		}
 	}
 }
