@@ -52,6 +52,22 @@ namespace Android.Support.V4.Widget
 			return target != null && target.CanScrollVertically(-1);
 		}
 
+		// As on a device the layout takes the room offered, and its child (the scrollable target) gets all of it inside
+		// the padding, whatever the child's own layout parameters say.
+		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+			SetMeasuredDimension(GetDefaultSize(SuggestedMinimumWidth, widthMeasureSpec), GetDefaultSize(SuggestedMinimumHeight, heightMeasureSpec));
+			if (ChildCount > 0)
+				GetChildAt(0).Measure(MeasureSpec.MakeMeasureSpec(Math.Max(0, MeasuredWidth - PaddingLeft - PaddingRight), MeasureSpecMode.Exactly),
+					MeasureSpec.MakeMeasureSpec(Math.Max(0, MeasuredHeight - PaddingTop - PaddingBottom), MeasureSpecMode.Exactly));
+		}
+
+		protected override void OnLayout(bool changed, int l, int t, int r, int b)
+		{
+			if (ChildCount > 0)
+				GetChildAt(0).Layout(PaddingLeft, PaddingTop, r - l - PaddingRight, b - t - PaddingBottom);
+		}
+
 		public interface IOnRefreshListener : IJavaObject
 		{
 			void OnRefresh();
