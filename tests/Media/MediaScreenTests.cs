@@ -47,5 +47,21 @@ namespace Tests.Media
 			Tree.Shows(output, "ListView #listView", "TextView #View_DWTrackCell_TrackNumber \"1\"", "TextView #View_DWSingleImageTextCell_Title \"Song one\"",
 				"TextView #View_DWTrackCell_TrackNumber \"2\"", "TextView #View_DWSingleImageTextCell_Title \"Song two\"");
 		}
+
+		// Job 52: a tap on a track plays it in the music player, which shows the track; its next button goes on to the next.
+		[Fact]
+		public void TappedTrackPlaysInThePlayerAndNextGoesOn()
+		{
+			var app = new AppDefinition();
+			app.AddList(app.Add(AppDefinition.Menu, "Tracks", "Muziek", "Weergave=3", "datasource=1"),
+				"Name=Song one;Url=http://127.0.0.1:9/one.mp3", "Name=Song two;Url=http://127.0.0.1:9/two.mp3");
+			using var device = new Device(app);
+
+			var output = device.Run("click Tracks", "click Song one", "tree", "click btnNext", "tree");
+
+			Tree.Shows(output.Substring(0, output.LastIndexOf("clicked")), "RelativeLayout #cntRoot", "TextView #tvTrackCount \"1/2\"",
+				"TextView #tvTrackTitle \"Song one\"", "SeekBar #skbScrubber", "ImageButton #btnPlayPause", "ImageButton #btnNext");
+			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackCount \"2/2\"", "TextView #tvTrackTitle \"Song two\"");
+		}
 	}
 }
