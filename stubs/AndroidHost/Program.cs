@@ -15,6 +15,8 @@
 //   notification         tap the notification posted last
 //   network down|up      the device loses its network, or gets it back
 //   shake                shake the device
+//   scan <text>          the camera sees a QR code with that text (each scanner's preview on the screen gets the frame)
+//   location <lat>,<lon> the device gets a location fix there
 //   quit                 stop
 // A view that has neither id nor text is named by its class and index: Class[n] is the n-th (from 0) visible view of
 // that class (or a subclass) in the tree, e.g. EditText[0].
@@ -225,8 +227,22 @@ namespace AndroidHost
 					Settle();
 					PrintState();
 					break;
+				case "scan":
+					Scan(rest);
+					Settle();
+					PrintState();
+					break;
+				case "location":
+					string[] at = rest.Split(',');
+					var client = new Android.Gms.Common.Apis.GoogleApiClient.Builder(Application.Context).AddApi(Android.Gms.Location.LocationServices.Api).Build();
+					client.Connect();
+					Android.Gms.Location.LocationServices.FusedLocationApi.SetMockMode(client, true);
+					Android.Gms.Location.LocationServices.FusedLocationApi.SetMockLocation(client, new Android.Locations.Location("gps") { Latitude = double.Parse(at[0], System.Globalization.CultureInfo.InvariantCulture), Longitude = double.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) });
+					Settle();
+					PrintState();
+					break;
 				default:
-					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, back, png <file>, longpress <view>, drag [<view>] <x,y> <x,y>..., push <title>|<body>|<key>=<value>..., notification, network down|up, shake, quit");
+					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, back, png <file>, longpress <view>, drag [<view>] <x,y> <x,y>..., push <title>|<body>|<key>=<value>..., notification, network down|up, shake, scan <text>, location <lat>,<lon>, quit");
 					break;
 			}
 		}
@@ -260,6 +276,9 @@ namespace AndroidHost
 				line += " (page " + (pager.CurrentItem + 1) + " of " + pager.Adapter.Count + ")";
 			if (view is Android.Webkit.WebView web && web.Url != null)
 				line += " <" + web.Url + ">" + (string.IsNullOrEmpty(web.Data) ? "" : " \"" + PageText(web.Data) + "\"");
+			if (view is Android.Gms.Maps.MapView map && map.Map != null)
+				foreach (var marker in map.Map.Markers.Where(m => m.Visible))
+					line += " [" + marker.Title + "]";
 			Console.WriteLine(line);
 			var group = view as ViewGroup;
 			if (group != null)
@@ -293,6 +312,22 @@ namespace AndroidHost
 			if (!root.DispatchTouchEvent(MotionEvent.Obtain(now, now, MotionEventActions.Down, x, y, MetaKeyStates.None)))
 				return false;
 			return root.DispatchTouchEvent(MotionEvent.Obtain(now, now, MotionEventActions.Up, x, y, MetaKeyStates.None));
+		}
+
+		// A camera frame (NV21, luminance first) that shows the QR code of the text, handed to each scanner's preview on
+		// the screen from the camera's thread.
+		static void Scan(string text)
+		{
+			const int size = 400;
+			var code = new ZXing.QrCode.QRCodeWriter().encode(text, ZXing.BarcodeFormat.QR_CODE, size, size);
+			var frame = new byte[size * size * 3 / 2];
+			for (int i = 0; i < frame.Length; i++)
+				frame[i] = i < size * size && code[i % size, i / size] ? (byte)0 : (i < size * size ? (byte)255 : (byte)128);
+			var previews = new List<ZXing.Mobile.ZXingSurfaceView>();
+			ActivityThread.RunOnMain(() => previews.AddRange(All(Screen()).OfType<ZXing.Mobile.ZXingSurfaceView>()));
+			Console.WriteLine(previews.Count == 0 ? "(no camera preview on the screen)" : "scanned \"" + text + "\"");
+			foreach (var preview in previews)
+				preview.OnPreviewFrame(frame, size, size);
 		}
 
 		static IEnumerable<View> All(View view)

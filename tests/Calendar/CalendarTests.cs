@@ -19,6 +19,22 @@ namespace Tests.Calendar
 		{
 		}
 
+		// Job 57: from the start, a form button whose script adds an event opens the device calendar's editor.
+		[Fact]
+		public void AButtonsScriptAddsTheEventToTheDeviceCalendar()
+		{
+			var app = new Tests.AppDefinition();
+			var form = app.Add(Tests.AppDefinition.Menu, "Form", "Form", "Formbuilder=<layout version=\"1\"><container direction=\"V\"><button name=\"btnAdd\" value=\"Add\" /></container></layout>");
+			app.Data.Tables["ApplicationItems"].Columns.Add("Script");
+			app.Item(form)["Script"] = "btnAdd.click => app.addevent(\"Concert\", \"2026-12-20 20:00\", \"\", \"Ahoy\", \"http://example.org/c\")";
+			using var device = new Tests.Device(app);
+
+			var output = device.Run("click Form", "click Add");
+
+			Assert.Contains("host: intent android.intent.action.EDIT type=vnd.android.cursor.item/event title=\"Concert\" description=\"http://example.org/c\"", output);
+			Assert.Contains("eventLocation=\"Ahoy\"", output);
+		}
+
 		[Fact]
 		public void AddEventOpensTheCalendarEditorWithTheEventsFields()
 		{

@@ -48,6 +48,57 @@ namespace Tests.Media
 				"TextView #View_DWTrackCell_TrackNumber \"2\"", "TextView #View_DWSingleImageTextCell_Title \"Song two\"");
 		}
 
+		// Job 49: a "VideoNew" item lists its video sources (its data sources), one row each.
+		[Fact]
+		public void TheVideoMenuListsItsSources()
+		{
+			var app = new AppDefinition();
+			var videos = app.Add(AppDefinition.Menu, "Videos", "VideoNew");
+			app.MakeDataSource(app.Add(videos, "Loose", "VideoLosseVideosDataSource"));
+			app.MakeDataSource(app.Add(videos, "Channel", "VideoVimeoChannelDataSource"));
+			using var device = new Device(app);
+
+			var output = device.Run("click Videos", "tree");
+
+			Tree.Shows(output, "ListView", "TextView #View_DWSingleImageTextCell_Title \"Loose\"", "TextView #View_DWSingleImageTextCell_Title \"Channel\"");
+		}
+
+		// Job 53: the radio shows its description and requests its stream; a device that cannot decode it hands the stream
+		// on to another app, and says so when there is none.
+		[Fact]
+		public void TheRadioRequestsItsStream()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Radio", "Radio", "Beschrijving=<p>Live</p>", "uri=https://radio.example.org/stream.mp3");
+			using var listener = new Listener();
+			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			var output = device.Run("click Radio", "tree");
+
+			Assert.Contains(listener.Requests, head => head.StartsWith("CONNECT radio.example.org:443 "));
+			Assert.Contains("host: toast \"No app found to play the audio\"", output);
+			Tree.Shows(output, "DWWebView <about:blank> \"Live\"");
+		}
+
+		// Job 60: the floor plan loads the image of its "map" property into its zoomable view.
+		[Fact]
+		public void TheFloorPlanLoadsItsImage()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Plan", "Floorplan", "map=http://floor.example.org/plan.png");
+			using var listener = new Listener(head => head.StartsWith("GET http://floor.example.org/plan.png ") ? System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGNgYPj/HwADAgH/p+FUWgAAAABJRU5ErkJggg==") : null);
+			using var device = new Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			var output = device.Run("click Plan", "tree");
+
+			Assert.Single(listener.Requests, head => head.StartsWith("GET http://floor.example.org/plan.png "));
+			Tree.Shows(output, "FrameLayout #pageContainerList", "DWImageView #photo_view_7f0800c9");
+		}
+
 		// Job 52: a tap on a track plays it in the music player, which shows the track; its next button goes on to the next.
 		[Fact]
 		public void TappedTrackPlaysInThePlayerAndNextGoesOn()

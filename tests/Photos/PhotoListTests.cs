@@ -24,6 +24,26 @@ namespace Tests.Photos
 			Assert.Contains("CustomViewPager #photo_slider_prm", output.Substring(list.Length));
 		}
 
+		// Job 47: with album browsing on, the gallery lists its CMS albums (its upload data sources) with the number of
+		// their photos in its list, and a tap opens the album's photos.
+		[Fact]
+		public void TheCmsAlbumsAreListedWithTheirPhotoCounts()
+		{
+			var app = new AppDefinition();
+			var photos = app.Add(AppDefinition.Menu, "Photos", "foto2", "showalbums=true");
+			var summer = app.Add(photos, "Summer", "FotoUploadDataSource");
+			app.MakeDataSource(summer);
+			var winter = app.Add(photos, "Winter", "FotoUploadDataSource");
+			app.MakeDataSource(winter);
+			app.AddList(photos, "Name=Beach;ImageId=a1;ApplicationItemId=" + summer, "Name=Sea;ImageId=a2;ApplicationItemId=" + summer, "Name=Snow;ImageId=a3;ApplicationItemId=" + winter);
+			using var device = new Device(app);
+
+			var output = device.Run("click Photos", "tree", "click Summer", "tree");
+
+			Tree.Shows(output.Substring(0, output.LastIndexOf("tapped")), "TextView #txtViewTitle \"Summer\"", "TextView #txtViewBody \"2\"", "TextView #txtViewTitle \"Winter\"", "TextView #txtViewBody \"1\"");
+			Tree.Shows(output, "GridView #photoGrid", "DWImageView #imgViewPhoto", "DWImageView #imgViewPhoto");
+		}
+
 		// Job 46: a gallery whose one data source is an upload source (FotoUploadDataSource) shows the rows of its list
 		// that belong to that source, not those of other items.
 		[Fact]

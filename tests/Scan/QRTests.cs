@@ -7,6 +7,8 @@ namespace Tests.Scan
 	// and the rule by which QRScanHelper turns a scanned text into an action.
 	public class QRTests
 	{
+		// Job 64: the scanner shows the camera; a code that the camera sees (the host's "scan") is recognized, here as
+		// plain text, which is shown in a message.
 		[Fact]
 		public void AQRCodeItemOpensTheScanner()
 		{
@@ -14,11 +16,13 @@ namespace Tests.Scan
 			app.Add(AppDefinition.Menu, "Scan", "QRCode", "PreserveScanningHistory=true");
 			using var device = new Device(app);
 
-			var screen = After("click Scan", device.Run("click Scan", "tree"));
+			var output = device.Run("click Scan", "tree", "scan table 12");
+			var screen = After("click Scan", output);
 
 			Assert.Contains("FrameLayout #qr_scanner_placeholder", screen);
 			Assert.Contains("ZXingSurfaceView", screen);
 			Assert.Contains("DWButton \"History\"", screen);
+			Assert.Contains("host: dialog \"Scan\" \"table 12\" [Ok]", output.Substring(output.IndexOf("scanned \"table 12\"")));
 		}
 
 		[Fact]
@@ -32,6 +36,24 @@ namespace Tests.Scan
 
 			Assert.Contains("TextView \"Scans\"", screen);
 			Assert.Contains("DWButton \"Export\"", screen);
+		}
+
+		// Job 65: the scanner's history lists the scans that it kept, and its export mails them as a CSV file.
+		[Fact]
+		public void TheScannersHistoryListsTheScansAndExportsThem()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Scan", "QRCode", "PreserveScanningHistory=true");
+			using var device = new Device(app);
+
+			var output = device.Run("click Scan", "scan table 12", "click Ok", "click History", "tree", "click Export");
+			var screen = output.Substring(output.LastIndexOf("chose Ok"));
+
+			Assert.Contains("TextView \"History\"", screen);
+			Assert.Contains("DWLabel \"table 12\"", screen);
+			var export = System.Text.RegularExpressions.Regex.Match(screen, "host: intent android.intent.action.SEND type=text/html .*STREAM=\"file://([^\"]+)\"");
+			Assert.True(export.Success, screen);
+			Assert.Contains("table 12", System.IO.File.ReadAllText(export.Groups[1].Value));
 		}
 
 		[Theory]

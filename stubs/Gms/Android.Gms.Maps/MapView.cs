@@ -1,6 +1,6 @@
 // Stand-in for Google Play services' Android.Gms.Maps.MapView: the view that hosts a GoogleMap. The map is made
 // in OnCreate, as on a device, and handed to every GetMapAsync callback, those asked for before included;
-// OnDestroy lets it go. Nothing is drawn.
+// OnDestroy lets it go. Nothing is drawn; a tap clicks the map.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -75,6 +75,15 @@ namespace Android.Gms.Maps
 			Resumed = false;
 			map = null;
 			pending.Clear();
+		}
+
+		// A tap on the map is a click on the map at the point under the finger; the host taps the middle of the view,
+		// where the camera's target is.
+		public override bool OnTouchEvent(Android.Views.MotionEvent e)
+		{
+			if (e.Action == Android.Views.MotionEventActions.Up && map?.MapClickListener != null)
+				map.MapClickListener.OnMapClick(map.CameraPosition?.Target);
+			return true;
 		}
 
 		// Nothing is drawn, so there are no tiles or caches to release.
