@@ -38,19 +38,21 @@ namespace Tests.Feeds
 			Assert.Equal(2, listener.Requests.Count(head => head.StartsWith("CONNECT www.googleapis.com:443 ")));
 		}
 
+		// Job 54: the artist's albums, asked for at the fixed address over https (answered inside the tunnel), are listed.
 		[Fact]
-		public void SpotifyAsksForTheArtistsAlbums()
+		public void SpotifyListsTheArtistsAlbums()
 		{
 			var app = new AppDefinition();
 			app.Add(AppDefinition.Menu, "Albums", "Spotify", "ArtistId=0OdUWJ0sBjDrqHygGUXeCF");
-			using var listener = new Listener();
+			using var listener = new Listener(head => head.StartsWith("GET /v1/artists/0OdUWJ0sBjDrqHygGUXeCF/albums ")
+				? "{\"items\":[{\"id\":\"al1\",\"name\":\"First album\"},{\"id\":\"al2\",\"name\":\"Second album\"}]}" : null);
 			using var device = new Device(app);
-			device.Environment["https_proxy"] = listener.Address;
-			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			listener.Intercept(device);
 
-			device.Run("click Albums");
+			var output = device.Run("click Albums", "tree");
 
-			Assert.Contains(listener.Requests, head => head.StartsWith("CONNECT api.spotify.com:443 "));
+			Assert.Contains(listener.Requests, head => head.Contains("Host: api.spotify.com"));
+			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"First album\"", "DWLabel \"Second album\"");
 		}
 	}
 }
