@@ -49,7 +49,7 @@ namespace Tests.Feeds
 			using var device = new Device(app);
 			listener.Intercept(device);
 
-			var output = device.Run("click Albums", "tree");
+			var output = device.Run("click Albums", "waitfor [Web] Async [", "tree");
 
 			Assert.Contains(listener.Requests, head => head.Contains("Host: api.spotify.com"));
 			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"First album\"", "DWLabel \"Second album\"");
