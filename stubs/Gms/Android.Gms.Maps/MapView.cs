@@ -77,8 +77,8 @@ namespace Android.Gms.Maps
 			pending.Clear();
 		}
 
-		// A tap on the map is a click on the map at the point under the finger; the host taps the middle of the view,
-		// where the camera's target is.
+		// A tap on the map clicks the map. Nothing is projected, so the point clicked is the camera's target, the
+		// middle of the map, where the host taps.
 		public override bool OnTouchEvent(Android.Views.MotionEvent e)
 		{
 			if (e.Action == Android.Views.MotionEventActions.Up && map?.MapClickListener != null)
