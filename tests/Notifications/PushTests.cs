@@ -23,18 +23,21 @@ namespace Tests.Notifications
 		}
 
 		// A notification tapped before the app runs (here in the previewer) keeps the item it names as the start location:
-		// the app opens at that item instead of its menu.
+		// the app opens at that item above its menu, to which back leads.
 		[Fact]
 		public void ATappedNotificationForAnAppNotRunningIsWhereItStarts()
 		{
 			using var device = new Device(new AppDefinition(), "drawing=");
 
-			var output = device.Run("push Hello|Come and see the news|ApplicationItemId=a1234ab0-0000-4000-8000-000000000013", "notification", "click Demo", "tree");
+			var output = device.Run("push Hello|Come and see the news|ApplicationItemId=a1234ab0-0000-4000-8000-000000000013", "notification", "click Demo", "tree", "back", "tree");
 
-			var app = output.Substring(output.LastIndexOf("host: activities:"));
-			Assert.StartsWith("host: activities: WidgetFragmentActivity", app);
+			int back = output.LastIndexOf("host: activities:");
+			var app = output.Substring(0, back);
+			app = app.Substring(app.LastIndexOf("host: activities:"));
+			Assert.StartsWith("host: activities: WidgetFragmentActivity > WidgetFragmentActivity", app);
 			Assert.Contains("DWWebView <about:blank> \"Welcome to the demo app.\"", app);
 			Assert.DoesNotContain("\"Contact\"", app);
+			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Contact\"", output.Substring(back));
 		}
 	}
 }

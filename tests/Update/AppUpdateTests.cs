@@ -5,7 +5,7 @@ namespace Tests.Update
 {
 	// An app update (8) from the app builder's server (stubs/AppServer), run as a user runs the app: the device has the
 	// bundled version of the app; the server's version has one more item. After the start the app downloads the server's
-	// version, installs it and starts again with it.
+	// version, installs it and starts again with it, in place of the screens of the bundled version (back leaves the app).
 	public class AppUpdateTests
 	{
 		[Fact]
@@ -17,11 +17,12 @@ namespace Tests.Update
 			using var server = new ServerHost(published);
 			using var device = new Device(installed, "url=" + server.Server.Url, "system.update=" + server.Base + "/updates", "system.usage=" + server.Base);
 
-			var output = device.Run("waitfor [updated]", "wait 3000", "tree");
+			var output = device.Run("waitfor [updated]", "wait 3000", "tree", "back");
 
 			Assert.Contains("[Data] Usage:RegisterDevice", output);
 			Assert.Contains("update: 1234AB", server.Log);
 			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Opening hours\"", output);
+			Assert.Contains("host: activities: none", output.Substring(output.LastIndexOf("Opening hours")));
 			Assert.True(File.Exists(Path.Combine(device.Files, "1234AB", "dd.dat")));
 		}
 	}

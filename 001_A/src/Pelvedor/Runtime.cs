@@ -228,12 +228,28 @@ namespace Pelvedor
 			AppData.Services.INotificationService.SetupAsync(app);
 		}
 
-		/// <summary>Opens the app's first screen once the base class has prepared the app.</summary>
+		/// <summary>
+		/// Opens the app's first screen once the base class has prepared the app. A start location (a tapped
+		/// notification's item) opens above the menu, so that back leads to the menu; a relaunch (after an
+		/// update) opens in place of the screens of the app's former version.
+		/// </summary>
 		protected override void Launch(ApplicationItem mainMenu)
 		{
 			base.Launch(mainMenu);
 
-			UIManager.StartActivity(mainMenu);
+			var menu = AppData.MitaDex.DreamApp.MainMenu ?? mainMenu;
+			var intent = UIManager.CreateIntent(ApplicationInstance.CurrentActivity ?? Application.MainContext, menu);
+			if (MainMenuLaunched)
+			{
+				intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+			}
+
+			UIManager.StartActivity(intent);
+			if (mainMenu != menu)
+			{
+				UIManager.StartActivity(mainMenu);
+			}
+
 			MainMenuLaunched = true;
 		}
 	}

@@ -128,6 +128,9 @@ namespace Android.App
 			var type = intent.Component?.Type;
 			if (type == null || !typeof(Activity).IsAssignableFrom(type))
 				return null;
+			if ((intent.Flags & (ActivityFlags.ClearTask | ActivityFlags.NewTask)) == (ActivityFlags.ClearTask | ActivityFlags.NewTask))
+				foreach (var old in Activities.Reverse())
+					Destroy(old, false);
 			if ((intent.Flags & ActivityFlags.ClearTop) != 0)
 			{
 				var existing = Activities.LastOrDefault(a => a.GetType() == type);

@@ -7,6 +7,7 @@ namespace Android.Content
 	public enum ActivityFlags
 	{
 		GrantReadUriPermission = 0x1,
+		ClearTask = 0x8000,
 		NoAnimation = 0x10000,
 		ClearWhenTaskReset = 0x80000,
 		NewDocument = ClearWhenTaskReset,
