@@ -31,6 +31,23 @@ namespace Tests.AppInfo
 				"DWButton #btnRate", "DWButton #btnProblem", "LinearLayout #linPoweredBy", "ImageView #imgFooter");
 		}
 
+		// Job 12: the app's config items are its settings: in a white-labelled app (the Application item's IsWhitelabeled),
+		// the store link item (GooglePlay) gives the link that the info screen's share page opens to rate the app.
+		[Fact]
+		public void TheStoreLinkItemIsTheLinkToRateTheApp()
+		{
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "IsWhitelabeled", "true");
+			var store = app.Add(AppDefinition.ApplicationItem, "Store", "GooglePlay", "DownloadURL=http://example.org/app");
+			app.Item(store)["WidgetId"] = "882C102E-FBD6-E111-BE16-00155D130A1E";
+			app.Add(app.Add(AppDefinition.Menu, "More", "Menu", "Weergave=2"), "Info", "AppInfo");
+			using var device = new Device(app);
+
+			var output = device.Run("click More", "click Info", "click Share this app", "click Rate in Google Play");
+
+			Assert.Contains("host: intent android.intent.action.VIEW http://example.org/app", output);
+		}
+
 		static AppDefinition App()
 		{
 			var app = new AppDefinition();

@@ -1,40 +1,28 @@
-using System.Linq;
-using Android.App;
-using Android.Content;
-using Pelvedor;
-using Pelvedor.IoC;
-using Pelvedor.Scripting;
-using Pelvedor.Services;
 using Xunit;
 
 namespace Tests.Contacts
 {
-	// A script's app.AddContact hands the fields to the registered contacts service (as its [ServiceRegistration]
-	// says), which opens the device's contact editor filled in from the screen that is open.
-	[Collection("Device")]
+	// Job 69: a form button's script (the item's Script column) runs app.AddContact, which hands the fields to the
+	// contacts service that its [ServiceRegistration] registers; the service opens the device's contact editor with
+	// the name, the mail address and each phone number.
 	public class ContactsTests
 	{
-		public class Screen : Activity
-		{
-		}
-
 		[Fact]
 		public void AddContactOpensTheContactEditorWithNameMailAndEachPhone()
 		{
-			ServiceLocator.Default.RegisterType(typeof(IContactsService), typeof(ContactsService), null, RegistrationType.Singleton);
-			Runtime.ApplicationInstance.CurrentActivity = ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Screen)));
-			int before = ActivityThread.Started.Count;
+			var app = new AppDefinition();
+			var form = app.Add(AppDefinition.Menu, "Card", "Form",
+				"Formbuilder=<layout version=\"1\"><container direction=\"V\"><button name=\"btnAdd\" value=\"Add\" /></container></layout>");
+			app.Data.Tables["ApplicationItems"].Columns.Add("Script");
+			app.Item(form)["Script"] = "btnAdd.click => app.addcontact(\"Ann\", \"Lee\", \"ann@example.org\", \"0101,0202\")";
+			using var device = new Device(app);
 
-			ActivityThread.RunOnMain(() => new AppCommands().AddContact("Ann", "Lee", "ann@example.org", "0101,0202"));
-			ActivityThread.RunOnMain(() => new AppCommands().AddContact("Ann", null, "ann@example.org", null));
-			ActivityThread.RunOnMain(() => { });
+			var output = device.Run("click Card", "click Add", "wait 500");
 
-			Intent edit = ActivityThread.Started.Skip(before).Single();
-			Assert.Equal(Intent.ActionInsertOrEdit, edit.Action);
-			Assert.Equal("Ann Lee", edit.GetStringExtra("name"));
-			Assert.Equal("ann@example.org", edit.GetStringExtra("email"));
-			Assert.Equal("0101", edit.GetStringExtra("phone"));
-			Assert.Equal("0202", edit.GetStringExtra("secondary_phone"));
+			var edit = output.Substring(output.IndexOf("host: intent android.intent.action.INSERT_OR_EDIT type=vnd.android.cursor.item/contact "));
+			edit = edit.Substring(0, edit.IndexOf('\n'));
+			foreach (var extra in new[] { "name=\"Ann Lee\"", "email=\"ann@example.org\"", "phone=\"0101\"", "secondary_phone=\"0202\"" })
+				Assert.Contains(" " + extra, edit);
 		}
 	}
 }

@@ -20,5 +20,38 @@ namespace Tests.DataList
 			Assert.Contains("DWLabel \"Alpha\"", output);
 			Assert.Contains("DWLabel \"Beta\"", output);
 		}
+
+		// Job 20: a tapped row opens its detail (the list's child) among its siblings: the action bar's next button
+		// pages to the next row's detail.
+		[Fact]
+		public void TheNextButtonPagesToTheNextRowsDetail()
+		{
+			var app = new AppDefinition();
+			var list = app.Add(AppDefinition.Menu, "Things", "DataList");
+			app.AddList(list, "Alpha", "Beta", "Gamma");
+			app.Add(list, "Detail", "Informatie");
+			using var device = new Device(app);
+
+			var output = device.Run("click Things", "click Alpha", "tree", "click DWButton[2]", "tree");
+
+			var detail = output.Substring(output.LastIndexOf("tapped"));
+			Assert.Contains("host: activities: WidgetFragmentActivity > WidgetFragmentActivity > SiblingNavigationViewController", detail);
+			Assert.Contains("(page 1 of 3)", detail.Substring(0, detail.IndexOf("clicked")));
+			Assert.Contains("(page 2 of 3)", detail.Substring(detail.IndexOf("clicked")));
+		}
+
+		// Job 32: the list's chart view (IsChartViewEnabled) draws a point per row, its label and value fields (Name, Price).
+		[Fact]
+		public void TheChartDrawsAPointPerRow()
+		{
+			var app = new AppDefinition();
+			app.AddList(app.Add(AppDefinition.Menu, "Sales", "DataList", "IsChartViewEnabled=true", "ListViewEnabled=false"), "Name=Alpha;Price=3", "Name=Beta;Price=5");
+			using var device = new Device(app);
+
+			var output = device.Run("click Sales", "wait 2000", "tree");
+
+			var chart = output.Substring(output.LastIndexOf("DWWebView <javascript:")).Replace("\r", "");
+			Assert.Contains("chart.series[0].update({data: [\n  [\n    \"Alpha\",\n    3.0\n  ],\n  [\n    \"Beta\",\n    5.0\n  ]\n]});", chart);
+		}
 	}
 }

@@ -36,6 +36,25 @@ namespace Tests.Screens
 			Assert.Contains("TextView \"Agenda\"", screen);
 		}
 
+		// Job 22: a "Placeholder" item shows the notice that the widget is not configured.
+		[Fact]
+		public void APlaceholderItemShowsItsNotice()
+		{
+			var screen = Open("Soon", "Placeholder");
+
+			Assert.Contains("TextView #mainLabel \"This widget has not been configured correctly.\"", screen);
+		}
+
+		// Job 102: a food ordering item opens its ordering site (ExternalOrderingUrl) as a web page with its navigation bar.
+		[Fact]
+		public void AFoodOrderingItemOpensItsOrderingSite()
+		{
+			var screen = Open("Food", "FoodOrdering", "ExternalOrderingUrl=http://example.org/order");
+
+			Assert.Contains("DWWebView <http://example.org/order>", screen);
+			Assert.Contains("WebViewNavigationBar", screen);
+		}
+
 		const string Opened = "host: activities: WidgetFragmentActivity > WidgetFragmentActivity";
 
 		static string Open(string caption, string widget, params string[] properties)

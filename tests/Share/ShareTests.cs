@@ -1,37 +1,24 @@
-using System.Linq;
-using Android.App;
-using Android.Content;
-using Pelvedor;
-using Pelvedor.IoC;
-using Pelvedor.Scripting;
-using Pelvedor.Services;
 using Xunit;
 
 namespace Tests.Share
 {
-	// A script's app.FacebookShare goes through the registered share service to the send screen of Facebook's app,
-	// started from the screen that is open.
-	[Collection("Device")]
+	// Job 113: a form button's script runs app.FacebookShare, which goes through the share service that its
+	// [ServiceRegistration] registers to the send screen of Facebook's app.
 	public class ShareTests
 	{
-		public class Screen : Activity
-		{
-		}
-
 		[Fact]
 		public void FacebookShareSendsTheMessageImageAndLinkToFacebooksApp()
 		{
-			ServiceLocator.Default.RegisterType(typeof(IShareService), typeof(ShareService), null, RegistrationType.Singleton);
-			Runtime.ApplicationInstance.CurrentActivity = ActivityThread.Launch(new Intent(Android.App.Application.Context, typeof(Screen)));
-			int before = ActivityThread.Started.Count;
+			var app = new AppDefinition();
+			var form = app.Add(AppDefinition.Menu, "Tell", "Form",
+				"Formbuilder=<layout version=\"1\"><container direction=\"V\"><button name=\"btnShare\" value=\"Share\" /></container></layout>");
+			app.Data.Tables["ApplicationItems"].Columns.Add("Script");
+			app.Item(form)["Script"] = "btnShare.click => app.facebookshare(\"Concert tonight\", \"http://example.org/c\", \"http://example.org/c.png\")";
+			using var device = new Device(app);
 
-			ActivityThread.RunOnMain(() => new AppCommands().FacebookShare("Concert tonight", "http://example.org/c", "http://example.org/c.png"));
-			ActivityThread.RunOnMain(() => { });
+			var output = device.Run("click Tell", "click Share", "wait 500");
 
-			Intent send = ActivityThread.Started.Skip(before).Single();
-			Assert.Equal(Intent.ActionSend, send.Action);
-			Assert.Equal("com.facebook.katana", send.Package);
-			Assert.Equal("Concert tonight\nhttp://example.org/c.png\nhttp://example.org/c", send.GetStringExtra(Intent.ExtraText));
+			Assert.Contains("host: intent android.intent.action.SEND type=text/plain package=com.facebook.katana android.intent.extra.TEXT=\"Concert tonight\nhttp://example.org/c.png\nhttp://example.org/c\"", output.Replace("\r", ""));
 		}
 	}
 }

@@ -74,6 +74,25 @@ namespace Tests.Signature
 			return Math.Abs(c.R - expected.R) <= 8 && Math.Abs(c.G - expected.G) <= 8 && Math.Abs(c.B - expected.B) <= 8;
 		}
 
+		// Job 70: a signature field of a form takes the finger's strokes; its value, which the form's script sends, is
+		// the signature as a PNG image of the strokes' bounds plus padding (here 90 pixels wide plus 10 on each side).
+		[Fact]
+		public void ASignatureDrawnInAFormIsTheFieldsValue()
+		{
+			var app = new AppDefinition();
+			var form = app.Add(AppDefinition.Menu, "Sign", "Form",
+				"Formbuilder=<layout version=\"1\"><container direction=\"V\"><signature name=\"sig\" height=\"200\" /><button name=\"btnSend\" value=\"Send\" /></container></layout>");
+			app.Data.Tables["ApplicationItems"].Columns.Add("Script");
+			app.Item(form)["Script"] = "btnSend.click => app.openwebsite(\"http://example.org/signed?\" + sig.value)";
+			using var device = new Tests.Device(app);
+
+			var output = device.Run("click Sign", "drag DWSignature[0] 10,10 60,40 100,20", "wait 1000", "click Send", "tree");
+
+			var value = output.Substring(output.LastIndexOf("DWWebView <http://example.org/signed?data:image/png,") + 52);
+			byte[] bytes = Convert.FromBase64String(value.Substring(0, value.IndexOf('>')));
+			Assert.Equal(110, BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length).Width);
+		}
+
 		[Fact]
 		public void TouchesDrawAndRecordAStrokeAndFireNonEmptyOnceUntilClear()
 		{

@@ -48,6 +48,7 @@ namespace Android.OS
 				Java.Lang.Object o => o,
 				string s => new Java.Lang.String(s),
 				int i => new Java.Lang.Integer(i),
+				string[] items => new Java.Lang.String(string.Join(",", items)),
 				var other => new Java.Lang.String(Convert.ToString(other, System.Globalization.CultureInfo.InvariantCulture)),
 			};
 		}
