@@ -21,8 +21,8 @@ namespace Tests.DataList
 			Assert.Contains("DWLabel \"Beta\"", output);
 		}
 
-		// Job 20: a tapped row opens its detail (the list's child) among its siblings: the action bar's next button
-		// pages to the next row's detail.
+		// Job 20: a tapped row opens its detail (the list's child) at its place among the rows' details: the action bar's
+		// next button pages to the next row's detail.
 		[Fact]
 		public void TheNextButtonPagesToTheNextRowsDetail()
 		{
@@ -32,12 +32,12 @@ namespace Tests.DataList
 			app.Add(list, "Detail", "Informatie");
 			using var device = new Device(app);
 
-			var output = device.Run("click Things", "click Alpha", "tree", "click DWButton[2]", "tree");
+			var output = device.Run("click Things", "click Beta", "tree", "click DWButton[2]", "tree");
 
 			var detail = output.Substring(output.LastIndexOf("tapped"));
 			Assert.Contains("host: activities: WidgetFragmentActivity > WidgetFragmentActivity > SiblingNavigationViewController", detail);
-			Assert.Contains("(page 1 of 3)", detail.Substring(0, detail.IndexOf("clicked")));
-			Assert.Contains("(page 2 of 3)", detail.Substring(detail.IndexOf("clicked")));
+			Assert.Contains("(page 2 of 3)", detail.Substring(0, detail.IndexOf("clicked")));
+			Assert.Contains("(page 3 of 3)", detail.Substring(detail.IndexOf("clicked")));
 		}
 
 		// Job 32: the list's chart view (IsChartViewEnabled) draws a point per row, its label and value fields (Name, Price).

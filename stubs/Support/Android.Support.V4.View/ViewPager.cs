@@ -34,6 +34,8 @@ namespace Android.Support.V4.View
 		int curItem;
 		int offscreenPageLimit = 1;
 		bool populating;
+		// As on the device, the pages are made at the first measure: an adapter or page set before it waits for it.
+		bool firstLayout = true;
 		bool fakeDragging;
 		float fakeDragOffset;
 
@@ -72,7 +74,8 @@ namespace Android.Support.V4.View
 				if (adapter != null)
 				{
 					adapter.DataSetChanged += OnAdapterDataSetChanged;
-					Populate();
+					if (!firstLayout)
+						Populate();
 				}
 			}
 		}
@@ -109,6 +112,12 @@ namespace Android.Support.V4.View
 				return;
 			bool selectionChanged = item != curItem;
 			curItem = item;
+			if (firstLayout)
+			{
+				if (selectionChanged)
+					DispatchSelected(item);
+				return;
+			}
 			Populate();
 			DispatchScrolled(item, 0f, 0);
 			if (selectionChanged)
@@ -280,6 +289,16 @@ namespace Android.Support.V4.View
 				if (selectionChanged && count > 0)
 					DispatchSelected(curItem);
 			}
+		}
+
+		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+			if (firstLayout)
+			{
+				firstLayout = false;
+				Populate();
+			}
+			base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
 		}
 
 		void Populate()
