@@ -60,13 +60,14 @@ namespace Pelvedor
 		}
 
 		/// <summary>
-		/// Generic so that a null argument picks the EventArgs form above.
+		/// Raises the event with the arguments that createEventArgs makes, or EventArgs.Empty when it is null
+		/// (`Dispatch&lt;EventArgs&gt;(sender, null)`) or makes none.
 		/// </summary>
 		internal static void Dispatch<TEventArgs>(this EventHandler handler, object sender, Func<TEventArgs> createEventArgs) where TEventArgs : EventArgs
 		{
 			if (handler != null)
 			{
-				handler(sender, (EventArgs)createEventArgs() ?? EventArgs.Empty);
+				handler(sender, (EventArgs)createEventArgs?.Invoke() ?? EventArgs.Empty);
 			}
 		}
 
