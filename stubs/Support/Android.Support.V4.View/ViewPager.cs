@@ -1,7 +1,7 @@
 // Stand-in for the support library's Android.Support.V4.View.ViewPager: a view group that shows one page of its adapter
 // at a time. It holds the current page and OffscreenPageLimit pages on each side as its children (the adapter puts
 // them in, directly or through fragments), tells its listeners when the page changes, and applies the page
-// transformer to each page by its distance from the current one. A finger dragged sideways past the touch slop drags
+// transformer to each page by its distance from the current one; the pages are laid out side by side. A finger dragged sideways past the touch slop drags
 // the pages (a drag inside a page becomes the pager's), and lifted it settles on the next page when the drag went half
 // a page or more, as a fake drag does.
 using System;
@@ -329,6 +329,19 @@ namespace Android.Support.V4.View
 			ItemInfo item = new ItemInfo { Position = position, Object = adapter.InstantiateItem(this, position) };
 			items.Add(item);
 			items.Sort((a, b) => a.Position.CompareTo(b.Position));
+		}
+
+		// As on a device, the pages stand side by side a page's width (and margin) apart, the current one in view: a tap
+		// lands on the page shown.
+		protected override void OnLayout(bool changed, int l, int t, int r, int b)
+		{
+			for (int i = 0; i < ChildCount; i++)
+			{
+				global::Android.Views.View child = GetChildAt(i);
+				ItemInfo item = adapter == null ? null : items.FirstOrDefault(it => adapter.IsViewFromObject(child, it.Object));
+				int x = PaddingLeft + (item == null ? 0 : (item.Position - curItem) * (r - l + PageMargin));
+				child.Layout(x, PaddingTop, x + child.MeasuredWidth, PaddingTop + child.MeasuredHeight);
+			}
 		}
 
 		// Calls the transformer for each page with its place relative to the screen: 0 shown, -1 one page to the left.
