@@ -91,6 +91,17 @@ namespace Tests
 			return user.AccountId;
 		}
 
+		/// <summary>An account of the test's app on this server, as a user registered it: password secret1 (as the app sends
+		/// it), verified, or waiting for the code 123456.</summary>
+		internal AppServer.Account AddAccount(string email, bool verified = true)
+		{
+			var account = new AppServer.Account { AppId = AppDefinition.ApplicationId, Email = email, Name = "Ann Smit", PhoneNumber = "0612345678", Verified = verified,
+				VerificationCode = verified ? null : "123456", Password = Convert.ToBase64String(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes("secret1YOUR_PASSWORD_SALT"))) };
+			lock (Server.Store.Lock)
+				Server.Store.Accounts.Add(account);
+			return account;
+		}
+
 		/// <summary>
 		/// Updates a data source of the app (its data connectors' web calls), without the rows it cached on this process's
 		/// device before, and waits until its rows pass the check.

@@ -3,68 +3,112 @@ using Xunit;
 namespace Tests.Login
 {
 	// The account screens, each from its template in the app's assets (Widgets/Login, Widgets/CustomerCard), reached as a
-	// user reaches them on a fresh device.
+	// user reaches them on a fresh device, against the app builder's server (stubs/AppServer).
 	public class LoginScreenTests
 	{
-		// The login screen shows its fields and buttons (the controls panel, as when the app offers its own accounts).
-		[Fact]
-		public void LoginShowsItsFieldsAndButtons()
+		static readonly string[] SignIn = { "click Account", "type DWTextField[0] ann@example.org", "type DWTextField[1] secret1", "click Log in" };
+
+		static Device Start(ServerHost server)
 		{
 			var app = new AppDefinition();
 			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
-			using var device = new Device(app);
+			return server.Device(app);
+		}
 
-			var output = device.Run("click Account", "tree");
+		// Job 84: the login screen shows its fields and buttons; a registered user's e-mail and password sign in, and the
+		// screen becomes the profile.
+		[Fact]
+		public void LoginShowsItsFieldsAndSignsTheUserIn()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			server.AddAccount("ann@example.org");
+			using var device = Start(server);
+
+			var output = device.Run(SignIn[0], "tree", SignIn[1], SignIn[2], SignIn[3], "tree");
 
 			Assert.Contains("DWLabel \"Email address\"", output);
-			Assert.Contains("DWLabel \"Password\"", output);
-			Assert.Contains("DWButton \"Log in\"", output);
 			Assert.Contains("DWButton \"Register\"", output);
-			Assert.DoesNotContain("AMSetupControls errored", output);
+			Assert.Contains("signed in: ann@example.org", server.Log);
+			Assert.DoesNotContain("This kills UIThread", output);
+			Tree.Shows(output, "DWLabel \"Ann Smit\"", "DWLabel \"ann@example.org\"", "DWButton \"Change password\"", "DWButton \"Sign out\"");
 		}
 
-		// "Forgot your password?" opens the request form over the login screen.
+		// Job 85: Sign out, confirmed, signs the user out at the server and returns to the menu; the item shows the login again.
 		[Fact]
-		public void ForgotPasswordOpensTheRequestForm()
+		public void SignOutReturnsToTheMenuAndTheLogin()
 		{
-			var app = new AppDefinition();
-			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
-			using var device = new Device(app);
+			using var server = new ServerHost(new AppDefinition());
+			server.AddAccount("ann@example.org");
+			using var device = Start(server);
 
-			var output = device.Run("click Account", "click Forgot your password?", "tree");
+			var output = device.Run(SignIn[0], SignIn[1], SignIn[2], SignIn[3], "click Sign out", "click Yes", "click Account", "tree");
 
-			Assert.Contains("TextView \"Forgot password\"", output);
-			Assert.Contains("DWButton \"Request a new password\"", output);
+			Assert.Contains("host: dialog \"\" \"Are you sure you want to sign out?\" [Yes] [No]", output);
+			Assert.Contains("signed out: ann@example.org", server.Log);
+			Tree.Shows(output, "DWLabel \"Email address\"", "DWButton \"Log in\"");
 		}
 
-		// Register opens the sign-up form.
+		// Job 87: "Forgot your password?" opens the request form over the login screen; the request has the server send a
+		// new password.
 		[Fact]
-		public void RegisterOpensTheSignUpForm()
+		public void ForgotPasswordRequestsANewOne()
 		{
-			var app = new AppDefinition();
-			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
-			using var device = new Device(app);
+			using var server = new ServerHost(new AppDefinition());
+			server.AddAccount("ann@example.org");
+			using var device = Start(server);
 
-			var output = device.Run("click Account", "click Register", "tree");
+			var output = device.Run("click Account", "click Forgot your password?", "type DWTextField[0] ann@example.org", "click DWButton[1]");
 
-			Assert.Contains("DWLabel \"Full name\"", output);
-			Assert.Contains("DWLabel \"Phone\"", output);
-			Assert.Contains("DWSwitch", output);
+			Assert.Contains("host: dialog \"Your password has been reset\" \"We've sent you an email with a new temporary password.\" [Ok]", output);
+			Assert.Contains("new password for ann@example.org:", server.Log);
 		}
 
+		// Job 88: Register opens the sign-up form with the e-mail and password typed; filled in, it registers the user at the
+		// server, which sends the code, and the code page opens.
 		[Fact]
-		public void ChangePasswordShowsItsThreeFields()
+		public void RegisterSignsUpAndAsksForTheCode()
 		{
-			var app = new AppDefinition();
-			app.Add(AppDefinition.Menu, "Password", "__UserRegistrationChangePassword");
-			using var device = new Device(app);
+			using var server = new ServerHost(new AppDefinition());
+			using var device = Start(server);
 
-			var output = device.Run("click Password", "tree");
+			var output = device.Run("click Account", "type DWTextField[0] bob@example.org", "type DWTextField[1] secret2", "click Register",
+				"type DWTextField[0] Bob", "type DWTextField[3] 0611111111", "click DWButton[1]", "tree");
 
-			Assert.Contains("DWLabel \"Current password\"", output);
-			Assert.Contains("DWLabel \"New password\"", output);
+			Assert.Matches("verification code for bob@example.org: \\d+", server.Log);
+			Tree.Shows(output, "EditText #editConfirmationCode", "DWButton #btnNext \"Complete registration\"");
+		}
+
+		// Job 89: a user whose account waits for verification is sent to the code page at sign-in; the code verifies the
+		// account, the login screen closes, and the item shows the profile.
+		[Fact]
+		public void TheCodeVerifiesAPendingAccount()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			server.AddAccount("ann@example.org", false);
+			using var device = Start(server);
+
+			var output = device.Run(SignIn[0], SignIn[1], SignIn[2], SignIn[3], "type editConfirmationCode 123456", "click btnNext", "click Account", "tree");
+
+			Assert.Contains("account verified: ann@example.org", server.Log);
+			Tree.Shows(output, "DWLabel \"Ann Smit\"", "DWButton \"Sign out\"");
+		}
+
+		// Job 86: Change password on the profile opens the form; the current and the new password change it at the server,
+		// and the form closes.
+		[Fact]
+		public void ChangePasswordFromTheProfile()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			var account = server.AddAccount("ann@example.org");
+			var old = account.Password;
+			using var device = Start(server);
+
+			var output = device.Run(SignIn[0], SignIn[1], SignIn[2], SignIn[3], "click Change password", "tree",
+				"type DWTextField[0] secret1", "type DWTextField[1] secret9", "type DWTextField[2] secret9", "click DWButton[1]", "tree");
+
 			Assert.Contains("DWLabel \"Confirm new password\"", output);
-			Assert.Contains("DWButton \"Change password\"", output);
+			Assert.NotEqual(old, account.Password);
+			Tree.Shows(output, "DWLabel \"Ann Smit\"", "DWButton \"Sign out\"");
 		}
 	}
 }
