@@ -14,7 +14,7 @@ namespace Tests.Designer
 	public class DesignerTests
 	{
 		// A second app in the server's folder, with its own id, and the designer who owns both.
-		static Guid AddAppAndDesigner(ServerHost server, Guid designer)
+		internal static Guid AddAppAndDesigner(ServerHost server, Guid designer)
 		{
 			var other = new AppDefinition().Data;
 			var id = Guid.NewGuid();

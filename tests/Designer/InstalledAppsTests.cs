@@ -64,6 +64,40 @@ namespace Tests.Designer
 			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"News\"", output);
 		}
 
+		// Job 2: the login button opens the designer's sign-in; his e-mail and password (designers.xml on the server) open
+		// the list of his apps, the installed one and one the device does not have yet.
+		[Fact]
+		public void TheDesignerSignsInAndSeesHisApps()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			DesignerTests.AddAppAndDesigner(server, System.Guid.NewGuid());
+			using var device = server.Device(new AppDefinition(), "drawing=");
+
+			var output = device.Run(SignIn);
+
+			Assert.Contains("host: activities: InstalledAppsActivity > KnownApplicationsListActivity", output);
+			Tree.Shows(output, "TextView \"Own\"", "ListView #dataView", "TextView #View_DWSingleImageTextCell_Title \"Demo\"", "TextView #tvTitle2 \"1234AB\"",
+				"TextView #View_DWSingleImageTextCell_Title \"Second\"", "TextView #tvTitle2 \"5678CD\"");
+		}
+
+		static readonly string[] SignIn = { "click btnLogin", "type txtUsername dora@example.org", "type txtPassword design1", "click btnLogin", "tree" };
+
+		// Jobs 3 and 5: a tap on an app of the designer's list that the device does not have fetches it from the server and
+		// starts it behind the loading screen, which closes itself when the app launches: the app's first screen is left.
+		[Fact]
+		public void AnAppOfTheDesignersListLoadsAndStarts()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			DesignerTests.AddAppAndDesigner(server, System.Guid.NewGuid());
+			using var device = server.Device(new AppDefinition(), "drawing=");
+
+			var output = device.Run(SignIn[0], SignIn[1], SignIn[2], SignIn[3], "click 5678CD", "tree");
+
+			Assert.Contains("mobile: GetApplicationStructureUpdates", server.Log);
+			Assert.EndsWith("host: activities: WidgetFragmentActivity", output.Substring(0, output.LastIndexOf("\nFrameLayout\n")).TrimEnd());
+			Tree.Shows(output, "TextView #View_DWSingleImageTextCell_Title \"News\"", "TextView #View_DWSingleImageTextCell_Title \"Contact\"");
+		}
+
 		// Job 7: a long press on an installed app asks whether to delete it; Yes removes its folder and its row.
 		[Fact]
 		public void ALongPressDeletesAnApp()
