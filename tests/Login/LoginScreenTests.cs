@@ -93,6 +93,26 @@ namespace Tests.Login
 			Tree.Shows(output, "DWLabel \"Ann Smit\"", "DWButton \"Sign out\"");
 		}
 
+		// Job 93: the customer card's "Log in or register" opens the login, whose Register opens the card's sign-up form; its
+		// terms label opens the card's terms, and the form, filled in and the terms accepted, registers the user and opens
+		// the confirmation page.
+		[Fact]
+		public void TheCardsSignUpShowsItsTermsAndAsksForTheCode()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "AllowUserRegistration", "true");
+			app.Item(app.Add(AppDefinition.Menu, "Card", "KlantKaart", "TermsAndConditions=<p>Points expire after a year.</p>"))["WidgetId"] = System.Guid.NewGuid().ToString();
+			using var device = server.Device(app);
+
+			var output = device.Run("click Card", "click Log in or register", "type DWTextField[0] bob@example.org", "type DWTextField[1] secret2", "click Register",
+				"click I accept the terms and conditions", "tree", "back", "type DWTextField[0] Bob", "click DWSwitch[0]", "click DWButton[1]", "tree");
+
+			Assert.Contains("DWWebView #ivLogo_7f0801e0 <about:blank> \"Points expire after a year.\"", output);
+			Assert.Matches("verification code for bob@example.org: \\d+", server.Log);
+			Tree.Shows(output, "EditText #editConfirmationCode", "DWButton #btnNext \"Complete registration\"");
+		}
+
 		// Job 86: Change password on the profile opens the form; the current and the new password change it at the server,
 		// and the form closes.
 		[Fact]

@@ -20,7 +20,7 @@ namespace Pelvedor
 			// current app's items of that widget (by Widget name) carry; without such an item, an id made
 			// from the name, which the runtime also gives the items of that widget that it makes itself.
 			public static Guid AppInfo { get { return IdOf("AppInfo"); } }
-			public static Guid LoyaltyCard { get { return IdOf("LoyaltyCard"); } }
+			public static Guid LoyaltyCard { get { return IdOf("KlantKaart"); } }
 			public static Guid Settings { get { return IdOf("Settings"); } }
 			public static Guid Messages { get { return IdOf("Messages"); } }
 			public static Guid StoreDesigner { get { return IdOf("StoreDesigner"); } }
