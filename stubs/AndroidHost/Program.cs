@@ -163,8 +163,9 @@ namespace AndroidHost
 					ActivityThread.RunOnMain(() =>
 					{
 						View view = Find(rest);
-						// A tap lands on the next frame: the screen is laid out again and the view looked up anew.
-						Console.WriteLine(view.PerformClick() ? "clicked" : Tap(Find(rest)) ? "tapped" : "clicked (no listener)");
+						// A tap lands on the next frame: the screen is laid out again and the view looked up anew. A switch or
+						// check box toggles on its click itself: that was the tap.
+						Console.WriteLine(view.PerformClick() || view is Android.Widget.ICheckable ? "clicked" : Tap(Find(rest)) ? "tapped" : "clicked (no listener)");
 					});
 					Settle();
 					PrintState();

@@ -44,6 +44,9 @@ namespace Android.Widget
 				IListAdapter old = adapter;
 				adapter = value;
 				FirstVisiblePosition = 0;
+				// As on a device, the views of the old adapter's items are dropped, not handed to the new one.
+				scrap.Clear();
+				DetachAllItems();
 				WatchAdapter(old, value);
 			}
 		}
