@@ -8,10 +8,10 @@ namespace Tests.Login
 	{
 		static readonly string[] SignIn = { "click Account", "type DWTextField[0] ann@example.org", "type DWTextField[1] secret1", "click Log in" };
 
-		static Device Start(ServerHost server)
+		static Device Start(ServerHost server, string widget = "UserLogin")
 		{
 			var app = new AppDefinition();
-			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
+			app.Add(AppDefinition.Menu, "Account", widget, "ShowLoginControls=true");
 			return server.Device(app);
 		}
 
@@ -63,13 +63,13 @@ namespace Tests.Login
 			Assert.Contains("new password for ann@example.org:", server.Log);
 		}
 
-		// Job 88: Register opens the sign-up form with the e-mail and password typed; filled in, it registers the user at the
-		// server, which sends the code, and the code page opens.
+		// Job 88: the "Login" widget's page is the login; its Register opens the sign-up form with the e-mail and password
+		// typed; filled in, it registers the user at the server, which sends the code, and the code page opens.
 		[Fact]
 		public void RegisterSignsUpAndAsksForTheCode()
 		{
 			using var server = new ServerHost(new AppDefinition());
-			using var device = Start(server);
+			using var device = Start(server, "Login");
 
 			var output = device.Run("click Account", "type DWTextField[0] bob@example.org", "type DWTextField[1] secret2", "click Register",
 				"type DWTextField[0] Bob", "type DWTextField[3] 0611111111", "click DWButton[1]", "tree");
