@@ -107,6 +107,29 @@ namespace Tests
 			return id;
 		}
 
+		/// <summary>Sets the CMS list's type (CmsListTypeId), by which a preset list's screen finds its lists.</summary>
+		internal void SetListType(Guid list, string type)
+		{
+			Data.Tables["CmsLists"].Rows.Cast<DataRow>().Single(r => (Guid)r["Id"] == list)["CmsListTypeId"] = new Guid(type);
+		}
+
+		/// <summary>Gives the CMS list a data table (its DataTableId) whose fields, in DataField, are these text fields, each
+		/// shown with its name.</summary>
+		internal void AddFields(Guid list, params string[] names)
+		{
+			var lists = Data.Tables["CmsLists"];
+			if (!lists.Columns.Contains("DataTableId"))
+				lists.Columns.Add("DataTableId", typeof(Guid));
+			var table = Guid.NewGuid();
+			lists.Rows.Cast<DataRow>().Single(r => (Guid)r["Id"] == list)["DataTableId"] = table;
+			var fields = Data.Tables["DataField"] ?? Data.Tables.Add("DataField");
+			if (fields.Columns.Count == 0)
+				foreach (var (column, type) in new[] { ("Id", typeof(Guid)), ("DataTableId", typeof(Guid)), ("DataTypeId", typeof(Guid)), ("Name", typeof(string)), ("DisplayName", typeof(string)), ("IsVisible", typeof(bool)), ("Order", typeof(int)) })
+					fields.Columns.Add(column, type);
+			for (int i = 0; i < names.Length; i++)
+				fields.Rows.Add(Guid.NewGuid(), table, new Guid("3E29102E-FBD6-E111-BE16-00155D130A1E"), names[i], names[i], true, i);
+		}
+
 		/// <summary>Writes the definition as the runtime reads dd.dat: the app's data stream format, encrypted with the web service address;
 		/// the rows of each CMS list go beside it, in CmsContent_&lt;id&gt;.dat in the same format.</summary>
 		internal void Write(string file, string url)

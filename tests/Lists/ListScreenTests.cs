@@ -21,6 +21,64 @@ namespace Tests.Lists
 				"LinearLayout", "DWLinearLayout", "DWLabel \"Beta\"", "TextView #16908292 \"There seems to be no data\" (gone)");
 		}
 
+		// Job 24: a tap on a data list's row opens its detail child (the list's WidgetId, as the designer gives it, marks it the
+		// detail's list) on that row, with a titled block for each visible field of the list's data table, and its sibling next.
+		[Fact]
+		public void DataListRowOpensItsDetailWithTheListsFields()
+		{
+			var app = new AppDefinition();
+			var list = app.Add(AppDefinition.Menu, "Things", "DataList");
+			app.Item(list)["WidgetId"] = "8F2C102E-FBD6-E111-BE16-00155D130A1E";
+			app.Item(app.Add(list, "Detail", "LijstDetail"))["WidgetId"] = System.Guid.NewGuid().ToString();
+			app.AddFields(app.AddList(list, "Name=Alpha;Description=First letter", "Name=Beta;Description=Second"), "Name", "Description");
+			using var device = new Device(app);
+
+			var output = device.Run("click Things", "click Alpha", "tree");
+
+			Assert.Contains("(page 1 of 2)", output);
+			Tree.Shows(output, "LinearLayout #detailRoot", "DWLabel \"Name\"", "DWLabel \"Alpha\"",
+				"DWLabel \"Description\"", "DWLabel \"First letter\"", "LinearLayout #detailRoot", "DWLabel \"Beta\"");
+		}
+
+		// Job 25: a discography (a preset CMS list, set up by its WidgetId) lists its releases (the list of the release type); a
+		// tap on a release shows it above the tracks of the track list that belong to it.
+		[Fact]
+		public void DiscographyReleaseShowsItsOwnTracks()
+		{
+			var app = new AppDefinition();
+			var discography = app.Add(AppDefinition.Menu, "Albums", "Discografie");
+			app.Item(discography)["WidgetId"] = "782C102E-FBD6-E111-BE16-00155D130A1E";
+			app.SetListType(app.AddList(discography, "Id=aaaaaaaa-0000-0000-0000-000000000001;Name=First album", "Id=aaaaaaaa-0000-0000-0000-000000000002;Name=Second album"),
+				"FB28102E-FBD6-E111-BE16-00155D130A1E");
+			app.SetListType(app.AddList(discography, "Name=Track one;Category__id=aaaaaaaa-0000-0000-0000-000000000001",
+				"Name=Track two;Category__id=aaaaaaaa-0000-0000-0000-000000000002"), "FC28102E-FBD6-E111-BE16-00155D130A1E");
+			using var device = new Device(app);
+
+			var output = device.Run("click Albums", "click First album", "tree");
+
+			Tree.Shows(output, "AdvancedGridView #CellListView", "FixedWidthFrameLayout", "DWLabel \"First album\"", "DWLabel \"Track one\"");
+			Assert.DoesNotContain("Track two", output);
+		}
+
+		// Job 29: a PDF list (a preset CMS list) opens a row's document (DocumentId, from the documents address of the
+		// settings) in the PDF viewer, a page a page with the page number.
+		[Fact]
+		public void PdfListRowOpensItsDocumentInTheViewer()
+		{
+			var app = new AppDefinition();
+			var pdf = app.Add(AppDefinition.Menu, "Manuals", "PDF");
+			app.Item(pdf)["WidgetId"] = "b3e4043d-3000-4d70-95f8-476b03901f76";
+			app.AddList(pdf, "Name=Manual;DocumentId=11111111-1111-1111-1111-111111111111");
+			using var listener = new Listener(head => head.StartsWith("GET /documents/") ? "%PDF-1.4 1 0 obj << /Type /Pages /Count 2 >> endobj " +
+				"2 0 obj << /Type /Page /Parent 1 0 R >> endobj 3 0 obj << /Type /Page /Parent 1 0 R >> endobj %%EOF" : null);
+			using var device = new Device(app, "system.documents=" + listener.Address + "/documents/");
+
+			var output = device.Run("click Manuals", "click Manual", "wait 1000", "tree");
+
+			Assert.Contains(listener.Requests, head => head.StartsWith("GET /documents//?id=11111111-1111-1111-1111-111111111111 "));
+			Tree.Shows(output, "PdfViewer", "TextView \"1 / 2\"", "StackedViewPager (page 1 of 2)", "PDFView", "PDFView");
+		}
+
 		// Job 36: the news list (from the CMS) has a row for each message with its title; a tap on a row shows that message.
 		[Fact]
 		public void NewsListHasARowForEachMessageAndATapShowsIt()
