@@ -22,6 +22,27 @@ namespace Tests.Feeds
 			Assert.Contains(listener.Requests, head => head.StartsWith("GET http://api.soundcloud.com/resolve.json?url=http%3a%2f%2fsoundcloud.com%2fsomeartist%2ftracks&client_id="));
 		}
 
+		// Job 34: an RSS item lists the stories of its feed (URL, fetched through the proxy), each row with its title (the
+		// list cell's title view); a tap shows the story with its text, the next story beside it.
+		[Fact]
+		public void RssListShowsTheFeedsStoriesAndATapOpensOne()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Feed", "RSS", "URL=http://feeds.example.com/rss.xml");
+			using var listener = new Listener(head => head.StartsWith("GET http://feeds.example.com/rss.xml ") ? "<rss version=\"2.0\"><channel><title>T</title>" +
+				"<item><title>First story</title><description>Body of the first</description></item>" +
+				"<item><title>Second story</title><description>Body of the second</description></item></channel></rss>" : null);
+			using var device = new Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			var output = device.Run("click Feed", "wait 1500", "tree", "click First story", "tree");
+
+			Tree.Shows(output.Substring(0, output.LastIndexOf("tapped")), "ListView #listview", "TextView #View_DWSingleImageTextCell_Title \"First story\"",
+				"TextView #View_DWSingleImageTextCell_Title \"Second story\"");
+			Tree.Shows(output, "TextView #tvTitle \"First story\"", "DWWebView #wvContent <about:blank> \"Body of the first\"", "TextView #tvTitle \"Second story\"");
+		}
+
 		// The activities and the profile of the account are both asked for (https: their CONNECT lines).
 		[Fact]
 		public void GooglePlusAsksForTheAccountsActivitiesAndProfile()

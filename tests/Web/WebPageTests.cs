@@ -2,10 +2,10 @@ using Xunit;
 
 namespace Tests.Web
 {
-	// Job 28: a web page item opens its address in the screen's web view (the page's progress bar, a horizontal one,
-	// overlays it while the page loads).
 	public class WebPageTests
 	{
+		// Job 28: a web page item opens its address in the screen's web view (the page's progress bar, a horizontal one,
+		// overlays it while the page loads).
 		[Fact]
 		public void AWebPageItemOpensItsAddress()
 		{
@@ -17,6 +17,19 @@ namespace Tests.Web
 
 			Assert.Contains("DWWebView <http://127.0.0.1:9/page.html>", output);
 			Assert.DoesNotContain("kills UIThread", output);
+		}
+
+		// Job 26: an information page shows its header image (TopImage) above its text, the item's HTML in a web view.
+		[Fact]
+		public void AnInformationPageShowsItsHeaderImageAboveItsText()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "About", "Informatie", "text=<p>Hello <b>there</b></p>", "TopImage=http://127.0.0.1:9/top.png");
+			using var device = new Device(app);
+
+			var output = device.Run("click About", "tree");
+
+			Tree.Shows(output, "DWScrollView", "LinearLayout", "ParallaxImageView", "DWWebView <about:blank> \"Hello there\"");
 		}
 	}
 }
