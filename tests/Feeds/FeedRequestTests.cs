@@ -43,6 +43,49 @@ namespace Tests.Feeds
 			Tree.Shows(output, "TextView #tvTitle \"First story\"", "DWWebView #wvContent <about:blank> \"Body of the first\"", "TextView #tvTitle \"Second story\"");
 		}
 
+		// Job 39: a Twitter item with a user shows that user's timeline (statuses/user_timeline, https: the listener answers
+		// inside the tunnel) under a header with the account's name and counts; a tap on a tweet shows it.
+		[Fact]
+		public void TwitterTimelineShowsTheUsersTweetsAndATapOpensOne()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Tweets", "Twitter", "user=someone");
+			using var listener = new Listener(head => head.StartsWith("GET https://api.twitter.com/1.1/statuses/user_timeline.json?screen_name=someone&") ?
+				"[{\"id\":1,\"text\":\"Hello from the timeline\",\"user\":{\"name\":\"Some One\",\"screen_name\":\"someone\",\"statuses_count\":9}}]" : null) { Intercept = true };
+			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
+
+			var output = device.Run("click Tweets", "wait 1500", "tree", "click Hello from the timeline", "tree");
+
+			Tree.Shows(output.Substring(0, output.LastIndexOf("tapped")), "LinearLayout #LinMaster", "ListView", "TextView #TextViewScreenName \"Some One\"",
+				"TextView #TextViewUserName \"@someone\"", "TextView #TextViewTweetCount \"9\"", "TextView #View_DWSingleImageTextCell_Title \"Hello from the timeline\"");
+			Tree.Shows(output, "LinearLayout #linTopArea", "TextView #tvUsername \"@someone\"", "TextView #tvContent \"Hello from the timeline\"");
+		}
+
+		// Job 40: with UseUsersAsFilter the users' timelines (source 3) are merged and only the tweets with one of the item's
+		// hashtags are listed.
+		[Fact]
+		public void TwitterUsersAsFilterListOnlyTheirTweetsWithTheHashtag()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Tweets", "Twitter", "user=alice,bob", "UseUsersAsFilter=true", "hash=dotnet");
+			using var listener = new Listener(head => !head.StartsWith("GET https://api.twitter.com/1.1/statuses/user_timeline.json?screen_name=") ? null :
+				head.Contains("screen_name=alice&") ? "[{\"id\":1,\"text\":\"Plain words\"},{\"id\":2,\"text\":\"Alice loves #dotnet today\"}]" : "[{\"id\":3,\"text\":\"Bob on #dotnet too\"}]")
+				{ Intercept = true };
+			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
+
+			var output = device.Run("click Tweets", "wait 1500", "tree");
+
+			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Alice loves #dotnet today\"", output);
+			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Bob on #dotnet too\"", output);
+			Assert.DoesNotContain("Plain words", output);
+		}
+
 		// The activities and the profile of the account are both asked for (https: their CONNECT lines).
 		[Fact]
 		public void GooglePlusAsksForTheAccountsActivitiesAndProfile()
