@@ -122,7 +122,15 @@ namespace Tests
 			return file;
 		}
 
+		static readonly Dictionary<string, X509Certificate2> Leaves = new Dictionary<string, X509Certificate2>();
+
 		static X509Certificate2 Leaf(string host)
+		{
+			lock (Leaves)
+				return Leaves.TryGetValue(host, out var leaf) ? leaf : Leaves[host] = MakeLeaf(host);
+		}
+
+		static X509Certificate2 MakeLeaf(string host)
 		{
 			var key = RSA.Create(2048);
 			var request = new CertificateRequest("CN=" + host, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);

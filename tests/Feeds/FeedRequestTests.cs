@@ -86,6 +86,35 @@ namespace Tests.Feeds
 			Assert.DoesNotContain("Plain words", output);
 		}
 
+		// Jobs 37, 38: a Facebook item shows its page's wall (with the app token that the Application item's FacebookAppId and
+		// FacebookAppSecret get) under a header with the page's name; "Comments" on a post opens the post above its comments.
+		[Fact]
+		public void FacebookWallListsThePostsAndAPostsCommentsOpenUnderIt()
+		{
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "FacebookAppId", "123");
+			app.Set(AppDefinition.ApplicationItem, "FacebookAppSecret", "456");
+			app.Add(AppDefinition.Menu, "Wall", "Facebook", "account=somepage");
+			var graph = "GET https://graph.facebook.com/v2.9/";
+			using var listener = new Listener(head =>
+				head.StartsWith(graph + "oauth/access_token?client_id=123&client_secret=456&") ? "{\"access_token\":\"tok\"}" :
+				head.StartsWith(graph + "somepage?") ? "{\"id\":\"99\",\"name\":\"Some Page\",\"fan_count\":12}" :
+				head.StartsWith(graph + "somepage/posts?") && head.Contains("access_token=tok") ? "{\"data\":[{\"id\":\"99_1\",\"message\":\"First post\"},{\"id\":\"99_2\",\"message\":\"Second post\"}]}" :
+				head.StartsWith(graph + "99_1/comments?") ? "{\"data\":[{\"id\":\"c1\",\"message\":\"Nice post!\",\"from\":{\"id\":\"5\",\"name\":\"Fan One\"}}]}" : null) { Intercept = true };
+			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
+
+			var output = device.Run("click Wall", "wait 1500", "tree", "click Comments", "wait 1500", "tree");
+
+			var wall = output.Substring(0, output.LastIndexOf("clicked"));
+			Tree.Shows(wall, "ListView", "TextView #lblTitle \"Some Page\"", "TextView #textViewAdditionalInformation_7f080026 \"12 people like this\"",
+				"TextView #Title \"First post\"", "TextView #Title \"Second post\"");
+			Tree.Shows(output, "LinearLayout #comment_item", "ListView", "TextView #Title \"First post\"", "TextView #textViewAdditionalInformation_7f080026 \"Fan One\"",
+				"TextView #View_DWSingleImageTextCell_Title \"Nice post!\"");
+		}
+
 		// The activities and the profile of the account are both asked for (https: their CONNECT lines).
 		[Fact]
 		public void GooglePlusAsksForTheAccountsActivitiesAndProfile()
