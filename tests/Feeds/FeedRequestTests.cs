@@ -115,20 +115,24 @@ namespace Tests.Feeds
 				"TextView #View_DWSingleImageTextCell_Title \"Nice post!\"");
 		}
 
-		// The activities and the profile of the account are both asked for (https: their CONNECT lines).
+		// Job 41: a Google+ item lists the account's public activities (its web services built from the definitions) under a
+		// header with the account's name from its profile.
 		[Fact]
-		public void GooglePlusAsksForTheAccountsActivitiesAndProfile()
+		public void GooglePlusListsTheAccountsActivitiesUnderItsName()
 		{
 			var app = new AppDefinition();
 			app.Add(AppDefinition.Menu, "Plus", "GooglePlus", "account=12345");
-			using var listener = new Listener();
+			using var listener = new Listener(head =>
+				head.StartsWith("GET https://www.googleapis.com/plus/v1/people/12345/activities/public ") ? "{\"items\":[{\"id\":\"a1\",\"title\":\"First activity\"},{\"id\":\"a2\",\"title\":\"Second activity\"}]}" :
+				head.StartsWith("GET https://www.googleapis.com/plus/v1/people/12345 ") ? "{\"displayName\":\"Plus Person\"}" : null) { Intercept = true };
 			using var device = new Device(app);
 			device.Environment["https_proxy"] = listener.Address;
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			device.Run("click Plus");
+			var output = device.Run("click Plus", "wait 2000", "tree");
 
-			Assert.Equal(2, listener.Requests.Count(head => head.StartsWith("CONNECT www.googleapis.com:443 ")));
+			Tree.Shows(output, "AdvancedGridView #CellListView", "FixedWidthFrameLayout", "DWLabel \"Plus Person\"", "DWLabel \"First activity\"", "DWLabel \"Second activity\"");
 		}
 
 		[Fact]

@@ -42,5 +42,25 @@ namespace Tests.Photos
 			Assert.Contains("TextView #photoListTitle \"Mine\"", output);
 			Assert.DoesNotContain("\"Other\"", output);
 		}
+
+		// Job 42: a gallery whose data source is an Instagram source with a hashtag (SearchPhrase) shows a row for each photo of
+		// the tag's recent media (https: the listener answers inside the tunnel), with its author and caption.
+		[Fact]
+		public void AnInstagramSourceShowsTheTagsPhotos()
+		{
+			var app = new AppDefinition();
+			var photos = app.Add(AppDefinition.Menu, "Photos", "foto2", "weergave=4");
+			app.MakeDataSource(app.Add(photos, "Insta", "FotoInstagramDataSource", "datasource=4", "SearchPhrase=#sunset"));
+			using var listener = new Listener(head => head.StartsWith("GET https://api.instagram.com/v1/tags/sunset/media/recent?") ?
+				"{\"data\":[{\"id\":\"m1\",\"user\":{\"full_name\":\"Sun Fan\"},\"caption\":{\"text\":\"Red sky tonight\"}}]}" : null) { Intercept = true };
+			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
+
+			var output = device.Run("click Photos", "wait 1500", "tree");
+
+			Tree.Shows(output, "ListView #listview", "TextView #photoListDescription \"Red sky tonight\"", "TextView #photoListTitle \"Sun Fan\"");
+		}
 	}
 }
