@@ -4,7 +4,7 @@
 //   GET  chat/users                          the app's users to chat with: [{ id, id1, name, email }]
 //   GET  attendees/                          the users marked as attendees: [{ id, id1, name, email, phone }]
 //   POST attendees/attendee                  marks AM-UserId as an attendee
-//   GET  comments/<provider>/<item>/<post>   the post's comments: [{ commentId, message, userId, name, created }]
+//   GET  comments/<provider>/<item>/<post>   the post's comments: [{ commentId, message, userId, user, created }]
 //   POST comments/<provider>/<item>/<post>   adds AM-UserId's comment (message); DELETE removes one (commentId) of its own
 //   POST checkout/manual/<app id>/<checkout> places the order in the body (JSON): { id }
 //   GET/POST author                          the user's favourites, as posted last
@@ -118,7 +118,7 @@ namespace AppServer
 						["userId"] = user.Id.ToString(), ["name"] = user.Name ?? user.Email, ["created"] = DateTime.UtcNow.ToString("o") });
 			}
 			return (200, new JsonArray(mine.Select(c => (JsonNode)new JsonObject { ["commentId"] = (string)c["commentId"], ["message"] = (string)c["message"],
-				["userId"] = (string)c["userId"], ["name"] = (string)c["name"], ["created"] = (string)c["created"] }).ToArray()));
+				["userId"] = (string)c["userId"], ["user"] = (string)c["name"], ["created"] = (string)c["created"] }).ToArray()));
 		}
 
 		JsonArray Users(Guid appId, Func<Account, bool> which)
