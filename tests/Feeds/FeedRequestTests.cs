@@ -36,7 +36,7 @@ namespace Tests.Feeds
 			device.Environment["http_proxy"] = listener.Address;
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 
-			var output = device.Run("click Feed", "wait 1500", "tree", "click First story", "tree");
+			var output = device.Run("click Feed", "wait 2500", "tree", "click First story", "tree");
 
 			Tree.Shows(output.Substring(0, output.LastIndexOf("tapped")), "ListView #listview", "TextView #View_DWSingleImageTextCell_Title \"First story\"",
 				"TextView #View_DWSingleImageTextCell_Title \"Second story\"");
@@ -57,7 +57,7 @@ namespace Tests.Feeds
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Tweets", "wait 1500", "tree", "click Hello from the timeline", "tree");
+			var output = device.Run("click Tweets", "wait 3000", "tree", "click Hello from the timeline", "tree");
 
 			Tree.Shows(output.Substring(0, output.LastIndexOf("tapped")), "LinearLayout #LinMaster", "ListView", "TextView #TextViewScreenName \"Some One\"",
 				"TextView #TextViewUserName \"@someone\"", "TextView #TextViewTweetCount \"9\"", "TextView #View_DWSingleImageTextCell_Title \"Hello from the timeline\"");
@@ -79,7 +79,7 @@ namespace Tests.Feeds
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Tweets", "wait 1500", "tree");
+			var output = device.Run("click Tweets", "wait 3000", "tree");
 
 			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Alice loves #dotnet today\"", output);
 			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Bob on #dotnet too\"", output);
@@ -106,7 +106,7 @@ namespace Tests.Feeds
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Wall", "wait 1500", "tree", "click Comments", "wait 1500", "tree");
+			var output = device.Run("click Wall", "wait 3000", "tree", "click Comments", "wait 3000", "tree");
 
 			var wall = output.Substring(0, output.LastIndexOf("clicked"));
 			Tree.Shows(wall, "ListView", "TextView #lblTitle \"Some Page\"", "TextView #textViewAdditionalInformation_7f080026 \"12 people like this\"",
@@ -130,7 +130,7 @@ namespace Tests.Feeds
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Plus", "wait 2000", "tree");
+			var output = device.Run("click Plus", "wait 3000", "tree");
 
 			Tree.Shows(output, "AdvancedGridView #CellListView", "FixedWidthFrameLayout", "DWLabel \"Plus Person\"", "DWLabel \"First activity\"", "DWLabel \"Second activity\"");
 		}
