@@ -14,14 +14,22 @@ namespace Tests
 	// A tiny HTTP listener on this machine for the jobs whose requests go out: it keeps the head of each request it gets
 	// (its request line and headers) and answers with the reply that the test gives for it, or 404. Set as the host's
 	// http_proxy or https_proxy, it sees the requests for outside addresses as the app makes them (an https one as its
-	// CONNECT line) without the addresses being changed; once it intercepts for a device, it also opens the tunnel and
-	// reads the https request in it, as a proxy with its own authority that the device trusts.
+	// CONNECT line) without the addresses being changed. With Intercept it answers an https request too: it opens the tunnel
+	// and speaks TLS in it with a certificate for the host from its own authority, which a device trusts through
+	// SSL_CERT_FILE=Listener.Authority; the request is then kept as "GET https://host/path ...".
 	internal sealed class Listener : IDisposable
 	{
+		static readonly X509Certificate2 Root = MakeRoot();
+
+		/// <summary>The file of the listener's certificate authority (PEM), for a device's SSL_CERT_FILE.</summary>
+		internal static readonly string Authority = WriteAuthority();
+
+		/// <summary>Whether https requests (CONNECT) are answered inside the tunnel.</summary>
+		internal bool Intercept { get; set; }
+
 		readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 		readonly List<string> requests = new List<string>();
 		readonly Func<string, byte[]> reply;
-		X509Certificate2 authority;
 
 		internal Listener(Func<string, string> reply = null)
 			: this(head => reply?.Invoke(head) is string body ? Encoding.UTF8.GetBytes(body) : null)
@@ -41,32 +49,6 @@ namespace Tests
 		internal string[] Requests
 		{
 			get { lock (requests) return requests.ToArray(); }
-		}
-
-		/// <summary>Makes the listener the device's https proxy that answers inside the tunnel: the device trusts the
-		/// listener's own authority (SSL_CERT_FILE), and the requests kept are those in the tunnels.</summary>
-		internal void Intercept(Device device)
-		{
-			using var key = RSA.Create(2048);
-			var request = new CertificateRequest("CN=Test listener", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-			request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
-			authority = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(2));
-			var file = Path.Combine(device.Folder, "authority.pem");
-			File.WriteAllText(file, authority.ExportCertificatePem());
-			device.Environment["SSL_CERT_FILE"] = file;
-			device.Environment["https_proxy"] = Address;
-			device.Environment["no_proxy"] = "127.0.0.1,localhost";
-		}
-
-		X509Certificate2 CertificateFor(string host)
-		{
-			using var key = RSA.Create(2048);
-			var request = new CertificateRequest("CN=" + host, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-			var names = new SubjectAlternativeNameBuilder();
-			names.AddDnsName(host);
-			request.CertificateExtensions.Add(names.Build());
-			using var certificate = request.Create(authority, DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1), Guid.NewGuid().ToByteArray());
-			return X509CertificateLoader.LoadPkcs12(certificate.CopyWithPrivateKey(key).Export(X509ContentType.Pkcs12), null);
 		}
 
 		async void Accept()
@@ -91,15 +73,23 @@ namespace Tests
 			try
 			{
 				using (client)
-				using (var stream = client.GetStream())
+				using (Stream stream = client.GetStream())
 				{
 					var head = ReadHead(stream);
-					if (authority != null && head.StartsWith("CONNECT "))
+					lock (requests)
+						requests.Add(head);
+					if (Intercept && head.StartsWith("CONNECT "))
 					{
+						var host = head.Split(' ')[1].Split(':')[0];
 						stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
-						using var tunnel = new SslStream(stream);
-						tunnel.AuthenticateAsServer(CertificateFor(head.Split(' ')[1].Split(':')[0]));
-						Reply(tunnel, ReadHead(tunnel));
+						using var tls = new SslStream(stream);
+						tls.AuthenticateAsServer(Leaf(host));
+						head = ReadHead(tls);
+						int path = head.IndexOf(' ') + 1;
+						head = head.Insert(path, "https://" + host);
+						lock (requests)
+							requests.Add(head);
+						Reply(tls, head);
 						return;
 					}
 					Reply(stream, head);
@@ -112,11 +102,43 @@ namespace Tests
 
 		void Reply(Stream stream, string head)
 		{
-			lock (requests)
-				requests.Add(head);
 			var body = reply(head);
 			stream.Write(Encoding.ASCII.GetBytes((body == null ? "HTTP/1.1 404 Not Found" : "HTTP/1.1 200 OK") + "\r\nContent-Type: application/json\r\nContent-Length: " + (body?.Length ?? 0) + "\r\nConnection: close\r\n\r\n"));
 			stream.Write(body ?? new byte[0]);
+		}
+
+		static X509Certificate2 MakeRoot()
+		{
+			var request = new CertificateRequest("CN=Test listener authority", RSA.Create(2048), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+			request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+			request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign, true));
+			return request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(30));
+		}
+
+		static string WriteAuthority()
+		{
+			var file = Path.Combine(Path.GetTempPath(), "listener-authority-" + Environment.ProcessId + ".pem");
+			File.WriteAllText(file, Root.ExportCertificatePem());
+			return file;
+		}
+
+		static readonly Dictionary<string, X509Certificate2> Leaves = new Dictionary<string, X509Certificate2>();
+
+		static X509Certificate2 Leaf(string host)
+		{
+			lock (Leaves)
+				return Leaves.TryGetValue(host, out var leaf) ? leaf : Leaves[host] = MakeLeaf(host);
+		}
+
+		static X509Certificate2 MakeLeaf(string host)
+		{
+			var key = RSA.Create(2048);
+			var request = new CertificateRequest("CN=" + host, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+			var names = new SubjectAlternativeNameBuilder();
+			names.AddDnsName(host);
+			request.CertificateExtensions.Add(names.Build());
+			using var certificate = request.Create(Root, Root.NotBefore, Root.NotAfter, Guid.NewGuid().ToByteArray());
+			return X509CertificateLoader.LoadPkcs12(certificate.CopyWithPrivateKey(key).Export(X509ContentType.Pfx), null);
 		}
 
 		static string ReadHead(Stream stream)
