@@ -76,7 +76,7 @@ namespace Tests.Lists
 			var output = device.Run("click Manuals", "click Manual", "wait 2000", "tree");
 
 			Assert.Contains(listener.Requests, head => head.StartsWith("GET /documents//?id=11111111-1111-1111-1111-111111111111 "));
-			Tree.Shows(output, "PdfViewer", "TextView \"1 / 2\"", "StackedViewPager (page 1 of 2)", "PDFView", "PDFView");
+			Tree.Shows(output, "PdfViewer", "StackedViewPager (page 1 of 2)", "PDFView", "PDFView", "TextView \"1 / 2\"");
 		}
 
 		// Job 36: the news list (from the CMS) has a row for each message with its title; a tap on a row shows that message.

@@ -370,16 +370,17 @@ namespace Android.Views
 
 		protected void MeasureChildren(int widthMeasureSpec, int heightMeasureSpec)
 		{
-			foreach (View child in children)
+			foreach (View child in children.ToArray())
 				if (child.Visibility != ViewStates.Gone)
 					MeasureChild(child, widthMeasureSpec, heightMeasureSpec);
 		}
 
-		// Without a layout rule of its own a group measures its children and takes the largest of them.
+		// Without a layout rule of its own a group measures its children and takes the largest of them (those there as it starts:
+		// a child added meanwhile waits for the next pass, as on a device).
 		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
 		{
 			int width = 0, height = 0;
-			foreach (View child in children)
+			foreach (View child in children.ToArray())
 			{
 				if (child.Visibility == ViewStates.Gone)
 					continue;
@@ -395,7 +396,7 @@ namespace Android.Views
 
 		protected override void OnLayout(bool changed, int l, int t, int r, int b)
 		{
-			foreach (View child in children)
+			foreach (View child in children.ToArray())
 			{
 				if (child.Visibility == ViewStates.Gone)
 					continue;
