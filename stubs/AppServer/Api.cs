@@ -1,10 +1,10 @@
 // Part of the app builder's server stand-in (stubs/AppServer): the HTTP API under the app's ApiUrl, in JSON. The app
 // names itself by its AM-AppKey (its Application item's ApiAppKey) and its user by AM-UserId (the account id), as
 // headers, query or body fields:
-//   GET  chat/users                          the app's users to chat with: [{ id, id1, name, email }]
-//   GET  attendees/                          the users marked as attendees: [{ id, id1, name, email, phone }]
+//   GET  chat/users                          the app's users to chat with: [{ id, id1, name, fullname, email, phone }]
+//   GET  attendees/                          the users marked as attendees, in the same form
 //   POST attendees/attendee                  marks AM-UserId as an attendee
-//   GET  comments/<provider>/<item>/<post>   the post's comments: [{ commentId, message, userId, name, created }]
+//   GET  comments/<provider>/<item>/<post>   the post's comments: [{ commentId, message, userId, user, created }]
 //   POST comments/<provider>/<item>/<post>   adds AM-UserId's comment (message); DELETE removes one (commentId) of its own
 //   POST checkout/manual/<app id>/<checkout> places the order in the body (JSON): { id }
 //   GET/POST author                          the user's favourites, as posted last
@@ -115,16 +115,16 @@ namespace AppServer
 					return (400, new JsonObject { ["message"] = "The comment is empty." });
 				else
 					comments.Add(new JsonObject { ["provider"] = provider, ["item"] = item, ["post"] = post, ["commentId"] = Guid.NewGuid().ToString(), ["message"] = param("message"),
-						["userId"] = user.Id.ToString(), ["name"] = user.Name ?? user.Email, ["created"] = DateTime.UtcNow.ToString("o") });
+						["userId"] = user.Id.ToString(), ["user"] = user.Name ?? user.Email, ["created"] = DateTime.UtcNow.ToString("o") });
 			}
 			return (200, new JsonArray(mine.Select(c => (JsonNode)new JsonObject { ["commentId"] = (string)c["commentId"], ["message"] = (string)c["message"],
-				["userId"] = (string)c["userId"], ["name"] = (string)c["name"], ["created"] = (string)c["created"] }).ToArray()));
+				["userId"] = (string)c["userId"], ["user"] = (string)c["user"], ["created"] = (string)c["created"] }).ToArray()));
 		}
 
 		JsonArray Users(Guid appId, Func<Account, bool> which)
 		{
 			return new JsonArray(store.Accounts.Where(a => a.AppId == appId && a.Verified && which(a)).Select(a => (JsonNode)new JsonObject {
-				["id"] = a.Id.ToString(), ["id1"] = a.Id.ToString(), ["name"] = a.Name ?? a.Email, ["email"] = a.Email, ["phone"] = a.PhoneNumber ?? string.Empty }).ToArray());
+				["id"] = a.Id.ToString(), ["id1"] = a.Id.ToString(), ["name"] = a.Name ?? a.Email, ["fullname"] = a.Name ?? a.Email, ["email"] = a.Email, ["phone"] = a.PhoneNumber ?? string.Empty }).ToArray());
 		}
 
 		AppDefinition AppByKey(string key)

@@ -389,9 +389,9 @@ namespace AppServer
 			var since = call.ULong("modified");
 			var rows = Messages(device).Where(m => m.CreatedOn > since && (m.SendDate <= DateTimeOffset.UtcNow || device.Level >= Employee))
 				.OrderByDescending(m => m.CreatedOn)
-				.Select(m => new object[] { "Id", m.Id, "Message", m.Message, "Text", m.Message, "SendDate", m.SendDate, "CreatedOn", m.CreatedOn,
+				.Select(m => new object[] { "Id", m.Id, "message", m.Message, "Text", m.Message, "SendDate", m.SendDate, "CreatedOn", m.CreatedOn,
 					"SenderName", m.SenderName ?? string.Empty, "IsPersonal", m.Target != null }).ToList();
-			return new Reply().Rows("NotificationMessages", rows, "Id", "Message", "CreatedOn");
+			return new Reply().Rows("NotificationMessages", rows, "Id", "message", "CreatedOn");
 		}
 
 		IEnumerable<PushMessage> Messages(Device device)

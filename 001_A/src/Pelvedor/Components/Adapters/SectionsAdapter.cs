@@ -176,13 +176,10 @@ namespace Pelvedor.Components.Adapters
 
         public SectionsAdapter(IntPtr handle, JniHandleOwnership owner) : base(handle, owner) { }
 
-        /// <summary>
-        /// The columns argument is never stored, so _columns stays 0 until Columns is set, and the
-        /// Columns getter returns that raw 0.
-        /// </summary>
         public SectionsAdapter(Context context, int resHeader, GetHeaderViewDelegate createHeaderHandler = null, int textViewResourceId = 2131231018, int columns = 1)
         {
             _context = new WeakReference<Context>(context);
+            Columns = columns;
             _data = new SectionsAdapterData();
 
             _headerResourceId = resHeader;

@@ -228,9 +228,9 @@ namespace Pelvedor.Core.Adapters
                                             if (_disposed || fragment.IsDisposed() || container.IsDestroyed()) return;
                                             // The delayed add is dropped if the page was displayed
                                             // in the meantime, or if DestroyItem removed it from
-                                            // _addedFragments, so a destroyed page is never added
-                                            // late.
-                                            if (_displayedFragments.Contains(position) || !_addedFragments.Contains(position)) return;
+                                            // _addedFragments or another page took its position, so
+                                            // a destroyed page is never added late.
+                                            if (_displayedFragments.Contains(position) || !_addedFragments.Contains(position) || GetFragment(position) != fragment) return;
                                             _displayedFragments.Add(position);
                                             CurrentTransaction.Add(container.Id, fragment);
                                             if (!_updating)
