@@ -592,7 +592,7 @@ namespace Pelvedor
                         foreach (var item in list)
                         {
                             var sAdapter = adapter as SeparatedListAdapter;
-                            sAdapter.AddSection(item.Key.ToString(), new ObjectAdapter<TObject>(Context, this.CellLayout, ApplySort(item), this.InternalDrawCell, this.InternalCreateCell), 1);
+                            sAdapter.AddSection(item.Key.ToString(), new ObjectAdapter<TObject>(Context, this.CellLayout, ApplySort(item), this.InternalDrawCell, this.InternalCreateCell));
                         }
                     }
                 }

@@ -202,9 +202,12 @@ namespace Android.Content.Res
 			return value;
 		}
 
-		/// <summary>The drawable resource with this id: the app's image file of that name.</summary>
+		/// <summary>The drawable resource with this id: the app's image file of that name; the platform's own icons
+		/// (package 0x01, such as ic_menu_send) are blank, as the app's images are.</summary>
 		public Android.Graphics.Drawables.Drawable GetDrawable(int id)
 		{
+			if ((id >> 24) == 0x01)
+				return new Android.Graphics.Drawables.ColorDrawable();
 			var bitmap = Android.Graphics.BitmapFactory.DecodeFile(FileOf(id));
 			if (bitmap == null)
 				throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
