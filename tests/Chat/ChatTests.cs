@@ -47,20 +47,27 @@ namespace Tests.Chat
 			Assert.Equal(1, MitaDex.Global.DBInt(result.Tables["Result"].Rows[0]["Status"]));
 		}
 
+		// 79: the users to chat with are the app's other verified users, listed from the API (Widgets/Chat/Definitions).
 		[Fact]
 		public void TheUsersToChatWithAreTheAppsVerifiedUsers()
 		{
-			using var server = new ServerHost(new AppDefinition());
-			var app = server.Connect();
-			var ann = server.SignUp("ann@example.org", "Ann Smit");
+			var definition = new AppDefinition();
+			definition.Add(AppDefinition.Menu, "Users", "Chat__AvailableUsers");
+			definition.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
+			using var server = new ServerHost(definition);
+			server.Connect();
+			server.SignUp("ann@example.org", "Ann Smit");
+			AppData.Services.IApplicationUserAccountService.LogOff();
+			server.SignUp("bob@example.org", "Bob Visser");
+			AppData.Services.IApplicationUserAccountService.LogOff();
 			AppData.Services.IApplicationUserAccountService.SignUp("eve@example.org", "secret1", "Eve", "", null);
+			using var device = server.Device(definition);
 
-			var call = new ExternalWebCall(AppData.MitaDex.ApiUrl + "/chat/users", Pelvedor.Environment.DataProviderMethod.GET).AddWebHeader("AM-UserId", ann.ToString());
-			var result = AppData.Services.IWebWorkerService.ExecuteAsync(call).Result;
-			Assert.Null(result.Error);
-			var users = Newtonsoft.Json.Linq.JArray.Parse(result.Result);
-			Assert.Equal(ann.ToString(), (string)users.Single()["id1"]);
-			Assert.Equal("Ann Smit", (string)users.Single()["name"]);
+			var users = device.Run(ServerHost.SignedIn("bob@example.org", "click Users", "wait 2000", "tree"));
+
+			Assert.Contains("DWLabel \"Ann Smit\"", users);
+			Assert.DoesNotContain("DWLabel \"Bob Visser\"", users);
+			Assert.DoesNotContain("Eve", users);
 		}
 	}
 }

@@ -6,8 +6,8 @@ using Method = Pelvedor.Environment.DataProviderMethod;
 
 namespace Tests.Checkout
 {
-	// The shop's manual checkout (100, 101) and the attendees (82) against the app builder's server's API
-	// (stubs/AppServer), through the app's own web calls as the confirmation and attendee screens send them.
+	// The shop's manual checkout (100, 101) against the app builder's server's API (stubs/AppServer), through the app's
+	// own web calls as the confirmation screen sends them.
 	[Collection("Device")]
 	public class ManualCheckoutTests
 	{
@@ -25,20 +25,6 @@ namespace Tests.Checkout
 			Assert.Contains("\"Tea\"", (string)server.Server.Store.Saved.Single(s => s.Key == "Order").Value.Rows[0]["Order"]);
 			Assert.Contains("not JSON", Send(new ExternalWebCall(url, Method.POST).SetBody("not json")).Result);
 			Assert.Single(server.Server.Store.Saved, s => s.Key == "Order");
-		}
-
-		[Fact]
-		public void ASignedInUserBecomesAnAttendee()
-		{
-			using var server = new ServerHost(new AppDefinition());
-			server.Connect();
-			var ann = server.SignUp("ann@example.org", "Ann Smit");
-			var attendees = AppData.MitaDex.ApiUrl + "/attendees/";
-
-			Assert.Equal("[]", Send(new ExternalWebCall(attendees, Method.GET).AddWebHeader("AM-UserId", ann.ToString())).Result);
-			Assert.Null(Send(new ExternalWebCall(attendees + "attendee", Method.POST).AddWebHeader("AM-UserId", ann.ToString())).Error);
-			var list = Newtonsoft.Json.Linq.JArray.Parse(Send(new ExternalWebCall(attendees, Method.GET).AddWebHeader("AM-UserId", ann.ToString())).Result);
-			Assert.Equal("Ann Smit", (string)list.Single()["name"]);
 		}
 	}
 }

@@ -92,6 +92,17 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The host's commands that sign the user in on the device through the app's "Account" item (a UserLogin with its
+		/// controls, which the test adds), back to the menu, and then the given commands.
+		/// </summary>
+		internal static string[] SignedIn(string email, params string[] then)
+		{
+			var commands = new System.Collections.Generic.List<string> { "click Account", "type DWTextField[0] " + email, "type DWTextField[1] secret1", "click Log in", "wait 1000", "back" };
+			commands.AddRange(then);
+			return commands.ToArray();
+		}
+
+		/// <summary>
 		/// Updates a data source of the app (its data connectors' web calls), without the rows it cached on this process's
 		/// device before, and waits until its rows pass the check.
 		/// </summary>

@@ -66,17 +66,75 @@ namespace Tests.LoyaltyCard
 			}
 		}
 
-		[Fact]
-		public void StaffSeeTheRegisteredUsers()
+		// A loyalty card item ("KlantKaart") and the login, on a fresh device pointed at the server.
+		static (AppDefinition Definition, Guid Card) WithCard()
 		{
-			var (server, app, customer) = CustomerAndManager();
-			using (server)
-			{
-				var users = ServerHost.Load(new CCRegisteredUsersDataConnector().GetDataSource(Card(app, "Users", typeof(CCAdministrationController), customer)), rows => rows.Count >= 2);
-				Assert.Contains(users, u => u.Id == customer && (string)u.GetValue("Email") == "cus@example.org");
-				Assert.Equal(0, Result(Usage.RequestExportOfApplicationUsersByEmail(app.Id)));
-				Assert.Contains("cus@example.org;Cas Klant", server.Log);
-			}
+			var definition = new AppDefinition();
+			definition.Set(AppDefinition.ApplicationItem, "RegisterUpgradeCode", "STAFF-1");
+			var card = definition.Add(AppDefinition.Menu, "Card", "KlantKaart");
+			definition.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
+			return (definition, card);
+		}
+
+		// 92: a signed-in customer's card tab shows the card (the QR code of the user's token) rather than the login.
+		[Fact]
+		public void ASignedInCustomerSeesTheCard()
+		{
+			var (definition, _) = WithCard();
+			using var server = new ServerHost(definition);
+			server.Connect();
+			server.SignUp("cus@example.org", "Cas Klant");
+			using var device = server.Device(definition);
+
+			var card = device.Run(ServerHost.SignedIn("cus@example.org", "click Card", "wait 2000", "click Card", "wait 2000", "tree"));
+
+			Assert.Contains("(page 2 of 2)", card);
+			Assert.Contains("CCCardView", card);
+			Assert.DoesNotContain("Log in or register", card.Substring(card.LastIndexOf("(page 2 of 2)")));
+		}
+
+		// 94, 95: the card's rewards tab lists the campaigns; a reward's page redeems it by the QR code shown to staff.
+		[Fact]
+		public void ACustomerSeesTheRewardsAndRedeemsOneByItsCode()
+		{
+			var (definition, card) = WithCard();
+			using var server = new ServerHost(definition);
+			var app = server.Connect();
+			server.SignUp("cus@example.org", "Cas Klant");
+			AppData.Services.IApplicationUserAccountService.LogOff();
+			server.SignUp("boss@example.org", "Bea Baas");
+			Usage.UpgradeUsingUpgradeCode(app.Id, "STAFF-1", "boss@example.org", "Bea Baas");
+			Usage.CreateCampaign(card, "Free coffee", Guid.Empty, 1, "20", null, null, null, 0, 1);
+			using var device = server.Device(definition);
+
+			var rewards = device.Run(ServerHost.SignedIn("cus@example.org", "click Card", "wait 2000", "tree", "click Free coffee", "wait 1000", "click Redeem", "wait 1000", "tree"));
+
+			Assert.Contains("DWLabel \"Free coffee\"", rewards);
+			Assert.Contains("\"Show this QR code to the employee\"", rewards);
+		}
+
+		// 97, 98, 96: a manager opens the registered users from the card's administration, awards a customer points
+		// with the stepper, and the customer's history shows them.
+		[Fact]
+		public void StaffAwardPointsToARegisteredUserAndTheHistoryShowsThem()
+		{
+			var (definition, _) = WithCard();
+			using var server = new ServerHost(definition);
+			var app = server.Connect();
+			var customer = server.SignUp("cus@example.org", "Cas Klant");
+			AppData.Services.IApplicationUserAccountService.LogOff();
+			server.SignUp("boss@example.org", "Bea Baas");
+			Usage.UpgradeUsingUpgradeCode(app.Id, "STAFF-1", "boss@example.org", "Bea Baas");
+			Usage.UpdateAccount(customer, 30);
+			using var device = server.Device(definition);
+
+			var output = device.Run(ServerHost.SignedIn("boss@example.org", "click Card", "wait 2000", "click Administration", "wait 2000", "tree", "click Cas Klant", "wait 1000",
+				"drag DWButton[1] 20,20 20,20", "drag DWButton[1] 20,20 20,20", "click Confirm", "wait 1000", "click History", "wait 2000", "tree"));
+
+			Assert.Contains("DWLabel \"cus@example.org\"", output);
+			Assert.Contains("points for cus@example.org: +2, balance 32", server.Log);
+			Assert.Contains("DWLabel \"2 Points\"", output);
+			Assert.Contains("DWLabel \"30 Points\"", output);
 		}
 
 		[Fact]

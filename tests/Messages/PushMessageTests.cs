@@ -6,15 +6,12 @@ using Xunit;
 
 namespace Tests.Messages
 {
-	// Push messages against the app builder's server (stubs/AppServer): staff send them (107), the inbox lists them (80)
-	// through its data connector, the categories screen subscribes (81), and the device's push token is registered (104).
+	// Push messages against the app builder's server (stubs/AppServer): staff send them (107), the inbox lists them (80),
+	// the categories screen subscribes (81), on a fresh device; and the device's push token is registered (104).
 	[Collection("Device")]
 	public class PushMessageTests
 	{
 		static IPelvedorUsageService Usage => AppData.Services.IPelvedorUsageService;
-
-		// The inbox hangs under the bundled app's News item: its time stamp setting is kept per item.
-		static ApplicationItem News(ApplicationInfo app) => app.Items.First(i => i.Caption == "News");
 
 		static AppDefinition WithMessages()
 		{
@@ -22,6 +19,7 @@ namespace Tests.Messages
 			app.Set(AppDefinition.ApplicationItem, "RegisterUpgradeCode", "STAFF-1");
 			app.Add(AppDefinition.Menu, "Inbox", "Messages");
 			app.Add(AppDefinition.Menu, "Topics", "MessagesCategories", "Categories=Sport||Music", "IsAutoSubscribe=False");
+			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
 			return app;
 		}
 
@@ -45,10 +43,12 @@ namespace Tests.Messages
 			Assert.Equal(0, Status(Usage.SendPushMessage(app.Id, "Hello", null)));
 		}
 
+		// 80: what staff sent to all and to the user is in the user's inbox on a fresh device; a scheduled message not yet.
 		[Fact]
 		public void TheInboxListsWhatStaffSentToAllAndToTheUser()
 		{
-			using var server = new ServerHost(WithMessages());
+			var definition = WithMessages();
+			using var server = new ServerHost(definition);
 			var app = server.Connect();
 			var ann = server.SignUp("ann@example.org");
 			AppData.Services.IApplicationUserAccountService.LogOff();
@@ -56,28 +56,47 @@ namespace Tests.Messages
 			Usage.SendPushMessage(app.Id, "Open day on Sunday", null);
 			Usage.SendPushMessage(app.Id, ann, "Your order is ready", null);
 			Usage.SendPushMessage(app.Id, "Next week", DateTimeOffset.UtcNow.AddDays(7));
-			AppData.Services.IApplicationUserAccountService.LogOff();
-			AppData.Services.IApplicationUserAccountService.Login("ann@example.org", "secret1");
+			using var device = server.Device(definition);
 
-			var inbox = News(app).CreateChild("Inbox", typeof(MSGController));
-			var messages = ServerHost.Load(new MSGDataConnector().GetDataSource(inbox), rows => rows.Any(r => (string)r.GetValue("Message") == "Your order is ready"));
-			Assert.Contains(messages, r => (string)r.GetValue("Message") == "Open day on Sunday");
-			Assert.DoesNotContain(messages, r => (string)r.GetValue("Message") == "Next week");
+			var inbox = device.Run(ServerHost.SignedIn("ann@example.org", "click Inbox", "wait 2000", "tree"));
+
+			Assert.Contains("DWLabel \"Open day on Sunday\"", inbox);
+			Assert.Contains("DWLabel \"Your order is ready\"", inbox);
+			Assert.DoesNotContain("Next week", inbox);
 		}
 
+		// 81: a tap on a category subscribes the device to it.
 		[Fact]
 		public void AUserSubscribesToACategory()
 		{
-			using var server = new ServerHost(WithMessages());
-			var app = server.Connect();
-			var topics = News(app).CreateChild("Topics", typeof(MSGCategoryController));
-			var categories = ServerHost.Load(new MSGCategoriesDataConnector().GetDataSource(topics), rows => rows.Count == 2);
-			var sport = categories.First(c => c.Name == "Sport");
-			Assert.False(MitaDex.Global.DBBool(sport.GetValue("Subscribed")));
+			var definition = WithMessages();
+			using var server = new ServerHost(definition);
+			server.Connect();
+			using var device = server.Device(definition);
 
-			Assert.True(AppData.Services.INotificationService.SubscribeToCategoryAsync(sport.Id).Result);
-			categories = ServerHost.Load(new MSGCategoriesDataConnector().GetDataSource(topics), rows => rows.Count == 2 && MitaDex.Global.DBBool(rows.First(c => c.Name == "Sport").GetValue("Subscribed")));
-			Assert.False(MitaDex.Global.DBBool(categories.First(c => c.Name == "Music").GetValue("Subscribed")));
+			var topics = device.Run("click Topics", "wait 2000", "tree", "click Sport", "wait 1000");
+
+			Assert.Contains("DWLabel \"Music\"", topics);
+			var subscribed = server.Server.Store.Devices.Values.Single(d => d.Subscriptions.Count > 0).Subscriptions;
+			var categories = Usage.NotificationGetCategories().Tables["NotificationCategories"].Rows.Cast<System.Data.DataRow>();
+			Assert.Equal("Sport", categories.Single(c => MitaDex.Global.DBGuid(c["Id"]) == subscribed.Single())["Name"]);
+		}
+
+		// 107: a boss composes a push message from the inbox; the server sends it to all.
+		[Fact]
+		public void ABossSendsAPushMessageFromTheInbox()
+		{
+			var definition = WithMessages();
+			using var server = new ServerHost(definition);
+			var app = server.Connect();
+			SignInAsManager(server, app);
+			server.Server.Store.Accounts.Single().Level = (int)Pelvedor.Environment.AuthorizationLevel.Boss;
+			using var device = server.Device(definition);
+
+			var sent = device.Run(ServerHost.SignedIn("boss@example.org", "click Inbox", "wait 2000", "click ImageButton[0]", "type DWTextArea[0] Sale", "click ImageButton[0]", "wait 2000"));
+
+			Assert.Contains("\"Your message has been sent.\"", sent);
+			Assert.Contains("push message to all: Sale", server.Log);
 		}
 
 		[Fact]
