@@ -7,12 +7,12 @@ namespace Tests.Attendees
 {
 	// The attendees (82) against the app builder's server's API (stubs/AppServer): a signed-in user who opens the list
 	// marks himself an attendee (POST attendees/attendee), and the list shows those who did, read through
-	// Widgets/Attendees/Definitions; a row opens the attendee's page.
+	// Widgets/Attendees/Definitions; a row opens the attendee's page, whose notes (83) keep what the user wrote.
 	[Collection("Device")]
 	public class AttendeesTests
 	{
 		[Fact]
-		public void TheAttendeesAreListedAndOpen()
+		public void TheAttendeesAreListedAndANoteOnOneIsKept()
 		{
 			var definition = new AppDefinition();
 			definition.Set(AppDefinition.ApplicationItem, "ApiAppKey", "KEY-1");
@@ -26,12 +26,14 @@ namespace Tests.Attendees
 			server.SignUp("bob@example.org", "Bob Visser");
 			using var device = server.Device(definition);
 
-			var output = device.Run(ServerHost.SignedIn("bob@example.org", "click People", "wait 2000", "click Ann Smit", "wait 1000", "tree"));
+			var output = device.Run(ServerHost.SignedIn("bob@example.org", "click People", "wait 2000", "click Ann Smit", "wait 1000", "tree",
+				"click Notes", "type DWTextArea[0] Booth12", "back", "click Notes", "tree"));
 
 			Assert.Contains("api: POST attendees/attendee 200", server.Log.Split("usage: Login").Last());
 			Assert.Contains("> SiblingNavigationViewController", output);
 			Assert.Contains("DWLabel \"Ann Smit\"", output);
 			Assert.Contains("DWButton \"Notes\"", output);
+			Assert.Contains("DWTextArea \"Booth12\"", output);
 		}
 	}
 }

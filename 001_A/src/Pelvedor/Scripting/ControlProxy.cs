@@ -41,7 +41,7 @@ namespace Pelvedor.Scripting
 		}
 
 		/// <summary>
-		/// The value as text: a layout control's Value, else the text of a text view.
+		/// The value as text: a layout control's Value (which a field or text area also shows), else the text of a text view.
 		/// </summary>
 		public virtual string Value
 		{
@@ -61,6 +61,9 @@ namespace Pelvedor.Scripting
 				if (control != null)
 				{
 					control.Value = value;
+					// A field or text area shows the value it is given, as its typing gives it one.
+					if (view is TextView field)
+						field.Text = value;
 					return;
 				}
 				var text = view as TextView;
