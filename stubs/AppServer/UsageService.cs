@@ -249,7 +249,7 @@ namespace AppServer
 			if (CallerLevel(call) < Employee)
 				return Denied();
 			var rows = store.Accounts.Where(a => a.AppId == call.AppId && a.Verified).Select(a => new object[] {
-				"Id", a.Id, "Name", a.Name ?? string.Empty, "Email", a.Email, "PhoneNumber", a.PhoneNumber ?? string.Empty, "AuthorizationLevel", a.Level, "Value", a.Points,
+				"Id", a.Id, "Name", a.Name ?? string.Empty, "Email", a.Email, "PhoneNumber", a.PhoneNumber ?? string.Empty, "AuthorizationLevel", a.Level, "AccountValue", a.Points,
 				"Created", a.Created });
 			return Reply.Result(0, null).Rows("RegisteredUsers", rows.ToList(), "Id", "Name", "Email");
 		}

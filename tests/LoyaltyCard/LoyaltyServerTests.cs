@@ -132,6 +132,7 @@ namespace Tests.LoyaltyCard
 				"drag DWButton[1] 20,20 20,20", "drag DWButton[1] 20,20 20,20", "click Confirm", "wait 1000", "click History", "wait 2000", "tree"));
 
 			Assert.Contains("DWLabel \"cus@example.org\"", output);
+			Assert.Contains("DWLabel \"30\"", output);
 			Assert.Contains("points for cus@example.org: +2, balance 32", server.Log);
 			Assert.Contains("DWLabel \"2 Points\"", output);
 			Assert.Contains("DWLabel \"30 Points\"", output);
