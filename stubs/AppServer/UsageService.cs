@@ -249,7 +249,7 @@ namespace AppServer
 			if (CallerLevel(call) < Employee)
 				return Denied();
 			var rows = store.Accounts.Where(a => a.AppId == call.AppId && a.Verified).Select(a => new object[] {
-				"Id", a.Id, "Name", a.Name ?? string.Empty, "Email", a.Email, "PhoneNumber", a.PhoneNumber ?? string.Empty, "AuthorizationLevel", a.Level, "Value", a.Points,
+				"Id", a.Id, "Name", a.Name ?? string.Empty, "Email", a.Email, "PhoneNumber", a.PhoneNumber ?? string.Empty, "AuthorizationLevel", a.Level, "AccountValue", a.Points,
 				"Created", a.Created });
 			return Reply.Result(0, null).Rows("RegisteredUsers", rows.ToList(), "Id", "Name", "Email");
 		}
@@ -389,9 +389,9 @@ namespace AppServer
 			var since = call.ULong("modified");
 			var rows = Messages(device).Where(m => m.CreatedOn > since && (m.SendDate <= DateTimeOffset.UtcNow || device.Level >= Employee))
 				.OrderByDescending(m => m.CreatedOn)
-				.Select(m => new object[] { "Id", m.Id, "Message", m.Message, "Text", m.Message, "SendDate", m.SendDate, "CreatedOn", m.CreatedOn,
+				.Select(m => new object[] { "Id", m.Id, "message", m.Message, "Text", m.Message, "SendDate", m.SendDate, "CreatedOn", m.CreatedOn,
 					"SenderName", m.SenderName ?? string.Empty, "IsPersonal", m.Target != null }).ToList();
-			return new Reply().Rows("NotificationMessages", rows, "Id", "Message", "CreatedOn");
+			return new Reply().Rows("NotificationMessages", rows, "Id", "message", "CreatedOn");
 		}
 
 		IEnumerable<PushMessage> Messages(Device device)

@@ -179,6 +179,7 @@ namespace Pelvedor.Components.Adapters
         public SectionsAdapter(Context context, int resHeader, GetHeaderViewDelegate createHeaderHandler = null, int textViewResourceId = 2131231018, int columns = 1)
         {
             _context = new WeakReference<Context>(context);
+            Columns = columns;
             _data = new SectionsAdapterData();
             Columns = columns;
 
