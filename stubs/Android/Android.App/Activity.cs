@@ -257,6 +257,12 @@ namespace Android.App
 			OnResume();
 			IsResumed = true;
 			OnPostResume();
+			// As on a device, the resumed window draws its next frame: its views are measured and laid out on the main looper.
+			new Handler(Looper.MainLooper).Post(() =>
+			{
+				if (IsResumed)
+					WindowManagerImpl.PerformTraversal(Window.DecorView);
+			});
 		}
 		internal void PerformPause()
 		{
