@@ -1,24 +1,39 @@
+using System;
+using System.Linq;
 using Xunit;
 
 namespace Tests.Checkout
 {
+	[Collection("Device")]
 	public class ManualCheckoutFormTests
 	{
-		// The manual checkout form (Widgets/Checkout/Templates/CHOManualTemplate.xml): contact and address fields, the
-		// pickup-or-delivery choice shown for the default service type, and its submit button.
+		// Jobs 100 and 101: a product added to the cart from a data list's detail; the cart's "Checkout >" (manual payment)
+		// opens the order form (Widgets/Checkout/Templates/CHOManualTemplate.xml), whose service and delivery-address
+		// drop-downs are picked from their lists; "Next" shows the confirmation, and "Confirm order" places the order with
+		// the server under the cart's checkout id and shows the thank-you message.
 		[Fact]
-		public void ManualCheckoutShowsTheOrderForm()
+		public void AnOrderFromTheCartIsPlacedThroughTheManualCheckoutForm()
 		{
 			var app = new AppDefinition();
-			app.Add(AppDefinition.Menu, "Order", "InternalCheckoutManual");
-			using var device = new Device(app);
+			var shop = app.Add(AppDefinition.Menu, "Shop", "DataList");
+			app.AddFields(app.AddList(shop, "Name=Tea;Price=2.50"), "Name", "Price");
+			app.Item(app.Add(shop, "Detail", "LijstDetail", "template=<container direction=\"vertical\" />"))["WidgetId"] = Guid.NewGuid();
+			var cart = app.Add(AppDefinition.Menu, "Cart", "Checkout", "PaymentProvider=3", "ThankYouMessage=Thanks for your order");
+			app.Item(cart)["WidgetId"] = new Guid("EC674817-F772-4FFA-A8FC-53FD49703E17");
+			using var server = new ServerHost(app);
+			using var device = server.Device(app);
 
-			var output = device.Run("click Order", "tree");
+			var output = device.Run("click Shop", "click Add to cart", "click Checkout >", "type DWTextField[0] Ann", "type DWTextField[1] Lee",
+				"type DWTextField[2] 0612345678", "type DWTextField[3] ann@example.org", "type DWTextField[6] Mainstreet", "type DWTextField[8] 1234AB",
+				"type DWTextField[9] Utrecht", "type DWTextField[10] NL", "click Pickup or delivery", "click Delivery", "click DWPickerWheelView[1]",
+				"click Same as above", "click Next", "click Confirm order", "tree");
 
-			Assert.Contains("DWLabel \"First name\"", output);
-			Assert.Contains("DWLabel \"Postal code\"", output);
-			Assert.Contains("DWLabel \"Service\"", output);
-			Assert.Contains("DWButton \"Next\"", output);
+			Assert.Contains("host: dialog \"\" \"\" {Pickup|Delivery}", output);
+			Assert.Contains("DWWebView #wvContent <about:blank> \"Thanks for your order\"", output);
+			var order = (string)server.Server.Store.Saved.Single(s => s.Key == "Order").Value.Rows[0]["Order"];
+			Assert.Contains("Tea", order);
+			Assert.Contains("Mainstreet", order);
+			Assert.Contains($"POST checkout/manual/{AppDefinition.ApplicationId}/{cart} 200", server.Log);
 		}
 	}
 }
