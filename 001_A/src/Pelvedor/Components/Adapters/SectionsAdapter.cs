@@ -181,7 +181,6 @@ namespace Pelvedor.Components.Adapters
             _context = new WeakReference<Context>(context);
             Columns = columns;
             _data = new SectionsAdapterData();
-            Columns = columns;
 
             _headerResourceId = resHeader;
             _textViewResourceId = textViewResourceId;
