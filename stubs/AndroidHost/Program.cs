@@ -4,7 +4,8 @@
 //   tree                 print the view tree of the screen (the top dialog, else the top activity)
 //   click <id|text>      click the view with that id (number or resource name) or that text; the button or item of
 //                        the dialog up, or the item of the popup menu up, with that text
-//   type <id|text> <s>   type s into that field
+//   type <id|text> <s>   type s into that field ("s" in quotes where it has spaces)
+//   enter <id|text>      press the keyboard's action key (Done, Go, Search: the field's own) in that field
 //   back                 press the back key
 //   png <file>           write the screen as a PNG image
 //   longpress <view>     press the view long (a finger held on it past the long-press timeout where it has no listener)
@@ -173,10 +174,12 @@ namespace AndroidHost
 					PrintState();
 					break;
 				case "type":
-					int split = rest.LastIndexOf(' ');
+					int split = rest.EndsWith("\"") && rest.Length > 1 ? rest.LastIndexOf('"', rest.Length - 2) - 1 : rest.LastIndexOf(' ');
 					if (split < 0)
 						throw new ArgumentException("type <id|text> <text>");
 					string target = rest.Substring(0, split), text = rest.Substring(split + 1);
+					if (text.Length > 1 && text.StartsWith("\"") && text.EndsWith("\""))
+						text = text.Substring(1, text.Length - 2);
 					ActivityThread.RunOnMain(() =>
 					{
 						var field = Find(target) as TextView;
@@ -184,6 +187,15 @@ namespace AndroidHost
 							throw new InvalidOperationException(target + " is not a text field");
 						field.Text = text;
 					});
+					break;
+				case "enter":
+					ActivityThread.RunOnMain(() =>
+					{
+						var field = Find(rest) as TextView ?? throw new InvalidOperationException(rest + " is not a text field");
+						field.OnEditorAction(field.ImeOptions == Android.Views.InputMethods.ImeAction.None || field.ImeOptions == Android.Views.InputMethods.ImeAction.Unspecified ? Android.Views.InputMethods.ImeAction.Done : field.ImeOptions);
+					});
+					Settle();
+					PrintState();
 					break;
 				case "back":
 					ActivityThread.Back();
@@ -243,7 +255,7 @@ namespace AndroidHost
 					PrintState();
 					break;
 				default:
-					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, back, png <file>, longpress <view>, drag [<view>] <x,y> <x,y>..., push <title>|<body>|<key>=<value>..., notification, network down|up, shake, scan <text>, location <lat>,<lon>, quit");
+					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, enter <id|text>, back, png <file>, longpress <view>, drag [<view>] <x,y> <x,y>..., push <title>|<body>|<key>=<value>..., notification, network down|up, shake, scan <text>, location <lat>,<lon>, quit");
 					break;
 			}
 		}

@@ -63,7 +63,8 @@ namespace Tests
 		/// <summary>
 		/// Starts the app on the device, gives the host the commands one a line and then quit, and returns what it printed.
 		/// A command "wait &lt;ms&gt;" holds the next one back that long (for what the app does by itself meanwhile), and
-		/// "waitfor &lt;text&gt;" until the host has printed the text (at most a minute).
+		/// "waitfor &lt;text&gt;" until the host has printed the text (at most a minute), and "show &lt;text&gt;" asks the
+		/// host for the tree again until a tree has a line with the text (at most a minute).
 		/// </summary>
 		internal string Run(params string[] commands)
 		{
@@ -95,6 +96,13 @@ namespace Tests
 							lock (output) if (output.ToString().Contains(command.Substring(8))) break;
 						continue;
 					}
+					if (command.StartsWith("show "))
+					{
+						for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 60000 && !TreeShows(process, output, command.Substring(5)); System.Threading.Thread.Sleep(200))
+						{
+						}
+						continue;
+					}
 					if (command.StartsWith("wait "))
 					{
 						process.StandardInput.Flush();
@@ -113,6 +121,29 @@ namespace Tests
 				process.WaitForExit();
 			}
 			lock (output) return output.ToString();
+		}
+
+		// Asks the host for the tree and reads it as it comes: true as soon as a line of it has the text, false once the
+		// host has printed nothing more for half a second.
+		static bool TreeShows(Process process, StringBuilder output, string text)
+		{
+			int start;
+			lock (output) start = output.Length;
+			process.StandardInput.WriteLine("tree");
+			process.StandardInput.Flush();
+			int length = start;
+			for (var quiet = Stopwatch.StartNew(); quiet.ElapsedMilliseconds < 500 || length == start && quiet.ElapsedMilliseconds < 10000; System.Threading.Thread.Sleep(50))
+				lock (output)
+				{
+					if (output.ToString(start, output.Length - start).Split('\n').Any(l => l.Contains(text)))
+						return true;
+					if (output.Length != length)
+					{
+						length = output.Length;
+						quiet.Restart();
+					}
+				}
+			return false;
 		}
 
 		public void Dispose()

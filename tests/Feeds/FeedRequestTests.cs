@@ -36,7 +36,7 @@ namespace Tests.Feeds
 			device.Environment["http_proxy"] = listener.Address;
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 
-			var output = device.Run("click Feed", "wait 2500", "tree", "click First story", "tree");
+			var output = device.Run("click Feed", "show First story", "tree", "click First story", "tree");
 
 			Tree.Shows(output.Substring(0, output.LastIndexOf("tapped")), "ListView #listview", "TextView #View_DWSingleImageTextCell_Title \"First story\"",
 				"TextView #View_DWSingleImageTextCell_Title \"Second story\"");
