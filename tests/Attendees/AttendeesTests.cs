@@ -26,7 +26,7 @@ namespace Tests.Attendees
 			server.SignUp("bob@example.org", "Bob Visser");
 			using var device = server.Device(definition);
 
-			var output = device.Run(ServerHost.SignedIn("bob@example.org", "click People", "wait 2000", "click Ann Smit", "wait 1000", "tree",
+			var output = device.Run(ServerHost.SignedIn("bob@example.org", "click People", "show Ann Smit", "click Ann Smit", "show Notes", "tree",
 				"click Notes", "type DWTextArea[0] Booth12", "back", "click Notes", "tree"));
 
 			Assert.Contains("api: POST attendees/attendee 200", server.Log.Split("usage: Login").Last());

@@ -63,7 +63,8 @@ namespace Tests.Chat
 			AppData.Services.IApplicationUserAccountService.SignUp("eve@example.org", "secret1", "Eve", "", null);
 			using var device = server.Device(definition);
 
-			var users = device.Run(ServerHost.SignedIn("bob@example.org", "click Users", "wait 2000", "tree"));
+			var output = device.Run(ServerHost.SignedIn("bob@example.org", "click Users", "show Ann Smit", "tree"));
+			var users = output.Substring(output.LastIndexOf("tapped"));
 
 			Assert.Contains("DWLabel \"Ann Smit\"", users);
 			Assert.DoesNotContain("DWLabel \"Bob Visser\"", users);

@@ -47,7 +47,7 @@ namespace Tests.Comments
 			}
 			using var device = server.Device(app);
 
-			var output = device.Run("click Comments", "wait 2500", "tree");
+			var output = device.Run("click Comments", "show Great app", "tree");
 
 			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Ann Smit\"", "DWLabel \"Great app\"", "TextView #16908292 \"There are no comments.\" (gone)");
 		}

@@ -17,7 +17,7 @@ namespace Tests.Contacts
 			app.Item(form)["Script"] = "btnAdd.click => app.addcontact(\"Ann\", \"Lee\", \"ann@example.org\", \"0101,0202\")";
 			using var device = new Device(app);
 
-			var output = device.Run("click Card", "click Add", "wait 500");
+			var output = device.Run("click Card", "click Add", "waitfor host: intent android.intent.action.INSERT_OR_EDIT ");
 
 			var edit = output.Substring(output.IndexOf("host: intent android.intent.action.INSERT_OR_EDIT type=vnd.android.cursor.item/contact "));
 			edit = edit.Substring(0, edit.IndexOf('\n'));

@@ -48,7 +48,7 @@ namespace Tests.DataList
 			app.AddList(app.Add(AppDefinition.Menu, "Sales", "DataList", "IsChartViewEnabled=true", "ListViewEnabled=false"), "Name=Alpha;Price=3", "Name=Beta;Price=5");
 			using var device = new Device(app);
 
-			var output = device.Run("click Sales", "wait 2000", "tree");
+			var output = device.Run("click Sales", "show DWWebView <javascript:", "tree");
 
 			var chart = output.Substring(output.LastIndexOf("DWWebView <javascript:")).Replace("\r", "");
 			Assert.Contains("chart.series[0].update({data: [\n  [\n    \"Alpha\",\n    3.0\n  ],\n  [\n    \"Beta\",\n    5.0\n  ]\n]});", chart);

@@ -62,9 +62,9 @@ namespace Tests
 
 		/// <summary>
 		/// Starts the app on the device, gives the host the commands one a line and then quit, and returns what it printed.
-		/// A command "wait &lt;ms&gt;" holds the next one back that long (for what the app does by itself meanwhile), and
-		/// "waitfor &lt;text&gt;" until the host has printed the text (at most a minute), and "show &lt;text&gt;" asks the
-		/// host for the tree again until a tree has a line with the text (at most a minute).
+		/// For what the app does by itself meanwhile, a command "waitfor &lt;text&gt;" holds the next one back until the host
+		/// has printed the text, and "show &lt;text&gt;" asks the host for the tree again until a tree has a line with the
+		/// text (each at most a minute).
 		/// </summary>
 		internal string Run(params string[] commands)
 		{
@@ -88,7 +88,7 @@ namespace Tests
 				process.BeginErrorReadLine();
 				foreach (var command in commands)
 				{
-					// "wait <ms>" is the test's own: the next command goes to the host that much later.
+					// "waitfor" and "show" are the test's own: the next command goes to the host once the text is there.
 					if (command.StartsWith("waitfor "))
 					{
 						process.StandardInput.Flush();
@@ -101,12 +101,6 @@ namespace Tests
 						for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 60000 && !TreeShows(process, output, command.Substring(5)); System.Threading.Thread.Sleep(200))
 						{
 						}
-						continue;
-					}
-					if (command.StartsWith("wait "))
-					{
-						process.StandardInput.Flush();
-						System.Threading.Thread.Sleep(int.Parse(command.Substring(5)));
 						continue;
 					}
 					process.StandardInput.WriteLine(command);

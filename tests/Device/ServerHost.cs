@@ -108,7 +108,7 @@ namespace Tests
 		/// </summary>
 		internal static string[] SignedIn(string email, params string[] then)
 		{
-			var commands = new System.Collections.Generic.List<string> { "click Account", "type DWTextField[0] " + email, "type DWTextField[1] secret1", "click Log in", "wait 1000", "back" };
+			var commands = new System.Collections.Generic.List<string> { "click Account", "type DWTextField[0] " + email, "type DWTextField[1] secret1", "click Log in", "show Sign out", "back" };
 			commands.AddRange(then);
 			return commands.ToArray();
 		}

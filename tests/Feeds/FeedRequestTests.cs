@@ -57,7 +57,7 @@ namespace Tests.Feeds
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Tweets", "wait 3000", "tree", "click Hello from the timeline", "tree");
+			var output = device.Run("click Tweets", "show Hello from the timeline", "tree", "click Hello from the timeline", "tree");
 
 			Tree.Shows(output.Substring(0, output.LastIndexOf("tapped")), "LinearLayout #LinMaster", "ListView", "TextView #TextViewScreenName \"Some One\"",
 				"TextView #TextViewUserName \"@someone\"", "TextView #TextViewTweetCount \"9\"", "TextView #View_DWSingleImageTextCell_Title \"Hello from the timeline\"");
@@ -79,7 +79,7 @@ namespace Tests.Feeds
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Tweets", "wait 3000", "tree");
+			var output = device.Run("click Tweets", "show Alice loves #dotnet today", "show Bob on #dotnet too", "tree");
 
 			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Alice loves #dotnet today\"", output);
 			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Bob on #dotnet too\"", output);
@@ -106,7 +106,7 @@ namespace Tests.Feeds
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Wall", "wait 3000", "tree", "click Comments", "wait 3000", "tree");
+			var output = device.Run("click Wall", "show Second post", "tree", "click Comments", "show Nice post!", "tree");
 
 			var wall = output.Substring(0, output.LastIndexOf("clicked"));
 			Tree.Shows(wall, "ListView", "TextView #lblTitle \"Some Page\"", "TextView #textViewAdditionalInformation_7f080026 \"12 people like this\"",
@@ -130,7 +130,7 @@ namespace Tests.Feeds
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Plus", "wait 3000", "tree");
+			var output = device.Run("click Plus", "show Second activity", "tree");
 
 			Tree.Shows(output, "AdvancedGridView #CellListView", "FixedWidthFrameLayout", "DWLabel \"Plus Person\"", "DWLabel \"First activity\"", "DWLabel \"Second activity\"");
 		}
@@ -148,7 +148,7 @@ namespace Tests.Feeds
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Albums", "waitfor [Web] Async [", "tree");
+			var output = device.Run("click Albums", "show Second album", "tree");
 
 			Assert.Contains(listener.Requests, head => head.Contains("Host: api.spotify.com"));
 			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"First album\"", "DWLabel \"Second album\"");

@@ -73,7 +73,7 @@ namespace Tests.Lists
 				"2 0 obj << /Type /Page /Parent 1 0 R >> endobj 3 0 obj << /Type /Page /Parent 1 0 R >> endobj %%EOF" : null);
 			using var device = new Device(app, "system.documents=" + listener.Address + "/documents/");
 
-			var output = device.Run("click Manuals", "click Manual", "wait 2000", "tree");
+			var output = device.Run("click Manuals", "click Manual", "show \"1 / 2\"", "tree");
 
 			Assert.Contains(listener.Requests, head => head.StartsWith("GET /documents//?id=11111111-1111-1111-1111-111111111111 "));
 			Tree.Shows(output, "PdfViewer", "StackedViewPager (page 1 of 2)", "PDFView", "PDFView", "TextView \"1 / 2\"");

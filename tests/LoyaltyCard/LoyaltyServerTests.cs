@@ -86,7 +86,7 @@ namespace Tests.LoyaltyCard
 			server.SignUp("cus@example.org", "Cas Klant");
 			using var device = server.Device(definition);
 
-			var card = device.Run(ServerHost.SignedIn("cus@example.org", "click Card", "wait 2000", "click Card", "wait 2000", "tree"));
+			var card = device.Run(ServerHost.SignedIn("cus@example.org", "click Card", "show #tv \"Card\"", "click Card", "show CCCardView", "tree"));
 
 			Assert.Contains("(page 2 of 2)", card);
 			Assert.Contains("CCCardView", card);
@@ -107,7 +107,7 @@ namespace Tests.LoyaltyCard
 			Usage.CreateCampaign(card, "Free coffee", Guid.Empty, 1, "20", null, null, null, 0, 1);
 			using var device = server.Device(definition);
 
-			var rewards = device.Run(ServerHost.SignedIn("cus@example.org", "click Card", "wait 2000", "tree", "click Free coffee", "wait 1000", "click Redeem", "wait 1000", "tree"));
+			var rewards = device.Run(ServerHost.SignedIn("cus@example.org", "click Card", "show Free coffee", "tree", "click Free coffee", "show Redeem", "click Redeem", "show Show this QR code to the employee", "tree"));
 
 			Assert.Contains("DWLabel \"Free coffee\"", rewards);
 			Assert.Contains("\"Show this QR code to the employee\"", rewards);
@@ -128,8 +128,8 @@ namespace Tests.LoyaltyCard
 			Usage.UpdateAccount(customer, 30);
 			using var device = server.Device(definition);
 
-			var output = device.Run(ServerHost.SignedIn("boss@example.org", "click Card", "wait 2000", "click Administration", "wait 2000", "tree", "click Cas Klant", "wait 1000",
-				"drag DWButton[1] 20,20 20,20", "drag DWButton[1] 20,20 20,20", "click Confirm", "wait 1000", "click History", "wait 2000", "tree"));
+			var output = device.Run(ServerHost.SignedIn("boss@example.org", "click Card", "show Administration", "click Administration", "show Cas Klant", "tree", "click Cas Klant", "show Confirm",
+				"drag DWButton[1] 20,20 20,20", "drag DWButton[1] 20,20 20,20", "click Confirm", "waitfor Usage:UpdateAccount", "click History", "show \"2 Points\"", "tree"));
 
 			Assert.Contains("DWLabel \"cus@example.org\"", output);
 			Assert.Contains("DWLabel \"30\"", output);

@@ -58,7 +58,7 @@ namespace Tests.Messages
 			Usage.SendPushMessage(app.Id, "Next week", DateTimeOffset.UtcNow.AddDays(7));
 			using var device = server.Device(definition);
 
-			var inbox = device.Run(ServerHost.SignedIn("ann@example.org", "click Inbox", "wait 2000", "tree"));
+			var inbox = device.Run(ServerHost.SignedIn("ann@example.org", "click Inbox", "show Open day on Sunday", "show Your order is ready", "tree"));
 
 			Assert.Contains("DWLabel \"Open day on Sunday\"", inbox);
 			Assert.Contains("DWLabel \"Your order is ready\"", inbox);
@@ -74,7 +74,7 @@ namespace Tests.Messages
 			server.Connect();
 			using var device = server.Device(definition);
 
-			var topics = device.Run("click Topics", "wait 2000", "tree", "click Sport", "wait 1000");
+			var topics = device.Run("click Topics", "show Sport", "tree", "click Sport", "waitfor Usage:NotificationSubscribeCategory");
 
 			Assert.Contains("DWLabel \"Music\"", topics);
 			var subscribed = server.Server.Store.Devices.Values.Single(d => d.Subscriptions.Count > 0).Subscriptions;
@@ -93,7 +93,7 @@ namespace Tests.Messages
 			server.Server.Store.Accounts.Single().Level = (int)Pelvedor.Environment.AuthorizationLevel.Boss;
 			using var device = server.Device(definition);
 
-			var sent = device.Run(ServerHost.SignedIn("boss@example.org", "click Inbox", "wait 2000", "click ImageButton[0]", "type DWTextArea[0] Sale", "click ImageButton[0]", "wait 2000"));
+			var sent = device.Run(ServerHost.SignedIn("boss@example.org", "click Inbox", "show ImageButton", "click ImageButton[0]", "type DWTextArea[0] Sale", "click ImageButton[0]", "waitfor \"Your message has been sent.\""));
 
 			Assert.Contains("\"Your message has been sent.\"", sent);
 			Assert.Contains("push message to all: Sale", server.Log);

@@ -78,7 +78,7 @@ namespace Tests.Photos
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Photos", "wait 3000", "tree");
+			var output = device.Run("click Photos", "show Sun Fan", "tree");
 
 			Tree.Shows(output, "ListView #listview", "TextView #photoListDescription \"Red sky tonight\"", "TextView #photoListTitle \"Sun Fan\"");
 		}

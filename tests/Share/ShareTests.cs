@@ -16,7 +16,7 @@ namespace Tests.Share
 			app.Item(form)["Script"] = "btnShare.click => app.facebookshare(\"Concert tonight\", \"http://example.org/c\", \"http://example.org/c.png\")";
 			using var device = new Device(app);
 
-			var output = device.Run("click Tell", "click Share", "wait 500");
+			var output = device.Run("click Tell", "click Share", "waitfor host: intent android.intent.action.SEND ");
 
 			Assert.Contains("host: intent android.intent.action.SEND type=text/plain package=com.facebook.katana android.intent.extra.TEXT=\"Concert tonight\nhttp://example.org/c.png\nhttp://example.org/c\"", output.Replace("\r", ""));
 		}

@@ -86,7 +86,7 @@ namespace Tests.Signature
 			app.Item(form)["Script"] = "btnSend.click => app.openwebsite(\"http://example.org/signed?\" + sig.value)";
 			using var device = new Tests.Device(app);
 
-			var output = device.Run("click Sign", "drag DWSignature[0] 10,10 60,40 100,20", "wait 1000", "click Send", "tree");
+			var output = device.Run("click Sign", "drag DWSignature[0] 10,10 60,40 100,20", "click Send", "tree");
 
 			var value = output.Substring(output.LastIndexOf("DWWebView <http://example.org/signed?data:image/png,") + 52);
 			byte[] bytes = Convert.FromBase64String(value.Substring(0, value.IndexOf('>')));

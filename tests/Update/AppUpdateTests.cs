@@ -17,7 +17,7 @@ namespace Tests.Update
 			using var server = new ServerHost(published);
 			using var device = new Device(installed, "url=" + server.Server.Url, "system.update=" + server.Base + "/updates", "system.usage=" + server.Base);
 
-			var output = device.Run("waitfor [updated]", "wait 3000", "tree", "back");
+			var output = device.Run("waitfor [updated]", "show Opening hours", "tree", "back");
 
 			Assert.Contains("[Data] Usage:RegisterDevice", output);
 			Assert.Contains("update: 1234AB", server.Log);
