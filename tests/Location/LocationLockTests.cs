@@ -39,6 +39,23 @@ namespace Tests.Location
 			Tree.Shows(output, "DWWebView <about:blank> \"secret\"");
 		}
 
+		// Job 90: a QR lock opened by a scan of its code stays open at the next start of the app.
+		[Fact]
+		public void AnUnlockIsKeptAtTheNextStart()
+		{
+			var app = new AppDefinition();
+			var lockItem = app.Add(AppDefinition.Menu, "Lock", "LockContent", "LockType=5", "QRCodeValue=open sesame");
+			app.Item(lockItem)["WidgetId"] = "B810A398-1C6D-4E02-A4B6-6A54BFD34EFD";
+			app.Add(lockItem, "Secret", "Informatie", "text=<p>secret</p>");
+			using var device = new Device(app);
+			device.Run("click Secret", "scan open sesame", "show \"secret\"");
+
+			var output = device.Run("click Secret", "show \"secret\"");
+
+			Assert.Contains("AppItem: OPEN lock:Lock", output);
+			Tree.Shows(output, "DWWebView <about:blank> \"secret\"");
+		}
+
 		[Fact]
 		public void ALocationLockShowsItsMapAndRefusesAwayFromThePlace()
 		{

@@ -82,6 +82,20 @@ namespace Tests.Messages
 			Assert.Equal("Sport", categories.Single(c => MitaDex.Global.DBGuid(c["Id"]) == subscribed.Single())["Name"]);
 		}
 
+		// 81: a second tap on a category unsubscribes the device from it.
+		[Fact]
+		public void ASecondTapUnsubscribes()
+		{
+			var definition = WithMessages();
+			using var server = new ServerHost(definition);
+			server.Connect();
+			using var device = server.Device(definition);
+
+			device.Run("click Topics", "show Sport", "click Sport", "waitfor Usage:NotificationSubscribeCategory", "click Sport", "waitfor Usage:NotificationUnsubscribeCategory");
+
+			Assert.Contains("usage: NotificationUnsubscribeCategory", server.Log);
+		}
+
 		// 107: a boss composes a push message from the inbox; the server sends it to all.
 		[Fact]
 		public void ABossSendsAPushMessageFromTheInbox()

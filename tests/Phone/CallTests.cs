@@ -31,5 +31,18 @@ namespace Tests.Phone
 
 			Assert.Contains("host: intent android.intent.action.SEND type=text/html android.intent.extra.EMAIL=\"ann@example.org\" android.intent.extra.SUBJECT=\"Hello\"", output);
 		}
+
+		// Job 68: the mail item's message (EmailBericht) is the mail's body.
+		[Fact]
+		public void AMailItemHandsItsBodyToTheMailApp()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Mail us", "Mailen", "EmailVersturenAan=ann@example.org", "EmailBericht=Dear Ann");
+			using var device = new Device(app);
+
+			var output = device.Run("click Mail us");
+
+			Assert.Contains("android.intent.extra.TEXT=\"Dear Ann\"", output);
+		}
 	}
 }

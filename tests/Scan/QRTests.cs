@@ -56,6 +56,19 @@ namespace Tests.Scan
 			Assert.Contains("table 12", System.IO.File.ReadAllText(export.Groups[1].Value));
 		}
 
+		// Job 65: a tap on a row of the history does what the scan did, here a phone number: the dialer.
+		[Fact]
+		public void ATappedHistoryRowDialsItsNumber()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Scan", "QRCode", "PreserveScanningHistory=true");
+			using var device = new Device(app);
+
+			var output = device.Run("click Scan", "scan tel:0201234567", "waitfor intent android.intent.action.DIAL", "click History", "show 0201234567", "click 0201234567");
+
+			Assert.Contains("host: intent android.intent.action.DIAL tel:0201234567", output.Substring(output.LastIndexOf("DWLabel \"0201234567\"")));
+		}
+
 		[Theory]
 		[InlineData("BB:Contact", "BuildingBlock")]
 		[InlineData("tel:+31201234567", "PhoneNumber")]

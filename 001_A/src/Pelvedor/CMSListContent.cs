@@ -12,7 +12,7 @@ namespace Pelvedor
 {
 	/// <summary>
 	/// One row of a CMS list. The fixed columns are properties; every other column of the row
-	/// lives in ExtraFields under its column name (case matters there). The indexer reads and
+	/// lives in ExtraFields under its column name (case ignored). The indexer reads and
 	/// writes ExtraFields only; GetValue reads a property of that name first (ignoring case), then
 	/// ExtraFields.
 	/// </summary>
@@ -49,7 +49,7 @@ namespace Pelvedor
 
 		public CMSListContent()
 		{
-			ExtraFields = new Dictionary<string, object>();
+			ExtraFields = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 		}
 
 		/// <summary>
@@ -141,7 +141,7 @@ namespace Pelvedor
 			{
 				if (ExtraFields == null)
 				{
-					ExtraFields = new Dictionary<string, object>();
+					ExtraFields = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 				}
 				ExtraFields[name] = value;
 			}

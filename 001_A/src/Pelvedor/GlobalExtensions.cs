@@ -42,14 +42,14 @@ namespace Pelvedor
 
 		/// <summary>
 		/// Determines whether the instance is null.
-		/// If it isn't it will return the value of the HashCode.
+		/// If it isn't it will return the value of the HashCode; a string's is made from its characters, so that it is the same in every run.
 		/// If it is it will return 0.
 		/// </summary>
 		/// <param name="instance">The instance to test on.</param>
 		/// <returns>Return the HashCode(). If instance is null it will return 0 instead.</returns>
 		internal static int GetHashCodeSafe(this object instance)
 		{
-			return instance == null ? 0 : instance.GetHashCode();
+			return instance == null ? 0 : instance is string text ? HashHelper.CombineHash(text.Select(c => (int)c).ToArray()) : instance.GetHashCode();
 		}
 
 		/// <summary>

@@ -38,7 +38,7 @@ namespace Pelvedor
 				return;
 			firstTime = false;
 
-			var mailIntent = IntentHelper.CreateMailIntent(this.ApplicationItem.GetRecipient(), this.ApplicationItem.GetSubject(), this.ApplicationItem.GetBody());
+			var mailIntent = IntentHelper.CreateMailIntent(this.ApplicationItem.GetRecipient(), this.ApplicationItem.GetSubject(), this.ApplicationItem.GetBody(), null);
 			// When no intent can be built the screen stays open instead of finishing.
 			if (null != mailIntent)
 			{

@@ -29,7 +29,7 @@ namespace Pelvedor
                 return;
             }
             m_ActivityLaunched = false;
-            Intent intent = Helpers.IntentHelper.CreateMailIntent(ApplicationItem.GetRecipient(), ApplicationItem.GetSubject(), ApplicationItem.GetBody());
+            Intent intent = Helpers.IntentHelper.CreateMailIntent(ApplicationItem.GetRecipient(), ApplicationItem.GetSubject(), ApplicationItem.GetBody(), null);
             // When no intent can be built nothing is started and the page stays open.
             if (intent != null)
             {

@@ -88,7 +88,7 @@ namespace Pelvedor.Services
 			var settings = new PropertyBag().Add("shaker.url", widget["url"]);
 
 			var applicationSettings = ServiceLocator.Default.Resolve<IApplicationSettingsService>(AppData.MitaDex.DreamApp.Id);
-			var attendees = AppData.MitaDex.DreamApp.Items .Where(item => item.WidgetId == Environment.Widgets.Attendees.ToString()) .FirstOrDefault();
+			var attendees = AppData.MitaDex.DreamApp.Items .Where(item => string.Equals(item.WidgetId, Environment.Widgets.Attendees.ToString(), StringComparison.OrdinalIgnoreCase)) .FirstOrDefault();
 			if (attendees != null)
 			{
 				settings.Add("name", applicationSettings.LoadValue("LinkedInUserName", null, attendees));
@@ -433,7 +433,7 @@ namespace Pelvedor.Services
 
 			try
 			{
-				var attendees = AppData.MitaDex.DreamApp.Items.Where(item => item.WidgetId == Environment.Widgets.Attendees.ToString()).FirstOrDefault();
+				var attendees = AppData.MitaDex.DreamApp.Items.Where(item => string.Equals(item.WidgetId, Environment.Widgets.Attendees.ToString(), StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
 				if (attendees == null)
 					return;
 
@@ -537,7 +537,7 @@ namespace Pelvedor.Services
 		void ShowIntroduction()
 		{
 			var applicationSettings = ServiceLocator.Default.Resolve<IApplicationSettingsService>(AppData.MitaDex.DreamApp.Id);
-			var attendees = AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => item.WidgetId == Environment.Widgets.Attendees.ToString());
+			var attendees = AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => string.Equals(item.WidgetId, Environment.Widgets.Attendees.ToString(), StringComparison.OrdinalIgnoreCase));
 			if (attendees == null)
 			{
 				Log.Warning("No attendees block present!");

@@ -180,14 +180,14 @@ namespace Pelvedor.Widgets
                 {
                     if (await AppData.Services.INotificationService.UnsubscribeFromCategoryAsync(category.Id))
                     {
-                        category.SaveValue("Subscribed", "false");
+                        category["Subscribed"] = "false";
                         return true;
                     }
                 } else
                 {
                     if(await AppData.Services.INotificationService.SubscribeToCategoryAsync(category.Id))
                     {
-                        category.SaveValue("Subscribed", "true");
+                        category["Subscribed"] = "true";
                         return true;
                     }
                 }

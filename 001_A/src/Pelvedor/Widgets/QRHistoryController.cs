@@ -159,8 +159,6 @@ namespace Pelvedor.Widgets
         {
             base.ItemClick(view);
 
-            // Reads the lower-case "result" key, while history rows are filled under "Result"; the
-            // lookup goes by the exact key string.
             var result = Global.DBString(view.DataObject["result"]);
             var didHandle = false;
             QRResultType resultType;
