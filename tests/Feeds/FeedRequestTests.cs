@@ -22,6 +22,23 @@ namespace Tests.Feeds
 			Assert.Contains(listener.Requests, head => head.StartsWith("GET http://api.soundcloud.com/resolve.json?url=http%3a%2f%2fsoundcloud.com%2fsomeartist%2ftracks&client_id="));
 		}
 
+		// Jobs 51, 52: a tap on a SoundCloud track runs the list's script (app.playtracklist), which hands the tracks, each
+		// with its stream URL, to the music player.
+		[Fact]
+		public void TappedSoundCloudTrackPlaysInThePlayer()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Music", "Muziek", "datasource=2", "user=someartist");
+			using var listener = new Listener(head => head.StartsWith("GET http://api.soundcloud.com/") ? "[{\"id\":1,\"title\":\"First track\",\"stream_url\":\"http://127.0.0.1:9/1\"}]" : null);
+			using var device = new Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			var output = device.Run("click Music", "show First track", "click First track", "show #tvTrackTitle \"First track\"");
+
+			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackTitle \"First track\"");
+		}
+
 		// Job 34: an RSS item lists the stories of its feed (URL, fetched through the proxy), each row with its title (the
 		// list cell's title view); a tap shows the story with its text, the next story beside it.
 		[Fact]

@@ -114,5 +114,20 @@ namespace Tests.Media
 				"TextView #tvTrackTitle \"Song one\"", "SeekBar #skbScrubber", "ImageButton #btnPlayPause", "ImageButton #btnNext");
 			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackCount \"2/2\"", "TextView #tvTrackTitle \"Song two\"");
 		}
+
+		// Jobs 51, 52: a tap on a track of a "Muziek" 0 list (from the CMS) runs its script's app.playtracklist, which hands the
+		// list's tracks to the music player from the tapped one.
+		[Fact]
+		public void TappedTrackOfTheMusicListPlaysInThePlayer()
+		{
+			var app = new AppDefinition();
+			app.AddList(app.Add(AppDefinition.Menu, "Tracks", "Muziek", "datasource=1"),
+				"Name=Song one;Url=http://127.0.0.1:9/one.mp3", "Name=Song two;Url=http://127.0.0.1:9/two.mp3");
+			using var device = new Device(app);
+
+			var output = device.Run("click Tracks", "show Song two", "click Song two", "show #tvTrackTitle \"Song two\"");
+
+			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackTitle \"Song two\"", "ImageButton #btnNext");
+		}
 	}
 }

@@ -462,6 +462,20 @@ namespace Pelvedor.Scripting
                 calendarService.Add(data);
             }
         }
+
+        /// <summary>Plays the list as an album from the selected track (the CMS music list's script)</summary>
+        [PelvedorMethod, Obfuscation(Exclude = true)]
+        public void PlayTrackList(CMSList list, string urlField, string titleField, string tracknumberField, string imageField, string artistsField, CMSListContent selectedItem)
+        {
+            new Application().PlayAlbum(list, urlField, titleField, tracknumberField, imageField, artistsField, null, null, selectedItem);
+        }
+
+        /// <summary>Plays the list as an album from the selected track, each stream URL with the postfix (SoundCloud's script)</summary>
+        [PelvedorMethod, Obfuscation(Exclude = true)]
+        public void PlayTrackList(CMSList list, CMSListContent selectedItem, string titleField, string urlField, string urlPostFix, string imageField)
+        {
+            new Application().PlayAlbum(list, urlField, titleField, null, imageField, null, null, urlPostFix, selectedItem);
+        }
 		#endregion
 
 	    #region Internals
