@@ -179,7 +179,7 @@ namespace Pelvedor.Widgets
 
             ddUseInvoiceAddress = FindControl<DWPickerWheelView>("ddUseInvoiceAddress");
             ddUseInvoiceAddress.OnSelect = HandleChangeAddress;
-            ddUseInvoiceAddress.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "ddUseInvoiceAddress", IsRequired = true };
+            ddUseInvoiceAddress.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "ddUseInvoiceAddress", IsRequired = false };
 
             ddPickupTimeslot = FindControl<DWDatePickerView>("ddPickupTimeslot");
             ddPickupTimeslot.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "ddPickupTimeslot", IsRequired = true };
