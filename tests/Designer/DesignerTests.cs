@@ -2,6 +2,8 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
 using Pelvedor;
 using Xunit;
 
@@ -64,6 +66,23 @@ namespace Tests.Designer
 			Assert.Equal(server.Server.Apps.ByDrawing("5678CD").Modified, installed.StructureModified);
 			Assert.True(File.Exists(Path.Combine(installed.CacheFolder, "dd.dat")));
 			AppData.Services.IApplicationService.DeleteApplication("5678CD");
+		}
+
+		// Job 9: a command of the designer's live-view hub, as its "command" message hands it to RemoteViewerBase, runs the
+		// mirror's web method: NavigateTo opens the item (News) on the device.
+		[Fact]
+		public void ALiveViewCommandOpensTheItem()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			server.Connect();
+			var news = new Guid("a1234ab0-0000-4000-8000-000000000013");
+			var command = JToken.Parse("{\"method\":\"NavigateTo\",\"timestamp\":1,\"params\":[{\"applicationItemId\":\"" + news + "\"}]}");
+
+			typeof(RemoteViewerBase).GetMethod("HandleCommand", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(AppData.RemoteViewer, new object[] { command });
+
+			for (var waited = 0; AppData.CurrentItem.Id != news && waited < 10000; waited += 50)
+				System.Threading.Thread.Sleep(50);
+			Assert.Equal(news, AppData.CurrentItem.Id);
 		}
 	}
 }

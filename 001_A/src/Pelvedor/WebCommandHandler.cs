@@ -17,7 +17,7 @@ namespace Pelvedor
 {
     /// <summary>
     /// Executes commands that are sent from the web client.
-    /// Commands are public static methods of the method library type
+    /// Commands are static methods of the method library type
     /// marked with <see cref="System.Web.Services.WebMethodAttribute"/>.
     /// </summary>
     /// <remarks>
@@ -27,7 +27,7 @@ namespace Pelvedor
     internal class WebCommandHandler : IWebCommandHandler, ICommandHandler
     {
         /// <summary>
-        /// Type whose public static WebMethod members can be called as commands, including
+        /// Type whose static WebMethod members can be called as commands, including
         /// inherited members.
         /// </summary>
         private Type methodLibrary;
@@ -381,7 +381,7 @@ namespace Pelvedor
         }
 
         /// <summary>
-        /// Requires exactly one public static WebMethod with the command's name that takes either N
+        /// Requires exactly one static WebMethod with the command's name that takes either N
         /// parameters, or N parameters followed by HttpListenerContext. Any other match count fails
         /// without calling a method.
         /// </summary>
@@ -394,7 +394,7 @@ namespace Pelvedor
                 command.State = CommandState.Unavailable;
 
                 // Match web methods with the command name that take the command's parameters, optionally followed by the context
-                var methods = DataManager.GetMethods (methodLibrary, command.CommandName, (BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy))
+                var methods = DataManager.GetMethods (methodLibrary, command.CommandName, (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy))
                     .Where(m => m.GetCustomAttributes(typeof(System.Web.Services.WebMethodAttribute), false).Count() > 0)
                     .Where (m => m.GetParameters().Count() == command.Parameters.Count ||
                                  (m.GetParameters().Count() == command.Parameters.Count+1 && m.GetParameters().Last().ParameterType == typeof(HttpListenerContext))).ToList();
