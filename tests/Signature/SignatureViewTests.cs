@@ -75,7 +75,8 @@ namespace Tests.Signature
 		}
 
 		// Job 70: a signature field of a form takes the finger's strokes; its value, which the form's script sends, is
-		// the signature as a PNG image of the strokes' bounds plus padding (here 90 pixels wide plus 10 on each side).
+		// the signature as a PNG image of the strokes' bounds plus padding (here 90 pixels wide plus 10 on each side), the
+		// strokes drawn in the pad's ink where the app's theme has no TextEntryColor.
 		[Fact]
 		public void ASignatureDrawnInAFormIsTheFieldsValue()
 		{
@@ -90,7 +91,9 @@ namespace Tests.Signature
 
 			var value = output.Substring(output.LastIndexOf("DWWebView <http://example.org/signed?data:image/png,") + 52);
 			byte[] bytes = Convert.FromBase64String(value.Substring(0, value.IndexOf('>')));
-			Assert.Equal(110, BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length).Width);
+			var bitmap = BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length);
+			Assert.Equal(110, bitmap.Width);
+			Assert.Equal((int)Ink, bitmap.GetPixel(10, 10));
 		}
 
 		[Fact]

@@ -40,9 +40,9 @@ namespace Pelvedor.Controls
 		{
 			this.SetBackgroundColor (Color.White);
 			var strokeColor = style.Colors ["TextEntryColor"];
-			// White ink would vanish on the white background, so in that case the pad's own stroke
-			// colour is kept.
-			if (strokeColor != XColor.White) {
+			// White ink would vanish on the white background, as would the transparent colour of a
+			// theme without TextEntryColor, so in those cases the pad's own stroke colour is kept.
+			if (strokeColor != XColor.White && strokeColor.A != 0) {
 				StrokeColor = strokeColor;
 			}
 		}
