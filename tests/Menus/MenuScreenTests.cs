@@ -5,7 +5,8 @@ namespace Tests.Menus
 	// The app's first menu in its other forms, on a fresh device (Menu items of the bundled app: News and Contact).
 	public class MenuScreenTests
 	{
-		// Job 13: the side menu lists the menu's children in its frame (menu_frame); a tap on a row slides it away.
+		// Job 13: the side menu lists the menu's children in its frame (menu_frame); a tap on a row slides it away and shows
+		// the row's page (Contact, with its phone row and title).
 		[Fact]
 		public void SideMenuListsTheChildrenAndATapClosesIt()
 		{
@@ -18,7 +19,8 @@ namespace Tests.Menus
 
 			Tree.Shows(output.Substring(0, output.IndexOf("tapped")), "SlidingMenu", "FrameLayout", "LinearLayout #list_container", "ListView #content_list",
 				"LinearLayout #imageLayout", "TextView #text1 \"News\"", "LinearLayout #imageLayout", "TextView #text1 \"Contact\"");
-			Tree.Shows(output, "SlidingMenu", "FrameLayout (invisible)", "LinearLayout #list_container");
+			Tree.Shows(output, "SlidingMenu", "FrameLayout (invisible)", "LinearLayout #list_container", "FrameLayout #16908290", "TableLayout #tblContact",
+				"TableRow", "TextView \"Phone\"", "TextView \"012 345 678\"", "AMActionBar", "LinearLayout", "DWButton", "TextView \"Contact\"");
 		}
 
 		// Job 14: the tab bar has a tab (menu_item_view) with the caption of each child.

@@ -491,7 +491,7 @@ namespace A
         GPL obteneritemSelecionado(global::Android.Views.View v){
             var id = (Guid)((PO)v.Tag).Tag;
             // Verificar con id en lugar de caption
-           	return _allItems.FirstOrDefault( (item) => item.Equals(id));
+           	return _allItems.FirstOrDefault( (item) => item.Id == id);
         }
 
         private void lista_ItemClick (object sender, AdapterView.ItemClickEventArgs e)

@@ -525,10 +525,10 @@ namespace A
 
         private ApplicationItem FindItem(View view)
         {
-            // Rows carry the item id in their holder, set in YQI; FindItem compares items to that
+            // Rows carry the item id in their holder, set in YQI; FindItem compares the items' ids to that
             // Guid.
             Guid id = (Guid) ((WUU) view.Tag).Tag;
-            return allItems.FirstOrDefault(item => item.Equals(id));
+            return allItems.FirstOrDefault(item => item.Id == id);
         }
 
         private void OnMenuItemClick(object sender, AdapterView.ItemClickEventArgs e)

@@ -489,10 +489,10 @@ namespace Pelvedor
 
 		private ApplicationItem FindAppItemForCell(View cell)
 		{
-			// The cell holder's Tag holds the item Id set in BindCell; items are matched against
+			// The cell holder's Tag holds the item Id set in BindCell; items are matched by Id against
 			// that Guid.
 			Guid applicationItemId = (Guid)((SingleListItemWithImage)cell.Tag).Tag;
-			return items.FirstOrDefault(x => x.Equals(applicationItemId));
+			return items.FirstOrDefault(x => x.Id == applicationItemId);
 		}
 
 		private void OnItemClick(object sender, AdapterView.ItemClickEventArgs e)
