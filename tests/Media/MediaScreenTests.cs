@@ -19,6 +19,22 @@ namespace Tests.Media
 				"CirclePageIndicator #indicator");
 		}
 
+		// Job 27: at the first launch the app's intro (the item of the intro's widget id) pops up with its slides, which its
+		// CMS list of the intro type holds.
+		[Fact]
+		public void TheIntroPopsUpAtTheFirstLaunch()
+		{
+			var app = new AppDefinition();
+			var intro = app.Add(AppDefinition.Menu, "Welcome", "Intro");
+			app.Item(intro)["WidgetId"] = new System.Guid("153C2BC1-DFB6-44EB-BD6E-34E059E50242");
+			app.SetListType(app.AddList(intro, "First page", "Second page"), "0815E5BA-E903-430E-9FAE-C1A8CBB24CD6");
+			using var device = new Device(app);
+
+			var output = device.Run("show First page");
+
+			Tree.Shows(output, "ViewPager #pager", "TextView #tvText \"First page\"", "TextView #tvText \"Second page\"");
+		}
+
 		// Job 45: the gallery shows a cell for each photo in its grid.
 		[Fact]
 		public void GalleryShowsACellForEachPhoto()

@@ -313,7 +313,7 @@ namespace Pelvedor
             }
 
             CMSList list = DataManager.GetCMSList(introWidget, MitaDex.Global.DBGuidNull(Environment.CmsTypes.Intro), true);
-            if (list is null || list.Count == 0)
+            if (list is null || list.Prepare().Count == 0)
             {
                 return;
             }
