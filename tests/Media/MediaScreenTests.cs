@@ -19,6 +19,22 @@ namespace Tests.Media
 				"CirclePageIndicator #indicator");
 		}
 
+		// Job 27: at the first launch the app's intro (the item of the intro's widget id) pops up with its slides, which its
+		// CMS list of the intro type holds.
+		[Fact]
+		public void TheIntroPopsUpAtTheFirstLaunch()
+		{
+			var app = new AppDefinition();
+			var intro = app.Add(AppDefinition.Menu, "Welcome", "Intro");
+			app.Item(intro)["WidgetId"] = new System.Guid("153C2BC1-DFB6-44EB-BD6E-34E059E50242");
+			app.SetListType(app.AddList(intro, "First page", "Second page"), "0815E5BA-E903-430E-9FAE-C1A8CBB24CD6");
+			using var device = new Device(app);
+
+			var output = device.Run("show First page");
+
+			Tree.Shows(output, "ViewPager #pager", "TextView #tvText \"First page\"", "TextView #tvText \"Second page\"");
+		}
+
 		// Job 45: the gallery shows a cell for each photo in its grid.
 		[Fact]
 		public void GalleryShowsACellForEachPhoto()
@@ -113,6 +129,21 @@ namespace Tests.Media
 			Tree.Shows(output.Substring(0, output.LastIndexOf("clicked")), "RelativeLayout #cntRoot", "TextView #tvTrackCount \"1/2\"",
 				"TextView #tvTrackTitle \"Song one\"", "SeekBar #skbScrubber", "ImageButton #btnPlayPause", "ImageButton #btnNext");
 			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackCount \"2/2\"", "TextView #tvTrackTitle \"Song two\"");
+		}
+
+		// Jobs 51, 52: a tap on a track of a "Muziek" 0 list (from the CMS) runs its script's app.playtracklist, which hands the
+		// list's tracks to the music player from the tapped one.
+		[Fact]
+		public void TappedTrackOfTheMusicListPlaysInThePlayer()
+		{
+			var app = new AppDefinition();
+			app.AddList(app.Add(AppDefinition.Menu, "Tracks", "Muziek", "datasource=1"),
+				"Name=Song one;Url=http://127.0.0.1:9/one.mp3", "Name=Song two;Url=http://127.0.0.1:9/two.mp3");
+			using var device = new Device(app);
+
+			var output = device.Run("click Tracks", "show Song two", "click Song two", "show #tvTrackTitle \"Song two\"");
+
+			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackTitle \"Song two\"", "ImageButton #btnNext");
 		}
 	}
 }
