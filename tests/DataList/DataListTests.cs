@@ -53,5 +53,24 @@ namespace Tests.DataList
 			var chart = output.Substring(output.LastIndexOf("DWWebView <javascript:")).Replace("\r", "");
 			Assert.Contains("chart.series[0].update({data: [\n  [\n    \"Alpha\",\n    3.0\n  ],\n  [\n    \"Beta\",\n    5.0\n  ]\n]});", chart);
 		}
+
+		// Job 57: a detail's "Save event" (IsSaveEventEnabled, a list with a date field) opens the device calendar's editor
+		// with the row's name as title, also when tapped a second time.
+		[Fact]
+		public void ASecondSaveEventKeepsTheRowsNameAsTitle()
+		{
+			var app = new AppDefinition();
+			var things = app.Add(AppDefinition.Menu, "Things", "DataList");
+			app.Item(things)["WidgetId"] = "8F2C102E-FBD6-E111-BE16-00155D130A1E";
+			var list = app.AddList(things, "Name=Concert;start_date=2026-12-20 20:00;end_date=2026-12-20 23:00");
+			app.AddFields(list, "Name", "start_date", "end_date");
+			app.Data.Tables["DataField"].Rows[1]["DataTypeId"] = new System.Guid("4829102e-fbd6-e111-be16-00155d130a1e");
+			app.Item(app.Add(things, "Detail", "LijstDetail", "IsSaveEventEnabled=true"))["WidgetId"] = System.Guid.NewGuid().ToString();
+			using var device = new Device(app);
+
+			var output = device.Run("click Things", "show Save event", "click Save event", "click Save event");
+
+			Assert.Contains("host: intent android.intent.action.EDIT type=vnd.android.cursor.item/event title=\"Concert\" beginTime=", output.Substring(output.LastIndexOf("clicked")));
+		}
 	}
 }

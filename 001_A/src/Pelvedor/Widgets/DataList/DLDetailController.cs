@@ -537,15 +537,15 @@ namespace Pelvedor.Widgets.DataList
                 {
                     if (content.GetValue("start_date") != null)
                     {
-                        value = this["Event_NameField"] = "start_date";
+                        value = this["Event_StartDateField"] = "start_date";
                     }
                     else if (content.GetValue("startDate") != null)
                     {
-                        value = this["Event_NameField"] = "startDate";
+                        value = this["Event_StartDateField"] = "startDate";
                     }
                     else if (content.GetValue("Date") != null)
                     {
-                        value = this["Event_NameField"] = "Date";
+                        value = this["Event_StartDateField"] = "Date";
                     }
                 }
             }
@@ -566,11 +566,11 @@ namespace Pelvedor.Widgets.DataList
                 {
                     if (content.GetValue("end_date") != null)
                     {
-                        value = this["Event_NameField"] = "end_date";
+                        value = this["Event_EndDateField"] = "end_date";
                     }
                     else if (content.GetValue("endDate") != null)
                     {
-                        value = this["Event_NameField"] = "endDate";
+                        value = this["Event_EndDateField"] = "endDate";
                     }
                 }
             }
