@@ -82,5 +82,51 @@ namespace Tests.Photos
 
 			Tree.Shows(output, "ListView #listview", "TextView #photoListDescription \"Red sky tonight\"", "TextView #photoListTitle \"Sun Fan\"");
 		}
+
+		// Job 46: a gallery whose one data source is a Facebook album source lists the page's albums with their photo counts,
+		// and a tap opens the album's photos (Graph API over https, answered inside the tunnel).
+		[Fact]
+		public void AFacebookAlbumShowsItsCountAndOpensItsPhotos()
+		{
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "FacebookAppId", "123");
+			app.Set(AppDefinition.ApplicationItem, "FacebookAppSecret", "456");
+			var photos = app.Add(AppDefinition.Menu, "Photos", "foto2");
+			app.MakeDataSource(app.Add(photos, "Albums", "FotoFacebookAlbumDataSource", "SearchPhrase=somepage"));
+			var graph = "GET https://graph.facebook.com/v2.9/";
+			using var listener = new Listener(head =>
+				head.StartsWith(graph + "oauth/access_token?") ? "{\"access_token\":\"tok\"}" :
+				head.StartsWith(graph + "somepage/albums?") ? "{\"data\":[{\"id\":\"al1\",\"name\":\"Summer\",\"count\":7}]}" :
+				head.StartsWith(graph + "al1/photos?") ? "{\"data\":[{\"id\":\"p1\",\"name\":\"Beach\",\"images\":[{\"source\":\"https://example.org/p1.jpg\",\"width\":10,\"height\":10}]}]}" : null) { Intercept = true };
+			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
+
+			var output = device.Run("click Photos", "show Summer", "click Summer", "show imgViewPhoto");
+
+			Assert.Contains("TextView #photoListInfoLabel \"7\"", output.Substring(0, output.LastIndexOf("tapped")));
+			Tree.Shows(output, "TextView #tvTitle \"Summer\"", "GridView #photoGrid", "DWImageView #imgViewPhoto");
+		}
+
+		// Jobs 42, 46: a tapped photo of the Instagram source's list opens the slider on the tag's photos (the source's
+		// datasource and SearchPhrase, not the CMS photos).
+		[Fact]
+		public void ATappedInstagramPhotoOpensInTheSlider()
+		{
+			var app = new AppDefinition();
+			var photos = app.Add(AppDefinition.Menu, "Photos", "foto2", "weergave=4");
+			app.MakeDataSource(app.Add(photos, "Insta", "FotoInstagramDataSource", "datasource=4", "SearchPhrase=#sunset"));
+			using var listener = new Listener(head => head.StartsWith("GET https://api.instagram.com/v1/tags/sunset/media/recent?") ?
+				"{\"data\":[{\"id\":\"m1\",\"user\":{\"full_name\":\"Sun Fan\"},\"caption\":{\"text\":\"Red sky tonight\"}},{\"id\":\"m2\",\"user\":{\"full_name\":\"Sky Fan\"},\"caption\":{\"text\":\"Blue hour\"}}]}" : null) { Intercept = true };
+			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
+
+			var output = device.Run("click Photos", "show Red sky tonight", "click Red sky tonight", "show #photo_slider_prm (page");
+
+			Tree.Shows(output, "CustomViewPager #photo_slider_prm (page 1 of 2)", "TextView #pinfo_txt \"Red sky tonight\"", "TextView #pinfo_txt \"Blue hour\"");
+		}
 	}
 }

@@ -120,6 +120,8 @@ namespace Pelvedor
 
 				child.Caption = ApplicationItem.Caption;
 				child.Widget = ApplicationItem.Widget;
+				child ["datasource"] = ApplicationItem ["datasource"];
+				child ["SearchPhrase"] = ApplicationItem ["SearchPhrase"];
 				// Photo2Slider.BindData matches these two values against its photos to pick the
 				// start page.
 				child.DataObject = view.DataObject.Id.ToString ();

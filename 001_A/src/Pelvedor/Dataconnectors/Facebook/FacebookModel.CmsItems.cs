@@ -26,8 +26,8 @@ namespace Pelvedor.Dataconnectors.Facebook
 					Url = cover,
 				};
 				item.ExtraFields[CMSListContent.ThumbnailUrlKey] = cover;
-				item.ExtraFields["albumId"] = id ?? string.Empty;
-				item.ExtraFields["count"] = count;
+				item.ExtraFields["FacebookAlbumId"] = id ?? string.Empty;
+				item.ExtraFields["aantalFotos"] = count.ToString();
 				DateTime date;
 				if (DateTime.TryParse(created_time, out date))
 					item.PublishDateTime = date;
