@@ -153,5 +153,24 @@ namespace Tests.Feeds
 			Assert.Contains(listener.Requests, head => head.Contains("Host: api.spotify.com"));
 			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"First album\"", "DWLabel \"Second album\"");
 		}
+
+		// Job 54: a tap on an album lists that album's tracks (the tapped row's AlbumId in the track service's address).
+		[Fact]
+		public void SpotifyAlbumTapListsItsTracks()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Albums", "Spotify", "ArtistId=0OdUWJ0sBjDrqHygGUXeCF");
+			using var listener = new Listener(head =>
+				head.StartsWith("GET https://api.spotify.com/v1/artists/0OdUWJ0sBjDrqHygGUXeCF/albums ") ? "{\"items\":[{\"id\":\"al1\",\"name\":\"First album\"},{\"id\":\"al2\",\"name\":\"Second album\"}]}" :
+				head.StartsWith("GET https://api.spotify.com/v1/albums/al2/tracks ") ? "{\"items\":[{\"name\":\"Opening track\",\"track_number\":1,\"disc_number\":1}]}" : null) { Intercept = true };
+			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
+
+			var output = device.Run("click Albums", "show Second album", "click Second album", "show Opening track");
+
+			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Second album\"", "DWLabel \"Opening track\"");
+		}
 	}
 }

@@ -137,6 +137,7 @@ namespace Pelvedor.Widgets.Spotify
                 applicationItem.AddProperty("DataProviderId", webservice.Id)
                     .AddProperty("DataProviderTableId", dataProviderTableId);
             }        
+            webservice.SetParameterValue(AlbumIdProperty, applicationItem.GetActiveCMSListContentItem()?.GetValue(AlbumIdProperty));
         }
 
         [Obfuscation(Exclude = true)]
