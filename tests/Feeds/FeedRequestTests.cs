@@ -172,5 +172,26 @@ namespace Tests.Feeds
 
 			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Second album\"", "DWLabel \"Opening track\"");
 		}
+
+		// Job 41: a tap on a Google+ activity lists its comments, asked for with the tapped activity's id.
+		[Fact]
+		public void GooglePlusActivityTapListsItsComments()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Plus", "GooglePlus", "account=12345");
+			using var listener = new Listener(head =>
+				head.StartsWith("GET https://www.googleapis.com/plus/v1/people/12345/activities/public ") ? "{\"items\":[{\"id\":\"a1\",\"title\":\"First activity\"},{\"id\":\"a2\",\"title\":\"Second activity\"}]}" :
+				head.StartsWith("GET https://www.googleapis.com/plus/v1/people/12345 ") ? "{\"displayName\":\"Plus Person\"}" :
+				head.StartsWith("GET https://www.googleapis.com/plus/v1/activities/a2/comments ") ? "{\"items\":[{\"actor\":{\"displayName\":\"Commenter\"},\"object\":{\"content\":\"Nice one\"}}]}" : null) { Intercept = true };
+			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
+
+			var output = device.Run("click Plus", "show Second activity", "click Second activity", "show There are no comments\" (gone)");
+
+			Assert.Contains(listener.Requests, head => head.StartsWith("GET https://www.googleapis.com/plus/v1/activities/a2/comments "));
+			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel", "TextView #16908292 \"There are no comments\" (gone)");
+		}
 	}
 }

@@ -98,7 +98,7 @@ namespace Pelvedor.Widgets.GooglePlus
             if (AppData.Services.IApplicationService.CurrentApplication.GetWebserviceByName(commentWebserviceName, StringComparison.OrdinalIgnoreCase) == null)
             {
                 // The comments service is attached to the comments child, not to the feed item.
-                // Its {postid} placeholder is not set here.
+                // Its {postid} is the tapped activity's id (HandleItemSelected).
                 AMWebservice.FromDefinitionForApplicationItem(
                     commentItem,
                     commentWebserviceName,
@@ -108,6 +108,12 @@ namespace Pelvedor.Widgets.GooglePlus
                     new Guid("263d6028-8a56-465c-bcc0-3bfa7a430456"),
                     Environment.DataProviderMethod.GET);
             }
+        }
+
+        protected override void HandleItemSelected(CMSListContent selectedItem, ArgumentStore arguments, bool animated)
+        {
+            AppData.Services.IApplicationService.CurrentApplication.GetWebserviceByName(string.Format("{0}_GeneratedWebService_Comments", ApplicationItem.Id), StringComparison.OrdinalIgnoreCase)?.SetParameterValue("postid", selectedItem?["postid"]);
+            base.HandleItemSelected(selectedItem, arguments, animated);
         }
         #endregion
     }
