@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 namespace Tests.Forms
@@ -46,6 +47,34 @@ namespace Tests.Forms
 			var output = device.Run("click Reach us", "tree");
 
 			Tree.Shows(output, "FrameLayout #RootContainer", "TextView #16908292 \"No data available\"", "ScrollView #scrlContent (gone)", "TableLayout #tblContact");
+		}
+
+		// Job 72: a form whose Send runs its web service from the item's script (GuestWS.execute(), the web service named
+		// by its caption) says so when a required field is empty, sends the typed field (the listener answers as the
+		// device's proxy) and then shows its thank-you page.
+		[Fact]
+		public void FormSendsItsFieldsThroughItsWebServiceFromItsScript()
+		{
+			var app = new AppDefinition();
+			var service = app.Add(AppDefinition.Root, "GuestWS", "", "IsLive=true", "Url=http://guests.example.org/add",
+				"InputDefinition=<definition><param name=\"name\" style=\"Query\" datatype=\"xsd:string\" required=\"true\" /></definition>",
+				"OutputDefinition=<definition><datatable id=\"5D9936AF-02BA-46F4-B376-BB203A2AD20D\" name=\"guests\" path=\"guests\" isarray=\"1\">" +
+				"<datafield id=\"6e1f3a9c-2d4b-4c8e-9f07-3b5a7d1c9e11\" name=\"name\" path=\"guests/name\" type=\"3E29102E-FBD6-E111-BE16-00155D130A1E\" /></datatable></definition>");
+			app.Item(service)["WidgetId"] = new Guid("F31D0E1B-B4F9-4D4E-A523-F965A05B466C");
+			var form = app.Add(AppDefinition.Menu, "Guestbook", "Form", "DataProviderId=" + service, "ThankYouMessage=Thanks for signing",
+				"Formbuilder=<layout version=\"1\"><container direction=\"V\"><textfield name=\"txtName\" label=\"Name\" binding=\"GuestWS.name\" /><button name=\"btnSubmit\" value=\"Send\" /></container></layout>");
+			app.Data.Tables["ApplicationItems"].Columns.Add("Script");
+			app.Item(form)["Script"] = "btnSubmit.click => GuestWS.execute()";
+			using var listener = new Listener(head => head.StartsWith("GET http://guests.example.org/add?name=Ann ") ? "{\"guests\":[{\"name\":\"Ann\"}]}" : null);
+			using var device = new Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			var output = device.Run("click Guestbook", "click Send", "click OK", "type DWTextField[0] Ann", "click Send", "show Thanks for signing");
+
+			Assert.Contains("host: dialog \"Application\" \"Please fill out all the required fields.\"", output.Substring(0, output.IndexOf("chose OK")));
+			Assert.Contains(listener.Requests, head => head.StartsWith("GET http://guests.example.org/add?name=Ann "));
+			Assert.Contains("\"Thanks for signing\"", output);
 		}
 	}
 }

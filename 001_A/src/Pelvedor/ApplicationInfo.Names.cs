@@ -41,5 +41,16 @@ namespace Pelvedor
 		{
 			return GetWebserviceByName(name, comparison);
 		}
+
+		/// <summary>GetWebserviceByName and FindByVariableName under the names of the script scopes (WsScope, RootScope).</summary>
+		internal AMWebservice TryGetWebservice(string name, StringComparison comparison)
+		{
+			return GetWebserviceByName(name, comparison);
+		}
+
+		internal ApplicationItem TryGetWidget(string name, GetWidgetOptions options)
+		{
+			return FindByVariableName(name);
+		}
 	}
 }

@@ -2,7 +2,10 @@ using System;
 using System.Linq;
 using Pelvedor.Scripting;
 using Pelvedor.Scripting.Internals;
-using Pelvedor.UI.Widgets;
+// The web service of a script is the app's AMWebservice, its events' arguments those of its reply and failure.
+using WebserviceItem = Pelvedor.DataModel.AMWebservice;
+using WebserviceResultChangedEventArgs = Pelvedor.DataModel.AMWebserviceOnSuccessEventArgs;
+using WebserviceErrorEventArgs = Pelvedor.DataModel.AMWebserviceOnFailedEventArgs;
 
 namespace Pelvedor
 {
@@ -158,7 +161,7 @@ namespace Pelvedor
             _applicationInfo = applicationInfo;
         }
 
-        bool GetIdentification(IApplicationItem applicationItem, string s)
+        bool GetIdentification(ApplicationItem applicationItem, string s)
         {
             return string.Equals(applicationItem.VariableName, s, StringComparison.OrdinalIgnoreCase);
         }

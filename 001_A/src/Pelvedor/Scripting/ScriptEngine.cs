@@ -10,8 +10,9 @@ namespace Pelvedor.Scripting
 	/// <summary>
 	/// Runs the script of a screen or item. ParseScript reads the handlers ("screen.init => ...");
 	/// ExecuteEvent runs the handler of an object's event. Variables added to the engine (such as
-	/// "screen") live in the engine's own scope, under the scope it was made with, which gives the
-	/// controls, widgets and the app's libraries. A script without handlers is run as a whole by
+	/// "screen") live in the engine's own scope (WsScope: it also names the app's web services and
+	/// runs their handlers), under the scope it was made with, which gives the controls, widgets and
+	/// the app's libraries. A script without handlers is run as a whole by
 	/// an event whose object and event names are the same ("start", "start").
 	/// </summary>
 	public class ScriptEngine
@@ -27,7 +28,7 @@ namespace Pelvedor.Scripting
 
 		public ScriptEngine(Scope scope)
 		{
-			this.scope = new Scope(scope);
+			this.scope = new WsScope(this, scope, AppData.Services.IApplicationService.CurrentApplication);
 		}
 
 		/// <summary>The engine's own scope.</summary>
