@@ -19,6 +19,7 @@ namespace Android.Text
 		TextFlagAutoCorrect = 32768,
 		TextFlagMultiLine = 131072,
 		TextFlagNoSuggestions = 524288,
+		NumberVariationPassword = 16,
 		NumberFlagDecimal = 8192,
 	}
 }

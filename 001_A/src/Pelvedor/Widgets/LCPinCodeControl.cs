@@ -4,7 +4,12 @@ using static Pelvedor.Environment;
 using Pelvedor.DataModel;
 using Pelvedor.Services;
 using Android.Content;
+using Android.Graphics;
+using Android.Text;
+using Android.Text.Method;
 using Android.Views;
+using Android.Views.InputMethods;
+using Android.Widget;
 using Pelvedor.IoC;
 
 namespace Pelvedor.Widgets {
@@ -12,6 +17,15 @@ namespace Pelvedor.Widgets {
 	/// Pin code lock content control.
 	/// </summary>
 	class LCPinCodeControl : LCUnlockControl {
+		#region - - - - - - Fields - - - - - -
+
+		/// <summary>
+		/// Created in Initialize; CleanUp unhooks its editor action.
+		/// </summary>
+		private global::Android.Widget.EditText txtPinCode;
+
+		#endregion
+
 		#region - - - - - - Constructors - - - - - -
 
 		/// <summary>
@@ -25,7 +39,6 @@ namespace Pelvedor.Widgets {
 			ContentLock = lockInstance;
 			this.unlockController = unlockController;
 
-			// Initialize builds no view, so this control adds no input of its own.
 			Initialize();
 		}
 
@@ -42,12 +55,51 @@ namespace Pelvedor.Widgets {
 		/// Initialize this instance.
 		/// </summary>
 		internal override void Initialize() {
+			txtPinCode = new global::Android.Widget.EditText(unlockController.Context);
+			txtPinCode.LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
+			txtPinCode.InputType = InputTypes.ClassNumber | InputTypes.NumberVariationPassword;
+			txtPinCode.TransformationMethod = PasswordTransformationMethod.Instance;
+			txtPinCode.ImeOptions = ImeAction.Done;
+
+			txtPinCode.SetBackgroundColor(new Color(255, 255, 255, 120));
+
+			txtPinCode.EditorAction += OnDoneAction;
+			txtPinCode.Hint = L.S["Please enter the pincode"];
+
+			txtPinCode.Gravity = GravityFlags.CenterVertical;
+
+			txtPinCode.SetBorder(new Color(txtPinCode.CurrentHintTextColor), 1, radius: 10);
+			txtPinCode.SetPadding(15.Ios());
+			txtPinCode.SetMargin(25.Ios());
+
+			AddView(txtPinCode, txtPinCode.LayoutParameters);
+		}
+
+		/// <summary>
+		/// The first pin is stored by the user-bound lock; after that a pin unlocks or shows the alert.
+		/// </summary>
+		void OnDoneAction(object sender, TextView.EditorActionEventArgs e) {
+			var pinCode = txtPinCode.Text;
+
+			var imm = Context.GetSystemService(Context.InputMethodService) as InputMethodManager;
+			imm.HideSoftInputFromWindow(txtPinCode.WindowToken, 0);
+			txtPinCode.ClearFocus();
+			txtPinCode.Text = string.Empty;
+
+			if (ContentLock.UserBoundLock.RequiredInitialUserSetup) {
+				HandleInitialSetup(pinCode);
+			} else {
+				HandlePasswordEntrySuccess(pinCode);
+			}
 		}
 
 		/// <summary>
 		/// Cleans up internal stuff...
 		/// </summary>
 		internal override void CleanUp() {
+			if (!txtPinCode.IsDisposed()) {
+				txtPinCode.EditorAction -= OnDoneAction;
+			}
 		}
 
 		/// <summary>
