@@ -35,6 +35,32 @@ namespace Tests.Calendar
 			Assert.Contains("eventLocation=\"Ahoy\"", output);
 		}
 
+		// Jobs 55-57: "Events" lists its source's events in an upcoming and a past group: those of its CMS list (of the
+		// Activiteiten type) and a BandsInTown artist's concerts (asked through the listener); a tapped concert opens its detail.
+		[Fact]
+		public void EventsListsItsSourcesEventsByGroupAndOpensOne()
+		{
+			var app = new Tests.AppDefinition();
+			var list = app.AddList(app.Add(Tests.AppDefinition.Menu, "Agenda", "Events", "datasource=1"), "Festival", "Old fair");
+			app.SetListType(list, "E928102E-FBD6-E111-BE16-00155D130A1E");
+			var rows = app.Data.Tables["CmsContent_" + list.ToString("N")];
+			rows.Columns.Add("PublishDateTime", typeof(DateTime));
+			rows.Rows[0]["PublishDateTime"] = DateTime.Today.AddDays(30);
+			rows.Rows[1]["PublishDateTime"] = DateTime.Today.AddDays(-30);
+			app.Add(Tests.AppDefinition.Menu, "Concerts", "Events", "datasource=2", "SearchPhrase=The Band");
+			using var listener = new Tests.Listener(head => head.StartsWith("GET http://api.bandsintown.com/artists/The%20Band/events.json?") ?
+				"[{\"datetime\":\"" + DateTime.Today.AddDays(20).ToString("yyyy-MM-dd") + "T20:00:00\",\"venue\":{\"name\":\"Paradiso\",\"city\":\"Amsterdam\",\"country\":\"Netherlands\"}}]" : null);
+			using var device = new Tests.Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			var output = device.Run("click Agenda", "show Old fair", "back", "click Concerts", "show Paradiso", "click Paradiso", "show Save event");
+
+			Tests.Tree.Shows(output.Substring(0, output.IndexOf("host: activities: WidgetFragmentActivity\n", output.IndexOf("\"Old fair\""))), "TextView #titleTextView \"Upcoming\"",
+				"TextView #textview_title \"Festival\"", "TextView #titleTextView \"Past\"", "TextView #textview_title \"Old fair\"");
+			Tests.Tree.Shows(output, "TextView \"Amsterdam, Netherlands\"", "TextView \"Paradiso\"", "DWButton \"Save event\"");
+		}
+
 		[Fact]
 		public void AddEventOpensTheCalendarEditorWithTheEventsFields()
 		{

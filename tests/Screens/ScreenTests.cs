@@ -25,7 +25,7 @@ namespace Tests.Screens
 			Assert.Contains("TextView \"People\"", screen);
 		}
 
-		// "Events": A.EventsPage is made by WidgetFragmentActivity.CreateFragment through its parameterless constructor.
+		// "Events": EVActivities is made by WidgetFragmentActivity.CreateFragment through its parameterless constructor.
 		[Fact]
 		public void AnEventsItemMakesItsScreen()
 		{

@@ -586,7 +586,7 @@ namespace Pelvedor
                     // adapter.
                     if (list.Count() > 1)
                     {
-                        adapter = new SeparatedListAdapter(Context, HeaderLayout, this.InternalGetViewForHeader, HeaderLayoutTextViewId);
+                        adapter = new SeparatedListAdapter(Context, HeaderLayout, this.InternalGetViewForHeader, HeaderLayoutTextViewId) { Container = listview };
                         seperatedObjectAdapter = adapter as SeparatedListAdapter;
                         useSeperatedListAdapter = true;
                         foreach (var item in list)

@@ -250,7 +250,7 @@ namespace Pelvedor
 
 				// if dataObject is cmslist
 				datasource = this.ApplicationItem.DataObject == null ? actuallist : this.ApplicationItem.DataObject as CMSList;
-				if (actuallist == null || datasource == null)
+				if (datasource == null)
 				{
 					Log.Warning("Unable to find the specified datasource. Check of er een cmslijst aan de parent hangt, of dat het dataobject wel van het type CMSList is.");
 					return;

@@ -5,6 +5,7 @@ using Android.Widget;
 
 using MitaDex;
 using FacebookModel;
+using Pelvedor.DataModel;
 
 namespace Pelvedor
 {
@@ -29,16 +30,8 @@ namespace Pelvedor
         public EVActivities()
             : base(item => EVHelper.GetTitle(item),
                    item => EVHelper.GetSubTitle(item),
-                   expression: null,
-                   GroupByExpression: null,
-                   filter: null,
-                   OrderByExpression: null,
-                   OrderDescendingByExpression: null,
-                   Resource.Id.listview,
-                   Resource.Layout.view_cms_image_text_calendar_text,
-                   Resource.Id.layout_container,
-                   Resource.Id.layout_empty_list,
-                   Resource.String.lv_cms_no_data)
+                   rootId: Resource.Id.listview,
+                   cellLayout: Resource.Layout.view_cms_image_text_calendar_text)
         {
             // Filter all items that don't have a date
             FilterExpression = entry => entry.PublishDateTime.HasValue;
@@ -160,7 +153,7 @@ namespace Pelvedor
             // The setting is read here as "datasource" but as "dataSource" in OnWidgetStart.
             if (Global.DBInt(this["datasource"]) == 1)
             {
-                dataFields = (this.DataObject as CMSList).DataFields;
+                dataFields = (bjl.DataObject as CMSList).DataFields;
             }
 
             child["datasource"] = this["datasource"];
