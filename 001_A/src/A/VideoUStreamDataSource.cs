@@ -8,19 +8,16 @@ namespace A {
 	using Newtonsoft.Json;
 
 	using Pelvedor;
-	using Pelvedor.StaticResources;
 	using Android.Views;
 	using System.IO;
 	using Android.Provider;
 
-	using Java.Nio.FileNio;
-
-	[ON("VideoNew", 4, "UStream")]
-	internal sealed class VideoUStreamDataSource : YPL<TCL>
+	[DataConnector("VideoNew", 4, "UStream")]
+	internal sealed class VideoUStreamDataSource : YPL<Pelvedor.IDataSource>
 	{
 
 		string devKey;
-		static readonly HTL<string, string> Cache = new HTL<string, string>(string.Empty, new global::Pelvedor.DynamicConvertorDelegate<string, string>(QAL.Q), (global::Pelvedor.DynamicFromFileDelegate<string, string>)null, System.IO.Path.Combine(JEL.Current.BaseDir, "intruction.txt"));
+		static readonly HTL<string, string> Cache = new HTL<string, string>(string.Empty, new global::Pelvedor.DynamicConvertorDelegate<string, string>(NEWSDataConnector.Process), (global::Pelvedor.DynamicFromFileDelegate<string, string>)null, System.IO.Path.Combine(CacheObj.Current.BaseDir, "intruction.txt"));
 
 		internal string DevKey
 		{
@@ -37,7 +34,7 @@ namespace A {
 			//try find ustream association
 			try
 			{
-				element = UBL.MitaDex.QN.VisualRoot.Children.FirstOrDefault(g => g.Widget == ASL.J);
+				element = UBL.MitaDex.QN.VisualRoot.Children.FirstOrDefault(g => g.Widget == OJK.N(10699));
 				if (element == null || string.IsNullOrEmpty(element["ApiKey"]))
 					isException = true;
 				else
@@ -55,7 +52,7 @@ namespace A {
 
 		protected override string CKN(GPL Q) { return Q["Title"]; }
 
-		protected override TCL RKN(GPL Q) { return this.CreateRequest(this.BuildRequestUrl(Q["Url"])); }
+		protected override Pelvedor.IDataSource RKN(GPL Q) { return this.CreateRequest(this.BuildRequestUrl(Q["Url"])); }
 
 		string BuildRequestUrl(string Q)
 		{
@@ -94,16 +91,16 @@ namespace A {
 			return Q;
 		}
 
-		TCL CreateRequest(string Q)
+		Pelvedor.IDataSource CreateRequest(string Q)
 		{
 			if (string.IsNullOrEmpty(Q))
 				return null;
 			// The URL's hash code names both the cache entry and the "-j.dat" file. Two URLs with
 			// the same hash would share a cached entry.
-			return new RWL<ParsedList<ILN>, string, string>(Cache, new AAL(((object)Q).GetHashCode().ToString(), Q, string.Format(((object)Q).GetHashCode().ToString() + "-j.dat"), "intruction.txt"))
+			return new GenericDataSource<ParsedList<BIK>, string, string>(Cache, new AAL(((object)Q).GetHashCode().ToString(), Q, string.Format(((object)Q).GetHashCode().ToString() + "-j.dat"), "intruction.txt"))
 			{
 				ParseHandler = this.ParseStreams,
-				ParseDataAsListDelegate = this.GetDataList<ILN>
+				ParseDataAsListDelegate = this.GetDataList<BIK>
 			};
 		}
 
@@ -114,7 +111,7 @@ namespace A {
 			return N.Data;
 		}
 
-		ParsedList<ILN> ParseStreams(string Q)
+		ParsedList<BIK> ParseStreams(string Q)
 		{
 			if (!string.IsNullOrEmpty(Q))
 			{
@@ -128,12 +125,12 @@ namespace A {
 				// used as the items.
 				var stream = children.Elements(XName.Get("stream")).ToList();
 
-				return new ParsedList<ILN>()
+				return new ParsedList<BIK>()
 				{
 					Data = (
 						from item in ((stream.Count < 1 ? children.ToList() : stream))
-						select new PL<XElement, ILN>(item, new USVideo(item))
-					).Select(video => video.video).ToList()
+						select (BIK)new USVideo(item)
+					).ToList()
 				};
 			}
 			return null;
