@@ -44,6 +44,24 @@ namespace Tests.Photos
 			Tree.Shows(output, "GridView #photoGrid", "DWImageView #imgViewPhoto", "DWImageView #imgViewPhoto");
 		}
 
+		// Job 47: a gallery whose albums are "Foto" 3 (CMS) sources lists them as its CMS albums, with the number of their photos.
+		[Fact]
+		public void TheCmsSourcesAreListedAsItsAlbums()
+		{
+			var app = new AppDefinition();
+			var photos = app.Add(AppDefinition.Menu, "Photos", "foto2", "showalbums=true");
+			var summer = app.Add(photos, "Summer", "Foto", "datasource=3");
+			app.MakeDataSource(summer);
+			var winter = app.Add(photos, "Winter", "Foto", "datasource=3");
+			app.MakeDataSource(winter);
+			app.AddList(photos, "Name=Beach;ImageId=a1;ApplicationItemId=" + summer, "Name=Sea;ImageId=a2;ApplicationItemId=" + summer, "Name=Snow;ImageId=a3;ApplicationItemId=" + winter);
+			using var device = new Device(app);
+
+			var output = device.Run("click Photos", "show Winter");
+
+			Tree.Shows(output, "TextView #txtViewTitle \"Summer\"", "TextView #txtViewBody \"2\"", "TextView #txtViewTitle \"Winter\"", "TextView #txtViewBody \"1\"");
+		}
+
 		// Job 46: a gallery whose one data source is an upload source (FotoUploadDataSource) shows the rows of its list
 		// that belong to that source, not those of other items.
 		[Fact]

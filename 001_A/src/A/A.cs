@@ -309,7 +309,7 @@ namespace A
 	}
 
 	[DK ( AllMembers = true )]
-	[ON ( "Foto", 2, "Picasa" )]
+	[DataConnector ( "Foto", 2, "Picasa" )]
 	sealed class PicasaProvider : YPL<HGL>
 	{
 		internal static NPL<string, string> ResponseCache = new NPL<string, string> ( 25, OJK.N ( 128628 ), string.Empty, new NPL<string, string>.ZAL ( stream => {

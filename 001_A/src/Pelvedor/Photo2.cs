@@ -315,6 +315,12 @@ namespace Pelvedor
         {
             // Captions are hidden unless the single-album case below turns them on.
             item["mustShowCaption"] = "0";
+            // A "Foto" 3 (CMS) source is this gallery's CMS album, which the gallery reads as an upload source.
+            foreach (ApplicationItem source in item.DataSources?.Where(ds => ds.Widget == "Foto" && ds["datasource"] == "3") ?? Enumerable.Empty<ApplicationItem>())
+            {
+                source.Widget = "FotoUploadDataSource";
+                source["datasource"] = "0";
+            }
             // A single upload source skips the album overview. With exactly one album it opens
             // straight into the slideshow for that album.
             if (item.DataSources != null && item.DataSources.Count == 1 && item.DataSources.First().Widget == "FotoUploadDataSource")
