@@ -63,23 +63,33 @@ namespace Tests.Media
 			Tree.Shows(output, "ListView", "TextView #View_DWSingleImageTextCell_Title \"Loose\"", "TextView #View_DWSingleImageTextCell_Title \"Channel\"");
 		}
 
-		// Job 53: the radio shows its description and requests its stream; a device that cannot decode it hands the stream
-		// on to another app, and says so when there is none.
+		// Job 53: the radio shows its description and plays its stream (MP3) in the app's player, decoding it to its end,
+		// instead of handing it on to another app.
 		[Fact]
-		public void TheRadioRequestsItsStream()
+		public void TheRadioPlaysItsStream()
 		{
 			var app = new AppDefinition();
-			app.Add(AppDefinition.Menu, "Radio", "Radio", "Beschrijving=<p>Live</p>", "uri=https://radio.example.org/stream.mp3");
-			using var listener = new Listener();
+			app.Add(AppDefinition.Menu, "Radio", "Radio", "Beschrijving=<p>Live</p>", "uri=http://radio.example.org/stream.mp3");
+			using var listener = new Listener(head => head.StartsWith("GET http://radio.example.org/stream.mp3 ") ? SilentMp3(2) : null);
 			using var device = new Device(app);
-			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["http_proxy"] = listener.Address;
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 
-			var output = device.Run("click Radio", "tree");
+			var output = device.Run("click Radio", "waitfor saw output EOS.", "tree");
 
-			Assert.Contains(listener.Requests, head => head.StartsWith("CONNECT radio.example.org:443 "));
-			Assert.Contains("host: toast \"No app found to play the audio\"", output);
-			Tree.Shows(output, "DWWebView <about:blank> \"Live\"");
+			Assert.Contains("Track info: mime: audio/mpeg sampleRate: 32000 channels: 1", output);
+			Assert.Contains("saw output EOS.", output);
+			Assert.DoesNotContain("No app found to play the audio", output);
+			Tree.Shows(output, "DWWebView <about:blank> \"Live\"", "RelativeLayout #cntRoot", "TextView #tvTrackTitle \"Radio\"");
+		}
+
+		// MPEG-1 Layer III frames of silence (32 kHz, 32 kbit/s, mono: 144 bytes, 36 ms each), as long as the seconds given.
+		static byte[] SilentMp3(int seconds)
+		{
+			var data = new byte[144 * (seconds * 1000 / 36 + 1)];
+			for (int frame = 0; frame < data.Length; frame += 144)
+				new byte[] { 0xFF, 0xFB, 0x18, 0xC0 }.CopyTo(data, frame);
+			return data;
 		}
 
 		// Job 60: the floor plan loads the image of its "map" property into its zoomable view.
@@ -105,14 +115,38 @@ namespace Tests.Media
 		{
 			var app = new AppDefinition();
 			app.AddList(app.Add(AppDefinition.Menu, "Tracks", "Muziek", "Weergave=3", "datasource=1"),
-				"Name=Song one;Url=http://127.0.0.1:9/one.mp3", "Name=Song two;Url=http://127.0.0.1:9/two.mp3");
+				"Name=Song one;Url=http://tracks.example.org/one.mp3", "Name=Song two;Url=http://tracks.example.org/two.mp3");
+			using var listener = new Listener(head => SilentMp3(5));
 			using var device = new Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 
 			var output = device.Run("click Tracks", "click Song one", "tree", "click btnNext", "tree");
 
 			Tree.Shows(output.Substring(0, output.LastIndexOf("clicked")), "RelativeLayout #cntRoot", "TextView #tvTrackCount \"1/2\"",
 				"TextView #tvTrackTitle \"Song one\"", "SeekBar #skbScrubber", "ImageButton #btnPlayPause", "ImageButton #btnNext");
 			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackCount \"2/2\"", "TextView #tvTrackTitle \"Song two\"");
+		}
+
+		// Job 52: a tapped track plays for its duration (read from the file), then the next one follows; one that cannot be
+		// read (404) raises the player's error.
+		[Fact]
+		public void TrackPlaysToItsEndThenTheNextFollows()
+		{
+			var app = new AppDefinition();
+			app.AddList(app.Add(AppDefinition.Menu, "Tracks", "Muziek", "Weergave=3", "datasource=1"),
+				"Name=Song one;Url=http://tracks.example.org/one.mp3", "Name=Song two;Url=http://tracks.example.org/two.mp3");
+			using var listener = new Listener(head => head.StartsWith("GET http://tracks.example.org/one.mp3 ") ? SilentMp3(5) : null);
+			using var device = new Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			var output = device.Run("click Tracks", "click Song one", "show #tvDuration \"00:05\"", "waitfor Media Player Error");
+
+			Assert.Contains("TextView #tvTrackTitle \"Song one\"", output);
+			Assert.Contains("TextView #tvDuration \"00:05\"", output);
+			Assert.Contains(listener.Requests, head => head.StartsWith("GET http://tracks.example.org/two.mp3 "));
+			Assert.Contains("Media Player Error: Unknown", output);
 		}
 	}
 }

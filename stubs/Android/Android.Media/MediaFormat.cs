@@ -34,6 +34,21 @@ namespace Android.Media
 			return values.TryGetValue(name, out var v) ? (string)v : null;
 		}
 
+		public void SetString(string name, string value)
+		{
+			values[name] = value;
+		}
+
+		public void SetInteger(string name, int value)
+		{
+			values[name] = value;
+		}
+
+		public void SetLong(string name, long value)
+		{
+			values[name] = value;
+		}
+
 		public int GetInteger(string name)
 		{
 			return Get<int>(name);

@@ -15,6 +15,11 @@ namespace Java.Nio
 			limit = capacity;
 		}
 
+		public static ByteBuffer Allocate(int capacity)
+		{
+			return new ByteBuffer(capacity);
+		}
+
 		public ByteBuffer Position(int newPosition)
 		{
 			if (newPosition < 0 || newPosition > limit)
@@ -36,6 +41,22 @@ namespace Java.Nio
 		{
 			position = 0;
 			limit = data.Length;
+			return this;
+		}
+
+		public ByteBuffer Flip()
+		{
+			limit = position;
+			position = 0;
+			return this;
+		}
+
+		public ByteBuffer Put(byte[] src, int offset, int length)
+		{
+			if (length > limit - position)
+				throw new BufferOverflowException();
+			Array.Copy(src, offset, data, position, length);
+			position += length;
 			return this;
 		}
 
