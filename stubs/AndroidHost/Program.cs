@@ -18,6 +18,8 @@
 //   shake                shake the device
 //   scan <text>          the camera sees a QR code with that text (each scanner's preview on the screen gets the frame)
 //   location <lat>,<lon> the device gets a location fix there
+//   beacon <uuid> <major> <minor> <rssi>
+//                        the device's Bluetooth LE scanner receives that iBeacon's advertisement at that signal strength
 //   quit                 stop
 // A view that has neither id nor text is named by its class and index: Class[n] is the n-th (from 0) visible view of
 // that class (or a subclass) in the tree, e.g. EditText[0].
@@ -245,6 +247,12 @@ namespace AndroidHost
 					Settle();
 					PrintState();
 					break;
+				case "beacon":
+					string[] seen = rest.Split(' ');
+					Android.Bluetooth.LE.BluetoothLeScanner.See(Guid.Parse(seen[0]), int.Parse(seen[1]), int.Parse(seen[2]), int.Parse(seen[3]));
+					Settle();
+					PrintState();
+					break;
 				case "location":
 					string[] at = rest.Split(',');
 					var client = new Android.Gms.Common.Apis.GoogleApiClient.Builder(Application.Context).AddApi(Android.Gms.Location.LocationServices.Api).Build();
@@ -255,7 +263,7 @@ namespace AndroidHost
 					PrintState();
 					break;
 				default:
-					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, enter <id|text>, back, png <file>, longpress <view>, drag [<view>] <x,y> <x,y>..., push <title>|<body>|<key>=<value>..., notification, network down|up, shake, scan <text>, location <lat>,<lon>, quit");
+					Console.WriteLine("commands: tree, click <id|text>, type <id|text> <text>, enter <id|text>, back, png <file>, longpress <view>, drag [<view>] <x,y> <x,y>..., push <title>|<body>|<key>=<value>..., notification, network down|up, shake, scan <text>, location <lat>,<lon>, beacon <uuid> <major> <minor> <rssi>, quit");
 					break;
 			}
 		}

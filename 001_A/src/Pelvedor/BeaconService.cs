@@ -161,7 +161,7 @@ namespace Pelvedor
           {
             var key = events[beacon.Range];
 
-            if (Script.HasEvent("ibeacon", key))
+            if (Script != null && Script.HasEvent("ibeacon", key))
             {
               // The proxy is pointed at this beacon so the script variable "beacon" refers to it
               // during the event.
@@ -229,7 +229,7 @@ namespace Pelvedor
       {
         // Copies items from a cached list unless this same list is the cached one.
         if (list.Id != this.Id)
-          this.AddRange(list);
+          this.AddRange(list.Prepare());
 
         Log.InfoWithCategory("Beacon", "Known beacons:\n\t{0}", string.Join("\n\t", list.Select(item => string.Format("{3} {0}.{1}.{2}", item.Name, item["ProximityUuid"], item["Major"], item["Minor"]))));
         return;

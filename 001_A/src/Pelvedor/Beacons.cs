@@ -128,6 +128,8 @@ namespace Pelvedor
 
 		private List<BeaconScan> lastScan = new List<BeaconScan>();
 
+		private BeaconRanging ranging;
+
 		/// <summary>
 		/// Keys come from Beacon.CreateKey and are compared ignoring case, so the same UUID in
 		/// different letter case lands in one entry.
@@ -196,6 +198,9 @@ namespace Pelvedor
 				});
 			});
 			
+			this.ranging = new BeaconRanging(this, regions);
+			this.ranging.Start();
+
 			var advertisers = this.lists.Where(group => group.IsAdvertiser);
 			advertisers.All(svc =>
 			{
@@ -205,6 +210,7 @@ namespace Pelvedor
 
 		public override void Shutdown()
 		{
+			this.ranging?.Stop();
 			this.lists.ForEach(svc =>
 			{
 				svc.UnwireEvents();
@@ -278,6 +284,8 @@ namespace Pelvedor
 				foreach (var list in lists)
 				{
 					list.ProcessTriggers();
+					list.ForEach(beacon => UpdateBeacon(beacon, scanned));
+					list.FireUpdated();
 				}
 			}
 			catch (Exception ex)

@@ -49,7 +49,7 @@ namespace Pelvedor
 
 		public CMSListContent()
 		{
-			ExtraFields = new Dictionary<string, object>();
+			ExtraFields = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 		}
 
 		/// <summary>
@@ -141,7 +141,7 @@ namespace Pelvedor
 			{
 				if (ExtraFields == null)
 				{
-					ExtraFields = new Dictionary<string, object>();
+					ExtraFields = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 				}
 				ExtraFields[name] = value;
 			}

@@ -1,8 +1,14 @@
-// Stand-in for Mono.Android's Android.Bluetooth.BluetoothAdapter: the app names this namespace in a using
-// directive and uses none of its types; this internal class only makes the namespace exist.
+// Stand-in for Mono.Android's Android.Bluetooth.BluetoothAdapter: the device's Bluetooth radio, on, with its LE scanner.
 namespace Android.Bluetooth
 {
-	internal static partial class BluetoothAdapter
+	public sealed partial class BluetoothAdapter : Java.Lang.Object
 	{
+		BluetoothAdapter()
+		{
+		}
+
+		public static BluetoothAdapter DefaultAdapter { get; } = new BluetoothAdapter();
+
+		public LE.BluetoothLeScanner BluetoothLeScanner { get; } = new LE.BluetoothLeScanner();
 	}
 }
