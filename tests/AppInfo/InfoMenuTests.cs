@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 using Xunit;
 
 namespace Tests.AppInfo
@@ -51,11 +50,8 @@ namespace Tests.AppInfo
 		static AppDefinition App()
 		{
 			var app = new AppDefinition();
-			app.Add(AppDefinition.Menu, "About", "AppInfo");
-			// As the server gives them, every item has a widget id.
-			foreach (DataRow row in app.Data.Tables["ApplicationItems"].Rows)
-				if (!(row["WidgetId"] is string id) || id.Length == 0)
-					row["WidgetId"] = Guid.NewGuid().ToString();
+			// As the server gives them, the item has a widget id (the bundled app's items have theirs).
+			app.Item(app.Add(AppDefinition.Menu, "About", "AppInfo"))["WidgetId"] = Guid.NewGuid().ToString();
 			return app;
 		}
 	}
