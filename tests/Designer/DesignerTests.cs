@@ -51,6 +51,20 @@ namespace Tests.Designer
 			Assert.Equal(second, apps.Single(a => a.DrawingNo == "5678CD").Id);
 		}
 
+		// A wrong password: the login screen says so and clears the password field, which stays for another try.
+		[Fact]
+		public void AWrongPasswordLeavesThePasswordFieldToRetry()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			AddAppAndDesigner(server, Guid.NewGuid());
+			using var device = server.Device(new AppDefinition(), "drawing=");
+
+			var output = device.Run("click btnLogin", "type txtUsername dora@example.org", "type txtPassword wrong", "click btnLogin",
+				"waitfor host: dialog \"Something went wrong\"", "tree");
+
+			Assert.Contains("EditText #txtPassword\n", output.Replace("\r", ""));
+		}
+
 		[Fact]
 		public void AnAppIsFetchedAndInstalledByItsDrawingNumber()
 		{

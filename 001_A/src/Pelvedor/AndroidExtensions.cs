@@ -764,10 +764,10 @@ namespace Pelvedor
 		#region Text
 
 		/// <summary>
-		/// Plain text into the view. Empty text hides the view (Gone) unless visibleIfTextEmpty; any
-		/// other text shows it again.
+		/// Plain text into the view. Empty text hides the view (Gone) when visibleIfTextEmpty is false,
+		/// as callers that want it hidden ask; any other text shows it again.
 		/// </summary>
-		internal static TView SetNormalText<TView>(this TView self, string text, bool visibleIfTextEmpty = false) where TView : TextView
+		internal static TView SetNormalText<TView>(this TView self, string text, bool visibleIfTextEmpty = true) where TView : TextView
 		{
 			self.NotDestroyed(v =>
 			{
