@@ -29,7 +29,7 @@ namespace Tests.Designer
 			var output = device.Run("click Demo", "back");
 
 			Assert.Contains("host: activities: WidgetFragmentActivity\n", output.Replace("\r", ""));
-			Assert.EndsWith("host: activities: WidgetFragmentActivity > InstalledAppsActivity", output.TrimEnd());
+			Assert.EndsWith("host: activities: InstalledAppsActivity", output.TrimEnd());
 		}
 
 		// Job 6: a build for another environment than production shows a tab per environment; a tap on one switches

@@ -89,7 +89,7 @@ namespace Pelvedor
 
 		/// <summary>
 		/// Leaves the running app (in the previewer) and goes back to the list of installed apps,
-		/// closing the app's screens above it.
+		/// closing the app's screens.
 		/// </summary>
 		internal static void CloseApp()
 		{
@@ -98,7 +98,7 @@ namespace Pelvedor
 
 			Context context = ApplicationInstance.BaseContext ?? Application.MainContext;
 			var intent = new Intent(context, typeof(InstalledAppsActivity));
-			intent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+			intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
 			context.StartActivity(intent);
 		}
 
