@@ -5,7 +5,8 @@ namespace Tests.Settings
 	// The settings screen (110) on a device, against the app builder's server (stubs/AppServer).
 	public class SettingsScreenTests
 	{
-		// Its rows show, each once; the notifications switch turned on registers the device for push messages.
+		// Its rows show, each once, under their sections' captions; the notifications switch turned on registers the
+		// device for push messages.
 		[Fact]
 		public void TheNotificationsSwitchRegistersTheDevice()
 		{
@@ -18,7 +19,8 @@ namespace Tests.Settings
 
 			Assert.Contains("usage: NotificationRegister", server.Log);
 			Assert.DoesNotContain("usage: NotificationUnregister", server.Log);
-			Tree.Shows(output, "DWLabel \"Enable notifications\"", "DWSwitch", "DWLabel \"Open source licenses\"");
+			Tree.Shows(output, "TextView #lvActiveWidget \"PUSH NOTIFICATIONS\"", "DWLabel \"Enable notifications\"", "DWSwitch",
+				"TextView #lvActiveWidget \"ACKNOWLEDGEMENTS\"", "DWLabel \"Open source licenses\"");
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.Substring(output.LastIndexOf("\nFrameLayout\n")), "Enable notifications"));
 		}
 	}

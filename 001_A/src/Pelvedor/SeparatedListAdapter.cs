@@ -1,3 +1,25 @@
-// The list screens' sectioned adapter (a header row per group, then the group's rows) under its older name:
-// the same constructor (context, header layout, header view callback, header text view id), AddSection and Clear.
-global using SeparatedListAdapter = Pelvedor.Components.Adapters.SectionsAdapter;
+using Android.Content;
+using Android.Views;
+using Pelvedor.Components.Adapters;
+
+namespace Pelvedor
+{
+	/// <summary>
+	/// The list screens' sectioned adapter (a header row per group, then the group's rows) under its older name:
+	/// the same constructor (context, header layout, header view callback, header text view id), AddSection and Clear.
+	/// Its headers span the list that shows them, the container that SectionsAdapter's other owners set themselves.
+	/// </summary>
+	internal class SeparatedListAdapter : SectionsAdapter
+	{
+		public SeparatedListAdapter(Context context, int resHeader, GetHeaderViewDelegate createHeaderHandler = null, int textViewResourceId = 2131231018)
+			: base(context, resHeader, createHeaderHandler, textViewResourceId)
+		{
+		}
+
+		public override View GetView(int position, View convertView, ViewGroup parent)
+		{
+			Container = Container ?? parent;
+			return base.GetView(position, convertView, parent);
+		}
+	}
+}
