@@ -23,5 +23,24 @@ namespace Tests.Settings
 				"TextView #lvActiveWidget \"ACKNOWLEDGEMENTS\"", "DWLabel \"Open source licenses\"");
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.Substring(output.LastIndexOf("\nFrameLayout\n")), "Enable notifications"));
 		}
+
+		// A signed-in user's Upgrade with the app's upgrade code sends the code once, however often its row was drawn.
+		[Fact]
+		public void TheUpgradeButtonSendsTheCodeOnce()
+		{
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "RegisterUpgradeCode", "STAFF-1");
+			app.Set(AppDefinition.ApplicationItem, "IsUserLoginEnabled", "true");
+			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
+			app.Add(AppDefinition.Menu, "Settings", "Settings");
+			using var server = new ServerHost(app);
+			server.AddAccount("ann@example.org");
+			using var device = server.Device(app);
+
+			var output = device.Run("click Account", "type DWTextField[0] ann@example.org", "type DWTextField[1] secret1", "click Log in",
+				"show \"Sign out\"", "back", "click Settings", "type DWTextField[0] STAFF-1", "click Upgrade", "waitfor Usage:UpdateAuthorizationLevel");
+
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "Usage:UpgradeUsingUpgradeCode"));
+		}
 	}
 }

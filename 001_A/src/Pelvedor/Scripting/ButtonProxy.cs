@@ -36,12 +36,15 @@ namespace Pelvedor.Scripting
 		}
 
 		/// <summary>
-		/// Runs the action on each click of the button, until the proxy is destroyed.
+		/// Runs the action on each click of the button, in place of the action bound before (a row binds its
+		/// layout each time it is drawn), until the proxy is destroyed.
 		/// </summary>
 		public void BindClick(System.Action action)
 		{
 			if (Button == null || action == null)
 				return;
+			clickHandlers.ForEach(old => Button.OnClick -= old);
+			clickHandlers.Clear();
 			System.EventHandler handler = (sender, e) => action();
 			clickHandlers.Add(handler);
 			Button.OnClick += handler;
