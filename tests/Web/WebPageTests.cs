@@ -19,6 +19,21 @@ namespace Tests.Web
 			Assert.DoesNotContain("kills UIThread", output);
 		}
 
+		// Job 28: a web page item without an address (a web shop's, whose widget has no data connector) hides its web view
+		// and says that there is no site.
+		[Fact]
+		public void AWebPageItemWithoutAnAddressSaysSo()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Shop", "WebshopUrl");
+			using var device = new Device(app);
+
+			var output = device.Run("click Shop", "tree");
+
+			Assert.Contains("host: toast \"No web shop site available.\"", output);
+			Assert.Contains("DWWebView (gone)", output);
+		}
+
 		// Job 26: an information page shows its header image (TopImage) above its text, the item's HTML in a web view.
 		[Fact]
 		public void AnInformationPageShowsItsHeaderImageAboveItsText()

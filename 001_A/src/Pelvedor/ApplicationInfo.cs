@@ -394,10 +394,12 @@ namespace Pelvedor
 
 		/// <summary>
 		/// The app's one instance of the given data connector type, made on first use and shared by all
-		/// the items that use the connector.
+		/// the items that use the connector; none for no type (a widget without a connector).
 		/// </summary>
 		internal object DataConnectorInstance(Type connectorType)
 		{
+			if (connectorType == null)
+				return null;
 			lock (dataConnectors)
 			{
 				object connector;
