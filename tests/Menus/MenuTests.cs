@@ -6,7 +6,8 @@ namespace Tests.Menus
 	// version's Thumbnails and MenuLayouts, is left out).
 	public class MenuTests
 	{
-		// "Menu" 5-7 and 9 ("Iconen N breed"): MenuPager, the children's icons in pages of a view pager with a page indicator.
+		// "Menu" 5-7 and 9 ("Iconen N breed"): MenuPager, the children's icons in pages of a view pager with a page indicator
+		// (job 17): a cell per child with its caption, whose tap opens the child.
 		[Fact]
 		public void AnIconMenuOpensItsPages()
 		{
@@ -16,11 +17,14 @@ namespace Tests.Menus
 			app.Add(icons, "Two", "Informatie", "text=two");
 			using var device = new Device(app);
 
-			var screen = Scan.QRTests.After("click Icons", device.Run("click Icons", "tree"));
+			var output = device.Run("click Icons", "tree", "click Two", "tree");
+			var screen = Scan.QRTests.After("click Icons", output.Substring(0, output.LastIndexOf("tapped")));
 
 			Assert.Contains("ViewPager #pager", screen);
 			Assert.Contains("GridView", screen);
 			Assert.Contains("CirclePageIndicator #indicator", screen);
+			Tree.Shows(screen, "GridView", "TextView #lblTitle \"One\"", "TextView #lblTitle \"Two\"");
+			Tree.Shows(output, "DWWebView <about:blank> \"two\"");
 		}
 
 		// "Menu" 8, 16, 17 and 19: DeprecatedMenus, whose PreInitializeWidget turns an item with a menu styling data
