@@ -29,7 +29,8 @@ namespace Tests.Feeds
 		{
 			var app = new AppDefinition();
 			app.Add(AppDefinition.Menu, "Music", "Muziek", "datasource=2", "user=someartist");
-			using var listener = new Listener(head => head.StartsWith("GET http://api.soundcloud.com/") ? "[{\"id\":1,\"title\":\"First track\",\"stream_url\":\"http://127.0.0.1:9/1\"}]" : null);
+			using var listener = new Listener(head => head.StartsWith("GET http://api.soundcloud.com/") ? System.Text.Encoding.UTF8.GetBytes("[{\"id\":1,\"title\":\"First track\",\"stream_url\":\"http://stream.example.org/1\"}]") :
+				head.StartsWith("GET http://stream.example.org/1") ? Tests.Media.MediaScreenTests.SilentMp3(5) : null);
 			using var device = new Device(app);
 			device.Environment["http_proxy"] = listener.Address;
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";

@@ -100,7 +100,7 @@ namespace Tests.Media
 		}
 
 		// MPEG-1 Layer III frames of silence (32 kHz, 32 kbit/s, mono: 144 bytes, 36 ms each), as long as the seconds given.
-		static byte[] SilentMp3(int seconds)
+		internal static byte[] SilentMp3(int seconds)
 		{
 			var data = new byte[144 * (seconds * 1000 / 36 + 1)];
 			for (int frame = 0; frame < data.Length; frame += 144)
@@ -151,8 +151,11 @@ namespace Tests.Media
 		{
 			var app = new AppDefinition();
 			app.AddList(app.Add(AppDefinition.Menu, "Tracks", "Muziek", "datasource=1"),
-				"Name=Song one;Url=http://127.0.0.1:9/one.mp3", "Name=Song two;Url=http://127.0.0.1:9/two.mp3");
+				"Name=Song one;Url=http://tracks.example.org/one.mp3", "Name=Song two;Url=http://tracks.example.org/two.mp3");
+			using var listener = new Listener(head => SilentMp3(5));
 			using var device = new Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 
 			var output = device.Run("click Tracks", "show Song two", "click Song two", "show #tvTrackTitle \"Song two\"");
 
