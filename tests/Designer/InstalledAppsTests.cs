@@ -110,5 +110,23 @@ namespace Tests.Designer
 			Assert.Contains("TextView #16908292 \"Er zijn geen gegevens beschikbaar.\"\n", output.Replace("\r", ""));
 			Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(device.Files, AppDefinition.DrawingNo)));
 		}
+
+		// Job 7 with two apps: the long-pressed row's app is the one deleted, and the other stays.
+		[Fact]
+		public void ALongPressDeletesThatAppAlone()
+		{
+			using var device = new Device(new AppDefinition(), "drawing=");
+			var apps = System.IO.Path.Combine(device.Files, "apps.dat");
+			System.IO.File.WriteAllText(apps, System.IO.File.ReadAllText(apps).Replace("</ArrayOfApplicationInfo>",
+				"<ApplicationInfo><Id>" + System.Guid.NewGuid() + "</Id><DrawingNo>5678CD</DrawingNo><Name>Second</Name><DefaultLanguage>en</DefaultLanguage></ApplicationInfo></ArrayOfApplicationInfo>"));
+			new AppDefinition().Write(System.IO.Path.Combine(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(device.Files, "5678CD")).FullName, "dd.dat"), device.Url);
+
+			var output = device.Run("tree", "longpress Demo", "click Yes", "tree");
+
+			var after = output.Substring(output.LastIndexOf("host: activities:"));
+			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Second\"", after);
+			Assert.DoesNotContain("\"Demo\"", after);
+			Assert.True(System.IO.Directory.Exists(System.IO.Path.Combine(device.Files, "5678CD")));
+		}
 	}
 }

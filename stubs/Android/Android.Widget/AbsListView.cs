@@ -14,7 +14,7 @@ namespace Android.Widget
 {
 	public abstract partial class AbsListView : AdapterView<IListAdapter>
 	{
-		readonly Dictionary<int, Queue<View>> scrap = new Dictionary<int, Queue<View>>();
+		readonly Dictionary<int, List<View>> scrap = new Dictionary<int, List<View>>();
 		EventHandler<ScrollEventArgs> scroll;
 		int reportedFirst = -1, reportedCount = -1, reportedTotal = -1;
 
@@ -91,9 +91,11 @@ namespace Android.Widget
 		{
 			IListAdapter adapter = Adapter;
 			int type = adapter.GetItemViewType(position);
-			// Views come back in the order they stood, so a layout that shows the same rows gives each its own view again.
-			Queue<View> views;
-			View convert = type >= 0 && scrap.TryGetValue(type, out views) && views.Count > 0 ? views.Dequeue() : null;
+			// As a device's recycler does, a view comes back to the position it showed, else the view put aside first.
+			List<View> views;
+			View convert = type >= 0 && scrap.TryGetValue(type, out views) && views.Count > 0 ? views.Find(v => (v.LayoutParameters as LayoutParams)?.Position == position) ?? views[0] : null;
+			if (convert != null)
+				scrap[type].Remove(convert);
 			View child = adapter.GetView(position, convert, this);
 			if (child == null)
 				throw new Java.Lang.NullPointerException("The adapter returned a null view for position " + position);
@@ -107,6 +109,7 @@ namespace Android.Widget
 				child.LayoutParameters = lp;
 			}
 			lp.ViewType = type;
+			lp.Position = position;
 			return child;
 		}
 
@@ -158,11 +161,11 @@ namespace Android.Widget
 			int type = lp != null ? lp.ViewType : 0;
 			if (type < 0)
 				return;
-			Queue<View> views;
+			List<View> views;
 			if (!scrap.TryGetValue(type, out views))
-				scrap[type] = views = new Queue<View>();
+				scrap[type] = views = new List<View>();
 			if (!views.Contains(child))
-				views.Enqueue(child);
+				views.Add(child);
 		}
 
 		protected override void OnLayout(bool changed, int l, int t, int r, int b)
@@ -300,6 +303,9 @@ namespace Android.Widget
 			}
 
 			public int ViewType { get; set; }
+
+			// The position of the item that the view shows.
+			internal int Position { get; set; } = -1;
 		}
 	}
 }
