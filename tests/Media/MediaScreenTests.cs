@@ -114,5 +114,18 @@ namespace Tests.Media
 				"TextView #tvTrackTitle \"Song one\"", "SeekBar #skbScrubber", "ImageButton #btnPlayPause", "ImageButton #btnNext");
 			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackCount \"2/2\"", "TextView #tvTrackTitle \"Song two\"");
 		}
+
+		// Job 52: the player's close button slides the player out; the button that shows it again is left.
+		[Fact]
+		public void ClosingThePlayerLeavesItsShowButton()
+		{
+			var app = new AppDefinition();
+			app.AddList(app.Add(AppDefinition.Menu, "Tracks", "Muziek", "Weergave=3", "datasource=1"), "Name=Song one;Url=http://127.0.0.1:9/one.mp3");
+			using var device = new Device(app);
+
+			var output = device.Run("click Tracks", "click Song one", "click btnClose", "show RelativeLayout (gone)");
+
+			Tree.Shows(output, "ImageButton #btnShow", "RelativeLayout (gone)", "FrameLayout", "DWImageView #player_background", "RelativeLayout #cntRoot");
+		}
 	}
 }

@@ -567,6 +567,11 @@ namespace Android.Views
 			return Left + TranslationX;
 		}
 
+		public void SetX(float x)
+		{
+			TranslationX = x - Left;
+		}
+
 		public float GetY()
 		{
 			return Top + TranslationY;
