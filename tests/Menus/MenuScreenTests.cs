@@ -63,5 +63,20 @@ namespace Tests.Menus
 				"LinearLayout #kpi_text", "TextView #kpi_text1 \"News\"", "LinearLayout #kpi_text", "TextView #kpi_text1 \"Contact\"");
 			Tree.Shows(output, "DWWebView <about:blank> \"Welcome to the demo app.\"", "AMActionBar", "TextView \"News\"");
 		}
+
+		// Job 17: the icon menu styled with one icon a page pages its icons (MenuPaging); its pager (wrap_content) fills the
+		// room below the headers as a device's does, so a swipe below the icon's row shows the next page, whose icon a tap opens.
+		[Fact]
+		public void PagedIconMenuSwipesToTheNextIconAndATapOpensIt()
+		{
+			var app = new AppDefinition();
+			app.Set(AppDefinition.Menu, "Weergave", "6");
+			app.MakeDataSource(app.Add(AppDefinition.Menu, "Styling", "MenuStyling", "Rows=1", "Columns=1", "RowHeight=120"));
+			using var device = new Device(app);
+
+			var output = device.Run("drag pager 600,400 400,400 100,400", "click Contact", "tree");
+
+			Tree.Shows(output, "TableLayout #tblContact");
+		}
 	}
 }

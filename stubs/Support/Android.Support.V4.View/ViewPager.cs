@@ -291,14 +291,24 @@ namespace Android.Support.V4.View
 			}
 		}
 
+		// As a device's ViewPager, it takes the room it is given (wrap_content as much as match_parent) and measures each
+		// page to exactly that room, less its padding, and its adapter's share of the width.
 		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
 		{
+			SetMeasuredDimension(GetDefaultSize(0, widthMeasureSpec), GetDefaultSize(0, heightMeasureSpec));
 			if (firstLayout)
 			{
 				firstLayout = false;
 				Populate();
 			}
-			base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
+			int width = MeasuredWidth - PaddingLeft - PaddingRight, height = MeasuredHeight - PaddingTop - PaddingBottom;
+			for (int i = 0; i < ChildCount; i++)
+			{
+				global::Android.Views.View child = GetChildAt(i);
+				ItemInfo item = adapter == null ? null : items.FirstOrDefault(it => adapter.IsViewFromObject(child, it.Object));
+				if (child.Visibility != ViewStates.Gone)
+					child.Measure(MeasureSpec.MakeMeasureSpec((int)(width * (item == null ? 1 : adapter.GetPageWidth(item.Position))), MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec(height, MeasureSpecMode.Exactly));
+			}
 		}
 
 		void Populate()
