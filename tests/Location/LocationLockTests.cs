@@ -39,6 +39,21 @@ namespace Tests.Location
 			Tree.Shows(output, "DWWebView <about:blank> \"secret\"");
 		}
 
+		// Job 90: a password lock asks for its password; the keyboard's Done in the field opens the content.
+		[Fact]
+		public void APasswordLockOpensOnDoneWithItsPassword()
+		{
+			var app = new AppDefinition();
+			var lockItem = app.Add(AppDefinition.Menu, "Lock", "LockContent", "LockType=1", "Password=open sesame");
+			app.Item(lockItem)["WidgetId"] = "B810A398-1C6D-4E02-A4B6-6A54BFD34EFD";
+			app.Add(lockItem, "Secret", "Informatie", "text=<p>secret</p>");
+			using var device = new Device(app);
+
+			var output = device.Run("click Secret", "type EditText[0] \"open sesame\"", "enter EditText[0]", "tree");
+
+			Tree.Shows(output, "DWWebView <about:blank> \"secret\"");
+		}
+
 		[Fact]
 		public void ALocationLockShowsItsMapAndRefusesAwayFromThePlace()
 		{
