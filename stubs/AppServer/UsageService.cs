@@ -125,7 +125,7 @@ namespace AppServer
 			// With a password the address can be registered once; without one (the older registration) a user registers
 			// again on another device and proves it with the code.
 			if (account != null && account.Verified && password != null)
-				return Reply.Result(1, "This e-mail address is registered already.", "VerificationCode", null);
+				return Reply.Result(2, "This e-mail address is registered already.", "VerificationCode", null);
 			int status = account?.Verified == true ? 2 : 0;
 			if (account == null)
 			{

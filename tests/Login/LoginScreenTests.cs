@@ -113,6 +113,24 @@ namespace Tests.Login
 			Tree.Shows(output, "EditText #editConfirmationCode", "DWButton #btnNext \"Complete registration\"");
 		}
 
+		// Job 93: the card's sign-up with an e-mail that is registered already says so and offers to reset its password.
+		[Fact]
+		public void TheCardsSignUpOfARegisteredAddressOffersANewPassword()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			server.AddAccount("ann@example.org");
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "AllowUserRegistration", "true");
+			app.Item(app.Add(AppDefinition.Menu, "Card", "KlantKaart"))["WidgetId"] = System.Guid.NewGuid().ToString();
+			using var device = server.Device(app);
+
+			var output = device.Run("click Card", "click Log in or register", "type DWTextField[0] ann@example.org", "type DWTextField[1] secret2", "click Register",
+				"type DWTextField[0] Ann", "click DWSwitch[0]", "click DWButton[1]", "click Forgot my password");
+
+			Assert.Contains("host: dialog \"\" \"This e-mail address is registered already.\" [Ok] [Forgot my password]", output);
+			Assert.Contains("new password for ann@example.org:", server.Log);
+		}
+
 		// Job 86: Change password on the profile opens the form; the current and the new password change it at the server,
 		// and the form closes.
 		[Fact]
