@@ -35,6 +35,9 @@ namespace AppServer
 		/// <summary>One of the app's authorization levels: 1 registered, 10 customer, 20 employee, 25 manager, 30 boss.</summary>
 		internal int Level { get; set; } = 1;
 
+		/// <summary>Set by the app's upgrade code: the user may then set his own level.</summary>
+		internal bool Upgraded { get; set; }
+
 		internal int Points { get; set; }
 
 		internal DateTime Created { get; } = DateTime.UtcNow;

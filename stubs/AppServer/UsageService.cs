@@ -254,14 +254,15 @@ namespace AppServer
 			return Reply.Result(0, null).Rows("RegisteredUsers", rows.ToList(), "Id", "Name", "Email");
 		}
 
-		/// <summary>A manager sets another user's level, up to the manager's own.</summary>
+		/// <summary>A manager sets another user's level, up to the manager's own; a user who gave the app's upgrade code sets
+		/// his own (the settings ask for the boss level after the code).</summary>
 		Reply UpdateAuthorizationLevel(Call call)
 		{
 			var level = call.Int("authorizationLevel");
 			var account = store.Account(call.Guid("targetApplicationUserId"));
 			if (account == null)
 				return Reply.Result(1, "There is no such user.");
-			if (CallerLevel(call) < Manager || level > CallerLevel(call) || account.Level > CallerLevel(call))
+			if (!(account.Upgraded && account == Caller(call).Account) && (CallerLevel(call) < Manager || level > CallerLevel(call) || account.Level > CallerLevel(call)))
 				return Denied();
 			account.Level = level;
 			server.Write("level of {0}: {1}", account.Email, level);
@@ -277,6 +278,7 @@ namespace AppServer
 			if (account == null || code == null || code != (call.Text("upgradeCode") ?? string.Empty).Trim())
 				return new Reply().Row("Result", "StatusCode", 1, "Message", "The code is not valid.");
 			account.Level = Math.Max(account.Level, Manager);
+			account.Upgraded = true;
 			server.Write("upgraded to manager: {0}", account.Email);
 			return new Reply().Row("Result", "StatusCode", 0, "Message", string.Empty);
 		}

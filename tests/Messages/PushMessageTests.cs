@@ -90,7 +90,8 @@ namespace Tests.Messages
 			using var server = new ServerHost(definition);
 			var app = server.Connect();
 			SignInAsManager(server, app);
-			server.Server.Store.Accounts.Single().Level = (int)Pelvedor.Environment.AuthorizationLevel.Boss;
+			// After the upgrade code the settings ask for the boss level, as here.
+			Assert.Equal(0, Status(Usage.UpdateAuthorizationLevel(app.ApplicationUserInstance.Id, (int)Pelvedor.Environment.AuthorizationLevel.Boss)));
 			using var device = server.Device(definition);
 
 			var sent = device.Run(ServerHost.SignedIn("boss@example.org", "click Inbox", "wait 2000", "click ImageButton[0]", "type DWTextArea[0] Sale", "click ImageButton[0]", "wait 2000"));

@@ -21,5 +21,26 @@ namespace Tests.Settings
 			Tree.Shows(output, "DWLabel \"Enable notifications\"", "DWSwitch", "DWLabel \"Open source licenses\"");
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.Substring(output.LastIndexOf("\nFrameLayout\n")), "Enable notifications"));
 		}
+
+		// The app's upgrade code, typed in the settings by a signed-in user, upgrades the app to the boss level that it asks
+		// the server for.
+		[Fact]
+		public void TheUpgradeCodeMakesTheUserTheBoss()
+		{
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "RegisterUpgradeCode", "STAFF-1");
+			app.Set(AppDefinition.ApplicationItem, "AllowUserRegistration", "true");
+			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
+			app.Add(AppDefinition.Menu, "Settings", "Settings");
+			using var server = new ServerHost(app);
+			server.AddAccount("ann@example.org");
+			using var device = server.Device(app);
+
+			var output = device.Run("click Account", "type DWTextField[0] ann@example.org", "type DWTextField[1] secret1", "click Log in", "back", "click Settings",
+				"type DWTextField[0] STAFF-1", "click Upgrade", "show You've upgraded");
+
+			Assert.Contains("host: dialog \"\" \"You've upgraded your app to authorization level Boss\" [OK]", output);
+			Assert.Contains("level of ann@example.org: 30", server.Log);
+		}
 	}
 }
