@@ -1,12 +1,12 @@
 // Part of the app builder's server stand-in (stubs/AppServer): one app that the server serves, read from
 // <folder>/<drawing number>/dd.xml (a DataSet in XML, as 001_A/Assets/resources/1234AB/dd.xml). The file's time of
-// change is the app's structure and content time stamp, and names its deployment.
+// change is the app's structure and content time stamp; its content names its deployment (the MD5 of its bytes), so
+// that a device that has this version, as the bundled app's apps.dat says, finds it up to date.
 using System;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
-using System.Text;
 
 namespace AppServer
 {
@@ -21,7 +21,7 @@ namespace AppServer
 			Data.ReadXml(file);
 			var items = Data.Tables["ApplicationItems"];
 			Id = items != null && items.Rows.Count > 0 ? Call.ToGuid(items.Rows[0]["ApplicationId"]) ?? Guid.Empty : Guid.Empty;
-			DeploymentId = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(DrawingNo + "/" + Modified)));
+			DeploymentId = new Guid(MD5.HashData(System.IO.File.ReadAllBytes(file)));
 		}
 
 		internal string File { get; }

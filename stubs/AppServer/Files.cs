@@ -48,6 +48,8 @@ namespace AppServer
 			var app = server.Apps.ById(appId);
 			if (app == null || app.DeploymentId == deployment)
 			{
+				if (app != null)
+					server.Write("update: {0} up to date", app.DrawingNo);
 				Server.Send(response, 200, "application/octet-stream", new byte[0]);
 				return;
 			}

@@ -57,13 +57,16 @@ namespace Tests
 		/// <summary>The web service address that the app's settings give.</summary>
 		internal string Url { get; }
 
+		/// <summary>A log beside the host's output that "waitfor" reads too, such as a server's.</summary>
+		internal Func<string> Log { get; set; }
+
 		/// <summary>Variables of the host's environment, such as http_proxy, which points the app's outside requests at a test's listener.</summary>
 		internal Dictionary<string, string> Environment { get; } = new Dictionary<string, string>();
 
 		/// <summary>
 		/// Starts the app on the device, gives the host the commands one a line and then quit, and returns what it printed.
 		/// A command "wait &lt;ms&gt;" holds the next one back that long (for what the app does by itself meanwhile), and
-		/// "waitfor &lt;text&gt;" until the host has printed the text (at most a minute), and "show &lt;text&gt;" asks the
+		/// "waitfor &lt;text&gt;" until the host has printed the text (or Log has it; at most a minute), and "show &lt;text&gt;" asks the
 		/// host for the tree again until a tree has a line with the text (at most a minute).
 		/// </summary>
 		internal string Run(params string[] commands)
@@ -93,7 +96,7 @@ namespace Tests
 					{
 						process.StandardInput.Flush();
 						for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 60000; System.Threading.Thread.Sleep(100))
-							lock (output) if (output.ToString().Contains(command.Substring(8))) break;
+							lock (output) if (output.ToString().Contains(command.Substring(8)) || Log?.Invoke().Contains(command.Substring(8)) == true) break;
 						continue;
 					}
 					if (command.StartsWith("show "))

@@ -25,5 +25,21 @@ namespace Tests.Update
 			Assert.Contains("host: activities: none", output.Substring(output.LastIndexOf("Opening hours")));
 			Assert.True(File.Exists(Path.Combine(device.Files, "1234AB", "dd.dat")));
 		}
+
+		// A fresh device with the bundled app, whose server serves the bundled definition, finds it up to date at the start.
+		[Fact]
+		public void TheBundledVersionIsUpToDateWithTheServedOne()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			File.Copy(Path.Combine(Repository.Root, "001_A", "Assets", "resources", AppDefinition.DrawingNo, "dd.xml"), Path.Combine(server.Folder, AppDefinition.DrawingNo, "dd.xml"), true);
+			using var device = new Device(new AppDefinition(), "url=" + server.Server.Url, "system.update=" + server.Base + "/updates", "system.usage=" + server.Base);
+
+			device.Log = () => server.Log;
+
+			var output = device.Run("waitfor update: 1234AB");
+
+			Assert.Contains("update: 1234AB up to date", server.Log);
+			Assert.DoesNotContain("Full update", output);
+		}
 	}
 }
