@@ -182,5 +182,21 @@ namespace Tests.Media
 			Assert.Contains(listener.Requests, head => head.StartsWith("GET http://tracks.example.org/two.mp3 "));
 			Assert.Contains("Media Player Error: Unknown", output);
 		}
+
+		// Job 52: the player's close button slides the player out; the button that shows it again is left.
+		[Fact]
+		public void ClosingThePlayerLeavesItsShowButton()
+		{
+			var app = new AppDefinition();
+			app.AddList(app.Add(AppDefinition.Menu, "Tracks", "Muziek", "Weergave=3", "datasource=1"), "Name=Song one;Url=http://tracks.example.org/one.mp3");
+			using var listener = new Listener(head => SilentMp3(5));
+			using var device = new Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			var output = device.Run("click Tracks", "click Song one", "click btnClose", "show RelativeLayout (gone)");
+
+			Tree.Shows(output, "ImageButton #btnShow", "RelativeLayout (gone)", "FrameLayout", "DWImageView #player_background", "RelativeLayout #cntRoot");
+		}
 	}
 }

@@ -24,13 +24,15 @@ namespace Tests.Settings
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.Substring(output.LastIndexOf("\nFrameLayout\n")), "Enable notifications"));
 		}
 
-		// A signed-in user's Upgrade with the app's upgrade code sends the code once, however often its row was drawn.
+		// The app's upgrade code, typed in the settings by a signed-in user, is sent once, however often its row was drawn,
+		// and upgrades the app to the boss level that it asks the server for.
 		[Fact]
-		public void TheUpgradeButtonSendsTheCodeOnce()
+		public void TheUpgradeCodeIsSentOnceAndMakesTheUserTheBoss()
 		{
 			var app = new AppDefinition();
 			app.Set(AppDefinition.ApplicationItem, "RegisterUpgradeCode", "STAFF-1");
 			app.Set(AppDefinition.ApplicationItem, "IsUserLoginEnabled", "true");
+			app.Set(AppDefinition.ApplicationItem, "AllowUserRegistration", "true");
 			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
 			app.Add(AppDefinition.Menu, "Settings", "Settings");
 			using var server = new ServerHost(app);
@@ -38,9 +40,11 @@ namespace Tests.Settings
 			using var device = server.Device(app);
 
 			var output = device.Run("click Account", "type DWTextField[0] ann@example.org", "type DWTextField[1] secret1", "click Log in",
-				"show \"Sign out\"", "back", "click Settings", "type DWTextField[0] STAFF-1", "click Upgrade", "waitfor Usage:UpdateAuthorizationLevel");
+				"show \"Sign out\"", "back", "click Settings", "type DWTextField[0] STAFF-1", "click Upgrade", "show You've upgraded");
 
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "Usage:UpgradeUsingUpgradeCode"));
+			Assert.Contains("host: dialog \"\" \"You've upgraded your app to authorization level Boss\" [OK]", output);
+			Assert.Contains("level of ann@example.org: 30", server.Log);
 		}
 	}
 }
