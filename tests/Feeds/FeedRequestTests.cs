@@ -190,7 +190,7 @@ namespace Tests.Feeds
 			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Second album\"", "DWLabel \"Opening track\"");
 		}
 
-		// Job 41: a tap on a Google+ activity lists its comments, asked for with the tapped activity's id.
+		// Job 41: a tap on a Google+ activity lists its comments, asked for with the tapped activity's id, each with its writer and text.
 		[Fact]
 		public void GooglePlusActivityTapListsItsComments()
 		{
@@ -205,10 +205,10 @@ namespace Tests.Feeds
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Plus", "show Second activity", "click Second activity", "show There are no comments\" (gone)");
+			var output = device.Run("click Plus", "show Second activity", "click Second activity", "show Nice one");
 
 			Assert.Contains(listener.Requests, head => head.StartsWith("GET https://www.googleapis.com/plus/v1/activities/a2/comments "));
-			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel", "TextView #16908292 \"There are no comments\" (gone)");
+			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Commenter\"", "DWLabel \"Nice one\"", "TextView #16908292 \"There are no comments\" (gone)");
 		}
 	}
 }
