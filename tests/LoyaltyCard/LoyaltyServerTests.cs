@@ -113,7 +113,7 @@ namespace Tests.LoyaltyCard
 			Assert.Contains("\"Show this QR code to the employee\"", rewards);
 		}
 
-		// 97, 98, 96: a manager opens the registered users from the card's administration, awards a customer points
+		// 97, 98, 96: a manager opens the registered users (under their initials) from the card's administration, awards a customer points
 		// with the stepper, and the customer's history shows them.
 		[Fact]
 		public void StaffAwardPointsToARegisteredUserAndTheHistoryShowsThem()
@@ -133,6 +133,8 @@ namespace Tests.LoyaltyCard
 
 			Assert.Contains("DWLabel \"cus@example.org\"", output);
 			Assert.Contains("DWLabel \"30\"", output);
+			Assert.Contains("TextView #Separator \"C\"", output);
+			Assert.DoesNotContain("No layout for resource ID", output);
 			Assert.Contains("points for cus@example.org: +2, balance 32", server.Log);
 			Assert.Contains("DWLabel \"2 Points\"", output);
 			Assert.Contains("DWLabel \"30 Points\"", output);

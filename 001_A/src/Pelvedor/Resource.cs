@@ -951,6 +951,7 @@ namespace Pelvedor
 			public const int layout_7f0a0059 = 2131361881;
 			public const int layout_7f0a0081 = 2131361921;
 			public const int layout_7f0a0082 = 2131361922;
+			public const int layout_7f0b0274 = 2131427956;
 			public const int layout_base_list = 2130903247;
 			public const int layout_list = 2130903109;
 			public const int layout_list_cell = 2130903248;
