@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using MonoTouch.Foundation;
 namespace Pelvedor
 {
@@ -56,6 +57,8 @@ namespace Pelvedor
 		{
 			NotifyUpdates (true, exceptionObject, request);
 		}
+		// The timelines notify from their own threads: one at a time, so the last merge sees every timeline's tweets.
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public void NotifyUpdates(bool updateFailed, object exceptionObject, IDataRequest request)
 		{
 			if (updateFailed) {
