@@ -4,7 +4,7 @@ namespace Tests.Notifications
 {
 	// Push (jobs 103-105): the app's push widget names a Firebase project, so the launched app sets up push and
 	// registers the token that the push service issues; a push message shows a notification, and its tap opens the
-	// item that the message names.
+	// item that the message names, from the menu and from another item's screen (the menu comes back between).
 	public class PushTests
 	{
 		[Fact]
@@ -15,11 +15,14 @@ namespace Tests.Notifications
 			app.Item(push)["WidgetId"] = "9d2c102e-fbd6-e111-be16-00155d130a1e";
 			using var device = new Device(app);
 
-			var output = device.Run("push Hello|Come and see the news|ApplicationItemId=a1234ab0-0000-4000-8000-000000000013", "notification", "tree");
+			var output = device.Run("push Hello|Call us|ApplicationItemId=a1234ab0-0000-4000-8000-000000000014", "notification", "show \"012 345 678\"",
+				"push Hello|Come and see the news|ApplicationItemId=a1234ab0-0000-4000-8000-000000000013", "notification", "show \"Welcome to the demo app.\"");
 
 			Assert.Contains("Device registered: ", output);
-			Assert.Contains("tapped notification \"Hello\": \"Come and see the news\"", output);
-			Assert.Contains("TextView \"News\"", output.Substring(output.IndexOf("tapped notification")));
+			int news = output.IndexOf("tapped notification \"Hello\": \"Come and see the news\"");
+			Assert.Contains("TextView \"012 345 678\"", output.Substring(0, news));
+			Assert.Contains("DWWebView <about:blank> \"Welcome to the demo app.\"", output.Substring(news));
+			Assert.Contains("host: activities: WidgetFragmentActivity > WidgetFragmentActivity", output.Substring(news));
 		}
 
 		// A notification tapped before the app runs (here in the previewer) keeps the item it names as the start location:

@@ -81,8 +81,8 @@ namespace Pelvedor
             uiSrv.CloseAllAlertMessages();
 
             // Pops are handled before pushes. Each round removes the head of PadToPop, and Next
-            // becomes the following pop or, once all pops are used, Start. Popping stops early if
-            // the current item is already the main menu.
+            // becomes the following pop or, once all pops are used, Start (the item that the pops
+            // lead back to). Popping stops early if the current item is already the main menu.
             if (_navigation != null && _navigation.PadToPop != null && _navigation.PadToPop.Count > 0 && !AppData.CurrentItem.IsMainMenu())
             {
                 OnWidgetActivated -= HandleNavigation;
@@ -1326,7 +1326,7 @@ namespace Pelvedor
                     }
                 }
 
-                PerformNavigation(padToPop, padToPush, originalStart, targetItem);
+                PerformNavigation(padToPop, padToPush, original, targetItem);
             }
             catch (Exception ex)
             {
