@@ -36,25 +36,27 @@ namespace Tests.Checkout
 			Assert.Contains($"POST checkout/manual/{AppDefinition.ApplicationId}/{cart} 200", server.Log);
 		}
 
-		// Job 101: with pickup chosen the hidden delivery-address drop-down is not required: "Next" with the visible fields
-		// filled shows the confirmation.
+		// Job 101: with pickup chosen and no address asked for (RequireAddress false), the hidden invoice and delivery
+		// addresses are not required: a new customer fills the visible fields, and the order goes through.
 		[Fact]
-		public void PickupNeedsNoDeliveryAddress()
+		public void PickupNeedsNoAddress()
 		{
 			var app = new AppDefinition();
 			var shop = app.Add(AppDefinition.Menu, "Shop", "DataList");
 			app.AddFields(app.AddList(shop, "Name=Tea;Price=2.50"), "Name", "Price");
 			app.Item(app.Add(shop, "Detail", "LijstDetail", "template=<container direction=\"vertical\" />"))["WidgetId"] = Guid.NewGuid();
-			app.Item(app.Add(AppDefinition.Menu, "Cart", "Checkout", "PaymentProvider=3"))["WidgetId"] = new Guid("EC674817-F772-4FFA-A8FC-53FD49703E17");
+			var cart = app.Add(AppDefinition.Menu, "Cart", "Checkout", "PaymentProvider=3", "RequireAddress=false", "ThankYouMessage=Thanks for your order");
+			app.Item(cart)["WidgetId"] = new Guid("EC674817-F772-4FFA-A8FC-53FD49703E17");
 			using var server = new ServerHost(app);
 			using var device = server.Device(app);
 
 			var output = device.Run("click Shop", "click Add to cart", "click Checkout >", "type DWTextField[0] Ann", "type DWTextField[1] Lee",
-				"type DWTextField[2] 0612345678", "type DWTextField[3] ann@example.org", "type DWTextField[6] Mainstreet", "type DWTextField[8] 1234AB",
-				"type DWTextField[9] Utrecht", "type DWTextField[10] NL", "click Pickup or delivery", "click Pickup", "click Next", "show Confirm order");
+				"type DWTextField[2] 0612345678", "type DWTextField[3] ann@example.org", "click Pickup or delivery", "click Pickup", "click Next",
+				"click Confirm order", "show Thanks for your order");
 
 			Assert.DoesNotContain("Please enter all the required fields.", output);
-			Tree.Shows(output, "DWButton \"Confirm order\"");
+			Assert.Contains("Tea", (string)server.Server.Store.Saved.Single(s => s.Key == "Order").Value.Rows[0]["Order"]);
+			Assert.Contains($"POST checkout/manual/{AppDefinition.ApplicationId}/{cart} 200", server.Log);
 		}
 	}
 }

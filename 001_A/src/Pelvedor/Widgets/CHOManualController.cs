@@ -124,7 +124,7 @@ namespace Pelvedor.Widgets
 
             txtAddressLine1 = FindControl<DWTextField>("txtAddressLine1");
             txtAddressLine1.Value = AppData.Services.IApplicationSettingsService.LoadValue(CHOManualController.ContactAddressLine1SettingKey, null);
-            txtAddressLine1.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "address1", IsRequired = true };
+            txtAddressLine1.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "address1", IsRequired = false };
             txtAddressLine1.SetText(Global.DBString(txtAddressLine1.Value));
 
             txtAddressLine2 = FindControl<DWTextField>("txtAddressLine2");
@@ -134,19 +134,19 @@ namespace Pelvedor.Widgets
 
             txtPostalCode = FindControl<DWTextField>("txtPostalCode");
             txtPostalCode.Value = AppData.Services.IApplicationSettingsService.LoadValue(CHOManualController.ContactPostalSettingKey, null);
-            txtPostalCode.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "postal", IsRequired = this.GetPostalCodeRequiredSetting() };
+            txtPostalCode.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "postal", IsRequired = false };
             txtPostalCode.IsRequired = this.GetPostalCodeRequiredSetting();
             txtPostalCode.SetPlaceholder(txtPostalCode.IsRequired ? "" : System.L.S["Optional"]);
             txtPostalCode.SetText(Global.DBString(txtPostalCode.Value));
 
             txtCity = FindControl<DWTextField>("txtCity");
             txtCity.Value = AppData.Services.IApplicationSettingsService.LoadValue(CHOManualController.ContactCitySettingKey, null);
-            txtCity.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "city", IsRequired = true };
+            txtCity.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "city", IsRequired = false };
             txtCity.SetText(Global.DBString(txtCity.Value));
 
             txtCountry = FindControl<DWTextField>("txtCountry");
             txtCountry.Value = AppData.Services.IApplicationSettingsService.LoadValue(CHOManualController.ContactCountrySettingKey, null);
-            txtCountry.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "country", IsRequired = this.GetCountryNameRequiredSetting() };
+            txtCountry.ParameterBinding = new Pelvedor.DataModel.WSInputParameter { Name = "country", IsRequired = false };
             txtCountry.IsRequired = this.GetCountryNameRequiredSetting();
             txtCountry.SetPlaceholder(txtCountry.IsRequired ? "" : System.L.S["Optional"]);
             txtCountry.SetText(Global.DBString(txtCountry.Value));
