@@ -24,6 +24,21 @@ namespace Tests.Settings
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.Substring(output.LastIndexOf("\nFrameLayout\n")), "Enable notifications"));
 		}
 
+		// Its rows react to a tap: with user login on, the account section's Login opens the login page.
+		[Fact]
+		public void LoginOpensTheLoginPage()
+		{
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "IsUserLoginEnabled", "true");
+			app.Add(AppDefinition.Menu, "Settings", "Settings");
+			using var server = new ServerHost(app);
+			using var device = server.Device(app);
+
+			var output = device.Run("click Settings", "click Login", "show Log in");
+
+			Tree.Shows(output, "DWLabel \"Email address\"", "DWButton \"Log in\"");
+		}
+
 		// The app's upgrade code, typed in the settings by a signed-in user, is sent once, however often its row was drawn,
 		// and upgrades the app to the boss level that it asks the server for.
 		[Fact]

@@ -1,5 +1,6 @@
 using Android.Content;
 using Android.Views;
+using Android.Widget;
 using Pelvedor.Components.Adapters;
 
 namespace Pelvedor
@@ -14,6 +15,13 @@ namespace Pelvedor
 		public SeparatedListAdapter(Context context, int resHeader, GetHeaderViewDelegate createHeaderHandler = null, int textViewResourceId = 2131231018)
 			: base(context, resHeader, createHeaderHandler, textViewResourceId)
 		{
+		}
+
+		// The third argument is the older class's view type of the section's rows (its callers pass 1); they are
+		// SectionsAdapter's content, not its type 1 (Empty, the padding cells that IsEnabled reports not clickable).
+		public new void AddSection(string section, IAdapter adapter, int viewType = 1)
+		{
+			base.AddSection(section, adapter);
 		}
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
