@@ -64,7 +64,8 @@ namespace Tests.Login
 		}
 
 		// Job 88: the "Login" widget's page is the login; its Register opens the sign-up form with the e-mail and password
-		// typed; filled in, it registers the user at the server, which sends the code, and the code page opens.
+		// typed; filled in, it registers the user at the server, which sends the code, and the code page opens. Back leaves
+		// the code page for the sign-up form, and back again leaves that for the login.
 		[Fact]
 		public void RegisterSignsUpAndAsksForTheCode()
 		{
@@ -72,10 +73,11 @@ namespace Tests.Login
 			using var device = Start(server, "Login");
 
 			var output = device.Run("click Account", "type DWTextField[0] bob@example.org", "type DWTextField[1] secret2", "click Register",
-				"type DWTextField[0] Bob", "type DWTextField[3] 0611111111", "click DWButton[1]", "tree");
+				"type DWTextField[0] Bob", "type DWTextField[3] 0611111111", "click DWButton[1]", "show Complete registration", "back", "back", "tree");
 
 			Assert.Matches("verification code for bob@example.org: \\d+", server.Log);
-			Tree.Shows(output, "EditText #editConfirmationCode", "DWButton #btnNext \"Complete registration\"");
+			Assert.Contains("DWButton #btnNext \"Complete registration\"", output);
+			Tree.Shows(output, "DWLabel \"Email address\"", "DWButton \"Log in\"");
 		}
 
 		// Job 89: a user whose account waits for verification is sent to the code page at sign-in; the code verifies the

@@ -35,7 +35,7 @@ namespace Android.App
 			get { lock (started) return started.ToList(); }
 		}
 
-		/// <summary>The dialogs showing, oldest first.</summary>
+		/// <summary>The dialogs shown and not yet dismissed (hidden ones too), oldest first.</summary>
 		public static IReadOnlyList<Dialog> Dialogs
 		{
 			get { lock (dialogs) return dialogs.ToList(); }
@@ -100,7 +100,7 @@ namespace Android.App
 			{
 				Dialog dialog;
 				lock (dialogs)
-					dialog = dialogs.LastOrDefault();
+					dialog = dialogs.LastOrDefault(d => d.IsShowing);
 				if (dialog != null)
 				{
 					dialog.OnBackPressed();

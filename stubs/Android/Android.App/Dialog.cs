@@ -53,19 +53,23 @@ namespace Android.App
 			ContentView = view;
 		}
 
+		// Shown and not yet dismissed, hidden or not (a device's mShowing): Dismiss closes a hidden dialog too.
+		bool shown;
+
 		public virtual void Show()
 		{
-			if (IsShowing)
-				return;
 			IsShowing = true;
+			if (shown)
+				return;
+			shown = true;
 			ActivityThread.AddDialog(this);
 		}
 
 		public virtual void Dismiss()
 		{
-			if (!IsShowing)
+			if (!shown)
 				return;
-			IsShowing = false;
+			shown = IsShowing = false;
 			ActivityThread.RemoveDialog(this);
 			DismissEvent?.Invoke(this, EventArgs.Empty);
 		}
