@@ -172,23 +172,28 @@ namespace Tests.Feeds
 			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"First album\"", "DWLabel \"Second album\"");
 		}
 
-		// Job 54: a tap on an album lists that album's tracks (the tapped row's AlbumId in the track service's address).
+		// Job 54: a tap on an album lists that album's tracks (the tapped row's AlbumId in the track service's address);
+		// a tap on a track plays its preview (the list's script, app.playmusic) in the music player.
 		[Fact]
 		public void SpotifyAlbumTapListsItsTracks()
 		{
 			var app = new AppDefinition();
 			app.Add(AppDefinition.Menu, "Albums", "Spotify", "ArtistId=0OdUWJ0sBjDrqHygGUXeCF");
 			using var listener = new Listener(head =>
-				head.StartsWith("GET https://api.spotify.com/v1/artists/0OdUWJ0sBjDrqHygGUXeCF/albums ") ? "{\"items\":[{\"id\":\"al1\",\"name\":\"First album\"},{\"id\":\"al2\",\"name\":\"Second album\"}]}" :
-				head.StartsWith("GET https://api.spotify.com/v1/albums/al2/tracks ") ? "{\"items\":[{\"name\":\"Opening track\",\"track_number\":1,\"disc_number\":1}]}" : null) { Intercept = true };
+				head.StartsWith("GET https://api.spotify.com/v1/artists/0OdUWJ0sBjDrqHygGUXeCF/albums ") ? System.Text.Encoding.UTF8.GetBytes("{\"items\":[{\"id\":\"al1\",\"name\":\"First album\"},{\"id\":\"al2\",\"name\":\"Second album\"}]}") :
+				head.StartsWith("GET https://api.spotify.com/v1/albums/al2/tracks ") ? System.Text.Encoding.UTF8.GetBytes("{\"items\":[{\"name\":\"Opening track\",\"track_number\":1,\"disc_number\":1,\"preview_url\":\"https://p.scdn.co/mp3-preview/t1\"}]}") :
+				head.StartsWith("GET https://p.scdn.co/mp3-preview/t1 ") ? Tests.Media.MediaScreenTests.SilentMp3(5) : null) { Intercept = true };
 			using var device = new Device(app);
 			device.Environment["https_proxy"] = listener.Address;
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Albums", "show Second album", "click Second album", "show Opening track");
+			var output = device.Run("click Albums", "show Second album", "click Second album", "show Opening track", "click Opening track",
+				"show #tvDuration \"00:05\"");
 
-			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Second album\"", "DWLabel \"Opening track\"");
+			Assert.Contains(listener.Requests, head => head.StartsWith("GET https://api.spotify.com/v1/albums/al2/tracks "));
+			Assert.Contains(listener.Requests, head => head.StartsWith("GET https://p.scdn.co/mp3-preview/t1 "));
+			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackTitle \"Opening track\"", "TextView #tvDuration \"00:05\"");
 		}
 
 		// Job 41: a tap on a Google+ activity lists its comments, asked for with the tapped activity's id, each with its writer and text.

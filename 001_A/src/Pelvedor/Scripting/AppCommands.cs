@@ -476,6 +476,13 @@ namespace Pelvedor.Scripting
         {
             new Application().PlayAlbum(list, urlField, titleField, null, imageField, null, null, urlPostFix, selectedItem);
         }
+
+        /// <summary>Plays one track from its URL under its name (the Spotify track list's script)</summary>
+        [PelvedorMethod, Obfuscation(Exclude = true)]
+        public void PlayMusic(string name, string url)
+        {
+            new Application().PlayMusic(name, url, null, null, null);
+        }
 		#endregion
 
 	    #region Internals
