@@ -196,7 +196,8 @@ namespace Tests.Feeds
 			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackTitle \"Opening track\"", "TextView #tvDuration \"00:05\"");
 		}
 
-		// Job 41: a tap on a Google+ activity lists its comments, asked for with the tapped activity's id, each with its writer and text.
+		// Job 41: a tap on a Google+ activity lists its comments, asked for with the tapped activity's id, each with its writer and text,
+		// under a header with the tapped activity's title.
 		[Fact]
 		public void GooglePlusActivityTapListsItsComments()
 		{
@@ -214,7 +215,7 @@ namespace Tests.Feeds
 			var output = device.Run("click Plus", "show Second activity", "click Second activity", "show Nice one");
 
 			Assert.Contains(listener.Requests, head => head.StartsWith("GET https://www.googleapis.com/plus/v1/activities/a2/comments "));
-			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Commenter\"", "DWLabel \"Nice one\"", "TextView #16908292 \"There are no comments\" (gone)");
+			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Second activity\"", "DWLabel \"Commenter\"", "DWLabel \"Nice one\"", "TextView #16908292 \"There are no comments\" (gone)");
 		}
 	}
 }
