@@ -102,7 +102,8 @@ namespace Tests.Photos
 		}
 
 		// Job 46: a gallery whose one data source is a Facebook album source lists the page's albums with their photo counts,
-		// and a tap opens the album's photos (Graph API over https, answered inside the tunnel).
+		// a tap opens the album's photos (Graph API over https, answered inside the tunnel), and a tap on its second photo opens
+		// the slider at that photo.
 		[Fact]
 		public void AFacebookAlbumShowsItsCountAndOpensItsPhotos()
 		{
@@ -115,20 +116,22 @@ namespace Tests.Photos
 			using var listener = new Listener(head =>
 				head.StartsWith(graph + "oauth/access_token?") ? "{\"access_token\":\"tok\"}" :
 				head.StartsWith(graph + "somepage/albums?") ? "{\"data\":[{\"id\":\"al1\",\"name\":\"Summer\",\"count\":7}]}" :
-				head.StartsWith(graph + "al1/photos?") ? "{\"data\":[{\"id\":\"p1\",\"name\":\"Beach\",\"images\":[{\"source\":\"https://example.org/p1.jpg\",\"width\":10,\"height\":10}]}]}" : null) { Intercept = true };
+				head.StartsWith(graph + "al1/photos?") ? "{\"data\":[{\"id\":\"p1\",\"name\":\"Beach\",\"images\":[{\"source\":\"https://example.org/p1.jpg\",\"width\":10,\"height\":10}]}," +
+					"{\"id\":\"p2\",\"name\":\"Dunes\",\"images\":[{\"source\":\"https://example.org/p2.jpg\",\"width\":10,\"height\":10}]}]}" : null) { Intercept = true };
 			using var device = new Device(app);
 			device.Environment["https_proxy"] = listener.Address;
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Photos", "show Summer", "click Summer", "show imgViewPhoto");
+			var output = device.Run("click Photos", "show Summer", "click Summer", "show imgViewPhoto", "click DWImageView[1]", "show #photo_slider_prm (page");
 
-			Assert.Contains("TextView #photoListInfoLabel \"7\"", output.Substring(0, output.LastIndexOf("tapped")));
-			Tree.Shows(output, "TextView #tvTitle \"Summer\"", "GridView #photoGrid", "DWImageView #imgViewPhoto");
+			Assert.Contains("TextView #photoListInfoLabel \"7\"", output);
+			Tree.Shows(output.Substring(0, output.LastIndexOf("tapped")), "TextView #tvTitle \"Summer\"", "GridView #photoGrid", "DWImageView #imgViewPhoto", "DWImageView #imgViewPhoto");
+			Tree.Shows(output, "CustomViewPager #photo_slider_prm (page 2 of 2)");
 		}
 
 		// Jobs 42, 46: a tapped photo of the Instagram source's list opens the slider on the tag's photos (the source's
-		// datasource and SearchPhrase, not the CMS photos).
+		// datasource and SearchPhrase, not the CMS photos), at the tapped photo.
 		[Fact]
 		public void ATappedInstagramPhotoOpensInTheSlider()
 		{
@@ -142,9 +145,10 @@ namespace Tests.Photos
 			device.Environment["no_proxy"] = "127.0.0.1,localhost";
 			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
 
-			var output = device.Run("click Photos", "show Red sky tonight", "click Red sky tonight", "show #photo_slider_prm (page");
+			var output = device.Run("click Photos", "show Blue hour", "click Blue hour", "show #photo_slider_prm (page");
 
-			Tree.Shows(output, "CustomViewPager #photo_slider_prm (page 1 of 2)", "TextView #pinfo_txt \"Red sky tonight\"", "TextView #pinfo_txt \"Blue hour\"");
+			Tree.Shows(output, "CustomViewPager #photo_slider_prm (page 2 of 2)", "TextView #pinfo_txt \"Blue hour\"");
+			Tree.Shows(output, "CustomViewPager #photo_slider_prm (page 2 of 2)", "TextView #pinfo_txt \"Red sky tonight\"");
 		}
 	}
 }

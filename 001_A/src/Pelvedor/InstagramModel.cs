@@ -246,6 +246,10 @@ namespace Pelvedor
 					// whole conversion.
 					var newItem = new CMSListContent()
 					{
+						// Its own key in the list (the grid finds a tapped photo by it) and the photo's id, by which the
+						// slider finds the photo to start at.
+						Id = Guid.NewGuid(),
+						ExternalDataSourceID = mediaItem.id,
 						Name = mediaItem.user == null ? String.Empty : mediaItem.user.full_name,
 						Url = mediaItem.images == null ? String.Empty : mediaItem.images.standard_resolution.url,
 						Description = mediaItem.caption == null ? String.Empty : mediaItem.caption.text,

@@ -39,7 +39,8 @@ namespace Pelvedor.Dataconnectors.Facebook
 		{
 			/// <summary>
 			/// A gallery entry: the largest rendition as Url, the smallest as "ThumbnailUrl", the id
-			/// as "MediaID", the caption as Name and Description.
+			/// as "MediaID" and ExternalDataSourceID (the slider starts at the photo with it), a key
+			/// of its own as Id (the grid finds a tapped photo by it), the caption as Name and Description.
 			/// </summary>
 			internal CMSListContent ToCmsItem()
 			{
@@ -48,6 +49,8 @@ namespace Pelvedor.Dataconnectors.Facebook
 				var small = renditions != null ? renditions.OrderBy(i => i.width * i.height).FirstOrDefault() : null;
 				var item = new CMSListContent
 				{
+					Id = Guid.NewGuid(),
+					ExternalDataSourceID = id,
 					Name = name ?? string.Empty,
 					Description = name ?? string.Empty,
 					Url = large != null ? large.source : string.Empty,
