@@ -60,11 +60,12 @@ namespace AppServer
 			return DesignerInfo(designer);
 		}
 
-		static Reply DesignerInfo(DataRow designer)
+		Reply DesignerInfo(DataRow designer)
 		{
 			if (designer == null)
 				return new Reply().Row("Info", "UserId", Guid.Empty, "FailureReason", 1);
-			return new Reply().Row("Info", "UserId", Call.ToGuid(designer["Id"]), "FailureReason", 0, "LiveViewEnabled", false, "LiveViewAutoConnect", false,
+			server.Hubs.LiveView.SignIn(designer["Email"] as string, designer["Name"] as string);
+			return new Reply().Row("Info", "UserId", Call.ToGuid(designer["Id"]), "FailureReason", 0, "LiveViewEnabled", true, "LiveViewAutoConnect", true,
 				"IsDemoUser", false, "IsPelvedorUser", true, "IsPelvedorSupporter", false);
 		}
 

@@ -34,6 +34,7 @@ namespace AppServer
 			usage = new UsageService(this);
 			api = new Api(this);
 			files = new Files(this);
+			Hubs = new Hubs(this);
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		}
 
@@ -44,6 +45,9 @@ namespace AppServer
 		internal AppFolder Apps { get; }
 
 		internal Store Store { get; } = new Store();
+
+		/// <summary>The live hubs (SignalR 2): the poll's votingHub and the live view's liveViewHub.</summary>
+		internal Hubs Hubs { get; }
 
 		/// <summary>The address of the mobile web service, as the app's settings name it (InternalConfiguration's url).</summary>
 		internal string Url => "http://127.0.0.1:" + Port + "/mobilewebservice.asmx";
@@ -97,7 +101,7 @@ namespace AppServer
 					Answer(context, "PelvedorMethod", call => mobile.Handle(call));
 				else if (request.HttpMethod == "POST" && path.EndsWith("usagewebservice.asmx", StringComparison.OrdinalIgnoreCase))
 					Answer(context, "GetContentUpdate", call => usage.Handle(call));
-				else if (!files.Handle(context) && !api.Handle(context))
+				else if (!files.Handle(context) && !api.Handle(context) && !Hubs.Handle(context))
 					Send(response, 404, "text/plain", Encoding.UTF8.GetBytes("Not found: " + path));
 			}
 			catch (Exception e)

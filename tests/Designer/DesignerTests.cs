@@ -2,8 +2,10 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using Newtonsoft.Json.Linq;
+using System.Diagnostics;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
 using Pelvedor;
 using Xunit;
 
@@ -82,21 +84,31 @@ namespace Tests.Designer
 			AppData.Services.IApplicationService.DeleteApplication("5678CD");
 		}
 
-		// Job 9: a command of the designer's live-view hub, as its "command" message hands it to RemoteViewerBase, runs the
-		// mirror's web method: NavigateTo opens the item (News) on the device.
+		// Job 9: the designer signs in on the previewer, which connects to the live view's hub (stubs/AppServer, liveViewHub
+		// at system.liveview) and finds his session there; a command that the designer gives the server from outside
+		// (POST <liveview>/command) reaches the device, whose mirror starts the app and opens the item (News).
 		[Fact]
 		public void ALiveViewCommandOpensTheItem()
 		{
 			using var server = new ServerHost(new AppDefinition());
-			server.Connect();
-			var news = new Guid("a1234ab0-0000-4000-8000-000000000013");
-			var command = JToken.Parse("{\"method\":\"NavigateTo\",\"timestamp\":1,\"params\":[{\"applicationItemId\":\"" + news + "\"}]}");
+			AddAppAndDesigner(server, Guid.NewGuid());
+			using var device = server.Device(new AppDefinition(), "drawing=");
+			device.Log = () => server.Log;
+			var designer = Task.Run(() =>
+			{
+				for (var clock = Stopwatch.StartNew(); !server.Log.Contains("liveViewHub started") && clock.ElapsedMilliseconds < 60000; Thread.Sleep(100)) { }
+				using var client = new HttpClient();
+				foreach (var command in new[] { "{\"method\":\"StartApplication\",\"timestamp\":1,\"params\":[{\"drawingNumber\":\"1234AB\"}]}",
+					"{\"method\":\"NavigateTo\",\"timestamp\":2,\"params\":[{\"applicationItemId\":\"a1234ab0-0000-4000-8000-000000000013\",\"drawingNo\":\"1234AB\"}]}" })
+					client.PostAsync(server.Base + "/liveview/command?user=dora@example.org", new StringContent(command)).Result.EnsureSuccessStatusCode();
+			});
 
-			typeof(RemoteViewerBase).GetMethod("HandleCommand", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(AppData.RemoteViewer, new object[] { command });
+			var output = device.Run("click btnLogin", "type txtUsername dora@example.org", "type txtPassword design1", "click btnLogin",
+				"waitfor liveview: command NavigateTo to 1 devices", "show Welcome to the demo app.", "tree");
 
-			for (var waited = 0; AppData.CurrentItem.Id != news && waited < 10000; waited += 50)
-				System.Threading.Thread.Sleep(50);
-			Assert.Equal(news, AppData.CurrentItem.Id);
+			designer.Wait();
+			Assert.Contains("host: toast \"Your app is now automagically connected to your browser.\"", output);
+			Assert.Contains("Welcome to the demo app.", output);
 		}
 	}
 }

@@ -49,7 +49,8 @@ namespace Tests
 		internal Device Device(AppDefinition app, params string[] settings)
 		{
 			var device = new Device(app, Concat(new[] { "url=" + Server.Url, "system.usage=" + Base, "system.https.api.v1=" + Base + "/api/v1",
-				"system.update=" + Base + "/updates", "system.image=" + Base + "/images", "system.documents=" + Base + "/documents" }, settings));
+				"system.update=" + Base + "/updates", "system.image=" + Base + "/images", "system.documents=" + Base + "/documents",
+				"system.liveservice=" + Base + "/liveservice", "system.liveview=" + Base + "/liveview" }, settings));
 			var apps = Path.Combine(device.Files, "apps.dat");
 			if (File.Exists(apps))
 				File.WriteAllText(apps, File.ReadAllText(apps).Replace("</DrawingNo>", "</DrawingNo>\n    <DeploymentId>" + Server.Apps.ByDrawing(AppDefinition.DrawingNo).DeploymentId + "</DeploymentId>"));

@@ -650,11 +650,11 @@ namespace Pelvedor
                 else
                 {
                     // A ListView with header views wraps the adapter. The adapter is replaced only
-                    // when the wrapped kind differs from the kind needed now.
+                    // when the wrapped kind differs from the kind needed now, or none is wrapped.
                     var hvfAdapter = listview.Adapter as HeaderViewListAdapter;
                     if (hvfAdapter != null)
                     {
-                        if ((useSeperatedListAdapter && hvfAdapter.WrappedAdapter is ObjectAdapter<TObject>) || (useObjectAdapter && hvfAdapter.WrappedAdapter is SeparatedListAdapter))
+                        if (hvfAdapter.WrappedAdapter == null || (useSeperatedListAdapter && hvfAdapter.WrappedAdapter is ObjectAdapter<TObject>) || (useObjectAdapter && hvfAdapter.WrappedAdapter is SeparatedListAdapter))
                             listview.Adapter = adapter;
                     }
                     var adt = adapter as BaseAdapter;
