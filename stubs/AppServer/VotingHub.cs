@@ -14,23 +14,11 @@ namespace AppServer
 {
 	internal sealed class VotingHub : Hub
 	{
-		readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>(StringComparer.OrdinalIgnoreCase);
+		readonly Dictionary<string, PollRoom> rooms = new Dictionary<string, PollRoom>(StringComparer.OrdinalIgnoreCase);
 
 		internal VotingHub(Server server)
 			: base(server, "votingHub")
 		{
-		}
-
-		sealed class Room
-		{
-			internal readonly List<HubClient> Devices = new List<HubClient>();
-			internal readonly Dictionary<string, int> Answers = new Dictionary<string, int>();
-			internal Guid Question;
-			internal string Name;
-			internal string[] Choices;
-			internal DateTime Ends;
-			internal HubClient Master;
-			internal Timer Timer;
 		}
 
 		internal override JsonNode Invoke(HubClient caller, string method, JsonArray args)
@@ -84,20 +72,20 @@ namespace AppServer
 					room.Devices.Remove(client);
 		}
 
-		Room RoomOf(string item)
+		PollRoom RoomOf(string item)
 		{
 			if (!rooms.TryGetValue(item ?? string.Empty, out var room))
-				rooms[item ?? string.Empty] = room = new Room();
+				rooms[item ?? string.Empty] = room = new PollRoom();
 			return room;
 		}
 
-		static string QuestionText(Room room)
+		static string QuestionText(PollRoom room)
 		{
 			var left = Math.Max(0, (int)(room.Ends - DateTime.UtcNow).TotalMilliseconds);
 			return room.Question + "_" + room.Name + "_" + left + "_" + DateTime.UtcNow.Ticks + "_" + string.Join(";", room.Choices);
 		}
 
-		void Finish(Room room)
+		void Finish(PollRoom room)
 		{
 			if (room.Timer == null)
 				return;

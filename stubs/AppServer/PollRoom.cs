@@ -1,0 +1,20 @@
+// Part of the app builder's server stand-in (stubs/AppServer): the room of a poll item at the poll's hub (VotingHub): its
+// devices, the question asked last with its choices, end and master, the answers by user, and the poll's timer.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace AppServer
+{
+	internal sealed class PollRoom
+	{
+		internal readonly List<HubClient> Devices = new List<HubClient>();
+		internal readonly Dictionary<string, int> Answers = new Dictionary<string, int>();
+		internal Guid Question;
+		internal string Name;
+		internal string[] Choices;
+		internal DateTime Ends;
+		internal HubClient Master;
+		internal Timer Timer;
+	}
+}
