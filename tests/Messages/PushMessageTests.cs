@@ -63,6 +63,14 @@ namespace Tests.Messages
 			Assert.Contains("DWLabel \"Open day on Sunday\"", inbox);
 			Assert.Contains("DWLabel \"Your order is ready\"", inbox);
 			Assert.DoesNotContain("Next week", inbox);
+
+			// The next start on the same device: the inbox comes from its cache file, the server adds only what is new.
+			Usage.SendPushMessage(app.Id, "Doors open at ten", null);
+			var again = device.Run("click Inbox", "show Doors open at ten", "tree");
+
+			Tree.Shows(again, "DWLabel \"Doors open at ten\"");
+			Tree.Shows(again, "DWLabel \"Open day on Sunday\"");
+			Tree.Shows(again, "DWLabel \"Your order is ready\"");
 		}
 
 		// 81: a tap on a category subscribes the device to it.
@@ -82,7 +90,7 @@ namespace Tests.Messages
 			Assert.Equal("Sport", categories.Single(c => MitaDex.Global.DBGuid(c["Id"]) == subscribed.Single())["Name"]);
 		}
 
-		// 81: a second tap on a category unsubscribes the device from it.
+		// 81: a second tap on a category unsubscribes the device from it, at the next start too, when the list comes from its cache file.
 		[Fact]
 		public void ASecondTapUnsubscribes()
 		{
@@ -91,9 +99,11 @@ namespace Tests.Messages
 			server.Connect();
 			using var device = server.Device(definition);
 
-			device.Run("click Topics", "show Sport", "click Sport", "waitfor Usage:NotificationSubscribeCategory", "click Sport", "waitfor Usage:NotificationUnsubscribeCategory");
+			device.Run("click Topics", "show Sport", "click Sport", "waitfor Usage:NotificationSubscribeCategory");
+			var again = device.Run("click Topics", "show Sport", "tree", "click Sport", "waitfor ubscribeCategory");
 
-			Assert.Contains("usage: NotificationUnsubscribeCategory", server.Log);
+			Assert.Contains("Usage:NotificationUnsubscribeCategory", again);
+			Assert.DoesNotContain(server.Server.Store.Devices.Values, d => d.Subscriptions.Count > 0);
 		}
 
 		// 107: a boss composes a push message from the inbox; the server sends it to all.

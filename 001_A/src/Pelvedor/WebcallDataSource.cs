@@ -49,7 +49,7 @@ namespace Pelvedor
 		internal bool SkipMerge
 		{
 			get;
-			private set;
+			set;
 		}
 
 		/// <summary>

@@ -53,8 +53,8 @@ namespace Pelvedor.Widgets
 		public ApplicationItem ApplicationItem { get; set; }
 
 		/// <summary>
-		/// Read when the data source is built, before GenerateCommand updates it, so the first
-		/// source always does a full download.
+		/// Set by GenerateCommand and read before each answer is stored: only a full download
+		/// replaces the cached table, an answer since the timestamp is merged into it.
 		/// </summary>
 		bool fullDownload = true;
 
@@ -74,6 +74,7 @@ namespace Pelvedor.Widgets
 										  "NotificationMessages", 
 										   "files/pushmessages/messages.dat",
 										   fullDownload);
+			ds.PreProcessDataSetHandler = (source, result) => source.SkipMerge = fullDownload;
 			ds.PostProcessDataSetHandler = SaveModified;
 			return ds;
 		}

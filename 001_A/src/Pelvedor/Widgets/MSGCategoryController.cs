@@ -157,13 +157,13 @@ namespace Pelvedor.Widgets
         }
 
         /// <summary>
-        /// An explicit "Subscribed" value wins; without one the category counts as subscribed when
-        /// "IsAutoSubscribe" is set.
+        /// An explicit "Subscribed" value wins, the one kept on the device before the row's; without
+        /// one the category counts as subscribed when "IsAutoSubscribe" is set.
         /// </summary>
         protected bool DidSubscribe(CMSListContent category)
         {
             Arg.NotNull("category", category);
-            var sub = category.GetValue("Subscribed");
+            var sub = category.LoadValue("Subscribed").OrWhenNullOrEmpty(null) ?? category.GetValue("Subscribed");
             return sub != null ? sub.DBBool() : category.GetValue("IsAutoSubscribe").DBBool();
         }
         
@@ -180,14 +180,14 @@ namespace Pelvedor.Widgets
                 {
                     if (await AppData.Services.INotificationService.UnsubscribeFromCategoryAsync(category.Id))
                     {
-                        category["Subscribed"] = "false";
+                        category.SaveValue("Subscribed", "false");
                         return true;
                     }
                 } else
                 {
                     if(await AppData.Services.INotificationService.SubscribeToCategoryAsync(category.Id))
                     {
-                        category["Subscribed"] = "true";
+                        category.SaveValue("Subscribed", "true");
                         return true;
                     }
                 }
