@@ -19,7 +19,10 @@ namespace AppServer
 
 		internal string SenderName { get; set; }
 
-		/// <summary>When it was made, in seconds since 1970 (the app's time stamp of messages).</summary>
+		/// <summary>When it was made, in milliseconds since 1970 (the app's time stamp of messages).</summary>
 		internal ulong CreatedOn { get; set; }
+
+		/// <summary>When a boss deleted it for everyone, in the same time stamp; null while it stands.</summary>
+		internal ulong? DeletedOn { get; set; }
 	}
 }

@@ -378,27 +378,30 @@ namespace AppServer
 				target = account.Id;
 			}
 			var message = new PushMessage { AppId = call.AppId, Target = target, Message = text, SendDate = call.Date("sendDate") ?? DateTimeOffset.UtcNow,
-				SenderName = caller.Account.Name, CreatedOn = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+				SenderName = caller.Account.Name, CreatedOn = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
 			store.Pushes.Add(message);
 			server.Write("push message {0}: {1}", target == null ? "to all" : "to " + store.Account(target).Email, text);
 			return Reply.Result(0, null, "Id", message.Id);
 		}
 
-		/// <summary>The messages for the device's user after modified (seconds since 1970), newest first; staff also see the scheduled ones.</summary>
+		/// <summary>
+		/// The messages for the device's user made or deleted after modified (milliseconds since 1970), newest first, a deleted one
+		/// as IsDeleted (not in a full list, modified 0); staff also see the scheduled ones.
+		/// </summary>
 		Reply GetPushMessages(Call call)
 		{
 			var device = store.Device(call.Guid("applicationUserId") ?? call.Token) ?? Caller(call);
 			var since = call.ULong("modified");
-			var rows = Messages(device).Where(m => m.CreatedOn > since && (m.SendDate <= DateTimeOffset.UtcNow || device.Level >= Employee))
-				.OrderByDescending(m => m.CreatedOn)
-				.Select(m => new object[] { "Id", m.Id, "message", m.Message, "Text", m.Message, "SendDate", m.SendDate, "CreatedOn", m.CreatedOn,
-					"SenderName", m.SenderName ?? string.Empty, "IsPersonal", m.Target != null }).ToList();
+			var rows = Messages(device, since > 0).Where(m => (m.DeletedOn ?? m.CreatedOn) > since && (m.SendDate <= DateTimeOffset.UtcNow || device.Level >= Employee))
+				.OrderByDescending(m => m.DeletedOn ?? m.CreatedOn)
+				.Select(m => new object[] { "Id", m.Id, "message", m.Message, "Text", m.Message, "SendDate", m.SendDate, "CreatedOn", m.DeletedOn ?? m.CreatedOn,
+					"SenderName", m.SenderName ?? string.Empty, "IsPersonal", m.Target != null, "IsDeleted", m.DeletedOn != null }).ToList();
 			return new Reply().Rows("NotificationMessages", rows, "Id", "message", "CreatedOn");
 		}
 
-		IEnumerable<PushMessage> Messages(Device device)
+		IEnumerable<PushMessage> Messages(Device device, bool deleted = false)
 		{
-			return store.Pushes.Where(m => m.AppId == device.AppId && !device.DeletedMessages.Contains(m.Id) && (m.Target == null || m.Target == device.Account?.Id));
+			return store.Pushes.Where(m => m.AppId == device.AppId && (deleted || m.DeletedOn == null) && !device.DeletedMessages.Contains(m.Id) && (m.Target == null || m.Target == device.Account?.Id));
 		}
 
 		/// <summary>A user deletes a message from the inbox; a boss deletes a message for everyone.</summary>
@@ -409,7 +412,7 @@ namespace AppServer
 			if (message == null)
 				return Reply.Result(1, "There is no such message.");
 			if (device.Level >= Boss)
-				store.Pushes.Remove(message);
+				message.DeletedOn = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			else
 				device.DeletedMessages.Add(message.Id);
 			return Reply.Result(0, null);

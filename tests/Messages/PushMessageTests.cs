@@ -106,7 +106,8 @@ namespace Tests.Messages
 			Assert.DoesNotContain(server.Server.Store.Devices.Values, d => d.Subscriptions.Count > 0);
 		}
 
-		// 107: a boss composes a push message from the inbox; the server sends it to all.
+		// 107, 80: a boss composes a push message from the inbox; the server sends it to all, the boss's inbox shows it with the
+		// others; a boss deletes one.
 		[Fact]
 		public void ABossSendsAPushMessageFromTheInbox()
 		{
@@ -116,12 +117,26 @@ namespace Tests.Messages
 			SignInAsManager(server, app);
 			// After the upgrade code the settings ask for the boss level, as here.
 			Assert.Equal(0, Status(Usage.UpdateAuthorizationLevel(app.ApplicationUserInstance.Id, (int)Pelvedor.Environment.AuthorizationLevel.Boss)));
+			Usage.SendPushMessage(app.Id, "Open day on Sunday", null);
+			Usage.SendPushMessage(app.Id, "Closed on Monday", null);
 			using var device = server.Device(definition);
+			device.Log = () => server.Log;
 
-			var sent = device.Run(ServerHost.SignedIn("boss@example.org", "click Inbox", "show ImageButton", "click ImageButton[0]", "type DWTextArea[0] Sale", "click ImageButton[0]", "waitfor \"Your message has been sent.\""));
+			var sent = device.Run(ServerHost.SignedIn("boss@example.org", "click Inbox", "show Closed on Monday", "show ImageButton", "click ImageButton[0]", "type DWTextArea[0] Sale",
+				"click ImageButton[0]", "waitfor \"Your message has been sent.\"", "click Ok", "show DWLabel \"Sale\"", "tree", "longpress Closed on Monday", "click Yes", "waitfor usage: DeletePushMessage"));
 
 			Assert.Contains("\"Your message has been sent.\"", sent);
 			Assert.Contains("push message to all: Sale", server.Log);
+			// Back in the inbox the new message is added to those it had; a delete takes only its message away, at the next start too.
+			Tree.Shows(sent, "DWLabel \"Sale\"");
+			Tree.Shows(sent, "DWLabel \"Closed on Monday\"");
+			Tree.Shows(sent, "DWLabel \"Open day on Sunday\"");
+			Usage.SendPushMessage(app.Id, "Last call", null);
+			var again = device.Run("click Inbox", "show Last call", "tree");
+			Tree.Shows(again, "DWLabel \"Last call\"");
+			Tree.Shows(again, "DWLabel \"Sale\"");
+			Tree.Shows(again, "DWLabel \"Open day on Sunday\"");
+			Assert.DoesNotContain("Closed on Monday", again.Substring(again.LastIndexOf("\nFrameLayout\n")));
 		}
 
 		[Fact]
