@@ -43,7 +43,8 @@ namespace Tests.Messages
 			Assert.Equal(0, Status(Usage.SendPushMessage(app.Id, "Hello", null)));
 		}
 
-		// 80: what staff sent to all and to the user is in the user's inbox on a fresh device; a scheduled message not yet.
+		// 80: what staff sent to all and to the user is in the user's inbox; a scheduled message not yet. At each start the
+		// inbox is drawn from its cache file first (empty here at the second start), then the server's new messages are added.
 		[Fact]
 		public void TheInboxListsWhatStaffSentToAllAndToTheUser()
 		{
@@ -53,18 +54,19 @@ namespace Tests.Messages
 			var ann = server.SignUp("ann@example.org");
 			AppData.Services.IApplicationUserAccountService.LogOff();
 			SignInAsManager(server, app);
+			using var device = server.Device(definition);
+			device.Run(ServerHost.SignedIn("ann@example.org", "click Inbox", "waitfor Usage:GetNotificationMessages"));
 			Usage.SendPushMessage(app.Id, "Open day on Sunday", null);
 			Usage.SendPushMessage(app.Id, ann, "Your order is ready", null);
 			Usage.SendPushMessage(app.Id, "Next week", DateTimeOffset.UtcNow.AddDays(7));
-			using var device = server.Device(definition);
 
-			var inbox = device.Run(ServerHost.SignedIn("ann@example.org", "click Inbox", "show Open day on Sunday", "show Your order is ready", "tree"));
+			var inbox = device.Run("click Inbox", "show Open day on Sunday", "show Your order is ready", "tree");
 
 			Assert.Contains("DWLabel \"Open day on Sunday\"", inbox);
 			Assert.Contains("DWLabel \"Your order is ready\"", inbox);
 			Assert.DoesNotContain("Next week", inbox);
 
-			// The next start on the same device: the inbox comes from its cache file, the server adds only what is new.
+			// The server adds only what is new to the rows of the cache file.
 			Usage.SendPushMessage(app.Id, "Doors open at ten", null);
 			var again = device.Run("click Inbox", "show Doors open at ten", "tree");
 
