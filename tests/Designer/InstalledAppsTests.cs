@@ -64,6 +64,20 @@ namespace Tests.Designer
 			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"News\"", output);
 		}
 
+		// Jobs 4 and 5: a drawing number that the server does not know leaves the loading screen with a dialog, whose OK
+		// goes back to the list.
+		[Fact]
+		public void AnUnknownDrawingNumberSaysSo()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			using var device = server.Device(new AppDefinition(), "drawing=");
+
+			var output = device.Run("click btnStartApp", "type EditText[0] \" 9999zz \"", "click Start", "waitfor host: dialog \"Something went wrong\"", "click OK", "tree");
+
+			Assert.Contains("host: dialog \"Something went wrong\"", output);
+			Assert.EndsWith("host: activities: InstalledAppsActivity", output.Substring(0, output.LastIndexOf("\nFrameLayout\n")).TrimEnd());
+		}
+
 		// Job 2: the login button opens the designer's sign-in; his e-mail and password (designers.xml on the server) open
 		// the list of his apps, the installed one and one the device does not have yet.
 		[Fact]

@@ -17,6 +17,7 @@ namespace Pelvedor
 	{
 		private global::Android.Widget.EditText txtDrawingNumber;
 		private Button btnStart;
+		private string startedNumber;
 
 		public DrawingNumberActivity()
 		{
@@ -60,12 +61,20 @@ namespace Pelvedor
 			if (string.IsNullOrEmpty(drawingNumber))
 				return;
 
-			Runtime.StartApplication(drawingNumber, this);
-
+			startedNumber = drawingNumber;
 			var intent = new Intent(this, typeof(LoadAppActivity));
 			intent.PutExtra("app_name", drawingNumber);
 			StartActivity(intent);
 			Finish();
+		}
+
+		protected override void OnStop()
+		{
+			base.OnStop();
+			// The app starts once the loading screen is up and listens to the runtime (an invalid number is told at once).
+			if (startedNumber != null)
+				Runtime.StartApplication(startedNumber, Runtime.ApplicationInstance.CurrentActivity);
+			startedNumber = null;
 		}
 	}
 }
