@@ -33,21 +33,37 @@ namespace Tests.Designer
 		}
 
 		// Job 6: a build for another environment than production shows a tab per environment; a tap on one switches
-		// the runtime to it and the list shows that environment's installed apps (none in production here).
+		// the runtime to it and the list shows that environment's installed apps (none in production here), under the
+		// tabs, which lead back.
 		[Fact]
 		public void ATabSwitchesTheEnvironment()
 		{
 			using var device = new Device(new AppDefinition(), "drawing=", "url=http://mobile.accept.localhost:9/mobilewebservice.asmx");
 
-			var output = device.Run("tree", "click Production", "tree");
+			var output = device.Run("tree", "click Production", "tree", "click Accept", "tree");
 
+			Assert.Contains("Switch env Production -> Accept", output);
 			var before = output.Substring(0, output.IndexOf("Switch env Accept -> Production"));
-			var after = output.Substring(before.Length);
+			var after = output.Substring(before.Length, output.IndexOf("Switch env Production -> Accept") - before.Length);
 			Assert.Contains("TextView #tvEnvironment \"Installed apps: ACCEPT\"", before);
 			Assert.Contains("\"Demo\"", before);
 			Assert.Contains("Live omgeving", after);
-			Assert.Contains("TextView #16908292 \"Er zijn geen gegevens beschikbaar.\"\n", after.Replace("\r", ""));
 			Assert.DoesNotContain("\"Demo\"", after);
+			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Demo\"", output.Substring(before.Length + after.Length));
+		}
+
+		// Jobs 1 and 4 on a fresh device, where no app is installed yet: the list's header with the start button stays, and
+		// the number typed there fetches the app from the server and starts it.
+		[Fact]
+		public void AFreshPreviewerStartsAnAppByItsNumber()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			using var device = server.Device(null, "drawing=");
+
+			var output = device.Run("click btnStartApp", "type EditText[0] 1234ab", "click Start", "show News", "tree");
+
+			Assert.Contains("host: activities: InstalledAppsActivity > DrawingNumberActivity", output);
+			Tree.Shows(output, "TextView #View_DWSingleImageTextCell_Title \"News\"");
 		}
 
 		// Job 4: the start button opens the drawing-number screen; the number typed into its field (a hint, no text)
@@ -112,7 +128,8 @@ namespace Tests.Designer
 			Tree.Shows(output, "TextView #View_DWSingleImageTextCell_Title \"News\"", "TextView #View_DWSingleImageTextCell_Title \"Contact\"");
 		}
 
-		// Job 7: a long press on an installed app asks whether to delete it; Yes removes its folder and its row.
+		// Job 7: a long press on an installed app asks whether to delete it; Yes removes its folder and its row (the header
+		// with the start button stays).
 		[Fact]
 		public void ALongPressDeletesAnApp()
 		{
@@ -121,7 +138,9 @@ namespace Tests.Designer
 			var output = device.Run("longpress Demo", "click Yes", "tree");
 
 			Assert.Contains("host: dialog \"Delete application?\" \"Are you sure you want to delete Demo?\" [Yes] [No]", output);
-			Assert.Contains("TextView #16908292 \"Er zijn geen gegevens beschikbaar.\"\n", output.Replace("\r", ""));
+			var after = output.Substring(output.LastIndexOf("host: activities:"));
+			Assert.Contains("Button #btnStartApp", after);
+			Assert.DoesNotContain("\"Demo\"", after);
 			Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(device.Files, AppDefinition.DrawingNo)));
 		}
 

@@ -411,8 +411,9 @@ namespace Pelvedor
             // rebinding keeps the list where the user left it.
             this.SaveScrollPosition();
 
-            // With no items at all the adapter is removed, which lets the list show EmptyView.
-            if (this.Data.Count > 0)
+            // With no items at all the adapter is removed, which lets the list show EmptyView,
+            // unless OverrideIsEmpty keeps the list (and its header) in place of EmptyView.
+            if (this.Data.Count > 0 || this.OverrideIsEmpty)
             {
                 // Filtering builds a new list, so Data itself is never changed by a filter.
                 var data = this.Filter == null ? this.Data : this.Data.Where(this.Filter).ToList();
