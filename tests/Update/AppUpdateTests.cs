@@ -26,6 +26,26 @@ namespace Tests.Update
 			Assert.True(File.Exists(Path.Combine(device.Files, "1234AB", "dd.dat")));
 		}
 
+		// The previewer (1, 3): the designer changed the app on the server; the first open of the installed app merges the
+		// change and shows it, and the next open finds the app up to date.
+		[Fact]
+		public void ThePreviewerShowsTheDesignersChangeAtTheFirstOpen()
+		{
+			var published = new AppDefinition();
+			published.Add(AppDefinition.Menu, "Opening hours", "Informatie", "text=Open daily");
+			using var server = new ServerHost(published);
+			using var device = server.Device(new AppDefinition(), "drawing=");
+
+			var output = device.Run("click Demo", "waitfor Starting app after update", "show Opening hours", "tree", "back", "show 1234AB", "click 1234AB", "show Opening hours", "tree", "back");
+
+			Tree.Shows(output.Substring(0, output.IndexOf("host: activities: InstalledAppsActivity", output.IndexOf("Starting app after update"))), "TextView #View_DWSingleImageTextCell_Title \"Opening hours\"");
+			Tree.Shows(output, "TextView #View_DWSingleImageTextCell_Title \"Opening hours\"");
+			// The relaunch after the update and the second open ask for the changes and get none.
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(output, @"Update check \[\d+ms\] 1234AB \(no change\)").Count);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(server.Log, "GetApplicationStructureUpdates"));
+			Assert.DoesNotContain("Update conflict", output);
+		}
+
 		// A fresh device with the bundled app, whose server serves the bundled definition, finds it up to date at the start.
 		[Fact]
 		public void TheBundledVersionIsUpToDateWithTheServedOne()

@@ -672,6 +672,9 @@ namespace Pelvedor
 					{
 						menu.Caption = AppData.MitaDex.DreamApp.Name;
 						this.Launch(pageElement ?? menu);
+						// The screen is open: the relaunch that follows the update, which the launched
+						// handler starts, must not be taken for an overlapping launch.
+						this.Launching = string.Empty;
 						this.HandleApplicationLaunched(AppData.MitaDex.DreamApp);
 
 						AppData.MitaDex.EnsureRegistration();
