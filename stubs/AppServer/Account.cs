@@ -40,6 +40,9 @@ namespace AppServer
 
 		internal int Points { get; set; }
 
+		/// <summary>The access tokens that sign-ins through a provider gave (ExternalLogin), which the comments API asks for.</summary>
+		internal HashSet<string> AccessTokens { get; } = new HashSet<string>();
+
 		internal DateTime Created { get; } = DateTime.UtcNow;
 
 		internal List<HistoryEntry> History { get; } = new List<HistoryEntry>();

@@ -5,7 +5,8 @@
 //   GET  attendees/                          the users marked as attendees, in the same form
 //   POST attendees/attendee                  marks AM-UserId as an attendee
 //   GET  comments/<provider>/<item>/<post>   the post's comments: [{ commentId, message, userId, user, created }]
-//   POST comments/<provider>/<item>/<post>   adds AM-UserId's comment (message); DELETE removes one (commentId) of its own
+//   POST comments/<provider>/<item>/<post>   adds AM-UserId's comment (message) with its AM-AccessToken (ExternalLogin); DELETE
+//                                            removes one (commentId) of its own
 //   POST checkout/manual/<app id>/<checkout> places the order in the body (JSON): { id }
 //   GET/POST author                          the user's favourites, as posted last
 using System;
@@ -102,7 +103,7 @@ namespace AppServer
 			var mine = comments.Where(c => (string)c["provider"] == provider && (string)c["item"] == item && (string)c["post"] == post);
 			if (method == "POST" || method == "DELETE")
 			{
-				if (user == null)
+				if (user == null || !user.AccessTokens.Contains(param("AM-AccessToken") ?? string.Empty))
 					return (401, new JsonObject { ["message"] = "Sign in to comment." });
 				if (method == "DELETE")
 				{

@@ -24,6 +24,7 @@ namespace AppServer
 		readonly UsageService usage;
 		readonly Api api;
 		readonly Files files;
+		readonly ExternalLogin logins;
 
 		internal Server(int port, string folder, TextWriter log)
 		{
@@ -34,6 +35,7 @@ namespace AppServer
 			usage = new UsageService(this);
 			api = new Api(this);
 			files = new Files(this);
+			logins = new ExternalLogin(this);
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		}
 
@@ -97,7 +99,7 @@ namespace AppServer
 					Answer(context, "PelvedorMethod", call => mobile.Handle(call));
 				else if (request.HttpMethod == "POST" && path.EndsWith("usagewebservice.asmx", StringComparison.OrdinalIgnoreCase))
 					Answer(context, "GetContentUpdate", call => usage.Handle(call));
-				else if (!files.Handle(context) && !api.Handle(context))
+				else if (!files.Handle(context) && !api.Handle(context) && !logins.Handle(context))
 					Send(response, 404, "text/plain", Encoding.UTF8.GetBytes("Not found: " + path));
 			}
 			catch (Exception e)

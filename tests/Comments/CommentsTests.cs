@@ -1,4 +1,3 @@
-using System.Net.Http;
 using Xunit;
 
 namespace Tests.Comments
@@ -27,28 +26,26 @@ namespace Tests.Comments
 			Assert.Contains(listener.Requests, head => head.StartsWith("GET /api/v1/comments/"));
 		}
 
-		// Job 44: a comment that a signed-up user posted to the comments API (the app builder's server) on the block's item
-		// shows in the block's list on a device, with its writer's name above it.
+		// Job 44: a user signed in through a provider (the Application item's LoginProviders) writes a comment on the block's
+		// item: the app posts it to the comments API (the app builder's server) with the access token that the sign-in gave,
+		// and the block's list shows it with its writer's name above it.
 		[Fact]
-		public void APostedCommentShowsInTheListWithItsWriter()
+		public void ASignedInUsersCommentIsPostedAndListedWithItsWriter()
 		{
 			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "LoginProviders", "[{\"Name\":\"google\",\"DisplayName\":\"Google\"}]");
+			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
 			var provider = app.Add(AppDefinition.Menu, "Provider", "CommentProvider", "DataProviderCompany=1");
 			app.Item(provider)["WidgetId"] = System.Guid.NewGuid().ToString();
-			var comments = app.Add(AppDefinition.Menu, "Comments", "Comments", "CommentProviderId=" + provider);
+			app.Add(AppDefinition.Menu, "Comments", "Comments", "CommentProviderId=" + provider);
 			using var server = new ServerHost(app);
-			server.Connect();
-			var ann = server.SignUp("ann@example.org");
-			using (var http = new HttpClient())
-			{
-				var post = new HttpRequestMessage(HttpMethod.Post, server.Base + "/api/v1/comments/PelveDor/" + comments + "/0") { Content = new StringContent("{\"message\":\"Great app\"}") };
-				post.Headers.Add("AM-UserId", ann.ToString());
-				http.Send(post).EnsureSuccessStatusCode();
-			}
+			server.AddLogin("google", "ann@example.org");
 			using var device = server.Device(app);
 
-			var output = device.Run("click Comments", "show Great app", "tree");
+			var output = device.Run("click Account", "click DWButton[1]", "show Sign out", "back", "click Comments", "type DWTextField[0] \"Great app\"",
+				"click Send", "show Your message has been sent.", "click Ok", "show Great app", "tree");
 
+			Assert.Contains("api: POST comments/PelveDor/", server.Log);
 			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Ann Smit\"", "DWLabel \"Great app\"", "TextView #16908292 \"There are no comments.\" (gone)");
 		}
 	}

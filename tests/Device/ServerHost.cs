@@ -102,6 +102,23 @@ namespace Tests
 			return account;
 		}
 
+		/// <summary>The person who agrees at the provider's sign-in page (the folder's logins.xml, a row for each provider).</summary>
+		internal void AddLogin(string provider, string email, string name = "Ann Smit")
+		{
+			var file = Path.Combine(Folder, "logins.xml");
+			var set = new DataSet("Logins");
+			if (File.Exists(file))
+				set.ReadXml(file);
+			else
+			{
+				set.Tables.Add("Logins");
+				foreach (var column in new[] { "Provider", "Email", "Name" })
+					set.Tables["Logins"].Columns.Add(column);
+			}
+			set.Tables["Logins"].Rows.Add(provider, email, name);
+			set.WriteXml(file, XmlWriteMode.WriteSchema);
+		}
+
 		/// <summary>
 		/// The host's commands that sign the user in on the device through the app's "Account" item (a UserLogin with its
 		/// controls, which the test adds), back to the menu, and then the given commands.

@@ -33,6 +33,25 @@ namespace Tests.Login
 			Tree.Shows(output, "DWLabel \"Ann Smit\"", "DWLabel \"ann@example.org\"", "DWButton \"Change password\"", "DWButton \"Sign out\"");
 		}
 
+		// Job 88: a provider's button (the Application item's LoginProviders) opens the provider's sign-in page in the modal
+		// web view; the provider's user agreeing, the page leads to the app builder's result page, whose tokens the app
+		// reads by script; the user is signed in, the login closes, and the item shows the profile.
+		[Fact]
+		public void AProvidersButtonSignsTheUserIn()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			server.AddLogin("google", "ann@example.org");
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "LoginProviders", "[{\"Name\":\"google\",\"DisplayName\":\"Google\"}]");
+			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
+			using var device = server.Device(app);
+
+			var output = device.Run("click Account", "click DWButton[1]", "show Sign out", "tree");
+
+			Assert.Contains("signed in with google: ann@example.org", server.Log);
+			Tree.Shows(output, "DWLabel \"Ann Smit\"", "DWLabel \"ann@example.org\"", "DWButton \"Sign out\"");
+		}
+
 		// Job 85: Sign out, confirmed, signs the user out at the server and returns to the menu; the item shows the login again.
 		[Fact]
 		public void SignOutReturnsToTheMenuAndTheLogin()

@@ -10,7 +10,8 @@ namespace Android.Webkit
 			Data = data;
 		}
 
-		public string Url { get; private set; }
+		// A redirect's address, once the view follows it.
+		public string Url { get; internal set; }
 
 		public string OriginalUrl { get; private set; }
 
@@ -19,6 +20,7 @@ namespace Android.Webkit
 			get { return Url; }
 		}
 
-		internal string Data { get; private set; }
+		// The page: the data loaded, or the text that the server gave.
+		internal string Data { get; set; }
 	}
 }

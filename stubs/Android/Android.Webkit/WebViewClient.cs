@@ -1,4 +1,5 @@
-// Stand-in for Mono.Android's Android.Webkit.WebViewClient: told by a WebView when pages start and finish loading.
+// Stand-in for Mono.Android's Android.Webkit.WebViewClient: told by a WebView when pages start and finish loading, asked
+// whether it takes a redirect, and told of a page that cannot be fetched.
 using Android.Graphics;
 
 namespace Android.Webkit
@@ -26,7 +27,7 @@ namespace Android.Webkit
 		{
 		}
 
-		// Loading never fails here (nothing is fetched), so the view never calls this.
+		// Called when an http(s) address cannot be fetched (no connection, no answer in time).
 		public virtual void OnReceivedError(WebView view, ClientError errorCode, string description, string failingUrl)
 		{
 		}

@@ -869,10 +869,12 @@ namespace Pelvedor.Services
 
                 await applicationUser.Update();
 
+                // Decided before the modal closes, so that its OnClose (raised by this dismissal, on the main thread)
+                // does not take the sign-in for a cancel.
+                loginResult = Environment.LoginResult.Success;
+
                 AppData.Services.IUIService.DismissModalViewWithCallback(socialLoginController, () => 
                 {
-                    loginResult = Environment.LoginResult.Success;
-
                     waitHandle.Set();
                 });
             });
@@ -890,7 +892,8 @@ namespace Pelvedor.Services
                 ModalViewStyle = ModalViewStyle.CoverVertical,
                 OnClose = (s, e) =>
                 {
-                    loginResult = Environment.LoginResult.Cancelled;
+                    if (loginResult != Environment.LoginResult.Success)
+                        loginResult = Environment.LoginResult.Cancelled;
 
                     waitHandle.Set();
                 },
