@@ -80,6 +80,24 @@ namespace Tests.Designer
 				"TextView #View_DWSingleImageTextCell_Title \"Second\"", "TextView #tvTitle2 \"5678CD\"");
 		}
 
+		// Job 2: the designer's sign-in through Facebook opens the provider's page (the system.oauth setting: the app builder's
+		// server); its user agreeing (logins.xml), the page leads to the address with his designer id (designers.xml, by
+		// e-mail), and the list of his apps opens.
+		[Fact]
+		public void TheDesignersFacebookSignInOpensTheListOfHisApps()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			DesignerTests.AddAppAndDesigner(server, System.Guid.NewGuid());
+			server.AddLogin("facebook", "dora@example.org", "Dora");
+			using var device = server.Device(new AppDefinition(), "drawing=", "system.oauth=" + server.Base + "/account/externallogin?provider={0}&ismobile=true");
+
+			var output = device.Run("click btnLogin", "click btnLoginFacebook", "show 5678CD", "tree");
+
+			Assert.Contains("designer signed in with facebook: dora@example.org", server.Log);
+			Assert.Contains("host: activities: InstalledAppsActivity > KnownApplicationsListActivity", output);
+			Tree.Shows(output, "TextView #View_DWSingleImageTextCell_Title \"Demo\"", "TextView #View_DWSingleImageTextCell_Title \"Second\"", "TextView #tvTitle2 \"5678CD\"");
+		}
+
 		static readonly string[] SignIn = { "click btnLogin", "type txtUsername dora@example.org", "type txtPassword design1", "click btnLogin", "tree" };
 
 		// Jobs 3 and 5: a tap on an app of the designer's list that the device does not have fetches it from the server and

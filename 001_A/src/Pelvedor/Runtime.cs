@@ -168,6 +168,12 @@ namespace Pelvedor
 				AppData.Url = this.Configuration["url"];
 			}
 
+			// The designer's sign-in through outside providers goes to the address of its own setting, where it has one.
+			if (!string.IsNullOrEmpty(this.Configuration["system.oauth"]) && AppData.BuildServerEnvironment == null)
+			{
+				AppData.OAuthUrl = this.Configuration["system.oauth"];
+			}
+
 			// The addresses of the other services ("system.usage", "system.https.api.v1", ...) become the device's
 			// settings, which the manager of the apps reads beside the web service address.
 			foreach (var setting in this.Configuration.Where(kv => kv.Key.StartsWith("system.", StringComparison.OrdinalIgnoreCase)))
