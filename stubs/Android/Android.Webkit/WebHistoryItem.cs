@@ -8,7 +8,11 @@ namespace Android.Webkit
 			Url = url;
 			OriginalUrl = originalUrl;
 			Data = data;
+			ByAddress = data == null;
 		}
+
+		// Loaded by its address (not as data given to the view): an http(s) page is fetched from its server.
+		internal bool ByAddress { get; }
 
 		// A redirect's address, once the view follows it.
 		public string Url { get; internal set; }

@@ -140,7 +140,7 @@ namespace Android.Webkit
 					return;
 				if (client != null)
 					client.OnPageStarted(this, item.Url, null);
-				if (IsHttp(item.Url))
+				if (item.ByAddress && IsHttp(item.Url))
 				{
 					string agent = Settings.UserAgentString;
 					Task.Run(() => Fetch(item, item.Url, headers, agent, current));
