@@ -39,9 +39,9 @@ namespace AppServer
 			if (request.HttpMethod != "GET")
 				return false;
 			int login = path.IndexOf("login");
-			if (login >= 0 && path.Count == login + 3 && path[login + 1] == "result")
-				Result(context.Response, path[login + 2]);
-			else if (login >= 0 && path.Count == login + 2 && path[login + 1] != "result")
+			if (login >= 0 && path.Count > login + 1 && path[login + 1] == "result")
+				Result(context.Response, path.Count > login + 2 ? path[login + 2] : string.Empty);
+			else if (login >= 0 && path.Count == login + 2)
 				SignIn(context, string.Join("/", path.Take(login + 1)), path[login + 1]);
 			else if (path.Count == 2 && path[0] == "account" && path[1] == "externallogin")
 				Designer(context);

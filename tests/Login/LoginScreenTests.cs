@@ -43,7 +43,7 @@ namespace Tests.Login
 			server.AddLogin("google", "ann@example.org");
 			var app = new AppDefinition();
 			app.Set(AppDefinition.ApplicationItem, "LoginProviders", "[{\"Name\":\"google\",\"DisplayName\":\"Google\"}]");
-			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
+			app.Add(AppDefinition.Menu, "Account", "Login", "ShowLoginControls=true");
 			using var device = server.Device(app);
 
 			var output = device.Run("click Account", "click DWButton[1]", "show Sign out", "tree");
