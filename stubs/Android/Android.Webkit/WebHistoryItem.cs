@@ -8,9 +8,14 @@ namespace Android.Webkit
 			Url = url;
 			OriginalUrl = originalUrl;
 			Data = data;
+			ByAddress = data == null;
 		}
 
-		public string Url { get; private set; }
+		// Loaded by its address (not as data given to the view): an http(s) page is fetched from its server.
+		internal bool ByAddress { get; }
+
+		// A redirect's address, once the view follows it.
+		public string Url { get; internal set; }
 
 		public string OriginalUrl { get; private set; }
 
@@ -19,6 +24,7 @@ namespace Android.Webkit
 			get { return Url; }
 		}
 
-		internal string Data { get; private set; }
+		// The page: the data loaded, or the text that the server gave.
+		internal string Data { get; set; }
 	}
 }
