@@ -6,7 +6,7 @@
 //   POST attendees/attendee                  marks AM-UserId as an attendee
 //   GET  comments/<provider>/<item>/<post>   the post's comments: [{ commentId, message, userId, user, created }]
 //   POST comments/<provider>/<item>/<post>   adds AM-UserId's comment (message) with its AM-AccessToken (ExternalLogin); DELETE
-//                                            removes one (commentId) of its own
+//                                            (or DELETE comments/<provider>/<item>/<post>/<commentId>) removes one of its own
 //   POST checkout/manual/<app id>/<checkout> places the order in the body (JSON): { id }
 //   GET/POST author                          the user's favourites, as posted last
 using System;
@@ -83,6 +83,8 @@ namespace AppServer
 					return (200, new JsonObject { ["status"] = 0, ["id"] = user.Id.ToString() });
 				case "comments" when path.Count == 4:
 					return Comments(method, path[1], path[2], path[3], param, user);
+				case "comments" when path.Count == 5 && method == "DELETE":
+					return Comments(method, path[1], path[2], path[3], name => name == "commentId" ? path[4] : param(name), user);
 				case "checkout" when method == "POST" && path.Count == 4 && path[1] == "manual":
 					if (!(body is JsonObject order) || server.Apps.ById(Call.ToGuid(path[2]) ?? Guid.Empty) == null)
 						return (400, new JsonObject { ["message"] = "No order for a known app." });

@@ -28,7 +28,7 @@ namespace Tests.Comments
 
 		// Job 44: a user signed in through a provider (the Application item's LoginProviders) writes a comment on the block's
 		// item: the app posts it to the comments API (the app builder's server) with the access token that the sign-in gave,
-		// and the block's list shows it with its writer's name above it.
+		// and the block's list shows it with its writer's name above it; a long press on it deletes it.
 		[Fact]
 		public void ASignedInUsersCommentIsPostedAndListedWithItsWriter()
 		{
@@ -43,9 +43,10 @@ namespace Tests.Comments
 			using var device = server.Device(app);
 
 			var output = device.Run("click Account", "click DWButton[1]", "show Sign out", "back", "click Comments", "type DWTextField[0] \"Great app\"",
-				"click Send", "show Your message has been sent.", "click Ok", "show Great app", "tree");
+				"click Send", "show Your message has been sent.", "click Ok", "show Great app", "tree", "longpress Great app", "waitfor api: DELETE");
 
 			Assert.Contains("api: POST comments/PelveDor/", server.Log);
+			Assert.Matches("api: DELETE comments/PelveDor/\\S+ 200", server.Log);
 			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Ann Smit\"", "DWLabel \"Great app\"", "TextView #16908292 \"There are no comments.\" (gone)");
 		}
 	}

@@ -1386,6 +1386,8 @@ namespace Pelvedor.Widgets
             listControl.EmptyViewText = this.EmptyViewText;
             listControl.RetainInstance = true;
             listControl.TopImage = CaptureHeaderView();
+            listControl.DeleteItemDelegate = deleteItemDelegate;
+            listControl.CanDeleteItemDelegate = canDeleteItemDelegate;
             listControl.IsIndexerEnabled = MitaDex.Global.DBBool(this["IsIndexerEnabled", "ShowIndexer"])
                                                           || !string.IsNullOrWhiteSpace(this[IndexFieldProperty])
                                                           || !string.IsNullOrWhiteSpace(this[HeaderFieldProperty]);
