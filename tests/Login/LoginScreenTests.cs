@@ -35,7 +35,7 @@ namespace Tests.Login
 
 		// Job 88: a provider's button (the Application item's LoginProviders) opens the provider's sign-in page in the modal
 		// web view; the provider's user agreeing, the page leads to the app builder's result page, whose tokens the app
-		// reads by script; the user is signed in, the login closes, and the item shows the profile.
+		// reads by script; the user is signed in, the login closes, and the item shows the profile, after a restart at once.
 		[Fact]
 		public void AProvidersButtonSignsTheUserIn()
 		{
@@ -50,6 +50,7 @@ namespace Tests.Login
 
 			Assert.Contains("signed in with google: ann@example.org", server.Log);
 			Tree.Shows(output, "DWLabel \"Ann Smit\"", "DWLabel \"ann@example.org\"", "DWButton \"Sign out\"");
+			Tree.Shows(device.Run("click Account", "show Sign out"), "DWLabel \"Ann Smit\"", "DWButton \"Sign out\"");
 		}
 
 		// Job 85: Sign out, confirmed, signs the user out at the server and returns to the menu; the item shows the login again.
@@ -100,7 +101,7 @@ namespace Tests.Login
 		}
 
 		// Job 89: a user whose account waits for verification is sent to the code page at sign-in; the code verifies the
-		// account, the login screen closes, and the item shows the profile.
+		// account, the login screen closes, and the item shows the profile with its "Change password".
 		[Fact]
 		public void TheCodeVerifiesAPendingAccount()
 		{
@@ -111,7 +112,8 @@ namespace Tests.Login
 			var output = device.Run(SignIn[0], SignIn[1], SignIn[2], SignIn[3], "type editConfirmationCode 123456", "click btnNext", "click Account", "tree");
 
 			Assert.Contains("account verified: ann@example.org", server.Log);
-			Tree.Shows(output, "DWLabel \"Ann Smit\"", "DWButton \"Sign out\"");
+			Assert.DoesNotContain("\"Change password\" (gone)", output);
+			Tree.Shows(output, "DWLabel \"Ann Smit\"", "DWButton \"Change password\"", "DWButton \"Sign out\"");
 		}
 
 		// Job 93: the customer card's "Log in or register" opens the login, whose Register opens the card's sign-up form; its

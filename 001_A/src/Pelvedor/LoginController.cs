@@ -26,8 +26,9 @@ namespace Pelvedor
 		[Obfuscation (Exclude = true)]
 		internal static ApplicationItem PreInitializeWidget (ApplicationItem item)
 		{
-            // The Login widget only redirects to the user login controller.
+            // The Login widget redirects to the user login controller, whose pre-initialization runs too.
             item.ControllerType = typeof (Pelvedor.Widgets.Login.UserLoginController);
+            Pelvedor.Widgets.Login.UserLoginController.PreInitializeWidget (item);
 			return item;
 		}
 	}

@@ -243,7 +243,8 @@ namespace Pelvedor.Services
                                         Token = application.ApplicationUser,
                                         EmailAddress = settingService.LoadValue ("UserEmailAddress", string.Empty).DBString(),
                                         FullName = settingService.LoadValue ("UserFullName", string.Empty).DBString(),
-                                        AuthorizationLevel = MitaDex.Global.FirstField (row, "AuthorizationLevel").DBInt()
+                                        AuthorizationLevel = MitaDex.Global.FirstField (row, "AuthorizationLevel").DBInt(),
+                                        IsCMSUser = true
                                     };
 
                                     application.ApplicationUserInstance.Update().ConfigureAwait(false);
@@ -775,7 +776,8 @@ namespace Pelvedor.Services
                                     EmailAddress = applicationSettingsService.LoadValue ("UserEmailAddress", string.Empty).DBString(),
                                     FullName = applicationSettingsService.LoadValue ("UserFullName", string.Empty).DBString(),
                                     AuthorizationLevel = MitaDex.Global.FirstField (row, "AuthorizationLevel").DBInt(),
-                                    AccountId =  MitaDex.Global.FirstField (row, "AccountId").DBGuid()
+                                    AccountId =  MitaDex.Global.FirstField (row, "AccountId").DBGuid(),
+                                    IsCMSUser = true
                                 };
 
                                 application.ApplicationUserInstance.Update().ConfigureAwait(false);
