@@ -58,9 +58,10 @@ namespace Pelvedor.Controls
 				}
 				case MotionEventActions.Up:
 				{
-					// Encoding runs off the UI thread. The base64 snapshot is reloaded on the UI
-					// thread, and then Value is bound to the parameter. Failures are only written
-					// to the console.
+					// The pad records the lift point first. Encoding then runs off the UI thread. The
+					// base64 snapshot is reloaded on the UI thread, and then Value is bound to the
+					// parameter. Failures are only written to the console.
+					bool handled = base.OnTouchEvent(ev);
 					Task.Run(async ()=> {
 						try {
 							var signatureAsBase64 = SaveAsBase64();
@@ -73,7 +74,7 @@ namespace Pelvedor.Controls
 							Console.WriteLine(ex);
 						}
 					});
-					break;
+					return handled;
 				}
 			}
 			return base.OnTouchEvent(ev);
