@@ -7,7 +7,8 @@
 //   type <id|text> <s>   type s into that field ("s" in quotes where it has spaces)
 //   enter <id|text>      press the keyboard's action key (Done, Go, Search: the field's own) in that field
 //   back                 press the back key
-//   png <file>           write the screen as a PNG image
+//   png <file>           write a PNG image of the screen's size with only what views that draw themselves (a signature
+//                        pad) draw, at the image's top left corner: no backgrounds, text or pictures (tree reads the screen)
 //   longpress <view>     press the view long (a finger held on it past the long-press timeout where it has no listener)
 //   drag [<view>] <x,y> <x,y>...  a finger put down at the first point, moved through the others and lifted at the last,
 //                        in pixels from the view's top left corner (else the screen's)
