@@ -55,13 +55,18 @@ namespace Pelvedor
                 return default(T);
             }
 
-            if (!dataSources.TryGetValue(key, out source))
+            // Widgets may ask from two pool threads at once (e.g. OnWidgetStart and OnShow), so the
+            // look-up and the add are one step.
+            lock (dataSources)
             {
-                source = MakeDataSource(properties);
-                // A null source is not cached, so the next call for the same key tries to create
-                // it again.
-                if (source != null)
-                    dataSources.Add(key, source);
+                if (!dataSources.TryGetValue(key, out source))
+                {
+                    source = MakeDataSource(properties);
+                    // A null source is not cached, so the next call for the same key tries to create
+                    // it again.
+                    if (source != null)
+                        dataSources.Add(key, source);
+                }
             }
 
             // While nothing has been cached yet, default is returned even if a source was just
