@@ -71,6 +71,7 @@ namespace Tests
 			if (row == null)
 			{
 				row = properties.NewRow();
+				row["Id"] = Guid.NewGuid();
 				row["ApplicationItemId"] = item;
 				row["Key"] = key;
 				properties.Rows.Add(row);

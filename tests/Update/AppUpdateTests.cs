@@ -26,19 +26,24 @@ namespace Tests.Update
 			Assert.True(File.Exists(Path.Combine(device.Files, "1234AB", "dd.dat")));
 		}
 
-		// The previewer (1, 3): the designer changed the app on the server; the first open of the installed app merges the
-		// change and shows it, and the next open finds the app up to date.
+		// The previewer (1, 3): the designer changed the app on the server (a new page, a changed text); the first open of
+		// the installed app merges the change and shows it, and the next open finds the app up to date.
 		[Fact]
 		public void ThePreviewerShowsTheDesignersChangeAtTheFirstOpen()
 		{
 			var published = new AppDefinition();
 			published.Add(AppDefinition.Menu, "Opening hours", "Informatie", "text=Open daily");
+			published.Set(new System.Guid("a1234ab0-0000-4000-8000-000000000013"), "text", "<p>Welcome back.</p>");
 			using var server = new ServerHost(published);
 			using var device = server.Device(new AppDefinition(), "drawing=");
 
-			var output = device.Run("click Demo", "waitfor Starting app after update", "show Opening hours", "tree", "back", "show 1234AB", "click 1234AB", "show Opening hours", "tree", "back");
+			var output = device.Run("click Demo", "waitfor Starting app after update", "show Opening hours", "click Opening hours", "show Open daily",
+				"back", "click News", "show Welcome back.", "back", "back", "show 1234AB", "click 1234AB", "show Opening hours", "tree", "back");
 
-			Tree.Shows(output.Substring(0, output.IndexOf("host: activities: InstalledAppsActivity", output.IndexOf("Starting app after update"))), "TextView #View_DWSingleImageTextCell_Title \"Opening hours\"");
+			var first = output.Substring(0, output.IndexOf("host: activities: InstalledAppsActivity", output.IndexOf("Starting app after update")));
+			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Opening hours\"", first);
+			Assert.Contains("DWWebView <about:blank> \"Open daily\"", first);
+			Assert.Contains("DWWebView <about:blank> \"Welcome back.\"", first);
 			Tree.Shows(output, "TextView #View_DWSingleImageTextCell_Title \"Opening hours\"");
 			// The relaunch after the update and the second open ask for the changes and get none.
 			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(output, @"Update check \[\d+ms\] 1234AB \(no change\)").Count);
