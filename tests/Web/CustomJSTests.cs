@@ -1,6 +1,10 @@
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
+using System.Net.Http;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Tests.Web
@@ -9,6 +13,8 @@ namespace Tests.Web
 	// unpacks it and shows its start page in the screen's web view, served by the app's local web server.
 	public class CustomJSTests
 	{
+		// The page's App.Audio.play (its request app/audio/play to that server, sent here as the page's script sends it, on
+		// the port that the item's id gives) plays the track in the app's player.
 		[Fact]
 		public void ACustomJSItemShowsItsAppsStartPage()
 		{
@@ -16,14 +22,25 @@ namespace Tests.Web
 			using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
 			using (var page = new StreamWriter(archive.CreateEntry("index.html").Open(), Encoding.UTF8))
 				page.Write("<html><body><h1>Hello from the custom app</h1></body></html>");
-			using var listener = new Listener(head => head.StartsWith("GET /documents/?id=5d1b4c1e-0000-4000-8000-000000000001 ") ? zip.ToArray() : null);
+			using var listener = new Listener(head => head.StartsWith("GET /documents/?id=5d1b4c1e-0000-4000-8000-000000000001 ") ? zip.ToArray()
+				: head.StartsWith("GET /track.mp3 ") ? Tests.Media.MediaScreenTests.SilentMp3(5) : null);
 			var app = new AppDefinition();
-			app.Add(AppDefinition.Menu, "Custom", "CustomJS", "src=5d1b4c1e-0000-4000-8000-000000000001");
+			var item = app.Add(AppDefinition.Menu, "Custom", "CustomJS", "src=5d1b4c1e-0000-4000-8000-000000000001");
 			using var device = new Device(app, "url=" + listener.Address + "/mobilewebservice.asmx");
+			var play = "http://localhost:" + (30001 + item.ToByteArray().Sum(b => b) % 5000) + "/app/audio/play?url=" + System.Uri.EscapeDataString(listener.Address + "/track.mp3");
+			var script = Task.Run(async () =>
+			{
+				using var http = new HttpClient();
+				for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 60000; await Task.Delay(200))
+					try { return (await http.GetAsync(play)).StatusCode; } catch (HttpRequestException) { }
+				return default;
+			});
 
-			var output = device.Run("click Custom", "tree");
+			var output = device.Run("click Custom", "show Hello from the custom app", "show #tvDuration \"00:05\"");
 
 			Assert.Matches("WebView #WebViewRoot <http://localhost:\\d+/> \"Hello from the custom app\"", output);
+			Assert.Equal(System.Net.HttpStatusCode.OK, script.Result);
+			Tree.Shows(output, "TextView #tvDuration \"00:05\"");
 		}
 	}
 }

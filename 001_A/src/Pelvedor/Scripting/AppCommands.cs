@@ -483,6 +483,34 @@ namespace Pelvedor.Scripting
         {
             new Application().PlayMusic(name, url, null, null, null);
         }
+
+        /// <summary>Plays one track from its URL (a web page's App.Audio.play)</summary>
+        [PelvedorMethod, Obfuscation(Exclude = true)]
+        public void PlayMusic(string url)
+        {
+            new Application().PlayMusic(null, url, null, null, null);
+        }
+
+        /// <summary>Plays one track from its URL with its name, artist and artwork (a web page's App.Audio.playTrack)</summary>
+        [PelvedorMethod, Obfuscation(Exclude = true)]
+        public void PlayMusic(string name, string url, string artist, string artwork)
+        {
+            new Application().PlayMusic(name, url, artist, artwork, null);
+        }
+
+        /// <summary>Pauses the app's audio (a web page's App.Audio.pause)</summary>
+        [PelvedorMethod, Obfuscation(Exclude = true)]
+        public void PauseAudio()
+        {
+            AppData.Services.IAudioService.Pause();
+        }
+
+        /// <summary>Stops the app's audio (a web page's App.Audio.stop)</summary>
+        [PelvedorMethod, Obfuscation(Exclude = true)]
+        public void StopAudio()
+        {
+            AppData.Services.IAudioService.Stop();
+        }
 		#endregion
 
 	    #region Internals
