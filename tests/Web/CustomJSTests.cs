@@ -14,7 +14,7 @@ namespace Tests.Web
 	public class CustomJSTests
 	{
 		// The page's App.Audio.play (its request app/audio/play to that server, sent here as the page's script sends it, on
-		// the port that the item's id gives) plays the track in the app's player.
+		// the port that the item's id gives, once the server takes it) plays the track in the app's player.
 		[Fact]
 		public void ACustomJSItemShowsItsAppsStartPage()
 		{
@@ -32,14 +32,14 @@ namespace Tests.Web
 			{
 				using var http = new HttpClient();
 				for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 60000; await Task.Delay(200))
-					try { return (await http.GetAsync(play)).StatusCode; } catch (HttpRequestException) { }
-				return default;
+					try { if ((await http.GetAsync(play)).IsSuccessStatusCode) return true; } catch (HttpRequestException) { }
+				return false;
 			});
 
 			var output = device.Run("click Custom", "show Hello from the custom app", "show #tvDuration \"00:05\"");
 
 			Assert.Matches("WebView #WebViewRoot <http://localhost:\\d+/> \"Hello from the custom app\"", output);
-			Assert.Equal(System.Net.HttpStatusCode.OK, script.Result);
+			Assert.True(script.Result);
 			Tree.Shows(output, "TextView #tvDuration \"00:05\"");
 		}
 	}
