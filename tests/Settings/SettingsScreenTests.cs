@@ -24,6 +24,19 @@ namespace Tests.Settings
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.Substring(output.LastIndexOf("\nFrameLayout\n")), "Enable notifications"));
 		}
 
+		// Its rows react to a tap: "Open source licenses" shows the app's licenses page (an asset) in a web view.
+		[Fact]
+		public void OpenSourceLicensesShowsTheLicensesPage()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Settings", "Settings");
+			using var device = new Device(app);
+
+			var output = device.Run("click Settings", "click Open source licenses", "show Newtonsoft.Json: MIT License");
+
+			Assert.Matches("WebView <file:///android_asset/licenses.html> \"Open source licenses .*Newtonsoft.Json: MIT License", output);
+		}
+
 		// Its rows react to a tap: with user login on, the account section's Login opens the login page.
 		[Fact]
 		public void LoginOpensTheLoginPage()

@@ -6,5 +6,6 @@ namespace Android.Webkit
 		Unknown = -1,
 		Connect = -6,
 		Timeout = -8,
+		FileNotFound = -14,
 	}
 }

@@ -3,9 +3,11 @@
 // address) and its client hears it start and finish loading on the main looper. An http(s) address is fetched from its
 // server, off the main looper: each redirect passes through the client (ShouldOverrideUrlLoading, which may take it,
 // then OnPageStarted) and becomes the entry's address; the page's text is the entry's data; a page that cannot be
-// fetched is an error (OnReceivedError), then finished. No script runs, but for a javascript: address that calls a
-// method of an object given to AddJavascriptInterface with the loaded page (string literals and the page's HTML joined
-// by +): the method gets that text on a thread of its own, as from the page's script; the page stays.
+// fetched is an error (OnReceivedError), then finished. A file:///android_asset/ address is the app's asset of that
+// path (read through the context's AssetManager), a missing one an error. No script runs, but for a javascript:
+// address that calls a method of an object given to AddJavascriptInterface with the loaded page (string literals and
+// the page's HTML joined by +): the method gets that text on a thread of its own, as from the page's script; the page
+// stays.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -146,6 +148,8 @@ namespace Android.Webkit
 					Task.Run(() => Fetch(item, item.Url, headers, agent, current));
 					return;
 				}
+				if (item.ByAddress && item.Url != null && item.Url.StartsWith(AssetAddress, StringComparison.OrdinalIgnoreCase))
+					item.Data = ReadAsset(item.Url);
 				Finish(item);
 			});
 		}
@@ -162,6 +166,24 @@ namespace Android.Webkit
 		static bool IsHttp(string url)
 		{
 			return url != null && (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase));
+		}
+
+		const string AssetAddress = "file:///android_asset/";
+
+		// The text of the app's asset at the address, else null and the error told to the client.
+		string ReadAsset(string url)
+		{
+			try
+			{
+				using (var reader = new System.IO.StreamReader(Context.Assets.Open(Uri.UnescapeDataString(url.Substring(AssetAddress.Length)))))
+					return reader.ReadToEnd();
+			}
+			catch (Java.IO.FileNotFoundException e)
+			{
+				if (client != null)
+					client.OnReceivedError(this, ClientError.FileNotFound, e.Message, url);
+				return null;
+			}
 		}
 
 		// Gets the address from its server and hands the answer to the main looper: a redirect, the page, or the error.
