@@ -28,7 +28,8 @@ namespace Tests.Comments
 
 		// Job 44: a user signed in through a provider (the Application item's LoginProviders) writes a comment on the block's
 		// item: the app posts it to the comments API (the app builder's server) with the access token that the sign-in gave,
-		// and the block's list shows it with its writer's name above it; a long press on it deletes it.
+		// and the block's list shows it with its writer's name above it, also at the block's second open; a long press on it
+		// deletes it.
 		[Fact]
 		public void ASignedInUsersCommentIsPostedAndListedWithItsWriter()
 		{
@@ -41,8 +42,10 @@ namespace Tests.Comments
 			using var server = new ServerHost(app);
 			server.AddLogin("google", "ann@example.org");
 			using var device = server.Device(app);
+			device.Log = () => server.Log;
 
-			var output = device.Run("click Account", "click DWButton[1]", "show Sign out", "back", "click Comments", "type DWTextField[0] \"Great app\"",
+			var output = device.Run("click Account", "click DWButton[1]", "show Sign out", "back", "click Comments", "waitfor api: GET comments/", "back",
+				"click Comments", "type DWTextField[0] \"Great app\"",
 				"click Send", "show Your message has been sent.", "click Ok", "show Great app", "tree", "longpress Great app", "waitfor api: DELETE");
 
 			Assert.Contains("api: POST comments/PelveDor/", server.Log);

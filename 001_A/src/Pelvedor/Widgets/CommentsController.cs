@@ -140,7 +140,7 @@ namespace Pelvedor.Widgets
             deleteWebService.OnSuccess -= OnDeleteSucces;
             deleteWebService.OnFailure -= OnDeleteFailed;
 
-            getWebService.Execute();
+            DataContainer.Update(true);
         }
 
         protected override bool EnsureHeaderFooterLoaded()
@@ -316,7 +316,7 @@ namespace Pelvedor.Widgets
                 (footerLayout.Controls["btnSend"] as Scripting.ButtonProxy).Enabled = true;
                 ShowMessage(L.S["Your message has been sent."]);
 
-                getWebService.Execute();
+                DataContainer.Update(true);
             });
 
         }
