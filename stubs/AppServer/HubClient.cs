@@ -1,6 +1,7 @@
 // Part of the app builder's server stand-in (stubs/AppServer): one connection of a SignalR 2 client to the live hubs
 // (Hubs): its id (also its connection token), the query that its requests carry (the live view's user), the hubs it
-// named, and its server-sent events stream, on which the hubs' calls of the client's methods go out.
+// named, and its server-sent events stream, on which the hubs' calls of the client's methods go out; when a write to
+// the stream fails, the device is gone and the client is dropped as at its abort.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -14,14 +15,16 @@ namespace AppServer
 	{
 		readonly object sync = new object();
 		readonly List<string> waiting = new List<string>();
+		readonly Action<HubClient> gone;
 		HttpListenerResponse stream;
 		long messageId;
 
-		internal HubClient(string id, NameValueCollection query, IReadOnlyList<Hub> hubs)
+		internal HubClient(string id, NameValueCollection query, IReadOnlyList<Hub> hubs, Action<HubClient> gone)
 		{
 			Id = id;
 			Query = query;
 			Hubs = hubs;
+			this.gone = gone;
 		}
 
 		internal string Id { get; }
@@ -52,14 +55,17 @@ namespace AppServer
 		internal void Call(Hub hub, string method, params JsonNode[] args)
 		{
 			var invocation = new JsonObject { ["H"] = hub.Name, ["M"] = method, ["A"] = new JsonArray(args) };
+			bool written = true;
 			lock (sync)
 			{
 				var frame = Frame(new JsonObject { ["M"] = new JsonArray(invocation) });
 				if (stream == null)
 					waiting.Add(frame);
 				else
-					Write(frame);
+					written = Write(frame);
 			}
+			if (!written)
+				gone(this);
 		}
 
 		internal void Close()
@@ -83,19 +89,21 @@ namespace AppServer
 			return "data: " + message.ToJsonString() + "\n\n";
 		}
 
-		void Write(string text)
+		bool Write(string text)
 		{
 			if (stream == null)
-				return;
+				return true;
 			try
 			{
 				var bytes = Encoding.UTF8.GetBytes(text);
 				stream.OutputStream.Write(bytes, 0, bytes.Length);
 				stream.OutputStream.Flush();
+				return true;
 			}
 			catch (Exception)
 			{
 				stream = null;
+				return false;
 			}
 		}
 	}

@@ -7,7 +7,7 @@
 //   GET  start       { Response: started }
 //   POST send        form field data, a hub invocation { H, M, A, I }: the hub runs it, the answer is { I, R } or { I, E }
 //   GET  ping        { Response: pong }
-//   POST abort       the client stops: its hubs let it go
+//   POST abort       the client stops: its hubs let it go (so does a client whose event stream is gone: a write to it fails)
 // The live view's own addresses (status, command) go to its hub (LiveViewHub).
 using System;
 using System.Collections.Generic;
@@ -92,17 +92,22 @@ namespace AppServer
 				case "abort":
 					var gone = Client(query, false);
 					if (gone != null)
-					{
-						lock (clients)
-							clients.Remove(gone.Id);
-						gone.Close();
-						foreach (var hub in gone.Hubs)
-							hub.Disconnected(gone);
-					}
+						Drop(gone);
 					Server.Send(context.Response, 200, "text/plain", new byte[0]);
 					return true;
 			}
 			return false;
+		}
+
+		/// <summary>The client goes (its abort, or its stream gone): its hubs let it go.</summary>
+		void Drop(HubClient gone)
+		{
+			lock (clients)
+				if (!clients.Remove(gone.Id))
+					return;
+			gone.Close();
+			foreach (var hub in gone.Hubs)
+				hub.Disconnected(gone);
 		}
 
 		/// <summary>The client of the request's connection token; made with the hubs of its connection data at its connect.</summary>
@@ -115,7 +120,7 @@ namespace AppServer
 					return client;
 				var names = JsonNode.Parse(query["connectionData"] ?? "[]").AsArray().Select(hub => (string)hub["name"] ?? (string)hub["Name"]);
 				var hubs = new Hub[] { Voting, LiveView }.Where(hub => names.Contains(hub.Name, StringComparer.OrdinalIgnoreCase)).ToList();
-				client = new HubClient(token, query, hubs);
+				client = new HubClient(token, query, hubs, Drop);
 				clients[token] = client;
 				server.Write("hub: {0} connected ({1})", string.Join(", ", hubs.Select(hub => hub.Name)), token);
 				return client;

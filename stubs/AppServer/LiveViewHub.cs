@@ -5,7 +5,9 @@
 // designers([{ SessionId, FriendlyName, DisplayName }]) when one signs in. The designer's web page is not rebuilt: a
 // designer's command (the JSON that the mirror's web methods take, { method, timestamp, params }) is given from outside,
 //   POST <liveview>/command?user=<e-mail>   (no user: every device)
-// and goes to the user's devices as command(json). The devices invoke connect(session), debugInfo(json) and leave.
+// and goes to the user's devices as command(json), and to the devices that joined his session. The devices invoke
+// connect(session) (a device without user, as after a designer's outside sign-in, is offered every session and joins the
+// one chosen), debugInfo(json) and leave.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +23,7 @@ namespace AppServer
 	{
 		readonly Hubs hubs;
 		readonly Dictionary<string, JsonObject> sessions = new Dictionary<string, JsonObject>(StringComparer.OrdinalIgnoreCase);
+		readonly Dictionary<HubClient, string> joined = new Dictionary<HubClient, string>();
 
 		internal LiveViewHub(Server server, Hubs hubs)
 			: base(server, "liveViewHub")
@@ -65,9 +68,9 @@ namespace AppServer
 				using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
 					body = reader.ReadToEnd();
 				var command = JsonNode.Parse(body);
-				var devices = Devices(user).ToList();
-				foreach (var device in devices)
+				foreach (var device in Devices(user))
 					device.Call(this, "command", command.DeepClone());
+				var devices = Devices(user).ToList();
 				Server.Write("liveview: command {0} to {1} devices", (string)command["method"], devices.Count);
 				Server.Send(context.Response, 200, "text/plain", Encoding.UTF8.GetBytes(devices.Count + " devices\n"));
 				return true;
@@ -80,6 +83,8 @@ namespace AppServer
 			switch (method.ToLowerInvariant())
 			{
 				case "connect":
+					lock (sessions)
+						joined[caller] = (string)args[0];
 					Server.Write("liveview: {0} connects to session {1}", caller.Query["user"], (string)args[0]);
 					return null;
 				case "debuginfo":
@@ -92,6 +97,12 @@ namespace AppServer
 			throw new InvalidOperationException("liveViewHub has no method " + method + ".");
 		}
 
+		internal override void Disconnected(HubClient client)
+		{
+			lock (sessions)
+				joined.Remove(client);
+		}
+
 		JsonArray Sessions(string user)
 		{
 			return new JsonArray(sessions.Where(session => string.IsNullOrEmpty(user) || string.Equals(session.Key, user, StringComparison.OrdinalIgnoreCase))
@@ -100,7 +111,9 @@ namespace AppServer
 
 		IEnumerable<HubClient> Devices(string user)
 		{
-			return hubs.Clients.Where(client => client.Hubs.Contains(this) && (string.IsNullOrEmpty(user) || string.Equals(client.Query["user"], user, StringComparison.OrdinalIgnoreCase)));
+			lock (sessions)
+				return hubs.Clients.Where(client => client.Hubs.Contains(this) && (string.IsNullOrEmpty(user) || string.Equals(client.Query["user"], user, StringComparison.OrdinalIgnoreCase)
+					|| joined.TryGetValue(client, out var session) && sessions.TryGetValue(user, out var own) && session == (string)own["SessionId"])).ToList();
 		}
 	}
 }

@@ -1,9 +1,9 @@
 // Part of the app builder's server stand-in (stubs/AppServer): the poll's hub (votingHub, at system.liveservice). The
 // devices of a poll item join its room (join(user, item, "")); its master asks a question (NewQuestion(item, name,
 // choices, seconds)), which goes to the room's devices as newQuestion("<question id>_<name>_<ms left>_<server ticks>_<choices>");
-// the voters answer (SendAnswer(user, item, question, choice index)), one answer a user; when the time is up, or when
-// every device of the room but the master has answered, the room gets the counted answers as
-// pollResult("<question id>_0_<total>_<choice>=<count>;...").
+// the devices answer (SendAnswer(user, item, question, choice index)), one answer a user, the master's too (he gets the
+// choices as well); when every device of the room has answered (a device that went leaves the room), or when the time
+// is up, the room gets the counted answers as pollResult("<question id>_0_<total>_<choice>=<count>;...").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,9 +46,9 @@ namespace AppServer
 						room.Answers.Clear();
 						if (!room.Devices.Contains(caller))
 							room.Devices.Add(caller);
-						Server.Write("poll: question '{0}' ({1}) for {2} devices, {3}s", room.Name, string.Join(",", room.Choices), room.Devices.Count, (int)args[3]);
-						foreach (var device in room.Devices)
+						foreach (var device in room.Devices.ToList())
 							device.Call(this, "newQuestion", QuestionText(room));
+						Server.Write("poll: question '{0}' ({1}) for {2} devices, {3}s", room.Name, string.Join(",", room.Choices), room.Devices.Count, (int)args[3]);
 						room.Timer = new Timer(_ => { lock (rooms) Finish(room); }, null, (int)args[3] * 1000, Timeout.Infinite);
 						return null;
 					case "sendanswer":
@@ -57,7 +57,7 @@ namespace AppServer
 							throw new InvalidOperationException("No such question open.");
 						asked.Answers[(string)args[0]] = (int)args[3];
 						Server.Write("poll: {0} answered '{1}'", (string)args[0], asked.Choices.ElementAtOrDefault((int)args[3]));
-						if (asked.Devices.Where(device => device != asked.Master).Count() <= asked.Answers.Count)
+						if (asked.Devices.Count <= asked.Answers.Count)
 							Finish(asked);
 						return null;
 				}
@@ -69,7 +69,8 @@ namespace AppServer
 		{
 			lock (rooms)
 				foreach (var room in rooms.Values)
-					room.Devices.Remove(client);
+					if (room.Devices.Remove(client) && room.Devices.Count <= room.Answers.Count)
+						Finish(room);
 		}
 
 		PollRoom RoomOf(string item)
@@ -94,7 +95,7 @@ namespace AppServer
 			var counts = room.Choices.Select((choice, index) => choice + "=" + room.Answers.Values.Count(vote => vote == index));
 			var result = room.Question + "_0_" + room.Answers.Count + "_" + string.Join(";", counts);
 			Server.Write("poll: result of '{0}': {1}", room.Name, result);
-			foreach (var device in room.Devices)
+			foreach (var device in room.Devices.ToList())
 				device.Call(this, "pollResult", result);
 		}
 	}

@@ -63,7 +63,7 @@ namespace Tests.Designer
 			var output = device.Run("click btnStartApp", "type EditText[0] 1234ab", "click Start", "show News", "tree");
 
 			Assert.Contains("host: activities: InstalledAppsActivity > DrawingNumberActivity", output);
-			Tree.Shows(output, "TextView #View_DWSingleImageTextCell_Title \"News\"");
+			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"News\"", output);
 		}
 
 		// Job 4: the start button opens the drawing-number screen; the number typed into its field (a hint, no text)
@@ -112,7 +112,8 @@ namespace Tests.Designer
 
 		// Job 2: the designer's sign-in through Facebook opens the provider's page (the system.oauth setting: the app builder's
 		// server); its user agreeing (logins.xml), the page leads to the address with his designer id (designers.xml, by
-		// e-mail), and the list of his apps opens.
+		// e-mail), and the list of his apps opens. Job 9 then, with another designer's session open too: the device, which
+		// keeps no e-mail for him, is offered every session; he chooses his, and his live-view command starts the app there.
 		[Fact]
 		public void TheDesignersFacebookSignInOpensTheListOfHisApps()
 		{
@@ -126,6 +127,20 @@ namespace Tests.Designer
 			Assert.Contains("designer signed in with facebook: dora@example.org", server.Log);
 			Assert.Contains("host: activities: InstalledAppsActivity > KnownApplicationsListActivity", output);
 			Tree.Shows(output, "TextView #View_DWSingleImageTextCell_Title \"Demo\"", "TextView #View_DWSingleImageTextCell_Title \"Second\"", "TextView #tvTitle2 \"5678CD\"");
+
+			server.Server.Hubs.LiveView.SignIn("eve@example.org", "Eve");
+			device.Log = () => server.Log;
+			var designer = System.Threading.Tasks.Task.Run(() =>
+			{
+				for (var clock = System.Diagnostics.Stopwatch.StartNew(); !server.Log.Contains("connects to session") && clock.ElapsedMilliseconds < 90000; System.Threading.Thread.Sleep(100)) { }
+				using var client = new System.Net.Http.HttpClient();
+				client.PostAsync(server.Base + "/liveview/command?user=dora@example.org", new System.Net.Http.StringContent("{\"method\":\"StartApplication\",\"timestamp\":1,\"params\":[{\"drawingNumber\":\"1234AB\"}]}")).Result.EnsureSuccessStatusCode();
+			});
+			output = device.Run("click btnLogin", "click btnLoginFacebook", "show Eve", "click Dora", "waitfor liveview: command StartApplication", "show \"News\"", "tree");
+
+			designer.Wait();
+			Assert.Contains("liveview: command StartApplication to 1 devices", server.Log);
+			Tree.Shows(output, "TextView #View_DWSingleImageTextCell_Title \"News\"");
 		}
 
 		static readonly string[] SignIn = { "click btnLogin", "type txtUsername dora@example.org", "type txtPassword design1", "click btnLogin", "tree" };

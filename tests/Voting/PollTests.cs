@@ -3,29 +3,37 @@ using Xunit;
 
 namespace Tests.Voting
 {
-	// The poll (76) through the live hubs' stand-in (stubs/AppServer, votingHub at system.liveservice) with two devices:
-	// the master opens the poll, taps New, gives the poll's password and picks a question from the list; the question
-	// reaches the voter's device, whose answer comes back to both, counted, as the poll's result.
+	// The poll (76) through the live hubs' stand-in (stubs/AppServer, votingHub at system.liveservice) with a master and two
+	// voters: the master opens the poll, taps New, gives the poll's password and picks a question from the list; the
+	// question reaches every device, and the result waits for every answer, the master's too, and comes back counted to
+	// all. Those hosts ended, the next poll counts the master's running device alone.
 	[Collection("Device")]
 	public class PollTests
 	{
 		[Fact]
-		public void AMastersQuestionReachesTheVoterAndItsAnswerComesBackAsTheResult()
+		public void AMastersQuestionReachesTheVotersAndTheResultWaitsForEveryAnswer()
 		{
 			var definition = new AppDefinition();
 			definition.Add(AppDefinition.Menu, "Poll", "Poll", "password=secret", "timeout=30", "questions=Lunch?,Pizza;Soup");
 			using var server = new ServerHost(definition);
 			using var master = server.Device(definition);
 			using var voter = server.Device(definition);
-			master.Log = voter.Log = () => server.Log;
+			using var late = server.Device(definition);
+			master.Log = voter.Log = late.Log = () => server.Log;
+			string[] ask = { "click New", "type EditText[0] secret", "enter EditText[0]", "show Lunch?", "click Lunch?", "show Soup", "click Soup" };
 
-			var voting = Task.Run(() => voter.Run("click Poll", "waitfor (2 devices)", "show Pizza", "click Pizza", "show 100%", "tree"));
-			var asking = master.Run("click Poll", "waitfor (2 devices)", "click New", "type EditText[0] secret", "enter EditText[0]", "show Lunch?",
-				"click Lunch?", "show 100%", "tree");
+			var voting = Task.Run(() => voter.Run("click Poll", "show Pizza", "click Pizza", "show 66%", "tree"));
+			var lateVoting = Task.Run(() => late.Run("click Poll", "show Pizza", "waitfor answered 'Soup'", "waitfor answered 'Pizza'", "click Pizza", "show 66%", "tree"));
+			var asking = master.Run(["click Poll", "waitfor (3 devices)", .. ask, "show 66%", "tree"]);
+			Task.WaitAll(voting, lateVoting);
+			var again = master.Run(["click Poll", "show Please wait for the host", .. ask, "show 100%", "tree"]);
 
-			Assert.Contains("poll: question 'Lunch?' (Pizza,Soup)", server.Log);
-			Assert.Matches("DWLabel \"Pizza\"[^%]*DWLabel \"100%\"", voting.Result);
-			Assert.Matches("DWLabel \"Pizza\"[^%]*DWLabel \"100%\"[^%]*DWLabel \"Soup\"[^%]*DWLabel \"0%\"", asking);
+			Assert.Contains("poll: question 'Lunch?' (Pizza,Soup) for 3 devices", server.Log);
+			Assert.Matches("DWLabel \"Pizza\"[^%]*DWLabel \"66%\"[^%]*DWLabel \"Soup\"[^%]*DWLabel \"33%\"", asking);
+			Assert.Matches("DWLabel \"Pizza\"[^%]*DWLabel \"66%\"", voting.Result);
+			Assert.Matches("DWLabel \"Pizza\"[^%]*DWLabel \"66%\"", lateVoting.Result);
+			Assert.Contains("poll: question 'Lunch?' (Pizza,Soup) for 1 devices", server.Log);
+			Assert.Matches("DWLabel \"Soup\"[^%]*DWLabel \"100%\"", again);
 		}
 	}
 }
