@@ -1,5 +1,5 @@
 // Part of the app builder's server stand-in (stubs/AppServer): the room of a poll item at the poll's hub (VotingHub): its
-// devices, the question asked last with its choices, end and master, the answers by user, and the poll's timer.
+// devices, the question asked last with its choices and end, the answers by user, and the poll's timer.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -14,7 +14,6 @@ namespace AppServer
 		internal string Name;
 		internal string[] Choices;
 		internal DateTime Ends;
-		internal HubClient Master;
 		internal Timer Timer;
 	}
 }

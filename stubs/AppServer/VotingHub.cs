@@ -42,7 +42,6 @@ namespace AppServer
 						room.Name = (string)args[1];
 						room.Choices = ((string)args[2] ?? string.Empty).Split(new[] { ';', ',' });
 						room.Ends = DateTime.UtcNow.AddSeconds((int)args[3]);
-						room.Master = caller;
 						room.Answers.Clear();
 						if (!room.Devices.Contains(caller))
 							room.Devices.Add(caller);
