@@ -74,9 +74,9 @@ namespace Tests.Signature
 			return Math.Abs(c.R - expected.R) <= 8 && Math.Abs(c.G - expected.G) <= 8 && Math.Abs(c.B - expected.B) <= 8;
 		}
 
-		// Job 70: a signature field of a form takes the finger's strokes; its value, which the form's script sends, is
-		// the signature as a PNG image of the strokes' bounds plus padding (here 90 pixels wide plus 10 on each side), the
-		// strokes drawn in the pad's ink where the app's theme has no TextEntryColor.
+		// Job 70: a signature field of a form takes the finger's strokes, each kept where it was drawn; its value, which the
+		// form's script sends, is the signature as a PNG image of the strokes' bounds plus padding (here 90 by 60 pixels
+		// plus 10 on each side), the strokes drawn in the pad's ink where the app's theme has no TextEntryColor.
 		[Fact]
 		public void ASignatureDrawnInAFormIsTheFieldsValue()
 		{
@@ -87,12 +87,12 @@ namespace Tests.Signature
 			app.Item(form)["Script"] = "btnSend.click => app.openwebsite(\"http://example.org/signed?\" + sig.value)";
 			using var device = new Tests.Device(app);
 
-			var output = device.Run("click Sign", "drag DWSignature[0] 10,10 60,40 100,20", "click Send", "tree");
+			var output = device.Run("click Sign", "drag DWSignature[0] 10,10 60,40 100,20", "drag DWSignature[0] 50,10 50,70", "click Send", "tree");
 
 			var value = output.Substring(output.LastIndexOf("DWWebView <http://example.org/signed?data:image/png,") + 52);
 			byte[] bytes = Convert.FromBase64String(value.Substring(0, value.IndexOf('>')));
 			var bitmap = BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length);
-			Assert.Equal(110, bitmap.Width);
+			Assert.Equal((110, 80), (bitmap.Width, bitmap.Height));
 			Assert.Equal((int)Ink, bitmap.GetPixel(10, 10));
 		}
 

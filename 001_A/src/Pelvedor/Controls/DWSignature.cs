@@ -59,12 +59,12 @@ namespace Pelvedor.Controls
 				case MotionEventActions.Up:
 				{
 					// The pad records the lift point first. Encoding then runs off the UI thread. The
-					// base64 snapshot is reloaded on the UI thread, and then Value is bound to the
+					// unshifted base64 snapshot is reloaded on the UI thread, and then Value is bound to the
 					// parameter. Failures are only written to the console.
 					bool handled = base.OnTouchEvent(ev);
 					Task.Run(async ()=> {
 						try {
-							var signatureAsBase64 = SaveAsBase64();
+							var signatureAsBase64 = SaveAsBase64(false);
 							var bitmap = EnableAntiCopyProtection ? 
 								await this.SaveAsPngBytesWithAntiCopyBackgroundAsync() : await this.SaveAsPngBytesAsync();
 							UIManager.Execute(() => LoadAsBase64(signatureAsBase64));
