@@ -13,8 +13,9 @@ namespace Tests.Web
 	// unpacks it and shows its start page in the screen's web view, served by the app's local web server.
 	public class CustomJSTests
 	{
-		// The page's App.Audio.play (its request app/audio/play to that server, sent here as the page's script sends it, on
-		// the port that the item's id gives, once the server takes it) plays the track in the app's player.
+		// The page's App.Audio.playTrack (its request app/audio/playTrack to that server, sent here as the page's script sends
+		// it, on the port that the item's id gives, once the server takes it) plays the track in the app's player, which
+		// offers Buy for the track's purchase url.
 		[Fact]
 		public void ACustomJSItemShowsItsAppsStartPage()
 		{
@@ -27,7 +28,8 @@ namespace Tests.Web
 			var app = new AppDefinition();
 			var item = app.Add(AppDefinition.Menu, "Custom", "CustomJS", "src=5d1b4c1e-0000-4000-8000-000000000001");
 			using var device = new Device(app, "url=" + listener.Address + "/mobilewebservice.asmx");
-			var play = "http://localhost:" + (30001 + item.ToByteArray().Sum(b => b) % 5000) + "/app/audio/play?url=" + System.Uri.EscapeDataString(listener.Address + "/track.mp3");
+			var play = "http://localhost:" + (30001 + item.ToByteArray().Sum(b => b) % 5000) + "/app/audio/playTrack?name=Song&artist=Band&artwork=" + System.Uri.EscapeDataString(listener.Address + "/cover.png")
+				+ "&purchaseUrl=" + System.Uri.EscapeDataString(listener.Address + "/buy") + "&url=" + System.Uri.EscapeDataString(listener.Address + "/track.mp3");
 			var script = Task.Run(async () =>
 			{
 				using var http = new HttpClient();
@@ -41,6 +43,7 @@ namespace Tests.Web
 			Assert.Matches("WebView #WebViewRoot <http://localhost:\\d+/> \"Hello from the custom app\"", output);
 			Assert.True(script.Result);
 			Tree.Shows(output, "TextView #tvDuration \"00:05\"");
+			Assert.Matches("(?m)DWButton #btnBuy \"Buy\"$", output);
 		}
 	}
 }

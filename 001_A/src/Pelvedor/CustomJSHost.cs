@@ -568,7 +568,7 @@ namespace Pelvedor
             var parameters = System.Web.HttpUtility.ParseQueryString(arguments);
             if (parameters != null)
             {
-                EvaluateScript(string.Format("js.e => app.PlayMusic(\"{0}\", \"{1}\", \"{2}\", \"{3}\")", ScriptText(parameters["name"]), ScriptText(parameters["url"]), ScriptText(parameters["artist"]), ScriptText(parameters["artwork"]), ScriptText(parameters["purchaseUrl"])));
+                EvaluateScript(string.Format("js.e => app.PlayMusic(\"{0}\", \"{1}\", \"{2}\", \"{3}\", \"{4}\")", ScriptText(parameters["name"]), ScriptText(parameters["url"]), ScriptText(parameters["artist"]), ScriptText(parameters["artwork"]), ScriptText(parameters["purchaseUrl"])));
             }
             return EmptyResponse;
         }

@@ -491,11 +491,11 @@ namespace Pelvedor.Scripting
             new Application().PlayMusic(null, url, null, null, null);
         }
 
-        /// <summary>Plays one track from its URL with its name, artist and artwork (a web page's App.Audio.playTrack)</summary>
+        /// <summary>Plays one track from its URL with its name, artist, artwork and purchase URL (a web page's App.Audio.playTrack)</summary>
         [PelvedorMethod, Obfuscation(Exclude = true)]
-        public void PlayMusic(string name, string url, string artist, string artwork)
+        public void PlayMusic(string name, string url, string artist, string artwork, string purchaseUrl)
         {
-            new Application().PlayMusic(name, url, artist, artwork, null);
+            new Application().PlayMusic(name, url, artist, artwork, purchaseUrl);
         }
 
         /// <summary>Pauses the app's audio (a web page's App.Audio.pause)</summary>
