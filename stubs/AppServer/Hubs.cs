@@ -106,6 +106,7 @@ namespace AppServer
 				if (!clients.Remove(gone.Id))
 					return;
 			gone.Close();
+			server.Write("hub: {0} left ({1})", string.Join(", ", gone.Hubs.Select(hub => hub.Name)), gone.Id);
 			foreach (var hub in gone.Hubs)
 				hub.Disconnected(gone);
 		}

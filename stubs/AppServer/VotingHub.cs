@@ -2,8 +2,8 @@
 // devices of a poll item join its room (join(user, item, "")); its master asks a question (NewQuestion(item, name,
 // choices, seconds)), which goes to the room's devices as newQuestion("<question id>_<name>_<ms left>_<server ticks>_<choices>");
 // the devices answer (SendAnswer(user, item, question, choice index)), one answer a user, the master's too (he gets the
-// choices as well); when every device of the room has answered (a device that went leaves the room), or when the time
-// is up, the room gets the counted answers as pollResult("<question id>_0_<total>_<choice>=<count>;...").
+// choices as well); when every device still in the room has answered (a device that went leaves the room, its answer
+// stays counted), or when the time is up, the room gets the counted answers as pollResult("<question id>_0_<total>_<choice>=<count>;...").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,6 +43,7 @@ namespace AppServer
 						room.Choices = ((string)args[2] ?? string.Empty).Split(new[] { ';', ',' });
 						room.Ends = DateTime.UtcNow.AddSeconds((int)args[3]);
 						room.Answers.Clear();
+						room.Answered.Clear();
 						if (!room.Devices.Contains(caller))
 							room.Devices.Add(caller);
 						foreach (var device in room.Devices.ToList())
@@ -55,8 +56,9 @@ namespace AppServer
 						if (asked.Timer == null || !string.Equals(asked.Question.ToString(), (string)args[2], StringComparison.OrdinalIgnoreCase))
 							throw new InvalidOperationException("No such question open.");
 						asked.Answers[(string)args[0]] = (int)args[3];
+						asked.Answered.Add(caller);
 						Server.Write("poll: {0} answered '{1}'", (string)args[0], asked.Choices.ElementAtOrDefault((int)args[3]));
-						if (asked.Devices.Count <= asked.Answers.Count)
+						if (asked.Devices.All(asked.Answered.Contains))
 							Finish(asked);
 						return null;
 				}
@@ -68,7 +70,7 @@ namespace AppServer
 		{
 			lock (rooms)
 				foreach (var room in rooms.Values)
-					if (room.Devices.Remove(client) && room.Devices.Count <= room.Answers.Count)
+					if (room.Devices.Remove(client) && room.Devices.All(room.Answered.Contains))
 						Finish(room);
 		}
 

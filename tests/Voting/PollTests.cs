@@ -5,8 +5,10 @@ namespace Tests.Voting
 {
 	// The poll (76) through the live hubs' stand-in (stubs/AppServer, votingHub at system.liveservice) with a master and two
 	// voters: the master opens the poll, taps New, gives the poll's password and picks a question from the list; the
-	// question reaches every device, and the result waits for every answer, the master's too, and comes back counted to
-	// all. Those hosts ended, the next poll counts the master's running device alone.
+	// question reaches every device; a voter answers and leaves (back), and the result waits for every answer of the
+	// devices still there, the master's too, and comes back counted (the leaver's answer too). The master's reopened poll
+	// goes straight to the questions; those hosts ended, the master's next poll (no password after the restart either)
+	// counts his running device alone.
 	[Collection("Device")]
 	public class PollTests
 	{
@@ -20,17 +22,18 @@ namespace Tests.Voting
 			using var voter = server.Device(definition);
 			using var late = server.Device(definition);
 			master.Log = voter.Log = late.Log = () => server.Log;
-			string[] ask = { "click New", "type EditText[0] secret", "enter EditText[0]", "show Lunch?", "click Lunch?", "show Soup", "click Soup" };
+			string[] ask = { "click New", "show Lunch?", "click Lunch?", "show Soup" };
 
-			var voting = Task.Run(() => voter.Run("click Poll", "show Pizza", "click Pizza", "show 66%", "tree"));
+			var voting = Task.Run(() => voter.Run("click Poll", "show Pizza", "click Pizza", "waitfor answered 'Pizza'", "back", "waitfor votingHub left"));
 			var lateVoting = Task.Run(() => late.Run("click Poll", "show Pizza", "waitfor answered 'Soup'", "waitfor answered 'Pizza'", "click Pizza", "show 66%", "tree"));
-			var asking = master.Run(["click Poll", "waitfor (3 devices)", .. ask, "show 66%", "tree"]);
+			var asking = master.Run(["click Poll", "waitfor (3 devices)", "click New", "type EditText[0] secret", "enter EditText[0]", .. ask[1..], "waitfor votingHub left", "click Soup", "show 66%", "tree", "back", "click Poll", "click New", "show Lunch?", "tree"]);
 			Task.WaitAll(voting, lateVoting);
-			var again = master.Run(["click Poll", "show Please wait for the host", .. ask, "show 100%", "tree"]);
+			var again = master.Run(["click Poll", "show Please wait for the host", .. ask, "click Soup", "show 100%", "tree"]);
 
 			Assert.Contains("poll: question 'Lunch?' (Pizza,Soup) for 3 devices", server.Log);
 			Assert.Matches("DWLabel \"Pizza\"[^%]*DWLabel \"66%\"[^%]*DWLabel \"Soup\"[^%]*DWLabel \"33%\"", asking);
-			Assert.Matches("DWLabel \"Pizza\"[^%]*DWLabel \"66%\"", voting.Result);
+			Assert.Contains("_0_3_Pizza=2;Soup=1", server.Log);
+			Tree.Shows(asking, "DWLabel \"Lunch?\"");
 			Assert.Matches("DWLabel \"Pizza\"[^%]*DWLabel \"66%\"", lateVoting.Result);
 			Assert.Contains("poll: question 'Lunch?' (Pizza,Soup) for 1 devices", server.Log);
 			Assert.Matches("DWLabel \"Soup\"[^%]*DWLabel \"100%\"", again);

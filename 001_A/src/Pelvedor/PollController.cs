@@ -792,10 +792,12 @@ namespace Pelvedor
 
             var pw = txtPassword.Text;
 
-            // A matching entry is remembered so later "New" taps skip the password screen.
+            // A matching entry is remembered, in the item's setting "poll" too, so later "New" taps and
+            // reopens skip the password screen.
             if (this["password"].Equals(pw))
             {
                 password = pw;
+                ServiceLocator.Default.Resolve<IApplicationSettingsService>(AppData.MitaDex.DreamApp.Id).SaveValue("poll", pw, AppData.CurrentItem);
                 lockScreen.Visibility = ViewStates.Gone;
                 ShowPollSelection();
                 return;
