@@ -5,9 +5,10 @@
 // designers([{ SessionId, FriendlyName, DisplayName }]) when one signs in. The designer's web page is not rebuilt: a
 // designer's command (the JSON that the mirror's web methods take, { method, timestamp, params }) is given from outside,
 //   POST <liveview>/command?user=<e-mail>   (no user: every device)
-// and goes to the user's devices as command(json), and to the devices that joined his session. The devices invoke
-// connect(session) (a device without user, as after a designer's outside sign-in, is offered every session and joins the
-// one chosen), debugInfo(json) and leave.
+// and goes to the user's devices as command(json), to the devices whose query's device signed in as him (the deviceCode
+// of Login2/LoginWithUser: a device after an outside sign-in has no user) and to those that joined his session. The
+// devices invoke connect(session) (a device without user, as after a designer's outside sign-in, is offered every session
+// and joins the one chosen), debugInfo(json) and leave.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,7 @@ namespace AppServer
 		readonly Hubs hubs;
 		readonly Dictionary<string, JsonObject> sessions = new Dictionary<string, JsonObject>(StringComparer.OrdinalIgnoreCase);
 		readonly Dictionary<HubClient, string> joined = new Dictionary<HubClient, string>();
+		readonly Dictionary<string, string> signedIn = new Dictionary<string, string>();
 
 		internal LiveViewHub(Server server, Hubs hubs)
 			: base(server, "liveViewHub")
@@ -31,12 +33,13 @@ namespace AppServer
 			this.hubs = hubs;
 		}
 
-		/// <summary>A designer signed in at the server: his browser session, which his devices get.</summary>
-		internal void SignIn(string email, string name)
+		/// <summary>A designer signed in at the server on the device with the code: his browser session, which his devices get.</summary>
+		internal void SignIn(string email, string name, string deviceCode)
 		{
 			JsonArray list;
 			lock (sessions)
 			{
+				signedIn[deviceCode ?? string.Empty] = email;
 				sessions[email] = new JsonObject { ["SessionId"] = Guid.NewGuid().ToString(), ["FriendlyName"] = email, ["DisplayName"] = name };
 				list = Sessions(email);
 			}
@@ -113,6 +116,7 @@ namespace AppServer
 		{
 			lock (sessions)
 				return hubs.Clients.Where(client => client.Hubs.Contains(this) && (string.IsNullOrEmpty(user) || string.Equals(client.Query["user"], user, StringComparison.OrdinalIgnoreCase)
+					|| string.Equals(signedIn.GetValueOrDefault(client.Query["device"] ?? string.Empty), user, StringComparison.OrdinalIgnoreCase)
 					|| joined.TryGetValue(client, out var session) && sessions.TryGetValue(user, out var own) && session == (string)own["SessionId"])).ToList();
 		}
 	}

@@ -51,20 +51,20 @@ namespace AppServer
 		{
 			var designer = server.Apps.Designers.Rows.Cast<DataRow>().FirstOrDefault(r =>
 				string.Equals(r["Email"] as string, call.Text("loginId"), StringComparison.OrdinalIgnoreCase) && (r["Password"] as string) == call.Text("loginToken"));
-			return DesignerInfo(designer);
+			return DesignerInfo(designer, call);
 		}
 
 		Reply LoginWithUser(Call call)
 		{
 			var designer = server.Apps.Designers.Rows.Cast<DataRow>().FirstOrDefault(r => Call.ToGuid(r["Id"]) == call.Guid("userId"));
-			return DesignerInfo(designer);
+			return DesignerInfo(designer, call);
 		}
 
-		Reply DesignerInfo(DataRow designer)
+		Reply DesignerInfo(DataRow designer, Call call)
 		{
 			if (designer == null)
 				return new Reply().Row("Info", "UserId", Guid.Empty, "FailureReason", 1);
-			server.Hubs.LiveView.SignIn(designer["Email"] as string, designer["Name"] as string);
+			server.Hubs.LiveView.SignIn(designer["Email"] as string, designer["Name"] as string, call.Text("deviceCode"));
 			return new Reply().Row("Info", "UserId", Call.ToGuid(designer["Id"]), "FailureReason", 0, "LiveViewEnabled", true, "LiveViewAutoConnect", true,
 				"IsDemoUser", false, "IsPelvedorUser", true, "IsPelvedorSupporter", false);
 		}

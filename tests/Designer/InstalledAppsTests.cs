@@ -112,8 +112,8 @@ namespace Tests.Designer
 
 		// Job 2: the designer's sign-in through Facebook opens the provider's page (the system.oauth setting: the app builder's
 		// server); its user agreeing (logins.xml), the page leads to the address with his designer id (designers.xml, by
-		// e-mail), and the list of his apps opens. Job 9 then, with another designer's session open too: the device, which
-		// keeps no e-mail for him, is offered every session; he chooses his, and his live-view command starts the app there.
+		// e-mail), and the list of his apps opens. Job 9 then, his session the only one: the device, which keeps no e-mail
+		// for him and sends no connect, says it is connected, and his live-view command starts the app there.
 		[Fact]
 		public void TheDesignersFacebookSignInOpensTheListOfHisApps()
 		{
@@ -122,21 +122,22 @@ namespace Tests.Designer
 			server.AddLogin("facebook", "dora@example.org", "Dora");
 			using var device = server.Device(new AppDefinition(), "drawing=", "system.oauth=" + server.Base + "/account/externallogin?provider={0}&ismobile=true");
 
-			var output = device.Run("click btnLogin", "click btnLoginFacebook", "show 5678CD", "tree");
+			var output = device.Run("click btnLogin", "click btnLoginFacebook", "show automagically", "show 5678CD", "tree");
 
 			Assert.Contains("designer signed in with facebook: dora@example.org", server.Log);
 			Assert.Contains("host: activities: InstalledAppsActivity > KnownApplicationsListActivity", output);
 			Tree.Shows(output, "TextView #View_DWSingleImageTextCell_Title \"Demo\"", "TextView #View_DWSingleImageTextCell_Title \"Second\"", "TextView #tvTitle2 \"5678CD\"");
+			Assert.Contains("host: toast \"Your app is now automagically connected to your browser.\"", output);
 
-			server.Server.Hubs.LiveView.SignIn("eve@example.org", "Eve");
 			device.Log = () => server.Log;
+			var seen = server.Log.Length;
 			var designer = System.Threading.Tasks.Task.Run(() =>
 			{
-				for (var clock = System.Diagnostics.Stopwatch.StartNew(); !server.Log.Contains("connects to session") && clock.ElapsedMilliseconds < 90000; System.Threading.Thread.Sleep(100)) { }
+				for (var clock = System.Diagnostics.Stopwatch.StartNew(); server.Log.IndexOf("liveViewHub started", seen) < 0 && clock.ElapsedMilliseconds < 90000; System.Threading.Thread.Sleep(100)) { }
 				using var client = new System.Net.Http.HttpClient();
 				client.PostAsync(server.Base + "/liveview/command?user=dora@example.org", new System.Net.Http.StringContent("{\"method\":\"StartApplication\",\"timestamp\":1,\"params\":[{\"drawingNumber\":\"1234AB\"}]}")).Result.EnsureSuccessStatusCode();
 			});
-			output = device.Run("click btnLogin", "click btnLoginFacebook", "show Eve", "click Dora", "waitfor liveview: command StartApplication", "show \"News\"", "tree");
+			output = device.Run("click btnLogin", "click btnLoginFacebook", "waitfor liveview: command StartApplication", "show \"News\"", "tree");
 
 			designer.Wait();
 			Assert.Contains("liveview: command StartApplication to 1 devices", server.Log);
