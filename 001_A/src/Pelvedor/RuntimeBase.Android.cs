@@ -581,7 +581,7 @@ namespace Pelvedor
 				return;
 			}
 
-			// Launching is cleared in the finally below and by the failure, corrupted and
+			// Launching is cleared once the screen is open (below) and by the failure, corrupted and
 			// invalid-number handlers, so every path that gives up frees the next launch.
 			this.Launching = drawingNo;
 
@@ -684,10 +684,6 @@ namespace Pelvedor
 				{
 					this.HandleApplicationLaunchFailed(this.ActiveApplication ?? ApplicationInfo.Empty, e1.Message);
 					Log.Debug("Failed to launch application '{0}' ---> '{1}'", (this.ActiveApplication ?? ApplicationInfo.Empty).DrawingNo, e1);
-				}
-				finally
-				{
-					this.Launching = string.Empty;
 				}
 			}
 		}
