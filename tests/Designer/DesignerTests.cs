@@ -41,7 +41,7 @@ namespace Tests.Designer
 		public void TheDesignerSignsInAndGetsTheListOfHisApps()
 		{
 			using var server = new ServerHost(new AppDefinition());
-			server.Connect();
+			var app = server.Connect();
 			var designer = Guid.NewGuid();
 			var second = AddAppAndDesigner(server, designer);
 			// In the previewer no app is loaded when the designer signs in: the calls go without a user.
@@ -53,6 +53,8 @@ namespace Tests.Designer
 			var apps = Session.Current.User.Applications;
 			Assert.Equal(new[] { "1234AB", "5678CD" }, apps.Select(a => a.DrawingNo).OrderBy(d => d).ToArray());
 			Assert.Equal(second, apps.Single(a => a.DrawingNo == "5678CD").Id);
+			// The process's device shares its app with the tests that follow (StartTests): it is current again.
+			AppData.Services.IApplicationService.SetCurrentApplication(app);
 		}
 
 		// A wrong password: the login screen says so and clears the password field, which stays for another try.
