@@ -4,7 +4,8 @@ namespace Tests.Notifications
 {
 	// Push (jobs 103-105): the app's push widget names a Firebase project, so the launched app sets up push and
 	// registers the token that the push service issues; a push message shows a notification, and its tap opens the
-	// item that the message names, from the menu and from another item's screen (the menu comes back between).
+	// item that the message names, from the menu and from another item's screen (the menu comes back between); a second push
+	// before the tap replaces the first one's notification, and the tap opens the second push's item.
 	public class PushTests
 	{
 		[Fact]
@@ -16,7 +17,7 @@ namespace Tests.Notifications
 			using var device = new Device(app);
 
 			var output = device.Run("push Hello|Call us|ApplicationItemId=a1234ab0-0000-4000-8000-000000000014", "notification", "show \"012 345 678\"",
-				"push Hello|Come and see the news|ApplicationItemId=a1234ab0-0000-4000-8000-000000000013", "notification", "show \"Welcome to the demo app.\"");
+				"push Hello|Call us again|ApplicationItemId=a1234ab0-0000-4000-8000-000000000014", "push Hello|Come and see the news|ApplicationItemId=a1234ab0-0000-4000-8000-000000000013", "notification", "show \"Welcome to the demo app.\"");
 
 			Assert.Contains("Device registered: ", output);
 			int news = output.IndexOf("tapped notification \"Hello\": \"Come and see the news\"");

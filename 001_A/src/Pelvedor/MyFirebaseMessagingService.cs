@@ -26,7 +26,7 @@ namespace Pelvedor
 				intent.PutExtra(key, data[key]);
 			}
 
-			var pendingIntent = PendingIntent.GetActivity(this, 1000, intent, PendingIntentFlags.OneShot);
+			var pendingIntent = PendingIntent.GetActivity(this, 1000, intent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.OneShot);
 
 			var notificationBuilder = new NotificationCompat.Builder(this, "my_notification_channel")
 					.SetSmallIcon(Resource.Mipmap.ic_launcher)
