@@ -185,7 +185,7 @@ namespace A
 			AttachWebservice(webserviceId);
 			PrimaryDataTableId = dataTableId;
 			hasMoreData = true;
-			if (Webservice.IW)
+			if (Webservice != null && Webservice.IW)
 			{
 				DataObject = null;
 			}
