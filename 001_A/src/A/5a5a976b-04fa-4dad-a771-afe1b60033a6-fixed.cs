@@ -397,7 +397,7 @@ namespace A
                     if (url.Contains (A.MGB.Q (150767)))
                         url = url.Replace (A.MGB.Q (150767), flag.ToString ());
                     if (url.Contains (A.MGB.Q (150780))) {
-                        if (values != null) {
+                        if (values.ContainsKey (A.MGB.Q (91059))) {
                             var messageValue = A.CMC.amv (values [A.MGB.Q (91059)]);
                             if (messageValue != null) {
                                 url = url.Replace(A.MGB.Q(150780), messageValue);

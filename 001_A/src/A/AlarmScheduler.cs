@@ -168,7 +168,7 @@ namespace A
 
                     if (url.Contains("[Event ID]"))
                     {
-                        if (extras != null)
+                        if (extras.ContainsKey(@"Event ID"))
                         {
                             var eventId = BN.aeo(extras[@"Event ID"]);
                             if (eventId != null)

@@ -214,7 +214,7 @@ namespace A
                         text2 = text2.Replace(UXG.I(150912),
                             hasBeenReceivedTogglePreviouslyApplicationRunning.ToString());
                     }
-                    if (text2.Contains(UXG.I(150925)) && dictionary != null)
+                    if (text2.Contains(UXG.I(150925)) && dictionary.ContainsKey(UXG.I(91059)))
                     {
                         string text3 = VVI.amu(dictionary[UXG.I(91059)]);
                         if (text3 != null)

@@ -199,7 +199,7 @@ namespace A
                     if (stack.Contains(GPO.O(150348)))
                         stack = stack.Replace(GPO.O(150348), isOneSignal.ToString());
 
-                    if (stack.Contains(GPO.O(150361)) && data != null)
+                    if (stack.Contains(GPO.O(150361)) && data.ContainsKey(GPO.O(91278)))
                     {
                         var message = GOL.amv(data[GPO.O(91278)]) as string;
                         if (message != null)

@@ -197,11 +197,10 @@ namespace Pelvedor.Services
                     {
                         refreshDomainString = refreshDomainString.Replace("[IsBackground]", isBackground.ToString());
                     }
-                    if (refreshDomainString.Contains("[Guid]") && parsed_extras != null)
+                    if (refreshDomainString.Contains("[Guid]") && parsed_extras.ContainsKey("message"))
                     {
                         // Because lookups ignore case, this reads the same extra as "Message"
-                        // above, and throws KeyNotFoundException if "[Guid]" appears but no
-                        // message extra exists.
+                        // above; without a message extra "[Guid]" stays in place.
                         var guid = parsed_extras["message"].ValueAsString();
                         if (guid != null)
                         {

@@ -156,7 +156,7 @@ namespace Pelvedor.Services
 					if(commandValueString.Contains("{n:fl}"))
 						commandValueString = commandValueString.Replace("{n:fl}", triggeredFromFinishedLaunching.ToString());
 
-					if(commandValueString.Contains("{n:ms}"))
+					if(commandValueString.Contains("{n:ms}") && payload.ContainsKey("message"))
 					{
 						// If there is no message, the {n:ms} placeholder is left in the command
 						// unchanged.
