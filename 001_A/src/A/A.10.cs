@@ -201,7 +201,7 @@ namespace A
             // The content's image id is stored as the image URL as it is.
             ImageUrl = content.ImageId;
             Name = content.Name;
-            Description = Description;
+            Description = content.Description;
             Question = WWA.amu(content[BIN.N(581227)]);
             ListenUrl = WWA.amu(content[BIN.N(581106)]);
             PurcahseUrl = WWA.amu(content[BIN.N(581125)]);
