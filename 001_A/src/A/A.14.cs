@@ -718,7 +718,7 @@ namespace A
         /// </summary>
         internal static void WriteArray(Stream stream, object value)
         {
-            object[] values = value as object[];
+            Array values = value as Array;
             int count = values.Length;
             // GetVariantType of an array already includes 8192, so OR-ing it in again leaves the
             // tag unchanged.
@@ -726,7 +726,7 @@ namespace A
             Write(stream, count);
             for (int i = 0; i < values.Length; i++)
             {
-                Write(stream, values[i]);
+                Write(stream, values.GetValue(i));
             }
         }
         /// <summary>

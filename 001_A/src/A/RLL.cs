@@ -661,12 +661,11 @@ namespace A
         }
 
         /// <summary>
-        /// Writes the array tag, then the count, then each element with its own tag. The cast
-        /// assumes an object array; other array types produce null here.
+        /// Writes the array tag, then the count, then each element with its own tag.
         /// </summary>
         internal static void G(Stream stream, object value)
         {
-            var array = value as object[];
+            var array = value as Array;
             int Length = array.Length;
 
             // The tag is built from the element type, so it matches what the type lookup returns
@@ -676,7 +675,7 @@ namespace A
 
             for (int i = 0; i < array.Length; i++)
             {
-                J(stream, array[i]);
+                J(stream, array.GetValue(i));
             }
         }
 
