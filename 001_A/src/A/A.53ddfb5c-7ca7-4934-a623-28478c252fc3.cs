@@ -305,8 +305,7 @@ namespace A
         /// <summary>
         /// Filter order is base, relational, search, additional, then favourites. Each cached stage
         /// is keyed by every condition before it. The additional filter is a delegate and is never
-        /// part of a key, so a favourites entry cached under one additional filter is returned
-        /// unchanged after that filter changes.
+        /// part of a key, so the favourites stage is not cached while an additional filter is set.
         /// </summary>
         protected virtual IList<CMSListContent> AKA(IEnumerable<CMSListContent> items)
         {
@@ -420,14 +419,14 @@ namespace A
 
                 key = new FilterCacheKey(key);
                 key.Add(favoritesFilter);
-                if (filterCache.ContainsKey(key))
+                if (extraFilter == null && filterCache.ContainsKey(key))
                 {
                     result = filterCache[key];
                 }
                 else
                 {
                     result = result.Where(favoritesFilter.JJ);
-                    filterCache[key] = result;
+                    if (extraFilter == null) filterCache[key] = result;
                 }
 
             }
@@ -546,6 +545,12 @@ namespace A
                     idAttributes = WSInputParameter.I(idAttributes, null).ToString();
                 }
                 var idFilter = DMA.N(host, idAttributes);
+                if (idFilter == null)
+                {
+                    condition = defaultFilter;
+                    if (defaultFilter == null) return null;
+                    return defaultFilter.JJ;
+                }
 
                 condition = idFilter;
                 // This check reads the same setting again and only decides whether the default

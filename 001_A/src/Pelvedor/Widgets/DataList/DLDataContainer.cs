@@ -486,9 +486,8 @@ namespace Pelvedor.Widgets.DataList
 				}
 			}
 
-			// The additional filter is never cached, so the favourites key below does not reflect
-			// it. A cached favourites result can therefore come from a run where a different
-			// additional filter was active.
+			// The additional filter is never part of a cache key, so the favourites stage below is
+			// not cached while an additional filter is set.
 			Func<CMSListContent, bool> fn2 = AdditionalFilter;
 
 			if (fn2 != null)
@@ -507,14 +506,14 @@ namespace Pelvedor.Widgets.DataList
 				cacheKey = new DLFilterCacheKey(cacheKey);
 				cacheKey.AddFilter(favoriteFilter);
 
-				if (cachedFilters.ContainsKey(cacheKey))
+				if (fn2 == null && cachedFilters.ContainsKey(cacheKey))
 				{
 					res = cachedFilters[cacheKey];
 				}
 				else
 				{
 					res = res.Where(favoriteFilter.Function);
-					cachedFilters[cacheKey] = res;
+					if (fn2 == null) cachedFilters[cacheKey] = res;
 				}
 			}
 
