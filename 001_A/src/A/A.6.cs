@@ -206,13 +206,15 @@ namespace A
 			public void Stop()
 			{
 				bool signalled = ((EventWaitHandle)this.signals[0]).Set();
-				// Waits up to 2 seconds on the stop signal itself; if the worker has not consumed
-				// it by then, the thread is aborted.
-				if (!((WaitHandle)this.signals[0]).WaitOne(2000))
+				// Waits up to 2 seconds for the worker thread to end; if it has not ended by then,
+				// the thread is aborted.
+				Thread current = this.thread;
+				if ((current != null) && !current.Join(2000))
 				{
-					this.thread.Abort();
-					this.thread = null;
+					current.Abort();
 				}
+				this.thread = null;
+				bool cleared = ((EventWaitHandle)this.signals[0]).Reset();
 			}
 
 			public void Add(XET.KET item)
@@ -276,6 +278,7 @@ namespace A
 				List<XET.KET> expired = new List<XET.KET>();
 				try
 				{
+					restart:
 					try
 					{
 						while (true)
@@ -455,7 +458,7 @@ namespace A
 						}
 						lastErrorTick = (long)Environment.TickCount;
 					}
-					return;
+					goto restart;
 				}
 				catch (Exception fatal)
 				{

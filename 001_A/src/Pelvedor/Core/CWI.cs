@@ -180,13 +180,15 @@ namespace Pelvedor.Core
 			public void Stop()
 			{
 				_events[0].Set();
-				// An AutoResetEvent that Run has not consumed stays set, so this wait returns at
-				// once.
-				if( ! _events[0].WaitOne( 2000 ) )
+				// Waits up to 2 seconds for the thread to end; if it has not ended by then, it is
+				// aborted.
+				var thread = _thread;
+				if( thread != null && ! thread.Join( 2000 ) )
 				{
-					_thread.Abort();
-					_thread = null;
+					thread.Abort();
 				}
+				_thread = null;
+				_events[0].Reset();
 			}
 
 			public void Add(HWI timerSource)
