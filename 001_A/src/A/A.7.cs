@@ -558,7 +558,11 @@ namespace A {
 			// The theme list keeps earlier loads when merging. Duplicates are removed with the
 			// active theme as the comparer before the dictionary is built.
 			IEnumerable<KeyValuePair<string, string>> distinctEntries = entries.Distinct(ThemeResources.ActiveTheme);
-			return distinctEntries.ToDictionary(entry => entry.Key, entry => entry.Value);
+			Dictionary<string, string> result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			foreach (KeyValuePair<string, string> entry in distinctEntries) {
+				result[entry.Key] = entry.Value;
+			}
+			return result;
 		}
 
 		/// <summary>
@@ -570,7 +574,7 @@ namespace A {
 		public void Load(string xml, bool merge = false, string prefix = "", Func<string, string> transformImage = null) {
 			if (!merge || ThemeResources.ActiveTheme == null) {
 				ThemeResources.ActiveTheme = new TZT();
-				values = new Dictionary<string, string>();
+				values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 				this.ResetDictionaries();
 			}
 			XElement root = HVT.G(xml);

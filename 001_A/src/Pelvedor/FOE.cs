@@ -666,17 +666,21 @@ namespace Pelvedor
 			}
 			// The list accumulates across merges. Distinct keeps the first entry per key
 			// (case-insensitive), so earlier loads win over later duplicates.
-			return entries.Distinct(FOE.ActiveTheme).ToDictionary(pair => pair.Key, pair => pair.Value);
+			Dictionary<string, string> result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			foreach (KeyValuePair<string, string> pair in entries.Distinct(FOE.ActiveTheme))
+			{
+				result[pair.Key] = pair.Value;
+			}
+			return result;
 		}
 
 		public void H(string xml, bool merge = false, string keyPrefix = "", Func<string, string> imageTransform = null)
 		{
-			// Without merge, or with no theme yet, everything is reset. Note that values is
-			// rebuilt case-sensitively, unlike the other stores.
+			// Without merge, or with no theme yet, everything is reset.
 			if (!merge || FOE.ActiveTheme == null)
 			{
 				FOE.ActiveTheme = new GOE();
-				FOE.values = new Dictionary<string, string>();
+				FOE.values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 				this.ResetDictionaries();
 			}
 			XElement xElement = IXE.I(xml);

@@ -33,8 +33,7 @@ namespace Pelvedor
 
         private string _themePath;
         /// <summary>
-        /// Lookups ignore case, but FromString replaces these maps with ones built by ToDictionary,
-        /// which compare case-sensitively.
+        /// Lookups ignore case.
         /// </summary>
         private static Dictionary<string, string> _uiColors = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private static Dictionary<string, string> _uiImages = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -659,7 +658,12 @@ namespace Pelvedor
                 }
             }
 
-            return items.Distinct(ActiveTheme).ToDictionary(cc => cc.Key, cc => cc.Value);
+            var result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var cc in items.Distinct(ActiveTheme))
+            {
+                result[cc.Key] = cc.Value;
+            }
+            return result;
         }
 
         public void FromString(string contents, bool doesAddToExisting = false, string viewClass = "", Func<string, string> addFormatter = null)
@@ -669,8 +673,7 @@ namespace Pelvedor
             if (!doesAddToExisting || ActiveTheme == null)
             {
                 ActiveTheme = new UWPUIThemeDocument();
-                // This map is created case-sensitive, unlike the field initializer.
-                _items = new Dictionary<string, string>();
+                _items = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                 this.WillPopulateEmptyTheme();
             }
 

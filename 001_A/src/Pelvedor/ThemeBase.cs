@@ -17,8 +17,7 @@ namespace Pelvedor
 	{
 		public static ThemeInfo ActiveTheme { get; private set; }
 		/// <summary>
-		/// Keys compare case-insensitively, but Load replaces allItems with a case-sensitive
-		/// dictionary.
+		/// Keys compare case-insensitively.
 		/// </summary>
 		static Dictionary<string, string> colors = new Dictionary<string, string> (StringComparer.OrdinalIgnoreCase);
 		static Dictionary<string, string> images = new Dictionary<string, string> (StringComparer.OrdinalIgnoreCase);
@@ -506,7 +505,12 @@ namespace Pelvedor
 				}
 				currentItems.Add (new KeyValuePair<string, string> (prefix + node.Attribute ("Name").Value, value));
 			}
-			return currentItems.Distinct (ActiveTheme).ToDictionary (x => x.Key, x => x.Value);
+			var result = new Dictionary<string, string> (StringComparer.OrdinalIgnoreCase);
+			foreach (var x in currentItems.Distinct (ActiveTheme)) {
+				if (!result.ContainsKey (x.Key))
+					result.Add (x.Key, x.Value);
+			}
+			return result;
 		}
 
 		/// <summary>
@@ -519,8 +523,7 @@ namespace Pelvedor
 			// Read in XML
 			if (!append || ActiveTheme == null) {
 				ActiveTheme = new ThemeInfo ();
-				// Created without the case-insensitive comparer, unlike the other stores.
-				allItems = new Dictionary<string, string> ();
+				allItems = new Dictionary<string, string> (StringComparer.OrdinalIgnoreCase);
 				Clear ();
 			}
 			var root = XmlParser.Parse (xml);

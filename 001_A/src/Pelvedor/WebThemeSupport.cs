@@ -22,8 +22,7 @@ namespace Pelvedor
 		private static Dictionary<string, string> s_paddingById = new Dictionary<string, string> (StringComparer.OrdinalIgnoreCase);
 		private static Dictionary<string, string> s_alignmentById = new Dictionary<string, string> (StringComparer.OrdinalIgnoreCase);
 		/// <summary>
-		/// Starts case-insensitive, but LoadThemeFromXmlString replaces it with a case-sensitive
-		/// dictionary whenever it starts a fresh theme.
+		/// Case-insensitive.
 		/// </summary>
 		private static Dictionary<string, string> s_nullStringsById = new Dictionary<string, string> (StringComparer.OrdinalIgnoreCase);
 
@@ -559,9 +558,7 @@ namespace Pelvedor
 			// entries to its lists.
 			if (!merge || ActiveTheme == null) {
 				ActiveTheme = new ThemeEntity ();
-				// Created without a comparer, so after a fresh load the combined store matches ids
-				// case-sensitively, unlike the typed stores.
-				s_nullStringsById = new Dictionary<string, string> ();
+				s_nullStringsById = new Dictionary<string, string> (StringComparer.OrdinalIgnoreCase);
 				ResetThemeValues ();
 			}
 
@@ -653,8 +650,10 @@ namespace Pelvedor
 
 
 
-			// The result uses the default case-sensitive comparer.
-			var theKeyValuePairs = elementInTheme.Distinct(ActiveTheme).ToDictionary(eachKeyValue => eachKeyValue.Key, eachKeyValue => eachKeyValue.Value);
+			var theKeyValuePairs = new Dictionary<string, string> (StringComparer.OrdinalIgnoreCase);
+			foreach (var eachKeyValue in elementInTheme.Distinct(ActiveTheme)) {
+				theKeyValuePairs [eachKeyValue.Key] = eachKeyValue.Value;
+			}
 
 			return  theKeyValuePairs;
 		}
