@@ -188,7 +188,10 @@ namespace A
 				return;
 			}
 
-			this.bindings.Remove(drawable.Handle);
+			lock (this.bindings)
+			{
+				this.bindings.Remove(drawable.Handle);
+			}
 
 			// Size goes down by the same measure Put added; a different count here would throw the
 			// inconsistency exception in TrimToSize.
@@ -235,6 +238,8 @@ namespace A
 			int targetSize,
 			Drawable keep = null)
 		{
+			lock (this.syncRoot)
+			{
 			var remaining = this.cache.Count;
 
 			if (this.size < 0 || (remaining == 0 && this.size != 0))
@@ -265,6 +270,7 @@ namespace A
 					this.cache.D();
 				}
 				remaining--;
+			}
 			}
 		}
 		internal string PurgeDeadReferences(

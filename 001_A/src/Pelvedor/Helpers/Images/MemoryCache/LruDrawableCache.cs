@@ -204,7 +204,10 @@ namespace Pelvedor.Helpers.Images.MemoryCache
             {
                 return;
             }
-            _register.Remove(drawable.Handle);
+            lock (_register)
+            {
+                _register.Remove(drawable.Handle);
+            }
             _size -= drawable.Memory();
             drawable.Destroy();
         }
@@ -232,6 +235,8 @@ namespace Pelvedor.Helpers.Images.MemoryCache
 
         private void TrimToSize(int maxSize, Drawable doNotDestroy = null /* Pass a drawable to avoid destroying it */)
         {
+            lock (_syncLock)
+            {
             int num = _map.Count;
             // This checks the bookkeeping invariants: the size is never negative, and an empty map
             // has a zero size.
@@ -268,6 +273,7 @@ namespace Pelvedor.Helpers.Images.MemoryCache
                 // The counter is decremented rather than re-reading _map.Count. This bounds the
                 // loop even when entries cannot be removed.
                 num = --i; // Race cond.
+            }
             }
         }
 
