@@ -109,14 +109,15 @@ namespace A {
                         channelInfo.SetParameterValue(@"MediaYoutubeId", item[@"youtubeVideoId"] ?? string.Empty);
                         global::A.YoutubeMediaWidgetController.SetupSpecificVideoSelection(item);
                     } else {
-                        // Remove(0, 2) drops the two-character "PL" prefix, so "PLabc" becomes
-                        // "abc". This branch runs only when the ID starts with "PL", so the string
-                        // always has at least two characters.
-                        string playlistId = @"Widgets/Videos/Definitions/YoutubePlaylistItemsInput.xml\?id\=" + item[@"youtubeVideoId"].Remove(0, 2);
+                        // The whole ID, "PL" prefix included, is the playlist ID. This branch runs
+                        // only when the ID starts with "PL".
+                        string playlistId = item[@"youtubeVideoId"];
                         // The input is added to the item itself, and the returned data-service
                         // input then receives the playlistId parameter.
-                        global::OFB playlistItems = global::A.YoutubeMediaWidgetController.AddPlaylistItemsInput(item, @"GetSingleVideos");
-                        playlistItems.AddParameter(@"playlistId", ((object)(playlistId)), true);
+                        global::OFB playlistItems = global::A.YoutubeMediaWidgetController.AddPlaylistItemsInput(item);
+                        if (playlistItems != null) {
+                            playlistItems.AddParameter(@"playlistId", ((object)(playlistId)), true);
+                        }
                         global::A.YoutubeMediaWidgetController.SetupPlaylistVideoSelection(item);
                     }
                 }
@@ -124,7 +125,7 @@ namespace A {
             // These checks are not exclusive of the video branch above. A URL that matches more
             // than one of them gets each setup in turn, and later writes to youtubeSourceId and to
             // the selection fields win.
-            if (mediaUrl.Contains(@"list\=")) {
+            if (mediaUrl.Contains(@"list=")) {
                 string[] listSegments = new global::System.Uri(mediaUrl).Segments;
                 string listSegment = listSegments[1+((global::Pelvedor.Extensions.KDB.C(listSegments, @"list", global::System.StringComparison.OrdinalIgnoreCase)))].Trim(new char [] {
                             '/'});
@@ -132,11 +133,13 @@ namespace A {
                 // youtubeSourceId is stored before the input is added, because the parameter below
                 // reads it back from the item.
                 item[@"youtubeSourceId"] = listId;
-                global::OFB playlistItems = global::A.YoutubeMediaWidgetController.AddPlaylistItemsInput(item, @"GetSingleVideos");
-                playlistItems.AddParameter(@"playlistId", ((object)(item[@"youtubeSourceId"] ?? string.Empty)), true);
+                global::OFB playlistItems = global::A.YoutubeMediaWidgetController.AddPlaylistItemsInput(item);
+                if (playlistItems != null) {
+                    playlistItems.AddParameter(@"playlistId", ((object)(item[@"youtubeSourceId"] ?? string.Empty)), true);
+                }
                 global::A.YoutubeMediaWidgetController.SetupPlaylistVideoSelection(item);
             }
-            if (mediaUrl.Contains(@"channel\/")) {
+            if (mediaUrl.Contains(@"channel/")) {
                 string[] channelSegments = new global::System.Uri(mediaUrl).Segments;
                 string channelSegment = channelSegments[1+((global::Pelvedor.Extensions.KDB.C(channelSegments, @"channel", global::System.StringComparison.OrdinalIgnoreCase)))].Trim(new char [] {
                             '/'});
@@ -181,7 +184,7 @@ namespace A {
                 // The child copies the parent's layout so that the nested screen renders the same
                 // way.
                 global::Pelvedor.Extensions.CDB.Z(child, @"layout", item[@"layout"]);
-                global::A.YoutubeMediaWidgetController.AddPlaylistItemsInput(child, @"GetSingleVideos");
+                global::A.YoutubeMediaWidgetController.AddPlaylistItemsInput(child);
                 global::A.YoutubeMediaWidgetController.SetupPlaylistVideoSelection(child);
             }
         }
@@ -238,7 +241,7 @@ namespace A {
                             
                         });
                 global::Pelvedor.Extensions.CDB.Z(child, @"layout", item[@"layout"]);
-                global::A.YoutubeMediaWidgetController.AddPlaylistItemsInput(child, @"GetSingleVideos");
+                global::A.YoutubeMediaWidgetController.AddPlaylistItemsInput(child);
                 global::A.YoutubeMediaWidgetController.SetupPlaylistVideoSelection(child);
             }
             return input;
