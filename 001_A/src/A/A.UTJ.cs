@@ -80,7 +80,7 @@ namespace A
 				else
 				{
 					titleView.Visibility = ViewStates.Visible;
-					titleView.TextSize = settings.UJ;
+					titleView.TextSize = settings.O;
 				}
 				if (settings.H)
 				{
@@ -295,9 +295,9 @@ namespace A
 				if (action == MotionEventActions.Move)
 				{
 					// Touch coordinates are relative to the view, while touchBounds holds
-					// Left/Top/Right/Bottom in parent coordinates, so the test uses those same
-					// numbers.
-					if (touchBounds.Contains((int)e.Event.GetX(), (int)e.Event.GetY()))
+					// Left/Top/Right/Bottom in parent coordinates, so the view's Left/Top are
+					// added before the test.
+					if (touchBounds.Contains(view.Left + (int)e.Event.GetX(), view.Top + (int)e.Event.GetY()))
 					{
 						JJ();
 						touchMovedOutside = false;

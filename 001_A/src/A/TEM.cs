@@ -279,9 +279,8 @@ namespace A
             {
                 case MotionEventActions.Down:
                     {
-                        // Stored in parent coordinates while Move tests event coordinates relative
-                        // to the button, so the comparison depends on the button lying near the
-                        // parent origin.
+                        // Stored in parent coordinates; Move adds the button's Left and Top to the
+                        // event coordinates before the test.
                         touchRect = new Rect(view.Left, view.Top, view.Right, view.Bottom);
                         touchMoved = false;
 
@@ -311,7 +310,7 @@ namespace A
                 case MotionEventActions.Move:
                     {
                         // Moving back inside restores the highlight and re-arms the click.
-                        if (touchRect.Contains((int)e.Event.GetX(), (int)e.Event.GetY()))
+                        if (touchRect.Contains(view.Left + (int)e.Event.GetX(), view.Top + (int)e.Event.GetY()))
                         {
                             Select();
                             touchMoved = false;

@@ -296,8 +296,8 @@ namespace Pelvedor
 			switch (action)
 			{
 				case MotionEventActions.Down:
-					// The rect is in parent coordinates, but GetX and GetY are relative to the
-					// view, so Move compares values in different frames.
+					// The rect is in parent coordinates; Move adds the view's Left and Top to
+					// GetX and GetY before the test.
 					rectOfClickView = new Rect(view.Left, view.Top, view.Right, view.Bottom);
 					isFingerOutsideView = false;
 					Select();
@@ -313,8 +313,8 @@ namespace Pelvedor
 					Deselect();
 					break;
 				case MotionEventActions.Move:
-					var eventX = (int)e.Event.GetX();
-					var eventY = (int)e.Event.GetY();
+					var eventX = view.Left + (int)e.Event.GetX();
+					var eventY = view.Top + (int)e.Event.GetY();
 					if (rectOfClickView.Contains(eventX, eventY))
 					{
 						Select();
