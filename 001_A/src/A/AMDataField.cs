@@ -203,8 +203,8 @@ namespace A
             var type = GetDataType(DataTypeId);
             if (type == typeof(string))
             {
-                // Only exact type matches are tested; the nullable-double type falls through to
-                // CompareText.
+                // Only exact type matches are tested; the nullable-double type is compared as a
+                // double.
                 return CompareText;
             }
             else if (type == typeof(DateTime))
@@ -252,7 +252,7 @@ namespace A
                     }
                 };
             }
-            else if (type == typeof(double))
+            else if (type == typeof(double) || type == typeof(double?))
             {
                 return CompareDouble;
             }

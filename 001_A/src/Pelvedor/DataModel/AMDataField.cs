@@ -152,8 +152,8 @@ namespace Pelvedor.DataModel
 			// Map Sql database types into .NET types
 			Dictionary<Guid, Type> types = new Dictionary<Guid, Type>();
 			types.Add(Environment.DataTypes.Guid, typeof(Guid));
-			// Float maps to double?, so the typeof(double) checks below do not match it and Float
-			// values fall back to string handling.
+			// Float maps to double?, which the compare function below handles as a double; the
+			// typeof(double) conversion check does not match it.
 			types.Add(Environment.DataTypes.Float, typeof(double?));
 
 			types.Add(Environment.DataTypes.Bool, typeof(bool));
@@ -288,7 +288,7 @@ namespace Pelvedor.DataModel
 					}
 				};
 			}
-			else if (type == typeof(double))
+			else if (type == typeof(double) || type == typeof(double?))
 			{
 				return CompareDouble;
 			}
