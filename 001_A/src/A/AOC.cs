@@ -297,6 +297,7 @@ namespace A
 							return result;
 						}
 					}
+					download = true;
 				}
 				finally
 				{
@@ -702,6 +703,10 @@ namespace A
 		                request.IC(string.Format(RMB.C(592332), TOC.ajs(ex)));
 		                PC(request, ex);
 		            }
+		            catch (Exception ex)
+		            {
+		                PC(request, ex);
+		            }
 		        }
 		        finally
 		        {
@@ -724,19 +729,32 @@ namespace A
 					T.Remove(request.CC);
 				}
 				T0 lastId = default(T0);
+				bool hasLast = false;
 				object result = null;
 				foreach (LOC<T0> pending in TakePendingRequests(request.CC))
 				{
 					// Waiters with the same ID as the previous one reuse its result. Conversion
 					// and the disk write happen only when the ID changes.
-					bool isNew = !Equals(pending.ID, lastId);
+					bool isNew = !hasLast || !Equals(pending.ID, lastId);
 					lastId = pending.ID;
+					hasLast = true;
 					if (isNew)
 					{
 						// Without a PreProcessor, the converter's output replaces data. The file
 						// write below and any later waiter with a different ID therefore see
 						// converted bytes, not the downloaded ones.
-						T1 value = ((PreProcessor != null) ? PreProcessor(data, pending) : ByteConvertor(data, pending, out data));
+						T1 value;
+						try
+						{
+							value = ((PreProcessor != null) ? PreProcessor(data, pending) : ByteConvertor(data, pending, out data));
+						}
+						catch (Exception convertEx)
+						{
+							QKD.W(convertEx);
+							hasLast = false;
+							pending.BC(convertEx);
+							continue;
+						}
 					    if (UseMemoryCache)
 					    {
 					        lock (Q)

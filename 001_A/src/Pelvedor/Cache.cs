@@ -259,6 +259,8 @@ namespace Pelvedor
                         request.Mark("fallback");
                         return result;
                     }
+
+                    forceRefresh = true;
                 }
                 finally
                 {
@@ -276,8 +278,7 @@ namespace Pelvedor
                 }
             }
 
-            // Reached when nothing was found; returns DefaultValue, and forceRefresh is false
-            // unless a file read set it.
+            // Reached when nothing was found; returns DefaultValue while the download runs.
             return result;
         }
 
@@ -774,6 +775,7 @@ namespace Pelvedor
                     running.Remove(request.URL);
 
                 TKey previous = default;
+                var hasPrevious = false;
                 TData result = default;
                 // ReleasePending returns null when no listener list exists, which makes this
                 // foreach throw; the exception is logged by the outer catch.
@@ -782,13 +784,24 @@ namespace Pelvedor
                     // Only neighbouring duplicates are detected. With IDs A, B, A, the blob is
                     // converted three times, and because blob is reassigned after each conversion,
                     // later listeners convert the output of earlier conversions.
-                    var isFirst = !Equals(waiting.ID, previous);
+                    var isFirst = !hasPrevious || !Equals(waiting.ID, previous);
                     previous = waiting.ID;
+                    hasPrevious = true;
                     if (isFirst)
                     {
-                        result = PreProcessor != null
-                            ? PreProcessor(blob, waiting)
-                            : ByteConvertor(blob, waiting, out blob);
+                        try
+                        {
+                            result = PreProcessor != null
+                                ? PreProcessor(blob, waiting)
+                                : ByteConvertor(blob, waiting, out blob);
+                        }
+                        catch (Exception exception)
+                        {
+                            Log.Error(exception);
+                            hasPrevious = false;
+                            waiting.FireFailed(exception);
+                            continue;
+                        }
 
                         if (UseMemoryCache)
                             lock (cache)

@@ -920,18 +920,30 @@ namespace Pelvedor.Caching
 					}
 				}
 				TKey previousId = default(TKey);
+				bool hasPreviousId = false;
 				object result = null;
 				foreach (CJE<TKey> waitingRequest in waiting)
 				{
 					byte[] data = e.Result;
 					// Conversion and saving run only when the ID differs from the previous
 					// waiter's. Consecutive waiters with the same ID share the first one's result.
-					// The first waiter with ID equal to default(TKey) is treated as a repeat.
-					bool isNewId = !object.Equals(waitingRequest.ID, previousId);
+					bool isNewId = !hasPreviousId || !object.Equals(waitingRequest.ID, previousId);
 					previousId = waitingRequest.ID;
+					hasPreviousId = true;
 					if (isNewId)
 					{
-						TValue value = PreProcessor != null ? PreProcessor(e.Result, waitingRequest) : ByteConvertor(e.Result, waitingRequest, out data);
+						TValue value;
+						try
+						{
+							value = PreProcessor != null ? PreProcessor(e.Result, waitingRequest) : ByteConvertor(e.Result, waitingRequest, out data);
+						}
+						catch (Exception exception)
+						{
+							QXL.G(exception);
+							hasPreviousId = false;
+							waitingRequest.HE(exception);
+							continue;
+						}
 						if (UseMemoryCache)
 						{
 							lock (memoryCache)
