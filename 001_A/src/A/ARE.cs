@@ -163,9 +163,9 @@ namespace A
             appItem.IsClientOnly = false; //Вообще-то такие нам не нужны
 
 
-            // The parent lookup runs whenever parentId has a value, even before the null check on
-            // YE just below, so a null YE would throw here first.
-            appItem.Parent = parentId.HasValue ? ILE.MitaDex.YE.NK(parentId.Value) : null;
+            // The parent lookup runs only when parentId has a value and YE is not null;
+            // otherwise Parent stays null.
+            appItem.Parent = parentId.HasValue && ILE.MitaDex.YE != null ? ILE.MitaDex.YE.NK(parentId.Value) : null;
             
             appItem.Image = widget.ImageId;
             appItem.WidgetId = widget.Id.ToString();
