@@ -557,6 +557,7 @@ namespace A
                     // A 1xx, 2xx or 3xx status counts as existing. 5xx is logged, and any other
                     // status means the resource does not exist.
                     int statusCode = (int)response.StatusCode;
+                    response.Close();
                     if ((statusCode >= 100) && (statusCode < 400))
                     {
                         return true;

@@ -567,6 +567,7 @@ namespace A
 				{
 					var response = request.GetResponse() as HttpWebResponse;
 					int statusCode = (int) response.StatusCode;
+					response.Close();
 					// Codes from 100 to 399 count as reachable. Every other outcome returns false.
 					if (statusCode >= 100 && statusCode < 400)
 					{

@@ -348,6 +348,7 @@ namespace Pelvedor
                     {
                         var response = webRequest.GetResponse() as System.Net.HttpWebResponse;
                         var status = (int)response.StatusCode;
+                        response.Close();
                         // Statuses from 100 to 399 count as reachable. 4xx statuses normally
                         // arrive as a ProtocolError WebException rather than here.
                         if (status >= 100 && status < 400)
