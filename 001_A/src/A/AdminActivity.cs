@@ -96,6 +96,11 @@ namespace A
             // button.
             var background = new Color(0, 0, 0, 20);
 
+            if (GradeSpinner != null)
+                spinner.RemoveView(GradeSpinner);
+            if (btnConfirm != null)
+                spinner.RemoveView(btnConfirm);
+
             // Fill Values
             GradeSpinner = new NumberSpinnerWidget(Context, ApplicationItem.Theme);
             GradeSpinner.ValueChanged += UpdateSpinnerCaption;
@@ -108,8 +113,8 @@ namespace A
             
             btnConfirm.SetMargins(20, 5, 20, 5);
 
-            // OnResume calls this method again each time, and every call adds another spinner and
-            // confirm button to this layout.
+            // OnResume calls this method again each time. The previous spinner and confirm button
+            // are removed above, so this layout holds only one of each.
             spinner.SetBackgroundDrawable(AndroidExtensions.CreateGradientDrawable(background, 2, 0f, new Color[] { background, background }));
 
             spinner.AddView(GradeSpinner, new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent
