@@ -33,11 +33,6 @@ namespace A
             var intent = new Intent(context, typeof(Pelvedor.AlarmBroadcastReceiver));
             var withEventId = intent.PutExtra("Event ID", eventId);
             var withDisplayName = intent.PutExtra("Application Display Name", context.PackageManager.GetApplicationLabel(context.PackageManager.GetApplicationInfo(context.PackageName, 0)));
-            // The request code is the alert ID's hash, and cancelling rebuilds the same receiver
-            // intent with the same code to find this alarm. Two alerts whose hashes match would
-            // share one pending intent.
-            var pendingIntent = PendingIntent.GetBroadcast(context, alertId.GetHashCode(), intent,
-               PendingIntentFlags.UpdateCurrent);
             var alarmManager = (AlarmManager) context.GetSystemService(Context.AlarmService);
             var withAlertId = intent.PutExtra("Alert ID", alertId.ToString());
             if (parameters != null)
@@ -62,6 +57,12 @@ namespace A
                     }
                 }
             }
+
+            // The request code is the alert ID's hash, and cancelling rebuilds the same receiver
+            // intent with the same code to find this alarm. Two alerts whose hashes match would
+            // share one pending intent.
+            var pendingIntent = PendingIntent.GetBroadcast(context, alertId.GetHashCode(), intent,
+               PendingIntentFlags.UpdateCurrent);
 
             // AlarmManager takes wall-clock milliseconds since the Unix epoch in UTC. For example,
             // 1970-01-02 00:00 UTC gives 86,400,000.
@@ -163,7 +164,8 @@ namespace A
                     // if the bundle has no event ID.
                     if (url.Contains("[App Name]"))
                     {
-                        url = url.Replace("[App Name]", flag.ToString());
+                        var appContext = global::Android.App.Application.Context;
+                        url = url.Replace("[App Name]", appContext.PackageManager.GetApplicationLabel(appContext.PackageManager.GetApplicationInfo(appContext.PackageName, 0)));
                     }
 
                     if (url.Contains("[Event ID]"))

@@ -106,7 +106,6 @@ namespace A
             Intent intent = new Intent(context, typeof(AlarmBroadcastReceiver));
             Intent intent2 = intent.PutExtra(UXG.I(91059), title);
             Intent intent3 = intent.PutExtra(UXG.I(83940), context.PackageManager.GetApplicationLabel(context.PackageManager.GetApplicationInfo(context.PackageName, 0)));
-            PendingIntent broadcast = PendingIntent.GetBroadcast(context, messageKey.GetHashCode(), intent, PendingIntentFlags.UpdateCurrent);
             AlarmManager alarmManager = (AlarmManager)context.GetSystemService(UXG.I(150212));
             Intent intent4 = intent.PutExtra(UXG.I(150223), messageKey.ToString());
             if (extras != null)
@@ -131,6 +130,7 @@ namespace A
                     }
                 }
             }
+            PendingIntent broadcast = PendingIntent.GetBroadcast(context, messageKey.GetHashCode(), intent, PendingIntentFlags.UpdateCurrent);
             long num = (long)(firstTime.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalMilliseconds;
             long num2 = 0L;
             switch (repeatInterval)

@@ -45,14 +45,8 @@ namespace A
             intent.PutExtra(GPO.O(91278), message);
             intent.PutExtra(GPO.O(84150), context.PackageManager.GetApplicationLabel(context.PackageManager.GetApplicationInfo(context.PackageName, 0)));
 
-            // The request code is the id's hash, so a later cancel with the same id finds this
-            // pending intent, and UpdateCurrent replaces the extras of an earlier alarm with that
-            // id.
-            var pendingIntent = Android.App.PendingIntent.GetBroadcast(context, id.GetHashCode(), intent, Android.App.PendingIntentFlags.UpdateCurrent);
             var alarmManager = (Android.App.AlarmManager)context.GetSystemService(GPO.O(149648));
 
-            // Extras added after the pending intent is created are not part of it, so this id and
-            // the values below do not reach the receiver.
             intent.PutExtra(GPO.O(149659), id.ToString());
 
             if (values != null)
@@ -70,6 +64,10 @@ namespace A
                     }
                 }
 
+            // The request code is the id's hash, so a later cancel with the same id finds this
+            // pending intent, and UpdateCurrent replaces the extras of an earlier alarm with that
+            // id.
+            var pendingIntent = Android.App.PendingIntent.GetBroadcast(context, id.GetHashCode(), intent, Android.App.PendingIntentFlags.UpdateCurrent);
 
             // The trigger time is measured from the Unix epoch because AlarmManager takes
             // wall-clock milliseconds for RtcWakeup alarms.
