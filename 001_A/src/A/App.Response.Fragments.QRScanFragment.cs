@@ -55,7 +55,7 @@ namespace A
 			{
 				var Options = MobileBarcodeScanningOptions.Default;
 				Options.PossibleFormats.Add(BarcodeFormat.QR_CODE);
-				Options.PossibleFormats.Add(BarcodeFormat.UPC_A | BarcodeFormat.UPC_E | BarcodeFormat.EAN_13 | BarcodeFormat.EAN_8 | BarcodeFormat.CODABAR | BarcodeFormat.CODE_39 | BarcodeFormat.CODE_93 | BarcodeFormat.CODE_128 | BarcodeFormat.ITF | BarcodeFormat.RSS_14 | BarcodeFormat.RSS_EXPANDED | BarcodeFormat.MSI);
+				Options.PossibleFormats.AddRange(new[] { BarcodeFormat.UPC_A, BarcodeFormat.UPC_E, BarcodeFormat.EAN_13, BarcodeFormat.EAN_8, BarcodeFormat.CODABAR, BarcodeFormat.CODE_39, BarcodeFormat.CODE_93, BarcodeFormat.CODE_128, BarcodeFormat.ITF, BarcodeFormat.RSS_14, BarcodeFormat.RSS_EXPANDED, BarcodeFormat.MSI });
 				Options.TryHarder = true;
 				return Options;
 			}

@@ -77,7 +77,7 @@ namespace A
 			MobileBarcodeScanningOptions ret = MobileBarcodeScanningOptions.Default;
 
 			ret.PossibleFormats.Add(BarcodeFormat.QR_CODE);
-			ret.PossibleFormats.Add(BarcodeFormat.CODABAR | BarcodeFormat.CODE_39 | BarcodeFormat.CODE_93 | BarcodeFormat.CODE_128 | BarcodeFormat.EAN_8 | BarcodeFormat.EAN_13 | BarcodeFormat.ITF | BarcodeFormat.RSS_14 | BarcodeFormat.RSS_EXPANDED | BarcodeFormat.UPC_A | BarcodeFormat.UPC_E | BarcodeFormat.MSI);
+			ret.PossibleFormats.AddRange(new[] { BarcodeFormat.CODABAR, BarcodeFormat.CODE_39, BarcodeFormat.CODE_93, BarcodeFormat.CODE_128, BarcodeFormat.EAN_8, BarcodeFormat.EAN_13, BarcodeFormat.ITF, BarcodeFormat.RSS_14, BarcodeFormat.RSS_EXPANDED, BarcodeFormat.UPC_A, BarcodeFormat.UPC_E, BarcodeFormat.MSI });
 
 			// TryHarder makes ZXing spend more effort decoding each frame, which costs speed.
 			ret.TryHarder = true;

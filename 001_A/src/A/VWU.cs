@@ -77,13 +77,13 @@ namespace A
         {
             var a = MobileBarcodeScanningOptions.Default;
 
-            // QR_CODE is added as one entry and the one-dimensional formats as one OR-ed entry.
+            // QR_CODE and each one-dimensional format are added as entries of their own.
             // TryHarder trades speed for more thorough decoding.
             a.PossibleFormats.Add(BarcodeFormat.QR_CODE);
-            a.PossibleFormats.Add(BarcodeFormat.CODABAR | BarcodeFormat.CODE_39 | BarcodeFormat.CODE_93 |
-                BarcodeFormat.CODE_128 | BarcodeFormat.EAN_8 | BarcodeFormat.EAN_13 | BarcodeFormat.ITF |
-                BarcodeFormat.RSS_14 | BarcodeFormat.RSS_EXPANDED | BarcodeFormat.UPC_A | BarcodeFormat.UPC_E |
-                BarcodeFormat.MSI);
+            a.PossibleFormats.AddRange(new[] { BarcodeFormat.CODABAR, BarcodeFormat.CODE_39, BarcodeFormat.CODE_93,
+                BarcodeFormat.CODE_128, BarcodeFormat.EAN_8, BarcodeFormat.EAN_13, BarcodeFormat.ITF,
+                BarcodeFormat.RSS_14, BarcodeFormat.RSS_EXPANDED, BarcodeFormat.UPC_A, BarcodeFormat.UPC_E,
+                BarcodeFormat.MSI });
 
             a.TryHarder = true;
 

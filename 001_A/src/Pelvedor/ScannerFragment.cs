@@ -59,9 +59,9 @@ namespace Pelvedor
         {
             var o = MobileBarcodeScanningOptions.Default;
             o.PossibleFormats.Add(BarcodeFormat.QR_CODE);
-            o.PossibleFormats.Add(BarcodeFormat.CODABAR | BarcodeFormat.CODE_39 | BarcodeFormat.CODE_93 | BarcodeFormat.CODE_128
-                | BarcodeFormat.EAN_8 | BarcodeFormat.EAN_13 | BarcodeFormat.ITF | BarcodeFormat.RSS_14 | BarcodeFormat.RSS_EXPANDED
-                | BarcodeFormat.UPC_A | BarcodeFormat.UPC_E | BarcodeFormat.MSI);
+            o.PossibleFormats.AddRange(new[] { BarcodeFormat.CODABAR, BarcodeFormat.CODE_39, BarcodeFormat.CODE_93, BarcodeFormat.CODE_128,
+                BarcodeFormat.EAN_8, BarcodeFormat.EAN_13, BarcodeFormat.ITF, BarcodeFormat.RSS_14, BarcodeFormat.RSS_EXPANDED,
+                BarcodeFormat.UPC_A, BarcodeFormat.UPC_E, BarcodeFormat.MSI });
             o.TryHarder = true;
             return o;
         }
