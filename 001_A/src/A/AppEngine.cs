@@ -653,7 +653,7 @@ namespace A
 		/// </summary>
 		internal static string ApplyEnvironment(string host)
 		{
-			if (UBL.IL.HasValue && UBL.IL.Value == UBL.IL)
+			if (UBL.IL.HasValue && UBL.IL.Value == AMEnvironment.Production)
 			{
 				return host;
 			}
@@ -811,7 +811,7 @@ namespace A
 
 		/// <summary>
 		/// Uses the stored runtime info when its table has a row. A row that cannot be read is
-		/// logged and leaves runtimeInfo null, since the method returns before the fallback. With
+		/// logged and runtimeInfo falls back to RuntimeInfo.ZL. With
 		/// no row, runtimeInfo falls back to RuntimeInfo.ZL.
 		/// </summary>
 		private void LoadRuntimeInfo()
@@ -831,6 +831,7 @@ namespace A
 				{
 					dataRow = null;
 					YK d2 = YK.G(OJK.N(94040), ex.ToString());
+					runtimeInfo = RuntimeInfo.ZL;
 					return;
 				}
 			}
@@ -867,7 +868,7 @@ namespace A
 			DataSet dS = new DataSet();
 			try
 			{
-				dS = LoadDataSet(text, YXL.D.R, application);
+				dS = LoadDataSet(text, YXL.D.R, application) ?? new DataSet();
 			}
 			catch
 			{
