@@ -80,8 +80,11 @@ namespace A
 			object value = ZRI.Y(table.Rows[0], new string[]{ WEB.U(516490) });
 			ulong lastMessageId = ZRI.amq(value);
 			MHI session = Pelvedor.IoC.ServiceLocator.Default.Resolve<MHI>(mMediator.XU.Id);
-			// Session is not null-checked here, unlike in the cache id handler.
-			session.UU(WEB.U(259826), lastMessageId, category);
+			// Session is null-checked here, as in the cache id handler.
+			if (session != null)
+			{
+				session.UU(WEB.U(259826), lastMessageId, category);
+			}
 		}
 	}
 }
