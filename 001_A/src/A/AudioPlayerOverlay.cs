@@ -419,6 +419,11 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
     /// </summary>
     public void G()
     {
+        if (IsDisplayed)
+        {
+            UnsubscribeFromViewEvents();
+            UnsubscribeFromAudioEvents();
+        }
         IsDisplayed = false;
         if (!isAttached)
         {
@@ -460,6 +465,11 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
         // AttachViews even when isAttached is true.
         if (!isAttached || viewV)
         {
+            if (isAttached)
+            {
+                isAttached = false;
+                BX.C -= OnKeyboardMayChange;
+            }
             AttachViews();
         }
         else
@@ -678,6 +688,10 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
 
     private void RemoveContentContainer()
     {
+        if (isAttached)
+        {
+            return;
+        }
         try
         {
             var
@@ -695,6 +709,10 @@ sealed class AudioPlayerOverlay : BY  // avoid accidental derivation
 
     private void RemoveButtonContainer()
     {
+        if (isAttached)
+        {
+            return;
+        }
         try
         {
             var

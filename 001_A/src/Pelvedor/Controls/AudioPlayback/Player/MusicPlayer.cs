@@ -406,6 +406,11 @@ namespace Pelvedor.Controls.AudioPlayback
 		{
 			// IsDisplayed is cleared even when nothing is attached, so a later Show always runs
 			// again.
+			if (IsDisplayed)
+			{
+				UnWireControlEvents ();
+				UnWireAudioEvents ();
+			}
 			IsDisplayed = false;
 
 			if (!_displayed)
@@ -424,6 +429,8 @@ namespace Pelvedor.Controls.AudioPlayback
 						// Display builds a new one.
 						_playerSkin.View.FadeOut (400, () => 
 						{
+							if (_displayed)
+								return;
 							try 
 							{ 
 								_playerContainer.RemoveFromParent ();
@@ -458,6 +465,8 @@ namespace Pelvedor.Controls.AudioPlayback
 					{
 						_playerSkin.ShowButton.FadeOut (400, () =>
 						{
+							if (_displayed)
+								return;
 							try 
 							{ 
 								_buttonContainer.RemoveFromParent ();
@@ -524,7 +533,14 @@ namespace Pelvedor.Controls.AudioPlayback
 			// Views are built and attached only on the first show or after the skin was recreated.
 			// Otherwise the existing containers are only slid back in.
 			if(!_displayed || newPlayer)
+			{
+				if (_displayed)
+				{
+					_displayed = false;
+					UIManager.OnKeyboardChanged -= UIManager_OnKeyboardChanged;
+				}
 				Display();
+			}
 			else
 				AnimateIn ();
 		}
