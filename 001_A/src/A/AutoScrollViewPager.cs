@@ -324,8 +324,8 @@ namespace A
             {
                 case MotionEventActions.Down:
                 {
-                    // The timer stops while a finger is down. The next page change or scroll
-                    // starts it again.
+                    // The timer stops while a finger is down. Lifting the finger, a page change
+                    // or a scroll starts it again.
                     this.StopTimer();
                     this.touchDown.X = e.GetX();
                     this.touchDown.Y = e.GetY();
@@ -333,6 +333,7 @@ namespace A
                 }
                 case MotionEventActions.Up:
                 {
+                    this.RestartTimer();
                     // A tap is an up event within touch slop of the down point, e.g. with a slop
                     // of 16 px a move of (9, 12) is 15 px and counts. The tap is consumed, and the
                     // item is read now but delivered later through Post.
