@@ -24,6 +24,11 @@ namespace A
         private static Dictionary<string, string> disp = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
+        ///     Guards the shared name and failure caches.
+        /// </summary>
+        private static readonly object cacheLock = new object();
+
+        /// <summary>
         ///     The launcher used to open sites, mails and calls.
         /// </summary>
         private static IJJ launcher = new IJJ();
@@ -210,33 +215,36 @@ namespace A
             // Cache keys combine the prefix and the address, so networks that share a prefix share
             // cache entries for the same address.
             var fullUrl = this.displayNamePrefix + this.urlString;
-            // Known failures and addresses rejected by the network's filter yield an empty name
-            // before any cache or network work.
-            if (noSocialUrls.Contains(fullUrl) || !this.isValidSocialUrl(this.urlString))
+            lock (cacheLock)
             {
-                return this.DisplayName = string.Empty;
-            }
+                // Known failures and addresses rejected by the network's filter yield an empty name
+                // before any cache or network work.
+                if (noSocialUrls.Contains(fullUrl) || !this.isValidSocialUrl(this.urlString))
+                {
+                    return this.DisplayName = string.Empty;
+                }
 
-            // A cached name also arms the click, since that name was only stored after a
-            // successful lookup.
-            if (disp.ContainsKey(fullUrl))
-            {
-                this.Click = this.openAction;
-                return this.DisplayName = disp[fullUrl];
-            }
+                // A cached name also arms the click, since that name was only stored after a
+                // successful lookup.
+                if (disp.ContainsKey(fullUrl))
+                {
+                    this.Click = this.openAction;
+                    return this.DisplayName = disp[fullUrl];
+                }
 
-            // Keeps the name cache at no more than 256 entries, dropping whichever key the
-            // dictionary enumerates first; this is not a least-recently-used order.
-            while (disp.Count > 256)
-            {
-                disp.Remove(disp.FirstOrDefault().Key);
-            }
+                // Keeps the name cache at no more than 256 entries, dropping whichever key the
+                // dictionary enumerates first; this is not a least-recently-used order.
+                while (disp.Count > 256)
+                {
+                    disp.Remove(disp.FirstOrDefault().Key);
+                }
 
-            // The failure set is wiped whole once it passes 64 entries, so failed addresses are
-            // retried after that.
-            if (noSocialUrls.Count > 64)
-            {
-                noSocialUrls.Clear();
+                // The failure set is wiped whole once it passes 64 entries, so failed addresses are
+                // retried after that.
+                if (noSocialUrls.Count > 64)
+                {
+                    noSocialUrls.Clear();
+                }
             }
 
             // Networks with no lookup step show the (optionally translated) address at once and
@@ -397,16 +405,19 @@ namespace A
             // The key uses the current urlString, which for probes is the rewritten address, not
             // the one GJ checked.
             var fullUrl = this.displayNamePrefix + this.urlString;
-            if (found)
+            lock (cacheLock)
             {
-                if (!disp.ContainsKey(fullUrl))
+                if (found)
                 {
-                    disp.Add(fullUrl, normalized);
+                    if (!disp.ContainsKey(fullUrl))
+                    {
+                        disp.Add(fullUrl, normalized);
+                    }
                 }
-            }
-            else if (!noSocialUrls.Contains(fullUrl))
-            {
-                noSocialUrls.Add(fullUrl);
+                else if (!noSocialUrls.Contains(fullUrl))
+                {
+                    noSocialUrls.Add(fullUrl);
+                }
             }
 
             this.DisplayName = normalized;
