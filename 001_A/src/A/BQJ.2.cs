@@ -99,12 +99,12 @@ namespace A
 			{
 				WebBackForwardList w = m_webview.CopyBackForwardList();
 
-				// The pre-decrement skips the current entry, and the loop stops before index 0.
+				// The pre-decrement skips the current entry, and the loop runs down to index 0.
 				// Each pass goes back one step. History entries equal to that fixed URL are
 				// stepped over, and the next one back is examined.
-				for (int i = w.CurrentIndex; --i > 0;)
+				for (int i = w.CurrentIndex; --i >= 0;)
 				{
-					var historyItem = w.GetItemAtIndex(i - 1);
+					var historyItem = w.GetItemAtIndex(i);
 					var url = historyItem.Url;
 
 					m_webview.GoBack();

@@ -289,9 +289,9 @@ namespace A
                     {
                         var history = this.webView.CopyBackForwardList();
                         var index = history.CurrentIndex;
-                        while ((index = index - 1) > 0)
+                        while ((index = index - 1) >= 0)
                         {
-                            var page = history.GetItemAtIndex(index - 1).Url;
+                            var page = history.GetItemAtIndex(index).Url;
                             this.webView.GoBack();
                             if (page != IPC.D(119295)) return true;
                         }

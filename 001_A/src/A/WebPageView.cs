@@ -370,11 +370,11 @@ namespace A
                         var Count = history.CurrentIndex;
                         // The walk starts one entry before the current page and steps back until
                         // it reaches an entry whose URL differs from the value checked below. For
-                        // example, with CurrentIndex 3 it inspects items 1 and then 0, calling
+                        // example, with CurrentIndex 3 it inspects items 2, 1 and then 0, calling
                         // GoBack once per step. It never inspects past index 0.
-                        while ((--Count) > 0)
+                        while ((--Count) >= 0)
                         {
-                            var Url = history.GetItemAtIndex(Count - 1).Url;
+                            var Url = history.GetItemAtIndex(Count).Url;
                             webView.GoBack();
                             // Only an entry whose URL differs counts as handled. If every
                             // inspected entry matches, the loop ends and false is returned, even

@@ -209,12 +209,11 @@ namespace Pelvedor
 					// reached, so blank pages left by data loads are skipped. Each pass calls
 					// GoBack once; e.Handled stays false if only blank pages remain, letting the
 					// host handle Back.
-					while ((currentIndex -= 1) > 0 && !e.Handled)
+					while ((currentIndex -= 1) >= 0 && !e.Handled)
 					{
-						// The item checked is two below the decremented index, i.e. the page
-						// landed on after this GoBack. With CurrentIndex 3, the first pass checks
-						// index 1.
-						var item = pages.GetItemAtIndex(currentIndex - 1);
+						// The item checked is the decremented index, i.e. the page landed on
+						// after this GoBack. With CurrentIndex 3, the first pass checks index 2.
+						var item = pages.GetItemAtIndex(currentIndex);
 						var url = item.Url;
 						this.webview.GoBack();
 						if (url != "about:blank")

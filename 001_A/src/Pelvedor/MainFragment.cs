@@ -190,12 +190,12 @@ namespace Pelvedor
                     if (this.webview.CanGoBack ()) {
                         var history = this.webview.CopyBackForwardList ();
                         int i = history.CurrentIndex;
-                        // Steps back one entry at a time, skipping entries whose previous page is
-                        // about:blank, until a real page is reached or history runs out. The event
+                        // Steps back one entry at a time, skipping entries that are about:blank,
+                        // until a real page is reached or history runs out. The event
                         // is left unhandled when only blank pages remain, so the back key falls
                         // through to the app.
-                        while (--i > 0 && ! e.Handled) { // till has back history
-                            var url = history.GetItemAtIndex (i - 1).Url;
+                        while (--i >= 0 && ! e.Handled) { // till has back history
+                            var url = history.GetItemAtIndex (i).Url;
                             this.webview.GoBack ();
                             if (url != "about:blank") {
                                 e.Handled = true;

@@ -210,9 +210,9 @@ namespace Pelvedor
                         var list = this.web_view.CopyBackForwardList ();
                         var num = list.CurrentIndex;
                         // The index drops by one before each test, so from index 3 the loop looks
-                        // at items 1 and then 0 and stops when the decremented index reaches 0.
-                        while ((num = num - 1) > 0) {
-                            var url_to_return_to = list.GetItemAtIndex (num - 1).Url;
+                        // at items 2, 1 and then 0.
+                        while ((num = num - 1) >= 0) {
+                            var url_to_return_to = list.GetItemAtIndex (num).Url;
                             // Each pass steps back one entry; entries whose url equals the skipped
                             // value are passed over, and only a step to another url counts as
                             // handled.

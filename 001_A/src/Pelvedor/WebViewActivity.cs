@@ -620,11 +620,11 @@ namespace Pelvedor
 			{
 				var list = webview.CopyBackForwardList();
 				var index = list.CurrentIndex;
-				// The index is pre-decremented while the loop reads the entry at index-1. For
-				// example, with CurrentIndex 3 it checks entry 1 after the first GoBack.
-				while ((--index) > 0)
+				// The index is pre-decremented and the loop reads the entry at index. For
+				// example, with CurrentIndex 3 it checks entry 2 after the first GoBack.
+				while ((--index) >= 0)
 				{
-					var url = list.GetItemAtIndex(index - 1).Url;
+					var url = list.GetItemAtIndex(index).Url;
 					webview.GoBack();
 					if (url != "about:blank")
 					{
