@@ -329,6 +329,7 @@ namespace A
                         request.QL(OJK.N(80432));
                         return result;
                     }
+                    download = true;
                     if (!string.IsNullOrEmpty(request.OutputPath))
                     {
                         // TryReadFile reports expired as true when the file is missing or
@@ -756,7 +757,7 @@ namespace A
                 this.WL(request, new TaskCanceledException());
                 return;
             }
-            if (!uri.Scheme.StartsWith(OJK.N(31227), StringComparison.OrdinalIgnoreCase))
+            if (!uri.IsAbsoluteUri || !uri.Scheme.StartsWith(OJK.N(31227), StringComparison.OrdinalIgnoreCase))
             {
                 this.WL(request, new TaskCanceledException());
                 return;

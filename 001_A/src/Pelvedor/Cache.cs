@@ -700,9 +700,8 @@ namespace Pelvedor
                 return;
             }
 
-            // Relative URIs have no scheme, and reading Scheme on one throws; that exception
-            // escapes this task and is not reported through Fail.
-            if (!uri.Scheme.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+            // Relative URIs have no scheme, so they fail like a rejected scheme.
+            if (!uri.IsAbsoluteUri || !uri.Scheme.StartsWith("http", StringComparison.OrdinalIgnoreCase))
             {
                 Fail(request, new TaskCanceledException());
                 return;

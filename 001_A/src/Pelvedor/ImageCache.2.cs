@@ -244,6 +244,7 @@ namespace PelveDor {
 							options.GJ(BWU.J(218783));
 							return value;
 						} else {
+							download = true;
 							if(!string.IsNullOrEmpty(options.OutputPath)) {
 								if(TryLoadFromFile(options.OutputPath, options, out download, out value)) {
 									this[options.ID] = value;
@@ -577,7 +578,7 @@ namespace PelveDor {
 				return;
 			}
 
-			if(!uri.Scheme.StartsWith(BWU.J(108445), StringComparison.OrdinalIgnoreCase)) {
+			if(!uri.IsAbsoluteUri || !uri.Scheme.StartsWith(BWU.J(108445), StringComparison.OrdinalIgnoreCase)) {
 				OnDownloadFailed(options, new TaskCanceledException());
 				return;
 			}
