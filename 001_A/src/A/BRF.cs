@@ -235,7 +235,7 @@ namespace A
 		void OnPageSelected(object sender, Android.Support.V4.View.ViewPager.PageSelectedEventArgs e)
 		{
 			this.SelectIndex(e.Position);
-			this.UpdateNavigationButtons();
+			this.ShowCurrentPage();
 		}
 
 		void LoadVisibleFields()

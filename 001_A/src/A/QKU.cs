@@ -245,13 +245,12 @@ namespace A
         }
 
         /// <summary>
-        /// Handles swipes. The position is updated here without ShowCurrent, so no page-view events
-        /// are logged for swiped pages.
+        /// Handles swipes.
         /// </summary>
         private void OnPageSelected(object sender, ViewPager.PageSelectedEventArgs args)
         {
             this.SetPosition(args.Position);
-            this.UpdateNavigationButtons();
+            this.ShowCurrent();
         }
 
         /// <summary>

@@ -201,7 +201,7 @@ namespace A
 		private void OnPageSelected (object sender, ViewPager.PageSelectedEventArgs e)
 		{
 			SetCurrentIndex (e.Position);
-			UpdateNavigationButtons ();
+			ShowCurrentPage ();
 		}
 
 		private void LoadVisibleFields ()

@@ -227,7 +227,7 @@ namespace Pelvedor
         void OnPageSelected(object sender, ViewPager.PageSelectedEventArgs e)
         {
             SelectPage(e.Position);
-            UpdateNavigationButtons();
+            ShowCurrentPage();
         }
 
         void LoadDetailFields()
