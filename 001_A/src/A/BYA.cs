@@ -113,7 +113,7 @@ namespace A
             if (includeFilename)
             {
                 // フルパス名
-                fileName = frames[framePos].GetFileName();
+                fileName = frames[framePos].GetFileName() ?? string.Empty;
                 // ファイル名を調整する
                 var idx = fileName.LastIndexOfAny("/\\".ToCharArray());
                 // The index must be greater than 0, so a path whose only separator is at index 0

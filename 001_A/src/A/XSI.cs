@@ -93,7 +93,7 @@ namespace A
             var fileInfo = string.Empty;
             if (fileNames)
             {
-                fileInfo = frames[index].GetFileName();
+                fileInfo = frames[index].GetFileName() ?? string.Empty;
                 var lindex = fileInfo.LastIndexOfAny(WEB.U(493300).ToCharArray());
                 // Keeps only the part after the last separator, so just the file name is shown.
                 if (lindex > 0) { fileInfo = fileInfo.Substring(lindex + 1); }

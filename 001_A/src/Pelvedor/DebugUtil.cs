@@ -124,7 +124,7 @@ namespace Pelvedor
             var frame_file = string.Empty;
             if (withFile)
             {
-                frame_file = frames[frame_number].GetFileName();
+                frame_file = frames[frame_number].GetFileName() ?? string.Empty;
                 var pos = frame_file.LastIndexOfAny("/\\".ToCharArray());
 
                 if (pos > 0)
