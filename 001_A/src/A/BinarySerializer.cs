@@ -603,7 +603,7 @@ namespace A
 
         internal static void WriteVariantArray(Stream stream, object value)
         {
-            object[] obj = value as object[];
+            Array obj = value as Array;
 
             int num = obj.Length;
             // The marker is recomputed from the whole array type, so any object[] gets the same
@@ -612,7 +612,7 @@ namespace A
             BinarySerializer.Write(stream, num);
             for (int i = 0; i < obj.Length; i++)
             {
-                BinarySerializer.WriteVariant(stream, obj[i]);
+                BinarySerializer.WriteVariant(stream, obj.GetValue(i));
             }
         }
 
