@@ -270,9 +270,9 @@ namespace A
             var action = touchEvent.Action;
             if (action == MotionEventActions.Down)
             {
-                // The hit rect is in parent coordinates, while the Move check below uses the
-                // event's view-local X and Y.
-                this.mHitRect = new Rect(view.Left, view.Top, view.Right, view.Bottom);
+                // The hit rect is in view-local coordinates, matching the event's X and Y used by
+                // the Move check below.
+                this.mHitRect = new Rect(0, 0, view.Width, view.Height);
                 // The flag records that the finger left the button; it is reset on every new
                 // press.
                 this.mIsButtonFamilyPressed = false;
