@@ -197,11 +197,16 @@ namespace A
                         PET.TJ(BWU.J(484636));
                     }
 
-                    // Switches to the fallback request and reloads. EM overwrites Request again
-                    // whenever a requestFactory is set.
+                    // Switches to the fallback request and reloads. The factory is held back during
+                    // this reload so EM keeps the fallback request.
                     Request = failedRequest.ContinueWithOnFailed;
 
+                    var factory = requestFactory;
+                    requestFactory = null;
+
                     EM();
+
+                    requestFactory = factory;
                 }
             }
 
@@ -776,9 +781,7 @@ namespace A
 
             lock (this)
             {
-                // Uses the default item as "not found", so a matching item equal to default(TItem)
-                // counts as missing.
-                found = (this.items.FirstOrDefault(func) != null);
+                found = this.items.Any(func);
             }
 
             return found;

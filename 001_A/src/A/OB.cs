@@ -133,7 +133,7 @@ namespace A
         {
             lock (this)
             {
-                return items.FirstOrDefault(predicate) != null;
+                return items.Any(predicate);
             }
         }
     }

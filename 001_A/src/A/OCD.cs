@@ -149,7 +149,10 @@ namespace A
                     }
 
                     this.Request = failedRequest.ContinueWithOnFailed;
+                    var factory = this.requestFactory;
+                    this.requestFactory = null;
                     this.KX();
+                    this.requestFactory = factory;
                 }
             }
 

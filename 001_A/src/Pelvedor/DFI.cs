@@ -104,7 +104,10 @@ namespace Pelvedor
                     ZWI.IU(WEB.U(484208));
 
                 Request = failedRequest.ContinueWithOnFailed;
+                var factory = requestFactory;
+                requestFactory = null;
                 AY(false);
+                requestFactory = factory;
             }
 
             try

@@ -118,8 +118,7 @@ namespace Pelvedor.Patterns
             bool result;
             lock (this)
             {
-                // Relies on comparing with null, so for value types the result is always true.
-                result = items.FirstOrDefault(predicate) != null;
+                result = items.Any(predicate);
             }
 
             return result;

@@ -143,7 +143,7 @@ namespace Pelvedor.StaticResources.Helpers
         {
             lock (this)
             {
-                return _items.FirstOrDefault(predicate) != null;
+                return _items.Any(predicate);
             }
         }
     }
