@@ -593,7 +593,7 @@ namespace A
                 var key = uid.Add(this._favoritesFilter);
 
                 // Optionally, replace the result with a previously filtered one
-                if (this._tempStates.ContainsKey(uid))
+                if (this.AdditionalFilter == null && this._tempStates.ContainsKey(uid))
                 {
                     result = this._tempStates[uid];
                 }
@@ -603,7 +603,10 @@ namespace A
                     result = result.Where(this._favoritesFilter.Predicate);
 
                     // Store the result temporarily (key is based on the hash keys of the filtering expressions that was being in effect).
-                    this._tempStates[uid] = result;
+                    if (this.AdditionalFilter == null)
+                    {
+                        this._tempStates[uid] = result;
+                    }
                 }
             }
 
