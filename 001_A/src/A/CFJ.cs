@@ -259,7 +259,7 @@ namespace A
             }
 			// The item URL takes precedence over the fallback field, matching the visibility test
 			// in SynchronizeUI.
-			theItem[BWU.J(93238)] = this.YKT.Url ?? this.YKT[BWU.J(111885)] as string;
+			theItem[BWU.J(93238)] = string.IsNullOrEmpty(this.YKT.Url) ? this.YKT[BWU.J(111885)] as string : this.YKT.Url;
             base.YKT(theItem);
         }
 

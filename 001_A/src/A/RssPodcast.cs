@@ -245,7 +245,7 @@ namespace A
             var entry = ApplicationItem.Children.FirstOrDefault(x => x.ControllerType == typeof(DTL)) ?? UBL.IL.BT(string.Empty, typeof(DTL), true, null);
 
             // Url comes first; the fallback field is used only when Url is null.
-            entry[OJK.N(20424)] = YIN.Url ?? YIN[OJK.N(30024)] as string;
+            entry[OJK.N(20424)] = string.IsNullOrEmpty(YIN.Url) ? YIN[OJK.N(30024)] as string : YIN.Url;
 
             YIN(entry);
         }

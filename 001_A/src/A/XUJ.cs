@@ -509,7 +509,7 @@ namespace A
 
             // The item's Url takes precedence. The alternate link field is used only when Url is
             // null.
-            webItem[BIN.N(92959)] = base.HHA.Url ?? base.HHA[BIN.N(111606)] as string;
+            webItem[BIN.N(92959)] = string.IsNullOrEmpty(base.HHA.Url) ? base.HHA[BIN.N(111606)] as string : base.HHA.Url;
             base.HHA(webItem);
         }
 

@@ -166,7 +166,7 @@ namespace Pelvedor
                     }
 
                     // Url takes priority over the "website" field.
-                    webItem["__url"] = this.ActiveCMSListContentItem.Url ?? this.ActiveCMSListContentItem["website"] as string;
+                    webItem["__url"] = string.IsNullOrEmpty(this.ActiveCMSListContentItem.Url) ? this.ActiveCMSListContentItem["website"] as string : this.ActiveCMSListContentItem.Url;
 
                     this.StartActivity(webItem);
                 };
