@@ -38,7 +38,8 @@ namespace A
 
 				this.tokenService.A((Boolean result) =>
 				{
-					this.RH(result);
+					this.RH();
+					this.RH(force);
 
 				});
 			}
