@@ -146,9 +146,8 @@ namespace A
             this.RYL = new Func<Pelvedor.CMSListContent, bool>(this.CanDeleteReaction); 
             this.CYL = new Action<Pelvedor.CMSListContent>(this.DeleteReaction);
 
-            // LogicalContainer is read here before the null check below, so a missing container
-            // fails at this line.
-            YK.V(LogicalContainer.OT.ToString());
+            // LogicalContainer is logged here only when a container exists.
+            if (LogicalContainer != null) YK.V(LogicalContainer.OT.ToString());
             base.YIN = AK.J[OJK.N(262123)];
 
             // All three providers are created together; when no container exists they all stay
