@@ -122,9 +122,9 @@ namespace A
 			
 			if(!string.IsNullOrEmpty(contactPayment))
 			{
-				BaseLayoutTemplate.OC<LabelProxy>("paymentMethodWithContactlessSubLabel").Text = GetOrderValue("Localization");
+				BaseLayoutTemplate.OC<LabelProxy>("paymentMethodWithContactlessSubLabel").Text = GetOrderValue("Payment");
 				
-				BaseLayoutTemplate.OC<LabelProxy>("paymentTotalWithContactlessSubLabel").Text = string.Format("{0} ({1})", GetOrderValue("Client"), GetOrderValue("Salesman"));
+				BaseLayoutTemplate.OC<LabelProxy>("paymentTotalWithContactlessSubLabel").Text = GetOrderValue("SalesPriceWithTax");
 				
 				BaseLayoutTemplate.OC<LabelProxy>("paymentMethodWithContactlessLabel").Text = contactPayment;
 				
