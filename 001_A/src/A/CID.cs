@@ -481,7 +481,7 @@ namespace A
                     OGJ externalDataField = null;
                     // LastOrDefault assumes apk returned at least one element name.
                     XND lastCMSList = elementNames.LastOrDefault().Z;
-                    if (externalCMSList.XD != null)
+                    if (lastCMSList.XD != null)
                     {
                         externalDataField =
                             lastCMSList.XD.FirstOrDefault(
