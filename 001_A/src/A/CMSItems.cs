@@ -777,12 +777,12 @@ namespace A
             {
                 text = System.Text.RegularExpressions.Regex.Replace(
                     text, 
-                    string.Format(@"\$(?:MACHINE|MACHINE\((?<currency>[a-zA-Z]{{3}})\))\.{0}", fromNames[i]), 
-                    string.Format(@"\$(?:MACHINE|MACHINE\((?<currency>[a-zA-Z]{{3}})\))\.{0}", toNames[i]), 
+                    string.Format(@"(?<prefix>\$(?:MACHINE|MACHINE\((?<currency>[a-zA-Z]{{3}})\))\.){0}", fromNames[i]), 
+                    "${prefix}" + toNames[i], 
                     System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 text = System.Text.RegularExpressions.Regex.Replace(
                     text, 
-                    string.Format("url({0})", fromNames[i]), 
+                    string.Format(@"url\({0}\)", fromNames[i]), 
                     string.Format("url({0})", toNames[i]), 
                     System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 if (matchWholeValue)
@@ -1324,9 +1324,8 @@ namespace A
             else
             {
                 // The request body is rewritten from the buffer into the real transport stream;
-                // the URI falls back to the message URL only when alternateUrl is null, and its
-                // initial value is an empty string, not null.
-                BYY.Y(this.bufferStream, this.innerStream, new Uri(this.alternateUrl ?? message.Url));
+                // the URI falls back to the message URL when alternateUrl is null or empty.
+                BYY.Y(this.bufferStream, this.innerStream, new Uri(string.IsNullOrEmpty(this.alternateUrl) ? message.Url : this.alternateUrl));
             }
 
             this.bufferStream.Position = 0L;
@@ -1350,7 +1349,7 @@ namespace A
                 {
                     try
                     {
-                        BYY.V(vs, this.bufferStream, new Uri(this.alternateUrl ?? message.Url));
+                        BYY.V(vs, this.bufferStream, new Uri(string.IsNullOrEmpty(this.alternateUrl) ? message.Url : this.alternateUrl));
                     }
                     catch
                     {
