@@ -419,10 +419,10 @@ namespace A {
 						.Join (missingFields, l => l.DataTableId, f => f.ForeignDataTableId, (l, f) => new { cmsList = l, localColumn = f })
 						.Select (pair => new {
 							pair,
-							foreignColumn = pair.cmsList.Fields.FirstOrDefault (f => f.Id == field.ForeignDataFieldId)
+							foreignColumn = pair.cmsList.Fields.FirstOrDefault (f => f.Id == pair.localColumn.ForeignDataFieldId)
 						})
 						.Where (x => x.foreignColumn != null)
-						.Select (x => new DataFieldLink ((object)list as CMSList, field, x.pair.cmsList, x.foreignColumn, false))
+						.Select (x => new DataFieldLink ((object)list as CMSList, x.pair.localColumn, x.pair.cmsList, x.foreignColumn, false))
 						.ToList ();
 					// Each local field linked here is recorded so the loop does not fetch again
 					// for it.
