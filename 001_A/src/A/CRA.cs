@@ -229,7 +229,7 @@ internal class CRA<Z, O, U> : XEA, NRA<O>
         U data = MK.FQ(FOA, ignoreInvalidation);
 
         // if we should handle the cache
-        if (!ignoreInvalidation && (this.DataObject == null || this.UOA(this.FOA)))
+        if (ignoreInvalidation || this.DataObject == null || this.UOA(this.FOA))
         {
             this.AOA(data);
         }
