@@ -305,6 +305,7 @@ namespace A
 					catch
 					{
 						MV.C(HRV.W(177626), new object[0]);
+						extracted = false;
 					}
 				}
 				if (Directory.Exists(tempFolder))
