@@ -159,7 +159,16 @@ namespace A
 			{
 				LDC.B(XQC.A(412077), new object[0]);
 				Request = fallbackSource.ContinueWithOnFailed;
-				Load(false);
+				Func<YHB> factory = requestFactory;
+				requestFactory = null;
+				try
+				{
+					Load(false);
+				}
+				finally
+				{
+					requestFactory = factory;
+				}
 			}
 			// Logging errors are swallowed so they never leave the failure handler.
 			try
