@@ -646,22 +646,28 @@ namespace A
                             State = LUI.U;
                         }
 
+                        bool loaded;
                         lock (dataLock)
                         {
-                            // Make sure list is empty - the load populates directly into this list.
-                            base.Clear();
-
-                            // Do the load - this loads content and related lists.
-                            if (LoadData(this))
+                            if (!isDataLoaded)
                             {
-                                // If the delegate returns false the list stays unloaded, so the
-                                // next call tries again, yet the state below still becomes Q.
-                                IsDataLoaded = true;
+                                // Make sure list is empty - the load populates directly into this list.
+                                base.Clear();
+
+                                // Do the load - this loads content and related lists.
+                                if (LoadData(this))
+                                {
+                                    // If the delegate returns false the list stays unloaded, so the
+                                    // next call tries again, and the state below becomes R.
+                                    IsDataLoaded = true;
+                                }
+
+                                // Relations are refreshed after every load attempt that does not
+                                // throw, whether or not it returned true.
+                                RefreshRelatedLists();
                             }
 
-                            // Relations are refreshed after every load attempt that does not
-                            // throw, whether or not it returned true.
-                            RefreshRelatedLists();
+                            loaded = isDataLoaded;
                         }
 
                         ZWI.C(WEB.U(231809), WEB.U(231816), new object[] { Name, Count });
@@ -670,7 +676,7 @@ namespace A
                         {
                             // The field is written directly, under the same lock the State
                             // property uses.
-                            state = LUI.Q;
+                            state = loaded ? LUI.Q : LUI.R;
                         }
                     }
                     catch (Exception e)

@@ -262,20 +262,25 @@ namespace Pelvedor
 					// Clear, LoadData and relation resolution run under internalUsageLock, so
 					// concurrent callers of the IsLoaded getter wait until the list is filled. The
 					// IsLoaded setter takes the same lock again from this thread.
+					bool loaded;
 					lock (this.internalUsageLock)
 					{
-						this.Clear();
-						// LoadData fills this list itself; only a true result marks it loaded. On
-						// false, IsLoaded stays false and the next Prepare clears and loads again.
-						if (this.LoadData(this))
-							this.IsLoaded = true;
-						this.ResolveRelatedCMSLists();
+						if (!this.isLoaded)
+						{
+							this.Clear();
+							// LoadData fills this list itself; only a true result marks it loaded. On
+							// false, IsLoaded stays false and the next Prepare clears and loads again.
+							if (this.LoadData(this))
+								this.IsLoaded = true;
+							this.ResolveRelatedCMSLists();
+						}
+						loaded = this.isLoaded;
 					}
 					Log.TraceWithCategory("Cms", "{0} {1} items", this.Name, this.Count);
 					// The field is written directly here, unlike the Loading step, which goes
 					// through the State property.
 					lock (this.externalUsageLock)
-						this.state = CMSListState.Done;
+						this.state = loaded ? CMSListState.Done : CMSListState.Error;
 				}
 				catch (Exception ex)
 				{
