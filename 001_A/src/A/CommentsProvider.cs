@@ -225,6 +225,10 @@ namespace A
         /// </summary>
         private bool SetCredentialsOnRPCProvider(RPCDataProviderExecutor rpcDataProviderExecutor)
         {
+            if (rpcDataProviderExecutor == null)
+            {
+                return false;
+            }
             if (this.GetToken(out var token, out var parameterValue))
             {
             

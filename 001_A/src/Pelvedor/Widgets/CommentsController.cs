@@ -246,6 +246,11 @@ namespace Pelvedor.Widgets
         {
             string accessToken, userId;
 
+            if (webService == null)
+            {
+                return false;
+            }
+
             if (EnsureLoginTokens(out accessToken, out userId))
             {
                 webService.SetParameterValue("AM-AccessToken", accessToken);
