@@ -1089,10 +1089,10 @@ namespace A
                     {
                         // Only direct children of the root are searched.
                         newApp.PushNotificationWidget = newApp.VisualRoot.Children.FirstOrDefault(c =>
-                        c.WidgetId.Equals(Constants.WidgetId.PushNotificationSettingsController, StringComparison.OrdinalIgnoreCase));
+                        string.Equals(c.WidgetId, Constants.WidgetId.PushNotificationSettingsController, StringComparison.OrdinalIgnoreCase));
 
                         newApp.ApplicationWidget = newApp.VisualRoot.Children.FirstOrDefault(c =>
-                        c.WidgetId.Equals(Constants.WidgetId.AppLocationController, StringComparison.OrdinalIgnoreCase));
+                        string.Equals(c.WidgetId, Constants.WidgetId.AppLocationController, StringComparison.OrdinalIgnoreCase));
                     }
 
                     // Data sources move from Children to their parent's DataSources; the pruning
@@ -1347,15 +1347,12 @@ namespace A
                     // Snapshot taken under the lock, so serialization sees a fixed list.
                     var active = AvailableApplicationInfos.Values.ToList();
 
-                    FileUtil.Try(() =>
+                    using (FileStream fs = File.Create(backupFile))
                     {
-                        using (FileStream fs = File.Create(backupFile))
-                        {
-                            serializer.Serialize(fs, active);
-                            fs.Flush();
-                            fs.Close();
-                        }
-                    });
+                        serializer.Serialize(fs, active);
+                        fs.Flush();
+                        fs.Close();
+                    }
 
                     FileUtil.Try(() =>
                     {
