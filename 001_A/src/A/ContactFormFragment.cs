@@ -131,10 +131,9 @@ namespace A
 						index = index + 1;
 					}
 
-					// Last() throws on an empty list, so with no visible fields this call fails;
-					// it also yields null when the last slot was never filled, and the cast to MM
-					// yields null for a picker entry.
-					global::Pelvedor.AndroidExtensions.NotDestroyed<MM>(this.entryViews.Last() as MM, this.AttachSendHandler);
+					// With no visible fields this yields null; it also yields null when the last slot
+					// was never filled, and the cast to MM yields null for a picker entry.
+					global::Pelvedor.AndroidExtensions.NotDestroyed<MM>(this.entryViews.LastOrDefault() as MM, this.AttachSendHandler);
 				}
 			}
 			finally
