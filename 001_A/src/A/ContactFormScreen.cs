@@ -121,9 +121,8 @@ namespace A
           num++;
         }
         // Only the last input gets the submit handler, and only when it is an FU. Field Seven is a
-        // QF, so it never takes the handler. If no field is visible, Last() throws on the empty
-        // array.
-        FU lastInput = this.inputs.Last() as FU;
+        // QF, so it never takes the handler. If no field is visible, no input takes the handler.
+        FU lastInput = this.inputs.LastOrDefault() as FU;
         AndroidExtensions.NotDestroyed<FU>(lastInput, AttachSubmitHandler);
       }
     }
@@ -362,7 +361,7 @@ namespace A
       }
       dataTable.Columns.Add(new DataColumn("recipient", typeof(string)));
       DataRow dataRow = dataTable.NewRow();
-      dataRow["recipient"] = this.MessageSubject;
+      dataRow["recipient"] = this.Recipient;
       num = 1;
       foreach (KeyValuePair<FieldNumber, FieldType> current2 in list)
       {
