@@ -131,7 +131,7 @@ namespace A
 		{
 			// Passing the same view again keeps it attached and skips C(); only its rules are
 			// reapplied.
-			if (headerView != view)
+			if (headerView != view && headerView != null)
 			{
 				var removed = headerView.RemoveFromParent<View>();
 				headerView.C();
