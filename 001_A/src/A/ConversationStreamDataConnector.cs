@@ -52,7 +52,7 @@ namespace A
             Pelvedor.ApplicationInfo application = Pelvedor.AppData.Services.IApplicationService.CurrentApplication;
             ulong revision = BN.aej(Pelvedor.AppData.Services.IApplicationSettingsService.LoadValue(GetRevisionKey(), 0));
 
-            return String.Format("pelvedor_appuser_{0}_conversation_stream_{1}_file_status_full?token={2}&revision={3}", application.Id, null, application.ApplicationUserInstance.AccountId, ApplicationItem[OJK.N(234596)], revision);
+            return String.Format("pelvedor_appuser_{0}_conversation_stream_{1}_file_status_full?token={2}&revision={3}", application.ApplicationUserInstance.AccountId, ApplicationItem[OJK.N(234596)], application.Id, revision);
         }
 
         private void OnPostProcessDataSet(YZL connector, System.Data.DataSet dataSet)
