@@ -348,8 +348,11 @@ namespace A
                     }
                     // Swaps to the fallback request and loads again without forcing; if the
                     // fallback also fails with its own fallback the chain continues the same way.
+                    var requestMethod = _requestMethod;
+                    _requestMethod = null;
                     Request = serviceRequest.ContinueWithOnFailed;
                     LoadData();
+                    _requestMethod = requestMethod;
                 }
             }
             
@@ -436,8 +439,7 @@ namespace A
         {
             Q dataFormatted;
 
-            // The cache callback is registered only when someone listens to NewDataObject, since
-            // NotifyNewDataObject calls that delegate without a null check.
+            // The cache callback is registered only when someone listens to NewDataObject.
             if (_onNewDataObject != null)
                 dataFormatted = Cache.Z(hash, NotifyNewDataObject);
             else
@@ -474,7 +476,7 @@ namespace A
         }
 
         private void NotifyNewDataObject(object data) =>
-            _onNewDataObject(data);
+            _onNewDataObject?.Invoke(data);
 
         internal delegate Z CreateKeyRequestHandler(EGX request);
         internal delegate object ParseListHandler(System.Type type, O DataObject);
