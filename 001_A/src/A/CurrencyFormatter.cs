@@ -20,7 +20,7 @@ namespace A
 					where culture.Name.Length > 0 && !culture.IsNeutralCulture
 					select culture;
 				text = (from region
-					in list.Select(culture => new G<CultureInfo, RegionInfo>(culture, new RegionInfo(culture.LCID)))
+					in list.Select(culture => new G<CultureInfo, RegionInfo>(culture, new RegionInfo(culture.Name)))
 					where string.Equals(region.region.ISOCurrencySymbol, isoCurrencyCode, StringComparison.OrdinalIgnoreCase)
 					select CultureInfo.GetCultureInfoByIetfLanguageTag(region.culture.Name).NumberFormat.CurrencySymbol).FirstOrDefault<string>();
 			}

@@ -28,7 +28,7 @@ namespace Pelvedor
 				// fallback below is used.
 				result = CultureInfo.GetCultures(CultureTypes.AllCultures)
 									.Where(culture => culture.Name.Length > 0 && !culture.IsNeutralCulture)
-									.Select(culture => new { culture, region = new RegionInfo(culture.LCID) })
+									.Select(culture => new { culture, region = new RegionInfo(culture.Name) })
 									.Where(a => string.Equals(a.region.ISOCurrencySymbol, code, StringComparison.OrdinalIgnoreCase))
 									.Select(a => CultureInfo.GetCultureInfoByIetfLanguageTag(a.culture.Name).NumberFormat.CurrencySymbol)
 									.FirstOrDefault();
