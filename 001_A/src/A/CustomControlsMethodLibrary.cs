@@ -104,11 +104,10 @@ namespace A
 
 			// DateTime AND TimeSpan
 			var _dateTime = value.AsDateTime();
-			var _dateTime2 = arg1.AsDateTime();
-			var _timeSpan = _dateTime2 - _dateTime;
-			if (_dateTime != null && _dateTime2 != null)
+			var _timeSpan = TimeSpan.Zero;
+			if (_dateTime != null && arg1 != null && TimeSpan.TryParse(arg1.AsString(), out _timeSpan))
 			{
-				return _dateTime.AsDate().Add(_timeSpan.Value);
+				return _dateTime.AsDate().Add(_timeSpan);
 			}
 
 			// When no pairing of types converts, the first argument comes back unchanged.

@@ -100,11 +100,10 @@ namespace Pelvedor
 				return double1 + double2;
 			}
 			DateTime? date1 = Global.DBDateTimeNull(value);
-			DateTime? date2 = Global.DBDateTimeNull(arg1);
-			TimeSpan? diff = date2 - date1;
-			if (date1.HasValue && date2.HasValue)
+			TimeSpan diff = TimeSpan.Zero;
+			if (date1.HasValue && arg1 != null && TimeSpan.TryParse(Global.DBString(arg1), out diff))
 			{
-				return Global.DBDateTime(date1).Add(diff.Value);
+				return Global.DBDateTime(date1).Add(diff);
 			}
 			// If neither number nor date parsing succeeds on both sides, the first value comes
 			// back unchanged, not null.
