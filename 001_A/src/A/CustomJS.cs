@@ -225,9 +225,9 @@ internal sealed class CustomJS: PS, GJF, PJF, EFF, TY{
                         // Walks back through the history, skipping entries whose URL matches the
                         // excluded value, until a real page is reached. If none is found the key
                         // press is not handled, so the default Back action runs.
-                        while (--currentPos > 0 && !e.Handled)
+                        while (--currentPos >= 0 && !e.Handled)
                         {
-                            String urlInHistory = webList.GetItemAtIndex(currentPos - 1).Url;
+                            String urlInHistory = webList.GetItemAtIndex(currentPos).Url;
                             webview.GoBack();
                             if (urlInHistory != IPC.D(119295))
                             {
