@@ -122,7 +122,7 @@ namespace A
 			if(!this.isInitialized)
 				return;
 		
-			if(this.ShowsStaffOptions)
+			if(this.ShowsStaffOptions && !this.ShowsCustomerCard)
 				await this.EnsureScannerAsync();
 			this.CurrentUser.BV().ConfigureAwait(false);
 		}
@@ -417,9 +417,9 @@ namespace A
 			if(CustomerCardController.CardUrlPattern.IsMatch(code))
 			{
 				Match match=CustomerCardController.CardUrlPattern.Match(code);
-				customerId=	match.Groups[$@"CustomerId"].Value.ams();
+				customerId=	match.Groups[$@"customerid"].Value.ams();
 		
-				Guid personId=	match.Groups[$@"PersonId"].Value.ams();
+				Guid personId=	match.Groups[$@"personid"].Value.ams();
 				ApplicationItem personItem=this.ApplicationItem.CreateChild(this.CardCaption,typeof(SZU));
 				personItem.Arguments[$@"CustomerId"]=customerId;
 				personItem.Arguments[$@"PersonId"]=personId;

@@ -186,7 +186,7 @@ namespace Pelvedor.Widgets
             }
             else if (didSetupView)
             {
-                if (this.IsEmployee)
+                if (this.IsEmployee && !this.IsCustomer)
                 {
                     await this.SetupScanner();
                 }
