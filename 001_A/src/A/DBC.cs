@@ -36,15 +36,15 @@ namespace A
 		/// </summary>
 		public List<T> Items
 		{
-			// Returns the live list, not a copy; the lock only covers handing it out, so callers
-			// that enumerate or change it do so without the lock.
+			// Returns a copy taken under the lock, so callers may enumerate it safely;
+			// changes to the copy do not affect the queue.
 			get
 			{
 				var lockTaken = false;;
 				try
 				{
 					Monitor.Enter(this, ref lockTaken);
-					return queue;
+					return new List<T>(queue);
 				}
 				finally
 				{
@@ -193,9 +193,8 @@ namespace A
 			try
 			{
 				Monitor.Enter(this, ref lockTaken);
-				// An element equal to null counts as no match, so a match on a null element
-				// returns false.
-				result = (queue.FirstOrDefault(predicate) != null);
+				// Any element satisfying the predicate counts as a match, including a null element.
+				result = queue.Any(predicate);
 			}
 			finally
 			{
