@@ -33,8 +33,8 @@ namespace A
 			var properties = source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
             
             
-			values = properties.Where(x => x.PropertyType != typeof(NameValueCollection) && x.CanRead).Select(x => new KeyValuePair<String, PropertyInfo>(x.Name, x)).ToDictionary(x => x.Key, x => x.Value);
-            properties.Where(x => x.PropertyType == typeof(NameValueCollection) && x.CanRead).Select(x => x.GetValue(source, null) as NameValueCollection).ToList().ForEach((collection) =>
+			values = properties.Where(x => x.PropertyType != typeof(NameValueCollection) && x.CanRead).Select(x => new KeyValuePair<String, PropertyInfo>(x.Name, x)).ToDictionary(x => x.Key, x => x.Value, StringComparer.CurrentCultureIgnoreCase);
+            properties.Where(x => x.PropertyType == typeof(NameValueCollection) && x.CanRead).Select(x => x.GetValue(source, null) as NameValueCollection).Where(c => c != null).ToList().ForEach((collection) =>
             {
                 foreach (var key in collection.Keys)
                 {

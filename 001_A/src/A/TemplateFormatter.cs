@@ -41,10 +41,11 @@ namespace A
             // by case make ToDictionary throw.
             properties = propertiesDeclared.Where(IsReadableValue)
                 .Select(property => new KeyValuePair<string, PropertyInfo>(property.Name, property))
-                .ToDictionary(pair => pair.Key, pair => pair.Value);
+                .ToDictionary(pair => pair.Key, pair => pair.Value, StringComparer.CurrentCultureIgnoreCase);
 
             propertiesDeclared.Where(IsReadableCollection)
                 .Select(property => property.GetValue(source, null) as NameValueCollection)
+                .Where(collection => collection != null)
                 .ToList()
                 .ForEach(collection =>
                 {
