@@ -75,15 +75,16 @@ namespace A
                 if (!string.IsNullOrEmpty(text))
                 {
                     int newLine = text.IndexOf(Environment.NewLine);
+                    int length = text.Length;
                     // Text is cut at the first line break or at 62 characters, whichever comes
                     // first.
                     text = text.Substring(0,
                         Math.Min((newLine == -1) ? text.Length : newLine, 62));
-                    // When the text was cut at 62 characters or has no line break, it is shortened
+                    // When the text was cut at 62 characters, it is shortened
                     // back to the last space and an ellipsis is added. For example, a
                     // 100-character line whose last space within the first 62 is at 58 keeps 58
                     // characters plus the ellipsis.
-                    if (newLine == -1 || newLine > 62)
+                    if (length > 62 && (newLine == -1 || newLine > 62))
                     {
                         return text.Substring(0, (text.LastIndexOf(' ') != -1)
                             ? text.LastIndexOf(' ') : Math.Min(62, text.Length)) + /*&#8230;*/OJK.N(7625);

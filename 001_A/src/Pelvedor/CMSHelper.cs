@@ -66,15 +66,14 @@ namespace Pelvedor
                     // The subtitle stops at the first line break or at 62 characters, whichever
                     // comes first.
                     var idx = decodedVal.IndexOf(global::System.Environment.NewLine);
+                    var length = decodedVal.Length;
                     decodedVal = decodedVal.Substring(0, Math.Min(idx == -1 ? decodedVal.Length : idx, 62));
                     // When the text was cut by the length limit rather than a line break, it is
                     // shortened back to the last space and "..." is added. For example, a
                     // 100-character line without breaks is cut to 62 characters, then to the last
                     // space within them.
-                    if (idx == -1 || idx > 62)
+                    if (length > 62 && (idx == -1 || idx > 62))
                     {
-                        // The "..." is also added when there is no line break and the text was
-                        // already under 62 characters.
                         decodedVal = decodedVal.Substring(0, decodedVal.LastIndexOf(" ") != -1 ? decodedVal.LastIndexOf(" ") : Math.Min(62, decodedVal.Length)) + "...";
                     }
                     return decodedVal;
