@@ -68,8 +68,8 @@ namespace A
         public int WaitTimeForCompletion { get; set; }
 
         /// <summary>
-        /// Exceptions are logged and swallowed here, so Completed for this worker always carries a
-        /// null Error unless the thread is aborted.
+        /// Exceptions are logged and rethrown here, so Completed for this worker carries them as
+        /// its Error.
         /// </summary>
         void DownloadWorker(Pelvedor.ProgressCallback progress, object userState)
         {
@@ -87,6 +87,7 @@ namespace A
             catch (Exception ex)
             {
                 IIL.R(IPC.D(219865), ex.ToString());
+                throw;
             }
         }
 
@@ -265,7 +266,7 @@ namespace A
         }
 
         // Forwards changed progress values to the progress event
-        async void MonitorProgress()
+        void MonitorProgress()
         {
             try
             {
@@ -297,7 +298,7 @@ namespace A
                         }
                     }
                     //allow thread to go idle
-                    await Task.Delay(250);
+                    Thread.Sleep(250);
                 }
             }
             catch
