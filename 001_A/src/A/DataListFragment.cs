@@ -1058,11 +1058,11 @@ namespace A
 			{
 				return;
 			}
-			var names = this.SearchFields.Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+			var names = (this.SearchFields ?? string.Empty).Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
 
 			if (names.Any(name => name.Trim().StartsWith(XVA.G(156033), StringComparison.OrdinalIgnoreCase)) && webservice != null)
 			{
-				var parameterNames = this.SearchFields.Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries).Select(name => name.Trim()).Select(name => name.Substring(XVA.G(156033).Length)).ToList();
+				var parameterNames = this.SearchFields.Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries).Select(name => name.Trim()).Where(name => name.StartsWith(XVA.G(156033), StringComparison.OrdinalIgnoreCase)).Select(name => name.Substring(XVA.G(156033).Length)).ToList();
 				var list = webservice.V.Where(parameter => parameterNames.Contains(parameter.Name, StringComparer.OrdinalIgnoreCase)).ToList();
 				if (list != null)
 				{
@@ -1367,8 +1367,8 @@ namespace A
 				var fieldSearchBar = new CX(((IP)this).Context, ApplicationItem.V);
 				fieldSearchBar.JP += OnSearchItemSelected;
 				fieldSearchBar.HO += OnSearchTextChanged;
-				var searchFields = this.SearchFields.Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
-				var lookupFields = this.SearchLookupFields.Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+				var searchFields = (this.SearchFields ?? string.Empty).Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+				var lookupFields = (this.SearchLookupFields ?? string.Empty).Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
 				dataList.SearchFilter = fieldSearchBar.JP(dataList.JP, searchFields, lookupFields);
 				AttachSearchBar(fieldSearchBar);
 			}
