@@ -545,7 +545,7 @@ namespace A{
 		/// <summary>
 		/// The table is removed from the source set before it is added, because a DataTable can
 		/// belong to only one DataSet. With keepExisting and a same-named table already in the
-		/// target, the moved table ends up in neither set.
+		/// target, the table is put back into the source set.
 		/// </summary>
 		internal static void MoveTable( string tableName, DataSet from, DataSet to, bool keepExisting = false){
 
@@ -560,6 +560,7 @@ namespace A{
 
 			if (to.Tables.Contains( tableName)) {
 				if (keepExisting) {
+					from.Tables.Add( table);
 					return;
 				}
 				to.Tables.Remove(tableName);
