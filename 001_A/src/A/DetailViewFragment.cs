@@ -564,7 +564,7 @@ namespace A
 		{
 			// The ternary picks between VET.NJ and VET.KJ as the starting height; the available
 			// height is then reduced by the given height and a 44-unit bar.
-			float tmpSH = VET.KJ ? VET.NJ : VET.KJ;
+			float tmpSH = VET.KJ < VET.NJ ? VET.NJ : VET.KJ;
 
 			tmpSH -= screenHeight;
 			tmpSH -= Pelvedor.AndroidExtensions.Ios(44);
@@ -586,9 +586,8 @@ namespace A
 				}
 			}
 
-			// The height uses only zeroPadding, which is all zero, so it equals idealRows *
-			// ColumnWidth; the margin and image padding copies above do not enter it.
-			calculatedHeight = ((float)(idealRows) * ColumnWidth + (float)zeroPadding.Top + (float)zeroPadding.Bottom);
+			// The height is idealRows * ColumnWidth plus the vertical margin and image padding.
+			calculatedHeight = ((float)(idealRows) * ColumnWidth + (float)marginsPadding.Top + (float)marginsPadding.Bottom + (float)imagesPadding.Top + (float)imagesPadding.Bottom);
 
 			// Returns the overflow, that is how far the estimated height exceeds the available
 			// height, or 0 when it fits.
@@ -636,8 +635,8 @@ namespace A
 		/// </summary>
 		public void ReduceHeightOnScreen (float screenHeight)
 		{
-			// marginsPadding stays all zero, so the padding test below is true only when
-			// pixelsToReduce is negative; the real margins are read in SafeReduceMarginPadding.
+			// The padding test below compares against the vertical margin and image padding that
+			// SafeReduceMarginPadding can remove.
 			DWPadding marginsPadding = new DWPadding (0);
 			DWPadding widgetMarginPadding = marginsPadding.Add (MarginsPadding);
 			DWPadding imagePadding = marginsPadding.Add (ImagesPadding);
@@ -667,12 +666,12 @@ namespace A
 					// Adds 20 extra pixels on top of the exact overflow.
 					pixelsToReduce += 20;
 
-					if (pixelsToReduce < marginsPadding.Top + marginsPadding.Bottom) {
+					if (pixelsToReduce < widgetMarginPadding.Top + widgetMarginPadding.Bottom + imagePadding.Top + imagePadding.Bottom) {
 						SafeReduceMarginPadding (pixelsToReduce);
 
 					} else {
 						// next option, reduce the rows per page: that will mean we will generate the widget twice.
-						if (HorizontalItems >= 1) {
+						if (HorizontalItems > 1) {
 							HorizontalItems = HorizontalItems - 1;
 							this.ReduceHeightOnScreen (screenHeight);
 						} else {

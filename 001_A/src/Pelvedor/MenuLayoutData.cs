@@ -443,7 +443,7 @@ namespace Pelvedor
                     {
                         RemoveVerticalPadding(toRemove);
                     }
-                    else if (Rows >= 1)
+                    else if (Rows > 1)
                     {
                         Rows--;
                         AdjustMenuToFitScreen(topImageHeight);
