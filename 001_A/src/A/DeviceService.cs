@@ -55,7 +55,7 @@ namespace A
             }), (RY dialog) =>
             {
                 // A zero handle means the Java peer is gone, and calling Dismiss on it would fail.
-                if (dialog.Handle != IntPtr.Zero)
+                if (dialog != null && dialog.Handle != IntPtr.Zero)
                     dialog.Dismiss();
             });
             // Cleared after dismissing, so entries for dialogs that were already collected are
