@@ -98,10 +98,13 @@ namespace A
 
 		internal void SetEnabled(bool enabled = true, bool animate = true)
 		{
-			// Skipping an unchanged state avoids restarting the fade animation.
-			if (MenuItem.IsEnabled == enabled)
+			IMenuItem menuItem = MenuItem;
+			if (menuItem == null)
 				return;
-			MenuItem.SetEnabled(enabled);
+			// Skipping an unchanged state avoids restarting the fade animation.
+			if (menuItem.IsEnabled == enabled)
+				return;
+			menuItem.SetEnabled(enabled);
 			Action.W = enabled;
 			if (!Action.T.T())
 			{
@@ -117,7 +120,7 @@ namespace A
 				}
 				else
 				{
-					Action.T.SetAlpha(MenuItem.IsEnabled ? 255 : DisabledAlpha);
+					Action.T.SetAlpha(menuItem.IsEnabled ? 255 : DisabledAlpha);
 				}
 			}
 		}

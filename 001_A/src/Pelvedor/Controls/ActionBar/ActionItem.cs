@@ -57,12 +57,15 @@ namespace Pelvedor.Controls.ActionBar {
         }
 
         internal void SetEnabled(bool enabled = true, bool animate = true) {
+            var item = this.Item;
+            if (item == null)
+                return;
             // Returns early when nothing changes, so an already-enabled item is not faded again
             // from the disabled alpha.
-            if (this.Item.IsEnabled == enabled)
+            if (item.IsEnabled == enabled)
                 return;
 
-            this.Item.SetEnabled(enabled);
+            item.SetEnabled(enabled);
             this.Action.Enabled = enabled;
 
             // recolor
@@ -74,7 +77,7 @@ namespace Pelvedor.Controls.ActionBar {
                     // between 0x72 and 255 in the direction of the change.
                     ObjectAnimator.OfInt(this.Action.Icon, "alpha", from, to).Start();
                 } else
-                    this.Action.Icon.SetAlpha(this.Item.IsEnabled ? 255 : DISABLED_ALPHA);
+                    this.Action.Icon.SetAlpha(item.IsEnabled ? 255 : DISABLED_ALPHA);
             }
         }
 
