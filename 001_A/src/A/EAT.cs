@@ -896,8 +896,8 @@ namespace A {
                 }
 
                 if (newMachineApp.VisualRoot != null) {
-                    newMachineApp.PushNotificationWidget = newMachineApp.VisualRoot.Children.FirstOrDefault(child => child.WidgetId.Equals(BWU.J(19933), StringComparison.OrdinalIgnoreCase));
-                    newMachineApp.ApplicationWidget = newMachineApp.VisualRoot.Children.FirstOrDefault(child => child.WidgetId.Equals(BWU.J(19422), StringComparison.OrdinalIgnoreCase));
+                    newMachineApp.PushNotificationWidget = newMachineApp.VisualRoot.Children.FirstOrDefault(child => String.Equals(child.WidgetId, BWU.J(19933), StringComparison.OrdinalIgnoreCase));
+                    newMachineApp.ApplicationWidget = newMachineApp.VisualRoot.Children.FirstOrDefault(child => String.Equals(child.WidgetId, BWU.J(19422), StringComparison.OrdinalIgnoreCase));
                 }
 
                 // Move data sources to their parent
@@ -1211,7 +1211,7 @@ namespace A {
                             return StringComparer.OrdinalIgnoreCase.Compare(x.Caption, y.Caption);
                         }
 
-                        if (x.Order < y.Order) {
+                        if (Nullable.Compare(x.Order, y.Order) < 0) {
                             return -1;
                         } else {
                             return 1;

@@ -983,11 +983,11 @@ namespace Pelvedor.Services {
                     if (application.VisualRoot is { }) {
                         application.PushNotificationWidget =
                             application.VisualRoot.Children.FirstOrDefault(
-                                child => child.WidgetId.Equals("9d2c102e-fbd6-e111-be16-00155d130a1e", System.StringComparison.OrdinalIgnoreCase));
+                                child => string.Equals(child.WidgetId, "9d2c102e-fbd6-e111-be16-00155d130a1e", System.StringComparison.OrdinalIgnoreCase));
 
                         application.ApplicationWidget =
                             application.VisualRoot.Children.FirstOrDefault(
-                                child => child.WidgetId.Equals("6C2C102E-FBD6-E111-BE16-00155D130A1E", System.StringComparison.OrdinalIgnoreCase));
+                                child => string.Equals(child.WidgetId, "6C2C102E-FBD6-E111-BE16-00155D130A1E", System.StringComparison.OrdinalIgnoreCase));
                     }
 
                     // Split off data sources
@@ -1110,7 +1110,7 @@ namespace Pelvedor.Services {
                 if (x.Order == y.Order) {
                     return StringComparer.OrdinalIgnoreCase.Compare(x.Caption, y.Caption);
                 }
-                else if (x.Order < y.Order) {
+                else if (Nullable.Compare(x.Order, y.Order) < 0) {
                     return -1;
                 }
                 else {
