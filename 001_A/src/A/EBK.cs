@@ -999,8 +999,8 @@ namespace A
 					}
 					if (updatedAppInfo.VisualRoot != null)
 					{
-						updatedAppInfo.PushNotificationWidget = updatedAppInfo.VisualRoot.Children.FirstOrDefault((DPI _) => _.WidgetId.Equals(MBZ.I(138126), StringComparison.OrdinalIgnoreCase));
-						updatedAppInfo.ApplicationWidget = updatedAppInfo.VisualRoot.Children.FirstOrDefault((DPI _) => _.WidgetId.Equals(MBZ.I(515361), StringComparison.OrdinalIgnoreCase));
+						updatedAppInfo.PushNotificationWidget = updatedAppInfo.VisualRoot.Children.FirstOrDefault((DPI _) => string.Equals(_.WidgetId, MBZ.I(138126), StringComparison.OrdinalIgnoreCase));
+						updatedAppInfo.ApplicationWidget = updatedAppInfo.VisualRoot.Children.FirstOrDefault((DPI _) => string.Equals(_.WidgetId, MBZ.I(515361), StringComparison.OrdinalIgnoreCase));
 					}
 
 					// Data sources move from Children to their parent's DataSources, so later
