@@ -150,13 +150,10 @@ namespace A
 			// A bad index or an empty grouping throws here. The exception is caught and logged so
 			// that a long press can never crash the list.
 			try {
-				var CMSListContents = groupedContent.FirstOrDefault ();
-				var position = W.Position;
-				// When a header (slider, header view or top image) is present, the grid shows it
-				// at position 0, so the item index is one less than the grid position. Only the
-				// first group is used, so this indexing assumes a single section.
-				var index = position - (TDW != null ? 1 : 0);
-				var CMSListContent = CMSListContents.ElementAt (index);
+				// The item is taken from the view holder of the pressed row, so header rows and
+				// section headers, which carry no holder, are ignored.
+				var holder = W.View?.Tag as MN;
+				var CMSListContent = holder?.DataObject as CMSListContent;
 				if (CMSListContent != null) {
 					if (CanDeleteItemDelegate != null) {
 						if (CanDeleteItemDelegate (CMSListContent))
