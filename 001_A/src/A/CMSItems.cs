@@ -120,6 +120,7 @@ namespace A
                       };
 
             DWPadding paddingToApply = e.Margin.Add(this.padding);
+            e.Margin = paddingToApply;
 
             return e;
         }

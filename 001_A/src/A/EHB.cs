@@ -121,6 +121,7 @@ namespace A
 				Border = 0f
 			};
 			Pelvedor.DWPadding combined = layout.Margin.Add(labelMargin);
+			layout.Margin = combined;
 			return layout;
 		}
 	}

@@ -774,6 +774,7 @@ namespace A
 				Border = 0f
 			};
 			Pelvedor.DWPadding dwpadding = l.Margin.Add(labelMargin);
+			l.Margin = dwpadding;
 			return l;
 		}
 
