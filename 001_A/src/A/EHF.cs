@@ -134,7 +134,7 @@ namespace A {
         }
 
         private void ResetForm() {
-            ((PS)(this)).RS.Reset();
+            ((PS)(this)).ScreenProxy.Reset();
             SetProgress(0f);
             SetOkButtonEnabled(true);
         }
