@@ -60,7 +60,8 @@ namespace A
 			if (obj == null)
 				return false;
 
-			return obj.GetHashCode() == this.GetHashCode();
+			EOJ other = obj as EOJ;
+			return other != null && string.Equals(other.StorageKey, this.StorageKey);
 		}
 
 		#endregion

@@ -51,7 +51,8 @@ namespace ApplicationAccess.OfflineStorageModule.Entity {
     public override bool Equals(object obj) {
       if (obj == null)
         return false;
-      return (obj.GetHashCode() == this.GetHashCode());
+      KeyValuePair other = obj as KeyValuePair;
+      return other != null && string.Equals(other.StorageKey, this.StorageKey);
     }
     #endregion
   }
