@@ -136,6 +136,7 @@ namespace A
 		{
 			string url = this.baseUrl ?? MitaDex.LiveServiceUrl;
 			this.SetServiceUrl(url);
+			DWShaker.Shared.R -= YEK;
 			DWShaker.Shared.R += YEK;
 			this.SubscribeEvents();
 		}
@@ -297,10 +298,10 @@ namespace A
 						this.matches.Add(current);
 				}
 			}
-			// Ranks by the signed difference in milliseconds and keeps the lowest. A shake 3000 ms
-			// before ours (-3000) beats one 100 ms after (+100). Afterwards the list holds at most
+			// Ranks by the absolute difference in milliseconds and keeps the lowest. A shake 100 ms
+			// after ours beats one 3000 ms before. Afterwards the list holds at most
 			// this one entry.
-			closest = this.matches.OrderBy(parser.TimeDifference).FirstOrDefault();
+			closest = this.matches.OrderBy(m => Math.Abs(parser.TimeDifference(m))).FirstOrDefault();
 			this.matches.Clear();
 			if (closest != null)
 				this.matches.Add(closest);
@@ -412,6 +413,10 @@ namespace A
 
 		void SubscribeEvents()
 		{
+			this.GNI -= OnShakeStarted;
+			this.ApplicationItem -= OnRequestFailed;
+			this.MNI -= OnMatchesReceived;
+			this.RNI -= OnMatchConfirmed;
 			this.GNI += OnShakeStarted;
 			this.ApplicationItem += OnRequestFailed;
 			this.MNI += OnMatchesReceived;

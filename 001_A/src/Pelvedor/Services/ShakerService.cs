@@ -125,6 +125,7 @@ namespace Pelvedor.Services
 		{
 			// When Configure found no URL, the live service URL is used.
 			StartConnection(HubUrl ?? AppData.MitaDex.LiveServiceUrl);
+			DWShaker.Shared.Shaken -= SendShake;
 			DWShaker.Shared.Shaken += SendShake;
 			WireEvents();
 		}
@@ -367,7 +368,7 @@ namespace Pelvedor.Services
 			}
 
 			// Determine closest
-			var closest = PendingInvitations.OrderBy(other => (other.Timestamp - Self.Timestamp).TotalMilliseconds).FirstOrDefault();
+			var closest = PendingInvitations.OrderBy(other => Math.Abs((other.Timestamp - Self.Timestamp).TotalMilliseconds)).FirstOrDefault();
 
 			// At most one invitation survives, the first in that order. An empty list is still
 			// passed on, so InvitationsReceived can clear Pending.
@@ -514,6 +515,7 @@ namespace Pelvedor.Services
 		#region Display events
 		void WireEvents()
 		{
+			AndroidExtensions.UnwireEvents(this, "");
 			ShakeSent += () =>
 			{
 				UpdateSelfInfo();
