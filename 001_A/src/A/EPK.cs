@@ -237,7 +237,11 @@ namespace A
 				CZ.QI(MBZ.I(205660), new object[] { client.BaseAddress, queryString });
 				this.Pending = true;
 				client.DownloadStringCompleted += context.OnCompleted;
-				client.DownloadStringAsync(new Uri(string.Format(MBZ.I(205697), client.BaseAddress, queryString)));
+				try
+				{
+					client.DownloadStringAsync(new Uri(string.Format(MBZ.I(205697), client.BaseAddress, queryString)));
+				}
+				catch (Exception ex) { CZ.J(ex); this.Pending = false; }
 			}
 		}
 
@@ -253,8 +257,8 @@ namespace A
 
 		/// <summary>
 		/// Round trip is in milliseconds (10,000 ticks each). The offset is server time minus send
-		/// time, plus half the round trip: 200 ms round trip with the server 5 s ahead of sentAt
-		/// gives 5.1 s. Only a sample with a shorter round trip than the best so far replaces the
+		/// time, minus half the round trip: 200 ms round trip with the server 5 s ahead of sentAt
+		/// gives 4.9 s. Only a sample with a shorter round trip than the best so far replaces the
 		/// offset, so a slow reply never overrides a faster one.
 		/// </summary>
 		void SyncClock(DateTime sentAt, string serverTime)
@@ -269,7 +273,7 @@ namespace A
 					return;
 				}
 			parsed = parsed.ToUniversalTime();
-			TimeSpan offset = (parsed - sentAt).Add(new TimeSpan(0, 0, 0, 0, roundTrip / 2));
+			TimeSpan offset = (parsed - sentAt).Subtract(new TimeSpan(0, 0, 0, 0, roundTrip / 2));
 			if (roundTrip < this.bestRoundTrip)
 			{
 				this.clockOffset = offset;

@@ -105,11 +105,12 @@ namespace A
         public void TKW()
         {
             this.HDW(this.HSE ?? ILE.MitaDex.LiveServiceUrl);
-            // Subscribes the shared trigger to PKW. HKW removes this subscription, so calling TKW
-            // twice would double the requests.
+            // Subscribes the shared trigger to PKW. HKW removes this subscription. Any earlier
+            // subscription is removed first, so calling TKW twice does not double the requests.
+            Pelvedor.DWShaker.Shared.H -= (this.PKW);
             Pelvedor.DWShaker.Shared.H += (this.PKW);
-            // Adds handlers to the events each time it is called. Calling it again makes every
-            // event fire its handler more than once.
+            // Adds handlers to the events. Earlier handlers are removed first, so each event
+            // fires its handler once.
             PDW();
         }
 
@@ -262,7 +263,15 @@ namespace A
                         this.PDW(R.Substring(RA + 1));
                     }
                 };
-                HJ.DownloadStringAsync(new System.Uri(string.Format(HRV.W(206285), HJ.BaseAddress, RF.ToString())));
+                try
+                {
+                    HJ.DownloadStringAsync(new System.Uri(string.Format(HRV.W(206285), HJ.BaseAddress, RF.ToString())));
+                }
+                catch (Exception ZQ)
+                {
+                    MV.C(ZQ);
+                    this.Pending = false;
+                }
             }
         }
 
@@ -296,11 +305,11 @@ namespace A
                 return;
             }
             ZN = ZN.ToUniversalTime();
-            // Offset estimate: the server time minus the local send time, plus half the round
+            // Offset estimate: the server time minus the local send time, minus half the round
             // trip, on the assumption that the network delay is the same in both directions. For
             // example, a request sent at 12:00:00.000 that takes 400 ms round trip and gets back
-            // 12:00:05.100 yields an offset of 5.1 s plus 200 ms, which is 5.3 s.
-            var ZX = (ZN - I).Add(new System.TimeSpan(0, 0, 0, 0, QR / 2));
+            // 12:00:05.100 yields an offset of 5.1 s minus 200 ms, which is 4.9 s.
+            var ZX = (ZN - I).Subtract(new System.TimeSpan(0, 0, 0, 0, QR / 2));
             // Keeps only the offset from the fastest round trip seen so far. MSE starts at
             // int.MaxValue, so the first parsed reply always sets it. A slower reply never
             // replaces a more precise offset.
@@ -357,10 +366,9 @@ namespace A
                     }
                 }
             }
-            // Selects the entry whose W is smallest relative to the request time. This is a signed
-            // difference, not an absolute one, so the earliest entry wins, not necessarily the
-            // nearest. The ordering and the clearing below run outside the lock.
-            var ZY = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OrderBy(this.DSE, VAG => (VAG.W - this.NSE.W).TotalMilliseconds)); //4, 5: En yakını bulur.
+            // Selects the entry whose W is nearest to the request time, using the absolute
+            // difference. The ordering and the clearing below run outside the lock.
+            var ZY = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OrderBy(this.DSE, VAG => System.Math.Abs((VAG.W - this.NSE.W).TotalMilliseconds))); //4, 5: En yakını bulur.
             // After this point the list holds at most the single chosen entry. LKW and TDW(GZW,
             // bool) look the entry up here by O.
             this.DSE.Clear();
@@ -500,6 +508,10 @@ namespace A
 
         private void PDW()
         {
+            this.BSE -= (this.CDW);
+            this.USE -= (this.FDW);
+            this.XSE -= (this.HDW);
+            this.CSE -= (this.TDW);
             this.BSE += (this.CDW);
             this.USE += (this.FDW);
             this.XSE += (this.HDW);

@@ -272,7 +272,15 @@ namespace Pelvedor.Services
 				                           			ShakeResult(value.Substring(index + 1));
 				                           		}
 				                           	};
-				client.DownloadStringAsync(new Uri(string.Format("{0}shake?{1}", client.BaseAddress, args)));
+				try
+				{
+					client.DownloadStringAsync(new Uri(string.Format("{0}shake?{1}", client.BaseAddress, args)));
+				}
+				catch (Exception ex)
+				{
+					Log.Error(ex);
+					Pending = false;
+				}
 			}
 		}
 
@@ -305,10 +313,10 @@ namespace Pelvedor.Services
 
 			// Convert server timestamp to send time in UTC timezone
 			var svrutcts = svrtsargs.ToUniversalTime();
-			// The offset is the server stamp minus the local send time, plus half the roundtrip.
+			// The offset is the server stamp minus the local send time, minus half the roundtrip.
 			// For example, a request sent at 12:00:00.000 that gets the stamp 12:00:05.300 back
-			// after 400 ms gives an offset of 5.3 s + 0.2 s = 5.5 s.
-			var offset = (svrutcts - synchSent).Add(new TimeSpan(0, 0, 0, 0, roundtrip / 2));
+			// after 400 ms gives an offset of 5.3 s - 0.2 s = 5.1 s.
+			var offset = (svrutcts - synchSent).Subtract(new TimeSpan(0, 0, 0, 0, roundtrip / 2));
 			// Use the lowest roundtrip measured.
 			if (roundtrip < this.roundtrip)
 			{
