@@ -59,7 +59,7 @@ namespace A
 
             private bool IsFlinging
             {
-                get { return this.scroller.CurrX != this.lastFlingX; }
+                get { return !this.scroller.IsFinished; }
             }
 
             /// <summary>

@@ -489,7 +489,7 @@ namespace Pelvedor.Widgets.DataList
 				});
 			}
 
-			bool IsScrolling { get { return !(_scroller.CurrX == _lastFlingX); } }
+			bool IsScrolling { get { return !_scroller.IsFinished; } }
 
 			public override bool OnInterceptTouchEvent(MotionEvent e)
 			{
