@@ -75,6 +75,7 @@ namespace A
                 // The title starts hidden and is shown only once a non-empty title is set for the
                 // current page.
                 this.UpdateTitle(this.pager.CurrentItem);
+                if (this.items != null && this.items.Count < 1) this.ShowEmptyView();
                 return this.rootLayout;
             }
             catch (Exception ex)

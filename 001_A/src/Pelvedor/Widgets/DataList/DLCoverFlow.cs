@@ -101,6 +101,10 @@ namespace Pelvedor.Widgets.DataList
 				frame.AddViews(_coverflow, _title);
 
 				OnPageSelected(_coverflow.CurrentItem);
+				if (activeData != null && activeData.Count < 1)
+				{
+					ShowEmptyView();
+				}
 
 				return frame;
 			}
