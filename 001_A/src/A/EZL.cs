@@ -63,7 +63,7 @@ namespace A {
 									// Rebuilds a character offset from the exception's line and
 									// column, counting one newline per line read.
 									if (ex.LineNumber > 1) {
-										for (Int32 line = ex.LineNumber; line > 0; --line)
+										for (Int32 line = ex.LineNumber; line > 1; --line)
 											offset = offset + (1 + (stringReader.ReadLine() ?? string.Empty).Length);
 									}
 									offset = offset + (ex.LinePosition - 4);
