@@ -38,10 +38,10 @@ namespace A
           // values, joined with commas.
           query.Add(extraParameters);
         }
-        // Every value is URL-encoded once here, including values that were already in request.Url.
-        // A value that was already encoded would be encoded a second time.
+        // Each value is stored back as a single entry; the collection's ToString URL-encodes it
+        // once when the query is rebuilt.
         foreach (string key in query.AllKeys) {
-          query[key] = HttpUtility.UrlEncode(query[key]);
+          query[key] = query[key];
         }
         uriBuilder.Query = query.ToString();
         Uri uri = uriBuilder.Uri;

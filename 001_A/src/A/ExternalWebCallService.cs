@@ -58,9 +58,9 @@ namespace A
                 // collection it enumerates.
                 foreach (var String_Key in String_Keys)
                 {
-                    // Each value is encoded here, and the collection's ToString encodes again when
-                    // the query is rebuilt, so the server receives values encoded twice.
-                    HttpUtility_ParseQueryString[String_Key] = HttpUtility.UrlEncode(HttpUtility_ParseQueryString[String_Key]);
+                    // Each value is stored back as a single entry, and the collection's ToString
+                    // encodes it once when the query is rebuilt.
+                    HttpUtility_ParseQueryString[String_Key] = HttpUtility_ParseQueryString[String_Key];
                 }
 
                 ub.Query = HttpUtility_ParseQueryString.ToString();

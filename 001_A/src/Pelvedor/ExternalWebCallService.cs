@@ -28,8 +28,8 @@ namespace Pelvedor
 			{
 				call.Prepare();
 				call.SetProgress( 1 );
-				// Existing URL query values are merged with the call's parameters and every value
-				// is URL-encoded once before rebuilding the URI.
+				// Existing URL query values are merged with the call's parameters; the collection's
+				// ToString URL-encodes every value once when the URI is rebuilt.
 				var uriBuilder = new UriBuilder( call.Url );
 				NameValueCollection query = HttpUtility.ParseQueryString( uriBuilder.Query );
 				NameValueCollection parameters = call.GetParameters();
@@ -39,7 +39,7 @@ namespace Pelvedor
 				}
 				foreach ( string key in query.AllKeys )
 				{
-					query[ key ] = HttpUtility.UrlEncode( query[ key ] );
+					query[ key ] = query[ key ];
 				}
 				uriBuilder.Query = query.ToString();
 				var request = (HttpWebRequest)WebRequest.Create( uriBuilder.Uri );

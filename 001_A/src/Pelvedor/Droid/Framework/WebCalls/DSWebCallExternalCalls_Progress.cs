@@ -64,10 +64,9 @@ namespace Pelvedor.Droid.Framework.WebCalls
                 // encode the values
                 foreach (var item in queryParts.AllKeys)
                 {
-                    // Values are encoded once here and the collection is rebuilt from these
-                    // strings below, so parameters must be passed unencoded or they end up encoded
-                    // twice.
-                    queryParts[item] = HttpUtility.UrlEncode(queryParts[item]);
+                    // Each value is stored back as a single entry, and the collection's ToString
+                    // encodes it once when the query is rebuilt below.
+                    queryParts[item] = queryParts[item];
                 }
 
                 urib.Query = queryParts.ToString();
