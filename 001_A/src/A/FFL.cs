@@ -112,7 +112,8 @@ namespace A
 
 		public List<VKL> RFN()
 		{
-			return YIN.Results.Cast<VKL>().ToList();
+			var current = YIN;
+			return current == null ? new List<VKL>() : current.Results.Cast<VKL>().ToList();
 		}
 
 		public void HQN()
@@ -141,18 +142,24 @@ namespace A
 			// An empty or unparseable response keeps the previous result.
 			if (!string.IsNullOrEmpty(json))
 			{
-				var result = JsonConvert.DeserializeObject<TwitterHashObject>(json);
+				TwitterHashObject result;
+				try
+				{
+					result = JsonConvert.DeserializeObject<TwitterHashObject>(json);
+				}
+				catch (JsonException)
+				{
+					result = null;
+				}
 				if (result != null)
 				{
 					lock (syncRoot)
 					{
 						hashObject = result;
 					}
+					isLoading = false;
 					if (SV != null)
 					{
-						// The loading flag is cleared here only when a listener exists; otherwise
-						// it stays set and the wait above runs to its limit.
-						isLoading = false;
 						SV(this);
 					}
 				}

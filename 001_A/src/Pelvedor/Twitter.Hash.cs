@@ -115,16 +115,19 @@ namespace Pelvedor
 		void Parse (string input)
 		{
 			if (!string.IsNullOrEmpty (input)) {
-				var l = Newtonsoft.Json.JsonConvert.DeserializeObject<TwitterHashObject>(input);
+				TwitterHashObject l;
+				try {
+					l = Newtonsoft.Json.JsonConvert.DeserializeObject<TwitterHashObject>(input);
+				} catch (Newtonsoft.Json.JsonException) {
+					l = null;
+				}
 				if (l != null) {
 					lock (hashlistlock) {
 						hashlist = l;
 					}
 
+					isupdating = false;
 					if (OnUpdateCompleted != null) {
-						// isupdating is cleared here only when a handler is attached. Without one
-						// it stays set until UrlDataUpdated or an error clears it.
-						isupdating = false;
 						OnUpdateCompleted (this);
 					}
 				}
