@@ -193,12 +193,15 @@ namespace A
 
 		public override bool Equals(object obj)
 		{
-			if (obj == null)
+			FOJ other = obj as FOJ;
+			if (other == null)
 				return false;
 
-			// Equality compares only hash codes, so two distinct relations with colliding hashes
-			// count as equal.
-			return this.GetHashCode() == obj.GetHashCode();
+			// Equality compares the list ids and the column ids, each on its own side.
+			return _LeftCMSListId == other._LeftCMSListId
+				&& _RightCMSListId == other._RightCMSListId
+				&& object.Equals(LocalColumn.Id, other.LocalColumn.Id)
+				&& object.Equals(ForeignColumn.Id, other.ForeignColumn.Id);
 		}
 
 		#endregion

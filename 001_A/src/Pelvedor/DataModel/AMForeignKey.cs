@@ -176,8 +176,7 @@ internal partial class AMForeignKey
     }
 
 	/// <summary>
-	/// XOR of the four ids. Swapping local and foreign gives the same hash, so both directions of a
-	/// link count as equal.
+	/// XOR of the four ids. Swapping local and foreign gives the same hash.
 	/// </summary>
 	public override int GetHashCode()
 	{
@@ -189,14 +188,17 @@ internal partial class AMForeignKey
 
 	public override bool Equals(object obj)
 	{
-        if (obj == null)
+        AMForeignKey other = obj as AMForeignKey;
+        if (other == null)
         {
 			return false;
         }
 
-		// Equality compares hash codes only, so any object with a matching hash counts as equal,
-		// even of another type.
-		return GetHashCode() == obj.GetHashCode();
+		// Equality compares the list ids and the column ids, each on its own side.
+		return localCmsListId == other.localCmsListId
+			&& foreignCmsListId == other.foreignCmsListId
+			&& object.Equals(LocalColumn.Id, other.LocalColumn.Id)
+			&& object.Equals(ForeignColumn.Id, other.ForeignColumn.Id);
     }
 	#endregion // Public methods.
 }

@@ -235,15 +235,18 @@ namespace Pelvedor.XForms
 		/// <param name="obj">The object to compare with the current object. </param>
 		public override bool Equals(object obj)
 		{
-			if (obj == null)
+			CMSListRelation other = obj as CMSListRelation;
+			if (other == null)
 			{
 				return false;
 			}
 			else
 			{
-				// Equality is decided by hash code only, so any object with the same hash counts
-				// as equal, even one of another type.
-				return GetHashCode() == obj.GetHashCode();
+				// Equality compares the list ids and the column ids, each on its own side.
+				return _localColumnData == other._localColumnData
+					&& _foreignColumnData == other._foreignColumnData
+					&& object.Equals(LocalColumn.Id, other.LocalColumn.Id)
+					&& object.Equals(ForeignColumn.Id, other.ForeignColumn.Id);
 			}
 		}
 
