@@ -44,15 +44,15 @@ namespace A
         }
 
         /// <summary>
-        /// Below 1 ms, ticks/10 gives microseconds, yet the unit printed is "ms"; for example, 5000
-        /// ticks prints "500ms".
+        /// Below 1 ms, the value is printed as a fraction of a millisecond; for example, 5000
+        /// ticks prints "0.500ms".
         /// </summary>
         public static string J(long ticks)
         {
             // 1ミリ秒未満
             if (ticks < TimeSpan.TicksPerMillisecond)
             {
-                return string.Format("{0}ms", (int)(ticks / 10));
+                return string.Format("{0:0.000}ms", ticks / (double)TimeSpan.TicksPerMillisecond);
             }
             // The int cast truncates, and spans longer than about 24.8 days overflow.
             var milliseconds = (int)(ticks / TimeSpan.TicksPerMillisecond);
