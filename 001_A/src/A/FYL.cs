@@ -36,7 +36,7 @@ namespace A
 		{
 			if (ticks < 10000)
 			{
-				return string.Format("{0}ms", (int)(ticks / 10));
+				return string.Format("{0:0.###}ms", ticks / 10000.0);
 			}
 
 			int ms = (int)(ticks / 10000);
@@ -309,9 +309,9 @@ namespace A
 
 			try
 			{
-				// The slashes belong to the pattern, so the URL must contain them literally. The
+				// The leading slash belongs to the pattern, so the URL must contain it literally. The
 				// dots match any character.
-				var pattern = @"/des-(.*).jpg/";
+				var pattern = @"/des-(.*).jpg";
 				if (Regex.IsMatch(value, pattern))
 					id = Regex.Match(value, pattern).Groups[1].Value;
 			}
@@ -331,7 +331,7 @@ namespace A
 
 			try
 			{
-				var pattern = @"/images/(.*)/re-(.*).jpg/";
+				var pattern = @"/images/(.*)/re-(.*).jpg";
 				if (Regex.IsMatch(value, pattern))
 					return_value = Regex.Match(value, pattern).Groups[1].Value;
 			}
