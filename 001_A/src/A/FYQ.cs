@@ -251,8 +251,7 @@ namespace A
 		private Task SendMessageAsync(string message)
 		{
 			return Task.Run(async delegate {
-				// Every early exit clears isSending except the empty-userId one, which leaves
-				// polling paused.
+				// Every early exit clears isSending, so polling resumes.
 				if (string.IsNullOrEmpty (message)) {
 					this.isSending = false;
 					return;
@@ -265,8 +264,10 @@ namespace A
 				}
 				this.StoreLastSeen ();
 				string userId = (this [MGB.Q (162928)]);
-				if (string.IsNullOrEmpty (userId))
+				if (string.IsNullOrEmpty (userId)) {
+					this.isSending = false;
 					return;
+				}
 				Guid accountId = CJC.KFC.D.AQ.ApplicationUserInstance.AccountId;
 				string accountIdText = accountId.ToString ();
 				DataSet dataSet = null;

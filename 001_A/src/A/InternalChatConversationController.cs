@@ -334,9 +334,9 @@ namespace A
 					UpdateChatReminder ();
 
 					string conversationId = this [OJK.N (234596)];
-					// This return leaves _isSending set, so timer refreshes stay off from here on.
 					if (string.IsNullOrEmpty (conversationId))
 					{
+						_isSending = false;
 						return;
 					}
 
