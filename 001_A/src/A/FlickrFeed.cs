@@ -243,7 +243,7 @@ namespace A {
                     case Pelvedor.FlickrSearchOption.SearchPhrase: {
                             // Spaces in the phrase become '+' so the term fits in the query string
                             // of the formatted URL.
-                            OXD request = new OXD(string.Format(this.SearchUrlFormat, this.APIKey, this.Folder.Replace(' ', '+')), this.Folder + KNU.D(130474), "", null, null);
+                            OXD request = new OXD(string.Format(this.SearchUrlFormat, this.APIKey, Uri.EscapeDataString(this.Folder).Replace("%20", "+")), this.Folder + KNU.D(130474), "", null, null);
                             this.ParseItems(SED.RC.Z(string.Format(KNU.D(50009), this.APIKey, this.Folder), request, new StringCallback(new StringCallback.Handler(this.OnSearchLoaded)), false, new global::Pelvedor.RequestDataErrorHandler(this.OnError)));
                             break;
                         }

@@ -243,7 +243,7 @@ namespace A
 					break;
 				case Pelvedor.FlickrSearchOption.SearchPhrase:
 					// Spaces become '+' so a multi-word phrase fits into the query string.
-					var searchRequest = new NetworkRequest(string.Format(SearchUrlFormat, APIKey, Folder.Replace(' ', '+')), Folder + OJK.N (129636), OJK.N (129718));
+					var searchRequest = new NetworkRequest(string.Format(SearchUrlFormat, APIKey, Uri.EscapeDataString(Folder).Replace("%20", "+")), Folder + OJK.N (129636), OJK.N (129718));
 					ParsePhotos(FlickrProvider.ResponseCache.W (string.Format(OJK.N (49857), APIKey, Folder), searchRequest, new FlickrManager.ResultHandler(OnSearchLoaded), false, OnError));
 					break;
 				case Pelvedor.FlickrSearchOption.Url:

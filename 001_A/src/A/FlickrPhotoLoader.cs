@@ -454,10 +454,13 @@ namespace A
                                 .Format(
                                     SearchFormat,
                                     APIKey,
-                                    Folder
+                                    Uri
+                                        .EscapeDataString(
+                                            Folder
+                                        )
                                         .Replace(
-                                            ' ',
-                                            '+'
+                                            "%20",
+                                            "+"
                                         )
                                 ),
                             Folder +
@@ -759,13 +762,9 @@ namespace A
                 response
         )
         {
-            // ParseUser already calls RequestPhotos, so this second call requests the same photos
-            // again.
+            // ParseUser also requests the photos.
             ParseUser(
                 response
-            );
-            RequestPhotos(
-                LoadUserPhotos
             );
         } //
 

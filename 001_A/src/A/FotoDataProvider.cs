@@ -407,7 +407,7 @@ namespace A
                 case Pelvedor.FlickrSearchOption.SearchPhrase:
                     // Spaces in the phrase become plus signs before the phrase is put into the
                     // search address.
-                    YCF searchRequest = new YCF(string.Format(SearchUrlFormat, APIKey, this.Folder.Replace(' ', '+')), (Folder + XVA.G(496009)), "", null, null);
+                    YCF searchRequest = new YCF(string.Format(SearchUrlFormat, APIKey, Uri.EscapeDataString(this.Folder).Replace("%20", "+")), (Folder + XVA.G(496009)), "", null, null);
                     this.ParsePhotos(WDN.G.G(string.Format(XVA.G(139361), APIKey, Folder), searchRequest, new ResponseHandler(new ResponseHandler.ResponseCallback(this.OnSearchLoaded)), false, OnError));
                     return;
                 default:
