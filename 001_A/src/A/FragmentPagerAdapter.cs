@@ -173,10 +173,11 @@ namespace A
                 return;
             }
 
-            // The sign of the scroll offset picks the neighbour that is coming into view. It is
+            // The scrolled position, compared with the current item, picks the neighbour that is
+            // coming into view. It is
             // force-attached so it is ready before the page settles. The bounds checks keep the
             // position within 0..Count-1.
-            if (e.PositionOffset < 0)
+            if (e.Position < CurrentItem)
             {
                 if (CurrentItem > 0)
                 {

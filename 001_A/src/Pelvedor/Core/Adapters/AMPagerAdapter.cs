@@ -113,7 +113,7 @@ namespace Pelvedor.Core.Adapters
             // Only in background mode: while swiping, the neighbour in the direction of the offset
             // is added at once with force, so it is ready before the swipe settles.
             if (_disposed || BackgroundLoadingDelay <= 0) return;
-            if (a.PositionOffset < 0)
+            if (a.Position < CurrentIndex)
             {
                 if (CurrentIndex > 0)
                 {
