@@ -108,7 +108,7 @@ namespace A
                                   StringComparison.
                                     OrdinalIgnoreCase) < 0)
             {
-                // When a query string exists, the options are inserted at the '?' position, ahead
+                // When a query string exists, the options are inserted just after the '?', ahead
                 // of the existing query.
                 int foo = inputString.IndexOf('?');
                 if (foo < 0)
@@ -118,8 +118,8 @@ namespace A
                 else
                 {
                     inputString =
-                      inputString.Insert(foo,
-                                         optionsString);
+                      inputString.Insert(foo + 1,
+                                         optionsString + "&");
                 }
             }
             else

@@ -57,7 +57,7 @@ namespace A {
 				}
 				url = Regex.Replace(url, MBZ.I(186761), MBZ.I(186796));
 				String key = String.Format(MBZ.I(186827), DevKey);
-				// Without the marker, the key goes in just before the first '?', or is appended
+				// Without the marker, the key goes in just after the first '?', or is appended
 				// with a separator when there is no query. With the marker, the regex rewrites the
 				// existing occurrence instead.
 				if ((url.IndexOf(MBZ.I(186844), StringComparison.OrdinalIgnoreCase) < 0)) {
@@ -65,7 +65,7 @@ namespace A {
 					if ((queryIndex < 0)) {
 						url = (url + (MBZ.I(10653) + key));
 					} else {
-						url = url.Insert(queryIndex, key);
+						url = url.Insert(queryIndex + 1, key + "&");
 					}
 
 				} else {
