@@ -213,7 +213,7 @@ namespace A
                 string safeDescription = GTE.I(video.Description, string.Empty).Replace(Environment.NewLine, @"<br>");
                 TextView tvContent = this.TextViewContent.J(safeDescription, true);
 
-                TextView tvViews = this.TextViewViews.ajh(string.Format("VIEWS", video.EE(), (video.Views == 1 ? KV.J["VIEW"] : KV.J["VIEWS"])), false);
+                TextView tvViews = this.TextViewViews.ajh(string.Format(KV.J["{0} {1}"], video.EE(), (video.Views == 1 ? KV.J["VIEW"] : KV.J["VIEWS"])), false);
 
                 View tvDuration = this.TextViewDuration.V(video.Duration.HasValue, false);
                 View ivLike = this.ImageViewLikeIcon.V(video.Likes > 0, true);
@@ -555,7 +555,7 @@ namespace A
             base.WIW(position, holder, item);
 
             var tvDate = holder.TextViewPlacedAt.ajh(item.UploadDate, true);
-            var tvNumberOfViews = holder.TextViewNumberOfViews.ajh(string.Format("VIEWS", item.EE(), (item.Views != 1 ? KV.J["VIEWS"] : KV.J["VIEW"])), false);
+            var tvNumberOfViews = holder.TextViewNumberOfViews.ajh(string.Format(KV.J["{0} {1}"], item.EE(), (item.Views != 1 ? KV.J["VIEWS"] : KV.J["VIEW"])), false);
         }
 
         /// <inheritdoc/>
