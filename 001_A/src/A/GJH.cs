@@ -164,8 +164,11 @@ namespace A
                     // The fallback request replaces Request and loading starts over without
                     // isNoCache. A fallback whose own fallback leads back to it would keep
                     // reloading.
+                    var factory = requestFactory;
+                    requestFactory = null;
                     Request = prj.ContinueWithOnFailed;
                     OA();
+                    requestFactory = factory;
                 }
             }
             // A failure in this call is swallowed so that failure handling itself never throws.

@@ -130,7 +130,10 @@ namespace Pelvedor
                     Log.Info("Request failed, continue...");
                 
                 Request = webRequest.ContinueWithOnFailed;
+                var factory = createRequestDelegate;
+                createRequestDelegate = null;
                 Update();
+                createRequestDelegate = factory;
             }
             try
             {
