@@ -463,7 +463,15 @@ internal sealed class GRA : URA
                 // call.
                 if (R(serviceType, tag))
                 {
-                    W(serviceType, result, tag, this);
+                    lock (V)
+                    {
+                        LRA existing;
+                        if (X.TryGetValue(entry, out existing) && existing != null)
+                        {
+                            return existing.ImplementingInstance;
+                        }
+                        W(serviceType, result, tag, this);
+                    }
                 }
             }
             return result;
