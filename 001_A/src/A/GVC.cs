@@ -165,7 +165,7 @@ namespace A
             base.YZB ();
             QNB ();
 
-            String url = UZB != null ? UZB.R : String.Format ("{0}/v1/oauth/authorize?response_type=code&?client_id={1}&redirect_uri={2}&termsAndPolicy={3}", ESB.MitaDex.ApiUrl, TargetUrl, ESB.MitaDex.ZB.Id, ESB.MitaDex.ZB.ApplicationUser);
+            String url = UZB != null ? UZB.R : String.Format ("{0}/v1/oauth/authorize?response_type=code&client_id={1}&redirect_uri={2}&termsAndPolicy={3}", ESB.MitaDex.ApiUrl, ESB.MitaDex.ZB.Id, TargetUrl, ESB.MitaDex.ZB.ApplicationUser);
 
             ShowActivityIndicator ();
             wvContent.LoadUrl (url);
