@@ -804,14 +804,14 @@ namespace A
                     }
                 }
 
-                // The flag is cleared only on normal completion; if TCT throws, the catch below
-                // logs the exception and the flag stays set, so LoadNextPage returns early on
-                // later calls.
+                // The flag is cleared on normal completion; if TCT throws, the catch below
+                // logs the exception and clears the flag as well.
                 this.isLoadingNextPage = false;
             }
             catch (System.Exception ex)
             {
                 NF.X(ex);
+                this.isLoadingNextPage = false;
             }
         }
 
