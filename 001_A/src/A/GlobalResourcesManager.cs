@@ -25,6 +25,7 @@ namespace A
         static GlobalResourcesManager()
         {
             s_Lock = new object();
+            s_SystemLanguage = Locale.Default.Language;
 
             // Gives RefreshLanguage a non-null old value to compare against, because it calls
             // Equals on it.
@@ -86,12 +87,14 @@ namespace A
 
         #region Thread safe get resources
 
+        private static string s_SystemLanguage;
+
         private static void SyncWithSystemLanguage()
         {
-            if (s_Language != Locale.Default.Language)
+            if (s_SystemLanguage != Locale.Default.Language)
             {
-                s_Language = Locale.Default.Language;
-                s_Provider = null;
+                s_SystemLanguage = Locale.Default.Language;
+                RefreshLanguage();
             }
         }
 
@@ -99,24 +102,27 @@ namespace A
         {
             get
             {
-                // Runs before the lock and overrides any language chosen through the setter or
-                // RefreshLanguage whenever it differs from the phone locale.
-                SyncWithSystemLanguage();
+                TextResourceProvider l_Provider;
 
                 lock (s_Lock)
                 {
+                    // Re-reads the language settings only when the phone locale has changed.
+                    SyncWithSystemLanguage();
+
                     // Builds the provider lazily, once per language; a null provider means the
                     // language changed or nothing has been loaded yet.
-                    if (s_Provider == null)
+                    l_Provider = s_Provider;
+                    if (l_Provider == null)
                     {
-                        s_Provider = new TextResourceProvider();
-                        s_Provider.Y(s_Language);
+                        l_Provider = new TextResourceProvider();
+                        l_Provider.Y(s_Language);
+                        s_Provider = l_Provider;
                     }
                 }
 
                 lock (s_Lock)
                 {
-                    return s_Provider;
+                    return l_Provider;
                 }
             }
         }
