@@ -311,9 +311,9 @@ namespace A
 
                 if (!string.IsNullOrEmpty(Campaign))
                 {
-                    // The format uses indices 0 to 3 only, so Medium (index 5) is never written
-                    // into the cookie.
-                    cookies += string.Format("__utmz=999.{0}.{2}.{1}.{3};",
+                    // The format writes Source, Campaign and Medium (indices 3 to 5) into the
+                    // cookie.
+                    cookies += string.Format("__utmz={0}.{1}.{2}.1.utmcsr={3}|utmccn={4}|utmcmd={5};",
                         DomainHash, tmstmp, sid, Source, Campaign, Medium);
                 }
 
