@@ -37,7 +37,7 @@ namespace A
             // The window runs from local midnight six months back to midnight twelve months ahead.
             // Both bounds are URL-encoded because a positive zzz offset contains '+', which a
             // query string would read as a space.
-            string url = string.Format(QryUrl, GetBindingString(Binding), GetApplicationStandardCalendarId(), System.Web.HttpUtility.UrlEncode(DateTime.Now.Date.AddMonths(-6).ToString("yyyy-MM-ddTHH:mm:sszzz")), System.Web.HttpUtility.UrlEncode(DateTime.Now.Date.AddMonths(12).ToString("yyyy-MM-ddTHH:mm:sszzz")));
+            string url = string.Format(QryUrl, GetBindingString(Binding), GoogleApiKey, System.Web.HttpUtility.UrlEncode(DateTime.Now.Date.AddMonths(-6).ToString("yyyy-MM-ddTHH:mm:sszzz")), System.Web.HttpUtility.UrlEncode(DateTime.Now.Date.AddMonths(12).ToString("yyyy-MM-ddTHH:mm:sszzz")));
 
             // The prefetch id is hashed from the full URL, which includes the dates, so it changes
             // with the calendar id and with the day.
