@@ -222,7 +222,8 @@ namespace A
 
         private void OnAllAgendaClick(object sender, EventArgs e)
         {
-            // Clears the instance before leaving, just as RefreshList does when it navigates.
+            // Clears the reservation and the instance before leaving, just as RefreshList does when it navigates.
+            _reservedPageId = string.Empty;
             _instance = null;
             IUT();
             (_gymsManager as WWJ).UMT();
