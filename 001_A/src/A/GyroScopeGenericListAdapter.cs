@@ -142,7 +142,12 @@ namespace A
 						m_cached2 = m_cache;
 						m_cached1 = default(T0);
 					}
-					// Any other value is a jump, and both neighbours are kept as they were.
+					else
+					{
+						// Any other value is a jump, and both neighbours are cleared so Cache refills them.
+						m_cached1 = default(T0);
+						m_cached2 = default(T0);
+					}
 					m_cache = value;
 					Cache();
 				}
