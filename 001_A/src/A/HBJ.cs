@@ -404,7 +404,7 @@ namespace A
 				return null;
 			}
 			// The column count and the row count both come from MJ.
-			var columns = (int)internalStyle.MJ;
+			var columns = Math.Max(1, (int)internalStyle.MJ);
 			var rowsCount = internalStyle.MJ;
 			if (rowsCount <= 0)
 			{
