@@ -40,8 +40,8 @@ namespace A
 		private MediaPlayer _mediaPlayer;
 		private float _volume = 1.0f;
         /// <summary>
-        /// Pending seek target, with -1 meaning none. It is set by Seek while paused, or to the
-        /// track offset for album streams, and OnTrackPrepared applies it once.
+        /// Pending seek target, with -1 meaning none. It is set to the track offset for album
+        /// streams, and it is applied once, at prepare or on the already prepared stream.
         /// </summary>
         int CurrentBits = -1;
         
@@ -103,15 +103,15 @@ namespace A
 		
 		public override void Seek (int position)
 		{
-			// Only a playing player seeks at once. While paused the target waits for the next
-			// prepare, and in other states it is dropped.
+			// Playing and paused players seek at once. In other states the target is dropped.
 			if(this._mediaPlayer.IsPlaying)
             {
                 this._mediaPlayer.SeekTo(position);
             }
             else if (State == AudioState.Paused)
             {
-                CurrentBits = position;
+                this._mediaPlayer.SeekTo(position);
+                this.Position = position;
             }
 		}
 		
@@ -164,7 +164,7 @@ namespace A
                 Logger.Error("PodcastPlayer: ServerDied");
                 this.ReleasePlayer();
                 this.InitMediaPlayer(true);
-                this.Play();
+                this.StartAudio(this._currentDataSource);
                 return;
             }
 
@@ -286,7 +286,15 @@ namespace A
 			Throw.IfNullOrEmpty("dataSourceUrl", dataSourceUrl);
 			Logger.Info("this.StartAudio({0})",dataSourceUrl);
 			//if already running a track from this DataSource are mediaPlayer already prepared
-			if(this.State == AudioState.Playing && dataSourceUrl == this._currentDataSource) return;
+			if(this.State == AudioState.Playing && dataSourceUrl == this._currentDataSource)
+			{
+				if(CurrentBits != -1)
+				{
+					this.Seek(CurrentBits);
+					CurrentBits = -1;
+				}
+				return;
+			}
 
 			this._currentDataSource = dataSourceUrl;
 
