@@ -585,7 +585,7 @@ namespace A
 
 				// The layout is rebuilt only when none exists yet or when the template text
 				// changed. H remembers the last template that was built.
-				if (edy != null && (H == null || H == D)) {
+				if (edy != null && H == D) {
 					return true;
 				}
 				H = D;
