@@ -102,19 +102,19 @@ namespace A
 		}
 
 		/// <summary>
-		/// Equality is hash equality only, so two different criteria whose hashes collide count as
-		/// equal, and an object of any other type can too.
+		/// Equality compares the same parts that feed the hash; the order of the required types does
+		/// not matter.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			if (obj == null)
+			FZL other = obj as FZL;
+			if (other == null)
 			{
 				return false;
 			}
 
-			int hashCode = GetHashCode();
-
-			return hashCode.Equals(obj.GetHashCode());
+			return object.Equals(this.targetType, other.targetType) && this.settings == other.settings && this.bindingFlags == other.bindingFlags &&
+				this.requiredTypes.Count == other.requiredTypes.Count && this.requiredTypes.All(other.requiredTypes.Contains);
 		}
 
 

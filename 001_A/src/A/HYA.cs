@@ -174,11 +174,16 @@ namespace A
                 return false;
             }
 
-            // Equality is hash equality: a different object type with the same hash, or a
-            // colliding HYA, compares equal.
-            var result = this.GetHashCode();
+            // Equality compares the same parts that feed GetHashCode; Properties order does not matter.
+            var other = obj as HYA;
+            if (other == null)
+            {
+                return false;
+            }
 
-            return result.Equals(obj.GetHashCode());
+            return object.Equals(this.type, other.type) && object.Equals(this.delegateMethod, other.delegateMethod) &&
+                this.propertyFlags == other.propertyFlags && this.Properties.Count == other.Properties.Count &&
+                this.Properties.All(other.Properties.Contains);
         }
     }
 }

@@ -145,12 +145,14 @@ namespace Pelvedor
         /// <param name="obj">The <see cref="T:System.Object"/> to compare with the current <see cref="T:System.Object"/>.</param>
         public override bool Equals(object obj)
         {
-            if (obj is null)
+            if (!(obj is TypeSignature other))
             {
                 return false;
             }
 
-            return this.GetHashCode().Equals(obj.GetHashCode());
+            return this.type == other.type && this.signatureType == other.signatureType && this.bindingFlags == other.bindingFlags &&
+                this.attributes.Count == other.attributes.Count && this.attributes.All(other.attributes.Contains) &&
+                this.parameterTypes.SequenceEqual(other.parameterTypes);
         }
     }
 }
