@@ -853,7 +853,7 @@ namespace A
             NameValueCollection query = HttpUtility.ParseQueryString(arguments);
             if (query != null)
             {
-                RunScript(string.Format(OJK.N(155611), query[OJK.N(30010)]), null);
+                RunScript(string.Format(OJK.N(155611), EscapeScriptText(query[OJK.N(30010)])), null);
             }
             return emptyResponse;
         }
@@ -863,7 +863,7 @@ namespace A
             NameValueCollection query = HttpUtility.ParseQueryString(arguments);
             if (query != null)
             {
-                RunScript(string.Format(OJK.N(155668), query[OJK.N(18023)], query[OJK.N(30010)], query[OJK.N(155767)], query[OJK.N(155780)], query[OJK.N(155795)]), null);
+                RunScript(string.Format(OJK.N(155668), EscapeScriptText(query[OJK.N(18023)]), EscapeScriptText(query[OJK.N(30010)]), EscapeScriptText(query[OJK.N(155767)]), EscapeScriptText(query[OJK.N(155780)]), EscapeScriptText(query[OJK.N(155795)])), null);
             }
             return emptyResponse;
         }
@@ -1006,6 +1006,11 @@ namespace A
                 return Encoding.UTF8.GetBytes(renderer.JL(((OO)CurrentWindow).YIN));
             }
             return emptyResponse;
+        }
+
+        private static string EscapeScriptText(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("'", "\\'");
         }
 
         private void RunScript(string script, Action completed = null)
