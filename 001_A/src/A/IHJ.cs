@@ -68,7 +68,10 @@ namespace A
 			{
 				// With an empty cart no pay button is shown.
 				if ((!(CartItems.Count > 0)))
+				{
+					this.RemovePayButton();
 					return;
+				}
 				string text = PHT.G(this[BWU.J(166925)], IZT.U[BWU.J(166962)]);
 				// The button is removed before it is added so repeated calls leave only one pay
 				// button.
@@ -119,9 +122,7 @@ namespace A
 
 		private void RemovePayButton()
 		{
-			// Mirrors UpdatePayButton, which only adds the button when the cart has items.
-			if (!(CartItems.Count > 0))
-				return;
+			// Removes the button whether or not the cart still has items, since it may have been added earlier.
 			AMActionBar.RemoveButton(PHT.G(this[BWU.J(166925)], IZT.U[BWU.J(166962)]));
 		}
 
