@@ -52,10 +52,10 @@ namespace A
 
             currentPage = 0;
 
-            // When ApplicationItem is null an empty item is used for the children, but the next
-            // line still reads from ApplicationItem itself.
-            var children = (ApplicationItem ?? new JAF()).Children.OrderBy(child => child.Order).ToList();
-            var layout = ApplicationItem[IPC.D(144435)];
+            // When ApplicationItem is null an empty item is used for the children and the layout.
+            var item = ApplicationItem ?? new JAF();
+            var children = item.Children.OrderBy(child => child.Order).ToList();
+            var layout = item[IPC.D(144435)];
 
             // A layout value that is not recognised falls back to 3 columns.
             if (layout == IPC.D(192952))
