@@ -192,7 +192,7 @@ namespace A
 		internal static MethodInfo U(Type type, string name, BindingFlags flags, params Type[] parameterTypes)
 			{
 			MethodInfo result = null;
-			var list = api (type, name, O);
+			var list = api (type, name, flags);
 			if (list != null)
 				{
 				// The first method whose parameter types equal the given ones exactly, in count

@@ -149,9 +149,7 @@ namespace A {
         internal static MethodInfo  T(Type type, string name, BindingFlags flags, params Type[] parameterTypes)
         {
             MethodInfo              method = null;
-            // The lookup always uses the static flag set R, not the flags argument, so only static
-            // methods are searched and the flags passed in have no effect on the result.
-            List<MethodInfo>        methods = arq(type, name, R);
+            List<MethodInfo>        methods = arq(type, name, flags);
             if (methods != null)    method = methods.FirstOrDefault(m => ParametersMatch(m, parameterTypes));
 
             return method;

@@ -152,7 +152,7 @@ namespace Pelvedor.Utilities.ExtensionMethods
         internal static MethodInfo GetMethod(Type type, string name, BindingFlags flags, params Type[] parameterTypes)
         {
             MethodInfo method = null;
-            List<MethodInfo> methods = GetMethods(type, name, AllStaticMembers);
+            List<MethodInfo> methods = GetMethods(type, name, flags);
             if (methods != null)
             {
                 method = methods.FirstOrDefault((MethodInfo x) =>
