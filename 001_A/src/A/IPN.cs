@@ -280,15 +280,16 @@ namespace A
 			{
 				YK.U("Attempting to delete configuration cache that was built using an other crypto key configuration");
 
-				RIL.J(Application, NIL.ai_, s => SN.U(File.OpenRead(s), def));
+				RIL.anh(Application, NIL.ai_);
 			}
 			catch (Exception ex)
 			{
 				YK.G(ex);
+				def = null;
 			}
 
-			// def is null only when LoadConfiguration returned null; without a base to merge into,
-			// the whole check fails.
+			// def is null when LoadConfiguration returned null or failed with a non-security error;
+			// without a base to merge into, the whole check fails.
 			if (def == null)
 			{
 				throw new ApplicationException("Default configuration couldn't be loaded");
