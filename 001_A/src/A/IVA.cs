@@ -118,7 +118,7 @@ namespace A
 				else
 				{
 					if (failureAction != null) failureAction.PA(scope, callback);
-					else callback(result);
+					else if (callback != null) callback(result);
 				}
 		}
 	}
