@@ -57,7 +57,7 @@ namespace A
 
             // The layout name picks 2, 4 or 5 columns. Any other value, including none, falls back
             // to 3.
-            var layoutName = ApplicationItem[MBZ.I(66027)];
+            var layoutName = parent[MBZ.I(66027)];
             if (layoutName == MBZ.I(66044))
             {
                 columnCount = 2;
