@@ -42,7 +42,7 @@ namespace A
 			currentPage = 0;
 			// With no ApplicationItem an empty item stands in, giving no pages.
 			var items = (ApplicationItem ?? new XGT()).Children.OrderBy(x => x.Order).ToList();
-			var type = ApplicationItem[BWU.J(145811)];
+			var type = ApplicationItem?[BWU.J(145811)];
 			// Unknown layout types fall back to three columns.
 			if (type == BWU.J(199153))
 			{
