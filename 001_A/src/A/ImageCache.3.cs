@@ -144,7 +144,10 @@ namespace A
 		{
 			if (value.IsDisposed())
 				return;
-			_viewsUsingDrawables.Remove(value.Handle);
+			lock (_viewsUsingDrawables)
+			{
+				_viewsUsingDrawables.Remove(value.Handle);
+			}
 			// The size is subtracted only when the drawable is not yet disposed, so a disposed
 			// drawable leaves its bytes counted.
 			_currentCacheSize -= value.Size();
