@@ -202,7 +202,13 @@ namespace A
         /// </summary>
         void CacheUpdated(object sender, CacheEventArgs N)
         {
-            CacheFailed(sender as Exception);
+            if (sender is Exception ex)
+            {
+                CacheFailed(ex);
+                return;
+            }
+
+            CacheUpdated();
         }
 
         void RemovePendingDownload(string key)
@@ -302,9 +308,11 @@ namespace A
                     {
                         RuntimeFileWriter.WriteBulkFiles(MoveFolders);
                     }
-                    catch
+                    catch (Exception ex)
                     {
                         Logger.Warning("Could not replace external folder");
+                        restored = false;
+                        CacheFailed(ex);
                     }
                 }
 
