@@ -124,7 +124,9 @@ namespace A
 				var response = (HttpWebResponse)webRequest.GetResponse ();
 				
 				// Only status 200 counts as success.
-				return (int)response.StatusCode == 200;
+				using (response) {
+					return (int)response.StatusCode == 200;
+				}
 				
 			} catch (WebException webException) {
 				

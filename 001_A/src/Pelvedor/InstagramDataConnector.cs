@@ -75,8 +75,8 @@ namespace Pelvedor
 
             try
             {
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                return  (int)response.StatusCode == 200;
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                    return  (int)response.StatusCode == 200;
             }
             catch (WebException e)
             {
