@@ -342,21 +342,22 @@ namespace A
 
             // The copy goes to the external cache so that FileProvider can expose it;
             // ExternalCacheDir can be null when external storage is unavailable.
-            var Path_Combined = Path.Combine(Application.Context.ExternalCacheDir.AbsolutePath, FileName_);
+            var Java_File_Cache = Application.Context.ExternalCacheDir;
+            var Path_Combined = Java_File_Cache != null ? Path.Combine(Java_File_Cache.AbsolutePath, FileName_) : null;
 
             if (fallbackPath != null && !File.Exists(path))
             {
                 path = fallbackPath;
             }
-            if (File.Exists(path))
+            if (Path_Combined != null && File.Exists(path))
             {
-                // An existing cached file with the same name is reused without copying, so a
-                // changed source with the same name is not refreshed.
-                if (!File.Exists(Path_Combined))
+                // An existing cached file with the same name is overwritten, so the cached copy
+                // always matches the source.
+                if (!string.Equals(Path.GetFullPath(path), Path.GetFullPath(Path_Combined)))
                 {
                     try
                     {
-                        File.Copy(path, Path_Combined);
+                        File.Copy(path, Path_Combined, true);
                     }
                     catch (IOException E)
                     {

@@ -137,18 +137,19 @@ namespace Pelvedor.Helpers
       string fileName = System.IO.Path.GetFileName(url);
       // The image is copied into the external cache so FileProvider can expose it under the
       // ".provider" authority.
-      string str = System.IO.Path.Combine(Application.Context.ExternalCacheDir.AbsolutePath, fileName);
+      Java.IO.File cacheDir = Application.Context.ExternalCacheDir;
+      string str = cacheDir != null ? System.IO.Path.Combine(cacheDir.AbsolutePath, fileName) : null;
       // The fallback is used only when the main file does not exist.
       if (fallback != null && !System.IO.File.Exists(url))
         url = fallback;
-      if (System.IO.File.Exists(url))
+      if (str != null && System.IO.File.Exists(url))
       {
-        // An existing copy of the same file name is reused, not overwritten.
-        if (!System.IO.File.Exists(str))
+        // An existing copy of the same file name is overwritten.
+        if (!string.Equals(System.IO.Path.GetFullPath(url), System.IO.Path.GetFullPath(str)))
         {
           try
           {
-            System.IO.File.Copy(url, str);
+            System.IO.File.Copy(url, str, true);
           }
           catch (System.IO.IOException ex)
           {
