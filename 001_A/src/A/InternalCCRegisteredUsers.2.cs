@@ -173,12 +173,12 @@ namespace A
         private static string GetGroupKey(CMSListContent item)
         {
             // Whitespace and characters are stripped from the trimmed name, with "#" passed as the
-            // extra argument. Indexing s[0] assumes something is left afterwards. HasName only
-            // guarantees that the name was non-empty before stripping.
+            // extra argument. s[0] is read only when something is left afterwards, since HasName
+            // only guarantees that the name was non-empty before stripping.
             string s = Pelvedor.Utility.RemoveAllWhiteSpacingAndCharactersFromString(Utility.GetConvertToStringValue(item.GetValue("Name")).Trim(), "#");
             // Names that begin with a letter group under that letter in upper case, so "anna" and
             // "Anna" both fall under "A". Every other name groups under "#".
-            if (char.IsLetter(s[0]))
+            if (s.Length > 0 && char.IsLetter(s[0]))
             {
                 return s[0].ToString().ToUpperInvariant();
             }
@@ -192,9 +192,9 @@ namespace A
             public void OnDialogResult(int buttonIndex)
             {
                 WaitCallback callback = null;
-                // Index 1 is the second button, "_CANCEL", so the code request is sent only for
+                // Index 0 is the first button, "_OKAY", so the code request is sent only for
                 // that button.
-                if (buttonIndex == 1)
+                if (buttonIndex == 0)
                 {
                     if (callback == null)
                     {
@@ -212,8 +212,8 @@ namespace A
             {
                 try
                 {
-                    // This runs on a thread-pool thread. Any exception is swallowed by the empty
-                    // catch, so only a null DataSet ever reaches the user.
+                    // This runs on a thread-pool thread. An exception shows the same failure
+                    // dialog as a null DataSet.
                     DataSet result = DependencyContainer.ResolveType<InternalCCService>().SendInternalCCAddOrRemoveCode(UserSession.Id);
                     if (result == null)
                     {
@@ -222,6 +222,7 @@ namespace A
                 }
                 catch
                 {
+                    this.Dialog.Show(Resources.GetString("G_INTERNAL_CC"), Resources.GetString("S_SENT_INTERNAL_CC_FAILED_CAPTION"), new string[] { Resources.GetString("_OKAY") }, null, false);
                 }
             }
         }

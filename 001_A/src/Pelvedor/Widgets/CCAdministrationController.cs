@@ -169,8 +169,8 @@ namespace Pelvedor.Widgets
                     // at once, before the request finishes.
                     ThreadPool.QueueUserWorkItem(state =>
                     {
-                        // Exceptions from the request are swallowed, so only a null result shows
-                        // the error alert.
+                        // An exception from the request shows the same error alert as a null
+                        // result.
                         try
                         {
                             if (ServiceLocator.Default.Resolve<IPelvedorUsageService>().RequestExportOfApplicationUsersByEmail(AppData.MitaDex.DreamApp.Id) == null)
@@ -182,6 +182,9 @@ namespace Pelvedor.Widgets
                         }
                         catch
                         {
+                            uiService.ShowAlertMessage(L.S["Something went wrong"],
+                                L.S["We couldn't send you the export of the registered users. Please contact a supervisor."],
+                                new[] { L.S["Dismiss"] });
                         }
                     });
                     uiService.ShowAlertMessage(string.Empty, L.S["You will soon receive the requested export in your inbox."],
