@@ -273,7 +273,9 @@ namespace A
       QUC.B(AFD.A(137704), text);
       try
       {
-        CommandDescription description = ParseCommand(text);
+        CommandDescription description;
+        lock (syncRoot)
+          description = ParseCommand(text);
         if (string.IsNullOrEmpty(description.CommandName))
         {
           YQC.D(AFD.A(474267), new object[0]);
@@ -310,19 +312,19 @@ namespace A
       {
         foreach (JToken item in jarray)
         {
-          // Only property tokens directly inside the array are read. Because JArray items are
-          // values, not properties, this check filters out every plain element.
+          // Plain value elements are read directly; property tokens contribute their value.
           JProperty jproperty = item as JProperty;
-          if (jproperty != null)
           {
-            JValue jvalue = jproperty.Value as JValue;
+            JValue jvalue = jproperty != null ? jproperty.Value as JValue : item as JValue;
             if (jvalue != null)
               parameters.Add(KBC.jtd(jvalue.Value));
           }
         }
       }
       string commandName = KBC.jtd((object) nameValue.Value);
-      CommandDescription description = new CommandDescription
+      CommandDescription description;
+      lock (syncRoot)
+      description = new CommandDescription
       {
         Handler = this,
         CommandName = commandName,
@@ -371,8 +373,11 @@ namespace A
     internal CommandDescription Describe(string text, HQC.GQC context = null)
     {
       QUC.B(AFD.A(137704), text);
-      // The context is stored on the handler and read later while parameters are built. Concurrent
-      // Describe calls, or Execute calls running in parallel, can see each other's context.
+      // The context is stored on the handler and read while parameters are built. It is set under
+      // the handler lock and restored afterwards.
+      lock (syncRoot)
+      {
+      HQC.GQC previousContext = parameterContext;
       parameterContext = context;
       try
       {
@@ -383,6 +388,11 @@ namespace A
         ReportError(text, ex);
         // Unlike Execute, Describe reports the error and then rethrows it to the caller.
         throw;
+      }
+      finally
+      {
+        parameterContext = previousContext;
+      }
       }
     }
 

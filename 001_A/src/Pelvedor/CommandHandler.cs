@@ -44,10 +44,11 @@ namespace Pelvedor
         readonly Dictionary<string, CommandMethodLibraryInstance> commandMethodLibraries;
 
         /// <summary>
-        /// Set by ParseCommand and then reused by every later parse, HandleCommand included, until
-        /// the next ParseCommand call.
+        /// Set by ParseCommand under syncRoot for its own parse and restored afterwards.
         /// </summary>
         Parser.ControlResolver controlResolver;
+
+        readonly object syncRoot = new object();
 
         #endregion
 
@@ -332,7 +333,9 @@ namespace Pelvedor
 
 			try
 			{
-				var command = ConvertToCommand(commandString);
+				Command command;
+				lock (syncRoot)
+					command = ConvertToCommand(commandString);
 				if (string.IsNullOrEmpty(command.CommandName))
 				{
 					Log.Trace("Unknown command");
@@ -362,21 +365,22 @@ namespace Pelvedor
 			var args = json.SelectToken("params") as Newtonsoft.Json.Linq.JArray;
 			if (args != null)
 			{
-                // Only JProperty children with scalar values are taken. Plain values inside a JSON
-                // array are not JProperty, so they are skipped.
+                // Scalar values inside the array are taken, and JProperty children give their
+                // scalar value.
                 foreach (var arg in args)
                 {
                     var argsProperty = arg as Newtonsoft.Json.Linq.JProperty;
-                    if (argsProperty != null)
                     {
-                        var val = argsProperty.Value as Newtonsoft.Json.Linq.JValue;
+                        var val = argsProperty != null ? argsProperty.Value as Newtonsoft.Json.Linq.JValue : arg as Newtonsoft.Json.Linq.JValue;
                         if (val != null)
                             arguments.Add(Global.DBString(val.Value));
                     }
                 }
 			}
 
-			var command = new Command
+			Command command;
+			lock (syncRoot)
+			command = new Command
 			{
 				Handler = this
 				,
@@ -421,8 +425,10 @@ namespace Pelvedor
 		{
             Arg.NotNullOrWhiteSpace("command", commandString);
 
-			// Saved in a field, so calls on other threads that share this handler can see each
-			// other's resolver.
+			// Saved in a field under syncRoot and restored afterwards.
+			lock (syncRoot)
+			{
+			var previousResolver = this.controlResolver;
 			this.controlResolver = controlResolver;
 			try
 			{
@@ -432,6 +438,11 @@ namespace Pelvedor
 			{
 				HandleError(commandString, error);
 				throw;
+			}
+			finally
+			{
+				this.controlResolver = previousResolver;
+			}
 			}
 		}
         #endregion
