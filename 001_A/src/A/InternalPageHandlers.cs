@@ -54,9 +54,10 @@ namespace A
             if (app != null)
             {
                 var rewards_count = GES.amq(app.J(FGL.H(259490), 0, parentPage));
-                // The row limit comes from the value PostProcessDataSet stored on the parent page,
-                // falling back to 0 when none is stored yet.
-                return string.Format("select top {1} Uuid, Message, ValidFrom, ValidUntil, CashRegister, MaxPerUser, TimesPerUser, TimesRedeemed from Rewards where ApplicationId = '{0}' order by Position;", ApplicationItem.BB.Value, rewards_count);
+                // The row limit comes from the value PostProcessDataSet stored on the parent page;
+                // when none is stored yet, no limit is applied.
+                var top_clause = rewards_count > 0 ? string.Format("top {0} ", rewards_count) : string.Empty;
+                return string.Format("select {1}Uuid, Message, ValidFrom, ValidUntil, CashRegister, MaxPerUser, TimesPerUser, TimesRedeemed from Rewards where ApplicationId = '{0}' order by Position;", ApplicationItem.BB.Value, top_clause);
             }
             return string.Empty;
         }
@@ -230,8 +231,8 @@ namespace A
             var app = CJS.cu_.N<GOS>(appService.AH.Id);
             if (app != null)
             {
-                // The Guid is formatted unquoted into the query, with at most 32 rows.
-                return string.Format("select top 32 * from AccountHistory where AccountUuid = {0};", account_id);
+                // The Guid is formatted quoted into the query, with at most 32 rows.
+                return string.Format("select top 32 * from AccountHistory where AccountUuid = '{0}';", account_id);
             }
             return string.Empty;
         }
@@ -261,7 +262,7 @@ namespace A
         /// </summary>
         public byte[] GetDesign(string tag, bool forceDownload = false)
         {
-            currentDesignFolder = Path.Combine(GXS.MitaDex.LS.CacheFolder, "2306", tag);
+            currentDesignFolder = GXS.MitaDex.LS.CacheFolder + @"\unzip" + tag;
             var r = Cache.D(tag, new SOH(string.Format("http://{0}/{1}", GXS.MitaDex.BaseUrl, tag), tag, "", null, null), this, forceDownload, this.OnDownloadFailed);
             return r;
         }
