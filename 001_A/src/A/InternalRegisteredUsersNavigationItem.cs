@@ -50,7 +50,7 @@ namespace A
 				var currentContext = EHW.ci_.N<UZW>();
 				return string.Format(HPD.G(518704), currentContext.W.Id);
 			};
-			return new PRW(urlFactory, HPD.G(518610), string.Format(HPD.G(518641), item.J.Value), true);
+			return new PRW(urlFactory, HPD.G(518610), string.Format(HPD.G(518641), item.J), true);
 		}
 	}
 

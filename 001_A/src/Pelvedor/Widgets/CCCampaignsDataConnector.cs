@@ -30,7 +30,7 @@ namespace Pelvedor.Widgets
                 return null;
             }
 
-            return new WebcallDataSource(GenerateCommand, "Campaigns", $"files/customercard/campaigns_{properties.ServerId.Value}.dat")
+            return new WebcallDataSource(GenerateCommand, "Campaigns", $"files/customercard/campaigns_{properties.ServerId}.dat")
             { PostProcessDataSetHandler = SaveModifiedAndUpdateRedeemCount };
         }
 

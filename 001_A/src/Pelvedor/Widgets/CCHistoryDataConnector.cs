@@ -19,7 +19,7 @@ namespace Pelvedor.Widgets
         {
             Guid accountId = properties.GetArgument("ApplicationUserId", Guid.Empty);
 
-            return $"rewards__{accountId}__{properties.ServerId.Value}";
+            return $"rewards__{accountId}__{properties.ServerId}";
         }
 
         protected override IDataSource MakeDataSource(ApplicationItem properties)
@@ -33,7 +33,7 @@ namespace Pelvedor.Widgets
                 return null;
             }
 
-            return new WebcallDataSource(GenerateCommand, "AccountHistory", $"files/customercard/account_history_{accountId}_{properties.ServerId.Value}.dat")
+            return new WebcallDataSource(GenerateCommand, "AccountHistory", $"files/customercard/account_history_{accountId}_{properties.ServerId}.dat")
             { PreProcessDataSetHandler = PostProcessResult };
         }
 

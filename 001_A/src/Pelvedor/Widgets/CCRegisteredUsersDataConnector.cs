@@ -27,7 +27,7 @@ namespace Pelvedor.Widgets
                 return null;
             }
 
-            return new WebcallDataSource(GenerateCommand, "RegisteredUsers", $"files/customercard/{properties.ServerId.Value}_info.dat", true);
+            return new WebcallDataSource(GenerateCommand, "RegisteredUsers", $"files/customercard/{properties.ServerId}_info.dat", true);
         }
 
 
