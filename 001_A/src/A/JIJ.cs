@@ -183,6 +183,7 @@ namespace A {
 		private void AddHtmlHeader() {
 			string HTML = this.layoutSettings.CJ;
 			if(!string.IsNullOrEmpty(HTML)) {
+				this.hasHtmlHeader = true;
 				var Frame = new DWWebView(Activity);
 				var Params = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
                 Frame.LayoutParameters = Params;
@@ -190,10 +191,11 @@ namespace A {
                 Params.SetMargins(ios, ios, ios, ios);
                 Frame.ReferenceUri = BWU.J(83294);
                 this.Get<LinearLayout>(Resource.Id.page).AddView(Frame, 0);
+				Frame.VKT += HtmlHeaderLoaded;
 				Frame.LoadHtmlStringAutoFit(HTML, true);
-				// The view is not laid out yet at this point, so Height is normally 0 rather than
-				// -1, and ShowPages will not wait on it.
-				this.htmlHeaderHeight = Frame.Height;
+				// The view is not laid out yet at this point, so the height stays -1 until the
+				// load event supplies it.
+				this.htmlHeaderHeight = -1;
 			}
 		}
 

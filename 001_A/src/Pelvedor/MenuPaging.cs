@@ -194,6 +194,7 @@ namespace Pelvedor
             var text = menuLayoutData.HeaderTekst;
             if (!string.IsNullOrEmpty(text))
             {
+                _hasTextHeader = true;
                 var headerWebView = new DWWebView(Context);
                 var p = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
                 headerWebView.LayoutParameters = p;
@@ -204,11 +205,12 @@ namespace Pelvedor
                 // Inserted at index 0; if an image header is added next, also at 0, the image ends
                 // up above the text.
                 this.FindViewById<LinearLayout>(Resource.Id.Outer).AddView(headerWebView, 0);
+                headerWebView.OnPageFinished += headerWebView_OnPageFinished;
                 headerWebView.LoadHtml(text);
 
-                // A view that was just added has not been laid out, so this height is read before
-                // any measurement has taken place.
-                _textHeaderHeight = headerWebView.Height;
+                // A view that was just added has not been laid out, so the height stays -1 until
+                // the page-finished event supplies it.
+                _textHeaderHeight = -1;
             }
         }
 
