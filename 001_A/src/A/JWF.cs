@@ -175,12 +175,11 @@ namespace A
                     double a, b;
                     bool hasB = NBL.D(y, out b);
 
-                    // Both numeric: the difference is cast to int, so 2.7 vs 2.1 gives 0 and
-                    // fractional differences compare equal. Mixed cases compare the formatted
+                    // Both numeric: the values are compared directly. Mixed cases compare the formatted
                     // number as a string against the raw other value.
                     return (NBL.D(x, out a)
                         ? (hasB
-                            ? (int)(a - b)
+                            ? a.CompareTo(b)
                             : CompareStrings(formatter(a), y))
                         : (hasB
                             ? CompareStrings(x, formatter(b))

@@ -264,9 +264,7 @@ namespace Pelvedor.DataModel
 					{
 						if (obj2IsDouble == true)
 						{
-							// The difference is truncated to int, so values less than 1 apart
-							// compare equal: 2.7 against 2.1 gives 0.
-							return (int)(d1 - d2);
+							return d1.CompareTo(d2);
 						}
 						else
 						{

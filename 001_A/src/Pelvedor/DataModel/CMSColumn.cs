@@ -312,9 +312,7 @@ namespace Pelvedor.DataModel
             {
                 if (b)
                 {
-                    // Truncating to int means offsets less than one apart compare as equal, for
-                    // example 5.5 and 5.0 give 0.
-                    var difference = (int)(A - y);
+                    var difference = A.CompareTo(y);
                     return difference;
                 }
                 else
