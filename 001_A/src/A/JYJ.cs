@@ -173,7 +173,7 @@ namespace A
 
             // Only a non-empty string stored under this key starts playback; it is sent without
             // like or share options.
-            if (currentContent.GetValue(BWU.J(212091)) is string audioURL && !string.IsNullOrEmpty(audioURL))
+            if (currentContent?.GetValue(BWU.J(212091)) is string audioURL && !string.IsNullOrEmpty(audioURL))
             {
                 var mediaInfos = new EST
                 {
