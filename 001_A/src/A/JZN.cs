@@ -43,7 +43,7 @@ namespace A
         async internal override void G () {
             if (!isCheckingPermission) {
                 isCheckingPermission		= true;
-                permissionsResult 			= permissionsResult ?? await PermissionsManager.CheckPermissionAsync (Permissions.Camera, null);
+                permissionsResult 			= (permissionsResult != null && permissionsResult.AllGranted) ? permissionsResult : await PermissionsManager.CheckPermissionAsync (Permissions.Camera, null);
 
                 StartScanner ();
             }

@@ -81,9 +81,9 @@ namespace Pelvedor.Widgets
             {
                 _isAskingPermission = true;
 
-                // The first permission result is kept for the lifetime of the widget, so a later
-                // OnShow does not ask again, even when access was denied.
-                _permissionResult = _permissionResult ?? await PermissionsManager.CheckPermissionAsync(Permissions.Camera);
+                // A granted permission result is kept for the lifetime of the widget; a denied one
+                // is checked again on a later OnShow.
+                _permissionResult = (_permissionResult != null && _permissionResult.AllGranted) ? _permissionResult : await PermissionsManager.CheckPermissionAsync(Permissions.Camera);
 
                 // Qr Scanner
                 SetupQRScanner();

@@ -49,9 +49,8 @@ namespace Pelvedor.QRCode.Views
             if (!isActivated)
             {
                 isActivated = true;
-                // The permission result is cached, so the check runs at most once per view
-                // instance.
-                permissionsResult = this.permissionsResult ?? await PermissionsManager.CheckPermissionAsync(Permissions.Camera, null);
+                // A granted permission result is cached; a denied one is checked again.
+                permissionsResult = (this.permissionsResult != null && this.permissionsResult.AllGranted) ? this.permissionsResult : await PermissionsManager.CheckPermissionAsync(Permissions.Camera, null);
 
                 ShowScanner();
             }
