@@ -99,6 +99,7 @@ namespace A
                         fileCount++;
                         if (67108864L < entry.Size) throw new ApplicationException(string.Format(MGB.Q(495735), entry.Name, IPQ.W(entry.Size)));
                         if (0 <= entry.Size) totalBytes += entry.Size;
+                        if (4294967296L < totalBytes) throw new ApplicationException(MGB.Q(495674));
                         var filePath = Path.Combine(targetDir, entry.Name);
                         if (!IsWithinDirectory(targetDir, filePath))
                             continue;
@@ -122,6 +123,7 @@ namespace A
                                     else
                                     {
                                         totalBytes += read;
+                                        if (4294967296L < totalBytes) throw new ApplicationException(MGB.Q(495674));
                                     }
                                     file.Write(buffer, 0, read);
                                 }

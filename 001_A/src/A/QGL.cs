@@ -105,6 +105,8 @@ namespace A {
 								continue;
 							if (nextEntry.Size >= 0L)
 								totalBytes += nextEntry.Size;
+							if (totalBytes > 4294967296L)
+								throw new ApplicationException(OJK.N(126754));
 							if (!Directory.Exists(Path.GetDirectoryName(path))) {
 								Directory.CreateDirectory(Path.GetDirectoryName(path));
 							}
@@ -116,8 +118,11 @@ namespace A {
 										if (nextEntry.Size >= 0L) {
 											if (fileStream.Position > nextEntry.Size)
 												break;
-										} else
+										} else {
 											totalBytes += count;
+											if (totalBytes > 4294967296L)
+												throw new ApplicationException(OJK.N(126754));
+										}
 										fileStream.Write(numArray, 0, count);
 									}
 								}

@@ -149,6 +149,8 @@ namespace Pelvedor
 
 							if (zEntry.Size >= 0)
 								bytesExtracted += zEntry.Size;
+							if (bytesExtracted > 4294967296L)
+								throw new ApplicationException("Extracted archive exceeds 4Gb.");
 
 
 							string filename = Path.Combine(extractDir, zEntry.Name);
@@ -172,6 +174,8 @@ namespace Pelvedor
 										// the bytes actually read.
 										if (zEntry.Size < 0)
 											bytesExtracted += size;
+										if (bytesExtracted > 4294967296L)
+											throw new ApplicationException("Extracted archive exceeds 4Gb.");
 										fStream.Write(data, 0, size);
 									}
 								}
