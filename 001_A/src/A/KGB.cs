@@ -13,6 +13,11 @@ namespace A
 		private CI tokenProvider;
 
 		/// <summary>
+		/// Token last written into the request URL.
+		/// </summary>
+		private string injectedToken;
+
+		/// <summary>
 		///  -/- 
 		/// </summary>
     public KGB(Pelvedor.NetworkRequest request, MS<string, string> settings, CI tokenProvider) : base(request, settings, null, null, null)
@@ -27,7 +32,13 @@ namespace A
 		{
       // Every occurrence of the placeholder is replaced. Afterwards the URL no longer contains it,
       // which is how R recognises injected requests.
-      Request.Url = Request.Url.Replace(VQB.A(141245), this.tokenProvider.C);
+      string token = this.tokenProvider.C;
+      Request.Url = Request.Url.Replace(VQB.A(141245), token);
+      if (!string.IsNullOrEmpty(this.injectedToken) && this.injectedToken != token)
+      {
+        Request.Url = Request.Url.Replace(this.injectedToken, token);
+      }
+      this.injectedToken = token;
 		}
     
 		/// <summary>
@@ -62,7 +73,14 @@ namespace A
         CI provider = this.tokenProvider;
         // The callback loads again whether or not fetching the token succeeded, and it runs for
         // forced calls too.
-        Action<bool> action = success => base.C(force);
+        Action<bool> action = success =>
+        {
+          if (success)
+          {
+            this.InjectToken();
+          }
+          base.C(force);
+        };
         provider.A(action);
 			}
 		}

@@ -8,6 +8,8 @@ namespace Pelvedor
   {
     private FacebookAccess authentication;
 
+    private string insertedToken;
+
     public FacebookRequest(OXD request, YYD<string, string> cache, FacebookAccess authentication) : base(request, cache, null, null, null)
     {
       this.authentication = authentication;
@@ -15,8 +17,15 @@ namespace Pelvedor
 
     private void InsertAccessToken()
     {
-      // Replaces the placeholder left by BuildGraphUrl with the current token.
-      base.Request.Url = base.Request.Url.Replace(KNU.D(0x1F444), this.authentication.AccessToken);
+      // Replaces the placeholder left by BuildGraphUrl, or the token inserted before, with the
+      // current token.
+      string token = this.authentication.AccessToken;
+      base.Request.Url = base.Request.Url.Replace(KNU.D(0x1F444), token);
+      if (!string.IsNullOrEmpty(this.insertedToken) && this.insertedToken != token)
+      {
+        base.Request.Url = base.Request.Url.Replace(this.insertedToken, token);
+      }
+      this.insertedToken = token;
     }
 
     public override void KX(bool refresh = false)
