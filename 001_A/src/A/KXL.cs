@@ -567,7 +567,7 @@ namespace A
 
             // && binds tighter than ||, so this means: the launch is not cancelled, and either
             // updates arrived or an update was required.
-            if (!launchCancelled && result.Updates.Count > 0 || (!launchCancelled && updateRequired))
+            if (!launchCancelled && result.Updates != null && result.Updates.Count > 0 || (!launchCancelled && updateRequired))
             {
                 OnApplicationUpdated(CurrentApplication ?? ApplicationInfo.Empty);
 
@@ -759,6 +759,10 @@ namespace A
                 {
                     Launching = string.Empty;
                 }
+            }
+            else
+            {
+                Launching = string.Empty;
             }
         }
 

@@ -506,7 +506,7 @@ namespace Pelvedor
 
 			// After an update that was not aborted, the app restarts when there were changes or
 			// when this was a first install (newDrawing).
-			if ((abort == false && e.Updates.Count > 0) || (abort == false && newDrawing == true))
+			if ((abort == false && e.Updates != null && e.Updates.Count > 0) || (abort == false && newDrawing == true))
 			{
 				if (newDrawing == false)
 				{
@@ -685,6 +685,10 @@ namespace Pelvedor
 					this.HandleApplicationLaunchFailed(this.ActiveApplication ?? ApplicationInfo.Empty, e1.Message);
 					Log.Debug("Failed to launch application '{0}' ---> '{1}'", (this.ActiveApplication ?? ApplicationInfo.Empty).DrawingNo, e1);
 				}
+			}
+			else
+			{
+				this.Launching = string.Empty;
 			}
 		}
 		
