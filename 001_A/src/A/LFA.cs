@@ -25,7 +25,7 @@ namespace A
             // Slots 0 to 3 hold calendar id, API key, range start and range end, in the format's
             // placeholder order.
             Object[] args = new Object[4];
-            args[0] = YI(node);
+            args[0] = Uri.EscapeDataString(YI(node));
             args[1] = GetApiKey();
             Object[] startArgs = args;
             int startIndex = 2;
@@ -76,10 +76,10 @@ namespace A
         {
             List<RBF> children = YTN.MitaDex.G.VisualRoot.Children;
             RBF settings = (children.FirstOrDefault(IsSettingsNode));
-            // With no settings node the key is empty and the fallback below is not used.
+            // With no settings node the fallback key is used.
             if (settings == null)
             {
-                return String.Empty;
+                return XVA.G(558903);
             }
             String key = GAN.jvr(settings[XVA.G(558878)]);
             if (String.IsNullOrEmpty(key))

@@ -33,7 +33,7 @@ namespace Pelvedor
         protected NetworkRequest CreateRequest(ApplicationItem properties)
         {
             string url = string.Format(CALENDAR_FEED_URL,
-                                            MakeKey(properties),
+                                            Uri.EscapeDataString(MakeKey(properties)),
                                             GetAPIKey(),
                                             HttpUtility.UrlEncode(DateTime.Now.Date.AddMonths(-6).ToString("yyyy-MM-dd'T'HH:mm:sszzz")),
                                             HttpUtility.UrlEncode(DateTime.Now.Date.AddMonths(12).ToString("yyyy-MM-dd'T'HH:mm:sszzz")));
@@ -64,7 +64,7 @@ namespace Pelvedor
         string GetAPIKey()
         {
             var item  = AppData.MitaDex.DreamApp.VisualRoot.Children.FirstOrDefault(itm => itm.Widget == Widget.Application);
-            if (item == null) return string.Empty;
+            if (item == null) return DEFAULT_API_KEY;
             var key   = MitaDex.Global.DBString(item["GoogleApiKey"]);
             if (string.IsNullOrEmpty(key)) return DEFAULT_API_KEY;
             return key;
