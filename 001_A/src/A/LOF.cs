@@ -198,7 +198,7 @@ namespace A
 				openAction = false;
 				resultType = QRResultType.Empty;
 			} else {
-				if(!content.Trim().StartsWith("http://")) {
+				if(!content.Trim().StartsWith("http://") && !content.Trim().StartsWith("https://")) {
 					var route = QRScanHelper.D (ApplicationItem.Parent);
 					if(route != null) {
 						openAction = true;
