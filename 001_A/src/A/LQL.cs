@@ -145,7 +145,7 @@ namespace A
 
             // The start and end dates are stored on each item before grouping, so the grouping and
             // sorting can read them.
-            foreach (var dataObject in dataSourceList)
+            foreach (var dataObject in dataSourceList ?? Enumerable.Empty<CMSListContent>())
             {
                 bool isOnlyTime = false;
                 dataObject[OJK.N(34020)] = VHL.N(dataObject, out isOnlyTime);
