@@ -29,7 +29,7 @@ namespace A
                (CultureInfo cultureInfo) =>
                   new YQH<CultureInfo, RegionInfo>(
                       cultureInfo,
-                      new RegionInfo(cultureInfo.LCID)))
+                      new RegionInfo(cultureInfo.Name)))
 
            .Where(
                (YQH<CultureInfo, RegionInfo> values) =>

@@ -122,7 +122,7 @@ namespace A
         }
         private static IXG<CultureInfo, RegionInfo> ToCultureRegion(CultureInfo culture)
         {
-            return new IXG<CultureInfo, RegionInfo>(culture, new RegionInfo(culture.LCID));
+            return new IXG<CultureInfo, RegionInfo>(culture, new RegionInfo(culture.Name));
         }
         private static string GetSymbol(IXG<CultureInfo, RegionInfo> cultureRegion)
         {
