@@ -297,7 +297,7 @@ namespace A
 								{
 									// Ticks are converted to milliseconds, plus one so the wait
 									// ends at or after the due time rather than just before it.
-									signal = WaitHandle.WaitAny(this.signals, 1 + (int)(waitTicks / 10000L));
+									signal = WaitHandle.WaitAny(this.signals, 1 + (int)Math.Min(waitTicks / 10000L, int.MaxValue - 1));
 								}
 								else
 								{

@@ -162,19 +162,20 @@ namespace A
             }
 
             /// <summary>
-            /// If the thread does not consume the stop signal within 2 s, it is aborted. The daemon
+            /// If the thread does not end within 2 s, it is aborted. The daemon
             /// exits on ThreadAbortException without restarting.
             /// </summary>
             public void Kill()
             {
                 Signals[0].Set();
-                // An AutoResetEvent reset by the daemon's own wait is not seen here, so this wait
-                // mostly lasts the full timeout.
-                if (!Signals[0].WaitOne(2000))
+                // The stop signal is consumed by the daemon's own wait, so the thread itself is
+                // awaited here.
+                if (thread != null && !thread.Join(2000))
                 {
                     thread.Abort();
-                    thread = null;
                 }
+                thread = null;
+                Signals[0].Reset();
             }
 
             /// <summary>
@@ -215,6 +216,7 @@ namespace A
                 int crashTimes = 0;
                 TSD item = null;
                 List<TSD> xItems = new List<TSD>();
+                restart:
                 try
                 {
                     while (true)
@@ -229,7 +231,7 @@ namespace A
                         }
                         else if (sleep > 100000)
                         {
-                            idx = WaitHandle.WaitAny(Signals, 1 + (int)(sleep / 10000));
+                            idx = WaitHandle.WaitAny(Signals, 1 + (int)Math.Min(sleep / 10000, int.MaxValue - 1));
                         }
                         else
                         {
@@ -345,8 +347,8 @@ namespace A
                 }
                 catch (Exception ex)
                 {
-                    // Restart throttle. After a crash the loop is not resumed and the method
-                    // returns; the counter only matters for crashes within 15 s of each other, and
+                    // Restart throttle. After a crash the loop is resumed; the counter only
+                    // matters for crashes within 15 s of each other, and
                     // more than five in that window stops the daemon.
                     try
                     {
@@ -370,6 +372,7 @@ namespace A
                     {
                         IU.C(exa);
                     }
+                    goto restart;
                 }
             }
 

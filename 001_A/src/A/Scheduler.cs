@@ -237,6 +237,7 @@ namespace A
         List<Scheduler.Entry> expired = new List<Scheduler.Entry>();
         try
         {
+          restart:
           try
           {
             while (true)
@@ -247,7 +248,7 @@ namespace A
               if (wait < 0L)
                 signal = WaitHandle.WaitAny((WaitHandle[]) this.signals);
               else if (wait > 100000L)
-                signal = WaitHandle.WaitAny((WaitHandle[]) this.signals, 1 + (int) (wait / 10000L));
+                signal = WaitHandle.WaitAny((WaitHandle[]) this.signals, 1 + (int) Math.Min(wait / 10000L, int.MaxValue - 1));
               else
                 signal = -1;
               if (signal == 0)
@@ -331,8 +332,7 @@ namespace A
             ++errorCount;
             YK.G(ex);
             // More than five errors within 15 seconds ends the worker; an older error resets the
-            // count. Any error here leaves the loop, so the worker thread ends after one error
-            // either way.
+            // count. Otherwise the loop is resumed.
             if (Environment.TickCount - lastErrorTick < 15000L)
             {
               if (errorCount > 5)
@@ -344,6 +344,7 @@ namespace A
             else
               errorCount = 0;
             lastErrorTick = (long) Environment.TickCount;
+            goto restart;
           }
         }
         catch (Exception ex)

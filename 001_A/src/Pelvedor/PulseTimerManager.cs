@@ -216,6 +216,7 @@ namespace Pelvedor
 				List<TimerInfo> completed = new List<TimerInfo>();
 				try
 				{
+					restart:
 					try
 					{
 						for(; ; )
@@ -226,7 +227,7 @@ namespace Pelvedor
 							if( wait < 0 )
 								result = WaitHandle.WaitAny( signals );
 							else if( wait > 10 * TimeSpan.TicksPerMillisecond )
-								result = WaitHandle.WaitAny( signals, (int)( 1 + wait / TimeSpan.TicksPerMillisecond ) );
+								result = WaitHandle.WaitAny( signals, (int)( 1 + Math.Min( wait / TimeSpan.TicksPerMillisecond, int.MaxValue - 1 ) ) );
 							else
 								result = -1;
 							switch( result )
@@ -322,8 +323,8 @@ namespace Pelvedor
 						count++;
 						Log.Error( ex1 );
 
-						// The loop is not restarted after an error. The thread ends either way,
-						// and "more than five errors in 15 s" is only logged.
+						// The loop is restarted after an error, unless there were more than five
+						// errors in 15 s.
 						if( ( Environment.TickCount - error ) < 15000L )
 						{
 							if( count > 5 )
@@ -335,6 +336,7 @@ namespace Pelvedor
 						else
 							count = 0;
 						error = Environment.TickCount;
+						goto restart;
 					}
 				}
 				catch( Exception ex1 )
