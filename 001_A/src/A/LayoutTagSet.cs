@@ -214,7 +214,7 @@ namespace A
 						set.ProcessForeach($"id={@"framelayout"}", $"let:border={@"1dp solid red"}");
 						set.ProcessForeach($"id={@"_xflex1"}", DebugStyles.Borders["flex"]);
 					}
-					else if (string.Equals(xml.Name.LocalName, "content", StringComparison.OrdinalIgnoreCase))
+					if (string.Equals(xml.Name.LocalName, "content", StringComparison.OrdinalIgnoreCase))
 						set.Parse(xml.Elements().FirstOrDefault());
 					else
 						set.Parse(xml);
