@@ -477,9 +477,12 @@ namespace A
                     this.surfaceView.Holder.SetFormat(Android.Graphics.Format.Translucent);
                     this.surfaceView.SetOnClickListener(new TKV(new Action<Android.Views.View>(this.OnSurfaceClick)));
                     // Map is still null on first creation, since RequestMap is asynchronous, so
-                    // this would throw if a surface were found before the map arrives.
-                    this.Map.UiSettings.MyLocationButtonEnabled = false;
-                    this.Map.UiSettings.ZoomControlsEnabled = false;
+                    // the buttons are turned off again once the map arrives.
+                    if (this.Map != null)
+                    {
+                        this.Map.UiSettings.MyLocationButtonEnabled = false;
+                        this.Map.UiSettings.ZoomControlsEnabled = false;
+                    }
                 }
             }
         }
@@ -554,6 +557,8 @@ namespace A
                     // The loaded callback is what sets IsMapLoaded and flushes the pending camera
                     // move.
                     this.map.SetOnMapLoadedCallback(this);
+                    this.ConfigureSurface();
+                    this.UpdateMap();
                 }
                 if (this.MapReady != null)
                 {
@@ -598,6 +603,10 @@ namespace A
         {
             // Dropping both references makes the next OnCreateView build a new view and request a
             // new map.
+            if (!Pelvedor.AndroidExtensions.aje(this.mapView))
+            {
+                this.mapView.OnDestroy();
+            }
             this.mapView = null;
             this.map = null;
             base.OnDestroyView();

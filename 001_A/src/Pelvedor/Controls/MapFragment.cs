@@ -341,8 +341,11 @@ namespace Pelvedor.Controls
 					_surfaceView.Holder.SetFormat(Format.Transparent);
 
 					_surfaceView.SetOnClickListener(new Components.Listeners.OnClickListener(_ => OnMapClick(Center)));
-					Map.UiSettings.MyLocationButtonEnabled = false;
-					Map.UiSettings.ZoomControlsEnabled = false;
+					if (Map != null)
+					{
+						Map.UiSettings.MyLocationButtonEnabled = false;
+						Map.UiSettings.ZoomControlsEnabled = false;
+					}
 				}
 			}
 		}
@@ -414,6 +417,8 @@ namespace Pelvedor.Controls
 					{
 						_googleMap.SetOnMapLoadedCallback(this);
 						_googleMap.MyLocationEnabled = ShowCurrentLocation;
+						TransparencyFix();
+						UpdateCenter();
 					}
 
 					if (OnMapView != null)
@@ -458,6 +463,8 @@ namespace Pelvedor.Controls
 
 		public override void OnDestroyView()
 		{
+			if (!_mapView.IsDestroyed())
+				_mapView.OnDestroy();
 			_mapView = null;
 			_googleMap = null;
 
