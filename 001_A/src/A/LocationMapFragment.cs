@@ -503,8 +503,11 @@ namespace A
                     this.surfaceView.SetZOrderOnTop(true);
                     this.surfaceView.Holder.SetFormat(global::Android.Graphics.Format.Translucent);
                     this.surfaceView.SetOnClickListener(new YVG(this.OnSurfaceViewClick));
-                    this.Map.UiSettings.MyLocationButtonEnabled = false;
-                    this.Map.UiSettings.ZoomControlsEnabled = false;
+                    if ((object)this.Map != null)
+                    {
+                        this.Map.UiSettings.MyLocationButtonEnabled = false;
+                        this.Map.UiSettings.ZoomControlsEnabled = false;
+                    }
                 }
             }
         }
@@ -594,6 +597,7 @@ namespace A
                 if (!Pelvedor.AndroidExtensions.D(this.map))
                 {
                     this.map.SetOnMapLoadedCallback((GoogleMap.IOnMapLoadedCallback)this);
+                    this.SetupSurfaceView();
                 }
                 if (this.MapReady != null)
                 {
@@ -642,6 +646,10 @@ namespace A
         /// </summary>
         public override void OnDestroyView()
         {
+            if (!Pelvedor.AndroidExtensions.aje(this.mapView))
+            {
+                this.mapView.OnDestroy();
+            }
             this.mapView = null;
             this.map = null;
             base.OnDestroyView();
