@@ -133,6 +133,10 @@ namespace A
 					Close();
 					( _locationService as ILocationSession ).Finish();
 				}
+				else if( _refreshDelay == null && Current == this )
+				{
+					_refreshDelay = Delay.Start( 2500, OnRefreshDelayElapsed );
+				}
 			}
 		}
 
