@@ -550,7 +550,7 @@ namespace A
         {
             if (this.ItemSelected == null || this.mapItems == null)
                 return;
-            var item = mapItems.FirstOrDefault(i => i.Marker.Id == selectedMarker.Id);
+            var item = mapItems.FirstOrDefault(i => i.Marker != null && i.Marker.Id == selectedMarker.Id);
             if (item != null)
                 ItemSelected(item.DataItem);
         }

@@ -796,8 +796,9 @@ namespace Pelvedor.Widgets.DataList
         {
             if (ItemSelected != null && annotations != null)
             {
-                // Marker can still be null in the window before markers are displayed.
-                var annotation = annotations.FirstOrDefault(x => x.Marker.Id == selectedMarker.Id);
+                // Marker can still be null in the window before markers are displayed; such
+                // annotations are skipped.
+                var annotation = annotations.FirstOrDefault(x => x.Marker != null && x.Marker.Id == selectedMarker.Id);
 
                 if (annotation != null)
                     ItemSelected(annotation.DataItem);
