@@ -22,6 +22,8 @@ namespace A
 
 		private static Dictionary<string,string> _cache = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
+		private static readonly object _sync = new object();
+
 		private static Androider _androider = new Androider();
 
 		private Action _click;
@@ -55,11 +57,11 @@ namespace A
 			this._keyPrefix = String.Empty;
 			this._filter = s => true; // no filter by default
 			// By default the value is only trimmed of spaces, tabs and line breaks.
-			this._modifier = s => s.Trim("\r\n\t ".ToCharArray());
+			this._modifier = s => (s ?? String.Empty).Trim("\r\n\t ".ToCharArray());
 			this.Click = null;
 			this.DisplayName = AppTerms.Current["Look Up"];
 
-			switch (type)
+			switch ((type ?? String.Empty).ToLowerInvariant())
 			{
 				case "bdmaps":
 				case "googlemaps":
@@ -72,7 +74,7 @@ namespace A
 					this._keyPrefix = "browser";
 					this._modifier = NormalizeUrl;
 					this._displayModifier = s => s.Replace("http://", string.Empty).Replace("https://", string.Empty);
-					this._filter = s => (s ?? String.Empty).StartsWith("http://", StringComparison.OrdinalIgnoreCase); // only when starting with http://
+					this._filter = s => (s ?? String.Empty).StartsWith("http://", StringComparison.OrdinalIgnoreCase) || (s ?? String.Empty).StartsWith("https://", StringComparison.OrdinalIgnoreCase); // only when starting with http:// or https://
 					this._action = this._browserclick;
 					break;
 				case "email":
@@ -126,23 +128,26 @@ namespace A
 			}
 			// The prefix keeps the same value under different link types apart.
 			var fullKey = this._keyPrefix + this._value;
-			if (_blacklist.Contains(fullKey) || this._filter(this._value) == false)
+			lock (_sync)
 			{
-				return DisplayName = string.Empty;
-			}
-			// A cache hit makes the link tappable without another lookup.
-			if (_cache.ContainsKey(fullKey)) {
-				this.Click = this._action;
-				return DisplayName = _cache[fullKey];
-			}
-			// Keeps the cache near 256 entries by removing the first enumerated entry. Dictionary
-			// does not promise that this is the oldest one.
-			while(_cache.Count > 256) {
-				_cache.Remove(_cache.FirstOrDefault().Key); // drop the first item if cache is too full
-			}
-			if (_blacklist.Count > 64)
-			{
-				_blacklist.Clear();
+				if (_blacklist.Contains(fullKey) || this._filter(this._value) == false)
+				{
+					return DisplayName = string.Empty;
+				}
+				// A cache hit makes the link tappable without another lookup.
+				if (_cache.ContainsKey(fullKey)) {
+					this.Click = this._action;
+					return DisplayName = _cache[fullKey];
+				}
+				// Keeps the cache near 256 entries by removing the first enumerated entry. Dictionary
+				// does not promise that this is the oldest one.
+				while(_cache.Count > 256) {
+					_cache.Remove(_cache.FirstOrDefault().Key); // drop the first item if cache is too full
+				}
+				if (_blacklist.Count > 64)
+				{
+					_blacklist.Clear();
+				}
 			}
 			// Types without a lookup get their name at once. The others return the current
 			// DisplayName now, and the callback fires once the lookup finishes.
@@ -218,9 +223,9 @@ namespace A
 			{
 				return url;
 			}
-			if (url.StartsWith("https://"))
+			if (url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 			{
-				return "http://" + url;
+				return url;
 			}
 			return "http://" + url;
 		}
@@ -231,18 +236,21 @@ namespace A
 			// name.
 			name = this._displayModifier != null ? this._displayModifier(name) : name;
 			var fullKey = this._keyPrefix + this._value;
-			if (isCached)
+			lock (_sync)
 			{
-				if (!_cache.ContainsKey(fullKey))
+				if (isCached)
 				{
-					_cache.Add(fullKey, name);
+					if (!_cache.ContainsKey(fullKey))
+					{
+						_cache.Add(fullKey, name);
+					}
 				}
-			}
-			else
-			{
-				if (!_blacklist.Contains(fullKey))
+				else
 				{
-					_blacklist.Add(fullKey);
+					if (!_blacklist.Contains(fullKey))
+					{
+						_blacklist.Add(fullKey);
+					}
 				}
 			}
 			this.DisplayName = name;
