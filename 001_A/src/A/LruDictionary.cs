@@ -65,15 +65,15 @@ namespace A
 		{
 			lock (sync)
 			{
-				if (dispose)
+				TValue existing;
+				if (dispose && items.TryGetValue(key, out existing))
 				{
-					// Throws KeyNotFoundException when the key is absent, before anything is
-					// removed.
-					var disposable = (object)items[key] as IDisposable;
+					// Nothing is disposed when the key is absent.
+					var disposable = (object)existing as IDisposable;
 					if (disposable != null)
 						disposable.Dispose();
 
-					var javaObject = (object)items[key] as Java.Lang.Object;
+					var javaObject = (object)existing as Java.Lang.Object;
 					if (javaObject != null)
 						javaObject.Dispose();
 				}
