@@ -14,10 +14,10 @@ namespace A
             // Nodes that already have children are left untouched.
             if (node.Children.Count > 0) { return; }
 			System.Collections.Generic.List<string> urisTmp;
-			// A missing uri becomes an empty string. The value is URL-decoded and lower-cased
-			// before the scheme check.
-			var decoded = System.Web.HttpUtility.UrlDecode(node["uri"]??string.Empty).ToLower();
-            if (decoded.StartsWith("http://") || decoded.StartsWith("https://"))
+			// A missing uri becomes an empty string. The value is URL-decoded and its scheme
+			// is checked case-insensitively.
+			var decoded = System.Web.HttpUtility.UrlDecode(node["uri"]??string.Empty);
+            if (decoded.StartsWith("http://", System.StringComparison.OrdinalIgnoreCase) || decoded.StartsWith("https://", System.StringComparison.OrdinalIgnoreCase))
             {
                 urisTmp=new System.Collections.Generic.List<string>();
                 urisTmp.Add(GHD.apj(decoded));
