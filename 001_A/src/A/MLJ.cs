@@ -333,7 +333,7 @@ namespace A
                                     errorCallBack(ex, requestparam);
                             }
                         }
-                    }).ConfigureAwait(false);
+                    }).Wait();
                 });
             }
             return result;

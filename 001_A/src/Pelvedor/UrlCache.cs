@@ -467,7 +467,7 @@ namespace Pelvedor
                             if (onErrorHandler != null)
                                 onErrorHandler(ex, request);
                         }
-                    });
+                    }).Wait();
                 });
             }
 
