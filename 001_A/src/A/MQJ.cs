@@ -194,12 +194,10 @@ namespace A
 		{
 			try
 			{
-				var active = currentGroups.FirstOrDefault();
-				// The position includes the header row when HeaderView is non-null, so one is
-				// subtracted. Only the first group is searched, so with several sections the index
-				// may point at the wrong item or be out of range; that case lands in the catch
-				// below.
-				var item = active.ElementAt(e.Position - (HeaderView != null ? 1 : 0));
+				// The item is taken from the pressed cell itself, so section headers and the top
+				// header resolve to no item.
+				BL itemHolder = e.View.Tag as BL;
+				var item = itemHolder != null ? itemHolder.DataObject as Pelvedor.CMSListContent : null;
 				if (item != null && CanDeleteItemDelegate != null && CanDeleteItemDelegate(item))
 				{
 					DeleteItemDelegate(item);
@@ -1176,13 +1174,16 @@ namespace A
 						}
 					}
 				}
-				// The flag is only cleared on the normal path. If KKT throws, isLoadingMore stays
-				// true and LoadMore returns early from then on.
+				// The flag is also cleared in the finally block on every other path.
 				isLoadingMore = false;
 			}
 			catch (Exception exception)
 			{
 				PET.V(exception);
+			}
+			finally
+			{
+				isLoadingMore = false;
 			}
 		}
 

@@ -232,11 +232,10 @@ namespace Pelvedor.Widgets.DataList
         {
             try
             {
-                // Only the first group is indexed here. The position is shifted by one when a list
-                // header view exists, because the header occupies adapter position 0. Any failure,
-                // such as an out-of-range position, is caught and logged.
-                var content = this._displayedData.FirstOrDefault()
-                    .ElementAt(e.Position - (this.HeaderView == null ? 0 : 1));
+                // The item is taken from the pressed cell itself, so section headers and the list
+                // header resolve to no item. Any failure is caught and logged.
+                var vh = e.View.Tag as DWTemplateViewHolder;
+                var content = vh != null ? vh.DataObject : null;
 
                 if (content != null
                     && this.CanDeleteItemDelegate != null
@@ -442,8 +441,8 @@ namespace Pelvedor.Widgets.DataList
                 return;
             }
             // The flag is set before queueing, so further draws of the last cell do not queue more
-            // loads while one is pending. It is cleared only after a load finishes without an
-            // exception.
+            // loads while one is pending. It is cleared once the load ends, also after an
+            // exception or an early return.
             this._loading = true;
 
             ThreadPool.QueueUserWorkItem((_) =>
@@ -472,6 +471,10 @@ namespace Pelvedor.Widgets.DataList
                 catch (Exception ex)
                 {
                     Log.Error(ex);
+                }
+                finally
+                {
+                    this._loading = false;
                 }
             });
         }
