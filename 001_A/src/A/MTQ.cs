@@ -247,7 +247,7 @@ namespace A
 						// given string, until a real page is reached; index 0 is never reached
 						// through this loop.
 						while ((index -= 1) > 0 && !e.Handled) {
-							var url = history.GetItemAtIndex (index - 1).Url;
+							var url = history.GetItemAtIndex (index).Url;
 							webview.GoBack ();
 
 							if (url != MGB.Q (117573)) {
