@@ -109,7 +109,7 @@ namespace A
 			oWA.N = weight;
 			oWA.Border = 0f;
 			OWA oWA2 = oWA;
-			DWPadding dWPadding = oWA2.Margin.Add(anchorPadding);
+			oWA2.Margin = oWA2.Margin.Add(anchorPadding);
 			return oWA2;
 		}
 
