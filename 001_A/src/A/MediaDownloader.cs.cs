@@ -439,6 +439,7 @@ namespace A
 			// stored page is reapplied so a rebind keeps the user's position.
 			if (items.Count > 0)
 			{
+				mIndicator.Visibility = ViewStates.Visible;
 				mIndicator.SetViewPager(mPager);
 				mIndicator.SetOnPageChangeListener(new AI(base.QNB, new AI.JI(OnPageSelected)));
 				OnPageSelected(currentPage);

@@ -150,6 +150,7 @@ namespace Pelvedor
 					// With no items the dots are hidden and never attached to the pager.
 					if(data.Count > 0)
 					{
+						mIndicator.Visibility = ViewStates.Visible;
 						mIndicator.SetViewPager(mPager);
 						mIndicator.SetOnPageChangeListener(new FragmentPageChangeListener(this.Context,this.SavePagePosition));
 
