@@ -427,6 +427,7 @@ namespace A
             lastDivider = null;
             detailItem = null;
             mediaItems = null;
+            adapter = null;
             base.OnDestroyView();
         }
 

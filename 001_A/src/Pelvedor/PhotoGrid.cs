@@ -399,6 +399,7 @@ namespace Pelvedor
             sepTwo = null;
             child = null;
             data = null;
+            _adapter = null;
 
             base.OnDestroyView();
         }
