@@ -206,10 +206,10 @@ using Pelvedor.DataModel;
                             ERH.MRH.W.Q(Strings.ErrorOccurred, Strings.DeleteMessageHasFailed,
                                             new string[] { "Yes", "No" },
                                             result => {
-                                                // Option 1 starts a new delete without awaiting it,
-                                                // and its result is not used. The dialog's first
+                                                // Option 0 starts a new delete without awaiting it,
+                                                // and its result is not used. The dialog's second
                                                 // option is never acted on.
-                                                if (result == 1) {
+                                                if (result == 0) {
                                                     this.DeleteMessageAsync(message);
                                                 }
                                             }, false);
