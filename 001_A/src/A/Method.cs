@@ -381,6 +381,7 @@ namespace A {
                     if (response.Tables.Contains(WEB.U(249631))) {
                         DataTable applicationsTable = LoadCachedTable(cacheFile);
                         ZWI.NU(WEB.U(91197), WEB.U(249656), new object[] { applicationsTable == null ? 0 : applicationsTable.Rows.Count });
+                        bool mergedFromCache = applicationsTable != null;
                         if (applicationsTable != null) {
                             changedRows = OII.UU(applicationsTable, response.Tables[WEB.U(249631)]);
                         } else {
@@ -407,7 +408,7 @@ namespace A {
                         // serverCount is read from the header table and compared after the merge.
                         // For example, a cache of 12 rows plus a delta giving 13 while the server
                         // says 14 forces the rebuild above.
-                        if (serverCount != list.Count) {
+                        if (serverCount != list.Count && (mergedFromCache || localVersion != 0)) {
                             ZWI.IU(WEB.U(249735), new object[] { list.Count, serverCount, localVersion, serverVersion });
                             USI.KU(versionKey, ZRI.amq(0).ToString());
                             DRI.amp(Path.Combine(USI.CacheFolder, cacheFile));

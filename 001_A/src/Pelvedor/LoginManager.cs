@@ -424,6 +424,7 @@ namespace Pelvedor
 				// recentInfos may be null on first login or after the cache was deleted; then the
 				// server table is used whole and every row counts as new.
 				Log.InfoWithCategory("Data", "{0} in local applist.", recentInfos == null ? 0 : recentInfos.Rows.Count);
+				bool mergedFromCache = recentInfos != null;
 				if(recentInfos != null) {
 					newCnt = recentInfos.MergeTable(recentApps.Tables["Applications"]);
 				}
@@ -453,9 +454,9 @@ namespace Pelvedor
 				var timestamp = recentApps.FirstField("Info", "TimeStamp").DBULong();
 				// A count that disagrees with the server's AppCount means the local list and the
 				// ticket are out of step, so the ticket goes back to 0, the cached file is deleted
-				// and the whole list is fetched again by recursion; this repeats for as long as
-				// the counts keep differing.
-				if (expAppCount != apps.Count)
+				// and the whole list is fetched again by recursion, once: a full list (ticket 0)
+				// fetched without a cached file that still differs is kept.
+				if (expAppCount != apps.Count && (mergedFromCache || theTicket != 0))
 				{
 					Log.Info("Reget applist. Got:{0}, exp:{1}, ticket:{2}, now:{3}", apps.Count, expAppCount, theTicket, timestamp);
 					// something wrong reget all requessts
