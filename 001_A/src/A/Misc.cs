@@ -183,13 +183,14 @@ namespace A
             {
                 return;
             }
-            // The source is URL-decoded and lowercased before the prefix test. A missing value is
-            // treated as an empty string, not null.
-            string source = HttpUtility.UrlDecode(item[OJK.N(47539)] ?? string.Empty).ToLower();
+            // The source is URL-decoded, and only the prefix test compares it lowercased. A
+            // missing value is treated as an empty string, not null.
+            string source = HttpUtility.UrlDecode(item[OJK.N(47539)] ?? string.Empty);
+            string lowerSource = source.ToLower();
             List<string> imageLibraryValues;
             // A source with either prefix is kept as one value, after conversion by LSL.aol. Any
             // other source is split into several values.
-            if (source.StartsWith(OJK.N(31227)) || source.StartsWith(OJK.N(31236)))
+            if (lowerSource.StartsWith(OJK.N(31227)) || lowerSource.StartsWith(OJK.N(31236)))
             {
                 imageLibraryValues = new List<string>()
                 {
