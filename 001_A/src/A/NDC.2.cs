@@ -71,7 +71,13 @@ namespace A
         public LXB D(Guid id)
         {
             HTC.A(TDD.A(242711), id);
-            DXB cmsData = this.applicationContext.Value.B.CmsData;
+            ApplicationInfo a = this.applicationContext.Value.B;
+            if (a == null)
+            {
+                return null;
+            }
+
+            DXB cmsData = a.CmsData;
             if (cmsData == null)
             {
                 return null;

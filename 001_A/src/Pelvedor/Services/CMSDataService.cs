@@ -70,7 +70,13 @@ namespace Pelvedor.Services
         {
             Arg.NotNullOrEmpty("cmsListId", cmsListId);
 
-            var cmsList = this.applicationService.Value.CurrentApplication.CmsData;
+            var currentApplication = this.applicationService.Value.CurrentApplication;
+            if (currentApplication == null)
+            {
+                return null;
+            }
+
+            var cmsList = currentApplication.CmsData;
             if (cmsList != null)
             {
                 lock (cmsList)
