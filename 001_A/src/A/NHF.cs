@@ -51,6 +51,7 @@ namespace A
       {
         // With no lock configured, the protected content opens directly and no lock UI is built.
         OE.C(ApplicationItem);
+        OE.Z(ApplicationItem, true, true);
         return;
       }
 
