@@ -23,11 +23,13 @@ namespace Tests.Checkout
 			using var server = new ServerHost(app);
 			using var device = server.Device(app);
 
-			var output = device.Run("click Shop", "click Add to cart", "click Checkout >", "type DWTextField[0] Ann", "type DWTextField[1] Lee",
+			var output = device.Run("click Shop", "click Add to cart", "show $2.50", "click Checkout >", "type DWTextField[0] Ann", "type DWTextField[1] Lee",
 				"type DWTextField[2] 0612345678", "type DWTextField[3] ann@example.org", "type DWTextField[6] Mainstreet", "type DWTextField[8] 1234AB",
 				"type DWTextField[9] Utrecht", "type DWTextField[10] NL", "click Pickup or delivery", "click Delivery", "click DWPickerWheelView[1]",
 				"click Same as above", "click Next", "click Confirm order", "tree");
 
+			// The cart shows the price with its currency's symbol, not its code.
+			Assert.Contains("DWLabel \"$2.50\"", output);
 			Assert.Contains("host: dialog \"\" \"\" {Pickup|Delivery}", output);
 			Assert.Contains("DWWebView #wvContent <about:blank> \"Thanks for your order\"", output);
 			var order = (string)server.Server.Store.Saved.Single(s => s.Key == "Order").Value.Rows[0]["Order"];
