@@ -43,5 +43,20 @@ namespace Tests.Notifications
 			Assert.DoesNotContain("\"Contact\"", app);
 			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Contact\"", output.Substring(back));
 		}
+
+		// Push (jobs 103-105): a push whose command takes the message ({n:ms}) but whose data has no message still runs
+		// its command when tapped, the placeholder left in place: here the chat's alert of a new message.
+		[Fact]
+		public void ATappedPushRunsItsCommandWhenItsDataHasNoMessage()
+		{
+			var app = new AppDefinition();
+			var push = app.Add(AppDefinition.Root, "Push", "Pushberichten", "FirebaseProjectId=demo");
+			app.Item(push)["WidgetId"] = "9d2c102e-fbd6-e111-be16-00155d130a1e";
+			using var device = new Device(app);
+
+			var output = device.Run("push Hello|Someone wrote you|command=ShowLIC([a1234ab0-0000-4000-8000-000000000014],[someone],[{n:fl}],[{n:ms}])", "notification", "show \"New chat message\"");
+
+			Assert.Contains("host: dialog \"New chat message\" \"{n:ms}\" [Show] [Close]", output.Substring(output.IndexOf("tapped notification \"Hello\"")));
+		}
 	}
 }
