@@ -52,5 +52,34 @@ namespace Tests.Comments
 			Assert.Matches("api: DELETE comments/PelveDor/\\S+ 200", server.Log);
 			Tree.Shows(output, "AdvancedGridView #CellListView", "DWLabel \"Ann Smit\"", "DWLabel \"Great app\"", "TextView #16908292 \"There are no comments.\" (gone)");
 		}
+
+		// Job 44 (mend of MQJ.cs, EGW.cs; DLListControl's long press): in a comments list with section headers (HeaderField),
+		// a long press on a comment deletes that comment, which the pressed row gives, not the item at the row's position.
+		[Fact]
+		public void ALongPressInAListWithSectionHeadersDeletesThePressedComment()
+		{
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "LoginProviders", "[{\"Name\":\"google\",\"DisplayName\":\"Google\"}]");
+			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
+			var provider = app.Add(AppDefinition.Menu, "Provider", "CommentProvider", "DataProviderCompany=1");
+			app.Item(provider)["WidgetId"] = System.Guid.NewGuid().ToString();
+			app.Add(AppDefinition.Menu, "Comments", "Comments", "CommentProviderId=" + provider, "HeaderField=message");
+			using var server = new ServerHost(app);
+			server.AddLogin("google", "ann@example.org");
+			using var device = server.Device(app);
+			device.Log = () => server.Log;
+
+			device.Run("click Account", "click DWButton[1]", "show Sign out", "back", "click Comments", "waitfor api: GET comments/",
+				"type DWTextField[0] Alpha", "click Send", "show Your message has been sent.", "click Ok", "show Alpha",
+				"type DWTextField[0] Beta", "click Send", "show Your message has been sent.", "click Ok", "show Beta",
+				"longpress Beta", "waitfor api: DELETE");
+
+			var deleted = System.Text.RegularExpressions.Regex.Match(server.Log, "api: DELETE (comments/PelveDor/\\S+)/\\S+ 200");
+			Assert.True(deleted.Success);
+			using var client = new System.Net.Http.HttpClient();
+			var left = client.GetStringAsync(server.Base + "/" + deleted.Groups[1].Value).Result;
+			Assert.Contains("\"Alpha\"", left);
+			Assert.DoesNotContain("\"Beta\"", left);
+		}
 	}
 }
