@@ -8,7 +8,8 @@ namespace Tests.Voting
 	// question reaches every device; a voter answers and leaves (back), and the result waits for every answer of the
 	// devices still there, the master's too, and comes back counted (the leaver's answer too). The master's reopened poll
 	// goes straight to the questions; those hosts ended, the master's next poll (no password after the restart either)
-	// counts his running device alone.
+	// counts his running device alone. The voters look for the question's choices once it is asked, as each wait has a
+	// minute of its own and the question comes only after every device has started.
 	[Collection("Device")]
 	public class PollTests
 	{
@@ -24,8 +25,8 @@ namespace Tests.Voting
 			master.Log = voter.Log = late.Log = () => server.Log;
 			string[] ask = { "click New", "show Lunch?", "click Lunch?", "show Soup" };
 
-			var voting = Task.Run(() => voter.Run("click Poll", "show Pizza", "click Pizza", "waitfor answered 'Pizza'", "back", "waitfor votingHub left"));
-			var lateVoting = Task.Run(() => late.Run("click Poll", "show Pizza", "waitfor answered 'Soup'", "waitfor answered 'Pizza'", "click Pizza", "show 66%", "tree"));
+			var voting = Task.Run(() => voter.Run("click Poll", "waitfor (3 devices)", "waitfor poll: question", "show Pizza", "click Pizza", "waitfor answered 'Pizza'", "back", "waitfor votingHub left"));
+			var lateVoting = Task.Run(() => late.Run("click Poll", "waitfor (3 devices)", "waitfor poll: question", "show Pizza", "waitfor answered 'Soup'", "waitfor answered 'Pizza'", "click Pizza", "show 66%", "tree"));
 			var asking = master.Run(["click Poll", "waitfor (3 devices)", "click New", "type EditText[0] secret", "enter EditText[0]", .. ask[1..], "waitfor votingHub left", "click Soup", "show 66%", "tree", "back", "click Poll", "click New", "show Lunch?", "tree"]);
 			Task.WaitAll(voting, lateVoting);
 			var again = master.Run(["click Poll", "show Please wait for the host", .. ask, "click Soup", "show 100%", "tree"]);
