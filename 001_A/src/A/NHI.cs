@@ -260,7 +260,7 @@ namespace A
 			// them.
 			DWPadding limit = new DWPadding((int) ((int) ((CellHeight - (int) (padding.Right * 0.5f) - 
 				(int) (padding.Left * 0.5f)) / ColumnCount + 0.5f) / 2f - FL.Y(5f + 25f 
-				/ RowCount)));
+				/ Math.Max(1, RowCount))));
 			padding = MinPadding(limit, padding);
 			IconPadding = MinPadding(limit, IconPadding);
 			ImagePadding = MinPadding(limit, ImagePadding);

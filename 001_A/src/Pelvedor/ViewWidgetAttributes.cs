@@ -262,7 +262,7 @@ namespace Pelvedor
 			// paddings below, so large configured paddings cannot swallow an item.
 			DWPadding paddingTotal = new DWPadding(
                (int)((int)((this.ItemSize - (int)(padding.Right * 0.5f) - (int)(padding.Left * 0.5f)) / this.Columns + 0.5f) / 2f
-                    - global::Pelvedor.Theme.ConvertDimension(5f + 25f / (float)this.Rows))
+                    - global::Pelvedor.Theme.ConvertDimension(5f + 25f / (float)System.Math.Max(1, this.Rows)))
                     );
 			padding = this.MinPadding(paddingTotal, padding);
 			this.PaddingImage = this.MinPadding(paddingTotal, this.PaddingImage);
