@@ -65,10 +65,8 @@ namespace A {
                         value = properties.FirstOrDefault(member => member.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase));
                     }
 
-                    // A cached list that lacks the name falls through and adds another list for
-                    // the same ID, so _propertiesByType can hold several entries per ID, and
-                    // FirstOrDefault always reads the first of them.
-                    if (value != null) { return value; }
+                    // A cached list that lacks the name gives null.
+                    if (properties != null) { return value; }
                 }
                 Type type = this[typeId];
                 if (type == null) { return null; }
@@ -218,8 +216,7 @@ namespace A {
         internal PropertyInfo GetPropertyWithName(Type type, BindingFlags flags, string name) {
             BHI.N(WEB.U(82667), type);
             BHI.U(WEB.U(223927), name);
-            // The flags argument is not passed on; lookup always uses NAI.V.
-            var properties = GetPropertiesForType(type, NAI.V);
+            var properties = GetPropertiesForType(type, flags);
             return properties != null ? properties.FirstOrDefault(member => member.Name.Equals(name, StringComparison.OrdinalIgnoreCase)) : null;
         }
         internal ReadOnlyCollection<PropertyInfo> GetPropertiesForType(Type type, BindingFlags flags) {

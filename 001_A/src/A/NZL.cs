@@ -137,7 +137,12 @@ namespace A
                     }
                 }
 
-                // Reached when the ID has no list yet or its list lacks the name. The type's
+                if (props != null)
+                {
+                    return null;
+                }
+
+                // Reached when the ID has no list yet. The type's
                 // properties are then read with QWL.X and stored under the ID.
                 var type = this[guid];
                 if (type == null)
@@ -330,7 +335,7 @@ namespace A
             PEL.Q(OJK.N(15063), type);
             PEL.N(OJK.N(12316), propertyName);
 
-            var properties = GetPropertiesForType(type, QWL.X);
+            var properties = GetPropertiesForType(type, propertyReadFlags);
             if (properties != null)
             {
                 // Names match ordinal and case-insensitive here, not under the current culture as

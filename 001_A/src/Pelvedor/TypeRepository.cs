@@ -66,15 +66,14 @@ namespace Pelvedor
 			{
 				var appmachineProperty = (PropertyInfo)null;
 				var properties = (List<PropertyInfo>)null;
-				// Per-id property cache; a cached list that lacks the requested name falls through
-				// and is appended again, so the list can hold several entries for one id.
+				// Per-id property cache; a cached list that lacks the requested name gives null.
 				var kvppair = appmachinePropertyMapping.FirstOrDefault(t => t.Key == id);
 				if (!kvppair.Equals(default(KeyValuePair<System.Guid, List<PropertyInfo>>)))
 				{
 					properties = kvppair.Value;
 					if (properties is not null)
 						appmachineProperty = properties.FirstOrDefault(prop => prop.Name.Equals(propertyName, System.StringComparison.CurrentCultureIgnoreCase));
-					if (appmachineProperty != default(PropertyInfo))
+					if (properties is not null)
 						return appmachineProperty;
 				}
 				// Only the first type registered under this id is used here; TypeCollection
@@ -259,9 +258,7 @@ namespace Pelvedor
 			Arg.NotNull(nameof(type), type);
 			Arg.NotNullOrWhiteSpace(nameof(propertyName), propertyName);
 
-			// The bindingFlags argument is not passed on; the lookup always uses
-			// DataManager.AllFields.
-			var properties = GetPropertiesForType(type, DataManager.AllFields);
+			var properties = GetPropertiesForType(type, bindingFlags);
 
 			if (properties is not null)
 			{
