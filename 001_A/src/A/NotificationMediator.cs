@@ -365,7 +365,7 @@ namespace A
                 {
                     if (AppHost.Current.Manager.IsSignedIn)
                     {
-                        AppHost.MitaDex.Enqueue((progress, state) => AppHost.MitaDex.UpdatePushToken((string)state), registeredToken, null, 1, 0);
+                        AppHost.MitaDex.Enqueue((progress, state) => AppHost.MitaDex.UpdatePushToken((string)state), deviceToken, null, 1, 0);
                     }
                     else
                     {
