@@ -1364,6 +1364,7 @@ namespace A
                 byte[] result_byte_area;
 
                 T0 last_id = default(T0);
+                bool has_last_id = false;
 
                 object value = null;
 
@@ -1375,12 +1376,13 @@ namespace A
                     result_byte_area = args.Result;
                     // Conversion is skipped only when consecutive items share an ID. Equal IDs
                     // that are not next to each other are converted again. The first item is
-                    // skipped if its ID equals default(T0).
-                    var process_item = !object.Equals (input.ID, last_id);
+                    // always converted.
+                    var process_item = !has_last_id || !object.Equals (input.ID, last_id);
 
 
                     // update the last key id that we processed.
                     last_id = input.ID;
+                    has_last_id = true;
 
 
                     // convert the datastream if the previous item did not have the same id
@@ -1628,7 +1630,8 @@ namespace A
         internal void I()
         {
             // Queue entries for ongoing URLs stay, so those downloads still complete their items.
-            // Cancelled tasks that have not started fail through the token check.
+            // Items of the removed entries fail with a TaskCanceledException.
+            var dropped = new List<BAG<T0>>();
             lock (this.queued_requests)
             {
                 this.cancellation_token_source.Cancel(); 
@@ -1638,6 +1641,7 @@ namespace A
                     // remove all queued requests which are not ongoing
                     foreach (var key in this.queued_requests.Keys.Where (this.IsNotOngoing).ToList ())
                     {
+                        dropped.AddRange (this.queued_requests[key]);
                         this.queued_requests.Remove (key);
                     }
                 }
@@ -1645,6 +1649,11 @@ namespace A
                 // renew the token
                 this.cancellation_token_source = new CancellationTokenSource();
                 this.cancellation_token = this.cancellation_token_source.Token;
+            }
+
+            foreach (var itm in dropped)
+            {
+                itm.O(new TaskCanceledException("Execution cancelled by user."));
             }
         }
 

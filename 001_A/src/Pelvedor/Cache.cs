@@ -895,7 +895,8 @@ namespace Pelvedor
         {
             // Cancelling the shared token affects every download that already received it.
             // Downloads still running keep their pending listeners, so those listeners are still
-            // notified.
+            // notified. The listeners of the removed entries fail with a TaskCanceledException.
+            var dropped = new List<ICacheRequest<TKey>>();
             lock (pending)
             {
                 cancelationTokenSource.Cancel();
@@ -905,6 +906,7 @@ namespace Pelvedor
                     foreach (var key in pending.Keys
                         .Where(key => !running.Contains(key)).ToList())
                     {
+                        dropped.AddRange(pending[key]);
                         pending.Remove(key);
                     }
                 }
@@ -912,6 +914,8 @@ namespace Pelvedor
                 cancelationTokenSource = new CancellationTokenSource();
                 cancelationToken = cancelationTokenSource.Token;
             }
+
+            dropped.ForEach(waiting => waiting.FireFailed(new TaskCanceledException()));
         }
 
         /// <summary>

@@ -1106,10 +1106,12 @@ namespace Pelvedor.Caching
 
 		/// <summary>
 		/// The token is cancelled and then replaced, so only tasks already holding the old token
-		/// see cancellation. Active downloads keep their pending lists.
+		/// see cancellation. Active downloads keep their pending lists; the requests of the
+		/// removed lists fail with a TaskCanceledException.
 		/// </summary>
 		internal void CancelPending()
 		{
+			List<CJE<TKey>> dropped = new List<CJE<TKey>>();
 			lock (pendingRequests)
 			{
 				cancellationSource.Cancel();
@@ -1117,11 +1119,16 @@ namespace Pelvedor.Caching
 				{
 					foreach (string url in pendingRequests.Keys.Where(IsNotDownloading).ToList())
 					{
+						dropped.AddRange(pendingRequests[url]);
 						pendingRequests.Remove(url);
 					}
 				}
 				cancellationSource = new CancellationTokenSource();
 				cancellationToken = cancellationSource.Token;
+			}
+			foreach (CJE<TKey> waitingRequest in dropped)
+			{
+				waitingRequest.HE(new TaskCanceledException());
 			}
 		}
 
