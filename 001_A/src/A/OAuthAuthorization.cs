@@ -37,7 +37,7 @@ namespace A
 			if (url != null)
 			{
 				var uri = new Uri(url);
-				NameValueCollection parameters = HttpUtility.ParseQueryString(uri.Fragment);
+				NameValueCollection parameters = HttpUtility.ParseQueryString(uri.Fragment.TrimStart('#'));
 				if (parameters != null)
 				{
 					var val = parameters["access_token"] ?? parameters["error_description"];
