@@ -336,10 +336,10 @@ namespace A
 			Guard.NotNull ("handler", handler);
 
 			// The state check and the subscribe happen under the lock that guards state writes in
-			// Load. A list that is Loading or Failed gets the handler, and result tells the caller
-			// whether to wait.
+			// Load. A list that is Loading or Failed and whose data has not loaded yet gets the
+			// handler, and result tells the caller whether to wait.
 			lock (stateSyncLock) {
-				if (DataState != ListDataState.Available) {
+				if (DataState != ListDataState.Available && !this.isData) {
 					DataLoaded += handler;
 					result = true;
 				} else {

@@ -331,9 +331,9 @@ namespace Pelvedor
 			lock (this.externalUsageLock)
 			{
 				// Subscribing and the state check share externalUsageLock, so a caller either
-				// subscribes before the state becomes Done or learns through didSubscribe that no
+				// subscribes before the list is loaded or learns through didSubscribe that no
 				// notification will come.
-				if (this.State != CMSListState.Done)
+				if (this.State != CMSListState.Done && !this.isLoaded)
 				{
 					this.IsLoadedChanged += onIsLoadedChanged;
 					didSubscribe = true;
