@@ -408,6 +408,11 @@ namespace A
         /// </summary>
         private bool previousRequestFailed;
 
+        /// <summary>
+        /// Set while the base error handler reloads with the fallback request, so EM keeps it.
+        /// </summary>
+        private bool continuingWithFallback;
+
         private ABT hasNextPageFunction;
 
         private PBT nextPageFunction;
@@ -472,7 +477,7 @@ namespace A
 
             // A forced refresh, or a timed-out first page, restarts paging from the first page and
             // drops the pages already joined.
-            if (isForcedToRefresh || base.YKT(firstPageRequest))
+            if (!continuingWithFallback && (isForcedToRefresh || base.YKT(firstPageRequest)))
             {
                 // Calls the new YKT(Pelvedor.NetworkRequest) defined below, not the base timeout check used in the
                 // condition above.
@@ -592,7 +597,15 @@ namespace A
 
             SZT.G(KLJ, this, EventArgs.Empty);
 
-            base.WKT(error, request);
+            continuingWithFallback = true;
+            try
+            {
+                base.WKT(error, request);
+            }
+            finally
+            {
+                continuingWithFallback = false;
+            }
         }
 
         public bool NKT

@@ -24,6 +24,8 @@ namespace A
 
 		private bool loadFailed;
 
+		private bool continuingWithFallback;
+
 		public ECD<TData, TResult>.SCD HasNextPage
 		{
 			get
@@ -55,7 +57,7 @@ namespace A
 			this.forceReload = force;
 			// A forced reload or a change of request starts from the first page and drops every
 			// merged page.
-			if (force || base.FQJ(this.firstRequest))
+			if (!this.continuingWithFallback && (force || base.FQJ(this.firstRequest)))
 			{
 				this.FQJ(this.firstRequest);
 				this.loadedItems = null;
@@ -172,7 +174,16 @@ namespace A
 			// Set before the event is raised so handlers already see YRJ as false.
 			this.loadFailed = true;
 			global::Pelvedor.EventHandlerExtensions.SafeInvoke(this.HUD, this, EventArgs.Empty);
-			base.GRJ(sender, request);
+			// The base reloads with the fallback request, which KX then keeps.
+			this.continuingWithFallback = true;
+			try
+			{
+				base.GRJ(sender, request);
+			}
+			finally
+			{
+				this.continuingWithFallback = false;
+			}
 		}
 
 		public bool YRJ

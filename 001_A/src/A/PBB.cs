@@ -310,6 +310,7 @@ namespace A
         private object pageList;
         private bool useIscRequestHandler;
         private bool lastFetchFailed;
+        private bool continuingWithFallback;
 
         public PBB(Pelvedor.NetworkRequest request, MS<string, RequestDataType> content, NBB hasNextPage, OBB getNextPage, JBB createKeyDelegate = null)
             : base(request, content, null)
@@ -329,7 +330,7 @@ namespace A
             this.useIscRequestHandler = useIscRequestHandler;
             // Paging restarts from the first request when the Isc handler is used or the first
             // page's entry has expired. Page state is dropped.
-            if (useIscRequestHandler || IsTimeOut(initialRequest))
+            if (!continuingWithFallback && (useIscRequestHandler || IsTimeOut(initialRequest)))
             {
                 AB(initialRequest);
                 pageList = null;
@@ -363,7 +364,16 @@ namespace A
         protected override void OnContentFetched(object data, Pelvedor.IDataRequest request)
         {
             lastFetchFailed = true;
-            base.OnContentFetched(data, request);
+            Pelvedor.NetworkRequest zRequest = request as Pelvedor.NetworkRequest;
+            continuingWithFallback = zRequest != null && zRequest.ContinueWithOnFailed != null;
+            try
+            {
+                base.OnContentFetched(data, request);
+            }
+            finally
+            {
+                continuingWithFallback = false;
+            }
         }
 
         public bool U

@@ -35,6 +35,11 @@ namespace Pelvedor
 		bool DisableLoadMore;
 
 		/// <summary>
+		/// Set while the base failure handler reloads with the fallback request, so Update keeps it.
+		/// </summary>
+		bool continuingWithFallback;
+
+		/// <summary>
 		/// Delegate for determining whether there is another page of data
 		/// </summary>
 		/// <returns>true if another page is available, false if it is not</returns>
@@ -66,7 +71,7 @@ namespace Pelvedor
 			lastRefreshValue = forceRefresh;
 			// A refresh, or an expired cache for the first page, drops all merged pages and points
 			// the request back at the first page.
-			if (forceRefresh || RequestCacheTimedOut(originalRequest))
+			if (!continuingWithFallback && (forceRefresh || RequestCacheTimedOut(originalRequest)))
 			{
 				SetNewRequest(originalRequest);
 
@@ -192,7 +197,15 @@ namespace Pelvedor
 
 			HasMoreDataChanged.SafeInvoke(this, EventArgs.Empty);
 
-			base.UpdateFailedHandler(ex, request);
+			continuingWithFallback = true;
+			try
+			{
+				base.UpdateFailedHandler(ex, request);
+			}
+			finally
+			{
+				continuingWithFallback = false;
+			}
 		}
 
 		public bool HasMoreData 

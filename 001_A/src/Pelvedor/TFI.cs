@@ -22,6 +22,7 @@ namespace Pelvedor
 
         private bool reloadRequested;
 		private bool lastLoadFailed;
+		private bool continuingWithFallback;
 
 		public event EventHandler EHU;
 
@@ -47,7 +48,7 @@ namespace Pelvedor
 
             // A forced reload or an expired first page restarts from the first page and drops the
             // combined pages.
-            if (forceReload || base.TZI(firstRequest))
+            if (!continuingWithFallback && (forceReload || base.TZI(firstRequest)))
 			{
                 TZI(firstRequest);
                 combinedPages = null; // Delete the join of the data sets.
@@ -155,7 +156,16 @@ namespace Pelvedor
         {
             lastLoadFailed = true;
 			EHU.SafeInvoke(this, EventArgs.Empty);
-            base.UZI(error, request);
+            // The base reloads with the fallback request, which AY then keeps.
+            continuingWithFallback = true;
+            try
+            {
+                base.UZI(error, request);
+            }
+            finally
+            {
+                continuingWithFallback = false;
+            }
         }
 
         public override DateTime SKI
