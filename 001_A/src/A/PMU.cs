@@ -396,8 +396,11 @@ namespace A
                     paint.LinearText = true;
                     // The Paint uses the same text size and boldness as the row titles in TQI, so
                     // the measured caption widths match what is drawn.
-                    paint.TextSize = JQU.V((float) menuSettings.TU, ComplexUnitType.Dip);
-                    if (menuSettings.X)
+                    if (menuSettings != null)
+                    {
+                        paint.TextSize = JQU.V((float) menuSettings.TU, ComplexUnitType.Dip);
+                    }
+                    if (menuSettings != null && menuSettings.X)
                     {
                         paint.FakeBoldText = true;
                     }
