@@ -204,7 +204,7 @@ namespace A
             // detached. This order keeps a deeper screen from staying attached behind the new one.
             Remove(index + 1);
 
-            Detach(LastFragment);
+            if (fragment != LastFragment) Detach(LastFragment);
 
             AddFragment(fragment, index, animationIn, animationOut, addToBackStack, tag);
         }

@@ -89,7 +89,7 @@ namespace Pelvedor.UI
             // Flushes every container above the target before showing the fragment, so later
             // screens are discarded when navigating to an earlier index.
             StartNew(index + 1);
-            Detach(CurrentFragment);
+            if (fragment != CurrentFragment) Detach(CurrentFragment);
             DisplayAt(fragment, index, animationIn, animationOut, addToBackStack, tag);
         }
 

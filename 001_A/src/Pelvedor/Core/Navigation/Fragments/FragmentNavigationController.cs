@@ -99,7 +99,7 @@ namespace Pelvedor.Core.Navigation.Fragments {
 			f.Assert ("fragment");
 			//el demes en 5, estic ensenyant el 2. Trec el que te per davant de la pantalla del 2, ara es el 3
 			RemoveFrom (index + 1);
-			Hide (ActiveFragment);
+			if (f != ActiveFragment) Hide (ActiveFragment);
 			DisplayFragment (f, index, animationIn, animationOut, addToBackStack, tag);	
 		}
 		/// <summary>
