@@ -325,7 +325,11 @@ namespace A
             this.introView = this.THY<DWWebView>(SWQ.Y(195991));
             // Content is loaded through a callback, so it can arrive after the rest of setup has
             // run.
-            UDY.O(OKY.FXY.U.IO.ApplicationWidget[SWQ.Y(196393)], this.LoadIntroContent);
+            var widget = OKY.FXY.U.IO.ApplicationWidget;
+            if (widget != null)
+            {
+                UDY.O(widget[SWQ.Y(196393)], this.LoadIntroContent);
+            }
         }
 
         private void SetupSocialLogin()

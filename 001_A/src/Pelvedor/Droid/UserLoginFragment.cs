@@ -326,7 +326,7 @@ namespace Pelvedor.Droid
             this.SocialButtonContainer = this.FindControl<DWWebView>(LoginWidgetKeys.SocialButtonContainerName);
             // The container loads only when the social image URL is non-empty. The container
             // itself may be null if the template lacks it.
-            AppHost.Runtime.Current.ApplicationInfo.ApplicationWidget[LoginWidgetKeys.SocialImageUrlProperty].IfNotNullOrEmpty(this.LoadSocialButtonContainer);
+            AppHost.Runtime.Current.ApplicationInfo.ApplicationWidget?[LoginWidgetKeys.SocialImageUrlProperty].IfNotNullOrEmpty(this.LoadSocialButtonContainer);
         }
 
         private void LoadSocialButtonContainer(string url)

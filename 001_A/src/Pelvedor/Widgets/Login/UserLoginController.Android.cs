@@ -162,7 +162,7 @@ namespace Pelvedor.Widgets.Login
 		{
 			wvDescription = FindControl<DWWebView>("wvDescription");
 			if (wvDescription != null)
-				AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget["LoginDescription"].IfNotNullEmpty(loginDescriptionText => wvDescription.LoadHtml(loginDescriptionText));
+				AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget?["LoginDescription"].IfNotNullEmpty(loginDescriptionText => wvDescription.LoadHtml(loginDescriptionText));
 		}
 
 		/// <summary>
