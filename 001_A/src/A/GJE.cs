@@ -226,7 +226,7 @@ namespace A
                 // URL spans it swaps for ClickableString are read back from TextFormatted; run
                 // earlier, the links would open through the spans' own handling and not through
                 // OpenLink.
-                SpannableString spBuilder = HelperClick.ReplaceSpans((SpannableString)this.TextViewContent.TextFormatted, this.ToClickableString);
+                SpannableString spBuilder = HelperClick.ReplaceSpans(this.TextViewContent.TextFormatted as SpannableString ?? new SpannableString(this.TextViewContent.TextFormatted), this.ToClickableString);
                 this.TextViewContent.TextFormatted = spBuilder;
 
                 if (video.Duration.HasValue)

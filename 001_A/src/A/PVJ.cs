@@ -332,10 +332,10 @@ namespace A
 			var imgLikes = ImageViewLikeIcon.H(_video.Likes > 0, true);
 			var txtLikes = TextViewLikes.H(_video.Likes > 0, true);
 			var allowDateVisibility = TextViewDate.H(false, false);
-			// The cast relies on the auto-link mask set in CCT, which makes the view hold a
-			// SpannableString. URL spans are then replaced so that taps go to OpenLink and not to
-			// the system browser.
-			SpannableString same = (SpannableString)TextViewContent.TextFormatted;
+			// When the auto-link mask set in CCT finds a link, the view holds a SpannableString;
+			// otherwise its text is wrapped in one. URL spans are then replaced so that taps go to
+			// OpenLink and not to the system browser.
+			SpannableString same = TextViewContent.TextFormatted as SpannableString ?? new SpannableString(TextViewContent.TextFormatted);
 			var clickable = HelperClick.ReplaceSpans(same, (URLSpan s) =>
 			{
 				return new ClickableString(s.URL, OpenLink);

@@ -117,9 +117,9 @@ namespace A
 				// Hidden by default; only VMVideo items with an upload date show it again.
 				var date = TextViewDate.C(false, false);
 
-				// This cast holds only while the text was set with link detection on, since that
-				// makes TextFormatted a SpannableString.
-				var contentText = HelperClick.ReplaceSpans((SpannableString) TextViewContent.TextFormatted, CreateClickableString);
+				// With link detection finding a link TextFormatted is a SpannableString; otherwise
+				// its text is wrapped in one.
+				var contentText = HelperClick.ReplaceSpans(TextViewContent.TextFormatted as SpannableString ?? new SpannableString(TextViewContent.TextFormatted), CreateClickableString);
 				TextViewContent.TextFormatted = contentText;
 
 				if (_video.Duration.HasValue)

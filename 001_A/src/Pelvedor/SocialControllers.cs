@@ -551,7 +551,7 @@ namespace Pelvedor
 
 				// Every link span is replaced so that taps open the in-app web view instead of the
 				// system handler.
-				var spannableText = HelperClick.ReplaceSpans((SpannableString)this.TextViewContent.TextFormatted, span =>
+				var spannableText = HelperClick.ReplaceSpans(this.TextViewContent.TextFormatted as SpannableString ?? new SpannableString(this.TextViewContent.TextFormatted), span =>
 					new ClickableString(span.URL, url =>
 				{
 					// An existing web view child is reused; a new one is created only on the first

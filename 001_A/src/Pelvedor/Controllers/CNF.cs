@@ -178,7 +178,7 @@ namespace Pelvedor.Controllers
 				View likesView = TextViewLikes.D(_item.Likes > 0, true);
 				// The date stays hidden unless the item is a VMVideo with an upload date.
 				View dateView = TextViewDate.D(false, false);
-				SpannableString formatted = (SpannableString)TextViewContent.TextFormatted;
+				SpannableString formatted = TextViewContent.TextFormatted as SpannableString ?? new SpannableString(TextViewContent.TextFormatted);
 				// URL spans become ClickableString objects so that a tapped link opens through
 				// OpenUrl instead of the system browser.
 				content = HelperClick.ReplaceSpans(formatted, new Func<URLSpan, ClickableString>(this.ToClickableString));
