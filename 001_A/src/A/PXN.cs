@@ -212,6 +212,8 @@ namespace A
                         {
                             // hasn't reach time interval so we can't execute the command
                             YK.V(OJK.N(223726));
+                            // release lock object
+                            task.ReleaseLockObject();
                             // put task back to queue
                             this.W(task);
                             continue;
@@ -326,15 +328,17 @@ namespace A
                     while (this._Queue.Count > 0)
                     {
                         item = this._Queue.Dequeue();
-                        // Reference comparison here, unlike Contains above, so an equal but
-                        // distinct instance is kept.
-                        if (item != task)
+                        // Same ZMN.Equals comparison as Contains above, so an equal but
+                        // distinct instance is removed too.
+                        if (!Equals(item, task))
                             list.Add(item);
                     }
                     // and write them back to the queue
                     foreach (var item0 in list)
                         this._Queue.Enqueue(item0);
                     list.Clear();
+                    // rewrite storage without the removed task
+                    this.G();
                     // if it's currently executing it means it has been removed directly
                     if (task.WaitLockEvent(10))
                     {

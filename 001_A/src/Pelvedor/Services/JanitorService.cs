@@ -159,6 +159,7 @@ namespace Pelvedor.Services
 				else if (taskToExecute.Interval != TimeSpan.Zero && (DateTime.Now - taskToExecute.LastTry) < taskToExecute.Interval)
 				{
 					Log.Trace("Interval didn't expire for the task. Requeue the task and continue with the next task.");
+					taskToExecute.Release();
 					EnqueueTask(taskToExecute);
 				}
 				else
@@ -268,7 +269,7 @@ namespace Pelvedor.Services
 					while (pending.Count > 0)
 					{
 						nextTask = pending.Dequeue();
-						if (nextTask != task)
+						if (!Equals(nextTask, task))
 							tasks.Add(nextTask);
 					}
 
@@ -276,7 +277,7 @@ namespace Pelvedor.Services
 						pending.Enqueue(t);
 
 					tasks.Clear();
-
+					SavePendingTasks();
 
 					// Waits up to 10 seconds in case the worker is running the task; if that times
 					// out it leaves the queue but is not disposed.

@@ -200,6 +200,7 @@ namespace Pelvedor.Tasks.Janitor
                     if (DateTime.Now - task.LastTry < task.Interval)
                     {
                         Log.I("An early task is in queue according to its interval property - ReQueuing");
+                        task.Release();
                         this.Enqueue(task);
                         continue;
                     }
@@ -317,7 +318,7 @@ namespace Pelvedor.Tasks.Janitor
                     // with every task except the target, keeping their order.
                     while (this.pending.Count > 0 && (search = this.pending.Dequeue()) != null)
                     {
-                        if (search != task)
+                        if (!Equals(search, task))
                         {
                             left.Add(search);
                         }
@@ -327,6 +328,7 @@ namespace Pelvedor.Tasks.Janitor
                         this.pending.Enqueue(stub);
                     }
                     left.Clear();
+                    this.Persist();
                     // This check uses a limit of 10, not TryLimit; a task that fails it is only
                     // taken out of the queue and is not disposed.
                     if (task.IsEligibleToProceed(10))
