@@ -232,7 +232,15 @@ namespace A
 									Directory.Delete(backupFolder, true);
 								}
 								Directory.Move(targetFolder, backupFolder);
-								Directory.Move(tempFolder, targetFolder);
+								try
+								{
+									Directory.Move(tempFolder, targetFolder);
+								}
+								catch
+								{
+									Directory.Move(backupFolder, targetFolder);
+									throw;
+								}
 								Directory.Delete(backupFolder, true);
 								return;
 							}
@@ -243,6 +251,7 @@ namespace A
 					catch
 					{
 						GMI.Q(UXG.I(561296), new object[0]);
+						success = false;
 					}
 				}
 				// Runs whether or not the swap happened, so a failed or partial install leaves no

@@ -211,7 +211,15 @@ namespace Pelvedor
                                     Directory.Delete(olddir,true);
                                 }
                                 Directory.Move(zipdir, olddir);
-                                Directory.Move(updated, zipdir);
+                                try
+                                {
+                                    Directory.Move(updated, zipdir);
+                                }
+                                catch
+                                {
+                                    Directory.Move(olddir, zipdir);
+                                    throw;
+                                }
                                 Directory.Delete(olddir,true);
                             }
                             else
@@ -223,6 +231,7 @@ namespace Pelvedor
                     catch
                     {
                         Log.Warning("Could not move update to ziplocation");
+                        completed = false;
                     }
                 }
                 if (Directory.Exists(updated)) Directory.Delete(updated,true);
