@@ -233,6 +233,7 @@ namespace A
                         // A bitmap that was created but failed to render is recycled, so it is not
                         // shown half-drawn.
                         bitmap.aji();
+                        bitmap = null;
                     }
                     finally
                     {

@@ -191,6 +191,7 @@ internal class PdfViewer : FrameLayout {
 					} catch (Exception ex) {
 						System.Log.Debug (ex);
 						bitmap.Destroy ();
+						bitmap = null;
 					} finally {
 						currentPage.NotDisposed (p => {
 							p.Close ();
