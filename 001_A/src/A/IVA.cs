@@ -110,10 +110,10 @@ namespace A
 			if (results.TryGetValue("Success", out success))
 				if (WWA.Z(success))
 				{
-					if (screenModelAction != null) screenModelAction.PA(scope, delegate(object value) { if (value != null) result = value; });
-					if (successAction != null) successAction.PA(scope, delegate(object value) { if (value != null) result = value; });
-					
-					PA(scope, callback);
+					// Each step starts when the one before calls back, and PA runs again after the last.
+					Action runSuccess = () => { if (successAction != null) successAction.PA(scope, delegate(object value) { if (value != null) result = value; PA(scope, callback); }); else PA(scope, callback); };
+					if (screenModelAction != null) screenModelAction.PA(scope, delegate(object value) { if (value != null) result = value; runSuccess(); });
+					else runSuccess();
 				}
 				else
 				{

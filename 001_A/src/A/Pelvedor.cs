@@ -127,9 +127,9 @@ namespace A
 				{
 				}
 			};
-			this.statement.ExecutionCompleted += handler;
 			try
 			{
+				this.statement.ExecutionCompleted += handler;
 				this.statement.Execute(scope);
 			}
 			catch
@@ -651,9 +651,8 @@ namespace A
 		}
 
 		/// <summary>
-		/// The body nodes are started without waiting for their callbacks, and the loop
-		/// re-evaluates its parameters right away. A body that finishes asynchronously therefore
-		/// overlaps the next check. The loop recurses once per iteration.
+		/// The body nodes run in order, and the loop re-evaluates its parameters only after they
+		/// call back. The loop recurses once per iteration.
 		/// </summary>
 		public override void OnParametersEvaluated(Scope scope, Action<object> completed, Dictionary<string, object> values)
 		{
@@ -663,6 +662,22 @@ namespace A
 			{
 				if (BN.W(condition))
 				{
+					Action runBody = () =>
+					{
+						if (this.bodyNode != null)
+						{
+							this.bodyNode.Execute(scope, value =>
+							{
+								if (value != null)
+								{
+									result = value;
+								}
+								this.Execute(scope, completed);
+							});
+							return;
+						}
+						this.Execute(scope, completed);
+					};
 					if (this.legacyBodyNode != null)
 					{
 						this.legacyBodyNode.Execute(scope, value =>
@@ -671,19 +686,11 @@ namespace A
 							{
 								result = value;
 							}
+							runBody();
 						});
+						return;
 					}
-					if (this.bodyNode != null)
-					{
-						this.bodyNode.Execute(scope, value =>
-						{
-							if (value != null)
-							{
-								result = value;
-							}
-						});
-					}
-					this.Execute(scope, completed);
+					runBody();
 					return;
 				}
 				if (this.exitNode != null)

@@ -123,9 +123,9 @@ namespace Pelvedor
                 {
                 }
             };
-            stmt.ExecutionCompleted += handler;
             try
             {
+                stmt.ExecutionCompleted += handler;
                 stmt.Execute(scope);
             }
             catch

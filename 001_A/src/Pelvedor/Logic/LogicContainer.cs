@@ -188,10 +188,9 @@ namespace Pelvedor.Logic
                 }
             };
 
-            script.ExecutionCompleted += completedHandler;
-
             try
             {
+                script.ExecutionCompleted += completedHandler;
                 script.Execute(scope);
             }
             catch
@@ -729,8 +728,8 @@ namespace Pelvedor.Logic
         }
 
         /// <summary>
-        /// Each true iteration starts the bodies without waiting for their callbacks, then calls
-        /// Execute again, re-evaluating "test" recursively. A long loop nests deeper and can
+        /// Each true iteration runs the bodies in order and calls Execute again only after they
+        /// call back, re-evaluating "test" recursively. A long loop nests deeper and can
         /// overflow the stack. callResult is local to each iteration, so the final callback gets
         /// null unless set in that last pass.
         /// </summary>
@@ -743,6 +742,22 @@ namespace Pelvedor.Logic
             {
                 if (Global.DBBool(test))
                 {
+                    System.Action runBody = () =>
+                    {
+                        if (this.@true != null)
+                        {
+                            this.@true.Execute(scope, r => 
+                                { 
+                                    if (r != null) 
+                                    { 
+                                        callResult = r; 
+                                    } 
+                                    this.Execute(scope, callback);
+                                });
+                            return;
+                        }
+                        this.Execute(scope, callback);
+                    };
                     if (this.tree != null)
                     {
                         this.tree.Execute(scope, r => 
@@ -751,20 +766,11 @@ namespace Pelvedor.Logic
                                 { 
                                     callResult = r; 
                                 } 
+                                runBody();
                             });
+                        return;
                     }
-                    if (this.@true != null)
-                    {
-                        this.@true.Execute(scope, r => 
-                            { 
-                                if (r != null) 
-                                { 
-                                    callResult = r; 
-                                } 
-                            });
-                    }
-
-                    this.Execute(scope, callback);
+                    runBody();
                 }
                 else
                 {
