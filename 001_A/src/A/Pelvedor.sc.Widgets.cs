@@ -717,7 +717,7 @@ namespace A
 			if ( !IsFilterable || string.IsNullOrEmpty( FilterFieldReferences ) && string.IsNullOrEmpty( PushFilterProperties ) ) {
 				return;
 			}
-			names = FilterFieldReferences.Split( new string[]{ "," }, StringSplitOptions.RemoveEmptyEntries );
+			names = ( FilterFieldReferences ?? string.Empty ).Split( new string[]{ "," }, StringSplitOptions.RemoveEmptyEntries );
 			// Entries starting with "{{" name service parameters. For example, "{{city, name"
 			// keeps "city" and "name" and matches them case-insensitively against the service's
 			// parameter names.
@@ -958,17 +958,18 @@ namespace A
 		private void CreateHeaderTemplates( TemplateDefinition header, TemplateDefinition parentHeader ) {
 			if ( header != null ) {
 				this.templateItem = TemplateFactory.Create( header, ( (IWidgetView) this ).DataContext, null, ( (IWidgetView) this ).DataContext, this );
-				// Headers are only attached when the focused control is a list view. Other list
-				// controls receive the templates through their constructor, so order relative to
-				// CreateViewControls matters.
-				if ( this.focusedControl is ListViewFragmentControl ) {
-					( this.focusedControl as ListViewFragmentControl ).HeaderTemplate = this.templateItem;
+				// Headers are attached to an existing list view control. List controls built later
+				// receive the templates through their constructor.
+				var listControl = this.GetViewModeControl( Pelvedor.Environment.DataListView.List ) as ListViewFragmentControl;
+				if ( listControl != null ) {
+					listControl.HeaderTemplate = this.templateItem;
 				}
 			}
 			if ( parentHeader != null ) {
 				this.parentTemplateItem = TemplateFactory.Create( parentHeader, ( (IWidgetView) this ).DataContext, null, ( (IWidgetView) this ).DataContext, this );
-				if ( this.focusedControl is ListViewFragmentControl ) {
-					( this.focusedControl as ListViewFragmentControl ).ParentHeaderTemplate = this.parentTemplateItem;
+				var parentListControl = this.GetViewModeControl( Pelvedor.Environment.DataListView.List ) as ListViewFragmentControl;
+				if ( parentListControl != null ) {
+					parentListControl.ParentHeaderTemplate = this.parentTemplateItem;
 				}
 			}
 		}
@@ -1361,9 +1362,9 @@ namespace A
 				FilterPanel filterContainer = new FilterPanel( ( (IWidgetView) this ).DataContext, ApplicationItem.Design );
 				filterContainer.DetailSelected += OnFilterDetailSelected;
 				filterContainer.Message += OnFilterMessage;
-				// The split calls throw if either setting is null. The catch below logs instead of
-				// crashing the UI thread.
-				this.dataProvider.SearchFilter = filterContainer.CreateFilter( this.dataProvider.LoadedContent, FilterFieldReferences.Split( new string[]{ "," }, StringSplitOptions.RemoveEmptyEntries ), PushFilterProperties.Split( new string[]{ "," }, StringSplitOptions.RemoveEmptyEntries ) );
+				// A null setting is treated as empty. The catch below logs instead of crashing the
+				// UI thread.
+				this.dataProvider.SearchFilter = filterContainer.CreateFilter( this.dataProvider.LoadedContent, ( FilterFieldReferences ?? string.Empty ).Split( new string[]{ "," }, StringSplitOptions.RemoveEmptyEntries ), ( PushFilterProperties ?? string.Empty ).Split( new string[]{ "," }, StringSplitOptions.RemoveEmptyEntries ) );
 				this.ShowSearchPanel( filterContainer );
 			} catch ( Exception ex ) {
 				AndroidExtensions.Debug( ex, null, true, false );

@@ -1438,18 +1438,18 @@ namespace Pelvedor.Widgets
             if (headerDef != null)
             {
                 headerLayout = LayoutManager.BuildView(headerDef, this.Context, null, this.Theme, this);
-                if (activeView is DLListControl)
+                if (FindDataListControlOfViewType(DataListView.List) is DLListControl listControl)
                 {
-                    (activeView as DLListControl).HeaderLayout = headerLayout;
+                    listControl.HeaderLayout = headerLayout;
                 }
             }
 
             if (footerDef != null)
             {
                 footerLayout = LayoutManager.BuildView(footerDef, this.Context, null, this.Theme, this);
-                if (activeView is DLListControl)
+                if (FindDataListControlOfViewType(DataListView.List) is DLListControl listControl)
                 {
-                    (activeView as DLListControl).FooterLayout = footerLayout;
+                    listControl.FooterLayout = footerLayout;
                 }
             }
         }
