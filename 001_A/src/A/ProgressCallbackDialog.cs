@@ -221,7 +221,7 @@ namespace A
 
         #region Sequences
 
-        async private void RunProgressLoop()
+        private void RunProgressLoop()
         {
             try
             {
@@ -229,7 +229,7 @@ namespace A
                 var lastMessage = string.Empty;
                 while (true)
                 {
-                    // Wakes at least every 250 ms even without reports, and the Task.Delay below
+                    // Wakes at least every 250 ms even without reports, and the Sleep below
                     // also caps events at about four per second.
                     bool b = this.progressSignal.WaitOne(250);
                     if(b)
@@ -258,7 +258,7 @@ namespace A
                         }
                     }
 
-                    await System.Threading.Tasks.Task.Delay(250);
+                    System.Threading.Thread.Sleep(250);
                 }
             }
             catch
