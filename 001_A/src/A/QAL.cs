@@ -186,7 +186,7 @@ namespace A
                     {
                         if (base.WL(key))
                         {
-                            YK.U(OJK.N(14014), OJK.N(80827), (object)key, (object)base.WL);
+                            YK.U(OJK.N(14014), OJK.N(80827), (object)key, (object)base.Count);
                             referenceCounts.Remove(key);
                         }
                     }
