@@ -134,9 +134,9 @@ namespace A
             QRResultType resultType;
             ProcessScan(text, out handled, out resultType, ResumeScanning);
 
-            // Scanning resumes here only for this handled-but-empty case. Otherwise ResumeScanning
-            // must be called through the onCompleted callback.
-            if(handled && resultType == QRResultType.Empty)
+            // Scanning resumes here only for blank text and the handled-but-empty case. Otherwise
+            // ResumeScanning must be called through the onCompleted callback.
+            if((handled && resultType == QRResultType.Empty) || string.IsNullOrWhiteSpace(text))
             {
                 isProcessing = false;
                 scanner.HDW();

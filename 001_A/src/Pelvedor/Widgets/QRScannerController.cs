@@ -133,8 +133,8 @@ namespace Pelvedor.Widgets
                 scannerFragment.NotDisposed(s => s.Resume());
             });
 
-            // If it was handled without a result; resume scanning
-            if (didHandle && resultType == QRResultType.Empty)
+            // If it was handled without a result, or the result is blank; resume scanning
+            if ((didHandle && resultType == QRResultType.Empty) || string.IsNullOrWhiteSpace(result))
             {
                 isProcessingScan = false;
                 scannerFragment.Resume();

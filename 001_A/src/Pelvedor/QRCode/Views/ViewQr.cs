@@ -286,9 +286,9 @@ namespace Pelvedor.QRCode.Views
             // when scanning restarts.
             this.ProcessCode(code, out isCorrect, out QRResultType resultType, ResumeScanning);
 
-            if (isCorrect)
+            if (isCorrect || String.IsNullOrWhiteSpace(code))
             {
-                // Only an Empty result reported as handled restarts scanning here; other outcomes
+                // Only a blank code or an Empty result reported as handled restarts scanning here; other outcomes
                 // wait for onCompleted or the next OnAppear.
                 if (resultType == QRResultType.Empty)
                 {
