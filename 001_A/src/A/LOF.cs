@@ -132,10 +132,8 @@ namespace A
 							System.IO.DirectoryInfo diDirectory = System.IO.Directory.CreateDirectory(directoryPath);
 						}	
 						
-						// Raw UTF-16 code units, 2 bytes per char with no byte order mark; "ab"
-						// becomes 4 bytes.
-						byte[] bytes = new byte[text.Length * sizeof(char)];
-						System.Buffer.BlockCopy(text.ToCharArray(), 0, bytes, 0, bytes.Length);
+						// Encodes the text as UTF-8 so ordinary text apps can read it.
+						byte[] bytes = Encoding.UTF8.GetBytes(text);
 						
 						if(System.IO.File.Exists(filePath))
 						{

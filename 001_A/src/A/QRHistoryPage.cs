@@ -117,10 +117,8 @@ namespace A
 						{
 							System.IO.Directory.CreateDirectory(folderPath);
 						}
-						// Copies the raw UTF-16 chars, two bytes each, so "AB" becomes 4 bytes
-						// with no byte-order mark.
-						var bytes = new byte[text.Length * 2];
-						Buffer.BlockCopy(text.ToCharArray(), 0, bytes, 0, bytes.Length);
+						// Encodes the text as UTF-8 so ordinary text apps can read it.
+						var bytes = Encoding.UTF8.GetBytes(text);
 						// The old file is deleted first so that only the newest history is shared.
 						if (System.IO.File.Exists(filePath))
 						{

@@ -131,10 +131,8 @@ namespace Pelvedor.AM
 						{
 							DirectoryInfo di = Directory.CreateDirectory(path);
 						}
-						// Copies the UTF-16 code units as raw bytes, two per char, so "ab" becomes
-						// 4 bytes; no byte order mark is written.
-						byte[] bytes = new byte[data.Length * 2];
-						Buffer.BlockCopy(data.ToCharArray(), 0, bytes, 0, bytes.Length);
+						// Encodes the text as UTF-8 so ordinary text apps can read it.
+						byte[] bytes = Encoding.UTF8.GetBytes(data);
 
 						if (File.Exists(filePath))
 						{
