@@ -152,8 +152,8 @@ namespace A
             this.TryMap(id, out result, out qrResultType, this.ResumeScanning);
             
             // An Empty result only comes with result true when it is set by Resolve. Blank text
-            // returns result false and leaves scanning paused.
-            if (result == true)
+            // returns result false and also resumes scanning here.
+            if (result == true || string.IsNullOrWhiteSpace(id))
             {
                 switch (qrResultType)
                 {
@@ -301,7 +301,7 @@ namespace A
         {
             lock (this.SyncRoot)
             {
-                // The fragment is created once per widget and shown again on each OnShown.
+                // The fragment is created again on each OnShown after DisableScanner released it.
                 if (scan_f == null)
                 {
                     this.scan_f = new BarcodeScannerFragment(this.OnScanResult, null, true);
@@ -317,12 +317,13 @@ namespace A
         /// </summary>
         void DisableScanner()
         {
-            // Only destroys the fragment, and scan_f keeps its reference. A later EnableScanner
-            // therefore shows that same instance again.
+            // Destroys the fragment and clears scan_f. A later EnableScanner therefore creates a
+            // new instance.
             if (scan_f == null)
                 return;
 
             AndroidExtensions.Destroy(scan_f, -1, -1, null);
+            this.scan_f = null;
         }
 
         void WaitForScanner()
