@@ -364,8 +364,8 @@ namespace A
 					return;
 			}
 
-			// A request builder always wins: every update rebuilds the request, so a fallback
-			// request assigned earlier is replaced on the next update unless no builder was given.
+			// A request builder always wins: every update rebuilds the request, except the update
+			// that loads a fallback request after a failure.
 			if (this._requestBuilder != null)
 				Request = this._requestBuilder();
 
@@ -449,7 +449,10 @@ namespace A
 					// which may repeat through a chain of fallbacks; each failure in the chain
 					// raises the connection-failed event first.
 					Request = request.ContinueWithOnFailed;
+					var builder = this._requestBuilder;
+					this._requestBuilder = null;
 					UF();
+					this._requestBuilder = builder;
 				}
 			}
 
