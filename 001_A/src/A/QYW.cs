@@ -572,6 +572,10 @@ namespace A
 					filter.Add(relationalFilter);
 					genratedFilter = filter;
 				}
+				if (genratedFilter == null)
+				{
+					return null;
+				}
 				return genratedFilter.U;
 			}
 			string fields = applicationData["FilterFields"] ?? string.Empty;
