@@ -42,7 +42,7 @@ namespace A
 				// indexer would throw there.
 				foreach (string key in nvc.AllKeys)
 				{
-					query[key] = nvc[key];
+					if (key != null) query[key] = nvc[key];
 				}
 			}
 			return uri;
@@ -58,7 +58,7 @@ namespace A
 			{
 				foreach (string key in nvc.AllKeys)
 				{
-					query[key] = nvc[key];
+					if (key != null) query[key] = nvc[key];
 				}
 			}
 			// Returns an empty header set whatever the query holds.
