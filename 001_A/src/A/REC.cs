@@ -143,10 +143,12 @@ namespace A {
         /// <param name="content">File Contents (primitive)</param>
         public void U(string name, byte[] content) {
             name = NormalizePath(name);
-            if (files.ContainsKey(name))
-                files[name] = content;
-            else
-                files.Add(name, content);
+            lock (files) {
+                if (files.ContainsKey(name))
+                    files[name] = content;
+                else
+                    files.Add(name, content);
+            }
         }
         /// <summary>
         /// Provides a possibility to overrule, or place custom function for delivery of a file under project standard file-name convention.
@@ -304,8 +306,11 @@ namespace A {
             }
             catch (Exception ex) {
                 ERC.CQ(ex);
-                context.Response.StatusCode = (int)HttpStatusCode.NotFound;
-                context.Response.OutputStream.Close();
+                try {
+                    context.Response.StatusCode = (int)HttpStatusCode.NotFound;
+                    context.Response.OutputStream.Close();
+                }
+                catch { }
                 Thread.Sleep(25);
             }
             finally {

@@ -96,13 +96,16 @@ namespace Pelvedor
 				return;
 			}
 
-			if (files.ContainsKey(key))
+			lock (files)
 			{
-				files[key] = filedata;
-				return;
-			}
+				if (files.ContainsKey(key))
+				{
+					files[key] = filedata;
+					return;
+				}
 
-			files.Add(key, filedata);
+				files.Add(key, filedata);
+			}
 		}
 
 		public void Add(string filename, Func<string, string, byte[]> handler)
@@ -299,8 +302,12 @@ namespace Pelvedor
 			catch (Exception exc)
 			{
 				Log.Info(exc);
-				context.Response.StatusCode = 404;
-				context.Response.OutputStream.Close();
+				try
+				{
+					context.Response.StatusCode = 404;
+					context.Response.OutputStream.Close();
+				}
+				catch { }
 				Thread.Sleep(25);
 			}
 			finally
