@@ -162,7 +162,7 @@ namespace A
             {
                 return tag;
             }
-            return tag.Replace(source, "height=\"400\"  " + source);
+            return tag.Replace("src=\"" + source, "height=\"400\"  src=\"" + source);
         }
 
         private View AttachScrollContainer(NNK target)
