@@ -171,18 +171,17 @@ namespace A
 
 		private void LoadHtml(String loadData)
 		{
-			Regex reImg = new Regex("<(img|image)(?<value>([^<>]*))(/>|>(.*)</image>|>(.*)</img>|>)");
 			Regex reStyle = new Regex("(style|width|height)=\"(.*?)\"");
-			// Each matched image tag is replaced by running the same pattern over its own text,
-			// which removes the whole match. As a result, image tags are dropped from the HTML.
+			// Each matched image tag keeps its own text, with its style, width and height
+			// attributes removed. As a result, image tags stay in the HTML.
 			loadData = Regex.Replace(loadData, ImageTagPattern, (m) =>
 				{
-					string nodeValue = reImg.Replace(m.Value, string.Empty);
+					string nodeValue = m.Value;
 					nodeValue = reStyle.Replace(nodeValue, string.Empty);
 					return nodeValue;
 				});
 
-			// The HTML is decoded only after the tags are stripped, and is then placed into the
+			// The HTML is decoded only after the image tags are cleaned, and is then placed into the
 			// template along with the theme's colours.
 			loadData = string.Format(OJK.N(73711),
 				UG.N(ApplicationItem.OT.C[OJK.N(66254)], false, false),
