@@ -159,6 +159,8 @@ namespace A
 										  id,
 										  ThumbnailKind.MiniKind,
 										  null);
+						if (thumbnailBitmap == null)
+							return false;
 						// Shrinks the mini thumbnail to 50x50 as a micro thumbnail. The result is
 						// the thumbnail save only.
 						return SaveThumbnail(resolver, thumbnailBitmap, id, 50f, 50f,
@@ -696,7 +698,7 @@ namespace A
 			if (drawable == null || !(drawable is BitmapDrawable))
 				return null;
 			if (width <= 0 && height <= 0){
-				return drawable as DWBitmapDrawable;
+				return drawable as BitmapDrawable;
 			}
 			try
 			{

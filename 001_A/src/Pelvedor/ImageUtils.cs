@@ -148,6 +148,8 @@ namespace Pelvedor
 						// The mini thumbnail produced by the media store is used as the source for
 						// the 50x50 micro thumbnail stored next.
 						var bitmapThumbnail = MediaStore.Images.Thumbnails.GetThumbnail(contentResolver, imageId, ThumbnailKind.MiniKind, null);
+						if (bitmapThumbnail == null)
+							return false;
 						return StoreThumbnail(contentResolver, bitmapThumbnail, imageId, 50F, 50F, ThumbnailKind.MicroKind, format);
 					}
 				}
@@ -663,9 +665,8 @@ namespace Pelvedor
 			}
 
 			if (maxWidth <= 0 && maxHeight <= 0) {
-				// With no limits given, a plain BitmapDrawable becomes null through this cast, and
-				// only a DWBitmapDrawable comes back.
-				return image as DWBitmapDrawable;
+				// With no limits given, the drawable comes back unchanged.
+				return image as BitmapDrawable;
 			}
 
 			try {
