@@ -504,6 +504,7 @@ namespace A
 				using (var def = new DataTable("User data"))
 				{
 					RIL.I(application, NIL.J, YXL.D.R, strm);
+					strm.Position = 0;
 					SN.U(strm, def);
 					if (AN.C(def, dt) > 0)
 					{

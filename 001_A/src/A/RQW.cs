@@ -362,6 +362,7 @@ namespace A
             catch( Exception ex )
             {
                 MV.X( ex );
+                currentData = null;
             }
 
 
@@ -621,6 +622,7 @@ namespace A
                 using( var storedTriggers = new DataTable( HRV.W( 9901 ) ) )
                 {
                     UDE.Q( application, JDE.J, PME.Z.T, stream );
+                    stream.Position = 0;
 
                     OW.C( stream, storedTriggers );
 

@@ -286,10 +286,11 @@ namespace Pelvedor.Services
 				FileManager.LoadBlob (application, MitaDexManager.APP_DATA, filename => DataStreamConverter.StreamToDataTable (File.OpenRead (filename), result));
 			} catch (Exception ex) {
 				Log.Error (ex);
+				result = null;
 			}
 
-			// A generic read failure is only logged; result can become null only if the reader
-			// returns null, which aborts the sync.
+			// A generic read failure, or a reader that returns null, leaves result null, which
+			// aborts the sync.
 			if (result == null) {
 				throw new ApplicationException ("Failed to perform sync app");
 			}
