@@ -74,12 +74,13 @@ namespace A
         }
 
         /// <summary>
-        /// contentFragment is dereferenced with no null check, so this assumes
+        /// contentFragment is destroyed only when
         /// AttachContentFragment ran and produced an RA.
         /// </summary>
         public override void OnDestroyView()
         {
-            contentFragment.Destroy(-1, -1, null);
+            if (contentFragment != null)
+                contentFragment.Destroy(-1, -1, null);
             // The generated item is detached from both its parent and the application item list so
             // repeated view creation does not pile up copies.
             if (contentItem != null)
