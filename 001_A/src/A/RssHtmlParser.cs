@@ -268,6 +268,7 @@ namespace A
 							// Starts at 1 so onContent cannot fire from a callback before the loop
 							// ends; the decrement below releases that hold.
 							var pending = 1;
+							var mediaLinkAdded = false;
 							var referenceThumb = String.Empty;
 							switch (determinePreferredImageGroup) {
 							case ImageSource.Enclosure:
@@ -302,10 +303,12 @@ namespace A
 													} else {
 														description = description.Replace (source, resolved);
 													}
-													// Every callback wraps the description again with
-													// mediaLink, so with several images the link is
-													// added once per image.
-													description = String.Format (KOZ.Z(110078), mediaLink, description);
+													// The first callback to run wraps the description
+													// with mediaLink, so the link is added only once.
+													if (!mediaLinkAdded) {
+														description = String.Format (KOZ.Z(110078), mediaLink, description);
+														mediaLinkAdded = true;
+													}
 													pending--;
 													if (pending == 0) {
 														onContent (String.Format (KOZ.Z(569202), description));
@@ -318,12 +321,17 @@ namespace A
 							}
 
 							if (!String.IsNullOrEmpty (referenceThumb)) {
+								pending++;
 								resolveImage (referenceThumb, (String source, String resolved) => {
 									handled = true;
 									if (replaceImageTags) {
 										description = String.Format (KOZ.Z(598720), resolved, description, source, mediaLink);
 									} else {
 										description = String.Format (KOZ.Z(598500), resolved, description, mediaLink);
+									}
+									pending--;
+									if (pending == 0) {
+										onContent (String.Format (KOZ.Z(569202), description));
 									}
 								});
 							}

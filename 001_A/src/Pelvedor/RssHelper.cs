@@ -229,6 +229,7 @@ namespace Pelvedor
                                 break;
                             case RssImageTypes.HTMLImage:
                                 var teller = 1;
+                                var mediaAdded = false;
                                 var imageURL = string.Empty;
 
                                 switch (bestBeschikbareImageType)
@@ -266,7 +267,11 @@ namespace Pelvedor
                                                 {
                                                     html = html.Replace(oldUrl, newFile);
                                                 }
-                                                html = string.Format("{0}{1}", iframeMediaVideo, html);
+                                                if (!mediaAdded)
+                                                {
+                                                    html = string.Format("{0}{1}", iframeMediaVideo, html);
+                                                    mediaAdded = true;
+                                                }
                                                 if (--teller == 0)
                                                     LoadHtml(string.Format("<p style=\"'margin: 0;'\">{0}</p>", html));
                                             });
