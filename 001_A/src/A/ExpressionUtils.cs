@@ -338,14 +338,14 @@ namespace A
 		private static object FormatDuration(object value, string format)
 		{
 			double total = GOL.anc(value);
-			// Zero, negative and unparseable amounts are returned unchanged. Only Hours is shown,
-			// so 90000 s (25 h) displays as 1 h, because Days is dropped.
+			// Zero, negative and unparseable amounts are returned unchanged. Total hours are shown,
+			// so 90000 s (25 h) displays as 25 h.
 			TimeSpan timeSpan = TimeSpan.FromSeconds(total);
 			if (timeSpan.TotalSeconds > 0.0)
 			{
 				if (timeSpan.TotalHours >= 1.0)
 				{
-					return string.Format(GPO.O(488739), timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+					return string.Format(GPO.O(488739), (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
 				}
 				return string.Format(GPO.O(488780), timeSpan.Minutes, timeSpan.Seconds);
 			}
@@ -362,7 +362,7 @@ namespace A
 			{
 				if (timeSpan.TotalHours >= 1.0)
 				{
-					return string.Format(GPO.O(488739), timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+					return string.Format(GPO.O(488739), (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
 				}
 				return string.Format(GPO.O(488780), timeSpan.Minutes, timeSpan.Seconds);
 			}

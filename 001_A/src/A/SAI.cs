@@ -179,9 +179,9 @@ namespace A
             {
                 if (duration.TotalHours >= 1)
                 {
-                    // Hours is the hours component, not total hours, so 25 h shows as 1 and the
-                    // days are dropped.
-                    return string.Format(WEB.U(487730), duration.Hours, duration.Minutes, duration.Seconds);
+                    // Hours is total hours, not the hours component, so 25 h shows as 25 and the
+                    // days are kept.
+                    return string.Format(WEB.U(487730), (int)duration.TotalHours, duration.Minutes, duration.Seconds);
                 }
                 return string.Format(WEB.U(487771), duration.Minutes, duration.Seconds);
             }
@@ -198,7 +198,7 @@ namespace A
             {
                 if (duration.TotalHours >= 1)
                 {
-                    return string.Format(WEB.U(487730), duration.Hours, duration.Minutes, duration.Seconds);
+                    return string.Format(WEB.U(487730), (int)duration.TotalHours, duration.Minutes, duration.Seconds);
                 }
                 return string.Format(WEB.U(487771), duration.Minutes, duration.Seconds);
             }

@@ -252,7 +252,7 @@ namespace Pelvedor
 			{
 				if (timeSpan.TotalHours >= 1.0)
 				{
-					return string.Format(BWU.J(488158), timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+					return string.Format(BWU.J(488158), (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
 				}
 				return string.Format(BWU.J(488199), timeSpan.Minutes, timeSpan.Seconds);
 			}
@@ -266,7 +266,7 @@ namespace Pelvedor
 			{
 				if (timeSpan.TotalHours >= 1.0)
 				{
-					return string.Format(BWU.J(488158), timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+					return string.Format(BWU.J(488158), (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
 				}
 				return string.Format(BWU.J(488199), timeSpan.Minutes, timeSpan.Seconds);
 			}

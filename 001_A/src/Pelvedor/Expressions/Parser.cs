@@ -319,9 +319,9 @@ namespace Pelvedor.Expressions
             {
                 if (durationLeft.TotalHours >= 1)
                 {
-                    // Hours is the hour component and excludes whole days, so 90000 s (25 h) shows
-                    // "01:00:00".
-                    return string.Format("{0:D2}:{1:D2}:{2:D2}", durationLeft.Hours, durationLeft.Minutes, durationLeft.Seconds);
+                    // Hours is total hours and keeps whole days, so 90000 s (25 h) shows
+                    // "25:00:00".
+                    return string.Format("{0:D2}:{1:D2}:{2:D2}", (int)durationLeft.TotalHours, durationLeft.Minutes, durationLeft.Seconds);
                 }
                 else
                 {
@@ -344,7 +344,7 @@ namespace Pelvedor.Expressions
             {
                 if (durationLeft.TotalHours >= 1)
                 {
-                    return string.Format("{0:D2}:{1:D2}:{2:D2}", durationLeft.Hours, durationLeft.Minutes, durationLeft.Seconds);
+                    return string.Format("{0:D2}:{1:D2}:{2:D2}", (int)durationLeft.TotalHours, durationLeft.Minutes, durationLeft.Seconds);
                 }
                 else
                 {
