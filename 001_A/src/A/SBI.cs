@@ -298,7 +298,7 @@ namespace A
             if (ReferenceEquals(application ?? Pelvedor.ApplicationInfo.Empty, Pelvedor.ApplicationInfo.Empty))
                 return;
 
-            await Task.Delay(500);
+            Thread.Sleep(500);
 
             if (Thread.CurrentThread != _contentDownloadThread)
             {
@@ -345,7 +345,7 @@ namespace A
 
                     // A 250 ms pause per item, so 10 pending lists take at least 2.5 seconds plus
                     // the initial 500 ms.
-                    await Task.Delay(250);
+                    Thread.Sleep(250);
                 }
             }
             finally
