@@ -817,10 +817,12 @@ namespace A
                 }
 
                 lastId = default(T0);
+                bool hasLastId = false;
                 lastResult = null;
                 foreach (global::Pelvedor.ICacheRequest<T0> waiting in this.TakeWaiting(request.LL))
                 {
-                    bool isNew = !object.Equals(waiting.ID, lastId);
+                    bool isNew = !hasLastId || !object.Equals(waiting.ID, lastId);
+                    hasLastId = true;
                     lastId = waiting.ID;
                     if (isNew)
                     {

@@ -791,13 +791,15 @@ namespace A
                     }
                 }
                 T0 previousId = default(T0);
+                bool hasPreviousId = false;
                 object result = null;
                 foreach (STF<T0> task in tasks) {
                     byte[] outputBytes = args.Result;
                     // Conversion and the disk write happen only when the ID differs from the
                     // previous waiter's. Waiters are in arrival order, so only consecutive
                     // duplicate IDs share one converted result.
-                    bool isNewId = !object.Equals(task.ID, previousId);
+                    bool isNewId = !hasPreviousId || !object.Equals(task.ID, previousId);
+                    hasPreviousId = true;
                     previousId = task.ID;
                     if (isNewId) {
                         // When a PreProcessor is set, outputBytes stays as the raw download and is

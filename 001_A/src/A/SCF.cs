@@ -1116,6 +1116,7 @@ namespace A
 
 
 				T0 lastViewId = default(T0);
+				bool hasLastViewId = false;
 				object result = null;
 
 
@@ -1125,7 +1126,9 @@ namespace A
 					var outBytes = args.Result;
 
 
-					var is_different_id = !Equals(current.ID, lastViewId);
+					var is_different_id = !hasLastViewId || !Equals(current.ID, lastViewId);
+
+					hasLastViewId = true;
 
 
 					lastViewId = current.ID;

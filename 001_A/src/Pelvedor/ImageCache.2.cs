@@ -615,12 +615,14 @@ namespace PelveDor {
 					activeDownloads.Remove(options.JJ);
 				}
 				TKey lastKey = default(TKey);
+				bool hasLastKey = false;
 				object result = null;
 				// Requests are handed out in the order they joined. The value is converted again
 				// only when the ID differs from the previous request's, so consecutive requests
 				// with the same ID share one result and one disk write.
 				foreach(global::Pelvedor.ICacheRequest<TKey> request in TakePending(options.JJ)) {
-					bool isNewKey = !Equals(request.ID, lastKey);
+					bool isNewKey = !hasLastKey || !Equals(request.ID, lastKey);
+					hasLastKey = true;
 					lastKey = request.ID;
 					if(isNewKey) {
 						var value = (PreProcessor != null)
