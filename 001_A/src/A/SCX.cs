@@ -91,9 +91,11 @@ namespace A
 				MEX.FX(MEX.VEX.D, MEX.NEX.R, FQX.NX.PI, _video.Title, _video.Title, null, null);
 				// Embedded videos get an inline player; all others show the thumbnail with a play
 				// icon that opens the player URL.
-				if (_video is USVideo)
+				if (_video is USVideo) {
+					PlayIcon.NotDestroyed(view => view.Visibility = ViewStates.Gone);
 					ShowEmbeddedVideo(_video as USVideo);
-				else {
+				} else {
+					((QY) this).ERD<FrameLayout>(2131427789).ForEachChildRecursive<DWWebView>(child => child.J());
 					PlayIcon.NotDestroyed(view => {
 						view.Visibility = ViewStates.Visible;
 						view.C(400, (Action) null);

@@ -530,8 +530,10 @@ namespace Pelvedor
 				// Stream videos are embedded in place; every other type shows a thumbnail that
 				// opens the player when tapped.
 				if (video is USVideo) {
+					this.PlayIcon.NotDestroyed (i => i.Visibility = ViewStates.Gone);
 					this.EmbedUstream (video as USVideo);
 				} else {
+					this.FindViewById<FrameLayout> (Resource.Id.PreviewImgFrameLayout).ForEachChildRecursive<DWWebView> (c => c.Destroy ());
 					this.PlayIcon.NotDestroyed (i => {
 						i.Visibility = ViewStates.Visible;
 						i.FadeIn ();
