@@ -144,7 +144,8 @@ namespace A
         private void InitializeWebView()
         {
             this.webView = this.SID<Pelvedor.DWWebView>(EUG.Z(260758));
-            QHZ.X(NMZ.LMZ.J.Y.ApplicationWidget[EUG.Z(274764)], this.LoadWebViewContent);
+            if (this.webView != null && NMZ.LMZ.J.Y.ApplicationWidget != null)
+                QHZ.X(NMZ.LMZ.J.Y.ApplicationWidget[EUG.Z(274764)], this.LoadWebViewContent);
         }
 
         private void InitializeLoginProviders()
@@ -279,6 +280,10 @@ namespace A
                     catch (Exception exception)
                     {
                         SG.XZ(EUG.Z(578284), exception);
+                        this.HideActivityIndicator();
+                        this.HideBusyBox();
+                        this.BGD(AG.G[EUG.Z(218837)], AG.G[EUG.Z(578389)], new string[] { AG.G[EUG.Z(283795)] });
+                        this.passwordInput.Reset();
                     }
                 }
                 else
