@@ -799,7 +799,7 @@ namespace A {
                 if(QWL.apk(list, outerThisAYL.Owner.FieldName, out outerThisAYL.Relations, out outerThisAYL.FieldName, out outerThisAYL.Filters)) {
                     Pelvedor.DataModel.AMDataField cm = null;
                     LJL nb = (outerThisAYL.Relations).LastOrDefault().W;
-                    if(((KJL<Pelvedor.CMSListContent>)list).PL != null) {
+                    if(((KJL<Pelvedor.CMSListContent>)nb).PL != null) {
                         cm = ((KJL<Pelvedor.CMSListContent>)nb).PL.FirstOrDefault(new Func<Pelvedor.DataModel.AMDataField, Boolean>(outerThisAYL.Matches));
                     }
                     return new FieldSource(cm, new Func<Pelvedor.CMSListContent>(outerThisAYL.Owner.GetItem), new Func<Pelvedor.CMSListContent, Object>(outerThisAYL.GetValue));

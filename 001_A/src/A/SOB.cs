@@ -273,9 +273,9 @@ namespace A
                 if (resolved){
                     SRC field = null;
                     PCB joinedList = joined.Joins.LastOrDefault().U;
-                    // This checks the source list's field collection but reads the last joined
-                    // list's fields; the field is only used for formatting.
-                    if ((object)((FCB<Pelvedor.CMSListContent>)list).MC != null){
+                    // This checks and reads the last joined list's fields; the field is only used
+                    // for formatting.
+                    if ((object)((FCB<Pelvedor.CMSListContent>)joinedList).MC != null){
                         System.Collections.Generic.List<SRC> fields = ((FCB<Pelvedor.CMSListContent>)joinedList).MC;
                         field = fields.FirstOrDefault(new System.Func<SRC, bool>(joined.MatchesField));
                     }

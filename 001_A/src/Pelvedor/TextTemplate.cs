@@ -361,7 +361,7 @@ namespace Pelvedor
 				{
 					AMDataField targetField = null;
 					var finalCMSList = relations.LastOrDefault().ForeignCMSList;
-					if (CMSList.DataFields != null)
+					if (finalCMSList.DataFields != null)
 						targetField = finalCMSList.DataFields.FirstOrDefault(i => string.Equals(i.Name, lastField, StringComparison.OrdinalIgnoreCase));
 
                     return new CmsDataFieldPartBinding(targetField, () => GetCmsItem(template),
