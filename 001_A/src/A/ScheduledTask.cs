@@ -56,7 +56,7 @@ namespace A
       set
       {
         // Times in the past are ignored and keep the current start.
-        if (value < DateTime.UtcNow)
+        if (value.ToUniversalTime() < DateTime.UtcNow)
           return;
         entry.StartAt = value.ToUniversalTime();
         entry.StartTick = entry.StartAt.Ticks;
@@ -75,7 +75,7 @@ namespace A
       set
       {
         // A past stop time stops the entry instead of being stored.
-        if (value < DateTime.UtcNow)
+        if (value.ToUniversalTime() < DateTime.UtcNow)
           this.Action = (Action)null;
         else
           entry.StopAt = value.ToUniversalTime();

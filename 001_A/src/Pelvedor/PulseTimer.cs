@@ -54,7 +54,7 @@ namespace Pelvedor
 			}
 			set {
 				// Start times in the past are ignored.
-				if (value >= DateTime.UtcNow) {
+				if (value.ToUniversalTime () >= DateTime.UtcNow) {
 					Info.StartAt = value.ToUniversalTime ();
 					Info.StartTick = Info.StartAt.Ticks;
 					if (Info.NextTick < Info.StartTick)
@@ -70,7 +70,7 @@ namespace Pelvedor
 			}
 			set {
 				// A stop time in the past cancels the timer instead of being stored.
-				if (value < DateTime.UtcNow)
+				if (value.ToUniversalTime () < DateTime.UtcNow)
 					Action = null;
 				else
 					Info.StopAt = value.ToUniversalTime ();
