@@ -41,7 +41,7 @@ namespace A
             set
             {
                 // Past start times are ignored and not passed to the scheduler.
-                if (value >= DateTime.UtcNow)
+                if (value.ToUniversalTime() >= DateTime.UtcNow)
                 {
                     entry.StartAt = value.ToUniversalTime();
                     entry.StartTick = entry.StartAt.Ticks;
@@ -61,7 +61,7 @@ namespace A
             set
             {
                 // A past stop time ends the job at once.
-                if (value < DateTime.UtcNow)
+                if (value.ToUniversalTime() < DateTime.UtcNow)
                 {
                     Action = null;
                 }
