@@ -157,8 +157,10 @@ namespace A
 		public override void OnResume ()
 		{
 			base.OnResume ();
-			if (initialized && !displayRefreshed)
+			if (initialized && !displayRefreshed) {
+				displayRefreshed = true;
 				Refresh (true, null);
+			}
 		}
 
 		public override void OnShow ()

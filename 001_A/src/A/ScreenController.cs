@@ -150,7 +150,10 @@ namespace A
 			if (IsBound)
 			{
 				if (!IsAttemptedToBind)
+				{
+					IsAttemptedToBind = true;
 					Bind(true, null);
+				}
 			}
 		}
 

@@ -134,6 +134,7 @@ namespace Pelvedor.Widgets.DataList
             // _didUpdateForm is set, later resumes do not rebind.
             if (_didSetupForm && !_didUpdateForm)
             {
+                _didUpdateForm = true;
                 UpdateForm();
             }
         }
