@@ -54,6 +54,7 @@ namespace A
 			this.sectionHeaderLayoutId = sectionHeaderLayoutId;
 			this.titleResourceId = titleResourceId;
 			this.cellWrapper = cellWrapper;
+			ColumnCount = columns;
 			DisplaySectionHeaders = true;
 		}
 
@@ -845,7 +846,7 @@ namespace A
 			int section = 0;
 			// Linear scan that returns the last section starting at or before position, with 0 as
 			// the default.
-			while (section < SectionNames.Count)
+			while (section < Math.Min(SectionNames.Count, state.C.Length))
 			{
 				if (GetPositionForSection(section) > position)
 					break;
@@ -861,7 +862,7 @@ namespace A
 			// Built lazily and reused until ClearCaches drops it.
 			if (state.R == null)
 			{
-				state.R = new Java.Lang.Object[SectionNames.Count];
+				state.R = new Java.Lang.Object[state.C.Length];
 				for (int section = 0; section < state.C.Length; section++)
 				{
 					state.R[section] = AndroidExtensions.T<Java.Lang.Object>((object)state.C[section]);

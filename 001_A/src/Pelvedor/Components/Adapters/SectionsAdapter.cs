@@ -804,7 +804,7 @@ namespace Pelvedor.Components.Adapters
         public int GetSectionForPosition(int position)
         {
             int result = 0;
-            for (int i = 0; i < Sections.Count; i++)
+            for (int i = 0; i < Math.Min(Sections.Count, _data.indexes.Length); i++)
             {
                 // This relies on section start positions rising in order. Each lookup walks the
                 // sections again unless SectionPositions has a cached value.
@@ -819,8 +819,7 @@ namespace Pelvedor.Components.Adapters
         {
             if (_data.javaIndexes == null)
             {
-                // Sized from Sections but filled from indexes, so both lists need the same length.
-                _data.javaIndexes = new Java.Lang.Object[Sections.Count];
+                _data.javaIndexes = new Java.Lang.Object[_data.indexes.Length];
                 for (int i = 0; i < _data.indexes.Length; i++)
                     _data.javaIndexes[i] = _data.indexes[i].CustomCast<Java.Lang.Object>();
             }
