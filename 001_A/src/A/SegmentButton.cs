@@ -53,14 +53,14 @@ namespace A
             // Checked and unchecked differ only in the gradient; the label is white in both.
             if (Checked)
             {
-                var r = new GradientDrawable(GradientDrawable.Orientation.TopBottom, new[] { Convert.ToInt32(14474460), Convert.ToInt32(1118481) });
+                var r = new GradientDrawable(GradientDrawable.Orientation.TopBottom, new[] { Convert.ToInt32(14474460) | unchecked((int)0xFF000000), Convert.ToInt32(1118481) | unchecked((int)0xFF000000) });
                 r.Bounds = new Rect(0, 0, Width, Height);
                 r.Draw(canvas);
                 paint.Color = Color.White;
             }
             else
             {
-                var r = new GradientDrawable(GradientDrawable.Orientation.TopBottom, new[] { Convert.ToInt32(10855845), Convert.ToInt32(0) });
+                var r = new GradientDrawable(GradientDrawable.Orientation.TopBottom, new[] { Convert.ToInt32(10855845) | unchecked((int)0xFF000000), Convert.ToInt32(0) | unchecked((int)0xFF000000) });
                 r.Bounds = new Rect(0, 0, Width, Height);
                 r.Draw(canvas);
                 paint.Color = Color.White;

@@ -75,8 +75,8 @@ namespace Pelvedor.Controls
                 // Checked and unchecked states only differ by their gradient; text is white in
                 // both.
                 Drawable checkedColor = new GradientDrawable(GradientDrawable.Orientation.TopBottom, new int[]{
-				                                                Convert.ToInt32(14474460),
-				                                                Convert.ToInt32(1118481)});
+				                                                Convert.ToInt32(14474460) | unchecked((int)0xFF000000),
+				                                                Convert.ToInt32(1118481) | unchecked((int)0xFF000000)});
 
 
 				checkedColor.Bounds = new Rect(0, 0, Width, Height);
@@ -87,8 +87,8 @@ namespace Pelvedor.Controls
 			{
 				// otherwise with another color
 				Drawable uncheckedColor = new GradientDrawable(GradientDrawable.Orientation.TopBottom, new int[]{
-				                                                  Convert.ToInt32(10855845),
-				                                                   Convert.ToInt32(0)});
+				                                                  Convert.ToInt32(10855845) | unchecked((int)0xFF000000),
+				                                                   Convert.ToInt32(0) | unchecked((int)0xFF000000)});
 
 				uncheckedColor.Bounds = new Rect(0, 0, Width, Height);
 				uncheckedColor.Draw(canvas);
