@@ -114,7 +114,7 @@ namespace A
             ServiceInfo other = obj as ServiceInfo;
             if (other == null)
                 return false;
-            return HashCode.Equals(other.HashCode);
+            return HashCode.Equals(other.HashCode) && this.Type == other.Type && object.Equals(this.Tag, other.Tag);
         }
 
 		#endregion

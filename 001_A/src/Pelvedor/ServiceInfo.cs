@@ -95,7 +95,7 @@ namespace Pelvedor
         /// Compares the current ServiceInfo instance with another instance.
         /// </summary>
         /// <param name="obj">ServiceInfo object to compare with.</param>
-        /// <returns>True if object hashcodes are equal, false otherwise.</returns>
+        /// <returns>True if types and tags are equal, false otherwise.</returns>
         public override bool Equals(object obj)
         {
             if (obj == null) return false;
@@ -103,10 +103,8 @@ namespace Pelvedor
             var si = obj as ServiceInfo;
             if (si == null) return false;
 
-            // Equality is hash equality. Any two ServiceInfo objects with the same HashCode act as
-            // the same key, whatever their Type and Tag.
             var hash = this.HashCode;
-            return hash.Equals(si.HashCode);
+            return hash.Equals(si.HashCode) && this.Type == si.Type && object.Equals(this.Tag, si.Tag);
         }
     }
 }

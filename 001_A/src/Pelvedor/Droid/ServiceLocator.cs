@@ -93,9 +93,7 @@ namespace Pelvedor.Droid
 					return false;
 				}
 
-				// Equality compares only the stored hashes, so infos whose combined hashes match
-				// count as the same key, whatever their type or tag.
-				return this.HashCode.Equals(other.HashCode);
+				return this.HashCode.Equals(other.HashCode) && this.Type == other.Type && object.Equals(this.Tag, other.Tag);
 			}
 		}
 

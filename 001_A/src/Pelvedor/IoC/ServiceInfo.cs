@@ -59,8 +59,7 @@ namespace Pelvedor.IoC
 				return false;
 			}
 
-			// Equality compares only the precomputed combined hash, not Type and Tag themselves.
-			return HashCode.Equals(instanceInfo.HashCode);
+			return HashCode.Equals(instanceInfo.HashCode) && Type == instanceInfo.Type && object.Equals(Tag, instanceInfo.Tag);
 		}
 	}
 }
