@@ -407,8 +407,9 @@ namespace A
 			{
 				var paint=new Paint();
 				paint.LinearText=true;
-				paint.TextSize=Dimensions.ToPixels((float)_hierarchySettings.FontSize, ComplexUnitType.Dip);
-				if (_hierarchySettings.BoldText)
+				if (_hierarchySettings!=null)
+					paint.TextSize=Dimensions.ToPixels((float)_hierarchySettings.FontSize, ComplexUnitType.Dip);
+				if (_hierarchySettings!=null && _hierarchySettings.BoldText)
 					paint.FakeBoldText=true;
 				// Each entry needs its caption width plus 18 dp per level below the first; an
 				// entry with a hint counts as the maximum. The widest entry plus a 50 dp margin
