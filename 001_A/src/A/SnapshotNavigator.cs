@@ -15,8 +15,13 @@ namespace A
 		/// </summary>
 		protected abstract TItem CreateItem(Pelvedor.ApplicationItem source);
 
-		public SnapshotNavigator( TItem item, KCC snapshot) : this(item)
+		public SnapshotNavigator( TItem item, KCC snapshot)
 		{
+			if (snapshot == null && !(item is KCC))
+			{
+				throw new InvalidOperationException(KOZ.Z(490651));
+			}
+			_current=item;
 			_snapshot = snapshot;
 		}
 		KCC _snapshot;
@@ -123,6 +128,11 @@ namespace A
 						}
 						_next = _current;
 						_previous = default(TItem);
+					}
+					else
+					{
+						_previous = default(TItem);
+						_next = default(TItem);
 					}
 
 					// Nu kan het

@@ -22,11 +22,16 @@ namespace Pelvedor
 		/// <param name="item">Item.</param>
 		protected abstract T MakeNewInstance(ApplicationItem item);
 
-		public SharedNextPreviousViewDataSource(T current, IAMNextPrevious nextprevious) : this(current) { this._nextprevious = nextprevious; }
+		public SharedNextPreviousViewDataSource(T current, IAMNextPrevious nextprevious)
+		{
+			if (nextprevious == null && !(current is IAMNextPrevious))
+				throw new InvalidOperationException("view is not pageable");
+			this.current = current;
+			this._nextprevious = nextprevious;
+		}
 
 		public SharedNextPreviousViewDataSource(T current)
 		{
-			// The current view must be pageable even when a separate navigation source is passed.
 			if (!(current is IAMNextPrevious))
 				throw new InvalidOperationException("view is not pageable");
 			this.current = current;
@@ -112,6 +117,9 @@ namespace Pelvedor
 							recycledView = next;
 						next = current;
 						previous = default(T);
+					} else {
+						previous = default(T);
+						next = default(T);
 					}
 					current = value;
 					Update ();
