@@ -392,7 +392,7 @@ namespace A
 						ResumeActivity();
 						return BackgroundActivity;
 		}
-					DestroyActivity();
+					base.DestroyActivity();
 				}
 				return base.LoadActivity();
 			}
@@ -412,7 +412,7 @@ namespace A
 			internal System.Threading.Tasks.Task SetItemAsync(object view, GPL item)
 			{
 				if (Item == view && 
-				    ReferenceEquals(ApplicationItem, item)) return null;
+				    ReferenceEquals(ApplicationItem, item)) return Task.CompletedTask;
 				
 				Item = view;
 				ApplicationItem = item;
@@ -465,14 +465,14 @@ namespace A
 			internal override void DestroyActivity()
 			{
 				// Without MarkOverridden the activity goes back to the pool with the view state
-				// reset instead of being destroyed; the pool can then hold the same activity more
-				// than once if this runs repeatedly.
+				// reset instead of being destroyed, and this fragment no longer holds it.
 				if (isOverridden == false) 
 				{
 					pool.Enqueue(BackgroundActivity);
 					IsViewAvailable = true;
 					OKN = false;
 					OVL = null;
+					BackgroundActivity = null;
 					return;
 				}
 				

@@ -54,7 +54,7 @@ namespace Pelvedor.Core.Fragments
 				}
                 // A pooled activity whose view has been destroyed cannot be reused, so it is torn
                 // down and a new one is loaded.
-                OnDestroyLoader();
+                base.OnDestroyLoader();
             }
             return base.CreateActivity();
 		}
@@ -80,9 +80,7 @@ namespace Pelvedor.Core.Fragments
 					Update();
 				});
 			}
-			// Returns null, not a finished task, when nothing changed; callers must check before
-			// awaiting.
-			return null;
+			return Task.CompletedTask;
 		}
 
 		private void Update()
@@ -126,11 +124,12 @@ namespace Pelvedor.Core.Fragments
 			if (!_invalid)
 			{
 				// Unless invalidated, the activity goes back to the pool and the fragment is reset
-				// to hidden rather than being destroyed.
+				// to hidden rather than being destroyed, and no longer holds it.
 				_unusedPool.Enqueue(BackgroundActivity);
 				IsViewAvailable = true;
 				Visible = false;
 				_view = null;
+				BackgroundActivity = null;
 			}
 			else
 			{
