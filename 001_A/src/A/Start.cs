@@ -84,7 +84,8 @@ namespace A
 			}
 			try
 			{
-				var drawable = await Android.Graphics.Drawables.Drawable.CreateFromStreamAsync(new Java.Net.URL(url).OpenStream(), OJK.N(130498));
+				var stream = await System.Threading.Tasks.Task.Run(() => new Java.Net.URL(url).OpenStream());
+				var drawable = await Android.Graphics.Drawables.Drawable.CreateFromStreamAsync(stream, OJK.N(130498));
 				this.ImageView.SetImageDrawable(drawable);
 
 				drawable.Dispose();

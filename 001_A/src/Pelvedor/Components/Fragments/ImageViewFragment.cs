@@ -76,8 +76,9 @@ namespace Pelvedor.Components.Fragments
             }
             try
             {
-                // OpenStream does blocking network I/O, and it runs before the await starts.
-                var drawable = await global::Android.Graphics.Drawables.Drawable.CreateFromStreamAsync(new URL(url).OpenStream(), "src");
+                // OpenStream does blocking network I/O, so it runs off the main thread.
+                var stream = await System.Threading.Tasks.Task.Run(() => new URL(url).OpenStream());
+                var drawable = await global::Android.Graphics.Drawables.Drawable.CreateFromStreamAsync(stream, "src");
 
                 ImageView.SetImageDrawable(drawable);
 
