@@ -433,6 +433,8 @@ namespace A
                             {
                                 throw;
                             }
+
+                            return;
                         }
 
                         if (keepBackup)
@@ -738,7 +740,7 @@ namespace A
                     int num2 = 0;
 					int num3 = 0;
 					while (directoryInfo.GetFiles().Count() < 1 && directoryInfo.GetDirectories().Count() == 1
-                        && (num2 = num2 + 1) < num)
+                        && (num2 = num2 + 1) <= num)
 					{
 						// just jump into it
 						directoryInfo = directoryInfo.GetDirectories().FirstOrDefault();

@@ -401,6 +401,7 @@ namespace A
                         {
                             if (!Q(temporary, ex))
                                 throw;
+                            return;
                         }
 
                         if (keepBackups)
@@ -689,8 +690,7 @@ namespace A
         /// <summary>
         /// Flattens a folder that holds no files and a single subfolder. The contents of the
         /// deepest such level are moved up into path, and the wrapper subfolder is deleted. With
-        /// deep set, up to 4 nested levels are walked. With deep false, the loop ends before it
-        /// descends, so nothing is moved.
+        /// deep set, up to 5 nested levels are walked, otherwise 1.
         /// </summary>
         internal static void Q(string path, bool deep = false)
         {
@@ -712,7 +712,7 @@ namespace A
                     var moved = 0;
 
                     while (current.GetFiles().Count() < 1 && current.GetDirectories().Count() == 1 &&
-                           ++depth < maxDepth)
+                           ++depth <= maxDepth)
                     {
                         current = current.GetDirectories().FirstOrDefault();
                     }

@@ -309,6 +309,7 @@ namespace Pelvedor
                             catch (Exception e)
                             {
                                 if (!TryCatchExceptionReporting(temporaryFile, e)) throw;
+                                return;
                             }
 
                             if (controlCache)
@@ -632,9 +633,7 @@ namespace Pelvedor
                     var _maxDepth = deep ? 5 : 1;
                     var _refinementLevel = 0;
                     // Descends while the current folder has no files and exactly one subfolder.
-                    // The pre-increment stops the walk after _maxDepth - 1 steps, so deep = false
-                    // (max 1) never moves and deep = true (max 5) descends at most four levels.
-                    for (; _activeDirectoryInfo.GetFiles().Count() < 1 && _activeDirectoryInfo.GetDirectories().Count() == 1 && ++_refinementLevel < _maxDepth; _activeDirectoryInfo = _activeDirectoryInfo.GetDirectories().FirstOrDefault()) { }
+                    for (; _activeDirectoryInfo.GetFiles().Count() < 1 && _activeDirectoryInfo.GetDirectories().Count() == 1 && ++_refinementLevel <= _maxDepth; _activeDirectoryInfo = _activeDirectoryInfo.GetDirectories().FirstOrDefault()) { }
 
                     if (_activeDirectoryInfo != _originalDirectoryInfo)
                     {

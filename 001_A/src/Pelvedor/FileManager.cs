@@ -289,6 +289,7 @@ namespace Pelvedor {
                         }
                         catch (Exception ex) {
                             if (!HandleError(fname, ex)) throw;
+                            return;
                         }
 
                         if (backup) {
@@ -525,12 +526,11 @@ namespace Pelvedor {
                 lock (fileLock) {
                     DirectoryInfo target = new DirectoryInfo(folder);
                     DirectoryInfo collapsing = target;
-                    // Recursive collapse descends at most 4 levels, since the counter is checked
-                    // before each step.
+                    // Recursive collapse descends at most 5 levels, otherwise 1.
                     int dropOut = recursive ? 5 : 1;
                     int tracker = 0;
                     // Descends while a folder holds no files and exactly one subfolder.
-                    while (collapsing.GetFiles().Count() < 1 && collapsing.GetDirectories().Count() == 1 && ++tracker < dropOut) {
+                    while (collapsing.GetFiles().Count() < 1 && collapsing.GetDirectories().Count() == 1 && ++tracker <= dropOut) {
                         collapsing = collapsing.GetDirectories().FirstOrDefault();
                     }
 

@@ -410,6 +410,7 @@ namespace Pelvedor.Storage
                                 {
                                     throw;
                                 }
+                                return;
                             }
                             if (keepBackup)
                             {
@@ -706,7 +707,7 @@ namespace Pelvedor.Storage
 
         /// <summary>
         /// Finds a chain of folders that hold no files and exactly one subfolder, going at most 1
-        /// level down, or up to 4 when deep is set. The contents of the last folder in that chain
+        /// level down, or up to 5 when deep is set. The contents of the last folder in that chain
         /// move up into path and the top chain folder is then deleted.
         /// </summary>
         internal static void FlattenFolder(string path, bool deep = false)
@@ -727,9 +728,7 @@ namespace Pelvedor.Storage
                     DirectoryInfo current = root;
                     int maxDepth = deep ? 5 : 1;
                     int depth = 0;
-                    // The loop advances only while ++depth stays below maxDepth, so with deep
-                    // false it never advances and nothing is flattened.
-                    for (; current.GetFiles().Count() < 1 && current.GetDirectories().Count() == 1 && ++depth < maxDepth; current = current.GetDirectories().FirstOrDefault())
+                    for (; current.GetFiles().Count() < 1 && current.GetDirectories().Count() == 1 && ++depth <= maxDepth; current = current.GetDirectories().FirstOrDefault())
                     {
                     }
 
