@@ -76,8 +76,7 @@ namespace A
         }
 
         /// <summary>
-        /// Two objects count as equal whenever their hash codes match, even if they are of another
-        /// type or their keys differ but collide.
+        /// Equal only to another object of this type with the same StorageKey.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -85,7 +84,8 @@ namespace A
             {
                 return false;
             }
-            return obj.GetHashCode() == GetHashCode();
+            var other = obj as INI;
+            return other != null && string.Equals(other.StorageKey, StorageKey);
         }
     }
 }

@@ -47,7 +47,7 @@ namespace A
 
         public override Int32 GetHashCode()
         {
-            // Throws NullReferenceException while StorageKey is null, and Equals calls this too.
+            // Throws NullReferenceException while StorageKey is null.
             return ((object)StorageKey).GetHashCode();
         }
 
@@ -59,9 +59,9 @@ namespace A
             }
             else
             {
-                // Compares hash codes only, so any object whose hash happens to match, of any
-                // type, is treated as equal.
-                return obj.GetHashCode() == GetHashCode();
+                // Equal only to another StoredValue with the same StorageKey.
+                StoredValue other = obj as StoredValue;
+                return other != null && String.Equals(other.StorageKey, StorageKey);
             }
         }
     }

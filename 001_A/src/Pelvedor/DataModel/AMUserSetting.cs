@@ -42,8 +42,7 @@ namespace Pelvedor.DataModel
         }
 
         /// <summary>
-        /// Throws if StorageKey is null, and Equals calls this, so StorageKey must be set before
-        /// either is used.
+        /// Throws if StorageKey is null, so StorageKey must be set before it is used.
         /// </summary>
         public override int GetHashCode()
         {
@@ -57,9 +56,9 @@ namespace Pelvedor.DataModel
 				return false;
 			}
 
-			// Two settings are equal when their StorageKey hashes match; Key and Value are
-			// ignored.
-			return obj.GetHashCode() == GetHashCode();
+			// Two settings are equal when their StorageKeys match; Key and Value are ignored.
+			var other = obj as AMUserSetting;
+			return other != null && string.Equals(other.StorageKey, StorageKey);
         }
 		#endregion // Public methods.
 	}
