@@ -37,13 +37,13 @@ namespace A
                     {
                         if (swControl != null)
                         {
+                            _value = global::MitaDex.Global.DBBool(swControl.GetValue());
                             // OnChanged is copied before use, so clearing it concurrently cannot
                             // cause a null call.
                             var changed = OnChanged;
                             if (changed != null)
                             {
-                                var b = global::MitaDex.Global.DBBool(swControl.GetValue());
-                                changed(b);
+                                changed(_value);
                             }
                         }
                     });

@@ -53,8 +53,9 @@ namespace A
                     if (control != null)
                     {
                         // OnChanged is read when the switch changes, so a handler assigned after
-                        // binding still gets the value; with no handler, the change is dropped.
-                        this.OnChanged?.Invoke(BN.W(control.GetValue()));
+                        // binding still gets the value; with no handler, the change is only kept.
+                        this.initialValue = BN.W(control.GetValue());
+                        this.OnChanged?.Invoke(this.initialValue);
                     }
                 };
             }

@@ -12,8 +12,8 @@ namespace A
 		/// </summary>
 		internal SwitchCell (String title, Boolean isOn, String key = null) : base(ZPZ.R(ZPZ.FC(title) + ZPZ.R(KOZ.Z(571764), isOn)), key)
 		{
-			// isChecked is only read in BindLayout, so the switch shows the constructor value each
-			// time the layout is bound.
+			// isChecked is read in BindLayout and updated on each change, so the switch shows its
+			// last value each time the layout is bound.
 			OnBindLayout = this.BindLayout;
 			isChecked = isOn;
 		}
@@ -38,11 +38,13 @@ namespace A
 				// than once per change.
 				proxy.ValueChanged += (object sender, EventArgs e) => {
 					if (switchControl != null) {
+						Boolean newValue = PHB.U (switchControl.GetValue ());
+						isChecked = newValue;
 						// Reads the handler at event time, so setting OnChanged after binding
 						// still takes effect.
 						var onChangedHandler = OnChanged;
 						if (onChangedHandler != null) {
-							onChangedHandler (PHB.U (switchControl.GetValue ()));
+							onChangedHandler (newValue);
 						}
 					}
 				};

@@ -218,7 +218,10 @@ namespace Pelvedor
                 switchProxy.ValueChanged += (s, e) => 
                 {                    
                     if (intSwitch != null)
-                        OnChanged?.Invoke(MitaDex.Global.DBBool(intSwitch.GetValue()));
+                    {
+                        defaultValue = MitaDex.Global.DBBool(intSwitch.GetValue());
+                        OnChanged?.Invoke(defaultValue);
+                    }
                 };
             }
         }

@@ -41,9 +41,10 @@ namespace Pelvedor
                     // switch control, changes are not reported.
                     if (th != null)
                     {
+                        switchValue = SPU.G(th.GetValue());
                         var cb = OnChanged;
                         if (cb != null)
-                            cb(SPU.G(th.GetValue()));
+                            cb(switchValue);
                     }
                 };
             }
