@@ -1087,6 +1087,8 @@ namespace A
 				isLoadingMore = false;
 			} catch (Exception e) {
 				YK.G (e);
+			} finally {
+				isLoadingMore = false;
 			}
 		}
 
