@@ -1037,10 +1037,10 @@ namespace A
 
 			var a = QM.AZ.D as Android.Support.V4.App.FragmentActivity;
 			// Without a foreground FragmentActivity no dialog can be shown, so playback resumes
-			// after one second and isAskingAutoResume is never cleared here, which blocks any
-			// later prompt.
+			// after one second and isAskingAutoResume is cleared so later changes can prompt.
 			if (a.Q())
 			{
+				isAskingAutoResume = false;
 				JO.LC(() =>
 				{
 					CZ();
