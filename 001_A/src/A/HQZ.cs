@@ -127,6 +127,7 @@ namespace A
             // With no pages the indicator is hidden instead of being bound to an empty pager.
             if (_cmsListContents.Count > 0)
             {
+                mIndicator.Visibility = ViewStates.Visible;
                 mIndicator.SetViewPager(mPager);
                 mIndicator.SetOnPageChangeListener(new XT(((PS)this).Context, new XT.MT(SetPageIndex)));
                 // Restores the remembered page on both the state and the indicator after a

@@ -201,6 +201,7 @@ namespace A
 			// current page is reapplied so a rebind keeps the user's position.
 			if (this.items.Count > 0)
 			{
+				this.mIndicator.Visibility = ViewStates.Visible;
 				this.mIndicator.SetViewPager(this.mPager);
 				this.mIndicator.SetOnPageChangeListener(new Pelvedor.Controls.FragmentPageChangeListener(base.Context, this.OnPageSelected));
 				this.OnPageSelected(this.currentPage);
