@@ -71,7 +71,7 @@ sealed class TQN : XXL {
 	}
 	internal string InsertRequestBody(string template) {
 		// Every match in the template is replaced with the same request body from G.
-		Regex pattern = new Regex(@"<\[A-Za-z]{1}[A-Za-z0-9]*(?:\s[A-Za-z]*? = "".*?[^""]""|\s)*?/>", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+		Regex pattern = new Regex(@"<[A-Za-z]{1}[A-Za-z0-9]*(?:\s[A-Za-z]*? = "".*?[^""]""|\s)*?/>", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 		// Change the value
 		if(pattern.IsMatch(template)) {
 			return pattern.Replace(template, GetRequestBody);
