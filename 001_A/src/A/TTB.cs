@@ -85,9 +85,13 @@ namespace A
 
       DownloadDataAsync(new Uri(url));
 
-      // Blocks for up to Timeout ms. If the wait runs out, null is returned and the download
-      // carries on, so its handler can still fire later.
-      completed.WaitOne(Timeout);
+      // Blocks for up to Timeout ms. If the wait runs out, the download is cancelled, its handler
+      // is given time to finish, and null is returned.
+      if (!completed.WaitOne(Timeout))
+      {
+        CancelAsync();
+        completed.WaitOne(Timeout);
+      }
       return data;
     }
 

@@ -94,8 +94,13 @@ namespace Pelvedor.Utilities
 			DownloadDataCompleted += complete;
 			DownloadDataAsync(new Uri(url));
 
-			// The result of WaitOne is ignored; on a timeout, result is still null.
-			downloadCompleted.WaitOne(Timeout);
+			// On a timeout the download is cancelled and its handler given time to finish, so the
+			// client is free for the next call; result is then still null.
+			if (!downloadCompleted.WaitOne(Timeout))
+			{
+				CancelAsync();
+				downloadCompleted.WaitOne(Timeout);
+			}
 
 
 			return result;
