@@ -54,8 +54,7 @@ namespace A
             {
                 return string.Format("{0:0.000}ms", ticks / (double)TimeSpan.TicksPerMillisecond);
             }
-            // The int cast truncates, and spans longer than about 24.8 days overflow.
-            var milliseconds = (int)(ticks / TimeSpan.TicksPerMillisecond);
+            var milliseconds = ticks / TimeSpan.TicksPerMillisecond;
             if (milliseconds < 5000)
             {
                 return string.Format("{0}ms", milliseconds);

@@ -39,7 +39,7 @@ namespace A
 				return string.Format("{0:0.###}ms", ticks / 10000.0);
 			}
 
-			int ms = (int)(ticks / 10000);
+			long ms = ticks / 10000;
 
 			if (ms < 5000)
 			{

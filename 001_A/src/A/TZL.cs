@@ -38,7 +38,7 @@ namespace A {
 
             // From 1 ms on, whole milliseconds are used. Below 5 s they are shown as is, below 1
             // min as seconds with a fraction: 12345 ms gives 12.345.
-            int milliseconds = (int)(ticks / 10000);
+            long milliseconds = ticks / 10000;
             if (milliseconds < 5000) {
                 return string.Format(OJK.N(122497), milliseconds); 
             }

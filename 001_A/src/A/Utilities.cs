@@ -36,8 +36,8 @@ namespace A
             { 
                 return string.Format(@"{0:N0}µs", (int)(ticks / 10L)); 
             } 
-            int 
-            milliseconds = (int)(ticks / 10000L); 
+            long 
+            milliseconds = ticks / 10000L; 
             if(milliseconds < 5000) 
             { 
                 return string.Format(@"{0:N0}ms", milliseconds); 

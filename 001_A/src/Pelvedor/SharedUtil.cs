@@ -45,7 +45,7 @@ namespace Pelvedor
                 return string.Format("{0}us", (int)(duration / 10));
             }
 
-            int durationMs = (int)(duration / 10000);
+            long durationMs = duration / 10000;
             if (durationMs < 5000)
             {
                 // < 5000ms
