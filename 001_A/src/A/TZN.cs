@@ -35,7 +35,7 @@ namespace A
 			passwordField = new EditText (O.Context)
 			{
 				LayoutParameters 	= new LayoutParams (-1,-2),
-				InputType 			= InputTypes.TextVariationPassword,
+				InputType 			= InputTypes.ClassText | InputTypes.TextVariationPassword,
                 TransformationMethod = PasswordTransformationMethod.Instance,
 				ImeOptions 			= ImeAction.Done
 			};

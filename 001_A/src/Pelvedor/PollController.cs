@@ -353,7 +353,7 @@ namespace Pelvedor
             lockScreen.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
 
             txtPassword = new global::Android.Widget.EditText(Context);
-            txtPassword.InputType = global::Android.Text.InputTypes.TextVariationPassword;
+            txtPassword.InputType = global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextVariationPassword;
             txtPassword.TransformationMethod = global::Android.Text.Method.PasswordTransformationMethod.Instance;
             txtPassword.ImeOptions = ImeAction.Done;
             txtPassword.EditorAction += OnDoneAction;

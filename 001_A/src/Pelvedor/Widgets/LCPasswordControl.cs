@@ -59,7 +59,7 @@ namespace Pelvedor.Widgets {
 			txtPassword = new global::Android.Widget.EditText(unlockController.Context);
 			txtPassword.LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
 			// The password transformation also masks the typed characters.
-			txtPassword.InputType = InputTypes.TextVariationPassword;
+			txtPassword.InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
 			txtPassword.TransformationMethod = PasswordTransformationMethod.Instance;
 			txtPassword.ImeOptions = ImeAction.Done;
 
