@@ -40,9 +40,14 @@ namespace A
 						{
 							num++;
 						}
+						else
+						{
+							num2 -= num;
+							num = 0;
+						}
 						if (num == pattern.Length)
 						{
-							result = num2 - pattern.Length;
+							result = num2 - pattern.Length + 1;
 							break;
 						}
 						num2++;
@@ -82,7 +87,15 @@ namespace A
 				int num2 = num + 10;
 				int num3 = text.IndexOf(delimiter, num2);
 				string name = text.Substring(num2, num3 - num2);
-				Encoding result = (Encoding.GetEncoding(name) ?? Encoding.UTF8);
+				Encoding result;
+				try
+				{
+					result = (Encoding.GetEncoding(name) ?? Encoding.UTF8);
+				}
+				catch (ArgumentException)
+				{
+					result = null;
+				}
 				return result;
 			}
 			return null;

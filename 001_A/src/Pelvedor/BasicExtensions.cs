@@ -47,10 +47,15 @@ namespace Pelvedor
 				{
 					i++;
 				}
+				else
+				{
+					start -= i;
+					i = 0;
+				}
 
 				if (i == value.Length)
 				{
-					return start - value.Length; //we had a match on value, return the matched index
+					return start - value.Length + 1; //we had a match on value, return the matched index
 				}
 
 				start++;
@@ -99,7 +104,15 @@ namespace Pelvedor
 				var startOfEncoding = encodingIndex + 10;
 				var endOfEndcoding = data.IndexOf(charToLookFor, startOfEncoding);
 				var theEncodingInXML = data.Substring(startOfEncoding, endOfEndcoding - startOfEncoding);
-				System.Text.Encoding encoding = System.Text.Encoding.GetEncoding(theEncodingInXML) ?? System.Text.Encoding.UTF8;
+				System.Text.Encoding encoding;
+				try
+				{
+					encoding = System.Text.Encoding.GetEncoding(theEncodingInXML) ?? System.Text.Encoding.UTF8;
+				}
+				catch (ArgumentException)
+				{
+					encoding = null;
+				}
 				return encoding;
 			}
 			return null;
