@@ -81,7 +81,11 @@ namespace A
 			base.DownloadDataAsync(new Uri(url));
 			// Returns false once Timeout milliseconds pass. Result is then still null, as it also
 			// is after an error or cancellation.
-			downloadCompleted.WaitOne(Timeout);
+			if (!downloadCompleted.WaitOne(Timeout))
+			{
+				base.CancelAsync();
+				downloadCompleted.WaitOne(Timeout);
+			}
 			return state.Result;
 		}
 

@@ -93,9 +93,13 @@ namespace Pelvedor
 			try
 			{
 				DownloadDataAsync(new Uri(url));
-				// The wait result is ignored; after a timeout result stays null, though the
-				// download keeps running.
-				manualResetEvent_.WaitOne(Timeout);
+				// After a timeout the download is cancelled and its handler given time to finish,
+				// so the client is free for the next call; result stays null.
+				if (!manualResetEvent_.WaitOne(Timeout))
+				{
+					CancelAsync();
+					manualResetEvent_.WaitOne(Timeout);
+				}
 			}
 			catch (Exception)
 			{

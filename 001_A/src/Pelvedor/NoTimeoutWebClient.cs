@@ -26,8 +26,9 @@ namespace Pelvedor
         }
         
         /// <summary>
-        /// Blocks the caller for at most Timeout milliseconds. Returns null for an empty URL, an
-        /// error, a cancel, a timeout or an exception while starting.
+        /// Blocks the caller for Timeout milliseconds, and as long again while a timed-out download
+        /// is cancelled. Returns null for an empty URL, an error, a cancel, a timeout or an
+        /// exception while starting.
         /// </summary>
         internal byte[] DownloadBytesAsync(string p_URL)
         {
@@ -51,9 +52,13 @@ namespace Pelvedor
             try
             {
                 DownloadDataAsync(new Uri(p_URL));
-                // A timeout does not cancel the download. The request can still finish later and
-                // fire the handler.
-                waitHandle.WaitOne(Timeout);
+                // A timeout cancels the download and gives its handler time to finish, so the
+                // client is free for the next call.
+                if (!waitHandle.WaitOne(Timeout))
+                {
+                    CancelAsync();
+                    waitHandle.WaitOne(Timeout);
+                }
             }
             catch (Exception)
             {
