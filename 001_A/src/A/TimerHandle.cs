@@ -25,7 +25,7 @@ namespace A
 			set
 			{
 				// Past start times are ignored, and the next tick is never before the start.
-				if (value < DateTime.UtcNow) return;
+				if (value.ToUniversalTime() < DateTime.UtcNow) return;
 				entry.StartAt = value.ToUniversalTime();
 				entry.StartTick = entry.StartAt.Ticks;
 				if (entry.NextTick < entry.StartTick) entry.NextTick = entry.StartTick;
@@ -38,7 +38,7 @@ namespace A
 			get { return entry.StopAt; }
 			set
 			{
-				if (value < DateTime.UtcNow) Action = null;
+				if (value.ToUniversalTime() < DateTime.UtcNow) Action = null;
 				else entry.StopAt = value.ToUniversalTime();
 
 				owner.T(entry);
