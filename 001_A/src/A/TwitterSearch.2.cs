@@ -139,13 +139,13 @@ namespace A
                     }
                     if (VFJ != null) 
                     {
-                        // The loading flag is cleared only when a VFJ handler exists. With no
-                        // subscriber, PDT waits out its full 30 seconds.
+                        // The loading flag is cleared before VFJ fires.
                         _isLoading = false;
                         VFJ( this );
                     }
                 }
             }
+            _isLoading = false;
         }
 
         /// <summary>
@@ -286,7 +286,7 @@ namespace A
             }
         }
 
-        public List<ZYJ> ONT() => Tweets.Cast<ZYJ>().ToList();        
+        public List<ZYJ> ONT() => Tweets?.Cast<ZYJ>().ToList() ?? new List<ZYJ>();        
 
         public bool IsLoading {
             get {
@@ -341,7 +341,7 @@ namespace A
 
         private void ParseTweets(string json)
         {
-            // Empty JSON raises no event and leaves the loading flag set.
+            // Empty JSON raises no event.
             if (!string.IsNullOrEmpty(json))
             {
                 List<Pelvedor.Tweet> result;
@@ -354,7 +354,7 @@ namespace A
                     }
                     if (VFJ != null)
                     {
-                        // As in the search class, the flag is cleared only when VFJ has a handler.
+                        // As in the search class, the flag is cleared before VFJ fires.
                         _isLoading = false;
                         VFJ(this);
                         return;
@@ -368,6 +368,7 @@ namespace A
                     }
                 }
             }
+            _isLoading = false;
         }
 
         public void GKT(string key)

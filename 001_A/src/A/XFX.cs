@@ -323,12 +323,13 @@ namespace A
 
 					if (DSX != null)
 					{
-						// The busy flag is cleared here only when a listener is attached.
+						// The busy flag is cleared before the listener is called.
 						isLoading = false;
 						DSX(this);
 					}
 				}
 			}
+			isLoading = false;
 		}
 
 		/// <summary>
@@ -560,8 +561,8 @@ namespace A
 						tweets		= parsed;
 					}
 
-					// The busy flag is cleared here only when a listener is attached. Once it is
-					// cleared, waiting loops and the merger can go on.
+					// The busy flag is cleared before the listener is called. Once it is cleared,
+					// waiting loops and the merger can go on.
 					if (DSX != null)
 					{
 						isLoading = false;
@@ -580,6 +581,7 @@ namespace A
 					}
 				}
 			}
+			isLoading = false;
 		}
 
 		/// <summary>

@@ -108,7 +108,7 @@ namespace Pelvedor
 
 		public List<ITweet> Tweets()
 		{
-			return TimeLine.Cast<ITweet>().ToList();
+			return TimeLine?.Cast<ITweet>().ToList() ?? new List<ITweet>();
 		}
 
 		bool isupdating;
@@ -174,6 +174,7 @@ namespace Pelvedor
 					if (OnUpdateCompleted != null) {
 						isupdating = false;
 						OnUpdateCompleted (this);
+						return;
 					}
 				} else {
 					if (OnUpdateFailed != null) {
@@ -182,6 +183,7 @@ namespace Pelvedor
 					}
 				}
 			}
+			isupdating = false;
 		}
 
 		public void UrlDataUpdated (string id)
