@@ -760,7 +760,10 @@ namespace A
 								text = Path.Combine(root.FullName, fileSystemInfo.Name + string.Format(OJK.N(96558), ++num4));
 							}
 
-							File.Move(fileSystemInfo.FullName, text);
+							if (fileSystemInfo is DirectoryInfo)
+								Directory.Move(fileSystemInfo.FullName, text);
+							else
+								File.Move(fileSystemInfo.FullName, text);
 						}
 
 						bool flag = directoryInfo.GetFiles().Where(file => !file.Name.Equals(topFolder.Name, StringComparison.OrdinalIgnoreCase)).All(delegate (FileInfo file)
@@ -778,7 +781,10 @@ namespace A
 						topFolder.Delete(true);
 						if (!string.IsNullOrEmpty(text))
 						{
-							File.Move(text, Path.Combine(root.FullName, fileSystemInfo.Name));
+							if (fileSystemInfo is DirectoryInfo)
+								Directory.Move(text, Path.Combine(root.FullName, fileSystemInfo.Name));
+							else
+								File.Move(text, Path.Combine(root.FullName, fileSystemInfo.Name));
 							num3++;
 						}
 					}

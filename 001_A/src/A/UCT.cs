@@ -735,7 +735,10 @@ namespace A
                             {
                                 parked = Path.Combine(root.FullName, conflict.Name + string.Format(BWU.J(245178), ++suffix));
                             }
-                            File.Move(conflict.FullName, parked);
+                            if (conflict is DirectoryInfo)
+                                Directory.Move(conflict.FullName, parked);
+                            else
+                                File.Move(conflict.FullName, parked);
                         }
 
                         var movedFiles = current.GetFiles().Where(i => !i.Name.Equals(child.Name, StringComparison.OrdinalIgnoreCase)).
@@ -758,7 +761,10 @@ namespace A
                         child.Delete(true);
                         if (!string.IsNullOrEmpty(parked))
                         {
-                            File.Move(parked, Path.Combine(root.FullName, conflict.Name));
+                            if (conflict is DirectoryInfo)
+                                Directory.Move(parked, Path.Combine(root.FullName, conflict.Name));
+                            else
+                                File.Move(parked, Path.Combine(root.FullName, conflict.Name));
                             moved++;
                         }
                     }

@@ -656,7 +656,10 @@ namespace Pelvedor
                             {
                                 _swapPath = Path.Combine(_originalDirectoryInfo.FullName, _isFile.Name + string.Format(WEB.U(244747), ++_pathCounter));
                             }
-                            File.Move(_isFile.FullName, _swapPath);
+                            if (_isFile is DirectoryInfo)
+                                Directory.Move(_isFile.FullName, _swapPath);
+                            else
+                                File.Move(_isFile.FullName, _swapPath);
                         }
 
                         // All always returns true here, so both the file and folder moves run.
@@ -685,7 +688,10 @@ namespace Pelvedor
                         _oneFolder.Delete(true);
                         if (!string.IsNullOrEmpty(_swapPath))
                         {
-                            File.Move(_swapPath, Path.Combine(_originalDirectoryInfo.FullName, _isFile.Name));
+                            if (_isFile is DirectoryInfo)
+                                Directory.Move(_swapPath, Path.Combine(_originalDirectoryInfo.FullName, _isFile.Name));
+                            else
+                                File.Move(_swapPath, Path.Combine(_originalDirectoryInfo.FullName, _isFile.Name));
                             ++_refinementLevel;
                         }
                     }

@@ -551,7 +551,10 @@ namespace Pelvedor {
                             while (File.Exists(tmpHolder)) {
                                 tmpHolder = Path.Combine(target.FullName, dirfileinfo.Name + string.Format(".{0:D3}", ++levels));
                             }
-                            File.Move(dirfileinfo.FullName, tmpHolder);
+                            if (dirfileinfo is DirectoryInfo)
+                                Directory.Move(dirfileinfo.FullName, tmpHolder);
+                            else
+                                File.Move(dirfileinfo.FullName, tmpHolder);
                         }
                         collapsing.GetFiles().Where(fsi => !fsi.Name.Equals(dirname.Name, StringComparison.InvariantCultureIgnoreCase))
                                       .All(fsi => { File.Move(fsi.FullName, Path.Combine(target.FullName, fsi.Name)); moved++; return true; });
@@ -567,7 +570,10 @@ namespace Pelvedor {
                         if (!string.IsNullOrEmpty(tmpHolder)) {
 
                             // It has to be moved back as it shadows a valid item.
-                            File.Move(tmpHolder, Path.Combine(target.FullName, dirfileinfo.Name));
+                            if (dirfileinfo is DirectoryInfo)
+                                Directory.Move(tmpHolder, Path.Combine(target.FullName, dirfileinfo.Name));
+                            else
+                                File.Move(tmpHolder, Path.Combine(target.FullName, dirfileinfo.Name));
                             moved++;
                         }
 

@@ -749,7 +749,10 @@ namespace Pelvedor.Storage
                             {
                                 tempPath = Path.Combine(root.FullName, conflicting.Name + string.Format(StringTable.Get(244611), ++index));
                             }
-                            File.Move(conflicting.FullName, tempPath);
+                            if (conflicting is DirectoryInfo)
+                                Directory.Move(conflicting.FullName, tempPath);
+                            else
+                                File.Move(conflicting.FullName, tempPath);
                         }
 
                         current.GetFiles()
@@ -772,7 +775,10 @@ namespace Pelvedor.Storage
                         topFolder.Delete(true);
                         if (!string.IsNullOrEmpty(tempPath))
                         {
-                            File.Move(tempPath, Path.Combine(root.FullName, conflicting.Name));
+                            if (conflicting is DirectoryInfo)
+                                Directory.Move(tempPath, Path.Combine(root.FullName, conflicting.Name));
+                            else
+                                File.Move(tempPath, Path.Combine(root.FullName, conflicting.Name));
                         }
                     }
                 }
