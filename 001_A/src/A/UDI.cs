@@ -49,7 +49,7 @@ namespace A
         /// </summary>
         public static UDI OJV
         {
-            get { return YMI.I<THI>("FotoCenterInstagramDataSource", 4) as UDI; }
+            get { return YMI.I<THI>("FotoInstagramDataSource", 4) as UDI; }
         }
 
         public static VVV Authentication
