@@ -248,8 +248,7 @@ namespace A
 					List<ZDJ> groupItems = new List<ZDJ>();
 					foreach (IGrouping<string, CMSListContent> group in groups)
 					{
-						CMSListContent first = group.FirstOrDefault();
-						ZDJ item = new ZDJ(HJM.alh(first != null ? first.GetValue(ValueField) : string.Empty)).MU("Amount", group.Count());
+						ZDJ item = new ZDJ(group.Key).MU("Amount", group.Count());
 						groupItems.Add(item);
 					}
 					// Items are built in a new list first and swapped in only at the end, so an
