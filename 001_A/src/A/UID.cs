@@ -305,7 +305,7 @@ namespace A
 			list.ApplicationItemId = this.ApplicationItemId;
 			list.CmsListTypeId = this.CmsListTypeId;
 			list.DataTableId = this.DataTableId;
-			list.IsLoaded = this.IsLoaded;
+			list.IsLoaded = false;
 			list.contentNodes = this.contentNodes;
 			list.dataMap = this.dataMap;
 			list.SortExpression = this.SortExpression;
@@ -343,18 +343,21 @@ namespace A
 						try
 						{
 							Monitor.Enter(this.loadLock, ref getdata);
-							// Clearing first keeps a repeated load from appending duplicates.
-							this.Clear();
-
-							// When LoadData returns false, IsLoaded stays false and Status still
-							// ends as OID.Q, so a later call will try again.
-							if (this.LoadData(this))
+							if (!this.hasLoaded)
 							{
-								this.IsLoaded = true;
-							}
+								// Clearing first keeps a repeated load from appending duplicates.
+								this.Clear();
 
-							// Related lists are refreshed even when LoadData reported no data.
-							this.LoadRelatedLists();
+								// When LoadData returns false, IsLoaded stays false and Status still
+								// ends as OID.Q, so a later call will try again.
+								if (this.LoadData(this))
+								{
+									this.IsLoaded = true;
+								}
+
+								// Related lists are refreshed even when LoadData reported no data.
+								this.LoadRelatedLists();
+							}
 						}
 						finally
 						{
@@ -461,7 +464,8 @@ namespace A
 
 		/// <summary>
 		/// The check and the subscription run under statusLock. isLoaded is true when the handler
-		/// was attached and false when Status was already OID.Q and nothing was attached.
+		/// was attached and false when Status was already OID.Q or the list had already loaded,
+		/// and nothing was attached.
 		/// </summary>
 		internal void SubscribeLoaded(EventHandler handleLoaded, out bool isLoaded)
 		{
@@ -471,7 +475,7 @@ namespace A
 			try
 			{
 				Monitor.Enter(this.statusLock, ref obtained);
-				if (this.Status != OID.Q)
+				if (this.Status != OID.Q && !this.hasLoaded)
 				{
 					this.Loaded += handleLoaded;
 					isLoaded = true;

@@ -245,19 +245,22 @@ namespace Pelvedor
                         // Monitor locks are reentrant.
                         lock (this.listsync)
                         {
-                            // First clear any previously added items. We also would not want to start adding items while 
-                            // another thread is being loaded. 
-                            this.Clear();
-                            // Load the data using the custom callback.
-                            if (this.LoadData(this))
+                            if (!this.isLoaded)
                             {
-                                // IsLoaded only becomes true when the callback reports success. A
-                                // false result leaves the list unloaded, so the next EnsureLoaded
-                                // call tries the load again.
-                                this.IsLoaded = true;
+                                // First clear any previously added items. We also would not want to start adding items while 
+                                // another thread is being loaded. 
+                                this.Clear();
+                                // Load the data using the custom callback.
+                                if (this.LoadData(this))
+                                {
+                                    // IsLoaded only becomes true when the callback reports success. A
+                                    // false result leaves the list unloaded, so the next EnsureLoaded
+                                    // call tries the load again.
+                                    this.IsLoaded = true;
+                                }
+                                // Related lists are refreshed even when LoadData returned false.
+                                this.CacheRelatedData();
                             }
-                            // Related lists are refreshed even when LoadData returned false.
-                            this.CacheRelatedData();
                         }
 
                         // Logging runs after the listsync lock is released, so the log call never
@@ -319,12 +322,12 @@ namespace Pelvedor
             AMLog.Debug(Strings.CmsListEnsureLoadedWithCallback, handler);
 
             // Checking the state and subscribing happen under one lock, so a handler is only
-            // attached while the list is not Loaded. When result is true the caller should wait
+            // attached while the list is neither Loaded nor IsLoaded. When result is true the caller should wait
             // for LoadingStateChanged. When it is false the data is ready now and no event will
             // come. The event is raised by IsLoaded changes, not by LoadingState changes.
             lock (this.loadLock)
             {
-                if (this.LoadingState != LoadingState.Loaded)
+                if (this.LoadingState != LoadingState.Loaded && !this.isLoaded)
                 {
                     this.LoadingStateChanged += handler;
                     result = true;
