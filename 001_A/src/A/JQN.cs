@@ -30,8 +30,7 @@ namespace A
 
         public void V(Func<bool> condition)
         {
-            // Conditions chain as a multicast delegate; invoking it runs all of them, but H gets
-            // only the last one's result.
+            // Conditions chain as a multicast delegate; H runs each one and passes only if all do.
             predicate += condition;
         }
 
@@ -42,10 +41,12 @@ namespace A
 
         public virtual bool H()
         {
+            bool passed = true;
             if (predicate != null)
-                return predicate();
+                foreach (Func<bool> check in predicate.GetInvocationList())
+                    passed &= check();
             // With no condition added, the button always counts as triggered.
-            return true;
+            return passed;
         }
 
         protected override void G()

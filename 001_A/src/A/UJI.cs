@@ -46,8 +46,8 @@ namespace A
 
 		public void C(Func<bool> check)
 		{
-			// Checks are chained into one multicast delegate; calling it runs every check, but
-			// only the last one's result is returned.
+			// Checks are chained into one multicast delegate; H runs every check and passes only
+			// if all do.
 			condition += check;
 		}
 
@@ -58,8 +58,11 @@ namespace A
 
 		public virtual bool H()
 		{
-			if (condition != null) return condition();
-			return true;
+			bool passed = true;
+			if (condition != null)
+				foreach (Func<bool> check in condition.GetInvocationList())
+					passed &= check();
+			return passed;
 		}
 
 		protected override void W()
