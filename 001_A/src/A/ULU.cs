@@ -83,7 +83,7 @@ namespace A
 				}
 			if(added)
 				this.Trim(this.maxSize, drawable);
-			return true;
+			return added;
 		}
 		public bool D(string key, Android.Graphics.Drawables.Drawable drawable = null, Android.Graphics.Drawables.Drawable keep = null)
 		{
@@ -109,7 +109,8 @@ namespace A
 		{
 			if(Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
 				return;
-			_ = this.usages.Remove(drawable.Handle);
+			lock(this.usages)
+				_ = this.usages.Remove(drawable.Handle);
 			this.currentSize -= Pelvedor.AndroidExtensions.Memory(drawable);
 			Pelvedor.AndroidExtensions.Destroy(drawable, false);
 		}
