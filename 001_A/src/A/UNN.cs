@@ -102,9 +102,9 @@ namespace A {
             // zero, so "930" becomes "0930" with mask "HHmm". Lengths other than 2, 4 or 6 and
             // parse failures give null.
             if ( sc.Count( r => r == ':' ) == 1 ) {
-                mask = sc.Length == 4 ? "HH\\:mm" : "hh\\:mm";
+                mask = sc.Length == 4 ? "H\\:mm" : "HH\\:mm";
             } else if ( sc.Count( r => r == ':' ) >= 2 ) {
-                mask = sc.Length == 7 ? "HH\\:mm\\:ss" : "hh\\:mm\\:ss";
+                mask = sc.Length == 7 ? "H\\:mm\\:ss" : "HH\\:mm\\:ss";
             } else {
                 if ( sc.Length % 2 == 1 ) {
                     sc = "0" + sc;
@@ -205,12 +205,12 @@ namespace A {
         /// Keys are "source-target" in the form ToSpeed builds.
         /// </summary>
         static readonly Dictionary<string, Func<double, double>> SpeedConversions = new Dictionary<string, Func<double, double>>{
-            { "kph-mph", r => r * 3.6 },
+            { "kph-mph", r => r * 0.621371192 },
             { "kph-fps", r => r * 2.2369362920544 },
-            { "kph-m/s", r => r / 3.6 },
-            { "mph-kph", r => r * 0.621371192 },
+            { "kph-ms", r => r / 3.6 },
+            { "mph-kph", r => r * 1.60934 },
             { "mph-fps", r => r * 0.44704 },
-            { "mph-m/s", r => r * 1.60934 },
+            { "mph-ms", r => r * 0.44704 },
         };
 
         //Converts the value to a speed.
