@@ -373,7 +373,7 @@ namespace A
 		{
 			UnsubscribeDataRefresh();
 
-			secondaryButton.R();
+			secondaryButton?.R();
 			selfServiceButton.R();
 
 			base.OnDestroyView();
@@ -470,9 +470,9 @@ namespace A
 				Match match;
 
 				if((match = CardTokenPattern.Match(text)) != null) {
-					userGuid = match.Groups["App_UserAccount_LookUp_Guid"].Value.ale();
+					userGuid = match.Groups[1].Value.ale();
 
-					Guid customerAccountGuid = match.Groups["App_LoyaltyProgram_CustomerAccount_LookUp_Guid"].Value.ale();
+					Guid customerAccountGuid = match.Groups[2].Value.ale();
 
 					var cardItem = ApplicationItem.CreateChild(CardCaption, typeof(GQD), true);
 
