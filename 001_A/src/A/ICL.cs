@@ -342,7 +342,10 @@ namespace A
 						YK.QL (OJK.N (116571), System.Array.Empty<object> ());
 					}
 					this.Request = o.ContinueWithOnFailed;
+					var factory = this.requestFactory;
+					this.requestFactory = null;
 					this.QP (false);
+					this.requestFactory = factory;
 				}
 			}
 			// Logging the failure must not throw out of the failure path.

@@ -149,7 +149,13 @@ namespace A {
 				// The fallback request replaces the current one, and the load runs again without
 				// force.
 				Request = tarc.ContinueWithOnFailed;
-				RG();
+				var factory = requestFactory;
+				requestFactory = null;
+				try {
+					RG();
+				} finally {
+					requestFactory = factory;
+				}
 			}
 			// The logging call is wrapped in try, so a failure while writing the log cannot escape
 			// from the failure path.
