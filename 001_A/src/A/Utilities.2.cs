@@ -184,7 +184,9 @@ namespace A
 					if (this.SkipSeparators())
 					{
 						var start = this.Position;
-						while (this.Position < this.Text.Length && this.IsNameChar(this.Text[this.Position]))
+						// A '!' directly followed by '=' starts the operator "!=", so it ends the name.
+						while (this.Position < this.Text.Length && this.IsNameChar(this.Text[this.Position])
+							&& !(this.Text[this.Position] == '!' && this.Position + 1 < this.Text.Length && this.Text[this.Position + 1] == '='))
 						{
 							this.Position++;
 						}

@@ -304,7 +304,8 @@ namespace Pelvedor.CLI
 				if(SkipWhitespace())
 				{
 					int start=this.Position;
-					while(this.Position<this.Text.Length&&this.IsIdentifierChar(this.Text[this.Position]))
+					// A '!' directly followed by '=' starts the operator "!=", so it ends the identifier.
+					while(this.Position<this.Text.Length&&this.IsIdentifierChar(this.Text[this.Position])&&!(this.Text[this.Position]=='!'&&this.Position+1<this.Text.Length&&this.Text[this.Position+1]=='='))
 					{
 						this.Position++;
 					}
