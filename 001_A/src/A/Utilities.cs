@@ -269,7 +269,7 @@ namespace A
             { 
                 const
                 string 
-                pattern = @".+?:\/\/.+?(\/.+?)[#\?(?=;)]"; 
+                pattern = @".+?:\/\/.+?(\/.+?)(?=[#\?;]|$)"; 
                 // A null url makes Regex throw, which ends in the catch and returns false.
                 if(System.Text.RegularExpressions.Regex.IsMatch(url, pattern)) 
                 { 
