@@ -210,9 +210,9 @@ namespace A
 			try
 			{
 				Monitor.Enter((object)(lockObject), ref flag);
-				// Matching relies on a non-null result, so a match equal to default(T) counts as
-				// not found.
-				found = (Enumerable.FirstOrDefault<T>(items, predicate) != null);
+				// Reports whether any item satisfies the predicate, including items equal to
+				// default(T).
+				found = Enumerable.Any<T>(items, predicate);
 			}
 			finally
 			{

@@ -110,9 +110,7 @@ namespace Pelvedor
 		{
 			lock (this)
 			{
-				// Matches equal to default(T) count as not found, so for value types a match on
-				// the default value, such as 0, returns false.
-				return _items.FirstOrDefault(comparer) != null;
+				return _items.Any(comparer);
 			}
 		}
 	}
