@@ -318,7 +318,13 @@ namespace A {
                     // Singleton results are stored through W, so later calls return this same
                     // object. Other registration types get a new object on every call.
                     if ( C( type, tag ) ) {
-                        W( type, o, tag );
+                        lock ( f_syncRoot ) {
+                            MNN existing;
+                            if ( f_instances.TryGetValue( new YNN( type, tag ), out existing ) && existing != null ) {
+                                return existing.ImplementingInstance;
+                            }
+                            W( type, o, tag );
+                        }
                     }
                 }
                 return o;

@@ -307,13 +307,21 @@ namespace Pelvedor.IoC
 			// other throws NotSupportedException.
 			if (registeredServiceTypeInfo.OriginalContainer.Equals(this))
 			{
-				// Built outside the lock. For a singleton registration the new object is then
-				// cached, so later calls get the same instance.
+				// Built outside the lock. For a singleton registration the first object cached wins,
+				// so every caller gets the same instance.
 				var newInstance = CreateServiceInstance(registeredServiceTypeInfo.ImplementingType);
 
 				if (newInstance != null && IsTypeRegisteredAsSingleton(serviceType, tag))
 				{
-					RegisterInstance(serviceType, newInstance, tag, this);
+					lock (synchronizationToken)
+					{
+						RegisteredServiceInstanceInfo existing;
+						if (registeredInstances.TryGetValue(new ServiceInfo(serviceType, tag), out existing) && existing != null)
+						{
+							return existing.ImplementingInstance;
+						}
+						RegisterInstance(serviceType, newInstance, tag, this);
+					}
 				}
 
 				return newInstance;
