@@ -140,7 +140,7 @@ namespace A
             ProcessResult(result, out var success, out var resultType, ResumeScanning);
             // An empty result has nothing to wait for, so scanning restarts at once instead of
             // waiting for ResumeScanning.
-            if (success && resultType == Pelvedor.Widgets.QRResultType.Empty)
+            if (resultType == Pelvedor.Widgets.QRResultType.Empty)
             {
                 isProcessingResult = false;
                 scannerFragment.VKT();

@@ -133,8 +133,8 @@ namespace Pelvedor.Widgets
                 scannerFragment.NotDisposed(s => s.Resume());
             });
 
-            // If it was handled without a result, or the result is blank; resume scanning
-            if ((didHandle && resultType == QRResultType.Empty) || string.IsNullOrWhiteSpace(result))
+            // If there was no result; resume scanning
+            if (resultType == QRResultType.Empty)
             {
                 isProcessingScan = false;
                 scannerFragment.Resume();

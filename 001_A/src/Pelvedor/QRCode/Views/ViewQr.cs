@@ -286,10 +286,10 @@ namespace Pelvedor.QRCode.Views
             // when scanning restarts.
             this.ProcessCode(code, out isCorrect, out QRResultType resultType, ResumeScanning);
 
-            if (isCorrect || String.IsNullOrWhiteSpace(code))
+            if (isCorrect || resultType == QRResultType.Empty)
             {
-                // Only a blank code or an Empty result reported as handled restarts scanning here; other outcomes
-                // wait for onCompleted or the next OnAppear.
+                // Only an Empty result restarts scanning here; other outcomes wait for
+                // onCompleted or the next OnAppear.
                 if (resultType == QRResultType.Empty)
                 {
                     inPauseProcess = false;
