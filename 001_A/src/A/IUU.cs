@@ -205,11 +205,11 @@ namespace A
                             bandsInTownRootObject.title = bandsInTownRootObject.title ?? bandsInTownRootObject.name ?? String.Empty;
                             CMSListContent cMSListContent1 = new CMSListContent
                             {
-                                Name = bandsInTownRootObject.venue.city + BWU.J(97861) + bandsInTownRootObject.venue.country,
+                                Name = bandsInTownRootObject.venue?.city + BWU.J(97861) + bandsInTownRootObject.venue?.country,
                                 PublishDateTime = new DateTime?(dateTime),
                                 Description = (bandsInTownRootObject.description as String) ?? String.Empty,
-                                Long = Global.DBDoubleNull(bandsInTownRootObject.venue.longitude),
-                                Lat = Global.DBDoubleNull(bandsInTownRootObject.venue.latitude)
+                                Long = Global.DBDoubleNull(bandsInTownRootObject.venue?.longitude),
+                                Lat = Global.DBDoubleNull(bandsInTownRootObject.venue?.latitude)
                             };
                             cMSListContent = cMSListContent1;
                             // The start-time field is set with the indexer, so it is written
@@ -277,12 +277,12 @@ namespace A
                         {
                             CMSListContent cMSListContent1 = new CMSListContent
                             {
-                                Name = lastFMEventDatum.Venue.Location.City + BWU.J(97861) + lastFMEventDatum.Venue.Location.Country ?? String.Empty,
+                                Name = lastFMEventDatum.Venue?.Location.City + BWU.J(97861) + lastFMEventDatum.Venue?.Location.Country ?? String.Empty,
                                 PublishDateTime = new DateTime?(dateTime),
-                                Description = lastFMEventDatum.Venue.VenueName ?? lastFMEventDatum.Description ?? String.Empty,
+                                Description = lastFMEventDatum.Venue?.VenueName ?? lastFMEventDatum.Description ?? String.Empty,
                                 Url = lastFMEventDatum.Url ?? lastFMEventDatum.Website ?? String.Empty,
-                                Long = Global.DBDoubleNull(lastFMEventDatum.Venue.Location.GeoLocation.Longitude),
-                                Lat = Global.DBDoubleNull(lastFMEventDatum.Venue.Location.GeoLocation.Lattitude)
+                                Long = Global.DBDoubleNull(lastFMEventDatum.Venue?.Location.GeoLocation.Longitude),
+                                Lat = Global.DBDoubleNull(lastFMEventDatum.Venue?.Location.GeoLocation.Lattitude)
                             };
                             cMSListContent = cMSListContent1;
                             cMSListContent.ExtraFields[BWU.J(465377)] = dateTime.ToString();

@@ -180,11 +180,11 @@ namespace A
 						bandsInTownRootObject.title = bandsInTownRootObject.title ?? (bandsInTownRootObject.name ?? string.Empty);
 						CMSListContent cmslistContent = new CMSListContent
 						{
-							Name = bandsInTownRootObject.venue.city + OJK.N(7348) + bandsInTownRootObject.venue.country,
+							Name = bandsInTownRootObject.venue?.city + OJK.N(7348) + bandsInTownRootObject.venue?.country,
 							PublishDateTime = new DateTime?(dateTime),
 							Description = (bandsInTownRootObject.description as string) ?? string.Empty,
-							Long = BN.aeu(bandsInTownRootObject.venue.longitude),
-							Lat = BN.aeu(bandsInTownRootObject.venue.latitude)
+							Long = BN.aeu(bandsInTownRootObject.venue?.longitude),
+							Lat = BN.aeu(bandsInTownRootObject.venue?.latitude)
 						};
 						// The time key holds the same moment as the publish date, stored as
 						// current-culture text, so N gives hasTime true for these items.
@@ -233,12 +233,12 @@ namespace A
 					if (dateTime >= DateTime.Now.AddMonths(-6))
 					{
 						CMSListContent cmslistContent = new CMSListContent();
-						cmslistContent.Name = lastFMEventData.Venue.Location.City + OJK.N(7348) + lastFMEventData.Venue.Location.Country;
+						cmslistContent.Name = lastFMEventData.Venue?.Location.City + OJK.N(7348) + lastFMEventData.Venue?.Location.Country;
 						cmslistContent.PublishDateTime = new DateTime?(dateTime);
-						cmslistContent.Description = (lastFMEventData.Venue.VenueName ?? lastFMEventData.Description) ?? string.Empty;
+						cmslistContent.Description = (lastFMEventData.Venue?.VenueName ?? lastFMEventData.Description) ?? string.Empty;
 						cmslistContent.Url = (lastFMEventData.Url ?? lastFMEventData.Website) ?? string.Empty;
-						cmslistContent.Long = BN.aeu(lastFMEventData.Venue.Location.GeoLocation.Longitude);
-						cmslistContent.Lat = BN.aeu(lastFMEventData.Venue.Location.GeoLocation.Lattitude);
+						cmslistContent.Long = BN.aeu(lastFMEventData.Venue?.Location.GeoLocation.Longitude);
+						cmslistContent.Lat = BN.aeu(lastFMEventData.Venue?.Location.GeoLocation.Lattitude);
 						CMSListContent cmslistContent2 = cmslistContent;
 						cmslistContent2.ExtraFields[OJK.N(2770)] = dateTime.ToString();
 						if (!string.IsNullOrEmpty(lastFMEventData.Tickets))

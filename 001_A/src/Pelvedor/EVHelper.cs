@@ -199,15 +199,13 @@ namespace Pelvedor
 				// source object.
 				item2.title = item2.title ?? item2.name ?? string.Empty;
 
-				// Reads venue before the null check further down, so a concert with no venue
-				// throws here.
 				CMSListContent cc = new CMSListContent
 				{
-					Name = item2.venue.city + ", " + item2.venue.country,
+					Name = item2.venue?.city + ", " + item2.venue?.country,
 					PublishDateTime = itemDate,
 					Description = (item2.description as string) ?? string.Empty,
-					Long = item2.venue.longitude.DBDoubleNull(),
-					Lat = item2.venue.latitude.DBDoubleNull(),
+					Long = item2.venue?.longitude.DBDoubleNull(),
+					Lat = item2.venue?.latitude.DBDoubleNull(),
 				};
 
 				// Begin time is stored as text so BeginDate can parse it back through
@@ -259,12 +257,12 @@ namespace Pelvedor
 
 				CMSListContent cc = new CMSListContent
 				{
-					Name = item.Venue.Location.City + ", " + item.Venue.Location.Country,
+					Name = item.Venue?.Location.City + ", " + item.Venue?.Location.Country,
 					PublishDateTime = itemDate,
-					Description = item.Venue.VenueName ?? item.Description ?? string.Empty,
+					Description = item.Venue?.VenueName ?? item.Description ?? string.Empty,
 					Url = item.Url ?? item.Website ?? string.Empty,
-					Long = item.Venue.Location.GeoLocation.Longitude.DBDoubleNull(),
-					Lat = item.Venue.Location.GeoLocation.Lattitude.DBDoubleNull()
+					Long = item.Venue?.Location.GeoLocation.Longitude.DBDoubleNull(),
+					Lat = item.Venue?.Location.GeoLocation.Lattitude.DBDoubleNull()
 				};
 
 				cc.ExtraFields ["Tijdstip"] = itemDate.ToString ();
@@ -274,8 +272,6 @@ namespace Pelvedor
 					cc.ExtraFields.Add ("Ticket Url", item.Tickets);
 				}
 
-				// The venue and its location are already read in the initializer above, so this
-				// check does not guard them.
 				if (item.Venue != null)
 				{
 					cc.ExtraFields.Add ("Venue", item.Venue);
