@@ -68,12 +68,12 @@ namespace A {
 											xelementList.Add(xElement2);
 											break;
 										case XmlNodeType.Text:
-											// Text replaces the element's value, so mixed content
-											// keeps only the last run.
-											xelementStack.Peek().Value = xmlTextReader.Value;
+											// Text is appended to the element's content, so mixed
+											// content keeps every run.
+											xelementStack.Peek().Add((Object)xmlTextReader.Value);
 											break;
 										case XmlNodeType.CDATA:
-											xelementStack.Peek().Value = xmlTextReader.Value;
+											xelementStack.Peek().Add((Object)xmlTextReader.Value);
 											break;
 									}
 								}

@@ -106,10 +106,10 @@ namespace Pelvedor
 									parents.Add(elEnd);
 									break;
 								case XmlNodeType.Text:
-									parent.Peek().Value = reader.Value;
+									parent.Peek().Add(reader.Value);
 									break;
 								case XmlNodeType.CDATA:
-									parent.Peek().Value = reader.Value;
+									parent.Peek().Add(reader.Value);
 									break;
 								}
 							}
