@@ -323,7 +323,7 @@ namespace A
             {
                 // Children of the full screen container are released before the container itself
                 // is removed from its parent.
-                AndroidExtensions.ForEachChild(_fullScreenContainer, a => AndroidExtensions.O(a)); var removedContainer = AndroidExtensions.RemoveFromParent<FrameLayout>(_fullScreenContainer);
+                AndroidExtensions.ForEachChild(_fullScreenContainer, a => { if (a != _mediaController) AndroidExtensions.O(a); }); var removedContainer = AndroidExtensions.RemoveFromParent<FrameLayout>(_fullScreenContainer);
             }
 
             // Restores the saved HM flags, shows the root children again and unhooks the root
@@ -606,6 +606,7 @@ namespace A
                 set
                 {
                     _isFullScreen = value;
+                    AndroidExtensions.NotDestroyed<Button>(_fullScreenButton, a => a.SetBackgroundDrawable(value ? _closeIcon : _openIcon));
                 }
             }
             #endregion Is Full Screen

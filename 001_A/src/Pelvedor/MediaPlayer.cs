@@ -225,7 +225,7 @@ namespace Pelvedor
 			}
 			if (!AndroidExtensions.aje(fullScreenLayout))
 			{
-				AndroidExtensions.ForEachChild(fullScreenLayout, child => AndroidExtensions.X(child));
+				AndroidExtensions.ForEachChild(fullScreenLayout, child => { if (child != controller) AndroidExtensions.X(child); });
 				AndroidExtensions.RemoveFromParent<FrameLayout>(fullScreenLayout);
 			}
 			WK.NT = previousNT;
@@ -414,6 +414,7 @@ namespace Pelvedor
 				set
 				{
 					isFullScreen = value;
+					AndroidExtensions.NotDestroyed<Button>(fullScreenButton, button => button.SetBackgroundDrawable(value ? exitFullScreenDrawable : enterFullScreenDrawable));
 				}
 			}
 

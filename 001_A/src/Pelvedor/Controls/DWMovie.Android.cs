@@ -294,7 +294,7 @@ namespace Pelvedor.Controls
 				// The player has already been moved back to _frame above, so destroying the
 				// remaining children leaves it untouched; swapping these two steps would destroy
 				// the player.
-				_fullScreenContainer.ForEachChild(c => c.Destroy());
+				_fullScreenContainer.ForEachChild(c => { if (c != _controller) c.Destroy(); });
 				_fullScreenContainer.RemoveFromParent();
 			}
 
@@ -385,6 +385,7 @@ namespace Pelvedor.Controls
 			#region Fields
 
 			bool _isPlaying;
+			bool _isFullScreen;
 			bool _fullScreenEnabled;
 			Button _fullScreenButton;
 			Drawable _fullScreenOpenDrawable;
@@ -417,7 +418,15 @@ namespace Pelvedor.Controls
 				}
 			}
 
-			internal bool IsFullScreen { get; set; }
+			internal bool IsFullScreen
+			{
+				get { return _isFullScreen; }
+				set
+				{
+					_isFullScreen = value;
+					_fullScreenButton.NotDestroyed(b => b.SetBackgroundDrawable(value ? _fullScreenExitDrawable : _fullScreenOpenDrawable));
+				}
+			}
 
 			internal bool FullScreenEnabled
 			{
