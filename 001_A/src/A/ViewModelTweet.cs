@@ -94,20 +94,22 @@ namespace A
 			// reads the argument again later.
 			_items = ApplicationItem.GetArgument<List<object>> (Tags.ListKey, null);
 
-			// _Init subscribes the button handlers once per OnCreate. _Deinit in OnDestroyView
-			// removes them, so both must stay paired.
-			lock (_sync) {
-				_Init ();
-			}
 		}
 
 		public override void OnViewCreated (View view, Bundle savedInstanceState)
 		{
 			base.OnViewCreated (view, savedInstanceState);
 			linTop.Click += P_UIFormatter_Click;
-			ivReply.IconColor = ApplicationItem.Style.IconColor;
-			ivRetweet.IconColor = ApplicationItem.Style.IconColor;
-			ivShare.IconColor = ApplicationItem.Style.IconColor;
+			// _Init subscribes the button handlers once per OnViewCreated. _Deinit in OnDestroyView
+			// removes them, so both must stay paired.
+			lock (_sync) {
+				_Init ();
+			}
+			if (ApplicationItem != null) {
+				ivReply.IconColor = ApplicationItem.Style.IconColor;
+				ivRetweet.IconColor = ApplicationItem.Style.IconColor;
+				ivShare.IconColor = ApplicationItem.Style.IconColor;
+			}
 			SetItem ();
 		}
 
@@ -165,7 +167,10 @@ namespace A
 			var intentExtra = browserIntent.PutExtra (Intent.ExtraText, url);
 
 			// Transfer the Intent object to the operating system.
-			StartActivity (browserIntent);
+			try {
+				StartActivity (browserIntent);
+			} catch (ActivityNotFoundException) {
+			}
 		}
 		#endregion
 

@@ -98,19 +98,22 @@ namespace Pelvedor
 
 			_curTweet = ApplicationItem.GetArgument<ITweet> ("Tweet", null);
 			_tweets = ApplicationItem.GetArgument<List<ITweet>> ("Tweets", null);
-
-			// Wiring is done under the cleanup lock so it cannot interleave with unwiring during
-			// disposal.
-			lock (cleanupLock)
-			{
-				WireCustomEvents ();
-			}
 		}
 		public override void OnViewCreated (View view, Bundle savedInstanceState)
 		{
 			base.OnViewCreated (view, savedInstanceState);
 
+			if (ApplicationItem == null)
+				return;
+
 			linTop.Click += DisplayUser;
+
+			// Wiring is done under the cleanup lock so it cannot interleave with unwiring during
+			// disposal; it pairs with the unwiring in OnDestroyView.
+			lock (cleanupLock)
+			{
+				WireCustomEvents ();
+			}
 
 			ivReply.Color = ApplicationItem.Style.IconColor;
 			ivRetweet.Color = ApplicationItem.Style.IconColor;
