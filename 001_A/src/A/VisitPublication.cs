@@ -1058,11 +1058,12 @@ namespace A
 
 		private bool FlushItem(VisitPublication.StackVisit visit)
 		{
-			// Milliseconds since LastSeen; LastSeen is not reset here, so a later flush measures
-			// from the same point again.
+			// Milliseconds since LastSeen; LastSeen is reset here, so a later flush measures
+			// from this point.
 			int elapsed = (int)((DateTime.UtcNow.Ticks - visit.LastSeen.Ticks) / 10000L);
-			this.AddVisit(7, 0, visit.ApplicationItemId, null, null, null, elapsed, false);
+			this.AddVisit(7, 0, visit.ApplicationItemId, null, null, null, visit.TimeSpent + elapsed, false);
 			visit.TimeSpent = 0;
+			visit.LastSeen = DateTime.UtcNow;
 			visit.IsClick = false;
 			return true;
 		}
