@@ -462,16 +462,15 @@ namespace A
 			var value = ToNumber (o);
 
 			var i = 0;
-			// Boundaries are sorted by To, so this stops at the first range whose upper end is at
-			// least the value. For ranges 0–10 "Low" and 11–20 "High", the value 15 skips the
-			// first range and gets "High".
-			while (i < boundaries.Count && value > boundaries [i].To) { i++; }
+			// Boundaries are sorted by To, so this stops at the first range that covers the
+			// value. For ranges 0–10 "Low" and 11–20 "High", the value 15 skips the first range
+			// and gets "High".
+			while (i < boundaries.Count && !boundaries [i].Covers (value)) { i++; }
 
 			if (i < boundaries.Count) {
 				var candidate = boundaries [i];
-				// Only the first range with To at or above the value is checked. If its From is
-				// above the value, no other range is tried. With the ranges above, 10.5 passes
-				// 0–10, fails From 11, and falls through to the original text.
+				// With the ranges above, 10.5 is covered by neither and falls through to the
+				// original text.
 				if (candidate.From <= value) {
 					return boundaries [i].Value;
 				}

@@ -63,20 +63,19 @@ namespace A
 
 		private QRC CreateDetectListConverter(List<KJB> entries)
 		{
-			// Sorted by upper bound, so the first range whose To is at or above the number is the
-			// only candidate.
+			// Sorted by upper bound, so the first range that contains the number is the
+			// candidate.
 			List<ValueRange> ranges = (from entry in entries select this.ToRange(entry)).OrderBy(range => range.To).ToList<ValueRange>();
 			return new QRC(value =>
 			{
 				double number = this.ToNumber(value);
 				int index = 0;
-				while (index < ranges.Count && number > ranges[index].To)
+				while (index < ranges.Count && !ranges[index].Contains(number))
 				{
 					index++;
 				}
 				// With ranges 0–10 "Low" and 10–20 "High", 10 gives "Low", 15 gives "High" and 25
-				// gives "25". A candidate whose From is above the number also gives the plain
-				// text.
+				// gives "25". A number in no range also gives the plain text.
 				if (index < ranges.Count && ranges[index].From <= number)
 				{
 					return ranges[index].Value;

@@ -144,7 +144,7 @@ namespace A
         private Pelvedor.DataModel.FieldDisplayFuncDelegate CreateRangeComputer(IReadOnlyList<Pelvedor.PropertyBag> rows)
         {
             // Ranges are sorted by upper bound so the lookup below can stop at the first range
-            // whose To is not below the number.
+            // that contains the number.
             var ranges = rows.Select((Pelvedor.PropertyBag v) => new RangeEntry()
             {
                 From = ToNumber(v[HNB.D(571228)]),
@@ -157,9 +157,9 @@ namespace A
                 var number = ToNumber(v);
 
                 int index = 0;
-                // Example: with ranges [0,10] and [20,30], 15 skips the first range and stops at
-                // the second. Its From of 20 is above 15, so no label applies.
-                while (index < ranges.Count && number > ranges[index].To)
+                // Example: with ranges [0,10] and [20,30], 15 is contained in neither range, so
+                // no label applies.
+                while (index < ranges.Count && !ranges[index].I(number))
                     index++;
 
                 // If ranges overlap, only the first range by upper bound that contains the number

@@ -95,7 +95,7 @@ namespace A
         private PFN GetDiscreteColor(List<FOL> values)
         {
             // Ranges are sorted by their upper bound, so the lookup below can stop at the first
-            // range whose To is not below the value.
+            // range that contains the value.
             var ranges = values.Select(v => new ValueRange { From = GetValue(v[OJK.N(569892)]), To = GetValue(v[OJK.N(569901)]), Value = BN.aeo(v[OJK.N(84679)]) }).OrderBy(r => r.To).ToList();
             Func<object, string> func = delegate (object v)
             {
@@ -103,7 +103,7 @@ namespace A
                 double num = GetValue(v);
                 // With ranges [0,10]->"Low" and [11,20]->"High", 15 passes the first range and is
                 // checked against the second, giving "High".
-                while (i < ranges.Count && num > ranges[i].To)
+                while (i < ranges.Count && !ranges[i].Contains(num))
                 {
                     i++;
                 }

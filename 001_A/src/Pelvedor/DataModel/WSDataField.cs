@@ -102,7 +102,7 @@ namespace Pelvedor.DataModel
 		private FieldDisplayFuncDelegate CreateRangeConverter(List<PropertyBag> ranges)
 		{
 			// The ranges are sorted by their upper bound so the scan below can stop at the first
-			// range whose To reaches the value.
+			// range that contains the value.
 			var converter = ranges.Select(range => new DoubleRange
 			{
 				From = ConvertToDouble(range["from"]),
@@ -118,12 +118,12 @@ namespace Pelvedor.DataModel
 
 			int index = 0;
 
-			// Say the ranges are [0,10]->a and [20,30]->b. Then 5 stops at the first range and 15
-			// stops at the second.
-			while (index < converter.Count && value > converter[index].To)
+			// Say the ranges are [0,10]->a and [20,30]->b. Then 5 stops at the first range and 15,
+			// in neither, passes both.
+			while (index < converter.Count && !converter[index].IsInRange(value))
 				index++;
 
-			// When the value is past every range, or falls in a gap (15 is below From 20), the raw
+			// When the value is past every range, or falls in a gap (15 in the example), the raw
 			// input text is shown instead of an image id.
 			if (index >= converter.Count || converter[index].From > value)
 				return input.DBString();
