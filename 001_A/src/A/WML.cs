@@ -506,9 +506,9 @@ namespace A
                 int num = BN.aen(BN.R(dataSet, OJK.N(24877), OJK.N(100902)));
                 ulong newLastUpdate = BN.aej(BN.R(dataSet, OJK.N(24877), OJK.N(100919)));
                 // Example: the server reports 12 apps but the merge produced 11, so a full reload
-                // runs. After that reload with a zero timestamp the counts are expected to match,
-                // which is what ends the recursion.
-                if (num != list.Count)
+                // runs. A reload that already used a zero timestamp does not run again and its
+                // list is kept, which is what ends the recursion.
+                if (num != list.Count && lastUpdate != 0)
                 {
                     YK.QL(OJK.N(100938), list.Count, num, lastUpdate, newLastUpdate);
                     string key = text;
@@ -516,8 +516,8 @@ namespace A
                     RIL.ani(Path.Combine(MOL.CacheFolder, whereCondition));
                     return SyncApplications();
                 }
-                // The new timestamp is saved only after the counts agree, so a failed or partial
-                // sync is fetched again next time.
+                // The new timestamp is saved only after the counts agree or a full reload ran, so a
+                // failed or partial sync is fetched again next time.
                 MOL.ML(text, newLastUpdate.ToString());
                 if (updatedRows > 0)
                 {
