@@ -1031,34 +1031,37 @@ namespace A
 			}
 
 			string key = this.keyPrefix + this.currentValue;
-			// Known failures and values rejected by the validator both yield an empty name and
-			// leave Click unset, so nothing is clickable for them.
-			if (failedKeys.Contains(key) || !this.validator(this.currentValue))
+			lock (resolvedNames)
 			{
-				return this.DisplayName = string.Empty;
-			}
+				// Known failures and values rejected by the validator both yield an empty name and
+				// leave Click unset, so nothing is clickable for them.
+				if (failedKeys.Contains(key) || !this.validator(this.currentValue))
+				{
+					return this.DisplayName = string.Empty;
+				}
 
-			// A cached name also restores the click action, so repeated values skip the resolver
-			// and any network call.
-			if (resolvedNames.ContainsKey(key))
-			{
-				this.Click = this.clickAction;
-				return this.DisplayName = resolvedNames[key];
-			}
+				// A cached name also restores the click action, so repeated values skip the resolver
+				// and any network call.
+				if (resolvedNames.ContainsKey(key))
+				{
+					this.Click = this.clickAction;
+					return this.DisplayName = resolvedNames[key];
+				}
 
-			// Keeps the shared cache near 256 entries by removing whichever entry enumeration
-			// yields first; Dictionary gives no order guarantee, so this is not strictly
-			// oldest-first.
-			while (resolvedNames.Count > 256)
-			{
-				resolvedNames.Remove(resolvedNames.FirstOrDefault().Key);
-			}
+				// Keeps the shared cache near 256 entries by removing whichever entry enumeration
+				// yields first; Dictionary gives no order guarantee, so this is not strictly
+				// oldest-first.
+				while (resolvedNames.Count > 256)
+				{
+					resolvedNames.Remove(resolvedNames.FirstOrDefault().Key);
+				}
 
-			// The failure set is cleared wholesale once it passes 64 entries, so previously failed
-			// values get another lookup after that point.
-			if (failedKeys.Count > 64)
-			{
-				failedKeys.Clear();
+				// The failure set is cleared wholesale once it passes 64 entries, so previously failed
+				// values get another lookup after that point.
+				if (failedKeys.Count > 64)
+				{
+					failedKeys.Clear();
+				}
 			}
 
 			if (this.resolver == null)
@@ -1170,16 +1173,19 @@ namespace A
 			string key = this.keyPrefix + this.currentValue;
 			// Duplicate keys are skipped instead of overwritten, because Dictionary.Add would
 			// throw on a key that is already present.
-			if (found)
+			lock (resolvedNames)
 			{
-				if (!resolvedNames.ContainsKey(key))
+				if (found)
 				{
-					resolvedNames.Add(key, name);
+					if (!resolvedNames.ContainsKey(key))
+					{
+						resolvedNames.Add(key, name);
+					}
 				}
-			}
-			else if (!failedKeys.Contains(key))
-			{
-				failedKeys.Add(key);
+				else if (!failedKeys.Contains(key))
+				{
+					failedKeys.Add(key);
+				}
 			}
 
 			this.DisplayName = name;

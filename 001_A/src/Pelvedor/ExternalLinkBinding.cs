@@ -123,26 +123,29 @@ namespace Pelvedor
 				return DisplayName = input;
 			}
 			var key = prefix + input;
-			// Values that failed before aren't looked up again until the failed set is cleared.
-			if (failed.Contains(key) || !IsInputValid(input))
+			lock (lookup)
 			{
-				return DisplayName = string.Empty;
-			}
-			if (lookup.ContainsKey(key))
-			{
-				Click = Open;
-				return DisplayName = lookup[key];
-			}
-			// Caps the cache at 256 entries by evicting arbitrary keys. Dictionary order is not
-			// insertion order.
-			while (lookup.Count > 256)
-			{
-				lookup.Remove(lookup.FirstOrDefault().Key);
-			}
-			// Clearing the set lets earlier failures retry once more than 64 have piled up.
-			if (failed.Count > 64)
-			{
-				failed.Clear();
+				// Values that failed before aren't looked up again until the failed set is cleared.
+				if (failed.Contains(key) || !IsInputValid(input))
+				{
+					return DisplayName = string.Empty;
+				}
+				if (lookup.ContainsKey(key))
+				{
+					Click = Open;
+					return DisplayName = lookup[key];
+				}
+				// Caps the cache at 256 entries by evicting arbitrary keys. Dictionary order is not
+				// insertion order.
+				while (lookup.Count > 256)
+				{
+					lookup.Remove(lookup.FirstOrDefault().Key);
+				}
+				// Clearing the set lets earlier failures retry once more than 64 have piled up.
+				if (failed.Count > 64)
+				{
+					failed.Clear();
+				}
 			}
 			if (Resolver == null)
 			{
@@ -231,15 +234,18 @@ namespace Pelvedor
 		{
 			name = Convert != null ? Convert(name) : name;
 			var key = prefix + input;
-			if (ok)
+			lock (lookup)
 			{
-				if (!lookup.ContainsKey(key))
-					lookup.Add(key, name);
-			}
-			else
-			{
-				if (!failed.Contains(key))
-					failed.Add(key);
+				if (ok)
+				{
+					if (!lookup.ContainsKey(key))
+						lookup.Add(key, name);
+				}
+				else
+				{
+					if (!failed.Contains(key))
+						failed.Add(key);
+				}
 			}
 			DisplayName = name;
 			if (!string.IsNullOrEmpty(DisplayName))
