@@ -103,7 +103,7 @@ namespace A
             {
                 return false;
             }
-            string url = string.Format(this.ApiUrlFormat, string.Format(this.MediaLikesUrlFormat, mediaId, this.authenticator.Token));
+            string url = string.Format(this.MediaLikesUrlFormat, mediaId, this.authenticator.Token);
             WebRequest webRequest = WebRequest.Create(url);
             webRequest.Headers.Set("Pragma", "no-cache");
             // POST adds a like and DELETE removes it; only a 200 response counts as success.
@@ -125,7 +125,7 @@ namespace A
                 YK.U("Could not like current Instagram-Image with id: {0}. Url: {1}. Exception Message: {2}", new object[]
                 {
                     mediaId,
-                    string.Format(this.ApiUrlFormat, string.Format(this.MediaLikesUrlFormat, mediaId, "***")),
+                    string.Format(this.MediaLikesUrlFormat, mediaId, "***"),
                     ex
                 });
                 return false;
@@ -213,7 +213,7 @@ namespace A
             {
                 return null;
             }
-            string text = string.Format(this.ApiUrlFormat, string.Format(this.UserMediaUrlFormat, userId, this.authenticator.Token));
+            string text = string.Format(this.UserMediaUrlFormat, userId, this.authenticator.Token);
             // The cache key is built from InstagramUserToFind, not from the userId argument, so it
             // must be set before this is called.
             string text2 = this.InstagramUserToFind + "_DIN";
@@ -225,7 +225,7 @@ namespace A
             {
                 return null;
             }
-            string text = string.Format(this.ApiUrlFormat, string.Format(this.UserUrlFormat, userName, this.authenticator.Token));
+            string text = string.Format(this.UserUrlFormat, userName, this.authenticator.Token);
             string text2 = userName + "_DIN";
             return new NetworkRequest(text, text2.GetHashCode().ToString(), "", null, null);
         }

@@ -111,7 +111,7 @@ namespace Pelvedor
                 return false;
             }
 
-            string url = string.Format(this.SearchInstagramEndpoint, string.Format(this.VoteFormat, p_sMediaId, this.clientCredentials.Token));
+            string url = string.Format(this.VoteFormat, p_sMediaId, this.clientCredentials.Token);
             WebRequest request = WebRequest.Create(url);
             request.Headers.Set(HttpRequestHeader.ContentType, "application/x-www-form-urlencoded");
             request.Method = like ? WebRequestMethods.Http.Post : "DELETE";
@@ -240,7 +240,7 @@ namespace Pelvedor
                 return null;
             }
 
-            string url = string.Format(this.SearchInstagramEndpoint, string.Format(this.SearchInstagramFormat, p_sUserId, this.clientCredentials.Token));
+            string url = string.Format(this.SearchInstagramFormat, p_sUserId, this.clientCredentials.Token);
             // The key is built from InstagramUserToFind, not p_sUserId, so the caller has to set
             // that property beforehand.
             string cacheKey = string.Concat(InstagramUserToFind, ".media");
@@ -254,7 +254,7 @@ namespace Pelvedor
                 return null;
             }
 
-            string url = string.Format(this.SearchInstagramEndpoint, string.Format(this.SearchInstagramUserFormat, p_sUserName, this.clientCredentials.Token));
+            string url = string.Format(this.SearchInstagramUserFormat, p_sUserName, this.clientCredentials.Token);
             string cacheKey = string.Concat(p_sUserName, ".media");
             return new CachedWebRequest(url, cacheKey.GetHashCode().ToString(), "", null, null);
         }
