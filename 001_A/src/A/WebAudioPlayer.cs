@@ -326,7 +326,8 @@ namespace A
 				this.Position = 0;
 				// After a stop or release the handlers are gone and the player is stopped, so the
 				// active track is started from scratch.
-				if (this.PreviousState == AudioState.Stopped || this.PreviousState == AudioState.Released)
+				if (this.State == AudioState.Stopped || this.State == AudioState.Released ||
+				    this.PreviousState == AudioState.Stopped || this.PreviousState == AudioState.Released)
 				{
 					this.StartAudio(this.ActiveTrack);
 					return;
