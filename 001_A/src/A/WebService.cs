@@ -155,6 +155,7 @@ namespace A
         public void Start()
         {
             SetWebServiceUrl(serviceUrl ?? UBL.MitaDex.LiveServiceUrl);
+            Pelvedor.DWShaker.Shared.W -= OnShake;
             Pelvedor.DWShaker.Shared.W += OnShake;
             SubscribeHandlers();
         }
@@ -356,9 +357,9 @@ namespace A
             }
             serverUtc = serverUtc.ToUniversalTime();
             // The server time is taken to be stamped halfway through the round trip, so half of it
-            // is added. Server time 12:00:00.000, sent at 11:59:59.500, round trip 240 ms: offset
-            // = 0.5 s + 120 ms = 620 ms.
-            TimeSpan offset = (serverUtc - requestSentUtc).Add(new TimeSpan(0, 0, 0, 0, roundTrip / 2));
+            // is subtracted. Server time 12:00:00.000, sent at 11:59:59.500, round trip 240 ms: offset
+            // = 0.5 s - 120 ms = 380 ms.
+            TimeSpan offset = (serverUtc - requestSentUtc).Subtract(new TimeSpan(0, 0, 0, 0, roundTrip / 2));
             // Only a measurement with a shorter round trip than the best so far replaces the
             // offset. ClockOffsetPrecision starts at int.MaxValue, so the first parsed reply is
             // always taken.
@@ -394,10 +395,9 @@ namespace A
                     }
                 }
             }
-            // The best match is the peer with the smallest signed time difference to the local
-            // shake. A peer stamped earlier gives a negative value and sorts before a later one,
-            // even when the later one is closer in absolute terms. This runs outside the lock.
-            bestMatch = OnlineBeacons.OrderBy(peer => (peer.N - LocalPeer.N).TotalMilliseconds).FirstOrDefault();
+            // The best match is the peer with the smallest absolute time difference to the local
+            // shake, whether stamped earlier or later. This runs outside the lock.
+            bestMatch = OnlineBeacons.OrderBy(peer => Math.Abs((peer.N - LocalPeer.N).TotalMilliseconds)).FirstOrDefault();
             // Only the single best match is kept in the list handed to PeersFound. An empty answer
             // leaves the list empty.
             OnlineBeacons.Clear();
@@ -575,9 +575,13 @@ namespace A
 
         private void SubscribeHandlers()
         {
+            RequestStarted -= OnRequestStarted;
             RequestStarted += OnRequestStarted;
+            RequestFailed -= OnRequestFailedOnUiThread;
             RequestFailed += OnRequestFailedOnUiThread;
+            PeersFound -= OnPeersReceived;
             PeersFound += OnPeersReceived;
+            PeerConnected -= OnPeerAccepted;
             PeerConnected += OnPeerAccepted;
         }
 
@@ -605,8 +609,8 @@ namespace A
                     if (service != null)
                     {
                         // Configures the registered service again with the shake item, which also
-                        // starts listening. Because Start subscribes the handlers each time, this
-                        // adds them again.
+                        // starts listening. Start replaces handlers attached earlier, so they are
+                        // not added twice.
                         service.MTN(shakeItem);
                     }
                 }
