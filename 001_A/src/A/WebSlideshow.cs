@@ -140,10 +140,10 @@ namespace A
             int idx = replacement.IndexOf(strToLookFor);
             if (idx >= 0)
             {
-                // The id is taken from two characters past "watch/".
-                string vId = replacement.Substring(idx + strToLookFor.Length + 2);
-                // IndexOf returns -1 when the match has no "?", and Substring then throws.
-                vId = vId.Substring(0, vId.IndexOf("?"));
+                // The id is taken from just past "watch/".
+                string vId = replacement.Substring(idx + strToLookFor.Length);
+                // IndexOf returns -1 when the match has no "?", and the id is then kept whole.
+                vId = vId.IndexOf("?") >= 0 ? vId.Substring(0, vId.IndexOf("?")) : vId;
                 string formatted = string.Format(BWU.J(194049), vId, replacement);
                 return formatted;
             }
@@ -171,7 +171,7 @@ namespace A
                 return str;
             }
 
-            return str.Replace(idpart, "https://" + idpart);
+            return str.Replace(idpart, "https://");
         }
 	}
 }
