@@ -179,7 +179,7 @@ namespace A
 			// bind events
 			Webservice.NT -= OnMoreDataLoaded; Webservice.MT -= OnNoMoreData; Webservice.NT += OnMoreDataLoaded; Webservice.MT += OnNoMoreData;
 			// sanity
-			if (manualUpdate) canFetchMore = true;
+			if (manualUpdate) { canFetchMore = true; lastCount = 0; }
 			// try fetch from web
 			ReadOnlyCollection<CJT> rows = Webservice.DP(manualUpdate);
 			// sanity
