@@ -25,8 +25,7 @@ namespace A
 				IEnumerable<Widget> enumerable = widgets.Values.Where(V => V.IsUserVisible && !V.IsObsolete && !V.HasParent);
 				var query =
 					from V in enumerable
-					orderby V.Order
-					orderby V.Name
+					orderby V.Order, V.Name
 					select new WidgetListItem
 					{
 						// A blank DisplayName falls back to Name. The getter already turns null
@@ -190,7 +189,7 @@ namespace A
 					// HasDefault becomes true and later changes to the list are ignored.
 					if (defaultValue == null)
 					{
-						if (DataType.EditorType == EditorKind.List)
+						if (DataType != null && DataType.EditorType == EditorKind.List)
 						{
 							DataTypeItem first = DataType.Items.FirstOrDefault();
 							if (first != null)

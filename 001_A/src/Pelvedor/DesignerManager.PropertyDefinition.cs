@@ -23,8 +23,8 @@ namespace Pelvedor
 				get
 				{
 					// The first enum item, in Order, becomes the default and is cached on first
-					// read. DataType must already be set or this throws.
-					if (defaultValue == null && DataType.EditorType == DataEditorType.Enum)
+					// read.
+					if (defaultValue == null && DataType?.EditorType == DataEditorType.Enum)
 					{
 						var first = DataType.Items.FirstOrDefault();
 						if (first != null)

@@ -98,7 +98,7 @@ namespace Pelvedor
 				return Definitions?.Values
 							   .Where(widget => widget.CanChange && !widget.IsObsolete && !widget.IsDataSource)
 							   .OrderBy(widget => widget.Order)
-							   .OrderBy(widget => widget.Name)
+							   .ThenBy(widget => widget.Name)
 							   .Select(widget => new WidgetNaam { Display = (string.IsNullOrWhiteSpace(widget.DisplayName) ? widget.Name : widget.DisplayName), Name = widget.Name })
 							   .ToList();
 			}

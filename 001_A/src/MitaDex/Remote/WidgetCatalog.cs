@@ -548,7 +548,7 @@ namespace Mitadex.Remote
                 get
                 {
                     // A selection type with no choice items leaves the value null.
-                    if ((this.value == null) && (this.DataType.EditorType == WidgetCatalog.EditorKind.Selection))
+                    if ((this.value == null) && (this.DataType?.EditorType == WidgetCatalog.EditorKind.Selection))
                     {
                         WidgetCatalog.DataTypeItem item = Enumerable.FirstOrDefault(this.DataType.Items);
                         if (item != null)
