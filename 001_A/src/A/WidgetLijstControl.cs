@@ -373,6 +373,7 @@ namespace A
             lineBottom = null;
             DataSourceToUse = null;
             listItems = null;
+            gridAdapter = null;
 
             base.OnDestroyView();
         }
