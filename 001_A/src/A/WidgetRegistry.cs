@@ -495,7 +495,7 @@ namespace A
                     // Lazy default for List editors. With items sorted as (Order 1, Value 4) then
                     // (Order 2, Value 7), the default becomes "4". After that it is cached, so
                     // HasInitialValue turns true. If the list has no items, it stays null.
-                    if (initialValue == null && DataType.EditorType == WidgetRegistry.EditorKind.List)
+                    if (initialValue == null && DataType?.EditorType == WidgetRegistry.EditorKind.List)
                     {
                         DataTypeItem firstItem = DataType.Items.FirstOrDefault<DataTypeItem>();
                         if (firstItem != null)
