@@ -44,10 +44,9 @@ namespace A
 			try {
 				var file = Path.Combine(OKD.CacheFolder, @"file-manual.txt");
 				// readme.mime marks a finished write. When both the marker and the file exist, the
-				// call only deletes the file and returns, and the next call writes it again.
+				// call keeps the saved file and returns.
 				if (File.Exists(Path.Combine(OKD.CacheFolder, "readme.mime"))) {
 					if (File.Exists(file)) {
-						File.Delete(file);
 						return;
 					}
 				}
