@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Web;
 
@@ -25,6 +26,7 @@ namespace A
 		private		URX			model;
 
 		private		string		selectedId;
+		private		EP<CMSListContent>	selectedCell;
 		private		string		shownId;
 		private		DWButton	showButton;
 		private		DWButton	closeButton;
@@ -173,6 +175,7 @@ namespace A
 			// Tapping the cell that is already selected deselects it; tapping any other cell
 			// selects that one.
 			bool isSelected = selectedId.Equals(id);
+			EP<CMSListContent> previousCell = selectedCell;
 			if (isSelected)
 			{
 				selectedId = string.Empty;
@@ -181,8 +184,12 @@ namespace A
 			{
 				selectedId = id;
 			}
-			// Redraws only the tapped cell, passing position 0, so its selection icon follows
-			// selectedId.
+			// Redraws the previously selected cell and the tapped cell, passing position 0, so
+			// their selection icons follow selectedId.
+			if (previousCell != null && previousCell != cell)
+			{
+				ZKG(0, previousCell, previousCell.DataObject);
+			}
 			ZKG(0, cell, cell.DataObject);
 			// When the show button does not exist yet, choosing a cell shows the point at once.
 			if (showButton == null)
@@ -201,6 +208,10 @@ namespace A
 			if (subscript != null)
 			{
 				bool isSelected = selectedId == id;
+				if (isSelected)
+				{
+					selectedCell = cell;
+				}
 				Drawable icon = isSelected
 					? AIX.H(ApplicationItem.Style, 2130837605,
 						(int) ApplicationItem.Style.SubscriptColor)
@@ -280,7 +291,7 @@ namespace A
 			}
 		}
 
-		public List<GFX> OEG() => YWG.Results.Cast<GFX>().ToList();
+		public List<GFX> OEG() => YWG?.Results.Cast<GFX>().ToList() ?? new List<GFX>();
 
 		public event IFX DSX;
 
@@ -485,7 +496,7 @@ namespace A
 			}
 		}
 
-		public List<GFX> OEG() => Tweets.Cast<GFX>().ToList();
+		public List<GFX> OEG() => Tweets?.Cast<GFX>().ToList() ?? new List<GFX>();
 
 
 		public bool IsBusy { get { return isLoading; } }
@@ -650,6 +661,7 @@ namespace A
 			Merge(true, error, request);
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public void Merge(bool failed, object error, SQX request)
 		{
 			if (failed)
@@ -674,7 +686,7 @@ namespace A
 			}
 			
 			// The list is rebuilt from every stream's cached tweets each time, not appended to.
-			items				= new List<GFX>();
+			List<GFX> merged	= new List<GFX>();
 			foreach (LFX stream in streams)
 			{
 				if (stream.DWG != null)
@@ -700,15 +712,16 @@ namespace A
 					{
 						// Union drops items that compare equal, so the same tweet from two streams
 						// appears once.
-						items	= items.Union(selected.Cast<GFX>()).ToList();
+						merged	= merged.Union(selected.Cast<GFX>()).ToList();
 					}
 				}
 			}
 
 			// A failure is reported only when no stream produced anything. Otherwise partial
 			// results are delivered as success.
-			if (failed && items.Count == 0)
+			if (failed && merged.Count == 0)
 			{
+				items			= merged;
 				if (CSX != null)
 				{
 					CSX(this, error, request);
@@ -718,7 +731,7 @@ namespace A
 			}
 
 			// Sorts by D descending, newest first, before listeners are told.
-			items				= items.OrderByDescending(item => item.D).ToList();
+			items				= merged.OrderByDescending(item => item.D).ToList();
 			if (DSX != null)
 			{
 				DSX(this);

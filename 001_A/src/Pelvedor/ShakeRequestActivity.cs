@@ -24,6 +24,7 @@ namespace Pelvedor
 
 		string selection;
 		string confirmPending;
+		DWViewHolder<CMSListContent> selectedView;
 
 		DWButton btnConfirm;
 		DWButton btnCancel;
@@ -155,6 +156,8 @@ namespace Pelvedor
 				selection = String.Empty;
 			else
 				selection = linkId;
+			if (selectedView != null && selectedView != view)
+				DrawCell(0, selectedView, selectedView.DataObject);
 			DrawCell(0, view, view.DataObject);
 			if (btnConfirm == null)
 				ConfirmSelectedShake();
@@ -168,6 +171,8 @@ namespace Pelvedor
 			DWImageView _checkBox = template.Layout.FindControl<DWImageView>("checkbox");
 			if (_checkBox != null) {
 				// The check icon shows only on the row whose linkid matches the current selection.
+				if (selection == linkId)
+					selectedView = view;
 				var resource = selection != linkId ? null : ImageHandler.GetColoredResource (ApplicationItem.Style, Resource.Drawable.check_circle, (int)this.ApplicationItem.Style.SubscriptColor);
 				_checkBox.SetImageDrawable(resource);
 			}

@@ -74,7 +74,7 @@ namespace Pelvedor
 
         public List<ITweet> Tweets()
         {
-            return Hashlist.Results.Cast<ITweet>().ToList();
+            return Hashlist?.Results.Cast<ITweet>().ToList() ?? new List<ITweet>();
         }
 
         public event DidUpdateEventHandler OnUpdateCompleted;
