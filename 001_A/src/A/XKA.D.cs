@@ -252,8 +252,8 @@ namespace A
             }
             int changes = 0;
             // Starts as an empty set so the SecurityException path has somewhere to read into. On
-            // any other failure the error is logged and the merge proceeds against this empty set.
-            // A null from LoadDataSet aborts with an exception.
+            // any other failure the error is logged and, as with a null from LoadDataSet, the
+            // update aborts with an exception.
             DataSet current = new DataSet();
             try
             {
@@ -267,6 +267,7 @@ namespace A
             catch (Exception ex)
             {
                 WDA.X(ex);
+                current = null;
             }
             if (current == null)
             {
@@ -472,6 +473,7 @@ namespace A
                 using (DataTable stored = new DataTable(BIN.N(235016)))
                 {
                     AWA.U(application, FNA.I, ZLA.H.T, stream);
+                    stream.Position = 0L;
                     JNA.Y(stream, stored);
                     int changes = LAA.JJ(stored, table);
                     if (changes > 0)
