@@ -417,7 +417,7 @@ namespace A
                 // there.
                 if (index <= MaxTabs)
                 {
-                    if (VZ.T(item)) { adapter.NotifyDataSetChanged(); }
+                    if (VZ.T(item)) { adapter?.NotifyDataSetChanged(); }
                     this.CLN = index;
                 }
                 else

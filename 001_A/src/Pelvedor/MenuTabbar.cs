@@ -385,8 +385,7 @@ namespace Pelvedor
         public bool NavigateToChild(ApplicationItem item, bool animated)
         {
             var adapter = Adapter as WidgetsAdapter;
-            // Without a WidgetsAdapter the index falls back to 0, and the branch below then uses
-            // adapter while it is still null.
+            // Without a WidgetsAdapter the index falls back to 0.
             var idx = adapter == null ? 0 : adapter.ApplicationItems.IndexOf(item);
 
             if (idx != -1)
@@ -396,7 +395,7 @@ namespace Pelvedor
                 if (idx <= MaxTabs)
                 {
                     if (item.IsInvalid())
-                        adapter.NotifyDataSetChanged();
+                        adapter?.NotifyDataSetChanged();
 
                     CurrentItem = idx;
                 }
