@@ -185,7 +185,7 @@ namespace A
 			// The default list is never stored, so changes made to it are lost until this key is
 			// set.
 			get { return GetData(KEY_LIST_CONTENT_LIST, new List<CMSListContent>()); }
-			set { this[KEY_LIST_CONTENT_LIST] = new List<CMSListContent>(); }
+			set { this[KEY_LIST_CONTENT_LIST] = value; }
 		}
 
 		internal T GetData<T>(string key, T defaultValue)

@@ -149,7 +149,7 @@ namespace Pelvedor {
 			// When missing, a fresh list is returned but not stored. Items added to it are lost
 			// unless the list is stored by other means.
 			get { return Get<List<CMSListContent>>("ShoppingCart", new List<CMSListContent>()); }
-			set { this["ShoppingCart"] = new List<CMSListContent>(); }
+			set { this["ShoppingCart"] = value; }
 		}
 		
 		internal static Session Current {
