@@ -151,7 +151,7 @@ namespace A
             }
 
 
-            string[] searchFields = SearchFields.Split(new[] { BWU.J(158013) }, StringSplitOptions.RemoveEmptyEntries);
+            string[] searchFields = (SearchFields ?? string.Empty).Split(new[] { BWU.J(158013) }, StringSplitOptions.RemoveEmptyEntries);
 
             // Field names that start with the parameter prefix refer to provider inputs, so the
             // search is sent to the service instead of filtering locally.
