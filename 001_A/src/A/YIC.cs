@@ -91,9 +91,12 @@ namespace A
 		{
 			if (Item != item || ApplicationItem != applicationItem)
 			{
+				bool applied = applicationItem != null && ApplicationItem != applicationItem;
 				Item = item;
 				ApplicationItem = applicationItem;
-				return Task.Run(() => ApplyApplicationItem());
+				if (!applied)
+					ApplyApplicationItem();
+				return Task.CompletedTask;
 			}
 			return null;
 		}

@@ -73,12 +73,12 @@ namespace Pelvedor.Core.Fragments
 		{
 			if (Item != item || ApplicationItem != applicationItem)
 			{
+				bool updated = applicationItem != null && ApplicationItem != applicationItem;
 				Item = item;
 				ApplicationItem = applicationItem;
-				return Task.Run(() => 
-				{
+				if (!updated)
 					Update();
-				});
+				return Task.CompletedTask;
 			}
 			return Task.CompletedTask;
 		}
