@@ -69,7 +69,8 @@ namespace A
 		{
 			// Runs before the list item is removed, so the fragment is destroyed while its item is
 			// still attached.
-			contentFragment.Destroy();
+			if (contentFragment != null)
+			{ contentFragment.Destroy(); }
 			if (listItem != null)
 			{
 				// The created item is detached from both its parent and the application, so each
