@@ -138,13 +138,13 @@ namespace  A
      public void Pause() { Signals[2].Set(); }
      public void Wake()  { Signals[1].Set(); }
      /// <summary>
-     /// Waits up to 2 seconds on the stop event. The worker's WaitAny has already consumed that
-     /// auto-reset signal, so this wait usually times out and the thread is aborted.
+     /// Waits up to 2 seconds for the worker thread to end; if it has not, the thread is aborted.
      /// </summary>
      public void Stop()
      {  Signals[0].Set();
-        if(!Signals[0].WaitOne(2000))
-          { Worker.Abort(); Worker=null; }
+        if(Worker != null && !Worker.Join(2000))
+          { Worker.Abort(); }
+        Worker=null; Signals[0].Reset();
      }
 
      public void Add(GOM T)
@@ -172,6 +172,7 @@ namespace  A
        var  Expired     = new List<GOM>();
        try
        {
+        while(true)
         try
         {
          while(true)
@@ -180,7 +181,7 @@ namespace  A
           // from ticks to milliseconds plus one so it never wakes early. A wait of 10 ms or less
           // skips waiting altogether.
           if(Wait < 0L)            Signal = WaitHandle.WaitAny(Signals);
-          else if(Wait > 100000L)  Signal = WaitHandle.WaitAny(Signals, 1 + (int)(Wait / 10000L));
+          else if(Wait > 100000L)  Signal = WaitHandle.WaitAny(Signals, 1 + (int)Math.Min(Wait / 10000L, (long)int.MaxValue - 1L));
           else                     Signal = -1;
 
           if(Signal == 0) return;

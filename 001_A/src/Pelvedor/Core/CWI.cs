@@ -241,7 +241,7 @@ namespace Pelvedor.Core
 							{
 								// One extra millisecond keeps the wake from landing just before
 								// the due tick. For example, 250,000 ticks gives a 26 ms wait.
-								signal = WaitHandle.WaitAny( _events, 1 + (int)( waitTicks / TimeSpan.TicksPerMillisecond ) );
+								signal = WaitHandle.WaitAny( _events, 1 + (int)Math.Min( waitTicks / TimeSpan.TicksPerMillisecond, int.MaxValue - 1L ) );
 							}
 							else
 							{
