@@ -505,7 +505,7 @@ namespace A
         return;
       if (this.markerData != null)
       {
-        ZHN.MarkerData selected = Enumerable.FirstOrDefault<ZHN.MarkerData>(this.markerData, item => item.Marker.Id == selectedMarker.Id);
+        ZHN.MarkerData selected = Enumerable.FirstOrDefault<ZHN.MarkerData>(this.markerData, item => item.Marker != null && item.Marker.Id == selectedMarker.Id);
         if (selected != null)
           this.ItemSelected(selected.DataItem);
       }
