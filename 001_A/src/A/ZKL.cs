@@ -113,7 +113,8 @@ namespace A
 				{
 					// Selectors are created once and cached in static fields, so every rebuild
 					// reuses the same delegates.
-					base.YIN.Adapter = this.YIN(SettingsBuilder.arj(ApplicationItem, this), SectionSelectors.TitleSelector ?? (SectionSelectors.TitleSelector = new Func<DQN, string>(SectionSelectors.Instance.GetTitle)), SectionSelectors.ItemsSelector ?? (SectionSelectors.ItemsSelector = new Func<DQN, IList<PQN>>(SectionSelectors.Instance.GetItems)));
+					settingsItems = SettingsBuilder.arj(ApplicationItem, this).ToList();
+					base.YIN.Adapter = this.YIN(settingsItems, SectionSelectors.TitleSelector ?? (SectionSelectors.TitleSelector = new Func<DQN, string>(SectionSelectors.Instance.GetTitle)), SectionSelectors.ItemsSelector ?? (SectionSelectors.ItemsSelector = new Func<DQN, IList<PQN>>(SectionSelectors.Instance.GetItems)));
 				}
 			}
 		}

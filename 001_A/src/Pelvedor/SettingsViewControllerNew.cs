@@ -105,7 +105,8 @@ namespace Pelvedor
 			if (ListView.IsDestroyed()) return;
 			if (ApplicationItem == null) return;
 
-			ListView.Adapter = BuildSeperatedObjectAdapter<SettingsRows>(SettingsBuilder.BuildSettings(ApplicationItem, this),
+			lastRows = SettingsBuilder.BuildSettings(ApplicationItem, this);
+			ListView.Adapter = BuildSeperatedObjectAdapter<SettingsRows>(lastRows,
 				d => d.Caption, d => d.Settings);
 		}
 
