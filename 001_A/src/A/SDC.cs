@@ -112,7 +112,7 @@ namespace A
 			{
 
 				// Assigning the page already current does nothing. A page that is neither
-				// neighbour replaces current while both neighbours are kept.
+				// neighbour replaces current and both neighbours are loaded again.
 				if (!object.Equals(this.current, value))
 				{
 					// if new view is the next one, the current becomes the previous and next is cleared
@@ -132,6 +132,11 @@ namespace A
 							recycled = next;
 						next = current;
 						previous = default(T);
+					}
+					else
+					{
+						previous = default(T);
+						next = default(T);
 					}
 
 					this.current = value;

@@ -99,6 +99,9 @@ namespace A {
                         }
                         this.next = this.current;
                         this.previous = default(T0);
+                    } else {
+                        this.previous = default(T0);
+                        this.next = default(T0);
                     }
                     this.current = value;
                     this.PreloadNeighbours();
