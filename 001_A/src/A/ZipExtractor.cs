@@ -389,6 +389,23 @@ namespace A
                                         } /* if */
                                         else
                                         {
+                                            // An entry of unknown size is held to the same 64 MiB cap
+                                            // by the bytes actually written.
+                                            if (file.Position + read > 64 * 1024 * 1024)
+                                            {
+                                                throw new ApplicationException(
+                                                    String
+                                                        .Format(
+                                                            BWU.J(
+                                                                496931
+                                                            ),
+                                                            entry.Name,
+                                                            Pelvedor.Util.BytesSize(
+                                                                file.Position + read
+                                                            )
+                                                        )
+                                                );
+                                            } /* if */
                                             totalSize += read;
                                         } /* else */
                                         file.Write(

@@ -155,7 +155,7 @@ namespace Pelvedor
                                 fileCount++;
 
                                 // Size is -1 when the header gives no length. Such entries pass
-                                // this check and are only counted as they are read below.
+                                // this check and are counted and capped as they are read below.
                                 if (theEntry.Size > sixtyfourMB)
                                 {
                                     throw new System.ApplicationException(System.String.Format("File '{0}' exceeds 64MB limit, which is {1}", theEntry.Name, ByteFormatter.Format(theEntry.Size)));
@@ -190,6 +190,10 @@ namespace Pelvedor
                                             }
                                             else
                                             {
+                                                if (streamWriter.Position + size > sixtyfourMB)
+                                                {
+                                                    throw new System.ApplicationException(System.String.Format("File '{0}' exceeds 64MB limit, which is {1}", theEntry.Name, ByteFormatter.Format(streamWriter.Position + size)));
+                                                }
                                                 totalBytes += size;
                                             }
                                             streamWriter.Write(data, 0, size);

@@ -174,6 +174,8 @@ namespace Pelvedor
 										// the bytes actually read.
 										if (zEntry.Size < 0)
 											bytesExtracted += size;
+										if (zEntry.Size < 0 && fStream.Position + size > 67108864L)
+											throw new ApplicationException(string.Format("File {0}({1}) exceeds 64Mb.", zEntry.Name, Util.BytesSize(fStream.Position + size)));
 										if (bytesExtracted > 4294967296L)
 											throw new ApplicationException("Extracted archive exceeds 4Gb.");
 										fStream.Write(data, 0, size);
