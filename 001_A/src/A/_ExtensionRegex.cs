@@ -87,16 +87,17 @@ namespace A
 				if (!string.IsNullOrEmpty(unescapedHtml))
 				{
 					int firstLineBreak = unescapedHtml.IndexOf(Environment.NewLine);
+					int firstLineLength = firstLineBreak == -1 ? unescapedHtml.Length : firstLineBreak;
 
 					// Keeps text up to the first newline, capped at 62 characters. For example, a
 					// 100-character line with no newline is cut to 62, then back to its last
 					// space, and " ..." is added.
 					unescapedHtml = unescapedHtml.Substring(0, Math.Min((firstLineBreak == -1 ? unescapedHtml.Length : firstLineBreak), 62));
 
-					// A first line of 62 characters or fewer is returned whole. Longer or unbroken
-					// text is trimmed back to a word boundary, or kept at its cut length if it has
+					// A first line of 62 characters or fewer is returned whole. A longer first line
+					// is trimmed back to a word boundary, or kept at its cut length if it has
 					// no space.
-					if (firstLineBreak == -1 || firstLineBreak > 62)
+					if (firstLineLength > 62)
 					{
 						return string.Format("{0}{1}", (unescapedHtml = unescapedHtml.Substring(0, (unescapedHtml.LastIndexOf(" ") != -1 ? unescapedHtml.LastIndexOf(" ") : Math.Min(62, unescapedHtml.Length)))), " ...");
 					}
