@@ -153,6 +153,9 @@ namespace A
     /// </summary>
     private void StopMonitoring()
     {
+      if (locationService == null)
+        return;
+
       // Both handlers must be removed so the service no longer calls back into a destroyed view.
       locationService.Z -= OnLocationReached;
 
