@@ -89,6 +89,8 @@ namespace AM
 					if (uniqueId)
 					{
 						DataProviderInput widgetInput = CreateRichMediaVideoInput(widget);
+						if (widgetInput == null)
+							return;
 
 						// The ItemId parameter is dropped so that the video input is keyed only by
 						// YouTubeId.
@@ -112,6 +114,8 @@ namespace AM
 				else if (uniqueId)
 				{
 					DataProviderInput widgetInput = CreateVideoInput(widget);
+					if (widgetInput == null)
+						return;
 
 					var param = widgetInput.Parameters.FirstOrDefault(x => x.Name == ParameterName.ItemId);
 					if (param != null)
@@ -128,6 +132,8 @@ namespace AM
 					string playlistId = $"{PlaylistItems}{widget[YouTubeParameter.Id].Remove(0, 2)}";
 
 					DataProviderInput widgetInput = CreatePlaylistItemsInput(widget, InputItemType.YoutubeRegularWidget);
+					if (widgetInput == null)
+						return;
 					widgetInput.SetParameter(DataProviderParameter.MaxVideoAmount, playlistId, true);
 					SetPlaylistItemsWidgetProperties(widget);
 				}
@@ -145,6 +151,8 @@ namespace AM
 
 				// This is a playlist, always create the items widget
 				DataProviderInput widgetInput = CreatePlaylistItemsInput(widget, InputItemType.YoutubeRegularWidget);
+				if (widgetInput == null)
+					return;
 				// The playlist id is passed under the MaxVideoAmount parameter key, with the third
 				// argument set to true.
 				widgetInput.SetParameter(DataProviderParameter.MaxVideoAmount, widget[YouTubeParameter.PlaylistId] ?? string.Empty, true);
@@ -153,7 +161,7 @@ namespace AM
 
 			// A second short-link check that looks for the literal "playlist" segment rather than
 			// the configured constants.
-			if (widgetUrl.Contains("youtu.be"))
+			if (widgetUrl.Contains("youtu.be") && !widgetUrl.Contains(YoutubeLink) && !widgetUrl.Contains(YoutubeShortenedLink))
 			{
 				string[] urlSegments = new Uri(widgetUrl).Segments;
 				string id = urlSegments[ArrayHelper.IndexOf(urlSegments, "playlist", StringComparison.OrdinalIgnoreCase) + 1].Trim('/');
