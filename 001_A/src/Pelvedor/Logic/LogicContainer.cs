@@ -730,8 +730,8 @@ namespace Pelvedor.Logic
         /// <summary>
         /// Each true iteration runs the bodies in order and calls Execute again only after they
         /// call back, re-evaluating "test" recursively. A long loop nests deeper and can
-        /// overflow the stack. callResult is local to each iteration, so the final callback gets
-        /// null unless set in that last pass.
+        /// overflow the stack. Without "done", the final callback gets the last result that a
+        /// pass set.
         /// </summary>
         public override void ExecuteWithParameters(Scope scope, Action<object> callback, Dictionary<string, object> parameterValues)
         {
@@ -752,11 +752,11 @@ namespace Pelvedor.Logic
                                     { 
                                         callResult = r; 
                                     } 
-                                    this.Execute(scope, callback);
+                                    this.Execute(scope, done != null ? callback : r2 => callback(r2 ?? callResult));
                                 });
                             return;
                         }
-                        this.Execute(scope, callback);
+                        this.Execute(scope, done != null ? callback : r => callback(r ?? callResult));
                     };
                     if (this.tree != null)
                     {

@@ -61,7 +61,7 @@ namespace AndroidSharp.Scripting.Expressions
 					// After the bodies run, all qualifiers are evaluated again and the loop
 					// repeats; each pass gets fresh values, and recursion depth grows with the
 					// number of iterations.
-					D(scope, callback);
+					D(scope, _otherwise != null ? callback : (Action<object>)delegate(object r) { callback(r ?? result); });
 				}
 				else
 					if (_otherwise != null)
