@@ -313,8 +313,8 @@ namespace App
 	                                                 var savedSource = DataProvider.Instance.GetInstance(StorageKeys.CmsLits, ApplicationInfoType.Master, si);
 	                                                 if (si.ContentModified > DataValue.AsULong(DataValue.Get(savedSource, LocalServerMessages.BookInfo, ApplicationManager.DependentSystemParams.RPDDataVersionMS)))
 	                                                 {
-	                                                     dataSource.Tables[LocalServerMessages.BookInfo].Rows[0][ApplicationManager.DependentSystemParams.RPDDataVersionMS] = si.ContentModified;
-	                                                     DataProvider.Instance.SaveInstance(dataSource, StorageKeys.CmsLits, ApplicationInfoType.Master, existingInfo);
+	                                                     savedSource.Tables[LocalServerMessages.BookInfo].Rows[0][ApplicationManager.DependentSystemParams.RPDDataVersionMS] = si.ContentModified;
+	                                                     DataProvider.Instance.SaveInstance(savedSource, StorageKeys.CmsLits, ApplicationInfoType.Master, existingInfo);
 	                                                 }
 	                                             }
 	                                         }
