@@ -1128,13 +1128,13 @@ namespace Engine
 			if (enabledParameters.Count == 0)
 				return new WebHeaderCollection();
 
-			// When the WebHeaderCollection property is set, header parameters are added to that
-			// same instance, so repeated calls add to it again.
+			// When the WebHeaderCollection property is set, header parameters are set on that
+			// same instance, replacing any earlier value of the same name.
 			WebHeaderCollection webHeaderCollection = this.WebHeaderCollection ?? new WebHeaderCollection();
 
 			foreach (var parameter in enabledParameters)
 			{
-				webHeaderCollection.Add(parameter.Name, GetString(parameter.GetValue()));
+				webHeaderCollection.Set(parameter.Name, GetString(parameter.GetValue()));
 			}
 
 			return webHeaderCollection;
@@ -1229,7 +1229,7 @@ namespace Engine
 				// braces around variables.
 				string url = HttpUtility.UrlDecode(uriBuilder.ToString());
 
-				MatchCollection mc = Regex.Matches(url, @"\{\{(.*?)\}\}", RegexOptions.Compiled);
+				MatchCollection mc = Regex.Matches(url, @"\{\{(?<variable>.*?)\}\}", RegexOptions.Compiled);
 				if (mc.Count == 0)
 				{
 					return uriBuilder;
@@ -1240,7 +1240,7 @@ namespace Engine
 						match1 => new
 						{
 							Key = string.Format("{0}", match1.parameterName).ToLower(),
-							Original = string.Format("{0}", match1.parameterName)
+							Original = match1.match.Value
 						}).ToDictionary(k => k.Key, v => v.Original);
 
 				foreach (WSInputParameter parameter in urlReplaceVariablesParams)

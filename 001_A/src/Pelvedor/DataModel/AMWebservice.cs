@@ -1122,15 +1122,14 @@ namespace Pelvedor.DataModel
 				return new  WebHeaderCollection();
 			}
 
-			// Header values are added onto the shared WebHeaderCollection when one is set.
-			// WebHeaderCollection.Add appends to an existing name, so repeated calls accumulate
-			// values under the same key.
+			// Header values are set on the shared WebHeaderCollection when one is set, replacing
+			// any earlier value of the same name.
 			var webheaderparameters = this.WebHeaderCollection ?? new WebHeaderCollection();
 
 			foreach(var param in headerParameters)
 			{
 				var wsInputparam = param;
-				webheaderparameters.Add(wsInputparam.Name, Global.DBString(wsInputparam.GetValue()));
+				webheaderparameters.Set(wsInputparam.Name, Global.DBString(wsInputparam.GetValue()));
 			}
 
 			return webheaderparameters;
