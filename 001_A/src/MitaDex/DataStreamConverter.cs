@@ -687,13 +687,13 @@ namespace MitaDex
 
         internal static void StreamWriteVariantArray(Stream Stream, Object AVariant)
         {
-            var lArray = AVariant as Object[];
+            var lArray = AVariant as Array;
             int lSize = lArray.Length;
             StreamWriteVariantType(Stream, DelphiVarType.Array | VarType(AVariant));
             StreamWriteInteger(Stream, lSize);
             for (int I = 0; I < lArray.Length; I++)
             {
-                StreamWriteVariant(Stream, lArray[I]);
+                StreamWriteVariant(Stream, lArray.GetValue(I));
             }
         }
 
