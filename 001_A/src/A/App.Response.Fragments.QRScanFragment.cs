@@ -156,7 +156,7 @@ namespace A
 			}
 
 			_Is_Paused = true;
-			_ZxingSurfaceView.Pause();
+			_ZxingSurfaceView.NotDestroyed(G => G.Pause());
 			if (!_LaserLine.Is_Set_Up())
 			{
 				try
@@ -177,7 +177,7 @@ namespace A
 			}
 
 			_Is_Paused = false;
-			_ZxingSurfaceView.Resume();
+			_ZxingSurfaceView.NotDestroyed(G => G.Resume());
 			// The animation restarts only when a laser line was requested.
 			if (AddLaserImage)
 			{

@@ -206,7 +206,7 @@ namespace A
 				return;
 
 			isPaused = true;
-			scanner.Pause();
+			scanner.NotDestroyed(s => s.Pause());
 
 			if(!laser.aje())
 			{
@@ -226,7 +226,7 @@ namespace A
 				return;
 
 			isPaused = false;
-			scanner.Resume();
+			scanner.NotDestroyed(s => s.Resume());
 
 			if(AddLaserImage)
 			{

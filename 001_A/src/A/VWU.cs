@@ -202,7 +202,7 @@ namespace A
             }
 
             isPaused = true;
-            scannerView.Pause();
+            scannerView.NotDestroyed((ZXingSurfaceView view) => { view.Pause(); });
 
             if (!laserImage.IsDestroyed())
             {
@@ -228,7 +228,7 @@ namespace A
             }
 
             isPaused = false;
-            scannerView.Resume();
+            scannerView.NotDestroyed((ZXingSurfaceView view) => { view.Resume(); });
 
             if (AddLaserImage)
             {

@@ -176,7 +176,7 @@ namespace Pages
         {
             if (this.isPaused) return;
             this.isPaused = true;
-            this.zXingScannerView.Pause();
+            this.zXingScannerView.NotDestroyed(x => x.Pause());
             if (!this.imageView.IsNullOrDestroyed())
             {
                 // Clearing the animation may throw if the view has already been torn down, so any
@@ -190,7 +190,7 @@ namespace Pages
         {
             if (!this.isPaused) return;
             this.isPaused = false;
-            this.zXingScannerView.Resume();
+            this.zXingScannerView.NotDestroyed(x => x.Resume());
             if (this.AddLaserImage)
             {
                 UIManager.RunOnUiThreadAsync(ResumeLaserim);

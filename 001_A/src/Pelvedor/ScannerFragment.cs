@@ -188,7 +188,7 @@ namespace Pelvedor
                 return;
 
             _paused = true;
-            scanner.Pause();
+            scanner.NotDestroyed((s) => s.Pause());
             if (!laser.IsDestroyed())
             {
                 // Any exception from clearing the animation is swallowed so that a pause always
@@ -213,7 +213,7 @@ namespace Pelvedor
 
             _paused = false;
 
-            scanner.Resume();
+            scanner.NotDestroyed((s) => s.Resume());
             if (AddLaserImage)
             {
                 UIManager.Post(() =>
