@@ -146,7 +146,7 @@ namespace Pelvedor
 
 			// All is used only to visit every parameter; the lambda always returns true so none is
 			// skipped.
-			RequestParameters.All(t => { SetValue(t.Name, null, true); return true; });
+			RequestParameters.All(t => { CreateMissingParameter(ref t); return true; });
 		}
 
 		string GetServiceProviderParameterName(string parameterName)
