@@ -74,6 +74,8 @@ namespace A
 					return;
 				}
 
+				if (N.YIN != null)
+					N.View.Y<LinearLayout>(2131493001).RemoveView(N.YIN.VisualRoot);
 				N.YIN = visualRoot;
 
 				// если мы уже создали VisualRoot разметку, то считаем, что для данной ячейки замена не требуется
@@ -113,6 +115,7 @@ namespace A
 				{
 					// Selectors are created once and cached in static fields, so every rebuild
 					// reuses the same delegates.
+					CleanUpFragment();
 					settingsItems = SettingsBuilder.arj(ApplicationItem, this).ToList();
 					base.YIN.Adapter = this.YIN(settingsItems, SectionSelectors.TitleSelector ?? (SectionSelectors.TitleSelector = new Func<DQN, string>(SectionSelectors.Instance.GetTitle)), SectionSelectors.ItemsSelector ?? (SectionSelectors.ItemsSelector = new Func<DQN, IList<PQN>>(SectionSelectors.Instance.GetItems)));
 				}
@@ -152,7 +155,9 @@ namespace A
 			// The server call runs on a pool thread; results and messages go back through BX.IL.
 			ThreadPool.QueueUserWorkItem(delegate
 			{
-				var result = service.UpdateAuthorizationLevel(user.Id, (int)Q);
+				System.Data.DataSet result;
+				try { result = service.UpdateAuthorizationLevel(user.Id, (int)Q); }
+				catch (Exception) { result = null; }
 				BX.IL(delegate
 				{
 					// A missing result or missing table is reported as a generic error.

@@ -76,6 +76,8 @@ namespace Pelvedor
 				if (view.Layout == layout)
 					return;
 
+				if (view.Layout != null)
+					view.View.FindView<LinearLayout>(Resource.Id.Panel).RemoveView(view.Layout.VisualRoot);
 				view.Layout = layout;
 				
 				var contentContainer = view.View.FindView<LinearLayout>(Resource.Id.Panel);
@@ -105,6 +107,7 @@ namespace Pelvedor
 			if (ListView.IsDestroyed()) return;
 			if (ApplicationItem == null) return;
 
+			CleanUpRows();
 			lastRows = SettingsBuilder.BuildSettings(ApplicationItem, this);
 			ListView.Adapter = BuildSeperatedObjectAdapter<SettingsRows>(lastRows,
 				d => d.Caption, d => d.Settings);
@@ -142,7 +145,9 @@ namespace Pelvedor
 			var user = AppData.MitaDex.DreamApp.ApplicationUserInstance;
 
 			System.Threading.ThreadPool.QueueUserWorkItem(state => {
-				var dsResult = usageService.UpdateAuthorizationLevel(user.Id, (int)authorizationLevel);
+				DataSet dsResult;
+				try { dsResult = usageService.UpdateAuthorizationLevel(user.Id, (int)authorizationLevel); }
+				catch (Exception) { dsResult = null; }
 				UIManager.Execute(() => {
 					if (dsResult == null || !dsResult.Tables.Contains("Result"))
 					{

@@ -82,8 +82,10 @@ namespace Pelvedor.AM
 			{
 				if (ApplicationItem != null)
 				{
+					CleanUpPageItems();
+					pageItems = SettingsBuilder.BuildSettingItems(ApplicationItem, this).ToList();
 					this.ListView.Adapter = PrepareListViewAdapter<PluginTitleStringItems>(
-						SettingsBuilder.BuildSettingItems(ApplicationItem, this),
+						pageItems,
 							(p) => p.name,
 							(p) => p.items);
 				}
@@ -102,9 +104,14 @@ namespace Pelvedor.AM
 				{
 					return;
 				}
+				var previous = holder.ItemContentUI;
 				holder.ItemContentUI = widget;
 
 				var itemFrame = holder.View.GetChildById<LinearLayout>(Resource.Id.pageContainerList);
+				if (previous != null)
+				{
+					itemFrame.RemoveView(previous.VisualRoot);
+				}
 				if (AndroidExtensions.ContainsChild(itemFrame, holder.ItemContentUI.VisualRoot, false))
 				{
 					return;
@@ -157,7 +164,15 @@ namespace Pelvedor.AM
 			// thread.
 			bool queued = System.Threading.ThreadPool.QueueUserWorkItem(o =>
 			{
-				DataSet response = cmsservice.UpdateAuthorizationLevel(user.Id, (int)authLevel);
+				DataSet response;
+				try
+				{
+					response = cmsservice.UpdateAuthorizationLevel(user.Id, (int)authLevel);
+				}
+				catch (Exception)
+				{
+					response = null;
+				}
 				AndroidHelper.RunOnUIThread(() => 
 				{
 					if (response != null && response.Tables.Contains("command"))
