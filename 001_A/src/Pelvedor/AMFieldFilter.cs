@@ -238,6 +238,15 @@ namespace Pelvedor
                     case AMFilter.Operator.NotEquals:
                         if (comparer != null)
                         {
+                            if (DataField != null && DataModel.AMDataField.GetDataType(DataField.DataTypeId) == typeof(DateTime))
+                            {
+                                DateTime dt = ((DateTime)value).Date;
+                                return (CMSListContent item) =>
+                                {
+                                    return Global.DBDateTime(item.GetValue(field)).Date != dt;
+                                };
+                            }
+
                             return (CMSListContent item) =>
                             {
                                 return comparer(item.GetValue(field), value) != 0;

@@ -190,6 +190,8 @@ namespace Armada.Mobile.Sharp.Model.Metadata
 					// inequality.
 					case AKL.TKL.G:
 						{
+							if (format != null && this.DataField != null && JWF.GetDataType(this.DataField.DataTypeId) == typeof(DateTime))
+								return row => ALL.jvs(row.GetValue(_columnName)).Date != ((DateTime) comparableValue).Date;
 							if (format != null)
 								return row => format(row.GetValue(_columnName), comparableValue) != 0;
 							else
