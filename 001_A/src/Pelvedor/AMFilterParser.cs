@@ -249,7 +249,8 @@ namespace Pelvedor
                 if (SkipWhiteSpace())
                 {
                     int start = index;
-                    while (index < data.Length && CharIsLetterOrDigit(data[index]))
+                    while (index < data.Length && CharIsLetterOrDigit(data[index]) &&
+                           !(data[index] == '!' && index + 1 < data.Length && (data[index + 1] == '=' || data[index + 1] == '%')))
                     {
                         ++index;
                     }
@@ -280,21 +281,29 @@ namespace Pelvedor
                     if (data[index] == '"') quoted = '"';
                     if (data[index] == '\'') quoted = '\'';
 
-                    if (quoted == (char)0) return ReadWord();
+                    if (quoted == (char)0)
+                    {
+                        string word = ReadWord();
+                        if (word.Length == 0) RaiseError("Expected value");
+                        return word;
+                    }
 
                     ++index;
 
                     int start = index;
                     bool massiveEscape = false;
 
-                    while (index < data.Length && (data[index] != quoted || (massiveEscape && data[index] == quoted)))
+                    while (index < data.Length && (data[index] != quoted || massiveEscape || (index + 1 < data.Length && data[index + 1] == quoted)))
                     {
-                        if (data[index] == '\\')
+                        if (data[index] == quoted && !massiveEscape)
                         {
-                            // A backslash toggles escape mode, and while it is on a quote
-                            // character does not end the value.
-                            massiveEscape = !massiveEscape;
+                            // A doubled quote character does not end the value.
+                            ++index;
                         }
+
+                        // A backslash escapes the next character, so a quote character
+                        // after it does not end the value.
+                        massiveEscape = !massiveEscape && data[index] == '\\';
 
                         ++index;
                     }
