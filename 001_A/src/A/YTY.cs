@@ -155,7 +155,7 @@ namespace A
 		private string lastFilterText;
 		public RelationFilter(XLO relation, MAY filter)
 		{
-			this.lastFilterText = string.Empty;
+			this.lastFilterText = null;
 			GIY.O(relation);
 			this.relation = relation;
 			this.filter = filter;

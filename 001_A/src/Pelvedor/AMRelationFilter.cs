@@ -11,7 +11,7 @@ namespace Pelvedor
     class AMRelationFilter : IAMFilter
     {
         private HashSet<string> filterValues;
-        private string lastFilterString = string.Empty;
+        private string lastFilterString = null;
         private AMForeignKey relation;
         private IAMFilter foreignFilter;
 
