@@ -229,7 +229,8 @@ namespace Pelvedor {
                                         Token = app.ApplicationUser,
                                         EmailAddress = cache.GetValue(AppSettings.UserEmailAddress, string.Empty).ToStringValue(),
                                         FullName = cache.GetValue(AppSettings.UserFullName, string.Empty).ToStringValue(),
-                                        AuthorizationLevel = row.ValueAt(MJ.AUTHORIZATION_LEVEL).ToInt32()
+                                        AuthorizationLevel = row.ValueAt(MJ.AUTHORIZATION_LEVEL).ToInt32(),
+                                        AccountId = row.ValueAt(MJ.USER_ACCOUNT_ID).ToGuid ()
                                     };
                                 
                                 var synchronization = app.ApplicationUserInstance.SynchronizeAsync ().ConfigureAwait (false);
@@ -374,6 +375,8 @@ namespace Pelvedor {
 									});
 
 									manualResetEvent.WaitOne ();
+
+									return true;
 								}
 							} catch (Exception x) {
 								PLog.Trace (x);
@@ -460,7 +463,7 @@ namespace Pelvedor {
 				}
 			}
 
-			if (appUser.AccountId == Guid.Empty) {
+			if (appUser.AccountId == Guid.Empty && attemptLaunchRegistration) {
 				this._LaunchSocialAccountCollectionProcessIfNeeded (app, attemptLaunchRegistration, token);
 				appUser = app.ApplicationUserInstance;
 			}
@@ -802,9 +805,9 @@ namespace Pelvedor {
 					usr.Provider = provider;
 				
 					usr.Save();
-				}
 
-				await usr.SynchronizeAsync();
+					await usr.SynchronizeAsync();
+				}
 
 				AppHost.Shell.PopModal (page, () => {
 					result = MJ.SessionStatus.RegistrationCompleted;
