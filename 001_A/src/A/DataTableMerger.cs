@@ -536,8 +536,11 @@ namespace A{
 			}
 
 			DataTableMerger.suppressColumnMerge = true;
-			var merged = DataTableMerger.Merge( copy, table);
-			DataTableMerger.suppressColumnMerge = false;
+			try {
+				var merged = DataTableMerger.Merge( copy, table);
+			} finally {
+				DataTableMerger.suppressColumnMerge = false;
+			}
 
 			return copy;
 		}

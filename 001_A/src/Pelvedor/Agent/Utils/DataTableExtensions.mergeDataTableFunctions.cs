@@ -350,8 +350,14 @@ namespace	Pelvedor.Agent.Utils
 			mergeColumnsMode	= true;
 			// Rows in the original that are flagged for delete are removed from the copy. The
 			// table must hold the key columns, or this throws.
-			MergeDataTable(copy, table);
-			mergeColumnsMode	= false;
+			try
+				{
+				MergeDataTable(copy, table);
+				}
+			finally
+				{
+				mergeColumnsMode	= false;
+				}
 			return copy;
 		}
 
@@ -364,6 +370,8 @@ namespace	Pelvedor.Agent.Utils
 				return;
 			}
 			var	table		= from.Tables[tableName];
+			if (keepExisting && to.Tables.Contains(tableName))
+				return;
 			// A DataTable can belong to only one DataSet, so it is taken out before being added
 			// elsewhere.
 			from.Tables.Remove(table);
