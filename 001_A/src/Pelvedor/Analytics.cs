@@ -506,13 +506,14 @@ namespace Pelvedor
 			{
 				if (usage.Count < 1)
 					return;
-				// Pausing writes a leave row for every open item with the time since its LastSeen,
-				// then zeroes TimeSpent and clears IsClick, so a later real leave counts only time
-				// after resume and is not flagged as a click.
+				// Pausing writes a leave row for every open item with its TimeSpent plus the time
+				// since its LastSeen, then zeroes TimeSpent, restarts LastSeen and clears IsClick,
+				// so a later real leave counts only time after resume and is not flagged as a click.
 				usage.All((info) =>
 				{
-					AddAtomic(ToServerAction(Actions.AppItemLeave), (byte)ActionGroups.InApp, info.ApplicationItemId, null, null, null, (int)((DateTime.UtcNow - info.LastSeen).Ticks / TimeSpan.TicksPerMillisecond));
+					AddAtomic(ToServerAction(Actions.AppItemLeave), (byte)ActionGroups.InApp, info.ApplicationItemId, null, null, null, info.TimeSpent + (int)((DateTime.UtcNow - info.LastSeen).Ticks / TimeSpan.TicksPerMillisecond));
 					info.TimeSpent = 0;
+					info.LastSeen = DateTime.UtcNow;
 					info.IsClick = false;
 					return true;
 				});
@@ -754,7 +755,8 @@ namespace Pelvedor
 					{
 						using (DataTable collected = CreateDataTable())
 						{
-							DataStreamConverter.StreamToDataTable(File.Open(content, FileMode.Open), collected);
+							using (var stream = File.Open(content, FileMode.Open))
+								DataStreamConverter.StreamToDataTable(stream, collected);
 							DBHelper.AppendTable(result, collected);
 						}
 					}
