@@ -786,7 +786,7 @@ namespace A
         public object GetProperty(string name)
         {
 	        MethodInfo methodInfo = this.FindAccessor(name, false);
-	        if (methodInfo != null)
+	        if (methodInfo != null && methodInfo.IsStatic)
 	        {
 		        // Accessors are invoked without an instance and receive this item as their first
 		        // argument, so they must be static methods taking the item.

@@ -539,7 +539,7 @@ namespace A
         public object GetProperty(string name)
         {
             MethodInfo method = FindAccessor(name, false);
-            if (method != null)
+            if (method != null && method.IsStatic)
             {
                 // Accessors are invoked with a null target, so they are static and receive the
                 // item as the first argument.

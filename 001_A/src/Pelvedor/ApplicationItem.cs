@@ -497,11 +497,11 @@ namespace Pelvedor
         public object GetProperty(string name)
         {
             var results = FindWidgetPropertyMethod(name, false);
-            if (results != null)
+            if (results != null && results.IsStatic)
             {
                 // Widget script accessors are static methods that take the item as their first
                 // argument, which is why the target is null.
-                return results.Invoke(null, new object[] { this });
+                return results.Invoke(null, results.GetParameters().Length == 0 ? null : new object[] { this });
             }
 
             var me = typeof(ApplicationItem);
