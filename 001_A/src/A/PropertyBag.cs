@@ -82,7 +82,7 @@ namespace A
 
         /// <summary>
         /// Compares the exact runtime type, so subclasses do not match. A key stored with null
-        /// throws NullReferenceException.
+        /// gives false.
         /// </summary>
         internal bool IsOfType(string key, Type type)
         {
@@ -94,7 +94,7 @@ namespace A
                 {
                     return false;
                 }
-                return values[key].GetType().Equals(type);
+                return values[key] != null && values[key].GetType().Equals(type);
             }
         }
 

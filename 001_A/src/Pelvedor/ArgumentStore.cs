@@ -64,7 +64,7 @@ namespace Pelvedor
                 if (!Exists(key))
                     return false;
 
-                return argumentsStore[key].GetType().Equals(expectedType);
+                return argumentsStore[key] != null && argumentsStore[key].GetType().Equals(expectedType);
             }
         }
 
