@@ -1187,8 +1187,8 @@ namespace Pelvedor
 			{
 				return;
 			}
-			// The flag is set before the activity check. With no activity the flag is never
-			// cleared, so later network changes neither ask again nor auto-resume.
+			// The flag is set before the activity check, and cleared again when no activity can
+			// show the dialog.
 			_isConfirmationPending = true;
 
 			var activity = ActivityTracker.Current.Activity as global::Android.Support.V4.App.FragmentActivity;
@@ -1196,6 +1196,7 @@ namespace Pelvedor
 			// asking.
 			if (AndroidExtensions.IsNull(activity))
 			{
+				_isConfirmationPending = false;
 				UiHelper.PostDelayed(Play, 1000);
 				return;
 			}

@@ -660,7 +660,7 @@ namespace Pelvedor
 			}
 			else
 			{
-				result = audioManager.RequestAudioFocus(this, Stream.Music, AudioFocus.Gain);
+				result = AudioManager.RequestAudioFocus(this, Stream.Music, AudioFocus.Gain);
 			}
 
 			return AudioFocusRequest.Granted == result;
@@ -675,7 +675,7 @@ namespace Pelvedor
 			}
 			else
 			{
-				result = audioManager.AbandonAudioFocus(this);
+				result = AudioManager.AbandonAudioFocus(this);
 			}
 
 			// if the focus status is currently focused, or we've got the app focus
@@ -1359,7 +1359,7 @@ namespace Pelvedor
 
 				// This lazy load assigns the field only when a settings service resolves. Once
 				// set, it caches for the lifetime of the instance.
-				return _autoResumeOnSwitchToCarrierNetwork.Value;
+				return _autoResumeOnSwitchToCarrierNetwork ?? false;
 			}
 
 			set
@@ -1460,6 +1460,7 @@ namespace Pelvedor
 			if (activity.IsDisposed())
 			{
 				// Just resume automatically
+				_networkMessageDisplayed = false;
 				UIManager.PostDelayed(Play, 1000);
 				return;
 			}
