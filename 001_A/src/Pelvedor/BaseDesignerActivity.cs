@@ -159,8 +159,7 @@ namespace Pelvedor
 		}
 
 		/// <summary>
-		/// Caches lookups by id. A cached null is looked up again, but Add would then throw because
-		/// the key already exists.
+		/// Caches lookups by id. A cached null is looked up again and its entry replaced.
 		/// </summary>
 		protected TView FindView<TView>(int id) where TView:View
 		{
@@ -171,7 +170,7 @@ namespace Pelvedor
 						return (TView)view;
 				}
 
-				handles.Add (id, base.FindViewById<TView> (id));
+				handles [id] = base.FindViewById<TView> (id);
 				return (TView)handles [id];
 			}
 		}
