@@ -29,9 +29,9 @@ namespace Pelvedor
         /// <summary>
         /// Guards reads and writes of ds; viewLock guards listview in the same way.
         /// </summary>
-        readonly object dataLock;
+        readonly object dataLock = new object();
 
-        readonly object viewLock;
+        readonly object viewLock = new object();
 
         /// <summary>
         /// The Data set that will be used for binding the data
@@ -46,7 +46,7 @@ namespace Pelvedor
         /// <summary>
         /// A list of all the viewholders that have been created. used to free up memory when the activity is killed.
         /// </summary>
-        List<TViewHolder> viewholders;
+        List<TViewHolder> viewholders = new List<TViewHolder>();
 
         /// <summary>
         /// The reference to the actual list view used in the list layout.
@@ -444,7 +444,7 @@ namespace Pelvedor
                         foreach (var section in grouping)
                         {
                             sadapter.AddSection(
-                                section.Key.ToString(),
+                                section.Key ?? string.Empty,
                                 new ObjectAdapter<TObject>(
                                     this,
                                     this.CellLayout,

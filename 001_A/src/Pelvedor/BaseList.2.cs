@@ -592,7 +592,7 @@ namespace Pelvedor
                         foreach (var item in list)
                         {
                             var sAdapter = adapter as SeparatedListAdapter;
-                            sAdapter.AddSection(item.Key.ToString(), new ObjectAdapter<TObject>(Context, this.CellLayout, ApplySort(item), this.InternalDrawCell, this.InternalCreateCell));
+                            sAdapter.AddSection(item.Key ?? string.Empty, new ObjectAdapter<TObject>(Context, this.CellLayout, ApplySort(item), this.InternalDrawCell, this.InternalCreateCell));
                         }
                     }
                 }
