@@ -109,7 +109,7 @@ namespace Pelvedor
                             _called = false; OnShow();
                             if (!_called) throw new Exception("Fragment did not call through to base.OnShow()");
                         }
-                        else if (IsShown)
+                        else if (!value && IsShown)
                         {
                             _called = false; OnHide();
                             if (!_called) throw new Exception("Fragment did not call through to base.OnHide()");
