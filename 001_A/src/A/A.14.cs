@@ -492,10 +492,11 @@ namespace A
         }
         /// <summary>
         /// Only the hours, minutes and seconds of the TimeSpan are kept, placed on the OA epoch
-        /// day. Days and sub-second ticks are dropped, so 1.02:03:04.5 is stored as 02:03:04.
+        /// day. The sign, days and sub-second ticks are dropped, so 1.02:03:04.5 is stored as 02:03:04.
         /// </summary>
         internal static void Write(Stream stream, TimeSpan value)
         {
+            value = value.Duration();
             DateTime time = new DateTime(1899, 12, 30, value.Hours, value.Minutes, value.Seconds);
             double date = time.ToOADate();
             Write(stream, date);

@@ -369,8 +369,9 @@ namespace A
 
         internal static void Write(Stream stream, TimeSpan value)
         {
-            // Only hours, minutes and seconds are kept; days and fractions of a second are
-            // dropped, and it reads back as a DateTime.
+            // Only hours, minutes and seconds are kept; the sign, days and fractions of a second
+            // are dropped, and it reads back as a DateTime.
+            value = value.Duration();
             DateTime dateTime = new DateTime(1899, 12, 30, value.Hours, value.Minutes, value.Seconds);
             double v = dateTime.ToOADate();
             BinarySerializer.Write(stream, v);

@@ -420,12 +420,13 @@ namespace A
         }
 
         /// <summary>
-        /// Only the hours, minutes and seconds survive: days and milliseconds are dropped, and the
+        /// Only the hours, minutes and seconds survive: the sign, days and milliseconds are dropped, and the
         /// value is stored as a time on the OLE base date. For example, 1.02:03:04 is written as
         /// 02:03:04.
         /// </summary>
         internal static void J(Stream stream, TimeSpan value)
         {
+            value = value.Duration();
             DateTime date = new DateTime(1899, 12, 30, value.Hours, value.Minutes, value.Seconds);
             double oaDate = date.ToOADate();
             J(stream, oaDate);

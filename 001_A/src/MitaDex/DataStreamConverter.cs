@@ -481,6 +481,7 @@ namespace MitaDex
 
         internal static void StreamWriteTimeSpan(Stream Stream, TimeSpan value)
         {
+            value = value.Duration();
             var lValue = new DateTime(1899, 12, 30, value.Hours, value.Minutes, value.Seconds).ToOADate();
             StreamWriteDouble(Stream, lValue);
         }
