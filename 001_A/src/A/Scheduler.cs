@@ -198,8 +198,8 @@ namespace A
       public void Stop()
       {
         bool signalled = this.signals[0].Set();
-        // Waits up to 2 seconds for the event to be consumed before the thread is aborted.
-        if (this.signals[0].WaitOne(2000))
+        // Waits up to 2 seconds for the thread to end before the thread is aborted.
+        if (this.thread == null || this.thread.Join(2000))
           return;
         this.thread.Abort();
         this.thread = (Thread) null;

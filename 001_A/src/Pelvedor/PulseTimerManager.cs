@@ -168,7 +168,7 @@ namespace Pelvedor
 			public void Shutdown()
 			{
 				signals[(int)Signal.CLOSE].Set();
-				if( !signals[(int)Signal.CLOSE].WaitOne( 2000 ) )
+				if( null != worker && !worker.Join( 2000 ) )
 				{
 					worker.Abort();
 					worker = null;
