@@ -152,7 +152,8 @@ namespace A
 
 			YK.H("VNL", string.Concat("ApplicationProcess: ", portalProcess?.GetType().Name ?? "[Unknown]", ": ", portalProcess?.ApplicationItem.Caption, " - ", resume ? "Active" : "Inactive"));
 			
-			scanner.CameraActive = resume;
+			if(scanner != null)
+				scanner.CameraActive = resume;
 
 			if(!scanner.aje())
 			{
@@ -190,7 +191,8 @@ namespace A
 				laser.ClearAnimation();
 
 			// The camera is switched off before the container's children are removed.
-			scanner.CameraActive = false;
+			if(scanner != null)
+				scanner.CameraActive = false;
 
 			// nuluje se sadrzaj
 			container.NotDestroyed(fl => fl.RemoveAllViews());

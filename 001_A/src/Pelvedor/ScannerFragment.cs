@@ -131,7 +131,10 @@ namespace Pelvedor
 
 
             Log.InfoWithCategory("qrcode", $"Camera[{_controller?.GetType().Name ?? "No lock controller"}] for {_controller?.ApplicationItem.Caption}:" + (enableCamera ? "ON" : "OFF"));
-            scanner.CameraActive = enableCamera;
+            if (scanner != null)
+            {
+                scanner.CameraActive = enableCamera;
+            }
 
             // OnHide removes every child view, so each show re-attaches the views, detaching them
             // from any other parent first.
@@ -172,7 +175,10 @@ namespace Pelvedor
 
             // The camera is stopped before the views are removed, and this happens on every hide,
             // whatever the lock state.
-            scanner.CameraActive = false;
+            if (scanner != null)
+            {
+                scanner.CameraActive = false;
+            }
             containerFrame.NotDestroyed((c) => c.RemoveAllViews());
 
             base.OnHide();
