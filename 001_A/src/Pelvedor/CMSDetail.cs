@@ -299,7 +299,7 @@ namespace Pelvedor
 		void PageSelectedhandler(object sender, SupportViewPager.PageSelectedEventArgs args)
 		{
 			SavePagePosition(args.Position);
-			UpdateNextPreviousButtons();
+			Update();
 		}
 
 		private void SetupDataFields()
