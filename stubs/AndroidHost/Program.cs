@@ -75,10 +75,11 @@ namespace AndroidHost
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
-				line = line.Trim();
+				// Only the start is trimmed: a scanned code may end in spaces (one of spaces alone is blank).
+				line = line.TrimStart();
 				if (line.Length == 0)
 					continue;
-				if (line == "quit")
+				if (line.TrimEnd() == "quit")
 					break;
 				try
 				{
@@ -244,7 +245,7 @@ namespace AndroidHost
 					PrintState();
 					break;
 				case "scan":
-					Scan(rest);
+					Scan(line.Length > command.Length ? line.Substring(command.Length + 1) : rest);
 					Settle();
 					PrintState();
 					break;

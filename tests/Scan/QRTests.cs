@@ -25,6 +25,19 @@ namespace Tests.Scan
 			Assert.Contains("host: dialog \"Scan\" \"table 12\" [Ok]", output.Substring(output.IndexOf("scanned \"table 12\"")));
 		}
 
+		// Job 64: a code of spaces alone is nothing to act on, and the scanner goes on scanning: the next code is shown.
+		[Fact]
+		public void TheScannerScansOnAfterABlankCode()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Scan", "QRCode");
+			using var device = new Device(app);
+
+			var output = device.Run("click Scan", "scan   ", "scan table 12", "waitfor dialog \"Scan\" \"table 12\"");
+
+			Assert.Contains("host: dialog \"Scan\" \"table 12\" [Ok]", output.Substring(output.IndexOf("scanned \"table 12\"")));
+		}
+
 		[Fact]
 		public void AQRHistoryItemOpensTheHistoryWithItsExport()
 		{
