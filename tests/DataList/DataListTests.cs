@@ -40,6 +40,25 @@ namespace Tests.DataList
 			Assert.Contains("(page 3 of 3)", detail.Substring(detail.IndexOf("clicked")));
 		}
 
+		// Job 23: the list's filter (FilterExpression) keeps the rows that it names: a not-equals written without spaces
+		// and a quoted value with a doubled quote, as AMFilterParser reads them, each with a condition after it.
+		[Fact]
+		public void TheFilterExpressionKeepsTheRowsThatItNames()
+		{
+			var app = new AppDefinition();
+			var things = app.Add(AppDefinition.Menu, "Things", "DataList", "FilterExpression=Name!='Beta' and Name != 'O''Neil' and Name != 'Gamma'");
+			app.AddFields(app.AddList(things, "Alpha", "Beta", "O'Neil", "Gamma", "Delta"), "Name");
+			using var device = new Device(app);
+
+			var output = device.Run("click Things", "show Delta", "tree");
+
+			var screen = output.Substring(output.LastIndexOf("tapped"));
+			Assert.Contains("DWLabel \"Alpha\"", screen);
+			Assert.DoesNotContain("DWLabel \"Beta\"", screen);
+			Assert.DoesNotContain("DWLabel \"O'Neil\"", screen);
+			Assert.DoesNotContain("DWLabel \"Gamma\"", screen);
+		}
+
 		// Job 32: the list's chart view (IsChartViewEnabled) draws a point per row, its label and value fields (Name, Price).
 		[Fact]
 		public void TheChartDrawsAPointPerRow()
