@@ -275,7 +275,7 @@ namespace A
         #region Interface
         /// <summary>
         /// Back is handled only when there is no navigation bar and the web view passes jkm. It
-        /// steps back one entry at a time, and the loop runs only while the index is above 1 after
+        /// steps back one entry at a time, and the loop runs only while the index is at least 0 after
         /// decrementing. It returns true on the first step whose checked entry is not the compared
         /// URL. False leaves the back press to the caller.
         /// </summary>
