@@ -191,11 +191,14 @@ namespace Pelvedor
                 ActionsController.LeaveScope(ActionScope.Screen);
 
                 AMApplication.Sleep();
-                base.OnPause();
             }
             catch (System.Exception ex)
             {
                 ex.Debug();
+            }
+            finally
+            {
+                base.OnPause();
             }
         }
         protected override void OnStop()
@@ -215,7 +218,7 @@ namespace Pelvedor
             Destroyed = true;
             // The root view is destroyed and released before unwiring, so the UI manager does not
             // reach a stale layout.
-            RootView.Destroy();
+            _rootView?.GetTarget()?.Destroy();
             _rootView = null;
             UIManager.UnwireActivity(this);
 
