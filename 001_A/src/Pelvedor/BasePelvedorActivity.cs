@@ -187,12 +187,14 @@ namespace Pelvedor
 
 				ComponentLifecycle.Notify(ComponentState.Suspended);
 				AMApplication.ActivityPaused();
-
-				base.OnPause();
 			}
 			catch (Exception e)
 			{
 				AndroidExtensions.Debug(e);
+			}
+			finally
+			{
+				base.OnPause();
 			}
 		}
 
@@ -252,6 +254,12 @@ namespace Pelvedor
 		{
 			// Backward navigation
 			
+			if (ApplicationItem == null)
+			{
+				base.OnBackPressed();
+				return;
+			}
+
 			ApplicationItem.GoBack(this, false);
 		}
 
