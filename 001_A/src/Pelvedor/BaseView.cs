@@ -155,7 +155,7 @@ namespace Pelvedor
 		private ViewStates _visibility;
 		public override ViewStates Visibility
 		{
-			get { return _visibility; }
+			get { return base.Visibility; }
 			set
 			{
 				_visibility = value;
