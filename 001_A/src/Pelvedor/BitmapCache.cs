@@ -197,7 +197,9 @@ internal sealed class BitmapCache
 	    if (bmp.IsDisposed())
         return;
 
-      bool removed = m_Registrations.Remove (bmp.Handle);
+      lock (m_Registrations) {
+        bool removed = m_Registrations.Remove (bmp.Handle);
+      }
 	    // The size is subtracted here, so every path that drops a drawable must go through Dispose
 	    // or m_CurrentSize drifts upward.
 	    m_CurrentSize -= bmp.ByteSize();
@@ -259,13 +261,15 @@ internal sealed class BitmapCache
 	    }
 
 	// Runs at most once per entry, so the loop ends even when nothing can be removed. A protected
-	// or still-registered oldest entry is dropped from the cache without Dispose, so its size
-	// stays counted.
+	// or still-registered oldest entry is kept and moved to the newest position.
 	while(currentContentCount-- > 0 && m_CurrentSize > maxSize)
 	    {
-		if (!Remove(m_LruCache.OldestKey, null, protectedDrawable))
+		string oldestKey = m_LruCache.OldestKey;
+		if (!Remove(oldestKey, null, protectedDrawable))
 		{
-		    m_LruCache.RemoveOldest();
+		    Drawable kept = m_LruCache.Get(oldestKey);
+		    m_LruCache.Remove(oldestKey, false);
+		    m_LruCache[oldestKey] = kept;
 		}
 	    }
     }
@@ -368,7 +372,7 @@ internal sealed class BitmapCache
     internal void Compact ()
     {
 	    // Trims to 0 first so every unregistered drawable is released, then trims back to the
-	    // limit to drop the entries that could not be disposed.
+	    // limit.
 	    Trim (0, null);
 	    Trim (m_MaxSize, null);
     }
