@@ -156,7 +156,7 @@ namespace Pelvedor
             notify.Set();
         }
 
-        private async void Notifier()
+        private void Notifier()
         {
             try
             {
@@ -184,7 +184,7 @@ namespace Pelvedor
                     }
                     // Limits Progress events to about one every 250 ms; changes in between are
                     // merged into the latest values.
-                    await Task.Delay(250);
+                    Thread.Sleep(250);
                 }
             }
             catch { }
