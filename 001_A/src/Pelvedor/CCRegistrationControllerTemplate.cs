@@ -48,8 +48,8 @@ namespace Pelvedor
 		#region Constructors
 
 		/// <summary>
-		/// Only this constructor loads the user context. The JNI constructor leaves context null,
-		/// and SetupControllerContent reads it.
+		/// Loads the user context. The JNI constructor leaves context null, and
+		/// SetupControllerContent loads it.
 		/// </summary>
 		public CCRegistrationControllerTemplate() 
 		{
@@ -64,7 +64,7 @@ namespace Pelvedor
 		}
 
 		/// <summary>
-		/// Used when Android recreates the managed wrapper; context is not loaded on this path.
+		/// Used when Android recreates the managed wrapper; context is loaded later in SetupControllerContent.
 		/// </summary>
 		protected CCRegistrationControllerTemplate(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
@@ -178,6 +178,10 @@ namespace Pelvedor
 			base.SetupControllerContent();
 			introductionView = BaseLayoutTemplate.FindControlById<Pelvedor.DWWebView>(ResourceIDMap.Controls.Introduction);
 			postcode = BaseLayoutTemplate.FindControlById<DWEditText>(ResourceIDMap.Controls.PostcodeEditText);
+			if (context == null)
+			{
+				LoadContext();
+			}
 			postcode.SetValue(AppExtensions.GetString(context.GetValue("LastUsedPostcode", string.Empty)));
 			postcode.ParameterBinding = new WSInputParameter { Name = InputParameters.PostcodeField, IsRequired = true };
 			postcode.Bind();
@@ -212,7 +216,7 @@ namespace Pelvedor
 			
 			BaseLayoutTemplate.Controls[ResourceIDMap.Controls.RequiredContainer].Visible = !String.IsNullOrWhiteSpace(Formatting.ToPlainText(termsText));
 			this.agreement = BaseLayoutTemplate.FindControlById<Pelvedor.Controls.DWSwitch>(ResourceIDMap.Controls.Remember);
-			this.agreement.ParameterBinding = new WSInputParameter { Name = Keys.TermsText, IsRequired = !String.IsNullOrEmpty(termsText) };
+			this.agreement.ParameterBinding = new WSInputParameter { Name = Keys.TermsText, IsRequired = !String.IsNullOrWhiteSpace(Formatting.ToPlainText(termsText)) };
 			textInformationLink = BaseLayoutTemplate.FindControlById<LinkLabel>(ResourceIDMap.Controls.Link);
 			submitButton = BaseLayoutTemplate.FindControlById<Pelvedor.DWButton>(ResourceIDMap.Controls.SubmitButton);
 			submitButton.Clicked += this.submitButton_Click;
@@ -228,8 +232,7 @@ namespace Pelvedor
 
 			// The terms check follows the visibility of the terms container, which depends on
 			// termsText holding visible text once converted to plain text. The switch binding's
-			// IsRequired instead uses a plain non-empty check, so markup with no visible text
-			// requires the switch while the container stays hidden.
+			// IsRequired uses the same check.
 			if (BaseLayoutTemplate.Controls[ResourceIDMap.Controls.RequiredContainer].Visible)
 			{
 				// This cast assumes the switch always yields a bool value; a null value would

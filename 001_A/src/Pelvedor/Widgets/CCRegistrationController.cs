@@ -183,6 +183,9 @@ namespace Pelvedor.Widgets
             wvDescription = BaseLayoutTemplate.FindControl<DWWebView>("wvContent");
             wvDescription.LoadHtml (HeaderText, false);
 
+            if (applicationSettingsService == null) {
+                InitializeServices ();
+            }
             txtUserFullName = BaseLayoutTemplate.FindControl<DWTextField> ("txtFullName");
             // The saved value is used as-is. When nothing is saved the field starts empty.
             txtUserFullName.SetText(applicationSettingsService.LoadValue("UserFullName", string.Empty).DBString());
@@ -229,7 +232,7 @@ namespace Pelvedor.Widgets
             chkTerms = BaseLayoutTemplate.FindControl<DWSwitch> ("chkTermsAndConditions");
             chkTerms.ParameterBinding = new WSInputParameter {
                 Name = "TermsAndConditions",
-                IsRequired = !string.IsNullOrEmpty(TermsAndConditions),
+                IsRequired = !string.IsNullOrWhiteSpace(TermsAndConditions.RemoveHtmlTags()),
             };
 
             lblTerms = BaseLayoutTemplate.FindControl<DWLabel> ("lblTermsAndConditions");
