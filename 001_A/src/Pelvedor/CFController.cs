@@ -117,6 +117,8 @@ namespace Pelvedor
 
 			if (formControl != null)
 			{
+				labels[index] = label;
+				controls[index] = control;
 				// Each control is bound to its WSInputParameter and seeded with the stored value,
 				// so a form interrupted earlier comes back filled in.
 				UploadForm[field].SetValue(LoadValue(field));
