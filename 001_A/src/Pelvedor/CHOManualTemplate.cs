@@ -637,9 +637,9 @@ namespace Pelvedor
 				{
 					// For company orders with POST delivery the separate delivery address is sent.
 					// For any other method the invoice address is copied into the delivery fields.
-					// The picker value is lower-cased before the comparison, while
-					// CO_DELIVERY.POST.ToString() is compared exactly as it is.
-					if (TypeConverter.ToString(this.myDeliveryMethodPicker.GetValue()).ToLowerInvariant() == CO_DELIVERY.POST.ToString())
+					// The picker value and CO_DELIVERY.POST.ToString() are both lower-cased before
+					// the comparison.
+					if (TypeConverter.ToString(this.myDeliveryMethodPicker.GetValue()).ToLowerInvariant() == CO_DELIVERY.POST.ToString().ToLowerInvariant())
 					{
 						altLine1 = new JValue(TypeConverter.ToString(this.altAddressLine1.GetValue()));
 						altLine2 = new JValue(TypeConverter.ToString(this.altAddressLine2.GetValue()));
