@@ -38,9 +38,9 @@ namespace Pelvedor
                 case "7D2C102E-FBD6-E111-BE16-00155D130A1E":
                     widgetType = Environment.CmsTypes.Activiteiten;
                     break;
-                // This label is lower case while the switch compares against the upper-cased id,
-                // so it never matches and that widget gets a null type.
-                case "9d2c102e-fbd6-e111-be16-00155d130a1e":
+                // This label is upper case because the switch compares against the upper-cased id,
+                // so that widget gets the push-message type.
+                case "9D2C102E-FBD6-E111-BE16-00155D130A1E":
                     widgetType = Environment.CmsTypes.Pushberichten;
                     break;
             }
