@@ -3,6 +3,7 @@ using Android.Content;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Linq;
+using System.Globalization;
 using Android.Views;
 using Android.Widget;
 using Pelvedor.DataModel;
@@ -198,8 +199,8 @@ namespace Pelvedor
 											// The casts throw when a date is missing or not a
 											// DateTime; the catch below then logs a warning and no
 											// event is added.
-											p.Add("event.startdate", ((DateTime)item.GetValue("__datebegin")).ToString("M/d/yyyy HH':'mm':'ss"));
-											p.Add("event.enddate", ((DateTime)item.GetValue("__dateend")).ToString("M/d/yyyy HH':'mm':'ss"));
+											p.Add("event.startdate", ((DateTime)item.GetValue("__datebegin")).ToString("M/d/yyyy HH':'mm':'ss", CultureInfo.InvariantCulture));
+											p.Add("event.enddate", ((DateTime)item.GetValue("__dateend")).ToString("M/d/yyyy HH':'mm':'ss", CultureInfo.InvariantCulture));
 											p.Add("event.location", item.GetValue("Adres"));
 											p.Add("event.url", item.Url);
 
@@ -626,7 +627,7 @@ namespace Pelvedor
 			this.OnFragmentShow += (s, a) => this._mapFragment.ResumeMap();
 
 			// The route button is added only when an intent for the route could be built.
-			var location = IntentHelper.CreateRouteLocationIntent(latitude.ToString(), longitude.ToString());
+			var location = IntentHelper.CreateRouteLocationIntent(latitude.ToString(CultureInfo.InvariantCulture), longitude.ToString(CultureInfo.InvariantCulture));
 			if (location != null)
 			{
 				AddButton(L.S["Show route"], (s, o) =>
