@@ -337,7 +337,13 @@ namespace Pelvedor
                             this.Clear();
                             // A false result leaves DataLoaded false, yet the status still reaches
                             // Completed, so a later call runs the load again.
-                            if (this.LoadData(this))
+                            bool loaded = this.LoadData(this);
+                            lock (this.dataLoadStatusLock)
+                            {
+                                this.dataLoadStatus = LoadStatus.Completed;
+                            }
+
+                            if (loaded)
                             {
                                 this.DataLoaded = true;
                             }
