@@ -385,6 +385,7 @@ namespace Pelvedor
             _headerSeparatorBottom = null;
             _openController = null;
             _items = null;
+            _adapter = null;
 
             base.OnDestroyView();
         }
@@ -527,13 +528,15 @@ namespace Pelvedor
                         }
                     }
                 }
-                // If MoveNext throws, this line is skipped, so _isLoading stays true and
-                // LoadMoreData requests no more pages afterwards.
-                _isLoading = false;
             }
             catch (System.Exception e)
             {
                 ControllerUtility.ReportException(e);
+            }
+            finally
+            {
+                // Cleared on every exit, so LoadMoreData can request later pages.
+                _isLoading = false;
             }
         }
 
