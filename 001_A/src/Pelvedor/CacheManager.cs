@@ -435,13 +435,14 @@ namespace Pelvedor
 					// below counts only live references.
 					handleToKeyMap.RemoveWhere (pair => !HandleUtil.IsAlive (pair.Key));
 				}
+				lock (handleToKeyLock)
 				lock (persistentLock) {
 					// Clears the root key so the next Background image is again kept persistently.
 					rootFeedKeyInCache = null;
 					cache.Trim ();
 					persistent.RemoveWhere (pair => {
 						// A persistent image without a live handle entry is recycled and removed.
-						// The map is read here while holding only persistentLock.
+						// The map is read here while holding both handleToKeyLock and persistentLock.
 						if (!handleToKeyMap.ContainsKey (pair.Value.Handle)) {
 							pair.Value.Recycle (false);
 							return true;
