@@ -98,7 +98,7 @@ namespace Pelvedor
 					return string.Empty;
 				}
 
-				return string.Format(@"{0}/WS/Isolated/Content/GetByApplicationInstanceId/?applicationInstanceId={0}&sourceApplicationId={1}", InstanceId, ApplicationId);
+				return string.Format(@"{0}/WS/Isolated/Content/GetByApplicationInstanceId/?applicationInstanceId={1}&sourceApplicationId={2}", ApplicationContext.Profile[ProfileKey.Url], InstanceId, ApplicationId);
 			}
 		}
 
