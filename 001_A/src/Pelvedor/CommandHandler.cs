@@ -525,7 +525,7 @@ namespace Pelvedor
 	       
             Arg.NotNull("assembly", assembly);
             var icommandMethodLibraryType = typeof (ICommandMethodLibrary);
-            var commandLibraryTypes = assembly.GetTypes().Where(type => icommandMethodLibraryType.IsAssignableFrom(type));
+            var commandLibraryTypes = assembly.GetTypes().Where(type => !type.IsAbstract && icommandMethodLibraryType.IsAssignableFrom(type));
             foreach (var type in commandLibraryTypes)
 	            RegisterCommandLibrary(type);
 	    }

@@ -568,12 +568,12 @@ namespace Pelvedor
 			var jBody = commandMethod.SelectToken(CommandMethodTPL.Body) as JArray;
 			if (jBody != null)
 			{
-				foreach (var jToken in jBody) {
+				foreach (var jToken in jBody.Children<JObject>().Properties()) {
 					if (jToken is JProperty jProperty) {
 						if (jProperty.Value is JValue jPropertyValue) {
-							// Only JProperty items whose value is a plain JValue become
-							// parameters; other array items are skipped and do not count toward
-							// the parameter count.
+							// Only properties of objects in the array whose value is a plain
+							// JValue become parameters; other items are skipped and do not count
+							// toward the parameter count.
 							commandParameterNames.Add(jPropertyValue.Value.GetString());
 						}
 					}
@@ -734,9 +734,9 @@ namespace Pelvedor
 		public void RegisterTypesFromAssemblyAsync(Assembly assembly)
         {
             Contract.Requires(assembly);
-            // Every type assignable to ICommandMethodLibrary is passed on, so the assembly should
-            // contain no abstract library types or ones that cannot be created.
-            var libraryTypes = assembly.GetTypes().Where(myType => typeof(ICommandMethodLibrary).IsAssignableFrom(myType));
+            // Every concrete type assignable to ICommandMethodLibrary is passed on, so the assembly
+            // should contain no library types that cannot be created.
+            var libraryTypes = assembly.GetTypes().Where(myType => !myType.IsAbstract && !myType.IsInterface && typeof(ICommandMethodLibrary).IsAssignableFrom(myType));
             foreach (var aType in libraryTypes) {
                 RegisterTypeAsync(aType);
             }
