@@ -285,10 +285,10 @@ namespace Pelvedor.Commands
                 {
                     // Only items whose value is a JValue are kept. Others are dropped and do not
                     // count toward the parameter count used for matching.
-                    JProperty itemProperty = item as JProperty;
+                    JToken itemProperty = item is JProperty ? ((JProperty)item).Value : item;
                     if (itemProperty != null)
                     {
-                        JValue paramValue = itemProperty.Value as JValue;
+                        JValue paramValue = itemProperty as JValue;
                         if (paramValue != null)
                         {
                             // Each kept value is turned into text and parsed the same way as the
@@ -447,9 +447,9 @@ namespace Pelvedor.Commands
         {
             Ensure.ArgumentNotNull(nameof(assembly), assembly);
             Type libraryInterfaceType = typeof(ICommandMethodLibrary);
-            // Every type assignable to ICommandMethodLibrary in the assembly is passed on.
+            // Every non-abstract type assignable to ICommandMethodLibrary in the assembly is passed on.
             // Registration creates an instance of each through CommandLibraryStore.Create.
-            foreach (Type type in assembly.GetTypes().Where(t => libraryInterfaceType.IsAssignableFrom(t)))
+            foreach (Type type in assembly.GetTypes().Where(t => libraryInterfaceType.IsAssignableFrom(t) && !t.IsAbstract))
             {
                 RegisterCommandLibrary(type);
             }
