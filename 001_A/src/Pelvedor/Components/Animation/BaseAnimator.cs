@@ -177,6 +177,13 @@ namespace Pelvedor.Components.Animation
 			if (view != null && view.Handle != IntPtr.Zero) 
 			{
 				view.GenerateId ();
+				// Without a show animator the view is shown at once.
+				if (_animation.Show == null)
+				{
+					OnShown.Dispatch(this, () => new DataEventArgs<T>(ObjectToShow));
+					_showView.Release ();
+					return;
+				}
 				// Alpha starts at 0 so the view stays hidden until OnAnimationStart sets it to 1,
 				// even if the animator has a start delay.
 				ViewHelper.SetAlpha (view, 0f);
@@ -204,6 +211,13 @@ namespace Pelvedor.Components.Animation
 			if (view != null && view.Handle != IntPtr.Zero) 
 			{
 				view.GenerateId ();
+				// Without a hide animator the view is hidden at once.
+				if (_animation.Hide == null)
+				{
+					OnHidden.Dispatch (this, () => new DataEventArgs<T> (ObjectToHide));
+					_hideView.Release ();
+					return;
+				}
 				_animation.Hide.SetTarget (view);
 				_animation.Hide.Start ();
 			}
