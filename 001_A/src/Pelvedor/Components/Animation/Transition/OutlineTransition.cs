@@ -30,7 +30,7 @@ namespace Pelvedor.Components.Animation.Transition
 			switch (info.Direction)
 			{
 			// No swipe in progress: both outlines start their own animation together.
-			case TransitionDirection.None:
+			case TransitionDirection.IDLE:
 				// Animate all views at the same time
 				if (info.Left != null)
 				{
