@@ -52,7 +52,7 @@ namespace Pelvedor.Components.Animation.Transition
 				                     info.Container.MeasuredHeight
 				                     * Math.Cos(_pos * Math.PI / 180.0));
 
-				ViewHelper.SetPivotX(info.Left, info.Left.MeasuredHeight * 0.5f);
+				ViewHelper.SetPivotX(info.Left, info.Left.MeasuredWidth * 0.5f);
 				// KPK.Left pivots on the top edge. Any other value pivots on the bottom edge.
 				ViewHelper.SetPivotY(info.Left, Type == KPK.Left ? 0 : info.Left.MeasuredHeight);
 				ViewHelper.SetTranslationY(info.Left, _pos2);
@@ -71,7 +71,7 @@ namespace Pelvedor.Components.Animation.Transition
 				                     info.Container.MeasuredHeight
 				                     * Math.Cos(_pos * Math.PI / 180.0));
 				
-				ViewHelper.SetPivotX(info.Right, info.Right.MeasuredHeight * 0.5f);
+				ViewHelper.SetPivotX(info.Right, info.Right.MeasuredWidth * 0.5f);
 				ViewHelper.SetPivotY(info.Right, Type == KPK.Left ? 0 : info.Right.MeasuredHeight);
 				ViewHelper.SetTranslationY(info.Right, _pos2);
 				ViewHelper.SetRotation(info.Right, _pos);
