@@ -35,7 +35,7 @@ namespace Pelvedor.Components.Animation.Transition.Transitions
 				// Vertical shift of H·(1−cos θ), so a 1000px container at 15° moves about 34px.
 				translation = (int)Type*(float)(info.Container.MeasuredHeight-info.Container.MeasuredHeight*Math.Cos((rotation*Math.PI)/180));
 
-				ViewHelper.SetPivotX(info.Left,info.Left.MeasuredHeight*.5f);
+				ViewHelper.SetPivotX(info.Left,info.Left.MeasuredWidth*.5f);
 				ViewHelper.SetPivotY(info.Left,Type==RotateTransitionType.Up?0:info.Left.MeasuredHeight);
 				ViewHelper.SetTranslationY(info.Left,translation);
 				ViewHelper.SetRotation(info.Left,rotation);
@@ -53,7 +53,7 @@ namespace Pelvedor.Components.Animation.Transition.Transitions
 				rotation    = (int)Type*(-ROT_MAX+ROT_MAX*info.PositionOffset);
 				translation = (int)Type*(float)(info.Container.MeasuredHeight-info.Container.MeasuredHeight*Math.Cos((rotation*Math.PI)/180));
 
-				ViewHelper.SetPivotX(info.Right,info.Right.MeasuredHeight*.5f);
+				ViewHelper.SetPivotX(info.Right,info.Right.MeasuredWidth*.5f);
 				ViewHelper.SetPivotY(info.Right,Type==RotateTransitionType.Up?0:info.Right.MeasuredHeight);
 				ViewHelper.SetTranslationY(info.Right,translation);
 				ViewHelper.SetRotation(info.Right,rotation);
