@@ -170,7 +170,7 @@ namespace Pelvedor.Components.Drawables
 
         public override bool SetVisible(bool visible, bool restart)
         {
-            return base.SetVisible(visible, restart) || (Drawable != null && Drawable.Handle != IntPtr.Zero && Drawable.SetVisible(visible, restart));
+            return base.SetVisible(visible, restart) | (Drawable != null && Drawable.Handle != IntPtr.Zero && Drawable.SetVisible(visible, restart));
         }
 
         public override int Opacity
