@@ -224,6 +224,7 @@ namespace Pelvedor.Components.Fragments
 			ViewPager.NotDestroyed(vp => 
 			{
 				vp.PageSelected -= PageSelectedHandler;
+				_currentItem = vp.CurrentItem;
 			});
 			// Everything is cleared before the base call, so the properties fall back to their
 			// stored fields afterwards.
