@@ -117,6 +117,13 @@ namespace Pelvedor.Components.Fragments
 			ViewPager.NotDestroyed(vp => vp.PagingEnabled = PagingEnabled);
 		}
 
+		public override void OnDestroyView()
+		{
+			if (ViewPager is not null)
+				_currentItem = ViewPager.CurrentItem;
+			base.OnDestroyView();
+		}
+
 		public int CurrentItem
 		{
 			get
