@@ -132,7 +132,7 @@ namespace Pelvedor
         /// Shared by all instances; ExtractBindingFieldName matches it against the rendered
         /// template.
         /// </summary>
-        private static Regex _regexSnippet = new Regex("\\[\\[(DataBinding|DataLoop)\\s(.+?)\\\\[\\[\\/\\1\\\\]\\]");
+        private static Regex _regexSnippet = new Regex("\\[\\[(DataBinding|DataLoop)\\s(.+?)\\[\\[\\/\\1\\]\\]");
 
         [BindView(2131493030)]
         protected DWScrollView ScrollView
@@ -869,7 +869,7 @@ namespace Pelvedor
 
         private string ApplyImagePlaceholders(string X, bool Z)
         {
-            Regex regex = new Regex("{image:(\\w*)\\/8}");
+            Regex regex = new Regex("{image:(?<ImageId>\\w*)\\/(?<Height>8)}");
 
             ImageSettings.AlignmentType alignment = (ImageSettings.AlignmentType)ValueConverter.ToInt32(StringHelper.Coalesce(this[StringTable.Get(282416)], StringTable.Get(13828)));
 
@@ -890,7 +890,7 @@ namespace Pelvedor
                         dWAlignment = DWAlignment.Left;
                         break;
                 }
-                return string.Format("<DWImage ImageId='{0}' Height='{1}' Alignment='{2}' />", match.Groups["ImageId"].Value, alignment, dWAlignment);
+                return string.Format("<DWImage ImageId='{0}' Height='{1}' Alignment='{2}' />", match.Groups["ImageId"].Value, match.Groups["Height"].Value, dWAlignment);
             });
 
             // On tablets the expanded template is written to one of the keys that the tablet
@@ -1158,6 +1158,11 @@ namespace Pelvedor
             string reference = null;
             string url = null;
             string description = null;
+
+            if (this.CurrentContent == null)
+            {
+                return;
+            }
 
             string nameField = this.CheckoutNameField;
             if (!string.IsNullOrEmpty(nameField))
