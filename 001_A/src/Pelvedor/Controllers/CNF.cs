@@ -28,6 +28,8 @@ namespace Pelvedor.Controllers
 
 		private List<BZC> _items;
 
+		private DWWebView _webView;
+
 		[FEF(2131427711)]
 		protected TextView TextViewDuration 
 		{
@@ -165,6 +167,7 @@ namespace Pelvedor.Controllers
 				}
 				else
 				{
+					RemoveWebView();
 					PlayIcon.NotDestroyed<DWImageView>(ShowPlayIcon);
 					string imageUrl = ImageViewThumbnail.NotDestroyed<DWImageView, string>(LoadThumbnail);
 				}
@@ -184,9 +187,9 @@ namespace Pelvedor.Controllers
 				content = HelperClick.ReplaceSpans(formatted, new Func<URLSpan, ClickableString>(this.ToClickableString));
 				TextViewContent.TextFormatted = content;
 				if(_item.Duration!=null){
-					// Minutes are written in full and the remainder as mm:ss; for 75 seconds the
-					// text is "1'01:15".
-					TextViewDuration.Text = string.Format("{0}'{1}", (int)_item.Duration.Value.TotalMinutes,_item.Duration.Value.ToString(@"mm\:ss"));
+					// Minutes are written in full and the remaining seconds as ss; for 75 seconds the
+					// text is "1'15".
+					TextViewDuration.Text = string.Format("{0}'{1}", (int)_item.Duration.Value.TotalMinutes,_item.Duration.Value.ToString(@"ss"));
 				}
 				if(_item.Likes>0){
 					ImageViewLikeIcon.SetImageDrawable(QZF.D(2130837624).D<Drawable>(ApplicationItem.R.BodyColor,false));
@@ -211,7 +214,9 @@ namespace Pelvedor.Controllers
 			FrameLayout value2 = ((PS)this).RS<FrameLayout>(2131427749);
 			// The children already in the frame are processed first, and then the player is added.
 			value2.ForEachChildRecursive(ApplyToChild);
+			RemoveWebView();
 			value2.AddView(webView);
+			_webView = webView;
 			webView.RS(string.Format(@"<!DOCTYPE >
 				<html><head>
 				<style>
@@ -228,7 +233,18 @@ html, body, iframe
     padding: 2%;
 }}
 </style>
-<meta name=""viewport"" content=""width={0}, initial-scale=1.0, user-scalable=yes""/></head><body><iframe  src=""{1}", value, TextUtils.HtmlEncode(video.PlayerUrl ?? string.Empty)), false);
+<meta name=""viewport"" content=""width={0}, initial-scale=1.0, user-scalable=yes""/></head><body><iframe  src=""{1}""></iframe></body></html>", value, TextUtils.HtmlEncode(video.PlayerUrl ?? string.Empty)), false);
+		}
+
+		private void RemoveWebView()
+		{
+			if(_webView!=null){
+				ViewGroup parent = _webView.Parent as ViewGroup;
+				if(parent!=null){
+					parent.RemoveView(_webView);
+				}
+				_webView = null;
+			}
 		}
 
 		void OnThumbnailClick(Object sender, EventArgs e)
