@@ -166,9 +166,9 @@ namespace Pelvedor.Controllers
                 TextViewContent.TextFormatted = newContent;
 
                 // Whole minutes come from TotalMinutes, so hours fold into the minutes: 1h02m05s
-                // shows as "62:2:5". The "m\:s" pattern does not zero-pad.
+                // shows as "62:05". The seconds are zero-padded to two digits.
                 if (TempItem.Duration != null)
-                    TextViewDuration.Text = string.Format("{0}:{1}", (int)TempItem.Duration.Value.TotalMinutes, TempItem.Duration.Value.ToString(@"m\:s"));
+                    TextViewDuration.Text = string.Format("{0}:{1:00}", (int)TempItem.Duration.Value.TotalMinutes, TempItem.Duration.Value.Seconds);
                 if (TempItem.Likes > 0)
                 {
                     ImageViewLikeIcon.SetImageDrawable(DrawableResources.Get(2130837638)
