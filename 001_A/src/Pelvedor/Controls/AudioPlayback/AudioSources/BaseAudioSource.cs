@@ -236,9 +236,10 @@ namespace Pelvedor.Controls.AudioPlayback.AudioSources {
             try {
                 // CurrentPosition is read once per step, and any read may throw on a released
                 // player. An event fires only when the position moved since the last tick.
-                if (this._position != this.CurrentPosition) {
-                    oldPos = this.CurrentPosition;
-                    this._position = this.CurrentPosition;
+                var newPos = this.CurrentPosition;
+                if (this._position != newPos) {
+                    oldPos = this._position;
+                    this._position = newPos;
                     this.CurrentPlaybackTimeChanged.Dispatch(this, () => new DurationChangedEventArgs(this._position, oldPos));
                 }
             } catch (Java.Lang.IllegalStateException) {
