@@ -142,8 +142,18 @@ internal class InternalAudioSource : BaseAudioSource
 
 	void IsPrepared(object sender, EventArgs e)
 	{
-		// Playback starts as soon as preparation finishes; the queued seek comes after, once it is
-		// playing.
+		// Playback starts as soon as preparation finishes unless paused meanwhile; the queued seek
+		// comes after, once it is playing.
+		if (State == AudioState.Paused)
+		{
+			if (this._seekOnPrepared != -1)
+			{
+				this._mediaPlayer.SeekTo(this._seekOnPrepared);
+				this._seekOnPrepared = -1;
+			}
+			return;
+		}
+
 		this.Start();
 
 		if (this._seekOnPrepared != -1)
@@ -167,7 +177,7 @@ internal class InternalAudioSource : BaseAudioSource
 			this.InitMediaPlayer(true);
 
 			// try to play the last media again
-			this.Play();
+			this.Start(_url);
 		}
 		else
 		{
