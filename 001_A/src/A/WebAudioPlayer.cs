@@ -332,7 +332,7 @@ namespace A
 					this.StartAudio(this.ActiveTrack);
 					return;
 				}
-				this.Duration = (int)_webPlayer.Duration;
+				this.Duration = (int)(_webPlayer.Duration / 1000);
 				_webPlayer.Start();
 				this.State = AudioState.Playing;
 				return;

@@ -349,9 +349,9 @@ namespace Pelvedor.Controls.AudioPlayback
                 }
                 else
                 {
-                    // Duration here comes straight from the player, which reads it from the stream
-                    // format in microseconds.
-                    Duration = _streamingPlayer.Duration;
+                    // Duration comes from the player, which reads it from the stream format in
+                    // microseconds; it is converted to milliseconds to match the position.
+                    Duration = (int)(_streamingPlayer.Duration / 1000);
                     _streamingPlayer.Resume();
                     State = AudioState.Playing;
                 }
