@@ -398,6 +398,8 @@ namespace A
 				{
 					this.videoView.StopPlayback();
 				}
+				this.savedPosition = 0;
+				this.wasPlaying = false;
 				this.videoView.SetVideoPath(this.VideoPath);
 			}
 		}

@@ -370,6 +370,8 @@ namespace A
                     _videoView.StopPlayback();
                 }
 
+                _savedPosition = 0;
+                _wasPlaying = false;
                 _videoView.SetVideoPath(ContentUrl);
             }
         }

@@ -327,6 +327,8 @@ namespace Pelvedor
 				{
 					videoView.StopPlayback();
 				}
+				position = 0;
+				wasPlaying = false;
 				videoView.SetVideoPath(VideoPath);
 			}
 		}

@@ -159,8 +159,8 @@ namespace Pelvedor.Controls
 					if (!_player.IsPlaying)
 						_player.Start();
 
-					// Seeks after Start so a position saved by ToggleFullScreen is restored; on a
-					// fresh source _seek can still hold the last saved position.
+					// Seeks after Start so a position saved by ToggleFullScreen is restored; a
+					// fresh source resets _seek to 0.
 					_player.SeekTo(_seek);
 				}
 
@@ -350,6 +350,9 @@ namespace Pelvedor.Controls
 				// IsInitialized and starts again.
 				if (_player.IsPlaying)
 					_player.StopPlayback();
+
+				_seek = 0;
+				_resumePlayback = false;
 
 				_player.SetVideoPath(SourceUrl);
 			}
