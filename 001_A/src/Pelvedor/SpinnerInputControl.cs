@@ -436,8 +436,6 @@ namespace Pelvedor
 		/// </summary>
 		public void Reset()
 		{
-			// Only Value is cleared. SelectedItem and the spinner row stay, so the next GetValue
-			// rebuilds Value from the selected item.
 			ResetValue();
 		}
 		#region Private methods
@@ -464,6 +462,7 @@ namespace Pelvedor
 		/// </summary>
 		private void ResetValue()
 		{
+			SelectedItem = null;
 			Value = null;
 		}
 		#endregion

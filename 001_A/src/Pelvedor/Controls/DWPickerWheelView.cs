@@ -265,6 +265,7 @@ namespace Pelvedor.Controls
 		}
 		private void ResetInternal ()
 		{
+			SelectedItem = null;
 			Value = null;
 		}
 		#endregion
