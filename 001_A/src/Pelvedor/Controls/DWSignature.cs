@@ -30,8 +30,7 @@ namespace Pelvedor.Controls
 		}
 		public DWSignature(Context context, IControlDataBinding dataBinding, Style styling) : base (context, null)
 		{
-			// Only this constructor sets the style. The other two reach Setup with style still
-			// null.
+			// Only this constructor sets the style; Setup fetches it for the other two.
 			this.style = styling ?? Style.FetchByContext (context);
 			Binding = dataBinding;
 			Setup ();
@@ -39,6 +38,7 @@ namespace Pelvedor.Controls
 		private void Setup()
 		{
 			this.SetBackgroundColor (Color.White);
+			style = style ?? Style.FetchByContext (Context);
 			var strokeColor = style.Colors ["TextEntryColor"];
 			// White ink would vanish on the white background, as would the transparent colour of a
 			// theme without TextEntryColor, so in those cases the pad's own stroke colour is kept.
