@@ -44,6 +44,7 @@ namespace Pelvedor.Controls
             // The pad is always white, so a white template colour would draw invisible strokes; in
             // that case the base stroke colour is kept.
             this.SetBackgroundColor(global::Android.Graphics.Color.White);
+            this._style = this._style ?? Style.Create(this.Context);
             var strokeColor = _style.Colors[StyleKeys.Template];
             if (strokeColor != global::Android.Graphics.Color.White)
                 this.StrokeColor = strokeColor;
