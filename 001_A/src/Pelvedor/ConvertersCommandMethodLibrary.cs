@@ -425,7 +425,7 @@ namespace Pelvedor
             TimeSpan result = TimeSpan.Zero;
             if (TimeSpan.TryParse(trackTime, out result))
             {
-                return result.ToString("HH:mm:ss");
+                return result.ToString(@"hh\:mm\:ss");
             }
 
             return string.Empty;
