@@ -694,6 +694,7 @@ namespace A
         void DetachOwner(BW host)
         {
             host.YS -= OnOwnerHidden;
+            host.XS -= OnOwnerShown;
         }
     }
 }

@@ -489,6 +489,7 @@ namespace Pelvedor.Core.Adapters
                 Parent.NotNull(f =>
                 {
                     f.OnFragmentHide -= HideFragments;
+                    f.OnFragmentShow -= ShowActiveFragment;
                 });
                 Parent = null;
                 _data.Fragments = null;
