@@ -60,6 +60,7 @@ namespace Pelvedor.Core.Adapters
 				// The list is copied so later changes to the caller's list do not reach the pager
 				// without a notify.
 				_data.AppItems = value == null ? new List<ApplicationItem> () : value.ToList();
+				CacheEnabled = IsCachable ();
 				NotifyDataSetChanged ();
 			}
 		}
