@@ -101,6 +101,11 @@ namespace Pelvedor.Core
 						_next = _value;
 						_previous = default( TItem );
 					}
+					else
+					{
+						_next = default( TItem );
+						_previous = default( TItem );
+					}
 					_value = value;
 					// Only neighbor slots still at default are filled, so the slot just shifted is
 					// kept.
