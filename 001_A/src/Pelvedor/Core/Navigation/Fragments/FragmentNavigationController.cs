@@ -238,8 +238,10 @@ namespace Pelvedor.Core.Navigation.Fragments {
 
 			RemoveAt (CurrentIndex);
 			// After RemoveAt, CurrentIndex already points one lower, so this re-displays the
-			// fragment below it.
-			DisplayFragment (_fragments.GetOrDefault (CurrentIndex - 1));
+			// fragment now at that index.
+			var data = GetFragmentData (CurrentIndex);
+			data?.Fragment?.DisplayAt (FragmentsContainer.GetFragmentView (CurrentIndex), _fm, data.AnimationIn, data.AnimationOut, data.AddToBackStack, data.Tag);
+			_fm.ExecutePendingTransactions ();
 			return true;
 		}
 		#endregion
