@@ -382,7 +382,7 @@ namespace Pelvedor.Services
 							continue;
 						}
 
-						fieldMapping.Add (i, field);
+						fieldMapping.Add (currentTable.Columns.Count, field);
 						// The columns are typed object, so JSON numbers, booleans and strings keep
 						// their parsed types in the rows.
 						currentTable.Columns.Add (new DataColumn (field.Name) {
@@ -390,14 +390,18 @@ namespace Pelvedor.Services
                         });
 
 						if (field.Name == "aminternalid") {
-							primaryKeyField = i;
+							primaryKeyField = currentTable.Columns.Count - 1;
 						} else if (field.Name == "aminternalparentid") {
-							parentKeyField = i;
+							parentKeyField = currentTable.Columns.Count - 1;
 						}
 					}
 
 					mapping.Add (tableName, fieldMapping);
 					dataSet.Tables.Add (currentTable);
+				}
+
+				if (table.Path == null) {
+					continue;
 				}
 
 				// For each entry found within the JSON data, create a new entry for the dataset
@@ -437,7 +441,7 @@ namespace Pelvedor.Services
 										foreach (JToken jsonObject in tokensContainer) {
 											JValue jvalue;
 											if ((jvalue = jsonObject as JValue) != null) {
-												row [i] = columns [i].IsMultilingual ? L.GetValueForMultilingualString (jvalue.Value.DBString ()) : jvalue.Value;
+												row [i] = fieldMapping [i].IsMultilingual ? L.GetValueForMultilingualString (jvalue.Value.DBString ()) : jvalue.Value;
 											} else {
 												row [i] = System.DBNull.Value;
 											}
@@ -447,7 +451,7 @@ namespace Pelvedor.Services
 
 									JValue jValue;
 									if ((jValue = lineEntry.SelectTokenEx(plainMapping [i]) as JValue) != null) {
-										row[i] = columns[i].IsMultilingual ? L.GetValueForMultilingualString(jValue.Value.DBString()) : jValue.Value;
+										row[i] = fieldMapping[i].IsMultilingual ? L.GetValueForMultilingualString(jValue.Value.DBString()) : jValue.Value;
 									} else {
 										row[i] = System.DBNull.Value;
 									}
@@ -466,7 +470,7 @@ namespace Pelvedor.Services
 											// JSON so that child tables processed later can find
 											// it through the Parent chain. Reordering the tables
 											// breaks parent links.
-											jObject.Add("aminternalid", new JValue(row[primaryKeyField]));
+											jObject["aminternalid"] = new JValue(row[primaryKeyField]);
 										}
 									}
 								}
@@ -500,7 +504,7 @@ namespace Pelvedor.Services
 										foreach (JToken jsonObject in tokensContainer) {
 											JValue jvalue;
 											if ((jvalue = jsonObject as JValue) != null) {
-												row [i] = columns [i].IsMultilingual ? L.GetValueForMultilingualString (jvalue.Value.DBString ()) : jvalue.Value;
+												row [i] = fieldMapping [i].IsMultilingual ? L.GetValueForMultilingualString (jvalue.Value.DBString ()) : jvalue.Value;
 											} else {
 												row [i] = System.DBNull.Value;
 											}
@@ -510,7 +514,7 @@ namespace Pelvedor.Services
 
 									JValue jValue;
 									if ((jValue = json.SelectTokenEx(plainMapping [i]) as JValue) != null) {
-										row[i] = columns[i].IsMultilingual ? L.GetValueForMultilingualString(jValue.Value.DBString()) : jValue.Value;
+										row[i] = fieldMapping[i].IsMultilingual ? L.GetValueForMultilingualString(jValue.Value.DBString()) : jValue.Value;
 									} else {
 										row[i] = System.DBNull.Value;
 									}
@@ -522,7 +526,7 @@ namespace Pelvedor.Services
 										JObject jObject;
 										if ((jObject = json as JObject) != null) {
 											row [primaryKeyField] = Guid.NewGuid();
-											jObject.Add("aminternalid", new JValue(row[primaryKeyField]));
+											jObject["aminternalid"] = new JValue(row[primaryKeyField]);
 										}
 									}
 								}

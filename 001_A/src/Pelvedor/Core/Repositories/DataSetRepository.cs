@@ -327,7 +327,7 @@ namespace Pelvedor.Core.Repositories
             var matches = EscapeAttribute.Match(data);
             if (matches != null)
             {
-                if (matches.Success)
+                if (matches.Success && !data.StartsWith("<"))
                 {
                     isJson = true;
                     data = data.Remove(0, matches.Groups["Tag"].Value.Length).TrimEnd(')');
@@ -477,17 +477,22 @@ namespace Pelvedor.Core.Repositories
 
                             if (string.Equals(column.Name, Pelvedor.Data.DataSet.Schema.IdColumn))
                             {
-                                idIndex = i;
+                                idIndex = table.Columns.Count - 1;
                             }
                             else if (string.Equals(column.Name, Pelvedor.Data.DataSet.Schema.ParentIdColumn))
                             {
-                                parentIdIndex = i;
+                                parentIdIndex = table.Columns.Count - 1;
                             }
                         }
                     }
 
                     tableColumnMappings.Add(name, mapper);
                     ds.Tables.Add(table);
+                }
+
+                if (operatingEntry.Path == null)
+                {
+                    continue;
                 }
 
                 var path = operatingEntry.Path.Split('/');
@@ -527,9 +532,10 @@ namespace Pelvedor.Core.Repositories
                             foreach (var item in jArray)
                             {
                                 var row = table.NewRow();
-                                for (var columnIndex = 0; columnIndex < carefulRegexMatchDictionary.Count; columnIndex++)
+                                foreach (var columnIndex in carefulRegexMatchDictionary.Keys)
                                 {
                                     var plainXPathQuery = carefulRegexMatchDictionary[columnIndex];
+                                    var cellIndex = table.Columns.IndexOf(mapper[columnIndex].Name);
                                     // A relative path that still contains "/" may match several
                                     // tokens; each match is written to the same cell, so the last
                                     // one stays.
@@ -545,11 +551,11 @@ namespace Pelvedor.Core.Repositories
                                         {
                                             if (token is JValue jValue)
                                             {
-                                                row[columnIndex] = columns[columnIndex].IsMultilingual ? (object)Localizer.Multilingual(ValueConverter.AsString(jValue.Value)) : jValue.Value;
+                                                row[cellIndex] = columns[columnIndex].IsMultilingual ? (object)Localizer.Multilingual(ValueConverter.AsString(jValue.Value)) : jValue.Value;
                                             }
                                             else
                                             {
-                                                row[columnIndex] = DBNull.Value;
+                                                row[cellIndex] = DBNull.Value;
                                             }
                                         }
                                     }
@@ -558,11 +564,11 @@ namespace Pelvedor.Core.Repositories
                                         var token = Helpers.SafeSelectToken(item, carefulRegexMatchDictionary[columnIndex]);
                                         if (token is JValue jValue)
                                         {
-                                            row[columnIndex] = columns[columnIndex].IsMultilingual ? (object)Localizer.Multilingual(ValueConverter.AsString(jValue.Value)) : jValue.Value;
+                                            row[cellIndex] = columns[columnIndex].IsMultilingual ? (object)Localizer.Multilingual(ValueConverter.AsString(jValue.Value)) : jValue.Value;
                                         }
                                         else
                                         {
-                                            row[columnIndex] = DBNull.Value;
+                                            row[cellIndex] = DBNull.Value;
                                         }
                                     }
                                 }
@@ -577,7 +583,7 @@ namespace Pelvedor.Core.Repositories
                                         if (item is JObject idualToken)
                                         {
                                             row[idIndex] = Guid.NewGuid();
-                                            idualToken.Add(Pelvedor.Data.DataSet.Schema.IdColumn, new JValue(row[idIndex]));
+                                            idualToken[Pelvedor.Data.DataSet.Schema.IdColumn] = new JValue(row[idIndex]);
                                         }
                                     }
                                 }
@@ -609,9 +615,10 @@ namespace Pelvedor.Core.Repositories
                             // its a property
                             var row = table.NewRow();
 
-                            for (var index = 0; index < carefulRegexMatchDictionary.Count; index++)
+                            foreach (var index in carefulRegexMatchDictionary.Keys)
                             {
                                 var plainXPathQuery = carefulRegexMatchDictionary[index];
+                                var cellIndex = table.Columns.IndexOf(mapper[index].Name);
                                 if (plainXPathQuery.Contains('/'))
                                 {
                                     var path2 = plainXPathQuery.Split('/');
@@ -624,11 +631,11 @@ namespace Pelvedor.Core.Repositories
                                     {
                                         if (token is JValue jValue)
                                         {
-                                            row[index] = columns[index].IsMultilingual ? (object)Localizer.Multilingual(ValueConverter.AsString(jValue.Value)) : jValue.Value;
+                                            row[cellIndex] = columns[index].IsMultilingual ? (object)Localizer.Multilingual(ValueConverter.AsString(jValue.Value)) : jValue.Value;
                                         }
                                         else
                                         {
-                                            row[index] = DBNull.Value;
+                                            row[cellIndex] = DBNull.Value;
                                         }
                                     }
                                 }
@@ -637,11 +644,11 @@ namespace Pelvedor.Core.Repositories
                                     var token = Helpers.SafeSelectToken(jObject, carefulRegexMatchDictionary[index]);
                                     if (token is JValue jValue)
                                     {
-                                        row[index] = columns[index].IsMultilingual ? (object)Localizer.Multilingual(ValueConverter.AsString(jValue.Value)) : jValue.Value;
+                                        row[cellIndex] = columns[index].IsMultilingual ? (object)Localizer.Multilingual(ValueConverter.AsString(jValue.Value)) : jValue.Value;
                                     }
                                     else
                                     {
-                                        row[index] = DBNull.Value;
+                                        row[cellIndex] = DBNull.Value;
                                     }
                                 }
                             }
@@ -653,7 +660,7 @@ namespace Pelvedor.Core.Repositories
                                     if (jObject != null)
                                     {
                                         row[idIndex] = Guid.NewGuid();
-                                        jObject.Add(Pelvedor.Data.DataSet.Schema.IdColumn, new JValue(row[idIndex]));
+                                        jObject[Pelvedor.Data.DataSet.Schema.IdColumn] = new JValue(row[idIndex]);
                                     }
                                 }
                             }
@@ -686,14 +693,14 @@ namespace Pelvedor.Core.Repositories
         {
             if (path.Contains(":"))
             {
-                var regex = "basicHttpBinding_$1";
+                var regex = "/*[local-name()='{0}']";
                 var regexResult = path.Split(':');
                 var enrichedPath = string.Format(regex, regexResult.LastOrDefault());
                 return enrichedPath;
             }
             else
             {
-                var regex = "basicHttpBinding_$1";
+                var regex = "/*[local-name()='{0}']";
                 var enrichedPath = string.Format(regex, path);
                 return enrichedPath;
             }
