@@ -444,12 +444,11 @@ namespace A {
             }
             
             /// <summary>
-            /// The pager counts as scrolling while the scroller has moved past the last position
-            /// that was passed to DragBy.
+            /// The pager counts as scrolling until the scroller has finished.
             /// </summary>
             private bool IsScrolling {
                 get {
-                    return (this.scroller.CurrX != this.lastScrollX);
+                    return !this.scroller.IsFinished;
                 }
             }
             

@@ -424,7 +424,7 @@ namespace Pelvedor
 			}
 
 			bool IsFlinging {
-				get { return _scroller.CurrX != _lastFlingX; }
+				get { return !_scroller.IsFinished; }
 			}
 
 			/// <summary>
