@@ -547,6 +547,7 @@ namespace A
                     catch (Exception ex)
                     {
                         AndroidExtensions.abd(result);
+                        result = null;
                         ZWI.NU(ex);
                     }
                 }

@@ -845,6 +845,7 @@ namespace A {
                     canvas.DrawRect(0, ((float)(source.Height)), ((float)(source.Width)), ((float)((result.Height + ReflectionGap))), reflectionPaint);
                 } catch (Exception ex) {
                     AndroidExtensions.aji(result);
+                    result = null;
                     YK.H(ex);
                 } finally {
                     // The mirrored strip is only needed while drawing and is released whether or

@@ -172,6 +172,7 @@ namespace Pelvedor
 			}
 			catch(Exception E) {
 				bitmapWithReflection.SafeRecycle ();
+				bitmapWithReflection = null;
 				D.WriteException (E);
 			}
 			finally {

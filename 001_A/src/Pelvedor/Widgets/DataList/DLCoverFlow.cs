@@ -893,6 +893,7 @@ namespace Pelvedor.Widgets.DataList
 				catch (Exception e)
 				{
 					mutableBitmap.Destroy();
+					mutableBitmap = null;
 					Log.Debug(e);
 				}
 				finally
