@@ -27,7 +27,7 @@ namespace Pelvedor
             var locationService = ServiceLocator.Default.Resolve<IUserLocationService>();
             if (locationService != null)
             {
-                return SendString(string.Format("{{\"timestamp\":{0},\"coords\":{{\"speed\":null, \"heading\":null, \"altitudeAccuracy\":null, \"accuracy\":1200, \"altitude\":null, \"longitude\":{1}, \"latitude\":{2} }}}}", DateTime.UtcNow.ToFileTimeUtc(), locationService.MyLocation.Longitude, locationService.MyLocation.Latitude));
+                return SendString(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{{\"timestamp\":{0},\"coords\":{{\"speed\":null, \"heading\":null, \"altitudeAccuracy\":null, \"accuracy\":1200, \"altitude\":null, \"longitude\":{1}, \"latitude\":{2} }}}}", DateTime.UtcNow.ToFileTimeUtc(), locationService.MyLocation.Longitude, locationService.MyLocation.Latitude));
             }
 
             return EmptyResponse;
