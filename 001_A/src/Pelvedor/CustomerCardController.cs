@@ -504,8 +504,8 @@ namespace Pelvedor
 					guid = ExtendedConverter.ConvertStringToGuidOrEmpty(match.Groups["UserId"].Value);
 					Guid codeAPI = ExtendedConverter.ConvertStringToGuidOrEmpty(match.Groups["CodeApi"].Value);
 					var newitem = ApplicationItem.New(TabTitle, typeof(AppLoginViewController));
-					newitem.Arguments["CodeApi"] = guid;
-					newitem.Arguments["UserId"] = codeAPI;
+					newitem.Arguments["CodeApi"] = codeAPI;
+					newitem.Arguments["UserId"] = guid;
 					this.NotifyScanSuccess();
      				this.Display(newitem, true);
 				}
