@@ -24,8 +24,8 @@ namespace A
 				ApplicationItem widget = AJI.MitaDex.BI.VisualRoot.Children.FirstOrDefault(IsInstagramWidget);
 				if (widget == null || string.IsNullOrEmpty(widget[WEB.U(566941)]))
 				{
-				Token = LoadToken() ?? WEB.U(566982);
 				AppId = widget != null ? widget.Id.ToString() : null;
+				Token = LoadToken() ?? WEB.U(566982);
 				}
 				else
 				{

@@ -110,8 +110,8 @@ namespace Pelvedor
             // the device, or to empty.
             if (child == null || string.IsNullOrEmpty(child["InstagramToken"]))
             {
-                Token = AccessToken ?? string.Empty;
                 AppId = child?.Id.ToString();
+                Token = AccessToken ?? string.Empty;
                 return;
             }
 

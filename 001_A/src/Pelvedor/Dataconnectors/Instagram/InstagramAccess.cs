@@ -74,8 +74,8 @@ namespace Pelvedor.Dataconnectors.Instagram
             var ApplicationItem = rootApp;
             if (rootApp == null || string.IsNullOrEmpty(ApplicationItem["InstagramAccessToken"]))
             {
-                Token = ReadAccessToken() ?? "YOUR_INSTAGRAM_ACCESS_TOKEN";
                 AppId = rootApp?.Id.ToString();
+                Token = ReadAccessToken() ?? "YOUR_INSTAGRAM_ACCESS_TOKEN";
                 return;
             }
             Token = ApplicationItem["InstagramAccessToken"];
