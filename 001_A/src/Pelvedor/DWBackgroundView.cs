@@ -256,8 +256,8 @@ class DWBackgroundView : RelativeLayout, ISensorEventListener {
 			}
 			break;
 		case DWAlignment.BottomRight: {
-				translatex = 0.5f * diffx;
-				translatey = 0.5f * diffy;
+				translatex = diffx;
+				translatey = diffy;
 			}
 			break;
 		case DWAlignment.Tile: case DWAlignment.Hide: case DWAlignment.StretchCenter:case DWAlignment.StretchEdge:case DWAlignment.Justify:
@@ -329,7 +329,7 @@ class DWBackgroundView : RelativeLayout, ISensorEventListener {
 				if (topCoord <= bottomCoord) fillParams.AddRule(LayoutRules.Below, _overlay.Id);
 				_fill.LayoutParameters = fillParams;
 
-				if (Build.VERSION.SdkInt >= BuildVersionCodes.Honeycomb) _fill.SetY(bottomCoord > topCoord ? topCoord : 0);
+				if (Build.VERSION.SdkInt >= BuildVersionCodes.Honeycomb) _fill.SetY(bottomCoord > topCoord ? bottomCoord : 0);
 				else _fill.Animation = animation;
 
 
