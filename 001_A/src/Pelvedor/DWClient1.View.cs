@@ -54,7 +54,7 @@ namespace Pelvedor
                 // full width. The transparent background lets the fragment's own background show.
                 var result = string.Format("<html style=\"background-color=transparent\">" +
                     "<head style=\"background-color=transparent\">" +
-                    "<style media=\"screen\" style=\"background-color=transparent\">{0} {1} a {{color:{1};}} * {{color:{0}}}" +
+                    "<style media=\"screen\" style=\"background-color=transparent\">a {{color:{1};}} * {{color:{0}}}" +
                     " img {{ width:100% !important; height:auto; }} " +
                     "</style>" +
                     "</head>" +
