@@ -410,6 +410,15 @@ namespace Pelvedor
 				});
 
 				workTask.ConfigureAwait(false);
+				workTask.ContinueWith(t =>
+				{
+					System.Log.Error("ImagePicker: Error cropping image: {0}", t.Exception.ToString ());
+					UIManager.Execute(() =>
+					{
+						Enabled = true;
+						HideProgressIndicator();
+					});
+				}, TaskContinuationOptions.OnlyOnFaulted);
 			}
 			catch(Exception ex)
 			{
@@ -749,7 +758,7 @@ namespace Pelvedor
 			bool isValid = true;
 
 			if (IsRequired)
-				isValid = Value != null && Value is byte[] && ((byte[])Value).Length > 5;
+				isValid = Value is string && GetImageBytes((string)Value).Length > 5;
 
 			return isValid;
 		}
@@ -824,28 +833,38 @@ namespace Pelvedor
 			}
 			else if (System.Uri.TryCreate (parameterValue, UriKind.Absolute, out uri))
 			{
-				using (var wc = new WebClient ())
+				Task.Run (() =>
 				{
-					var bytes = wc.DownloadData (parameterValue);
-					if (bytes != null && bytes.Length > 0)
+					try
 					{
-						var data = ImageUtils.LoadFromData (bytes);
-						if (data != null)
+						using (var wc = new WebClient ())
 						{
-							UIManager.Execute (() =>
+							var bytes = wc.DownloadData (parameterValue);
+							if (bytes != null && bytes.Length > 0)
 							{
-								placeHolderLabel.Visibility = ViewStates.Gone;
-								ivImage.NotDestroyed((img) =>
+								var data = ImageUtils.LoadFromData (bytes);
+								if (data != null)
 								{
-									img.SetPadding (0, 0, 0, 0);
-									img.SetImageDrawable (data);
-									img.Invalidate ();
-									img.RequestLayout ();
-								});
-							});
+									UIManager.Execute (() =>
+									{
+										placeHolderLabel.Visibility = ViewStates.Gone;
+										ivImage.NotDestroyed((img) =>
+										{
+											img.SetPadding (0, 0, 0, 0);
+											img.SetImageDrawable (data);
+											img.Invalidate ();
+											img.RequestLayout ();
+										});
+									});
+								}
+							}
 						}
 					}
-				}
+					catch (Exception ex)
+					{
+						System.Log.Error (ex);
+					}
+				});
 
 				return;
 			}
