@@ -204,6 +204,7 @@ namespace Pelvedor
 			catch (Exception e)
 			{
 				Log.Error("Error downloading image: {0}", e.ToString());
+				NotifyFailed(e);
 			}
 
 		}
