@@ -629,10 +629,9 @@ namespace Pelvedor
             if (this._mapFragment?.Map == null || this._mapFragment.MapView.IsDestroyed())
                 return;
 
-            // This runs on a thread-pool thread, so the camera moves below happen off the UI
-            // thread. The Maps API normally expects UI-thread calls, unlike the UIManager.Execute
-            // used in OnMyLocationButtonClick.
-            Task.Run(async () =>
+            // This runs through UIManager.Execute, so the camera moves below happen on the UI
+            // thread, as the Maps API expects.
+            UIManager.Execute(async () =>
             {
                 var locationService = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IUserLocationService>();
                 var location = await locationService.GetLocationAsync();
@@ -688,10 +687,9 @@ namespace Pelvedor
                     if (this.zoomLevel == 0)
                     {
                         this.GetRegionForAnnotations(out region);
-                        // In this branch location may be null, so location.Longitude can throw
-                        // here.
-                        var longitudeDelta = region.Center.Longitude - location.Longitude;
-                        var latitudeDelta = region.Center.Latitude - location.Latitude;
+                        // In this branch location may be null; it then counts as 0,0 here.
+                        var longitudeDelta = region.Center.Longitude - (location?.Longitude ?? 0);
+                        var latitudeDelta = region.Center.Latitude - (location?.Latitude ?? 0);
                         var regionSpan = System.Math.Max(
                             System.Math.Abs(region.Northeast.Latitude - region.Southwest.Latitude),
                             System.Math.Abs(region.Northeast.Longitude - region.Southwest.Longitude));
@@ -780,6 +778,7 @@ namespace Pelvedor
 
                 var location = await Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IUserLocationService>().GetLocationAsync();
                 var myLocation = location;
+                if (myLocation == null) return;
                 UIManager.Execute(() =>
                 {
                     this.LocationButtonClick
