@@ -193,7 +193,7 @@ namespace Pelvedor
 
         #endregion
 
-        IControlDataBinding ILayoutTemplateControl.Binding { get; set; }
+        IControlDataBinding ILayoutTemplateControl.Binding { get { return Binding; } set { Binding = value; } }
         public string Placeholder { get { return this.Hint; } }
 
         public event Action OnDispose;

@@ -69,7 +69,7 @@ namespace Pelvedor.Controls
 			base.Dispose (disposing);
 		}
 		#region ILayoutTemplateControl implementation
-		IControlDataBinding ILayoutTemplateControl.Binding { get; set; }
+		IControlDataBinding ILayoutTemplateControl.Binding { get { return Binding; } set { Binding = value; } }
 
 		object ILayoutTemplateControl.Value { get; set; }
 		#endregion
