@@ -228,9 +228,8 @@ namespace Pelvedor.DataAccess
 			{
 				return (this[Tokens.IsLazy] as string).ToBoolean();
 			}
-			// The setter writes LazyLoad but the getter reads IsLazy, so a value set here is not
-			// what IsLazy returns.
-			set { this[Tokens.LazyLoad] = value.ToString(); }
+			// The setter writes the same IsLazy attribute that the getter reads.
+			set { this[Tokens.IsLazy] = value.ToString(); }
 		}
 
 		internal bool IsTemplate
@@ -585,9 +584,12 @@ namespace Pelvedor.DataAccess
 		[ScriptFunction("Flush")]
 		internal void ClearCache()
 		{
-			// Deleting the cache entry first makes Execute go to the server, unless rows are still
-			// held in the current application info.
+			// Deleting the cache entry and the rows held in the current application info makes
+			// Execute go to the server.
 			MH.DeleteCache(ApplicationManager.Instance.GetCacheKey(this));
+			List<DataTableContent> cachedResult = applicationManager.CurrentApplicationInfo.GetDataById(this.Id);
+			if (cachedResult != null)
+				cachedResult.ForEach((contentItem) => applicationManager.CurrentApplicationInfo.CmsData.Remove(contentItem.Id));
 			var result = Execute();
 		}
 
@@ -826,7 +828,7 @@ namespace Pelvedor.DataAccess
 			WSDataField counterField = DataFields.Where(f => f.DataTypeId == LLManager.COUNTERID).FirstOrDefault();
 			if (counterField != null)
 			{
-				DataTableContent content = ApplicationManager.Instance.CurrentApplicationInfo.GetDataById(this.Id).Where(c => c.DataTableId.HasValue && c.DataTableId.Value == counterField.DataTableId).FirstOrDefault();
+				DataTableContent content = (ApplicationManager.Instance.CurrentApplicationInfo.GetDataById(this.Id) ?? new List<DataTableContent>()).Where(c => c.DataTableId.HasValue && c.DataTableId.Value == counterField.DataTableId).FirstOrDefault();
 				if (content != null)
 				{
 					if (content.Last != null)
@@ -1313,8 +1315,8 @@ namespace Pelvedor.DataAccess
 					}
 				}
 
-				// Query values are set before template values. SetUriParameters decodes the whole
-				// URL, so values added here are decoded there too.
+				// Query values are set before template values. SetUriParameters unescapes only
+				// placeholder braces, so values added here keep their encoding.
 				SetQueryStringParameters(url, inputParameters);
 				url = SetUriParameters(url, inputParameters);
 				return url.ToString();
@@ -1440,9 +1442,9 @@ namespace Pelvedor.DataAccess
 			List<WSInputParameter> parameters = inputParameters.ToList().Where(p => p.ParameterType == WSParamterType.Template).ToList();
 			if (parameters.Count > 0)
 			{
-				// Placeholders are matched against the decoded URL, so an escaped placeholder in
-				// the template is still found and replaced.
-				string decodedUrl = HttpUtility.UrlDecode(url.ToString());
+				// Placeholders are matched against the URL with only its placeholders unescaped, so an
+				// escaped placeholder in the template is still found and replaced.
+				string decodedUrl = UnescapeBraces(url.ToString());
 				MatchCollection matches = Regex.Matches(decodedUrl, Tokens.UriParameterPattern, RegexOptions.Compiled);
 				if (matches.Count == 0)
 					return url;
@@ -1463,10 +1465,15 @@ namespace Pelvedor.DataAccess
 				}
 				// The builder is rebuilt only when a replacement happened, so an unchanged URL
 				// keeps its original encoding.
-				if (decodedUrl != HttpUtility.UrlDecode(url.ToString()))
+				if (decodedUrl != UnescapeBraces(url.ToString()))
 					url = new UriBuilder(decodedUrl);
 			}
 			return url;
+		}
+
+		static string UnescapeBraces(string value)
+		{
+			return Regex.Replace(value, "%7B(.*?)%7D", m => "{" + HttpUtility.UrlDecode(m.Groups[1].Value) + "}", RegexOptions.IgnoreCase);
 		}
 
 		/// <summary>

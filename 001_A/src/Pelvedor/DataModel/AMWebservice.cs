@@ -1230,9 +1230,11 @@ namespace Pelvedor.DataModel
 			var templateParameters = inputParameters.ToList().Where(parameter => parameter.ParameterType == WSParamterType.Template).ToList();
 			if(templateParameters.Count > 0)
 			{
-				// The URL is decoded before matching because UriBuilder percent-encodes the
-				// braces, so a placeholder like {id} would otherwise never match the regex.
-				var url = System.Web.HttpUtility.UrlDecode (uriBuilder.ToString ());
+				// Only the placeholders are decoded before matching because UriBuilder percent-encodes
+				// the braces, so a placeholder like {id} would otherwise never match the regex. Query
+				// values keep their encoding.
+				var decodedUrl = System.Text.RegularExpressions.Regex.Replace (uriBuilder.ToString (), "%7B(.*?)%7D", m => "{" + System.Web.HttpUtility.UrlDecode (m.Groups[1].Value) + "}", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+				var url = decodedUrl;
 
 				var parameterPlaceHolders =
 					System.Text.RegularExpressions.Regex.Matches(url, @"\{(?<paramName>[\sa-zA-Z0-9_-]+)\}",
@@ -1279,7 +1281,7 @@ namespace Pelvedor.DataModel
 
 				// A new UriBuilder is built only when a placeholder was replaced; otherwise the
 				// builder is returned as is, which keeps its original encoding.
-				if (url != System.Web.HttpUtility.UrlDecode (uriBuilder.ToString ()))
+				if (url != decodedUrl)
 					uriBuilder = new UriBuilder (url);
 			}
 
