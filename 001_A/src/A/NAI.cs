@@ -823,8 +823,7 @@ namespace A {
                 }
             }
 
-            // The sort clears and refills the list it was given instead of copying it, so callers
-            // pass in a list they own.
+            // The sorted rows go into a copy, just as the branch without a sort returns a copy.
             Pelvedor.CMSList                             sorted                  = list;
             IOrderedEnumerable<Pelvedor.CMSListContent>   ordered     = null;
             for (int i = 0; i < sorters.Count; i++)
@@ -836,8 +835,7 @@ namespace A {
             if (ordered != null)
             {
                 List<Pelvedor.CMSListContent>       items                   = ordered.ToList();
-                sorted.Clear();
-                sorted.AddRange(items);
+                sorted = T(list, items);
             }
 
             return sorted;
@@ -1080,7 +1078,7 @@ namespace A {
             }
             if (item == null)      return node;
 
-            foreach (string key in node.CustomProperties)
+            foreach (string key in node.CustomProperties.AllKeys.ToArray())
             {
                 string               value = node[key];
                 if (!reservedKeys.Contains(key, StringComparer.OrdinalIgnoreCase))

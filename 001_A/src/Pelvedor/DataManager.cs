@@ -856,10 +856,9 @@ namespace Pelvedor
             if (result != null)
             {
                 var l = result.ToList();
-                // When sort fields are given, the input list itself is reordered in place and
-                // returned, while the branch with no sort fields returns a copy.
-                ordered.Clear();
-                ordered.AddRange(l);
+                // When sort fields are given, a reordered copy is returned, just as the branch
+                // with no sort fields returns a copy.
+                ordered = instance.CopyDef(l);
             }
             return ordered;
         }
@@ -1105,7 +1104,7 @@ namespace Pelvedor
             if (activeItem == null) return instance;
 
             // Apply text template to custom properties where required
-            foreach (string customProperty in instance.CustomProperties)
+            foreach (string customProperty in instance.CustomProperties.AllKeys.ToArray())
             {
                 var propValue = instance[customProperty];
                 if (!ApplyTextTemplateCustomPropertiesExclusionList.Contains(customProperty, StringComparer.OrdinalIgnoreCase))
