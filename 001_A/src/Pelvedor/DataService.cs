@@ -53,7 +53,7 @@ namespace Pelvedor
 
         private static readonly Regex _cdataStriptPattern = new Regex(@"(<!\[CDATA\[(.*)]]>)", RegexOptions.Compiled);
         private static readonly Regex _embeddedCDataPattern = new Regex(@"<!\[CDATA\[(.*)]]>", RegexOptions.Compiled);
-        private static readonly Regex _snapSignCDataPathPattern = new Regex(@"(\/snap:Envelope(.*)\/\/)((.*)(\/\/))*", (RegexOptions.Compiled | RegexOptions.CultureInvariant));
+        private static readonly Regex _snapSignCDataPathPattern = new Regex(@"(?<cdataPath>\/snap:Envelope(.*)\/\/)((.*)(\/\/))*", (RegexOptions.Compiled | RegexOptions.CultureInvariant));
         private static readonly Regex _xmlNamespacePattern = new Regex(@"{(.*?)}", RegexOptions.Compiled);
 
         /// <summary>
@@ -408,15 +408,16 @@ namespace Pelvedor
         }
 
         /// <summary>
-        /// This is applied to each "/" separated step and the results are joined with "//". It is
+        /// This is applied to each non-empty "/" separated step, and the results, which each start
+        /// with "//", are concatenated. It is
         /// used only when namespaces are configured, so prefixed steps are matched by local name
         /// anywhere below.
         /// </summary>
         private string GetXmlNameSpaceManagerSelectPaths(string path)
         {
-            const string separator = "//";
+            const string separator = "";
 
-            string[] paths = path.Split('/');
+            string[] paths = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 
             return string.Join(separator, paths.Select(GetXmlNameSpaceManagerSelectPath));
         }
@@ -496,11 +497,11 @@ namespace Pelvedor
                                 // created.
                                 if (string.Equals(parameter.Name, APPImageItemInfo.IMAGE_ID_COLUMN_NAME, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    imageIdColumn = i;
+                                    imageIdColumn = dataTable.Columns.Count - 1;
                                 }
                                 else if (string.Equals(parameter.Name, APPImageItemInfo.PARENT_IMAGE_ID_COLUMN_NAME, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    parentIdColumn = i;
+                                    parentIdColumn = dataTable.Columns.Count - 1;
                                 }
                             }
 
@@ -529,15 +530,16 @@ namespace Pelvedor
                             DataRow dataRow = dataTable.NewRow();
 
                             Func<XElement, bool>? getByName = null;
-                            for (int pi = 0; pi < pathNames.Count; pi++)
+                            for (int pi = 0; pi < parameters.Count; pi++)
                             {
-                                string pathName = pathNames[pi];
+                                if (!pathNames.TryGetValue(pi, out string pathName))
+                                    continue;
 
                                 if (string.IsNullOrEmpty(pathName))
                                 {
                                     // Multilingual parameters are resolved through the
                                     // localization service instead of being stored raw.
-                                    dataRow[pi] = parameters[pi].IsMultilingual ? LocalizationService.GetValue(element.Value) : element.Value;
+                                    dataRow[columnNames[pi].Name] = parameters[pi].IsMultilingual ? LocalizationService.GetValue(element.Value) : element.Value;
                                 }
                                 else if (_cdataStriptPattern.IsMatch(pathName))
                                 {
@@ -548,7 +550,7 @@ namespace Pelvedor
                                         cDataPath = string.Concat("<![CDATA[", cDataPathMatch.Groups["pathSuffix"].Value, "]]>", cDataPath);
                                     }
 
-                                    dataRow[pi] = parameters[pi].IsMultilingual ? LocalizationService.GetValue(element.GetCDATA(cDataPath, "", true)) : element.GetCDATA(cDataPath, "", true);
+                                    dataRow[columnNames[pi].Name] = parameters[pi].IsMultilingual ? LocalizationService.GetValue(element.GetCDATA(cDataPath, "", true)) : element.GetCDATA(cDataPath, "", true);
                                 }
                                 else
                                 {
@@ -570,7 +572,7 @@ namespace Pelvedor
                                     // Columns with no matching child stay DBNull.
                                     if (childElement != null)
                                     {
-                                        dataRow[pi] = parameters[pi].IsMultilingual ? LocalizationService.GetValue(childElement.Value) : childElement.Value;
+                                        dataRow[columnNames[pi].Name] = parameters[pi].IsMultilingual ? LocalizationService.GetValue(childElement.Value) : childElement.Value;
                                     }
                                 }
                             }

@@ -560,7 +560,7 @@ namespace Pelvedor.Services
 		}
 
 		private string ConvertToLocalNameSearch(string xpath) {
-			var items = xpath.Split ('/');
+			var items = xpath.Split (new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 			return String.Join ("/", items.Select (GetLocalName));
 		}
 
@@ -622,9 +622,9 @@ namespace Pelvedor.Services
 							// The internal id columns are matched case-insensitively here, while
 							// the JSON conversion needs the exact lower-case names.
 							if (String.Equals(field.Name, "aminternalid", System.StringComparison.OrdinalIgnoreCase)) {
-								primaryKeyField = i;
+								primaryKeyField = currentTable.Columns.Count - 1;
 							} else if (String.Equals(field.Name, "aminternalparentid", System.StringComparison.OrdinalIgnoreCase)) {
-								parentKeyField = i;
+								parentKeyField = currentTable.Columns.Count - 1;
 							}
 						}
 
@@ -648,12 +648,13 @@ namespace Pelvedor.Services
 						foreach (XElement container in containers) {
 							DataRow row = currentTable.NewRow ();
 
-							for (int i = 0; i < plainMapping.Count; i++) {
-								string path = plainMapping [i];
+							for (int i = 0; i < columns.Count; i++) {
+								if (!plainMapping.TryGetValue (i, out string path))
+									continue;
 
 								// An empty path means that the subnode of the entry contains the value right away
 								if (String.IsNullOrEmpty (path)) {
-									row [i] = columns [i].IsMultilingual ? L.GetValueForMultilingualString (container.Value) : container.Value;
+									row [columns [i].Name] = columns [i].IsMultilingual ? L.GetValueForMultilingualString (container.Value) : container.Value;
 									continue;
 								}
 
@@ -666,7 +667,7 @@ namespace Pelvedor.Services
 										attributeName = "{" + patternMatch.Groups ["nameSpace"].Value + "}" + attributeName;
 									}
 
-									row [i] = columns[i].IsMultilingual ? L.GetValueForMultilingualString (container.GetAttributeValue (attributeName)) : container.GetAttributeValue (attributeName);
+									row [columns [i].Name] = columns[i].IsMultilingual ? L.GetValueForMultilingualString (container.GetAttributeValue (attributeName)) : container.GetAttributeValue (attributeName);
 									continue;
 								}
 
@@ -685,7 +686,7 @@ namespace Pelvedor.Services
 								}
 
 								if (element != null) {
-									row [i] = columns [i].IsMultilingual ? L.GetValueForMultilingualString (element.Value) : element.Value;
+									row [columns [i].Name] = columns [i].IsMultilingual ? L.GetValueForMultilingualString (element.Value) : element.Value;
 								}
 							}
 
