@@ -77,10 +77,10 @@ namespace Pelvedor.Dataconnectors
 			// back to the network.
 			lastFMCache.Timeout = new TimeSpan(0, 0, 1);
 			IsUpdating = true;
-            // File names take the decoded artist, e.g. "Foo_upcoming.dat" and "Foo_past.dat"; two
-            // artists decoding to the same text share files.
-            DataRequest = new InternalDataRequest("LastFMUpcoming", string.Format(GetArtistEventFeed, ArtistToSearch.HtmlDecode(), API_KEY), ArtistToSearch.HtmlDecode() + "_upcoming.dat", string.Empty);
-            ContinueWithRequest = new InternalDataRequest("LastFMPast", string.Format(GetArtistPastEventFeed, ArtistToSearch.HtmlDecode(), API_KEY), ArtistToSearch.HtmlDecode() + "_past.dat", string.Empty);
+            // File names take the decoded, URL-escaped artist, e.g. "Foo_upcoming.dat" and
+            // "Foo_past.dat"; two artists decoding to the same text share files.
+            DataRequest = new InternalDataRequest("LastFMUpcoming", string.Format(GetArtistEventFeed, Uri.EscapeDataString(ArtistToSearch.HtmlDecode()), API_KEY), Uri.EscapeDataString(ArtistToSearch.HtmlDecode()) + "_upcoming.dat", string.Empty);
+            ContinueWithRequest = new InternalDataRequest("LastFMPast", string.Format(GetArtistPastEventFeed, Uri.EscapeDataString(ArtistToSearch.HtmlDecode()), API_KEY), Uri.EscapeDataString(ArtistToSearch.HtmlDecode()) + "_past.dat", string.Empty);
 			ContinueWithRequest.RequestCompleted += LastFMRequestCompleted;
 			ContinueWithRequest.RequestFailed += LastFMRequestFailed;
 			// Past events are requested only after upcoming ones complete, via ContinueWith.
@@ -101,6 +101,7 @@ namespace Pelvedor.Dataconnectors
 			if (lastFMCache != null && DataRequest != null && (!IsUpdating || forceUpdate))
 			{
 				IsUpdating = true;
+				ParsedResult = null;
 				lastFMCache.RequestData(DataRequest);
 			}
 		}
