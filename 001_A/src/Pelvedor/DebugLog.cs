@@ -218,11 +218,9 @@ namespace Pelvedor
 
                 if (AJI.WU)
                 {
-                    // There are six placeholders but only five arguments, so the call throws a
-                    // FormatException; that exception would escape into the logBuffer
-                    // notification.
+                    // Six placeholders, six arguments; the thread id goes in the brackets.
                     string text = string.Format("{0}--{1}--{2}--{3}--{4}[{5}]"
-                        , item.VolgNr, Enum.GetName(typeof(Level), item.Level), item.Timestamp, item.Message, Environment.UserName);
+                        , item.VolgNr, Enum.GetName(typeof(Level), item.Level), item.Timestamp, item.Message, Environment.UserName, item.ThreadID);
                     WriteToSystemLog(text);
                 }
                 var buffer = Instance.warningBuffer.arl(item);
