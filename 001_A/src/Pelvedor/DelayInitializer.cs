@@ -61,9 +61,8 @@ namespace Pelvedor
 
             try
             {
-                // The flush only schedules work on the UI thread, so it may run after the
-                // listeners below have been closed and removed.
-                ProcessSequence();
+                // The flush runs here, before the listeners below are closed and removed.
+                ProcessQueuedEntries();
 
                 // This is the same list and not a copy, so a listener that changes it during the
                 // callback breaks the enumeration.

@@ -36,7 +36,7 @@ namespace Pelvedor
 
 			try
 			{
-				Do();
+				StartProcess();
 				views_.ForEach(system => system.Initializationfinished());
 				views_.Clear();
 			}
