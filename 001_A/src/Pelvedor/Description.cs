@@ -16,6 +16,7 @@ namespace Pelvedor
 	[Preserve(AllMembers = true)]
 	class Description
 	{
+		[DataMember]
 		public List<object> urls { get; set;}
 	}
 }
