@@ -368,8 +368,8 @@ namespace Pelvedor.Designer
 
                 ll.AddViews(btnDevEnv, btnTestEnv, btnAcceptEnv, btnProdEnv, chkBox);
 
-                // The dialog is built on the application context instead of the activity.
-                using (var builder = new AlertDialog.Builder(Runtime.ApplicationInstance.BaseContext))
+                // The dialog is built on the activity.
+                using (var builder = new AlertDialog.Builder(Activity))
                 {
                     builder.SetTitle(AppData.Environment.ToString())
                         .SetView(ll)
