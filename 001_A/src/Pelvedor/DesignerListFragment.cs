@@ -22,11 +22,12 @@ namespace Pelvedor
         }
 
         /// <summary>
-        /// Used by the Android runtime to rebuild the managed wrapper, so viewholders stays null on
-        /// this path and InternalCreateCell would throw when adding to it.
+        /// Used by the Android runtime to rebuild the managed wrapper; viewholders is created here
+        /// too so InternalCreateCell can add to it.
         /// </summary>
         public DesignerListFragment(IntPtr ptr, JniHandleOwnership owner) : base(ptr, owner)
         {
+            viewholders = new List<TViewHolder>();
         }
 
         private List<TViewHolder> viewholders;
