@@ -167,9 +167,9 @@ namespace Pelvedor
 		{
 			var value = GetColorInstance(GetColor(key));
 
-			// When the instance type is a reference type and the conversion returns null, calling
-			// Equals here throws.
-			if (value.Equals(default(TColorInstance)))
+			// When the instance type is a reference type and the conversion returns null, the
+			// default value is returned.
+			if (value == null || value.Equals(default(TColorInstance)))
 			{
 				return defaultValue;
 			}
@@ -181,7 +181,7 @@ namespace Pelvedor
 		{
 			var value = GetColorInstance(GetColor(key, defaultInputValue));
 
-			if (value.Equals(default(TColorInstance)))
+			if (value == null || value.Equals(default(TColorInstance)))
 			{
 				return defaultValue;
 			}
@@ -193,7 +193,7 @@ namespace Pelvedor
 		{
 			var value = GetImageInstance(GetImage(key));
 
-			if (value.Equals(default(TImageInstance)))
+			if (value == null || value.Equals(default(TImageInstance)))
 			{
 				return defaultValue;
 			}
@@ -205,7 +205,7 @@ namespace Pelvedor
 		{
 			var value = GetImageInstance(GetImage(key, defaultInputValue));
 
-			if (value.Equals(default(TImageInstance)))
+			if (value == null || value.Equals(default(TImageInstance)))
 			{
 				return defaultValue;
 			}
@@ -217,7 +217,7 @@ namespace Pelvedor
 		{
 			var value = GetBackgroundImageInstance(GetBackgroundImage(key));
 
-			// Only this overload checks for null before comparing with the default.
+			// Check for null before comparing with the default.
 			if (value == null || value.Equals(default(TBackgroundImageInstance)))
 			{
 				return defaultValue;
@@ -230,7 +230,7 @@ namespace Pelvedor
 		{
 			var value = GetBackgroundImageInstance(GetBackgroundImage(key, defaultInputValue));
 
-			if (value.Equals(default(TBackgroundImageInstance)))
+			if (value == null || value.Equals(default(TBackgroundImageInstance)))
 			{
 				return defaultValue;
 			}
