@@ -561,7 +561,7 @@ namespace Pelvedor
 				if (string.IsNullOrEmpty(this[StringTable.Get(160056)]))
 				{
 					var template = this.ShareTemplate;
-					var text = template.Format(template);
+					var text = this[StringTable.Get(159943)] ?? string.Empty;
 					var fieldName = this.ExtractShareImageField(text);
 					if (!string.IsNullOrEmpty(fieldName))
 					{

@@ -339,9 +339,8 @@ namespace Pelvedor.Widgets.DataList
             if (string.IsNullOrEmpty(this[ShareImageFieldProperty]))
             {
                 var template = this.ShareTemplate;
-                // The template is rendered against itself to get its text, which is scanned for an
-                // image tag.
-                var templateText = template.BuildText(template);
+                // The template's own text is scanned for an image tag.
+                var templateText = this[ShareTemplateProperty] ?? string.Empty;
 
                 var imageFromShareTemplate = GetImageFromShareTemplate(templateText);
                 if (!string.IsNullOrEmpty(imageFromShareTemplate))
