@@ -269,6 +269,7 @@ namespace Pelvedor
             {
                 
                 Log.Error("Error loading image from drawable cache: {0}", ex.ToString());
+                OnError.Dispatch("Error loading drawable");
                 return null;
             }
 
