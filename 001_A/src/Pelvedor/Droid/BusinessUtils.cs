@@ -62,7 +62,7 @@ namespace Pelvedor.Droid
             if (settings != null)
             {
                 var lastIndex = DataConvert.ToUInt64(settings.GetValue("LastIndex", 0, parent));//NON-LOCALIZABLE
-                return String.Format(@"Select Balance From ""InternalReward"" Where ""ChannelId"" = '{0}' Order By ""DateUtc""", ApplicationItem.ParentId.Value, lastIndex);//$NON-NLS-1$
+                return String.Format(@"Select Balance From ""InternalReward"" Where ""ChannelId"" = '{0}' And ""Index"" > {1} Order By ""DateUtc""", ApplicationItem.ParentId.Value, lastIndex);//$NON-NLS-1$
             }
 
             return String.Empty;
