@@ -276,7 +276,7 @@ namespace Pelvedor.Droid
 
 		internal ApplicationItem ToApplicationItem(object data)
 		{
-			return CreateApplicationItem(data).Prepare(true);
+			return CreateApplicationItem(data)?.Prepare(true);
 		}
 
 		public override Java.Lang.Object InstantiateItem(View container, int position)
@@ -607,6 +607,9 @@ namespace Pelvedor.Droid
 				return base.InstantiateItem(container, position);
 
 			item = attributes.QueueCache.Dequeue();
+			var owner = item as IApplicationItemOwner;
+			if (owner != null)
+				owner.ApplicationItemChanged += ApplicationItemChanged;
 			item.SetMenuVisibility(false);
 			item.UserVisibleHint = false;
 			if (BackgroundLoadingDelay <= 0)

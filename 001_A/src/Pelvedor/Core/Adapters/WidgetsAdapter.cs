@@ -210,6 +210,7 @@ namespace Pelvedor.Core.Adapters
 			// delay, showing happens at most once per displayed position, under the update lock.
 			if (CacheEnabled && _data.Pool.Count > 0) {
 				var fragment = _data.Pool.Dequeue ();
+				fragment.Is<IReplaceableApplicationItem> (f => f.OnReplaceApplicationItem += HandleApplicationItemSwitch);
 				fragment.SetMenuVisibility (false);
 				fragment.UserVisibleHint = false;
 
