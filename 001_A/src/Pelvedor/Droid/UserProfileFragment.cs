@@ -58,9 +58,9 @@ namespace Pelvedor.Droid
             {
                 this.ShowConfirmationDialog(string.Empty, DictionaryTokens.DW_LogOutPromptMessage, new[] { DictionaryTokens.NegativeResponse, DictionaryTokens.PositiveResponse }, index =>
                     {
-                        // Index 0 is the first button given, the NegativeResponse token, and it is
+                        // Index 1 is the second button given, the PositiveResponse token, and it is
                         // the one that signs out.
-                        if (index == 0)
+                        if (index == 1)
                         {
                             var isSuccess = AppHost.Runtime.Current.Logout();
                             // The user is reset, saved and set again before navigating, so the
