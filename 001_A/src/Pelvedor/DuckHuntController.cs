@@ -51,7 +51,7 @@ namespace Pelvedor
 						.Add("UUID", ApplicationItem.WidgetId)
 						.Add("service", "DuckHunt")
 						.Add("screenActive", "1")
-						.Add("duck", this["duck"])
+						.Add("duck", this["Duck"])
 				);
 			}
 		}
@@ -217,7 +217,7 @@ namespace Pelvedor
 
 		private void LoadOSViewForHunter()
 		{
-			ListHidden = false;
+			ListHidden = true;
 			layoutPicker.VisualRoot.Visibility = global::Android.Views.ViewStates.Gone;
 		}
 
