@@ -29,7 +29,7 @@ namespace Pelvedor
 
             // The request URL contains the token, so its hash used as the file name also changes
             // with the token.
-            string ulr = FacebookService.Session.CreateUrl($@"{accessToken}/events/attending?since={(int)Utils.DateTimeToUnix(DateTime.Now.AddMonths(6))}&until={(int)Utils.DateTimeToUnix(DateTime.Now.AddMonths(-6))}", false);
+            string ulr = FacebookService.Session.CreateUrl($@"{accessToken}/events/attending?since={(int)Utils.DateTimeToUnix(DateTime.Now.AddMonths(-6))}&until={(int)Utils.DateTimeToUnix(DateTime.Now.AddMonths(6))}", false);
 
             return new FacebookDownloadConnector<FacebookModel.RootObject<FacebookModel.Event>>(new FileDownloadRequest(ulr, ulr.GetHashCode().ToString(), KwcPropertyCollection.WIDGET_EVENTS_FACEBOOK, null, null), FacebookService.Session.Cache, FacebookService.Session);
         }
