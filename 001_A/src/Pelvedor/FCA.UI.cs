@@ -31,6 +31,8 @@ namespace Pelvedor
 
 		private Button profileButton;
 
+		private EventHandler profileClickHandler;
+
 
 		private LMA detailItem;
 
@@ -402,9 +404,12 @@ namespace Pelvedor
 				descriptionText.FP = user.Description;
 				descriptionText.SetTextColor (string.IsNullOrEmpty (user.ProfileBannerURL) ? ((SW)this).WW.BodyColor : Color.White);
 
-				// A new handler is added on every call, so repeated loads attach further click
-				// handlers to the same button.
-				profileButton.Click += new ProfileClickHandler{ Owner = this, Profile = user }.OnClick;
+				// The previous handler is removed before a new one is added, so repeated loads keep
+				// a single click handler on the button.
+				if (profileClickHandler != null)
+					profileButton.Click -= profileClickHandler;
+				profileClickHandler = new ProfileClickHandler{ Owner = this, Profile = user }.OnClick;
+				profileButton.Click += profileClickHandler;
 				profileButton.Enabled = true;
 			}
 		}
