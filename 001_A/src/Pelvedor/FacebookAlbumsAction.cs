@@ -40,7 +40,7 @@ namespace Pelvedor
         {
             // Albums with a zero photo count are dropped. A null response gives null rather than
             // an empty list.
-            if (root != null)
+            if (root != null && root.data != null)
                 return root.data.Where(HasPhotos).Select(ConvertAlbum).ToList();
             return null;
         }
