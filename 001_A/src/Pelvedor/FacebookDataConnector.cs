@@ -41,7 +41,7 @@ namespace Pelvedor
 
 		/// <summary>
 		/// The URL with access_token set to the token: added where it is missing, filled in where it
-		/// is empty, left alone where it has a value.
+		/// is empty, replaced where it holds an earlier token.
 		/// </summary>
 		internal static string WithAccessToken(string url, string token)
 		{
@@ -52,8 +52,7 @@ namespace Pelvedor
 			if (at < 0)
 				return url + (url.Contains("?") ? "&" : "?") + key + Uri.EscapeDataString(token ?? string.Empty);
 			int end = url.IndexOf('&', at);
-			bool empty = (end < 0 ? url.Length : end) == at + key.Length;
-			return empty ? url.Insert(at + key.Length, Uri.EscapeDataString(token ?? string.Empty)) : url;
+			return url.Substring(0, at + key.Length) + Uri.EscapeDataString(token ?? string.Empty) + (end < 0 ? string.Empty : url.Substring(end));
 		}
 
 		/// <summary>

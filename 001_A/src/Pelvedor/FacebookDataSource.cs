@@ -17,7 +17,7 @@ namespace Pelvedor
 		public FacebookAccess AccessToken { get; set; }
 
 		/// <summary>
-		/// Puts the current token into the request URL where it has none or an empty one.
+		/// Puts the current token into the request URL, in place of any earlier one.
 		/// </summary>
 		private void UpdateRequestWithAccessToken()
 		{

@@ -8,18 +8,24 @@ namespace Pelvedor
 
         private FacebookSession session;
 
+        private string urlTemplate;
+
         public FacebookDownloadConnector(FileDownloadRequest request, FileCache<string, string> cache, FacebookSession session) : base(request, cache, null, null, null)
         {
             this.session = session;
         }
 
         /// <summary>
-        /// Replaces the placeholder in the request URL itself; once replaced, later calls find
-        /// nothing to replace and the first token stays in the URL.
+        /// Builds the request URL from the original URL with the placeholder, so every call
+        /// puts the current token into the URL.
         /// </summary>
         private void applyAccessToken()
         {
-            Request.Url = Request.Url.Replace(AccessTokenPlaceholder, session.AccessToken);
+            if (urlTemplate == null)
+            {
+                urlTemplate = Request.Url;
+            }
+            Request.Url = urlTemplate.Replace(AccessTokenPlaceholder, session.AccessToken);
         }
 
         public override void Refresh(bool force = false)
