@@ -273,11 +273,11 @@ namespace A
 				','
 			} );
 			GroupCollection groups = Regex.Match ( query, OJK.N ( 128425 ), RegexOptions.Compiled | RegexOptions.IgnoreCase ).Groups;
-			// A single entry that looks like a URL, or that the pattern matches with groups, is
-			// treated as a URL. With groups, the second capture group is used as the key.
-			if ( ( ( IEnumerable<string> ) parts ).Count<string> () < 2 && ( this.IsUrl ( settings [ OJK.N ( 128412 ) ] ) || groups.Count > 1 ) ) {
+			// A single entry that looks like a URL, or that the pattern matches, is treated as a
+			// URL. The match is used as the key, or else the entry itself.
+			if ( ( ( IEnumerable<string> ) parts ).Count<string> () < 2 && ( this.IsUrl ( settings [ OJK.N ( 128412 ) ] ) || groups [ 0 ].Success ) ) {
 				this.FlickrSearchOption = FlickrSearchOption.Url;
-				return groups.Count <= 1 ? groups [ 0 ].Value : groups [ 2 ].Value;
+				return groups [ 0 ].Success ? groups [ 0 ].Value : settings [ OJK.N ( 128412 ) ];
 			}
 			// Several comma-separated entries are tags and are URL-encoded. A single entry is a
 			// user and is passed unchanged.

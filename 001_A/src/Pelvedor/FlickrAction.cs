@@ -40,10 +40,10 @@ namespace Pelvedor
 
             if (split.Count() < 2)
             {
-                if (IsFlickrUrl(node["feedurl"]) || groups.Count > 1)
+                if (IsFlickrUrl(node["feedurl"]) || groups[0].Success)
                 {
                     FlickrSearchOption = Pelvedor.FlickrSearchOption.Url;
-                    return groups.Count > 1 ? groups[2].Value : groups[0].Value;
+                    return groups[0].Success ? groups[0].Value : node["feedurl"];
                 }
             }
 
