@@ -349,10 +349,10 @@ namespace Pelvedor
 			var formattedTemplate = this.Template.Contains(LEFT_RIGHT_CURLY_BRACE_PAIR) ? this.Template.Replace(LEFT_RIGHT_CURLY_BRACE_PAIR, Constants.LEFT_CURLY_BRACE) : this.Template;
 
 			// Matches a brace pair that is not preceded by a backslash, lazily. Given "a{x}b{y}",
-			// it matches "{x}" and "{y}" separately, not "{x}b{y}". The pattern has only one
-			// capture group, so Groups[2] is always an unmatched group and its Value is an empty
-			// string.
-			String tokenSplitPattern = @"(?<!\\)\{(.*?)(?<!\\)\}";
+			// it matches "{x}" and "{y}" separately, not "{x}b{y}". Group 1 holds the token name
+			// up to and including the first separator, and group 2 holds the argument. A token
+			// without a separator has an empty name.
+			String tokenSplitPattern = @"(?<!\\)\{((?:(?!(?<!\\)\}).)*?" + Regex.Escape(Constants.TOKEN_SEPARATOR.ToString()) + @")?(.*?)(?<!\\)\}";
 			// Each token match is swapped for the "{ }" separator and its name and argument are
 			// queued in match order. The split below relies on that order, so the n-th separator
 			// lines up with the n-th dequeued entry.
