@@ -101,7 +101,7 @@ namespace Pelvedor
 		public void Refresh (bool forceRefresh = false)
 		{
 			// Refresh only re-raises DataUpdated, because the data is local.
-			DataUpdated ();
+			DataUpdated?.Invoke ();
 		}
 
 		public bool TryGetItems<T> (out IList<T> items)

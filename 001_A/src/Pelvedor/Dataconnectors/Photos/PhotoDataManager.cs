@@ -58,8 +58,8 @@ namespace Pelvedor.Dataconnectors.Photos
 
         public void Update(bool forceRefresh = false)
         {
-            // Raises completion at once; throws NullReferenceException if nobody has subscribed.
-            UpdateCompleted();
+            // Raises completion at once, if anybody has subscribed.
+            UpdateCompleted?.Invoke();
         }
 
         public NetworkRequest Request
