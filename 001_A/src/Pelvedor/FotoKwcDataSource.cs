@@ -38,7 +38,7 @@ namespace Pelvedor
             }
 
             // fotoKwc is passed only when it is itself a data source; otherwise null.
-            return new FotoConnector(ContentRequestFactory.Create(sourceKwc, true, null), fotoKwc.IsDataSource ? fotoKwc : null);
+            return new FotoConnector(ContentRequestFactory.Create(sourceKwc, true, null), fotoKwc != null && fotoKwc.IsDataSource ? fotoKwc : null);
         }
 
         protected override string GetCacheKey(KwcDataSource kwc)
@@ -48,7 +48,7 @@ namespace Pelvedor
 
         /// <summary>
         /// Climbs from client-only entries to the nearest non-client-only ancestor; returns null
-        /// when the result has no parent, which makes callers that read Id or IsDataSource fail.
+        /// when the result has no parent, which makes callers that read Id fail.
         /// </summary>
         private KwcDataSource getFotoKwcDataSource(KwcDataSource kwc)
         {
