@@ -16,9 +16,9 @@ namespace Pelvedor
 	{
 		protected override string ManagerKey (DataSourceItem dataSourceItem)
 		{
-			// Managers are keyed by the parent component's Id. GetParentComponent returns null for
-			// a root item.
-			return GetParentComponent (dataSourceItem).Id.ToString ();
+			// Managers are keyed by the parent component's Id, or by the item's own Id when there is
+			// none. GetParentComponent returns null for a root item.
+			return (GetParentComponent (dataSourceItem) ?? dataSourceItem).Id.ToString ();
 		}
 
 		protected override RestDataSourceItemSync CreateInstance (DataSourceItem dataSourceItem)
@@ -45,7 +45,7 @@ namespace Pelvedor
 
 			// The component is passed only when it is itself a data source. Otherwise the list
 			// shows every stored item.
-			var retVal = new FotoFacebookManager (Settings.CreateDataSourceItem (dataSource, true), component.IsDataSource ? component : null);
+			var retVal = new FotoFacebookManager (Settings.CreateDataSourceItem (dataSource, true), component != null && component.IsDataSource ? component : null);
 
 			return retVal;
 		}
