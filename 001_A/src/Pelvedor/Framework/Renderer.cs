@@ -481,10 +481,10 @@ namespace Pelvedor.Framework
             if (button != null)
             {
                 button.Button.NotDestroyed(b => b.PerformClick());
+                return;
             }
 
-            // Independently of the above, a screen with exactly one button also gets that button
-            // clicked.
+            // Otherwise, a screen with exactly one button gets that button clicked.
             var candidates = Proxies.Values.Where(p => p is ButtonProxy);
             int candidatesCount = candidates.Count();
             if (candidatesCount == 1)
