@@ -3,6 +3,7 @@ using Android.Views;
 using Pelvedor.Controls;
 using System;
 using Pelvedor.Core;
+using Java.Interop;
 
 namespace Pelvedor
 {
@@ -28,6 +29,8 @@ namespace Pelvedor
 			set { this.chromeClient = Helpers.SetTarget(this.chromeClient, value); }
 		}
 
+		[Export("NotifyVideoEnd")]
+		[JavascriptInterface]
 		public void NotifyVideoEnd()
 		{
 			// The bridge call arrives from page script, so the hiding is posted to the UI thread.
