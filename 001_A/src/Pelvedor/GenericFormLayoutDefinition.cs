@@ -915,9 +915,32 @@ namespace Pelvedor
                 return true;
             });
 
+            PinLastChildWithLabel();
+
             AfterLoaded();
 
             return this;
+        }
+
+        // A child with a label builds its layout parameters before it is added to Children, so the
+        // version 3 last-child rule is applied here once all children are known.
+        private void PinLastChildWithLabel()
+        {
+            var last = Children.LastOrDefault();
+            if (last == null || !last.HasLabel || last.cachedLayoutParam == null || last.Settings.Version != 3 || !string.Equals(ui, "container"))
+            {
+                return;
+            }
+
+            var param = last.cachedLayoutParam;
+            if (Orientation == DWLinearLayout.Orientation.horizontal)
+            {
+                param.Gravity = SharedUtil.CombineAlignment(DWAlignment.Left, SharedUtil.VerticalAlignment(param.Gravity));
+            }
+            else
+            {
+                param.Gravity = SharedUtil.CombineAlignment(SharedUtil.HorizontalAlignment(param.Gravity), DWAlignment.Top);
+            }
         }
 
         /// <summary>
