@@ -127,9 +127,9 @@ namespace Pelvedor
 			Arg.NotNull(types);
 			foreach (var t in types)
 			{
-				// Matches when the given type is the same as, or a base or interface of, one of
+				// Matches when the given type is the same as, or derives from or implements, one of
 				// the candidates. It does not match the other way round.
-				if (type.Equals(t) || type.IsAssignableFrom(t))
+				if (type.Equals(t) || t.IsAssignableFrom(type))
 				{
 					return true;
 				}
