@@ -600,6 +600,10 @@ namespace Pelvedor
 		/// </summary>
 		public override void OnDestroyView()
 		{
+			if (!MapView.IsDestroyed())
+			{
+				MapView.OnDestroy();
+			}
 			_mapView = null;
 			_googleMap = null;
 			base.OnDestroyView();
