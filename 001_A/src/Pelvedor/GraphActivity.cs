@@ -257,7 +257,7 @@ namespace Pelvedor
             _chartType = (JK.ChartType)(((int)_chartType + 1) % newNum);
             // Only asks the page to redraw with the new type. The full option set from BuildChart
             // is not sent again.
-            LoadURL($"displayChart(type=\'{oxyPlotArray2[(int)_chartType]}\',{false})");
+            LoadURL($"displayChart(type=\'{oxyPlotArray2[(int)_chartType]}\',false)");
         }
 
         void BuildChart() {
