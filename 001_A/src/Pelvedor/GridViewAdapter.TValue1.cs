@@ -366,7 +366,7 @@ namespace Pelvedor
 					if (ViewCreated != null)
 						ViewCreated(ref viewToCallCallBack);
 
-				BindView(position, viewToCallCallBack, ElementAt(position));
+				BindView?.Invoke(position, viewToCallCallBack, ElementAt(position));
 
 				// Setup linked columns.
 				if (Columns > 1)
