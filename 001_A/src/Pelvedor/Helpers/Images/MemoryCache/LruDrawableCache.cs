@@ -45,6 +45,8 @@ namespace Pelvedor.Helpers.Images.MemoryCache
         /// even drawables that are in use.
         /// </summary>
         private bool _clearing;
+        /// <summary>Bytes counted into _size for each key in _map.</summary>
+        private Dictionary<string, int> _sizes = new Dictionary<string, int>();
 
         internal int MaxSize
         {
@@ -162,6 +164,7 @@ namespace Pelvedor.Helpers.Images.MemoryCache
                 if (!_map.ContainsKey(key))
                 {
                     _map[key] = value;
+                    _sizes[key] = memoryForDrawable;
                     _size = _size + memoryForDrawable;
                     inserted = true;
                 }
@@ -187,6 +190,12 @@ namespace Pelvedor.Helpers.Images.MemoryCache
                 if ((drawableToRemove != doNotRemove && InUse(drawableToRemove) == false) || _clearing)
                 {
                     _map.Remove(key);
+                    int bytes;
+                    if (drawableToRemove.IsDisposed() && _sizes.TryGetValue(key, out bytes))
+                    {
+                        _size -= bytes;
+                    }
+                    _sizes.Remove(key);
                     // The entry leaves both the map and the register, and the budget is reduced
                     // before the drawable is destroyed.
                     RemoveDrawable(drawableToRemove);
@@ -225,6 +234,7 @@ namespace Pelvedor.Helpers.Images.MemoryCache
             lock (_syncLock)
             {
                 _map.Clear();
+                _sizes.Clear();
             }
             lock (_register)
             {
@@ -246,15 +256,18 @@ namespace Pelvedor.Helpers.Images.MemoryCache
             }
 
             int i = num;
+            bool orphansRemoved = false;
             // At most one pass per map entry. When registrations outnumber or undercount entries,
             // orphans are purged first, then the least recently used entry is evicted.
             while (num > 0)
             {
-                // RemoveOrphans does not change _map. This branch still consumes an iteration, so
-                // a mismatch can use up the loop before anything is evicted.
-                if (num != _register.Count)
+                // RemoveOrphans does not change _map. It runs once per trim and does not consume
+                // an iteration.
+                if (!orphansRemoved && num != _register.Count)
                 {
                     RemoveOrphans(doNotDestroy != null ? doNotDestroy.Handle : IntPtr.Zero);
+                    orphansRemoved = true;
+                    continue;
                 }
                 else if (_size > maxSize)
                 {
@@ -272,7 +285,7 @@ namespace Pelvedor.Helpers.Images.MemoryCache
                 }
                 // The counter is decremented rather than re-reading _map.Count. This bounds the
                 // loop even when entries cannot be removed.
-                num = --i; // Race cond.
+                num = --i;
             }
             }
         }
