@@ -36,9 +36,9 @@ namespace Pelvedor.Helpers
     {
       if (string.IsNullOrEmpty(address) && string.IsNullOrEmpty(zipcode) && string.IsNullOrEmpty(city))
         return null;
-      // Address, zipcode and city are joined with no separator; spaces become '+' for the
+      // Address, zipcode and city are joined with '+'; spaces become '+' for the
       // navigation query.
-      string str1 = string.Format("google.navigation:q={0}{1}{2}", (address ?? string.Empty).Replace(" ", "+"), (zipcode ?? string.Empty).Replace(" ", "+"), (city ?? string.Empty).Replace(" ", "+"));
+      string str1 = string.Format("google.navigation:q={0}+{1}+{2}", (address ?? string.Empty).Replace(" ", "+"), (zipcode ?? string.Empty).Replace(" ", "+"), (city ?? string.Empty).Replace(" ", "+"));
       try
       {
         // Replaces literal backslash-n sequences, not real newlines.
