@@ -77,7 +77,9 @@ namespace Pelvedor
 
             if (itemCacheKey.StartsWith("android.resource://"))
             {
-                var drawable = Drawable.CreateFromPath(name).RegisterAsResource(itemCacheKey);
+                Drawable drawable;
+                using (var stream = Application.Context.ContentResolver.OpenInputStream(Uri.Parse(name)))
+                    drawable = Drawable.CreateFromStream(stream, name).RegisterAsResource(itemCacheKey);
                 return new DWImageProxy(drawable)
                 {
                     View = view,
@@ -118,7 +120,7 @@ namespace Pelvedor
             if (name != null && name.IndexOf("pelvedor.com", StringComparison.OrdinalIgnoreCase) >= 0 && guidAndSize.IsMatch(name))
             {
                 var sizeValue = guidAndSize.Match(name).Groups["size"].Value;
-                if (!Enum.TryParse(sizeValue, out size))
+                if (!Enum.TryParse(sizeValue, true, out size))
                 {
                     size = ImageRequestSize.Mobile;
                 }
