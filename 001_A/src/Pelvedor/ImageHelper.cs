@@ -20,12 +20,6 @@ namespace Pelvedor
 	{
         #region Static Methods
 
-        /// <summary>
-        /// Shared by every call. Because it auto-resets, each Set releases exactly one wait.
-        /// </summary>
-        static System.Threading.AutoResetEvent doneNotifier = new System.Threading.AutoResetEvent (false);
-
-		static Bitmap lastScreen;
 		/// <summary>
 		/// Takes a screenshot of the screen
 		/// </summary>
@@ -33,22 +27,24 @@ namespace Pelvedor
 		/// <returns>The screenshot of the requested size, or the closest match</returns>
 		internal static global::Android.Graphics.Bitmap TakeScreenshot (System.Drawing.SizeF requiredSize)
 		{
+			var callNotifier = new System.Threading.AutoResetEvent (false);
+			Bitmap callScreen = null;
 			// must run on window layout thread...
 			UIManager.Execute(() =>
 			{
-				// Stored in a static field so the waiting thread can read it after the signal.
-				lastScreen = TakeScreenshotFromScreen(requiredSize);
-				doneNotifier.Set ();
+				// Stored in a local so the waiting thread can read it after the signal.
+				callScreen = TakeScreenshotFromScreen(requiredSize);
+				callNotifier.Set ();
 			});
 
 			// wait no more than a second for a screenshot
-			if (!doneNotifier.WaitOne (1000))
+			if (!callNotifier.WaitOne (1000))
 			{
-				// After a timeout, lastScreen may still hold an earlier call's screenshot or null.
+				// After a timeout, the result may still be null.
 				Log.Trace ("Screen timed out");
 			}
 
-			return lastScreen;
+			return callScreen;
 		}
 
 		/// <summary>
@@ -110,7 +106,7 @@ namespace Pelvedor
                 // If the current activity is not null, find the root content view
                 if (currentActivity != null)
                 {
-                    View contentView = currentActivity.FindViewById(12345);
+                    View contentView = currentActivity.FindViewById(global::Android.Resource.Id.Content);
 
                     // If the content view is not null, take a screenshot of it
                     if (contentView != null)
@@ -121,6 +117,7 @@ namespace Pelvedor
                         int bitmapHeight = requiredSize.ToSize().Height;
 
                         // Create a bitmap from the content view's drawing cache
+                        contentView.BuildDrawingCache();
                         shot = Bitmap.CreateScaledBitmap(contentView.DrawingCache, bitmapWidth, bitmapHeight, false);
                         return shot;
                     }
