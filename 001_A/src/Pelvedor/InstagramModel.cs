@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using Foundation;
@@ -262,10 +263,15 @@ namespace Pelvedor
 					// Always show caption.
 					newItem.ExtraFields["mustShowCaption"] = "1";
 
-					// created_time is parsed with the current culture; if parsing fails,
-					// PublishDateTime keeps its default rather than throwing.
+					// created_time is parsed as Unix epoch seconds (UTC, kept as local time), else as a date with the
+					// current culture; if parsing fails, PublishDateTime keeps its default rather than throwing.
 					DateTime date;
-					if (DateTime.TryParse(mediaItem.created_time, out date))
+					long epochSeconds;
+					if (long.TryParse(mediaItem.created_time, NumberStyles.Integer, CultureInfo.InvariantCulture, out epochSeconds))
+					{
+						newItem.PublishDateTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(epochSeconds).ToLocalTime();
+					}
+					else if (DateTime.TryParse(mediaItem.created_time, out date))
 					{
 						newItem.PublishDateTime = date;
 					}
