@@ -224,6 +224,8 @@ namespace Pelvedor
 
         protected override void OnDestroy()
         {
+            Runtime.Instance.ApplicationLaunched -= HandleApplicationLaunched;
+
             if (btnStartApp != null)
             {
                 btnStartApp.UnwireEvents();
