@@ -296,7 +296,10 @@ namespace Pelvedor
 
 		private void ClickSaveBtn(object sender, EventArgs e)
 		{
-			DismissSelf();
+			if (null != ApplicationItem.Parent)
+			{
+				ScreenEvents.TriggerDismissScreenRequest(ApplicationItem.Parent.Id.ToString());
+			}
 		}
 
 		private void ClickCancelBtn(object sender, EventArgs e)
