@@ -432,12 +432,21 @@ namespace Pelvedor.IoC
                 if (instance != null)
                 {
                     // Two threads resolving the same singleton at once can each create an
-                    // instance; the last Register call wins the cache.
+                    // instance; the first one cached wins and is returned to every caller.
                     if (this.IsSingleton(serviceType, tag))
                     {
-                        // Caches the new singleton so later calls return this object instead of
-                        // building another one.
-                        this.Register(serviceType, instance, tag);
+                        lock (this.internalDelegateLock)
+                        {
+                            TypeRegistration existing;
+                            if (this.resolveMap.TryGetValue(tagKey, out existing) && existing != null)
+                            {
+                                return existing.ImplementingInstance;
+                            }
+
+                            // Caches the new singleton so later calls return this object instead of
+                            // building another one.
+                            this.Register(serviceType, instance, tag);
+                        }
                     }
                 }
                 return instance;
