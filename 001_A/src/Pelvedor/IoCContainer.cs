@@ -325,12 +325,21 @@ namespace Pelvedor
                     // Singleton results are stored as instances so later calls return the same
                     // object. Other registration types are built on every call.
                     if (IsSingleton(type, tag))
-                        RegisterInstance(
-                            type,
-                            instance,
-                            tag,
-                            this
-                            );
+                    {
+                        lock (_lock)
+                        {
+                            var storedKey = new ServiceInfo(type, tag);
+                            InstanceRegistration stored;
+                            if (_instances.TryGetValue(storedKey, out stored) && stored != null)
+                                return stored.ImplementingInstance;
+                            RegisterInstance(
+                                type,
+                                instance,
+                                tag,
+                                this
+                                );
+                        }
+                    }
                 }
                 return instance;
             }
