@@ -31,6 +31,7 @@ namespace Pelvedor.IxvoVo {
 
 		public void RegisterApplicationUserPushIdentification(Guid applicationUserId, DataSet data) {
 			var response = WcfServiceRequest.MitaDex.Set("RegisterApplicationUserPushIdentification")
+				.Add(PelvedorMethodParameterName.ApplicationUserId, applicationUserId)
 				.Add(data, "ApplicationUserData");
 
 			var ds = HandleDataSetMethodCall(response);
@@ -38,6 +39,7 @@ namespace Pelvedor.IxvoVo {
 
 		public void UnregisterApplicationUserPushIdentification(Guid applicationUserId, DataSet data) {
 			var response = WcfServiceRequest.MitaDex.Set("UnregisterApplicationUserPushIdentification")
+				.Add(PelvedorMethodParameterName.ApplicationUserId, applicationUserId)
 				.Add(data, "ApplicationUserData");
 
 			var ds = HandleDataSetMethodCall(response);
