@@ -125,9 +125,8 @@ namespace Pelvedor
 
             Guid? companyId = StringHelper.ToGuid(StringHelper.GetValue(request.Data, "name", "company_id"));
 
-            // A missing or unparsable company_id always aborts. An empty Guid is rejected only for
-            // gets; puts may send it.
-            if (!companyId.HasValue || (!putDataSet && companyId == Guid.Empty))
+            // A missing, unparsable or empty company_id aborts a get; puts may go without one.
+            if (!putDataSet && (!companyId.HasValue || companyId == Guid.Empty))
             {
                 Logger.Warning("No company id found in packet header data (element.Name == 'company_id').\n\nSerialization operation cancelled: {0}", request.Name);
                 return null;
