@@ -112,6 +112,11 @@ namespace Pelvedor
 							this.next = this.current;
 							this.previous = default(T0);
 						}
+						else
+						{
+							this.previous = default(T0);
+							this.next = default(T0);
+						}
 					}
 					this.current = value;
 					this.PrepareNeighbours();
