@@ -327,6 +327,7 @@ namespace Pelvedor
 		
 		protected override void OnDestroy ()
 		{
+			Runtime.Instance.ApplicationLaunched-=HandleApplicationLaunched;
 		
 			toggleLiveView.NotDisposed(b=>{
 				b.Click-=ToggleLiveView;
