@@ -122,7 +122,7 @@ namespace Pelvedor
 			// Timeout lives on the shared static provider, so every new search resets it to one
 			// second for all instances.
 			_cacheProvider.Timeout = TimeSpan.FromSeconds (1);
-			IsUpdating = true;
+			IsUpdating = false;
 			// Cache keys are the escaped artist plus "_1" or "_2", one entry per page. For "Foo
 			// Bar" they are "Foo%20Bar_1" and "Foo%20Bar_2".
 			DataRequest = new RestDataRequest ("lastfm", string.Format (SearchUrl, ArtistToSearch.EscDataString (), LastFmApiKey), ArtistToSearch.EscDataString () + "_1", "");
@@ -146,8 +146,8 @@ namespace Pelvedor
 		{
 			if (_cacheProvider != null) {
 				if (DataRequest != null) {
-					// Non-short-circuit | evaluates both sides. IsUpdating starts true from
-					// InitializeSearch, so only a forced search sends until a callback clears it.
+					// Non-short-circuit | evaluates both sides. IsUpdating starts false from
+					// InitializeSearch; while a request is in flight only a forced search sends until a callback clears it.
 					if (!IsUpdating | forceRefresh) {
 						IsUpdating = true;
 
@@ -181,9 +181,12 @@ namespace Pelvedor
 
 		void _failureTask (object s, DataRequestEventArgs<string> e)
 		{
-			// Failed is never raised here, so listeners only see IsUpdating cleared.
+			// Failed is raised after IsUpdating is cleared.
 			Failure.FromException (e.Exception);
 			IsUpdating = false;
+			if (Failed != null) {
+				Failed (this, e);
+			}
 		}
 
 		private static T Load<T> (byte[] rawData, IDataRequest<string> request, out byte[] rawObject)

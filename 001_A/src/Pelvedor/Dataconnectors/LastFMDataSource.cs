@@ -76,7 +76,7 @@ namespace Pelvedor.Dataconnectors
 			// A one-second timeout makes cached data stale almost at once, so each update goes
 			// back to the network.
 			lastFMCache.Timeout = new TimeSpan(0, 0, 1);
-			IsUpdating = true;
+			IsUpdating = false;
             // File names take the decoded, URL-escaped artist, e.g. "Foo_upcoming.dat" and
             // "Foo_past.dat"; two artists decoding to the same text share files.
             DataRequest = new InternalDataRequest("LastFMUpcoming", string.Format(GetArtistEventFeed, Uri.EscapeDataString(ArtistToSearch.HtmlDecode()), API_KEY), Uri.EscapeDataString(ArtistToSearch.HtmlDecode()) + "_upcoming.dat", string.Empty);
@@ -96,8 +96,7 @@ namespace Pelvedor.Dataconnectors
 		
 		public void Update(bool forceUpdate)
 		{
-			// Skips while a request is running unless forced; the constructor sets IsUpdating, so
-			// the first plain Update() does nothing.
+			// Skips while a request is running unless forced.
 			if (lastFMCache != null && DataRequest != null && (!IsUpdating || forceUpdate))
 			{
 				IsUpdating = true;
