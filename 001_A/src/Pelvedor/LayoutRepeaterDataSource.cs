@@ -94,10 +94,11 @@ namespace Pelvedor
 		void RestoreLastRow()
 		{
 			// Resize last unfinished row
-			var requiredRows = (data.Count - 1) / columns + 1;
-			if (data.Count % columns != 0)
+			int itemCount = Math.Min(data.Count, MAX_ITEMS);
+			var requiredRows = (itemCount - 1) / columns + 1;
+			if (itemCount % columns != 0)
 			{
-				int rowItems = data.Count % columns;
+				int rowItems = itemCount % columns;
 				var row = tableRows[requiredRows - 1];
 				for (int i = rowItems; i < columns; i++)
 					row.RemoveViewAt(row.ChildCount - 1);
@@ -126,7 +127,8 @@ namespace Pelvedor
 			}
 
 			// Calculate how many rows are required
-			int requiredRows = (data.Count - 1) / columns + 1;
+			int itemCount = Math.Min(data.Count, MAX_ITEMS);
+			int requiredRows = (itemCount - 1) / columns + 1;
 			// Start adding views from tableRows one by one until requiredRows is reached
 			while (tableLayout.ChildCount < requiredRows && tableLayout.ChildCount < tableRows.Count)
 				tableLayout.AddView(tableRows[tableLayout.ChildCount]);
@@ -136,10 +138,10 @@ namespace Pelvedor
 				tableLayout.RemoveViewAt(tableLayout.ChildCount - 1);
 
 			// Resize last unfinished row
-			if (data.Count % columns != 0)
+			if (itemCount % columns != 0)
 			{
 				// Fill it with placeholders
-				int rowItems = data.Count % columns;
+				int rowItems = itemCount % columns;
 				var row2 = tableRows[requiredRows - 1];
 				// Drops the real cells past the item count so weighted placeholders keep the
 				// partial row's cells at full-row width.
