@@ -108,7 +108,7 @@ namespace Pelvedor
 
         /// <summary>
         /// Sets the discography list templates, then ensures one inner track-list page exists. The
-        /// check looks at the child's Widget name, so a child already present is reused and not
+        /// check looks at the child's controller type, so a child already present is reused and not
         /// duplicated.
         /// </summary>
         private static void PreInitializeDiscography(AppItem applicationItem)
@@ -128,7 +128,7 @@ namespace Pelvedor
                 .AT(StringTable.Get(118793), StringTable.Get(287751))
                 .AT(StringTable.Get(118762), true);
 
-            var innerListItems = applicationItem.Children.FirstOrDefault(item => string.Equals(item.Widget, StringTable.Get(287824), StringComparison.OrdinalIgnoreCase));
+            var innerListItems = applicationItem.Children.FirstOrDefault(item => item.ControllerType == Internationalize(StringTable.Get(287824)));
             if (innerListItems == null)
             {
                 innerListItems = applicationItem.CreateInnerController(applicationItem.Caption, Internationalize(StringTable.Get(287824)))
