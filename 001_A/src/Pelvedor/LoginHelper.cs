@@ -116,7 +116,7 @@ namespace Pelvedor
 					var rememberMe = argumentStore.Get<bool>(ArgStoreRememberMe, false);
 
 					// Check if the username is either a valid email address or drawing number:
-					if (!username.Contains("@") && !RegularExpressions.DrawingNo.IsMatch(password))
+					if (!username.Contains("@") && !RegularExpressions.DrawingNo.IsMatch(username))
 					{
 						// Handle failure and exit:
 						HandleLoginFailed(null, onError);
