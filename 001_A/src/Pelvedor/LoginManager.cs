@@ -370,9 +370,9 @@ namespace Pelvedor
 			}
 
 			// Succeeds only when PerformHostedLogin returns the same instance it just stored in
-			// AMUser.Current; a null result counts as success only if AMUser.Current was already
-			// null.
-			return AMUser.Current == PerformHostedLogin(identity);
+			// AMUser.Current; a null result never counts as success.
+			var hostUser = PerformHostedLogin(identity);
+			return hostUser != null && AMUser.Current == hostUser;
 		}
 
 		/// <summary>
