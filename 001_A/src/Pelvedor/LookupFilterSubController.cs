@@ -100,6 +100,9 @@ namespace Pelvedor
 
 		private ILookupData CalcData ()
 		{
+			if (fieldFilter == null)
+				return new ILookupData ();
+
 			// Lookup rows with a null or empty value are left out, so the list offers only real
 			// values.
 			var lists = fieldFilter.Lookup.Where (i => !string.IsNullOrEmpty ((i.GetValue (fieldFilter.FieldName) ?? string.Empty).ToString ()));
@@ -127,9 +130,10 @@ namespace Pelvedor
 		{
 			fieldFilter = ResolveRecursiveFilters (filter);
 
-			// Only a warning is logged; the following lines dereference fieldFilter anyway.
+			// Only a warning is logged and no template is built.
 			if (fieldFilter == null) {
 				Log.Warning ("No filter found");
+				return;
 			}
 
             bool isWsField = fieldFilter.DataField is WSDataField;
