@@ -471,7 +471,7 @@ namespace Pelvedor
 			this.ApplicationItem = applicationItem;
 
 			var browser = this.Browser;
-			var format = "AM.JSON.push(new {0});";
+			var format = "AM.JSON.push({0});";
 			// Only these fields of the view are serialized into the object pushed to AM.JSON.
 			var json = JSONHelper.ParseJToken (this.FragmentView, new [] {
 				"appId",
