@@ -592,7 +592,8 @@ namespace Pelvedor
 					FullScreenRequested = null;
 					// fullScreenButton is only created in SetAnchorView, so it is null if that was
 					// never called.
-					fullScreenButton.Click -= OnFullScreenButtonClick;
+					if (fullScreenButton != null)
+						fullScreenButton.Click -= OnFullScreenButtonClick;
 				}
 				base.Dispose(disposing);
 			}
