@@ -67,7 +67,7 @@ namespace Pelvedor
 			{
 				// Truncates to 32 bits on 64-bit handles; that only affects bucket spread, since
 				// equality still compares the full value.
-				return (int) obj;
+				return unchecked((int) obj.ToInt64());
 			}
 		}
 

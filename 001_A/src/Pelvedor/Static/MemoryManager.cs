@@ -298,7 +298,7 @@ namespace Pelvedor.Static
 			{
 				// The hash keeps only the low 32 bits of the handle on 64-bit systems; Equals
 				// still compares the full value.
-				return (int)obj;
+				return unchecked((int)obj.ToInt64());
 			}
 		}
 
