@@ -52,7 +52,7 @@ namespace Pelvedor
             var _children = _item.Children.OrderBy(item => item.Order).ToList();
 
             //rows per page
-            var _rows = ApplicationItem[Literals.Get(66277)];
+            var _rows = _item[Literals.Get(66277)];
             // Any unrecognised or missing value falls back to three rows per page.
             if (_rows == Literals.Get(66294))
                 this.rowsPerPage = 2;
