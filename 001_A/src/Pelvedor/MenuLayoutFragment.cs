@@ -107,10 +107,14 @@ namespace Pelvedor
 			try
 			{
 				if (this.menuItems == null)
+					this.menuItems = new MenuItems(Activity, this.Style ?? AppData.CurrentItem.NotNull(i => i.Style) ?? new Style((ApplicationItem)null), this.m);
+
+				if (this.menuItems == null)
 					return new View(Activity);
 
 				// The flag passed is whether there is more than one page.
 				var page = this.menuItems.MakeView(this.elements, (this.numberOfPages > 1));
+				this.view = page;
 
 				if (this.m != null)
 				{					
@@ -139,7 +143,7 @@ namespace Pelvedor
 			this.menuItems.Dispose();
 			this.menuItems = null;
 
-			view.Destroy();
+			view?.Destroy();
 			view = null;
 
 			base.OnDestroyView();
