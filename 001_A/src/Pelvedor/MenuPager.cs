@@ -71,7 +71,7 @@ namespace Pelvedor
      
 			//Get Columns
 	
-			switch (ApplicationItem ["weergave"])
+			switch (ApplicationItem != null ? ApplicationItem ["weergave"] : null)
 			{ // Display Configuration
 				case "5":
 				Columns = 5;
