@@ -760,6 +760,13 @@ namespace Pelvedor.CLI
 					case VDL.EDL.J:
 						if(predicates.Comparer!=null)
 						{
+							if(this.DataField!=null&&Pelvedor.DataModel.AMDataField.GetDataType(this.DataField.DataTypeId)==typeof(DateTime))
+							{
+								FieldFilter.DateEquals dateFilter=new FieldFilter.DateEquals();
+								dateFilter.Context=predicates;
+								dateFilter.Date=((DateTime)dateFilter.Context.Value).Date;
+								return item=>!dateFilter.Matches(item);
+							}
 							return new Func<CMSListContent,bool>(predicates.NotEqual);
 						}
 						return new Func<CMSListContent,bool>(this.NotEqualsIgnoreCase);
