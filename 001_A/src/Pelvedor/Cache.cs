@@ -543,7 +543,7 @@ namespace Pelvedor
 
                         // Returns true if file is not up-to-date
                         // Or if file doesn't exist
-                        shouldUpdate = (DateTime.Now.Subtract(new DateTime(1970, 1, 1)).TotalMilliseconds - t.LastModified()) >= Timeout.TotalMilliseconds;
+                        shouldUpdate = (DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalMilliseconds - t.LastModified()) >= Timeout.TotalMilliseconds;
                         return true;
                     }
                 }
@@ -553,7 +553,7 @@ namespace Pelvedor
                 Log.Error(e);
             }
 
-            result = default;
+            result = DefaultValue;
             shouldUpdate = true;
             return false;
         }
@@ -781,18 +781,18 @@ namespace Pelvedor
                 foreach (var waiting in ReleasePending(request.URL))
                 {
                     // Only neighbouring duplicates are detected. With IDs A, B, A, the blob is
-                    // converted three times, and because blob is reassigned after each conversion,
-                    // later listeners convert the output of earlier conversions.
+                    // converted three times.
                     var isFirst = !hasPrevious || !Equals(waiting.ID, previous);
                     previous = waiting.ID;
                     hasPrevious = true;
+                    var output = blob;
                     if (isFirst)
                     {
                         try
                         {
                             result = PreProcessor != null
                                 ? PreProcessor(blob, waiting)
-                                : ByteConvertor(blob, waiting, out blob);
+                                : ByteConvertor(blob, waiting, out output);
                         }
                         catch (Exception exception)
                         {
@@ -815,7 +815,7 @@ namespace Pelvedor
                     try
                     {
                         if (isFirst)
-                            WriteToDisk(waiting, blob);
+                            WriteToDisk(waiting, output);
                     }
                     catch (Exception exception)
                     {

@@ -589,7 +589,7 @@ namespace Pelvedor.Caching
 			{
 				QXL.G(exception);
 			}
-			value = default(TValue);
+			value = DefaultValue;
 			expired = true;
 			return false;
 		}
