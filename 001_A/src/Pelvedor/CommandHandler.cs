@@ -206,16 +206,16 @@ namespace Pelvedor
                     {
                         try
                         {
+                            if (input != null && type.IsInstanceOfType(input))
+                                return input;
                             return convertor.ConvertFrom(input);
                         }
                         catch (Exception ex)
                         {
                             Log.Debug(ex.ToString());
-                            // Falls back to the type's default instance, for example 0 for int.
-                            // For reference types without a parameterless constructor this call
-                            // throws, and InvokeCommand then moves on to the next candidate
-                            // method.
-                            return Activator.CreateInstance(type);
+                            // The error is passed on, and InvokeCommand then moves on to the next
+                            // candidate method.
+                            throw;
                         }
                     };
                 }
