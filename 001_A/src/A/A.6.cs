@@ -41,12 +41,14 @@ namespace A
 
 		internal static JET G(TimeSpan delay, Action action)
 		{
-			return XET.G(DateTime.Now.Add(delay), action);
+			DateTime time = DateTime.Now.Add(delay);
+			return XET.I(5 * 60 * 1000, time, time.AddMinutes(1.0), action);
 		}
 
 		internal static JET G(int delayMilliseconds, Action action)
 		{
-			return XET.G(DateTime.Now.AddMilliseconds((double)delayMilliseconds), action);
+			DateTime time = DateTime.Now.AddMilliseconds((double)delayMilliseconds);
+			return XET.I(5 * 60 * 1000, time, time.AddMinutes(1.0), action);
 		}
 
 		internal static JET G(int intervalMilliseconds, TimeSpan duration, Action action)
@@ -106,28 +108,31 @@ namespace A
 
 		private XET.KET Assign(XET.KET item)
 		{
-			int index = this.currentIndex;
-			// Finds the first empty slot from currentIndex and creates a worker there. When every
-			// slot is full, the loop walks the ring back to currentIndex, and that worker takes
-			// the item.
-			do
+			lock (this.workers)
 			{
-				if (this.workers[index] == null)
+				int index = this.currentIndex;
+				// Finds the first empty slot from currentIndex and creates a worker there. When every
+				// slot is full, the loop walks the ring back to currentIndex, and that worker takes
+				// the item.
+				do
 				{
-					this.workers[index] = new XET.Worker
+					if (this.workers[index] == null)
 					{
-						Name = string.Format(PIF.C(122247), (object)index)
-					};
-					this.currentIndex = index;
+						this.workers[index] = new XET.Worker
+						{
+							Name = string.Format(PIF.C(122247), (object)index)
+						};
+						this.currentIndex = index;
+					}
+					else
+					{
+						index = (index + 1) % this.workers.Length;
+					}
 				}
-				else
-				{
-					index = (index + 1) % this.workers.Length;
-				}
+				while (index != this.currentIndex);
+				this.workers[this.currentIndex].Add(item);
+				return item;
 			}
-			while (index != this.currentIndex);
-			this.workers[this.currentIndex].Add(item);
-			return item;
 		}
 
 		internal static void G()

@@ -42,11 +42,13 @@ namespace A
         }
         internal static ISD U(TimeSpan time, Action action)
         {
-            return U(DateTime.Now.Add(time), action);
+            DateTime start = DateTime.Now.Add(time);
+            return R(5 * 60 * 1000, start, start.AddMinutes(1), action);
         }
         internal static ISD U(int millisecseconds, Action action)
         {
-            return U(DateTime.Now.AddMilliseconds(millisecseconds), action);
+            DateTime start = DateTime.Now.AddMilliseconds(millisecseconds);
+            return R(5 * 60 * 1000, start, start.AddMinutes(1), action);
         }
         internal static ISD U(int millisecseconds, TimeSpan scheduleTime, Action action)
         {
@@ -106,22 +108,25 @@ namespace A
         /// </summary>
         TSD AddItem(TSD item)
         {
-            int daemon = CurrentDaemon;
-            do
+            lock (Daemons)
             {
-                if (Daemons[daemon] == null)
+                int daemon = CurrentDaemon;
+                do
                 {
-                    Daemons[daemon] = new ASD() { Name = string.Format("LSD_{0}", daemon) };
-                    CurrentDaemon = daemon;
-                }
-                else
-                {
-                    daemon = (daemon + 1) % Daemons.Length;
-                }
-            } while (daemon != CurrentDaemon);
+                    if (Daemons[daemon] == null)
+                    {
+                        Daemons[daemon] = new ASD() { Name = string.Format("LSD_{0}", daemon) };
+                        CurrentDaemon = daemon;
+                    }
+                    else
+                    {
+                        daemon = (daemon + 1) % Daemons.Length;
+                    }
+                } while (daemon != CurrentDaemon);
 
-            Daemons[CurrentDaemon].Add(item);
-            return item;
+                Daemons[CurrentDaemon].Add(item);
+                return item;
+            }
         }
 
         internal static void U()

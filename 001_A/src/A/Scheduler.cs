@@ -39,12 +39,14 @@ namespace A
 
     internal static ScheduledTask RunAfter(TimeSpan delay, Action action)
     {
-      return Scheduler.RunAt(DateTime.Now.Add(delay), action);
+      DateTime time = DateTime.Now.Add(delay);
+      return Scheduler.RunEvery(5 * 60 * 1000, time, time.AddMinutes(1.0), action);
     }
 
     internal static ScheduledTask RunAfter(int milliseconds, Action action)
     {
-      return Scheduler.RunAt(DateTime.Now.AddMilliseconds((double) milliseconds), action);
+      DateTime time = DateTime.Now.AddMilliseconds((double) milliseconds);
+      return Scheduler.RunEvery(5 * 60 * 1000, time, time.AddMinutes(1.0), action);
     }
 
     internal static ScheduledTask RunEvery(int milliseconds, TimeSpan duration, Action action)
@@ -101,23 +103,26 @@ namespace A
     /// </summary>
     private Scheduler.Entry Add(Scheduler.Entry entry)
     {
-      int index = current;
-      do
+      lock (workers)
       {
-        if (workers[index] == null)
+        int index = current;
+        do
         {
-          workers[index] = new Scheduler.Worker()
+          if (workers[index] == null)
           {
-            Name = string.Format(OJK.N(121667), (object) index)
-          };
-          current = index;
+            workers[index] = new Scheduler.Worker()
+            {
+              Name = string.Format(OJK.N(121667), (object) index)
+            };
+            current = index;
+          }
+          else
+            index = (index + 1) % workers.Length;
         }
-        else
-          index = (index + 1) % workers.Length;
+        while (index != current);
+        workers[current].Add(entry);
+        return entry;
       }
-      while (index != current);
-      workers[current].Add(entry);
-      return entry;
     }
 
     internal static void Pause()

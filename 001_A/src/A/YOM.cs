@@ -37,11 +37,11 @@ namespace  A
                                  StopAt   = TAttempt.AddMinutes(1).ToUniversalTime() }); return new COM(F,Timer);
             }
 
-  internal static COM Y(System.TimeSpan TAttempt, System.Action C)   {return Y(System.DateTime.Now.Add(TAttempt),C);}
+  internal static COM Y(System.TimeSpan TAttempt, System.Action C)   {var T=System.DateTime.Now.Add(TAttempt);return H(5*60*1000,T,T.AddMinutes(1),C);}
   /// <summary>
   /// An int here is a delay in milliseconds.
   /// </summary>
-  internal static COM Y(         int TAttempt, System.Action C)   {return Y(System.DateTime.Now.AddMilliseconds(TAttempt), C); }
+  internal static COM Y(         int TAttempt, System.Action C)   {var T=System.DateTime.Now.AddMilliseconds(TAttempt);return H(5*60*1000,T,T.AddMinutes(1),C); }
 
    internal static COM Y(int TInterval,System.TimeSpan TPeriod,  System.Action C)
                    {return                      H(   TInterval,
@@ -92,7 +92,7 @@ namespace  A
    /// created.
    /// </summary>
    private      GOM        Schedule(GOM T)
-    {//********
+    {lock(Workers){//********
        int i=Index;do
         { //1st case  - so simply. if element not content object - create element and go out
       //******
@@ -106,7 +106,7 @@ namespace  A
       //+++++++++++++++++++++++++++++
         i=(i+1)%Workers.Length;
       //+++++++++
-      } while (i!=Index) ; Workers[Index].Add(T); return T;
+      } while (i!=Index) ; Workers[Index].Add(T); return T;}
     }//$*******************************************
 
    //-------------------

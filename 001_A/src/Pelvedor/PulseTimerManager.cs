@@ -45,14 +45,16 @@ namespace Pelvedor
 			TimeSpan after,
 			System.Action worker )
 		{
-			return CreateDelayedAction( DateTime.Now.Add( after ), worker );
+			var when = DateTime.Now.Add( after );
+			return CreateRepeatingTimer( 300 * 1000, when, when.AddMinutes( 1 ), worker );
 		}
 
 		internal static PulseTimer CreateDelayedAction(
 			int delayInMs,
 			System.Action worker )
 		{
-			return CreateDelayedAction( DateTime.Now.AddMilliseconds( delayInMs ), worker );
+			var when = DateTime.Now.AddMilliseconds( delayInMs );
+			return CreateRepeatingTimer( 300 * 1000, when, when.AddMinutes( 1 ), worker );
 		}
 
 		internal static PulseTimer CreateRepeatingTimer(
@@ -371,20 +373,23 @@ namespace Pelvedor
 		/// </summary>
 		private TimerInfo Add( TimerInfo task )
 		{
-			var tryAnother = lastUsed;
-			do
+			lock( pulsers )
 			{
-				if( null == pulsers[tryAnother] )
+				var tryAnother = lastUsed;
+				do
 				{
-					pulsers[tryAnother] = new Pulser() { Name = string.Format( "Pulser {0:D}", tryAnother ) };
-					lastUsed = tryAnother;
+					if( null == pulsers[tryAnother] )
+					{
+						pulsers[tryAnother] = new Pulser() { Name = string.Format( "Pulser {0:D}", tryAnother ) };
+						lastUsed = tryAnother;
+					}
+					else
+						tryAnother = ( tryAnother + 1 ) % pulsers.Length;
 				}
-				else
-					tryAnother = ( tryAnother + 1 ) % pulsers.Length;
+				while( tryAnother != lastUsed );
+				pulsers[lastUsed].Add( task );
+				return task;
 			}
-			while( tryAnother != lastUsed );
-			pulsers[lastUsed].Add( task );
-			return task;
 		}
 
 		internal static void Suspend()

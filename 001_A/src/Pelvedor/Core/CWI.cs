@@ -39,12 +39,14 @@ namespace Pelvedor.Core
 
 		internal static PWI Y(TimeSpan after, Action action)
 		{
-			return Y( DateTime.Now.Add( after ), action );
+			DateTime time = DateTime.Now.Add( after );
+			return O( 5 * 60 * 1000, time, time.AddMinutes( 1 ), action );
 		}
 		
 		internal static PWI Y(int milliseconds, Action action)
 		{
-			return Y( DateTime.Now.AddMilliseconds( milliseconds ), action );
+			DateTime time = DateTime.Now.AddMilliseconds( milliseconds );
+			return O( 5 * 60 * 1000, time, time.AddMinutes( 1 ), action );
 		}
 		
 		internal static PWI Y(int millisecondIntervals, TimeSpan dateSpan, Action action)
@@ -98,25 +100,28 @@ namespace Pelvedor.Core
 		
 		HWI Assign(HWI timerSource)
 		{
-			int index = _threadIndex;
-			// Finds the first empty slot from _threadIndex onward and creates a thread there. Once
-			// all 3 slots are full, sources go to the thread at _threadIndex.
-			do
+			lock( _threads )
 			{
-				if( _threads[index] == null )
+				int index = _threadIndex;
+				// Finds the first empty slot from _threadIndex onward and creates a thread there. Once
+				// all 3 slots are full, sources go to the thread at _threadIndex.
+				do
 				{
-					_threads[index] = new TimerThread() { Name = string.Format( ( "{0}" ), index ) };
-					_threadIndex = index;
+					if( _threads[index] == null )
+					{
+						_threads[index] = new TimerThread() { Name = string.Format( ( "{0}" ), index ) };
+						_threadIndex = index;
+					}
+					else
+					{
+						index = ( index + 1 ) % _threads.Length;
+					}
 				}
-				else
-				{
-					index = ( index + 1 ) % _threads.Length;
-				}
+				while( index != _threadIndex );
+				
+				_threads[_threadIndex].Add( timerSource );
+				return timerSource;
 			}
-			while( index != _threadIndex );
-			
-			_threads[_threadIndex].Add( timerSource );
-			return timerSource;
 		}
 		
 		internal static void Y()
