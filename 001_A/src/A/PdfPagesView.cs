@@ -32,22 +32,21 @@ namespace A
         }
 
         /// <summary>
-        /// Failed is static and shared by every instance. After any adapter fails to open a file,
-        /// every later instance skips setup and stays empty until the process restarts.
+        /// Failed is static and shared by every instance: it tells whether the most recently
+        /// constructed instance failed to open its file.
         /// </summary>
         internal static bool Failed { get; private set; }
 
         internal PdfPagesView(Context context, Java.IO.File file) : base(context)
         {
-            if (context.T() || file.T() || Failed)
+            if (context.T() || file.T())
             {
                 return;
             }
 
             _adapter = new PdfPageAdapter(file);
             _adapter.T += OnPageChanged;
-            // An adapter that failed still leaves the view without a pager. A Failed result stays
-            // set process-wide.
+            // An adapter that failed still leaves the view without a pager.
             Failed = _adapter.Exception != null;
             if (!Failed)
             {

@@ -30,8 +30,8 @@ internal class PdfViewer : FrameLayout {
 	private TextView _pageInfo;
 
 	/// <summary>
-	/// Static, so one failed open makes every later viewer construct empty until the process
-	/// restarts.
+	/// Static, so it reflects whether the most recently constructed viewer failed to open its
+	/// file.
 	/// </summary>
 	internal static bool Failed { get; private set; }	
 
@@ -42,7 +42,7 @@ internal class PdfViewer : FrameLayout {
 	internal PdfViewer (Context context, Java.IO.File file) : base (context)
 	{
 		// Returning here leaves _pager and _adapter null, so the viewer shows nothing.
-		if (context.IsDisposed () || file.IsDisposed () || Failed) return;
+		if (context.IsDisposed () || file.IsDisposed ()) return;
 
 		_adapter = new PDFAdapter(file);
 		_adapter.OnPageSelected += OnPageSelected;
