@@ -205,11 +205,10 @@ namespace Pelvedor.DataModel
 				return Global.DBBool(this["BasedOnStaticDefinition"]);
 			}
 
-			// The setter writes "IsBasedOnStaticDefinition", while the getter reads
-			// "BasedOnStaticDefinition", so a value set here is not returned by the getter.
+			// The setter writes the same "BasedOnStaticDefinition" property that the getter reads.
 			set
 			{
-				this["IsBasedOnStaticDefinition"] = value.ToString();
+				this["BasedOnStaticDefinition"] = value.ToString();
 			}
 		}
 
@@ -1247,9 +1246,9 @@ namespace Pelvedor.DataModel
 				}
 
 				// Keys are lower-cased so that parameter names match placeholders without regard
-				// to case, while the value keeps the exact text found in the URL for Replace. If
-				// the same placeholder appears twice with the same casing, ToDictionary throws,
-				// and BuildUrl's catch then returns the raw Url.
+				// to case, while the value keeps the exact texts found in the URL for Replace. A
+				// placeholder that appears more than once is grouped under one key, and each of
+				// its distinct forms is replaced.
 				var placeHolderMapping = parameterPlaceHolders
 				                         .Cast<System.Text.RegularExpressions.Match>().Select(parameterPlaceHolder => new
 				{
@@ -1262,7 +1261,8 @@ namespace Pelvedor.DataModel
 					key = string.Format("{{{0}}}", a.parameterName).ToLower(),
 					original = string.Format("{{{0}}}", a.parameterName)
 				})
-				                         .ToDictionary(mapping => mapping.key, mapping => mapping.original);
+				                         .GroupBy(mapping => mapping.key)
+				                         .ToDictionary(group => group.Key, group => group.Select(mapping => mapping.original).Distinct().ToList());
 
 				foreach(var parameter in templateParameters)
 				{
@@ -1276,7 +1276,11 @@ namespace Pelvedor.DataModel
 						continue;
 					}
 
-					url = url.Replace(placeHolderMapping[parameterName], Global.DBString(parameter.GetValue()));
+					var parameterValue = Global.DBString(parameter.GetValue());
+					foreach(var original in placeHolderMapping[parameterName])
+					{
+						url = url.Replace(original, parameterValue);
+					}
 				}
 
 				// A new UriBuilder is built only when a placeholder was replaced; otherwise the
