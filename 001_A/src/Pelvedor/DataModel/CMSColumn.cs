@@ -55,9 +55,8 @@ namespace Pelvedor.DataModel
 				// conversion.
 				var dataType = GetDataTypeValueFromDataId(DataTypeId);
 
-				// This tests DataTableId, not DataTypeId, so a ZonedDateTime column takes the
-				// DateTime branch unless its table id equals that constant.
-				if (DataTableId == DataTypeConstants.ZonedDateTime)
+				// A ZonedDateTime column takes the time-zone formatter before the DateTime branch.
+				if (DataTypeId == DataTypeConstants.ZonedDateTime)
 				    return ValueFormatHelper.FormatTimeZone;
 				else if (dataType == typeof(DateTime))
 					return value => ValueFormatHelper.FormatDate(ConvertUtility.ConvertToDateTime(value));
@@ -110,13 +109,12 @@ namespace Pelvedor.DataModel
 				var formatter = ValueFormatter;
 				return new Func<object, object, int>((x, y) => compareWithFloat(formatter, x, y));
 			}
-			else if (dataType == typeof(double))
+			else if (dataType == typeof(double) || dataType == typeof(double?))
 				return CompareWithFloat;
 			else if (dataType == typeof(Guid))
 				return CompareWithGuid;
 
-			// Decimal maps to double? which matches none of the tests above, so Decimal columns
-			// sort as text, for example "10" before "9".
+			// Any type matching none of the tests above sorts as text.
 			return CompareWithString;
 		}
 		/// <summary>
@@ -159,7 +157,7 @@ namespace Pelvedor.DataModel
 				return ConvertUtility.ConvertToGuid(value);
 			else if (dataType == typeof(int))
 				return ConvertUtility.ConvertToInt(value);
-			else if (dataType == typeof(double))
+			else if (dataType == typeof(double) || dataType == typeof(double?))
 				return ConvertUtility.ConvertToDouble(value);
 			return value;
 		}
@@ -217,7 +215,7 @@ namespace Pelvedor.DataModel
 			var mapping = new Dictionary<Guid, Type>();
 			mapping.Add(DataTypeConstants.UniqueIdentifier, typeof(Guid));
 			// Nullable double on purpose or not, this entry is never equal to typeof(double),
-			// which the comparer and formatter branches rely on.
+			// so the comparer and formatter branches test for both.
 			mapping.Add(DataTypeConstants.Decimal, typeof(double?));
 			mapping.Add(DataTypeConstants.Boolean, typeof(bool));
 			mapping.Add(DataTypeConstants.TimeZone, typeof(double));
