@@ -36,12 +36,19 @@ namespace Pelvedor.Services
 				if (parameters != null) {
 					qs.Add (parameters);
 				}
-				// Each value is encoded once here because the rebuilt query string is written back
-				// into the URI as is.
+				// Each value is encoded once here and keeps its own pair, because the query string
+				// is written back into the URI as is.
+				var query = new StringBuilder ();
 				foreach (string key in qs.AllKeys) {
-					qs [key] = HttpUtility.UrlEncode (qs [key]);
+					foreach (string value in qs.GetValues (key) ?? new [] { string.Empty }) {
+						if (query.Length > 0)
+							query.Append ('&');
+						if (key != null)
+							query.Append (HttpUtility.UrlEncode (key)).Append ('=');
+						query.Append (HttpUtility.UrlEncode (value));
+					}
 				}
-				built.Query = qs.ToString ();
+				built.Query = query.ToString ();
 				var resolved = built.Uri;
 
 				string result = null;

@@ -62,14 +62,26 @@ namespace Pelvedor.Droid.Framework.WebCalls
                 }
 
                 // encode the values
+                var encodedQuery = new StringBuilder();
                 foreach (var item in queryParts.AllKeys)
                 {
-                    // Each value is stored back as a single entry, and the collection's ToString
-                    // encodes it once when the query is rebuilt below.
-                    queryParts[item] = queryParts[item];
+                    // Each value is encoded once here and keeps its own pair, so a key given more
+                    // than once is sent with each of its values.
+                    foreach (var value in queryParts.GetValues(item) ?? new[] { string.Empty })
+                    {
+                        if (encodedQuery.Length > 0)
+                        {
+                            encodedQuery.Append('&');
+                        }
+                        if (item != null)
+                        {
+                            encodedQuery.Append(HttpUtility.UrlEncode(item)).Append('=');
+                        }
+                        encodedQuery.Append(HttpUtility.UrlEncode(value));
+                    }
                 }
 
-                urib.Query = queryParts.ToString();
+                urib.Query = encodedQuery.ToString();
 
                 Uri wUri = urib.Uri;
 
@@ -124,8 +136,11 @@ namespace Pelvedor.Droid.Framework.WebCalls
                 }
 
                 // write the request body
-                using (var requestBodyStream = request.GetRequestStream())
+                bool bodyAllowed = !string.Equals(request.Method, "GET", StringComparison.OrdinalIgnoreCase)
+                    && !string.Equals(request.Method, "HEAD", StringComparison.OrdinalIgnoreCase);
+                using (var requestBodyStream = bodyAllowed ? request.GetRequestStream() : null)
                 {
+                    if (requestBodyStream != null)
                     using (var requestBodySize = new DataCountStream(requestBodyStream, null))
                     {
                         requestBodySize.TransferProgress += (read, total, count, finished) => { AdjustPercentage(arguments, 1, 50, read, total); };
@@ -143,10 +158,10 @@ namespace Pelvedor.Droid.Framework.WebCalls
                     using (var responseBodySize = new DataCountStream(responseBodyStream, null))
                     {
                         responseBodySize.TransferProgress += (read, total, count, finished) => { AdjustPercentage(arguments, 50, 100, read, total); };
-                        // Length is read from the raw response stream, so it is only meaningful
+                        // The total is the response's content length, so it is only meaningful
                         // when the server reports a size; the progress mapping skips updates when
-                        // the total is 0.
-                        responseBodySize.ExpectedRead = ConvertHelper.ConvertLongToInt(responseBodyStream.Length);
+                        // the total is not positive.
+                        responseBodySize.ExpectedRead = ConvertHelper.ConvertLongToInt(response.ContentLength);
                         var sr = new StreamReader(responseBodySize);
                         string result = sr.ReadToEnd();
                         responseBodySize.Close();
@@ -259,13 +274,13 @@ namespace Pelvedor.Droid.Framework.WebCalls
                 try
                 {
                     ExternalWebCallResult result = Call(arguments);
-                    // A cancelled result has no error, so it triggers OnSucceeded even though the
+                    // A cancelled result has no error and triggers neither callback, since the
                     // call did not complete.
                     if (result != null && result.Error != null && OnError != null)
                     {
                         OnError(result.Error);
                     }
-                    else if (result != null && result.Error == null && OnSucceeded != null)
+                    else if (result != null && result.Error == null && !result.Cancelled && OnSucceeded != null)
                     {
                         OnSucceeded();
                     }
