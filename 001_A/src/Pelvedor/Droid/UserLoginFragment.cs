@@ -331,7 +331,10 @@ namespace Pelvedor.Droid
 
         private void LoadSocialButtonContainer(string url)
         {
-            this.SocialButtonContainer.ApplyUrl(url, false);
+            if (this.SocialButtonContainer != null)
+            {
+                this.SocialButtonContainer.ApplyUrl(url, false);
+            }
         }
 
         private void SetupPasswordField()
@@ -536,6 +539,9 @@ namespace Pelvedor.Droid
                     catch (Exception ex)
                     {
                         var failure = Failure.New(ApplicationTraceContant.LoginHandlerMounted, ex);
+                        this.HideActivityIndicator();
+                        this.HideModalBusyIndicator();
+                        this.ShowConfirmationDialog(DictionaryTokens.AlertDialogErrorTitle, DictionaryTokens.AlertDialogInternalErrorReason, new[] { DictionaryTokens.AlertDialogOkButton }, null);
                     }
 
                     return;

@@ -390,7 +390,6 @@ namespace Pelvedor.Widgets.Login
 			ShowOverlay();
 
 			// A custom handler replaces the account service login entirely and runs synchronously.
-			// On an exception the indicator and overlay stay visible.
 			var loginHandler = CustomLoginHandler;
 			if (loginHandler != null)
 			{
@@ -410,8 +409,10 @@ namespace Pelvedor.Widgets.Login
 				}
 				catch (Exception exc)
 				{
-					//the CustomLoginHandler might be out of scope at this point, so we just log and forget about it
 					Log.Info("Error while invoking the custom login handler: '{0}'", exc);
+					HideActivityIndicator();
+					HideOverlay();
+					ShowMessage(L.S["Something went wrong"], L.S["Either your credentials are invalid, or we couldn't reach our servers."], new[] { L.S["Dismiss"] });
 				}
 				return;
 			}
