@@ -58,7 +58,7 @@ namespace Pelvedor
 			Click = null;
 			DisplayName = L.S["pending"];
 
-			switch (type)
+			switch (type?.ToLowerInvariant())
 			{
 				case "fb":
 				case "facebook":
