@@ -73,10 +73,11 @@ namespace Pelvedor
 					request.Accept = accept;
 					request.UserAgent = userAgent;
 				}
-				// A request stream is opened for every method, so a body is always written, empty
-				// when Body is null.
-				using ( Stream requestStream = request.GetRequestStream() )
+				// A request stream is opened for every method except GET, so a body is written, empty
+				// when Body is null; GET sends no body.
+				using ( Stream requestStream = string.Equals( request.Method, WebRequestMethods.Http.Get, StringComparison.OrdinalIgnoreCase ) ? null : request.GetRequestStream() )
 				{
+					if ( requestStream != null )
 					using ( var upload = new ProgressStream( requestStream, null ) )
 					{
 						// Upload progress maps to 1–50 percent, download to 50–100.
@@ -92,8 +93,9 @@ namespace Pelvedor
 						using ( var download = new ProgressStream( responseStream, null ) )
 						{
 							download.Progress += ( transferred, expected, chunk, finished ) => this.ReportProgress( call, 50, 100, transferred, expected );
-							// Response Length can throw on streams that do not support seeking.
-							download.ExpectedRead = ValueConverter.ToInt32( responseStream.Length );
+							// The response's content length is used, as the stream's Length throws on
+							// streams that do not support seeking.
+							download.ExpectedRead = ValueConverter.ToInt32( response.ContentLength );
 							var reader = new StreamReader( download );
 							string text = reader.ReadToEnd();
 							download.Close();
