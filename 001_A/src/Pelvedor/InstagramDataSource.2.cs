@@ -113,13 +113,15 @@ namespace Pelvedor
 
             string url = string.Format(this.VoteFormat, p_sMediaId, this.clientCredentials.Token);
             WebRequest request = WebRequest.Create(url);
-            request.Headers.Set(HttpRequestHeader.ContentType, "application/x-www-form-urlencoded");
+            request.ContentType = "application/x-www-form-urlencoded";
             request.Method = like ? WebRequestMethods.Http.Post : "DELETE";
 
             try
             {
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                return (int)response.StatusCode == 200;
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                {
+                    return (int)response.StatusCode == 200;
+                }
             }
             catch (WebException e)
             {
@@ -174,7 +176,7 @@ namespace Pelvedor
                 return null;
             }
 
-            string url = string.Format("https://api.instagram.com/v1/users/self/?access_token={0}", p_sSearchText, this.clientCredentials.Token);
+            string url = string.Format("https://api.instagram.com/v1/users/self/?access_token={0}", this.clientCredentials.Token);
             var result = new CachedAsyncMethod<InstagramUserSelfRootObject>(new CachedWebRequest(url, url.GetHashCode().ToString(), "application/x-www-form-urlencoded", null, null), this.SearchInstagramUserAsyncCache, this.clientCredentials);
             result.Failed += error =>
             {
@@ -207,7 +209,6 @@ namespace Pelvedor
             WebRequest request = WebRequest.Create(url);
             request.Method = WebRequestMethods.Http.Post;
             request.ContentType = "application/x-www-form-urlencoded";
-            request.Headers.Set(HttpRequestHeader.ContentType, "application/x-www-form-urlencoded");
 
             try
             {
