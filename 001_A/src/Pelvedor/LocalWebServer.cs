@@ -86,6 +86,14 @@ namespace Pelvedor
 			return (filename ?? String.Empty).ToLowerInvariant().Replace("\\", "/");
 		}
 
+		private bool TryGetFile(string key, out byte[] data)
+		{
+			lock (files)
+			{
+				return files.TryGetValue(key, out data);
+			}
+		}
+
 		public void Add(string filename, byte[] filedata)
 		{
 			string key = CreateKey(filename);
@@ -143,7 +151,7 @@ namespace Pelvedor
 
 		public void Clear()
 		{
-			files.Clear();
+			lock (files) files.Clear();
 			handlers.Clear();
 			RootFolder = null;
 		}
@@ -241,10 +249,9 @@ namespace Pelvedor
 					buffer = handler(command, context.Request.Url.GetComponents(UriComponents.Query, UriFormat.Unescaped));
 				}
 
-				else if (files.ContainsKey(command))
+				else if (TryGetFile(command, out buffer))
 				{
 					// Get file from filemount
-					buffer = files[command];
 				}
 
 				else if (this.RootFolder != null)
