@@ -18,7 +18,7 @@ namespace Tests.Designer
 	public class DesignerTests
 	{
 		// A second app in the server's folder, with its own id, and the designer who owns both.
-		internal static Guid AddAppAndDesigner(ServerHost server, Guid designer)
+		internal static Guid AddAppAndDesigner(ServerHost server, Guid designer, string login = "dora@example.org")
 		{
 			var other = new AppDefinition().Data;
 			var id = Guid.NewGuid();
@@ -30,7 +30,7 @@ namespace Tests.Designer
 			var designers = new DataTable("Designers");
 			foreach (var column in new[] { "Id", "Email", "Password", "Name", "Apps" })
 				designers.Columns.Add(column);
-			designers.Rows.Add(designer.ToString(), "dora@example.org", "design1", "Dora", "1234AB,5678CD");
+			designers.Rows.Add(designer.ToString(), login, "design1", "Dora", "1234AB,5678CD");
 			var set = new DataSet("Designers");
 			set.Tables.Add(designers);
 			set.WriteXml(Path.Combine(server.Folder, "designers.xml"), XmlWriteMode.WriteSchema);
@@ -84,6 +84,22 @@ namespace Tests.Designer
 			Assert.Equal(server.Server.Apps.ByDrawing("5678CD").Modified, installed.StructureModified);
 			Assert.True(File.Exists(Path.Combine(installed.CacheFolder, "dd.dat")));
 			AppData.Services.IApplicationService.DeleteApplication("5678CD");
+		}
+
+		// Job 2: a designer whose login name is a drawing number signs in on the previewer with an ordinary password
+		// (LoginHelper tests the user name against the drawing-number pattern).
+		[Fact]
+		public void ADesignerSignsInWithADrawingNumberAsHisName()
+		{
+			using var server = new ServerHost(new AppDefinition());
+			AddAppAndDesigner(server, Guid.NewGuid(), "4321XY");
+			using var device = server.Device(new AppDefinition(), "drawing=");
+
+			var output = device.Run("click btnLogin", "type txtUsername 4321XY", "type txtPassword design1", "click btnLogin",
+				"waitfor host: toast", "tree");
+
+			Assert.DoesNotContain("Something went wrong", output);
+			Assert.Contains("host: toast \"Your app is now automagically connected to your browser.\"", output);
 		}
 
 		// Job 9: the designer signs in on the previewer, which connects to the live view's hub (stubs/AppServer, liveViewHub
