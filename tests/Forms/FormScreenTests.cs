@@ -20,6 +20,19 @@ namespace Tests.Forms
 				"DWLabel \"Name\"", "DWTextField", "DWLabel \"Message\"", "DWTextArea");
 		}
 
+		// Job 74: the keyboard's Done key in the last field, a single-line one, sends the form: its thank-you page shows.
+		[Fact]
+		public void ContactFormSendsOnTheDoneKeyOfItsLastField()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Write us", "ContactForm", "ShowFieldOne=true", "FieldOneLabel=Name", "ThankYouMessage=Thanks for writing");
+			using var device = new Device(app);
+
+			var output = device.Run("click Write us", "type DWTextField[0] Ann", "enter DWTextField[0]", "show Thanks for writing");
+
+			Assert.Contains("\"Thanks for writing\"", output);
+		}
+
 		// Job 11: the app's info screen (reached from a sub-menu, the first menu keeps it for its info button) shows the
 		// app's name and its share and support buttons; a white-labelled app shows no footer.
 		[Fact]
@@ -75,6 +88,30 @@ namespace Tests.Forms
 			Assert.Contains("host: dialog \"Application\" \"Please fill out all the required fields.\"", output.Substring(0, output.IndexOf("chose OK")));
 			Assert.Contains(listener.Requests, head => head.StartsWith("GET http://guests.example.org/add?name=Ann "));
 			Assert.Contains("\"Thanks for signing\"", output);
+		}
+
+		// Job 72: a typed value with a space reaches a POST web service encoded once (WebWorkerService builds its query).
+		[Fact]
+		public void FormSendsATypedValueWithASpaceEncodedOnce()
+		{
+			var app = new AppDefinition();
+			var service = app.Add(AppDefinition.Root, "GuestWS", "", "IsLive=true", "Method=1", "Url=http://guests.example.org/add",
+				"InputDefinition=<definition><param name=\"name\" style=\"Query\" datatype=\"xsd:string\" required=\"true\" /></definition>",
+				"OutputDefinition=<definition><datatable id=\"5D9936AF-02BA-46F4-B376-BB203A2AD20D\" name=\"guests\" path=\"guests\" isarray=\"1\">" +
+				"<datafield id=\"6e1f3a9c-2d4b-4c8e-9f07-3b5a7d1c9e11\" name=\"name\" path=\"guests/name\" type=\"3E29102E-FBD6-E111-BE16-00155D130A1E\" /></datatable></definition>");
+			app.Item(service)["WidgetId"] = new Guid("F31D0E1B-B4F9-4D4E-A523-F965A05B466C");
+			var form = app.Add(AppDefinition.Menu, "Guestbook", "Form", "DataProviderId=" + service, "ThankYouMessage=Thanks for signing",
+				"Formbuilder=<layout version=\"1\"><container direction=\"V\"><textfield name=\"txtName\" label=\"Name\" binding=\"GuestWS.name\" /><button name=\"btnSubmit\" value=\"Send\" /></container></layout>");
+			app.Data.Tables["ApplicationItems"].Columns.Add("Script");
+			app.Item(form)["Script"] = "btnSubmit.click => GuestWS.execute()";
+			using var listener = new Listener(head => head.StartsWith("POST http://guests.example.org/add?") ? "{\"guests\":[]}" : null);
+			using var device = new Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			device.Run("click Guestbook", "type DWTextField[0] \"Ann Lee\"", "click Send", "show Thanks for signing");
+
+			Assert.Contains(listener.Requests, head => head.StartsWith("POST http://guests.example.org/add?name=Ann+Lee "));
 		}
 	}
 }
