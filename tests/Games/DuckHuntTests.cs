@@ -5,7 +5,7 @@ namespace Tests.Games
 	public class DuckHuntTests
 	{
 		// Job 71: the game first asks for a role (its template built into the screen's content); the hunter gets
-		// the hint label in place of the picker.
+		// the hint label in place of the picker, and not the list of the beacons.
 		[Fact]
 		public void TheHunterGetsTheHintInPlaceOfThePicker()
 		{
@@ -18,6 +18,7 @@ namespace Tests.Games
 			var hunter = output.Substring(output.LastIndexOf("host: activities"));
 			Assert.Contains("DWButton \"Duck\"", output.Substring(0, output.IndexOf("clicked")));
 			Assert.Contains("DWLabel \"No duck in sight.\"", hunter);
+			Assert.Contains("PullToRefreshLayout (gone)", hunter);
 			Assert.Contains("DWLinearLayout (gone)\n              DWLabel \"Join the game.", hunter.Replace("\r", ""));
 		}
 	}
