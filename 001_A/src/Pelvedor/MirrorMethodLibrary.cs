@@ -479,7 +479,7 @@ namespace Pelvedor
 					{
 						Runtime.Instance.Configuration["latitude"] = latitude;
 						Runtime.Instance.Configuration["longitude"] = longitude;
-						RemoteViewerBase.SendHostCommand("script", PropertyBag.From(string.Format("script=location.sh;scriptargs={0:F},{1:F}", lat, lon)));
+						RemoteViewerBase.SendHostCommand("script", PropertyBag.From(string.Format(System.Globalization.CultureInfo.InvariantCulture, "script=location.sh;scriptargs={0:F},{1:F}", lat, lon)));
 					}
 				}
 
@@ -892,7 +892,7 @@ namespace Pelvedor
 
 			List<string> moveToParents = new List<string> { "962C102E-FBD6-E111-BE16-00155D130A1E" };
 
-			var customBlocks = currApp.Items.Where(item => item.WidgetId.Equals("8F2C102E-FBD6-E111-BE16-00155D130A1E", StringComparison.OrdinalIgnoreCase))
+			var customBlocks = currApp.Items.Where(item => string.Equals(item.WidgetId, "8F2C102E-FBD6-E111-BE16-00155D130A1E", StringComparison.OrdinalIgnoreCase))
 				.All(item =>
 				{
 					item.Children.ForEach(child =>
