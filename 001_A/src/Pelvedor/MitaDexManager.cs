@@ -550,7 +550,7 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 			ServiceUrl = BaseUrl + path;
 
 			ServerType = string.Empty;
-			if (ServiceUrl.Contains(".dev.") || ServiceUrl.Contains("devhost.example/MobileService.Stable"))
+			if (ServiceUrl.Contains(".dev.") || ServiceUrl.Contains("devhost.example/mobileservice.stable"))
 			{
 				ServerType = "Dev";
 				AppData.Environment = AMEnvironment.Development;
@@ -999,8 +999,8 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 				 AMUser.Current.Id,                // userId
 				 app.AuthorizationLevel,                        // authorizationLevel
 				 AMUser.Current.EmailAddress,                  // email
-				 (AppData.Latitude.HasValue ? AppData.Latitude.Value : 0),
 				 (AppData.Longitude.HasValue ? AppData.Longitude.Value : 0),
+				 (AppData.Latitude.HasValue ? AppData.Latitude.Value : 0),
 				 app.DeploymentId.ToString(),
 				 SystemInfo.DeviceName,
 				 SystemInfo.Country,
