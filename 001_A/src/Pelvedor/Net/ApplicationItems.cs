@@ -18,6 +18,7 @@ namespace Pelvedor.Net
 
         private static TranslationTable _instance;
         private static string _currentLanguage;
+        private static string _deviceLanguage;
         #endregion
 
         #region Constructor
@@ -78,6 +79,7 @@ namespace Pelvedor.Net
             // below can only match if the platform returns a full tag. Any other value is used as
             // it stands, in its own case.
             string lang = Locale.Default.Language;
+            _deviceLanguage = lang;
             if (lang == "fr_FR")
             {
                 lang = "FR";
@@ -94,9 +96,9 @@ namespace Pelvedor.Net
         {
             get
             {
-                // Runs on every access, so a change of device language drops the cached table
+                // Checked on every access, so a change of device language drops the cached table
                 // before the lock below rebuilds it.
-                CheckCurrentLangage();
+                if (Locale.Default.Language != _deviceLanguage) { CheckCurrentLangage(); }
 
                 // Assure le thread-safe dans la création de l'instance partagée sur l'application.
                 lock (Verrou)
@@ -285,9 +287,12 @@ namespace Pelvedor.Net
 
                 var id = VVI.amu(operationGUI.Id);
                 if ((itemsGUI = outlineItems[id]) == null) { return; }
-                // itemsGUI is a dictionary, so an operation whose description has no entry under
-                // its id throws here.
-                operationGUI.Description = itemsGUI[operationGUI.Description];
+                // An operation whose description has no entry under its id keeps its description.
+                String description;
+                if (itemsGUI.TryGetValue(operationGUI.Description, out description))
+                {
+                    operationGUI.Description = description;
+                }
             }
 
             /// <summary>Initialise ce dictionnaire des items de menu avec les items spécifiés.</summary>
