@@ -201,7 +201,7 @@ namespace A
 
         private void HandleOutputParameters(object sender, DWWebView.GJ e)
         {
-            var query = Android.Net.Uri.Parse(e.Url).Query ?? String.Empty;
+            var query = Android.Net.Uri.Parse(e.Url).EncodedQuery ?? String.Empty;
             var parameters = HttpUtility.ParseQueryString(query);
 
             if (parameters != null) 

@@ -196,9 +196,9 @@ namespace Pelvedor
 
         private void HandleShouldStartLoadForServiceProvider(object sender, DWWebView.BrowserEventArgs e)
         {
-            // Query is null when the URL has none; an empty string keeps ParseQueryString from
+            // EncodedQuery is null when the URL has none; an empty string keeps ParseQueryString from
             // receiving null.
-            NameValueCollection queryString = HttpUtility.ParseQueryString(AndroidNet.Uri.Parse(e.Url).Query
+            NameValueCollection queryString = HttpUtility.ParseQueryString(AndroidNet.Uri.Parse(e.Url).EncodedQuery
                     ?? string.Empty);
 
             if (queryString != null)

@@ -80,9 +80,14 @@ namespace Android.Net
 			get { return Decode(EncodedPath); }
 		}
 
+		public string EncodedQuery
+		{
+			get { return Part(4); }
+		}
+
 		public string Query
 		{
-			get { return Decode(Part(4)); }
+			get { return Decode(EncodedQuery); }
 		}
 
 		public string Fragment
