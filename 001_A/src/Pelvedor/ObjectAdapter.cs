@@ -199,9 +199,8 @@ namespace Pelvedor
 				{
 					OnFirstBind.Invoke(ref view);
 				}
-				// OnBind is invoked without a null check. When no binder is set the exception is
-				// caught below and an empty placeholder view is returned.
-				OnBind.Invoke(position, view, GetElement(position));
+				// OnBind is optional. When no binder is set the created view is returned unbound.
+				OnBind?.Invoke(position, view, GetElement(position));
 
 				// apply visual feedback (heights) if neccessary
 				if (Columns > 1) {
