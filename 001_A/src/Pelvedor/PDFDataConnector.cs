@@ -75,8 +75,8 @@ namespace Pelvedor
 				if(enc != null) {
 					using(var inputStream = new MemoryStream(input))
 					using(var outputStream = new MemoryStream()) {
-						// When decryption fails the input bytes are stored unchanged and the
-						// output path is still returned.
+						// When decryption fails the request fails and nothing is stored. An empty
+						// input is the marker PDFViewerController leaves once it moved the file.
 						try {
 							enc.DecryptStream(inputStream, outputStream);
             					
@@ -87,6 +87,8 @@ namespace Pelvedor
 							request.Arguments["encrypted"] = 1;
 						} catch(Exception ex) {
 							Log.Debug("Error decrypting for file {1}: {0}", ex.ToString(), request.OutputPath);
+							if(input.Length > 0)
+								throw;
 							compressed = input;
 						}
 						return request.OutputPath;
