@@ -401,7 +401,7 @@ namespace Pelvedor
 
                 datasource.UpdateFailed += (ex) =>
                 {
-                    // do nothing
+                    DisplayError();
                 };
             }
         }
