@@ -211,14 +211,13 @@ namespace Pelvedor
                     && valueRequest.DataTypeId != JK.DataTypeID.Currency)
                 {
                     // Example: value texts "A", "B", "A" give two points, A = 2 and B = 1. Each
-                    // point is labelled with the primary value of the first item in its group.
+                    // point is labelled with the value text it counts.
                     var groups = items.GroupBy(item => ValueConverter.ToText(RequestValueReader.Read(item, valueRequest)));
                     List<HighChartData> graphDataList = new List<HighChartData>();
 
                     foreach (var group in groups)
                     {
-                        CMSListContent first = group.FirstOrDefault();
-                        HighChartData graphData = new HighChartData(ValueConverter.ToText(first != null ? first.GetValue(PrimaryDataName) : string.Empty))
+                        HighChartData graphData = new HighChartData(group.Key)
                             .With(StringTable.Get(186111), group.Count());
                         graphDataList.Add(graphData);
                     }

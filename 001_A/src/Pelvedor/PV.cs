@@ -140,17 +140,13 @@ namespace Pelvedor
 				// branch below; any other mapped type is grouped and counted.
 				if (mapping != null && mapping.DataTypeId != MJ.MT.N && mapping.DataTypeId != MJ.MT.R && mapping.DataTypeId != MJ.MT.G && mapping.DataTypeId != MJ.MT.QL)
 				{
-					// Records are grouped by the label field's mapped value, but each point's
-					// label is taken from the Key field of the first record in its group, so
-					// groups that share a key value yield duplicate labels.
+					// Records are grouped by the label field's mapped value, and each point is
+					// labelled with that group value.
 					var groups = allItems.GroupBy(d => BN.aeo(QWL.Y(d, mapping)));
 					var aggrItems = new List<AVN>();
 					foreach (var group in groups)
 					{
-						var itemData = group.FirstOrDefault();
-						// A group from GroupBy always has at least one record, so the empty-string
-						// fallback is only defensive.
-						var dataPoint = new AVN(BN.aeo(itemData != null ? itemData.GetValue(Key) : string.Empty))
+						var dataPoint = new AVN(group.Key)
 							.OT(OJK.N(277924), group.Count());
 						aggrItems.Add(dataPoint);
 					}
