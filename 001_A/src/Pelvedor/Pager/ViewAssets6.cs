@@ -141,8 +141,13 @@ namespace Pelvedor.Pager
 						_next = _current;
 						_previous = default(TPage);
 					}
-					// A page that is neither neighbour keeps both old neighbours, which may then
-					// point at the wrong items.
+					else
+					{
+						_previous = default(TPage);
+						_next = default(TPage);
+					}
+					// A page that is neither neighbour drops both old neighbours so they are
+					// created again for the new position.
 					_current = value;
 					FillNeighbours();
 				}
