@@ -101,15 +101,29 @@ namespace Pelvedor
             };
             this.DownloadDataCompleted += handler;
 
+            var previousContext = SynchronizationContext.Current;
             try
             {
+                // Completion is raised without the caller's context so the blocked thread can be released.
+                SynchronizationContext.SetSynchronizationContext(null);
                 this.DownloadDataAsync(new System.Uri(uriString));
-                // When the wait times out, result is still null and is returned while the download
-                // may still be running; an exception from starting the request also ends in null.
+                SynchronizationContext.SetSynchronizationContext(previousContext);
+                // When the wait times out, the download is cancelled and null is returned; an
+                // exception from starting the request also ends in null.
                 var waitHandleSignalled = this.fDispatch.WaitOne(this.Timeout);
+                if (!waitHandleSignalled)
+                {
+                    this.DownloadDataCompleted -= handler;
+                    this.CancelAsync();
+                }
             }
             catch (System.Exception)
             {
+                this.DownloadDataCompleted -= handler;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previousContext);
             }
 
             // Return the result
