@@ -121,6 +121,10 @@ namespace Pelvedor
 			
 			lock(this.theLock)
 			{
+				if(this.CheckValidity() == false)
+				{
+					return new Dictionary<string, object>();
+				}
 				return new Dictionary<string, object>(
 					this.cacheMap
 					.Value
@@ -447,7 +451,12 @@ namespace Pelvedor
 
 		public ApplicationUser GetApplicationUser()
 		{
-			return this.GetApplicationUser(StringUtilities.Wrap(this.currentApp.ApplicationUser));
+			ApplicationInfo app = this.currentApp;
+			if(app == null)
+			{
+				return null;
+			}
+			return this.GetApplicationUser(StringUtilities.Wrap(app.ApplicationUser));
 		}
 
 		public ApplicationUser GetApplicationUser(Guid id)
