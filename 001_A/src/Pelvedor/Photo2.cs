@@ -148,7 +148,7 @@ namespace Pelvedor
                     holder.SubTitle.SetNormalText(data.Count().ToString());
 
                     String thumbnail = firstContent.GetThumbnailUrl();
-                    if (firstContent != null && !string.IsNullOrEmpty(thumbnail))
+                    if (firstContent != null)
                     {
                         if (!string.IsNullOrEmpty(thumbnail))
                         {
@@ -245,6 +245,10 @@ namespace Pelvedor
                         item["datasource"] = "4";
                     }
                     IDataSource dataSource = DataConnectors.GetDataSource<IDataSource>(item.Widget, item);
+                    if (dataSource == null)
+                    {
+                        continue;
+                    }
                     DataSourceUpdateCompletedEventHandler? updateDateComplete = null;
                     // Handler that removes itself, so each source triggers BindData only once. It
                     // is declared first so the lambda can refer to itself.
