@@ -319,8 +319,8 @@ namespace Pelvedor
             }
 
             _loading = true;
-            // Loading more runs on a pool thread. _loading is reset only when the load does not
-            // throw.
+            // Loading more runs on a pool thread. _loading is reset whether or not the load
+            // throws.
             ThreadPool.QueueUserWorkItem(_ =>
             {
                 try
@@ -345,6 +345,7 @@ namespace Pelvedor
                 }
                 catch (System.Exception ex)
                 {
+                    _loading = false;
                     Log.Error(ex);
                 }
             });
