@@ -647,6 +647,7 @@ namespace Pelvedor
             var votings = PropertyBag.From(Global.DBString(parts[3]), ";,", "=:");
             votes.Clear();
             this["poll.total"] = parts[2];
+            if (CurrentQuestion == null) CurrentQuestion = new CMSListContent();
             CurrentQuestion["total"] = parts[2];
             int myvote = -1; //-1 = no vote.
             // "chosen" holds the Order the user voted for; StartPoll resets it to null so earlier
