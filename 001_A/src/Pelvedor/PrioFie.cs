@@ -57,8 +57,7 @@ namespace Pelvedor
 
         /// <summary>
         /// Climbs past client-only items to the nearest ancestor that is not client-only. Returns
-        /// null when the item reached has no parent, so a root item never counts as a logical top,
-        /// and callers such as GetDataSourceIdentifier then dereference null.
+        /// the item itself when the item reached has no parent.
         /// </summary>
         private ApplicationItem GetDataSourceLogicalTop(ApplicationItem item)
         {
@@ -67,7 +66,7 @@ namespace Pelvedor
                 return GetDataSourceLogicalTop(item.Parent);
             }
 
-            if (item.Parent == null) return null;
+            if (item.Parent == null) return item;
             return item;
         }
     }
@@ -165,12 +164,11 @@ namespace Pelvedor
         public event Action RCT;
 
         /// <summary>
-        /// Throws when no handler is subscribed to QCT, since Invoke is called without a null
-        /// check.
+        /// Raises QCT when a handler is subscribed; otherwise does nothing.
         /// </summary>
         public void RG(bool force = false)
         {
-            QCT.Invoke();
+            QCT?.Invoke();
         }
 
         public bool CanRefresh => false;
