@@ -302,7 +302,7 @@ namespace Pelvedor
                             if (errorCallBack != null) {
                                 if (ex != null)
                                     errorCallBack(ex, __delegateRequest);
-                                else if (newItem.Equals(default(TValue)))
+                                else if (EqualityComparer<TValue>.Default.Equals(newItem, default(TValue)))
                                     errorCallBack(new Exception("Get: Bearing data NULL, processing failed!"), __delegateRequest);
                             }
                             else 
@@ -311,7 +311,7 @@ namespace Pelvedor
                             // Only non-default results are stored in memory, reported to the save
                             // handler and written to disk; a default result leaves the existing
                             // cache untouched.
-                            if (!newItem.Equals (default(TValue))) {
+                            if (!EqualityComparer<TValue>.Default.Equals(newItem, default(TValue))) {
                                 Set (item, newItem);
                                 if (saveHandler != null)
                                     saveHandler.WFN (item);

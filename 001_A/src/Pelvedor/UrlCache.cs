@@ -340,7 +340,7 @@ namespace Pelvedor
                             {
                                 if (error != null)
                                     onErrorHandler(error, itemRequest);
-                                else if (data.Equals(default(TData)))
+                                else if (object.Equals(data, default(TData)))
                                     onErrorHandler(new Exception("Result is empty"), itemRequest);
 
                             }
@@ -349,7 +349,7 @@ namespace Pelvedor
 
                             // Memory is updated before notify, so a listener calling GetData sees
                             // the new value; the disk write follows.
-                            if (!data.Equals(default(TData)))
+                            if (!object.Equals(data, default(TData)))
                             {
                                 AddToCache(itemId, data);
 
