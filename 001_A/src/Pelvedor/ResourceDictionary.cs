@@ -129,7 +129,7 @@ namespace Pelvedor
 			lock (_syncRoot)
 			{
 				result = (from r in _dictionaryImplementation.Values
-						  where r.DataTableId.Equals(applicationItemId)
+						  where r.ApplicationItemId.Equals(applicationItemId)
 						  select r).FirstOrDefault();
 			}
 			if (result != null)
