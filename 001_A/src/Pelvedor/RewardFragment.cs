@@ -546,7 +546,7 @@ namespace Pelvedor
 		/// </summary>
 		private void GetRewardList()
 		{
-			// The campaign is matched below by comparing its Id with this user id value.
+			// The campaigns are only requested when a user id was passed in the state.
 			Guid appValue = this.ApplicationItem.ExtraValue<Guid>("ApplicationUserId", Guid.Empty);
 
 			if (appValue == Guid.Empty)
@@ -580,12 +580,13 @@ namespace Pelvedor
 
 					using (DataTable changeTable = resultSet.Tables["record"])
 					{
-						// Only the first campaign whose Id equals appValue is kept, and null is
-						// stored when none matches.
+						// The campaign matching the current selection is kept, and null is stored
+						// when none matches.
 						List<CMSListContent> campaigns = changeTable.AsList<CMSListContent>("record");
 						if (campaigns != null)
 						{
-							this.cmsListContent = campaigns.FirstOrDefault(r => r.Id == appValue);
+							CMSListContent selected = this.cmsListContent;
+							this.cmsListContent = campaigns.FirstOrDefault(r => selected != null && r.Id == selected.Id);
 							UiHelper.RunOnMainThread(() => this.LoadContent());
 						}
 					}
