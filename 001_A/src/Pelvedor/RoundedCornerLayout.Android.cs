@@ -20,8 +20,8 @@ namespace Pelvedor
     internal class RoundedCornerLayout : FrameLayout, ILayoutTemplateControl
     {
         /// <summary>
-        /// Created on the first draw and reused until it is disposed or recycled. It keeps the size
-        /// it was created with.
+        /// Created on the first draw and reused until it is disposed, recycled or the canvas size
+        /// changes.
         /// </summary>
         Bitmap maskBitmap;
         Paint paint;
@@ -107,9 +107,9 @@ namespace Pelvedor
             base.Draw(offscreenCanvas);
 
             // Create the mask bitmap if it doesn't exist yet
-            if(maskBitmap == null || maskBitmap.IsDisposed() || maskBitmap.IsRecycled) 
+            if(maskBitmap == null || maskBitmap.IsDisposed() || maskBitmap.IsRecycled || maskBitmap.Width != canvas.Width || maskBitmap.Height != canvas.Height) 
             {
-                // The mask is sized to the canvas on which it is first created.
+                // The mask is sized to the current canvas.
                 maskBitmap = CreateMask(canvas.Width, canvas.Height);
             }
 
