@@ -770,10 +770,10 @@ namespace Pelvedor
         {
             XDocument xmlDoc = new XDocument(new XDeclaration("1.0", "utf-8", null));
 
-            XElement xmlTheme = new XElement("themes", new XAttribute("style", UWPUIstyleManager.ActiveTheme.ThemeStyle));
+            XElement xmlTheme = new XElement("themes", new XAttribute("style", UWPUIstyleManager.ActiveTheme.ThemeStyle ?? string.Empty));
             xmlDoc.Add(xmlTheme);
 
-            XElement xmlStyle = new XElement("theme", new XAttribute("style", UWPUIstyleManager.ActiveTheme.ThemeName));
+            XElement xmlStyle = new XElement("theme", new XAttribute("style", UWPUIstyleManager.ActiveTheme.ThemeName ?? string.Empty));
             xmlTheme.Add(xmlStyle);
 
             this.formatGroup(xmlStyle, _uiColors, "color", prefix);

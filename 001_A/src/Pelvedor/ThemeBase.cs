@@ -597,9 +597,9 @@ namespace Pelvedor
 		public string SaveTheme (string prefix = null)
 		{
 			var xml = new XDocument (new XDeclaration ("1.0", "utf-8", null));
-			var style = new XElement ("Style", new XAttribute ("Name", ActiveTheme.ThemeStyle));
+			var style = new XElement ("Style", new XAttribute ("Name", ActiveTheme.ThemeStyle ?? string.Empty));
 			xml.Add (style);
-			var theme = new XElement ("Theme", new XAttribute ("Name", ActiveTheme.ThemeName));
+			var theme = new XElement ("Theme", new XAttribute ("Name", ActiveTheme.ThemeName ?? string.Empty));
 			style.Add (theme);
 			SavePropertiesInXml (theme, colors, "Color", prefix);
 			SavePropertiesInXml (theme, images, "Image", prefix);
