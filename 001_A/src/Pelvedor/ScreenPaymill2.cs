@@ -192,7 +192,7 @@ namespace Pelvedor
                 if (CustomerId != Guid.Empty)
                 {
                     // Returning here skips inflation until LoadCampaign has stored the campaign;
-                    // the loader's FullUpdate call then inflates it.
+                    // the loader's UpdateDisplay call then inflates it.
                     if (Campaign == null)
                         return;
                 }
@@ -414,7 +414,7 @@ namespace Pelvedor
                             // Campaign becomes null if the id is not in the returned list, which
                             // keeps the deduct button hidden.
                             Campaign = campaigns.FirstOrDefault(c => c.Id == campaignId);
-                            LifecycleRuntimeHelper.RunOnMainThread(FullUpdate);
+                            LifecycleRuntimeHelper.RunOnMainThread(() => UpdateDisplay(true));
                         }
                     }
                 }
