@@ -104,7 +104,7 @@ namespace Pelvedor
                 }, ValidAttributes.GetArray(ValidAttributes.EmailRecipient, ValidAttributes.EmailSubject, ValidAttributes.EmailIsHTML, ValidAttributes.EmailBody));
             });
 
-            factory.Add("Navigate Menu", new Func<XElement, NKN>(e =>
+            factory.Add("NavigateMenu", new Func<XElement, NKN>(e =>
             {
                 return new CallElement(e, args =>
                 {
@@ -117,12 +117,12 @@ namespace Pelvedor
                 application.Call(Converter.ToString(args[0]));
             }, new string[] { "PhoneNumber" })));
 
-            factory.Add("Add Contact", new Func<XElement, NKN>(e => new CallElement(e, args =>
+            factory.Add("AddContact", new Func<XElement, NKN>(e => new CallElement(e, args =>
             {
                 application.AddContact(Converter.ToString(args[0]), Converter.ToString(args[1]), Converter.ToString(args[2]), Converter.ToString(args[3]));
             }, new string[] { "FirstName", "LastName", "Address", "Phone" })));
 
-            factory.Add("Add Event", (e) =>
+            factory.Add("AddEvent", (e) =>
             {
                 return new CallElement(e, args =>
                 {
@@ -130,7 +130,7 @@ namespace Pelvedor
                 }, new string[] { "Title", "Location", "Date", "Time", "Note" });
             });
 
-            factory.Add("Facebook Share", new Func<XElement, NKN>(e => new CallElement(e, args =>
+            factory.Add("FacebookShare", new Func<XElement, NKN>(e => new CallElement(e, args =>
             {
                 // Only the URL is passed; the other two share values are always null.
                 application.FacebookShare(Converter.ToString(args[0]), null, null);
