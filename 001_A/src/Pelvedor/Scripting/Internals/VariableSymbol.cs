@@ -19,7 +19,7 @@ namespace Pelvedor.Scripting.Internals {
         {
             Name = name;
             Type = type;
-            Value = value;
+            _value = value;
         }
     }
 }
