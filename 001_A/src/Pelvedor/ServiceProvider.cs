@@ -708,8 +708,8 @@ namespace Pelvedor {
 				}
 			else
 			{
-				// The refresh token is appended to the query unescaped.
-				var url = serviceProvider.PelveDorServiceUrl + "&RefreshToken="+ refreshToken;
+				// The refresh token is appended to the query escaped.
+				var url = serviceProvider.PelveDorServiceUrl + "&RefreshToken="+ Uri.EscapeDataString(refreshToken);
 				// The URL hash code names the cache entry, so identical refresh URLs share one
 				// cached file. The file is encrypted with the provider id.
 				var request = new InternalDataRequest (url.GetHashCode().ToString(), url, url.GetHashCode().ToString() + ".dat", string.Empty){SaveEncrypted = true, EncryptionToken = this.Id.ToString()};
