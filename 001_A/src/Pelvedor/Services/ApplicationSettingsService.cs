@@ -27,6 +27,7 @@ namespace Pelvedor.Services
 
 		private ApplicationInfo currentApplication;
 		private bool didInvalidate;
+		private bool loadFailed;
 
 		private object synchronizationToken;
 
@@ -254,6 +255,7 @@ namespace Pelvedor.Services
 				}
 				catch (Exception ex)
 				{
+					loadFailed = true;
 					Log.Warning(ex);
 				}
 			}
@@ -359,6 +361,8 @@ namespace Pelvedor.Services
 
 						try
 						{
+							ms.Position = 0;
+
 							// Any failure here is logged by the outer catch and the default value
 							// is returned.
 							return binaryFormatter.Deserialize(ms);
@@ -408,6 +412,7 @@ namespace Pelvedor.Services
 				}
 
 				// Re-initialize
+				loadFailed = false;
 				userSettings = new Lazy<Dictionary<string, AMUserSetting>>(() => LoadSettingsForCurrentApplication());
 			}
 		}
@@ -426,7 +431,7 @@ namespace Pelvedor.Services
 				
 				// If the cache was never loaded there is nothing in memory, so the file is left as
 				// it is rather than overwritten with an empty set.
-				if (!userSettings.IsValueCreated)
+				if (!userSettings.IsValueCreated || loadFailed)
 				{
 					return;
 				}
