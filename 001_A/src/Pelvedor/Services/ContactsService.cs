@@ -50,9 +50,9 @@ namespace Pelvedor.Services
 
         async void AddInternal(CMSListContent person)
         {
-            // Values are read with "as string", so a non-string value counts as missing. Both
-            // first and last name must be non-empty, or nothing is opened.
-            if (string.IsNullOrEmpty(person["contact.firstname"] as string) || string.IsNullOrEmpty(person["contact.lastname"] as string))
+            // Values are read with "as string", so a non-string value counts as missing. The
+            // first or last name must be non-empty, or nothing is opened.
+            if (string.IsNullOrEmpty(person["contact.firstname"] as string) && string.IsNullOrEmpty(person["contact.lastname"] as string))
             {
                 Log.Info("Your contact must have a first or lastname!");
                 return;
@@ -95,7 +95,7 @@ namespace Pelvedor.Services
 
         void AddInternal(PropertyBag person)
         {
-            if (string.IsNullOrEmpty(person["contact.firstname"]) || string.IsNullOrEmpty(person["contact.lastname"]))
+            if (string.IsNullOrEmpty(person["contact.firstname"]) && string.IsNullOrEmpty(person["contact.lastname"]))
             {
                 // Same rule as the CMSListContent overload, but logged at trace level.
                 Log.Trace("Your contact must have a first or lastname!");
