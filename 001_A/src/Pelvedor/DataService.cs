@@ -822,10 +822,10 @@ namespace Pelvedor
                         var metadata = new OAuth1LeggedMetaData(webServiceInfo.ServiceProvider);
                         if (metadata != null)
                         {
-                            // The one-legged OAuth header is signed over the final request URL as
-                            // a GET. For this reason it must be computed after every query
-                            // parameter has been added.
-                            string? header = OAuthUtil.GenerateHeader(new Uri(request.ToString()), metadata.ConsumerKey, metadata.ConsumerSecret, metadata.Token, metadata.TokenSecret, "GET");
+                            // The one-legged OAuth header is signed over the final request URL
+                            // with the request's method. For this reason it must be computed after
+                            // every query parameter has been added.
+                            string? header = OAuthUtil.GenerateHeader(new Uri(request.ToString()), metadata.ConsumerKey, metadata.ConsumerSecret, metadata.Token, metadata.TokenSecret, webServiceInfo.ServiceMethod.ToString());
                             if (header != null)
                             {
                                 metadata.SetMetaValue("Authorization", header, true);

@@ -7,6 +7,9 @@ namespace Pelvedor
 	{
 		GET,
 		POST,
-		DELETE
+		DELETE,
+		PUT,
+		PATCH,
+		HEAD
 	}
 }

@@ -62,6 +62,8 @@ namespace Pelvedor.Services
 		private static readonly Regex xmlAttributeRegex = new Regex (@"\[\@(?<attributeName>[.a-zA-Z0-9_-]+)\]", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 		private static readonly Regex jsonpRegex = new Regex (@"^((?<callback>([a-zA-Z0-9_]+)\()\{)|^((?<callback>([a-zA-Z0-9_]+)\()\[)", RegexOptions.Compiled | RegexOptions.IgnoreCase | RegexOptions.Multiline);
 		private static readonly Regex illegalJsonTokenPathRegex = new Regex (@"\[(?<content>@.*)\]", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+		private readonly System.Runtime.CompilerServices.ConditionalWeakTable<AMWebservice, EventHandler<AMWebserviceOnFailedEventArgs>> oauth2FailureHandlers = new System.Runtime.CompilerServices.ConditionalWeakTable<AMWebservice, EventHandler<AMWebserviceOnFailedEventArgs>> ();
+		private readonly System.Runtime.CompilerServices.ConditionalWeakTable<AMWebservice, EventHandler> unauthorizedHandlers = new System.Runtime.CompilerServices.ConditionalWeakTable<AMWebservice, EventHandler> ();
 
 		public ExternalCMSDataService(IApplicationService applicationService, IWebWorkerService webWorkerService)
 		{
@@ -1105,8 +1107,15 @@ namespace Pelvedor.Services
 				webservice.OnFailure -= onFailureHandler;
 			};
 
-			webservice.OnFailure -= onFailureHandler;
-			webservice.OnFailure += onFailureHandler;
+			lock (oauth2FailureHandlers) {
+				EventHandler<AMWebserviceOnFailedEventArgs> previousFailureHandler;
+				if (oauth2FailureHandlers.TryGetValue (webservice, out previousFailureHandler)) {
+					webservice.OnFailure -= previousFailureHandler;
+					oauth2FailureHandlers.Remove (webservice);
+				}
+				oauth2FailureHandlers.Add (webservice, onFailureHandler);
+				webservice.OnFailure += onFailureHandler;
+			}
 
 			if (presentLoginWindow) {
 				uiService.ShowModalView (item, new ModalViewOptions {
@@ -1163,8 +1172,7 @@ namespace Pelvedor.Services
 				}
 			};
 
-			webservice.OnUnauthorized -= onUnauthorizedHandler;
-			webservice.OnUnauthorized += onUnauthorizedHandler;
+			ReplaceUnauthorizedHandler (webservice, onUnauthorizedHandler);
 
 			if (!provider.IsUserInteractionRequired) {
 				Log.Trace ("Skip UI. No interaction");
@@ -1172,10 +1180,12 @@ namespace Pelvedor.Services
 			}
 
 			Log.Info ("Userlogin (username/password)");
+			bool credentialsSubmitted = false;
 
 			ApplicationItem deviceRegistrationItem = UserLoginController.CreateLoginControllerApplicationItem (AppData.Services.IApplicationService.CurrentApplicationItem, 
 				L.S["Login"], L.S["Username"], L.S["Please enter your username"], false, (username, password) => {
 
+					credentialsSubmitted = true;
 					provider.SetAuthorizationParameterValue ("username", username);
 					provider.SetAuthorizationParameterValue ("password", password);
 
@@ -1193,7 +1203,8 @@ namespace Pelvedor.Services
 				IsStylingEnabled = true,
 				ModalViewStyle = ModalViewStyle.CoverVertical,
 				OnClose = (s, e) => {
-					webservice.FireOnFailed(new OperationCanceledException("The user cancelled the authorization."));
+					if (!credentialsSubmitted)
+						webservice.FireOnFailed(new OperationCanceledException("The user cancelled the authorization."));
 				}
 			});
 
@@ -1241,8 +1252,7 @@ namespace Pelvedor.Services
 				provider.ApplicationItem["login.pending"] = null;
 			};
 
-			webservice.OnUnauthorized -= onUnauthorizedHandler;
-			webservice.OnUnauthorized += onUnauthorizedHandler;
+			ReplaceUnauthorizedHandler (webservice, onUnauthorizedHandler);
 
 			if (!provider.IsUserInteractionRequired) {
 				return;
@@ -1310,6 +1320,19 @@ namespace Pelvedor.Services
 			}
 		}
 
+		private void ReplaceUnauthorizedHandler (AMWebservice webservice, EventHandler handler)
+		{
+			lock (unauthorizedHandlers) {
+				EventHandler previousHandler;
+				if (unauthorizedHandlers.TryGetValue (webservice, out previousHandler)) {
+					webservice.OnUnauthorized -= previousHandler;
+					unauthorizedHandlers.Remove (webservice);
+				}
+				unauthorizedHandlers.Add (webservice, handler);
+				webservice.OnUnauthorized += handler;
+			}
+		}
+
 		private DataSet ProcessCacheResultFromMemory (byte[] input, ICacheRequest<string> request, out byte[] compressed)
 		{
 			Arg.NotNull ("input", input);
@@ -1346,7 +1369,7 @@ namespace Pelvedor.Services
 				return null;
 			}
 
-			if (request.GetArgumentBool ("StoreOriginalData", false)) {
+			if (request.GetArgumentBool ("StoreOriginalData", false) && !string.IsNullOrEmpty (request.OutputPath)) {
 				string outputPath = request.OutputPath;
 				// OutputPath is swapped so that the raw reply is written under an "original"
 				// subfolder, then restored so the normal cache file is unaffected.
@@ -1544,7 +1567,7 @@ namespace Pelvedor.Services
                     if (oauthService != null) {
 
                         var targetUri = new System.Uri (webCall.ToString ());
-						var header = OAuthUtil.GenerateHeader(targetUri, oauthService.ConsumerKey, oauthService.ConsumerSecret, oauthService.Token, oauthService.TokenSecret, "GET");
+						var header = OAuthUtil.GenerateHeader(targetUri, oauthService.ConsumerKey, oauthService.ConsumerSecret, oauthService.Token, oauthService.TokenSecret, webservice.HttpMethod.ToString ().ToUpperInvariant ());
                         if (header != null) {
                             oauthService.SetAuthorizationParameterValue ("Authorization", header, true);
                             webCall.ReplaceWebHeader("Authorization", header.Replace("Authorization: ", string.Empty));
