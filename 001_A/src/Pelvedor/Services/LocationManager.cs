@@ -314,6 +314,7 @@ namespace Pelvedor.Services
                 // Listeners are notified after the stored position is updated, so they read the
                 // new value from Location.
                 OnUserLocationChanging.Call(this, () => new global::Android.Gms.Location.LocationEventArgs(location));
+                OnUserLocationChanged?.Invoke(this, EventArgs.Empty);
             }
             catch{
                 this.LERROR("Could not handle location change");
