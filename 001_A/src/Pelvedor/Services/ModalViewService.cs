@@ -47,7 +47,7 @@ namespace Pelvedor.Services
 			mModalViewFragment.Values
 				.Where((r) => { return r != null; })
 				.Select((r) => { ModalViewFragment tVal; r.TryGetTarget (out tVal); return tVal; })
-				.ForEach ((r) =>{r.Dismiss();});
+				.ForEach ((r) =>{ if (r != null) { r.Dismiss(); } });
 
 		   // Cleared after the dismiss calls so the map starts empty for the next Show.
 		   mModalViewFragment.Clear ();
@@ -198,7 +198,8 @@ namespace Pelvedor.Services
 	        var aFragment = Context as Fragment;
 	        return aFragment?.NotDisposed(_ =>
 	        {
-	            WeakReference<ModalViewFragment> tMV = mModalViewFragment[_.Handle];
+	            WeakReference<ModalViewFragment> tMV;
+	            mModalViewFragment.TryGetValue(_.Handle, out tMV);
 	            return tMV?.Let(a => {
 	                    ModalViewFragment tTarget;
 	                    a.TryGetTarget(out tTarget);
