@@ -238,7 +238,7 @@ namespace Pelvedor
 
 		internal static SettingsRow AppRegistrationRow(ApplicationItem appItem)
 		{
-			var RegisterApp = AppData.MitaDex.DreamApp.Items.FirstOrDefault(i => !i.IsClientOnly && (Guid.Parse(i.WidgetId)) == Environment.Widgets.LoyaltyCard);
+			var RegisterApp = AppData.MitaDex.DreamApp.Items.FirstOrDefault(i => !i.IsClientOnly && i.WidgetId != null && (Guid.Parse(i.WidgetId)) == Environment.Widgets.LoyaltyCard);
 			var user = AppData.MitaDex.DreamApp.ApplicationUserInstance;
 
 			var text = SettingsRow.CreateOuterContainerTemplate(SettingsRow.CreateNameTemplate(RegisterApp != null ? RegisterApp.Caption : L.S["App account"]) +
@@ -403,7 +403,7 @@ namespace Pelvedor
 								}
 								finally
 								{
-									button.Enabled = true;
+									UIManager.Execute(() => button.Enabled = true);
 									UIManager.Execute(() => controller.HideActivityIndicator());
 								}
 							}

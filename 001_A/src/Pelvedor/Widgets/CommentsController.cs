@@ -40,7 +40,7 @@ namespace Pelvedor.Widgets
                 }
 
                 // Default to the first CommenProvider block.
-                return AppData.MitaDex.DreamApp.Items.FirstOrDefault(i => object.Equals(Guid.Parse(i.WidgetId), Environment.Widgets.CommentProvider));
+                return AppData.MitaDex.DreamApp.Items.FirstOrDefault(i => i.WidgetId != null && object.Equals(Guid.Parse(i.WidgetId), Environment.Widgets.CommentProvider));
             }
         }
 
