@@ -62,7 +62,7 @@ namespace Pelvedor
         // Names labels
         public static string CreateNameTemplate(string name)
         {
-            return $"<label value=\"{name}\" TextColor=\"HeaderTextColor\" fontsize=\"17\" Maxlines=\"1\" name=\"nameLabel\" gravity=\"center\" />";
+            return $"<label value=\"{System.Security.SecurityElement.Escape(name)}\" TextColor=\"HeaderTextColor\" fontsize=\"17\" Maxlines=\"1\" name=\"nameLabel\" gravity=\"center\" />";
         }
 
         // value labels
@@ -73,7 +73,7 @@ namespace Pelvedor
 
         public static string CreateValueTemplate(string value)
         {
-            return $"<label value=\"{value}\" TextColor=\"ThirdTextColor\" width=\"wrap_content\" fontsize=\"15\" Maxlines=\"1\" name=\"valueLabel\" gravity=\"center\" />";
+            return $"<label value=\"{System.Security.SecurityElement.Escape(value)}\" TextColor=\"ThirdTextColor\" width=\"wrap_content\" fontsize=\"15\" Maxlines=\"1\" name=\"valueLabel\" gravity=\"center\" />";
         }
 
         // The template builders under the names of A/SwitchCell (twin: SettingsRowSwitch).
