@@ -208,7 +208,7 @@ namespace Pelvedor
             if (parent == null || string.IsNullOrWhiteSpace(parent.WidgetId))
                 return false;
 
-            if (parent.WidgetId.Equals(widgetId.ToString(), StringComparison.OrdinalIgnoreCase) && (skipClientOnlyItems || (!skipClientOnlyItems && !parent.IsClientOnly)))
+            if (parent.WidgetId.Equals(widgetId.ToString(), StringComparison.OrdinalIgnoreCase) && (!skipClientOnlyItems || (skipClientOnlyItems && !parent.IsClientOnly)))
             {
                 return true;
             }
