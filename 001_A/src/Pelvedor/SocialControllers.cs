@@ -464,6 +464,7 @@ namespace Pelvedor
 
 		IVideo video;
 		List<IVideo> videos;
+		DWButton wiredShareButton;
 
 		public VDDetailActivity () : base (Resource.Layout.VideoDetails, Resource.Id.LinMaster)
 		{
@@ -629,9 +630,12 @@ namespace Pelvedor
 				var btnShare = this.FindView<DWButton> (Resource.Id.BtnShare);
 				btnShare.Text = L.S ["Share"];
 				btnShare.Visibility = ViewStates.Visible;
-				// The handler is added on every widget start, so each start adds one more Share
-				// subscription.
-				btnShare.OnClick += (s, e_) => this.Share ();
+				// The handler is added once per button instance, so a later widget start adds no
+				// second Share subscription.
+				if (btnShare != this.wiredShareButton) {
+					btnShare.OnClick += (s, e_) => this.Share ();
+					this.wiredShareButton = btnShare;
+				}
 			}
 		}
 
