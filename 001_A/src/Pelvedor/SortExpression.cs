@@ -85,7 +85,7 @@ namespace Pelvedor
 						return input.ThenByDescending<TObject, object>( this.Expression, this.Comparer );
 				}
 			}
-			return this.Apply( input );
+			return this.Apply( (IEnumerable<TObject>)input );
 		}
 	}
 }
