@@ -135,6 +135,11 @@ namespace Pelvedor
 
         void AttachTextZeichnen()
         {
+            if (descriptionView != null)
+            {
+                this.FList.RemoveHeaderView(descriptionView);
+                descriptionView = null;
+            }
             var _description = this[Literals.Get(65547)];
             if (!string.IsNullOrEmpty(_description))
             {
