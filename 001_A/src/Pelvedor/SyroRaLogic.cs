@@ -271,7 +271,8 @@ namespace Pelvedor
 
             // Compares object references. LoadLocalUser assigns a new object to AMUser.Current
             // before returning it, so on success both sides point to the same object.
-            return AMUser.Current == this.LoadLocalUser(guid);
+            var localUser = this.LoadLocalUser(guid);
+            return AMUser.Current == localUser;
         }
 
         /// <summary>
@@ -562,7 +563,7 @@ namespace Pelvedor
 
                         // "result" holds the app count the server expects. On a mismatch the
                         // stored id and the cache are cleared, and the method recurses to fetch a
-                        // full list. If the counts never match, this recursion has no bound.
+                        // full list, unless a full list was already requested in this call.
                         if (res != appList.Count)
                         {
                             Logger.Info(
@@ -570,7 +571,7 @@ namespace Pelvedor
                                 appList.Count, res, uid, newuid);
                             PelvedorApp.SetSetting(cachePath, DataConverter.ConvertToUInt64(0).ToString());
                             ContentCache.Delete(Path.Combine(PelvedorApp.CacheFolder, appPath));
-                            return this.LoadNewApplicationInfos();
+                            return uid != 0 ? this.LoadNewApplicationInfos() : appList;
                         }
 
                         // The new id is stored only after the counts agree, so the next request
