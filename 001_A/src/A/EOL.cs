@@ -12,8 +12,8 @@ namespace A
 	using Android.Views;
 
 	/// <summary>
-	/// Device-info stub: settings are not stored, lookups return null, and the screen size reports
-	/// 0 by 0.
+	/// Device-info stub: settings are not stored, lookups return null or the given default, and
+	/// the screen size reports 0 by 0.
 	/// </summary>
 	internal sealed class EOL : WBF
 	{
@@ -31,7 +31,7 @@ namespace A
 
 		public string Z(string key, string defaultValue)
 		{
-			return null;
+			return defaultValue;
 		}
 
 		public string Z(string key)

@@ -21,7 +21,7 @@ namespace Pelvedor
 
 		public string LoadSetting( string name, string defaultValue )
 		{
-			return null;
+			return defaultValue;
 		}
 
 
