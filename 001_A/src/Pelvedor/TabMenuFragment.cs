@@ -452,7 +452,7 @@ namespace Pelvedor
                 if (index <= MaxTabs)
                 {
                     if (TabState.UpdateFragmentOnOpen(tab))
-                        adapter.NotifyDataSetChanged();
+                        adapter?.NotifyDataSetChanged();
                     SelectedTabIndex = index;
                 }
                 else
