@@ -148,7 +148,7 @@ namespace Pelvedor.Tasks.Janitor
             var found = false;
             lock (this.locker)
             {
-                found = this.pending.Any(task => task.Tag == tag);
+                found = this.pending.Any(task => object.Equals(task.Tag, tag));
             }
             return found;
         }
