@@ -97,22 +97,22 @@ namespace Pelvedor
 
             item = ApplicationItem.Get<FeedItem>("item", null);
             items = ApplicationItem.Get<List<FeedItem>>("items", null);
-
-            // Handlers are attached under the lock so registration never overlaps other work on
-            // the same lock.
-            lock (this.thread)
-            {
-                this.RegisterEvents();
-            }
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
             this.linTop.Click += this.OpenLink;
-            this.ivReply.Color = this.ApplicationItem.Style.IconColor;
-            this.ivRetweet.Color = this.ApplicationItem.Style.IconColor;
-            this.ivShare.Color = this.ApplicationItem.Style.IconColor;
+            var style = this.ApplicationItem.Style ?? new Style(null);
+            this.ivReply.Color = style.IconColor;
+            this.ivRetweet.Color = style.IconColor;
+            this.ivShare.Color = style.IconColor;
+            // Handlers are attached under the lock so registration never overlaps other work on
+            // the same lock.
+            lock (this.thread)
+            {
+                this.RegisterEvents();
+            }
             // Runs after the view fields are bound, since LoadTweet writes to every one of them.
             this.LoadTweet();
         }
@@ -198,7 +198,7 @@ namespace Pelvedor
 
         private void OpenUrl(string url)
         {
-            var intent = new Intent(Intent.ActionView);
+            var intent = new Intent(Intent.ActionSend);
             // The returned intents are unused; SetType and PutExtra change this same intent.
             var intentData = intent.SetType("text/plain");
             var intentExtra = intent.PutExtra(Intent.ExtraText, url);
