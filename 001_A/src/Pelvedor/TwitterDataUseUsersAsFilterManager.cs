@@ -88,9 +88,9 @@ namespace Pelvedor
 						{
 							if (string.IsNullOrEmpty(arg.Text))
 								return false;
-							// A word only matches when followed by a space, so a keyword at the
-							// very end of the text is not found; the match ignores case.
-							var curWord = filterWord.FirstOrDefault(key=> arg.Text.IndexOf(key + " ", StringComparison.InvariantCultureIgnoreCase) >= 0);
+							// A word only matches when followed by a space or when it ends the
+							// text; the match ignores case.
+							var curWord = filterWord.FirstOrDefault(key=> arg.Text.IndexOf(key + " ", StringComparison.InvariantCultureIgnoreCase) >= 0 || arg.Text.EndsWith(key, StringComparison.InvariantCultureIgnoreCase));
 							return curWord != null;
 						}
 						);
