@@ -147,6 +147,7 @@ namespace Pelvedor
 				AMActionBar.Style(adapter.GetApplicationItem(pager.CurrentItem), true);
 			};
 			SetContentView(pager);
+			UIManager.OnNavigationGesturesChanged -= OnNavigationGesturesChanged;
 			UIManager.OnNavigationGesturesChanged += OnNavigationGesturesChanged;
 		}
 

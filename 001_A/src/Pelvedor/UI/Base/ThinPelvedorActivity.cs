@@ -155,6 +155,7 @@ namespace Pelvedor.UI.Base
 
 			SetContentView(pager);
 
+			ActivityHelper.MenuPagingChanged -= OnMenuPagingChanged;
 			ActivityHelper.MenuPagingChanged += OnMenuPagingChanged;
 		}
 
