@@ -494,7 +494,7 @@ namespace Pelvedor
             if (item.IsMainMenu())
             {
                 if (Runtime.Instance.SingleAppMode)
-                    activity.Finish();
+                    (activity ?? GetReference(item)?.Activity ?? CurrentActivity)?.Finish();
                 else
                     Runtime.CloseApp();
                 return;
@@ -1164,6 +1164,7 @@ namespace Pelvedor
 
         internal static void NavigateTo(Guid start, Guid destination, bool force = false, bool forceAndRebuild = false)
         {
+            bool guardAcquired = false;
             try
             {
                 // The guard is an auto-reset event, so only one NavigateTo runs at a time. A
@@ -1182,6 +1183,7 @@ namespace Pelvedor
 
                     return;
                 }
+                guardAcquired = true;
 
                 var currentItem = AppData.CurrentItem;
                 if (currentItem == null || (currentItem.Id == destination && !force))
@@ -1339,7 +1341,7 @@ namespace Pelvedor
                 // The guard is released before the replay call, so the replayed NavigateTo can
                 // take it again. The replay recurses through the two-argument overload, which
                 // reads AppData.CurrentItem as the new start.
-                if (lastUnprocessedCommand.HasValue)
+                if (guardAcquired && lastUnprocessedCommand.HasValue)
                 {
                     Log.InfoWithCategory("LiveView", "Unprocessed -> Again");
                     var navigationCommand = lastUnprocessedCommand.Value;
@@ -1347,7 +1349,7 @@ namespace Pelvedor
                     navigateToGuard.Set();
                     NavigateTo(navigationCommand.Destination, navigationCommand.Force, navigationCommand.ForceAndRebuild);
                 }
-                else
+                else if (guardAcquired)
                 {
                     navigateToGuard.Set();
                 }
