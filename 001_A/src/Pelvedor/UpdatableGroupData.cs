@@ -163,7 +163,10 @@ namespace Pelvedor
 			this.Webservice.DataUpdateFailed += this.Webservice__DataUpdateFailed;
 			
 			if (clearCaches)
+			{
 				this.canLoadMoreData = true;
+				this.currentDataSetCount = 0;
+			}
 
 			// A non-null result means data is at hand. IsUpdating stays true only while a
 			// cache-clearing fetch is still pending.
@@ -193,6 +196,9 @@ namespace Pelvedor
 			// back on.
 			this.canLoadMoreData = false;
 			EventRaiser.Raise(this.LoadMoreDataFailed, this, EventArgs.Empty);
+
+			if (this.IsUpdating)
+				this.OnRefreshFailed((Exception)null);
 		}
 
 		/// <summary>
