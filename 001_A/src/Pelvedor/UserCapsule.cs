@@ -200,7 +200,7 @@ namespace Pelvedor
             // When nothing is stored, each read returns a new empty list that is not kept, so
             // adding items to it changes nothing in the capsule.
             get => Get(Resources.CmsData, new List<CMSListContent>());
-            set => this[Resources.CmsData] = new List<CMSListContent>();
+            set => this[Resources.CmsData] = value;
         }
 
         #endregion Singletons
