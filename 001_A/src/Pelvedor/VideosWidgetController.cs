@@ -52,22 +52,23 @@ namespace Pelvedor
 			bool autoPlay = ValueConverter.ToBoolean(applicationItem["VideoAutoPlay"]);
 			string videoUrl = ValueConverter.ToStringOrNull(applicationItem["[YoutubeWidget.Url]"]) ?? string.Empty;
 
-			// A URL can match more than one of the checks below (a youtube.com playlist URL, for
-			// instance), and each match then reconfigures the item again.
-			if (videoUrl.Contains("youtube.com") || videoUrl.Contains("youtu.be"))
+			// A youtube.com playlist URL is left to the playlist check below, so the item is
+			// configured only once.
+			if ((videoUrl.Contains("youtube.com") || videoUrl.Contains("youtu.be")) && !videoUrl.Contains("youtube.com/playlist?"))
 			{
 				string[] segments = new Uri(videoUrl).Segments;
 				string videoId = string.Empty;
 				if (videoUrl.Contains("youtube.com"))
 				{
-					// The ID is taken from the path segment that follows "watch" or "outu.be". If
+					// The ID is taken from the "v" query value, else from the path segment that
+					// follows "watch"; a short link takes its last path segment. If
 					// there is no match, IndexOf returns -1, so segment 0 is used. Going past the
 					// end throws.
-					videoId = segments[segments.IndexOf("watch", StringComparison.OrdinalIgnoreCase) + 1].Trim(new char[] { '/' });
+					videoId = GetQueryValue(new Uri(videoUrl), "v") ?? segments[segments.IndexOf("watch", StringComparison.OrdinalIgnoreCase) + 1].Trim(new char[] { '/' });
 				}
 				else
 				{
-					videoId = segments[segments.IndexOf("outu.be", StringComparison.OrdinalIgnoreCase) + 1].Trim(new char[] { '/' });
+					videoId = segments[segments.Length - 1].Trim(new char[] { '/' });
 				}
 
 				bool usingPlaylist = false;
@@ -125,7 +126,7 @@ namespace Pelvedor
 			if (videoUrl.Contains("youtube.com/playlist?"))
 			{
 				string[] segments = new Uri(videoUrl).Segments;
-				string playlistId = segments[segments.IndexOf("yoWidgetPlaylistId", StringComparison.OrdinalIgnoreCase) + 1].Trim(new char[] { '/' });
+				string playlistId = GetQueryValue(new Uri(videoUrl), "list") ?? segments[segments.IndexOf("yoWidgetPlaylistId", StringComparison.OrdinalIgnoreCase) + 1].Trim(new char[] { '/' });
 				applicationItem["Widget.PlaylistId"] = playlistId;
 				CreatePlaylistItemsWebservice(applicationItem, PlaylistItemsInputPath).AddInputParameter(PlaylistIdParameter, applicationItem["Widget.PlaylistId"] ?? string.Empty, true);
 				ConfigurePlaylistItemsTemplate(applicationItem);
@@ -134,11 +135,25 @@ namespace Pelvedor
 			if (videoUrl.Contains("vimeo.com"))
 			{
 				string[] segments = new Uri(videoUrl).Segments;
-				string videoId = segments[segments.IndexOf("videos", StringComparison.OrdinalIgnoreCase) + 1].Trim(new char[] { '/' });
+				int videosIndex = segments.IndexOf("videos", StringComparison.OrdinalIgnoreCase);
+				string videoId = (videosIndex >= 0 ? segments[videosIndex + 1] : segments[segments.Length - 1]).Trim(new char[] { '/' });
 				applicationItem["Widget.VideoId"] = videoId;
 				CreateRelatedVideosWebservice(applicationItem);
 				ConfigureVideoTemplate(applicationItem);
 			}
+		}
+
+		private static string GetQueryValue(Uri uri, string name)
+		{
+			foreach (string pair in uri.Query.TrimStart('?').Split('&'))
+			{
+				string[] parts = pair.Split(new char[] { '=' }, 2);
+				if (parts.Length == 2 && string.Equals(parts[0], name, StringComparison.OrdinalIgnoreCase) && parts[1].Length > 0)
+				{
+					return Uri.UnescapeDataString(parts[1]);
+				}
+			}
+			return null;
 		}
 
 		/// <summary>
