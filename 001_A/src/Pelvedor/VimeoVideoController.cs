@@ -87,7 +87,7 @@ namespace Pelvedor
             String ammType = item[FBI.N(new Byte[] { 97, 109, 109, 84, 121, 112, 101 })];
 
             // The marker is checked against the full link, before it is cut down to the id below.
-            Boolean isRelatedLink = videoId.ToLowerInvariant().Contains(FBI.N(new Byte[] { 47, 114, 101, 108, 97, 116, 101, 100, 45, 118, 105, 100, 101, 111, 115 }));
+            Boolean isRelatedLink = !String.IsNullOrEmpty(videoId) && videoId.ToLowerInvariant().Contains(FBI.N(new Byte[] { 47, 114, 101, 108, 97, 116, 101, 100, 45, 118, 105, 100, 101, 111, 115 }));
 
             if (!String.IsNullOrEmpty(videoId))
             {
