@@ -62,7 +62,7 @@ using System.Web.Services.Protocols;
 		{
 			_accessStream.Position = 0;
 			if ( url != "NONE" )
-				EncryptionHelper.Encrypt ( _accessStream, _transportStream, new Uri ( url ?? message.Url ) );
+				EncryptionHelper.Encrypt ( _accessStream, _transportStream, new Uri ( string.IsNullOrEmpty ( url ) ? message.Url : url ) );
 			else
 				Copy ( _accessStream, _transportStream );
 			_accessStream.Position = 0;
@@ -77,7 +77,7 @@ using System.Web.Services.Protocols;
 				if ( url != "NONE" )
 					try
 					{
-						EncryptionHelper.Decrypt ( workStream, _accessStream, new Uri ( url ?? message.Url ) );
+						EncryptionHelper.Decrypt ( workStream, _accessStream, new Uri ( string.IsNullOrEmpty ( url ) ? message.Url : url ) );
 					} catch
 					{
 						workStream.Position = 0;

@@ -84,9 +84,9 @@ namespace Pelvedor.Web.Services.Description
 			// copy it into the original stream so it is sent
 			newStream.Position = 0;
 
-			// new Uri throws when custUrl is empty, because the ?? fallback applies only to null.
+			// An empty or null custUrl falls back to the message URL.
 			if (custUrl != "INVALID_CMS_URL")
-				HttpFileHandler.CopyOutgoing(newStream, oldStream, new Uri(custUrl ?? message.Url));
+				HttpFileHandler.CopyOutgoing(newStream, oldStream, new Uri(string.IsNullOrEmpty(custUrl) ? message.Url : custUrl));
 			else
 				Copy(newStream, oldStream);
 
@@ -115,7 +115,7 @@ namespace Pelvedor.Web.Services.Description
 				{
 					try
 					{
-						HttpFileHandler.CopyIncoming(localStream, newStream, new Uri(custUrl ?? message.Url));
+						HttpFileHandler.CopyIncoming(localStream, newStream, new Uri(string.IsNullOrEmpty(custUrl) ? message.Url : custUrl));
 					}
 					catch
 					{
