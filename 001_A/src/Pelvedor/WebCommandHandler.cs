@@ -40,7 +40,7 @@ namespace Pelvedor
         private VerySimpleCrypto crypto;
 
         /// <summary>Regex to match commands.</summary>
-        private static readonly Regex commandRegex = new Regex(@"(?<cmd>(/?)(?<command>[a-zA-Z0-9_]+)\((?<parameters>.*)?\))",
+        private static readonly Regex commandRegex = new Regex(@"(?<cmd>(/?)(?<command>[a-zA-Z0-9_]+)\((?<parameters>(?:[^\[\]()]|\[(?:[^\[\]]|(?<d>\[)|(?<-d>\]))*(?(d)(?!))\])*)?\))",
                                                                RegexOptions.Compiled | RegexOptions.Singleline);
 
         /// <summary>Regex to match JSONP callback names (dotted JavaScript identifiers).</summary>
