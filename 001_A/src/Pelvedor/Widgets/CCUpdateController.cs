@@ -211,15 +211,17 @@ namespace Pelvedor.Widgets
 			if (spin.Value == 0)
 				return;
 			
+            btnConfirm.Enabled = false;
             spin.SetVisible(false, false);
             ShowActivityIndicator(null);
             await UpdateUserValue(spin.Value);
             HideActivityIndicator();
             spin.SetVisible(true, false);
-            // Reset only after the request returns, so a double tap while hidden cannot resend the
+            // The button stays disabled until the request returns, so a double tap cannot resend the
             // same amount.
             spin.Value = 0;
             HandleStepperValueChanged();
+            btnConfirm.Enabled = true;
         }
 
         public override void ApplyTheme()
