@@ -122,9 +122,9 @@ namespace Pelvedor.Widgets
                 return string.Empty;
             }
 
-            // "ChatTimestamp" is a single key per device, not per account, so switching accounts
-            // reuses the previous account's timestamp.
-            var modified = MitaDex.Global.DBULong(IApplicationSettingsService.LoadValue("ChatTimestamp", 0));
+            // The timestamp is stored per account, so switching accounts does not reuse
+            // the previous account's timestamp.
+            var modified = MitaDex.Global.DBULong(IApplicationSettingsService.LoadValue($"ChatTimestamp_{IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId}", 0));
 
             return $"GetChats([{IApplicationService.CurrentApplication.Id}], [{/*no version yet in application object*/null}], [{IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId}], [{modified}])";
         }
@@ -142,7 +142,7 @@ namespace Pelvedor.Widgets
             using (var info = result.Tables[infoTableName])
             {
                 var modified = Global.DBULong(Global.FirstField(info, "Modified"));
-                IApplicationSettingsService.SaveValue("ChatTimestamp", modified);
+                IApplicationSettingsService.SaveValue($"ChatTimestamp_{IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId}", modified);
             }
         }
     }
