@@ -332,9 +332,9 @@ namespace Pelvedor.Widgets
                 for (int i = 0; i < activeViews.Count; i++)
                 {
                     activeViews[i].CleanUp();
-                    activeView.Is<View>(v => v.Destroy());
-                    if (!activeView.IsDisposed())
-                        activeView.Dispose();
+                    activeViews[i].Is<View>(v => v.Destroy());
+                    if (!activeViews[i].IsDisposed())
+                        activeViews[i].Dispose();
                 }
             }
 
