@@ -138,6 +138,7 @@ namespace Pelvedor.Widgets
 			if (forceRefresh)
 			{
 				this.canLoadMoreData = true;
+				this.currentItemCount = 0;
 			}
 			// A non-null result means data is available right away; completion fires here only
 			// when no data object was held before, otherwise listeners learn of it through the
