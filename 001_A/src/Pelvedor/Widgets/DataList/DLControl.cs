@@ -240,7 +240,7 @@ namespace Pelvedor.Widgets.DataList
                     return;
                 }
                 if (DataContainer.DataObject != null)
-                    HandleDataChanged();
+                    NotifyDataChanged();
                 else
                 {
                     // Check if updates are already running
