@@ -36,7 +36,7 @@ namespace Pelvedor.Widgets.DataList
 					// item's value and is preferred over any longer path.
 					if (fk.ForeignCMSList != null && fk.ForeignCMSList.Id == parent.Id)
 					{
-						var filter = new AMFieldFilter(parent, fk.LocalColumn.Name, AMFilter.Operator.Equals, activeItem.GetValue(fk.ForeignColumn.Name));
+						var filter = new AMFieldFilter(current, fk.LocalColumn.Name, AMFilter.Operator.Equals, activeItem.GetValue(fk.ForeignColumn.Name));
 						relationFilter = filter;
 						return filter;
 					}
