@@ -262,8 +262,8 @@ namespace Pelvedor.Widgets.DataList
 
 				// A value field that is not numeric (Int, Float, Decimal, Money) is counted rather
 				// than summed. Entries are grouped by that field's text, and each group becomes
-				// one point whose value is the group size and whose label comes from the first
-				// entry. For example, 3 entries with "Red" and 2 with "Blue" give the points Red=3
+				// one point whose value is the group size and whose label is that text.
+				// For example, 3 entries with "Red" and 2 with "Blue" give the points Red=3
 				// and Blue=2.
 				if (dataPointOneDataField != null && 
 					dataPointOneDataField.DataTypeId != Environment.DataTypes.Int &&
@@ -276,7 +276,7 @@ namespace Pelvedor.Widgets.DataList
 
 					foreach (var group in categories) {
 						var firstEntry = group.FirstOrDefault();
-						var dataPoint = new DLGraphDataPoint (Global.DBString (firstEntry != null ? firstEntry.GetValue(this.LabelField) : string.Empty))
+						var dataPoint = new DLGraphDataPoint (group.Key)
 						.AddValue ("DataPointOne", group.Count ());
 						points.Add (dataPoint);
 					}
