@@ -152,9 +152,10 @@ namespace Pelvedor.Widgets.Informatie
 				if (index >= 0) {
 					// Skips the attribute name plus two characters, assumed to be '=' and the
 					// opening quote; data-imageguid="abc" yields abc.
+					var quote = source [index + prefix.Length + 1];
 					var guid = source.Substring (index + prefix.Length + 2);
 					
-					guid = guid.Substring (0, guid.IndexOf ("\""));
+					guid = guid.Substring (0, guid.IndexOf (quote));
 					
 					return "<a href=\"pelvedorimage://{0}\">{1}</a>".Fmt (guid,source);
 				}
