@@ -99,7 +99,7 @@ namespace Pelvedor
 			int sortOnceField = applicationItem["SortField"].DBInt();
 
 			// Only values 1 to 3 are read; values other than PublicationDate and Title give no
-			// sort, and both sorts are descending.
+			// sort. Publication date sorts newest first, title alphabetically.
 			if (sortOnceField >= 1 && sortOnceField <= 3)
 			{
 				switch ((MSSortField)Enum.ToObject (typeof(MSSortField), sortOnceField))
@@ -107,7 +107,7 @@ namespace Pelvedor
 					case MSSortField.PublicationDate:
 						return new SortExpression<DWTrack> (SortDirection.Descending, track => track.PublicationDate);
 					case MSSortField.Title:
-						return new SortExpression<DWTrack> (SortDirection.Descending, track => (track.DWTitle != null) ? track.DWTitle.TextOne : track.Title);
+						return new SortExpression<DWTrack> (SortDirection.Ascending, track => (track.DWTitle != null) ? track.DWTitle.TextOne : track.Title);
 				}
 			}
 

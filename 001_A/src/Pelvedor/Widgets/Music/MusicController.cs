@@ -43,7 +43,7 @@ namespace Pelvedor.Widgets.Music
                     DataContainer.SortExpressions.Add(new SortExpression<CMSListContent>(SortDirection.Descending, track => track.PublishDateTime));
                     break;
                 case MSSortField.Title:
-                    DataContainer.SortExpressions.Add(new SortExpression<CMSListContent>(SortDirection.Descending, track => track.Name));
+                    DataContainer.SortExpressions.Add(new SortExpression<CMSListContent>(SortDirection.Ascending, track => track.Name));
                     break;
             }
         }
