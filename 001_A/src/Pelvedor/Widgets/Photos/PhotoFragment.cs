@@ -179,8 +179,12 @@ namespace Pelvedor.Widgets.Photos
 			}
 
 			// Applies a Height set before the view existed; the setter alone could not, since View
-			// was null then.
-			UpdateHeight();
+			// was null then, and View is still null here, so the new view is sized directly.
+			if (!view.IsDestroyed() && Height != 0)
+			{
+				view.SetHeight(Height);
+				((View)view as ViewGroup).NotDestroyed(vg => vg.ForEachChild(c => c.SetHeight(Height)));
+			}
 
 			return view;
 		}
