@@ -933,7 +933,7 @@ namespace Pelvedor.Widgets.Views
 				return;
 
 			string prefix = GPO.O(158169);
-			string[] fields = this.SearchFields.Split(new string[] { GPO.O(157170) }, StringSplitOptions.RemoveEmptyEntries);
+			string[] fields = (this.SearchFields ?? string.Empty).Split(new string[] { GPO.O(157170) }, StringSplitOptions.RemoveEmptyEntries);
 			if (fields.Any(f => f.Trim().StartsWith(prefix, StringComparison.OrdinalIgnoreCase)) && webservice != null)
 			{
 				var parameterNames = fields
@@ -1306,8 +1306,8 @@ namespace Pelvedor.Widgets.Views
 				searchFilter.PF += this.ConnectItemView;
 				searchFilter.RN += this.OnSearchChanged;
 
-				string[] searchFields = this.SearchFields.Split(new string[] { GPO.O(157170) }, StringSplitOptions.RemoveEmptyEntries);
-				string[] lookupFields = this.SearchLookupFields.Split(new string[] { GPO.O(157170) }, StringSplitOptions.RemoveEmptyEntries);
+				string[] searchFields = (this.SearchFields ?? string.Empty).Split(new string[] { GPO.O(157170) }, StringSplitOptions.RemoveEmptyEntries);
+				string[] lookupFields = (this.SearchLookupFields ?? string.Empty).Split(new string[] { GPO.O(157170) }, StringSplitOptions.RemoveEmptyEntries);
 				this.dataSource.SearchFilter = searchFilter.WSL(this.dataSource.WSL, searchFields, lookupFields);
 
 				this.ShowFilterView(searchFilter);
