@@ -88,13 +88,16 @@ namespace A {
 					}
 					catch (XmlException ex1) {
 						YK.H(OJK.N(126665), (Object)ex1);
-						// On a fatal error the innermost open element goes to onError, then the
-						// remaining open elements are closed into their parents so the partial
+						// On a fatal error the innermost open element goes to onError, then it and
+						// the remaining open elements are closed into their parents so the partial
 						// tree survives.
 						if (xelementStack.Count > 0) {
 							XElement xElement = xelementStack.Pop();
 							if (onError != null)
 								onError(ex1, xElement);
+							if (xelementStack.Count > 0)
+								xelementStack.Peek().Add((Object)xElement);
+							xelementList.Add(xElement);
 							while (xelementStack.Count > 0) {
 								XElement xElement1 = xelementStack.Pop();
 								if (xelementStack.Count > 0)

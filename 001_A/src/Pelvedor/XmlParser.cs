@@ -133,6 +133,9 @@ namespace Pelvedor
 						{
 							var root = parent.Pop();
 							if (onError != null) onError(xe, root);
+							if (parent.Count > 0)
+								parent.Peek().Add(root);
+							parents.Add(root);
 
 							while (parent.Count > 0)
 							{
