@@ -408,10 +408,10 @@ namespace Pelvedor
 		{
 			string output = string.Empty;
 			try {
-				// The attribute value is taken up to the next whitespace. On any regex failure,
+				// The attribute value is taken up to the next whitespace or closing bracket. On any regex failure,
 				// the original content is returned.
-				output = Regex.Replace (content, @"(<img[^>]*?)\s+height\s*=\s*\S+", "$1", RegexOptions.IgnoreCase);
-				output = Regex.Replace (output, @"(<img[^>]*?)\s+width\s*=\s*\S+", "$1", RegexOptions.IgnoreCase);
+				output = Regex.Replace (content, @"(<img[^>]*?)\s+height\s*=\s*[^\s>]+", "$1", RegexOptions.IgnoreCase);
+				output = Regex.Replace (output, @"(<img[^>]*?)\s+width\s*=\s*[^\s>]+", "$1", RegexOptions.IgnoreCase);
 			} catch (Exception e) {
 				Log.Error ("Error while removing width/height from img tag", e);
 				output = content;
