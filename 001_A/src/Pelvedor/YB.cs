@@ -282,8 +282,8 @@ namespace Pelvedor
 			get
 			{
 
-				// A null FromUserName gives an empty user segment in the link.
-				return string.Format("https://twitter.com/{0}/statuses/{1}",FromUserName, ID);
+				// A null Fromuser gives an empty user segment in the link.
+				return string.Format("https://twitter.com/{0}/statuses/{1}",Fromuser, ID);
 			}
 		}
 
