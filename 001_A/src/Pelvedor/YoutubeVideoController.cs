@@ -56,9 +56,9 @@ namespace Pelvedor
 
                 Boolean isCustomPlaylist = false;
 
-                // Ids that do not start with "UU" are treated as custom playlists. Only "UU" ids
-                // take the playlist-items path below.
-                if (!playlistId.StartsWith("UU"))
+                // Ids that start with neither "UU" nor "UC" are treated as custom playlists. Only
+                // "UU" and "UC" ids take the playlist-items path below.
+                if (!playlistId.StartsWith("UU") && !playlistId.StartsWith("UC"))
                 {
                     isCustomPlaylist = true;
                 }
@@ -107,9 +107,9 @@ namespace Pelvedor
                 }
                 else
                 {
-                    // This branch is reached only for ids starting with "UU", so the id has at
-                    // least two characters. Swapping the first two for "UU" leaves it unchanged,
-                    // e.g. "UUxyz" stays "UUxyz".
+                    // This branch is reached only for ids starting with "UU" or "UC", so the id has
+                    // at least two characters. Swapping the first two for "UU" gives the uploads
+                    // playlist, e.g. "UCxyz" becomes "UUxyz" and "UUxyz" stays "UUxyz".
                     String uploadsPlaylistId = String.Concat("UU", item["playlistlink"].Remove(0, 2));
 
                     ONI input = AddPlaylistItemsInput(item, "Widgets/Videos/Definitions/YoutubePlaylistItemsInput.xml");
