@@ -117,17 +117,17 @@ namespace Pelvedor
                     ZipStrings.CodePage = 0;
                     using (ZipInputStream s = new ZipInputStream(zipStream))
                     {
-                        if (totalBytes > fourGB)
-                        {
-                            throw new System.ApplicationException("More than 4GB is being extracted!");
-                        }
-
                         ZipEntry theEntry;
                         int size;
                         byte[] data = new byte[2048];
 
                         while ((theEntry = s.GetNextEntry()) != null)
                         {
+                            if (totalBytes > fourGB)
+                            {
+                                throw new System.ApplicationException("More than 4GB is being extracted!");
+                            }
+
                             if (theEntry.IsDirectory)
                             {
                                 string folder = Path.Combine(targetDirectory, theEntry.Name);
@@ -195,6 +195,10 @@ namespace Pelvedor
                                                     throw new System.ApplicationException(System.String.Format("File '{0}' exceeds 64MB limit, which is {1}", theEntry.Name, ByteFormatter.Format(streamWriter.Position + size)));
                                                 }
                                                 totalBytes += size;
+                                                if (totalBytes > fourGB)
+                                                {
+                                                    throw new System.ApplicationException("More than 4GB is being extracted!");
+                                                }
                                             }
                                             streamWriter.Write(data, 0, size);
                                         }
