@@ -62,7 +62,8 @@ namespace A
 		}
 
 		/// <summary>
-		/// Excluded types are not deduplicated, and they are not part of the hash or of equality.
+		/// Excluded types are not deduplicated, and they are not part of the hash, but equality
+		/// compares them in order.
 		/// </summary>
 		internal FZL Y(Type type)
 		{
@@ -102,8 +103,8 @@ namespace A
 		}
 
 		/// <summary>
-		/// Equality compares the same parts that feed the hash; the order of the required types does
-		/// not matter.
+		/// Equality compares the same parts that feed the hash, and the excluded types; the order of
+		/// the required types does not matter.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
@@ -114,7 +115,8 @@ namespace A
 			}
 
 			return object.Equals(this.targetType, other.targetType) && this.settings == other.settings && this.bindingFlags == other.bindingFlags &&
-				this.requiredTypes.Count == other.requiredTypes.Count && this.requiredTypes.All(other.requiredTypes.Contains);
+				this.requiredTypes.Count == other.requiredTypes.Count && this.requiredTypes.All(other.requiredTypes.Contains) &&
+				this.excludedTypes.SequenceEqual(other.excludedTypes);
 		}
 
 

@@ -5,8 +5,8 @@ using A;
 
 namespace Pond.Shared.CACHE {
     /// <summary>
-    /// Key object for serialization settings: two instances compare equal when their combined hash
-    /// codes match.
+    /// Key object for serialization settings: two instances compare equal when their type, naming
+    /// strategy, property mask and included and excluded attribute types match.
     /// </summary>
     internal sealed class CommandStructure {
         private readonly Type _objectType;
@@ -55,7 +55,7 @@ namespace Pond.Shared.CACHE {
 
         /// <summary>
         /// Unlike Include, Exclude does not skip duplicates, and excluded types never enter the
-        /// hash or the equality check.
+        /// hash.
         /// </summary>
         internal CommandStructure Exclude(Type attribute) {
             CJL.H(GPO.O(493524), attribute);
@@ -93,10 +93,31 @@ namespace Pond.Shared.CACHE {
                 return false;
             }
 
-            // Equality is decided by hash alone, so distinct settings with colliding hashes
-            // compare equal.
-            int cacheKey = GetHashCode();
-            return cacheKey.Equals(obj.GetHashCode());
+            // Equality compares every setting, so distinct settings with colliding hashes
+            // stay distinct.
+            CommandStructure other = obj as CommandStructure;
+            if (other == null) {
+                return false;
+            }
+            return _objectType == other._objectType
+                && object.Equals(_namingStrategy, other._namingStrategy)
+                && _propertyMask == other._propertyMask
+                && _sameTypes(_include, other._include)
+                && _sameTypes(_exclude, other._exclude);
+        }
+
+        private static bool _sameTypes(Collection<Type> a, Collection<Type> b) {
+            foreach (Type t in a) {
+                if (!b.Contains(t)) {
+                    return false;
+                }
+            }
+            foreach (Type t in b) {
+                if (!a.Contains(t)) {
+                    return false;
+                }
+            }
+            return true;
         }
     }
 }
