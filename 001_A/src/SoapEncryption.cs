@@ -81,6 +81,7 @@ using System.Web.Services.Protocols;
 					} catch
 					{
 						workStream.Position = 0;
+						_accessStream.SetLength ( 0 );
 						Copy ( workStream, _accessStream );
 					}
 				else
