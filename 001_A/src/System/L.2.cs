@@ -980,7 +980,7 @@ namespace System {
 					Add("Retrying connection.","Volviendo a intentar la conexión.");
 					Add("Start","Iniciar");
 					Add("1 other device is waiting.","1 otro dispositivo está esperando.");
-					Add("There are {0:D} devices waiting.","Hay {0: d} dispositivos de espera.");
+					Add("There are {0:D} devices waiting.","Hay {0:D} dispositivos de espera.");
 					Add("Waiting for browser...","Esperando navegador ...");
 					Add("Browser connected.","Navegador conectado.");
 					Add("Abort","Abortar");
@@ -1639,7 +1639,7 @@ namespace System {
 					Add("Log out","Abmelden");
 					Add("Logged out.","Sie sind abgemeldet.");
 					Add("Password","Kennwort");
-					Add("Storage used: {1}","Anzahl installierte Anwendungen: {0} ");
+					Add("Storage used: {1}","Belegter Speicherplatz: {1}");
 					Add("No account yet?","Haben Sie noch keinen Account?");
 					Add("Visit www.pelvedor.com. Create your own app and register for an account. You can view and design your app via this PelveDor app.","Sie erhalten ihn auf www.pelvedor.com. Hier können Sie in wenigen Augenblicken Ihre eigene App erstellen und Sie können sich registrieren. In PelveDor können Sie Ihre eigene App selbst betrachten und pflegen.");
 					Add("A newer version is available. Would you like to update?","Update verfügbar. Möchten Sie das Update herunterladen?");
@@ -1750,8 +1750,8 @@ namespace System {
 						// Three slots in key order; {1} is joined to "-App" with a hyphen.
 						Add ("I'm listening to the podcast {0} with the {1} app: {2}", "Ich höre gerade den Podcast {0} mit der {1}-App: {2}");
 						Add ("I'm listening to {0} with the {1} app: {2}", "Ich höre gerade {0} mit der {1}-App: {2}");
-						Add ("I'm listening to the podcast {0} with the {1} app. Download this app on {2}", "Ich höre gerade den Podcast {0} mit der {1}-App. Hol dir diese App auch unter{AppUrl}");
-						Add ("I'm listening to {0} with the {1} app. Download this app on {2}", "Ich höre gerade {0} mit der {1}-App. Hol dir diese App auch unter{AppUrl}");
+						Add ("I'm listening to the podcast {0} with the {1} app. Download this app on {2}", "Ich höre gerade den Podcast {0} mit der {1}-App. Hol dir diese App auch unter {2}");
+						Add ("I'm listening to {0} with the {1} app. Download this app on {2}", "Ich höre gerade {0} mit der {1}-App. Hol dir diese App auch unter {2}");
 						Add ("I found this info: '{0}' within the {1} App", "Ich habe diese Infos '{0}' in der {1}-App gefunden");
 						Add ("I found this feed: '{0}' within the {1} App", "Ich habe diesen Feed '{0}' in der {1}-App gefunden");
 						Add("This is a required field.", "Dies ist ein Pflichtfeld.");
@@ -2242,10 +2242,10 @@ namespace System {
 						Add("The application is restarting.","L'application est à présent redémarrée.");
 						Add("The entered password is incorrect.","Le mot de passe introduit est incorrect.");
 						Add("Drawingversion","Version de dessin");
-						Add("Hi,  Check out this app. Click the url to download the app: {AppUrl}","Bonjour, jetez un œil à cette application. Cliquez sur l'URL pour télécharger l'application\u00A0: {URL de l'app}");
-						Add("App for the smartphone: {App.Name}","App pour le smartphone\u00A0: {Nom de l'app}");
-						Add("Hi, <br><br> Check out this app. Click the url to download the app: {AppUrl}","Bonjour, <br><br> j'ai téléchargé une application intéressante. Téléchargez-la sur\u00A0: {URL de l'app}");
-						Add("I'm using the cool app: {App.Name}","J'utilise l'application intéressante {nom de l'application}");
+						Add("Hi,  Check out this app. Click the url to download the app: {AppUrl}","Bonjour, jetez un œil à cette application. Cliquez sur l'URL pour télécharger l'application\u00A0: {AppUrl}");
+						Add("App for the smartphone: {App.Name}","App pour le smartphone\u00A0: {App.Name}");
+						Add("Hi, <br><br> Check out this app. Click the url to download the app: {AppUrl}","Bonjour, <br><br> j'ai téléchargé une application intéressante. Téléchargez-la sur\u00A0: {AppUrl}");
+						Add("I'm using the cool app: {App.Name}","J'utilise l'application intéressante {App.Name}");
 						Add("Access denied","Accès refusé.");
 						Add("There are no articles.","Il n'y a pas d'articles.");
 						Add("There is no music.","Il n'y a pas de musique.");
@@ -2281,7 +2281,7 @@ namespace System {
 						Add ("Hi,<br/>I just found this info: <br/><br/><strong>{0}</strong><br/><br/> from within the {1} App and thought you'd enjoy it. Download the {1} app from the {2}", "Bonjour,<br/>je viens de trouver cette information\u00A0: <br/><br/><strong>{0}</strong><br/> dans l'application {1} et je pensais que cela pourrait vous intéresser. Téléchargez l'application {1} de {2}");
 						Add ("Hi,<br/>I just found this feed: <br/><br/><strong>{0}</strong><br/><br/> from within the {1} App and thought you'd enjoy it. Download the {1} app from the {2}", "Bonjour,<br/>je viens de trouver ce flux\u00A0: <br/><br/><strong>{0}</strong><br/> dans l'application {1} et je pensais que cela pourrait vous intéresser. Téléchargez l'application {1} de {2}");
 						Add ("Hi, <br/> I just found this picture within the {2} App and thought you'd enjoy it. Download the {2} App from the {3}", "Bonjour,<br/>je viens de trouver cette belle photo dans l'application {2} et je pensais que cela pourrait aussi vous faire plaisir. Téléchargez l'application {2} de {3}");
-						Add ("I found this in the {App.Name} App", "J'ai trouvé ceci dans l'application {nom de l'application}");
+						Add ("I found this in the {App.Name} App", "J'ai trouvé ceci dans l'application {App.Name}");
 						// The literal quotes around {0} stay; a no-break space precedes the colon.
 						Add ("I found this feed: '{0}' in the {1} App", "J'ai trouvé le flux\u00A0: '{0}' dans l'application {1}");
 						// Four indices with literal quotes and dashes, in key order.
@@ -3234,7 +3234,7 @@ namespace System {
 						Add("The application is restarting.","O aplicativo está reiniciando");
 						Add("The entered password is incorrect.","A senha digitada está incorreta.");
 						Add("Drawingversion","Versão de desenho");
-						Add("Hi,  Check out this app. Click the url to download the app: {AppUrl}","Oi, experimente meu app. Clique no link para fazer o download do app: {appurl}");
+						Add("Hi,  Check out this app. Click the url to download the app: {AppUrl}","Oi, experimente meu app. Clique no link para fazer o download do app: {AppUrl}");
 						// {App.Name} kept letter for letter.
 						Add("App for the smartphone: {App.Name}","App para smartphone: {App.Name}");
 						Add("Hi, <br><br> Check out this app. Click the url to download the app: {AppUrl}","Oi, <br><br> Confira este app legal. Baixe este app aqui: {AppUrl}");
@@ -3273,7 +3273,7 @@ namespace System {
 						Add ("Hi,<br/> I just found: <br/><br/><strong>{0}</strong><br/> {1} from the {2} App and thought you'd enjoy it. Download the {2} App from the {3}", "Oi,<br/> Eu acabei de encontrar: <br/><br/><strong>{0}</strong><br/> {1} no app {2} e achei que você iria gostar. Baixe o app {2} na {3}");
 						Add ("Hi,<br/>I just found this info: <br/><br/><strong>{0}</strong><br/><br/> from within the {1} App and thought you'd enjoy it. Download the {1} app from the {2}", "Oi,<br/>Eu acabei de encontrar esta informação: <br/><br/><strong>{0}</strong><br/><br/> dentro do app {1} e achei que você iria gostar. Baixe o app {1} na {2}");
 						Add ("Hi,<br/>I just found this feed: <br/><br/><strong>{0}</strong><br/><br/> from within the {1} App and thought you'd enjoy it. Download the {1} app from the {2}", "Oi,<br/>Eu acabei de encontrar este feed: <br/><br/><strong>{0}</strong><br/><br/> dentro do app {1} e achei que você iria gostar. Baixe o app {1} na {2}");
-						Add ("Hi, <br/> I just found this picture within the {2} App and thought you'd enjoy it. Download the {2} App from the {3}", "Oi,<br/>Eu acabei de encontrar esta foto: <br/><br/><strong>{0}</strong><br/><br/> dentro do app {1} e achei que você iria gostar. Baixe o app {1} na {2}");
+						Add ("Hi, <br/> I just found this picture within the {2} App and thought you'd enjoy it. Download the {2} App from the {3}", "Oi,<br/>Eu acabei de encontrar esta foto dentro do app {2} e achei que você iria gostar. Baixe o app {2} na {3}");
 						Add ("I found this in the {App.Name} App", "Eu encontrei isto no app {App.Name}");
 						Add ("I found this feed: '{0}' in the {1} App", "Eu encontrei este feed: '{0}' no app {1}");
 						// Four indices with literal quotes and dashes.
@@ -3528,7 +3528,7 @@ namespace System {
 					Add("Retrying connection.","Estàs tornant a connectar.");
 					Add("Start","Inicia");
 					Add("1 other device is waiting.","Hi ha 1 altre dispositiu en espera.");
-					Add("There are {0:D} devices waiting.","Hi ha {0: d} dispositius en espera.");
+					Add("There are {0:D} devices waiting.","Hi ha {0:D} dispositius en espera.");
 					Add("Waiting for browser...","S'està esperant el navegador...");
 					Add("Browser connected.","Navegador connectat.");
 					Add("Abort","Interromp");
@@ -3774,10 +3774,10 @@ namespace System {
 						Add("Some required fields are missing.", "Alguns camps obligatoris estan buits.");
 						Add("The url is invalid.", "La url no és vàlida.");
 						Add("Please describe the issue of your problem here...", "Escriu el problema aquí");
-						Add("The requested page could not be opened.", "Si us plau, descriu el motiu del teu problema aquí...");
-						Add("Share this video via...", "La pàgina sol·licitada no s'ha pogut obrir.");
-						Add("Share this photo via...", "Comparteix aquest vídeo a...");
-						Add("Check out this video!", "Comparteix aquesta imatge a...");
+						Add("The requested page could not be opened.", "La pàgina sol·licitada no s'ha pogut obrir.");
+						Add("Share this video via...", "Comparteix aquest vídeo a...");
+						Add("Share this photo via...", "Comparteix aquesta imatge a...");
+						Add("Check out this video!", "Mira aquest vídeo!");
 						Add("Connect?","Vols connectar?");
 						Add("Album not found","No s'ha trobat cap àlbum");
 						Add("Buzz","Buzz");
