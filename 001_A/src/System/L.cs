@@ -14,6 +14,7 @@ namespace System
         static object translationsLock = new object();
         static L.Translations s;
         static string language = "nl";
+        static string deviceLocale;
 
         static L()
         {
@@ -23,6 +24,7 @@ namespace System
         internal static void Reset()
         {
             var current = language;
+            deviceLocale = Locale.Default.Language;
 
             var user = Pelvedor.SystemInfo.LoadSetting("pelvedor.language.v3", string.Empty);
             // CheckLanguage replaces language with the device language, so the saved user choice
@@ -74,9 +76,10 @@ namespace System
         {
             get
             {
-                // Each access re-reads the device locale; a device language different from the
-                // current one replaces it and drops the loaded tables.
-                CheckLanguage();
+                // Each access re-reads the device locale; only when the device locale itself has
+                // changed is the language resolved again, keeping the user's choice.
+                if (Locale.Default.Language != deviceLocale)
+                    Reset();
                 lock (translationsLock) {
                     if (s == null) {
                         s = new L.Translations();
