@@ -57,7 +57,7 @@ namespace TALRITEC
             Order = data.Order;
             ImageUrl = data.ImageId;
             Name = data.Name;
-            Description = Description;
+            Description = data.Description;
 
             Question = data[StringTable.Get(582012)].ToStringValue();
             ListenUrl = data[StringTable.Get(581891)].ToStringValue();
