@@ -97,13 +97,13 @@ internal sealed class UZC : WEF
                 if (videoType)
                 {
                     // May return null when the definition cannot be fetched, and the next lines
-                    // read it without a check.
+                    // allow for that.
                     var videoParameter=AddMultipleVideoInput(element);
                     // Gets the parameter
-                    var addButon = videoParameter.R;
+                    var addButon = videoParameter?.R;
                     // Removes the named-playlist parameter so the single-video input does not
                     // carry it.
-                    var parameterReplacePlayList = addButon.FirstOrDefault(xy => xy.Name == IPC.D(108037));
+                    var parameterReplacePlayList = addButon?.FirstOrDefault(xy => xy.Name == IPC.D(108037));
                     if (parameterReplacePlayList != null)
                     {
                         // Removes parameter Name = "playlistName"
@@ -112,7 +112,7 @@ internal sealed class UZC : WEF
                     
                     // Written after the removal so the video id lands on the parameter set as it
                     // now stands.
-                    videoParameter.SetParameterValue(IPC.D(573101), element[IPC.D(573086)]??string.Empty);
+                    videoParameter?.SetParameterValue(IPC.D(573101), element[IPC.D(573086)]??string.Empty);
 
                     // The element itself becomes the player once its inputs are attached.
                     SetVideoPlayerProperties(element);
@@ -138,14 +138,14 @@ internal sealed class UZC : WEF
                     var videoParameter=AddVideoInput(element);
                     // Quavelor Video Widget properties
                     // Gets the parameter
-                    var addButon = videoParameter.R;
-                    var parameterReplacePlayList = addButon.FirstOrDefault(xy => xy.Name == IPC.D(108037));
+                    var addButon = videoParameter?.R;
+                    var parameterReplacePlayList = addButon?.FirstOrDefault(xy => xy.Name == IPC.D(108037));
                     if (parameterReplacePlayList != null)
                     {
                         // Removes parameter Name = "playlistName"
                         var removeParameterOrder = videoParameter.R.Remove(parameterReplacePlayList);
                     }
-                    videoParameter.SetParameterValue(IPC.D(573101), element[IPC.D(573086)] ?? string.Empty);
+                    videoParameter?.SetParameterValue(IPC.D(573101), element[IPC.D(573086)] ?? string.Empty);
 
                     SetVideoPlayerProperties(element);
                 }
@@ -157,7 +157,7 @@ internal sealed class UZC : WEF
 
                     var playlistItemsParameter=AddPlaylistItemsInput(element,IPC.D(573232));
                     // The third argument is passed as true, as in the other playlist-items calls.
-                    playlistItemsParameter.R(IPC.D(573345), sPlistPath, true);
+                    playlistItemsParameter?.R(IPC.D(573345), sPlistPath, true);
                     SetPlaylistPlayerProperties(element);
                 }
 
@@ -177,7 +177,7 @@ internal sealed class UZC : WEF
             // Same definition path as the playlist branch above, so both routes build the same
             // items input and item box.
             var playlistItemsParameter=AddPlaylistItemsInput(element,IPC.D(573232));
-            playlistItemsParameter.R(IPC.D(573345), element[IPC.D(573416)] ?? string.Empty, true);
+            playlistItemsParameter?.R(IPC.D(573345), element[IPC.D(573416)] ?? string.Empty, true);
 
             SetPlaylistPlayerProperties(element);
         }

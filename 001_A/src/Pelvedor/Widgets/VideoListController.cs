@@ -88,12 +88,12 @@ namespace Pelvedor.Widgets
 						// Username lookups query by forUsername, so the id parameter from the
 						// definition is removed first.
 						var uploadsDataSource = SetupYoutubeUploadsWebservice(applicationItem);
-						var param = uploadsDataSource.InputParameters.FirstOrDefault(x => x.Name == "id");
+						var param = uploadsDataSource?.InputParameters.FirstOrDefault(x => x.Name == "id");
 						if (param != null)
 						{
 							uploadsDataSource.InputParameters.Remove(param);
 						}
-						uploadsDataSource.SetParameterValue("forUsername", applicationItem["__users"] ?? string.Empty);
+						uploadsDataSource?.SetParameterValue("forUsername", applicationItem["__users"] ?? string.Empty);
 						SetupYoutubeChannelTemplate(applicationItem);
 					}
 					else
@@ -107,12 +107,12 @@ namespace Pelvedor.Widgets
 					if (isUserName)
 					{
 						var channelDataSource = SetupYoutubeChannelWebservice(applicationItem);
-						var param = channelDataSource.InputParameters.FirstOrDefault(x => x.Name == "id");
+						var param = channelDataSource?.InputParameters.FirstOrDefault(x => x.Name == "id");
 						if (param != null)
 						{
 							channelDataSource.InputParameters.Remove(param);
 						}
-						channelDataSource.SetParameterValue("forUsername", applicationItem["__users"] ?? string.Empty);
+						channelDataSource?.SetParameterValue("forUsername", applicationItem["__users"] ?? string.Empty);
 						SetupYoutubeChannelTemplate(applicationItem);
 					}
 					else
@@ -121,7 +121,7 @@ namespace Pelvedor.Widgets
 						// for "UU": "UCabc" becomes "UUabc".
 						var playlistId = "UU" + applicationItem["__users"].Remove(0, 2);
 						var playListItemsDataSource = SetupYoutubePlaylistItemsWebservice(applicationItem);
-						playListItemsDataSource.SetParameterValue("playlistId", playlistId,  true);
+						playListItemsDataSource?.SetParameterValue("playlistId", playlistId,  true);
 						SetupYoutubePlaylistItemsTemplate(applicationItem);
 					}
 				}
@@ -135,7 +135,7 @@ namespace Pelvedor.Widgets
 				var playlistId = segments[segments.IndexOf("playlists/", StringComparison.OrdinalIgnoreCase) + 1].Trim('/');
 				applicationItem["__playlistid"] = playlistId;
 				var dataSource = SetupYoutubePlaylistItemsWebservice(applicationItem);
-				dataSource.SetParameterValue("playlistId", applicationItem["__playlistid"] ?? string.Empty, true);
+				dataSource?.SetParameterValue("playlistId", applicationItem["__playlistid"] ?? string.Empty, true);
 				SetupYoutubePlaylistItemsTemplate(applicationItem);
 			}
 
@@ -190,8 +190,7 @@ namespace Pelvedor.Widgets
 
 		/// <summary>
 		/// Sets a filter that hides items without a default thumbnail, then adds a detail child
-		/// once. Returns null when the definition cannot be loaded; callers that set parameters on
-		/// the result then throw.
+		/// once. Returns null when the definition cannot be loaded; callers allow for that.
 		/// </summary>
 		static AMWebservice SetupYoutubePlaylistItemsWebservice(ApplicationItem applicationItem, string inputXml = "Widgets/Videos/Definitions/YoutubePlaylistItemsInput.xml")
 		{
