@@ -9,7 +9,7 @@ namespace A
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited=false, AllowMultiple=true)]
     internal sealed class EGR : Attribute
     {
-        public EGR() : this(string.Empty, null)
+        public EGR() : this(Guid.Empty.ToString(), null)
         {
         }
 

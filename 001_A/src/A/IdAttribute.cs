@@ -9,7 +9,7 @@ namespace A
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = false, AllowMultiple = true)]
     internal sealed class IdAttribute : Attribute
     {
-        public IdAttribute() : this(string.Empty, null)
+        public IdAttribute() : this(Guid.Empty.ToString(), null)
         {
         }
 

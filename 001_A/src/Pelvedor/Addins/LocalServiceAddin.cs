@@ -141,9 +141,9 @@ namespace Pelvedor.Addins
         public string Name { get; private set; }
 
         /// <summary>
-        /// Always throws, because the empty string fails the guid check below.
+        /// Takes the empty guid as its id.
         /// </summary>
-        public AddinGuidAttribute() : this(string.Empty, null)
+        public AddinGuidAttribute() : this(Guid.Empty.ToString(), null)
         {
         }
 

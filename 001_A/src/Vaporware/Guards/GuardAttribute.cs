@@ -14,7 +14,7 @@ namespace Vaporware.Guards
     /// Initializes a new instance of the <see cref="GuardAttribute"/> class.
     /// </summary>
     public GuardAttribute()
-        : this(string.Empty, null)
+        : this(Guid.Empty.ToString(), null)
     {
     }
 
