@@ -83,8 +83,8 @@ namespace Widgets.Google_
             }
             wsComments.SetParameterValue("ApplicationID", CryptoHelp.DecodeValue(applicationItem["account"], applicationItem["username"]));
 
-            // The comments child is found by the list widget type, compared case-insensitively.
-            ApplicationItem childListContent = applicationItem.Children.FirstOrDefault(i => string.Equals(i.Widget, WidgetTypes.LIST.ToString(), StringComparison.OrdinalIgnoreCase));
+            // The comments child is found by the comments widget id, compared case-insensitively.
+            ApplicationItem childListContent = applicationItem.Children.FirstOrDefault(i => string.Equals(i.WidgetId, WidgetTypes.GOOGLE_PLUS_COMMENTS.ToString(), StringComparison.OrdinalIgnoreCase));
             if (childListContent == null)
             {
                 childListContent = applicationItem.CreateChild ( ObjectTypes.Instance [Constants.DATASOURCE_METHOD], TypeController.Create ( "List" ) );
