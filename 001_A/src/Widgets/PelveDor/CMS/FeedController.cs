@@ -124,7 +124,7 @@ namespace Widgets.PelveDor.CMS
             string url = string.Format(Constants.URL_CMSDATASOURCE, applicationItem.Id);
             Webservice ws = App.Current.Resources.Webservices.FirstOrDefault(i => i.Url.StartWithIgnoreCase(url));
 
-            // The ".ashx" test picks the service guid. Only the other branch stores the raw name
+            // The ".ashx" test picks the service guid. Only the other branch stores the source
             // as the URL parameter, and it does so even when the service already existed.
             if ( source.Contains ( ".ashx" ) )
             {
@@ -139,7 +139,7 @@ namespace Widgets.PelveDor.CMS
                 {
                     ws = Webservice.Create ( applicationItem, applicationItem.Id + "/cmsfeed", string.Format ( "CMS Feed for {0}", source ), ClientResources.PelveDorCMSFeedDescription, ClientResources.PelveDorCMSFeedRequestMessage, new Guid ( "d2b00ca0-d430-11e0-bf90-0026183b93b8" ), DataProviderMethod.GET );
                 }
-                ws.SetParameterValue ( "URL", name );
+                ws.SetParameterValue ( "URL", source );
             }
         }
 
