@@ -72,8 +72,8 @@ namespace Widgets.Spotify
             //
             if ( applicationItem.Children.FirstOrDefault ( i => i.ControllerType == typeof ( SpotifyTrackListController ) ) == null )
             {
-                // The child gets an empty name and the SpotifyList controller type and widget.
-                ApplicationItem ai = applicationItem.CreateChild ( string.Empty, TypeController.Create ( "SpotifyList" ) );
+                // The child gets an empty name, the SpotifyTrackList controller type and the SpotifyList widget.
+                ApplicationItem ai = applicationItem.CreateChild ( string.Empty, TypeController.Create ( "SpotifyTrackList" ) );
                 ai.Widget = "SpotifyList";
                 ai.IsClientOnly = false;
             }
