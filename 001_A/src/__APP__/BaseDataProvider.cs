@@ -222,9 +222,18 @@ namespace __APP__
 
 					// Switching to new request
 					this.Request = failedRequest.ContinueWithOnFailed;
-					// This restarts with the fallback, but with a request delegate set StartQuery
-					// replaces it again with the delegate's result.
-					StartQuery(false);
+					// This restarts with the fallback; the request delegate is held back meanwhile so
+					// StartQuery keeps the fallback instead of the delegate's result.
+					var requestDelegate = _requestDelegate;
+					_requestDelegate = null;
+					try
+					{
+						StartQuery(false);
+					}
+					finally
+					{
+						_requestDelegate = requestDelegate;
+					}
                 }
             }
 
