@@ -145,9 +145,8 @@ namespace __APP__
 		{
 			lock (this)
 			{
-				// This compares with null, so for value types whose default is not null, a match
-				// on the default value still counts as found.
-				return _content.FirstOrDefault (selectFunc) != null;
+				// This reports whether any element matches the predicate.
+				return _content.Any (selectFunc);
 			}
 		}
 		#endregion
