@@ -161,16 +161,16 @@ namespace __APP__
         }
 
 		/// <summary>
-		/// Sets the headers from a dictionary of values.
+		/// Sets the parameters from a dictionary of values.
 		/// </summary>
 		/// <returns>This request object</returns>
 		/// <param name="parameters">Parameters.</param>
 		internal WebRequest SetParameters(IDictionary<string, string> parameters)
 		{
 			Preconditions.DLAssertNotNull("parameters", parameters);
-			// The entries are added as headers, not parameters, so a duplicate name throws.
+			// The entries are added as parameters, so a duplicate name throws.
 			foreach (var kv in parameters)
-				SetHeader(kv);
+				SetParameter(kv.Key, kv.Value);
 			return this;
 		}
 
@@ -201,8 +201,8 @@ namespace __APP__
 		}
 
 		/// <summary>
-		/// Updates the header.
-		/// If a header of the same name already exists it will be overwritten
+		/// Updates the parameter.
+		/// If a parameter of the same name already exists it will be overwritten
 		/// </summary>
 		/// <returns>This request object</returns>
 		/// <param name="name">Name.</param>
@@ -210,10 +210,10 @@ namespace __APP__
 		internal WebRequest UpdateParameter(string name, string value)
 		{
 			Preconditions.DLAssertNotNullOrEmpty("name", name);
-			// This writes to Headers, not Parameters, and replaces any existing value.
-			if (Headers.ContainsKey(name))
-				Headers.Remove(name);
-			Headers[name] = value;
+			// This writes to Parameters and replaces any existing value.
+			if (Parameters.ContainsKey(name))
+				Parameters.Remove(name);
+			Parameters[name] = value;
 			return this;
 		}
 
