@@ -231,9 +231,8 @@ namespace sdkapijavaexemplos
 					foreach (IGrouping<string, CMSListContent> group in items.GroupBy((CMSListContent item) => LJ.aeo(XFD.X<CMSListContent>(item, attribute))))
 					{
 						CMSListContent first = group.FirstOrDefault();
-						// Labels a group with the AttrName value of its first record, so records
-						// in one group that differ in AttrName show only the first one's label.
-						ZPJ point = new ZPJ(LJ.aeo(first != null ? first.GetValue(AttrName) : string.Empty)).OR(KNU.D(279355), group.Count());
+						// Labels a group with the distinct value it counts.
+						ZPJ point = new ZPJ(group.Key).OR(KNU.D(279355), group.Count());
 						groups.Add(point);
 					}
 					// Data is replaced only after the new list is complete, so a failure while
