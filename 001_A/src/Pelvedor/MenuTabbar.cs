@@ -238,6 +238,17 @@ namespace Pelvedor
             if (_datasource == null)
                 return;
 
+            GroupTabs();
+            Layout.Columns = _datasource.Count;
+
+            OnCreateCustomTabView += CreateTab;
+            // The title is set through UIManager.Execute, not directly inside the tab-change
+            // callback.
+            OnTabChanged += i => UIManager.Execute(HandleTitle);
+        }
+
+        private void GroupTabs()
+        {
             // When there are more children than MaxTabs, the first MaxTabs - 1 stay as tabs and
             // the rest move into one "More" tab, so the bar still holds exactly MaxTabs entries.
             // For example, 7 children with MaxTabs 5 gives 4 tabs plus "More" holding the last 3.
@@ -252,13 +263,6 @@ namespace Pelvedor
                 _datasource = _datasource.Take(MaxTabs - 1).ToList();
                 _datasource.Add(more);
             }
-
-            Layout.Columns = _datasource.Count;
-
-            OnCreateCustomTabView += CreateTab;
-            // The title is set through UIManager.Execute, not directly inside the tab-change
-            // callback.
-            OnTabChanged += i => UIManager.Execute(HandleTitle);
         }
 
         private void HandleTitle()
@@ -299,6 +303,9 @@ namespace Pelvedor
             // ParseLayout reads _datasource to decide whether icons are shown, so it must run
             // after _datasource is rebuilt.
             Layout         = ParseLayout();
+            // Once attached (MaxTabs is set by then), the tabs past MaxTabs go under "More" again.
+            if (Activity != null)
+                GroupTabs();
             // A cell height below 33 is treated as unusable, and the bar falls back to
             // AndroidExtensions.Ios(50).
             BarHeight      = Layout.CellHeight >= 33 ? Layout.CellHeight : AndroidExtensions.Ios(50);
