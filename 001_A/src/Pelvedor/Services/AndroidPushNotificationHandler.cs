@@ -45,14 +45,10 @@ namespace Pelvedor.Services
             // We are using this to display the application name
             var application_name_intent = intent.PutExtra("title", context.PackageManager.GetApplicationLabel(context.PackageManager.GetApplicationInfo(context.PackageName, 0)));
 
-            // The request code is guid.GetHashCode(), so two GUIDs with the same hash share one
-            // pending intent and UpdateCurrent replaces the earlier alarm's extras with these.
-            var pendingIntent = PendingIntent.GetBroadcast(context, guid.GetHashCode(), intent, PendingIntentFlags.UpdateCurrent);
             var alarmManager = (AlarmManager)context.GetSystemService(Context.AlarmService);
 
-            // This extra is added after the pending intent is created; it still arrives because
-            // intent and the returned values are the same Intent instance, which the system reads
-            // only when the alarm is set.
+            // This extra is added before the pending intent is created, because the system copies
+            // the intent and its extras at that point.
             var guid_intent = intent.PutExtra("guid", guid.ToString());
 
             if (resultingDataMapping != null)
@@ -75,6 +71,10 @@ namespace Pelvedor.Services
                     }
                 }
             }
+
+            // The request code is guid.GetHashCode(), so two GUIDs with the same hash share one
+            // pending intent and UpdateCurrent replaces the earlier alarm's extras with these.
+            var pendingIntent = PendingIntent.GetBroadcast(context, guid.GetHashCode(), intent, PendingIntentFlags.UpdateCurrent);
 
             // AlarmManager takes RTC wall-clock milliseconds since the Unix epoch, so the time is
             // converted to UTC first; for example 1970-01-02 00:00 UTC gives 86400000.
