@@ -128,7 +128,7 @@ namespace Pelvedor.Services
 
 			lock (synchronizationToken)
 			{
-				return pending.Any(task => task.Tag == tag);
+				return pending.Any(task => object.Equals(task.Tag, tag));
 			}
 		}
 
