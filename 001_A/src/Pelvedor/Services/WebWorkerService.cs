@@ -61,7 +61,9 @@ namespace Pelvedor.Services
 						if (call.Headers.ContainsKey ("content-type")) {
 							contentType = call.Headers ["content-type"];
 						}
-						request.Content = new StringContent (call.Body ?? string.Empty, Encoding.UTF8, contentType);
+						if (request.Method != HttpMethod.Get) {
+							request.Content = new StringContent (call.Body ?? string.Empty, Encoding.UTF8, contentType);
+						}
 						try {
 							timing[1] =DateTime.UtcNow;
 							using (var response = await http.SendAsync (request)) {
