@@ -58,7 +58,7 @@ namespace Pelvedor
             if (Value.StartsWith(@"@{") && Value.EndsWith(@"}@"))
             {
                 // Value is code
-                rhs = ScriptEngine.ParseExpression(Value.Substring(2, Value.Length - 3));
+                rhs = ScriptEngine.ParseExpression(Value.Substring(2, Value.Length - 4));
             }
             else
             {
