@@ -258,9 +258,9 @@ namespace Pelvedor
 			if (string.IsNullOrEmpty (key)) {
 				return;
 			}
-			// Only the fonts store is written, while PickFont reads allItems, so a font set here
-			// is not found by PickFont.
+			// Also written to allItems, which PickFont reads.
 			fonts [key] = value;
+			allItems [key] = value;
 		}
 
 		public bool IsFontProperty (string key)
@@ -553,6 +553,9 @@ namespace Pelvedor
 
 			try {
 				foreach (var node in themeRoot.Descendants ()) {
+					if (node.Attribute ("Name") == null || node.Attribute ("Value") == null) {
+						continue;
+					}
 					var key = prefix + node.Attribute ("Name").Value;
 					// Existing keys are kept, so on append the earlier value wins.
 					if (!allItems.ContainsKey (key)) {
