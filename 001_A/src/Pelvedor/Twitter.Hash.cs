@@ -30,8 +30,8 @@ namespace Pelvedor
 		{
 			// Spaces are stripped and commas become "%20OR%20", so "a, b" searches for a OR b.
 			// Leading and trailing commas are trimmed first so no empty term is joined in.
-			// UrlEncode then escapes that separator again.
-			SearchPhrase = HttpUtility.UrlEncode (hashtag.Replace (" ", string.Empty).Trim (',').Replace (",", "%20OR%20"));
+			// Each term is URL-encoded on its own so the separator is kept as it is.
+			SearchPhrase = string.Join ("%20OR%20", hashtag.Replace (" ", string.Empty).Trim (',').Split (',').Select (t => HttpUtility.UrlEncode (t)));
 			isupdating = false;
             ResultsPerPage = resultsPerPage;
 			SetupUserAuthorizedNetworkRequest ();
