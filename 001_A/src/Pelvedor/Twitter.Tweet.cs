@@ -165,7 +165,15 @@ namespace Pelvedor
 		void Parse (string input)
 		{
 			if (!string.IsNullOrEmpty (input)) {
-				var l = JsonConvert.DeserializeObject<List<Tweet>>(input);
+				List<Tweet> l;
+				try {
+					l = JsonConvert.DeserializeObject<List<Tweet>>(input);
+				} catch (JsonException ex) {
+					isupdating = false;
+					Log.Trace("Error parsing Twittertimeline:\n{0}", ex);
+					if (OnUpdateFailed != null) OnUpdateFailed (this, ex, this.Request);
+					return;
+				}
 				if (l != null) {
 					lock (timelinelock) {
 						timeline = l;
