@@ -651,6 +651,7 @@ namespace A {
                                 return list;
             
             string                  values = node[WEB.U(483910)];
+            if (values == null)     return list;
             
             string[]                columnNames = columns.Split(new[] { WEB.U(158108) }, StringSplitOptions.None),
                                     columnValues = values.Split(new[] { WEB.U(158108) }, StringSplitOptions.None);

@@ -854,6 +854,10 @@ namespace Pelvedor.Utilities.ExtensionMethods
                 return list;
             }
             string fieldValues = item[UITCommonAttributeConstants.FieldValues];
+            if (fieldValues == null)
+            {
+                return list;
+            }
             // Both lists are split on commas without trimming. A value that itself contains a
             // comma therefore shifts the pairing and trips the count check.
             string[] array = fields.Split(new string[]
@@ -1096,7 +1100,7 @@ namespace Pelvedor.Utilities.ExtensionMethods
                     }
                 }
             }
-            LJL result = list;
+            LJL result = CreateDerived(list, list);
             IOrderedEnumerable<Pelvedor.CMSListContent> orderedEnumerable = null;
             // The first ordering sorts, and every later one is applied as a secondary key to the
             // result of the one before it.
@@ -1114,8 +1118,8 @@ namespace Pelvedor.Utilities.ExtensionMethods
             if (orderedEnumerable != null)
             {
                 List<Pelvedor.CMSListContent> sorted = orderedEnumerable.ToList<Pelvedor.CMSListContent>();
-                // The sorted rows replace the content of the list instance that was passed in.
-                // Callers should pass a copy if they need the original order.
+                // The sorted rows replace the content of a copy of the list that was passed in,
+                // so the original order is kept.
                 result.Clear();
                 result.AddRange(sorted);
             }
@@ -1149,8 +1153,8 @@ namespace Pelvedor.Utilities.ExtensionMethods
             }
             XDL filter = FindCurrentRowFilter(item, list);
             // The steps run in a fixed order: the element's own filter, then the current-row
-            // filter inherited from an ancestor, then sorting. Sorting replaces rows in place, but
-            // here it only ever receives derived copies.
+            // filter inherited from an ancestor, then sorting. Sorting works on a copy of the list
+            // it receives.
             return ApplyOrder(Filter(ApplyFilter(list, item), filter), item);
         }
 
@@ -1189,10 +1193,9 @@ namespace Pelvedor.Utilities.ExtensionMethods
                         string fieldName = regex.Match(text).Groups["from"].Value ?? string.Empty;
                         foreach (Match match in limitRegex.Matches(text))
                         {
-                            // Splitting the "fromOfLimit" group on '*' yields a single part,
-                            // because that group holds only digits. Indexing parts[1] then throws,
-                            // and the catch returns the unlimited list.
-                            string[] parts = match.Groups["fromOfLimit"].Value.Split(new char[]
+                            // Splitting the matched "number*number" pair on '*' yields the limit
+                            // and the value.
+                            string[] parts = match.Value.Split(new char[]
                             {
                                 '*'
                             }, StringSplitOptions.RemoveEmptyEntries);
@@ -1457,7 +1460,7 @@ namespace Pelvedor.Utilities.ExtensionMethods
             {
                 return item;
             }
-            foreach (string text in item.CustomProperties)
+            foreach (string text in item.CustomProperties.AllKeys)
             {
                 string value = item[text];
                 if (!ReservedKeys.Contains(text, StringComparer.OrdinalIgnoreCase))
