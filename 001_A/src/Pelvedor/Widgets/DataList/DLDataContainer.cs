@@ -54,12 +54,13 @@ namespace Pelvedor.Widgets.DataList
 		internal DLGraphDataPoint AddValue(string name, double value)
 		{
 			Arg.NotNullOrWhiteSpace("name", name);
+			bool owned = false;
 
 			try
 			{
 				// On timeout the value is dropped, only logged, and the point is still returned so
 				// chained AddValue calls carry on.
-				if (!mut.WaitOne(10))
+				if (!(owned = mut.WaitOne(10)))
 				{
 					Log.Debug("Failed to obtain datapoint ownership.");
 					return this;
@@ -70,8 +71,11 @@ namespace Pelvedor.Widgets.DataList
 			}
 			finally
 			{
-				// This release also runs when WaitOne timed out and the mutex was never taken.
-				mut.ReleaseMutex();
+				// The mutex is released only when WaitOne actually took it.
+				if (owned)
+				{
+					mut.ReleaseMutex();
+				}
 			}
 		}
 
@@ -221,6 +225,7 @@ namespace Pelvedor.Widgets.DataList
 		private Collection<SortExpression<CMSListContent>> sortExpressions;
 		private Dictionary<DLFilterCacheKey, IEnumerable<CMSListContent>> cachedFilters;
 		private KeyValuePair<string, IEnumerable<CMSListContent>>? lastSearchResult;
+		private DLFilterCacheKey lastSearchKey;
 		private object dataObject;
 		private CMSList cmsList;
 		private IAMFilter favoriteFilter;
@@ -442,6 +447,7 @@ namespace Pelvedor.Widgets.DataList
 				}
 			}
 
+			DLFilterCacheKey searchBaseKey = cacheKey;
 			cacheKey = new DLFilterCacheKey(cacheKey);
 			AMSearchFilter searchFilter = SearchFilter;
 
@@ -460,7 +466,8 @@ namespace Pelvedor.Widgets.DataList
 				{
 					// When the new phrase is the previous phrase plus one trailing character, only
 					// the previous matches are searched. For example "ab" is searched only within
-					// the results for "a". Any other change in the phrase drops the shortcut.
+					// the results for "a". Any other change in the phrase or in the filters before the
+					// search drops the shortcut.
 					if (lastSearchResult != null)
 					{
 						var lastPhrase = lastSearchResult.Value.Key;
@@ -468,7 +475,8 @@ namespace Pelvedor.Widgets.DataList
 						//Ugly way to optimize filtering when adding new characters
 						//Do not filter on all, just use the last
 						if (!string.IsNullOrEmpty(lastPhrase) && !string.IsNullOrEmpty(phrase) &&
-						    phrase.Length == lastPhrase.Length + 1 && phrase.StartsWith(lastPhrase))
+						    phrase.Length == lastPhrase.Length + 1 && phrase.StartsWith(lastPhrase) &&
+						    searchBaseKey.Equals(lastSearchKey))
 						{
 							res = lastSearchResult.Value.Value;
 						}
@@ -483,6 +491,7 @@ namespace Pelvedor.Widgets.DataList
 					// re-run the text match.
 					cachedFilters[cacheKey] = res.ToList();
 					lastSearchResult = new KeyValuePair<string, IEnumerable<CMSListContent>>(phrase, res);
+					lastSearchKey = searchBaseKey;
 				}
 			}
 
