@@ -417,6 +417,7 @@ namespace Pelvedor.Widgets.DataList
                             UIManager.RunOnUiThreadAsync(() =>
                             {
                                 mapFragment.NotDisposed(f => f.ExtendedMap.NotNull(m => m.Clear()));
+                                mapmarkers?.Clear();
                             }, token).ConfigureAwait(false);
                         }
                         catch(Exception ex)
