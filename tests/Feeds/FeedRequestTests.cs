@@ -104,6 +104,25 @@ namespace Tests.Feeds
 			Assert.DoesNotContain("Plain words", output);
 		}
 
+		// Job 40: an item with hashtags and no user searches (source 2) for the tweets with any of them, each encoded once
+		// and joined with OR, and lists what it finds.
+		[Fact]
+		public void TwitterSearchAsksForAnyOfTheTermsAndListsTheTweets()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Tweets", "Twitter", "hash=dotnet,csharp");
+			using var listener = new Listener(head => head.StartsWith("GET https://api.twitter.com/1.1/search/tweets.json?q=%23dotnet%20OR%20%23csharp&count=40 ") ?
+				"{\"statuses\":[{\"id\":1,\"text\":\"Found by the search #dotnet\"}]}" : null) { Intercept = true };
+			using var device = new Device(app);
+			device.Environment["https_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+			device.Environment["SSL_CERT_FILE"] = Listener.Authority;
+
+			var output = device.Run("click Tweets", "show Found by the search #dotnet");
+
+			Assert.Contains("TextView #View_DWSingleImageTextCell_Title \"Found by the search #dotnet\"", output);
+		}
+
 		// Jobs 37, 38: a Facebook item shows its page's wall (with the app token that the Application item's FacebookAppId and
 		// FacebookAppSecret get) under a header with the page's name; "Comments" on a post opens the post above its comments.
 		[Fact]
