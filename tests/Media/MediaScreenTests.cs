@@ -144,6 +144,20 @@ namespace Tests.Media
 			Tree.Shows(output, "RelativeLayout #cntRoot", "TextView #tvTrackCount \"2/2\"", "TextView #tvTrackTitle \"Song two\"");
 		}
 
+		// Job 51: a music list sorted by title (SortField 3) runs from A to Z.
+		[Fact]
+		public void MusicListSortedByTitleRunsFromAToZ()
+		{
+			var app = new AppDefinition();
+			app.AddList(app.Add(AppDefinition.Menu, "Tracks", "Muziek", "datasource=1", "SortField=3"),
+				"Name=B song;Url=http://127.0.0.1:9/b.mp3", "Name=A song;Url=http://127.0.0.1:9/a.mp3");
+			using var device = new Device(app);
+
+			var output = device.Run("click Tracks", "show B song");
+
+			Tree.Shows(output, "DWLabel \"A song\"", "DWLabel \"B song\"");
+		}
+
 		// Jobs 51, 52: a tap on a track of a "Muziek" 0 list (from the CMS) runs its script's app.playtracklist, which hands the
 		// list's tracks to the music player from the tapped one.
 		[Fact]
