@@ -52,6 +52,24 @@ namespace Tests.Settings
 			Tree.Shows(output, "DWLabel \"Email address\"", "DWButton \"Log in\"");
 		}
 
+		// The account section names the signed-in user as typed, also a name with an ampersand.
+		[Fact]
+		public void TheSignedInUsersNameShowsAsTyped()
+		{
+			var app = new AppDefinition();
+			app.Set(AppDefinition.ApplicationItem, "IsUserLoginEnabled", "true");
+			app.Add(AppDefinition.Menu, "Account", "UserLogin", "ShowLoginControls=true");
+			app.Add(AppDefinition.Menu, "Settings", "Settings");
+			using var server = new ServerHost(app);
+			server.AddAccount("ann@example.org").Name = "Ann & Bob";
+			using var device = server.Device(app);
+
+			var output = device.Run("click Account", "type DWTextField[0] ann@example.org", "type DWTextField[1] secret1", "click Log in",
+				"show \"Sign out\"", "back", "click Settings", "show Ann & Bob");
+
+			Tree.Shows(output, "DWLabel \"Ann & Bob\"", "DWLabel \"Logout\"");
+		}
+
 		// The app's upgrade code, typed in the settings by a signed-in user, is sent once, however often its row was drawn,
 		// and upgrades the app to the boss level that it asks the server for.
 		[Fact]
