@@ -46,5 +46,18 @@ namespace Tests.Web
 
 			Tree.Shows(output, "DWScrollView", "LinearLayout", "ParallaxImageView", "DWWebView <about:blank> \"Hello there\"");
 		}
+
+		// Job 26: an image of the page's text whose attributes stand in single quotes is shown in the text as well.
+		[Fact]
+		public void AnInformationPageShowsATextWithAnImageInSingleQuotes()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "About", "Informatie", "text=<p>Hello</p><img data-imageguid='abc' src='http://127.0.0.1:9/x.png'>");
+			using var device = new Device(app);
+
+			var output = device.Run("click About", "show DWWebView");
+
+			Tree.Shows(output, "DWWebView <about:blank> \"Hello\"");
+		}
 	}
 }
