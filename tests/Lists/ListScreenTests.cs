@@ -79,6 +79,21 @@ namespace Tests.Lists
 			Tree.Shows(output, "PdfViewer", "StackedViewPager (page 1 of 2)", "PDFView", "PDFView", "TextView \"1 / 2\"");
 		}
 
+		// Job 29: a PDF viewer whose document cannot be had (404) says so, not loading on for ever.
+		[Fact]
+		public void PdfViewerSaysSoWhenItsDocumentCannotBeHad()
+		{
+			var app = new AppDefinition();
+			app.Add(AppDefinition.Menu, "Manual", "PDFViewer", "DocumentId=22222222-2222-2222-2222-222222222222");
+			using var listener = new Listener();
+			using var device = new Device(app, "system.documents=" + listener.Address + "/documents/");
+
+			var output = device.Run("click Manual", "show Error loading PDF");
+
+			Assert.Contains("host: toast \"Error loading PDF\"", output);
+			Assert.Contains(listener.Requests, head => head.StartsWith("GET /documents//?id=22222222-2222-2222-2222-222222222222 "));
+		}
+
 		// Job 36: the news list (from the CMS) has a row for each message with its title; a tap on a row shows that message.
 		[Fact]
 		public void NewsListHasARowForEachMessageAndATapShowsIt()
