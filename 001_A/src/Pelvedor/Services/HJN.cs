@@ -1,4 +1,4 @@
-// HJN is the name that copies of the framework in this folder (AppEngine, KXL, IPN, UBL.ZBL) give to the application
+// HJN is the name that copies of the framework in A/ (AppEngine, KXL, IPN, UBL.ZBL) give to the application
 // deployment service: IPN, the ApplicationDeploymentService copy, is registered as the HJN singleton and takes the
 // application and update services in its constructor, and AppEngine resolves it where MitaDexManager resolves
 // IApplicationDeploymentService. The alias makes both names one interface, and the part below gives the members

@@ -1,4 +1,4 @@
-// LXN is the name that copies of the framework in this folder (AppState.Services in UBL.ZBL, AZN, YUN, DZN,
+// LXN is the name that copies of the framework in A/ (AppState.Services in UBL.ZBL, AZN, YUN, DZN,
 // RegisteredUsersList, AlarmScheduler, WebserviceDataProvider, WAN) give to the UI service, the one that
 // AppData.Services hands out as IUIService: the alias makes both names one interface, and the part below gives
 // its member the name that the copies call.

@@ -1,4 +1,4 @@
-// QIN is the name that copies of the framework in this folder (AppEngine, KXL, WebserviceDataProvider, IPN, ...) give
+// QIN is the name that copies of the framework in A/ (AppEngine, KXL, WebserviceDataProvider, IPN, ...) give
 // to the application service: the alias makes both names one interface, Pelvedor.Services.IApplicationService, and
 // the part below gives its members the names that the copies call.
 global using QIN = Pelvedor.Services.IApplicationService;
