@@ -1,7 +1,7 @@
 namespace A
 {
 	/// <summary>
-	/// Handle of a timer scheduled through XET (A/A.6.cs, a copy of Pelvedor.Core.CWI, whose handle is PWI):
+	/// Handle of a timer scheduled through XET (A/XET.cs, a copy of Pelvedor.Core.CWI, whose handle is PWI):
 	/// the pool that runs it and its item.
 	/// </summary>
 	sealed class JET

@@ -3,7 +3,7 @@ using System;
 namespace A
 {
 	/// <summary>
-	/// The logger under the name that XET (A/A.6.cs, a copy of Pelvedor.Core.CWI) gives it; the original calls
+	/// The logger under the name that XET (A/XET.cs, a copy of Pelvedor.Core.CWI) gives it; the original calls
 	/// show the levels: V is Debug (ZWI.NU there), O is Warning (ZWI.C), Q with an exception is Error (ZWI.H).
 	/// Each call writes through <see cref="Logger"/> and hands back the one XF that stands for it.
 	/// </summary>
