@@ -1,2 +1,2 @@
-// CLG is the name that the copy A/QuestionAnswer.2 gives to VTAnswerOption (the class MZC); the alias makes both one class.
+// CLG is the name that the copy A/QuestionAnswer gives to VTAnswerOption (the class MZC); the alias makes both one class.
 global using CLG = MZC;

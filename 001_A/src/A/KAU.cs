@@ -1,3 +1,3 @@
-// KAU is the name that a copy in this folder of IVTQuestionTypeControl (IQuizQuestion, RVJ, IQuestion.2) gives to
+// KAU is the name that a copy in this folder of IVTQuestionTypeControl (IQuizQuestion, RVJ, IQuestion) gives to
 // Pelvedor.VTAnswer; the alias makes both one class.
 global using KAU = Pelvedor.VTAnswer;

@@ -1,3 +1,3 @@
-// MAU is the name that a copy in this folder of IVTQuestionTypeControl (IQuizQuestion, RVJ, IQuestion.2) gives to
+// MAU is the name that a copy in this folder of IVTQuestionTypeControl (IQuizQuestion, RVJ, IQuestion) gives to
 // MZC; the alias makes both one class.
 global using MAU = MZC;
