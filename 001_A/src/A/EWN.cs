@@ -13,7 +13,7 @@ namespace A
 {
     using N = OJK;
 
-    [Pelvedor.UI.AMLayout(2130903075)]
+    [Pelvedor.UI.AMLayout(Resource.Layout.CCRegistrationConfirmationControllerTemplate)]
     [Pelvedor.UI.AMRootID(2131493003)]
     sealed class EWN : OO
     {

@@ -41,7 +41,7 @@ namespace A
 		#endregion
 
 		// Constructors
-		public InternalChatConversationController () : base (2130903096) { }
+		public InternalChatConversationController () : base (Resource.Layout.facebookcomments) { }
 		public InternalChatConversationController (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer)
 		{
 		}

@@ -11,7 +11,7 @@ internal sealed class KUN : XO<LinearLayout>
     protected WebView webView;
     protected ProgressBar progressBar;
 
-    public KUN() : base(2130903099, 2131493130) { }
+    public KUN() : base(Resource.Layout.FacebookLoginFragment, 2131493130) { }
 
     protected override void Initialize() {
       base.Initialize();

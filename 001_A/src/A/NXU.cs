@@ -20,7 +20,7 @@ namespace A
 
         #region Constructors
 
-        public NXU() : base(2130903176, 2131427447)
+        public NXU() : base(Pelvedor.Resource.Layout.ListItemTweet_7f030088, 2131427447)
         {
         }
 

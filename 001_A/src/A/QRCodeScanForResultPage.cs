@@ -14,7 +14,7 @@ namespace A
         private YWE scanner;
         private bool hasResult;
 
-        public QRCodeScanForResultPage() : base(2130903105, 2131493137)
+        public QRCodeScanForResultPage() : base(Pelvedor.Resource.Layout.plugin_scanner_activity, 2131493137)
         {
         }
 

@@ -15,7 +15,7 @@ namespace A
         private bool hasResult;
 
         public SEJ()
-            : base(2130903105, 2131427583)
+            : base(Pelvedor.Resource.Layout.plugin_scanner_activity, 2131427583)
         {
         }
 

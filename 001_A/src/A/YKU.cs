@@ -8,7 +8,7 @@ namespace A
   /// <summary>
   /// Shows HTML content from the application item, with one action-bar button.
   /// </summary>
-  [MEU(2130903079)]
+  [MEU(Resource.Layout.widget_cfFinishController_7f030027)]
   [WEU(2131427447)]
   sealed class YKU : VK
   {

@@ -5,7 +5,7 @@ using Pelvedor.Controls.ActionBar;
 
 namespace A
 {
-	[DEF(2130903077), LEF(2131427434)]
+	[DEF(Resource.Layout.widget_cfFinishController), LEF(2131427434)]
 	sealed class ZRF : PS
 	{
 		JAF menu;

@@ -23,7 +23,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Layout and view ids are passed as raw resource numbers.
 		/// </summary>
-		public HashTimeline () : base(2131361870, 2131231000, 2131361928, 2131361821, 2131231184)
+		public HashTimeline () : base(Resource.Layout.WallMessageView_7f0a004e, 2131231000, Resource.Layout.AMListCell_7f0a0088, Resource.Layout.WallMessageItemView_7f0a001d, 2131231184)
 		{
             GetImage = item => { return string.IsNullOrEmpty(item.UserIcon) ? string.Empty : item.UserIcon; };
 		}

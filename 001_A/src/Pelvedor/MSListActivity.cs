@@ -44,7 +44,7 @@ namespace Pelvedor
         /// Initializes a new instance of the <see cref="ListActivity"/> class.
         /// </summary>
         public MSListActivity()
-            : base(item => item.DWTitle.TextOne, item => item.DWTitle.TextTwo, null, null, null, null, null, Resource.Layout.ListDataWithHeader, Resource.Id.listView, Resource.Layout.ListCell, 2131361821, Resource.Id.progressBar)
+            : base(item => item.DWTitle.TextOne, item => item.DWTitle.TextTwo, null, null, null, null, null, Resource.Layout.ListDataWithHeader, Resource.Id.listView, Resource.Layout.ListCell, Resource.Layout.WallMessageItemView_7f0a001d, Resource.Id.progressBar)
         {
             // The empty message goes through the localisation table, so the key must stay exactly
             // as written.

@@ -27,7 +27,7 @@ namespace Pelvedor
         }
 
         public NEWSListController()
-            : base(Resource.Layout.ListData, Resource.Id.listView, Resource.Layout.ListHeader, 2131361821, Resource.Id.progressBar)
+            : base(Resource.Layout.ListData, Resource.Id.listView, Resource.Layout.ListHeader, Resource.Layout.WallMessageItemView_7f0a001d, Resource.Id.progressBar)
         {
         }
 

@@ -235,7 +235,7 @@ namespace Pelvedor
         global::Android.Widget.EditText txtPassword;
 
         public PollController()
-            : base(2131361918, 2131231011, 2131361856, 2131361821, 2131231241)
+            : base(Resource.Layout.WallMessageView_7f0a007e, 2131231011, Resource.Layout.AMListCell_7f0a0040, Resource.Layout.WallMessageItemView_7f0a001d, 2131231241)
         { }
 
         public PollController(IntPtr ptr, JniHandleOwnership owner)

@@ -24,8 +24,8 @@ namespace Pelvedor
         {
             this.template = template;
         }
-        public TemplateBaseList() : base(Resource.Layout.listcell, Resource.Id.root, 2131361845, 2131361821, Resource.Id.imageview_leading) { }
-        public TemplateBaseList(int layout) : base(layout, Resource.Id.root, 2131361845, 2131361821, Resource.Id.imageview_leading) { }
+        public TemplateBaseList() : base(Resource.Layout.listcell, Resource.Id.root, 2131361845, Resource.Layout.WallMessageItemView_7f0a001d, Resource.Id.imageview_leading) { }
+        public TemplateBaseList(int layout) : base(layout, Resource.Id.root, 2131361845, Resource.Layout.WallMessageItemView_7f0a001d, Resource.Id.imageview_leading) { }
         public TemplateBaseList(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership) { }
 
         public override void OnCreate(global::Android.OS.Bundle savedInstanceState)

@@ -6,7 +6,7 @@ using Pelvedor.Framework;
 
 namespace Pelvedor.Widgets
 {
-    [AMLayout(2131361923)]
+    [AMLayout(Resource.Layout.widget_cfFinishController_7f0a0083)]
 	[AMRootID(2131231000)]
     class CCTermsAndConditionsController : WidgetBase
 	{

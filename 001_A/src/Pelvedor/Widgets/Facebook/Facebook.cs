@@ -25,7 +25,7 @@ namespace Pelvedor.Widgets.Facebook
         DWImageView userImage;
         DWImageView coverImage;
 
-        public Facebook () : base (2131361870, 2131231000, 2131361850, 2131361821, 2131231184)
+        public Facebook () : base (Resource.Layout.WallMessageView_7f0a004e, 2131231000, Resource.Layout.facebookmessage_7f0a003a, Resource.Layout.WallMessageItemView_7f0a001d, 2131231184)
         {
             GetTitle = bla => bla.Message;
         }
@@ -165,7 +165,7 @@ namespace Pelvedor.Widgets.Facebook
             FrameLayout.LayoutParams layout;
 
             if (user.cover == null || string.IsNullOrEmpty (user.cover.source)) {
-                view = LayoutInflater.From (Context).Inflate (2131361852, listview, false);
+                view = LayoutInflater.From (Context).Inflate (Resource.Layout.FacebookProfileCompackView, listview, false);
             
                 userLabel = view.FindViewById <TextView> (2131230757);
                 likeLabel = view.FindViewById <TextView> (2131230758);

@@ -10,7 +10,7 @@ namespace Pelvedor.Widgets.Floorplan
     [Widget("Floorplan")]
     class FloorplanActivity : WidgetBase { 
 
-        public FloorplanActivity () : base (2131361855, 2131231000)
+        public FloorplanActivity () : base (Resource.Layout.FloorplanView_7f0a003f, 2131231000)
         {
         }
 
