@@ -33,11 +33,11 @@ namespace A
 
         public BWU(BaseView itemView, Pelvedor.Style style) : base(itemView, style)
         {
-            Title = itemView.FindView<TextView>(2131427560);
-            Description = itemView.FindView<TextView>(2131427561);
-            AdditionalInformation = itemView.FindView<TextView>(2131427577);
-            ImageView = itemView.FindView<DWImageView>(2131427559);
-            Date = itemView.FindView<TextView>(2131427659);
+            Title = itemView.FindView<TextView>(Resource.Id.tvText);
+            Description = itemView.FindView<TextView>(Resource.Id.kpi_text2);
+            AdditionalInformation = itemView.FindView<TextView>(Resource.Id.txtViewBody);
+            ImageView = itemView.FindView<DWImageView>(Resource.Id.imgViewLogo);
+            Date = itemView.FindView<TextView>(Resource.Id.textViewDate_7f0b014b);
 
             ImageView.ShowDefaultImage = true;
         }

@@ -65,11 +65,11 @@ namespace A {
 		{
 			// These resource ids must exist in the row layout; a missing id leaves the matching
 			// property null and ApplyTheme or the setters would fail on it.
-			Title = itemView.FindView<TextView> (2131099765);
-			Description = itemView.FindView<TextView> (2131099766);
-			AdditionalInformation = itemView.FindView<TextView> (2131099818);
-			ImageView = itemView.FindView<DWImageView> (2131099764);
-			Date = itemView.FindView<TextView> (2131099902);
+			Title = itemView.FindView<TextView> (Resource.Id.lvActiveWidget_7f060075);
+			Description = itemView.FindView<TextView> (Resource.Id.lblTitle_7f060076);
+			AdditionalInformation = itemView.FindView<TextView> (Resource.Id.textViewAdditionalInformation_7f0600aa);
+			ImageView = itemView.FindView<DWImageView> (Resource.Id.ImageView_7f060074);
+			Date = itemView.FindView<TextView> (Resource.Id.textViewDate_7f0600fe);
 		}
 		// Cleanup
 		public override void Cleanup ()

@@ -10,8 +10,8 @@ namespace A {
 		/// their constructor colours.
 		/// </summary>
 		public CategoryFullHolder (Pelvedor.BaseView a,Pelvedor.Style D) : base(a,D) {
-			DateView = a.FindView<TextView> (2131427583);
-			UserView = a.FindView<TextView> (2131427579);
+			DateView = a.FindView<TextView> (Pelvedor.Resource.Id.root_7f0b00ff);
+			UserView = a.FindView<TextView> (Pelvedor.Resource.Id.UserView_7f0b00fb);
 			UserView.SetTextColor (D.TitleColor);
 			Title.SetLinkTextColor (D.LinkColor);
 			DateView.SetTextColor (D.SubscriptColor);

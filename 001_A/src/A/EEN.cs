@@ -42,8 +42,8 @@ namespace A
         {
             // The cell layout must contain both of these views. Otherwise UserView is null when
             // its color is set and the constructor fails.
-            this.DateView = cell.FindView<TextView>(2131493119);
-            this.UserView = cell.FindView<TextView>(2131493115);
+            this.DateView = cell.FindView<TextView>(Resource.Id.DateView);
+            this.UserView = cell.FindView<TextView>(Resource.Id.TextViewLongDescription);
             this.UserView.SetTextColor(style.TitleColor);
             this.Title.SetLinkTextColor(style.LinkColor);
             this.DateView.SetTextColor(style.SubscriptColor);

@@ -14,7 +14,7 @@ namespace A
     using N = OJK;
 
     [Pelvedor.UI.AMLayout(Resource.Layout.CCRegistrationConfirmationControllerTemplate)]
-    [Pelvedor.UI.AMRootID(2131493003)]
+    [Pelvedor.UI.AMRootID(Resource.Id.pnlContainer)]
     sealed class EWN : OO
     {
         Pelvedor.DWWebView contentWebView;
@@ -31,7 +31,7 @@ namespace A
 
         protected EWN(System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 
-        [Pelvedor.UI.AMLayoutID(2131493019)]
+        [Pelvedor.UI.AMLayoutID(Resource.Id.dwWebView)]
         protected Pelvedor.DWWebView wvContent
         {
             get { return contentWebView; }
@@ -39,14 +39,14 @@ namespace A
 
         }
 
-        [Pelvedor.UI.AMLayoutID(2131493029)]
+        [Pelvedor.UI.AMLayoutID(Resource.Id.btnTwitter_7f0c00a5)]
         protected Android.Widget.EditText editConfirmationCode
         {
             get { return confirmationCodeEdit; }
             set { confirmationCodeEdit = value; }
         }
 
-        [Pelvedor.UI.AMLayoutID(2131493028)]
+        [Pelvedor.UI.AMLayoutID(Resource.Id.btnNext)]
         protected Pelvedor.DWButton btnNext
         {
             get { return nextButton; }

@@ -95,7 +95,7 @@ namespace A
 			// turned off.
 			_showSendButton = BN.W (GSL.Q (this [OJK.N (235329)], true.ToString ()));
 
-			_sendButton = this.FindView<Button> (2131493118);
+			_sendButton = this.FindView<Button> (Resource.Id.sendButton_7f0c00fe);
 			if (_showSendButton)
 			{
 				_sendButton.Visibility = ViewStates.Visible;
@@ -112,7 +112,7 @@ namespace A
 
 			_sendButton.Click += OnSendMessage;
 
-			_messageEditText = this.FindView<EditText> (2131493117);
+			_messageEditText = this.FindView<EditText> (Resource.Id.AddItemField);
 
 			AndroidExtensions.T (_messageEditText, ApplicationItem.OT, "");
 

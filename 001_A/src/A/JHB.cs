@@ -22,8 +22,8 @@ namespace A {
         public JHB(BaseView view__, Style style__)
             : base(view__, style__) {
 
-            this.DateView = view__.FindView<TextView>(2131034283);
-            this.UserView = view__.FindView<TextView>(2131034279);
+            this.DateView = view__.FindView<TextView>(Resource.Id.DateView_7f0500ab);
+            this.UserView = view__.FindView<TextView>(Resource.Id.UserView);
             // The author and date colours are set once here from the constructor's style. They are
             // not reapplied when the row is restyled.
             this.UserView.SetTextColor(style__.TitleColor);

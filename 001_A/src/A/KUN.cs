@@ -11,14 +11,14 @@ internal sealed class KUN : XO<LinearLayout>
     protected WebView webView;
     protected ProgressBar progressBar;
 
-    public KUN() : base(Resource.Layout.FacebookLoginFragment, 2131493130) { }
+    public KUN() : base(Resource.Layout.FacebookLoginFragment, Resource.Id.fragmentLayout) { }
 
     protected override void Initialize() {
       base.Initialize();
-      webView = FindView<WebView>(2131493019);
+      webView = FindView<WebView>(Resource.Id.dwWebView);
       webView.ScrollBarStyle = ScrollbarStyles.InsideOverlay;
       webView.RequestFocus(FocusSearchDirection.Down);
-      progressBar = FindView<ProgressBar>(2131492996);
+      progressBar = FindView<ProgressBar>(Resource.Id.progBar);
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ using Pelvedor;
 namespace A
 {
 
-	[Pelvedor.UI.AMRootID(2131493045)]
+	[Pelvedor.UI.AMRootID(Resource.Id.InternalChargingCreditsClaimFragment)]
 	[Pelvedor.UI.AMLayout(2130903081)]
 	internal sealed class MyPurchasesFragment : OO
 		{

@@ -20,7 +20,7 @@ namespace A
 
         #region Constructors
 
-        public NXU() : base(Pelvedor.Resource.Layout.ListItemTweet_7f030088, 2131427447)
+        public NXU() : base(Pelvedor.Resource.Layout.ListItemTweet_7f030088, Pelvedor.Resource.Id.RootContainer)
         {
         }
 
@@ -35,7 +35,7 @@ namespace A
         protected override void CBI()
         {
             base.CBI();
-            this.backgroundImage = this.FindView<Pelvedor.DWImageView>(2131427782);
+            this.backgroundImage = this.FindView<Pelvedor.DWImageView>(Pelvedor.Resource.Id.photo_view_7f0b01c6);
             // Set before OnStart assigns ImageUrl so the first load uses the mobile size.
             this.backgroundImage.RequestSize = Pelvedor.ImageRequestSize.Mobile;
         }

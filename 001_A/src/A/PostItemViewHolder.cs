@@ -9,8 +9,8 @@ namespace A {
 		TextView dateView;
 		TextView userView;
 		public PostItemViewHolder(VO view, Style style) : base(view, style) {
-			dateView = view.FindView<TextView>(2131427565);
-			userView = view.FindView<TextView>(2131427561);
+			dateView = view.FindView<TextView>(Resource.Id.DateView_7f0b00ed);
+			userView = view.FindView<TextView>(Resource.Id.kpi_text2);
 			userView.SetTextColor(style.TitleColor);
 			Title.SetLinkTextColor(style.LinkColor);
 			dateView.SetTextColor(style.SubscriptColor);

@@ -14,7 +14,7 @@ namespace A
         private YWE scanner;
         private bool hasResult;
 
-        public QRCodeScanForResultPage() : base(Pelvedor.Resource.Layout.plugin_scanner_activity, 2131493137)
+        public QRCodeScanForResultPage() : base(Pelvedor.Resource.Layout.plugin_scanner_activity, Pelvedor.Resource.Id.fragmentContainer)
         {
         }
 
@@ -28,7 +28,7 @@ namespace A
 
             scanner = new YWE(OnScanResult, null, true);
 
-            YU.I(scanner, 2131493138, -1, -1, false, HRV.W(245329), null);
+            YU.I(scanner, Pelvedor.Resource.Id.captureContainer, -1, -1, false, HRV.W(245329), null);
         }
 
         void OnScanResult(ZXing.Result result)

@@ -15,7 +15,7 @@ namespace A
         private bool hasResult;
 
         public SEJ()
-            : base(Pelvedor.Resource.Layout.plugin_scanner_activity, 2131427583)
+            : base(Pelvedor.Resource.Layout.plugin_scanner_activity, Pelvedor.Resource.Id.root_7f0b00ff)
         {
         }
 
@@ -28,7 +28,7 @@ namespace A
         {
             base.ActivityDidWire();
             scannerFragment = new OFJ(OnScanResult, null, true);
-            var v = CUJ.G<OFJ>(scannerFragment, 2131427584, -1, -1, false, BWU.J(176875), null);
+            var v = CUJ.G<OFJ>(scannerFragment, Pelvedor.Resource.Id.PagerContainer_7f0b0100, -1, -1, false, BWU.J(176875), null);
         }
 
         private void OnScanResult(ZXing.Result result)

@@ -15,8 +15,8 @@ namespace A
 
         public UBJ(BaseView view, Style style) : base(view, style)
         {
-            this.DateView = view.FindView<TextView>(2131427565);
-            this.UserView = view.FindView<TextView>(2131427561);
+            this.DateView = view.FindView<TextView>(Resource.Id.DateView_7f0b00ed);
+            this.UserView = view.FindView<TextView>(Resource.Id.kpi_text2);
             this.UserView.SetTextColor(style.TitleColor);
             this.Title.SetLinkTextColor(style.LinkColor);
             this.DateView.SetTextColor(style.SubscriptColor);

@@ -51,7 +51,7 @@ namespace A
 		/// custom properties where those are set.
 		/// </summary>
 		public WidgetContact()
-			: base(2130903071, 2131427447)
+			: base(2130903071, Resource.Id.RootContainer)
 		{
 			this.message = IZT.U[BWU.J(156440)];
 			this.shareSubject = IZT.U[BWU.J(156578)];

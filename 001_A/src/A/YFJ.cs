@@ -25,12 +25,12 @@ namespace A
 		public YFJ(Style style) : base(style) { }
 		public YFJ(BaseView itemView, Style style) : base(itemView, style)
 		{
-			Title = itemView.FindView<TextView>(2131427560);
-			Description = itemView.FindView<TextView>(2131427561);
+			Title = itemView.FindView<TextView>(Resource.Id.tvText);
+			Description = itemView.FindView<TextView>(Resource.Id.kpi_text2);
 			// Views are found by resource id, so the row layout must contain all five.
-			AdditionalInformation = itemView.FindView<TextView>(2131427577);
-			ImageView = itemView.FindView<DWImageView>(2131427559);
-			Date = itemView.FindView<TextView>(2131427659);
+			AdditionalInformation = itemView.FindView<TextView>(Resource.Id.txtViewBody);
+			ImageView = itemView.FindView<DWImageView>(Resource.Id.imgViewLogo);
+			Date = itemView.FindView<TextView>(Resource.Id.textViewDate_7f0b014b);
 			// Rows without an image URL still show the default image.
 			ImageView.ShowDefaultImage = true;
 		}

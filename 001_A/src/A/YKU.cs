@@ -9,7 +9,7 @@ namespace A
   /// Shows HTML content from the application item, with one action-bar button.
   /// </summary>
   [MEU(Resource.Layout.widget_cfFinishController_7f030027)]
-  [WEU(2131427447)]
+  [WEU(Resource.Id.RootContainer)]
   sealed class YKU : VK
   {
     private DWWebView webView;
@@ -23,7 +23,7 @@ namespace A
     {
     }
 
-    [AEU(2131427465)]
+    [AEU(Resource.Id.wvContent)]
     protected DWWebView wvContent
     {
       get

@@ -5,7 +5,7 @@ using Pelvedor.Controls.ActionBar;
 
 namespace A
 {
-	[DEF(Resource.Layout.widget_cfFinishController), LEF(2131427434)]
+	[DEF(Resource.Layout.widget_cfFinishController), LEF(Resource.Id.HotPromotions_Background)]
 	sealed class ZRF : PS
 	{
 		JAF menu;
@@ -19,7 +19,7 @@ namespace A
 		{
 		}
 
-		[FEF(2131427451)]
+		[FEF(Resource.Id.ivLogo)]
 		protected DWWebView wvContent
 		{
 			get

@@ -22,7 +22,7 @@ namespace Pelvedor
 		/// Raw resource id of the section title view; it is passed to the separator adapter and
 		/// used to look the title up in each separator row.
 		/// </summary>
-		private const int SeparatorTitleId = 2131231018;
+		private const int SeparatorTitleId = Resource.Id.SeparatorTitleId;
 
 		private List<TObject> datasource;
 		public List<TObject> DataSource { get { return datasource; } set { datasource = value; } }

@@ -23,7 +23,7 @@ namespace Pelvedor
 		/// <summary>
 		/// Layout and view ids are passed as raw resource numbers.
 		/// </summary>
-		public HashTimeline () : base(Resource.Layout.WallMessageView_7f0a004e, 2131231000, Resource.Layout.AMListCell_7f0a0088, Resource.Layout.WallMessageItemView_7f0a001d, 2131231184)
+		public HashTimeline () : base(Resource.Layout.WallMessageView_7f0a004e, Resource.Id.pageContainerList, Resource.Layout.AMListCell_7f0a0088, Resource.Layout.WallMessageItemView_7f0a001d, Resource.Id.empty_view_7f0801d0)
 		{
             GetImage = item => { return string.IsNullOrEmpty(item.UserIcon) ? string.Empty : item.UserIcon; };
 		}

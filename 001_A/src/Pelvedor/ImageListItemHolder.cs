@@ -32,11 +32,11 @@ namespace Pelvedor
 		public ImageListItemHolder (BaseView itemView, Style style)
 			: base(itemView, style)
 		{
-			Title = itemView.FindView<TextView>(2131427545);
-			Description = itemView.FindView<TextView>(2131427546);
-			AdditionalInformation = itemView.FindView<TextView>(2131427562);
-			ImageView = itemView.FindView<DWImageView>(2131427544);
-			Date = itemView.FindView<TextView>(2131427644);
+			Title = itemView.FindView<TextView>(Resource.Id.textView1);
+			Description = itemView.FindView<TextView>(Resource.Id.textViewDescription);
+			AdditionalInformation = itemView.FindView<TextView>(Resource.Id.textViewAdditionalInformation);
+			ImageView = itemView.FindView<DWImageView>(Resource.Id.ImageView);
+			Date = itemView.FindView<TextView>(Resource.Id.textViewDate);
 			// Lets the image view fall back to its default image while a URL is unset or loading.
 			ImageView.ShowDefaultImage = true;
 		}

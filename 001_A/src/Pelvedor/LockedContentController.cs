@@ -25,7 +25,7 @@ namespace Pelvedor
         private DWImageView m_Image;
         private DWWebView m_WebView;
 
-        public LockedContentController() : base(2130903095, 2131427447) { }
+        public LockedContentController() : base(2130903095, Resource.Id.RootContainer) { }
 
         public LockedContentController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 

@@ -19,7 +19,7 @@ namespace Pelvedor
         public MailenController(IntPtr handle, global::Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
-        public MailenController() : base(2130903095, 2131427447) { }
+        public MailenController() : base(2130903095, Resource.Id.RootContainer) { }
 
         public override void NBI()
         {

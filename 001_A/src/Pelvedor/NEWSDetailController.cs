@@ -48,7 +48,7 @@ namespace Pelvedor
         /// Passes the detail layout resource and a raw resource id through to the base widget.
         /// </summary>
         public NEWSDetailController()
-            : base(Resource.Layout.NewsDetail, 2131231000)
+            : base(Resource.Layout.NewsDetail, Resource.Id.pageContainerList)
         {
         }
 

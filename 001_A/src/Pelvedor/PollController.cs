@@ -235,7 +235,7 @@ namespace Pelvedor
         global::Android.Widget.EditText txtPassword;
 
         public PollController()
-            : base(Resource.Layout.WallMessageView_7f0a007e, 2131231011, Resource.Layout.AMListCell_7f0a0040, Resource.Layout.WallMessageItemView_7f0a001d, 2131231241)
+            : base(Resource.Layout.WallMessageView_7f0a007e, Resource.Id.pageContainerList_7f080123, Resource.Layout.AMListCell_7f0a0040, Resource.Layout.WallMessageItemView_7f0a001d, Resource.Id.empty_view_7f080209)
         { }
 
         public PollController(IntPtr ptr, JniHandleOwnership owner)

@@ -12,7 +12,7 @@ namespace Pelvedor
 	/// </summary>
 	internal class SeparatedListAdapter : SectionsAdapter
 	{
-		public SeparatedListAdapter(Context context, int resHeader, GetHeaderViewDelegate createHeaderHandler = null, int textViewResourceId = 2131231018)
+		public SeparatedListAdapter(Context context, int resHeader, GetHeaderViewDelegate createHeaderHandler = null, int textViewResourceId = Resource.Id.SeparatorTitleId)
 			: base(context, resHeader, createHeaderHandler, textViewResourceId)
 		{
 		}

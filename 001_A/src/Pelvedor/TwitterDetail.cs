@@ -27,7 +27,7 @@ using Android.Support.V4.View;
 namespace Pelvedor
 {
 	[AMLayout(Resource.Layout.twitterdetail)]
-	[AMRootID(2131231000)]
+	[AMRootID(Resource.Id.pageContainerList)]
 	class TwitterDetail : DataWidgetBase<ITweet>, IAMNextPrevious
 		, IAMUpdateable
 	{

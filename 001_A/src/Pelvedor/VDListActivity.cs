@@ -48,10 +48,10 @@ namespace Pelvedor
 			null,
 			null,
 			Resource.Layout.DWDefaultListItemLayout,
-			2131231000,
+			Resource.Id.pageContainerList,
 			cellLayout,
 			Resource.Layout.AMLoadMoreLayout,
-			2131231184)
+			Resource.Id.empty_view_7f0801d0)
 		{ }
 		public VDListActivity(IntPtr ptr, JniHandleOwnership ownership) : base(ptr, ownership) { }
 
@@ -228,10 +228,10 @@ namespace Pelvedor
 				null,
 				null,
 				Resource.Layout.DWDefaultListItemLayout,
-				2131231000,
+				Resource.Id.pageContainerList,
 				2131361846,
 				Resource.Layout.AMLoadMoreLayout,
-				2131231184)
+				Resource.Id.empty_view_7f0801d0)
 		{
 			// Newest playlists first, by publication date.
 			this.AddSortExpression(
@@ -294,10 +294,10 @@ namespace Pelvedor
 			null,
 			null,
 			Resource.Layout.DWDefaultListItemLayout,
-			2131231000,
+			Resource.Id.pageContainerList,
 			Resource.Layout.AMSingleItemWithImageLayout,
 			Resource.Layout.AMLoadMoreLayout,
-			2131231184)
+			Resource.Id.empty_view_7f0801d0)
 		{ }
 		public VDSubMenuActivity(IntPtr ptr, JniHandleOwnership ownership) : base(ptr, ownership) { }
 
@@ -404,7 +404,7 @@ namespace Pelvedor
 			TextViewDuration = instance.FindView<TextView>(Resource.Id.TextViewDuration);
 			TextViewPlacedAt = instance.FindView<TextView>(Resource.Id.TextViewPlacedAt);
 			TextViewNumberOfViews = instance.FindView<TextView>(Resource.Id.TextViewNumberOfViews);
-			Image = instance.FindView<DWImageView>(2131230944);
+			Image = instance.FindView<DWImageView>(Resource.Id.Image);
 			// Default image request size; VDRssView overrides it to 120x120 in CreateCell.
 			Image.RequestedDimensions = new System.Drawing.Size(250, 150);
 			VideoInformation = instance.FindView<LinearLayout>(Resource.Id.llVideoInformation);

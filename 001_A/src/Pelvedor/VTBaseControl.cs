@@ -30,7 +30,7 @@ namespace Pelvedor
 
 		#region LifeTime
 
-		public VTBaseControl() : base(Resource.Layout.VTBasePageLayoutView, 2131231000)
+		public VTBaseControl() : base(Resource.Layout.VTBasePageLayoutView, Resource.Id.pageContainerList)
 		{
 			// Links this control to its question data before Initialize and OnStart read Question.
 			VTHelper.UpdateQuestionTypeControl(this);

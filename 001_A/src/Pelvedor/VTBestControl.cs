@@ -70,7 +70,7 @@ namespace Pelvedor
 
 			if (!showImages)
 			{
-				view.FindViewById<DWImageView>(2131230738).Visibility = ViewStates.Gone;
+				view.FindViewById<DWImageView>(Resource.Id.imgLogo_7f080012).Visibility = ViewStates.Gone;
 			}
 		}
 
@@ -112,7 +112,7 @@ namespace Pelvedor
 
 			if (showImages)
 			{
-				DWImageView image = view.FindViewById<DWImageView>(2131230738);
+				DWImageView image = view.FindViewById<DWImageView>(Resource.Id.imgLogo_7f080012);
 				image.RequestedDimensions = new Size(80, 80);
 				image.ImageUrl = item.ImageUrl;
 			}

@@ -15,7 +15,7 @@ namespace Pelvedor
 
         VTSurvey survey;
 
-        public VTFinishActivity() : base(Resource.Layout.VTFinishLayoutView, 2131231000) { }
+        public VTFinishActivity() : base(Resource.Layout.VTFinishLayoutView, Resource.Id.pageContainerList) { }
         public VTFinishActivity(IntPtr ptr, JniHandleOwnership ownership) : base(ptr, ownership) { }
 
         protected override void Initialize()

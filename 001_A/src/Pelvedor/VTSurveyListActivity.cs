@@ -23,10 +23,10 @@ namespace Pelvedor
 			null,
 			null,
 			Resource.Layout.DWDefaultListItemLayout,
-			2131231000,
+			Resource.Id.pageContainerList,
 			Resource.Layout.AMSingleItemWithImageLayout,
 			Resource.Layout.AMLoadMoreLayout,
-			2131231184)
+			Resource.Id.empty_view_7f0801d0)
 		{
 			// Filtering and ordering of surveys come from VTHelper, not from this list.
 			this.FilterExpression = VTHelper.ResolveFilter();

@@ -1275,7 +1275,7 @@ namespace Pelvedor
             if (containerView == null)
             {
                 // Without an explicit container, the layout's scroll view is used.
-                containerView = this.FindView<ScrollView>(2131231071);
+                containerView = this.FindView<ScrollView>(Resource.Id.btnFB_7f08015f);
             }
 
             // Find the scrollview as containerview if possible

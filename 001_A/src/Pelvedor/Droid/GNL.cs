@@ -23,12 +23,12 @@ namespace Pelvedor.Droid {
     public GNL(Style style): base(style) {}
 
     public GNL(BaseView view, Style style) : base(view, style) {
-      Title = view.FindView<TextView>(2131493114);
-      Description = view.FindView<TextView>(2131493115);
-      AdditionalInformation = view.FindView<TextView>(2131493131);
+      Title = view.FindView<TextView>(Resource.Id.text1);
+      Description = view.FindView<TextView>(Resource.Id.TextViewLongDescription);
+      AdditionalInformation = view.FindView<TextView>(Resource.Id.textViewAdditionalInformation_7f0c010b);
 
-      ImageView = view.FindView<DWImageView>(2131493113);
-      Date = view.FindView<TextView>(2131493213);
+      ImageView = view.FindView<DWImageView>(Resource.Id.icon);
+      Date = view.FindView<TextView>(Resource.Id.textViewDate_7f0c015d);
 
       // Shows the default image while no image URL is set.
       ImageView.ShowDefaultImage = true;

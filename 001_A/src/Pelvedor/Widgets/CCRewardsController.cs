@@ -29,7 +29,7 @@ namespace Pelvedor.Widgets
 	{
 		internal static readonly string ItemTemplate = Pelvedor.Resources.TemplateResources.LoyaltyCardRewardListItem;
 
-        public CCRewardsController() : base (Resource.Layout.WallMessageView_7f0a004e, 2131231000, 2131361845, Resource.Layout.WallMessageItemView_7f0a001d, 2131231184)
+        public CCRewardsController() : base (Resource.Layout.WallMessageView_7f0a004e, Resource.Id.pageContainerList, 2131361845, Resource.Layout.WallMessageItemView_7f0a001d, Resource.Id.empty_view_7f0801d0)
 		{ }
 
         public CCRewardsController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)

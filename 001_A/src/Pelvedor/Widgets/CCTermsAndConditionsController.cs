@@ -7,13 +7,13 @@ using Pelvedor.Framework;
 namespace Pelvedor.Widgets
 {
     [AMLayout(Resource.Layout.widget_cfFinishController_7f0a0083)]
-	[AMRootID(2131231000)]
+	[AMRootID(Resource.Id.pageContainerList)]
     class CCTermsAndConditionsController : WidgetBase
 	{
-        [AMLayoutID(2131231200)]
+        [AMLayoutID(Resource.Id.ivLogo_7f0801e0)]
         protected DWWebView wvContent { get; set; }
 
-        [AMLayoutID(2131231184)]
+        [AMLayoutID(Resource.Id.empty_view_7f0801d0)]
         protected TextView txtTitle { get; set; }
 
         public CCTermsAndConditionsController() : base()

@@ -38,36 +38,36 @@ namespace Pelvedor.Widgets
 			{ 30, L.S["Boss"]}
 		};
 
-		[AMLayoutID(2131231071)]
+		[AMLayoutID(Resource.Id.btnFB_7f08015f)]
 		protected ScrollView ScrollView { get; set; }
 
-		[AMLayoutID(2131230969)]
+		[AMLayoutID(Resource.Id.linContent_7f0800f9)]
 		protected LinearLayout Content { get; set; }
 
-		[AMLayoutID(2131231027)]
+		[AMLayoutID(Resource.Id.btnStore_7f080133)]
 		protected TextView name { get; set; }
 
-		[AMLayoutID(2131230888)]
+		[AMLayoutID(Resource.Id.btnEmail_7f0800a8)]
 		protected TextView email { get; set; }
 
-		[AMLayoutID(2131230947)]
+		[AMLayoutID(Resource.Id.level_7f0800e3)]
 		protected TextView level { get; set; }
 
-		[AMLayoutID(2131231189)]
+		[AMLayoutID(Resource.Id.wvContent_7f0801d5)]
 		protected TextView value { get; set; }
 
-		[AMLayoutID(2131231099)]
+		[AMLayoutID(Resource.Id.spinner_7f08017b)]
 		protected LinearLayout spinner { get; set; }
 
 		protected DWSpinner spin;
 
-		[AMLayoutID(2131230837)]
+		[AMLayoutID(Resource.Id.btnChangeLevel_7f080075)]
 		protected DWButton btnChangeLevel { get; set; }
 
-		[AMLayoutID(2131231193)]
+		[AMLayoutID(Resource.Id.btnSendPushMessage_7f0801d9)]
 		protected DWButton btnHistory { get; set; }
 
-		[AMLayoutID(2131231086)]
+		[AMLayoutID(Resource.Id.btnSendPushMessage_7f08016e)]
 		protected DWButton btnSendPushMessage { get; set; }
 
         protected DWButton btnConfirm { get; set; }
@@ -75,7 +75,7 @@ namespace Pelvedor.Widgets
 		ApplicationItem accountHistoryChild;
 		ApplicationItem customerCardAppItem;
 
-		public CCUpdateController() : base(2131361829, 2131231000)
+		public CCUpdateController() : base(2131361829, Resource.Id.pageContainerList)
 		{}
 
 		public CCUpdateController(IntPtr ptr, global::Android.Runtime.JniHandleOwnership ownership) : base (ptr, ownership)

@@ -115,7 +115,7 @@ namespace Pelvedor.Widgets
         #region Construction & Initialization
 
         public DLController() : base(Resource.Layout.DWDataWidget,
-                                     2131231000)
+                                     Resource.Id.pageContainerList)
         {
         }
 

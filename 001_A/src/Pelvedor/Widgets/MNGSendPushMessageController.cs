@@ -19,7 +19,7 @@ namespace Pelvedor.Widgets
         private DWDatePickerView dateView;
 
         public MNGSendPushMessageController ()
-            : base (2131361847, 2131231000)
+            : base (2131361847, Resource.Id.pageContainerList)
         {
         }
         

@@ -176,7 +176,7 @@ namespace Pelvedor.Components.Adapters
 
         public SectionsAdapter(IntPtr handle, JniHandleOwnership owner) : base(handle, owner) { }
 
-        public SectionsAdapter(Context context, int resHeader, GetHeaderViewDelegate createHeaderHandler = null, int textViewResourceId = 2131231018, int columns = 1)
+        public SectionsAdapter(Context context, int resHeader, GetHeaderViewDelegate createHeaderHandler = null, int textViewResourceId = Resource.Id.SeparatorTitleId, int columns = 1)
         {
             _context = new WeakReference<Context>(context);
             Columns = columns;

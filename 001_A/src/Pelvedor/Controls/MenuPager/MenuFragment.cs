@@ -100,24 +100,24 @@ internal class MenuFragment : Fragment
 	/// </summary>
 	void FirstBind(ref View view)
 	{
-		view.FindViewById<TextView>(2131230757).SetTextColor(style.TitleColor);
+		view.FindViewById<TextView>(Resource.Id.lblTitle).SetTextColor(style.TitleColor);
 		if (columns == 2)
 		{
-			view.FindViewById<TextView>(2131230758).SetTextColor(style.SubTitleColor);
+			view.FindViewById<TextView>(Resource.Id.textViewAdditionalInformation_7f080026).SetTextColor(style.SubTitleColor);
 		}
 
-		view.FindViewById<DWImageView>(2131230923).Color = style.IconColor;
+		view.FindViewById<DWImageView>(Resource.Id.ImageView_7f0800cb).Color = style.IconColor;
 	}
 
 	void Bind(int position, View view, ApplicationItem item)
 	{
 		view.Tag = item.Id.ToString();
-		var image = view.FindViewById<DWImageView>(2131230923);
+		var image = view.FindViewById<DWImageView>(Resource.Id.ImageView_7f0800cb);
 
-		view.FindViewById<TextView>(2131230757).SetNormalText(item.Caption);
+		view.FindViewById<TextView>(Resource.Id.lblTitle).SetNormalText(item.Caption);
 		if (columns == 2)
 		{
-			var hintView = view.FindViewById<TextView>(2131230758);
+			var hintView = view.FindViewById<TextView>(Resource.Id.textViewAdditionalInformation_7f080026);
 			hintView.SetNormalText(item.Hint ?? string.Empty);
 			// The hint row collapses when the hint is empty, so the title takes its space.
 			hintView.Visibility = (string.IsNullOrEmpty(item.Hint)) ? global::Android.Views.ViewStates.Gone : global::Android.Views.ViewStates.Visible;

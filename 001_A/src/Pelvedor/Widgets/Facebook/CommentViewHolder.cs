@@ -13,8 +13,8 @@ namespace Pelvedor.Widgets.Facebook
         public CommentViewHolder (BaseView View, Style style)
             :base(View,style)
         {
-            DateView = View.FindView<TextView> (2131230731);
-            UserView = View.FindView<TextView> (2131230758);
+            DateView = View.FindView<TextView> (Resource.Id.DateView_7f08000b);
+            UserView = View.FindView<TextView> (Resource.Id.textViewAdditionalInformation_7f080026);
 
             UserView.SetTextColor (style.TitleColor);
             Title.SetLinkTextColor (style.LinkColor);

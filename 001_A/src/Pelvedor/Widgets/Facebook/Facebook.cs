@@ -25,7 +25,7 @@ namespace Pelvedor.Widgets.Facebook
         DWImageView userImage;
         DWImageView coverImage;
 
-        public Facebook () : base (Resource.Layout.WallMessageView_7f0a004e, 2131231000, Resource.Layout.facebookmessage_7f0a003a, Resource.Layout.WallMessageItemView_7f0a001d, 2131231184)
+        public Facebook () : base (Resource.Layout.WallMessageView_7f0a004e, Resource.Id.pageContainerList, Resource.Layout.facebookmessage_7f0a003a, Resource.Layout.WallMessageItemView_7f0a001d, Resource.Id.empty_view_7f0801d0)
         {
             GetTitle = bla => bla.Message;
         }
@@ -167,10 +167,10 @@ namespace Pelvedor.Widgets.Facebook
             if (user.cover == null || string.IsNullOrEmpty (user.cover.source)) {
                 view = LayoutInflater.From (Context).Inflate (Resource.Layout.FacebookProfileCompackView, listview, false);
             
-                userLabel = view.FindViewById <TextView> (2131230757);
-                likeLabel = view.FindViewById <TextView> (2131230758);
-                talkLabel = view.FindViewById <TextView> (2131230759);
-                userImage = view.FindViewById <DWImageView> (2131230738);
+                userLabel = view.FindViewById <TextView> (Resource.Id.lblTitle);
+                likeLabel = view.FindViewById <TextView> (Resource.Id.textViewAdditionalInformation_7f080026);
+                talkLabel = view.FindViewById <TextView> (Resource.Id.lblCount_7f080027);
+                userImage = view.FindViewById <DWImageView> (Resource.Id.imgLogo_7f080012);
             }
             else {
                 var frame = new FrameLayout (Context);

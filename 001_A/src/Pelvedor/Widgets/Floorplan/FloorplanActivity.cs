@@ -10,7 +10,7 @@ namespace Pelvedor.Widgets.Floorplan
     [Widget("Floorplan")]
     class FloorplanActivity : WidgetBase { 
 
-        public FloorplanActivity () : base (Resource.Layout.FloorplanView_7f0a003f, 2131231000)
+        public FloorplanActivity () : base (Resource.Layout.FloorplanView_7f0a003f, Resource.Id.pageContainerList)
         {
         }
 
@@ -18,7 +18,7 @@ namespace Pelvedor.Widgets.Floorplan
         {
             base.ActivityDidWire ();
 
-            var photo = this.FindView<DWImageView> (2131230921);
+            var photo = this.FindView<DWImageView> (Resource.Id.photo_view_7f0800c9);
 
             // Zoom is limited to four times.
             photo.SetMaxZoom (4.0f);

@@ -21,7 +21,7 @@ namespace Pelvedor.Widgets.Form
 	/// </summary>
 	[Widget("Form", 0, "form")]
 	[AMLayout(2131361921)]
-	[AMRootID (2131231000)]
+	[AMRootID (Resource.Id.pageContainerList)]
 	class FormController : Pelvedor.Widgets.DataList.DLDetailController
 	{
 		AMWebservice dataProvider;
