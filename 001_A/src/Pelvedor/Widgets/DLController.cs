@@ -406,13 +406,13 @@ namespace Pelvedor.Widgets
             switch (view)
             {
                 case DataListView.List:
-                    return ImageHandler.GetColoredIcon(ApplicationItem.Style, 2131165315, color, color.FromAlpha(0.45f));
+                    return ImageHandler.GetColoredIcon(ApplicationItem.Style, Resource.Drawable.widget_roundList_centerItem_7f070083, color, color.FromAlpha(0.45f));
                 case DataListView.Map:
-                    return ImageHandler.GetColoredIcon(ApplicationItem.Style, 2131165316, color, color.FromAlpha(0.45f));
+                    return ImageHandler.GetColoredIcon(ApplicationItem.Style, Resource.Drawable.widget_roundList_centerItem_7f070084, color, color.FromAlpha(0.45f));
                 case DataListView.Graph:
-                    return ImageHandler.GetColoredIcon(ApplicationItem.Style, 2131165311, color, color.FromAlpha(0.45f));
+                    return ImageHandler.GetColoredIcon(ApplicationItem.Style, Resource.Drawable.grafik_pie_7f07007f, color, color.FromAlpha(0.45f));
                 case DataListView.CoverFlow:
-                    return ImageHandler.GetColoredIcon(ApplicationItem.Style, 2131165310, color, color.FromAlpha(0.45f));
+                    return ImageHandler.GetColoredIcon(ApplicationItem.Style, Resource.Drawable.BT_Rating_On_7f07007e, color, color.FromAlpha(0.45f));
                 default:
                     return null;
             }

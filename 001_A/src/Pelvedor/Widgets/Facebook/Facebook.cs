@@ -235,7 +235,7 @@ namespace Pelvedor.Widgets.Facebook
                     LeftMargin = 16.ConvertiPhonePixelsToThisDevicePixels ()
                 };
                 DWImageView fb = new DWImageView (Context);
-                fb.SetImageResource (2131165335);
+                fb.SetImageResource (Resource.Drawable.fb_cover_slider);
                 fb.SetScaleType (ImageView.ScaleType.FitXy);
                
                 frame.AddView (fb, FBlogo);
