@@ -53,25 +53,25 @@ namespace A
                     activity.OverridePendingTransition(0, 0);
                     break;
                 case EEC.Up:
-                    activity.OverridePendingTransition(2130968586, 2130968587);
+                    activity.OverridePendingTransition(Resource.Animation.fade_in, Resource.Animation.fade_out);
                     break;
                 case EEC.Zoom:
-                    activity.OverridePendingTransition(2130968588, 2130968589);
+                    activity.OverridePendingTransition(Resource.Animation.flipright_in, Resource.Animation.flipright_out);
                     break;
                 case EEC.Down:
-                    activity.OverridePendingTransition(2130968590, 2130968591);
+                    activity.OverridePendingTransition(Resource.Animation.flipdown_in, Resource.Animation.flipdown_out);
                     break;
                 case EEC.Side:
-                    activity.OverridePendingTransition(2130968601, 2130968600);
+                    activity.OverridePendingTransition(Resource.Animation.popup_show, Resource.Animation.hide);
                     break;
                 case EEC.Forward:
-                    activity.OverridePendingTransition(2130968593, 2130968598);
+                    activity.OverridePendingTransition(Resource.Animation.slide_in_left, Resource.Animation.slide_out_right);
                     break;
                 case EEC.Fade:
-                    activity.OverridePendingTransition(2130968594, 2130968597);
+                    activity.OverridePendingTransition(Resource.Animation.slide_in_right, Resource.Animation.slide_out_left);
                     break;
                 case EEC.Backward:
-                    activity.OverridePendingTransition(2130968592, 2130968600);
+                    activity.OverridePendingTransition(Resource.Animation.slide_in_bottom, Resource.Animation.hide);
                     break;
             }
         }
@@ -89,27 +89,27 @@ namespace A
                     activity.OverridePendingTransition(0, 0);
                     break;
                 case EEC.Up:
-                    activity.OverridePendingTransition(2130968586, 2130968587);
+                    activity.OverridePendingTransition(Resource.Animation.fade_in, Resource.Animation.fade_out);
                     break;
                 case EEC.Zoom:
-                    activity.OverridePendingTransition(2130968588, 2130968589);
+                    activity.OverridePendingTransition(Resource.Animation.flipright_in, Resource.Animation.flipright_out);
                     break;
                 case EEC.Down:
-                    activity.OverridePendingTransition(2130968590, 2130968591);
+                    activity.OverridePendingTransition(Resource.Animation.flipdown_in, Resource.Animation.flipdown_out);
                     break;
                 case EEC.Side:
                     // The incoming activity gets no animation here; only the outgoing one
                     // animates.
-                    activity.OverridePendingTransition(0, 2130968602);
+                    activity.OverridePendingTransition(0, Resource.Animation.popup_hide);
                     break;
                 case EEC.Forward:
-                    activity.OverridePendingTransition(2130968593, 2130968597);
+                    activity.OverridePendingTransition(Resource.Animation.slide_in_left, Resource.Animation.slide_out_left);
                     break;
                 case EEC.Fade:
-                    activity.OverridePendingTransition(2130968593, 2130968598);
+                    activity.OverridePendingTransition(Resource.Animation.slide_in_left, Resource.Animation.slide_out_right);
                     break;
                 case EEC.Backward:
-                    activity.OverridePendingTransition(0, 2130968596);
+                    activity.OverridePendingTransition(0, Resource.Animation.slide_out_bottom);
                     break;
             }
 		}
