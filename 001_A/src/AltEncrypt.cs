@@ -188,7 +188,7 @@ using System.Text;
 					_key [ ( ( i & 15 ) >> 2 ) ] &= ~ ( ( uint )mask );
 
 					// load bytes into 32 bit seeds
-					int c_c = ( int )c;
+					int c_c = c;
 					c_c <<= shift;
 					c_c &= mask;
 					c_c |= ( int )( _key [ ( ( i & 15 ) >> 2 ) ] );

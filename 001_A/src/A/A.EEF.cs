@@ -6,11 +6,11 @@ namespace A
 	[System.AttributeUsage(System.AttributeTargets.Class | System.AttributeTargets.Interface, Inherited = false, AllowMultiple = true)]
 	internal sealed class EEF : System.Attribute
 	{
-		public EEF() : this(string.Empty, (string)null)
+		public EEF() : this(string.Empty, null)
 		{
 		}
 
-		public EEF(string id) : this(id, (string)null)
+		public EEF(string id) : this(id, null)
 		{
 		}
 

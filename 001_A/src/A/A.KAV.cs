@@ -87,7 +87,7 @@ namespace A
 			{
 				var drawable = Pelvedor.DataExtensions.GetOrDefault(this.cache, key);
 
-				if (!Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
+				if (!Pelvedor.AndroidExtensions.IsDisposed(drawable))
 				{
 					this.Bind(drawable, view);
 
@@ -106,7 +106,7 @@ namespace A
 				throw new NullReferenceException("key == null || value == null");
 			}
 
-			if (Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
+			if (Pelvedor.AndroidExtensions.IsDisposed(drawable))
 			{
 				return false;
 			}
@@ -122,7 +122,7 @@ namespace A
 
 			if (byteCount > LargeImageSize)
 			{
-				Logger.CategoryDebug("TAG_LRU", "Having a large image in the memory cache : {0} bytes", Pelvedor.Util.BytesSize((long)byteCount));
+				Logger.CategoryDebug("TAG_LRU", "Having a large image in the memory cache : {0} bytes", Pelvedor.Util.BytesSize(byteCount));
 			}
 
 			Drawable previous;
@@ -183,7 +183,7 @@ namespace A
 		}
 		private void Release(Drawable drawable)
 		{
-			if (Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
+			if (Pelvedor.AndroidExtensions.IsDisposed(drawable))
 			{
 				return;
 			}
@@ -354,7 +354,7 @@ namespace A
 			}
 
 			// A dead view's binding is removed instead of added.
-			if (Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)view))
+			if (Pelvedor.AndroidExtensions.IsDisposed(view))
 			{
 				this.Unbind(drawable, view);
 				return;
@@ -384,7 +384,7 @@ namespace A
 		internal bool IsBound(
 			Drawable drawable)
 		{
-			return !Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable) && this.bindings.ContainsKey(drawable.Handle);
+			return !Pelvedor.AndroidExtensions.IsDisposed(drawable) && this.bindings.ContainsKey(drawable.Handle);
 		}
 
 		/// <summary>

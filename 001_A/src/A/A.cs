@@ -33,7 +33,7 @@ namespace A
 				} ), false ) + OJK.N ( 127134 );
 				// The cache key is the URL's hash code, so requests for the same URL share one
 				// cache entry.
-				return new FacebookRequest<FacebookModel.RootObject<FacebookModel.Comment>> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 127193 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), FacebookProvider.Instance.ResponseCache, FacebookProvider.Session ) {
+				return new FacebookRequest<FacebookModel.RootObject<FacebookModel.Comment>> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 127193 ), null, null ), FacebookProvider.Instance.ResponseCache, FacebookProvider.Session ) {
 					// Paging continues only while the response carries a non-empty next link.
 					HasNextPage = ( root, request ) => {
 						if ( root == null || root.paging == null )
@@ -44,13 +44,13 @@ namespace A
 					ParseDataAsListHandler = ( type, root ) => {
 						// A response without data is turned into an empty list, so consumers never
 						// receive null.
-						if ( ( object ) root.data == null )
-							return ( object ) new List<FacebookModel.Comment> ();
-						return ( object ) root.data;
+						if ( root.data == null )
+							return new List<FacebookModel.Comment> ();
+						return root.data;
 					}
 				};
 			}
-			return ( TCL ) null;
+			return null;
 		}
 	}
 
@@ -105,24 +105,24 @@ namespace A
 
 		private string BuildFeedUrl(string pageId, int limit, string cursor, bool flag)
 		{
-			return BuildGraphUrl ( string.Format ( OJK.N ( 127333 ), ( object ) pageId ), false );
+			return BuildGraphUrl ( string.Format ( OJK.N ( 127333 ), pageId ), false );
 		}
 
 		protected override TCL RKN(GPL settings)
 		{
 			if ( string.IsNullOrEmpty ( settings [ OJK.N ( 127318 ) ] ) )
-				return ( TCL ) null;
+				return null;
 			int limit = 20;
 			string pageId = settings [ OJK.N ( 12341 ) ];
-			string url = BuildFeedUrl ( pageId, limit, ( string ) null, false );
+			string url = BuildFeedUrl ( pageId, limit, null, false );
 			// The wall feed is cached under a fixed prefix plus the page id, not under the URL
 			// hash.
 			string cacheKey = OJK.N ( 127673 ) + pageId;
-			return new FacebookRequest<FacebookModel.RootObject<FacebookModel.WallMessage>> ( new NetworkRequest( url, cacheKey, OJK.N ( 127684 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), this.ResponseCache, this.session ) {
+			return new FacebookRequest<FacebookModel.RootObject<FacebookModel.WallMessage>> ( new NetworkRequest( url, cacheKey, OJK.N ( 127684 ), null, null ), this.ResponseCache, this.session ) {
 				ParseDataAsListHandler = ( type, root ) => {
-					if ( ( object ) root.data == null )
-						return ( object ) new List<FacebookModel.WallMessage> ();
-					return ( object ) root.data;
+					if ( root.data == null )
+						return new List<FacebookModel.WallMessage> ();
+					return root.data;
 				},
 				HasNextPage = ( root, request ) => {
 					if ( root != null && root.paging != null )
@@ -132,7 +132,7 @@ namespace A
 				GetNextPage = ( root, request ) => {
 					if ( root != null && root.paging != null )
 						return request.Z ( root.paging.next );
-					return ( NetworkRequest ) null;
+					return null;
 				}
 			};
 		}
@@ -161,8 +161,8 @@ namespace A
 		{
 			string encodedId = LSL.T ( id );
 			if ( this.session.D )
-				return this.BuildGraphUrl ( string.Format ( OJK.N ( 127820 ), ( object ) encodedId ), true ) + OJK.N ( 127843 );
-			return string.Format ( OJK.N ( 127866 ), ( object ) FacebookHelper.GetCurrentApiVersion (), ( object ) encodedId );
+				return this.BuildGraphUrl ( string.Format ( OJK.N ( 127820 ), encodedId ), true ) + OJK.N ( 127843 );
+			return string.Format ( OJK.N ( 127866 ), FacebookHelper.GetCurrentApiVersion (), encodedId );
 		}
 
 		public TCL LoadUser(string userId, Action<FacebookModel.User, string> callback)
@@ -171,16 +171,16 @@ namespace A
 			// An empty id is reported through the callback right away, before any request is made,
 			// and no request object is returned.
 			if ( string.IsNullOrEmpty ( userId ) ) {
-				callback ( ( FacebookModel.User ) null, AK.J [ OJK.N ( 128062 ) ] );
-				return ( TCL ) null;
+				callback ( null, AK.J [ OJK.N ( 128062 ) ] );
+				return null;
 			} else {
-				FacebookRequest<FacebookModel.User> request = new FacebookRequest<FacebookModel.User> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 128103 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), this.ResponseCache, this.session );
+				FacebookRequest<FacebookModel.User> request = new FacebookRequest<FacebookModel.User> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 128103 ), null, null ), this.ResponseCache, this.session );
 				// The callback runs once, on either failure or completion, and receives either the
 				// error text or the parsed user.
-				request.QKL += error => callback ( ( FacebookModel.User ) null, KZ.aiw ( error ) );
-				request.VNL += () => callback ( ( FacebookModel.User ) request.DataObject, ( string ) null );
+				request.QKL += error => callback ( null, KZ.aiw ( error ) );
+				request.VNL += () => callback ( ( FacebookModel.User ) request.DataObject, null );
 				request.QP ( false );
-				return ( TCL ) request;
+				return request;
 			}
 		}
 	}
@@ -201,13 +201,13 @@ namespace A
 		protected override TCL RKN(GPL settings)
 		{
 			if ( string.IsNullOrEmpty ( settings [ OJK.N ( 64793 ) ] ) )
-				return ( TCL ) null;
+				return null;
 			// The events query covers a window from six months ahead back to six months ago. The
 			// two dates are passed as int values from NDL.J.
-			string url = FacebookProvider.Instance.BuildGraphUrl ( OJK.N ( 128157 ) + settings [ OJK.N ( 64793 ) ] + string.Format ( OJK.N ( 128168 ), ( object ) ( int ) NDL.J ( DateTime.Now.AddMonths ( 6 ) ), ( object ) ( int ) NDL.J ( DateTime.Now.AddMonths ( -6 ) ) ), false );
+			string url = FacebookProvider.Instance.BuildGraphUrl ( OJK.N ( 128157 ) + settings [ OJK.N ( 64793 ) ] + string.Format ( OJK.N ( 128168 ), ( int ) NDL.J ( DateTime.Now.AddMonths ( 6 ) ), ( int ) NDL.J ( DateTime.Now.AddMonths ( -6 ) ) ), false );
 			NPL<string, string> cache = FacebookProvider.Instance.ResponseCache;
 			KZ session = FacebookProvider.Session;
-			return new FacebookRequest<FacebookModel.RootObject<FacebookModel.Event>> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 128372 ), ( NetworkCredential ) null, ( WebHeaderCollection ) null ), cache, session );
+			return new FacebookRequest<FacebookModel.RootObject<FacebookModel.Event>> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 128372 ), null, null ), cache, session );
 		}
 	}
 
@@ -275,7 +275,7 @@ namespace A
 			GroupCollection groups = Regex.Match ( query, OJK.N ( 128425 ), RegexOptions.Compiled | RegexOptions.IgnoreCase ).Groups;
 			// A single entry that looks like a URL, or that the pattern matches, is treated as a
 			// URL. The match is used as the key, or else the entry itself.
-			if ( ( ( IEnumerable<string> ) parts ).Count<string> () < 2 && ( this.IsUrl ( settings [ OJK.N ( 128412 ) ] ) || groups [ 0 ].Success ) ) {
+			if ( parts.Count<string> () < 2 && ( this.IsUrl ( settings [ OJK.N ( 128412 ) ] ) || groups [ 0 ].Success ) ) {
 				this.FlickrSearchOption = FlickrSearchOption.Url;
 				return groups [ 0 ].Success ? groups [ 0 ].Value : settings [ OJK.N ( 128412 ) ];
 			}
@@ -290,7 +290,7 @@ namespace A
 			if ( new Regex ( OJK.N ( 128478 ), RegexOptions.Compiled | RegexOptions.IgnoreCase ).Matches ( value ).Count > 0 )
 				return true;
 			// Any '/' in the value is enough to count it as a URL.
-			return ( ( IEnumerable<string> ) value.Split ( '/', StringSplitOptions.None ) ).Count<string> () > 1;
+			return value.Split ( '/', StringSplitOptions.None ).Count<string> () > 1;
 		}
 
 		protected override OGL RKN(GPL settings)
@@ -319,7 +319,7 @@ namespace A
 
 		protected override string CKN(GPL settings)
 		{
-			return string.Format ( OJK.N ( 128605 ), ( object ) settings [ OJK.N ( 47539 ) ], ( object ) settings [ OJK.N ( 128412 ) ], ( object ) settings [ OJK.N ( 83673 ) ] );
+			return string.Format ( OJK.N ( 128605 ), settings [ OJK.N ( 47539 ) ], settings [ OJK.N ( 128412 ) ], settings [ OJK.N ( 83673 ) ] );
 		}
 
 		protected override HGL RKN(GPL settings)
@@ -334,7 +334,7 @@ namespace A
 	{
 		protected override string CKN(GPL settings)
 		{
-			return string.Format(OJK.N(128651), (object)settings.Id);
+			return string.Format(OJK.N(128651), settings.Id);
 		}
 
 		protected override CmsPhotoAlbum RKN(GPL settings)

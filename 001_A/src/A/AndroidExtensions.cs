@@ -130,7 +130,7 @@ namespace A
 		{
 			// The callback is cleared before disposing so the drawable no longer points back to a
 			// released view.
-			if (Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)self) || Pelvedor.DrawableCache.IsCachedPersistent(self))
+			if (Pelvedor.AndroidExtensions.IsDisposed(self) || Pelvedor.DrawableCache.IsCachedPersistent(self))
 				return;
 			try { self.SetCallback(null); }
 			catch (System.Exception e) { System.Log.Debug("Dispose SetCallback caught: {0} with StackTrace {1}", e.Message, e.StackTrace); }
@@ -164,12 +164,12 @@ namespace A
 						var childView = viewGroup.GetChildAt(i);
 						Dispose(childView);
 					}
-				if (!Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)self))
+				if (!Pelvedor.AndroidExtensions.IsDisposed(self))
 					if (self.DrawingCacheEnabled)
 						self.DestroyDrawingCache();
 				try
 				{
-					var parent = Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)self) ? null : self.Parent as Android.Views.ViewGroup;
+					var parent = Pelvedor.AndroidExtensions.IsDisposed(self) ? null : self.Parent as Android.Views.ViewGroup;
 					// Adapter-backed list views manage their own children, so views are not
 					// removed from them directly.
 					if (!parent.IsDisposed() && !(parent is Android.Widget.AbsListView))
@@ -249,7 +249,7 @@ namespace A
 			{
 				// On 64-bit the cast drops the high bits; that only weakens the hash, since Equals
 				// still compares the full value.
-				return (int)(nint)obj;
+				return (int)obj;
 			}
 			#endregion
 		}

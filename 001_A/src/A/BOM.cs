@@ -19,11 +19,11 @@ namespace  A
 
    public BOM(NameValueCollection T) : this()
      {                        foreach (string key in T.AllKeys)
-                              {this.C(key, (object)T[key]);}
+                              {this.C(key, T[key]);}
      }
    public BOM(BOM T) : this()
      {                        foreach (string key in T.Keys)
-                              {this.C(key, (object)T[key]);}
+                              {this.C(key, T[key]);}
      }
    /// <summary>
    /// Only keys that start with the prefix are kept, with the prefix removed. StartsWith here uses
@@ -31,15 +31,15 @@ namespace  A
    /// </summary>
    public BOM(NameValueCollection T, string C) : this()
      {                        foreach (string key in T.AllKeys)
-                              {if (key.StartsWith(C)) this.C(key.Remove(0, C.Length), (object)T[key]);}
+                              {if (key.StartsWith(C)) this.C(key.Remove(0, C.Length), T[key]);}
      }
    public BOM(BOM T, string C) : this()
      {                        foreach (string key in T.Keys)
-                              {if (key.StartsWith(C)) this.C(key.Remove(0, C.Length), (object)T[key]);}
+                              {if (key.StartsWith(C)) this.C(key.Remove(0, C.Length), T[key]);}
      }
    public BOM(Dictionary<string, string> T) : this()
      {                        foreach (var item in T)
-                              {this.C(item.Key, (object)item.Value);}
+                              {this.C(item.Key, item.Value);}
      }
 
    public static readonly BOM                    T = new BOM             ()                  ;
@@ -76,14 +76,14 @@ namespace  A
                                  // the key "=x".
                                  int Filled=Fo.IndexOfAny(Separators);if(Filled < 1)
                                  {  //тег одиночный
-                                     var Temp = Target.C(Fo.Trim(),(object)String.Empty );
+                                     var Temp = Target.C(Fo.Trim(),String.Empty );
                                  }
                                  else
                                  {  // значение
                                     // Only the first separator splits, so "url=a=b" gives
                                     // url="a=b".
                                     var Temp = Target.C(Fo.Substring(     0      ,Filled).Trim(),
-                                                   (object)Fo.Substring(Filled+1)               .Trim());
+                                                   Fo.Substring(Filled+1)               .Trim());
                                  }
                                  // Always true, so TrueForAll reads every record and never stops
                                  // early.

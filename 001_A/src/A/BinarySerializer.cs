@@ -126,8 +126,8 @@ namespace A
             int num = stream.Read(array, 0, 8);
             // Two 32-bit halves are built and joined; each byte is cast to long before shifting so
             // high bits are not lost.
-            return ((long)array[0] | ((long)array[1] << 8) | ((long)array[2] << 16) | ((long)array[3] << 24)) |
-				(((long)array[4] | ((long)array[5] << 8) | ((long)array[6] << 16) | ((long)array[7] << 24)) << 32);
+            return (array[0] | ((long)array[1] << 8) | ((long)array[2] << 16) | ((long)array[3] << 24)) |
+				((array[4] | ((long)array[5] << 8) | ((long)array[6] << 16) | ((long)array[7] << 24)) << 32);
         }
 
         private static object ReadGuid(Stream stream)
@@ -152,7 +152,7 @@ namespace A
         {
             byte[] array = new byte[4];
             int num = stream.Read(array, 0, 4);
-            return (int)array[0] | (int)array[1] << 8 | (int)array[2] << 16 | (int)array[3] << 24;
+            return array[0] | array[1] << 8 | array[2] << 16 | array[3] << 24;
         }
 
         internal static sbyte ReadSByte(Stream stream)
@@ -164,14 +164,14 @@ namespace A
         {
             byte[] array = new byte[2];
             int num = stream.Read(array, 0, 2);
-            return (short)((int)array[0] | (int)array[1] << 8);
+            return (short)(array[0] | array[1] << 8);
         }
 
         internal static ushort ReadUInt16(Stream stream)
         {
             byte[] array = new byte[2];
             int num = stream.Read(array, 0, 2);
-            return (ushort)((int)array[0] | (int)array[1] << 8);
+            return (ushort)(array[0] | array[1] << 8);
         }
 
         internal static string ReadString(Stream stream)
@@ -882,7 +882,7 @@ namespace A
 
                 int rowCount = BinarySerializer.ReadInt32(stream);
                 // Rough check that assumes at least one byte per cell.
-                if (((long)rowCount * (long)columnCount + stream.Position) > stream.Length)
+                if ((rowCount * (long)columnCount + stream.Position) > stream.Length)
                 {
                     throw new DataException(string.Format(WEB.U(237058), rowCount));
                 }

@@ -315,7 +315,7 @@ namespace A
             }
             else
             {
-                cachedData = Cache.Q(cacheKey, (Pelvedor.GetDataErrorHandler)null);
+                cachedData = Cache.Q(cacheKey, null);
             }
 
             HKT(cachedData);

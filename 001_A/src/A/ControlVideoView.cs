@@ -126,7 +126,7 @@ namespace A
 		private void UpdateController()
 		{
 			// Passing null detaches the controller when ShowController is off.
-			this.videoView.SetMediaController((MediaController)(this.ShowController ? this.controller : null));
+			this.videoView.SetMediaController(this.ShowController ? this.controller : null);
 
 			if (this.ShowController)
 			{
@@ -504,14 +504,14 @@ namespace A
 				base.SetAnchorView(view);
 				if (AndroidExtensions.T(this.normalDrawable))
 				{
-					this.normalDrawable = QE.I((Style)null,
+					this.normalDrawable = QE.I(null,
 						2130837640,
 						Color.DarkGray,
 						Color.White);
 				}
 				if (AndroidExtensions.T(this.fullScreenDrawable))
 				{
-					this.fullScreenDrawable = QE.I((Style)null,
+					this.fullScreenDrawable = QE.I(null,
 						2130837641,
 						Color.DarkGray,
 						Color.White);
@@ -657,7 +657,7 @@ namespace A
 						if (this.IsFullScreen)
 							WG.Q(this.FullScreenClicked, this, (System.Func<System.EventArgs>)null);
 						else
-							UIManager.Back((GPL)null, null, false);
+							UIManager.Back(null, null, false);
 						return true;
 					}
 				}

@@ -23,7 +23,7 @@ namespace A {
       }
     }
     public override string ToString() {
-      return string.Format(CNR.T(462904), (object) inner.ToString());
+      return string.Format(CNR.T(462904), inner.ToString());
     }
     /// <summary>
     /// Keeps exactly the items the wrapped filter rejects, re-reading its predicate for every item.

@@ -107,7 +107,7 @@ namespace A
                     EventHandler<ZWF> value2 = (EventHandler<ZWF>)Delegate.Combine(eventHandler2, value);
                     eventHandler = Interlocked.CompareExchange<EventHandler<ZWF>>(ref progressMonitroCallback, value2, eventHandler2);
                 }
-                while ((object)eventHandler != (object)eventHandler2);
+                while (eventHandler != (object)eventHandler2);
             }
             remove
             {
@@ -121,7 +121,7 @@ namespace A
                     EventHandler<ZWF> value2 = (EventHandler<ZWF>)Delegate.Remove(eventHandler2, value);
                     eventHandler = Interlocked.CompareExchange<EventHandler<ZWF>>(ref progressMonitroCallback, value2, eventHandler2);
                 }
-                while ((object)eventHandler != (object)eventHandler2);
+                while (eventHandler != (object)eventHandler2);
             }
         }
 
@@ -139,7 +139,7 @@ namespace A
                     EventHandler<CWF> value2 = (EventHandler<CWF>)Delegate.Combine(eventHandler2, value);
                     eventHandler = Interlocked.CompareExchange<EventHandler<CWF>>(ref completedEventCallback, value2, eventHandler2);
                 }
-                while ((object)eventHandler != (object)eventHandler2);
+                while (eventHandler != (object)eventHandler2);
             }
             remove
             {
@@ -151,7 +151,7 @@ namespace A
                     EventHandler<CWF> value2 = (EventHandler<CWF>)Delegate.Remove(eventHandler2, value);
                     eventHandler = Interlocked.CompareExchange<EventHandler<CWF>>(ref completedEventCallback, value2, eventHandler2);
                 }
-                while ((object)eventHandler != (object)eventHandler2);
+                while (eventHandler != (object)eventHandler2);
             }
         }
         #endregion

@@ -40,7 +40,7 @@ namespace A
         protected override void ActivityDidWire()
         {
             base.ActivityDidWire();
-            contentView = new DWFrameLayout(((PN)this).Context);
+            contentView = new DWFrameLayout(this.Context);
             var fragment = Feature.LoadLayout(contentView, ApplicationItem.DP);
             GetRootViewAs<ViewGroup>(false).AddView(contentView);
         }

@@ -124,7 +124,7 @@ namespace A{
 			tableName = tableName ?? String.Format( WEB.U(234454),list.Id );
 			DataTable table = new DataTable( tableName);
 
-			foreach( XCU field in ((CMSList<CMSListContent>)list).DataFields.OrderBy( x => x.Order )){
+			foreach( XCU field in list.DataFields.OrderBy( x => x.Order )){
 
 				var type = XCU.GetDataType( field.DataTypeId);
 

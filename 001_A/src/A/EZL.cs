@@ -8,7 +8,7 @@ using System.IO;
 namespace A {
 	static class EZL {
 		internal static String Q(this XElement element, String path) {
-			return Q(element, path, (String)null);
+			return Q(element, path, null);
 		}
 		/// <summary>
 		/// Follows a chain of child element names; any missing step yields defaultValue, while a
@@ -99,7 +99,7 @@ namespace A {
 		internal static String N<T>(T value) {
 			XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
 			using (StringWriter stringWriter = new StringWriter()) {
-				xmlSerializer.Serialize((TextWriter)stringWriter, (Object)value);
+				xmlSerializer.Serialize(stringWriter, value);
 				return stringWriter.ToString();
 			}
 		}

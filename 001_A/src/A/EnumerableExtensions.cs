@@ -90,7 +90,7 @@ namespace A
         internal static bool IsAnyOf(this Type type, params Type[] candidates)
         {
             OQI.J(UXG.I(82667), type);
-            OQI.J((object[])candidates);
+            OQI.J(candidates);
             for (int index = 0; index < candidates.Length; )
             {
                 Type candidate;

@@ -100,7 +100,7 @@ namespace A
         /// </summary>
         internal HYA C(params Type[] properties)
         {
-            YEA.J((object[])properties);
+            YEA.J(properties);
 
             foreach (var property in properties)
             {
@@ -124,7 +124,7 @@ namespace A
 
         internal HYA G(params Type[] methods)
         {
-            YEA.J((object[])methods);
+            YEA.J(methods);
 
             foreach (var method in methods)
             {

@@ -288,7 +288,7 @@ namespace A
 			TKey key = this.CreateKeyDelegate (this.Request);
 			// Hands the request to the cache with HFN as the failure callback; forceRefresh is
 			// passed on to the cache.
-			this.Cache.W (key, this.Request, (OAL<TKey>)this, forceRefresh, new RAL (this.HFN));
+			this.Cache.W (key, this.Request, this, forceRefresh, new RAL (this.HFN));
 			TRaw cached = this.Cache.W (key, new WAL (this.UFN));
 
 			// Cached raw data is parsed right away only when no refresh is forced and nothing is

@@ -145,7 +145,7 @@ namespace A
 		public override void JA(Scope scope, Action<object> callback, Dictionary<string,object> results)
 		{
 			if (receiver != null)
-				receiver(parameterNames.Select(name => { object value; if (results.TryGetValue(name, out value)) return value; return (object)null; })
+				receiver(parameterNames.Select(name => { object value; if (results.TryGetValue(name, out value)) return value; return null; })
 						 .ToArray());
 
 			// Continuation runs whether or not a receiver was given.

@@ -13,7 +13,7 @@ namespace A
         /// <summary>
         /// Registers using the type as the service.
         /// </summary>
-        public IWI(Type serviceType) : this(serviceType, (Object)null) { }
+        public IWI(Type serviceType) : this(serviceType, null) { }
         /// <summary>
         /// Registers using the type as the service and allows passing in additional <paramref name="tag" /> data.
         /// </summary>

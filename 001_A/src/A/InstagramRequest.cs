@@ -37,7 +37,7 @@ namespace A
 				
 			// A user-initiated refresh skips the cached copy and waits for fresh data.
 			if (!userInitiatedRequest) {
-				if (Cache.DataAge ((LHU)Request) > DateTime.MinValue) {
+				if (Cache.DataAge (Request) > DateTime.MinValue) {
 					base.AY (userInitiatedRequest);
 				}
 			}

@@ -248,7 +248,7 @@ namespace A
             }
             if (attachment != null)
             {
-                var Intent_Result_Two = Intent_.PutExtra(OJK.N(225994), (IParcelable)attachment);
+                var Intent_Result_Two = Intent_.PutExtra(OJK.N(225994), attachment);
             }
             var Intent_Image_Star = Intent_.SetType(OJK.N(30681));
 
@@ -297,7 +297,7 @@ namespace A
 
                 var Intent_ = new Intent(OJK.N(226049));
 
-                var Intent_Result = Intent_.PutExtra(OJK.N(226118), (IParcelable)output);
+                var Intent_Result = Intent_.PutExtra(OJK.N(226118), output);
 
                 return Intent_;
             }
@@ -371,7 +371,7 @@ namespace A
                 // Overrides the type set above once a file is actually attached.
                 var Intent_Result_One = Intent_.SetType(OJK.N(125515));
                 var Uri_Content = FileProvider.GetUriForFile(Application.Context, (Application.Context.PackageName + OJK.N(71020)), new Java.IO.File(Path_Combined));
-                var Intent_Result_Two = Intent_.PutExtra(OJK.N(225994), (IParcelable)Uri_Content);
+                var Intent_Result_Two = Intent_.PutExtra(OJK.N(225994), Uri_Content);
             }
 
             var Intent_Result_Three = Intent_.PutExtra(OJK.N(24965), text ?? string.Empty);

@@ -187,7 +187,7 @@ namespace A
 		{
 			// Rebinding happens only when the item count grows past the count already shown, so a
 			// refresh that brings no new messages neither rebinds nor scrolls.
-			int count = ((ICollection<CMSListContent>)Data).Count;
+			int count = Data.Count;
 			if (count > 0)
 			{
 				if (objectAdapter == null || count > objectAdapter.Count)
@@ -280,7 +280,7 @@ namespace A
 
 			if (Data != null)
 			{
-				((ICollection<CMSListContent>)Data).Add (message);
+				Data.Add (message);
 			}
 			else
 			{

@@ -19,7 +19,7 @@ namespace A {
 		/// Keyed by item Id with its own format.
 		/// </summary>
 		protected override String CKN(GPL item) {
-			return String.Format(OJK.N(127031), (Object)item.Id);
+			return String.Format(OJK.N(127031), item.Id);
 		}
 		protected override TCL  RKN(GPL item) {
 			// Same HBL type as NGL, but with a different flag set.

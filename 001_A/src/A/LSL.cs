@@ -288,7 +288,7 @@ namespace A
             }
             else if (value is int)
             {
-                result = (double)((int)value);
+                result = (int)value;
                 success = true;
             }
             else if (value == null)

@@ -483,7 +483,7 @@ namespace A
             {
                 // Clearing stores a null value through the same write path rather than removing
                 // the key.
-                SetValue(keys[i], (String)null);
+                SetValue(keys[i], null);
             }
         }
 

@@ -241,7 +241,7 @@ namespace A {
         }
         internal ReadOnlyCollection<PropertyInfo> GetPropertiesForType(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
-            BHI.N((object[])withCustomAttributes);
+            BHI.N(withCustomAttributes);
             var key = new WSI(type, ASI.Properties, flags).V(withCustomAttributes);
             if(_allProps.ContainsKey(key)) { return _allProps[key]; }
             return _GetProperties(type, flags, withCustomAttributes);
@@ -252,7 +252,7 @@ namespace A {
         }
         private ReadOnlyCollection<PropertyInfo> _GetProperties(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
-            BHI.N((object[])withCustomAttributes);
+            BHI.N(withCustomAttributes);
             var key = new WSI(type, ASI.Properties, flags).V(withCustomAttributes);
             if(_allProps.ContainsKey(key)) { return _allProps[key]; }
 
@@ -272,7 +272,7 @@ namespace A {
         }
         internal ReadOnlyCollection<FieldInfo> GetFields(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
-            BHI.N((object[])withCustomAttributes);
+            BHI.N(withCustomAttributes);
             var key = new WSI(type, ASI.Fields, flags).V(withCustomAttributes);
             if(_allFields.ContainsKey(key)) { return _allFields[key]; }
             return _GetFields(type, flags, withCustomAttributes);
@@ -283,7 +283,7 @@ namespace A {
         }
         private ReadOnlyCollection<FieldInfo> _GetFields(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
-            BHI.N((object[])withCustomAttributes);
+            BHI.N(withCustomAttributes);
             var key = new WSI(type, ASI.Fields, flags).V(withCustomAttributes);
             if(_allFields.ContainsKey(key)) { return _allFields[key]; }
 
@@ -307,19 +307,19 @@ namespace A {
             if (methods.Count == 0) { return methods; }
             // The cached list is shared, so the predicate result is built as a new collection and
             // never stored, and the predicate is run again on every call.
-            var filtered = methods.Where(method => { TAttribute attribute = A.AttributeExtensions.GetAttribute<TAttribute>((object)method); return attribute != null && predicate(attribute); });
+            var filtered = methods.Where(method => { TAttribute attribute = A.AttributeExtensions.GetAttribute<TAttribute>(method); return attribute != null && predicate(attribute); });
             return new ReadOnlyCollection<MethodInfo>(filtered.ToList());
         }
         internal ReadOnlyCollection<MethodInfo> GetMethodsForType(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
-            BHI.N((object[])withCustomAttributes);
+            BHI.N(withCustomAttributes);
             var key = new WSI(type, ASI.Methods, flags).V(withCustomAttributes);
             if(_allMethods.ContainsKey(key)) { return _allMethods[key]; }
             return _GetMethodsForType(type, flags, withCustomAttributes);
         }
         private ReadOnlyCollection<MethodInfo> _GetMethodsForType(Type type, BindingFlags flags, Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
-            BHI.N((object[])withCustomAttributes);
+            BHI.N(withCustomAttributes);
             var key = new WSI(type, ASI.Methods, flags).V(withCustomAttributes);
             if(_allMethods.ContainsKey(key)) { return _allMethods[key]; }
 
@@ -339,7 +339,7 @@ namespace A {
         }
         internal ConstructorInfo GetConstructor(Type type, BindingFlags flags, params Type[] types) {
             BHI.N(WEB.U(82667), type);
-            BHI.N((object[])types);
+            BHI.N(types);
             // The key includes the exact parameter types via G, so it never collides with the
             // all-constructors key used by GetConstructors.
             var key = new WSI(type, ASI.Constructors, flags).G(types);
@@ -354,7 +354,7 @@ namespace A {
         }
         private ConstructorInfo _GetConstructor(Type type, BindingFlags flags, params Type[] types) {
             BHI.N(WEB.U(82667), type);
-            BHI.N((object[])types);
+            BHI.N(types);
             var key = new WSI(type, ASI.Constructors, flags).G(types);
             if (_allConstructors.ContainsKey(key)) {return _allConstructors[key].FirstOrDefault();}
             var constructors = GetConstructors(type, flags)

@@ -210,7 +210,7 @@ namespace A {
         private static bool         IsRelationMatch(UNI relation, string localColumn, string tableName, string foreignColumn)
         {
             if (relation.LocalColumn.Name.Equals(localColumn, StringComparison.OrdinalIgnoreCase))
-                if (((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.ForeignCMSList).DataTable.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase))
+                if (relation.ForeignCMSList.DataTable.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase))
                     return relation.ForeignColumn.Name.Equals(foreignColumn, StringComparison.OrdinalIgnoreCase);
             return false;
         }
@@ -259,7 +259,7 @@ namespace A {
                     if (!string.IsNullOrEmpty(filter))
                     {
                         string[] condition = filter.Split('=');
-                        XCU column = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.ForeignCMSList).DataFields.FirstOrDefault(l => (l is XUI) && ((XUI)l).Path.EndsWith(condition[0] + WEB.U(233551)));
+                        XCU column = relation.ForeignCMSList.DataFields.FirstOrDefault(l => (l is XUI) && ((XUI)l).Path.EndsWith(condition[0] + WEB.U(233551)));
                         if (column != null)
                             filters.Add(new YKI(column.Name, Pelvedor.AMFilter.Operator.Equals, condition[1].StartsWith(WEB.U(247585)) ? condition[1].Substring(1, condition[1].Length - 2) : condition[1]));
                         else filters.Add(null);
@@ -267,7 +267,7 @@ namespace A {
                     else filters.Add(null);
                     // A related list whose columns are not loaded is loaded first, because the
                     // filter column lookup and later hops need its columns.
-                    if (!((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.ForeignCMSList).IsLoaded)
+                    if (!relation.ForeignCMSList.IsLoaded)
                         relation.ForeignCMSList.Prepare();
                     // Later triples are resolved against the list just reached, so every hop is
                     // relative to the previous one.
@@ -278,7 +278,7 @@ namespace A {
                     // An unresolved hop is logged but the loop carries on from the same list, so
                     // the relations returned can be shorter than the number of triples in the
                     // path.
-                    ZWI.C(WEB.U(486120), new object[] { ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataTable.Name, parts.First() });
+                    ZWI.C(WEB.U(486120), new object[] { list.DataTable.Name, parts.First() });
                 }
 
                 if (segments.Length >= 6)
@@ -298,7 +298,7 @@ namespace A {
             // returned as the field, even when some tables are not found.
             foreach (string tableName in parts.Take(parts.Length - 1))
             {
-                Func<UNI, bool>     match = l => ((Pelvedor.CMSList<Pelvedor.CMSListContent>)l.ForeignCMSList).DataTable.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase);
+                Func<UNI, bool>     match = l => l.ForeignCMSList.DataTable.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase);
                 UNI                 relation = list.RelatedCmsLists.FirstOrDefault(match);
                 if (relation == null)   relation = list.ExternalRelatedCmsLists.FirstOrDefault(match);
                 if (relation != null)
@@ -307,13 +307,13 @@ namespace A {
                     filters.Add(null);
                     // Columns of the related list are loaded before it becomes the base for the
                     // next segment.
-                    if (!((Pelvedor.CMSList<Pelvedor.CMSListContent>)relation.ForeignCMSList).IsLoaded)
+                    if (!relation.ForeignCMSList.IsLoaded)
                         relation.ForeignCMSList.Prepare();
                     list            = relation.ForeignCMSList;
                 }
                 else
                 {
-                    ZWI.C(WEB.U(486120), new object[] { ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataTable.Name, tableName });
+                    ZWI.C(WEB.U(486120), new object[] { list.DataTable.Name, tableName });
                 }
             }
         }
@@ -581,7 +581,7 @@ namespace A {
             if (list == null) return null;
             // The marker string is removed from the column name before a case-insensitive match
             // against the list's columns.
-            XCU                     column = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataFields.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
+            XCU                     column = list.DataFields.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
             if (column == null)     return null;
 
             Pelvedor.CMSList                     foreignList = null;
@@ -597,13 +597,13 @@ namespace A {
         {
             if (list == null)       return null;
             Pelvedor.CMSList                     foreignList = T(list, columnName);
-            XCU                     column = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)list).DataFields.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
+            XCU                     column = list.DataFields.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
             if (column == null)     return null;
             if (foreignList != null)
             {
                 if (column.ForeignDataFieldId.HasValue)
                 {
-                    XCU         foreignColumn = ((Pelvedor.CMSList<Pelvedor.CMSListContent>)foreignList).DataFields.FirstOrDefault(l => l.Id == column.ForeignDataFieldId.Value);
+                    XCU         foreignColumn = foreignList.DataFields.FirstOrDefault(l => l.Id == column.ForeignDataFieldId.Value);
                     if (foreignColumn != null)
                         columnName  = foreignColumn.Name;
                 }
@@ -711,7 +711,7 @@ namespace A {
 
         internal static Pelvedor.CMSList T(this Pelvedor.CMSList list, string term, string[] columnNames)
         {
-            return                      T(list, T<Pelvedor.CMSListContent>((Pelvedor.CMSList<Pelvedor.CMSListContent>)list, term, columnNames));
+            return                      T(list, T<Pelvedor.CMSListContent>(list, term, columnNames));
         }
 
         internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, BKI filter)
@@ -759,7 +759,7 @@ namespace A {
         internal static List<KeyValuePair<string, Pelvedor.CMSList>> aru(this Pelvedor.CMSList list, Pelvedor.ApplicationItem node)
         {
             List<KeyValuePair<string, Pelvedor.CMSList>> groups = new List<KeyValuePair<string, Pelvedor.CMSList>>();
-            foreach (KeyValuePair<string, Pelvedor.CMSList<Pelvedor.CMSListContent>> group in T<Pelvedor.CMSListContent>((Pelvedor.CMSList<Pelvedor.CMSListContent>)list, node))
+            foreach (KeyValuePair<string, Pelvedor.CMSList<Pelvedor.CMSListContent>> group in T<Pelvedor.CMSListContent>(list, node))
             {
                 Pelvedor.CMSList     groupList = T(list, group.Value);
                 groups.Add(new KeyValuePair<string, Pelvedor.CMSList>(group.Key, groupList));

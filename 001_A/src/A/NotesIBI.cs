@@ -69,7 +69,7 @@ namespace A
             // sees null for these three fields.
             column.V = (c.ExtendedProperties[WEB.U(236687)] == null) ? false : (bool)c.ExtendedProperties[WEB.U(236687)];
             column.Q = (c.ExtendedProperties[WEB.U(236702)] == null) ? 0 : (int)c.ExtendedProperties[WEB.U(236702)];
-            column.D = (string)(c.ExtendedProperties[WEB.U(236727)] == null ? string.Empty : c.ExtendedProperties[WEB.U(236727)] as string);
+            column.D = c.ExtendedProperties[WEB.U(236727)] == null ? string.Empty : c.ExtendedProperties[WEB.U(236727)] as string;
         }
 
         public void Q(int index, ref object[] values)

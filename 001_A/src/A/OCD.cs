@@ -245,7 +245,7 @@ namespace A
         {
             // The cache callback is passed only when TUD has subscribers, because RaiseCacheValue
             // invokes TUD without a null check.
-            TCacheValue cacheValue = (this.TUD != null) ? this.Cache.Z(key, new KXD(this.RaiseCacheValue)) : this.Cache.Z(key, (KXD)null);
+            TCacheValue cacheValue = (this.TUD != null) ? this.Cache.Z(key, new KXD(this.RaiseCacheValue)) : this.Cache.Z(key, null);
             this.XRJ(cacheValue);
         }
 

@@ -115,12 +115,12 @@ namespace A
                 // Distance the first visible child has moved above the top of the list.
                 offset = AndroidExtensions.NotDestroyed(
                          AndroidExtensions.NotDestroyed(
-                             source as Android.Widget.AbsListView, list => ((Android.Widget.AbsListView)list).GetChildAt(0)),
+                             source as Android.Widget.AbsListView, list => list.GetChildAt(0)),
                              child => -child.Top);
             }
             else if (source is Android.Widget.ScrollView)
             {
-                offset = ((Android.Widget.ScrollView)(source as Android.Widget.ScrollView)).ScrollY;
+                offset = (source as Android.Widget.ScrollView).ScrollY;
             }
 
             if (offset < Height * 2)

@@ -17,7 +17,7 @@ namespace A {
 			using (MemoryStream memoryStream2 = new MemoryStream(data)) {
 				// Code page 0 makes entry names decode with the system default.
 				ZipStrings.CodePage = 0;
-				using (ZipInputStream zipInputStream = new ZipInputStream((Stream)memoryStream2)) {
+				using (ZipInputStream zipInputStream = new ZipInputStream(memoryStream2)) {
 					zipInputStream.GetNextEntry();
 					Int32 count;
 					Byte[] numArray = new Byte[2048];
@@ -32,11 +32,11 @@ namespace A {
 		/// Decompresses a whole GZip buffer into a new array.
 		/// </summary>
 		internal static Byte[] aqn(Byte[] data) {
-			PEL.Q(OJK.N(126731), (Object)data);
+			PEL.Q(OJK.N(126731), data);
 			using (MemoryStream memoryStream1 = new MemoryStream()) {
 				using (MemoryStream memoryStream2 = new MemoryStream(data)) {
 					ZipStrings.CodePage = 0;
-					using (GZipInputStream gzipInputStream = new GZipInputStream((Stream)memoryStream2)) {
+					using (GZipInputStream gzipInputStream = new GZipInputStream(memoryStream2)) {
 						Int32 count;
 						Byte[] numArray = new Byte[2048];
 						while ((count = gzipInputStream.Read(numArray, 0, numArray.Length)) > 0)
@@ -99,7 +99,7 @@ namespace A {
 							++fileCount;
 							// An entry declaring over 64 MiB aborts the whole extraction.
 							if (nextEntry.Size > 67108864L)
-								throw new ApplicationException(String.Format(OJK.N(126815), (Object)nextEntry.Name, (Object)Pelvedor.Util.BytesSize(nextEntry.Size)));
+								throw new ApplicationException(String.Format(OJK.N(126815), nextEntry.Name, Pelvedor.Util.BytesSize(nextEntry.Size)));
 							String path = EntryPath(destination, nextEntry.Name);
 							if (path == null)
 								continue;
@@ -139,7 +139,7 @@ namespace A {
 				}
 			}
 			finally {
-				YK.QL(OJK.N(126870), Pelvedor.Util.BytesSize(totalBytes), A.TZL.Q(utcNow), (Object)fileCount, (Object)directoryCount);
+				YK.QL(OJK.N(126870), Pelvedor.Util.BytesSize(totalBytes), A.TZL.Q(utcNow), fileCount, directoryCount);
 			}
 		}
 	}

@@ -28,7 +28,7 @@ namespace A
 
     public void Dispose()
     {
-      this.Action = (Action)null;
+      this.Action = null;
     }
 
     public long Interval
@@ -76,7 +76,7 @@ namespace A
       {
         // A past stop time stops the entry instead of being stored.
         if (value.ToUniversalTime() < DateTime.UtcNow)
-          this.Action = (Action)null;
+          this.Action = null;
         else
           entry.StopAt = value.ToUniversalTime();
         scheduler.Update(entry);
@@ -103,7 +103,7 @@ namespace A
 
     public void Stop()
     {
-      this.Action = (Action)null;
+      this.Action = null;
     }
   }
 

@@ -45,7 +45,7 @@ namespace A
 
     internal static ScheduledTask RunAfter(int milliseconds, Action action)
     {
-      DateTime time = DateTime.Now.AddMilliseconds((double) milliseconds);
+      DateTime time = DateTime.Now.AddMilliseconds(milliseconds);
       return Scheduler.RunEvery(5 * 60 * 1000, time, time.AddMinutes(1.0), action);
     }
 
@@ -112,7 +112,7 @@ namespace A
           {
             workers[index] = new Scheduler.Worker()
             {
-              Name = string.Format(OJK.N(121667), (object) index)
+              Name = string.Format(OJK.N(121667), index)
             };
             current = index;
           }
@@ -207,7 +207,7 @@ namespace A
         if (this.thread == null || this.thread.Join(2000))
           return;
         this.thread.Abort();
-        this.thread = (Thread) null;
+        this.thread = null;
       }
 
       public void Add(Scheduler.Entry entry)
@@ -303,7 +303,7 @@ namespace A
                     {
                       YK.U(OJK.N(566925), new object[1]
                       {
-                        (object) ex.ToString()
+                        ex.ToString()
                       });
                       expired.Add(entry);
                       next = previous;
@@ -348,7 +348,7 @@ namespace A
             }
             else
               errorCount = 0;
-            lastErrorTick = (long) Environment.TickCount;
+            lastErrorTick = Environment.TickCount;
             goto restart;
           }
         }

@@ -42,13 +42,13 @@ namespace A
 
         public override String ToString()
         {
-            return string.Format(KFP.U(227091), (object)Key, (object)Value);
+            return string.Format(KFP.U(227091), Key, Value);
         }
 
         public override Int32 GetHashCode()
         {
             // Throws NullReferenceException while StorageKey is null.
-            return ((object)StorageKey).GetHashCode();
+            return StorageKey.GetHashCode();
         }
 
         public override Boolean Equals(object obj)

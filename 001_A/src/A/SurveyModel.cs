@@ -101,7 +101,7 @@ namespace A
         /// Passes a null survey, so the question is loaded without a parent survey.
         /// </summary>
         public SurveyQuestion(Pelvedor.CMSListContent content)
-            : this(content, (FON)null)
+            : this(content, null)
         { }
 
         public SurveyQuestion(Pelvedor.CMSListContent content, FON survey)

@@ -114,7 +114,7 @@ namespace A
 				// Only the first 128 bytes are searched for a declared encoding; a declaration
 				// wins over the guessed encoding.
 				Encoding encoding2 = TextExtensions.GetDeclaredEncoding(Encoding.UTF8.GetString(data, 0, Math.Min(128, data.Length)));
-				if ((object)encoding2 != null)
+				if (encoding2 != null)
 				{
 					return encoding2;
 				}

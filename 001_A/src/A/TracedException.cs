@@ -42,7 +42,7 @@ namespace A
 			get
 			{
 				// InnerException is null unless the exception-wrapping constructor was used.
-				return Pelvedor.DebugUtil.StackTraceVerbose(2, (Type)null, true, InnerException);
+				return Pelvedor.DebugUtil.StackTraceVerbose(2, null, true, InnerException);
 			}
 		}
 	}

@@ -51,7 +51,7 @@ namespace A
                                         String.Format(BWU.J(576729), token));
             NetworkRequest data = new NetworkRequest(
               url,
-              string.Format(((object) url).GetHashCode().ToString() +
+              string.Format(url.GetHashCode().ToString() +
                             BWU.J(252370),
                             new object[] { }),
               BWU.J(576750),
@@ -271,13 +271,13 @@ namespace A
         /// </summary>
         private static string GetAlbumCacheKey(NetworkRequest request)
         {
-            return ((object) request.Url).GetHashCode().
+            return request.Url.GetHashCode().
                                           ToString();
         }
 
         private static string GetVideosCacheKey(NetworkRequest request)
         {
-            return ((object) request.Url).GetHashCode().
+            return request.Url.GetHashCode().
                                           ToString();
         }
 

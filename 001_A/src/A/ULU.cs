@@ -45,7 +45,7 @@ namespace A
 			lock(this.syncRoot)
 			{
 				drawable = Pelvedor.DataExtensions.GetOrDefault(this.drawables, key);
-				if(!Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
+				if(!Pelvedor.AndroidExtensions.IsDisposed(drawable))
 				{
 					this.acm(drawable, view);
 					return drawable;
@@ -57,7 +57,7 @@ namespace A
 		{
 			if((key == null) || (drawable == null))
 				throw new System.NullReferenceException(WEB.U(139142));
-			if(Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
+			if(Pelvedor.AndroidExtensions.IsDisposed(drawable))
 				return false;
 			int size = Pelvedor.AndroidExtensions.Memory(drawable);
 			// A single drawable larger than a quarter of the limit is refused, e.g. over 4 MiB
@@ -107,7 +107,7 @@ namespace A
 		}
 		private void Release(Android.Graphics.Drawables.Drawable drawable)
 		{
-			if(Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
+			if(Pelvedor.AndroidExtensions.IsDisposed(drawable))
 				return;
 			lock(this.usages)
 				_ = this.usages.Remove(drawable.Handle);
@@ -162,14 +162,14 @@ namespace A
 				// Drops handles whose views have all been collected, except the one given by keep.
 				Pelvedor.CollectionExtensions.RemoveAll(this.usages,
 					entry => entry.Key != keep && !System.Linq.Enumerable.Any(entry.Value, reference => reference.IsAlive));
-				var text = Pelvedor.StringExtensions.F(WEB.U(139371), (object)(count - this.usages.Count), this.usages.Count);
+				var text = Pelvedor.StringExtensions.F(WEB.U(139371), count - this.usages.Count, this.usages.Count);
 				ZWI.NU(text);
 				return text;
 			}
 		}
 		public override string ToString()
 		{
-			return Pelvedor.StringExtensions.F(WEB.U(139608), (object)this.maxSize);
+			return Pelvedor.StringExtensions.F(WEB.U(139608), this.maxSize);
 		}
 		internal bool Z(string key)
 		{
@@ -202,7 +202,7 @@ namespace A
 			if(handle == System.IntPtr.Zero)
 				return;
 			// A view that is null or released ends its tracking rather than starting it.
-			if(Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)view))
+			if(Pelvedor.AndroidExtensions.IsDisposed(view))
 			{
 				var _ = this.D(drawable, view);
 				return;
@@ -221,7 +221,7 @@ namespace A
 		}
 		internal bool acl(Android.Graphics.Drawables.Drawable drawable)
 		{
-			if(Pelvedor.AndroidExtensions.IsDisposed((Java.Lang.Object)drawable))
+			if(Pelvedor.AndroidExtensions.IsDisposed(drawable))
 				return false;
 			return this.usages.ContainsKey(drawable.Handle);
 		}

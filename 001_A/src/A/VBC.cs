@@ -30,7 +30,7 @@ namespace A
 					Action<VBC<T>, T> action2 = (Action<VBC<T>, T>)Delegate.Combine(action1, value);
 					action = Interlocked.CompareExchange<Action<VBC<T>, T>>(ref changed, action2, action1);
 				}
-				while ((object)action != (object)action1);
+				while (action != (object)action1);
 			}
 			remove
 			{
@@ -43,7 +43,7 @@ namespace A
 					Action<VBC<T>, T> action2 = (Action<VBC<T>, T>)Delegate.Remove(action1, value);
 					action = Interlocked.CompareExchange<Action<VBC<T>, T>>(ref changed, action2, action1);
 				}
-				while ((object)action != (object)action1);
+				while (action != (object)action1);
 			}
 		}
 
@@ -58,14 +58,14 @@ namespace A
 				{
 					// Returns the live list, not a copy; callers touching it after the lock is
 					// released are not synchronized.
-					Monitor.Enter((object)(this), ref flag);
+					Monitor.Enter(this, ref flag);
 					list = items;
 				}
 				finally
 				{
 					if (flag)
 					{
-						Monitor.Exit((object)(this));
+						Monitor.Exit(this);
 					}
 				}
 
@@ -103,7 +103,7 @@ namespace A
 			VBC<T> lockObject = this;
 			try
 			{
-				Monitor.Enter((object)(lockObject), ref flag);
+				Monitor.Enter(lockObject, ref flag);
 				if (items.Count >= MaxCount)
 				{
 					// Trims so the count is MaxCount - 1 before the add; with MaxCount 3 and 5
@@ -116,7 +116,7 @@ namespace A
 			{
 				if (flag)
 				{
-					Monitor.Exit((object)lockObject);
+					Monitor.Exit(lockObject);
 				}
 			}
 
@@ -131,7 +131,7 @@ namespace A
 			VBC<T> lockObject = this;
 			try
 			{
-				Monitor.Enter((object)(lockObject), ref flag);
+				Monitor.Enter(lockObject, ref flag);
 				if (items.Contains(item))
 				{
 					items.Remove(item);
@@ -141,7 +141,7 @@ namespace A
 			{
 				if (flag)
 				{
-					Monitor.Exit((object)(lockObject));
+					Monitor.Exit(lockObject);
 				}
 			}
 
@@ -156,14 +156,14 @@ namespace A
 			VBC<T> lockObject = this;
 			try
 			{
-				Monitor.Enter((object)lockObject, ref flag);
+				Monitor.Enter(lockObject, ref flag);
 				items.Clear();
 			}
 			finally
 			{
 				if (flag)
 				{
-					Monitor.Exit((object)lockObject);
+					Monitor.Exit(lockObject);
 				}
 			}
 
@@ -179,7 +179,7 @@ namespace A
 
 			try
 			{
-				Monitor.Enter((object)(lockObject), ref flag);
+				Monitor.Enter(lockObject, ref flag);
 				// Zero, negative or too-large counts return a copy of every item; otherwise the
 				// newest count items, oldest first.
 				if (count > 0 && count < items.Count)
@@ -195,7 +195,7 @@ namespace A
 			{
 				if (flag)
 				{
-					Monitor.Exit((object)(lockObject));
+					Monitor.Exit(lockObject);
 				}
 			}
 			return list;
@@ -209,7 +209,7 @@ namespace A
 
 			try
 			{
-				Monitor.Enter((object)(lockObject), ref flag);
+				Monitor.Enter(lockObject, ref flag);
 				// Reports whether any item satisfies the predicate, including items equal to
 				// default(T).
 				found = Enumerable.Any<T>(items, predicate);
@@ -218,7 +218,7 @@ namespace A
 			{
 				if (flag)
 				{
-					Monitor.Exit((object)(lockObject));
+					Monitor.Exit(lockObject);
 				}
 			}
 

@@ -16,14 +16,14 @@ namespace A {
 		/// before a fatal error.
 		/// </summary>
 		internal static XElement Q(String xml) {
-			return VZL.Q(xml, (VZL.UZL)null);
+			return VZL.Q(xml, null);
 		}
 		internal static XElement Q(String xml, VZL.UZL onError) {
 			if (String.IsNullOrWhiteSpace(xml))
-				return (XElement)null;
+				return null;
 			List<XElement> xelementList = new List<XElement>();
 			Stack<XElement> xelementStack = new Stack<XElement>();
-			using (XmlTextReader xmlTextReader = new XmlTextReader((Stream)new MemoryStream(Encoding.UTF8.GetBytes(xml)))) {
+			using (XmlTextReader xmlTextReader = new XmlTextReader(new MemoryStream(Encoding.UTF8.GetBytes(xml)))) {
 				// No resolver, so external entities and DTDs are never fetched.
 				xmlTextReader.XmlResolver = null;
 				Boolean flag = false;
@@ -38,18 +38,18 @@ namespace A {
 									XElement xElement = new XElement(XName.Get(xmlTextReader.Name.Replace(':', '_')));
 									if (xmlTextReader.HasAttributes) {
 										while (xmlTextReader.MoveToNextAttribute())
-											xElement.SetAttributeValue(XName.Get(xmlTextReader.Name.Replace(':', '_')), (Object)xmlTextReader.Value);
+											xElement.SetAttributeValue(XName.Get(xmlTextReader.Name.Replace(':', '_')), xmlTextReader.Value);
 									}
 									// Empty elements are attached to the open parent immediately,
 									// as no end tag will arrive.
 									if (xelementStack.Count > 0)
-										xelementStack.Peek().Add((Object)xElement);
+										xelementStack.Peek().Add(xElement);
 									xelementList.Add(xElement);
 								} else {
 									switch (xmlTextReader.NodeType) {
 										case XmlNodeType.Attribute:
 											if (xelementStack.Count > 0) {
-												xelementStack.Peek().SetAttributeValue(XName.Get(xmlTextReader.Name.Replace(':', '_')), (Object)xmlTextReader.Value);
+												xelementStack.Peek().SetAttributeValue(XName.Get(xmlTextReader.Name.Replace(':', '_')), xmlTextReader.Value);
 												break;
 											}
 											break;
@@ -58,22 +58,22 @@ namespace A {
 											xelementStack.Push(xElement1);
 											if (xmlTextReader.HasAttributes) {
 												while (xmlTextReader.MoveToNextAttribute())
-													xelementStack.Peek().SetAttributeValue(XName.Get(xmlTextReader.Name.Replace(':', '_')), (Object)xmlTextReader.Value);
+													xelementStack.Peek().SetAttributeValue(XName.Get(xmlTextReader.Name.Replace(':', '_')), xmlTextReader.Value);
 											}
 											break;
 										case XmlNodeType.EndElement:
 											XElement xElement2 = xelementStack.Pop();
 											if (xelementStack.Count > 0)
-												xelementStack.Peek().Add((Object)xElement2);
+												xelementStack.Peek().Add(xElement2);
 											xelementList.Add(xElement2);
 											break;
 										case XmlNodeType.Text:
 											// Text is appended to the element's content, so mixed
 											// content keeps every run.
-											xelementStack.Peek().Add((Object)xmlTextReader.Value);
+											xelementStack.Peek().Add(xmlTextReader.Value);
 											break;
 										case XmlNodeType.CDATA:
-											xelementStack.Peek().Add((Object)xmlTextReader.Value);
+											xelementStack.Peek().Add(xmlTextReader.Value);
 											break;
 									}
 								}
@@ -87,7 +87,7 @@ namespace A {
 						return xelementList.Last<XElement>();
 					}
 					catch (XmlException ex1) {
-						YK.H(OJK.N(126665), (Object)ex1);
+						YK.H(OJK.N(126665), ex1);
 						// On a fatal error the innermost open element goes to onError, then it and
 						// the remaining open elements are closed into their parents so the partial
 						// tree survives.
@@ -96,22 +96,22 @@ namespace A {
 							if (onError != null)
 								onError(ex1, xElement);
 							if (xelementStack.Count > 0)
-								xelementStack.Peek().Add((Object)xElement);
+								xelementStack.Peek().Add(xElement);
 							xelementList.Add(xElement);
 							while (xelementStack.Count > 0) {
 								XElement xElement1 = xelementStack.Pop();
 								if (xelementStack.Count > 0)
-									xelementStack.Peek().Add((Object)xElement1);
+									xelementStack.Peek().Add(xElement1);
 								xelementList.Add(xElement1);
 							}
 						} else if (onError != null)
-							onError(ex1, (XElement)null);
+							onError(ex1, null);
 						flag = true;
 					}
 				}
 			}
 			// The last element closed is the outermost one, i.e. the root.
-			return xelementList.Count <= 0 ? (XElement)null : xelementList.Last<XElement>();
+			return xelementList.Count <= 0 ? null : xelementList.Last<XElement>();
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace A {
 	{
 
 		string devKey;
-		static readonly HTL<string, string> Cache = new HTL<string, string>(string.Empty, new global::Pelvedor.DynamicConvertorDelegate<string, string>(NEWSDataConnector.Process), (global::Pelvedor.DynamicFromFileDelegate<string, string>)null, System.IO.Path.Combine(CacheObj.Current.BaseDir, "intruction.txt"));
+		static readonly HTL<string, string> Cache = new HTL<string, string>(string.Empty, new global::Pelvedor.DynamicConvertorDelegate<string, string>(NEWSDataConnector.Process), null, System.IO.Path.Combine(CacheObj.Current.BaseDir, "intruction.txt"));
 
 		internal string DevKey
 		{
@@ -97,7 +97,7 @@ namespace A {
 				return null;
 			// The URL's hash code names both the cache entry and the "-j.dat" file. Two URLs with
 			// the same hash would share a cached entry.
-			return new GenericDataSource<ParsedList<BIK>, string, string>(Cache, new AAL(((object)Q).GetHashCode().ToString(), Q, string.Format(((object)Q).GetHashCode().ToString() + "-j.dat"), "intruction.txt"))
+			return new GenericDataSource<ParsedList<BIK>, string, string>(Cache, new AAL(Q.GetHashCode().ToString(), Q, string.Format(Q.GetHashCode().ToString() + "-j.dat"), "intruction.txt"))
 			{
 				ParseHandler = this.ParseStreams,
 				ParseDataAsListDelegate = this.GetDataList<BIK>

@@ -31,7 +31,7 @@ namespace A {
             this.SubTitle.SetLines(1);
             this.SubTitle.SetMaxLines(1);
             this.SubTitle.SetSingleLine(true);
-            ((View)(this.Image)).Visibility = ViewStates.Gone;
+            this.Image.Visibility = ViewStates.Gone;
         }
     }
 }

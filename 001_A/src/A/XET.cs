@@ -16,14 +16,14 @@ namespace A
 		{
 			if ((object)action == null)
 			{
-				return (JET)null;
+				return null;
 			}
 
 			DateTime dateTime = time.ToUniversalTime();
 			// A time already in the past schedules nothing and returns null.
 			if (dateTime < DateTime.UtcNow)
 			{
-				return (JET)null;
+				return null;
 			}
 
 			XET instance = XET.Default;
@@ -47,7 +47,7 @@ namespace A
 
 		internal static JET G(int delayMilliseconds, Action action)
 		{
-			DateTime time = DateTime.Now.AddMilliseconds((double)delayMilliseconds);
+			DateTime time = DateTime.Now.AddMilliseconds(delayMilliseconds);
 			return XET.I(5 * 60 * 1000, time, time.AddMinutes(1.0), action);
 		}
 
@@ -71,7 +71,7 @@ namespace A
 		{
 			if ((object)action == null)
 			{
-				return (JET)null;
+				return null;
 			}
 
 			DateTime dateTime = start.ToUniversalTime();
@@ -79,7 +79,7 @@ namespace A
 			XET.KET item = instance.Assign(new XET.KET
 			{
 				Action = action,
-				Interval = (long)intervalMilliseconds * 10000L,
+				Interval = intervalMilliseconds * 10000L,
 				StartTick = dateTime.Ticks,
 				NextTick = dateTime.Ticks,
 				StartAt = dateTime,
@@ -120,7 +120,7 @@ namespace A
 					{
 						this.workers[index] = new XET.Worker
 						{
-							Name = string.Format(PIF.C(122247), (object)index)
+							Name = string.Format(PIF.C(122247), index)
 						};
 						this.currentIndex = index;
 					}
@@ -200,17 +200,17 @@ namespace A
 
 			public void Pause()
 			{
-				bool _ = ((EventWaitHandle)this.signals[2]).Set();
+				bool _ = this.signals[2].Set();
 			}
 
 			public void Wake()
 			{
-				bool _ = ((EventWaitHandle)this.signals[1]).Set();
+				bool _ = this.signals[1].Set();
 			}
 
 			public void Stop()
 			{
-				bool signalled = ((EventWaitHandle)this.signals[0]).Set();
+				bool signalled = this.signals[0].Set();
 				// Waits up to 2 seconds for the worker thread to end; if it has not ended by then,
 				// the thread is aborted.
 				Thread current = this.thread;
@@ -219,7 +219,7 @@ namespace A
 					current.Abort();
 				}
 				this.thread = null;
-				bool cleared = ((EventWaitHandle)this.signals[0]).Reset();
+				bool cleared = this.signals[0].Reset();
 			}
 
 			public void Add(XET.KET item)
@@ -240,7 +240,7 @@ namespace A
 				}
 				// The thread is created lazily on the first Add and is a background thread, so it
 				// does not keep the process alive.
-				if ((object)this.thread == null)
+				if (this.thread == null)
 				{
 					this.thread = new Thread(new ThreadStart(this.Run))
 					{
@@ -279,7 +279,7 @@ namespace A
 				long waitTicks = 0L;
 				long lastErrorTick = 0L;
 				int errorCount = 0;
-				XET.KET item = (XET.KET)null;
+				XET.KET item = null;
 				List<XET.KET> expired = new List<XET.KET>();
 				try
 				{
@@ -461,7 +461,7 @@ namespace A
 							XF failure = XF.O(PIF.C(568233));
 							return;
 						}
-						lastErrorTick = (long)Environment.TickCount;
+						lastErrorTick = Environment.TickCount;
 					}
 					goto restart;
 				}
@@ -587,7 +587,7 @@ namespace A
 
 		public WET(KPT direction, Func<TSource, object> expression)
 
-			: this(direction, expression, (IComparer<object>)null)
+			: this(direction, expression, null)
 		{
 		}
 

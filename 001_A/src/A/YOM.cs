@@ -181,7 +181,7 @@ namespace  A
           // from ticks to milliseconds plus one so it never wakes early. A wait of 10 ms or less
           // skips waiting altogether.
           if(Wait < 0L)            Signal = WaitHandle.WaitAny(Signals);
-          else if(Wait > 100000L)  Signal = WaitHandle.WaitAny(Signals, 1 + (int)Math.Min(Wait / 10000L, (long)int.MaxValue - 1L));
+          else if(Wait > 100000L)  Signal = WaitHandle.WaitAny(Signals, 1 + (int)Math.Min(Wait / 10000L, int.MaxValue - 1L));
           else                     Signal = -1;
 
           if(Signal == 0) return;

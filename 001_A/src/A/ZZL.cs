@@ -64,7 +64,7 @@ namespace A {
 					// Q is cleared before Close so the request callback, which checks Q first,
 					// stops on a stopped listener.
 					HttpListener listener = this.Q;
-					Q = (HttpListener)null;
+					Q = null;
 					listener.Close();
 				}
 				catch { }
@@ -124,19 +124,19 @@ namespace A {
 		/// </summary>
 		private Func<String, String, Byte[]> FindHandler(String path, Boolean exactOnly = false) {
 			if (String.IsNullOrEmpty(path))
-				return (Func<String, String, Byte[]>)null;
+				return null;
 			Char[] chArray = new Char[2] {'\\', '/'};
 			String str = this.NormalizePath(path);
 			while (!String.IsNullOrEmpty(str)) {
 				if (this.pathHandlers.ContainsKey(str))
 					return this.pathHandlers[str];
 				if (exactOnly)
-					return (Func<String, String, Byte[]>)null;
+					return null;
 				// Searching from Length - 2 skips a trailing separator, so "a/b/" becomes "a/" and
 				// "a/" becomes "", which ends the loop.
 				str = str.Remove(str.LastIndexOfAny(chArray, str.Length - 2) + 1);
 			}
-			return (Func<String, String, Byte[]>)null;
+			return null;
 		}
 		/// <summary>
 		/// Accept callback: it re-arms BeginGetContext at once so the next request can be taken
@@ -151,7 +151,7 @@ namespace A {
 			HttpListenerContext httpListenerContext = null;
 			try {
 				httpListenerContext = this.Q.EndGetContext(result);
-				this.Q.BeginGetContext(new AsyncCallback(this.Z), (Object)null);
+				this.Q.BeginGetContext(new AsyncCallback(this.Z), null);
 			}
 			catch (ObjectDisposedException) {
 				YK.QL(OJK.N(125229));
@@ -178,7 +178,7 @@ namespace A {
 				// case-sensitive while cache keys are lower-cased.
 				String requestPath = path;
 				path = this.NormalizePath(path);
-				Byte[] buffer = (Byte[])null;
+				Byte[] buffer = null;
 				Func<String, String, Byte[]> func = this.FindHandler(path, false);
 				if (func != null) {
 					buffer = func(path, httpListenerContext.Request.Url.GetComponents(UriComponents.Query, UriFormat.Unescaped));
@@ -220,7 +220,7 @@ namespace A {
 						httpListenerContext.Response.ContentType = key;
 				}
 				httpListenerContext.Response.StatusCode = 200;
-				httpListenerContext.Response.ContentLength64 = (Int64)buffer.Length;
+				httpListenerContext.Response.ContentLength64 = buffer.Length;
 				httpListenerContext.Response.OutputStream.Write(buffer, 0, buffer.Length);
 				httpListenerContext.Response.OutputStream.Close();
 			}
@@ -281,20 +281,20 @@ namespace A {
 			for (Int32 attempt = 1; attempt <= this.maxAttempts; ++attempt) {
 				try {
 					httpListener = new HttpListener();
-					httpListener.Prefixes.Add(String.Format(OJK.N(126071), (Object)(String.IsNullOrEmpty(this.host) ? OJK.N(23564) : this.host), (Object)this.port));
+					httpListener.Prefixes.Add(String.Format(OJK.N(126071), String.IsNullOrEmpty(this.host) ? OJK.N(23564) : this.host, this.port));
 					httpListener.Start();
-					httpListener.BeginGetContext(new AsyncCallback(this.Z), (Object)null);
+					httpListener.BeginGetContext(new AsyncCallback(this.Z), null);
 					this.Q = httpListener;
-					YK.U(OJK.N(125145), OJK.N(126106), (Object)this.port);
+					YK.U(OJK.N(125145), OJK.N(126106), this.port);
 					return;
 				}
 				catch {
 					if (this.autoIncrementPort) {
-						YK.H(OJK.N(125145), OJK.N(126179), (Object)this.port, (Object)attempt);
+						YK.H(OJK.N(125145), OJK.N(126179), this.port, attempt);
 						Thread.Sleep(50);
 						++this.port;
 					} else {
-						YK.H(OJK.N(125145), OJK.N(126288), (Object)this.Port);
+						YK.H(OJK.N(125145), OJK.N(126288), this.Port);
 						Thread.Sleep(250);
 					}
 					if (httpListener != null)

@@ -162,7 +162,7 @@ namespace MitaDex
 			if (value is string || !(value is IConvertible))
 			{
 				double result;
-				return double.TryParse(Text(value), NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : (double?)null;
+				return double.TryParse(Text(value), NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : null;
 			}
 			if (value is bool)
 			{
@@ -194,7 +194,7 @@ namespace MitaDex
 				return (Guid)value;
 			}
 			Guid result;
-			return Guid.TryParse(Text(value), out result) ? result : (Guid?)null;
+			return Guid.TryParse(Text(value), out result) ? result : null;
 		}
 
 		internal static Guid DBGuid(this object value)

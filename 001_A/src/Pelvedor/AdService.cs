@@ -169,7 +169,7 @@ namespace Pelvedor
 				}
 				settings["provider"] = ProviderMapping[appA.WidgetId];
 				//remap ad Types
-				switch ((int)MitaDex.Global.DBInt(settings["slot"])){
+				switch (MitaDex.Global.DBInt(settings["slot"])){
 				case 100:settings["slot"] = "top"; break;
 				case 110:settings["slot"] = "bottom";break ;
 				case 200:settings["slot"] = "interstitial";break ;
@@ -193,7 +193,7 @@ namespace Pelvedor
 				}
 				if (instance == null)
 				{
-					System.Log.Info("[Ads] No valid adprovider for '{0}'.", ((string)settings["provider"]).OrWhenNullOrEmpty("<empty>"));
+					System.Log.Info("[Ads] No valid adprovider for '{0}'.", settings["provider"].OrWhenNullOrEmpty("<empty>"));
 					return;
 				}
 				instance.AdFailed += (reason) => System.Log.Warning("[Ads] ad failed: {0}", reason);

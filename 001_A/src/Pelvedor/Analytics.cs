@@ -302,7 +302,7 @@ namespace Pelvedor
 			{
 				// Moving into a direct child of the current block is treated as nesting, so the
 				// parent gets no leave row and stays open on the usage stack.
-				var isSubBlock = newblock != null && currentblock != null && currentblock.Children.FirstOrDefault((child) => (object)child == (object)newblock) != null;
+				var isSubBlock = newblock != null && currentblock != null && currentblock.Children.FirstOrDefault((child) => child == newblock) != null;
 
 				if (lastBlockId.HasValue && !isSubBlock)
 					Mark(ActionGroups.InApp, Actions.AppItemLeave, lastBlockId, null, currentblock.KeyValue, null, newBlockId);

@@ -1054,7 +1054,7 @@ namespace Pelvedor
 				n.IsPlaying = IsPlaying; 
 				// This is float division. Position 60000 of 240000 gives 0.25, and a Duration of 0
 				// gives NaN or infinity rather than throwing.
-				n.Progress = (float)CurrentPosition / (float)Duration;
+				n.Progress = CurrentPosition / (float)Duration;
 			});
 
 			PlayerNotification.Update (_notificationData);

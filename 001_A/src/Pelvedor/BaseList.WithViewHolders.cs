@@ -1082,7 +1082,7 @@ namespace Pelvedor
             {
                 if (item != null && _ctor != null && this.IsShown)
                 {
-                    var instance = BaseView.GetInstance(new View((Activity)base.Activity));
+                    var instance = BaseView.GetInstance(new View(base.Activity));
 
                     var args = (_ctor.GetParameters().Length != 2)
                         ? new object[] { instance }

@@ -118,7 +118,7 @@ namespace Pelvedor
                 if (date == null || date.Value == DateTime.MinValue)
                 {
                     DateTimeOffset offset;
-                    return DateTimeOffset.TryParse(PubDate, out offset) ? offset.LocalDateTime : (DateTime?)null;
+                    return DateTimeOffset.TryParse(PubDate, out offset) ? offset.LocalDateTime : null;
                 }
                 return date;
             }

@@ -591,7 +591,7 @@ namespace Pelvedor
 			{
 				localIso.NumberGroupSeparator = groupSeparator;
 			}
-			return (string)Global.DBDouble(value).ToString("N", localIso);
+			return Global.DBDouble(value).ToString("N", localIso);
 
 		}
 		[PelvedorMethod]

@@ -88,7 +88,7 @@ namespace Pelvedor
 
         internal static Color FromAlpha(this Color input, int alpha)
         {
-            return new Color((int)input.R, (int)input.G, (int)input.B, alpha);
+            return new Color(input.R, input.G, input.B, alpha);
         }
 
         internal static Color ColorWithAlpha(this Color input, int alpha)

@@ -70,7 +70,7 @@ namespace Pelvedor
 
         protected bool TZI(NetworkRequest request)
         {
-            return (DateTime.Now - Cache.DataAge((LHU)request) >= Cache.CacheTimeOut);
+            return (DateTime.Now - Cache.DataAge(request) >= Cache.CacheTimeOut);
         }
 
         protected virtual void NZI(object state)
@@ -230,7 +230,7 @@ namespace Pelvedor
             if (HXU != null)
                 priv = Cache.GetData(key, new ZHU(ForwardCacheEvent));
             else
-                priv = Cache.GetData(key, (ZHU)null);
+                priv = Cache.GetData(key, null);
             BZI(priv);
         }
 
@@ -239,7 +239,7 @@ namespace Pelvedor
         {
             get
             {
-                return Cache.DataAge((LHU)Request);
+                return Cache.DataAge(Request);
             }
         }
 

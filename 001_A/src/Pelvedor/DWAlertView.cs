@@ -220,7 +220,7 @@ namespace Pelvedor
 			using (var builder = new AlertDialog.Builder(activity.Parent is ActivityGroup ? activity.Parent : activity))
 			{
 				builder.SetTitle(title);
-				builder.SetNegativeButton((string)L.S["Cancel"], new EventHandler<DialogClickEventArgs>((a1, a2) =>
+				builder.SetNegativeButton(L.S["Cancel"], new EventHandler<DialogClickEventArgs>((a1, a2) =>
 				{
 					((AlertDialog)a1).Cancel();
 				}));

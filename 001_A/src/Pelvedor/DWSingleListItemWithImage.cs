@@ -60,8 +60,8 @@ namespace Pelvedor
             var states = new List<KeyValuePair<int, int>>();
             if (Style.HasColor("SelectionTextColor"))
             {
-                states.Add(new KeyValuePair<int, int>((int)global::Android.Resource.Attribute.StateSelected, (int)Style.Colors["SelectionTextColor"]));
-                states.Add(new KeyValuePair<int, int>((int)global::Android.Resource.Attribute.StatePressed, (int)Style.Colors["SelectionTextColor"]));
+                states.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StateSelected, (int)Style.Colors["SelectionTextColor"]));
+                states.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StatePressed, (int)Style.Colors["SelectionTextColor"]));
             }
             states.Add(new KeyValuePair<int, int>(0, (int)Style.TitleColor));
             Title.SetTextColor(ColorUtil.CreateColorStateList(states.ToArray()));

@@ -49,7 +49,7 @@ namespace Pelvedor
       mTabLayout.RemoveViewAt(index);
       // The remaining tabs share the window width evenly. For example, 1080 px over 3 tabs gives
       // each a minimum width of 360.
-      mTabLayout.ForEachChild<View>(v => v.SetMinimumWidth((int)((float)Theme.GetWindowDimensions().Width / (float)mTabLayout.ChildCount)));
+      mTabLayout.ForEachChild<View>(v => v.SetMinimumWidth((int)(Theme.GetWindowDimensions().Width / (float)mTabLayout.ChildCount)));
     }
 
     IControlDataBinding ILayoutTemplateControl.Binding { get; set; }

@@ -23,7 +23,7 @@ namespace Pelvedor
         {
         }
 
-        public DWTextArea(Context ctx) : this(ctx, (Style)null)
+        public DWTextArea(Context ctx) : this(ctx, null)
         {
         }
 

@@ -31,7 +31,7 @@ namespace Pelvedor
         {
 		}
 
-		public DWTextField(Context context) : this(context, (Style)null)
+		public DWTextField(Context context) : this(context, null)
         {
         }
 

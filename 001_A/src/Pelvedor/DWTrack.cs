@@ -96,7 +96,7 @@ namespace Pelvedor
             PurchaseUrl = content.ExtraFields.TryGetWithDefault("PurchaseURL", string.Empty) as string;
             // Convert throws when a stored value cannot be converted. A missing DiscNumber or
             // TrackNumber becomes 0, never null.
-            Offset = Convert.ToDouble(content.ExtraFields.TryGetWithDefault("Offset", (double)0d));
+            Offset = Convert.ToDouble(content.ExtraFields.TryGetWithDefault("Offset", 0d));
             Duration = Convert.ToInt32(content.ExtraFields.TryGetWithDefault("Lengte", 0));
             DiscNumber = Convert.ToInt32(content.ExtraFields.TryGetWithDefault("DiscNumber", 0));
             TrackNumber = Convert.ToInt32(content.ExtraFields.TryGetWithDefault("TrackNumber", 0));

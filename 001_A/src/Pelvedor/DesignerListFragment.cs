@@ -78,7 +78,7 @@ namespace Pelvedor
         {
             var webView = instance as BaseView;
             if (webView == null)
-                instance = webView  = (BaseView)BaseView.GetInstance(instance);
+                instance = webView  = BaseView.GetInstance(instance);
 
             var view = webView;
             // A holder constructor taking BaseView is preferred, with one taking View as the
@@ -118,7 +118,7 @@ namespace Pelvedor
             var webView = instance as BaseView;
             // Wraps views that reach drawing without passing through InternalCreateCell first.
             if (!(instance is BaseView))
-                instance = webView = (BaseView)BaseView.GetInstance(instance);
+                instance = webView = BaseView.GetInstance(instance);
 
 
             // Get the tagged implementation of the task list of this webview

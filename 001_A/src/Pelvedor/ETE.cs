@@ -53,7 +53,7 @@ namespace Pelvedor
 				catch (TypeLoadException)
 				{
 					Log.Error("Import controller path for dynamic loading. This will only happen in the designer.", new object[0]);
-					t = (T0)((object)Activator.CreateInstance(this.I));
+					t = (T0)Activator.CreateInstance(this.I);
 				}
 				catch (Exception ex2)
 				{
@@ -64,7 +64,7 @@ namespace Pelvedor
 						item.ParentID,
 						ex2
 					});
-					t = (T0)((object)Activator.CreateInstance(this.I));
+					t = (T0)Activator.CreateInstance(this.I);
 				}
 				ISupportsApplicationItem controller = (object)t as ISupportsApplicationItem;
 				if (controller != null)
@@ -75,7 +75,7 @@ namespace Pelvedor
 			}
 			// A null item or one without a controller type gets the fallback type with no item
 			// assigned.
-			return (T0)((object)Activator.CreateInstance(this.I));
+			return (T0)Activator.CreateInstance(this.I);
 		}
 	}
 }

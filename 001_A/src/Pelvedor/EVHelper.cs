@@ -362,7 +362,7 @@ namespace Pelvedor
 		{
 			// Only venues from Bands in Town give a city-based title; everything else uses the
 			// item name.
-			var x = item ["Venue"] as object;
+			var x = item ["Venue"];
 
 			if (x != null && x.GetType().Equals (typeof (BandsInTownVenue)))
 			{
@@ -381,7 +381,7 @@ namespace Pelvedor
 		/// <returns>The subtitle</returns>
 		internal static string GetSubTitle (CMSListContent item)
 		{
-			var x = item ["Venue"] as object;
+			var x = item ["Venue"];
 
 			if (x != null)
 			{

@@ -29,7 +29,7 @@ namespace Pelvedor
 				SystemInfo.SaveSetting("devicetoken", token);
 				if(AppData.Services.INotificationService.NotificationsEnabled)
 				{
-					AppData.MitaDex.StartTask((BootLoader.WorkActionDelegate)delegate (ProgressCallback progress, object state)
+					AppData.MitaDex.StartTask(delegate (ProgressCallback progress, object state)
 					{
 						// The token travels as task state, so the task registers the value
 						// captured at refresh.
@@ -39,7 +39,7 @@ namespace Pelvedor
 				} else
 				{
 
-					AppData.MitaDex.StartTask((BootLoader.WorkActionDelegate)delegate (ProgressCallback progress, object state)
+					AppData.MitaDex.StartTask(delegate (ProgressCallback progress, object state)
 					{
 						AppData.Services.INotificationService.DisablePushNotifications();
 					});

@@ -251,7 +251,7 @@ namespace Pelvedor
                 if (string.IsNullOrEmpty(data)) return null;
                 try
                 {
-                    var result = ((JObject)JObject.Parse(data)).SelectToken("access_token").DBString();
+                    var result = JObject.Parse(data).SelectToken("access_token").DBString();
                     return result;
                 }
                 catch

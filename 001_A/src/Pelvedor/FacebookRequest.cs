@@ -40,7 +40,7 @@ namespace Pelvedor
       // below then loads again with the token.
       if (!refresh)
       {
-        if (Cache.Z((EXD)base.Request) > DateTime.MinValue)
+        if (Cache.Z(base.Request) > DateTime.MinValue)
         {
           base.KX(refresh);
         }

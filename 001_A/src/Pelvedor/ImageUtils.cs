@@ -437,7 +437,7 @@ namespace Pelvedor
 			UIManager.CheckRunningInBackground();
 			try {
 				if (!string.IsNullOrEmpty(location) && File.Exists(location)) {
-					return Drawable.CreateFromPath(location) as Drawable;
+					return Drawable.CreateFromPath(location);
 				}
 			} catch (Java.Lang.OutOfMemoryError) {
 				// Possible out of memory. 
@@ -707,8 +707,8 @@ namespace Pelvedor
 			}
 			// Keeps the aspect ratio within both limits: 800x600 with max 400x400 gives ratios 0.5
 			// and 0.667; the smaller, 0.5, yields 400x300.
-			double widthResize = (double)maxWidth / (double)currentwidth;
-			double heightResize = (double)maxHeight / (double)currentheight;
+			double widthResize = maxWidth / (double)currentwidth;
+			double heightResize = maxHeight / (double)currentheight;
 
 			// A limit of zero or less means that side is unbounded and follows the other side's
 			// ratio.

@@ -66,7 +66,7 @@ namespace Pelvedor
 
 			mPager = FindViewById<ViewPager>(Resource.Id.pager);
 			mPager.Adapter = mAdapter;
-			mIndicator = (TabPageIndicator)FindViewById<TabPageIndicator>(Resource.Id.indicator);
+			mIndicator = FindViewById<TabPageIndicator>(Resource.Id.indicator);
 			mIndicator.layoutTab = Resource.Layout.TabTextView;
 			mIndicator.SetViewPager(mPager);
 		}
@@ -178,7 +178,7 @@ namespace Pelvedor
 			var drawable = Resources.GetDrawable(Resource.Drawable.liveview_logo);
 			// Keeps the logo's aspect ratio at the fixed height; a 100x50 logo at height 68 gives
 			// width 136.
-			int width = (int)((float)drawable.IntrinsicWidth * (float)height / drawable.IntrinsicHeight);
+			int width = (int)(drawable.IntrinsicWidth * (float)height / drawable.IntrinsicHeight);
 									
 			toggle.LayoutParameters = new LinearLayout.LayoutParams(width, height)
 			{

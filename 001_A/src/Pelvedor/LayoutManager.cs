@@ -197,7 +197,7 @@ namespace Pelvedor
           states.AddState(new int[] { global::Android.Resource.Attribute.StateSelected }, pressedDrawable);
           // A negative attribute id matches the disabled state, so disabled views use the
           // selection colour.
-          states.AddState(new int[] { -(int)global::Android.Resource.Attribute.StateEnabled },
+          states.AddState(new int[] { -global::Android.Resource.Attribute.StateEnabled },
               pressedDrawable);
           states.AddState(StateSet.WildCard.ToArray(), backgroundColorDrawable);
           return states;
@@ -672,7 +672,7 @@ namespace Pelvedor
 
       if (label.Linkify)
       {
-        label.AutoLinkMask = (MatchOptions)(MatchOptions.WebUrls | MatchOptions.PhoneNumbers | MatchOptions.EmailAddresses | MatchOptions.MapAddresses);
+        label.AutoLinkMask = MatchOptions.WebUrls | MatchOptions.PhoneNumbers | MatchOptions.EmailAddresses | MatchOptions.MapAddresses;
         label.SetLinkTextColor(layout.Style.LinkColor);
       }
 
@@ -1165,7 +1165,7 @@ namespace Pelvedor
 
       RegisterBindings(layout, proxy, cell);
 
-      DWButton dui = ui as DWButton;
+      DWButton dui = ui;
 
       dui.ClickType = ButtonClickType.Normal;
       {
@@ -1360,7 +1360,7 @@ namespace Pelvedor
         }
         ui = switchControl;
       }
-      proxySwitch = new SwitchProxy((ui as IDWSwitch));
+      proxySwitch = new SwitchProxy(ui);
 
       if (proxySwitch != null)
       {
@@ -1398,7 +1398,7 @@ namespace Pelvedor
 
             // The minimum tab width splits the window width evenly across the tabs. For example,
             // 1080 px over 3 tabs gives 360.
-            var tabMinWidth = (int)(Theme.GetWindowDimensions().Width / definition.Options.Count);
+            var tabMinWidth = Theme.GetWindowDimensions().Width / definition.Options.Count;
             tabView.SetMinimumWidth(tabMinWidth);
 
             var backgr = tabView.FindViewById(Resource.Id.DWLinearActiveBackground);
@@ -1796,7 +1796,7 @@ namespace Pelvedor
 
       DWImagePicker picker = new DWImagePicker(CurrentContext, binding, layout.Style);
       picker.MatchParent(true, true);
-      picker.Text = (definition["description"] as String).OrWhenNullOrEmpty(System.L.S["Please select the image you want to use"]);
+      picker.Text = definition["description"].OrWhenNullOrEmpty(System.L.S["Please select the image you want to use"]);
       int imageWidth = definition["imageWidth"].DBInt();
       if (imageWidth > 0)
       {

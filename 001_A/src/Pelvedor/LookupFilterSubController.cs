@@ -94,7 +94,7 @@ namespace Pelvedor
 		{
 			// Selection is tested against the widest filter known: the Or group if any, else the
 			// relation's foreign filter, else the single field filter.
-			var f = (multiFilter == null) ? ((relationFilter == null) ? (IAMFilter)fieldFilter : relationFilter.ForeignFilter) : (IAMFilter)multiFilter;
+			var f = (multiFilter == null) ? ((relationFilter == null) ? fieldFilter : relationFilter.ForeignFilter) : multiFilter;
 			return !f.IsEmpty && f.Function (item);
 		}
 

@@ -259,7 +259,7 @@ namespace Pelvedor
             }
 
             MaxLinesTitle = Global.DBBool(styling["maxLinesTitle"]) ? 0 : 1;
-            Rows = Validation.TryParsIntDefault(styling["Rows"], (int)Rows);
+            Rows = Validation.TryParsIntDefault(styling["Rows"], Rows);
             if (newStyleSyling)
             {
                 Rows = Math.Min(Rows, (numberOfMenuItems - 1) / (int)Math.Max(1f, Columns) + 1);
@@ -318,7 +318,7 @@ namespace Pelvedor
         {
             if (Rows <= 0)//= 0 is automatisch allemaal tonen
                 return ((items - 1) / (int)Columns + 1);
-            return (int)Rows;
+            return Rows;
         }
         internal DWAlignment GetMenuHorizontalOrientation(float screenWidth)
         {

@@ -86,7 +86,7 @@ namespace Pelvedor
 
 			// Falls back from the activity's style to the current item's style, then to a new
 			// default style.
-			menuItems = new MenuItems(Activity, this.Style ?? AppData.CurrentItem.NotNull(i => i.Style) ?? new Style((ApplicationItem)null), this.m);
+			menuItems = new MenuItems(Activity, this.Style ?? AppData.CurrentItem.NotNull(i => i.Style) ?? new Style(null), this.m);
 		}
 
 		public override void OnSaveInstanceState(Bundle outState)
@@ -107,7 +107,7 @@ namespace Pelvedor
 			try
 			{
 				if (this.menuItems == null)
-					this.menuItems = new MenuItems(Activity, this.Style ?? AppData.CurrentItem.NotNull(i => i.Style) ?? new Style((ApplicationItem)null), this.m);
+					this.menuItems = new MenuItems(Activity, this.Style ?? AppData.CurrentItem.NotNull(i => i.Style) ?? new Style(null), this.m);
 
 				if (this.menuItems == null)
 					return new View(Activity);

@@ -159,7 +159,7 @@ namespace Pelvedor
                     }
 				
 					if (!MemoryUtils.IsDisposed(v))
-						(v.LayoutParameters as LinearLayout.LayoutParams).SetMargins((int)(padding.Left * 1), 0, (int)(padding.Right * 1), 0);
+						(v.LayoutParameters as LinearLayout.LayoutParams).SetMargins(padding.Left * 1, 0, padding.Right * 1, 0);
 
                     if (this.linearLayout != null && v != null)
 					{

@@ -166,7 +166,7 @@ namespace Pelvedor
 
             // This is an even share of the window width per tab, used only as a minimum. For
             // example, a 1080-wide window with 4 tabs gives each tab at least 270.
-            var tabWidth = (int)(((float)global::Pelvedor.Theme.GetWindowDimensions().Width / (float)_datasource.Count));
+            var tabWidth = (int)((global::Pelvedor.Theme.GetWindowDimensions().Width / (float)_datasource.Count));
             tabView.SetMinimumWidth(tabWidth);
 
             var background = tabView.FindViewById(Resource.Id.background);

@@ -179,7 +179,7 @@ namespace Pelvedor
 					context.Response.ContentType = "application/json";
 					context.Response.KeepAlive = false;
 					context.Response.StatusCode = (int)HttpStatusCode.OK;
-					context.Response.ContentLength64 = (long) System.Text.Encoding.UTF8.GetByteCount(info);
+					context.Response.ContentLength64 = System.Text.Encoding.UTF8.GetByteCount(info);
 
 					byte[] m2 = System.Text.Encoding.UTF8.GetBytes(info);
 					context.Response.OutputStream.Write(m2, 0, m2.Length);
@@ -222,7 +222,7 @@ namespace Pelvedor
     			context.Response.ContentType = string.IsNullOrEmpty (query) ? (mimetype ?? "text/plain") : "application/json";
     			context.Response.KeepAlive = false;
     			context.Response.StatusCode = (int)HttpStatusCode.OK;
-    			context.Response.ContentLength64 = (long)System.Text.Encoding.UTF8.GetByteCount(info);
+    			context.Response.ContentLength64 = System.Text.Encoding.UTF8.GetByteCount(info);
 
     			byte[] m2 = System.Text.Encoding.UTF8.GetBytes(info);
     			context.Response.OutputStream.Write(m2, 0, m2.Length);
@@ -635,7 +635,7 @@ namespace Pelvedor
 					context.Response.ContentType = string.IsNullOrEmpty (query) ? "text/plain" : "application/json";
 					context.Response.KeepAlive = false;
 					context.Response.StatusCode = (int)HttpStatusCode.OK;
-					context.Response.ContentLength64 = (long)System.Text.Encoding.UTF8.GetByteCount(info);
+					context.Response.ContentLength64 = System.Text.Encoding.UTF8.GetByteCount(info);
 
 					byte[] m2 = System.Text.Encoding.UTF8.GetBytes(info);
 					context.Response.OutputStream.Write(m2, 0, m2.Length);

@@ -1270,7 +1270,7 @@ AppData.MitaDex.DreamApp.Items.FirstOrDefault(item => (!string.IsNullOrEmpty(ite
 				return;
 			}
 
-			DataSet push_ds = usageService.NotificationGetMessages((ulong)0);
+			DataSet push_ds = usageService.NotificationGetMessages(0);
 			if (push_ds != null)
 			{
 				Log.Trace("{0} changes in the Push Messages table.", applicationUpdateService.MergeContent(push_ds, DreamApp));

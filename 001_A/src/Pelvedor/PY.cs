@@ -80,7 +80,7 @@ namespace Pelvedor
 
         internal static void NotEmpty(string paramName, Array value)
         {
-            ThrowPD.NotNull(paramName, (object)value);
+            ThrowPD.NotNull(paramName, value);
             if (value.Length == 0)
             {
                 ReportArgument(OJK.N(131834), paramName);
@@ -89,7 +89,7 @@ namespace Pelvedor
 
         internal static void NotEmpty(System.Collections.ICollection value)
         {
-            ThrowPD.NotNull((object)value);
+            ThrowPD.NotNull(value);
             if (value.Count == 0)
             {
                 ReportArgument(OJK.N(131927));
@@ -98,7 +98,7 @@ namespace Pelvedor
 
         internal static void NotEmpty(string paramName, System.Collections.ICollection value)
         {
-            ThrowPD.NotNull(paramName, (object)value);
+            ThrowPD.NotNull(paramName, value);
             if (value.Count == 0)
             {
                 ReportArgument(OJK.N(131927), paramName);
@@ -107,7 +107,7 @@ namespace Pelvedor
 
         internal static void NotEmpty<T>(System.Collections.Generic.IEnumerable<T> value)
         {
-            ThrowPD.NotNull((object)value);
+            ThrowPD.NotNull(value);
             if (System.Linq.Enumerable.Count(value) == 0)
             {
                 ReportArgument(OJK.N(132036));
@@ -116,7 +116,7 @@ namespace Pelvedor
 
         internal static void NotEmpty<T>(string paramName, System.Collections.Generic.IEnumerable<T> value)
         {
-            ThrowPD.NotNull(paramName, (object)value);
+            ThrowPD.NotNull(paramName, value);
             if (System.Linq.Enumerable.Count(value) == 0)
             {
                 ReportArgument(OJK.N(132036), paramName);
@@ -199,7 +199,7 @@ namespace Pelvedor
         {
             // The null check cannot fail for a Guid, since it is a value type. Only Guid.Empty is
             // rejected.
-            ThrowPD.NotNull(paramName, (object)value);
+            ThrowPD.NotNull(paramName, value);
             if (value == System.Guid.Empty)
             {
                 ReportArgument(OJK.N(132661), paramName);
@@ -208,7 +208,7 @@ namespace Pelvedor
 
         internal static void HasElement(System.Xml.Linq.XElement node, string elementName)
         {
-            ThrowPD.NotNull(OJK.N(132754), (object)node);
+            ThrowPD.NotNull(OJK.N(132754), node);
             ThrowPD.NotWhiteSpace(OJK.N(132769), elementName);
             if (node.Element(elementName) == null)
             {
@@ -221,7 +221,7 @@ namespace Pelvedor
         /// </summary>
         internal static void HasElement(string paramName, System.Xml.Linq.XElement node, string elementName)
         {
-            ThrowPD.NotNull(OJK.N(132754), (object)node);
+            ThrowPD.NotNull(OJK.N(132754), node);
             ThrowPD.NotWhiteSpace(OJK.N(132769), elementName);
             if (node.Element(elementName) == null)
             {
@@ -231,8 +231,8 @@ namespace Pelvedor
 
         internal static void IsSubclassOf(System.Type type, System.Type parentType)
         {
-            ThrowPD.NotNull(OJK.N(132887), (object)type);
-            ThrowPD.NotNull(OJK.N(132904), (object)parentType);
+            ThrowPD.NotNull(OJK.N(132887), type);
+            ThrowPD.NotNull(OJK.N(132904), parentType);
             if (!type.IsSubclassOf(parentType))
             {
                 ReportArgument(string.Format(OJK.N(132925), type.FullName, parentType.FullName));
@@ -241,8 +241,8 @@ namespace Pelvedor
 
         internal static void IsSubclassOf(string paramName, System.Type type, System.Type parentType)
         {
-            ThrowPD.NotNull(OJK.N(132887), (object)type);
-            ThrowPD.NotNull(OJK.N(132904), (object)parentType);
+            ThrowPD.NotNull(OJK.N(132887), type);
+            ThrowPD.NotNull(OJK.N(132904), parentType);
             if (!type.IsSubclassOf(parentType))
             {
                 ReportArgument(string.Format(OJK.N(132925), type.FullName, parentType.FullName), paramName);
@@ -251,8 +251,8 @@ namespace Pelvedor
 
         internal static void Implements(System.Type type, System.Type interfaceType)
         {
-            ThrowPD.NotNull(OJK.N(132887), (object)type);
-            ThrowPD.NotNull(OJK.N(133026), (object)interfaceType);
+            ThrowPD.NotNull(OJK.N(132887), type);
+            ThrowPD.NotNull(OJK.N(133026), interfaceType);
             // This ensures the type is an interface before the assignability test, so an ordinary
             // base class is rejected here.
             ThrowPD.IsInterface(OJK.N(133026), interfaceType);
@@ -264,8 +264,8 @@ namespace Pelvedor
 
         internal static void Implements(string paramName, System.Type type, System.Type interfaceType)
         {
-            ThrowPD.NotNull(OJK.N(132887), (object)type);
-            ThrowPD.NotNull(OJK.N(133026), (object)interfaceType);
+            ThrowPD.NotNull(OJK.N(132887), type);
+            ThrowPD.NotNull(OJK.N(133026), interfaceType);
             ThrowPD.IsInterface(OJK.N(133026), interfaceType);
             if (!interfaceType.IsAssignableFrom(type))
             {
@@ -275,7 +275,7 @@ namespace Pelvedor
 
         internal static void IsInterface(string paramName, System.Type type)
         {
-            ThrowPD.NotNull(OJK.N(132887), (object)type);
+            ThrowPD.NotNull(OJK.N(132887), type);
             if (!type.IsInterface)
             {
                 ReportArgument(string.Format(OJK.N(133160), type.FullName), paramName);

@@ -114,7 +114,7 @@ namespace Pelvedor
 		protected int GetTotalTop()
 		{
 			var nDistanceTop = this.targetView.Top;
-			var viewParent = (IViewParent)this.targetView.Parent;
+			var viewParent = this.targetView.Parent;
 			// Adds the Top of each ancestor up to the scroll view, whose own Top is left out.
 			while (viewParent != this.scrollView && viewParent != null)
 			{

@@ -165,7 +165,7 @@ namespace Pelvedor
 					stats[2] = DateTime.UtcNow.Ticks;
 					var newSnapshot = RemoteViewerBase.GetHostScreen(Width, Height, Quality);
 					stats[2] = (DateTime.UtcNow.Ticks - stats[2]) / TimeSpan.TicksPerMillisecond;
-					stats[3] = (long)newSnapshot.Length;
+					stats[3] = newSnapshot.Length;
 
 					// The deadlines are refreshed again after the slow capture so the interval
 					// counts from completion. The lock pairs with the read in Get.
@@ -242,7 +242,7 @@ namespace Pelvedor
 					stats[2] = DateTime.UtcNow.Ticks;
 					var newSnapshot = ImageHelper.ConvertToJpeg(screenshot, Quality);
 					stats[2] = (DateTime.UtcNow.Ticks - stats[2]) / TimeSpan.TicksPerMillisecond;
-					stats[3] = (long)newSnapshot.Length;
+					stats[3] = newSnapshot.Length;
 
 					lock (this)
 					{

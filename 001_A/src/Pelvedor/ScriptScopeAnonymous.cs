@@ -129,7 +129,7 @@ namespace Pelvedor
             {
                 if (symbol is VariableSymbol)
                 {
-                    var varSym = symbol as VariableSymbol;
+                    var varSym = symbol;
 
                     if (varSym.Value is WebserviceItem)
                     {

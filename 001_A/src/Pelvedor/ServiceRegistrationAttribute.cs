@@ -13,7 +13,7 @@ namespace Pelvedor
         /// Defaults to no tag and Singleton registration.
         /// </summary>
         public ServiceRegistrationAttribute(Type ServiceType)
-            : this(ServiceType, (object)null)
+            : this(ServiceType, null)
         { }
         public ServiceRegistrationAttribute(Type ServiceType, object Tag)
             : this(ServiceType, Pelvedor.IoC.RegistrationType.Singleton, Tag)
@@ -30,7 +30,7 @@ namespace Pelvedor
         public ServiceRegistrationAttribute(Type ServiceType, Pelvedor.IoC.RegistrationType RegistrationType, object Tag)
             : base(ServiceType, RegistrationType, Tag)
         {
-            VQG.Z(QRM.X(489841), (object)ServiceType);
+            VQG.Z(QRM.X(489841), ServiceType);
         }
     }
 }

@@ -104,7 +104,7 @@ namespace Pelvedor
 
 			if (item != null)
 			{
-				this.ChildAppItem.Arguments["Tweet"] = item as ITweet;
+				this.ChildAppItem.Arguments["Tweet"] = item;
 				// The full list is passed with the chosen tweet so the detail screen can step to
 				// neighbouring tweets.
 				this.ChildAppItem.Arguments["Tweets"] = this.DataSource.Select(tweet => tweet as ITweet).ToList();
@@ -129,7 +129,7 @@ namespace Pelvedor
 			var container = this.header.FindViewById<FrameLayout> (Resource.Id.ImgContainer);
 			// A new frame is inserted at index 0 of the header's inner layout, so the pager and
 			// indicator sit above the user info rather than inside the original image container.
-			var imgcontainer = new FrameLayout (this.Context) { LayoutParameters = new LinearLayout.LayoutParams (-1, (int)155.Ios ()) };
+			var imgcontainer = new FrameLayout (this.Context) { LayoutParameters = new LinearLayout.LayoutParams (-1, 155.Ios ()) };
 			container.GetParent ().AddView (imgcontainer, 0);
 			this.backgroundImage.LayoutParameters = new FrameLayout.LayoutParams (-1, -1);
 			this.backgroundImage.SetScaleType (ImageView.ScaleType.CenterCrop);
@@ -594,7 +594,7 @@ namespace Pelvedor
 		{
 			// The same height is used for the web view and for the iframe markup, so the frame
 			// fills the player exactly.
-			var height = (int)250.Ios ();
+			var height = 250.Ios ();
 
 			var player = new DWWebView (this.Context);
 			player.MatchParentWidth ();

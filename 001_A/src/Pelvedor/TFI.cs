@@ -172,7 +172,7 @@ namespace Pelvedor
         {
             get
             {
-                return Cache.DataAge((LHU)firstRequest);
+                return Cache.DataAge(firstRequest);
             }
         }
     }

@@ -85,8 +85,8 @@ namespace Pelvedor
 			DWStateListDrawable activatedState = new DWStateListDrawable();
 			if (Style.HasColor("SelectionTextColor"))
 			{
-				activatedState.AddState(View, (int)global::Android.Resource.Attribute.StateSelected, imageUrl, Style.Colors["SelectionTextColor"], default(Color));
-				activatedState.AddState(View, (int)global::Android.Resource.Attribute.StatePressed, imageUrl, Style.Colors["SelectionTextColor"], default(Color));
+				activatedState.AddState(View, global::Android.Resource.Attribute.StateSelected, imageUrl, Style.Colors["SelectionTextColor"], default(Color));
+				activatedState.AddState(View, global::Android.Resource.Attribute.StatePressed, imageUrl, Style.Colors["SelectionTextColor"], default(Color));
 			}
 			activatedState.AddState(View, 0, imageUrl, clr, default(Color));
 
@@ -102,8 +102,8 @@ namespace Pelvedor
 				// colour value is still read from the style.
 				if (Theme.HasColor("SelectionTextColor"))
 				{
-					states.Add(new KeyValuePair<int, int>((int)global::Android.Resource.Attribute.StateSelected, (int)Style.Colors["SelectionTextColor"]));
-					states.Add(new KeyValuePair<int, int>((int)global::Android.Resource.Attribute.StatePressed, (int)Style.Colors["SelectionTextColor"]));
+					states.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StateSelected, (int)Style.Colors["SelectionTextColor"]));
+					states.Add(new KeyValuePair<int, int>(global::Android.Resource.Attribute.StatePressed, (int)Style.Colors["SelectionTextColor"]));
 				}
 
 				string modifier, titleColor;

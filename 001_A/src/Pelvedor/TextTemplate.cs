@@ -143,7 +143,7 @@ namespace Pelvedor
 				getter = data =>
 				{
 					return
-						data == null ? (object)null :
+						data == null ? null :
                         (data.CustomProperties.AllKeys.Contains(naam, StringComparer.OrdinalIgnoreCase)) ? data[naam] :
 						ReadProperty(data, naam);
 				}
@@ -181,7 +181,7 @@ namespace Pelvedor
 			{
 				source = sourceRetriever,
 				getter =
-					data => data == null ? (object)null :
+					data => data == null ? null :
 					ReadProperty(data, naam)
 			};
         }
@@ -193,10 +193,10 @@ namespace Pelvedor
 				getter = data =>
 					string.Equals(naam, "lat", StringComparison.OrdinalIgnoreCase) ||
 					string.Equals(naam, "latitude", StringComparison.OrdinalIgnoreCase) ?
-					(object)AppData.Services.IUserLocationService.MyLocation.Latitude :
+					AppData.Services.IUserLocationService.MyLocation.Latitude :
 					string.Equals(naam, "long", StringComparison.OrdinalIgnoreCase) ||
 					string.Equals(naam, "longitude", StringComparison.OrdinalIgnoreCase) ?
-					(object)AppData.Services.IUserLocationService.MyLocation.Longitude : string.Empty
+					AppData.Services.IUserLocationService.MyLocation.Longitude : string.Empty
 			};
         }
 

@@ -17,7 +17,7 @@ namespace Pelvedor
 		Func<string> _detailsProvider;
 		bool _verbose;
 
-		public TimedScope() : this((string)null, false)
+		public TimedScope() : this(null, false)
 		{
 		}
 

@@ -154,7 +154,7 @@ namespace Pelvedor
                     return;
                 }
                 else
-                    Pop((ISupportsApplicationItem)null, false);
+                    Pop(null, false);
 
                 return;
             }
@@ -188,7 +188,7 @@ namespace Pelvedor
 
             lock (_navigationLock)
             {
-                var wb = GetReference(item) as WidgetBase;
+                var wb = GetReference(item);
                 global::Android.Support.V4.App.Fragment vc =
                     wb?.ParentFragment != null ? wb.ParentFragment :
                     GetReference(item.Parent);
@@ -388,7 +388,7 @@ namespace Pelvedor
                 if (item == null) return false;
                 try
                 {
-                    var parent = GetReference(item.Parent) as WidgetBase;
+                    var parent = GetReference(item.Parent);
                     global::Android.App.Activity activity = parent?.Activity != null ? parent.Activity : Runtime.ApplicationInstance.CurrentActivity;
                 
                     bool loadControllerActivity = false;
@@ -514,7 +514,7 @@ namespace Pelvedor
             // skipping.
             while (item != null && item.Parent != null)
             {
-                var wb = GetReference(item.Parent) as WidgetBase;
+                var wb = GetReference(item.Parent);
                 if (wb != null && wb.SkipScreenOnBackNavigation)
                 {
                     Pop(item.Parent);

@@ -71,7 +71,7 @@ namespace Pelvedor
             get
             {
                 double seconds;
-                return double.TryParse(Value("length"), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds > 0 ? TimeSpan.FromSeconds(seconds) : (TimeSpan?)null;
+                return double.TryParse(Value("length"), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds > 0 ? TimeSpan.FromSeconds(seconds) : null;
             }
         }
 

@@ -82,7 +82,7 @@ namespace Pelvedor
         /// </summary>
         public TimeSpan? Duration
         {
-            get { return video.duration > 0 ? TimeSpan.FromSeconds(video.duration) : (TimeSpan?)null; }
+            get { return video.duration > 0 ? TimeSpan.FromSeconds(video.duration) : null; }
         }
 
         public int Views

@@ -224,7 +224,7 @@ namespace Pelvedor
         {
             if (input is double) { result = (double)input; return true; }
             if (input is float) { result = (float)input; return true; }
-            if (input is int) { result = (double)((int)input); return true; }
+            if (input is int) { result = (int)input; return true; }
             if (input == null) { result = 0.0; return false; }
             // Other types are converted to text and parsed with Dutch rules.
             return TryParseDouble(MitaDex.Global.DBString(input), out result);

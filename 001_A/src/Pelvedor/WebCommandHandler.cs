@@ -113,7 +113,7 @@ namespace Pelvedor
         /// <returns><c>true</c> if command was handled; otherwise, <c>false</c>.</returns>
         public bool HandleCommand(string command)
         {
-            return HandleCommand(command, (HttpListenerContext)null);
+            return HandleCommand(command, null);
         }
 
         /// <summary>

@@ -150,7 +150,7 @@ namespace Pelvedor
                 Log.Error("Exception retaining WidgetBase instance: {0}", ex.ToString());
             }
 
-            ((global::Android.App.Activity)Activity).VolumeControlStream = Stream.Music;
+            Activity.VolumeControlStream = Stream.Music;
 
             // Unsubscribing first keeps the handler from being attached twice if OnCreate runs
             // again on a retained instance.
@@ -686,7 +686,7 @@ namespace Pelvedor
             // "Share"] returns the IsSharingEnabled value. A null keys array is rejected.
             get
             {
-                Arg.NotNull((object[])keys);
+                Arg.NotNull(keys);
 
                 if (!ValidateApplicationItem())
                 {
@@ -1501,7 +1501,7 @@ namespace Pelvedor
         {
             // Skips only when the indicator is already up and still attached. A destroyed or
             // detached indicator is shown again even though the flag says shown.
-            if (_busyViewShown && !_busyView.IsDestroyed() && ((View)_busyView).Parent != null)
+            if (_busyViewShown && !_busyView.IsDestroyed() && _busyView.Parent != null)
             {
                 return;
             }
@@ -1890,7 +1890,7 @@ namespace Pelvedor
         {
             get
             {
-                return ((global::Android.App.Activity)Activity).Intent;
+                return Activity.Intent;
             }
         }
 
@@ -1903,13 +1903,13 @@ namespace Pelvedor
         [Obsolete("Re-consider WidgetBase Extension / Use UIManager OnWidgetWired to hook a widget event when te widget is available")]
         protected void SetResult(Result result, Intent intent)
         {
-            ((global::Android.App.Activity)Activity).SetResult(result, intent);
+            Activity.SetResult(result, intent);
         }
 
         [Obsolete("Re-considcer WidgetBase Extension / Use UIManager OnWidgetWired to hook a widget event when te widget is available")]
         protected void SetResult(Result result)
         {
-            ((global::Android.App.Activity)Activity).SetResult(result);
+            Activity.SetResult(result);
         }
 
         protected View FindViewById(int id)

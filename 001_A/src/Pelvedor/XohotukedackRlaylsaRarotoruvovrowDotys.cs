@@ -380,7 +380,7 @@ namespace Pelvedor
 			var targetedShareIntents = new Intent (action);
 			// This returns true if any activity handles the action, with no MatchDefaultOnly
 			// filter.
-			IList<ResolveInfo> list = packageManager.QueryIntentActivities (targetedShareIntents, (PackageInfoFlags)0);
+			IList<ResolveInfo> list = packageManager.QueryIntentActivities (targetedShareIntents, 0);
 			if (list.Count () < 1) {
 				return false;
 			}

@@ -30,7 +30,7 @@ namespace Pelvedor.Controls
 				}
 				set {
 					_pinRadius = value;
-					SetPinRadius ((float)value);
+					SetPinRadius (value);
 				}
 			}
 			internal int StartX {
@@ -131,7 +131,7 @@ namespace Pelvedor.Controls
 			}
 			set {
 				try {
-					MinLabel.NotDestroyed (l => l.Text = ((object)value).DBString ());
+					MinLabel.NotDestroyed (l => l.Text = value.DBString ());
 					Bar.NotDestroyed (b => b.TickStart = value);
 				} catch (Exception ex) {
 					this.Debug (ex);
@@ -144,7 +144,7 @@ namespace Pelvedor.Controls
 			}
 			set {
 				try {
-					MaxLabel.NotDestroyed (l => l.Text = ((object)value).DBString ());
+					MaxLabel.NotDestroyed (l => l.Text = value.DBString ());
 					Bar.NotDestroyed (b => b.TickEnd = value);
 				} catch (Exception ex) {
 					this.Debug (ex);

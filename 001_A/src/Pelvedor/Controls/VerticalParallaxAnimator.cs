@@ -68,7 +68,7 @@ namespace Pelvedor.Controls
             float r = Math.Max(view.MeasuredWidth / (float)drawableW, clientHeight / (float)drawableH);
 
             // same as r but different since measurement is more important then size
-            float scrollY = (float)CalcAbsoluteTop() / (float)(hostHeight - view.MeasuredHeight);
+            float scrollY = CalcAbsoluteTop() / (float)(hostHeight - view.MeasuredHeight);
             // Shifts the image up by up to the extra height. Example: 360 vs 200 at halfway gives
             // -80.
             float y = -(clientHeight - view.MeasuredHeight) * scrollY;

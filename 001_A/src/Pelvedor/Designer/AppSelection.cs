@@ -238,7 +238,7 @@ namespace Pelvedor.Designer
                 var setting = SystemInfo.LoadSetting("autoConnectLiveView");
                 if (string.IsNullOrEmpty(setting))
                     return null;
-                return (bool?)setting.DBBool();
+                return setting.DBBool();
             }
             set
             {
@@ -335,7 +335,7 @@ namespace Pelvedor.Designer
             var drawable = Resources.GetDrawable(Resource.Drawable.liveview_toggle);
             // Width keeps the drawable's aspect ratio at the chosen height, for example 68px high
             // and 100x50 intrinsic gives 136px.
-            var width = (int)((float)drawable.IntrinsicWidth * (float)height / (float)drawable.IntrinsicHeight);
+            var width = (int)(drawable.IntrinsicWidth * (float)height / drawable.IntrinsicHeight);
             button.LayoutParameters = new LinearLayout.LayoutParams(width, height) { Gravity = GravityFlags.CenterVertical };
 
             button.Click += ToggleLiveView;

@@ -57,7 +57,7 @@ namespace Pelvedor.Droid
 				// collected.
 				if (this.WeakReferencePelvedor_Droid_OnPageChangeListener != null)
 				{
-					return (Context)this.WeakReferencePelvedor_Droid_OnPageChangeListener.TypedTarget;
+					return this.WeakReferencePelvedor_Droid_OnPageChangeListener.TypedTarget;
 				}
 				return null;
 			}

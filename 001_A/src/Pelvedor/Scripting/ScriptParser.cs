@@ -295,7 +295,7 @@ namespace Pelvedor.Scripting
 					Expect("=");
 					var value = ParseExpr();
 					statement = fields.Count == 0
-						? (Statement)Pelvedor.Scripting.Statements.Statement.Assignment(name, value)
+						? Pelvedor.Scripting.Statements.Statement.Assignment(name, value)
 						: Pelvedor.Scripting.Statements.Statement.Assignment(Pelvedor.Scripting.Expressions.Expression.Field(name, fields), value);
 				}
 			}

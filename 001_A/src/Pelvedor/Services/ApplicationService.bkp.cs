@@ -288,7 +288,7 @@ namespace Pelvedor.Services {
                             child.Order = previousOrderNumber.Value;
                             // previousOrderNumber is known to have a value here, so this simply
                             // adds one.
-                            previousOrderNumber = previousOrderNumber + 1 ?? (int?)null;
+                            previousOrderNumber = previousOrderNumber + 1 ?? null;
                         }
 
                         // If the child is already in the parent's list, it is removed first so
@@ -305,7 +305,7 @@ namespace Pelvedor.Services {
                     if (rightHandSiblings is not null && rightHandSiblings.Count > 0 && previousOrderNumber.HasValue) {
                         foreach (var child in rightHandSiblings) {
                             child.Order = previousOrderNumber.Value;
-                            previousOrderNumber = previousOrderNumber + 1 ?? (int?)null;
+                            previousOrderNumber = previousOrderNumber + 1 ?? null;
                         }
                     }
 
@@ -354,7 +354,7 @@ namespace Pelvedor.Services {
 
                         if (previousOrderNumber.HasValue) {
                             child.Order = previousOrderNumber.Value;
-                            previousOrderNumber = previousOrderNumber + 1 ?? (int?)null;
+                            previousOrderNumber = previousOrderNumber + 1 ?? null;
                         }
 
                         if (item.Parent.Children.Contains(child)) {
@@ -369,7 +369,7 @@ namespace Pelvedor.Services {
                     if (rightHandSiblings is not null && rightHandSiblings.Count > 0 && previousOrderNumber.HasValue) {
                         foreach (var child in rightHandSiblings) {
                             child.Order = previousOrderNumber.Value;
-                            previousOrderNumber = previousOrderNumber + 1 ?? (int?)null;
+                            previousOrderNumber = previousOrderNumber + 1 ?? null;
                         }
                     }
 

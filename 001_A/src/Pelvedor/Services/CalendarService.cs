@@ -100,7 +100,7 @@ namespace Pelvedor.Services
       if( !string.IsNullOrEmpty( record[ "event.location" ] ) )
         calIntent.PutExtra( "eventLocation", record[ "event.location" ] );
 
-      ( ( Context ) Runtime.ApplicationInstance.CurrentActivity ).StartActivity( calIntent );
+      Runtime.ApplicationInstance.CurrentActivity.StartActivity( calIntent );
     }
   }
 }

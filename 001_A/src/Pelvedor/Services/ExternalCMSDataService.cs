@@ -526,7 +526,7 @@ namespace Pelvedor.Services
 								if (primaryKeyField >= 0) {
 									if (!row [primaryKeyField].DBGuidNull().HasValue) {
 										JObject jObject;
-										if ((jObject = json as JObject) != null) {
+										if ((jObject = json) != null) {
 											row [primaryKeyField] = Guid.NewGuid();
 											jObject["aminternalid"] = new JValue(row[primaryKeyField]);
 										}
@@ -1656,7 +1656,7 @@ namespace Pelvedor.Services
 					if (nextPageParameter != null) {
 						// The token parameter is cleared, since the next page is selected through
 						// the prepared page value.
-						nextPageParameter.SetValue((string)null, true);
+						nextPageParameter.SetValue(null, true);
 					}
 				}
 

@@ -613,12 +613,12 @@ namespace Pelvedor.Services
 			Log.Info("Show introduction screen");
 			var colchild = this.ApplicationItem.CreateChild("Shake", typeof(ShakeIntroView), true, null,
 				new KeyValuePair<string, string>("text", ApplicationItem["introduction"]));
-			((Context)Runtime.ApplicationInstance.CurrentActivity).StartActivity(UIManager.CreateIntent(Runtime.ApplicationInstance.CurrentActivity, colchild));
+			Runtime.ApplicationInstance.CurrentActivity.StartActivity(UIManager.CreateIntent(Runtime.ApplicationInstance.CurrentActivity, colchild));
 		}
 
 		void DisplayMessage()
 		{
-			global::Android.Widget.Toast.MakeText((Context)Runtime.ApplicationInstance.CurrentActivity, L.S["Let's connect!"] + "\n" + L.S["Searching."], ToastLength.Long).Show();
+			global::Android.Widget.Toast.MakeText(Runtime.ApplicationInstance.CurrentActivity, L.S["Let's connect!"] + "\n" + L.S["Searching."], ToastLength.Long).Show();
 		}
 
 		void DisplayMessage(int timeout)
@@ -653,7 +653,7 @@ namespace Pelvedor.Services
 			detailChild = this.ApplicationItem.CreateChild(L.S["Let's connect!"], typeof(ShakeRequestActivity), true, null,
 				new KeyValuePair<string, string>("ItemTemplate", this.ApplicationItem["ShakeRequest"].OrWhenNullOrEmpty(ItemTemplate)));
 
-			UIManager.Execute(() => ((Context)Runtime.ApplicationInstance.CurrentActivity).StartActivity(UIManager.CreateIntent(Runtime.ApplicationInstance.CurrentActivity, detailChild)));
+			UIManager.Execute(() => Runtime.ApplicationInstance.CurrentActivity.StartActivity(UIManager.CreateIntent(Runtime.ApplicationInstance.CurrentActivity, detailChild)));
 		}
 
 		#endregion

@@ -67,7 +67,7 @@ namespace Pelvedor.Services
         {
             Arg.NotNull("applicationItem", applicationItem);
             Arg.NotNull("options", options);
-            ShowModalView((object)UIManager.CreateForm(applicationItem), options);
+            ShowModalView(UIManager.CreateForm(applicationItem), options);
         }
 
         /// <summary>

@@ -141,7 +141,7 @@ namespace Pelvedor.Services
 				// calculate the range for this process
 				int range = maxPercentage - startPercentage;
 				// determine where we are
-				float rate = (float)current / (float)total;
+				float rate = current / (float)total;
 				float value = range * rate;
 				// report back the progress
 				webCall.ReportProgress ((int)(startPercentage + value));

@@ -321,7 +321,7 @@ namespace Pelvedor.Components.Fragments
             var fc = Fragment as ISupportsApplicationItem;
             // Refuses to pop when the item is not the child's own item, compared by reference. A
             // child without an ApplicationItem always allows the pop.
-            if (fc != null && (object)fc.ApplicationItem != (object)item)
+            if (fc != null && fc.ApplicationItem != item)
             {
                 return false;
             }

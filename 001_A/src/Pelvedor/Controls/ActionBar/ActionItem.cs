@@ -13,7 +13,7 @@ namespace Pelvedor.Controls.ActionBar {
         /// Applies both Dip() and the screen density to 32. For example, if Dip() already yields 64
         /// on a density of 2, the result is 128.
         /// </summary>
-        internal static readonly int ICON_SIZE = (int)(((int)32).Dip() * SystemInfo.ScreenDensity);
+        internal static readonly int ICON_SIZE = (int)(32.Dip() * SystemInfo.ScreenDensity);
         private System.WeakReference<IMenuItem> _Item;
 
         internal IMenuItem Item {
@@ -110,7 +110,7 @@ namespace Pelvedor.Controls.ActionBar {
                     // Keeps the aspect ratio at icon height. For example, a 64x32 icon with
                     // ICON_SIZE 128 becomes 256 wide. A zero intrinsic height would make the
                     // division invalid.
-                    var width2 = (float)(this.Action.Icon.IntrinsicWidth * ICON_SIZE) / (float)this.Action.Icon.IntrinsicHeight;
+                    var width2 = this.Action.Icon.IntrinsicWidth * ICON_SIZE / (float)this.Action.Icon.IntrinsicHeight;
                     this.Action.Icon = await ImageHandler.GetResizedDrawableAsync(null, this.Action.Icon, (int)width2, ICON_SIZE, CacheMode.Persistent);
                     break;
                 default:

@@ -351,7 +351,7 @@ namespace Pelvedor.Controls.AudioPlayback
                 {
                     // Duration comes from the player, which reads it from the stream format in
                     // microseconds; it is converted to milliseconds to match the position.
-                    Duration = (int)(_streamingPlayer.Duration / 1000);
+                    Duration = _streamingPlayer.Duration / 1000;
                     _streamingPlayer.Resume();
                     State = AudioState.Playing;
                 }

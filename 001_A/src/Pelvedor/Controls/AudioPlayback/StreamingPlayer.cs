@@ -546,15 +546,15 @@ namespace Pelvedor.Controls.AudioPlayback
             int freqIdx = 4; //44.1KHz
             int chanCfg = 2; //CPE
 
-            packet[0] = (byte)0xFF; // 0xFFF(12bit) 
-            packet[1] = (byte)0xF9; // 0xFFF(12bit) 
+            packet[0] = 0xFF; // 0xFFF(12bit) 
+            packet[1] = 0xF9; // 0xFFF(12bit) 
             packet[2] = (byte)(((profile - 1) << 6) + (freqIdx << 2) + (chanCfg >> 2));
             // The 13-bit frame length is split across bytes 3 to 5: its top 2 bits here, the
             // middle 8 bits next, and the low 3 bits in byte 5.
             packet[3] = (byte)(((chanCfg & 3) << 6) + (packetLen >> 11));
             packet[4] = (byte)((packetLen & 0x7FF) >> 3);
             packet[5] = (byte)(((packetLen & 7) << 5) + 0x1F);
-            packet[6] = (byte)0xFC;
+            packet[6] = 0xFC;
         }
 
         /// <summary>

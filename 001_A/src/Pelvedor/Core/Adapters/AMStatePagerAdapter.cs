@@ -32,7 +32,7 @@ namespace Pelvedor.Core.Adapters
 			// keeps the lookup within range.
 			if (Fragments.Count > position)
 			{
-                Fragment f = (Fragment)Fragments.GetOrDefault(position);
+                Fragment f = Fragments.GetOrDefault(position);
                 if (f != null)
                 {
                     return f;
@@ -75,7 +75,7 @@ namespace Pelvedor.Core.Adapters
 			}
 			for (int i = 0; i < Fragments.Count; i++)
 			{
-				Fragment f = (Fragment)Fragments.GetOrDefault(i);
+				Fragment f = Fragments.GetOrDefault(i);
 				if (f != null)
 				{
 					if (state == null)

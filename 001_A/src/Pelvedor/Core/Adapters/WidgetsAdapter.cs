@@ -249,7 +249,7 @@ namespace Pelvedor.Core.Adapters
 
 		protected override void DestroyItem (int position, Java.Lang.Object @object)
 		{
-			var fragment = @object as global::Android.Support.V4.App.Fragment ?? (global::Android.Support.V4.App.Fragment)GetFragment (position);
+			var fragment = @object as global::Android.Support.V4.App.Fragment ?? GetFragment (position);
 
 			if (!fragment.IsDisposed())
 				fragment.Is<IReplaceableApplicationItem> (f => f.OnReplaceApplicationItem -= HandleApplicationItemSwitch);

@@ -124,7 +124,7 @@ namespace Pelvedor.Core.Base
 
 		internal void ShowActionBar()
 		{
-            AMActionBar.NotDestroyed(a => ((View)a).Visibility = ViewStates.Visible);
+            AMActionBar.NotDestroyed(a => a.Visibility = ViewStates.Visible);
             OnActionBarShown();
 		}
 
@@ -147,7 +147,7 @@ namespace Pelvedor.Core.Base
 
         private void InitAdContainer()
         {
-            AdsContainer = new FrameLayout(this).GenerateId() as FrameLayout;
+            AdsContainer = new FrameLayout(this).GenerateId();
             var layoutParams = new RelativeLayout.LayoutParams(-1, -2);
             if ("top" == AdService.AdType())
             {

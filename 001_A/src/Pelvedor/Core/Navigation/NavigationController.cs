@@ -33,7 +33,7 @@ namespace Pelvedor.Core.Navigation {
 			NavigationRoot = root;
 			// A rootId of -1 selects the platform content view as the root that holds the stacked
 			// containers.
-			RootView = ((Activity) root).FindViewById<ViewGroup> (rootId == -1 ? global::Android.Resource.Id.Content : rootId);
+			RootView = root.FindViewById<ViewGroup> (rootId == -1 ? global::Android.Resource.Id.Content : rootId);
 
 			// Without an animation no animator is built, so the navigator shows and removes
 			// fragments directly.

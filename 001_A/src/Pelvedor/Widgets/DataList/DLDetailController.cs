@@ -235,7 +235,7 @@ namespace Pelvedor.Widgets.DataList
         {
             if (container.Visibility == ViewStates.Visible && container.ChildCount > 0)
             {
-                var weight = Math.Min(0.5f, 1f / (float)container.ChildCount);
+                var weight = Math.Min(0.5f, 1f / container.ChildCount);
                 AndroidExtensions.ForEachChild<DWButton>(container, b => AndroidExtensions.SetWeight(b, weight));
             }
         });

@@ -265,7 +265,7 @@ namespace Pelvedor.Widgets.DataList
             var options = new global::Android.Gms.Maps.GoogleMapOptions().InvokeScrollGesturesEnabled(true).
                                                                   InvokeZoomControlsEnabled(true).
                                                                   InvokeZoomGesturesEnabled(true).
-                                                                  InvokeMapType(1) as GoogleMapOptions;
+                                                                  InvokeMapType(1);
 
             if (mapFragment == null)
                 mapFragment = SupportMapFragment.NewInstance(options);

@@ -78,7 +78,7 @@ namespace Pelvedor.Controls.AudioPlayback
 			{
 				_playerSkin.OnNext += AudioService.Next;
 				_playerSkin.OnPrevious += AudioService.Previous;
-				_playerSkin.OnPlay += ((IAudioSource)AudioService).Play;
+				_playerSkin.OnPlay += AudioService.Play;
 				_playerSkin.OnPause += AudioService.Pause;
 				_playerSkin.OnClose += AudioService.HideMusicPlayer;
 				_playerSkin.OnSeek += OnSeek;
@@ -94,7 +94,7 @@ namespace Pelvedor.Controls.AudioPlayback
 			{
 				_playerSkin.OnNext -= AudioService.Next;
 				_playerSkin.OnPrevious -= AudioService.Previous;
-				_playerSkin.OnPlay -= ((IAudioSource)AudioService).Play;
+				_playerSkin.OnPlay -= AudioService.Play;
 				_playerSkin.OnPause -= AudioService.Pause;
 				_playerSkin.OnClose -= AudioService.HideMusicPlayer;
 				_playerSkin.OnSeek -= OnSeek;
@@ -284,7 +284,7 @@ namespace Pelvedor.Controls.AudioPlayback
 				// Duration and CurrentPosition are in milliseconds.
 				_playerSkin.Duration = new TimeSpan (0, 0, 0, 0, AudioService.Duration);
 				_playerSkin.PlayTime = new TimeSpan (0, 0, 0, 0, AudioService.CurrentPosition);
-				_playerSkin.Seek = (float)AudioService.CurrentPosition / (float)AudioService.Duration;
+				_playerSkin.Seek = AudioService.CurrentPosition / (float)AudioService.Duration;
 			}
 		}
 		
