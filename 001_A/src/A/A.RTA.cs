@@ -11,7 +11,7 @@ namespace A
 	/// Represents a parser for loading e.g. a RSS feed.
 	/// </summary>
 	/// <typeparam name="T">The type of each entry read.</typeparam>
-	[RMQ(AllMembers=true)]
+	[Pelvedor.Preserve(AllMembers=true)]
 	internal interface IFeedParser<T> where T:IGalleryItem
 	{
 		/// <summary>

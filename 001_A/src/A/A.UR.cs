@@ -3,7 +3,7 @@ namespace A {
 	/// Lifecycle-style contract taking a GZI, a string and several parameterless steps.
 	/// </summary>
 	internal interface ZXI {
-		void G(GZI I);
+		void G(Pelvedor.PropertyBag I);
 
 		void T();
 

@@ -6,5 +6,5 @@ namespace A
 	/// <summary>
 	/// Delegate for notifiying that something bad happened.
 	/// </summary>
-	internal delegate void TimelineErrorHandler(ITimelineSource sender, object exceptionObject, WKQ request);
+	internal delegate void TimelineErrorHandler(ITimelineSource sender, object exceptionObject, A.IFileRequest request);
 }

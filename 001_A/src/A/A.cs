@@ -12,11 +12,11 @@ using Pelvedor;
 
 namespace A
 {
-	[DK ( AllMembers = true )]
+	[Pelvedor.Preserve ( AllMembers = true )]
 	[ON ( "FacebookComments", 0, "facebook comments" )]
 	sealed class FacebookCommentsProvider : YPL<TCL>
 	{
-		protected override string CKN(GPL settings)
+		protected override string CKN(Pelvedor.ApplicationItem settings)
 		{
 			string objectId = settings [ OJK.N ( 127100 ) ];
 			if ( objectId == null ) {
@@ -25,7 +25,7 @@ namespace A
 			return objectId;
 		}
 
-		protected override TCL RKN(GPL settings)
+		protected override TCL RKN(Pelvedor.ApplicationItem settings)
 		{
 			if ( !string.IsNullOrEmpty ( settings [ OJK.N ( 127100 ) ] ) ) {
 				string url = FacebookProvider.Instance.BuildGraphUrl ( string.Format ( OJK.N ( 127109 ), new object[1] {
@@ -55,7 +55,7 @@ namespace A
 	}
 
 
-	[DK ( AllMembers = true )]
+	[Pelvedor.Preserve ( AllMembers = true )]
 	[ON ( "Facebook", 0, "facebook" )]
 	sealed class FacebookProvider : YPL<TCL>
 	{
@@ -94,7 +94,7 @@ namespace A
 			this.ResponseCache = new NPL<string, string> ( capacity, cacheName, cacheSuffix, reader, lifetime, 8, null );
 		}
 
-		protected override string CKN(GPL settings)
+		protected override string CKN(Pelvedor.ApplicationItem settings)
 		{
 			string pageId = settings [ OJK.N ( 127318 ) ];
 			if ( pageId == null ) {
@@ -108,7 +108,7 @@ namespace A
 			return BuildGraphUrl ( string.Format ( OJK.N ( 127333 ), pageId ), false );
 		}
 
-		protected override TCL RKN(GPL settings)
+		protected override TCL RKN(Pelvedor.ApplicationItem settings)
 		{
 			if ( string.IsNullOrEmpty ( settings [ OJK.N ( 127318 ) ] ) )
 				return null;
@@ -185,11 +185,11 @@ namespace A
 		}
 	}
 
-	[DK ( AllMembers = true )]
+	[Pelvedor.Preserve ( AllMembers = true )]
 	[ON ( "Events", 4, "Facebook" )]
 	internal sealed class FacebookEventsProvider : YPL<TCL>
 	{
-		protected override string CKN(GPL settings)
+		protected override string CKN(Pelvedor.ApplicationItem settings)
 		{
 			string pageId = settings [ OJK.N ( 64793 ) ];
 			if ( pageId == null ) {
@@ -198,7 +198,7 @@ namespace A
 			return pageId;
 		}
 
-		protected override TCL RKN(GPL settings)
+		protected override TCL RKN(Pelvedor.ApplicationItem settings)
 		{
 			if ( string.IsNullOrEmpty ( settings [ OJK.N ( 64793 ) ] ) )
 				return null;
@@ -211,7 +211,7 @@ namespace A
 		}
 	}
 
-	[DK ( AllMembers = true )]
+	[Pelvedor.Preserve ( AllMembers = true )]
 	sealed class CategoryListContent : CMSListContent
 	{
 		/// <summary>
@@ -248,8 +248,8 @@ namespace A
 	}
 
 	[ON ( "Foto", 1, "Flickr" )]
-	[DK ( AllMembers = true )]
-	sealed class FlickrProvider : YPL<OGL>
+	[Pelvedor.Preserve ( AllMembers = true )]
+	sealed class FlickrProvider : YPL<A.FlickrManager>
 	{
 		FlickrSearchOption searchOption;
 
@@ -265,7 +265,7 @@ namespace A
 			}
 		}
 
-		protected override string CKN(GPL settings)
+		protected override string CKN(Pelvedor.ApplicationItem settings)
 		{
 			string query = settings [ OJK.N ( 128412 ) ];
 			// The setting must not be null, because Split on a null string throws.
@@ -293,10 +293,10 @@ namespace A
 			return value.Split ( '/', StringSplitOptions.None ).Count<string> () > 1;
 		}
 
-		protected override OGL RKN(GPL settings)
+		protected override A.FlickrManager RKN(Pelvedor.ApplicationItem settings)
 		{
 			this.FlickrSearchOption = FlickrSearchOption.Url;
-			return new OGL ( OJK.N ( 128517 ), this.CKN ( settings ), this.FlickrSearchOption );
+			return new A.FlickrManager ( OJK.N ( 128517 ), this.CKN ( settings ), this.FlickrSearchOption );
 		}
 
 		/// <summary>
@@ -308,36 +308,36 @@ namespace A
 		} ), new TimeSpan ( 1, 0, 0 ), 8, null );
 	}
 
-	[DK ( AllMembers = true )]
+	[Pelvedor.Preserve ( AllMembers = true )]
 	[DataConnector ( "Foto", 2, "Picasa" )]
-	sealed class PicasaProvider : YPL<HGL>
+	sealed class PicasaProvider : YPL<A.GoogleImageLibrary>
 	{
 		internal static NPL<string, string> ResponseCache = new NPL<string, string> ( 25, OJK.N ( 128628 ), string.Empty, new NPL<string, string>.ZAL ( stream => {
 			using ( StreamReader streamReader = new StreamReader ( stream ) )
 				return streamReader.ReadToEnd ();
 		} ), new TimeSpan ( 1, 0, 0 ), 8, null );
 
-		protected override string CKN(GPL settings)
+		protected override string CKN(Pelvedor.ApplicationItem settings)
 		{
 			return string.Format ( OJK.N ( 128605 ), settings [ OJK.N ( 47539 ) ], settings [ OJK.N ( 128412 ) ], settings [ OJK.N ( 83673 ) ] );
 		}
 
-		protected override HGL RKN(GPL settings)
+		protected override A.GoogleImageLibrary RKN(Pelvedor.ApplicationItem settings)
 		{
-			return new HGL ( settings [ OJK.N ( 47539 ) ], settings [ OJK.N ( 83673 ) ], settings [ OJK.N ( 128412 ) ] );
+			return new A.GoogleImageLibrary ( settings [ OJK.N ( 47539 ) ], settings [ OJK.N ( 83673 ) ], settings [ OJK.N ( 128412 ) ] );
 		}
 	}
 
-	[DK(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	[ON("Foto", 3, "Pelvedor CMS")]
 	internal sealed class CmsPhotoProvider : YPL<CmsPhotoAlbum>
 	{
-		protected override string CKN(GPL settings)
+		protected override string CKN(Pelvedor.ApplicationItem settings)
 		{
 			return string.Format(OJK.N(128651), settings.Id);
 		}
 
-		protected override CmsPhotoAlbum RKN(GPL settings)
+		protected override CmsPhotoAlbum RKN(Pelvedor.ApplicationItem settings)
 		{
 			return new CmsPhotoAlbum(QWL.Y(FindSettingsRoot(settings), true, new Guid?()));
 		}
@@ -346,7 +346,7 @@ namespace A
 		/// Walks up through client-only settings to the first ancestor that is not client-only. A
 		/// node without a parent yields null.
 		/// </summary>
-		private GPL FindSettingsRoot(GPL settings)
+		private Pelvedor.ApplicationItem FindSettingsRoot(Pelvedor.ApplicationItem settings)
 		{
 			if (!settings.IsClientOnly || settings.Parent == null)
 			{
@@ -358,13 +358,13 @@ namespace A
 		}
 	}
 
-	[DK(AllMembers = true)]
-	sealed class CmsPhotoAlbum : EGL<GGL>
+	[Pelvedor.Preserve(AllMembers = true)]
+	sealed class CmsPhotoAlbum : EGL<A.IGalleryItem>
 	{
 		object syncRoot = new object();
-		List<GGL> photos;
+		List<A.IGalleryItem> photos;
 
-		public List<GGL> ATN
+		public List<A.IGalleryItem> ATN
 		{
 			get
 			{
@@ -375,17 +375,17 @@ namespace A
 			}
 		}
 
-		public event LWL VNL;
+		public event A.ItemsLoadedHandler VNL;
 
-		public event NWL QKL;
+		public event Pelvedor.DataSourceUpdateFailedEventHandler QKL;
 
 		public CmsPhotoAlbum()
 		{
 		}
 
-		public CmsPhotoAlbum(LJL content)
+		public CmsPhotoAlbum(Pelvedor.CMSList content)
 		{
-			this.photos = new List<GGL>();
+			this.photos = new List<A.IGalleryItem>();
 			if (content != null)
 			{
 				lock (this.syncRoot)

@@ -1,20 +1,20 @@
 namespace A {
 	using System;
 
-	[RK("Voting")]
-	[WZ(AllMembers = true)]
-	internal sealed class AIK : SPI<BGI> {
+	[Pelvedor.DataConnector("Voting")]
+	[Pelvedor.Preserve(AllMembers = true)]
+	internal sealed class AIK : SPI<Pelvedor.IDataSource> {
 		public AIK() {
 		}
 
-		protected override String YZK(DPI item) {
+		protected override String YZK(Pelvedor.ApplicationItem item) {
 			return string.Format(MBZ.I(188560), item.Id);
 		}
 
-		protected override BGI HZK(DPI item) {
+		protected override Pelvedor.IDataSource HZK(Pelvedor.ApplicationItem item) {
 			// Unlike QIK, passes PB.CmsTypes.VotingQuestionList as the Guid argument. The cache key comes from the item
 			// Id.
-			return (new Pelvedor.BaseCMSDataSource(item, new System.Nullable<System.Guid>(PB.CmsTypes.VotingQuestionList), true));
+			return (new Pelvedor.BaseCMSDataSource(item, new System.Nullable<System.Guid>(Pelvedor.Environment.CmsTypes.VotingQuestionList), true));
 		}
 	}
 }

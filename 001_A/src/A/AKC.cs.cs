@@ -6,11 +6,11 @@ namespace A
     /// </summary>
     internal interface IExternalWebCallService
     {
-        Pelvedor.Services.ExternalWebCallResult Execute(LRC request);
+        Pelvedor.Services.ExternalWebCallResult Execute(Pelvedor.ExternalWebCall request);
         /// <summary>
         /// Awaitable counterpart of Execute; both produce the same result type, so callers can
         /// switch forms without changing result handling.
         /// </summary>
-        System.Threading.Tasks.Task<Pelvedor.Services.ExternalWebCallResult> ExecuteAsync(LRC request);
+        System.Threading.Tasks.Task<Pelvedor.Services.ExternalWebCallResult> ExecuteAsync(Pelvedor.ExternalWebCall request);
     }
 }

@@ -41,12 +41,12 @@ namespace A
 		/// <summary>
 		/// Returns the id of the new entry.
 		/// </summary>
-		Guid AddEntry(string title, DateTime date, string message, YCD color, EntryKind kind = EntryKind.Default);
+		Guid AddEntry(string title, DateTime date, string message, Pelvedor.ArgumentStore color, EntryKind kind = EntryKind.Default);
 
 		/// <summary>
 		/// The caller supplies the id, and that id is returned.
 		/// </summary>
-		Guid AddEntry(Guid id, string title, DateTime date, string message, YCD color, EntryKind kind = EntryKind.Default);
+		Guid AddEntry(Guid id, string title, DateTime date, string message, Pelvedor.ArgumentStore color, EntryKind kind = EntryKind.Default);
 
 		void RemoveEntry(Guid id);
 

@@ -22,8 +22,8 @@ namespace A {
     Task<bool> H(Pelvedor.Environment.AuthorizationLevel I,bool V= true,string G= "application");
     Pelvedor.Environment.LoginResult R(string I,string V);
     Task<Pelvedor.Environment.LoginResult> U(string I,string V);
-    Pelvedor.Environment.LoginResult BI(Pelvedor.Services.ApplicationUserAccountLoginProvider I,CMI V);
-    Task<Pelvedor.Environment.LoginResult> SI(Pelvedor.Services.ApplicationUserAccountLoginProvider I,CMI V);
+    Pelvedor.Environment.LoginResult BI(Pelvedor.Services.ApplicationUserAccountLoginProvider I,Pelvedor.ApplicationItem V);
+    Task<Pelvedor.Environment.LoginResult> SI(Pelvedor.Services.ApplicationUserAccountLoginProvider I,Pelvedor.ApplicationItem V);
     Pelvedor.Environment.LoginResult Z();
     Task<Pelvedor.Environment.LoginResult> N();
     bool X(string I);

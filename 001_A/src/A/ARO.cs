@@ -5,6 +5,6 @@ namespace A
     /// </summary>
     internal interface ARO
     {
-        void O(UYJ item);
+        void O(Pelvedor.PropertyBag item);
     }
 }

@@ -4,7 +4,7 @@ namespace A {
 	/// </summary>
 	internal interface AWR {
 	#region PUBLIC_METHODS\(EVENT_HANDLERS\)
-	void T(HXR value);void Y();void Z();void G();void D(string text);void O();
+	void T(Pelvedor.PropertyBag value);void Y();void Z();void G();void D(string text);void O();
 	#endregion
 	}
 }

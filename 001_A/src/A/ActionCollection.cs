@@ -20,13 +20,13 @@ namespace A
         /// </summary>
         private static int actionCounter;
         
-        private GPL item;
+        private Pelvedor.ApplicationItem item;
         
-        private Dictionary<string, JY> actions;
+        private Dictionary<string, Pelvedor.AMAction> actions;
 
-        internal ActionCollection(GPL item)
+        internal ActionCollection(Pelvedor.ApplicationItem item)
         {
-            this.actions = new Dictionary<string, JY>();
+            this.actions = new Dictionary<string, Pelvedor.AMAction>();
             this.SetItem(item);
         }
         
@@ -34,7 +34,7 @@ namespace A
         /// Builds the default actions once and stores them on the installed application info, so
         /// later reads return the same dictionary instance.
         /// </summary>
-        private static Dictionary<string, JY> GlobalActions
+        private static Dictionary<string, Pelvedor.AMAction> GlobalActions
         {
             get
             {
@@ -43,21 +43,21 @@ namespace A
                 {
                     // With no installed application there are no defaults; a fresh empty
                     // dictionary is returned each time and nothing is cached.
-                    return new Dictionary<string, JY>();
+                    return new Dictionary<string, Pelvedor.AMAction>();
                 }
                 var actions = installedApplicationInfo.Actions;
                 if (actions == null)
                 {
-                    actions = new Dictionary<string, JY>
+                    actions = new Dictionary<string, Pelvedor.AMAction>
                     {
                         {
                             "Informations",
-                            new JY
+                            new Pelvedor.AMAction
                             {
                                 Name = "Informations",
                                 Action = delegate
                                 {
-                                    var mainMenu = UBL.MitaDex.QN.Items.FirstOrDefault((GPL item) => item.Widget == "AccountPageSettingsMenu");
+                                    var mainMenu = UBL.MitaDex.QN.Items.FirstOrDefault((Pelvedor.ApplicationItem item) => item.Widget == "AccountPageSettingsMenu");
                                 },
                                 ActionIcon = ActionIcon.Info,
                                 DisplayName = AK.J["InfomationsActionText"],
@@ -71,7 +71,7 @@ namespace A
             }
         }
         
-        public static IEnumerable<JY> AllGlobalActions
+        public static IEnumerable<Pelvedor.AMAction> AllGlobalActions
         {
             get
             {
@@ -79,7 +79,7 @@ namespace A
             }
         }
         
-        public IEnumerable<JY> Actions
+        public IEnumerable<Pelvedor.AMAction> Actions
         {
             get
             {
@@ -91,7 +91,7 @@ namespace A
         /// Lookup order is the item's own actions first, then the global defaults; returns null
         /// when neither has the name.
         /// </summary>
-        public JY GetAction(string name)
+        public Pelvedor.AMAction GetAction(string name)
         {
             if (this.actions.TryGetValue(name, out var result))
             {
@@ -101,14 +101,14 @@ namespace A
             {
                 // Copy before storing so edits to this item's action leave the global default
                 // untouched; later lookups return this copy.
-                result = new JY(result);
+                result = new Pelvedor.AMAction(result);
                 this.actions.Add(name, result);
                 return result;
             }
             return null;
         }
         
-        internal JY this[string name]
+        internal Pelvedor.AMAction this[string name]
         {
             get
             {
@@ -116,7 +116,7 @@ namespace A
             }
         }
         
-        internal void SetItem(GPL item)
+        internal void SetItem(Pelvedor.ApplicationItem item)
         {
             this.item = item;
         }
@@ -125,7 +125,7 @@ namespace A
         /// Generates the name from the shared counter, e.g. "0", "1", "2", so two unnamed actions
         /// never overwrite each other.
         /// </summary>
-        internal JY AddAction(string displayName, Action action, ActionIcon icon = ActionIcon.None, ActionPriority priority = ActionPriority.Normal)
+        internal Pelvedor.AMAction AddAction(string displayName, Action action, ActionIcon icon = ActionIcon.None, ActionPriority priority = ActionPriority.Normal)
         {
             string name = ActionCollection.actionCounter++.ToString();
             
@@ -136,9 +136,9 @@ namespace A
         /// Without a display name the text is looked up by the action name. An existing action with
         /// the same name is replaced, not duplicated.
         /// </summary>
-        internal JY AddAction(string name, ActionIcon icon, Action action, string displayName = null, ActionPriority priority = ActionPriority.Normal)
+        internal Pelvedor.AMAction AddAction(string name, ActionIcon icon, Action action, string displayName = null, ActionPriority priority = ActionPriority.Normal)
         {
-            JY newAction = new JY
+            Pelvedor.AMAction newAction = new Pelvedor.AMAction
             {
                 DisplayName = (displayName ?? AK.J[name]),
                 Name = name,

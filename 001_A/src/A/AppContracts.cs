@@ -246,7 +246,7 @@ namespace A
 
     interface IDataSource
     {
-        QFI Request { get; set; }
+        Pelvedor.NetworkRequest Request { get; set; }
 
         object DataObject { get; set; }
 
@@ -283,7 +283,7 @@ namespace A
 
     interface IItemBinder
     {
-        void Bind(CMI item, GZI context);
+        void Bind(Pelvedor.ApplicationItem item, Pelvedor.PropertyBag context);
     }
 
 }

@@ -10,12 +10,12 @@ namespace A
         /// <summary>
         /// Question object.
         /// </summary>
-        private OMK question;
+        private Pelvedor.VTQuestion question;
         
         /// <summary>
         /// Answer option
         /// </summary>
-        private IMK answerOption;
+        private global::MZC answerOption;
 
         /// <summary>
         /// Order
@@ -37,7 +37,7 @@ namespace A
         /// <summary>
         /// A free-text answer leaves AnswerOption null and Order at 0, since neither is set here.
         /// </summary>
-        public BMK(OMK question, string openAnswer) : this ()
+        public BMK(Pelvedor.VTQuestion question, string openAnswer) : this ()
         {
             Question = question;
             OpenAnswer = openAnswer;
@@ -46,11 +46,11 @@ namespace A
         /// <summary>
         /// An option answer with no position given gets position 1.
         /// </summary>
-        public BMK(OMK question, IMK answerOption) : this (question, answerOption, 1)
+        public BMK(Pelvedor.VTQuestion question, global::MZC answerOption) : this (question, answerOption, 1)
         {
         }
         
-        public BMK (OMK question, IMK answerOption, int order) : this ()
+        public BMK (Pelvedor.VTQuestion question, global::MZC answerOption, int order) : this ()
         {
             Order = order;
             Question = question;
@@ -59,7 +59,7 @@ namespace A
             OpenAnswer = string.Empty;
         }
         
-        internal OMK Question
+        internal Pelvedor.VTQuestion Question
         {
             get
             {
@@ -71,7 +71,7 @@ namespace A
             }
         }
         
-        internal IMK AnswerOption
+        internal global::MZC AnswerOption
         {
             get
             {

@@ -22,6 +22,6 @@ namespace A
         /// <summary>
         /// The loaded data comes back through the out parameter, not as a return value.
         /// </summary>
-        void Load(global::Pelvedor.ApplicationInfo application, out ZRJ result);
+        void Load(global::Pelvedor.ApplicationInfo application, out Pelvedor.DataModel.AMDeploymentInfo result);
     }
 }

@@ -5,9 +5,9 @@ namespace A
     /// </summary>
     interface ISampleExceptionKeyValueStore
     {
-        void Add(ESW entry);
-        void Remove(ESW entry);
-        bool Contains(ESW entry);
+        void Add(Pelvedor.Subscription entry);
+        void Remove(Pelvedor.Subscription entry);
+        bool Contains(Pelvedor.Subscription entry);
         bool Contains(object value);
         void Clear();
         void Save();

@@ -23,13 +23,13 @@ namespace A
 
             if (!effect.In(new[] { TransitionEffect.Default, TransitionEffect.None }))
             {
-                if (viewPager.Adapter is ZTK)
+                if (viewPager.Adapter is Pelvedor.Components.Interfaces.IItemAdapter)
                 {
                     // The manager is assigned before OnItem is hooked, so OnAdapterItem never sees
                     // it null.
                     TransitionManager = new TransitionManager(this.Pager, effect, this.Pager.CurrentItem);
 
-                    (viewPager.Adapter as ZTK).OnItem += this.OnAdapterItem;
+                    (viewPager.Adapter as Pelvedor.Components.Interfaces.IItemAdapter).OnItem += this.OnAdapterItem;
                 }
                 else
                 {

@@ -90,16 +90,16 @@ namespace A
         /// <summary>
         /// The on Initialized Data Object Event Handler.
         /// </summary>
-        public event VRT PSJ;
+        public event Pelvedor.DataSourceUpdateCompletedEventHandler PSJ;
 
         /// <summary>
         /// Occurs when a request fails.
         /// </summary>
-        public event VIT WSJ;
+        public event Pelvedor.DataSourceUpdateFailedEventHandler WSJ;
 
         public event Pelvedor.DataSourceCacheErrorHandler TLJ;
 
-        public event LRT ULJ;
+        public event Pelvedor.DataSourceParserFailedHandler ULJ;
 
         public event Action ZSJ;
 
@@ -374,7 +374,7 @@ namespace A
             TLJ(data);
         }
 
-        internal delegate TModel JBT(TData data, LRT onErrorHandler = null);
+        internal delegate TModel JBT(TData data, Pelvedor.DataSourceParserFailedHandler onErrorHandler = null);
 
         internal delegate TKey TBT(Pelvedor.NetworkRequest request);
 

@@ -35,7 +35,7 @@ namespace A
 		/// case would make Add throw during registration.
 		/// </summary>
 		static Dictionary<String,Func<XElement,DBD>> factories = new Dictionary<string, Func<XElement, DBD>>(StringComparer.OrdinalIgnoreCase);
-		static void NavigateTo(HVX target)
+		static void NavigateTo(Pelvedor.ApplicationItem target)
 		{
 			// A target whose ControllerType is RZX.C is ignored here, with no navigation at all.
 			if ((target != null) && (target.ControllerType == RZX.C))
@@ -87,7 +87,7 @@ namespace A
 				new string[] { HNB.D(15839), HNB.D(156499), HNB.D(54552), HNB.D(226861) }));
 
 			factories.Add(HNB.D(194294), element => new WBD(element,
-				args => NavigateTo(args[0] as HVX),
+				args => NavigateTo(args[0] as Pelvedor.ApplicationItem),
 				new string[] { HNB.D(46450) }));
 
 			factories.Add(HNB.D(194311), element => new WBD(element,

@@ -6,14 +6,14 @@ namespace A
     /// <summary>
     /// Every member carries the GKO attribute through AllMembers.
     /// </summary>
-    [GKO(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface CDO
     {
-        void DR(DSO content);
-        void LR(UYJ item);
+        void DR(Pelvedor.ApplicationItem content);
+        void LR(Pelvedor.PropertyBag item);
         void XR();
         void PR();
-        void HR(PFJ item);
+        void HR(Pelvedor.Services.ShakeInfo item);
 
         bool Allowed
         {
@@ -24,7 +24,7 @@ namespace A
         void MR();
         void WR();
 
-        List<PFJ> GR
+        List<Pelvedor.Services.ShakeInfo> GR
         {
             get;
         }
@@ -33,7 +33,7 @@ namespace A
         /// Raised with no data, with a batch of items, or with a single item.
         /// </summary>
         event Action BR;
-        event Action<IEnumerable<PFJ>> ZR;
-        event Action<PFJ> IR;
+        event Action<IEnumerable<Pelvedor.Services.ShakeInfo>> ZR;
+        event Action<Pelvedor.Services.ShakeInfo> IR;
     }
 }

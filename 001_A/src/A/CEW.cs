@@ -9,11 +9,11 @@ namespace A
     /// </summary>
     internal interface CEW
     {
-        TEW QuestionType { get; set; }
-        OEW Question { get; set; }
-        List<MEW> AnswerOptions { get; set; }
+        Pelvedor.VTQuestionType QuestionType { get; set; }
+        Pelvedor.VTQuestion Question { get; set; }
+        List<global::MZC> AnswerOptions { get; set; }
 
-        IEnumerable<ZEW> UJW();
+        IEnumerable<Pelvedor.VTAnswer> UJW();
 
         void YEW();
     }

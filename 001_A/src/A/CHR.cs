@@ -14,6 +14,6 @@ namespace A {
 	// Every blocking query here has a Task-returning twin: X with N, V with J, W with H, KE with
 	// EE.
 	get; set;
-	}Task D(ApplicationInfo application=null);Guid O(string text, DateTime date, string data, HIR info, Pelvedor.Services.LocalNotificationRepeatInterval mode=Pelvedor.Services.LocalNotificationRepeatInterval.None);Guid O(Guid id, string text, DateTime date, string data, HIR info, Pelvedor.Services.LocalNotificationRepeatInterval mode=Pelvedor.Services.LocalNotificationRepeatInterval.None);void C(Guid id);void I(string name);void U(Type type);void U<TLibrary>() where TLibrary:ICommandMethodLibrary;bool X(Guid id);Task<bool> N(Guid id);bool V(Guid id);Task<bool> J(Guid id);bool W();Task<bool> H();bool KE();Task<bool> EE();
+	}Task D(ApplicationInfo application=null);Guid O(string text, DateTime date, string data, Pelvedor.ArgumentStore info, Pelvedor.Services.LocalNotificationRepeatInterval mode=Pelvedor.Services.LocalNotificationRepeatInterval.None);Guid O(Guid id, string text, DateTime date, string data, Pelvedor.ArgumentStore info, Pelvedor.Services.LocalNotificationRepeatInterval mode=Pelvedor.Services.LocalNotificationRepeatInterval.None);void C(Guid id);void I(string name);void U(Type type);void U<TLibrary>() where TLibrary:ICommandMethodLibrary;bool X(Guid id);Task<bool> N(Guid id);bool V(Guid id);Task<bool> J(Guid id);bool W();Task<bool> H();bool KE();Task<bool> EE();
 	}
 }

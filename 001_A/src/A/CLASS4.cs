@@ -52,16 +52,16 @@ internal interface ISyncStore {
 	/// <summary>
 	/// Callers that omit merge pass true.
 	/// </summary>
-	void Save(DataSet data, NTN source, bool merge = true);
-	DataSet FromJson(NTN source, JToken json);
-	DataSet FromText(NTN source, string text);
-	DataSet FromXml(NTN source, System.Xml.Linq.XDocument document);
-	void Clear(NTN source);
-	DataSet Load(NTN source);
-	DataSet Load(NTN source, bool allowEmpty);
-	DateTime GetTimestamp(NTN source);
-	string GetVersion(NTN source);
-	bool Exists(NTN source);
+	void Save(DataSet data, Pelvedor.DataModel.AMWebservice source, bool merge = true);
+	DataSet FromJson(Pelvedor.DataModel.AMWebservice source, JToken json);
+	DataSet FromText(Pelvedor.DataModel.AMWebservice source, string text);
+	DataSet FromXml(Pelvedor.DataModel.AMWebservice source, System.Xml.Linq.XDocument document);
+	void Clear(Pelvedor.DataModel.AMWebservice source);
+	DataSet Load(Pelvedor.DataModel.AMWebservice source);
+	DataSet Load(Pelvedor.DataModel.AMWebservice source, bool allowEmpty);
+	DateTime GetTimestamp(Pelvedor.DataModel.AMWebservice source);
+	string GetVersion(Pelvedor.DataModel.AMWebservice source);
+	bool Exists(Pelvedor.DataModel.AMWebservice source);
 }
 
 /// <summary>
@@ -81,16 +81,16 @@ internal enum ListViewMode {
 internal interface IListFragment {
 	Func<CMSListContent, bool> Filter { get; }
 	bool IsFiltered { get; }
-	LJL ListDefinition { get; }
+	Pelvedor.CMSList ListDefinition { get; }
 }
 
 internal interface ISessionStorage {
 	bool IsLoaded();
-	Dictionary<string, object> GetValues(GPL scope);
+	Dictionary<string, object> GetValues(Pelvedor.ApplicationItem scope);
 	bool Load();
 	object GetValue(string key, object defaultValue);
-	object GetValue(string key, object defaultValue, GPL scope);
-	object GetValue(string key, object defaultValue, GPL scope, CoffeeEncryption kind);
+	object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem scope);
+	object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem scope, CoffeeEncryption kind);
 	ApplicationUser GetUser();
 	ApplicationUser GetUser(Guid id);
 	Dictionary<string, AMUserSetting> GetItems();
@@ -98,8 +98,8 @@ internal interface ISessionStorage {
 	void Clear();
 	void Reset();
 	void SetValue(string key, object value);
-	void SetValue(string key, object value, GPL scope);
-	void SetValue(string key, object value, GPL scope, CoffeeEncryption kind);
+	void SetValue(string key, object value, Pelvedor.ApplicationItem scope);
+	void SetValue(string key, object value, Pelvedor.ApplicationItem scope, CoffeeEncryption kind);
 	void SetUser(ApplicationUser user);
 }
 

@@ -15,8 +15,8 @@ namespace A {
     /// <summary>
     /// Both O overloads return a Guid that the Guid-taking members accept.
     /// </summary>
-    Guid O(string I,DateTime V,string G,VHI T,XOV J= XOV.I);
-    Guid O(Guid I,string V,DateTime G,string T,VHI J,XOV O= XOV.I);
+    Guid O(string I,DateTime V,string G,Pelvedor.ArgumentStore T,XOV J= XOV.I);
+    Guid O(Guid I,string V,DateTime G,string T,Pelvedor.ArgumentStore J,XOV O= XOV.I);
     void W(Guid I);
     void Q(string I);
     void Y(Type I);

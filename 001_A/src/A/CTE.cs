@@ -7,19 +7,19 @@ namespace A
     /// </summary>
     internal interface CTE
     {
-        RMO Question
+        Pelvedor.VTQuestion Question
         {
             get;
             set;
         }
 
-        List<AMO> AnswerOptions
+        List<global::MZC> AnswerOptions
         {
             get;
             set;
         }
 
-        TMO QuestionType
+        Pelvedor.VTQuestionType QuestionType
         {
             get;
             set;

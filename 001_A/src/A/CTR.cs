@@ -13,7 +13,7 @@ namespace A {
 	get;
 	}ApplicationInfo WE {
 	get;
-	}GKR PE {
+	}Pelvedor.ApplicationItem PE {
 	get;
 	}DateTime NextUpdateCheck {
 	// NextUpdateCheck and NextUpdateCheckInterval are both settable, so callers can reschedule the
@@ -21,6 +21,6 @@ namespace A {
 	get; set;
 	}TimeSpan NextUpdateCheckInterval {
 	get; set;
-	}event EventHandler<RYR> O;event EventHandler<QYR> C;bool HE(string name);void KR(TYR type);void KR(TYR type,TimeSpan interval);void KR(ApplicationInfo application,TYR type);void KR(ApplicationInfo application,TYR type, TimeSpan interval);void KR(string name,TYR type);void KR(string name,TYR type, TimeSpan interval);void ER(string name);long RR(TYR type);long RR(TYR type, ApplicationInfo application);string QR(ApplicationInfo application,TYR type);void SR();void SR(bool flag);void SR(System.Action callback);void SR(System.Action callback, bool flag);void TR(DataSet data,ApplicationInfo application,out ApplicationInfo result,ProgressCallback progress);void MR();bool YR(string name);void ZR(ApplicationInfo application);void GR(System.Action<CTR> action);void DR();void OR(ApplicationInfo application);void BR(GKR value);void BR(GKR value,bool flag);
+	}event EventHandler<Pelvedor.Services.ApplicationChangedEventArgs> O;event EventHandler<Pelvedor.Services.ApplicationItemChangedEventArgs> C;bool HE(string name);void KR(Pelvedor.Services.ApplicationCacheType type);void KR(Pelvedor.Services.ApplicationCacheType type,TimeSpan interval);void KR(ApplicationInfo application,Pelvedor.Services.ApplicationCacheType type);void KR(ApplicationInfo application,Pelvedor.Services.ApplicationCacheType type, TimeSpan interval);void KR(string name,Pelvedor.Services.ApplicationCacheType type);void KR(string name,Pelvedor.Services.ApplicationCacheType type, TimeSpan interval);void ER(string name);long RR(Pelvedor.Services.ApplicationCacheType type);long RR(Pelvedor.Services.ApplicationCacheType type, ApplicationInfo application);string QR(ApplicationInfo application,Pelvedor.Services.ApplicationCacheType type);void SR();void SR(bool flag);void SR(System.Action callback);void SR(System.Action callback, bool flag);void TR(DataSet data,ApplicationInfo application,out ApplicationInfo result,ProgressCallback progress);void MR();bool YR(string name);void ZR(ApplicationInfo application);void GR(System.Action<CTR> action);void DR();void OR(ApplicationInfo application);void BR(Pelvedor.ApplicationItem value);void BR(Pelvedor.ApplicationItem value,bool flag);
 	}
 }

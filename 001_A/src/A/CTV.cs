@@ -10,6 +10,6 @@ namespace A {
     /// V is an Action parameter.
     /// </summary>
     void W(ApplicationInfo I,Action V);
-    void T(ApplicationInfo I,out WSV V);
+    void T(ApplicationInfo I,out Pelvedor.DataModel.AMDeploymentInfo V);
   }
 }

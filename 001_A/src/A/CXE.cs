@@ -5,7 +5,7 @@ namespace A
     /// <summary>
     /// Image record with full, thumbnail and caption text, plus an id kept as a string.
     /// </summary>
-    [TV(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface CXE
     {
         string ImageUrl { get; set; }

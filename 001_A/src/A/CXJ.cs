@@ -1,8 +1,3 @@
-// CXJ is the name that copies of the framework in this folder (PlatformServices, UserProfileWidget's
-// QuickReportWidget) give to the alert service, Pelvedor.Services.IUIService; the alias makes both one
-// interface. Their Y is ShowAlertMessage. (XZJ.LayoutFactories's CXJ, a pager fragment, is another class.)
-global using CXJ = Pelvedor.Services.IUIService;
-
 namespace A
 {
 	using System;

@@ -7,7 +7,7 @@ namespace A
     /// Cached image file named by id plus the same suffix the Mobile size uses, so both point at
     /// one file.
     /// </summary>
-    internal sealed class CachedImageFile : BSJ
+    internal sealed class CachedImageFile : Pelvedor.InternalDataRequest
     {
         public CachedImageFile(Guid id) : this(id.ToString())
         {

@@ -3,7 +3,7 @@ namespace A
   /// <summary>
   /// List item that can belong to a parent item; grouping falls back to the item's own category.
   /// </summary>
-  [EPO(AllMembers = true)]
+  [Pelvedor.Preserve(AllMembers = true)]
   internal sealed class CategorizedListContent : Pelvedor.CMSListContent
   {
     private Pelvedor.CMSListContent parent;

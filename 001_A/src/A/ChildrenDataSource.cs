@@ -14,9 +14,9 @@ namespace A
         private bool includeServerChildren;
         private bool includeClientOnlyChildren;
         private bool includeDataSources;
-        private GPL item;
+        private Pelvedor.ApplicationItem item;
 
-        public ChildrenDataSource(GPL item, bool includeServerChildren, bool includeClientOnlyChildren, bool includeDataSources)
+        public ChildrenDataSource(Pelvedor.ApplicationItem item, bool includeServerChildren, bool includeClientOnlyChildren, bool includeDataSources)
         {
             this.item = item;
             this.includeServerChildren = includeServerChildren;
@@ -42,7 +42,7 @@ namespace A
             {
                 if (item != null)
                 {
-                    List<GPL> result = new List<GPL>();
+                    List<Pelvedor.ApplicationItem> result = new List<Pelvedor.ApplicationItem>();
                     if (includeServerChildren)
                     {
                         result.AddRange(item.Children.Where(child => !child.IsClientOnly));
@@ -57,7 +57,7 @@ namespace A
                     }
                     return result;
                 }
-                return new List<GPL>();
+                return new List<Pelvedor.ApplicationItem>();
             }
             // Assignments are ignored; the list is always built from the item.
             set
@@ -65,9 +65,9 @@ namespace A
             }
         }
 
-        public event LCL VNL;
+        public event Pelvedor.DataSourceUpdateCompletedEventHandler VNL;
 
-        public event NWL QKL;
+        public event Pelvedor.DataSourceUpdateFailedEventHandler QKL;
 
         public event Action LKL;
 

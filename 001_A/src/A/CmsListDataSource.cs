@@ -8,13 +8,13 @@ namespace A
     /// Reloads the list on each DataObject read unless the current list is already in the Done
     /// state.
     /// </summary>
-    internal sealed class CmsListDataSource : XVN
+    internal sealed class CmsListDataSource : Pelvedor.Widgets.DataList.DLDataContainer
     {
-        private GPL item;
+        private Pelvedor.ApplicationItem item;
         private Guid? contentId;
         private bool sortByOrder;
 
-        public CmsListDataSource(GPL item, Guid? contentId = default(Guid?), bool sortByOrder = true)
+        public CmsListDataSource(Pelvedor.ApplicationItem item, Guid? contentId = default(Guid?), bool sortByOrder = true)
         {
             this.item = item;
             this.contentId = contentId;
@@ -36,7 +36,7 @@ namespace A
 
         private void Refresh()
         {
-            LJL list = base.DataObject as LJL;
+            Pelvedor.CMSList list = base.DataObject as Pelvedor.CMSList;
             if (list == null || list.State != Pelvedor.CMSListState.Done)
             {
                 if (item != null)
@@ -90,13 +90,13 @@ namespace A
         /// Gives the copy a new Id so it is not taken for the source list. OrderBy is stable, so
         /// entries with equal Order keep their relative order.
         /// </summary>
-        private LJL CloneSortedByOrder(LJL list)
+        private Pelvedor.CMSList CloneSortedByOrder(Pelvedor.CMSList list)
         {
             if (list == null)
             {
                 return list;
             }
-            LJL copy = list.Copy();
+            Pelvedor.CMSList copy = list.Copy();
             copy.Id = Guid.NewGuid();
             IOrderedEnumerable<Pelvedor.CMSListContent> sorted = list.OrderBy(content => content.Order);
             copy.AddRange(sorted);

@@ -4,14 +4,14 @@ namespace A
 
 	internal sealed class ColumnLayoutSettings
 	{
-	    private GRZ settings;
-        private TRZ zoomMode;
+	    private Pelvedor.DWGuiZoomMode settings;
+        private Pelvedor.ZoomMode zoomMode;
         private float zoomFactor;
         private float phoneColumns;
         private float tabletColumns;
 
 		public ColumnLayoutSettings(
-            GRZ settings
+            Pelvedor.DWGuiZoomMode settings
 			)
 		{
 		  // Both column counts default to 1.0. ZoomFactor is not set here, so it starts at 0.
@@ -20,7 +20,7 @@ namespace A
 		  this.Settings      = settings;
 		}
 
-		public GRZ Settings
+		public Pelvedor.DWGuiZoomMode Settings
 		{
 			get {
                 return this.settings;
@@ -32,7 +32,7 @@ namespace A
             }
 		}
 
-		public TRZ ZoomMode
+		public Pelvedor.ZoomMode ZoomMode
 		{
 			get
 			{

@@ -11,7 +11,7 @@ using Com.NineOldAndroids.Animations;
 
 namespace A
 {
-	internal sealed class ControlVideoView : BD
+	internal sealed class ControlVideoView : Pelvedor.DWLinearLayout
 	{
 		private FrameLayout videoLayout;
 		private PlayerVideoView videoView;
@@ -85,7 +85,7 @@ namespace A
 			this.videoView.RequestFocus();
 			this.videoView.LayoutParameters = layoutParams;
 
-			var placeholderView = new MQK(this.Context);
+			var placeholderView = new Pelvedor.Controls.DWBusyView(this.Context);
 			placeholderView.LayoutParameters = layoutParams;
 			AndroidExtensions.T(this.videoLayout, new View[] { this.videoView, placeholderView });
 

@@ -9,28 +9,28 @@ namespace A
 	/// <summary>
 	/// The attribute keeps every member of this interface, as it is also set on IMH and MMH.
 	/// </summary>
-	[PO(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface DCT
 	{
-		void VXT(FAH H);
-		void JXT(OZH H);
+		void VXT(Pelvedor.ApplicationItem H);
+		void JXT(Pelvedor.PropertyBag H);
 		void PXT();
 		void RXT();
-		void NXT(ECT H);
+		void NXT(Pelvedor.Services.ShakeInfo H);
 		bool Allowed { get; set; }
 		void ZXT();
 		void LXT();
 		/// <summary>
 		/// Getter only, so callers cannot swap the list itself; they can still change its contents.
 		/// </summary>
-		List<ECT> SXT {
+		List<Pelvedor.Services.ShakeInfo> SXT {
 			get;
 		}
 		event Action PGH;
 		/// <summary>
 		/// Handlers get a sequence, so one change can report several ECT items at once.
 		/// </summary>
-		event Action<IEnumerable<ECT>> LGH;
-		event Action<ECT> NGH;
+		event Action<IEnumerable<Pelvedor.Services.ShakeInfo>> LGH;
+		event Action<Pelvedor.Services.ShakeInfo> NGH;
 	}
 }

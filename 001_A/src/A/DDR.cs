@@ -11,7 +11,7 @@ namespace A {
 	get;
 	}bool RE {
 	get;
-	}PKR ListDefinition {
+	}Pelvedor.CMSList ListDefinition {
 	get;
 	}
 	}

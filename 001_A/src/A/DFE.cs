@@ -15,7 +15,7 @@ namespace A
     /// <summary>
     /// Extends ZFE with view actions that run against a given Activity.
     /// </summary>
-    internal interface DFE : ZFE
+    internal interface DFE : Pelvedor.IAdProviderBase
     {
         void Q(Action<View, Activity> I, Activity W);
         /// <summary>

@@ -4,6 +4,6 @@ namespace A {
 	/// overload.
 	/// </summary>
 	internal interface DHR {
-	void I(OHR item);void U(OHR item);bool X(OHR item);bool X(object item);void N();void V();
+	void I(Pelvedor.Subscription item);void U(Pelvedor.Subscription item);bool X(Pelvedor.Subscription item);bool X(object item);void N();void V();
 	}
 }

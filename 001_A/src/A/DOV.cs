@@ -19,16 +19,16 @@ namespace A{
     /// <summary>
     /// UFI reports a batch and ZFI a single KOV.
     /// </summary>
-    event Action<IEnumerable<KOV>> UFI;
+    event Action<IEnumerable<Pelvedor.Services.ShakeInfo>> UFI;
 
-    event Action<KOV> ZFI;
-    void TGV(CMI I);
-    void JGV(GZI I);
+    event Action<Pelvedor.Services.ShakeInfo> ZFI;
+    void TGV(Pelvedor.ApplicationItem I);
+    void JGV(Pelvedor.PropertyBag I);
     void OGV ();
     void WGV ();
-    void PGV(KOV I);
+    void PGV(Pelvedor.Services.ShakeInfo I);
     void YGV ();
     void AGV ();
-    List<KOV> MGV { get;}
+    List<Pelvedor.Services.ShakeInfo> MGV { get;}
   }
 }

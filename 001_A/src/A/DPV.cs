@@ -2,7 +2,7 @@ namespace A
 {
   interface DPV
   {
-    void I(VDV I);
+    void I(Pelvedor.PropertyBag I);
     void V();
     void J();
     void R();

@@ -10,6 +10,6 @@ namespace A{
 	internal struct DPZ
 	{
 		public String C;
-		public List<ZPZ> Z;
+		public List<Pelvedor.SettingsRow> Z;
 	}
 }

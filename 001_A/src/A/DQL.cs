@@ -14,7 +14,7 @@ namespace A
 	/// Page that shows one position on a map with a titled marker, a camera zoom and a share action
 	/// button while the page is active.
 	/// </summary>
-	internal sealed class DQL : OO
+	internal sealed class DQL : Pelvedor.WidgetBase
 	{
 		double latitude;
 		double longitude;

@@ -22,7 +22,7 @@ namespace A
         {
             PEL.Q(/*data*/OJK.N(42661), data);
             // Only CMS lists and RSS feeds are converted; any other data gives null.
-            if (data is LJL list) return list.ToList();
+            if (data is Pelvedor.CMSList list) return list.ToList();
 
             if (data is BaseRssFeed<BaseRssChannel<BaseRssItem>> feed) return Q(feed);
 
@@ -42,7 +42,7 @@ namespace A
                 : channel.Items.Select(item => item.ToCMSContent("")).ToList();
         }
 
-        internal static GPL Q(GPL widget)
+        internal static Pelvedor.ApplicationItem Q(Pelvedor.ApplicationItem widget)
         {
             // Intro, generic-news and purple-news widgets open with one view type; all others use
             // the other.
@@ -58,7 +58,7 @@ namespace A
             }
         }
 
-        internal static string Q(Pelvedor.CMSListContent content, GPL widget)
+        internal static string Q(Pelvedor.CMSListContent content, Pelvedor.ApplicationItem widget)
         {
             // Dynamic lists show no preview text.
             if (widget.WidgetId.Equals(/*GB_PELVEDORCMSDYNAMICLIST*/OJK.N(137736), StringComparison.OrdinalIgnoreCase))
@@ -122,7 +122,7 @@ namespace A
         /// <summary>
         /// Copy Id or Information (source link) into the item widget.
         /// </summary>
-        internal static void Q(GPL item, GPL source, Pelvedor.CMSListContent content)
+        internal static void Q(Pelvedor.ApplicationItem item, Pelvedor.ApplicationItem source, Pelvedor.CMSListContent content)
         {
             switch (source.WidgetId.ToUpper())
             {
@@ -136,7 +136,7 @@ namespace A
             }
         }
 
-        private static void N(GPL item, GPL source, Pelvedor.CMSListContent content)
+        private static void N(Pelvedor.ApplicationItem item, Pelvedor.ApplicationItem source, Pelvedor.CMSListContent content)
         {
             // The key is removed first because Add would otherwise keep the old value alongside
             // the new one.
@@ -152,7 +152,7 @@ namespace A
             item.Arguments[/*preview mode*/OJK.N(20466)] = true;
         }
 
-        private static void T(GPL item, GPL source, Pelvedor.CMSListContent content)
+        private static void T(Pelvedor.ApplicationItem item, Pelvedor.ApplicationItem source, Pelvedor.CMSListContent content)
         {
             // Remove before Add, so exactly one id is stored.
             if (item.CustomProperties.AllKeys.Contains(/*IP_ID*/OJK.N(62139)))

@@ -16,7 +16,7 @@ namespace A
 		ApplicationInfo Z {
 			get;
 		}
-		FAH I {
+		Pelvedor.ApplicationItem I {
 			get;
 		}
 		/// <summary>
@@ -69,10 +69,10 @@ namespace A
 		void UH(Action<DUT> H);
 		void YH();
 		void CH(ApplicationInfo H);
-		void SH(FAH H);
+		void SH(Pelvedor.ApplicationItem H);
 		/// <summary>
 		/// The bool form is the other overload of SH(FAH).
 		/// </summary>
-		void SH(FAH H, bool T);
+		void SH(Pelvedor.ApplicationItem H, bool T);
 	}
 }

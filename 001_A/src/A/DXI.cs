@@ -16,13 +16,13 @@ namespace A {
     /// <summary>
     /// Results come back through EventHandler&lt;Pelvedor.CompletedEventArgs&gt;.
     /// </summary>
-    void W(BTI I, EventHandler<Pelvedor.CompletedEventArgs> V);
+    void W(Pelvedor.CMSList I, EventHandler<Pelvedor.CompletedEventArgs> V);
     void W(CMSListContent I, EventHandler<Pelvedor.CompletedEventArgs> V);
-    void W(CMI I, EventHandler<Pelvedor.CompletedEventArgs> V);
+    void W(Pelvedor.ApplicationItem I, EventHandler<Pelvedor.CompletedEventArgs> V);
     bool Q ();
-    void Y(BTI I, string V, EventHandler<Pelvedor.CompletedEventArgs> G);
+    void Y(Pelvedor.CMSList I, string V, EventHandler<Pelvedor.CompletedEventArgs> G);
     void Y(CMSListContent I, string V, EventHandler<Pelvedor.CompletedEventArgs> G);
-    void Y(CMI I, string V, EventHandler<Pelvedor.CompletedEventArgs> G);
+    void Y(Pelvedor.ApplicationItem I, string V, EventHandler<Pelvedor.CompletedEventArgs> G);
     String I { get;}
     Boolean V { get;}
     Boolean G { get;}

@@ -14,7 +14,7 @@ namespace A
     using LinearLayout = Android.Widget.LinearLayout;
     using View = Android.Views.View;
 
-    internal sealed class DYJ : PN
+    internal sealed class DYJ : Pelvedor.WidgetBase
     {
         private DWFrameLayout contentView;
 
@@ -45,11 +45,11 @@ namespace A
             GetRootViewAs<ViewGroup>(false).AddView(contentView);
         }
 
-        internal static XGT YKT(XGT applicationItem, string context, DDU specialContentFeature)
+        internal static Pelvedor.ApplicationItem YKT(Pelvedor.ApplicationItem applicationItem, string context, DDU specialContentFeature)
         {
             // The feature travels on the new item's DataObject, which Feature reads back when the
             // screen is built.
-            XGT result = applicationItem.CreateChild(context, typeof(DYJ));
+            Pelvedor.ApplicationItem result = applicationItem.CreateChild(context, typeof(DYJ));
             result.DataObject = specialContentFeature;
             return result;
         }

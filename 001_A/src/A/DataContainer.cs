@@ -26,7 +26,7 @@ namespace A
 
 	{
 		public string Query;
-		public List<LVJ> Conditions;
+		public List<Pelvedor.SettingsRow> Conditions;
 	} 
 	#endregion
 

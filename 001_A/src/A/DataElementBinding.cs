@@ -51,7 +51,7 @@ namespace A
         /// <summary>
         /// Type and Group are left null here. A null dataElement throws NullReferenceException.
         /// </summary>
-        internal DataElementBinding(SKH dataElement):
+        internal DataElementBinding(Pelvedor.DataModel.AMDataField dataElement):
             this()
         {
             Binding = dataElement.Name;

@@ -124,9 +124,9 @@ namespace A{
 			tableName = tableName ?? String.Format( WEB.U(234454),list.Id );
 			DataTable table = new DataTable( tableName);
 
-			foreach( XCU field in list.DataFields.OrderBy( x => x.Order )){
+			foreach( Pelvedor.DataModel.AMDataField field in list.DataFields.OrderBy( x => x.Order )){
 
-				var type = XCU.GetDataType( field.DataTypeId);
+				var type = Pelvedor.DataModel.AMDataField.GetDataType( field.DataTypeId);
 
 				var underlyingType = Nullable.GetUnderlyingType( type);
 				if (underlyingType != null) {

@@ -9,7 +9,7 @@ using Pelvedor.IoC;
 namespace A
 {
     [Pelvedor.IoC.ServiceRegistration(typeof(HVU), RegistrationType.Singleton)]
-    [SNU(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     sealed class DialogService : HVU
     {
         public DialogService()
@@ -48,7 +48,7 @@ namespace A
 
         public void N(string title, string message, System.Action<int> callback, params string[] buttons)
         {
-            ZEU dialog = Pelvedor.IoC.ServiceLocator.Default.Resolve<ZEU>();
+            Pelvedor.Services.IUIService dialog = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IUIService>();
             dialog.O(title, message, buttons, callback, false);
         }
     }

@@ -10,6 +10,6 @@ namespace A {
 	internal struct ContentGroup {
 
 		public string Name;
-		public System.Collections.Generic.List<CJQ> Items;
+		public System.Collections.Generic.List<Pelvedor.SettingsRow> Items;
 	}
 }

@@ -6,15 +6,15 @@ namespace A
 {
 	internal class ECD<TData, TResult> : OCD<TData, string, TResult>, FCD
 	{
-		public delegate OXD BCD(TData DataObject, OXD currentRequest);
+		public delegate Pelvedor.NetworkRequest BCD(TData DataObject, Pelvedor.NetworkRequest currentRequest);
 
-		public delegate bool SCD(TData DataObject, OXD currentRequest);
+		public delegate bool SCD(TData DataObject, Pelvedor.NetworkRequest currentRequest);
 
 		private ECD<TData, TResult>.SCD hasNextPage;
 
 		private ECD<TData, TResult>.BCD getNextPage;
 
-		private OXD firstRequest;
+		private Pelvedor.NetworkRequest firstRequest;
 
 		private object previousItems;
 
@@ -66,7 +66,7 @@ namespace A
 			base.KX(force);
 		}
 
-		public ECD(OXD request, YYD<string, TResult> cache, ECD<TData, TResult>.SCD hasNextPage, ECD<TData, TResult>.BCD getNextPage, OCD<TData, string, TResult>.LCD createKey = null) : base(request, cache, null)
+		public ECD(Pelvedor.NetworkRequest request, YYD<string, TResult> cache, ECD<TData, TResult>.SCD hasNextPage, ECD<TData, TResult>.BCD getNextPage, OCD<TData, string, TResult>.LCD createKey = null) : base(request, cache, null)
 		{
 			this.firstRequest = request;
 			OCD<TData, string, TResult>.LCD createKeyDelegate = createKey;
@@ -79,7 +79,7 @@ namespace A
 			this.HasNextPage = hasNextPage;
 		}
 
-		protected virtual string QRJ(OXD request)
+		protected virtual string QRJ(Pelvedor.NetworkRequest request)
 		{
 			return request.Url.GetHashCode().ToString();
 		}
@@ -132,7 +132,7 @@ namespace A
 			}
 		}
 
-		public void FQJ(OXD request)
+		public void FQJ(Pelvedor.NetworkRequest request)
 		{
 			base.DataObject = default(TData);
 			if (base.Request != null)
@@ -169,7 +169,7 @@ namespace A
 			base.RRJ();
 		}
 
-		protected override void GRJ(object sender, EXD request)
+		protected override void GRJ(object sender, Pelvedor.IDataRequest request)
 		{
 			// Set before the event is raised so handlers already see YRJ as false.
 			this.loadFailed = true;

@@ -19,7 +19,7 @@ namespace A
 		event EventHandler<Pelvedor.Services.CMSListContentItemChangedEventArgs> J;
 		CMSListContent Q { get; }
 		List<CMSListContent> R(Pelvedor.DataModel.AMForeignKey I, CMSListContent W);
-		VRE D(Guid I);
+		Pelvedor.CMSList D(Guid I);
 		/// <summary>
 		/// The generic overloads accept only AMObject-derived load types, per the where clause.
 		/// </summary>
@@ -33,13 +33,13 @@ namespace A
 		/// Each reader comes as a pair: one takes a list definition (VRE), the other a typed load
 		/// request.
 		/// </summary>
-		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> N(VRE I);
+		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> N(Pelvedor.CMSList I);
 		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> N<I>(CMSList<I> dataObjectLoad)
 			where I : Pelvedor.DataModel.AMObject;
-		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> U(VRE I);
+		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> U(Pelvedor.CMSList I);
 		ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> U<I>(CMSList<I> dataObjectLoad)
 			where I : Pelvedor.DataModel.AMObject;
-		void X(VRE I);
+		void X(Pelvedor.CMSList I);
 		void C(CMSListContent I);
 	}
 }

@@ -9,7 +9,7 @@ namespace A
     /// List cell that adds a date line and a user line to the base cell. The user uses the title
     /// color, the date uses the subscript color, and links in the title use the link color.
     /// </summary>
-    internal sealed class EEN<T> : DWSingleListItemWithImage<T> where T : MW
+    internal sealed class EEN<T> : DWSingleListItemWithImage<T> where T : Pelvedor.BaseView
     {
         private TextView dateView;
         private TextView userView;
@@ -38,7 +38,7 @@ namespace A
             }
         }
 
-        public EEN(MW cell, Pelvedor.Style style) : base(cell, style)
+        public EEN(Pelvedor.BaseView cell, Pelvedor.Style style) : base(cell, style)
         {
             // The cell layout must contain both of these views. Otherwise UserView is null when
             // its color is set and the constructor fails.

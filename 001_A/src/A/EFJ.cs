@@ -14,7 +14,7 @@ namespace A
 	/// <summary>
 	/// Full-screen zoomable image view; the URL comes from the application item and may be empty.
 	/// </summary>
-	sealed class EFJ : PN
+	sealed class EFJ : Pelvedor.WidgetBase
 	{
 		internal const string WIJ = "imageUrl";
 		global::Pelvedor.DWImageView imageView;

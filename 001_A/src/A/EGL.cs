@@ -12,8 +12,8 @@ namespace A
 
 		void QP();
 
-		event LWL VNL;
+		event A.ItemsLoadedHandler VNL;
 
-		event NWL QKL;
+		event Pelvedor.DataSourceUpdateFailedEventHandler QKL;
 	}
 }

@@ -6,7 +6,7 @@ namespace A
     /// <summary>
     /// Tweet-style entry; R and O are the only settable members.
     /// </summary>
-    [HV(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface EJE
     {
         long I { get; }

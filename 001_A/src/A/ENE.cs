@@ -5,6 +5,6 @@ namespace A
     /// </summary>
     internal interface ENE
     {
-        void VCL (BHL H, ZXL O);
+        void VCL (Pelvedor.ApplicationItem H, Pelvedor.PropertyBag O);
     }
 }

@@ -24,7 +24,7 @@ namespace A{
 		Object V(String key, Object defaultValue, ApplicationItem context, CoffeeEncryption scope);
 		ApplicationUser J();
 		ApplicationUser J(Guid userId);
-		Dictionary<String, ARC> I();
+		Dictionary<String, Pelvedor.DataModel.AMUserSetting> I();
 		void W();
 		void R();
 		void FC();

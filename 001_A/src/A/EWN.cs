@@ -15,14 +15,14 @@ namespace A
 
     [Pelvedor.UI.AMLayout(Resource.Layout.CCRegistrationConfirmationControllerTemplate)]
     [Pelvedor.UI.AMRootID(Resource.Id.pnlContainer)]
-    sealed class EWN : OO
+    sealed class EWN : Pelvedor.WidgetBase
     {
         Pelvedor.DWWebView contentWebView;
         Android.Widget.EditText confirmationCodeEdit;
         Pelvedor.DWButton nextButton;
 
-        QIN session;
-        XMN registration;
+        Pelvedor.Services.IApplicationService session;
+        Pelvedor.Services.IApplicationSettingsService registration;
 
         public EWN()
         {
@@ -131,14 +131,14 @@ namespace A
         /// </summary>
         void InitializeSession()
         {
-            session = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
+            session = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IApplicationService>();
 
             // Fails fast, because the pending registration and the user refresh both need the
             // session.
             if (session.G == null)
                 throw new InvalidOperationException(N.N(243587));
 
-            registration = Pelvedor.IoC.ServiceLocator.Default.Resolve<XMN>(session.G.Id);
+            registration = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IApplicationSettingsService>(session.G.Id);
         }
 
         async void ConfirmCode(string code)

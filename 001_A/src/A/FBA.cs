@@ -26,7 +26,7 @@ namespace A
 				// Names the property source does not know fall through to the parent scope without
 				// being cached.
 				if (propertyType != null) {
-					HBA symbol = new HBA (this.properties, name, propertyType);
+					Pelvedor.Scripting.Internals.PropertyVariableSymbol symbol = new Pelvedor.Scripting.Internals.PropertyVariableSymbol (this.properties, name, propertyType);
 					Symbols.Add (name, symbol);
 					return symbol;
 				} else {

@@ -21,7 +21,7 @@ namespace A
 		/// are never null after this constructor; only the parameterless constructor leaves them
 		/// null.
 		/// </summary>
-		public FEL(CMSListContent content, NEL album = null)
+		public FEL(CMSListContent content, Pelvedor.DWAlbum album = null)
 		{
 			Album = album;
 			Title = content.Name;
@@ -152,8 +152,8 @@ namespace A
 			set { this._Duration = value; }
 		}
 
-		private NEL _Album;
-		public NEL Album {
+		private Pelvedor.DWAlbum _Album;
+		public Pelvedor.DWAlbum Album {
 			get { return this._Album; }
 			set { this._Album = value; }
 		}

@@ -8,7 +8,7 @@ namespace A {
 	/// through its optional completed and failed callbacks.
 	/// </summary>
 	internal interface FHR {
-	ExternalWebCallResult R(KXR call);Task<ExternalWebCallResult> Q(KXR call);[Obsolete("Please use ExecuteAsync instead")]
-	void T(KXR call,System.Action completed=null,System.Action<Exception> failed=null);
+	ExternalWebCallResult R(Pelvedor.ExternalWebCall call);Task<ExternalWebCallResult> Q(Pelvedor.ExternalWebCall call);[Obsolete("Please use ExecuteAsync instead")]
+	void T(Pelvedor.ExternalWebCall call,System.Action completed=null,System.Action<Exception> failed=null);
 	}
 }

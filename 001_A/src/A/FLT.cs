@@ -8,5 +8,5 @@ namespace A
 	/// <summary>
 	/// Return of error reaching external source, like web or databanks.
 	/// </summary>
-    internal delegate void FLT(LLT sender, object exceptionObject, EGT request);
+    internal delegate void FLT(Pelvedor.ITwitterDataSource sender, object exceptionObject, EGT request);
 }

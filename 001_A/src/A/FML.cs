@@ -25,7 +25,7 @@ namespace A
         {
             get;
         }
-        BHL GE
+        Pelvedor.ApplicationItem GE
         {
             get;
         }
@@ -42,8 +42,8 @@ namespace A
             get;
             set;
         }
-        event EventHandler<OPL> N;
-        event EventHandler<IPL> Q;
+        event EventHandler<Pelvedor.Services.ApplicationChangedEventArgs> N;
+        event EventHandler<Pelvedor.CompletedEventArgs> Q;
         bool ZE (string H);
         /// <summary>
         /// Overloads take the selector alone or with an application or string key, optionally with
@@ -77,7 +77,7 @@ namespace A
         void CL (System.Action<FML> H);
         void BL ();
         void WL (Pelvedor.ApplicationInfo H);
-        void SL (BHL H);
-        void SL (BHL H, bool O);
+        void SL (Pelvedor.ApplicationItem H);
+        void SL (Pelvedor.ApplicationItem H, bool O);
     }
 }

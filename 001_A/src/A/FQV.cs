@@ -6,12 +6,12 @@ namespace A
 
   interface FQV
   {
-    ExternalWebCallResult I(JZV I);
-    Task<ExternalWebCallResult> V(JZV I);
+    ExternalWebCallResult I(Pelvedor.ExternalWebCall I);
+    Task<ExternalWebCallResult> V(Pelvedor.ExternalWebCall I);
     /// <summary>
     /// Callback form; both callbacks default to null.
     /// </summary>
     [Obsolete("Please use ExecuteAsync instead")]
-    void J(JZV I, Action V = null, Action<Exception> J = null);
+    void J(Pelvedor.ExternalWebCall I, Action V = null, Action<Exception> J = null);
   }
 }

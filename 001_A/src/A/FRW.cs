@@ -14,6 +14,6 @@ namespace A
         /// <summary>
         /// Returns its result through the out parameter.
         /// </summary>
-        void J(ApplicationInfo I, out MJW W);
+        void J(ApplicationInfo I, out Pelvedor.DataModel.AMDeploymentInfo W);
     }
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace A
 {
-	[SNU(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface FSU
 	{
 		long I { get; }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace A
 {
-    [AHE(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface FTL<H> where H : IPhoto
     {
         List<H> DSL

@@ -14,15 +14,15 @@ namespace A
     /// <summary>
     /// J defaults to true.
     /// </summary>
-    void I(DataSet I, GEI V, bool J = true);
-    DataSet V(GEI I, JToken V);
-    DataSet J(GEI I, string V);
-    DataSet R(GEI I, XDocument V);
-    void Y(GEI I);
-    DataSet G(GEI I);
-    DataSet G(GEI I, bool V);
-    DateTime H(GEI I);
-    string N(GEI I);
-    bool U(GEI I);
+    void I(DataSet I, Pelvedor.DataModel.AMWebservice V, bool J = true);
+    DataSet V(Pelvedor.DataModel.AMWebservice I, JToken V);
+    DataSet J(Pelvedor.DataModel.AMWebservice I, string V);
+    DataSet R(Pelvedor.DataModel.AMWebservice I, XDocument V);
+    void Y(Pelvedor.DataModel.AMWebservice I);
+    DataSet G(Pelvedor.DataModel.AMWebservice I);
+    DataSet G(Pelvedor.DataModel.AMWebservice I, bool V);
+    DateTime H(Pelvedor.DataModel.AMWebservice I);
+    string N(Pelvedor.DataModel.AMWebservice I);
+    bool U(Pelvedor.DataModel.AMWebservice I);
   }
 }

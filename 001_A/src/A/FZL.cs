@@ -10,7 +10,7 @@ namespace A
 		private System.Collections.ObjectModel.Collection<Type> requiredTypes;
 		private System.Collections.ObjectModel.Collection<Type> excludedTypes;
 		private readonly BindingFlags bindingFlags;
-		private readonly KZL settings;
+		private readonly Pelvedor.SignatureType settings;
 		private readonly Type targetType;
 
 		private FZL()
@@ -19,7 +19,7 @@ namespace A
 			excludedTypes = new System.Collections.ObjectModel.Collection<Type>();
 		}
 
-		public FZL(Type type, KZL settings)
+		public FZL(Type type, Pelvedor.SignatureType settings)
 			: this()
 		{
 			PEL.Q(OJK.N(15063), type);
@@ -27,7 +27,7 @@ namespace A
 			this.settings = settings;
 		}
 
-		public FZL(Type type, KZL settings, BindingFlags bindingFlags)
+		public FZL(Type type, Pelvedor.SignatureType settings, BindingFlags bindingFlags)
 			: this(type, settings)
 		{
 			this.bindingFlags = bindingFlags;

@@ -15,11 +15,11 @@ namespace A
         /// <summary>
         /// The Q parameter defaults to CZW.I when left out.
         /// </summary>
-        Guid R(string I, DateTime W, string V, WLE J, CZW Q = CZW.I);
+        Guid R(string I, DateTime W, string V, Pelvedor.ArgumentStore J, CZW Q = CZW.I);
         /// <summary>
         /// Same as above, with a leading Guid supplied by the caller.
         /// </summary>
-        Guid R(Guid I, string W, DateTime V, string J, WLE Q, CZW R = CZW.I);
+        Guid R(Guid I, string W, DateTime V, string J, Pelvedor.ArgumentStore Q, CZW R = CZW.I);
         void D(Guid I);
         void Z(string I);
         void O(Type I);

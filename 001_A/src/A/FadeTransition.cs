@@ -5,7 +5,7 @@ using Com.NineOldAndroids.Views;
 
 namespace A
 {
-    internal sealed class FadeTransition : WAK
+    internal sealed class FadeTransition : Pelvedor.Components.Animation.Transition.ITransition
     {
         private Boolean lockPosition;
 

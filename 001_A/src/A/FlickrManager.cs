@@ -15,14 +15,14 @@ namespace A
 	/// Loads one photo list from the photo-sharing service, chosen by SearchOption, and raises VNL
 	/// when a list is ready or QKL when a load fails.
 	/// </summary>
-	[DK(AllMembers = true)]
-    internal sealed class FlickrManager : EGL<GGL>, MGL
+	[Pelvedor.Preserve(AllMembers = true)]
+    internal sealed class FlickrManager : EGL<A.IGalleryItem>, Pelvedor.INetworkRequest
     {
-		private List<GGL> items;
+		private List<A.IGalleryItem> items;
 		
-        public event LWL VNL;
+        public event A.ItemsLoadedHandler VNL;
 		
-		public event NWL QKL;
+		public event Pelvedor.DataSourceUpdateFailedEventHandler QKL;
 
 		private string apiKey;
 
@@ -177,7 +177,7 @@ namespace A
 			}
 		}
 		private object syncRoot = new object();
-        public List<GGL> ATN
+        public List<A.IGalleryItem> ATN
         {
             get
             {
@@ -305,7 +305,7 @@ namespace A
 		{
 			if (!string.IsNullOrEmpty(response))
 			{
-				List<GGL> photos = new List<GGL>(from photo in VZL.Q (response).Descendants(OJK.N (3214)) select new FlickrPhoto(photo));
+				List<A.IGalleryItem> photos = new List<A.IGalleryItem>(from photo in VZL.Q (response).Descendants(OJK.N (3214)) select new FlickrPhoto(photo));
 				lock (syncRoot)
 				{
 					// The list is built first and then swapped in under the lock, so readers never
@@ -319,7 +319,7 @@ namespace A
 			}
 		}
 		
-        private void OnError(object sender, CAL error)
+        private void OnError(object sender, A.IDownloadRequest error)
         {
             if (QKL != null)
             {

@@ -12,8 +12,8 @@ namespace A
 	/// One photo entry; the image and thumbnail URLs are built from Farm, Server, ID and Secret,
 	/// not stored.
 	/// </summary>
-	[DK(AllMembers = true)]
-    internal sealed class FlickrPhoto : GGL
+	[Pelvedor.Preserve(AllMembers = true)]
+    internal sealed class FlickrPhoto : A.IGalleryItem
     {
 
 		private string caption;

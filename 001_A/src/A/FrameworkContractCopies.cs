@@ -57,7 +57,7 @@ namespace A
 			get;
 		}
 
-		DMU QH
+		Pelvedor.ApplicationItem QH
 		{
 			get;
 		}
@@ -74,31 +74,31 @@ namespace A
 			set;
 		}
 
-		event EventHandler<UFU> J;
+		event EventHandler<Pelvedor.Services.ApplicationChangedEventArgs> J;
 
-		event EventHandler<PFU> Z;
+		event EventHandler<Pelvedor.Services.ApplicationItemChangedEventArgs> Z;
 
 		bool BH(string H);
 
-		void MU(OFU H);
+		void MU(Pelvedor.Services.ApplicationCacheType H);
 
-		void MU(OFU H, TimeSpan U);
+		void MU(Pelvedor.Services.ApplicationCacheType H, TimeSpan U);
 
-		void MU(Pelvedor.ApplicationInfo H, OFU U);
+		void MU(Pelvedor.ApplicationInfo H, Pelvedor.Services.ApplicationCacheType U);
 
-		void MU(Pelvedor.ApplicationInfo H, OFU U, TimeSpan I);
+		void MU(Pelvedor.ApplicationInfo H, Pelvedor.Services.ApplicationCacheType U, TimeSpan I);
 
-		void MU(string H, OFU U);
+		void MU(string H, Pelvedor.Services.ApplicationCacheType U);
 
-		void MU(string H, OFU U, TimeSpan I);
+		void MU(string H, Pelvedor.Services.ApplicationCacheType U, TimeSpan I);
 
 		void HU(string H);
 
-		long UU(OFU H);
+		long UU(Pelvedor.Services.ApplicationCacheType H);
 
-		long UU(OFU H, Pelvedor.ApplicationInfo U);
+		long UU(Pelvedor.Services.ApplicationCacheType H, Pelvedor.ApplicationInfo U);
 
-		string PU(Pelvedor.ApplicationInfo H, OFU U);
+		string PU(Pelvedor.ApplicationInfo H, Pelvedor.Services.ApplicationCacheType U);
 
 		void IU();
 
@@ -122,9 +122,9 @@ namespace A
 
 		void JU(Pelvedor.ApplicationInfo H);
 
-		void ZU(DMU H);
+		void ZU(Pelvedor.ApplicationItem H);
 
-		void ZU(DMU H, bool U);
+		void ZU(Pelvedor.ApplicationItem H, bool U);
 	}
 
 	internal delegate void IAU();
@@ -270,15 +270,15 @@ namespace A
 	{
 		bool R();
 
-		Dictionary<string, object> G(DMU H);
+		Dictionary<string, object> G(Pelvedor.ApplicationItem H);
 
 		bool V();
 
 		object N(string H, object U);
 
-		object N(string H, object U, DMU I);
+		object N(string H, object U, Pelvedor.ApplicationItem I);
 
-		object N(string H, object U, DMU I, CoffeeEncryption O);
+		object N(string H, object U, Pelvedor.ApplicationItem I, CoffeeEncryption O);
 
 		Pelvedor.DataModel.ApplicationUser Y();
 
@@ -294,9 +294,9 @@ namespace A
 
 		void HH(string H, object U);
 
-		void HH(string H, object U, DMU I);
+		void HH(string H, object U, Pelvedor.ApplicationItem I);
 
-		void HH(string H, object U, DMU I, CoffeeEncryption O);
+		void HH(string H, object U, Pelvedor.ApplicationItem I, CoffeeEncryption O);
 
 		void UH(Pelvedor.DataModel.ApplicationUser H);
 	}
@@ -339,7 +339,7 @@ namespace A
 
 	internal interface MRH
 	{
-		void FDU(DMU H, Pelvedor.PropertyBag U);
+		void FDU(Pelvedor.ApplicationItem H, Pelvedor.PropertyBag U);
 	}
 
 	internal interface PUP
@@ -433,11 +433,11 @@ namespace A
 
 	internal interface TBU
 	{
-		void R(JBU H);
+		void R(Pelvedor.Subscription H);
 
-		void G(JBU H);
+		void G(Pelvedor.Subscription H);
 
-		bool V(JBU H);
+		bool V(Pelvedor.Subscription H);
 
 		bool V(object H);
 
@@ -513,10 +513,10 @@ namespace A
 	{
 		public string H;
 
-		public List<TIP> U;
+		public List<Pelvedor.SettingsRow> U;
 	}
 
-	internal interface ZHH: WX
+	internal interface ZHH: Pelvedor.IAMUpdateable
 	{
 		IList KEU
 		{
@@ -528,11 +528,11 @@ namespace A
 			get;
 		}
 
-		DMU SEU(object H);
+		Pelvedor.ApplicationItem SEU(object H);
 	}
 
-	[XMH(AllMembers = true)]
-	internal interface ZWU<H> where H: AWU
+	[Pelvedor.Preserve(AllMembers = true)]
+	internal interface ZWU<H> where H: Pelvedor.IPhoto
 	{
 		List<H> OZU
 		{
@@ -543,6 +543,6 @@ namespace A
 
 		event IAU BWH;
 
-		event OAU MSH;
+		event Pelvedor.DataSourceUpdateFailedEventHandler MSH;
 	}
 }

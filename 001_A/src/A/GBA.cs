@@ -21,7 +21,7 @@ namespace A
 		{
 			// A controller found by this name shadows outer scopes, except when its widget id
 			// matches the one excluded below.
-			BPA controller = this.applicationInfo.FindByVariableName (name);
+			Pelvedor.ApplicationItem controller = this.applicationInfo.FindByVariableName (name);
 			if (controller != null) {
 				if (string.Equals (controller.WidgetId, BIN.N(24751), System.StringComparison.OrdinalIgnoreCase)) {
 					return base.GetVariable (name);

@@ -12,7 +12,7 @@ namespace A
 			(System.StringComparer.InvariantCultureIgnoreCase);
 		internal TItem TZI(Pelvedor.ApplicationItem item)
 		{
-			if(this is HD handler)
+			if(this is Pelvedor.ISupportsApplicationItem handler)
 				handler.ApplicationItem = item;
 			string key;
 			try

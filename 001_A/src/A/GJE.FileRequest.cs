@@ -69,7 +69,7 @@ namespace A
 			this.Url = url;
 			// The target directory is created up front, so the save step can write the file
 			// without checking that the directory exists.
-			this.OutputPath = Path.Combine(BJL.Current.BaseDir, folder, fileName);
+			this.OutputPath = Path.Combine(Pelvedor.CacheObj.Current.BaseDir, folder, fileName);
 			string directoryName = Path.GetDirectoryName(this.OutputPath);
 			if (!Directory.Exists(directoryName))
 			{

@@ -9,10 +9,10 @@ namespace A
     /// </summary>
     internal interface GJL
     {
-        Dictionary<string, object> U (BHL H);
+        Dictionary<string, object> U (Pelvedor.ApplicationItem H);
         object R (string H, object O);
-        object R (string H, object O, BHL I);
-        object R (string H, object O, BHL I, CoffeeEncryption D);
+        object R (string H, object O, Pelvedor.ApplicationItem I);
+        object R (string H, object O, Pelvedor.ApplicationItem I, CoffeeEncryption D);
 
         Pelvedor.DataModel.ApplicationUser T ();
         /// <summary>
@@ -29,8 +29,8 @@ namespace A
         /// Write counterparts of the R overloads, with the same optional scope arguments.
         /// </summary>
         void EE (string H, object O);
-        void EE (string H, object O, BHL I);
-        void EE (string H, object O, BHL I, CoffeeEncryption D);
+        void EE (string H, object O, Pelvedor.ApplicationItem I);
+        void EE (string H, object O, Pelvedor.ApplicationItem I, CoffeeEncryption D);
         bool X ();
         void HE ();
     }

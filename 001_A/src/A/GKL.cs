@@ -9,7 +9,7 @@ namespace A
 	using Android.Widget;
 	using Pelvedor;
 
-	internal sealed class GKL : OO
+	internal sealed class GKL : Pelvedor.WidgetBase
 	{
 		private DWFrameLayout contentView;
 
@@ -51,7 +51,7 @@ namespace A
 		/// <summary>
 		/// Registers a GKL screen under the given name and attaches T as its data object.
 		/// </summary>
-		internal static GPL YIN(GPL Q, string N, AQN T)
+		internal static Pelvedor.ApplicationItem YIN(Pelvedor.ApplicationItem Q, string N, AQN T)
 		{
 			var item = Q.CreateChild(N, typeof(GKL), new KeyValuePair<string, string>[0]);
 			item.DataObject = T;

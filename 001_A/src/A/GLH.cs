@@ -6,7 +6,7 @@ namespace A
 {
 	internal interface GLH
 	{
-		JGH Request {
+		Pelvedor.NetworkRequest Request {
 			get;
 			set;
 		}
@@ -24,7 +24,7 @@ namespace A
 			get;
 		}
 		event TLH WTH;
-		event HKH ETH;
+		event A.FailedHandler ETH;
 		event Action DTH;
 		event Action BOH;
 		/// <summary>

@@ -5,7 +5,7 @@ namespace A
     /// <summary>
     /// Data field that also keeps a Path.
     /// </summary>
-    internal sealed class GTN : XFN
+    internal sealed class GTN : Pelvedor.DataModel.AMDataTable
     {
         public GTN() : base()
         {

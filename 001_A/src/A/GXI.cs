@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace A
 {
-	[PNU(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface GXI<N> where N : OXI
 	{
 		event Pelvedor.PhotoSourceUpdatedEventHandler BXU;

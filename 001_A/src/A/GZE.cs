@@ -10,8 +10,8 @@ namespace A {
 	internal interface GZE {
 	bool LocationServiceIsAvailable {
 	get;
-	}AHR MyLocation {
+	}Pelvedor.Services.Location MyLocation {
 	get;
-	}event EventHandler<Pelvedor.Services.RegionEventArgs> DidEnterRegion;event EventHandler<Pelvedor.Services.RegionEventArgs> DidLeaveRegion;event EventHandler LocationServicesAvailabilityChanged;event EventHandler<LocationEventArgs> LocationChanged;double DistanceToLocation(double latitude,double longitude);bool IsInRegion(double latitude,double longitude,double regionLatitude,double regionLongitude,double radius);bool NavigateToLocation(double latitude,double longitude);void StartMonitoringForRegion(double latitude,double longitude,double radius,string regionName);void StopMonitoringForRegion(string regionName);Task<bool> ConnectAsync();void Pause();void Resume();Task<AHR> GetLocationAsync();
+	}event EventHandler<Pelvedor.Services.RegionEventArgs> DidEnterRegion;event EventHandler<Pelvedor.Services.RegionEventArgs> DidLeaveRegion;event EventHandler LocationServicesAvailabilityChanged;event EventHandler<LocationEventArgs> LocationChanged;double DistanceToLocation(double latitude,double longitude);bool IsInRegion(double latitude,double longitude,double regionLatitude,double regionLongitude,double radius);bool NavigateToLocation(double latitude,double longitude);void StartMonitoringForRegion(double latitude,double longitude,double radius,string regionName);void StopMonitoringForRegion(string regionName);Task<bool> ConnectAsync();void Pause();void Resume();Task<Pelvedor.Services.Location> GetLocationAsync();
 	}
 }

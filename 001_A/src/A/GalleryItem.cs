@@ -9,9 +9,9 @@ namespace A
 	/// <summary>
 	/// Simple wrapper for GalleryItems
 	/// </summary>
-	[DK(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
     [global::System.Diagnostics.DebuggerDisplay("InternalGuid: {InternalGuid}")]
-    internal sealed class GalleryItem : GGL
+    internal sealed class GalleryItem : A.IGalleryItem
     {
 
         private string imageUrl;

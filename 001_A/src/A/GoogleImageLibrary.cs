@@ -14,8 +14,8 @@ namespace A
 	/// Loads one album from the online album service; this class is its own result handler (WFN)
 	/// for the request.
 	/// </summary>
-	[DK(AllMembers = true)]
-    internal sealed class GoogleImageLibrary : EGL<GGL>, OAL<string>, MGL
+	[Pelvedor.Preserve(AllMembers = true)]
+    internal sealed class GoogleImageLibrary : EGL<A.IGalleryItem>, OAL<string>, Pelvedor.INetworkRequest
     {
 
 		private string username;
@@ -83,10 +83,10 @@ namespace A
             }
         }
         
-        private List<GGL> items;
+        private List<A.IGalleryItem> items;
         
         private object syncRoot = new object();
-        public List<GGL> ATN
+        public List<A.IGalleryItem> ATN
         {
             get
             {
@@ -135,7 +135,7 @@ namespace A
 			// An empty response leaves items unchanged and raises no event.
 			if (!string.IsNullOrEmpty(response))
 			{
-				List<GGL> photos = new List<GGL>(
+				List<A.IGalleryItem> photos = new List<A.IGalleryItem>(
 					from photo in VZL.Q (response).Descendants(OJK.N (130406))
 		            select new GooglePhoto(photo));
 				// The list is built outside the lock and only swapped in under it.
@@ -156,11 +156,11 @@ namespace A
 			HandleResponse(PicasaProvider.ResponseCache.W (response));
 		}
 
-		public event LWL VNL;
+		public event A.ItemsLoadedHandler VNL;
 
-		public event NWL QKL;
+		public event Pelvedor.DataSourceUpdateFailedEventHandler QKL;
 		
-        private void OnError(object sender, CAL error)
+        private void OnError(object sender, A.IDownloadRequest error)
         {
             if (QKL != null)
             {

@@ -10,7 +10,7 @@ namespace A{
 	/// <summary>
 	/// U differs from T only by passing an extra state object.
 	/// </summary>
-	internal interface HCZ : ZCZ
+	internal interface HCZ : Pelvedor.IAdProviderBase
 	{
 		void T(Action<View, Activity> callback, Activity activity);
 		void U(Action<View, Activity> callback, Activity activity, object state);

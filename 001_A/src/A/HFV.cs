@@ -12,12 +12,12 @@ using Pelvedor.DataModel;
 
 namespace A {
   internal interface HFV {
-    void V(Guid I,string V,string G,DateTime T,string J,VHI O);
+    void V(Guid I,string V,string G,DateTime T,string J,Pelvedor.ArgumentStore O);
 
     /// <summary>
     /// O defaults to XOV.I, the same default COV.O uses.
     /// </summary>
-    void V(Guid I,string V,DateTime G,string T,VHI J,XOV O= XOV.I);
+    void V(Guid I,string V,DateTime G,string T,Pelvedor.ArgumentStore J,XOV O= XOV.I);
 
     void G(Guid I);
     void T(Android.OS.Bundle I,bool V);

@@ -14,6 +14,6 @@ namespace A
     {
         Func<CMSListContent, bool> U { get; }
         bool X { get; }
-        VRE ListDefinition { get; }
+        Pelvedor.CMSList ListDefinition { get; }
     }
 }

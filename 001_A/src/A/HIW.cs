@@ -13,6 +13,6 @@ namespace A
 	internal struct HIW
 	{
 		public string I;
-		public List<QIW> W;
+		public List<Pelvedor.SettingsRow> W;
 	}
 }

@@ -15,7 +15,7 @@ namespace A {
     void I(CMSListContent I);
     void I(String I);
     void I(Pelvedor.PropertyBag I);
-    void I(BTI I);
+    void I(Pelvedor.CMSList I);
     void I(List<string> I);
     void I(List<Pelvedor.PropertyBag> I);
     void V(String I);

@@ -6,6 +6,6 @@ namespace A
 	/// </summary>
 	internal interface HWL
 	{
-		GPL RLN(object item);
+		Pelvedor.ApplicationItem RLN(object item);
 	}
 }

@@ -33,7 +33,7 @@ namespace A
         /// <summary>
         /// MethodのDelegateKeyパターン.
         /// </summary>
-        private readonly GYA delegateMethod;
+        private readonly Pelvedor.SignatureType delegateMethod;
 
         
         /// <summary>
@@ -50,7 +50,7 @@ namespace A
         /// </summary>
         /// <param name="type">DelegateKey same hash key required Type.</param>
         /// <param name="method">The delegate method type</param>
-        public HYA(Type type, GYA method) :
+        public HYA(Type type, Pelvedor.SignatureType method) :
             this()
         {
             // Only type is passed to this check; method is stored without one.
@@ -68,7 +68,7 @@ namespace A
         /// <param name="type">DelegateKey same hash key required Type.</param>
         /// <param name="method">The delegate method type</param>
         /// <param name="propertyFlags">DelegateKey same hash key required propertyFlags.</param>
-        public HYA(Type type, GYA method, BindingFlags propertyFlags) :
+        public HYA(Type type, Pelvedor.SignatureType method, BindingFlags propertyFlags) :
             this(type, method)
         {
             // When the two-argument constructor is used, propertyFlags stays at its default of

@@ -39,8 +39,8 @@ namespace A
         /// </summary>
         LoginResult Login(string userName, string password);
         Task<LoginResult> LoginAsync(string userName, string password);
-        LoginResult Login(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, GPL item);
-        Task<LoginResult> LoginAsync(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, GPL item);
+        LoginResult Login(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, Pelvedor.ApplicationItem item);
+        Task<LoginResult> LoginAsync(Pelvedor.Services.ApplicationUserAccountLoginProvider provider, Pelvedor.ApplicationItem item);
         LoginResult Logout();
         Task<LoginResult> LogoutAsync();
         bool ResetPassword(string email);

@@ -7,9 +7,9 @@ namespace A {
 	internal interface IAlertPresenter {
 
 		void Show(string title, string message);
-		void Show(string title, string message, ELY style);
+		void Show(string title, string message, Pelvedor.Services.MessageType style);
 		void Show(string title, string message, int duration);
-		void Show(string title, string message, ELY style, int duration);
+		void Show(string title, string message, Pelvedor.Services.MessageType style, int duration);
 		/// <summary>
 		/// buttons is a params array, so it may be empty.
 		/// </summary>

@@ -14,6 +14,6 @@ namespace A
         /// <summary>
         /// Reports the processing status through the out parameter.
         /// </summary>
-        void GetStatus(Pelvedor.ApplicationInfo application, out YFN status);
+        void GetStatus(Pelvedor.ApplicationInfo application, out Pelvedor.DataModel.AMDeploymentInfo status);
     }
 }

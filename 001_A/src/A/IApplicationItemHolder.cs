@@ -4,6 +4,6 @@ namespace A {
     /// </summary>
     internal interface IApplicationItemHolder {
         // The ApplicationItem for the control.
-        GPL ApplicationItem { get; set; }
+        Pelvedor.ApplicationItem ApplicationItem { get; set; }
     }
 }

@@ -29,14 +29,14 @@ namespace A
 		/// FragmentHtml renders a model and reports the result through the process handler.
 		/// FragmentHtmlFromSource additionally takes a source string.
 		/// </summary>
-		void FragmentHtml(BHS fragment, EventHandler<Pelvedor.CompletedEventArgs> process);
+		void FragmentHtml(Pelvedor.CMSList fragment, EventHandler<Pelvedor.CompletedEventArgs> process);
 		void FragmentHtml(CMSListContent ModelObject, EventHandler<Pelvedor.CompletedEventArgs> process);
-		void FragmentHtml(KZS fragment, EventHandler<Pelvedor.CompletedEventArgs> process);
+		void FragmentHtml(Pelvedor.ApplicationItem fragment, EventHandler<Pelvedor.CompletedEventArgs> process);
 
 		bool CanGoForward();
-		void FragmentHtmlFromSource(BHS fragment, string model, EventHandler<Pelvedor.CompletedEventArgs> process);
+		void FragmentHtmlFromSource(Pelvedor.CMSList fragment, string model, EventHandler<Pelvedor.CompletedEventArgs> process);
 		void FragmentHtmlFromSource(CMSListContent presentationModel, string source, EventHandler<Pelvedor.CompletedEventArgs> process);
-		void FragmentHtmlFromSource(KZS fragment, string model, EventHandler<Pelvedor.CompletedEventArgs> process);
+		void FragmentHtmlFromSource(Pelvedor.ApplicationItem fragment, string model, EventHandler<Pelvedor.CompletedEventArgs> process);
 
 		bool CanRefresh();
 	}

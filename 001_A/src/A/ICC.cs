@@ -3,7 +3,7 @@ using System.Reflection;
 
 namespace A {
 	internal interface ISelectionDispatcher {
-		void Dispatch(HPY page, Pelvedor.PropertyBag selection);
+		void Dispatch(Pelvedor.ApplicationItem page, Pelvedor.PropertyBag selection);
 	}
 
 

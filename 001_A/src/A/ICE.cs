@@ -8,7 +8,7 @@ namespace A
     /// Image entry built from one XML element. Fields left unset by parsing stay null, so callers
     /// must handle a missing caption, thumbnail or image address.
     /// </summary>
-    [TV(AllMembers=true)]
+    [Pelvedor.Preserve(AllMembers=true)]
     internal sealed class ICE : CXE
     {
         private string imageUrl;

@@ -8,10 +8,10 @@ namespace A
 	/// Loads a TResult through a keyed cache: builds the request, asks the cache for fresh and
 	/// cached raw data, parses it and raises the loading, loaded, cache, failed and error events.
 	/// </summary>
-	internal class ICL<TResult, TKey, TRaw> : OAL<TKey>, MGL, TCL where TResult : class where TRaw : class where TKey : class
+	internal class ICL<TResult, TKey, TRaw> : OAL<TKey>, Pelvedor.INetworkRequest, TCL where TResult : class where TRaw : class where TKey : class
 	{
 		internal delegate TKey PCL(Pelvedor.NetworkRequest request);
-		internal delegate TResult ACL(TRaw data, KCL onErrorHandler = null);
+		internal delegate TResult ACL(TRaw data, A.ExceptionCallback onErrorHandler = null);
 		internal delegate object JCL(Type type, TResult DataObject);
 
 		/// <summary>
@@ -97,52 +97,52 @@ namespace A
 			}
 		}
 
-		private LCL loadedHandlers;
+		private Pelvedor.DataSourceUpdateCompletedEventHandler loadedHandlers;
 
 		/// <summary>
 		/// Each event accessor swaps the handler list with a CompareExchange loop, so concurrent
 		/// add or remove calls cannot drop one another's handlers.
 		/// </summary>
-		public event LCL VNL {
+		public event Pelvedor.DataSourceUpdateCompletedEventHandler VNL {
 			add {
-				LCL previous;
-				LCL current = this.loadedHandlers;
+				Pelvedor.DataSourceUpdateCompletedEventHandler previous;
+				Pelvedor.DataSourceUpdateCompletedEventHandler current = this.loadedHandlers;
 				do {
 					previous = current;
-					LCL combined = (LCL)Delegate.Combine (previous, value);
-					current = System.Threading.Interlocked.CompareExchange<LCL> (ref this.loadedHandlers, combined, previous);
+					Pelvedor.DataSourceUpdateCompletedEventHandler combined = (Pelvedor.DataSourceUpdateCompletedEventHandler)Delegate.Combine (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<Pelvedor.DataSourceUpdateCompletedEventHandler> (ref this.loadedHandlers, combined, previous);
 				} while (current != previous);
 			}
 			remove {
-				LCL previous;
-				LCL current = this.loadedHandlers;
+				Pelvedor.DataSourceUpdateCompletedEventHandler previous;
+				Pelvedor.DataSourceUpdateCompletedEventHandler current = this.loadedHandlers;
 				do {
 					previous = current;
-					LCL combined = (LCL)Delegate.Remove (previous, value);
-					current = System.Threading.Interlocked.CompareExchange<LCL> (ref this.loadedHandlers, combined, previous);
+					Pelvedor.DataSourceUpdateCompletedEventHandler combined = (Pelvedor.DataSourceUpdateCompletedEventHandler)Delegate.Remove (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<Pelvedor.DataSourceUpdateCompletedEventHandler> (ref this.loadedHandlers, combined, previous);
 				} while (current != previous);
 			}
 		}
 
-		private NWL failedHandlers;
+		private Pelvedor.DataSourceUpdateFailedEventHandler failedHandlers;
 
-		public event NWL QKL {
+		public event Pelvedor.DataSourceUpdateFailedEventHandler QKL {
 			add {
-				NWL previous;
-				NWL current = this.failedHandlers;
+				Pelvedor.DataSourceUpdateFailedEventHandler previous;
+				Pelvedor.DataSourceUpdateFailedEventHandler current = this.failedHandlers;
 				do {
 					previous = current;
-					NWL combined = (NWL)Delegate.Combine (previous, value);
-					current = System.Threading.Interlocked.CompareExchange<NWL> (ref this.failedHandlers, combined, previous);
+					Pelvedor.DataSourceUpdateFailedEventHandler combined = (Pelvedor.DataSourceUpdateFailedEventHandler)Delegate.Combine (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<Pelvedor.DataSourceUpdateFailedEventHandler> (ref this.failedHandlers, combined, previous);
 				} while (current != previous);
 			}
 			remove {
-				NWL previous;
-				NWL current = this.failedHandlers;
+				Pelvedor.DataSourceUpdateFailedEventHandler previous;
+				Pelvedor.DataSourceUpdateFailedEventHandler current = this.failedHandlers;
 				do {
 					previous = current;
-					NWL combined = (NWL)Delegate.Remove (previous, value);
-					current = System.Threading.Interlocked.CompareExchange<NWL> (ref this.failedHandlers, combined, previous);
+					Pelvedor.DataSourceUpdateFailedEventHandler combined = (Pelvedor.DataSourceUpdateFailedEventHandler)Delegate.Remove (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<Pelvedor.DataSourceUpdateFailedEventHandler> (ref this.failedHandlers, combined, previous);
 				} while (current != previous);
 			}
 		}
@@ -170,25 +170,25 @@ namespace A
 			}
 		}
 
-		private KCL errorHandlers;
+		private A.ExceptionCallback errorHandlers;
 
-		public event KCL DKL {
+		public event A.ExceptionCallback DKL {
 			add {
-				KCL previous;
-				KCL current = this.errorHandlers;
+				A.ExceptionCallback previous;
+				A.ExceptionCallback current = this.errorHandlers;
 				do {
 					previous = current;
-					KCL combined = (KCL)Delegate.Combine (previous, value);
-					current = System.Threading.Interlocked.CompareExchange<KCL> (ref this.errorHandlers, combined, previous);
+					A.ExceptionCallback combined = (A.ExceptionCallback)Delegate.Combine (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<A.ExceptionCallback> (ref this.errorHandlers, combined, previous);
 				} while (current != previous);
 			}
 			remove {
-				KCL previous;
-				KCL current = this.errorHandlers;
+				A.ExceptionCallback previous;
+				A.ExceptionCallback current = this.errorHandlers;
 				do {
 					previous = current;
-					KCL combined = (KCL)Delegate.Remove (previous, value);
-					current = System.Threading.Interlocked.CompareExchange<KCL> (ref this.errorHandlers, combined, previous);
+					A.ExceptionCallback combined = (A.ExceptionCallback)Delegate.Remove (previous, value);
+					current = System.Threading.Interlocked.CompareExchange<A.ExceptionCallback> (ref this.errorHandlers, combined, previous);
 				} while (current != previous);
 			}
 		}
@@ -288,8 +288,8 @@ namespace A
 			TKey key = this.CreateKeyDelegate (this.Request);
 			// Hands the request to the cache with HFN as the failure callback; forceRefresh is
 			// passed on to the cache.
-			this.Cache.W (key, this.Request, this, forceRefresh, new RAL (this.HFN));
-			TRaw cached = this.Cache.W (key, new WAL (this.UFN));
+			this.Cache.W (key, this.Request, this, forceRefresh, new A.RequestFailedHandler (this.HFN));
+			TRaw cached = this.Cache.W (key, new Pelvedor.GetDataErrorHandler (this.UFN));
 
 			// Cached raw data is parsed right away only when no refresh is forced and nothing is
 			// loaded yet or the cached entry has expired.
@@ -328,7 +328,7 @@ namespace A
 		/// Failed listeners run first. If the failed request names a fallback, that fallback
 		/// becomes Request and is loaded at once without forcing a refresh.
 		/// </summary>
-		protected virtual void HFN (object error, CAL failedRequest)
+		protected virtual void HFN (object error, A.IDownloadRequest failedRequest)
 		{
 			if (this.failedHandlers != null) {
 				this.failedHandlers (error);
@@ -417,7 +417,7 @@ namespace A
 		{
 			TRaw cached;
 			if (this.cacheHandlers != null) {
-				cached = this.Cache.W (key, new WAL (this.InvokeCacheHandlers));
+				cached = this.Cache.W (key, new Pelvedor.GetDataErrorHandler (this.InvokeCacheHandlers));
 			} else {
 				cached = this.Cache.W (key, null);
 			}

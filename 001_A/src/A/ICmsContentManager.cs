@@ -29,7 +29,7 @@ namespace A
         List<CMSListContent> GetContents(AMForeignKey list, CMSListContent parent);
 
         #region GetParentContent
-        XND GetParentContent(Guid contentId); 
+        Pelvedor.CMSList GetParentContent(Guid contentId); 
         #endregion
 
         #region List
@@ -54,19 +54,19 @@ namespace A
         /// </summary>
         bool IsEmpty(object value);
 
-        ReadOnlyCollection<AMForeignKey> GetChildren(XND parent);
+        ReadOnlyCollection<AMForeignKey> GetChildren(Pelvedor.CMSList parent);
 
         #region GetParentChilds
         ReadOnlyCollection<AMForeignKey> GetChildren<T>(CMSList<T> data) where T : AMObject; 
         #endregion
 
-        ReadOnlyCollection<AMForeignKey> GetPreviousSiblings(XND child);
+        ReadOnlyCollection<AMForeignKey> GetPreviousSiblings(Pelvedor.CMSList child);
 
         #region GetPreviousSiblings
         ReadOnlyCollection<AMForeignKey> GetPreviousSiblings<T>(CMSList<T> data) where T : AMObject; 
         #endregion
 
-        void SetCurrent(XND content);
+        void SetCurrent(Pelvedor.CMSList content);
 		/// <summary>
 		/// Makes the content active, which is separate from SetCurrent.
 		/// </summary>

@@ -5,6 +5,6 @@ namespace A
     /// </summary>
     interface ICommandProxy
     {
-        void Execute(OHW command);
+        void Execute(Pelvedor.PropertyBag command);
     }
 }

@@ -5,7 +5,7 @@ namespace A
 	/// </summary>
 	interface ICommandSchedulingAdapter
 	{
-		void Schedule(OHW command);
+		void Schedule(Pelvedor.PropertyBag command);
         void Start();
 		void Stop();
         void Pause();

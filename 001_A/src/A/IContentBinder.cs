@@ -14,7 +14,7 @@ namespace A
 
 		void Bind(Pelvedor.PropertyBag item);
 
-		void Bind(CJT value);
+		void Bind(Pelvedor.CMSList value);
 
 		void Bind(List<string> texts);
 

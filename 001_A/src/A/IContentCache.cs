@@ -15,26 +15,26 @@ namespace A {
         /// Raised whenever cached content changes.
         /// </summary>
         event EventHandler<Pelvedor.Services.CMSListContentItemChangedEventArgs> ContentChanged;
-        List<Pelvedor.CMSListContent> GetItems(DFN definition, Pelvedor.CMSListContent parent);
-        LJL GetList(Guid id);
+        List<Pelvedor.CMSListContent> GetItems(Pelvedor.DataModel.AMForeignKey definition, Pelvedor.CMSListContent parent);
+        Pelvedor.CMSList GetList(Guid id);
         List<Pelvedor.DataModel.AMDataField> GetFields<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
-        XFN GetContent<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
+        Pelvedor.DataModel.AMDataTable GetContent<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
         object GetValue(string path, Pelvedor.CMSListContent content);
         /// <summary>
         /// Tells whether the value is already held in the cache.
         /// </summary>
         bool IsCached(object value);
-        ReadOnlyCollection<DFN> GetDefinitions(LJL list);
-        ReadOnlyCollection<DFN> GetDefinitions<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
+        ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> GetDefinitions(Pelvedor.CMSList list);
+        ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> GetDefinitions<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
         /// <summary>
         /// The local variants return only definitions that are cached on the device.
         /// </summary>
-        ReadOnlyCollection<DFN> GetLocalDefinitions(LJL list);
-        ReadOnlyCollection<DFN> GetLocalDefinitions<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
+        ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> GetLocalDefinitions(Pelvedor.CMSList list);
+        ReadOnlyCollection<Pelvedor.DataModel.AMForeignKey> GetLocalDefinitions<T>(Pelvedor.CMSList<T> query) where T : Pelvedor.DataModel.AMObject;
         /// <summary>
         /// Marks the list as stale, so it is fetched again.
         /// </summary>
-        void Invalidate(LJL list);
+        void Invalidate(Pelvedor.CMSList list);
         void Remove(Pelvedor.CMSListContent content);
     }
 }

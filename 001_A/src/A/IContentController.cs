@@ -10,7 +10,7 @@ namespace A
     internal interface IContentController
     {
         string Title { get; }
-        void Initialize(NMI item);
+        void Initialize(Pelvedor.PropertyBag item);
         void Start();
         event Action<string> TitleChanged;
         event Action Completed;

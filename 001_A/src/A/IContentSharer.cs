@@ -16,7 +16,7 @@ namespace A
 
 		void Share(Pelvedor.PropertyBag item);
 
-		void Share(XND content);
+		void Share(Pelvedor.CMSList content);
 
 		/// <summary>
 		/// Shares several texts at once.

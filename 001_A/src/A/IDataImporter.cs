@@ -11,6 +11,6 @@ namespace A
         /// The completed callback is called once the background import ends.
         /// </summary>
         void ImportAsync(Pelvedor.ApplicationInfo application, System.Action completed);
-        void Load(Pelvedor.ApplicationInfo application, out CEJ result);
+        void Load(Pelvedor.ApplicationInfo application, out Pelvedor.DataModel.AMDeploymentInfo result);
     }
 }

@@ -16,7 +16,7 @@ namespace A
         bool HasFilter {
             get;
         }
-        LGW ListDefinition {
+        Pelvedor.CMSList ListDefinition {
             get;
         }
     }

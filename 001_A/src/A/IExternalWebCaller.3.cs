@@ -7,12 +7,12 @@ namespace A
     /// </summary>
     interface IExternalWebCaller
     {
-        Pelvedor.Services.ExternalWebCallResult Execute(SOQ call);
-        Task<Pelvedor.Services.ExternalWebCallResult> ExecuteAsync(SOQ call);
+        Pelvedor.Services.ExternalWebCallResult Execute(Pelvedor.ExternalWebCall call);
+        Task<Pelvedor.Services.ExternalWebCallResult> ExecuteAsync(Pelvedor.ExternalWebCall call);
         /// <summary>
         /// Both callbacks default to null, so a caller may pass neither.
         /// </summary>
         [Obsolete("Please use ExecuteAsync instead")]
-        void BeginExecute(SOQ call, System.Action onSuccess = null, System.Action<Exception> onError = null);
+        void BeginExecute(Pelvedor.ExternalWebCall call, System.Action onSuccess = null, System.Action<Exception> onError = null);
     }
 }

@@ -18,9 +18,9 @@ namespace A
         internal interface IExternalWebClient
 
         {
-            ExternalWebCallResult Execute(BFD request);
+            ExternalWebCallResult Execute(Pelvedor.ExternalWebCall request);
 
-            Task<ExternalWebCallResult> ExecuteAsync(BFD request);
+            Task<ExternalWebCallResult> ExecuteAsync(Pelvedor.ExternalWebCall request);
         } 
         #endregion
 

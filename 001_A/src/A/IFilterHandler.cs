@@ -27,7 +27,7 @@ namespace A
 		(
 		  Pelvedor.ApplicationItem view,
 
-		  MSD filter
+		  Pelvedor.PropertyBag filter
 		);
 	} 
 	#endregion

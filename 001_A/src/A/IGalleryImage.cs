@@ -1,6 +1,6 @@
 namespace A
 {
-    [DK(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface IGalleryImage
     {
         /// <summary>

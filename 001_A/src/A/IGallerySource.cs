@@ -12,7 +12,7 @@ namespace A
 
         void Refresh();
 
-        event QUA Loaded;
+        event A.DataChangedHandler Loaded;
         event DataErrorHandler Failed;
     }
 }

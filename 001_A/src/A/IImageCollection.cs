@@ -6,7 +6,7 @@ namespace A
     /// Loaded items are read from Items after Loaded fires, and LoadFailed reports the error object
     /// instead.
     /// </summary>
-    [DK(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface IImageCollection<T> where T : IGalleryImage
     {
         // The items in the collection

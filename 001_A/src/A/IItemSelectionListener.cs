@@ -5,6 +5,6 @@ namespace A
         /// <summary>
         /// Called with the item the user picked.
         /// </summary>
-        void OnItemSelected(HXR item);
+        void OnItemSelected(Pelvedor.PropertyBag item);
     }
 }

@@ -6,15 +6,15 @@ namespace A
 	/// Asynchronous source of items; results arrive through ItemsLoaded and failures through
 	/// LoadFailed.
 	/// </summary>
-	[YGJ(AllMembers = true)]
-	internal interface IItemSource<TItem> where TItem : HST
+	[Pelvedor.Preserve(AllMembers = true)]
+	internal interface IItemSource<TItem> where TItem : Pelvedor.IPhoto
 	{
 		List<TItem> Items { get; }
 
 		void Load();
 
-		event YIT ItemsLoaded;
+		event Pelvedor.PhotoSourceUpdatedEventHandler ItemsLoaded;
 
-		event VIT LoadFailed;
+		event Pelvedor.DataSourceUpdateFailedEventHandler LoadFailed;
 	}
 }

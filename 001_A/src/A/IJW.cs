@@ -19,7 +19,7 @@ namespace A
         /// This returns a list of contents for the given arguments and content.
         /// </summary>
         List<CMSListContent> Execute(AMForeignKey arguments, CMSListContent content);
-        LGW GetListDefinition(Guid id);
+        Pelvedor.CMSList GetListDefinition(Guid id);
         List<Pelvedor.DataModel.AMDataField> GetWebServices<T>(CMSList<T> operations) where T: AMObject;
         /// <summary>
         /// Operations are restricted to types derived from AMObject.
@@ -30,14 +30,14 @@ namespace A
         /// Tells whether the given value is cached.
         /// </summary>
         bool IsCached(object value);
-        ReadOnlyCollection<AMForeignKey> GetArguments(LGW listDefinition);
+        ReadOnlyCollection<AMForeignKey> GetArguments(Pelvedor.CMSList listDefinition);
         ReadOnlyCollection<AMForeignKey> GetArguments<T>(CMSList<T> operations) where T: AMObject;
         /// <summary>
         /// This is the pending form of GetArguments, with the same two overloads.
         /// </summary>
-        ReadOnlyCollection<AMForeignKey> GetPendingArguments(LGW listDefinition);
+        ReadOnlyCollection<AMForeignKey> GetPendingArguments(Pelvedor.CMSList listDefinition);
         ReadOnlyCollection<AMForeignKey> GetPendingArguments<T>(CMSList<T> operations) where T: AMObject;
-        void Refresh(LGW listDefinition);
+        void Refresh(Pelvedor.CMSList listDefinition);
         /// <summary>
         /// Invalidate works on one content. Refresh works on a whole list definition.
         /// </summary>

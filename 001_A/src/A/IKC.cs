@@ -8,8 +8,8 @@ namespace A
 		/// <summary>
 		/// There is a blocking form T and a Task-returning form C for the same ZPT input.
 		/// </summary>
-		ExternalWebCallResult T(ZPT T);
+		ExternalWebCallResult T(Pelvedor.ExternalWebCall T);
 
-		System.Threading.Tasks.Task<ExternalWebCallResult> C(ZPT T);
+		System.Threading.Tasks.Task<ExternalWebCallResult> C(Pelvedor.ExternalWebCall T);
 	}
 }

@@ -12,6 +12,6 @@ namespace A
 		/// </summary>
 		Func<CMSListContent, bool> ListItemSelector { get; }
 		bool AutomaticModelCreation { get; }
-		BHS ListDefinition { get; }
+		Pelvedor.CMSList ListDefinition { get; }
 	}
 }

@@ -8,6 +8,6 @@ namespace A
     {
         Func<Pelvedor.CMSListContent, bool> Filter { get; }
         bool IsFiltered { get; }
-        SAQ ListDefinition { get; }
+        Pelvedor.CMSList ListDefinition { get; }
     }
 }

@@ -7,7 +7,7 @@ namespace A
 	/// Handles a live-view message in either its raw string form or its parsed JSON form; the bool
 	/// result reports whether it was handled.
 	/// </summary>
-	internal interface ILiveRequestHandler : ZBT
+	internal interface ILiveRequestHandler : Pelvedor.ICommandHandler
 	{
 		bool HandleRequest(string message, HttpListenerContext context);
 

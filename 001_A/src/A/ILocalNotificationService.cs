@@ -9,11 +9,11 @@ namespace A {
         /// <summary>
         /// Schedules the notification under the caller's id, so Cancel can remove it later.
         /// </summary>
-        void Schedule(Guid id, string title, string message, DateTime date, string url, VBL data);
+        void Schedule(Guid id, string title, string message, DateTime date, string url, Pelvedor.ArgumentStore data);
         /// <summary>
         /// This overload has no title and can repeat at a RepeatInterval.
         /// </summary>
-        void Schedule(Guid id, string message, DateTime date, string url, VBL data, RepeatInterval repeat = RepeatInterval.None);
+        void Schedule(Guid id, string message, DateTime date, string url, Pelvedor.ArgumentStore data, RepeatInterval repeat = RepeatInterval.None);
         void Cancel(Guid id);
         /// <summary>
         ///     Called from static MainActivity

@@ -11,11 +11,11 @@ namespace A
 	{
 		bool LocationServiceIsAvailable { get; }
 
-		WGU MyLocation { get; }
+		Pelvedor.Services.Location MyLocation { get; }
 
-		event EventHandler<WOT> DidEnterRegion;
+		event EventHandler<Pelvedor.Services.RegionEventArgs> DidEnterRegion;
 
-		event EventHandler<WOT> DidLeaveRegion;
+		event EventHandler<Pelvedor.Services.RegionEventArgs> DidLeaveRegion;
 
 		event EventHandler LocationServicesAvailabilityChanged;
 
@@ -49,6 +49,6 @@ namespace A
 
 		void Resume();
 
-		Task<WGU> GetLocationAsync();
+		Task<Pelvedor.Services.Location> GetLocationAsync();
 	}
 }

@@ -5,9 +5,9 @@ namespace A
 	/// </summary>
 	internal interface IMA
 	{
-		void H(NMA H);
-		void Y(NMA H);
-		bool V(NMA H);
+		void H(Pelvedor.Subscription H);
+		void Y(Pelvedor.Subscription H);
+		bool V(Pelvedor.Subscription H);
 		bool V(object H);
 		void Q();
 		void U();

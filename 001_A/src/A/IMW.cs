@@ -29,11 +29,11 @@ namespace A
         /// J and Q are optional; a null callback is allowed.
         /// </summary>
         void J(string I, string W, string[] V, Action<int> J = null, bool Q = false);
-        void V(FQE I);
+        void V(Pelvedor.ApplicationItem I);
         /// <summary>
         /// Each Show-style V overload has a twin that adds ModalViewOptions.
         /// </summary>
-        void V(FQE I, ModalViewOptions W);
+        void V(Pelvedor.ApplicationItem I, ModalViewOptions W);
         void V(object I);
         void V(object I, ModalViewOptions W);
         #endregion

@@ -5,7 +5,7 @@ namespace A
 	/// </summary>
 	interface IMethodBodyAdapter
 	{
-        void SetBlock(int index, KLW block);
+        void SetBlock(int index, global::MitaDex.TFieldInfo block);
 		void SetArguments(int index, object[] arguments);
         /// <summary>
         /// Begin and End bracket the calls. Enter and Leave bracket each index.

@@ -10,6 +10,6 @@ namespace A {
         // Datacontext of the context where the request was made
         object DataContext { get; }
         // Retrieve the application item that should be displayed when a concrete item is selected
-        GPL GetApplicationItem(object item);
+        Pelvedor.ApplicationItem GetApplicationItem(object item);
     }
 }

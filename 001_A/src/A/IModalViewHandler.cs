@@ -6,6 +6,6 @@ namespace A {
         /// <summary>
         /// Called when the modal's confirm button is pressed.
         /// </summary>
-        void OnConfirm(GPL item);
+        void OnConfirm(Pelvedor.ApplicationItem item);
     }
 }

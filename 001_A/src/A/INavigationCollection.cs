@@ -5,13 +5,13 @@ namespace A {
 	/// <summary>
 	/// Interface for Content that can be refreshed, and notifies the View of newly available content
 	/// </summary>
-	[DK(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface INavigationCollection {
 		/// <summary>
 		/// Make this collection show the given object
 		/// </summary>
 		/// <param name="item">Page to show</param>
-		void Show(GPL item);
+		void Show(Pelvedor.ApplicationItem item);
 
 		/// <summary>
 		/// Show a specified URL

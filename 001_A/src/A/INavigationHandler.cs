@@ -5,6 +5,6 @@ namespace A
         /// <summary>
         /// The call needs both the application data and the item to navigate to.
         /// </summary>
-        void Navigate(Pelvedor.ApplicationItem application, NMI item);
+        void Navigate(Pelvedor.ApplicationItem application, Pelvedor.PropertyBag item);
     }
 }

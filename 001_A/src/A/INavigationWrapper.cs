@@ -8,7 +8,7 @@ namespace A
         /// <summary>
         /// Open should be called only when CanOpen returns true.
         /// </summary>
-        bool CanOpen(GPL item, bool animated);
-        bool Open(GPL item, bool animated);
+        bool CanOpen(Pelvedor.ApplicationItem item, bool animated);
+        bool Open(Pelvedor.ApplicationItem item, bool animated);
     }
 }

@@ -22,7 +22,7 @@ namespace A
 	/// </summary>
 	internal interface INavigator
 	{
-		void SetReferer(WMS request);
+		void SetReferer(Pelvedor.PropertyBag request);
 		void RemoveReferer();
 		
 		void Goto(string uri);

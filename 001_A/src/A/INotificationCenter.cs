@@ -6,7 +6,7 @@ namespace A
 	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface INotificationCenter
 	{
-		void RegisterView(XGT view);
+		void RegisterView(Pelvedor.ApplicationItem view);
 
 		void RegisterItem(Pelvedor.PropertyBag item);
 

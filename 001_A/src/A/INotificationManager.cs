@@ -20,12 +20,12 @@ namespace A
         /// <summary>
         /// Returns the id of the scheduled notification, which CancelNotification takes later.
         /// </summary>
-        Guid ScheduleNotification(string message, DateTime date, string url, VBL data, RepeatInterval repeat = RepeatInterval.None);
+        Guid ScheduleNotification(string message, DateTime date, string url, Pelvedor.ArgumentStore data, RepeatInterval repeat = RepeatInterval.None);
         /// <summary>
         /// Same as above, but with an id given by the caller, so a notification can be rescheduled
         /// under the same id.
         /// </summary>
-        Guid ScheduleNotification(Guid id, string message, DateTime date, string url, VBL data, RepeatInterval repeat = RepeatInterval.None);
+        Guid ScheduleNotification(Guid id, string message, DateTime date, string url, Pelvedor.ArgumentStore data, RepeatInterval repeat = RepeatInterval.None);
         void CancelNotification(Guid id);
         void HandleNotification(string payload);
         void RegisterCommandLibrary(Type libraryType);

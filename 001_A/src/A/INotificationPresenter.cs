@@ -21,13 +21,13 @@ namespace A
   /// </summary>
   internal interface INotificationPresenter
 	{
-		void Show(Guid id, string title, string message, DateTime date, string url, YCD color);
+		void Show(Guid id, string title, string message, DateTime date, string url, Pelvedor.ArgumentStore color);
 
     /// <summary>
     /// Same data as the other Show, but date and message are in the opposite order, so callers must
     /// not mix them up.
     /// </summary>
-    void Show(Guid id, string title, DateTime date, string message, YCD color, EntryKind kind = EntryKind.Default);
+    void Show(Guid id, string title, DateTime date, string message, Pelvedor.ArgumentStore color, EntryKind kind = EntryKind.Default);
 
     void Hide(Guid id);
 

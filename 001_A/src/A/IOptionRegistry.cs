@@ -6,11 +6,11 @@ namespace A
 	/// </summary>
 	internal interface IOptionRegistry
 	{
-		void Add(DMJ option);
+		void Add(Pelvedor.Subscription option);
 
-		void Remove(DMJ option);
+		void Remove(Pelvedor.Subscription option);
 
-		bool Contains(DMJ option);
+		bool Contains(Pelvedor.Subscription option);
 
 		bool Contains(object value);
 

@@ -38,7 +38,7 @@ namespace A
         /// The picture can target a list definition, a content or an Pelvedor.ApplicationItem item. The result arrives
         /// through completed as Pelvedor.CompletedEventArgs.
         /// </summary>
-        void TakePicture(LGW listDefinition, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void TakePicture(Pelvedor.CMSList listDefinition, EventHandler<Pelvedor.CompletedEventArgs> completed);
         void TakePicture(CMSListContent content, EventHandler<Pelvedor.CompletedEventArgs> completed);
         void TakePicture(Pelvedor.ApplicationItem item, EventHandler<Pelvedor.CompletedEventArgs> completed);
         /// <summary>
@@ -46,7 +46,7 @@ namespace A
         /// field name.
         /// </summary>
         bool CanSelectPicture();
-        void SelectPicture(LGW listDefinition, string field, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void SelectPicture(Pelvedor.CMSList listDefinition, string field, EventHandler<Pelvedor.CompletedEventArgs> completed);
         void SelectPicture(CMSListContent content, string field, EventHandler<Pelvedor.CompletedEventArgs> completed);
         void SelectPicture(Pelvedor.ApplicationItem item, string field, EventHandler<Pelvedor.CompletedEventArgs> completed);
         /// <summary>

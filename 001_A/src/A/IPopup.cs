@@ -4,6 +4,6 @@ namespace A {
     /// </summary>
     internal interface IPopup {
         // Present the popup.
-        void Present(GPL item, FOL url);
+        void Present(Pelvedor.ApplicationItem item, FOL url);
     }
 }

@@ -8,7 +8,7 @@ namespace A
         void Prefetch(Pelvedor.CMSListContent content);
         void Prefetch(string url);
         void Prefetch(Pelvedor.PropertyBag item);
-        void Prefetch(SAQ list);
+        void Prefetch(Pelvedor.CMSList list);
         void Prefetch(System.Collections.Generic.List<string> urls);
         void Prefetch(System.Collections.Generic.List<Pelvedor.PropertyBag> items);
         void Cancel(string url);

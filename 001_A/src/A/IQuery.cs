@@ -17,6 +17,6 @@ namespace A
         /// fires.
         /// </summary>
         void Start();
-        List<VKL> GetResults();
+        List<Pelvedor.ITweet> GetResults();
     }
 }

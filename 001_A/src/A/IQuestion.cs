@@ -10,14 +10,14 @@ namespace A
 	/// </summary>
 	internal interface IQuestion
 		{
-			EDJ QuestionType { get; set; }
+			Pelvedor.VTQuestionType QuestionType { get; set; }
 
 
-			BDJ Question { get; set; }
+			Pelvedor.VTQuestion Question { get; set; }
 
-			System.Collections.Generic.List<SDJ> AnswerOptions { get; set; }
+			System.Collections.Generic.List<global::MZC> AnswerOptions { get; set; }
 
-			System.Collections.Generic.IEnumerable<FDJ> GetAnswers();
+			System.Collections.Generic.IEnumerable<Pelvedor.VTAnswer> GetAnswers();
 			/// <summary>
 			/// Clears the answers that were given.
 			/// </summary>

@@ -7,13 +7,13 @@ namespace A
 	/// </summary>
 	internal interface IQuizQuestion
 	{
-		XAU QuestionType { get; set; }
+		Pelvedor.VTQuestionType QuestionType { get; set; }
 
-		QAU Question { get; set; }
+		Pelvedor.VTQuestion Question { get; set; }
 
-		List<MAU> AnswerOptions { get; set; }
+		List<global::MZC> AnswerOptions { get; set; }
 
-		IEnumerable<KAU> GetAnswers();
+		IEnumerable<Pelvedor.VTAnswer> GetAnswers();
 
 		/// <summary>
 		/// Clears the given answers.

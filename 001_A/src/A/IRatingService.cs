@@ -24,7 +24,7 @@ namespace A
 	/// Both overloads need a live parent Activity. The tagged variant carries an extra
 	/// caller-supplied object.
 	/// </summary>
-	internal interface IRatingService : AGH
+	internal interface IRatingService : Pelvedor.IAdProviderBase
 	{
 		void PerformRating(Action<View, Activity> onSuccess, Activity parentActivity);
 		void PerformRatingWithTag(Action<View, Activity> onSuccess, Activity parentActivity, object tag);

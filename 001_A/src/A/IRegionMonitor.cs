@@ -11,7 +11,7 @@ namespace A
     internal interface IRegionMonitor
     {
         void Register(ApplicationItem application);
-        void Register(NMI item);
+        void Register(Pelvedor.PropertyBag item);
         void Start();
         void Stop();
         void Select(GBG region);

@@ -8,12 +8,12 @@ namespace A
 	/// </summary>
 	internal interface IReminderScheduler
 	{
-		void Schedule(Guid id, string title, string message, DateTime date, string data, RRT repeat);
+		void Schedule(Guid id, string title, string message, DateTime date, string data, Pelvedor.ArgumentStore repeat);
 
 		/// <summary>
 		/// kind defaults to None (no repeat), as INotificationServiceAndroid's repeatInterval.
 		/// </summary>
-		void Schedule(Guid id, string title, DateTime date, string data, RRT repeat, Pelvedor.Services.LocalNotificationRepeatInterval kind = Pelvedor.Services.LocalNotificationRepeatInterval.None);
+		void Schedule(Guid id, string title, DateTime date, string data, Pelvedor.ArgumentStore repeat, Pelvedor.Services.LocalNotificationRepeatInterval kind = Pelvedor.Services.LocalNotificationRepeatInterval.None);
 
 		/// <summary>
 		/// Cancels by the id used to schedule.

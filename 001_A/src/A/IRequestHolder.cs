@@ -5,6 +5,6 @@ namespace A
 		/// <summary>
 		/// Exposes the request this object holds; the property can be both read and replaced.
 		/// </summary>
-		SOH Request { get; set; }
+		Pelvedor.NetworkRequest Request { get; set; }
 	}
 }

@@ -4,9 +4,9 @@ namespace A {
 	/// </summary>
 	internal interface IResourceRegistry {
 
-		void Register(RLY resource);
-		void Unregister(RLY resource);
-		bool IsRegistered(RLY resource);
+		void Register(Pelvedor.Subscription resource);
+		void Unregister(Pelvedor.Subscription resource);
+		bool IsRegistered(Pelvedor.Subscription resource);
 		bool IsRegistered(object resource);
 		void Clear();
 		void Flush();

@@ -16,12 +16,12 @@ namespace A
         /// <summary>
         /// With the default RepeatInterval.None the command is scheduled once and not repeated.
         /// </summary>
-        Guid Schedule(string name, DateTime time, string argument, VTA data, RepeatInterval repeat = RepeatInterval.None);
+        Guid Schedule(string name, DateTime time, string argument, Pelvedor.ArgumentStore data, RepeatInterval repeat = RepeatInterval.None);
         /// <summary>
         /// Takes the id from the caller, so the same Guid can later be passed to Cancel,
         /// IsScheduled or Execute.
         /// </summary>
-        Guid Schedule(Guid id, string name, DateTime time, string argument, VTA data, RepeatInterval repeat = RepeatInterval.None);
+        Guid Schedule(Guid id, string name, DateTime time, string argument, Pelvedor.ArgumentStore data, RepeatInterval repeat = RepeatInterval.None);
 
         void Cancel(Guid id);
         /// <summary>

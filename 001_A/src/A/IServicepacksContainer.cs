@@ -26,12 +26,12 @@ namespace A
         /// Priority defaults to BFZ.C; each add returns a Guid used later by Remove, Process and
         /// Cancel.
         /// </summary>
-        Guid Add(string name, DateTime date, string data, KSB kind, BFZ priority = BFZ.C);
+        Guid Add(string name, DateTime date, string data, Pelvedor.ArgumentStore kind, BFZ priority = BFZ.C);
 
         /// <summary>
         /// Overload that also takes a parent Guid.
         /// </summary>
-        Guid Add(Guid parentId, string name, DateTime date, string data, KSB kind, BFZ priority = BFZ.C);
+        Guid Add(Guid parentId, string name, DateTime date, string data, Pelvedor.ArgumentStore kind, BFZ priority = BFZ.C);
 
         void Remove(Guid id);
 

@@ -10,7 +10,7 @@ namespace A
         void Navigate(Pelvedor.CMSListContent content);
         void Navigate(string url);
         void Navigate(FOL url);
-        void Navigate(LJL list);
+        void Navigate(Pelvedor.CMSList list);
         /// <summary>
         /// Navigates through several urls in the given order.
         /// </summary>

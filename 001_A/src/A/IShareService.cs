@@ -22,13 +22,13 @@ namespace A
         /// <summary>
         /// Post and Comment report their result through the completed handler.
         /// </summary>
-        void Post(PKR item, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Post(Pelvedor.CMSList item, EventHandler<Pelvedor.CompletedEventArgs> completed);
         void Post(CMSListContent content, EventHandler<Pelvedor.CompletedEventArgs> completed);
-        void Post(GKR context, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Post(Pelvedor.ApplicationItem context, EventHandler<Pelvedor.CompletedEventArgs> completed);
         bool CanComment();
-        void Comment(PKR item, string text, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Comment(Pelvedor.CMSList item, string text, EventHandler<Pelvedor.CompletedEventArgs> completed);
         void Comment(CMSListContent content, string text, EventHandler<Pelvedor.CompletedEventArgs> completed);
-        void Comment(GKR context, string text, EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Comment(Pelvedor.ApplicationItem context, string text, EventHandler<Pelvedor.CompletedEventArgs> completed);
         bool IsAvailable();
     }
 }

@@ -35,13 +35,13 @@ namespace A {
         /// open share social media dialog with a custom string
         /// </summary>
         /// <param name="item"></param>
-        void ShareToSocialMedia(GPL item);
+        void ShareToSocialMedia(Pelvedor.ApplicationItem item);
         /// <summary>
         /// open share social media dialog with a custom string with optional parameter for data
         /// </summary>
         /// <param name="item"></param>
         /// <param name="options"></param>
-        void ShareToSocialMedia(GPL item, Pelvedor.Services.ModalViewOptions options);
+        void ShareToSocialMedia(Pelvedor.ApplicationItem item, Pelvedor.Services.ModalViewOptions options);
         /// <summary>
         /// open share social media dialog with a custom string with optional parameter for customMessage
         /// </summary>

@@ -46,7 +46,7 @@ namespace A
 		event EventHandler<CMSListContentItemChangedEventArgs> ShortcutSelected;
 		
 		List<CMSListContent> GetMainShortcuts(AMForeignKey shortcut, CMSListContent parent);
-		BHS FindListById(Guid id);
+		Pelvedor.CMSList FindListById(Guid id);
 		List<Pelvedor.DataModel.AMDataField> GetListItems<T>(CMSList<T> list) where T: AMObject;
 		AMDataTable GetListInfo<T>(CMSList<T> list) where T: AMObject;
 		
@@ -58,11 +58,11 @@ namespace A
 		/// Each lookup has an untyped BHS overload and a generic CMSList<T> overload constrained to
 		/// AMObject. Keep both overloads in step when changing one.
 		/// </summary>
-		ReadOnlyCollection<AMForeignKey> FindShortcutByListIds(BHS list);
+		ReadOnlyCollection<AMForeignKey> FindShortcutByListIds(Pelvedor.CMSList list);
 		ReadOnlyCollection<AMForeignKey> FindShortcutByListIds<T>(CMSList<T> list) where T: AMObject;
-		ReadOnlyCollection<AMForeignKey> FindShortcutsInList(BHS list);
+		ReadOnlyCollection<AMForeignKey> FindShortcutsInList(Pelvedor.CMSList list);
 		ReadOnlyCollection<AMForeignKey> FindShortcutsInList<T>(CMSList<T> list) where T: AMObject;
-		void SetActiveList(BHS list);
+		void SetActiveList(Pelvedor.CMSList list);
 		/// <summary>
 		/// Expected to update SelectedShortcut, which is what ShortcutSelected subscribers observe.
 		/// </summary>

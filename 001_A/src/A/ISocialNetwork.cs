@@ -29,13 +29,13 @@ namespace A
         /// onCompleted receives the outcome of the call, and the overloads accept different kinds
         /// of content item.
         /// </summary>
-        void Like(LJL item, EventHandler<IPL> onCompleted);
-        void Like(Pelvedor.CMSListContent item, EventHandler<IPL> onCompleted);
-        void Like(GPL item, EventHandler<IPL> onCompleted);
+        void Like(Pelvedor.CMSList item, EventHandler<Pelvedor.CompletedEventArgs> onCompleted);
+        void Like(Pelvedor.CMSListContent item, EventHandler<Pelvedor.CompletedEventArgs> onCompleted);
+        void Like(Pelvedor.ApplicationItem item, EventHandler<Pelvedor.CompletedEventArgs> onCompleted);
         bool CanComment();
-        void Comment(LJL item, string comment, EventHandler<IPL> onCompleted);
-        void Comment(Pelvedor.CMSListContent item, string comment, EventHandler<IPL> onCompleted);
-        void Comment(GPL item, string comment, EventHandler<IPL> onCompleted);
+        void Comment(Pelvedor.CMSList item, string comment, EventHandler<Pelvedor.CompletedEventArgs> onCompleted);
+        void Comment(Pelvedor.CMSListContent item, string comment, EventHandler<Pelvedor.CompletedEventArgs> onCompleted);
+        void Comment(Pelvedor.ApplicationItem item, string comment, EventHandler<Pelvedor.CompletedEventArgs> onCompleted);
         /// <summary>
         /// Returns whether the sign out succeeded.
         /// </summary>

@@ -22,13 +22,13 @@ namespace A
         /// Recommend and Comment each accept a list, a content item or an item, and report through
         /// the completed handler.
         /// </summary>
-        void Recommend(SAQ list, System.EventHandler<ESJ> completed);
-        void Recommend(Pelvedor.CMSListContent content, System.EventHandler<ESJ> completed);
-        void Recommend(Pelvedor.ApplicationItem item, System.EventHandler<ESJ> completed);
+        void Recommend(Pelvedor.CMSList list, System.EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Recommend(Pelvedor.CMSListContent content, System.EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Recommend(Pelvedor.ApplicationItem item, System.EventHandler<Pelvedor.CompletedEventArgs> completed);
         bool CanComment();
-        void Comment(SAQ list, string comment, System.EventHandler<ESJ> completed);
-        void Comment(Pelvedor.CMSListContent content, string comment, System.EventHandler<ESJ> completed);
-        void Comment(Pelvedor.ApplicationItem item, string comment, System.EventHandler<ESJ> completed);
+        void Comment(Pelvedor.CMSList list, string comment, System.EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Comment(Pelvedor.CMSListContent content, string comment, System.EventHandler<Pelvedor.CompletedEventArgs> completed);
+        void Comment(Pelvedor.ApplicationItem item, string comment, System.EventHandler<Pelvedor.CompletedEventArgs> completed);
         bool CanShareContent();
     }
 }

@@ -9,7 +9,7 @@ namespace A
             get;
         }
 
-        void Start(KJB item);
+        void Start(Pelvedor.PropertyBag item);
 
         void Stop();
 

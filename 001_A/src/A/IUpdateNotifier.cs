@@ -8,6 +8,6 @@ namespace A
         /// <summary>
         /// Raises UWI data through the standard EventHandler pattern.
         /// </summary>
-        event EventHandler<UWI> Updated;
+        event EventHandler<Pelvedor.Services.ApplicationItemChangedEventArgs> Updated;
     }
 }

@@ -11,7 +11,7 @@ namespace A
 	/// </summary>
 	internal interface IUrlChangeHandler
 	{
-		void OnUrlChanged(MSD url);
+		void OnUrlChanged(Pelvedor.PropertyBag url);
 	} 
 	#endregion
 }

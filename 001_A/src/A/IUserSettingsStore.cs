@@ -11,14 +11,14 @@ namespace A
     internal interface IUserSettingsStore
     {
         bool IsLoaded();
-        Dictionary<string, object> GetValues(GKR context);
+        Dictionary<string, object> GetValues(Pelvedor.ApplicationItem context);
         bool HasChanges();
         object GetValue(string key, object defaultValue);
-        object GetValue(string key, object defaultValue, GKR context);
-        object GetValue(string key, object defaultValue, GKR context, R scope);
+        object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem context);
+        object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem context, R scope);
         ApplicationUser GetUser();
         ApplicationUser GetUser(Guid userId);
-        Dictionary<string, CHE> GetEntries();
+        Dictionary<string, A.StoredValue> GetEntries();
         void Load();
         /// <summary>
         /// HasChanges tells whether Save has anything to write.
@@ -26,8 +26,8 @@ namespace A
         void Save();
         void Clear();
         void SetValue(string key, object value);
-        void SetValue(string key, object value, GKR context);
-        void SetValue(string key, object value, GKR context, R scope);
+        void SetValue(string key, object value, Pelvedor.ApplicationItem context);
+        void SetValue(string key, object value, Pelvedor.ApplicationItem context, R scope);
         void SetUser(ApplicationUser user);
     }
 }

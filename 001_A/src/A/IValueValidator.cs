@@ -13,7 +13,7 @@ namespace A
         bool IsEmpty(string value);
         bool IsNumeric(string value);
         bool IsEmail(string value);
-        bool IsValid(NE field);
+        bool IsValid(Pelvedor.DWTextField field);
         bool IsValid(WSInputParameter parameter);
     }
 }

@@ -8,13 +8,13 @@ namespace A
     /// </summary>
     interface IWebCallResult
     {
-        ExternalWebCallResult Execute(GHW information);
-        Task <ExternalWebCallResult> ExecuteAsync(GHW information);
+        ExternalWebCallResult Execute(Pelvedor.ExternalWebCall information);
+        Task <ExternalWebCallResult> ExecuteAsync(Pelvedor.ExternalWebCall information);
         /// <summary>
         /// This is marked obsolete. New code should await ExecuteAsync. Both callbacks here are
         /// optional.
         /// </summary>
         [Obsolete("Please use ExecuteAsync instead")]
-        void BeginExecute(GHW information, System.Action completed = null, System.Action<System.Exception> failed = null);
+        void BeginExecute(Pelvedor.ExternalWebCall information, System.Action completed = null, System.Action<System.Exception> failed = null);
     }
 }

@@ -8,7 +8,7 @@ namespace A {
         /// <summary>
         /// Runs the web call and returns its result, and ExecuteAsync is the async variant.
         /// </summary>
-        Pelvedor.Services.ExternalWebCallResult Execute(DWL call);
-        Task<Pelvedor.Services.ExternalWebCallResult> ExecuteAsync(DWL call);
+        Pelvedor.Services.ExternalWebCallResult Execute(Pelvedor.ExternalWebCall call);
+        Task<Pelvedor.Services.ExternalWebCallResult> ExecuteAsync(Pelvedor.ExternalWebCall call);
     }
 }

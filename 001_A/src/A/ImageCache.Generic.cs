@@ -50,7 +50,7 @@ namespace A
             }
         }
 
-        internal void AddReference(XGT owner, string key)
+        internal void AddReference(Pelvedor.ApplicationItem owner, string key)
         {
             lock (ownerReferences)
             {
@@ -73,7 +73,7 @@ namespace A
             }
         }
 
-        internal void RemoveReference(XGT owner, string key)
+        internal void RemoveReference(Pelvedor.ApplicationItem owner, string key)
         {
             // Takes the owner lock and then the count lock inside RemoveReference; keeping this
             // order avoids a deadlock with the other paths.
@@ -125,7 +125,7 @@ namespace A
         /// Each key is released before it leaves the list, because the list cannot change while it
         /// is being enumerated.
         /// </summary>
-        internal void RemoveReferences(XGT owner)
+        internal void RemoveReferences(Pelvedor.ApplicationItem owner)
         {
             lock (ownerReferences)
             {

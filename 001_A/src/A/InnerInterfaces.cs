@@ -82,19 +82,19 @@ namespace A
 		/// Each content type has its own overload, so a null content argument also needs a cast to
 		/// choose one.
 		/// </summary>
-		void Open(VRE content, EventHandler<Pelvedor.CompletedEventArgs> callback);
+		void Open(Pelvedor.CMSList content, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
 		void Open(Pelvedor.CMSListContent content, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
-		void Open(FQE content, EventHandler<Pelvedor.CompletedEventArgs> callback);
+		void Open(Pelvedor.ApplicationItem content, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
 		bool IsNamedReady();
 
-		void OpenNamed(VRE content, string name, EventHandler<Pelvedor.CompletedEventArgs> callback);
+		void OpenNamed(Pelvedor.CMSList content, string name, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
 		void OpenNamed(Pelvedor.CMSListContent content, string name, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
-		void OpenNamed(FQE content, string name, EventHandler<Pelvedor.CompletedEventArgs> callback);
+		void OpenNamed(Pelvedor.ApplicationItem content, string name, EventHandler<Pelvedor.CompletedEventArgs> callback);
 
 		bool IsCompleted();
 	}
@@ -118,7 +118,7 @@ namespace A
 		DateTime NextUpdateCheck { get; set; }
 		TimeSpan NextUpdateCheckInterval { get; set; }
 
-		FQE CurrentApplicationItem { get; }
+		Pelvedor.ApplicationItem CurrentApplicationItem { get; }
 
 		event EventHandler<Pelvedor.Services.ApplicationChangedEventArgs> UpdateAvailable;
 
@@ -178,9 +178,9 @@ namespace A
 
 		void Prepare(Pelvedor.ApplicationInfo application);
 
-		void Open(FQE applicationItem);
+		void Open(Pelvedor.ApplicationItem applicationItem);
 
-		void Open(FQE applicationItem, bool force);
+		void Open(Pelvedor.ApplicationItem applicationItem, bool force);
 	}
 
 	/// <summary>
@@ -244,10 +244,10 @@ namespace A
 	/// <summary>
 	/// The TV attribute is applied to every member of this interface through AllMembers.
 	/// </summary>
-	[TV(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	interface IItemMonitor
 	{
-		void Attach(FQE applicationItem);
+		void Attach(Pelvedor.ApplicationItem applicationItem);
 
 		void Initialize(KBE context);
 
@@ -283,7 +283,7 @@ namespace A
 		/// With System imported, Object here is System.Object, so cached values are untyped and
 		/// callers must cast them.
 		/// </summary>
-		Dictionary<string, Object> GetCache(FQE applicationItem);
+		Dictionary<string, Object> GetCache(Pelvedor.ApplicationItem applicationItem);
 		bool IsDirty();
 		/// <summary>
 		/// Gets the cacheObject from current application
@@ -292,12 +292,12 @@ namespace A
 		/// <param name="defaultValue">The default value.</param>
 		/// <returns></returns>
 		Object GetObject(string key, Object defaultValue);
-		Object GetObject(string key, Object defaultValue, FQE applicationItem);
+		Object GetObject(string key, Object defaultValue, Pelvedor.ApplicationItem applicationItem);
 		/// <summary>
 		/// The extra scope argument is the scope the value is read from. The shorter overloads take no
 		/// scope.
 		/// </summary>
-		Object GetObject(string key, Object defaultValue, FQE applicationItem, CoffeeEncryption scope);
+		Object GetObject(string key, Object defaultValue, Pelvedor.ApplicationItem applicationItem, CoffeeEncryption scope);
 
 		Pelvedor.DataModel.ApplicationUser GetUser();
 		Pelvedor.DataModel.ApplicationUser GetUser(Guid id);
@@ -311,13 +311,13 @@ namespace A
 		void Load();
 
 		void SetObject(string key, Object value);
-		void SetObject(string key, Object value, FQE applicationItem);
+		void SetObject(string key, Object value, Pelvedor.ApplicationItem applicationItem);
 
 		/// <summary>
 		/// Mirrors the scoped GetObject overload, so a value written with one scope is meant to be
 		/// read back with the same scope.
 		/// </summary>
-		void SetObject(string key, Object value, FQE applicationItem, CoffeeEncryption scope);
+		void SetObject(string key, Object value, Pelvedor.ApplicationItem applicationItem, CoffeeEncryption scope);
 
 		void SetUser(Pelvedor.DataModel.ApplicationUser user);
 	}

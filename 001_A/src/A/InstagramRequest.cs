@@ -51,7 +51,7 @@ namespace A
 			});
 		}
 		
-		protected override void UZI (object result, LHU request)
+		protected override void UZI (object result, Pelvedor.IDataRequest request)
 		{
 			base.UZI (result, request);
 		}

@@ -26,14 +26,14 @@ void Dismiss();
 void Show(object content);
 void Show(object content,System.Action onClosed);
 void ShowChoice(string title,string message,string[] options,System.Action<int> onSelected=null,bool cancelable=false);
-void ShowModal(LZG view);
-void ShowModal(LZG view,Pelvedor.Services.ModalViewOptions options);
+void ShowModal(Pelvedor.ApplicationItem view);
+void ShowModal(Pelvedor.ApplicationItem view,Pelvedor.Services.ModalViewOptions options);
 void ShowModal(object content);
 void ShowModal(object content,Pelvedor.Services.ModalViewOptions options);
 }
 internal interface INotificationSource
 {
-event EventHandler<IRG> NotificationReceived;
+event EventHandler<Pelvedor.Services.ApplicationItemChangedEventArgs> NotificationReceived;
 }
 internal interface IRefreshable
 {
@@ -58,11 +58,11 @@ internal enum MediaType
 {
 None,Image,Audio,Video,Document,Link
 }
-internal interface IListSource:NJ
+internal interface IListSource:Pelvedor.IAMUpdateable
 {
 System.Collections.IList Items{get;}
 object SelectedItem{get;}
-LZG GetDetail(object item);
+Pelvedor.ApplicationItem GetDetail(object item);
 }
 internal static partial class Constants
 {

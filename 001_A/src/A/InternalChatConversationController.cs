@@ -348,7 +348,7 @@ namespace A
 
 					try
 					{
-						OIL service = AppData.Services.IPelvedorUsageService;
+						Pelvedor.IPelvedorUsageService service = AppData.Services.IPelvedorUsageService;
 						Guid? locationId = null;
 
 						// No location is sent with the message.
@@ -384,8 +384,8 @@ namespace A
 
 		private void UpdateChatReminder ()
 		{
-			List<GPL> widgets = AppData.Services.IApplicationService.CurrentApplication.Items;
-			GPL chatMessages = widgets.FirstOrDefault (widget => string.Equals (widget.WidgetId, OJK.N (518088), StringComparison.OrdinalIgnoreCase));
+			List<Pelvedor.ApplicationItem> widgets = AppData.Services.IApplicationService.CurrentApplication.Items;
+			Pelvedor.ApplicationItem chatMessages = widgets.FirstOrDefault (widget => string.Equals (widget.WidgetId, OJK.N (518088), StringComparison.OrdinalIgnoreCase));
 
 			string reminderId = GetChatReminderId (this [OJK.N (234596)]);
 

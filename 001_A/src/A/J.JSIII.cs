@@ -9,6 +9,6 @@ namespace A {
 	/// </summary>
 	internal interface YOV {
 
-		void I(GZI I);
+		void I(Pelvedor.PropertyBag I);
 	}
 }

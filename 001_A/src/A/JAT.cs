@@ -11,7 +11,7 @@ namespace A
 	{
 		Pelvedor.ApplicationInfo SJ { get; }
 
-		XGT LJ { get; }
+		Pelvedor.ApplicationItem LJ { get; }
 
 		event EventHandler<XPT> Z;
 	}

@@ -13,7 +13,7 @@ namespace A
 		bool CanRefresh { get; }
 		DateTime IP { get; }
 
-		event QEA NP;
+		event Pelvedor.DataSourceUpdateCompletedEventHandler NP;
 		event QXA DP;
 		event Action CP;
 		event Action EP;

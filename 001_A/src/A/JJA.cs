@@ -8,7 +8,7 @@ namespace A
 		List<H> BI { get; }
 		void WB();
 
-		event FXA NP;
+		event A.DataChangedHandler NP;
 		event QXA DP;
 	}
 

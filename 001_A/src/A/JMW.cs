@@ -8,7 +8,7 @@ namespace A
     /// </summary>
     internal interface JMW
     {
-        ExternalWebCallResult I(PAE I);
-        Task<ExternalWebCallResult> W(PAE I);
+        ExternalWebCallResult I(Pelvedor.ExternalWebCall I);
+        Task<ExternalWebCallResult> W(Pelvedor.ExternalWebCall I);
     }
 }

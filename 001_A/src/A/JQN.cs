@@ -84,15 +84,15 @@ namespace A
 
     sealed class JQN : PQN
     {
-        GPL target;
+        Pelvedor.ApplicationItem target;
 
-        public JQN(string name, GPL target, string category = null)
+        public JQN(string name, Pelvedor.ApplicationItem target, string category = null)
             : base(name, category)
         {
             this.target = target;
         }
 
-        public JQN(string command, string argument, GPL target, string category = null)
+        public JQN(string command, string argument, Pelvedor.ApplicationItem target, string category = null)
             : base(command, argument, category, true)
         {
             this.target = target;

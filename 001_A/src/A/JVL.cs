@@ -5,7 +5,7 @@ namespace A
 {
     internal static class JVL
     {
-        internal static FEL ParseVideoStream(GPL dm_collector)
+        internal static FEL ParseVideoStream(Pelvedor.ApplicationItem dm_collector)
         {
             if (dm_collector == null)
                 return null;
@@ -42,7 +42,7 @@ namespace A
             };
         }
 
-        internal static GPL ConvertToType(GPL histogram, Type type)
+        internal static Pelvedor.ApplicationItem ConvertToType(Pelvedor.ApplicationItem histogram, Type type)
         {
             return histogram.BT(histogram.Caption, type, true);
         }

@@ -33,9 +33,9 @@ namespace A
 
     Task<Pelvedor.Environment.LoginResult> N(string I, string V);
 
-    Pelvedor.Environment.LoginResult U(ApplicationUserAccountLoginProvider I, SEI V);
+    Pelvedor.Environment.LoginResult U(ApplicationUserAccountLoginProvider I, Pelvedor.ApplicationItem V);
 
-    Task<Pelvedor.Environment.LoginResult> O(ApplicationUserAccountLoginProvider I, SEI V);
+    Task<Pelvedor.Environment.LoginResult> O(ApplicationUserAccountLoginProvider I, Pelvedor.ApplicationItem V);
 
     Pelvedor.Environment.LoginResult C();
 

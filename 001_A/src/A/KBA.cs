@@ -69,7 +69,7 @@ namespace A
 		}
 		
 		
-		private static void NavigateTo (BPA target)
+		private static void NavigateTo (Pelvedor.ApplicationItem target)
         {
             if (target != null)
             {
@@ -140,7 +140,7 @@ namespace A
 			KBA.factories.Add (BIN.N(480009), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.PlayMusic (WWA.amu (args [0]), WWA.amu (args [1]), WWA.amu (args [2]), WWA.amu (args [3]), WWA.amu (args [4]))), new string[] { BIN.N(83940), BIN.N(102010), BIN.N(595796), BIN.N(86026), BIN.N(540723) })));
 			// Nine arguments: the first is taken as WJA and the last as CMSListContent; a wrong
 			// type yields null rather than an exception.
-			KBA.factories.Add (BIN.N(480028), new Func<XElement, RFA> (element => new XVA (element, new Action<object[]> (args => application2.PlayAlbum (args [0] as WJA, WWA.amu (args [1]), WWA.amu (args [2]), WWA.amu (args [3]), WWA.amu (args [4]), WWA.amu (args [5]), WWA.amu (args [6]), WWA.amu (args [7]), args [8] as Pelvedor.CMSListContent)), new string[] { BIN.N(595603), BIN.N(595811), BIN.N(595828), BIN.N(595849), BIN.N(595882), BIN.N(595903), BIN.N(595928), BIN.N(595961), BIN.N(595634) })));
+			KBA.factories.Add (BIN.N(480028), new Func<XElement, RFA> (element => new XVA (element, new Action<object[]> (args => application2.PlayAlbum (args [0] as Pelvedor.CMSList, WWA.amu (args [1]), WWA.amu (args [2]), WWA.amu (args [3]), WWA.amu (args [4]), WWA.amu (args [5]), WWA.amu (args [6]), WWA.amu (args [7]), args [8] as Pelvedor.CMSListContent)), new string[] { BIN.N(595603), BIN.N(595811), BIN.N(595828), BIN.N(595849), BIN.N(595882), BIN.N(595903), BIN.N(595928), BIN.N(595961), BIN.N(595634) })));
 		}
 		
 		
@@ -277,7 +277,7 @@ namespace A
 		private static void NavigateToController (object[] args)
 		{
 			// A non-BPA argument becomes null and so takes the null-target path in NavigateTo.
-			KBA.NavigateTo (args [0] as BPA);
+			KBA.NavigateTo (args [0] as Pelvedor.ApplicationItem);
 		}
 		
 		private static void Share (object[] args)

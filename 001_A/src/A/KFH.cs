@@ -5,10 +5,10 @@ namespace A
 {
 	internal interface KFH
 	{
-		HFH ActiveAlbum {
+		Pelvedor.DWAlbum ActiveAlbum {
 			get;
 		}
-		OFH ActiveTrack {
+		Pelvedor.DWTrack ActiveTrack {
 			get;
 		}
 		AudioState CT {
@@ -33,18 +33,18 @@ namespace A
 		bool UT {
 			get;
 		}
-		event Action<OFH> T;
-		event Action<HFH> O;
+		event Action<Pelvedor.DWTrack> T;
+		event Action<Pelvedor.DWAlbum> O;
 		event EventHandler<DurationChangedEventArgs> Q;
 		event EventHandler<AudioStateChangedEventArgs> X;
 		event EventHandler G;
 		void RT();
 		void NT();
-		void NT(OFH H);
+		void NT(Pelvedor.DWTrack H);
 		/// <summary>
 		/// T defaults to 0, so the album starts at its first entry unless told otherwise.
 		/// </summary>
-		void NT(HFH H, int T = 0);
+		void NT(Pelvedor.DWAlbum H, int T = 0);
 		void ZT();
 		void KT();
 		void FT();

@@ -18,12 +18,12 @@ namespace A {
 		/// <summary>
 		/// Keyed by item Id with its own format.
 		/// </summary>
-		protected override String CKN(GPL item) {
+		protected override String CKN(Pelvedor.ApplicationItem item) {
 			return String.Format(OJK.N(127031), item.Id);
 		}
-		protected override TCL  RKN(GPL item) {
+		protected override TCL  RKN(Pelvedor.ApplicationItem item) {
 			// Same HBL type as NGL, but with a different flag set.
-			return new HBL(item, false, true, false);
+			return new A.ChildrenDataSource(item, false, true, false);
 		}
 	}
 }

@@ -6,7 +6,7 @@ using System;
 
 namespace A
 {
-	[PNU(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal sealed class KNB
     {
         public DateTime N;

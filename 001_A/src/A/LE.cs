@@ -9,7 +9,7 @@ namespace A
 	/// </summary>
 	internal interface LE : IAMUpdateable
 	{
-		void SCT(XGT item);
+		void SCT(Pelvedor.ApplicationItem item);
 
 		void IAMUpdateable.UpdateFromApplicationItem(ApplicationItem newItem)
 		{

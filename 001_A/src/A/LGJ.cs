@@ -3,5 +3,5 @@ namespace A
     /// <summary>
     /// Callback invoked with a single event argument.
     /// </summary>
-    delegate void EventCallback(HGJ e);
+    delegate void EventCallback(A.StoredValue e);
 }

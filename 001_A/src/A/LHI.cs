@@ -19,7 +19,7 @@ namespace A
 		/// A column that isn't nullable makes the field required. Control holds the data type id as
 		/// text. Type and Group stay unset.
 		/// </summary>
-		internal LHI(COK column) : this()
+		internal LHI(Pelvedor.DataModel.AMDataField column) : this()
 		{
 			Binding = column.Name;
 			Text = column.DisplayName;

@@ -15,15 +15,15 @@ namespace A
         /// Gets or sets the locked application item.
         /// </summary>
         /// <value>The locked application item.</value>
-        internal HVX LockedApplicationItem { get; set; }
+        internal Pelvedor.ApplicationItem LockedApplicationItem { get; set; }
 
         /// <summary>
         /// Q, Y and W are defined by subclasses.
         /// </summary>
         internal abstract bool Q();
 
-        internal abstract bool Y(DQX X);
+        internal abstract bool Y(Pelvedor.ArgumentStore X);
 
-        internal abstract bool W(DQX X);
+        internal abstract bool W(Pelvedor.ArgumentStore X);
     }
 }

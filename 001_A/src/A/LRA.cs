@@ -8,7 +8,7 @@ using Pelvedor.IoC;
 /// <summary>
 /// ServiceLocationRegistration encapsulates an entry in the ServiceContainer.
 /// </summary>
-internal sealed class LRA : HRA
+internal sealed class LRA : Pelvedor.IoC.RegisteredServiceTypeInfo
 {
     private object O;
 

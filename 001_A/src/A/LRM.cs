@@ -3,7 +3,7 @@ using Pelvedor.DataModels;
 
 namespace A
 {
-	[ZAD(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal sealed class LRM : CMSListContent
 	{
 		private CMSListContent categoryContent;

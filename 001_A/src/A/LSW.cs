@@ -13,9 +13,9 @@ namespace A
     /// </summary>
     internal interface LSW
     {
-        void W(Guid I, string W, string V, DateTime J, string Q, WLE R);
+        void W(Guid I, string W, string V, DateTime J, string Q, Pelvedor.ArgumentStore R);
 
-        void W(Guid I, string W, DateTime V, string J, WLE Q, CZW R = CZW.I);
+        void W(Guid I, string W, DateTime V, string J, Pelvedor.ArgumentStore Q, CZW R = CZW.I);
 
         void V(Guid I);
         /// <summary>

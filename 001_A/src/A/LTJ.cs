@@ -5,7 +5,7 @@ namespace A
     /// <summary>
     /// Item list whose elements must derive from GTJ.
     /// </summary>
-    [GKO(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface LTJ<TItem> where TItem : IGalleryItem
     {
         List<TItem> NH
@@ -14,7 +14,7 @@ namespace A
         }
 
         void YN();
-        event KIJ HP;
-        event OIJ MP;
+        event A.DataChangedHandler HP;
+        event A.FailedHandler MP;
     }
 }

@@ -7,7 +7,7 @@ namespace A
 	/// </summary>
 	internal static class LVL
 	{
-		internal static string Q(GPL gpl)
+		internal static string Q(Pelvedor.ApplicationItem gpl)
 		{
 			if (gpl == null)
 			{
@@ -16,7 +16,7 @@ namespace A
 			return BN.aeo(gpl[OJK.N(60293)]).Trim();
 		}
 
-		internal static string N(GPL gpl)
+		internal static string N(Pelvedor.ApplicationItem gpl)
 		{
 			if (gpl == null)
 			{
@@ -25,7 +25,7 @@ namespace A
 			return BN.aeo(gpl[OJK.N(177603)]).Trim();
 		}
 
-		internal static string T(GPL gpl)
+		internal static string T(Pelvedor.ApplicationItem gpl)
 		{
 			if (gpl == null)
 			{

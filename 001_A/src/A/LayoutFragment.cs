@@ -8,13 +8,13 @@ using System;
 
 namespace A
 {
-    internal class LayoutFragment<TContent> : BW
+    internal class LayoutFragment<TContent> : Pelvedor.BaseFragment
     {
         private Pelvedor.Style style;
 
         private string template;
 
-        internal BML Layout
+        internal Pelvedor.LayoutTemplate Layout
         {
             get;
             private set;
@@ -83,7 +83,7 @@ namespace A
 
             if (this.Layout == null)
             {
-                this.Layout = HI.BuildView(BML.LoadDefinition(this.Template), base.Activity, null, this.Style, this);
+                this.Layout = Pelvedor.LayoutManager.BuildView(Pelvedor.LayoutTemplate.LoadDefinition(this.Template), base.Activity, null, this.Style, this);
             }
 
             // Runs on every attach, because content set while no layout existed was never shown.

@@ -426,7 +426,7 @@ namespace A
 
 		internal static Logger Error(Exception exception)
 		{
-			return Instance.Write(Logger.Level.Error, KOZ.Z(184024), new CJB(exception));
+			return Instance.Write(Logger.Level.Error, KOZ.Z(184024), new System.DebuggableException(exception));
 		}
 
 		internal static Logger Warning(String format, params Object[] args)
@@ -436,7 +436,7 @@ namespace A
 
 		internal static Logger Warning(Exception exception)
 		{
-			return Instance.Write(Logger.Level.Warning, KOZ.Z(184024), new CJB(exception));
+			return Instance.Write(Logger.Level.Warning, KOZ.Z(184024), new System.DebuggableException(exception));
 		}
 
 		internal static Logger Debug(String format, params Object[] args)
@@ -461,7 +461,7 @@ namespace A
 
 		internal static Logger Trace(Exception exception)
 		{
-			return Instance.Write(Logger.Level.Trace, KOZ.Z(184024), new CJB(exception));
+			return Instance.Write(Logger.Level.Trace, KOZ.Z(184024), new System.DebuggableException(exception));
 		}
 
 		internal static Logger Trace(String format, params Object[] args)
@@ -520,7 +520,7 @@ namespace A
 
 		internal static Logger Critical(Exception exception)
 		{
-			return Instance.Write(Logger.Level.Critical, KOZ.Z(184024), new CJB(exception));
+			return Instance.Write(Logger.Level.Critical, KOZ.Z(184024), new System.DebuggableException(exception));
 		}
 
 		internal static String ReadLogFiles()

@@ -99,29 +99,29 @@ namespace A
     /// Turns one input into bytes. Other delegates here take byte[] input, so this can feed them.
     /// </summary>
     internal delegate byte[] ATF<D>( D input );
-    [MDF(AllMembers=true)]
+    [Pelvedor.Preserve(AllMembers=true)]
     internal interface BBF
     {
         #region Instance Methods
-        void EP( JAF D );
+        void EP( Pelvedor.ApplicationItem D );
         void KP( FOL D );
         void RP();
         void SP();
-        void JP( XWL D );
+        void JP( Pelvedor.Services.ShakeInfo D );
         void VP();
         void HP();
         #endregion
         #region Instance Properties
         bool Allowed{get;set;}
-        List<XWL> MP{get;}
+        List<Pelvedor.Services.ShakeInfo> MP{get;}
         #endregion
         #region Instance Events
         /// <summary>
         /// XP carries no data, IP a whole sequence of XWL and OP a single XWL.
         /// </summary>
         event Action XP;
-        event Action<IEnumerable<XWL>> IP;
-        event Action<XWL> OP;
+        event Action<IEnumerable<Pelvedor.Services.ShakeInfo>> IP;
+        event Action<Pelvedor.Services.ShakeInfo> OP;
         #endregion
     }
     internal interface BZC

@@ -7,7 +7,7 @@ namespace A{
 		/// <summary>
 		/// C returns the result directly, while Z returns it as a Task.
 		/// </summary>
-		ExternalWebCallResult C(TVB request);
-		Task<ExternalWebCallResult> Z(TVB request);
+		ExternalWebCallResult C(Pelvedor.ExternalWebCall request);
+		Task<ExternalWebCallResult> Z(Pelvedor.ExternalWebCall request);
 	}
 }

@@ -13,7 +13,7 @@ namespace A
 
 		object APT { get; }
 
-		XGT PPT(object item);
+		Pelvedor.ApplicationItem PPT(object item);
 
 		System.Collections.IList IAMNextPrevious.CurrentCollection
 		{

@@ -14,7 +14,7 @@ namespace A
 			get;
 		}
 		void WG();
-		event BKH WTH;
-		event HKH ETH;
+		event A.DataChangedHandler WTH;
+		event A.FailedHandler ETH;
 	}
 }

@@ -9,10 +9,10 @@ namespace A {
         internal MSI() {
             _typeRegistrations = new List<KeyValuePair<Guid, Type>>();
             _propertiesByType = new List<KeyValuePair<Guid, List<PropertyInfo>>>();
-            _allProps = new Dictionary<WSI, ReadOnlyCollection<PropertyInfo>>();
-            _allFields = new Dictionary<WSI, ReadOnlyCollection<FieldInfo>>();
-            _allConstructors = new Dictionary<WSI, ReadOnlyCollection<ConstructorInfo>>();
-            _allMethods = new Dictionary<WSI, ReadOnlyCollection<MethodInfo>>();
+            _allProps = new Dictionary<Pelvedor.TypeSignature, ReadOnlyCollection<PropertyInfo>>();
+            _allFields = new Dictionary<Pelvedor.TypeSignature, ReadOnlyCollection<FieldInfo>>();
+            _allConstructors = new Dictionary<Pelvedor.TypeSignature, ReadOnlyCollection<ConstructorInfo>>();
+            _allMethods = new Dictionary<Pelvedor.TypeSignature, ReadOnlyCollection<MethodInfo>>();
             _runtimeMethodsByKeypair = new Dictionary<KeyValuePair<Type, BindingFlags>, List<MethodInfo>>();
             // Registrations are read once here, so an MSI built before AddTypes never sees the
             // types added later.
@@ -97,10 +97,10 @@ namespace A {
         readonly List<KeyValuePair<Guid, Type>> _typeRegistrations;
         readonly List<KeyValuePair<Guid, List<PropertyInfo>>> _propertiesByType;
         static ReadOnlyCollection<Type> _types;
-        readonly Dictionary<WSI, ReadOnlyCollection<PropertyInfo>> _allProps;
-        readonly Dictionary<WSI, ReadOnlyCollection<FieldInfo>> _allFields;
-        readonly Dictionary<WSI, ReadOnlyCollection<ConstructorInfo>> _allConstructors;
-        readonly Dictionary<WSI, ReadOnlyCollection<MethodInfo>> _allMethods;
+        readonly Dictionary<Pelvedor.TypeSignature, ReadOnlyCollection<PropertyInfo>> _allProps;
+        readonly Dictionary<Pelvedor.TypeSignature, ReadOnlyCollection<FieldInfo>> _allFields;
+        readonly Dictionary<Pelvedor.TypeSignature, ReadOnlyCollection<ConstructorInfo>> _allConstructors;
+        readonly Dictionary<Pelvedor.TypeSignature, ReadOnlyCollection<MethodInfo>> _allMethods;
 
         readonly Dictionary<KeyValuePair<Type, BindingFlags>, List<MethodInfo>> _runtimeMethodsByKeypair;
         internal List<MethodInfo> this[Type type, BindingFlags flags] {
@@ -221,7 +221,7 @@ namespace A {
         }
         internal ReadOnlyCollection<PropertyInfo> GetPropertiesForType(Type type, BindingFlags flags) {
             BHI.N(WEB.U(82667), type);
-            var key = new WSI(type, ASI.Properties, flags);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Properties, flags);
             // Entries are keyed by type, member kind and flags; no attribute filter is part of
             // this key, so it differs from the filtered lookups below.
             if (false != _allProps.ContainsKey(key)) { return _allProps[key]; }
@@ -229,7 +229,7 @@ namespace A {
         }
         private ReadOnlyCollection<PropertyInfo> _PrepareProperties(Type type, BindingFlags flags) {
             BHI.N(WEB.U(82667), type);
-            var key = new WSI(type, ASI.Properties, flags);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Properties, flags);
             var propertyInfos = new ReadOnlyCollection<PropertyInfo>(type.GetProperties(flags).ToList());
             // Add throws if the key is already present, so this must only run after the caller has
             // found the key missing.
@@ -242,7 +242,7 @@ namespace A {
         internal ReadOnlyCollection<PropertyInfo> GetPropertiesForType(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
-            var key = new WSI(type, ASI.Properties, flags).V(withCustomAttributes);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Properties, flags).V(withCustomAttributes);
             if(_allProps.ContainsKey(key)) { return _allProps[key]; }
             return _GetProperties(type, flags, withCustomAttributes);
         }
@@ -253,7 +253,7 @@ namespace A {
         private ReadOnlyCollection<PropertyInfo> _GetProperties(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
-            var key = new WSI(type, ASI.Properties, flags).V(withCustomAttributes);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Properties, flags).V(withCustomAttributes);
             if(_allProps.ContainsKey(key)) { return _allProps[key]; }
 
             var props = type.GetProperties(flags).ToList();
@@ -273,7 +273,7 @@ namespace A {
         internal ReadOnlyCollection<FieldInfo> GetFields(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
-            var key = new WSI(type, ASI.Fields, flags).V(withCustomAttributes);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Fields, flags).V(withCustomAttributes);
             if(_allFields.ContainsKey(key)) { return _allFields[key]; }
             return _GetFields(type, flags, withCustomAttributes);
         }
@@ -284,7 +284,7 @@ namespace A {
         private ReadOnlyCollection<FieldInfo> _GetFields(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
-            var key = new WSI(type, ASI.Fields, flags).V(withCustomAttributes);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Fields, flags).V(withCustomAttributes);
             if(_allFields.ContainsKey(key)) { return _allFields[key]; }
 
             var fields = type.GetFields(flags).ToList();
@@ -313,14 +313,14 @@ namespace A {
         internal ReadOnlyCollection<MethodInfo> GetMethodsForType(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
-            var key = new WSI(type, ASI.Methods, flags).V(withCustomAttributes);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Methods, flags).V(withCustomAttributes);
             if(_allMethods.ContainsKey(key)) { return _allMethods[key]; }
             return _GetMethodsForType(type, flags, withCustomAttributes);
         }
         private ReadOnlyCollection<MethodInfo> _GetMethodsForType(Type type, BindingFlags flags, Type[] withCustomAttributes) {
             BHI.N(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
-            var key = new WSI(type, ASI.Methods, flags).V(withCustomAttributes);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Methods, flags).V(withCustomAttributes);
             if(_allMethods.ContainsKey(key)) { return _allMethods[key]; }
 
             var methods = type.GetMethods(flags).ToList();
@@ -333,7 +333,7 @@ namespace A {
         }
         internal ReadOnlyCollection<ConstructorInfo> GetConstructors(Type type, BindingFlags flags) {
             BHI.N(WEB.U(82667), type);
-            var key = new WSI(type, ASI.Constructors, flags);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Constructors, flags);
             if(_allConstructors.ContainsKey(key)) { return _allConstructors[key]; }
             return _GetConstructors(type, flags);
         }
@@ -342,7 +342,7 @@ namespace A {
             BHI.N(types);
             // The key includes the exact parameter types via G, so it never collides with the
             // all-constructors key used by GetConstructors.
-            var key = new WSI(type, ASI.Constructors, flags).G(types);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Constructors, flags).G(types);
             if (_allConstructors.ContainsKey(key)) {
                 var info = _allConstructors[key];
                 // A cached entry holds at most one constructor, the one matched earlier.
@@ -355,7 +355,7 @@ namespace A {
         private ConstructorInfo _GetConstructor(Type type, BindingFlags flags, params Type[] types) {
             BHI.N(WEB.U(82667), type);
             BHI.N(types);
-            var key = new WSI(type, ASI.Constructors, flags).G(types);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Constructors, flags).G(types);
             if (_allConstructors.ContainsKey(key)) {return _allConstructors[key].FirstOrDefault();}
             var constructors = GetConstructors(type, flags)
                 .Select(constructor => new { Constructor = constructor, Parameters = constructor.GetParameters() })
@@ -381,7 +381,7 @@ namespace A {
         }
         private ReadOnlyCollection<ConstructorInfo> _GetConstructors(Type type, BindingFlags flags) {
             BHI.N(WEB.U(82667), type);
-            var key = new WSI(type, ASI.Constructors, flags);
+            var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Constructors, flags);
             if(_allConstructors.ContainsKey(key)) { return _allConstructors[key]; }
             var constructors = new ReadOnlyCollection<ConstructorInfo>(type.GetConstructors(flags).ToList());
             // The indexer overwrites rather than throws, so a repeated prepare for the same key is

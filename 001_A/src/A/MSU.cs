@@ -7,7 +7,7 @@ namespace A
     /// match the incoming JSON keys, so renaming any of them silently leaves that field at its
     /// default.
     /// </summary>
-    [SNU(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class MSU
     {
         #region Private Variables

@@ -4,6 +4,6 @@ namespace A {
 	/// Holds an HSE request that can be read and written.
 	/// </summary>
 	internal interface MXE {
-		HSE Request { get; set; }
+		Pelvedor.NetworkRequest Request { get; set; }
 	}
 }

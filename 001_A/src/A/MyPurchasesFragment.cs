@@ -11,13 +11,13 @@ namespace A
 
 	[Pelvedor.UI.AMRootID(Resource.Id.InternalChargingCreditsClaimFragment)]
 	[Pelvedor.UI.AMLayout(2130903081)]
-	internal sealed class MyPurchasesFragment : OO
+	internal sealed class MyPurchasesFragment : Pelvedor.WidgetBase
 		{
-		private RON amountInput;
+		private Pelvedor.Widgets.DWSpinner amountInput;
 		private DWButton removeButton;
 		private DWButton closeButton;
-		private BML contentView;
-		private BD container;
+		private Pelvedor.LayoutTemplate contentView;
+		private Pelvedor.DWLinearLayout container;
 
 		internal const string ItemTemplate = "<container direction=\"vertical\"><container direction=\"horizontal\" padding=\"0\" height=\"content_wrap\"><image data-field=\"ImageId\" width=\"80\" height=\"80\" gravity=\"Top\" scaletype=\"ScaleAspectFit\" padding=\"11,0,0,11\"></image><container direction=\"vertical\" padding=\"11\" gravity=\"top\"><label data-field=\"name\" fontSize=\"17\" bold=\"1\" TextColor=\"TitleColor\" contentAlignment=\"left\" maxlines=\"2\" padding=\"0,0,5,0\"/><label value=\"AM:TruncateWithDots([{data:Description}],[70])\" fontSize=\"15\" TextColor=\"BodyColor\" ContentAlignment=\"left\" padding=\"0\" maxlines=\"3\"/></container></container><image value=\"\" backgroundColor=\"SupportColor\" height=\"1\" width=\"fill_parent\" gravity=\"bottom\" padding=\"0\"></image><container direction=\"horizontal\" padding=\"5,11,5,105\" height=\"content_wrap\"><container direction=\"horizontal\" padding=\"0\"><label data-field=\"Amount\" fontSize=\"15\" width=\"wrap_content\" bold=\"1\" TextColor=\"TitleColor\" contentAlignment=\"left\" maxlines=\"1\"/><label value=\"x\" fontSize=\"15\" width=\"wrap_content\" padding=\"0,5,0,5\" TextColor=\"Supportcolor\" ContentAlignment=\"left\" /><label value=\"AM:FormatCurrency([{data:Price}])\" fontSize=\"15\" width=\"wrap_content\" TextColor=\"Supportcolor\" contentAlignment=\"left\" maxlines=\"1\"/></container><container direction=\"vertical\" width=\"wrap_content\" padding=\"0\"><label value=\"AM:FormatCurrency([{data:SubTotal}])\" width=\"wrap_content\" fontSize=\"16\" bold=\"1\" TextColor=\"TitleColor\" contentAlignment=\"right\" maxlines=\"1\"/></container></container><image value=\"\" backgroundColor=\"SupportColor\" height=\"1\" width=\"fill_parent\" gravity=\"bottom\" padding=\"0\"></image></container>";
 
@@ -175,14 +175,14 @@ namespace A
 		private void BuildView() {
 			ScrollView scrollView = this.GetRootViewAs<ScrollView>(true);
 
-			container = new BD(this.Context);
+			container = new Pelvedor.DWLinearLayout(this.Context);
 			container.YIN(Android.Widget.Orientation.Vertical);
 
-			this.contentView	= HI.BuildView(BML.LoadDefinition(GSL.Q(ApplicationItem[OJK.N(238488)], OJK.N(238525))), this.Context, this.container, ApplicationItem.OT, this);
+			this.contentView	= Pelvedor.LayoutManager.BuildView(Pelvedor.LayoutTemplate.LoadDefinition(GSL.Q(ApplicationItem[OJK.N(238488)], OJK.N(238525))), this.Context, this.container, ApplicationItem.OT, this);
 			this.contentView.DataBind(CurrentItem, false);
 
 			// The change handler is attached before G is set, so the handler may run during setup.
-			this.amountInput	= new RON(this.Context, ApplicationItem.OT);
+			this.amountInput	= new Pelvedor.Widgets.DWSpinner(this.Context, ApplicationItem.OT);
 			this.amountInput.R               += AmountInput_Changed;
 			this.amountInput.G               = BN.aen(CurrentItem[OJK.N(235673)]);
 			// The picker limits the value to 1–1000. UpdateAmount still accepts other values when

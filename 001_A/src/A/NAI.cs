@@ -13,7 +13,7 @@ namespace A {
     {
         private static readonly string[] reservedKeys;
         private static MSI          registry;
-        private static readonly QVI store;
+        private static readonly Pelvedor.Services.ICMSDataService store;
 
         internal static readonly BindingFlags R;
         internal static readonly BindingFlags Q;
@@ -26,7 +26,7 @@ namespace A {
             Q                       = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             V                       = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
             registry                = new MSI();
-            store                   = Pelvedor.IoC.ServiceLocator.Default.Resolve<QVI>();
+            store                   = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.ICMSDataService>();
         }
 
         #region TYPE REGISTATIONS
@@ -207,7 +207,7 @@ namespace A {
             }
         }
 
-        private static bool         IsRelationMatch(UNI relation, string localColumn, string tableName, string foreignColumn)
+        private static bool         IsRelationMatch(Pelvedor.DataModel.AMForeignKey relation, string localColumn, string tableName, string foreignColumn)
         {
             if (relation.LocalColumn.Name.Equals(localColumn, StringComparison.OrdinalIgnoreCase))
                 if (relation.ForeignCMSList.DataTable.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase))
@@ -228,10 +228,10 @@ namespace A {
             return                  segment;
         }
 
-        public static void           T(Pelvedor.CMSList list, string path, out List<UNI> relations, out string field, out List<BKI> filters)
+        public static void           T(Pelvedor.CMSList list, string path, out List<Pelvedor.DataModel.AMForeignKey> relations, out string field, out List<Pelvedor.IAMFilter> filters)
         {
-            relations               = new List<UNI>();
-            filters                 = new List<BKI>();
+            relations               = new List<Pelvedor.DataModel.AMForeignKey>();
+            filters                 = new List<Pelvedor.IAMFilter>();
             
             string                  filter;
             string[]                parts   = path.Split('!');
@@ -247,8 +247,8 @@ namespace A {
                 // The array is copied to a local so the lambda captures this pass's segments
                 // rather than the variable that is reassigned at the end of the loop.
                 string[]            current = segments;
-                Func<UNI, bool>     match = l => IsRelationMatch(l, current[0], tableName, current[2]);
-                UNI                 relation = list.RelatedCmsLists.FirstOrDefault(match);
+                Func<Pelvedor.DataModel.AMForeignKey, bool>     match = l => IsRelationMatch(l, current[0], tableName, current[2]);
+                Pelvedor.DataModel.AMForeignKey                 relation = list.RelatedCmsLists.FirstOrDefault(match);
                 if (relation == null)   relation = list.ExternalRelatedCmsLists.FirstOrDefault(match);
                 if (relation != null)
                 {
@@ -259,9 +259,9 @@ namespace A {
                     if (!string.IsNullOrEmpty(filter))
                     {
                         string[] condition = filter.Split('=');
-                        XCU column = relation.ForeignCMSList.DataFields.FirstOrDefault(l => (l is XUI) && ((XUI)l).Path.EndsWith(condition[0] + WEB.U(233551)));
+                        Pelvedor.DataModel.AMDataField column = relation.ForeignCMSList.DataFields.FirstOrDefault(l => (l is Pelvedor.DataModel.WSDataField) && ((Pelvedor.DataModel.WSDataField)l).Path.EndsWith(condition[0] + WEB.U(233551)));
                         if (column != null)
-                            filters.Add(new YKI(column.Name, Pelvedor.AMFilter.Operator.Equals, condition[1].StartsWith(WEB.U(247585)) ? condition[1].Substring(1, condition[1].Length - 2) : condition[1]));
+                            filters.Add(new Pelvedor.AMFieldFilter(column.Name, Pelvedor.AMFilter.Operator.Equals, condition[1].StartsWith(WEB.U(247585)) ? condition[1].Substring(1, condition[1].Length - 2) : condition[1]));
                         else filters.Add(null);
                     }
                     else filters.Add(null);
@@ -286,10 +286,10 @@ namespace A {
             }
         }
 
-        public static void           O(Pelvedor.CMSList list, string path, out List<UNI> relations, out string field, out List<BKI> filters)
+        public static void           O(Pelvedor.CMSList list, string path, out List<Pelvedor.DataModel.AMForeignKey> relations, out string field, out List<Pelvedor.IAMFilter> filters)
         {
-            relations               = new List<UNI>();
-            filters                 = new List<BKI>();
+            relations               = new List<Pelvedor.DataModel.AMForeignKey>();
+            filters                 = new List<Pelvedor.IAMFilter>();
 
             string[]                parts   = path.Split('.');
             field                   = parts.Last();
@@ -298,8 +298,8 @@ namespace A {
             // returned as the field, even when some tables are not found.
             foreach (string tableName in parts.Take(parts.Length - 1))
             {
-                Func<UNI, bool>     match = l => l.ForeignCMSList.DataTable.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase);
-                UNI                 relation = list.RelatedCmsLists.FirstOrDefault(match);
+                Func<Pelvedor.DataModel.AMForeignKey, bool>     match = l => l.ForeignCMSList.DataTable.Name.Equals(tableName, StringComparison.OrdinalIgnoreCase);
+                Pelvedor.DataModel.AMForeignKey                 relation = list.RelatedCmsLists.FirstOrDefault(match);
                 if (relation == null)   relation = list.ExternalRelatedCmsLists.FirstOrDefault(match);
                 if (relation != null)
                 {
@@ -318,11 +318,11 @@ namespace A {
             }
         }
 
-        public static bool          arr(Pelvedor.CMSList list, string path, out List<UNI> relations, out string field, out List<BKI> filters)
+        public static bool          arr(Pelvedor.CMSList list, string path, out List<Pelvedor.DataModel.AMForeignKey> relations, out string field, out List<Pelvedor.IAMFilter> filters)
         {
             if (list == null || string.IsNullOrEmpty(path)) {
-                relations               = new List<UNI>();
-                filters                 = new List<BKI>();
+                relations               = new List<Pelvedor.DataModel.AMForeignKey>();
+                filters                 = new List<Pelvedor.IAMFilter>();
                 field                   = path;
                 return                  false;
             }
@@ -331,7 +331,7 @@ namespace A {
             // cached, so it is computed again on each call.
             if (list.RelationCache != null)
             {
-                NNI             cached;
+                Pelvedor.DataModel.AMRelation             cached;
                 if (list.RelationCache.TryGetValue(path, out cached))
                 {
                     relations           = cached.Relations;
@@ -345,13 +345,13 @@ namespace A {
             // the plain dotted table chain is used.
             if (path.Contains(WEB.U(87255)))   T(list, path, out relations, out field, out filters); else O(list, path, out relations, out field, out filters);
             
-            if (relations.Count > 0)        list.RegisterRelation(path, new NNI { Relations = relations, Filters = filters, Field = field });
+            if (relations.Count > 0)        list.RegisterRelation(path, new Pelvedor.DataModel.AMRelation { Relations = relations, Filters = filters, Field = field });
 
             return relations.Count > 0;
         }
 
         public static Pelvedor.CMSListContent T(
-            Pelvedor.CMSListContent item, UNI relation, BKI filter = null)
+            Pelvedor.CMSListContent item, Pelvedor.DataModel.AMForeignKey relation, Pelvedor.IAMFilter filter = null)
         {
             if (item == null)
                                     return null;
@@ -388,7 +388,7 @@ namespace A {
         }
 
         public static IEnumerable<Pelvedor.CMSListContent> ars(
-            Pelvedor.CMSListContent item, UNI relation, BKI filter = null)
+            Pelvedor.CMSListContent item, Pelvedor.DataModel.AMForeignKey relation, Pelvedor.IAMFilter filter = null)
         {
             if (item == null)
                 return null;
@@ -581,7 +581,7 @@ namespace A {
             if (list == null) return null;
             // The marker string is removed from the column name before a case-insensitive match
             // against the list's columns.
-            XCU                     column = list.DataFields.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
+            Pelvedor.DataModel.AMDataField                     column = list.DataFields.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
             if (column == null)     return null;
 
             Pelvedor.CMSList                     foreignList = null;
@@ -597,13 +597,13 @@ namespace A {
         {
             if (list == null)       return null;
             Pelvedor.CMSList                     foreignList = T(list, columnName);
-            XCU                     column = list.DataFields.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
+            Pelvedor.DataModel.AMDataField                     column = list.DataFields.FirstOrDefault(l => l.Name.Equals(columnName.Replace(WEB.U(261745), string.Empty), StringComparison.CurrentCultureIgnoreCase));
             if (column == null)     return null;
             if (foreignList != null)
             {
                 if (column.ForeignDataFieldId.HasValue)
                 {
-                    XCU         foreignColumn = foreignList.DataFields.FirstOrDefault(l => l.Id == column.ForeignDataFieldId.Value);
+                    Pelvedor.DataModel.AMDataField         foreignColumn = foreignList.DataFields.FirstOrDefault(l => l.Id == column.ForeignDataFieldId.Value);
                     if (foreignColumn != null)
                         columnName  = foreignColumn.Name;
                 }
@@ -611,7 +611,7 @@ namespace A {
             return columnName;
         }
 
-        internal static object T<TItem>(this TItem item, XCU column) where TItem : Pelvedor.CMSListContent
+        internal static object T<TItem>(this TItem item, Pelvedor.DataModel.AMDataField column) where TItem : Pelvedor.CMSListContent
         {
             if (item == null || column == null) return null;
 
@@ -684,19 +684,19 @@ namespace A {
             return                  list.Where(l => Convert.ToString(l.GetValue(column)).Equals(expected, StringComparison.CurrentCultureIgnoreCase));
         }
 
-        internal static BKI             T(this Pelvedor.ApplicationItem node, string prefix, Pelvedor.CMSList list)
+        internal static Pelvedor.IAMFilter             T(this Pelvedor.ApplicationItem node, string prefix, Pelvedor.CMSList list)
         {
             object                  value;
             // Filters are stored in the node arguments under a prefix plus the list name, with a
             // default prefix when none is given.
-            if (node.Arguments.TryGetValue((prefix ?? WEB.U(135659)) + list.Name, out value) && value is BKI)
+            if (node.Arguments.TryGetValue((prefix ?? WEB.U(135659)) + list.Name, out value) && value is Pelvedor.IAMFilter)
             {
-                return                  value as BKI;
+                return                  value as Pelvedor.IAMFilter;
             }
             return                  null;
         }
 
-        internal static void            T(this Pelvedor.ApplicationItem node, string prefix, Pelvedor.CMSList list, BKI filter)
+        internal static void            T(this Pelvedor.ApplicationItem node, string prefix, Pelvedor.CMSList list, Pelvedor.IAMFilter filter)
         {
             node.Arguments[(prefix ?? WEB.U(135659)) + list.Name] = filter;
         }
@@ -704,7 +704,7 @@ namespace A {
         internal static Pelvedor.CMSList             O(this Pelvedor.CMSList list, Pelvedor.ApplicationItem node)
         {
             if (list == null || node == null) return null;
-            BKI                     filter = T(node, WEB.U(120259), list);
+            Pelvedor.IAMFilter                     filter = T(node, WEB.U(120259), list);
             if (filter != null)     return T(list, filter);
             return                  list;
         }
@@ -714,7 +714,7 @@ namespace A {
             return                      T(list, T<Pelvedor.CMSListContent>(list, term, columnNames));
         }
 
-        internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, BKI filter)
+        internal static Pelvedor.CMSList             T(this Pelvedor.CMSList list, Pelvedor.IAMFilter filter)
         {
             if (filter == null)     return list;
             return                      T(list, list.Where(filter.Function));
@@ -726,10 +726,10 @@ namespace A {
             // A null term returns the input list itself, while an empty term matches every item
             // because every string contains the empty string.
             if (term == null)               return items;
-            List<XCU>               columns = new List<XCU>();
+            List<Pelvedor.DataModel.AMDataField>               columns = new List<Pelvedor.DataModel.AMDataField>();
             foreach (string name in columnNames.Distinct())
             {
-                XCU                 column = items.DataFields.FirstOrDefault(l => l.Name.Equals(name.Trim(), StringComparison.CurrentCultureIgnoreCase));
+                Pelvedor.DataModel.AMDataField                 column = items.DataFields.FirstOrDefault(l => l.Name.Equals(name.Trim(), StringComparison.CurrentCultureIgnoreCase));
                 if (column != null) columns.Add(column);
             }
 
@@ -741,7 +741,7 @@ namespace A {
             Pelvedor.CMSList<TItem>              found   = new Pelvedor.CMSList<TItem>((object)items as Pelvedor.CMSList, false);
             foreach (TItem item in items)
             {
-                foreach (XCU column in columns)
+                foreach (Pelvedor.DataModel.AMDataField column in columns)
                 {
                     // Matching is a substring test on lowercased text, and the break keeps an item
                     // from being added twice when several columns match.
@@ -817,8 +817,8 @@ namespace A {
                     string                      column                  = string.Join(WEB.U(140559), words.Except(new[] { words.Last() }));
                     string                      direction               = words.Last();
                     if (direction.Equals(WEB.U(232467)))
-                        sorters.Add(new NSI<Pelvedor.CMSListContent>(EAI.Ascending, l => l.GetValue(column)));
-                    else if (direction.Equals(WEB.U(232474)))       sorters.Add(new NSI<Pelvedor.CMSListContent>(EAI.Descending, l => l.GetValue(column)));
+                        sorters.Add(new NSI<Pelvedor.CMSListContent>(Pelvedor.SortDirection.Ascending, l => l.GetValue(column)));
+                    else if (direction.Equals(WEB.U(232474)))       sorters.Add(new NSI<Pelvedor.CMSListContent>(Pelvedor.SortDirection.Descending, l => l.GetValue(column)));
                     else
                         sorters.Add(new NSI<Pelvedor.CMSListContent>(l => l.GetValue(expression)));
                 }
@@ -842,10 +842,10 @@ namespace A {
             return sorted;
         }
 
-        private static BKI          FindFilter(Pelvedor.ApplicationItem node, Pelvedor.CMSList list)
+        private static Pelvedor.IAMFilter          FindFilter(Pelvedor.ApplicationItem node, Pelvedor.CMSList list)
         {
             if (node == null) return null;
-            BKI                 filter = T(node, WEB.U(120259), list);
+            Pelvedor.IAMFilter                 filter = T(node, WEB.U(120259), list);
             if (filter != null) return filter;
             // The filter is searched from the node up through its parents, and the nearest one
             // wins.
@@ -856,7 +856,7 @@ namespace A {
         {
             Pelvedor.CMSList                     list   = T(node, true);
             if (list == null)               return null;
-            BKI                     filter = FindFilter(node, list);
+            Pelvedor.IAMFilter                     filter = FindFilter(node, list);
             // Node filter first, then the inherited filter, then sort, each step working on the
             // copy the previous one made.
             Pelvedor.CMSList                     result = J(T(T(list, node), filter), node);

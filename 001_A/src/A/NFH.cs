@@ -7,7 +7,7 @@ namespace A
 		/// <summary>
 		/// Takes one OZH; the other members take no arguments except U.
 		/// </summary>
-		void O(OZH H);
+		void O(Pelvedor.PropertyBag H);
 		void Q();
 		void X();
 		void G();

@@ -8,14 +8,14 @@ namespace A {
 		/// The type check is exact, so a subclass of List&lt;BIK&gt; is not accepted. An Pelvedor.CMSList page
 		/// is converted. Anything else, or null, gives null.
 		/// </summary>
-		internal static List<BIK> Q(object value, DPI configuration) {
+		internal static List<Pelvedor.IVideo> Q(object value, Pelvedor.ApplicationItem configuration) {
 			if ((value == null)) {
 				return null;
 			}
 
 			Type t;
-			if (((t = value.GetType())).Equals(typeof(List<BIK>))) {
-				return (List<BIK>) (value);
+			if (((t = value.GetType())).Equals(typeof(List<Pelvedor.IVideo>))) {
+				return (List<Pelvedor.IVideo>) (value);
 			}
 
 			if (t.Equals(typeof(Pelvedor.CMSList))) {
@@ -28,9 +28,9 @@ namespace A {
 		/// <summary>
 		/// Acts only when there is exactly one data source; otherwise ControllerType is left as is.
 		/// </summary>
-		internal static void PreInitializeWidget(DPI item, System.Type controllerType, System.Type detailControllerType, System.Type playlistControllerType) {
+		internal static void PreInitializeWidget(Pelvedor.ApplicationItem item, System.Type controllerType, System.Type detailControllerType, System.Type playlistControllerType) {
 			if ((item.DataSources.Count == 1)) {
-				DPI ds = Enumerable.FirstOrDefault<DPI>(item.DataSources);
+				Pelvedor.ApplicationItem ds = Enumerable.FirstOrDefault<Pelvedor.ApplicationItem>(item.DataSources);
 				// A data source matching that widget id hands the item over to QHK, and nothing
 				// else here runs.
 				if (Q(item, ds)) {
@@ -46,7 +46,7 @@ namespace A {
 					Pelvedor.BaseCMSDataSource feed = new Pelvedor.BaseCMSDataSource(item, default(Guid?), true);
 					Pelvedor.CMSList page = feed.DataObject as Pelvedor.CMSList;
 					if ((page != null) && (page.Count == 1)) {
-						List<BIK> cl = ToVideoList(page, item);
+						List<Pelvedor.IVideo> cl = ToVideoList(page, item);
 						if ((cl != null)) {
 							item.ControllerType = detailControllerType;
 							Q(item, cl.FirstOrDefault(), cl);
@@ -66,7 +66,7 @@ namespace A {
 			}
 		}
 
-		internal static Boolean Q(DPI item, DPI ds) {
+		internal static Boolean Q(Pelvedor.ApplicationItem item, Pelvedor.ApplicationItem ds) {
 			if (String.Equals(ds.WidgetId, MBZ.I(79233), StringComparison.OrdinalIgnoreCase)) {
 				if (item.CustomProperties.AllKeys.Contains(MBZ.I(42756))) {
 					// Removed first so the non-overwriting copy below can take this key from ds.
@@ -88,7 +88,7 @@ namespace A {
 		/// <summary>
 		/// Unknown data-source widgets leave the mode key unchanged.
 		/// </summary>
-		internal static void arp(DPI item, DPI ds) {
+		internal static void arp(Pelvedor.ApplicationItem item, Pelvedor.ApplicationItem ds) {
 			String widget = ds.Widget;
 			if ((widget == MBZ.I(188108))) {
 				item[MBZ.I(42756)] = MBZ.I(70942);
@@ -114,7 +114,7 @@ namespace A {
 		/// Without overwrite, existing keys are kept and logged. With overwrite, they are removed
 		/// and then reassigned.
 		/// </summary>
-		internal static void Q(DPI target, DPI source, Boolean overwrite, params String[] keys) {
+		internal static void Q(Pelvedor.ApplicationItem target, Pelvedor.ApplicationItem source, Boolean overwrite, params String[] keys) {
 			foreach (String key in keys) {
 				if (Enumerable.Contains(target.CustomProperties.AllKeys, key)) {
 					if ((!overwrite)) {
@@ -129,7 +129,7 @@ namespace A {
 			}
 		}
 
-		internal static DPI Q(DPI ui, System.Type cc) {
+		internal static Pelvedor.ApplicationItem Q(Pelvedor.ApplicationItem ui, System.Type cc) {
 			return ui.UE(ui.Caption, cc, true, null, Array.Empty<KeyValuePair<string, string>>());
 		}
 
@@ -137,19 +137,19 @@ namespace A {
 		/// Order matters: the mode comes from ds, then the ds fields, then the csi fields. Widget
 		/// is taken from csi last.
 		/// </summary>
-		internal static void Q(DPI item, DPI ds, DPI csi) {
+		internal static void Q(Pelvedor.ApplicationItem item, Pelvedor.ApplicationItem ds, Pelvedor.ApplicationItem csi) {
 			arp(item, ds);
 			Q(item, ds, true, MBZ.I(29993), MBZ.I(47584), MBZ.I(188405), MBZ.I(187208));
 			Q(item, csi, true, MBZ.I(88283), MBZ.I(188077));
 			item.Widget = csi.Widget;
 		}
 
-		internal static void Q(DPI item, BIK video, List<BIK> list) {
+		internal static void Q(Pelvedor.ApplicationItem item, Pelvedor.IVideo video, List<Pelvedor.IVideo> list) {
 			item.Arguments[MBZ.I(18707)] = video;
 			item.Arguments[MBZ.I(79152)] = list;
 		}
 
-		internal static void Q(DPI item, DPI plfi, Pelvedor.IPlayList playlist) {
+		internal static void Q(Pelvedor.ApplicationItem item, Pelvedor.ApplicationItem plfi, Pelvedor.IPlayList playlist) {
 			BHI.Q(MBZ.I(45860), item);
 			BHI.Q(MBZ.I(70457), plfi);
 			BHI.Q(MBZ.I(188420), playlist);
@@ -166,27 +166,27 @@ namespace A {
 			item.Widget = plfi.Widget;
 		}
 
-		internal static void Q(DPI item, out BIK video, out List<BIK> list) {
-			video = RUI.Q<BIK>(item, MBZ.I(18707), null);
-			list = RUI.Q<List<BIK>>(item, MBZ.I(79152), null);
+		internal static void Q(Pelvedor.ApplicationItem item, out Pelvedor.IVideo video, out List<Pelvedor.IVideo> list) {
+			video = RUI.Q<Pelvedor.IVideo>(item, MBZ.I(18707), null);
+			list = RUI.Q<List<Pelvedor.IVideo>>(item, MBZ.I(79152), null);
 		}
 
-		internal static void Q(BIK video, List<BIK> list, Action<BIK> callback) {
+		internal static void Q(Pelvedor.IVideo video, List<Pelvedor.IVideo> list, Action<Pelvedor.IVideo> callback) {
 			if (((video != null) && (list != null))) {
 				// The index passed is IndexOf + 1. A video not in the list gives 0.
-				callback(EWI.O<BIK>(list, list.IndexOf(video) + 1));
+				callback(EWI.O<Pelvedor.IVideo>(list, list.IndexOf(video) + 1));
 			}
 		}
 
-		internal static void I(BIK video, List<BIK> list, Action<BIK> callback) {
+		internal static void I(Pelvedor.IVideo video, List<Pelvedor.IVideo> list, Action<Pelvedor.IVideo> callback) {
 			if (((video != null) && (list != null))) {
 				// The index passed is IndexOf − 1. For the first video, or one not in the list,
 				// this is −1 or −2.
-				callback(EWI.O<BIK>(list, list.IndexOf(video) - 1));
+				callback(EWI.O<Pelvedor.IVideo>(list, list.IndexOf(video) - 1));
 			}
 		}
 
-		private static List<BIK> ToVideoList(Pelvedor.CMSList l, DPI ds) {
+		private static List<Pelvedor.IVideo> ToVideoList(Pelvedor.CMSList l, Pelvedor.ApplicationItem ds) {
 			IEnumerable<Pelvedor.CMSListContent> cll = l;
 			Guid applicationItemId = SK.aek(ds[MBZ.I(79306)]);
 			// An empty Guid means no filtering by application item.
@@ -194,10 +194,10 @@ namespace A {
 				cll = Enumerable.Where(cll, cl => Object.Equals(cl.ApplicationItemId, applicationItemId));
 			}
 
-			return new List<BIK>(Enumerable.Select<Pelvedor.CMSListContent, BIK>(cll, cl => new ZIK(cl)));
+			return new List<Pelvedor.IVideo>(Enumerable.Select<Pelvedor.CMSListContent, Pelvedor.IVideo>(cll, cl => new ZIK(cl)));
 		}
 
-		internal static Pelvedor.IPlayList Q(DPI item) {
+		internal static Pelvedor.IPlayList Q(Pelvedor.ApplicationItem item) {
 			BHI.Q(MBZ.I(107314), item);
 			return RUI.Q<Pelvedor.IPlayList>(item, MBZ.I(188543), null);
 		}

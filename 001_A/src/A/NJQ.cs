@@ -7,7 +7,7 @@ namespace A
 {
 	abstract class NJQ : LinearLayout
 	{
-		internal BQC ContentLock
+		internal Pelvedor.DataModel.ContentLock ContentLock
 		{
 			get
 			{
@@ -20,9 +20,9 @@ namespace A
 			}
 		}
 
-		protected SJQ Z;
-		BQC contentLock;
-		internal abstract bool O(LJC item);
+		protected Pelvedor.Widgets.LCUnlockController Z;
+		Pelvedor.DataModel.ContentLock contentLock;
+		internal abstract bool O(Pelvedor.ArgumentStore item);
 		internal abstract void R();
 		internal abstract void D();
 		public NJQ() : base(global::Pelvedor.Runtime.ApplicationInstance.CurrentActivity)
@@ -47,7 +47,7 @@ namespace A
 		/// <summary>
 		/// Chains to the parameterless constructor for its context, then attaches the given lock.
 		/// </summary>
-		public NJQ(BQC lockValue) : this()
+		public NJQ(Pelvedor.DataModel.ContentLock lockValue) : this()
 		{
 			IAC.Z(MGB.Q(122721), lockValue);
 			ContentLock = lockValue;

@@ -5,6 +5,6 @@ namespace A
     /// </summary>
     internal interface NMO
     {
-        void KL(DSO content, UYJ item);
+        void KL(Pelvedor.ApplicationItem content, Pelvedor.PropertyBag item);
     }
 }

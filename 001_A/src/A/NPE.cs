@@ -5,6 +5,6 @@ namespace A
     /// </summary>
     internal interface NPE
     {
-        void H (ZXL H);
+        void H (Pelvedor.PropertyBag H);
     }
 }

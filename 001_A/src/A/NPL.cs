@@ -24,7 +24,7 @@ namespace A
 		/// <summary>
 		/// The value in memory for the key, or DefaultData (GetData).
 		/// </summary>
-		public TData W(TKey key, WAL onErrorHandler = null)
+		public TData W(TKey key, Pelvedor.GetDataErrorHandler onErrorHandler = null)
 		{
 			return GetData(key, onErrorHandler);
 		}
@@ -41,7 +41,7 @@ namespace A
 		/// Returns what is at hand and downloads the request when needed, then tells notify (RequestData). The
 		/// failure handler gets the failed request as the A.IDownloadRequest it is.
 		/// </summary>
-		public TData W(TKey key, NetworkRequest request, OAL<TKey> notify, bool forceUpdate = false, RAL onErrorHandler = null)
+		public TData W(TKey key, NetworkRequest request, OAL<TKey> notify, bool forceUpdate = false, A.RequestFailedHandler onErrorHandler = null)
 		{
 			RequestDataErrorHandler onError = null;
 			if (onErrorHandler != null)

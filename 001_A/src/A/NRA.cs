@@ -10,6 +10,6 @@ namespace A
 	{
 		Func<CMSListContent, bool> H { get; }
 		bool Y { get; }
-		HSA ListDefinition { get; }
+		Pelvedor.CMSList ListDefinition { get; }
 	}
 }

@@ -6,7 +6,7 @@ namespace A
 	/// </summary>
 	internal static class NVB
 	{
-		internal static AQB T()
+		internal static Pelvedor.VTSurvey T()
 		{
 			return Pelvedor.VTHelper.GetCurrentSurvey();
 		}

@@ -89,13 +89,13 @@ namespace A
             set { parseDataAsListDelegate = value; }
         }
 
-        IFI parsed;
-        public event IFI BXU
+        Pelvedor.DataSourceUpdateCompletedEventHandler parsed;
+        public event Pelvedor.DataSourceUpdateCompletedEventHandler BXU
         {
             // Lock-free add and remove: retry until the delegate field is swapped without a
             // concurrent change.
-            add { IFI previous, combined; do { previous = parsed; combined = (IFI)System.Delegate.Combine(previous, value); } while (Interlocked.CompareExchange<IFI>(ref parsed, combined, previous) != previous); }
-            remove { IFI previous, combined; do { previous = parsed; combined = (IFI)System.Delegate.Remove(previous, value); } while (Interlocked.CompareExchange<IFI>(ref parsed, combined, previous) != previous); }
+            add { Pelvedor.DataSourceUpdateCompletedEventHandler previous, combined; do { previous = parsed; combined = (Pelvedor.DataSourceUpdateCompletedEventHandler)System.Delegate.Combine(previous, value); } while (Interlocked.CompareExchange<Pelvedor.DataSourceUpdateCompletedEventHandler>(ref parsed, combined, previous) != previous); }
+            remove { Pelvedor.DataSourceUpdateCompletedEventHandler previous, combined; do { previous = parsed; combined = (Pelvedor.DataSourceUpdateCompletedEventHandler)System.Delegate.Remove(previous, value); } while (Interlocked.CompareExchange<Pelvedor.DataSourceUpdateCompletedEventHandler>(ref parsed, combined, previous) != previous); }
         }
         IAI failed;
         public event IAI RXU

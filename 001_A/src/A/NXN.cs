@@ -1,6 +1,6 @@
 namespace A
 {
-    internal sealed class NXN : EIN
+    internal sealed class NXN : Pelvedor.Services.RegionEventArgs
     {
         /// <summary>
         /// Passes zero values and an empty string to the EIN base.

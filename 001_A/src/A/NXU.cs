@@ -14,7 +14,7 @@ namespace A
 
         private Pelvedor.DWImageView backgroundImage;
 
-        private AQB survey;
+        private Pelvedor.VTSurvey survey;
 
         #endregion
 

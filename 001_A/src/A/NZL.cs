@@ -321,11 +321,11 @@ namespace A
         /// </summary>
         void Initialize()
         {
-            foreach (var type in AllTypes.Where(x => x.GetCustomAttributes(typeof(EN), false).Count() > 0))
+            foreach (var type in AllTypes.Where(x => x.GetCustomAttributes(typeof(System.AppmachineIDAttribute), false).Count() > 0))
             {
                 customAttributes.AddRange(
-                                          type.GetCustomAttributes(typeof(EN), false)
-                                              .Select(x => new KeyValuePair<Guid, Type>((x as EN).ID, type))
+                                          type.GetCustomAttributes(typeof(System.AppmachineIDAttribute), false)
+                                              .Select(x => new KeyValuePair<Guid, Type>((x as System.AppmachineIDAttribute).ID, type))
                 );
             }
         }
@@ -354,7 +354,7 @@ namespace A
 
             // The property cache key has no attribute filter, so it is separate from the filtered
             // entries built with X(typeArguments).
-            var tupleCacheKey = new FZL(type, KZL.Properties, flags);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Properties, flags);
             if (propertiesCache.ContainsKey(tupleCacheKey))
             {
                 return propertiesCache[tupleCacheKey];
@@ -367,7 +367,7 @@ namespace A
         {
             PEL.Q(OJK.N(15063), type);
 
-            var tupleCacheKey = new FZL(type, KZL.Properties, flags);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Properties, flags);
             var result = new ReadOnlyCollection<PropertyInfo>(type.GetProperties(flags).ToList());
             // Add throws if the key is already present. Callers check the cache first.
             propertiesCache.Add(tupleCacheKey, result);
@@ -385,7 +385,7 @@ namespace A
             PEL.Q(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
-            var tupleCacheKey = new FZL(type, KZL.Properties, flags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Properties, flags).X(typeArguments);
             if (propertiesCache.ContainsKey(tupleCacheKey))
             {
                 return propertiesCache[tupleCacheKey];
@@ -407,7 +407,7 @@ namespace A
 
             // The cache is checked again here because this method is also reachable without the
             // outer lookup.
-            var tupleCacheKey = new FZL(type, KZL.Properties, flags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Properties, flags).X(typeArguments);
             if (propertiesCache.ContainsKey(tupleCacheKey))
             {
                 return propertiesCache[tupleCacheKey];
@@ -436,7 +436,7 @@ namespace A
             PEL.Q(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
-            var tupleCacheKey = new FZL(type, KZL.Fields, flags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Fields, flags).X(typeArguments);
             if (fieldsCache.ContainsKey(tupleCacheKey))
             {
                 return fieldsCache[tupleCacheKey];
@@ -458,7 +458,7 @@ namespace A
 
             // Same filtering rule as properties: a field must carry every listed attribute; an
             // empty array keeps all fields.
-            var tupleCacheKey = new FZL(type, KZL.Fields, flags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Fields, flags).X(typeArguments);
             if (fieldsCache.ContainsKey(tupleCacheKey))
             {
                 return fieldsCache[tupleCacheKey];
@@ -516,7 +516,7 @@ namespace A
             PEL.Q(typeArguments);
 
             // Only methods that carry the attribute directly are kept, the same as for properties.
-            var tupleCacheKey = new FZL(type, KZL.Methods, flags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Methods, flags).X(typeArguments);
             if (methodsCache.ContainsKey(tupleCacheKey))
             {
                 return methodsCache[tupleCacheKey];
@@ -530,7 +530,7 @@ namespace A
             PEL.Q(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
-            var tupleCacheKey = new FZL(type, KZL.Methods, methodReadFlags).X(typeArguments);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Methods, methodReadFlags).X(typeArguments);
             if (methodsCache.ContainsKey(tupleCacheKey))
             {
                 return methodsCache[tupleCacheKey];
@@ -551,7 +551,7 @@ namespace A
         {
             PEL.Q(OJK.N(15063), type);
 
-            var tupleCacheKey = new FZL(type, KZL.Constructors, flags);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Constructors, flags);
             if (ctorCache.ContainsKey(tupleCacheKey))
             {
                 return ctorCache[tupleCacheKey];
@@ -568,7 +568,7 @@ namespace A
             // Y builds a signature key that differs from the X attribute-filter keys, so an
             // exact-constructor entry does not clash with the full constructor list for the same
             // type and flags.
-            var tupleCacheKey = new FZL(type, KZL.Constructors, flags).Y(typeArguments);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Constructors, flags).Y(typeArguments);
             if (ctorCache.ContainsKey(tupleCacheKey))
             {
                 var ret = ctorCache[tupleCacheKey];
@@ -585,7 +585,7 @@ namespace A
             PEL.Q(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
-            var tupleCacheKey = new FZL(type, KZL.Constructors, flags).Y(typeArguments);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Constructors, flags).Y(typeArguments);
             if (ctorCache.ContainsKey(tupleCacheKey))
             {
                 return ctorCache[tupleCacheKey].FirstOrDefault();
@@ -626,7 +626,7 @@ namespace A
         {
             PEL.Q(OJK.N(15063), type);
 
-            var tupleCacheKey = new FZL(type, KZL.Constructors, ctorReadFlags);
+            var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Constructors, ctorReadFlags);
             if (ctorCache.ContainsKey(tupleCacheKey))
             {
                 return ctorCache[tupleCacheKey];

@@ -7,6 +7,6 @@ namespace A
     struct NamedItemList
     {
         public string Name;
-        public List<CXK> Items;
+        public List<Pelvedor.SettingsRow> Items;
     }
 }

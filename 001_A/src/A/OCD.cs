@@ -4,10 +4,10 @@ using Newtonsoft.Json;
 
 namespace A
 {
-    internal class OCD<TData, TKey, TCacheValue> : WXD<TKey>, OED, ACD
+    internal class OCD<TData, TKey, TCacheValue> : WXD<TKey>, Pelvedor.INetworkRequest, ACD
     {
-        private Func<OXD> requestFactory;
-        public OCD(OXD request, YYD<TKey, TCacheValue> cache, LCD createKeyDelegate)
+        private Func<Pelvedor.NetworkRequest> requestFactory;
+        public OCD(Pelvedor.NetworkRequest request, YYD<TKey, TCacheValue> cache, LCD createKeyDelegate)
         {
             this.Request = request;
             this.Cache = cache;
@@ -15,7 +15,7 @@ namespace A
             this.DataObject = null;
         }
 
-        public OCD(Func<OXD> request, YYD<TKey, TCacheValue> cache, LCD createKeyDelegate)
+        public OCD(Func<Pelvedor.NetworkRequest> request, YYD<TKey, TCacheValue> cache, LCD createKeyDelegate)
         {
             THD.V(KNU.D(117585), request);
             THD.V(KNU.D(117628), cache);
@@ -29,7 +29,7 @@ namespace A
         }
 
         public YYD<TKey, TCacheValue> Cache { get; private set; }
-        public OXD Request { get; set; }
+        public Pelvedor.NetworkRequest Request { get; set; }
         public TCD ParseHandler { get; set; }
         public CCD ParseDataAsListHandler { get; set; }
         public LCD CreateKeyDelegate { get; set; }
@@ -59,13 +59,13 @@ namespace A
             }
         }
 
-        public event QCD PJD;
+        public event Pelvedor.DataSourceUpdateCompletedEventHandler PJD;
 
-        public event NFD VUD;
+        public event Pelvedor.DataSourceUpdateFailedEventHandler VUD;
 
         public event Action<object> TUD;
 
-        public event MCD LUD;
+        public event Pelvedor.DataSourceCacheErrorHandler LUD;
 
         public event Action DUD;
 
@@ -91,7 +91,7 @@ namespace A
             this.JRJ();
             TKey key = this.CreateKeyDelegate.Invoke(this.Request);
             this.Cache.Z(key, this.Request, this, readOnlyCache, new global::Pelvedor.RequestDataErrorHandler(this.GRJ));
-            TCacheValue cacheValue = this.Cache.Z(key, new KXD(this.URJ));
+            TCacheValue cacheValue = this.Cache.Z(key, new Pelvedor.GetDataErrorHandler(this.URJ));
             if (!readOnlyCache)
             {
                 // Parses only when nothing has been parsed yet or this request's entry is at least
@@ -111,7 +111,7 @@ namespace A
             }
         }
 
-        protected bool FQJ(OXD request)
+        protected bool FQJ(Pelvedor.NetworkRequest request)
         {
             // True once the entry's age reaches the timeout. With a 5 minute timeout, an entry
             // stored exactly 5 minutes ago counts as stale.
@@ -126,14 +126,14 @@ namespace A
             }
         }
 
-        protected virtual void GRJ(object errorTag, EXD request)
+        protected virtual void GRJ(object errorTag, Pelvedor.IDataRequest request)
         {
             if (this.VUD != null)
             {
                 this.VUD(errorTag);
             }
 
-            OXD failedRequest = request as OXD;
+            Pelvedor.NetworkRequest failedRequest = request as Pelvedor.NetworkRequest;
             if (failedRequest != null)
             {
                 if (failedRequest.ContinueWithOnFailed != null)
@@ -245,7 +245,7 @@ namespace A
         {
             // The cache callback is passed only when TUD has subscribers, because RaiseCacheValue
             // invokes TUD without a null check.
-            TCacheValue cacheValue = (this.TUD != null) ? this.Cache.Z(key, new KXD(this.RaiseCacheValue)) : this.Cache.Z(key, null);
+            TCacheValue cacheValue = (this.TUD != null) ? this.Cache.Z(key, new Pelvedor.GetDataErrorHandler(this.RaiseCacheValue)) : this.Cache.Z(key, null);
             this.XRJ(cacheValue);
         }
 
@@ -306,8 +306,8 @@ namespace A
 
         internal delegate object CCD(Type type, TData DataObject);
 
-        internal delegate TKey LCD(OXD request);
+        internal delegate TKey LCD(Pelvedor.NetworkRequest request);
 
-        internal delegate TData TCD(TCacheValue data, MCD onErrorHandler = null);
+        internal delegate TData TCD(TCacheValue data, Pelvedor.DataSourceCacheErrorHandler onErrorHandler = null);
     }
 }

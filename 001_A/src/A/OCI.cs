@@ -7,7 +7,7 @@ namespace A {
   /// </summary>
   [Pelvedor.Preserve(AllMembers = true)]
   internal interface CLI<I> where I: XLI {
-    event BUI EBI;
+    event A.FailedHandler EBI;
 
     event VUI DVI;
 
@@ -20,7 +20,7 @@ namespace A {
   /// </summary>
   internal interface OCI {
     string W { get;}
-    void Q(GZI I);
+    void Q(Pelvedor.PropertyBag I);
     void Y();
 
     event Action<string> V;

@@ -11,6 +11,6 @@ namespace A
 
     bool V { get; }
 
-    JBV ListDefinition { get; }
+    Pelvedor.CMSList ListDefinition { get; }
   }
 }

@@ -9,7 +9,7 @@ namespace A
 		/// <summary>
 		/// Same signature as MHT.
 		/// </summary>
-		bool IHT(FAH H, bool T);
-		bool MHT(FAH H, bool T);
+		bool IHT(Pelvedor.ApplicationItem H, bool T);
+		bool MHT(Pelvedor.ApplicationItem H, bool T);
 	}
 }

@@ -5,9 +5,9 @@ namespace A
   /// </summary>
   interface OQV
   {
-    void I(SQV I);
-    void V(SQV I);
-    bool J(SQV I);
+    void I(Pelvedor.Subscription I);
+    void V(Pelvedor.Subscription I);
+    bool J(Pelvedor.Subscription I);
     bool J(object I);
     void R();
     void Y();

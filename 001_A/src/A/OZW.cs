@@ -20,8 +20,8 @@ namespace A {
 		Task<Boolean> T(AuthorizationLevel I, Boolean W = true, string V = "application");
 		LoginResult H(string I, string W);
 		Task<LoginResult> N(string I, string W);
-		LoginResult VE(ApplicationUserAccountLoginProvider I, FQE W);
-		Task<LoginResult> JE(ApplicationUserAccountLoginProvider I, FQE W);
+		LoginResult VE(ApplicationUserAccountLoginProvider I, Pelvedor.ApplicationItem W);
+		Task<LoginResult> JE(ApplicationUserAccountLoginProvider I, Pelvedor.ApplicationItem W);
 		LoginResult U();
 		Task<LoginResult> X();
 		Boolean C(string I);

@@ -15,10 +15,10 @@ namespace A
 		KFH QT {
 			get;
 		}
-		OFH XT {
+		Pelvedor.DWTrack XT {
 			get;
 		}
-		OFH GT {
+		Pelvedor.DWTrack GT {
 			get;
 		}
 		string XO {
@@ -49,7 +49,7 @@ namespace A
 		/// <summary>
 		/// Adds a JCT to KFH's NT overloads.
 		/// </summary>
-		void NT(OFH H, JCT T);
+		void NT(Pelvedor.DWTrack H, JCT T);
 		void OO();
 		void QO();
 		void ET();

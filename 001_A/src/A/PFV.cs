@@ -3,7 +3,7 @@ namespace A
   /// <summary>
   /// All four members are settable strings.
   /// </summary>
-  [TBI(AllMembers = true)]
+  [Pelvedor.Preserve(AllMembers = true)]
   interface PFV
   {
     string ImageUrl { get; set; }

@@ -7,10 +7,10 @@ namespace A
   /// </summary>
   internal struct PRY
   {
-    private CCY filter;
+    private Pelvedor.IAMFilter filter;
     private Func<string> searchPhrase;
 
-    internal CCY SerachFilter
+    internal Pelvedor.IAMFilter SerachFilter
     {
       get
       {

@@ -7,7 +7,7 @@ namespace A
 {
     internal static class PVL
     {
-        internal static List<FEL> CastDataToList(object obj, GPL configuration)
+        internal static List<FEL> CastDataToList(object obj, Pelvedor.ApplicationItem configuration)
         {
             if (obj == null) return null;
             var type = obj.GetType();
@@ -15,8 +15,8 @@ namespace A
             if (type.Equals(typeof (List<FEL>)))
                 return obj as List<FEL>;
 
-            if (type.Equals(typeof (LJL)))
-                return FromListContent(obj as LJL, configuration);
+            if (type.Equals(typeof (Pelvedor.CMSList)))
+                return FromListContent(obj as Pelvedor.CMSList, configuration);
 
             if (type.Equals(typeof (BaseRssFeed<MediaRssChannel>)))
                 return FromMediaFeed(obj as BaseRssFeed<MediaRssChannel>, configuration);
@@ -24,7 +24,7 @@ namespace A
             return null;
         }
 
-        private static List<FEL> FromListContent(LJL items, GPL configuration)
+        private static List<FEL> FromListContent(Pelvedor.CMSList items, Pelvedor.ApplicationItem configuration)
         {
             // The position is shared by the lambda and goes up only for items that pass the Url
             // filter, so the numbers stay 1, 2, 3 with no gaps after skipped items.
@@ -38,7 +38,7 @@ namespace A
             }));
         }
 
-        private static List<FEL> FromMediaFeed(BaseRssFeed<MediaRssChannel> feed, GPL configuration)
+        private static List<FEL> FromMediaFeed(BaseRssFeed<MediaRssChannel> feed, Pelvedor.ApplicationItem configuration)
         {
             // Channels without items are skipped, and each item keeps a reference to its channel
             // so the channel image can stand in for missing artwork.
@@ -85,7 +85,7 @@ namespace A
             return item.TrackNumber == null || item.TrackNumber <= 0 ? string.Empty : item.TrackNumber.Value.ToString();
         }
 
-        internal static IOL<FEL> ListComparer(GPL configuration)
+        internal static IOL<FEL> ListComparer(Pelvedor.ApplicationItem configuration)
         {
             PEL.Q("UI_ListconfigurationCOParser", configuration);
             var dmLsortField = BN.aen(configuration["MSSortField"]);

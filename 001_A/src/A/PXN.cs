@@ -47,7 +47,7 @@ namespace A
         /// Lock to be used whenever the queue need be accessed.
         /// </summary>
         private readonly object _QueueLock;
-        private JL JanitorDb;
+        private global::CoffeeEncryption JanitorDb;
         private Thread thread;
         private bool threadIsRunning;
         private ManualResetEventSlim threadTrigger = new ManualResetEventSlim(initialState: false);
@@ -60,19 +60,19 @@ namespace A
         {
             this._QueueLock = new object();
             this._Queue = new Queue<ZMN>();
-            this._WebClient = new MZL(OJK.N(224405), typeof(UN));
-            this._WebClient.RegisterCommandLibraryInstance(Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>());
+            this._WebClient = new MZL(OJK.N(224405), typeof(Pelvedor.Addins.CommandMethodAttribute));
+            this._WebClient.RegisterCommandLibraryInstance(Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.IPelvedorUsageService>());
             // Must run last: it restores stored items through W, which needs the queue and lock
             // already created.
             this.JanitorInitialize();
         }
 
-        public PXN(OIL webClient)
+        public PXN(Pelvedor.IPelvedorUsageService webClient)
         {
             PEL.Q(OJK.N(224462), webClient);
             this._QueueLock = new object();
             this._Queue = new Queue<ZMN>();
-            this._WebClient = new MZL(OJK.N(224405), typeof(UN));
+            this._WebClient = new MZL(OJK.N(224405), typeof(Pelvedor.Addins.CommandMethodAttribute));
             this._WebClient.RegisterCommandLibraryInstance(webClient);
             this.JanitorInitialize();
         }
@@ -102,7 +102,7 @@ namespace A
 
         private void JanitorInitialize()
         {
-            this.JanitorDb = new JL(OJK.N(223291));
+            this.JanitorDb = new global::CoffeeEncryption(OJK.N(223291));
 
             // before starting janitor thread, let's restore any pending tasks in database
             this.Z();

@@ -21,8 +21,8 @@ namespace A
 
 			builder.AppendLine("");
 			builder.AppendLine(OJK.N(123139));
-			NIN lists = Pelvedor.IoC.ServiceLocator.Default.Resolve<NIN>();
-			LJL list = lists.NU(content.CMSListId);
+			Pelvedor.Services.ICMSDataService lists = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.ICMSDataService>();
+			Pelvedor.CMSList list = lists.NU(content.CMSListId);
 			if (list == null)
 			{
 				builder.AppendLine(OJK.N(123228));
@@ -30,7 +30,7 @@ namespace A
 				return;
 			}
 			builder.AppendLine(string.Format(OJK.N(123309), content.Id, list.Name));
-			foreach (DFN relation in list.RelatedCmsLists)
+			foreach (Pelvedor.DataModel.AMForeignKey relation in list.RelatedCmsLists)
 			{
 				builder.AppendLine(relation.ToString());
 				CMSListContent related = NAI.T(content, relation, null);
@@ -39,7 +39,7 @@ namespace A
 					builder.AppendLine(string.Format(OJK.N(123364), related.Id, lists.NU(related.CMSListId).Name));
 				}
 			}
-			foreach (DFN relation in list.ExternalRelatedCmsLists)
+			foreach (Pelvedor.DataModel.AMForeignKey relation in list.ExternalRelatedCmsLists)
 			{
 				builder.AppendLine(relation.ToString());
 				// This lookup is repeated on the next line, so the lookup runs twice per external
@@ -331,7 +331,7 @@ namespace A
         }
         #endregion
         #region GPL
-        public static string Q(this GPL widget, bool withId = false) {
+        public static string Q(this Pelvedor.ApplicationItem widget, bool withId = false) {
 			string format = OJK.N(124031);
 			object[] args = new object[4];
 			args[0] = widget.Caption;
@@ -350,8 +350,8 @@ namespace A
         /// <summary>
         /// The widget itself is always listed without its id. Only the children honour withId.
         /// </summary>
-        public static string N(this GPL widget, bool withId = false) {
-			return string.Format(OJK.N(124056), PZL.Q(widget, false), string.Join(OJK.N(7348), Enumerable.Select<GPL, string>(widget.Children, new Func<GPL, string>(delegate (GPL child) {
+        public static string N(this Pelvedor.ApplicationItem widget, bool withId = false) {
+			return string.Format(OJK.N(124056), PZL.Q(widget, false), string.Join(OJK.N(7348), Enumerable.Select<Pelvedor.ApplicationItem, string>(widget.Children, new Func<Pelvedor.ApplicationItem, string>(delegate (Pelvedor.ApplicationItem child) {
 				return PZL.Q(child, withId);
 			}))));
         }
@@ -359,7 +359,7 @@ namespace A
         /// Builds the path from the root down to this widget. Each ancestor is inserted at the
         /// front, and the path is also written to the log.
         /// </summary>
-        public static string T(this GPL widget, bool withId = false) {
+        public static string T(this Pelvedor.ApplicationItem widget, bool withId = false) {
             if (widget == null)
             {
                 return OJK.N(56203);
@@ -367,8 +367,8 @@ namespace A
             string format =  withId ? OJK.N(124110) : OJK.N(124077);
             System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
             list.Add(string.Format(format, widget.Caption, (widget.ControllerType != null) ? widget.ControllerType.Name : OJK.N(124155), widget.Id));
-            GPL parent;
-            for (GPL p = widget.Parent; p != null; p = parent)
+            Pelvedor.ApplicationItem parent;
+            for (Pelvedor.ApplicationItem p = widget.Parent; p != null; p = parent)
             {
                 list.Insert(0, string.Format(format, p.Caption, (p.ControllerType != null) ? p.ControllerType.Name : OJK.N(124155), p.Id));
                 parent = p.Parent;
@@ -381,7 +381,7 @@ namespace A
         /// Recursive tree dump that indents by one tab per level. A widget without children ends
         /// the recursion.
         /// </summary>
-        public static string Q(this GPL widget, int depth = 0) {
+        public static string Q(this Pelvedor.ApplicationItem widget, int depth = 0) {
             string text = string.Format(OJK.N(124200), new object[]
             {
                 string.Empty.PadLeft(depth, '\t'),

@@ -2,7 +2,7 @@ using System.Data;
 
 namespace A
 {
-    internal sealed class PagedDataSetResult : VBH
+    internal sealed class PagedDataSetResult : Pelvedor.DataModel.AMWebserviceOnSuccessEventArgs
     {
         private bool hasMoreData;
 

@@ -8,7 +8,7 @@ namespace A {
 	sealed class PostItemViewHolder<T> : Pelvedor.DWSingleListItemWithImage<T> {
 		TextView dateView;
 		TextView userView;
-		public PostItemViewHolder(VO view, Style style) : base(view, style) {
+		public PostItemViewHolder(Pelvedor.BaseView view, Style style) : base(view, style) {
 			dateView = view.FindView<TextView>(Resource.Id.DateView_7f0b00ed);
 			userView = view.FindView<TextView>(Resource.Id.kpi_text2);
 			userView.SetTextColor(style.TitleColor);

@@ -7,6 +7,6 @@ namespace A
     /// </summary>
     internal interface QDE
     {
-        event EventHandler<IPL> OHE;
+        event EventHandler<Pelvedor.CompletedEventArgs> OHE;
     }
 }

@@ -12,13 +12,13 @@ namespace A
             get;
         }
 
-        HFJ J
+        Pelvedor.Services.Location J
         {
             get;
         }
 
-        event EventHandler<MAJ> V;
-        event EventHandler<MAJ> N;
+        event EventHandler<Pelvedor.Services.RegionEventArgs> V;
+        event EventHandler<Pelvedor.Services.RegionEventArgs> N;
         event EventHandler C;
         event EventHandler<Android.Gms.Location.LocationEventArgs> R;
 

@@ -21,7 +21,7 @@ namespace A
 			set { forceNext=value; }
 		}
 
-        static EEC Resolve(Activity activity, NID account)
+        static EEC Resolve(Activity activity, Pelvedor.ApplicationItem account)
         {
 			if(ForceNext.HasValue)
 			{
@@ -42,7 +42,7 @@ namespace A
 		/// </summary>
 		/// <param name="activity">Activity.</param>
 		/// <param name="account">Account.</param>
-        public static void adc(Activity activity, NID account)
+        public static void adc(Activity activity, Pelvedor.ApplicationItem account)
         {
             // adc and D resolve the transition the same way but use different animation pairs for
             // Side, Forward, Fade and Backward. Keep both switches in step when adding a kind.
@@ -81,7 +81,7 @@ namespace A
 		/// </summary>
 		/// <param name="activity">Activity.</param>
 		/// <param name="account">Account.</param>
-		public static void D(Activity activity, NID account=null)
+		public static void D(Activity activity, Pelvedor.ApplicationItem account=null)
         {
             switch (Resolve(activity, account))
             {

@@ -8,6 +8,6 @@ namespace A {
   internal struct QEV {
     public string I;
 
-    public List<MEV> V;
+    public List<Pelvedor.SettingsRow> V;
   }
 }

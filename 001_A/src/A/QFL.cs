@@ -5,7 +5,7 @@ namespace A
 	/// <summary>
 	/// Property names match the JSON field names exactly, so they must not be renamed.
 	/// </summary>
-	[BK(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal sealed class QFL
 	{
 		public string created_at { get; set; }

@@ -5,11 +5,11 @@ namespace A
 	/// </summary>
 	internal interface QNB
 	{
-		void Y(VNB item);
+		void Y(Pelvedor.Subscription item);
 
-		void T(VNB item);
+		void T(Pelvedor.Subscription item);
 
-		bool O(VNB item);
+		bool O(Pelvedor.Subscription item);
 
 		bool O(object item);
 

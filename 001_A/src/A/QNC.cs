@@ -5,9 +5,9 @@ namespace A
         /// <summary>
         /// W, U and Z all take an ONC.
         /// </summary>
-        void W(ONC T);
-        void U(ONC T);
-        bool Z(ONC T);
+        void W(Pelvedor.Subscription T);
+        void U(Pelvedor.Subscription T);
+        bool Z(Pelvedor.Subscription T);
 
         /// <summary>
         /// The object overload of Z is chosen when the argument is not statically an ONC.

@@ -9,6 +9,6 @@ namespace A {
 
     bool N { get;}
 
-    BTI ListDefinition { get;}
+    Pelvedor.CMSList ListDefinition { get;}
   }
 }

@@ -8,10 +8,10 @@ namespace A
     /// Scanner page that returns the first non-empty scanned text to its caller as an OK result and
     /// then closes.
     /// </summary>
-    internal sealed class QRCodeScanForResultPage : BB
+    internal sealed class QRCodeScanForResultPage : Pelvedor.WidgetBase
     {
         internal const string ScanResultKey = "scanresult";
-        private YWE scanner;
+        private Pages.BarcodeScannerFragment scanner;
         private bool hasResult;
 
         public QRCodeScanForResultPage() : base(Pelvedor.Resource.Layout.plugin_scanner_activity, Pelvedor.Resource.Id.fragmentContainer)
@@ -26,7 +26,7 @@ namespace A
         {
             base.ActivityDidWire();
 
-            scanner = new YWE(OnScanResult, null, true);
+            scanner = new Pages.BarcodeScannerFragment(OnScanResult, null, true);
 
             YU.I(scanner, Pelvedor.Resource.Id.captureContainer, -1, -1, false, HRV.W(245329), null);
         }

@@ -18,9 +18,9 @@ namespace A
 
 		event Action HSJ;
 
-		event VRT PSJ;
+		event Pelvedor.DataSourceUpdateCompletedEventHandler PSJ;
 
-		event VIT WSJ;
+		event Pelvedor.DataSourceUpdateFailedEventHandler WSJ;
 
 		void EM(bool forceRefresh = false);
 

@@ -1,9 +1,3 @@
-// QVI is the name that copies of the framework in this folder (NAI, SBI, XSI, CmsItemList) give to the CMS data
-// service: the alias makes both names one interface, Pelvedor.Services.ICMSDataService. The copies renamed its
-// members: UU and IU read a list's data fields and data table, QU and LU resolve its related and external
-// related lists, NU gets a list by its id, RU loads a list from file and VU saves it.
-global using QVI = Pelvedor.Services.ICMSDataService;
-
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -7,9 +7,9 @@ using System.Net;
 
 namespace A
 {
-	sealed class QueryWebService : ZKA
+	sealed class QueryWebService : Pelvedor.ServiceProvider
 	{
-		public QueryWebService(ZKA source) : base(source)
+		public QueryWebService(Pelvedor.ServiceProvider source) : base(source)
 		{
 		}
 		/// <summary>
@@ -26,7 +26,7 @@ namespace A
 		internal string ConfigurationValue6 { get { return ApplicationItem[BIN.N(251277)]; } }
 		internal string ConfigurationValue7 { get { return ApplicationItem[BIN.N(251320)]; } }
 
-		internal Uri BuildRequestUri(LPA request)
+		internal Uri BuildRequestUri(Pelvedor.DataModel.AMWebservice request)
 		{
 			YEA.J(BIN.N(233969), request);
 			// Throws UriFormatException for a relative or malformed address.
@@ -47,7 +47,7 @@ namespace A
 			}
 			return uri;
 		}
-		internal override WebHeaderCollection GetWebHeaderCollection(LPA request)
+		internal override WebHeaderCollection GetWebHeaderCollection(Pelvedor.DataModel.AMWebservice request)
 		{
 			YEA.J(BIN.N(233969), request);
 			var uri = new Uri(request.Url);

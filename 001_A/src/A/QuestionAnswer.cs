@@ -4,9 +4,9 @@ namespace A
 {
     sealed class QuestionAnswer : AMObject
     {
-        ALG question;
+        Pelvedor.VTQuestion question;
 
-        CLG answerOption;
+        global::MZC answerOption;
 
         int order;
 
@@ -19,7 +19,7 @@ namespace A
         /// <summary>
         /// For a free-text answer, AnswerOption stays null and Order stays 0.
         /// </summary>
-        public QuestionAnswer(ALG question, string openAnswer) : this()
+        public QuestionAnswer(Pelvedor.VTQuestion question, string openAnswer) : this()
         {
             Question = question;
             OpenAnswer = openAnswer;
@@ -29,11 +29,11 @@ namespace A
         /// Chains to the three-argument constructor, so an option answer given without a position
         /// gets Order 1.
         /// </summary>
-        public QuestionAnswer(ALG question, CLG answerOption) : this(question, answerOption, 1)
+        public QuestionAnswer(Pelvedor.VTQuestion question, global::MZC answerOption) : this(question, answerOption, 1)
         {
         }
 
-        public QuestionAnswer(ALG question, CLG answerOption, int order) : this()
+        public QuestionAnswer(Pelvedor.VTQuestion question, global::MZC answerOption, int order) : this()
         {
             Order = order;
             Question = question;
@@ -43,7 +43,7 @@ namespace A
             OpenAnswer = string.Empty;
         }
 
-        internal ALG Question
+        internal Pelvedor.VTQuestion Question
         {
             get
             {
@@ -55,7 +55,7 @@ namespace A
             }
         }
 
-        internal CLG AnswerOption
+        internal global::MZC AnswerOption
         {
             get
             {

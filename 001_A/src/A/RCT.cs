@@ -4,6 +4,6 @@ namespace A
 {
 	internal interface RCT
 	{
-		void H(OZH H);
+		void H(Pelvedor.PropertyBag H);
 	}
 }

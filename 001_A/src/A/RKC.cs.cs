@@ -17,12 +17,12 @@ namespace A
         /// <summary>
         /// Returns the Guid used by Cancel, Execute and Retry.
         /// </summary>
-        Guid Schedule(String title, DateTime date, String message, LJC command, OKC mode = OKC.Z);
+        Guid Schedule(String title, DateTime date, String message, Pelvedor.ArgumentStore command, OKC mode = OKC.Z);
         /// <summary>
         /// This overload takes the Guid from the caller, so it can be used to schedule a known id
         /// again.
         /// </summary>
-        Guid Schedule(Guid id, String title, DateTime date, String message, LJC command, OKC mode = OKC.Z);
+        Guid Schedule(Guid id, String title, DateTime date, String message, Pelvedor.ArgumentStore command, OKC mode = OKC.Z);
         void Cancel(Guid id);
         /// <summary>
         /// Cancels by tag, unlike Cancel, which takes a single id.

@@ -6,7 +6,7 @@ namespace A {
 	/// Refreshable data holder; YS's flag defaults to false.
 	/// </summary>
 	internal interface RLE {
-		HSE Request { get; set; }
+		Pelvedor.NetworkRequest Request { get; set; }
 		object DataObject { get; set; }
 		bool CanRefresh { get; }
 		DateTime CJW { get; }

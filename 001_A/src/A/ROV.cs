@@ -8,15 +8,15 @@ namespace A {
     /// <summary>
     /// G defaults to true.
     /// </summary>
-    void Q(DataSet I,IGV V,bool G= true);
-    DataSet H(IGV I,JToken V);
-    DataSet Y(IGV I,string V);
-    DataSet R(IGV I,XDocument V);
-    void Z(IGV I);
-    DataSet U(IGV I);
-    DataSet U(IGV I,bool V);
-    DateTime N(IGV I);
-    string X(IGV I);
-    bool C(IGV I);
+    void Q(DataSet I,Pelvedor.DataModel.AMWebservice V,bool G= true);
+    DataSet H(Pelvedor.DataModel.AMWebservice I,JToken V);
+    DataSet Y(Pelvedor.DataModel.AMWebservice I,string V);
+    DataSet R(Pelvedor.DataModel.AMWebservice I,XDocument V);
+    void Z(Pelvedor.DataModel.AMWebservice I);
+    DataSet U(Pelvedor.DataModel.AMWebservice I);
+    DataSet U(Pelvedor.DataModel.AMWebservice I,bool V);
+    DateTime N(Pelvedor.DataModel.AMWebservice I);
+    string X(Pelvedor.DataModel.AMWebservice I);
+    bool C(Pelvedor.DataModel.AMWebservice I);
   }
 }

@@ -7,10 +7,10 @@ namespace A
   internal sealed class RRY
   {
     private static int nextActionId;
-    private JEA item;
+    private Pelvedor.ApplicationItem item;
     private Dictionary<string, Pelvedor.AMAction> actions;
 
-    internal RRY(JEA item)
+    internal RRY(Pelvedor.ApplicationItem item)
     {
       actions = new Dictionary<string, Pelvedor.AMAction>();
       this.V(item);
@@ -115,7 +115,7 @@ namespace A
     /// Binds the item the actions belong to.
     /// </summary>
     /// <param name="item">The item.</param>
-    internal void V(JEA item)
+    internal void V(Pelvedor.ApplicationItem item)
     {
       this.item = item;
     }
@@ -188,9 +188,9 @@ namespace A
     /// </summary>
     private static void FindMetaItem()
     {
-      JEA metaItem =
+      Pelvedor.ApplicationItem metaItem =
           Pelvedor.AppData.MitaDex.DreamApp.Items.FirstOrDefault(
-            (JEA candidate) =>
+            (Pelvedor.ApplicationItem candidate) =>
                 candidate.Widget == ZQH.V(84741));
     }
   }

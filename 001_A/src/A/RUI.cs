@@ -9,7 +9,7 @@ namespace A
         /// <summary>
         /// Overwrites any existing value for the key and returns the same item so calls can chain.
         /// </summary>
-        internal static DPI SetArgument(this DPI dPI, string key, object value)
+        internal static Pelvedor.ApplicationItem SetArgument(this Pelvedor.ApplicationItem dPI, string key, object value)
         {
             BHI.Q(MBZ.I(38096), dPI);
 
@@ -22,7 +22,7 @@ namespace A
         /// Walks up past client-only items; returns null when every item up to the root is
         /// client-only.
         /// </summary>
-        internal static DPI WithoutClientOnly(this DPI dPI)
+        internal static Pelvedor.ApplicationItem WithoutClientOnly(this Pelvedor.ApplicationItem dPI)
         {
             if(dPI != null && dPI.IsClientOnly)
             {
@@ -32,7 +32,7 @@ namespace A
             return dPI;
         }
 
-        internal static DPI SetArgument(this DPI dPI, string key, object value, Func<DPI, bool> condition)
+        internal static Pelvedor.ApplicationItem SetArgument(this Pelvedor.ApplicationItem dPI, string key, object value, Func<Pelvedor.ApplicationItem, bool> condition)
         {
             // A null condition leaves the item unchanged.
             if(condition != null && condition(dPI))
@@ -46,7 +46,7 @@ namespace A
         /// <summary>
         /// Tests parents only, never the item itself.
         /// </summary>
-        internal static bool HasAncestor(this DPI dPI, Func<DPI, bool> predicate)
+        internal static bool HasAncestor(this Pelvedor.ApplicationItem dPI, Func<Pelvedor.ApplicationItem, bool> predicate)
         {
             BHI.Q(MBZ.I(38096), dPI);
             BHI.Q(MBZ.I(111480), predicate);
@@ -67,18 +67,18 @@ namespace A
         /// <summary>
         /// WidgetId is compared ignoring case, Widget case-sensitively.
         /// </summary>
-        internal static bool IsSpecialWidget(this DPI dPI)
+        internal static bool IsSpecialWidget(this Pelvedor.ApplicationItem dPI)
             => string.Equals(dPI.WidgetId, MBZ.I(111489), StringComparison.OrdinalIgnoreCase) ||
                string.Equals(dPI.Widget, MBZ.I(66511));
 
         /// <summary>
         /// Compares identity, not Id: another instance with the same Id is not the main menu.
         /// </summary>
-        internal static bool IsMainMenu(this DPI dPI)
+        internal static bool IsMainMenu(this Pelvedor.ApplicationItem dPI)
             => QGI.MitaDex.VI != null && QGI.MitaDex.VI.MainMenu != null &&
                ReferenceEquals(QGI.MitaDex.VI.MainMenu, dPI);
 
-        internal static DPI SetProperty(this DPI dPI, string key, object value)
+        internal static Pelvedor.ApplicationItem SetProperty(this Pelvedor.ApplicationItem dPI, string key, object value)
         {
             BHI.Q(MBZ.I(38096), dPI);
             BHI.I(MBZ.I(50360), key);
@@ -88,7 +88,7 @@ namespace A
             return dPI;
         }
 
-        internal static DPI SetDefaultProperty(this DPI dPI, string key, object value, bool overrideWhenEmpty = false)
+        internal static Pelvedor.ApplicationItem SetDefaultProperty(this Pelvedor.ApplicationItem dPI, string key, object value, bool overrideWhenEmpty = false)
         {
             BHI.Q(MBZ.I(38096), dPI);
             BHI.I(MBZ.I(50360), key);
@@ -110,7 +110,7 @@ namespace A
             return dPI;
         }
 
-        internal static bool IsDescendantOf(this DPI dPI, DPI ancestor)
+        internal static bool IsDescendantOf(this Pelvedor.ApplicationItem dPI, Pelvedor.ApplicationItem ancestor)
         {
             BHI.Q(MBZ.I(111562), dPI);
             BHI.Q(MBZ.I(70457), ancestor);
@@ -137,7 +137,7 @@ namespace A
         /// <summary>
         /// Null yields false, so the walk ends at the root when no lock on the way has R set.
         /// </summary>
-        internal static bool IsLocked(this DPI dPI)
+        internal static bool IsLocked(this Pelvedor.ApplicationItem dPI)
         {
             if(dPI == null)
             {
@@ -155,7 +155,7 @@ namespace A
             return dPI.Parent.IsLocked();
         }
 
-        internal static T GetArgument<T>(this DPI dPI, string key, T defaultValue)
+        internal static T GetArgument<T>(this Pelvedor.ApplicationItem dPI, string key, T defaultValue)
         {
             if(dPI == null || dPI.Arguments == null)
             {
@@ -185,7 +185,7 @@ namespace A
             return defaultValue;
         }
 
-        internal static Guid GetEffectiveId(this DPI dPI)
+        internal static Guid GetEffectiveId(this Pelvedor.ApplicationItem dPI)
         {
             BHI.Q(MBZ.I(38096), dPI);
 

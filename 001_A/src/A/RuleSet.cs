@@ -51,7 +51,7 @@ namespace A
 		/// </summary>
 		private static readonly Dictionary<String, Func<XElement, STZ>> factories = new Dictionary<String, Func<XElement, STZ>>(StringComparer.OrdinalIgnoreCase);
 
-		private static void OpenTarget(SXH target)
+		private static void OpenTarget(Pelvedor.ApplicationItem target)
 		{
 		   var application = default(Application);
 		   var currentId = default(Guid);
@@ -271,7 +271,7 @@ namespace A
 		/// </summary>
 		private static void OpenAction(Object[] args)
 		{
-		   OpenTarget(args[0] as SXH);
+		   OpenTarget(args[0] as Pelvedor.ApplicationItem);
 		}
 
 		private static void ShareAction(Object[] args)

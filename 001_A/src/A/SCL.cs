@@ -169,7 +169,7 @@ namespace A
 			base.VFN ();
 		}
 
-		protected override void HFN (object error, CAL failedRequest)
+		protected override void HFN (object error, A.IDownloadRequest failedRequest)
 		{
 			this.lastLoadFailed = true;
 			XSL.Q<EventHandler> (this.failedHandlers, this, EventArgs.Empty);

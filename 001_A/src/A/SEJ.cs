@@ -7,7 +7,7 @@ namespace A
 
     using ZXing.Mobile;
 
-    internal sealed class SEJ : PN
+    internal sealed class SEJ : Pelvedor.WidgetBase
     {
         internal const string JFJ = "scanresult";
         private OFJ scannerFragment;

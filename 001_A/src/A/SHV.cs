@@ -3,7 +3,7 @@ namespace A {
   /// Both take a CMI and a flag and return bool.
   /// </summary>
   internal interface SHV {
-    bool RIV(CMI I,bool V);
-    bool UIV(CMI I,bool V);
+    bool RIV(Pelvedor.ApplicationItem I,bool V);
+    bool UIV(Pelvedor.ApplicationItem I,bool V);
   }
 }

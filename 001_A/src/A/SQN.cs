@@ -12,7 +12,7 @@ namespace A
         internal SQN(string Name, bool Value, string LayoutName = null) :
             base(PQN.V(string.Concat(PQN.QL(Name), PQN.V("control", Value))), LayoutName)
         {
-            this.OnBindLayout = new Action<BML>(this.BindLayout);
+            this.OnBindLayout = new Action<Pelvedor.LayoutTemplate>(this.BindLayout);
             this.initialValue = Value;
         }
 
@@ -36,7 +36,7 @@ namespace A
             }
         }
 
-        private void BindLayout(BML layout)
+        private void BindLayout(Pelvedor.LayoutTemplate layout)
         {
             // The starting value is set before the change handler is attached below, so applying
             // it is not reported through OnChanged.

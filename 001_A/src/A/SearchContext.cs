@@ -7,9 +7,9 @@ namespace A
 	/// </summary>
 	internal struct SearchContext
 	{
-		WLG filter;
+		Pelvedor.IAMFilter filter;
 		Func<string> phrase;
-		internal WLG SerachFilter { get { return filter; } set { filter = value; } }
+		internal Pelvedor.IAMFilter SerachFilter { get { return filter; } set { filter = value; } }
 		internal Func<string> SearchPhrase { get { return phrase; } set { phrase = value; } }
 	}
 }

@@ -11,14 +11,14 @@ namespace A {
 	/// </summary>
 	internal struct SearchSettings {
 		
-		private PGZ searchFilter;
+		private Pelvedor.IAMFilter searchFilter;
 		
 		/// <summary>
 		/// Null until assigned.
 		/// </summary>
 		private System.Func<string> searchPhrase;
 		
-		internal PGZ SerachFilter {
+		internal Pelvedor.IAMFilter SerachFilter {
 			get {
 				return this.searchFilter;
 			}

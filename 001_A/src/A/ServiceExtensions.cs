@@ -11,7 +11,7 @@ namespace A
 		/// Sets the value on the first input parameter matching the name, ignoring case; an unknown
 		/// name is silently ignored. Returns the service for chaining.
 		/// </summary>
-		internal static NTN SetInputParameter(this NTN service, string name, object value)
+		internal static Pelvedor.DataModel.AMWebservice SetInputParameter(this Pelvedor.DataModel.AMWebservice service, string name, object value)
 		{
 			PEL.Q("Item", service);
 			PEL.N("InputParameter", name);

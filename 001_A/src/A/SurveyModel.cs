@@ -11,7 +11,7 @@ namespace A
         #region Fields
 
         private SurveyQuestion question;
-        private MON answerOption;
+        private global::MZC answerOption;
         private int order;
         private string openAnswer;
 
@@ -29,9 +29,9 @@ namespace A
         /// <summary>
         /// Without an explicit order, an option answer gets order 1.
         /// </summary>
-        public SurveyAnswer(SurveyQuestion question, MON answerOption)
+        public SurveyAnswer(SurveyQuestion question, global::MZC answerOption)
             : this(question, answerOption, 1) { }
-        public SurveyAnswer(SurveyQuestion question, MON answerOption, int order)
+        public SurveyAnswer(SurveyQuestion question, global::MZC answerOption, int order)
             : this()
         {
             Order = order;
@@ -50,7 +50,7 @@ namespace A
             set { question = value; }
         }
 
-        internal MON AnswerOption
+        internal global::MZC AnswerOption
         {
             get { return answerOption; }
             set { answerOption = value; }
@@ -74,9 +74,9 @@ namespace A
     {
         #region Fields
 
-        private FON survey;
-        private HON questionType;
-        private List<MON> answerOptions;
+        private Pelvedor.VTSurvey survey;
+        private Pelvedor.VTQuestionType questionType;
+        private List<global::MZC> answerOptions;
         private Guid questionTypeId;
         private string name;
         private string question;
@@ -94,7 +94,7 @@ namespace A
         /// </summary>
         public SurveyQuestion()
         {
-            AnswerOptions = new List<MON>();
+            AnswerOptions = new List<global::MZC>();
         }
 
         /// <summary>
@@ -104,26 +104,26 @@ namespace A
             : this(content, null)
         { }
 
-        public SurveyQuestion(Pelvedor.CMSListContent content, FON survey)
+        public SurveyQuestion(Pelvedor.CMSListContent content, Pelvedor.VTSurvey survey)
             : this()
         {
             Load(content, survey);
         }
         #region Properties
 
-        internal FON Survey
+        internal Pelvedor.VTSurvey Survey
         {
             get { return survey; }
             set { survey = value; }
         }
 
-        internal HON QuestionType
+        internal Pelvedor.VTQuestionType QuestionType
         {
             get { return questionType; }
             set { questionType = value; }
         }
 
-        internal List<MON> AnswerOptions
+        internal List<global::MZC> AnswerOptions
         {
             get { return answerOptions; }
             set { answerOptions = value; }
@@ -188,7 +188,7 @@ namespace A
         /// Copies one content entry into this question. Content must not be null, because its Id is
         /// read unconditionally.
         /// </summary>
-        private void Load(Pelvedor.CMSListContent content, FON survey)
+        private void Load(Pelvedor.CMSListContent content, Pelvedor.VTSurvey survey)
         {
             // A null survey keeps the current Survey value, which is null when called from the
             // constructors.

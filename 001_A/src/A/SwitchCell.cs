@@ -4,13 +4,13 @@ using Pelvedor.Scripting;
 
 namespace A
 {
-	internal sealed class SwitchCell : ZPZ
+	internal sealed class SwitchCell : Pelvedor.SettingsRow
 	{
 		/// <summary>
 		/// The layout is built from the title plus a switch element with this id whose initial
 		/// state is isOn.
 		/// </summary>
-		internal SwitchCell (String title, Boolean isOn, String key = null) : base(ZPZ.R(ZPZ.FC(title) + ZPZ.R(KOZ.Z(571764), isOn)), key)
+		internal SwitchCell (String title, Boolean isOn, String key = null) : base(Pelvedor.SettingsRow.R(Pelvedor.SettingsRow.FC(title) + Pelvedor.SettingsRow.R(KOZ.Z(571764), isOn)), key)
 		{
 			// isChecked is read in BindLayout and updated on each change, so the switch shows its
 			// last value each time the layout is bound.

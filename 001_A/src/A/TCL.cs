@@ -20,7 +20,7 @@ namespace A
 
 		event DataSourceUpdateCompletedEventHandler VNL;
 
-		event NWL QKL;
+		event Pelvedor.DataSourceUpdateFailedEventHandler QKL;
 
 		void QP(bool forceRefresh = false);
 

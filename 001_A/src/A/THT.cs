@@ -17,7 +17,7 @@ namespace A
         /// <param name="name">The name.</param>
         /// <param name="val">The val.</param>
         /// <returns></returns>
-        internal static XGT G(this XGT controller, string name, object val)
+        internal static Pelvedor.ApplicationItem G(this Pelvedor.ApplicationItem controller, string name, object val)
         {
             // The controller is checked before Arguments is touched.
             LST.G(BWU.J(123166), controller);
@@ -29,7 +29,7 @@ namespace A
         /// </summary>
         /// <param name="controller">The controller.</param>
         /// <returns></returns>
-        internal static XGT G(this XGT controller)
+        internal static Pelvedor.ApplicationItem G(this Pelvedor.ApplicationItem controller)
         {
             // Walks up past client-only controllers. This returns null if every ancestor is
             // client-only.
@@ -48,7 +48,7 @@ namespace A
         /// <param name="val">The val.</param>
         /// <param name="filter">The filter.</param>
         /// <returns></returns>
-        internal static XGT G(this XGT controller, string name, object val, Func<XGT, bool> filter)
+        internal static Pelvedor.ApplicationItem G(this Pelvedor.ApplicationItem controller, string name, object val, Func<Pelvedor.ApplicationItem, bool> filter)
         {
             // With no filter, or a filter that rejects the controller, nothing is set and the
             // controller is returned unchanged.
@@ -68,7 +68,7 @@ namespace A
         /// <param name="child">The child.</param>
         /// <param name="predicate">The predicate.</param>
         /// <returns></returns>
-        internal static bool G(this XGT child, Func<XGT, bool> predicate)
+        internal static bool G(this Pelvedor.ApplicationItem child, Func<Pelvedor.ApplicationItem, bool> predicate)
         {
             LST.G(BWU.J(123166), child);
             LST.G(BWU.J(465784), predicate);
@@ -85,7 +85,7 @@ namespace A
 
             return THT.G(child.Parent, predicate);
         }
-        internal static bool apr(this XGT item)
+        internal static bool apr(this Pelvedor.ApplicationItem item)
         {
             // A matching WidgetId, compared ignoring case, is enough. Otherwise the Widget is
             // compared exactly.
@@ -101,7 +101,7 @@ namespace A
         /// <returns>
         ///   <c>true</c> if [is main] [the specified item]; otherwise, <c>false</c>.
         /// </returns>
-        internal static bool J(this XGT item)
+        internal static bool J(this Pelvedor.ApplicationItem item)
         {
             if (MRT.MitaDex.UT != null)
             {
@@ -121,7 +121,7 @@ namespace A
         /// <param name="name">The name.</param>
         /// <param name="val">The value.</param>
         /// <returns></returns>
-        internal static XGT J(this XGT controller, string name, object val)
+        internal static Pelvedor.ApplicationItem J(this Pelvedor.ApplicationItem controller, string name, object val)
         {
             LST.G(BWU.J(123166), controller);
             LST.J(BWU.J(138735), name);
@@ -137,7 +137,7 @@ namespace A
         /// <param name="val">The value.</param>
         /// <param name="overwrite">if set to <c>true</c> [overwrite].</param>
         /// <returns></returns>
-        internal static XGT G(this XGT controller, string name, object val, bool overwrite = false)
+        internal static Pelvedor.ApplicationItem G(this Pelvedor.ApplicationItem controller, string name, object val, bool overwrite = false)
         {
             LST.G(BWU.J(123166), controller);
             LST.J(BWU.J(138735), name);
@@ -169,7 +169,7 @@ namespace A
         /// <param name="child">The child.</param>
         /// <param name="parent">The parent.</param>
         /// <returns></returns>
-        internal static bool G(this XGT child, XGT parent)
+        internal static bool G(this Pelvedor.ApplicationItem child, Pelvedor.ApplicationItem parent)
         {
             LST.G(BWU.J(465793), child);
             LST.G(BWU.J(165803), parent);
@@ -194,7 +194,7 @@ namespace A
             // Recursion walks up the chain until the root, where Parent is null.
             return THT.G(child.Parent, parent);
         }
-        internal static bool T(this XGT item)
+        internal static bool T(this Pelvedor.ApplicationItem item)
         {
             if (item == null)
             {
@@ -209,7 +209,7 @@ namespace A
 
             return THT.T(item.Parent);
         }
-        internal static TValue G<TValue>(this XGT item, string name, TValue defaultValue)
+        internal static TValue G<TValue>(this Pelvedor.ApplicationItem item, string name, TValue defaultValue)
         {
             if (item == null || item.Arguments == null)
             {
@@ -245,7 +245,7 @@ namespace A
         /// </summary>
         /// <param name="controller">The controller.</param>
         /// <returns></returns>
-        internal static Guid aps(this XGT controller)
+        internal static Guid aps(this Pelvedor.ApplicationItem controller)
         {
             LST.G(BWU.J(123166), controller);
             // The ServerId takes precedence, so items that carry one map to the same canonical Id.

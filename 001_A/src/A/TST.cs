@@ -12,8 +12,8 @@ namespace A
 		Pelvedor.Services.Location MyLocation {
 			get;
 		}
-		event EventHandler<MYT> DidEnterRegion;
-		event EventHandler<MYT> DidLeaveRegion;
+		event EventHandler<Pelvedor.Services.RegionEventArgs> DidEnterRegion;
+		event EventHandler<Pelvedor.Services.RegionEventArgs> DidLeaveRegion;
 		event EventHandler LocationServicesAvailabilityChanged;
 		event EventHandler<Android.Gms.Location.LocationEventArgs> LocationChanged;
 		double DistanceToLocation(double latitude, double longitude);

@@ -8,7 +8,7 @@ namespace A
 	/// </summary>
 	internal interface TY : IAMUpdateable
 	{
-		void DC(JAF D);
+		void DC(Pelvedor.ApplicationItem D);
 
 		void IAMUpdateable.UpdateFromApplicationItem(ApplicationItem newItem)
 		{

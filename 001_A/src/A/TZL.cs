@@ -188,7 +188,7 @@ namespace A {
         }
         #endregion
 		#region Title
-		internal static string Q(GPL widget)
+		internal static string Q(Pelvedor.ApplicationItem widget)
 		{
 			if (widget == null)
 			{
@@ -218,11 +218,11 @@ namespace A {
 		/// <summary>
 		/// Returns true if widgetId is of a parent widget list.
 		/// </summary>
-		internal static bool Q(GPL widget, Guid widgetId, bool includeClientOnly)
+		internal static bool Q(Pelvedor.ApplicationItem widget, Guid widgetId, bool includeClientOnly)
 		{
 			PEL.Q(OJK.N(38217), widget);
 			PEL.Q(OJK.N(20834), widgetId);
-			GPL parent = widget.Parent;
+			Pelvedor.ApplicationItem parent = widget.Parent;
 			// exclude start widget list
 			if (parent == null || string.IsNullOrWhiteSpace(parent.WidgetId))
 			{
@@ -245,9 +245,9 @@ namespace A {
 		/// <summary>
 		/// Returns the parent widget list matching the predicate or null.
 		/// </summary>
-		internal static GPL Q(GPL widget, Func<GPL,bool> predicate)
+		internal static Pelvedor.ApplicationItem Q(Pelvedor.ApplicationItem widget, Func<Pelvedor.ApplicationItem,bool> predicate)
 		{
-			GPL current = null;
+			Pelvedor.ApplicationItem current = null;
 			if (widget != null && predicate != null)
 			{
 				current = widget;
@@ -267,7 +267,7 @@ namespace A {
 		/// Returns the image of the widget. Only the first-level widget list returns
 		/// the app's title image.
 		/// </summary>
-		internal static string N(GPL widget)
+		internal static string N(Pelvedor.ApplicationItem widget)
 		{
 			if (widget == null)
 			{

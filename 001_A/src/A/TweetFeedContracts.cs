@@ -35,7 +35,7 @@ namespace A {
   /// Reports the sender, the exception object and the request that failed.
   /// </summary>
   internal delegate void SSI(GSI sender,Object exceptionObject,
-    UFI request);
+    Pelvedor.IDataRequest request);
 
   /// <summary>
   /// Attribute applies to all members.

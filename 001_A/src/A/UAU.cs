@@ -7,8 +7,8 @@ using Newtonsoft.Json;
 
 namespace A
 {
-    [VLJ("VideoNew", 2, "Vimeo")]
-    [YGJ(AllMembers = true)]
+    [Pelvedor.DataConnector("VideoNew", 2, "Vimeo")]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class UAU : Pelvedor.DataConnector<Pelvedor.IDataSource>
     {
         private readonly string
@@ -66,7 +66,7 @@ namespace A
         /// Cache id. When the URL contains the marker, the last path segment is returned as is.
         /// Otherwise the first non-empty value wins, with the URL segment as the last fallback.
         /// </summary>
-        protected override string MakeKey(XGT applicationItem)
+        protected override string MakeKey(Pelvedor.ApplicationItem applicationItem)
         {
             string vimeoId = string.Empty;
             if (!string.IsNullOrEmpty(applicationItem[BWU.J(102289)]))
@@ -91,7 +91,7 @@ namespace A
               vimeoId);
         }
 
-        protected override Pelvedor.IDataSource MakeDataSource(XGT applicationItem)
+        protected override Pelvedor.IDataSource MakeDataSource(Pelvedor.ApplicationItem applicationItem)
         {
             string playerUrl = applicationItem[BWU.J(102289)];
             string nid = PHT.G(applicationItem[BWU.J(135929)], applicationItem[BWU.J(203747)]);
@@ -229,7 +229,7 @@ namespace A
         /// Malformed JSON is logged and gives null, which then yields an empty list and no further
         /// pages.
         /// </summary>
-        private VimeoRootObject ParseResponse(string fullJson, LRT request)
+        private VimeoRootObject ParseResponse(string fullJson, Pelvedor.DataSourceParserFailedHandler request)
         {
             try
             {

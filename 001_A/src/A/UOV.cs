@@ -3,9 +3,9 @@ namespace A {
     /// <summary>
     /// U is overloaded for ZOV and for object.
     /// </summary>
-    void H(ZOV I);
-    void R(ZOV I);
-    bool U(ZOV I);
+    void H(Pelvedor.Subscription I);
+    void R(Pelvedor.Subscription I);
+    bool U(Pelvedor.Subscription I);
     bool U(object I);
     void Z();
     void N();

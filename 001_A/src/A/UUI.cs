@@ -14,9 +14,9 @@ namespace A {
 
         private readonly Dictionary<string, AMAction> _actions;
 
-        private DPI item;
+        private Pelvedor.ApplicationItem item;
 
-        internal UUI(DPI dPI)
+        internal UUI(Pelvedor.ApplicationItem dPI)
         {
             this._actions = new Dictionary<string, AMAction>();
 
@@ -84,7 +84,7 @@ namespace A {
 
         internal AMAction this[string key] => this.GetAction(key);
 
-        internal void SetItem(DPI dPI)
+        internal void SetItem(Pelvedor.ApplicationItem dPI)
         {
             this.item = dPI;
         }

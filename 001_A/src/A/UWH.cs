@@ -7,7 +7,7 @@ namespace A
 		string U {
 			get;
 		}
-		void Y(OZH H);
+		void Y(Pelvedor.PropertyBag H);
 		void C();
 		/// <summary>
 		/// Sends a string to handlers; O carries no data.

@@ -10,6 +10,6 @@ namespace A
 
 		object CLN { get; }
 
-		void BLN(GPL item);
+		void BLN(Pelvedor.ApplicationItem item);
 	}
 }

@@ -6,12 +6,12 @@ namespace A
     /// <summary>
     /// All members carry the TU attribute so every member of this contract is treated alike.
     /// </summary>
-    [TU(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal interface YMJ
     {
 
         void CRJ( Pelvedor.ApplicationItem V );
-        void ORJ( MSD V );
+        void ORJ( Pelvedor.PropertyBag V );
 
         void FRJ();
         void SRJ();

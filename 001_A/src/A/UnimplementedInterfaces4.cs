@@ -13,10 +13,10 @@ namespace A
     internal interface ZMJ
     {
         bool LocationServiceIsAvailable { get; }
-        QMJ MyLocation { get; }
+        Pelvedor.Services.Location MyLocation { get; }
 
-        event System.EventHandler<UZJ> DidEnterRegion;
-        event System.EventHandler<UZJ> DidLeaveRegion;
+        event System.EventHandler<Pelvedor.Services.RegionEventArgs> DidEnterRegion;
+        event System.EventHandler<Pelvedor.Services.RegionEventArgs> DidLeaveRegion;
         event System.EventHandler LocationServicesAvailabilityChanged;
         /// <summary>
         /// LocationEventArgs comes from Google Play Services Location, unlike the region events,
@@ -38,6 +38,6 @@ namespace A
         Task<bool> ConnectAsync();
         void Pause();
         void Resume();
-        Task<QMJ> GetLocationAsync();
+        Task<Pelvedor.Services.Location> GetLocationAsync();
     }
 }

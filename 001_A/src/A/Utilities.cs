@@ -176,7 +176,7 @@ namespace A
             } 
             return DWAlignment.Default; 
         }
-        internal static string GetCaption(DPI widget) 
+        internal static string GetCaption(Pelvedor.ApplicationItem widget) 
         { 
             if(null == widget) 
             { 
@@ -201,11 +201,11 @@ namespace A
         /// The search starts at the parent, not at the widget itself, and ends at the first
         /// ancestor with a blank WidgetId.
         /// </summary>
-        internal static bool HasAncestor(DPI widget, Guid ancestorId, bool includeClientOnly) 
+        internal static bool HasAncestor(Pelvedor.ApplicationItem widget, Guid ancestorId, bool includeClientOnly) 
         { 
             BHI.Q(@"widget", widget); 
             BHI.Q(@"guid", ancestorId); 
-            DPI 
+            Pelvedor.ApplicationItem 
             parent = widget.Parent; 
             if(null == parent || string.IsNullOrWhiteSpace(parent.WidgetId)) 
             { 
@@ -224,7 +224,7 @@ namespace A
             } 
             return Utilities.HasAncestor(parent, ancestorId, includeClientOnly); 
         }
-        internal static DPI FindWidget(DPI widget, Func<DPI, bool> predicate) 
+        internal static Pelvedor.ApplicationItem FindWidget(Pelvedor.ApplicationItem widget, Func<Pelvedor.ApplicationItem, bool> predicate) 
         { 
             if(null == widget || null == predicate) 
             { 
@@ -232,7 +232,7 @@ namespace A
             } 
             // The widget itself is tested first. The walk stops at the first node whose Widget is
             // empty.
-            for(DPI current = widget; null != current && !string.IsNullOrEmpty(current.Widget); current = current.Parent) 
+            for(Pelvedor.ApplicationItem current = widget; null != current && !string.IsNullOrEmpty(current.Widget); current = current.Parent) 
             { 
                 if(predicate(current)) 
                 { 
@@ -241,7 +241,7 @@ namespace A
             } 
             return null; 
         }
-        internal static string GetTitleImage(DPI widget) 
+        internal static string GetTitleImage(Pelvedor.ApplicationItem widget) 
         { 
             if(null == widget) 
             { 

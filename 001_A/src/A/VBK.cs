@@ -1,15 +1,15 @@
 namespace A {
 	using System;
 	internal sealed class VBK : EventArgs {
-		private DPI oldApplicationItem;
-		private DPI newApplicationItem;
-		private KGI arguments;
-		public VBK(DPI oldApplicationItem, DPI newApplicationItem) {
+		private Pelvedor.ApplicationItem oldApplicationItem;
+		private Pelvedor.ApplicationItem newApplicationItem;
+		private Pelvedor.ArgumentStore arguments;
+		public VBK(Pelvedor.ApplicationItem oldApplicationItem, Pelvedor.ApplicationItem newApplicationItem) {
 			OldApplicationItem = oldApplicationItem;
 			NewApplicationItem = newApplicationItem;
-			Arguments = new KGI();
+			Arguments = new Pelvedor.ArgumentStore();
 		}
-		internal DPI OldApplicationItem {
+		internal Pelvedor.ApplicationItem OldApplicationItem {
 			get {
 				return this.oldApplicationItem;
 			}
@@ -17,7 +17,7 @@ namespace A {
 				this.oldApplicationItem = value;
 			}
 		}
-		internal DPI NewApplicationItem {
+		internal Pelvedor.ApplicationItem NewApplicationItem {
 			get {
 				return this.newApplicationItem;
 			}
@@ -25,7 +25,7 @@ namespace A {
 				this.newApplicationItem = value;
 			}
 		}
-		internal KGI Arguments {
+		internal Pelvedor.ArgumentStore Arguments {
 			get {
 				return this.arguments;
 			}

@@ -1,8 +1,3 @@
-// VBL is the name that copies of the framework in this folder (the content locks FZN, JZN, TZN, AZN, JQL, A.CSharp, the
-// alarm scheduler, ...) give to the arguments handed to an unlock or a notification: the alias makes both names one
-// class, Pelvedor.ArgumentStore. The copies call Exists, Get and Add all J.
-global using VBL = Pelvedor.ArgumentStore;
-
 namespace Pelvedor
 {
 	/// <summary>

@@ -9,6 +9,6 @@ namespace A
 		/// refers to.
 		/// </summary>
 		public string H;
-		public List<XBT> T;
+		public List<Pelvedor.SettingsRow> T;
 	}
 }

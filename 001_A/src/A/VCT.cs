@@ -34,8 +34,8 @@ namespace A
 		/// <summary>
 		/// OH and QH are the sync and async pair for a login provider.
 		/// </summary>
-		Pelvedor.Environment.LoginResult OH(ApplicationUserAccountLoginProvider H, FAH T);
-		Task<Pelvedor.Environment.LoginResult> QH(ApplicationUserAccountLoginProvider H, FAH T);
+		Pelvedor.Environment.LoginResult OH(ApplicationUserAccountLoginProvider H, Pelvedor.ApplicationItem T);
+		Task<Pelvedor.Environment.LoginResult> QH(ApplicationUserAccountLoginProvider H, Pelvedor.ApplicationItem T);
 		Pelvedor.Environment.LoginResult N();
 		Task<Pelvedor.Environment.LoginResult> Z();
 		bool I(string H);

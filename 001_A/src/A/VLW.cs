@@ -14,7 +14,7 @@ namespace A
     /// </summary>
     internal interface VLW
     {
-        Boolean UEW(FQE I, Boolean W);
-        Boolean XEW(FQE I, Boolean W);
+        Boolean UEW(Pelvedor.ApplicationItem I, Boolean W);
+        Boolean XEW(Pelvedor.ApplicationItem I, Boolean W);
     }
 }

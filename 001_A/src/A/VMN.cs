@@ -2,7 +2,7 @@ using System;
 
 namespace A
 {
-    [DK(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class VMN
     {
         public DateTime EntryDate_UTC;

@@ -2,7 +2,7 @@ namespace A
 {
   internal sealed class VOB
   {
-    public VOB(UOB settings)
+    public VOB(Pelvedor.DWGuiZoomMode settings)
     {
       // Column counts start at 1 so a layout that never sets them still has one column on phone
       // and tablet.
@@ -11,9 +11,9 @@ namespace A
       Settings = settings;
     }
 
-    public UOB Settings { get; private set; }
+    public Pelvedor.DWGuiZoomMode Settings { get; private set; }
 
-    public XOB ZoomMode { get; set; }
+    public Pelvedor.ZoomMode ZoomMode { get; set; }
 
     public float ZoomFactor { get; set; }
 

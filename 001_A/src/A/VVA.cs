@@ -13,12 +13,12 @@ namespace A
 	/// </summary>
 	internal sealed class VVA : IVA
 	{
-		private   LPA      message;
+		private   Pelvedor.DataModel.AMWebservice      message;
 		private   RFA      beginAction;
 		private   RFA      successAction;
 		private   RFA      failureAction;
-		private   EventHandler<YRJ>         succeededHandler;
-		private   EventHandler<ERJ>         failedHandler;
+		private   EventHandler<Pelvedor.DataModel.AMWebserviceOnSuccessEventArgs>         succeededHandler;
+		private   EventHandler<Pelvedor.DataModel.AMWebserviceOnFailedEventArgs>         failedHandler;
 		private   EventHandler              cancelledHandler;
 		private   EventHandler              alertHandler;
 
@@ -71,7 +71,7 @@ namespace A
 			UnwireEvents(message);
 
 			// Each handler detaches all four, so only the first outcome event of a run is handled.
-			succeededHandler = delegate (object sender, YRJ e)
+			succeededHandler = delegate (object sender, Pelvedor.DataModel.AMWebserviceOnSuccessEventArgs e)
 				   {
 					   UnwireEvents(message);
 					   if (screen != null) YI.XJ(delegate
@@ -83,7 +83,7 @@ namespace A
 							});
 					   YI.XJ(delegate { OnSuccess(scope, callback); });
 				   };
-			failedHandler = delegate (object sender, ERJ e)
+			failedHandler = delegate (object sender, Pelvedor.DataModel.AMWebserviceOnFailedEventArgs e)
 				   {
 					   UnwireEvents(message);
 					   if (screen != null) YI.XJ(delegate { screen.HideActivityIndicator(); });
@@ -117,7 +117,7 @@ namespace A
 			UnwireEvents(message);
 		}
 
-		private void UnwireEvents(LPA target)
+		private void UnwireEvents(Pelvedor.DataModel.AMWebservice target)
 		{
 			if (target != null)
 			{

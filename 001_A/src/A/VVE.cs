@@ -16,8 +16,8 @@ namespace A
         /// Choice callback and flag are optional; the callback receives an int.
         /// </summary>
         void X (string H, string O, string[] I, System.Action<int> D = null, bool V = false);
-        void R (BHL H);
-        void R (BHL H, ModalViewOptions O);
+        void R (Pelvedor.ApplicationItem H);
+        void R (Pelvedor.ApplicationItem H, ModalViewOptions O);
         void R (object H);
         void R (object H, ModalViewOptions O);
     }

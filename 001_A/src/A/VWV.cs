@@ -14,15 +14,15 @@ namespace A {
 			get;
 		}
 
-		IWV MyLocation {
+		Pelvedor.Services.Location MyLocation {
 			get;
 		}
 		/// <summary>
 		/// Region events carry the region data as LJV arguments; availability changes carry no
 		/// payload.
 		/// </summary>
-		event EventHandler<LJV> DidEnterRegion;
-		event EventHandler<LJV> DidLeaveRegion;
+		event EventHandler<Pelvedor.Services.RegionEventArgs> DidEnterRegion;
+		event EventHandler<Pelvedor.Services.RegionEventArgs> DidLeaveRegion;
 		event EventHandler LocationServicesAvailabilityChanged;
 		event EventHandler<LocationEventArgs> LocationChanged;
 		double DistanceToLocation(double latitude, double longitude);
@@ -48,6 +48,6 @@ namespace A {
 		/// Resumes location updates.
 		/// </summary>
 		void Resume();
-		Task<IWV> GetLocationAsync();
+		Task<Pelvedor.Services.Location> GetLocationAsync();
 	}
 }

@@ -15,7 +15,7 @@ namespace A
         /// unique only within one thread.
         /// </summary>
         private static int counter;
-        private XGT source;
+        private Pelvedor.ApplicationItem source;
         /// <summary>
         /// Dictionary over actions we are keen to register on the current menu.
         /// </summary>
@@ -25,7 +25,7 @@ namespace A
         /// <summary>
         /// Initializes a new instance of the <see cref="VZT"/> class. 
         /// </summary>
-        internal VZT(XGT source)
+        internal VZT(Pelvedor.ApplicationItem source)
         {
             this.D(source);
         }
@@ -138,7 +138,7 @@ namespace A
         /// Sets the source consumer.
         /// </summary>
         /// <param name="source">The source.</param>
-        internal void D(XGT source)
+        internal void D(Pelvedor.ApplicationItem source)
         {
             this.source = source;
         }

@@ -33,10 +33,10 @@ namespace A
     {
         D = 0, C = 1, Z = 2
     }
-    internal interface KPF : DV
+    internal interface KPF : Pelvedor.IAudioSource
     {
         #region Instance Methods
-        void X( GTL D, RWL C );
+        void X( Pelvedor.DWTrack D, RWL C );
         void NF();
         void TF();
         void QF();
@@ -45,9 +45,9 @@ namespace A
         #endregion
         #region Instance Properties
         RWL RF{get;set;}
-        DV SF{get;}
-        GTL DF{get;}
-        GTL FF{get;}
+        Pelvedor.IAudioSource SF{get;}
+        Pelvedor.DWTrack DF{get;}
+        Pelvedor.DWTrack FF{get;}
         string JF{get;}
         string UF{get;}
         bool VF{get;}

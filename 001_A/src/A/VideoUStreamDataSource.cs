@@ -27,7 +27,7 @@ namespace A {
 
 		public VideoUStreamDataSource()
 		{
-			GPL element = null;
+			Pelvedor.ApplicationItem element = null;
 			bool isException = false;
 
 			this.DevKey = string.Empty;
@@ -50,9 +50,9 @@ namespace A {
 			}
 		}
 
-		protected override string CKN(GPL Q) { return Q["Title"]; }
+		protected override string CKN(Pelvedor.ApplicationItem Q) { return Q["Title"]; }
 
-		protected override Pelvedor.IDataSource RKN(GPL Q) { return this.CreateRequest(this.BuildRequestUrl(Q["Url"])); }
+		protected override Pelvedor.IDataSource RKN(Pelvedor.ApplicationItem Q) { return this.CreateRequest(this.BuildRequestUrl(Q["Url"])); }
 
 		string BuildRequestUrl(string Q)
 		{
@@ -97,10 +97,10 @@ namespace A {
 				return null;
 			// The URL's hash code names both the cache entry and the "-j.dat" file. Two URLs with
 			// the same hash would share a cached entry.
-			return new GenericDataSource<ParsedList<BIK>, string, string>(Cache, new AAL(Q.GetHashCode().ToString(), Q, string.Format(Q.GetHashCode().ToString() + "-j.dat"), "intruction.txt"))
+			return new GenericDataSource<ParsedList<Pelvedor.IVideo>, string, string>(Cache, new Pelvedor.InternalDataRequest(Q.GetHashCode().ToString(), Q, string.Format(Q.GetHashCode().ToString() + "-j.dat"), "intruction.txt"))
 			{
 				ParseHandler = this.ParseStreams,
-				ParseDataAsListDelegate = this.GetDataList<BIK>
+				ParseDataAsListDelegate = this.GetDataList<Pelvedor.IVideo>
 			};
 		}
 
@@ -111,7 +111,7 @@ namespace A {
 			return N.Data;
 		}
 
-		ParsedList<BIK> ParseStreams(string Q)
+		ParsedList<Pelvedor.IVideo> ParseStreams(string Q)
 		{
 			if (!string.IsNullOrEmpty(Q))
 			{
@@ -125,11 +125,11 @@ namespace A {
 				// used as the items.
 				var stream = children.Elements(XName.Get("stream")).ToList();
 
-				return new ParsedList<BIK>()
+				return new ParsedList<Pelvedor.IVideo>()
 				{
 					Data = (
 						from item in ((stream.Count < 1 ? children.ToList() : stream))
-						select (BIK)new USVideo(item)
+						select (Pelvedor.IVideo)new USVideo(item)
 					).ToList()
 				};
 			}

@@ -1,2 +1,2 @@
 using Pelvedor;
-namespace A{internal interface WFE{void DJW(FQE I,KBE W);}}
+namespace A{internal interface WFE{void DJW(Pelvedor.ApplicationItem I,KBE W);}}

@@ -29,13 +29,13 @@ namespace A
 		/// <summary>
 		/// U and C each accept TUH, CMSListContent or FAH with a Pelvedor.CompletedEventArgs handler.
 		/// </summary>
-		void U(TUH H, EventHandler<Pelvedor.CompletedEventArgs> T);
+		void U(Pelvedor.CMSList H, EventHandler<Pelvedor.CompletedEventArgs> T);
 		void U(CMSListContent H, EventHandler<Pelvedor.CompletedEventArgs> T);
-		void U(FAH H, EventHandler<Pelvedor.CompletedEventArgs> T);
+		void U(Pelvedor.ApplicationItem H, EventHandler<Pelvedor.CompletedEventArgs> T);
 		bool Y();
-		void C(TUH H, string T, EventHandler<Pelvedor.CompletedEventArgs> O);
+		void C(Pelvedor.CMSList H, string T, EventHandler<Pelvedor.CompletedEventArgs> O);
 		void C(CMSListContent H, string T, EventHandler<Pelvedor.CompletedEventArgs> O);
-		void C(FAH H, string T, EventHandler<Pelvedor.CompletedEventArgs> O);
+		void C(Pelvedor.ApplicationItem H, string T, EventHandler<Pelvedor.CompletedEventArgs> O);
 		bool V();
 	}
 }

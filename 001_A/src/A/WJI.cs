@@ -18,7 +18,7 @@ namespace A
 
 		event Action QXU;
 
-		event IFI BXU;
+		event Pelvedor.DataSourceUpdateCompletedEventHandler BXU;
 
 		event IAI RXU;
 

@@ -3,7 +3,7 @@ namespace A {
 	/// Anything holding a request that can be read and replaced.
 	/// </summary>
 	internal interface WLI {
-		QFI Request {
+		Pelvedor.NetworkRequest Request {
 			get; set;
 		}
 	}

@@ -19,12 +19,12 @@ namespace A
     internal interface WMW
     {
         bool LocationServiceIsAvailable { get; }
-        EMW MyLocation { get; }
+        Pelvedor.Services.Location MyLocation { get; }
         /// <summary>
         /// Region events carry XDW arguments.
         /// </summary>
-        event EventHandler<XDW> DidEnterRegion;
-        event EventHandler<XDW> DidLeaveRegion;
+        event EventHandler<Pelvedor.Services.RegionEventArgs> DidEnterRegion;
+        event EventHandler<Pelvedor.Services.RegionEventArgs> DidLeaveRegion;
         event System.EventHandler LocationServicesAvailabilityChanged;
         event System.EventHandler<Android.Gms.Location.LocationEventArgs> LocationChanged;
         double DistanceToLocation(double latitude, double longitude);
@@ -44,6 +44,6 @@ namespace A
         /// <summary>
         /// Async lookup of the current location.
         /// </summary>
-        Task<EMW> GetLocationAsync();
+        Task<Pelvedor.Services.Location> GetLocationAsync();
     }
 }

@@ -1,7 +1,3 @@
-// WSI is the name that MSI (a copy of Pelvedor.TypeRepository) gives to the key of its reflection caches: the
-// alias makes both names one class, Pelvedor.TypeSignature. The copy calls AddAttributes V and AddParameters G.
-global using WSI = Pelvedor.TypeSignature;
-
 using System;
 using Pelvedor;
 

@@ -16,6 +16,6 @@ namespace A
 		/// <summary>
 		/// T is an out parameter and must be assigned.
 		/// </summary>
-		void Q(ApplicationInfo H, out CQT T);
+		void Q(ApplicationInfo H, out Pelvedor.DataModel.AMDeploymentInfo T);
 	}
 }

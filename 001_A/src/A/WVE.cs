@@ -14,15 +14,15 @@ namespace A
         {
             get;
         }
-        XZL MyLocation
+        Pelvedor.Services.Location MyLocation
         {
             get;
         }
         /// <summary>
         /// Enter and leave events pair with the regions started below.
         /// </summary>
-        event EventHandler<XGL> DidEnterRegion;
-        event EventHandler<XGL> DidLeaveRegion;
+        event EventHandler<Pelvedor.Services.RegionEventArgs> DidEnterRegion;
+        event EventHandler<Pelvedor.Services.RegionEventArgs> DidLeaveRegion;
         event EventHandler LocationServicesAvailabilityChanged;
         event EventHandler<LocationEventArgs> LocationChanged;
         double DistanceToLocation(double latitude, double longitude);
@@ -42,6 +42,6 @@ namespace A
         Task<bool> ConnectAsync();
         void Pause();
         void Resume();
-        Task<XZL> GetLocationAsync();
+        Task<Pelvedor.Services.Location> GetLocationAsync();
     }
 }

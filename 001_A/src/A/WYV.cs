@@ -17,7 +17,7 @@ namespace A
 
     List<CMSListContent> J(AMForeignKey I, CMSListContent V);
 
-    JBV R(Guid I);
+    Pelvedor.CMSList R(Guid I);
 
     /// <summary>
     /// The type parameter must be an AMObject.
@@ -30,15 +30,15 @@ namespace A
 
     bool N(object I);
 
-    ReadOnlyCollection<AMForeignKey> U(JBV I);
+    ReadOnlyCollection<AMForeignKey> U(Pelvedor.CMSList I);
 
     ReadOnlyCollection<AMForeignKey> U<I>(CMSList<I> p0) where I : AMObject;
 
-    ReadOnlyCollection<AMForeignKey> O(JBV I);
+    ReadOnlyCollection<AMForeignKey> O(Pelvedor.CMSList I);
 
     ReadOnlyCollection<AMForeignKey> O<I>(CMSList<I> p0) where I : AMObject;
 
-    void C(JBV I);
+    void C(Pelvedor.CMSList I);
 
     void W(CMSListContent I);
   }

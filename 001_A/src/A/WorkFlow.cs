@@ -12,7 +12,7 @@ using Pelvedor.DataModel;
 /// </summary>
 class AQN {
 	protected string Q; // XMLResource Name
-	BML layout; public BML Layout {
+	Pelvedor.LayoutTemplate layout; public Pelvedor.LayoutTemplate Layout {
 		get {
 			return layout;
 		}
@@ -20,7 +20,7 @@ class AQN {
 			layout = value;
 		}
 	} // Widgets
-	System.Action<BML> onBindLayout; public System.Action<BML> OnBindLayout {
+	System.Action<Pelvedor.LayoutTemplate> onBindLayout; public System.Action<Pelvedor.LayoutTemplate> OnBindLayout {
 		get {
 			return onBindLayout;
 		}
@@ -56,10 +56,10 @@ class AQN {
 	/// The first call inflates the layout; later calls return the same instance, ignoring new
 	/// parent and style values.
 	/// </summary>
-	public BML V(object parent, Pelvedor.Style style) {
+	public Pelvedor.LayoutTemplate V(object parent, Pelvedor.Style style) {
 		if(Layout == null) {
-			QML template = BML.LoadDefinition(this.Q);
-			Layout = HI.BuildView(template, parent as Android.Views.View, style, null);
+			Pelvedor.LayoutDefinition template = Pelvedor.LayoutTemplate.LoadDefinition(this.Q);
+			Layout = Pelvedor.LayoutManager.BuildView(template, parent as Android.Views.View, style, null);
 		}
 		// Launch event
 		G();
@@ -70,7 +70,7 @@ class AQN {
 sealed class IQN : PQN {
 	AQN template;
 	string name;
-	System.Action<BML> bindDetailLayout; public System.Action<BML> BindDetailLayout {
+	System.Action<Pelvedor.LayoutTemplate> bindDetailLayout; public System.Action<Pelvedor.LayoutTemplate> BindDetailLayout {
 		get {
 			return bindDetailLayout;
 		}

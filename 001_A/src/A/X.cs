@@ -9,13 +9,13 @@ namespace A {
 		/// <summary>
 		/// The Request and DataObject properties can both be replaced.
 		/// </summary>
-		UIO Request{ get;set;}
+		Pelvedor.NetworkRequest Request{ get;set;}
 		object DataObject{get;set;}
 
 		bool CanRefresh{get;}
 		DateTime LastRefresh{get;}
 
-		event AKY Refreshed;
+		event A.DataChangedHandler Refreshed;
 		event RefreshFailedHandler RefreshFailed;
 		event Action RefreshStarted;
 		event Action RefreshCompleted;

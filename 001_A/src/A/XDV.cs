@@ -15,7 +15,7 @@ namespace A{
     /// </summary>
     Dictionary<string,ApplicationInfo> Z { get;}
     ApplicationInfo N { get;}
-    CMI X { get;}
+    Pelvedor.ApplicationItem X { get;}
     bool D (string I);
     void EI(KTV I);
     /// <summary>
@@ -42,8 +42,8 @@ namespace A{
     void FI ();
     bool MI(String I);
     void C(ApplicationInfo I);
-    void WI(CMI I);
-    void WI(CMI I,bool V);
+    void WI(Pelvedor.ApplicationItem I);
+    void WI(Pelvedor.ApplicationItem I,bool V);
     void TI(Action<DTV> I);
     void JI ();
     void OI(ApplicationInfo I);
@@ -53,9 +53,9 @@ namespace A{
     DateTime NextUpdateCheck { get; set;}
     TimeSpan NextUpdateCheckInterval { get; set;}
 
-    event EventHandler<NTV> H;
+    event EventHandler<Pelvedor.Services.ApplicationChangedEventArgs> H;
 
-    event EventHandler<LTV> R;
+    event EventHandler<Pelvedor.Services.ApplicationItemChangedEventArgs> R;
   }
   /// <summary>
   /// KTV values are passed to EI, VI and BI.

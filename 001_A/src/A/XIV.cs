@@ -16,11 +16,11 @@ namespace A {
 	/// Quiz question: type, text and a list of answer options, with Reset to clear its state.
 	/// </summary>
 	internal interface XIV {
-		PIV QuestionType { get; set; }
-		AIV Question { get; set; }
-		List<WIV> AnswerOptions { get; set; }
+		Pelvedor.VTQuestionType QuestionType { get; set; }
+		Pelvedor.VTQuestion Question { get; set; }
+		List<global::MZC> AnswerOptions { get; set; }
 
-		IEnumerable<OIV> RSV();
+		IEnumerable<Pelvedor.VTAnswer> RSV();
 		void Reset();
 	}
 

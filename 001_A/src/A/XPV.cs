@@ -30,19 +30,19 @@ namespace A
 
     bool G();
 
-    void H(JBV I, EventHandler<Pelvedor.CompletedEventArgs> V);
+    void H(Pelvedor.CMSList I, EventHandler<Pelvedor.CompletedEventArgs> V);
 
     void H(Pelvedor.CMSListContent I, EventHandler<Pelvedor.CompletedEventArgs> V);
 
-    void H(SEI I, EventHandler<Pelvedor.CompletedEventArgs> V);
+    void H(Pelvedor.ApplicationItem I, EventHandler<Pelvedor.CompletedEventArgs> V);
 
     bool N();
 
-    void U(JBV I, string V, EventHandler<Pelvedor.CompletedEventArgs> J);
+    void U(Pelvedor.CMSList I, string V, EventHandler<Pelvedor.CompletedEventArgs> J);
 
     void U(Pelvedor.CMSListContent I, string V, EventHandler<Pelvedor.CompletedEventArgs> J);
 
-    void U(SEI I, string V, EventHandler<Pelvedor.CompletedEventArgs> J);
+    void U(Pelvedor.ApplicationItem I, string V, EventHandler<Pelvedor.CompletedEventArgs> J);
 
     bool O();
   }

@@ -19,7 +19,7 @@ namespace A
             BHI.N(WEB.U(122887), content);
             StringBuilder outSB = new StringBuilder(); outSB.AppendLine("");
             outSB.AppendLine(WEB.U(492899));
-            var service = Pelvedor.IoC.ServiceLocator.Default.Resolve<QVI>();
+            var service = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.ICMSDataService>();
             var cmsList = service.NU(content.CMSListId);
             // If the item's list cannot be found, the partial text is still logged before the
             // early return, so the missing lookup shows up in the log.

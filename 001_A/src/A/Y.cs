@@ -12,11 +12,11 @@ namespace A {
 	/// </summary>
 	internal interface ISettingsStore {
 		bool IsLoaded();
-		Dictionary<string, object> GetValues(HPY page);
+		Dictionary<string, object> GetValues(Pelvedor.ApplicationItem page);
 		bool HasChanges();
 		object GetValue(string key, object defaultValue);
-		object GetValue(string key, object defaultValue, HPY page);
-		object GetValue(string key, object defaultValue, HPY page, CoffeeEncryption owner);
+		object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem page);
+		object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem page, CoffeeEncryption owner);
 		Pelvedor.DataModel.ApplicationUser GetCurrentUser();
 		Pelvedor.DataModel.ApplicationUser GetUser(Guid id);
 		Dictionary<string, Pelvedor.DataModel.AMUserSetting> GetDatabases();
@@ -24,8 +24,8 @@ namespace A {
 		void Save();
 		void Reset();
 		void SetValue(string key, object value);
-		void SetValue(string key, object value, HPY page);
-		void SetValue(string key, object value, HPY page, CoffeeEncryption owner);
+		void SetValue(string key, object value, Pelvedor.ApplicationItem page);
+		void SetValue(string key, object value, Pelvedor.ApplicationItem page, CoffeeEncryption owner);
 		void SetCurrentUser(Pelvedor.DataModel.ApplicationUser user);
 	}
 }

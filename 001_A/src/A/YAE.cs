@@ -1,2 +1,2 @@
 using Pelvedor.Services;
-namespace A{internal interface YAE{void LEW(FQE I);}}
+namespace A{internal interface YAE{void LEW(Pelvedor.ApplicationItem I);}}

@@ -12,7 +12,7 @@ namespace A
 	{
 		internal delegate void KCU(ProgressCallback progress, object userState);
 
-		internal event EventHandler<TCU> Z
+		internal event EventHandler<Pelvedor.CompletedEventArgs> Z
 		{
 			add { Completed += value; }
 			remove { Completed -= value; }

@@ -8,8 +8,8 @@ namespace A
   /// <summary>
   /// Shows HTML content from the application item, with one action-bar button.
   /// </summary>
-  [MEU(Resource.Layout.widget_cfFinishController_7f030027)]
-  [WEU(Resource.Id.RootContainer)]
+  [Pelvedor.UI.AMLayout(Resource.Layout.widget_cfFinishController_7f030027)]
+  [Pelvedor.UI.AMRootID(Resource.Id.RootContainer)]
   sealed class YKU : VK
   {
     private DWWebView webView;
@@ -23,7 +23,7 @@ namespace A
     {
     }
 
-    [AEU(Resource.Id.wvContent)]
+    [Pelvedor.UI.AMLayoutID(Resource.Id.wvContent)]
     protected DWWebView wvContent
     {
       get

@@ -5,8 +5,8 @@ namespace A
         /// <summary>
         /// Both take a VYT and a bool flag.
         /// </summary>
-        bool RTC(VYT T, bool C);
+        bool RTC(Pelvedor.ApplicationItem T, bool C);
 
-        bool BCC(VYT T, bool C);
+        bool BCC(Pelvedor.ApplicationItem T, bool C);
     }
 }

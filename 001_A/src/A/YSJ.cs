@@ -3,5 +3,5 @@ namespace A
 	/// <summary>
 	/// Handles a download event.
 	/// </summary>
-	internal delegate void DownloadEventHandler(ESJ e);
+	internal delegate void DownloadEventHandler(Pelvedor.CompletedEventArgs e);
 }

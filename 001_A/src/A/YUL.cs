@@ -4,7 +4,7 @@ namespace A
 
     static class YUL
     {
-        internal static string Q(GPL widget)
+        internal static string Q(Pelvedor.ApplicationItem widget)
         {
             // A null widget gives an empty string rather than throwing.
             if (widget == null) return string.Empty;

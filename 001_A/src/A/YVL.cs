@@ -56,7 +56,7 @@ namespace A
                 }
             });
         }
-        protected override void HFN(object data, CAL dmrequest)
+        protected override void HFN(object data, A.IDownloadRequest dmrequest)
         {
             base.HFN(data, dmrequest);
         }

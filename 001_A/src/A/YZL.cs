@@ -15,7 +15,7 @@ namespace A
 	/// </summary>
 	internal sealed class YZL : TCL
 	{
-		private readonly QIN appSettings;
+		private readonly Pelvedor.Services.IApplicationService appSettings;
 		private MZL service;
 		private List<string> keyColumns;
 		private bool canRefresh;
@@ -31,8 +31,8 @@ namespace A
 		[Obsolete("The network request will be ignored and is here because of legacy code", true)]
 		public NetworkRequest Request { get; set; }
 
-		public event LCL VNL;
-		public event NWL QKL;
+		public event Pelvedor.DataSourceUpdateCompletedEventHandler VNL;
+		public event Pelvedor.DataSourceUpdateFailedEventHandler QKL;
 		public event Action LKL;
 		public event Action NKL;
 
@@ -180,9 +180,9 @@ namespace A
 
 		private YZL()
 		{
-			this.appSettings = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
-			this.service = new MZL(OJK.N(124724), typeof(UN));
-			this.service.RegisterCommandLibraryInstance(Pelvedor.IoC.ServiceLocator.Default.Resolve<OIL>());
+			this.appSettings = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IApplicationService>();
+			this.service = new MZL(OJK.N(124724), typeof(Pelvedor.Addins.CommandMethodAttribute));
+			this.service.RegisterCommandLibraryInstance(Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.IPelvedorUsageService>());
 			this.CanRefresh = true;
 			// The cache counts as stale after thirty minutes.
 			Timeout = TimeSpan.FromMinutes(30);

@@ -16,8 +16,8 @@ namespace A
         /// Callback and cancelling are optional; by default the dialog cannot be dismissed.
         /// </summary>
         void N(string title, string message, string[] options, Action<int> onSelected = null, bool cancelable = false);
-        void C(DSO content);
-        void C(DSO content, ModalViewOptions options);
+        void C(Pelvedor.ApplicationItem content);
+        void C(Pelvedor.ApplicationItem content, ModalViewOptions options);
         void C(object content);
         void C(object content, ModalViewOptions options);
     }

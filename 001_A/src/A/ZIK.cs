@@ -3,7 +3,7 @@ namespace A {
 	using System.Collections.Generic;
 	using System.Globalization;
 
-	internal sealed class ZIK : BIK {
+	internal sealed class ZIK : Pelvedor.IVideo {
 		public ZIK() {
 		}
 

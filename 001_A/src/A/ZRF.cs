@@ -5,10 +5,10 @@ using Pelvedor.Controls.ActionBar;
 
 namespace A
 {
-	[DEF(Resource.Layout.widget_cfFinishController), LEF(Resource.Id.HotPromotions_Background)]
+	[Pelvedor.UI.AMLayout(Resource.Layout.widget_cfFinishController), Pelvedor.UI.AMRootID(Resource.Id.HotPromotions_Background)]
 	sealed class ZRF : PS
 	{
-		JAF menu;
+		Pelvedor.ApplicationItem menu;
 		DWWebView webView;
 
 		public ZRF(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
@@ -19,7 +19,7 @@ namespace A
 		{
 		}
 
-		[FEF(Resource.Id.ivLogo)]
+		[Pelvedor.UI.AMLayoutID(Resource.Id.ivLogo)]
 		protected DWWebView wvContent
 		{
 			get

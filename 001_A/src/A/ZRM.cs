@@ -5,19 +5,19 @@ using FacebookModel;
 
 namespace A
 {
-	[ZAD(AllMembers = true)]
-	[ABD("Events", 4, "Facebook")]
-	internal sealed class ZRM : AMD<PLM>
+	[Pelvedor.Preserve(AllMembers = true)]
+	[Pelvedor.DataConnector("Events", 4, "Facebook")]
+	internal sealed class ZRM : AMD<Pelvedor.IDataSource>
 	{
         /// <summary>
         /// The cache key is the event-source value, or empty when it is absent.
         /// </summary>
-        protected override string IUM(XCD D)
+        protected override string IUM(Pelvedor.ApplicationItem D)
         {
           	return D[KHJ.J(193987)] ?? string.Empty;
         }
 
-		protected override PLM NUM(XCD D)
+		protected override Pelvedor.IDataSource NUM(Pelvedor.ApplicationItem D)
 		{
 			if (string.IsNullOrEmpty(D[KHJ.J(193987)]))
 				return null;
@@ -28,7 +28,7 @@ namespace A
 
 			string url = Pelvedor.FacebookDataConnector.Instance.GraphQuery(KHJ.J(501393) + D[KHJ.J(193987)] +
 				string.Format(KHJ.J(501404), months_future, months_past), false);
-			return new Pelvedor.FacebookDataSource<FacebookModel.RootObject<FacebookModel.Event>>(new JKD(url, url.GetHashCode().ToString(), KHJ.J(501608), null, null), Pelvedor.FacebookDataConnector.Instance.cache, Pelvedor.FacebookDataConnector.Access);
+			return new Pelvedor.FacebookDataSource<FacebookModel.RootObject<FacebookModel.Event>>(new Pelvedor.NetworkRequest(url, url.GetHashCode().ToString(), KHJ.J(501608), null, null), Pelvedor.FacebookDataConnector.Instance.cache, Pelvedor.FacebookDataConnector.Access);
 		}
 
 	}

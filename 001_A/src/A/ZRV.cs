@@ -15,7 +15,7 @@ namespace A
 
     ApplicationInfo V { get; }
 
-    SEI J { get; }
+    Pelvedor.ApplicationItem J { get; }
 
     /// <summary>
     /// Settable together with the interval below.
@@ -24,7 +24,7 @@ namespace A
 
     TimeSpan NextUpdateCheckInterval { get; set; }
 
-    event EventHandler<GGV> R;
+    event EventHandler<Pelvedor.Services.ApplicationChangedEventArgs> R;
 
     event EventHandler<LGV> Y;
 
@@ -78,8 +78,8 @@ namespace A
 
     void BI(ApplicationInfo I);
 
-    void II(SEI I);
+    void II(Pelvedor.ApplicationItem I);
 
-    void II(SEI I, bool V);
+    void II(Pelvedor.ApplicationItem I, bool V);
   }
 }

@@ -16,7 +16,7 @@ namespace A {
 		public HttpListener Q;
 		int port;
 		string host;
-		SZL handler;
+		Pelvedor.IWebCommandHandler handler;
 		const int StopDelay = 100;
 		bool autoIncrementPort;
 		string rootFolder;
@@ -37,12 +37,12 @@ namespace A {
 		/// The handler is assigned after the chained constructor has already started listening, so
 		/// a request arriving in that gap skips it.
 		/// </summary>
-		public ZZL(int port, SZL handler, bool autoIncrementPort = false) :
+		public ZZL(int port, Pelvedor.IWebCommandHandler handler, bool autoIncrementPort = false) :
 			this(port, autoIncrementPort, 100, false) {
 			this.handler = handler;
 		}
 		public string RootFolder { get { return this.rootFolder; } set { this.rootFolder = value; } }
-		public SZL Handler { get { return this.handler; } }
+		public Pelvedor.IWebCommandHandler Handler { get { return this.handler; } }
 		public int Port { get { return this.port; } }
 		public Boolean IsListening { get {
 				if (this.Q != null)
@@ -108,7 +108,7 @@ namespace A {
 			foreach (String path in paths)
 				this.Z(path, callback);
 		}
-		public void G(SZL handler) {
+		public void G(Pelvedor.IWebCommandHandler handler) {
 		}
 		public void U() {
 			this.staticContent.Clear();

@@ -10,8 +10,8 @@ namespace A
 	/// <summary>
 	/// One album-service photo entry; both URLs are read from XML elements and are not derived.
 	/// </summary>
-	[DK(AllMembers = true)]
-    internal sealed class GooglePhoto : GGL
+	[Pelvedor.Preserve(AllMembers = true)]
+    internal sealed class GooglePhoto : A.IGalleryItem
     {
 		private string imageUrl;
 		public GooglePhoto(XElement element)

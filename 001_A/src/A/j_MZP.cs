@@ -1,1 +1,1 @@
-namespace A{internal delegate J NEJ<J>(object input);interface NFJ{void CCA(BPA J,FDA N);}}
+namespace A{internal delegate J NEJ<J>(object input);interface NFJ{void CCA(Pelvedor.ApplicationItem J,FDA N);}}

@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
-    [YGE("ADEBlog")]
-    [AHE(AllMembers = true)]
+    [Pelvedor.DataConnector("ADEBlog")]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class AdeBlogAction : PLE<CMSList>
     {
         public AdeBlogAction()
@@ -14,7 +14,7 @@ namespace Pelvedor
         /// Returns the nearest ancestor, or the node itself, that is not client-only; null when
         /// none exists.
         /// </summary>
-        internal static BHL FindServerNode(BHL node)
+        internal static Pelvedor.ApplicationItem FindServerNode(Pelvedor.ApplicationItem node)
         {
             if (node != null)
             {
@@ -26,12 +26,12 @@ namespace Pelvedor
             return node;
         }
 
-        protected override string BPL(BHL node)
+        protected override string BPL(Pelvedor.ApplicationItem node)
         {
             return string.Format("ceyt{0}", FindServerNode(node).Id);
         }
 
-        protected override CMSList WPL(BHL node)
+        protected override CMSList WPL(Pelvedor.ApplicationItem node)
         {
             Pelvedor.CMSList rootCMS = DataManager.GetCMSList(node, true, null);
             return rootCMS;

@@ -28,7 +28,7 @@ namespace Pelvedor
     [CN("Amazon")]
     [CN("WindowsPhoneNew")]
     [CN("WP7MarketPlace")]
-    internal sealed class ApplicationConfigItem : EYL
+    internal sealed class ApplicationConfigItem : Pelvedor.ISupportsApplicationItem
     {
         /// <summary>
         /// These key strings must match the names used by whatever reads these values, so they must
@@ -36,11 +36,11 @@ namespace Pelvedor
         /// </summary>
         internal const string LoginDescriptionKey = "LoginDescription";
         internal const string EnableGeoPushKey = "EnableGeoPush";
-        GPL _ApplicationItem;
+        Pelvedor.ApplicationItem _ApplicationItem;
         public ApplicationConfigItem()
         {
         }
-        public GPL ApplicationItem
+        public Pelvedor.ApplicationItem ApplicationItem
         {
             get
             {

@@ -1,6 +1,6 @@
 namespace Pelvedor
 {
-    [AHE(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class CategorizedContent : Pelvedor.CMSListContent
     {
         private Pelvedor.CMSListContent parentContent;

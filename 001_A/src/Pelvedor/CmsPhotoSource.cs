@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace Pelvedor
 {
-    [AHE(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class CmsPhotoSource : A.FTL<IPhoto>
     {
         public CmsPhotoSource()
@@ -30,7 +30,7 @@ namespace Pelvedor
 
         public event PhotoSourceUpdatedEventHandler HJE;
 
-        public event MUL EJE;
+        public event Pelvedor.DataSourceUpdateFailedEventHandler EJE;
 
         /// <summary>
         /// The lock only guards reading the reference; callers get the live list, not a copy.

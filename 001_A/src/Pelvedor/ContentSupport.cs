@@ -20,11 +20,11 @@ namespace Pelvedor
 	{
 		void Show(string title, string message);
 
-		void Show(string title, string message, UKC style);
+		void Show(string title, string message, Services.MessageType style);
 
 		void Show(string title, string message, int duration);
 
-		void Show(string title, string message, UKC style, int duration);
+		void Show(string title, string message, Services.MessageType style, int duration);
 
 		/// <summary>
 		/// onSelected receives the index of the pressed button within buttons.
@@ -77,7 +77,7 @@ namespace Pelvedor
 			set;
 		}
 
-		List<ZPB> AnswerOptions
+		List<global::MZC> AnswerOptions
 		{
 			get;
 			set;

@@ -15,7 +15,7 @@ namespace Pelvedor
     /// </summary>
     internal class DFI<TData, TKey, TRaw> : PSU<TKey>, INetworkRequest, WJI
     {
-        public event IFI BXU;
+        public event Pelvedor.DataSourceUpdateCompletedEventHandler BXU;
         public event IAI RXU;
         public event DataSourceCacheErrorHandler HXU;
         public event RFI CXU;        
@@ -47,7 +47,7 @@ namespace Pelvedor
 
             TKey bvHashKey = CreateKeyDelegate(Request);
             TRaw cached = Cache.RequestData(bvHashKey, Request, this, forceReload, UZI);
-            TRaw tempCache = Cache.GetData(bvHashKey, new ZHU(NZI));
+            TRaw tempCache = Cache.GetData(bvHashKey, new Pelvedor.GetDataErrorHandler(NZI));
 
 
             // On a forced reload, the data arrives later through the cache callback, so the
@@ -86,7 +86,7 @@ namespace Pelvedor
         /// When the failed request has a fallback, it becomes the current request and loading
         /// starts again; the error event has already fired.
         /// </summary>
-        protected virtual void UZI(object error, LHU request)
+        protected virtual void UZI(object error, Pelvedor.IDataRequest request)
         {
             var startError = RXU;
             if (startError != null)
@@ -228,7 +228,7 @@ namespace Pelvedor
         {
             TRaw priv;
             if (HXU != null)
-                priv = Cache.GetData(key, new ZHU(ForwardCacheEvent));
+                priv = Cache.GetData(key, new Pelvedor.GetDataErrorHandler(ForwardCacheEvent));
             else
                 priv = Cache.GetData(key, null);
             BZI(priv);

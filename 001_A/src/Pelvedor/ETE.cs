@@ -17,7 +17,7 @@ namespace Pelvedor
 		/// CustomSettings hook on the controller type may replace it. A content lock swaps in a
 		/// fixed type. Load or conversion failures fall back to the type given in the constructor.
 		/// </summary>
-		public T0 W(ref FQE item)
+		public T0 W(ref Pelvedor.ApplicationItem item)
 		{
 			if (item != null && null != item.ControllerType)
 			{
@@ -30,9 +30,9 @@ namespace Pelvedor
 						{
 							item
 						});
-						if (obj is FQE)
+						if (obj is Pelvedor.ApplicationItem)
 						{
-							item = (obj as FQE);
+							item = (obj as Pelvedor.ApplicationItem);
 						}
 					}
 				}

@@ -10,7 +10,7 @@ namespace Pelvedor
 
     private string insertedToken;
 
-    public FacebookRequest(OXD request, YYD<string, string> cache, FacebookAccess authentication) : base(request, cache, null, null, null)
+    public FacebookRequest(Pelvedor.NetworkRequest request, YYD<string, string> cache, FacebookAccess authentication) : base(request, cache, null, null, null)
     {
       this.authentication = authentication;
     }
@@ -62,7 +62,7 @@ namespace Pelvedor
       });
     }
 
-    protected override void GRJ(object error, EXD request)
+    protected override void GRJ(object error, Pelvedor.IDataRequest request)
     {
       base.GRJ(error, request);
       // Auth errors are only handled when the token was really inserted, meaning the placeholder

@@ -2,7 +2,7 @@ using System.Xml.Linq;
 
 namespace Pelvedor
 {
-    [AHE(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class FeedPhoto : IPhoto
     {
         /// <summary>

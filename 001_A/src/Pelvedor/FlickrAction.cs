@@ -6,9 +6,9 @@ using System.Text.RegularExpressions;
 
 namespace Pelvedor
 {
-    [YGE("Foto", 1, "Flickr")]
-    [AHE(AllMembers = true)]
-    internal sealed class FlickrAction : PLE<ATL>
+    [Pelvedor.DataConnector("Foto", 1, "Flickr")]
+    [Pelvedor.Preserve(AllMembers = true)]
+    internal sealed class FlickrAction : PLE<A.FlickrManager>
     {
         internal static UrlCache<string, string> ResponseCache;
 
@@ -30,7 +30,7 @@ namespace Pelvedor
         /// URL-encoded. A single value that looks like a URL uses Url mode. Anything else is a user
         /// name, returned unchanged.
         /// </summary>
-        protected override string BPL(BHL node)
+        protected override string BPL(Pelvedor.ApplicationItem node)
         {
             string googleMapsCoords = node["feedurl"];
 
@@ -57,12 +57,12 @@ namespace Pelvedor
             return node["feedurl"];
         }
 
-        protected override ATL WPL(BHL node)
+        protected override A.FlickrManager WPL(Pelvedor.ApplicationItem node)
         {
             // BPL runs next and overwrites this value, so the option passed to ATL is the one BPL
             // chose.
             FlickrSearchOption = Pelvedor.FlickrSearchOption.Url;
-            return new ATL("FLICKR_API_KEY", this.BPL(node), FlickrSearchOption);
+            return new A.FlickrManager("FLICKR_API_KEY", this.BPL(node), FlickrSearchOption);
         }
 
         private bool IsFlickrUrl(string url)

@@ -16,7 +16,7 @@ namespace Pelvedor.GooglePlus {
     /// </summary>
     [Serializable]
     [DataContract (Name = "Actor")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusActor
     {
         [DataMember]
@@ -37,7 +37,7 @@ namespace Pelvedor.GooglePlus {
     /// </summary>
     [Serializable]
     [DataContract (Name = "Replies")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusActivityReplies
     {
         [DataMember]
@@ -49,7 +49,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Plusoners")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusPlusoners
     {
         [DataMember]
@@ -61,7 +61,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Resharers")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusResharers
     {
         [DataMember]
@@ -76,7 +76,7 @@ namespace Pelvedor.GooglePlus {
     /// </summary>
     [Serializable]
     [DataContract (Name = "Image")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusPhoto
     {
         [DataMember]
@@ -94,7 +94,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Embed")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusEmbed
     {
         [DataMember]
@@ -106,7 +106,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Thumbnails")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusThumbnail
     {
         [DataMember]
@@ -121,7 +121,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Attachment")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusAttachment
     {
         [DataMember]
@@ -154,7 +154,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Object")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusObject
     {
         [DataMember]
@@ -200,7 +200,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Provider")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusProvider
     {
         [DataMember]
@@ -209,7 +209,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Type")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusType
     {
         [DataMember]
@@ -218,7 +218,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Access")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusAccess
     {
         [DataMember]
@@ -233,7 +233,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "RootObject")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusActivityRootObject
     {
         [DataMember]
@@ -265,7 +265,7 @@ namespace Pelvedor.GooglePlus {
     /// </summary>
     [Serializable]
     [DataContract (Name = "Image")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class Image
     {
         [DataMember]
@@ -274,7 +274,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Actor")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class Actor
     {
         [DataMember]
@@ -296,7 +296,7 @@ namespace Pelvedor.GooglePlus {
     /// </summary>
     [Serializable]
     [DataContract (Name = "Object")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class Object
     {
         [DataMember]
@@ -308,7 +308,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "InReplyTo")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class InReplyTo
     {
         [DataMember]
@@ -323,7 +323,7 @@ namespace Pelvedor.GooglePlus {
     /// </summary>
     [Serializable]
     [DataContract (Name = "Plusoners")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class Plusoners
     {
         [DataMember]
@@ -336,7 +336,7 @@ namespace Pelvedor.GooglePlus {
     /// </summary>
     [Serializable]
     [DataContract (Name = "Item")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusCommentItem
     {
         string _published;
@@ -406,7 +406,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "RootObject")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusCommentsRootObject
     {
         [DataMember]
@@ -424,7 +424,7 @@ namespace Pelvedor.GooglePlus {
 
     [Serializable]
     [DataContract (Name = "Errors")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GLPInternalError
     {
         public GLPInternalError () : base ()
@@ -449,7 +449,7 @@ namespace Pelvedor.GooglePlus {
     /// </summary>
     [Serializable]
     [DataContract (Name = "Error")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GLPErrorResponse
     {
         public GLPErrorResponse () : base ()

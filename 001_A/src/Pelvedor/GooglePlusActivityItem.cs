@@ -9,7 +9,7 @@ namespace Pelvedor.GooglePlus {
     /// </summary>
     [Serializable]
     [DataContract (Name = "Item")]
-    [EU (AllMembers = true)]
+    [Pelvedor.Preserve (AllMembers = true)]
     internal sealed class GooglePlusActivityItem
     {
         [DataMember]

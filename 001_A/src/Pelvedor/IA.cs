@@ -6,7 +6,7 @@ namespace Pelvedor
     /// <summary>
     /// Used to parse the albums of a Facebook photo item.
     /// </summary>
-    [DK(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     [ON("Foto2", 2)]
     [ON("FotoFacebookAlbumDataSource", 2, "Facebook")]
     internal sealed class FotoToImage : A.YPL<IDataSource>
@@ -15,13 +15,13 @@ namespace Pelvedor
         {
         }
 
-        protected override string CKN(GPL Item)
+        protected override string CKN(Pelvedor.ApplicationItem Item)
         {
             var title = Item["fb_fotoid"];
             return title ?? string.Empty;
         }
 
-        protected override IDataSource RKN(GPL Item)
+        protected override IDataSource RKN(Pelvedor.ApplicationItem Item)
         {
             if (string.IsNullOrEmpty(Item["fb_fotoid"]))
                 return null;
@@ -38,7 +38,7 @@ namespace Pelvedor
 
     [ON("FotoFacebookAlbumDataSource", 3, "Facebook")]
     [ON("Foto2", 3, "facebook")]
-    [DK(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class Foto2ToListContent : A.YPL<IDataSource>
     {
         /// <summary>
@@ -51,19 +51,19 @@ namespace Pelvedor
         {
         }
 
-        protected override string CKN(GPL Item)
+        protected override string CKN(Pelvedor.ApplicationItem Item)
         {
             return Item["fb_alb"] ?? string.Empty;
         }
 
-        private string GetPhotos(GPL Item)
+        private string GetPhotos(Pelvedor.ApplicationItem Item)
         {
             // The field list is joined with "&", so the built path depends on how the helper adds
             // its own query.
             return FacebookDataConnector.Instance.GraphQuery(string.Concat(Item["fb_alb"], "/photos&fields=images,name,link"), false);
         }
 
-        protected override IDataSource RKN(GPL Item)
+        protected override IDataSource RKN(Pelvedor.ApplicationItem Item)
         {
             if(string.IsNullOrEmpty(Item["fb_alb"]))
             {

@@ -6,7 +6,7 @@ namespace Pelvedor
     /// Registration wrapping a ready-made object. Its implementing type comes from
     /// instance.GetType(), so the instance must be non-null.
     /// </summary>
-    sealed class InstanceRegistration : ASG
+    sealed class InstanceRegistration : IoC.RegisteredServiceTypeInfo
     {
         public InstanceRegistration(Type type, object instance, Pelvedor.IoC.RegistrationType registrationType, object tag, object container)
             : base(type, instance.GetType(), tag, registrationType, container)

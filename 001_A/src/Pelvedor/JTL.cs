@@ -5,7 +5,7 @@ namespace Pelvedor
     /// (the image address, the thumbnail address, the caption). Like FeedPhoto, each instance gets a
     /// new GUID.
     /// </summary>
-    [AHE(AllMembers = true)]
+    [Pelvedor.Preserve(AllMembers = true)]
     internal sealed class JTL : IPhoto
     {
         public JTL(string imageUrl, string thumbUrl, string caption)

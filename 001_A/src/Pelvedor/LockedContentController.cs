@@ -18,7 +18,7 @@ namespace Pelvedor
     /// <summary>
     /// Placeholder page shown in place of locked content: an image above an HTML text.
     /// </summary>
-    [UCU("LockContent")]
+    [Pelvedor.Widget("LockContent")]
     internal sealed class LockedContentController : global::A.VK
     {
         private LinearLayout m_Root;

@@ -8,7 +8,7 @@ namespace Pelvedor
     /// <summary>
     /// Page that opens an email composer from the application item's settings.
     /// </summary>
-    [UCU("Mailen")]
+    [Pelvedor.Widget("Mailen")]
     internal sealed class MailenController : A.TS<global::Android.Widget.LinearLayout>
     {
         /// <summary>

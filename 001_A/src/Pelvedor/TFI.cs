@@ -152,7 +152,7 @@ namespace Pelvedor
             lastLoadFailed = false;
             base.IZI();
         }
-        protected override void UZI(object error, LHU request)
+        protected override void UZI(object error, Pelvedor.IDataRequest request)
         {
             lastLoadFailed = true;
 			EHU.SafeInvoke(this, EventArgs.Empty);

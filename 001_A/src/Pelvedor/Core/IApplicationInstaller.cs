@@ -11,6 +11,6 @@ namespace Pelvedor.Core
 		bool CanInstall(DataSet data, ApplicationInfo application);
 		bool Install(DataSet data, ApplicationInfo application);
 		void Uninstall(ApplicationInfo application, Action completed);
-		void GetStatus(ApplicationInfo application, out WNX status);
+		void GetStatus(ApplicationInfo application, out DataModel.AMDeploymentInfo status);
 	}
 }

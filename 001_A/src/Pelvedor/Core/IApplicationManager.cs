@@ -11,34 +11,34 @@ namespace Pelvedor.Core
 	{
 		Dictionary<string, ApplicationInfo> Applications { get; }
 		ApplicationInfo CurrentApplication { get; }
-		LZG Settings { get; }
+		Pelvedor.ApplicationItem Settings { get; }
 		/// <summary>
 		/// When the next update check runs; it can be set together with its interval.
 		/// </summary>
 		DateTime NextUpdateCheck { get; set; }
 		TimeSpan NextUpdateCheckInterval { get; set; }
 
-		event EventHandler<MRG> UpdateCompleted;
-		event EventHandler<IRG> UpdateFailed;
+		event EventHandler<Services.ApplicationChangedEventArgs> UpdateCompleted;
+		event EventHandler<Services.ApplicationItemChangedEventArgs> UpdateFailed;
 
 		bool IsInstalled(string applicationId);
 		/// <summary>
 		/// Overloads target the current application, one given directly, or one named by id, each
 		/// with an optional delay.
 		/// </summary>
-		void ScheduleUpdate(KRG kind);
-		void ScheduleUpdate(KRG kind, TimeSpan delay);
-		void ScheduleUpdate(ApplicationInfo application, KRG kind);
-		void ScheduleUpdate(ApplicationInfo application, KRG kind, TimeSpan delay);
-		void ScheduleUpdate(string applicationId, KRG kind);
-		void ScheduleUpdate(string applicationId, KRG kind, TimeSpan delay);
+		void ScheduleUpdate(Services.ApplicationCacheType kind);
+		void ScheduleUpdate(Services.ApplicationCacheType kind, TimeSpan delay);
+		void ScheduleUpdate(ApplicationInfo application, Services.ApplicationCacheType kind);
+		void ScheduleUpdate(ApplicationInfo application, Services.ApplicationCacheType kind, TimeSpan delay);
+		void ScheduleUpdate(string applicationId, Services.ApplicationCacheType kind);
+		void ScheduleUpdate(string applicationId, Services.ApplicationCacheType kind, TimeSpan delay);
 		void CancelUpdate(string applicationId);
 		/// <summary>
 		/// Returns the last update time as a long.
 		/// </summary>
-		long GetLastUpdate(KRG kind);
-		long GetLastUpdate(KRG kind, ApplicationInfo application);
-		string GetUpdateKey(ApplicationInfo application, KRG kind);
+		long GetLastUpdate(Services.ApplicationCacheType kind);
+		long GetLastUpdate(Services.ApplicationCacheType kind, ApplicationInfo application);
+		string GetUpdateKey(ApplicationInfo application, Services.ApplicationCacheType kind);
 		void CheckForUpdates();
 		/// <summary>
 		/// force marks a check to run regardless of the schedule.
@@ -60,10 +60,10 @@ namespace Pelvedor.Core
 		void WhenReady(Action<IApplicationManager> callback);
 		void Save();
 		void Register(ApplicationInfo application);
-		void ApplySettings(LZG settings);
+		void ApplySettings(Pelvedor.ApplicationItem settings);
 		/// <summary>
 		/// The save flag chooses whether the settings are persisted at once.
 		/// </summary>
-		void ApplySettings(LZG settings, bool save);
+		void ApplySettings(Pelvedor.ApplicationItem settings, bool save);
 	}
 }

@@ -16,7 +16,7 @@ namespace Pelvedor.Core
 		event EventHandler<Services.CMSListContentItemChangedEventArgs> ContentChanged;
 
 		List<CMSListContent> GetContents(AMForeignKey relation, CMSListContent parent);
-		NZG Find(Guid id);
+		Pelvedor.CMSList Find(Guid id);
 		/// <summary>
 		/// Queries are limited to AMObject types.
 		/// </summary>
@@ -24,14 +24,14 @@ namespace Pelvedor.Core
 		AMDataTable QuerySingle<TObject>(CMSList<TObject> query) where TObject : AMObject;
 		object GetValue(string key, CMSListContent content);
 		bool Contains(object item);
-		ReadOnlyCollection<AMForeignKey> GetRelations(NZG item);
+		ReadOnlyCollection<AMForeignKey> GetRelations(Pelvedor.CMSList item);
 		ReadOnlyCollection<AMForeignKey> GetRelations<TObject>(CMSList<TObject> query) where TObject : AMObject;
 		/// <summary>
 		/// Reverse relations are read from the target side.
 		/// </summary>
-		ReadOnlyCollection<AMForeignKey> GetReverseRelations(NZG item);
+		ReadOnlyCollection<AMForeignKey> GetReverseRelations(Pelvedor.CMSList item);
 		ReadOnlyCollection<AMForeignKey> GetReverseRelations<TObject>(CMSList<TObject> query) where TObject : AMObject;
-		void Remove(NZG item);
+		void Remove(Pelvedor.CMSList item);
 		void Refresh(CMSListContent content);
 	}
 }

@@ -26,16 +26,16 @@ namespace Pelvedor.Core
         /// through the callback.
         /// </summary>
         bool RefreshData();
-        void RefreshData(NZG item, EventHandler<XNX> callback);
-        void RefreshData(CMSListContent content, EventHandler<XNX> callback);
-        void RefreshData(LZG settings, EventHandler<XNX> callback);
+        void RefreshData(Pelvedor.CMSList item, EventHandler<Pelvedor.CompletedEventArgs> callback);
+        void RefreshData(CMSListContent content, EventHandler<Pelvedor.CompletedEventArgs> callback);
+        void RefreshData(Pelvedor.ApplicationItem settings, EventHandler<Pelvedor.CompletedEventArgs> callback);
         /// <summary>
         /// Each reset overload takes a key naming the data to clear.
         /// </summary>
         bool ResetData();
-        void ResetData(NZG item, string key, EventHandler<XNX> callback);
-        void ResetData(CMSListContent content, string key, EventHandler<XNX> callback);
-        void ResetData(LZG settings, string key, EventHandler<XNX> callback);
+        void ResetData(Pelvedor.CMSList item, string key, EventHandler<Pelvedor.CompletedEventArgs> callback);
+        void ResetData(CMSListContent content, string key, EventHandler<Pelvedor.CompletedEventArgs> callback);
+        void ResetData(Pelvedor.ApplicationItem settings, string key, EventHandler<Pelvedor.CompletedEventArgs> callback);
         bool HasData();
     }
 }

@@ -3,7 +3,7 @@ namespace Pelvedor.Core
 	/// <summary>
 	/// All members are marked by the attribute on this interface.
 	/// </summary>
-	[JZX(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface IGalleryItem
 	{
 		string ImageUrl { get; set; }

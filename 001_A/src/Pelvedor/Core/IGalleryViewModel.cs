@@ -5,7 +5,7 @@ namespace Pelvedor.Core
 	/// <summary>
 	/// Items are filled in by Load, which then raises Loaded or LoadFailed.
 	/// </summary>
-	[JZX(AllMembers = true)]
+	[Pelvedor.Preserve(AllMembers = true)]
 	internal interface IGalleryViewModel<TItem> where TItem : IGalleryItem
 	{
 		List<TItem> Items { get; }

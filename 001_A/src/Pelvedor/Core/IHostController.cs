@@ -5,7 +5,7 @@ namespace Pelvedor.Core
     /// </summary>
     internal interface IHostController
     {
-        void Run(ZJG action);
+        void Run(Pelvedor.PropertyBag action);
         void Start();
         void Stop();
         void Pause();

@@ -10,10 +10,10 @@ namespace Pelvedor.Core
 	{
 		void Navigate(CMSListContent content);
 		void Navigate(string target);
-		void Navigate(ZJG action);
-		void Navigate(NZG item);
+		void Navigate(Pelvedor.PropertyBag action);
+		void Navigate(Pelvedor.CMSList item);
 		void Navigate(List<string> targets);
-		void Navigate(List<ZJG> actions);
+		void Navigate(List<Pelvedor.PropertyBag> actions);
 		/// <summary>
 		/// Opens a URL.
 		/// </summary>

@@ -12,15 +12,15 @@ namespace Pelvedor.Core
 	{
 		bool IsLoggedIn();
 
-		Dictionary<string, object> GetUserData(LZG settings);
+		Dictionary<string, object> GetUserData(Pelvedor.ApplicationItem settings);
 
 		bool HasChanges();
 		/// <summary>
 		/// The default is returned when the key is missing.
 		/// </summary>
 		object GetValue(string key, object defaultValue);
-		object GetValue(string key, object defaultValue, LZG settings);
-		object GetValue(string key, object defaultValue, LZG settings, CoffeeEncryption scope);
+		object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem settings);
+		object GetValue(string key, object defaultValue, Pelvedor.ApplicationItem settings, CoffeeEncryption scope);
 
 		ApplicationUser GetCurrentUser();
 		ApplicationUser GetUser(Guid id);
@@ -35,8 +35,8 @@ namespace Pelvedor.Core
 		void Logout();
 
 		void SetValue(string key, object value);
-		void SetValue(string key, object value, LZG settings);
-		void SetValue(string key, object value, LZG settings, CoffeeEncryption scope);
+		void SetValue(string key, object value, Pelvedor.ApplicationItem settings);
+		void SetValue(string key, object value, Pelvedor.ApplicationItem settings, CoffeeEncryption scope);
 
 		void SetCurrentUser(ApplicationUser user);
 	}

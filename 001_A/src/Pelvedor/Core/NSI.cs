@@ -9,15 +9,15 @@ namespace Pelvedor.Core
 		{
 		}
 
-		public NSI(System.Func<T, object> myExpression) : this( EAI.Ascending, myExpression )
+		public NSI(System.Func<T, object> myExpression) : this( Pelvedor.SortDirection.Ascending, myExpression )
 		{
 		}
 
-		public NSI(EAI direction, System.Func<T, object> myExpression) : this( direction, myExpression, null )
+		public NSI(Pelvedor.SortDirection direction, System.Func<T, object> myExpression) : this( direction, myExpression, null )
 		{
 		}
 
-		public NSI(EAI direction, System.Func<T, object> myExpression, System.Collections.Generic.IComparer<object> comparer) : this()
+		public NSI(Pelvedor.SortDirection direction, System.Func<T, object> myExpression, System.Collections.Generic.IComparer<object> comparer) : this()
 		{
 			BHI.N( ( "myExpression" ), myExpression );
 
@@ -50,7 +50,7 @@ namespace Pelvedor.Core
 			}
 		}
 
-		internal EAI Direction
+		internal Pelvedor.SortDirection Direction
 		{
 			get
 			{
@@ -68,7 +68,7 @@ namespace Pelvedor.Core
 
 			switch( Direction )
 			{
-				case EAI.Descending:
+				case Pelvedor.SortDirection.Descending:
 					// Only Descending sorts descending; any other value falls through to ascending.
 					return System.Linq.Enumerable.OrderByDescending( rootNode, Expression, Comparer );
 				default:
@@ -86,9 +86,9 @@ namespace Pelvedor.Core
 			{
 				switch( Direction )
 				{
-					case EAI.Descending:
+					case Pelvedor.SortDirection.Descending:
 						return System.Linq.Enumerable.ThenByDescending( rootNode, Expression, Comparer );
-					case EAI.Ascending:
+					case Pelvedor.SortDirection.Ascending:
 						return System.Linq.Enumerable.ThenBy( rootNode, Expression, Comparer );
 				}
 			}
@@ -99,6 +99,6 @@ namespace Pelvedor.Core
 
 		private System.Collections.Generic.IComparer<object> _comparer = null;
 
-		private EAI _sortDirection = EAI.Ascending;
+		private Pelvedor.SortDirection _sortDirection = Pelvedor.SortDirection.Ascending;
 	}
 }

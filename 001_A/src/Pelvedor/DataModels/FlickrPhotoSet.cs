@@ -8,7 +8,7 @@ namespace Pelvedor.DataModels
 	/// Album entry; counts and dates are kept as strings exactly as received.
 	/// </summary>
 	[Serializable]
-	[MQ(AllMembers=true)]
+	[Pelvedor.Preserve(AllMembers=true)]
 	[XmlRoot("photoset", IsNullable=false)]
 	public sealed class FlickrPhotoSet
 	{

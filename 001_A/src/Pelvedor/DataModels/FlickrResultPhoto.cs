@@ -8,7 +8,7 @@ namespace Pelvedor.DataModels
 	/// Single search result; the URLs are built from farm, server, id and secret.
 	/// </summary>
 	[Serializable]
-	[MQ(AllMembers=true)]
+	[Pelvedor.Preserve(AllMembers=true)]
 	[XmlRoot("photo", IsNullable=false)]
 	public sealed class FlickrResultPhoto
 	{

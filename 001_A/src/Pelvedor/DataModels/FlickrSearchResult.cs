@@ -9,7 +9,7 @@ namespace Pelvedor.DataModels
 	/// Paged result; the paging attributes must parse as integers or deserialization fails.
 	/// </summary>
 	[Serializable]
-	[MQ(AllMembers=true)]
+	[Pelvedor.Preserve(AllMembers=true)]
 	[XmlRoot("photosets", IsNullable=false)]
 	public sealed class FlickrSearchResult<T>
 	{

@@ -10,7 +10,7 @@ namespace Pelvedor.DataModels
 	/// Wrapper for an XML response whose root is "rsp" with a "stat" attribute.
 	/// </summary>
 	[Serializable]
-	[MQ(AllMembers=true)]
+	[Pelvedor.Preserve(AllMembers=true)]
 	[XmlRoot("rsp", IsNullable=false)]
 	public sealed class XmlResult<T>
 	{

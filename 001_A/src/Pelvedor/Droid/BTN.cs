@@ -10,7 +10,7 @@ namespace Pelvedor.Droid
 	{
 		private List<Guid> allowedGroups;
 
-		public BTN(GPL dyn)
+		public BTN(Pelvedor.ApplicationItem dyn)
 		{
 			allowedGroups = new List<Guid>();
 			var tmp = BN.aeo(dyn[OJK.N(199429)]);
@@ -24,7 +24,7 @@ namespace Pelvedor.Droid
 			                .Select(group => BN.ael(group)).ToList();
 		}
 
-		internal override bool PerformInitialSetup(VBL Q)
+		internal override bool PerformInitialSetup(Pelvedor.ArgumentStore Q)
 		{
 			return false;
 		}
@@ -34,7 +34,7 @@ namespace Pelvedor.Droid
 			get { return false; }
 		}
 
-		internal override bool TryToUnlock(VBL Q)
+		internal override bool TryToUnlock(Pelvedor.ArgumentStore Q)
 		{
 			// TryToUnlock is always the negation of IsLocked.
 			return IsLocked() == false;

@@ -45,7 +45,7 @@ namespace Pelvedor.Droid
 				return obj.Id;
 			}
 
-			WJA dataTypeObj = null;
+			Pelvedor.CMSList dataTypeObj = null;
 			lock (GTA.MitaDex.NA.CmsData)
 			{
 				GTA.MitaDex.NA.CmsData.TryGetValue(cmsListDictObj.CMSListId, out dataTypeObj);
@@ -82,7 +82,7 @@ namespace Pelvedor.Droid
 			return obj.Id;
 		}
 
-		static WJA FavoriteDataType
+		static Pelvedor.CMSList FavoriteDataType
 		{
 			get
 			{
@@ -215,9 +215,9 @@ namespace Pelvedor.Droid
 			SetFavourite(item, false, url);
 		}
 
-		static bool isDisplayField(BRJ field)
+		static bool isDisplayField(DataModel.AMDataField field)
 		{
-			if (object.Equals(field.DataTypeId, JK.DataTypes.String))
+			if (object.Equals(field.DataTypeId, Pelvedor.Environment.DataTypes.String))
 			{
 				if (!field.Name.Contains(BIN.N(243729)) && !field.Name.Contains(BIN.N(243750))
 				  && !field.Name.Contains(BIN.N(150382)) && !field.Name.Contains(BIN.N(243022)))

@@ -1,8 +1,3 @@
-// EAK is the name that copies of the framework (IMI, a DataManager copy; EBK) give the CMS data service: the alias
-// makes it Pelvedor.Services.ICMSDataService, and the part below gives its members the names that the copies call.
-// (KAK and _Classes name another thing EAK: new EAK(ViewPager, value, 1000).)
-global using EAK = Pelvedor.Services.ICMSDataService;
-
 namespace Pelvedor.Services
 {
 	/// <summary>

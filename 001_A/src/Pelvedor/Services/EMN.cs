@@ -1,8 +1,3 @@
-// EMN is the name that copies of the framework in A/ (OEN, OVL, Pelvedor.cs, and WAN, a repeat of
-// MessageService) give to the message service: the alias makes both names one interface,
-// Pelvedor.Services.IMessageService, and the part below gives its members the name that the copies call.
-global using EMN = Pelvedor.Services.IMessageService;
-
 using System;
 
 namespace Pelvedor.Services

@@ -1,10 +1,3 @@
-// HJN is the name that copies of the framework in A/ (AppEngine, KXL, IPN, UBL.ZBL) give to the application
-// deployment service: IPN, the ApplicationDeploymentService copy, is registered as the HJN singleton and takes the
-// application and update services in its constructor, and AppEngine resolves it where MitaDexManager resolves
-// IApplicationDeploymentService. The alias makes both names one interface, and the part below gives the members
-// that KXL calls their copies' names.
-global using HJN = Pelvedor.Services.IApplicationDeploymentService;
-
 using System;
 
 namespace Pelvedor.Services

@@ -1,9 +1,3 @@
-// HWJ is the name that other copies of the framework in A/ (AppState.Services in AppState.2, HBJ, LOT,
-// LijstDetail_Fragment, QRScan, and A/ModalViewService, a repeat of UIService) give to the UI service that
-// AppData.Services hands out as IUIService: the alias makes both names one interface, and the part below gives its
-// members the names that those copies call.
-global using HWJ = Pelvedor.Services.IUIService;
-
 using System;
 
 namespace Pelvedor.Services

@@ -1,9 +1,3 @@
-// LIN is the name that copies of the framework in A/ (AppEngine, IPN, WML) give to the application update
-// service: IPN, the ApplicationDeploymentService copy, takes it with QIN in its constructor, and AppEngine sets its
-// Client and runs its update as MitaDexManager does. The alias makes both names one interface,
-// Pelvedor.Services.IApplicationUpdateService, and the part below gives its members the names that the copies call.
-global using LIN = Pelvedor.Services.IApplicationUpdateService;
-
 using System.Collections.Generic;
 using System.Data;
 

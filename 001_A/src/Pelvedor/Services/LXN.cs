@@ -1,9 +1,3 @@
-// LXN is the name that copies of the framework in A/ (AppState.Services in UBL.ZBL, AZN, YUN, DZN,
-// RegisteredUsersList, AlarmScheduler, WebserviceDataProvider, WAN) give to the UI service, the one that
-// AppData.Services hands out as IUIService: the alias makes both names one interface, and the part below gives
-// its member the name that the copies call.
-global using LXN = Pelvedor.Services.IUIService;
-
 using System;
 
 namespace Pelvedor.Services

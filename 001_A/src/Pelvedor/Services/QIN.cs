@@ -1,8 +1,3 @@
-// QIN is the name that copies of the framework in A/ (AppEngine, KXL, WebserviceDataProvider, IPN, ...) give
-// to the application service: the alias makes both names one interface, Pelvedor.Services.IApplicationService, and
-// the part below gives its members the names that the copies call.
-global using QIN = Pelvedor.Services.IApplicationService;
-
 using System;
 using System.Collections.Generic;
 using System.Data;

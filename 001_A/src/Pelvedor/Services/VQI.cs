@@ -1,8 +1,3 @@
-// VQI is the name that other copies of the framework (SBI, TWI, IIB, HUI, CustomerCardController, ...) give to the
-// application service: the alias makes it Pelvedor.Services.IApplicationService, and the part below gives its
-// members the names that these copies call.
-global using VQI = Pelvedor.Services.IApplicationService;
-
 using System;
 using System.Collections.Generic;
 

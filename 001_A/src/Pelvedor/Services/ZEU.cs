@@ -1,8 +1,3 @@
-// ZEU is the name that A/DialogService (a copy of Pelvedor.Services.MessageService, registered for HVU) gives to the
-// UI service it resolves for a message with buttons: the alias makes both names one interface, and the part below
-// gives its member the name that the copy calls.
-global using ZEU = Pelvedor.Services.IUIService;
-
 using System;
 
 namespace Pelvedor.Services

@@ -6,7 +6,7 @@ namespace Pelvedor.Components.Animation.Transition
 	/// <summary>
 	/// Container rotation transition.
 	/// </summary>
-	internal sealed class ContainerRotationTransition : WAK 
+	internal sealed class ContainerRotationTransition : Transition.ITransition 
 	{
 		#region Constructors
 		/// <summary>

@@ -7,7 +7,7 @@ namespace Pelvedor.Components.Animation.Transition
 	/// <summary>
 	/// Horizontal flip transition.
 	/// </summary>
-	internal sealed class FlipHorizontalTransition : WAK 
+	internal sealed class FlipHorizontalTransition : Transition.ITransition 
 	{
 		#region Constructors
 		/// <summary>

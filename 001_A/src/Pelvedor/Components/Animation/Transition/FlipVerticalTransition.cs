@@ -7,7 +7,7 @@ namespace Pelvedor.Components.Animation.Transition
 	/// <summary>
 	/// Vertical flip transition.
 	/// </summary>
-	internal sealed class FlipVerticalTransition : WAK 
+	internal sealed class FlipVerticalTransition : Transition.ITransition 
 	{
 		#region Constructors
 		/// <summary>

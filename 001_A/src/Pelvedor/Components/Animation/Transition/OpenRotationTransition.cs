@@ -7,7 +7,7 @@ namespace Pelvedor.Components.Animation.Transition
 	/// <summary>
 	/// Open rotation transition.
 	/// </summary>
-	internal sealed class OpenRotationTransition : WAK
+	internal sealed class OpenRotationTransition : Transition.ITransition
 	{
 		#region Fields
 		/// <summary>

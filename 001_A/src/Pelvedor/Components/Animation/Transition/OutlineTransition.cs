@@ -6,7 +6,7 @@ namespace Pelvedor.Components.Animation.Transition
 	/// <summary>
 	/// Outline transition.
 	/// </summary>
-	internal sealed class OutlineTransition : WAK
+	internal sealed class OutlineTransition : Transition.ITransition
 	{
 		#region Constructors
 		/// <summary>

@@ -7,7 +7,7 @@ namespace Pelvedor.Components.Animation.Transition
     /// Rotates the two pages around their vertical axis while they swipe. It also shifts them
     /// sideways so their inner edges stay together.
     /// </summary>
-    internal sealed class RotateTransition : WAK
+    internal sealed class RotateTransition : Transition.ITransition
     {
         private float rotation;
 

@@ -6,7 +6,7 @@ namespace Pelvedor.Components.Animation.Transition
 	/// <summary>
 	/// Spin transition.
 	/// </summary>
-	internal sealed class SpinTransition : WAK
+	internal sealed class SpinTransition : Transition.ITransition
 	{
 		#region Constants
 		/// <summary>

@@ -6,7 +6,7 @@ namespace Pelvedor.Components.Animation.Transition
     /// <summary>
     /// Scales both pages from their centres. With JPK.N it also cross-fades them.
     /// </summary>
-    internal sealed class ZoomTransition : WAK
+    internal sealed class ZoomTransition : Transition.ITransition
     {
         private const float HalfScale = 0.5f;
 

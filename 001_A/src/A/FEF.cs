@@ -1,3 +1,0 @@
-// [FEF(id)] is what copies of the framework in this folder write for [AMLayoutID(id)], the view id of a
-// property; the alias makes FEF the framework's Pelvedor.UI.AMLayoutIDAttribute.
-global using FEF = Pelvedor.UI.AMLayoutIDAttribute;

@@ -1,3 +1,0 @@
-// GKR is the name that copies of the framework in this folder give to its application item; the alias
-// makes both names one class, Pelvedor.ApplicationItem.
-global using GKR = Pelvedor.ApplicationItem;

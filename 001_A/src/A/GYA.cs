@@ -1,3 +1,0 @@
-// GYA is the name that copies of TypeSignature in this folder (FZL, HYA, NZL) give to Pelvedor.SignatureType; the
-// alias makes both one enum.
-global using GYA = Pelvedor.SignatureType;

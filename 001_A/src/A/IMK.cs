@@ -1,2 +1,0 @@
-// IMK is the name that the copy A/BMK gives to VTAnswerOption (the class MZC); the alias makes both one class.
-global using IMK = MZC;

@@ -1,3 +1,0 @@
-// LMA is the name that copies of the framework in this folder give to its application item; the alias
-// makes both names one class, Pelvedor.ApplicationItem.
-global using LMA = Pelvedor.ApplicationItem;

@@ -1,3 +1,0 @@
-// WLG is the name that a copy in this folder of AMSearchFilter (a filter paired with a search phrase) gives to
-// Pelvedor.IAMFilter; the alias makes both one interface.
-global using WLG = Pelvedor.IAMFilter;
