@@ -93,13 +93,13 @@ internal sealed class MZC : AMObject
 
 		// Extra fields come from keyed lookups on the content and go through ALL.jvq, unlike the
 		// direct properties above.
-		ListenUrl = ALL.jvq(surveyContent[IPC.D(576802)]);
-		PurcahseUrl = ALL.jvq(surveyContent[IPC.D(576821)]);
-		VideoUrl = ALL.jvq(surveyContent[IPC.D(576834)]);
+		ListenUrl = MitaDex.Global.DBString(surveyContent[IPC.D(576802)]);
+		PurcahseUrl = MitaDex.Global.DBString(surveyContent[IPC.D(576821)]);
+		VideoUrl = MitaDex.Global.DBString(surveyContent[IPC.D(576834)]);
 
-		LongDescription = ALL.jvq(surveyContent[IPC.D(576851)]);
+		LongDescription = MitaDex.Global.DBString(surveyContent[IPC.D(576851)]);
 		// The question id is converted from the stored value to a Guid by ALL.jvn.
-		QuestionId = ALL.jvn(surveyContent[IPC.D(576882)]);
+		QuestionId = MitaDex.Global.DBGuid(surveyContent[IPC.D(576882)]);
 		// Order is copied as it is, so results sort by the CMS order.
 		Order = surveyContent.Order;
 	}

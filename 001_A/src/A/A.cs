@@ -177,7 +177,7 @@ namespace A
 				FacebookRequest<FacebookModel.User> request = new FacebookRequest<FacebookModel.User> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 128103 ), null, null ), this.ResponseCache, this.session );
 				// The callback runs once, on either failure or completion, and receives either the
 				// error text or the parsed user.
-				request.QKL += error => callback ( null, KZ.aiw ( error ) );
+				request.QKL += error => callback ( null, FacebookAccess.GetErrorDescription ( error ) );
 				request.VNL += () => callback ( ( FacebookModel.User ) request.DataObject, null );
 				request.QP ( false );
 				return request;
@@ -339,7 +339,7 @@ namespace A
 
 		protected override CmsPhotoAlbum RKN(Pelvedor.ApplicationItem settings)
 		{
-			return new CmsPhotoAlbum(QWL.Y(FindSettingsRoot(settings), true, new Guid?()));
+			return new CmsPhotoAlbum(DataManager.GetCMSList(FindSettingsRoot(settings), true, new Guid?()));
 		}
 
 		/// <summary>
@@ -416,7 +416,7 @@ namespace A
 		{
 			// The same image reference is passed for both image arguments, and the name goes
 			// through NDL.I.
-			this.photos.Add(new GalleryItem(AppData.GetImageUrl(content.ImageId, -1, new Guid?(), false), AppData.GetImageUrl(content.ImageId, -1, new Guid?(), false), NDL.I(content.Name)));
+			this.photos.Add(new GalleryItem(AppData.GetImageUrl(content.ImageId, -1, new Guid?(), false), AppData.GetImageUrl(content.ImageId, -1, new Guid?(), false), DataExtensions.HtmlDecode(content.Name)));
 			// Returning true keeps All visiting every item, so each entry becomes a photo.
 			return true;
 		}

@@ -51,19 +51,6 @@ namespace A
 			set { AppData.Longitude = value; }
 		}
 
-		internal static void arg()
-		{
-			AppData.ClearInstance();
-		}
-
-		internal static class JJI
-		{
-			internal static void H()
-			{
-				AppData.Services.RegisterServices();
-			}
-		}
-
 		/// <summary>
 		/// AppData.MitaDex under the copy's names: BI (and CurrentApplication) is the running application
 		/// (DreamApp), VI sends the logs to the server (SaveLogs, as the framework's Log does where the copy

@@ -22,16 +22,6 @@ namespace A
 			return DBHelper.ConvertToDataTable(items, tableName);
 		}
 
-		internal static DataTable C(Pelvedor.CMSList list, string tableName = null)
-		{
-			return DBHelper.ConvertToDataTable(list, tableName);
-		}
-
-		internal static int C(DataTable source, DataTable changes)
-		{
-			return DBHelper.MergeTable(source, changes);
-		}
-
 		internal static int R(DataTable source, DataTable changes, string[] primaryKey)
 		{
 			return DBHelper.MergeTable(source, changes, primaryKey);

@@ -20,11 +20,6 @@ namespace A
 			get { return AppData.IsTablet; }
 		}
 
-		internal static string D(string guid, int size = -1, Guid? appid = null, bool isAppIcon = false)
-		{
-			return AppData.GetImageUrl(guid, size, appid, isAppIcon);
-		}
-
 		/// <summary>
 		/// AppData.MitaDex under the copy's names: D is the running application (DreamApp).
 		/// </summary>

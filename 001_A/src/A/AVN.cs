@@ -20,15 +20,15 @@ namespace A {
     internal string Label { get; private set; }
 
     internal AVN OT(string name, int value) {
-      return this.OT(name, BN.aev(value));
+      return this.OT(name, global::MitaDex.Global.DBDouble(value));
     }
 
     internal AVN OT(string name, float value) {
-      return this.OT(name, BN.aev(value));
+      return this.OT(name, global::MitaDex.Global.DBDouble(value));
     }
 
     internal AVN OT(string name, double value) {
-      PEL.N("Parameter: {0}", name);
+      Pelvedor.Guard.NotNullOrEmpty("Parameter: {0}", name);
       bool acquired = false;
       try {
         // Waits 10 ms; on timeout the write is dropped silently and the instance is still returned
@@ -48,7 +48,7 @@ namespace A {
     }
 
     internal int OT(string name) {
-      PEL.N("Parameter: {0}", name);
+      Pelvedor.Guard.NotNullOrEmpty("Parameter: {0}", name);
       bool acquired = false;
       try {
         acquired = this.parameterLock.WaitOne(10);
@@ -58,7 +58,7 @@ namespace A {
           throw new InvalidOperationException("Cannot wait for lock.");
         }
         if (this.parameters.ContainsKey(name)) {
-          return BN.aen(this.parameters[name]);
+          return global::MitaDex.Global.DBInt(this.parameters[name]);
         }
         // A name that was never set throws rather than returning a default.
         throw new InvalidOperationException("Machine parameter not set.");
@@ -71,7 +71,7 @@ namespace A {
     }
 
     internal double avy(string name) {
-      PEL.N("Parameter: {0}", name);
+      Pelvedor.Guard.NotNullOrEmpty("Parameter: {0}", name);
       bool acquired = false;
       try {
         acquired = this.parameterLock.WaitOne(10);

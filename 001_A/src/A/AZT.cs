@@ -276,7 +276,7 @@ namespace A
                 {
                     // The fallback is asked with false as its default, so unknown text can come
                     // back as false while still reporting success.
-                    result = BN.R(paramValue ?? String.Empty, false);
+                    result = global::MitaDex.Global.StringToBool(paramValue ?? String.Empty, false);
                     return true;
                 }
                 catch
@@ -296,7 +296,7 @@ namespace A
         /// <returns></returns>
         internal static bool C(string paramValue, bool defaultValue)
         {
-            return BN.R(paramValue, defaultValue);
+            return global::MitaDex.Global.StringToBool(paramValue, defaultValue);
         }
         /// <summary>
         /// Parses the double.
@@ -348,7 +348,7 @@ namespace A
             }
 
             // Any other object is converted to text by DCT.anb and parsed as a string.
-            return U(BN.aeo(paramValue), out result);
+            return U(global::MitaDex.Global.DBString(paramValue), out result);
         }
         /// <summary>
         /// Parses the double.

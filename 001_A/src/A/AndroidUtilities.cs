@@ -225,7 +225,7 @@ namespace A
         /// </summary>
         internal static bool IsAppInForeground(global::Android.Content.Context context)
         {
-            BHI.N(WEB.U(145993), context);
+            Pelvedor.Guard.NotNull(WEB.U(145993), context);
             global::Android.App.ActivityManager activityManager = (global::Android.App.ActivityManager)context.GetSystemService(WEB.U(94467));
             IList<global::Android.App.ActivityManager.RunningAppProcessInfo> processes = activityManager.RunningAppProcesses;
             // The running-process list can be null, which is treated as not in the foreground.

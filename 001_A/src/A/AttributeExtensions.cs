@@ -8,7 +8,7 @@ namespace A
     {
         internal static TAttribute GetAttribute<TAttribute>(this object element) where TAttribute : Attribute
         {
-            BHI.N("element not null", element);
+            Pelvedor.Guard.NotNull("element not null", element);
 
             return GetAttribute<TAttribute>(element, false);
         }
@@ -20,7 +20,7 @@ namespace A
         /// </summary>
         internal static TAttribute GetAttribute<TAttribute>(this object element, bool inherit) where TAttribute : Attribute
         {
-            BHI.N("element not null", element);
+            Pelvedor.Guard.NotNull("element not null", element);
             object attr = null;
 
             var type = element as Type;

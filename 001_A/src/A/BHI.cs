@@ -10,11 +10,6 @@ namespace A
 	/// </summary>
 	internal static class BHI
 	{
-		internal static void N(string parameterName, object value)
-		{
-			Pelvedor.Guard.NotNull(parameterName, value);
-		}
-
 		internal static void N(params object[] values)
 		{
 			Pelvedor.Guard.NotNull(nameof(values), values);
@@ -27,16 +22,6 @@ namespace A
 		internal static void Q(string parameterName, object value)
 		{
 			Pelvedor.Guard.ArgumentNotNull(parameterName, value);
-		}
-
-		internal static void I(string parameterName, string value)
-		{
-			Pelvedor.Guard.NotNullOrEmpty(parameterName, value);
-		}
-
-		internal static void I(string parameterName, int value, int forbidden)
-		{
-			Pelvedor.Guard.NotEqual(parameterName, value, forbidden);
 		}
 
 		internal static void U(string parameterName, string value)

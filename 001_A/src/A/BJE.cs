@@ -230,7 +230,7 @@ namespace A
 		{
 			if (this.Arguments.ContainsKey(key))
 			{
-				return GOL.U(this.Arguments[key]);
+				return global::MitaDex.Global.DBBool(this.Arguments[key]);
 			}
 			return defaultValue;
 		}

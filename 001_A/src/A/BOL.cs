@@ -15,13 +15,13 @@ namespace A
 		/// </summary>
 		internal static T GetAttribute<T>(this Object value) where T : Attribute
 		{
-			PEL.Q(OJK.N(38217), value);
+			Pelvedor.Guard.NotNull(OJK.N(38217), value);
 			return GetAttribute<T>(value, false);
 		}
 
 		internal static T GetAttribute<T>(this Object value, Boolean inherit) where T : Attribute
 		{
-			PEL.Q(OJK.N(38217), value);
+			Pelvedor.Guard.NotNull(OJK.N(38217), value);
 			// Retrieve attribute by type specified from object instance.
 			Object attribute = null;
 			// Attempt different casting to retrieve custom attributes.

@@ -14,16 +14,6 @@ namespace A
 	/// </summary>
 	internal static class BX
 	{
-		internal static void IL(Action action)
-		{
-			UIManager.Execute(action);
-		}
-
-		internal static global::Android.Support.V4.App.Fragment agy(ApplicationItem item)
-		{
-			return UIManager.CreateForm(item);
-		}
-
 		internal static event Action<bool> H
 		{
 			add { UIManager.OnNavigationGesturesChanged += value; }
@@ -58,11 +48,6 @@ namespace A
 		{
 			add { UIManager.OnKeyboardChanged += value; }
 			remove { UIManager.OnKeyboardChanged -= value; }
-		}
-
-		internal static void ahc(string destination)
-		{
-			UIManager.NavigateTo(destination);
 		}
 	}
 }

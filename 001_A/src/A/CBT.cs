@@ -28,9 +28,9 @@ namespace A
 
         public CBT(Func<Pelvedor.NetworkRequest> requestFactory, MLJ<TKey, TData> cache, CBT<TModel, TKey, TData>.TBT createKeyDelegate)
         {
-            LST.G(BWU.J(484831), requestFactory);
-            LST.G(BWU.J(484874), cache);
-            LST.G(BWU.J(484901), createKeyDelegate);
+            Pelvedor.Guard.NotNull(BWU.J(484831), requestFactory);
+            Pelvedor.Guard.NotNull(BWU.J(484874), cache);
+            Pelvedor.Guard.NotNull(BWU.J(484901), createKeyDelegate);
             Request = requestFactory();
             this.requestFactory = requestFactory;
             Cache = cache;

@@ -12,10 +12,10 @@ namespace A
 		public CCD(string xml)
 		{
 			this.actions = new List<LBD>();
-			var root = FMX.X(xml);
+			var root = Pelvedor.XmlParser.Parse(xml);
 			if ((root != null) && root.HasElements)
 			{
-				this.level = ED.aem(UWX.D(root, HNB.D(97937), HNB.D(3026)));
+				this.level = ED.aem(Pelvedor.XmlHelper.GetAttributeValues(root, HNB.D(97937), HNB.D(3026)));
 				foreach (var item in root.Elements())
 				{
 					var created = G(item);
@@ -50,7 +50,7 @@ namespace A
 
 				// On a phone, a target whose MZX.X list contains the current page's ah_ goes
 				// through AX instead of Navigate; tablets always use Navigate.
-				if (!Pelvedor.AppData.IsTablet && MZX.X(target, false).Any(i => object.Equals(i.ServerIdWithoutParent, current)))
+				if (!Pelvedor.AppData.IsTablet && Pelvedor.GlobalExtensions.GetChildren(target, false).Any(i => object.Equals(i.ServerIdWithoutParent, current)))
 					application.Goto(target);
 				else
 					application.Navigate(target);
@@ -214,7 +214,7 @@ namespace A
 			}
 			catch (Exception ex)
 			{
-				CCD.V(HNB.D(194554), HZX.X(name, HNB.D(194621)), HZX.X(type, HNB.D(194636)), ex.Message);
+				CCD.V(HNB.D(194554), Pelvedor.BasicExtensions.OrWhenNullOrEmpty(name, HNB.D(194621)), Pelvedor.BasicExtensions.OrWhenNullOrEmpty(type, HNB.D(194636)), ex.Message);
 			}
 		}
 	}

@@ -42,22 +42,22 @@ namespace A {
 			this.UserName = (Q.Name ?? string.Empty);
 			this.ThumbUri = Q.ImageId;
 			this.Title = Q["Title"] as string ?? string.Empty;
-			this.Description = NDL.I(Q.Description);
+			this.Description = DataExtensions.HtmlDecode(Q.Description);
 			this.Order = Q.Order;
 			// Duration is stored in seconds.
-			this.Duration = TimeSpan.FromSeconds(BN.aev(Q["Duration"]));
+			this.Duration = TimeSpan.FromSeconds(global::MitaDex.Global.DBDouble(Q["Duration"]));
 			this.ApplicationItemId = Q.ApplicationItemId;
 
 			this.PublishedAt = Q.PublishDateTime;
 
-			DateTime date = BN.aeq(Q["UploadDate"]);
+			DateTime date = global::MitaDex.Global.DBDateTime(Q["UploadDate"]);
 			// DateTime.MinValue means the upload date is missing, and uploadDate then stays empty.
 			if (date != DateTime.MinValue)
-				this.UploadDate = NDL.Z(date);
+				this.UploadDate = DataExtensions.FormatDateNormal(date);
 
-			this.Likes = BN.aen(Q["Likes"]);
+			this.Likes = global::MitaDex.Global.DBInt(Q["Likes"]);
 
-			double ratingDouble = BN.aev(Q["Rating"]);
+			double ratingDouble = global::MitaDex.Global.DBDouble(Q["Rating"]);
 			// The 0–5 rating becomes a rounded percentage. For example, 4.3 / 5 * 100 + 0.5 =
 			// 86.5, which truncates to 86. A rating of 0 or below leaves it at 0.
 			if (ratingDouble > 0)
@@ -65,7 +65,7 @@ namespace A {
 			//no dislikes
 
 
-			this.Views = BN.aen(Q["Views"]);
+			this.Views = global::MitaDex.Global.DBInt(Q["Views"]);
 		}
 
 		public Guid InternalGuid { get { return internalGuid; } set { this.internalGuid = value; } }
@@ -87,7 +87,7 @@ namespace A {
 		/// <summary>
 		/// A real PublishedAt takes priority over the stored upload date.
 		/// </summary>
-		public string UploadDate { get { if (this.PublishedAt.HasValue && this.PublishedAt.Value != DateTime.MinValue) return NDL.Z(this.PublishedAt.Value); return this.uploadDate; } set { this.uploadDate = value; } }
+		public string UploadDate { get { if (this.PublishedAt.HasValue && this.PublishedAt.Value != DateTime.MinValue) return DataExtensions.FormatDateNormal(this.PublishedAt.Value); return this.uploadDate; } set { this.uploadDate = value; } }
 		public string PreviewImageUrl { get { return this.ThumbUri; } set { } }//No implementation
 		public string LargeImgUri { get { return null; } }
 		public TimeSpan? Duration { get { return this.duration; } set { this.duration = value; } }

@@ -43,11 +43,11 @@ namespace A
                 {
                     if (contentId.HasValue)
                     {
-                        list = QWL.D(item, contentId, true);
+                        list = Pelvedor.DataManager.GetCMSList(item, contentId, true);
                     }
                     else
                     {
-                        list = QWL.Y(item, true, default(Guid?));
+                        list = Pelvedor.DataManager.GetCMSList(item, true, default(Guid?));
                     }
                 }
                 if (list != null)
@@ -72,8 +72,8 @@ namespace A
                             {
                                 if (content.ExtraFields.ContainsKey(OJK.N(116447)))
                                 {
-                                    DateTime date = BN.aeq(content[OJK.N(116430)]);
-                                    DateTime time = BN.aeq(content[OJK.N(116447)]);
+                                    DateTime date = global::MitaDex.Global.DBDateTime(content[OJK.N(116430)]);
+                                    DateTime time = global::MitaDex.Global.DBDateTime(content[OJK.N(116447)]);
                                     content.PublishDateTime = new DateTime(date.Year, date.Month, date.Day, time.Hour, time.Minute, 0);
                                 }
                             }

@@ -504,14 +504,14 @@ namespace A
 				base.SetAnchorView(view);
 				if (AndroidExtensions.T(this.normalDrawable))
 				{
-					this.normalDrawable = QE.I(null,
+					this.normalDrawable = ImageHandler.GetColoredIcon(null,
 						2130837640,
 						Color.DarkGray,
 						Color.White);
 				}
 				if (AndroidExtensions.T(this.fullScreenDrawable))
 				{
-					this.fullScreenDrawable = QE.I(null,
+					this.fullScreenDrawable = ImageHandler.GetColoredIcon(null,
 						2130837641,
 						Color.DarkGray,
 						Color.White);

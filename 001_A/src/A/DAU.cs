@@ -40,7 +40,7 @@ namespace A
             UserName = item.Name ?? string.Empty;
             ThumbUri = item.ImageId;
             Title = item[BWU.J(189686)] as string ?? string.Empty;
-            Description = NDL.I(item.Description);
+            Description = DataExtensions.HtmlDecode(item.Description);
             Order = item.Order;
             // The duration field is read as a number of seconds.
             Duration = TimeSpan.FromSeconds(Global.DBDouble(item[BWU.J(481341)]));
@@ -50,7 +50,7 @@ namespace A
             var updated = Global.DBDateTime(item[BWU.J(577235)]);
             // MinValue is treated as having no date, so UploadDate keeps its empty default.
             if (updated != DateTime.MinValue)
-                UploadDate = NDL.Z(updated);
+                UploadDate = DataExtensions.FormatDateNormal(updated);
             Likes = Global.DBInt(item[BWU.J(221097)]);
 
             var rating = Global.DBDouble(item[BWU.J(577256)]);
@@ -163,7 +163,7 @@ namespace A
         {
             // A real PublishedAt takes precedence. The stored upload date is used only when it is
             // null or MinValue.
-            get { return PublishedAt == null || (DateTime)PublishedAt == DateTime.MinValue ? _uploadDate : NDL.Z(PublishedAt.Value); }
+            get { return PublishedAt == null || (DateTime)PublishedAt == DateTime.MinValue ? _uploadDate : DataExtensions.FormatDateNormal(PublishedAt.Value); }
             set { _uploadDate = value; }
         }
 

@@ -12,29 +12,9 @@ namespace A
 	/// </summary>
 	internal static class DCJ
 	{
-		internal static Color T(Color input, float alpha)
-		{
-			return ColorUtil.FromAlpha(input, alpha);
-		}
-
-		internal static Color T(string hex)
-		{
-			return ColorUtil.FromHex(hex);
-		}
-
 		internal static ColorStateList T(params KeyValuePair<int, int>[] states)
 		{
 			return ColorUtil.CreateColorStateList(states);
-		}
-
-		internal static string U(Color input, bool includeAlpha, bool forCss)
-		{
-			return ColorUtil.ToHex(input, includeAlpha, forCss);
-		}
-
-		internal static Color U(Color input, float alpha)
-		{
-			return ColorUtil.ColorWithAlpha(input, alpha);
 		}
 	}
 }

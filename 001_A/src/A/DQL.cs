@@ -90,7 +90,7 @@ namespace A
 				position = new LatLng(0, 0);
 
 			// The zoom arrives as text; when it cannot be turned into a number the camera uses 15.
-			neededZoom = (float)(BN.aeu(CSL.Q<string>(ApplicationItem, "Zoom", "15")) ?? 15d);
+			neededZoom = (float)(global::MitaDex.Global.DBDoubleNull(CSL.Q<string>(ApplicationItem, "Zoom", "15")) ?? 15d);
 
 			customizeMap();
 		}
@@ -189,9 +189,9 @@ namespace A
                 // A configured link wins; otherwise the coordinates are shared. A missing handler
                 // app is swallowed so the tap does nothing.
                 if (!string.IsNullOrEmpty(link))
-                    StartActivity(FYN.T(link));
+                    StartActivity(Pelvedor.Helpers.IntentHelper.CreateURLIntent(link));
                 else
-                    StartActivity(FYN.Q(position.Latitude.ToString(), position.Longitude.ToString()));
+                    StartActivity(Pelvedor.Helpers.IntentHelper.CreateRouteLocationIntent(position.Latitude.ToString(), position.Longitude.ToString()));
             }
             catch (Android.Content.ActivityNotFoundException)
             {

@@ -20,7 +20,7 @@ namespace A
     {
         internal static List<CMSListContent> Q(object data)
         {
-            PEL.Q(/*data*/OJK.N(42661), data);
+            Guard.NotNull(/*data*/OJK.N(42661), data);
             // Only CMS lists and RSS feeds are converted; any other data gives null.
             if (data is Pelvedor.CMSList list) return list.ToList();
 
@@ -68,8 +68,8 @@ namespace A
 
             if (!string.IsNullOrEmpty(content.Description))
             {
-                string text = NDL.J(
-                        NDL.I((content.Description ?? string.Empty).Replace(/*\t*/OJK.N(137809), OJK.N(126474))
+                string text = DataExtensions.RemoveHtmlTags(
+                        DataExtensions.HtmlDecode((content.Description ?? string.Empty).Replace(/*\t*/OJK.N(137809), OJK.N(126474))
                         .Replace(/*\n*/OJK.N(137820), Environment.NewLine))
                         );
                 if (!string.IsNullOrEmpty(text))
@@ -102,8 +102,8 @@ namespace A
         internal static string N(string value)
         {
             // All line-break forms are turned into NewLine before the first line is taken.
-            string tu = NDL.J(
-                        NDL.I((value ?? string.Empty).Replace(/*\t*/OJK.N(137809), OJK.N(126474)))
+            string tu = DataExtensions.RemoveHtmlTags(
+                        DataExtensions.HtmlDecode((value ?? string.Empty).Replace(/*\t*/OJK.N(137809), OJK.N(126474)))
                         .Replace(/*\n*/OJK.N(137820), Environment.NewLine)
                         .Replace(/*\r*/OJK.N(2757), Environment.NewLine)
                         .Replace(/*\r\n*/OJK.N(137845), Environment.NewLine)
@@ -148,7 +148,7 @@ namespace A
 
             item.CustomProperties.Add(/*URL*/OJK.N(20424), content.Url);
 
-            item[/*Image*/OJK.N(25037)] = GSL.Q(source[OJK.N(45131)], source[/*Image*/OJK.N(25037)]);
+            item[/*Image*/OJK.N(25037)] = BasicExtensions.OrWhenNullOrEmpty(source[OJK.N(45131)], source[/*Image*/OJK.N(25037)]);
             item.Arguments[/*preview mode*/OJK.N(20466)] = true;
         }
 
@@ -162,12 +162,12 @@ namespace A
 
             item.CustomProperties.Add(/*IP_ID*/OJK.N(62139), content.Id.ToString());
 
-            item[/*Image*/OJK.N(25037)] = GSL.Q(source[OJK.N(45131)], source[/*Image*/OJK.N(25037)]);
+            item[/*Image*/OJK.N(25037)] = BasicExtensions.OrWhenNullOrEmpty(source[OJK.N(45131)], source[/*Image*/OJK.N(25037)]);
         }
 
         internal static string Q(Pelvedor.CMSListContent content)
         {
-            PEL.Q("imageId", content);
+            Guard.NotNull("imageId", content);
             // When there is no ImageId, the content's own image property is used, or an empty
             // string if that is also missing.
             return (string.IsNullOrEmpty(content.ImageId)) ? (content[OJK.N(34195)] as string ?? string.Empty) : content.ImageId;

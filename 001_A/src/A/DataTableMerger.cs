@@ -186,7 +186,7 @@ namespace A{
 				.Select(x => x.ColumnName)
 				.ToArray();
 			for( var i = 0; i < target.Columns.Count; i++){
-				columnMap[i] = SDI.N( sourceNames, target.Columns[i].ColumnName, StringComparison.OrdinalIgnoreCase);
+				columnMap[i] = LinqExtensions.IndexOf( sourceNames, target.Columns[i].ColumnName, StringComparison.OrdinalIgnoreCase);
 			}
 
 			// All stops at the first source row that shares no column with the target, so later
@@ -337,7 +337,7 @@ namespace A{
 
 				if (sourceColumn.ColumnName.Equals( DataTableMerger.DeletedColumn, StringComparison.InvariantCultureIgnoreCase)) {
 					deletedIndex = i;
-				}else	if ((keyIndex = SDI.N( primaryKey, sourceColumn.ColumnName, StringComparison.OrdinalIgnoreCase)) > -1) {
+				}else	if ((keyIndex = LinqExtensions.IndexOf( primaryKey, sourceColumn.ColumnName, StringComparison.OrdinalIgnoreCase)) > -1) {
 					sourceKey[keyIndex] = i;
 					found++;
 				}else	if (target.Columns.IndexOf( sourceColumn.ColumnName) >= 0) {
@@ -358,7 +358,7 @@ namespace A{
 
 			found = 0;
 			for (var i = 0; i < target.Columns.Count; i++) {
-				if ((keyIndex = SDI.N( primaryKey, target.Columns[i].ColumnName, StringComparison.OrdinalIgnoreCase)) > -1) {
+				if ((keyIndex = LinqExtensions.IndexOf( primaryKey, target.Columns[i].ColumnName, StringComparison.OrdinalIgnoreCase)) > -1) {
 					targetKey[keyIndex] = i;
 					found++;
 				}
@@ -623,7 +623,7 @@ namespace A{
 				return WEB.U(236114);
 			}
 
-			return String.Format( WEB.U(236127), YDI.N( dataSet.DataSetName, WEB.U(235260)), dataSet.Tables.Count, String.Join( WEB.U(133534), dataSet.Tables.Cast<DataTable>().OrderBy(x => x.TableName ).Select(x => String.Format( WEB.U(236189), YDI.N( x.TableName, WEB.U(235260)), x.Rows.Count ) ) ) );
+			return String.Format( WEB.U(236127), BasicExtensions.OrWhenNullOrEmpty( dataSet.DataSetName, WEB.U(235260)), dataSet.Tables.Count, String.Join( WEB.U(133534), dataSet.Tables.Cast<DataTable>().OrderBy(x => x.TableName ).Select(x => String.Format( WEB.U(236189), BasicExtensions.OrWhenNullOrEmpty( x.TableName, WEB.U(235260)), x.Rows.Count ) ) ) );
 		}
 	}
 

@@ -25,21 +25,21 @@ namespace A
                     combined = new DateTime(date.Year, date.Month, date.Day, parsedTime.Hour, parsedTime.Minute, parsedTime.Second, DateTimeKind.Utc); 
                     if(false == useAlternateFormat) 
                     { 
-                        return EWI.T(combined); 
+                        return Pelvedor.DataExtensions.FormatDatumNormaalWithoutTime(combined); 
                     } 
-                    return EWI.Y(combined); 
+                    return Pelvedor.DataExtensions.FormatDateNormal(combined); 
                 } 
                 if(false == useAlternateFormat) 
                 { 
-                    return EWI.T(date); 
+                    return Pelvedor.DataExtensions.FormatDatumNormaalWithoutTime(date); 
                 } 
-                return EWI.Y(date); 
+                return Pelvedor.DataExtensions.FormatDateNormal(date); 
             } 
             if(false == useAlternateFormat) 
             { 
-                return EWI.T(date); 
+                return Pelvedor.DataExtensions.FormatDatumNormaalWithoutTime(date); 
             } 
-            return EWI.Y(date); 
+            return Pelvedor.DataExtensions.FormatDateNormal(date); 
         }
         /// <summary>
         /// Same rules as above, but an unset date returns DateTime.MinValue instead of an empty

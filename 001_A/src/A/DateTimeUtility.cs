@@ -33,23 +33,23 @@ namespace A // Pelvedor
 
                     return
                                 (!useAlternateFormat)
-                                    ? NDL.O(v)
-                                    : NDL.Z(v)
+                                    ? Pelvedor.DataExtensions.FormatDatumNormaalWithoutTime(v)
+                                    : Pelvedor.DataExtensions.FormatDateNormal(v)
                         ;
                 }
 
 
                 return
                             (!useAlternateFormat)
-                                ? NDL.O(date)
-                                : NDL.Z(date)
+                                ? Pelvedor.DataExtensions.FormatDatumNormaalWithoutTime(date)
+                                : Pelvedor.DataExtensions.FormatDateNormal(date)
                     ;
             }
 
             return
                         (!useAlternateFormat)
-                            ? NDL.O(date)
-                            : NDL.Z(date)
+                            ? Pelvedor.DataExtensions.FormatDatumNormaalWithoutTime(date)
+                            : Pelvedor.DataExtensions.FormatDateNormal(date)
                 ;
         }
 

@@ -15,25 +15,5 @@ namespace A
 		{
 			return DataManager.GetValue(instance, field);
 		}
-
-		internal static ApplicationItem Q(ApplicationItem instance, Type controllerType, bool onlyServerItems)
-		{
-			return DataManager.FindParentOfControllerType(instance, controllerType, onlyServerItems);
-		}
-
-		internal static CMSList Q(ApplicationItem appItem, bool recursive, Guid? dataTableId)
-		{
-			return DataManager.GetCMSList(appItem, recursive, dataTableId);
-		}
-
-		internal static ApplicationItem Q(ApplicationItem parent, CMSList activeList, CMSListContent activeItem, Type controllerType)
-		{
-			return DataManager.CreateCmsDetailView(parent, activeList, activeItem, controllerType);
-		}
-
-		internal static ApplicationItem X(ApplicationItem parent, CMSList activeList, CMSListContent activeItem, Type controllerType)
-		{
-			return DataManager.CreateCmsSiblingView(parent, activeList, activeItem, controllerType);
-		}
 	}
 }

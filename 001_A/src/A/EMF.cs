@@ -79,7 +79,7 @@ namespace A
                 position = new LatLng(0, 0);
 
             // When the zoom value cannot be parsed, level 15 is used.
-            zoom = (float)(ALL.jvw(XEL.D(ApplicationItem, IPC.D(116437), IPC.D(192059))) ?? 15);
+            zoom = (float)(global::MitaDex.Global.DBDoubleNull(XEL.D(ApplicationItem, IPC.D(116437), IPC.D(192059))) ?? 15);
 
             InitializeMap();
         }

@@ -15,11 +15,6 @@ namespace A
 			return Log.Error(fmt, args);
 		}
 
-		internal static Log D(Exception ex)
-		{
-			return Log.Error(ex);
-		}
-
 		internal static Log X(string fmt, params object[] args)
 		{
 			return Log.Warning(fmt, args);
@@ -35,19 +30,9 @@ namespace A
 			return Log.Info(fmt, args);
 		}
 
-		internal static Log CQ(Exception ex)
-		{
-			return Log.Info(ex);
-		}
-
 		internal static Log ZQ(string fmt, params object[] args)
 		{
 			return Log.Debug(fmt, args);
-		}
-
-		internal static Log ZQ(Exception ex)
-		{
-			return Log.Debug(ex);
 		}
 
 		internal static Log ZQ(string category, string fmt, params object[] args)

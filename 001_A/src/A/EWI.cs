@@ -10,32 +10,7 @@ namespace A
 	/// </summary>
 	internal static class EWI
 	{
-		internal static string N(string html)
-		{
-			return DataExtensions.RemoveHtmlTags(html);
-		}
-
-		internal static string O(string html)
-		{
-			return DataExtensions.HtmlDecode(html);
-		}
-
 		/// <summary>The item at index, or null outside the list (DataExtensions.FromIndex).</summary>
 		internal static T O<T>(System.Collections.Generic.IList<T> list, int index) => DataExtensions.FromIndex(list, index);
-
-		internal static string Y(DateTime value)
-		{
-			return DataExtensions.FormatDateNormal(value);
-		}
-
-		internal static string T(DateTime value)
-		{
-			return DataExtensions.FormatDatumNormaalWithoutTime(value);
-		}
-
-		internal static string X(DateTime value)
-		{
-			return DataExtensions.FormatTijd(value);
-		}
 	}
 }

@@ -106,7 +106,7 @@ namespace A
 
         protected string ContentHtml
         {
-            get { return Regex.Replace(GSL.Q(this[N.N(246805)], DefaultContent), N.N(246874), N.N(3159)); }
+            get { return Regex.Replace(BasicExtensions.OrWhenNullOrEmpty(this[N.N(246805)], DefaultContent), N.N(246874), N.N(3159)); }
         }
 
         protected string DefaultContent

@@ -48,7 +48,7 @@ namespace A
         }
         internal static StringBuilder AppendFormatLine(this StringBuilder builder, string format, params object[] args)
         {
-            OQI.J(UXG.I(465108), builder);
+            Guard.NotNull(UXG.I(465108), builder);
             builder.AppendLine(string.Format(format, args));
             return builder;
         }
@@ -89,7 +89,7 @@ namespace A
         /// </summary>
         internal static bool IsAnyOf(this Type type, params Type[] candidates)
         {
-            OQI.J(UXG.I(82667), type);
+            Guard.NotNull(UXG.I(82667), type);
             OQI.J(candidates);
             for (int index = 0; index < candidates.Length; )
             {

@@ -16,25 +16,5 @@ namespace A
 		{
 			get { return Widget.Application; }
 		}
-
-		internal static void D(Type type, string name, int weergave, string viewname)
-		{
-			Widget.RegisterView(type, name, weergave, viewname);
-		}
-
-		internal static Type D(string name)
-		{
-			return Widget.FindView(name);
-		}
-
-		internal static Type D(string name, int weergave)
-		{
-			return Widget.FindView(name, weergave);
-		}
-
-		internal static void Z(Type type, string name, int weergave, string dataname)
-		{
-			Widget.RegisterDataconnector(type, name, weergave, dataname);
-		}
 	}
 }

@@ -22,7 +22,7 @@ namespace A
 		public FZL(Type type, Pelvedor.SignatureType settings)
 			: this()
 		{
-			PEL.Q(OJK.N(15063), type);
+			Pelvedor.Guard.NotNull(OJK.N(15063), type);
 			this.targetType = type;
 			this.settings = settings;
 		}
@@ -39,8 +39,8 @@ namespace A
 		/// </summary>
 		internal FZL X(Type type)
 		{
-			PEL.Q(OJK.N(122432), type);
-			PEL.C(OJK.N(122432), type, typeof(System.Attribute));
+			Pelvedor.Guard.NotNull(OJK.N(122432), type);
+			Pelvedor.Arg.IsSubclassOfType(OJK.N(122432), type, typeof(System.Attribute));
 
 			if (!this.requiredTypes.Contains(type))
 			{
@@ -67,7 +67,7 @@ namespace A
 		/// </summary>
 		internal FZL Y(Type type)
 		{
-			PEL.Q(OJK.N(122459), type);
+			Pelvedor.Guard.NotNull(OJK.N(122459), type);
 
 			this.excludedTypes.Add(type);
 			return this;

@@ -34,9 +34,9 @@ namespace A
             }
             if (LockPosition)
             {
-                GAK.T(info);
-                GAK.T(info.Left, true);
-                GAK.T(info.Right, true);
+                TransitionUtils.LockPosition(info);
+                TransitionUtils.ManageLayer(info.Left, true);
+                TransitionUtils.ManageLayer(info.Right, true);
 
                 if (info.Left != null)
                 {

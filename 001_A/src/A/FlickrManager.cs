@@ -290,7 +290,7 @@ namespace A
 				{
 					// Only the first matching user element is used; a missing attribute leaves
 					// UserID empty.
-					UserID = NDL.I(users.FirstOrDefault(), OJK.N (129754), "", true);
+					UserID = XmlHelper.GetAttributeValue(users.FirstOrDefault(), OJK.N (129754), "", true);
 				}
 			}
 			// Runs even if no user element was found; LoadPhotos then returns at once because

@@ -157,12 +157,12 @@ namespace A
 			try
 			{
 				Caption = string.Empty;
-				ID = NDL.I (element, OJK.N (12341), "", true);
-				Server = NDL.I (element, OJK.N (130131), "", true);
-				Farm = NDL.I (element, OJK.N (130144), "", true);
-				OriginalSecret = NDL.I (element, OJK.N (130153), "", true);
-				Secret = NDL.I (element, OJK.N (130182), "", true);
-				Caption = NDL.I (element, OJK.N (16336), "", true);
+				ID = XmlHelper.GetAttributeValue (element, OJK.N (12341), "", true);
+				Server = XmlHelper.GetAttributeValue (element, OJK.N (130131), "", true);
+				Farm = XmlHelper.GetAttributeValue (element, OJK.N (130144), "", true);
+				OriginalSecret = XmlHelper.GetAttributeValue (element, OJK.N (130153), "", true);
+				Secret = XmlHelper.GetAttributeValue (element, OJK.N (130182), "", true);
+				Caption = XmlHelper.GetAttributeValue (element, OJK.N (16336), "", true);
 			}
 			catch
 			{

@@ -15,30 +15,5 @@ namespace A
 		{
 			return Global.FirstField(table, fields);
 		}
-
-		internal static ulong amq(object value)
-		{
-			return Global.DBULong(value);
-		}
-
-		internal static Guid ams(object value)
-		{
-			return Global.DBGuid(value);
-		}
-
-		internal static Guid? amt(object value)
-		{
-			return Global.DBGuidNull(value);
-		}
-
-		internal static int amu(object value)
-		{
-			return Global.DBInt(value);
-		}
-
-		internal static string amv(object value)
-		{
-			return Global.DBString(value);
-		}
 	}
 }

@@ -6,19 +6,9 @@ namespace A
 	/// </summary>
 	internal static class GIY
 	{
-		internal static void O(string argumentName, object arg)
-		{
-			Pelvedor.Arg.NotNull(argumentName, arg);
-		}
-
 		internal static void O(params object[] args)
 		{
 			Pelvedor.Arg.NotNull(args);
-		}
-
-		internal static void Y(string argumentName, string arg)
-		{
-			Pelvedor.Arg.NotNullOrEmpty(argumentName, arg);
 		}
 	}
 }

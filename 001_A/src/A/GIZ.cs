@@ -6,19 +6,9 @@ namespace A
 	/// </summary>
 	internal static class GIZ
 	{
-		internal static void H(string argumentName, object arg)
-		{
-			Pelvedor.Arg.NotNull(argumentName, arg);
-		}
-
 		internal static void H(params object[] args)
 		{
 			Pelvedor.Arg.NotNull(args);
-		}
-
-		internal static void Z(string argumentName, string arg)
-		{
-			Pelvedor.Arg.NotNullOrEmpty(argumentName, arg);
 		}
 	}
 }

@@ -40,11 +40,6 @@ namespace A
 			get { return AppData.InLiveviewSession; }
 		}
 
-		internal static string IJ(string guid, int size = -1, Guid? appid = null, bool isAppIcon = false)
-		{
-			return AppData.GetImageUrl(guid, size, appid, isAppIcon);
-		}
-
 		/// <summary>
 		/// AppData.MitaDex under the copy's names: NA is the running application (DreamApp); the web
 		/// addresses keep their names.

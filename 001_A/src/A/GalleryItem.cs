@@ -83,7 +83,7 @@ namespace A
         {
 			ImageUrl = imageUrl;
 			ThumbUrl = thumbUrl;
-			Caption = NDL.I (caption);
+			Caption = DataExtensions.HtmlDecode (caption);
         }
 		
 		public GalleryItem(Pelvedor.CMSListContent content) : this()
@@ -94,7 +94,7 @@ namespace A
 			ImageUrl = url;
 			ThumbUrl = url;
 			// A null Name becomes an empty caption.
-			Caption = NDL.I (content.Name ?? string.Empty);
+			Caption = DataExtensions.HtmlDecode (content.Name ?? string.Empty);
 		}
     }
 }

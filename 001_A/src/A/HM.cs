@@ -13,74 +13,9 @@ namespace A
 	/// </summary>
 	internal static class HM
 	{
-		internal static void RE(Action action)
-		{
-			UIManager.Execute(action);
-		}
-
-		internal static void RE(Guid destination, bool force, bool forceAndRebuild)
-		{
-			UIManager.NavigateTo(destination, force, forceAndRebuild);
-		}
-
-		internal static void RE(bool allow)
-		{
-			UIManager.CheckRunningOnUI(allow);
-		}
-
-		internal static void DE(ApplicationItem item, bool animated, bool force)
-		{
-			UIManager.Display(item, animated, force);
-		}
-
-		internal static global::Android.Content.Intent QE(global::Android.Content.Context context, ApplicationItem item)
-		{
-			return UIManager.CreateIntent(context, item);
-		}
-
 		internal static Task QE(Action action)
 		{
 			return UIManager.RunOnUiThreadAsync(action);
-		}
-
-		internal static void QE(Action action, long delayMillis)
-		{
-			UIManager.PostDelayed(action, delayMillis);
-		}
-
-		internal static void QE(ApplicationItem item, global::Android.App.Activity activity, bool forceNavigation)
-		{
-			UIManager.Back(item, activity, forceNavigation);
-		}
-
-		internal static void ahc(string destination)
-		{
-			UIManager.NavigateTo(destination);
-		}
-
-		internal static void N(Action action)
-		{
-			UIManager.Execute(action);
-		}
-
-		internal static void N(Action action, object context)
-		{
-			UIManager.Execute(action, context);
-		}
-
-		internal static ApplicationItem jfc(ApplicationItem item)
-		{
-			return UIManager.PreInitializeWidget(item);
-		}
-
-		internal static void jfh(string destination)
-		{
-			UIManager.NavigateTo(destination);
-		}
-
-		internal static void G(ApplicationItem item, Action<WidgetBase> onWidgetWired)
-		{
-			UIManager.StartActivity(item, onWidgetWired);
 		}
 	}
 }

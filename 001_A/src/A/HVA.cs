@@ -16,7 +16,7 @@ namespace A
 
 		public HVA(XElement element) : base(element)
 		{
-			this.Type = WSA.N(element, "type", null);
+			this.Type = Pelvedor.XmlHelper.GetAttributeValues(element, "type", null);
 		}
 	}
 }

@@ -11,51 +11,6 @@ namespace A
 	/// </summary>
 	internal static class HW
 	{
-		internal static bool H(object value)
-		{
-			return Global.DBBool(value);
-		}
-
-		internal static ulong aej(object value)
-		{
-			return Global.DBULong(value);
-		}
-
-		internal static Guid ael(object value)
-		{
-			return Global.DBGuid(value);
-		}
-
-		internal static Guid? aem(object value)
-		{
-			return Global.DBGuidNull(value);
-		}
-
-		internal static int aen(object value)
-		{
-			return Global.DBInt(value);
-		}
-
-		internal static string aeo(object value)
-		{
-			return Global.DBString(value);
-		}
-
-		internal static int? aep(object value)
-		{
-			return Global.DBIntNull(value);
-		}
-
-		internal static DateTime aeq(object value)
-		{
-			return Global.DBDateTime(value);
-		}
-
-		internal static double aev(object value)
-		{
-			return Global.DBDouble(value);
-		}
-
 		internal static object T(DataRow row, params string[] fields)
 		{
 			return Global.FirstField(row, fields);

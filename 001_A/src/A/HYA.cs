@@ -54,7 +54,7 @@ namespace A
             this()
         {
             // Only type is passed to this check; method is stored without one.
-            YEA.J("HYA#ctor(HDA, GDA)の validate指定は type:{0}", type);
+            Pelvedor.Guard.NotNull("HYA#ctor(HDA, GDA)の validate指定は type:{0}", type);
 
             // type and delegateMethod are read unguarded by GetHashCode, so a null type there
             // throws NullReferenceException.
@@ -81,8 +81,8 @@ namespace A
 
         internal HYA C(Type property)
         {
-            YEA.J("HYA#TO(property)の property指定は property:{0}", property);
-            YEA.V("HYA#TO(property)の property指定は property:{0}", property, typeof(Attribute));
+            Pelvedor.Guard.NotNull("HYA#TO(property)の property指定は property:{0}", property);
+            Pelvedor.Arg.IsSubclassOfType("HYA#TO(property)の property指定は property:{0}", property, typeof(Attribute));
 
             // Duplicates are dropped so that registering the same type twice does not change the
             // summed hash.
@@ -113,7 +113,7 @@ namespace A
         
         internal HYA G(Type method)
         {
-            YEA.J("HYA#FO(method)の method指定は method:{0}", method);
+            Pelvedor.Guard.NotNull("HYA#FO(method)の method指定は method:{0}", method);
             
             // Unlike C, duplicates are kept here; Methods never feeds into GetHashCode or Equals,
             // so it does not affect the key.

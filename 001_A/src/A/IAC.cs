@@ -10,11 +10,6 @@ namespace A
 	/// </summary>
 	internal static class IAC
 	{
-		internal static void Z(string parameterName, object value)
-		{
-			Pelvedor.Guard.NotNull(parameterName, value);
-		}
-
 		internal static void Z(params object[] values)
 		{
 			Pelvedor.Guard.NotNull(nameof(values), values);
@@ -22,11 +17,6 @@ namespace A
 			{
 				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
 			}
-		}
-
-		internal static void Q(string parameterName, string value)
-		{
-			Pelvedor.Guard.NotNullOrEmpty(parameterName, value);
 		}
 
 		internal static void C(string O, int Q, int N)

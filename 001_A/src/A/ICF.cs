@@ -11,11 +11,6 @@ namespace A
 	/// </summary>
 	internal static class ICF
 	{
-		internal static bool Z(string value)
-		{
-			return string.IsNullOrEmpty(value);
-		}
-
 		internal static TValue D<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key)
 		{
 			return dictionary.GetOrDefault(key);

@@ -254,9 +254,9 @@ namespace A
 		/// </summary>
 		public ICL (Func<Pelvedor.NetworkRequest> requestFactory, NPL<TKey, TRaw> cache, PCL createKey)
 		{
-			PEL.Q (OJK.N (116766), requestFactory);
-			PEL.Q (OJK.N (116809), cache);
-			PEL.Q (OJK.N (116836), createKey);
+			Pelvedor.Guard.NotNull (OJK.N (116766), requestFactory);
+			Pelvedor.Guard.NotNull (OJK.N (116809), cache);
+			Pelvedor.Guard.NotNull (OJK.N (116836), createKey);
 
 			this.Request = requestFactory ();
 			this.requestFactory = requestFactory;

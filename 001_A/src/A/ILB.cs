@@ -9,11 +9,6 @@ namespace A
 	/// </summary>
 	internal static class ILB
 	{
-		internal static void C(string parameterName, object value)
-		{
-			Pelvedor.Guard.NotNull(parameterName, value);
-		}
-
 		internal static void C(params object[] values)
 		{
 			Pelvedor.Guard.NotNull(nameof(values), values);
@@ -21,11 +16,6 @@ namespace A
 			{
 				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
 			}
-		}
-
-		internal static void Z(string parameterName, string value)
-		{
-			Pelvedor.Guard.NotNullOrEmpty(parameterName, value);
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace A
         public IWI(Type serviceType, RegistrationType registrationType, Object tag)
         {
             // A null service type is rejected; the other constructors end here as well.
-            BHI.N(WEB.U(488832), serviceType);
+            Guard.NotNull(WEB.U(488832), serviceType);
 
             // Values are fixed at construction; the setters are private.
             ServiceType = serviceType;

@@ -150,7 +150,7 @@ namespace A
         /// </summary>
         internal string GetFilePath(string id, ImageRequestSize size)
         {
-            LST.G(BWU.J(106916), id);
+            Guard.NotNull(BWU.J(106916), id);
             switch (size)
             {
                 case ImageRequestSize.Thumb:

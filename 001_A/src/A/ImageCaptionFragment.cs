@@ -84,7 +84,7 @@ namespace A
             shade.SetBackgroundDrawable(
                 new Android.Graphics.Drawables.GradientDrawable(
                     Android.Graphics.Drawables.GradientDrawable.Orientation.TopBottom,
-                    new[] { Android.Graphics.Color.Transparent.ToArgb(), UG.Q(Android.Graphics.Color.Black, 0.6f).ToArgb() }
+                    new[] { Android.Graphics.Color.Transparent.ToArgb(), Pelvedor.ColorUtil.FromAlpha(Android.Graphics.Color.Black, 0.6f).ToArgb() }
                     ));
 
             label.Gravity = Android.Views.GravityFlags.Bottom | Android.Views.GravityFlags.CenterHorizontal;

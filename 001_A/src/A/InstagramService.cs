@@ -77,7 +77,7 @@ namespace A
 		}
 		private string LoadToken ()
 		{
-			string token = USI.KU(TokenKey);
+			string token = SystemInfo.LoadSetting(TokenKey);
 			if(! string.IsNullOrEmpty(token))
 			{
 				return token;
@@ -89,8 +89,8 @@ namespace A
 				if (UserInfo == null)
 				{
 					UserInfo = new InstagramUserSelfRootObject();
-					UserInfo.data.full_name = USI.KU(FullNameKey);
-					UserInfo.data.id = USI.KU(UserIdKey);
+					UserInfo.data.full_name = SystemInfo.LoadSetting(FullNameKey);
+					UserInfo.data.id = SystemInfo.LoadSetting(UserIdKey);
 				}
 				return UserInfo;
 			}
@@ -128,16 +128,16 @@ namespace A
 		}
 		public void SaveToken (string token)
 		{
-			USI.KU(TokenKey, token);
+			SystemInfo.SaveSetting(TokenKey, token);
 		}
 		public void SaveUser (string fullName, string userId)
 		{
-			USI.KU(FullNameKey, fullName);
-			USI.KU(UserIdKey, userId);
+			SystemInfo.SaveSetting(FullNameKey, fullName);
+			SystemInfo.SaveSetting(UserIdKey, userId);
 		}
 		public void ClearToken ()
 		{
-			USI.KU(TokenKey, string.Empty);
+			SystemInfo.SaveSetting(TokenKey, string.Empty);
 		}
 		static bool IsInstagramWidget (ApplicationItem config)
 		{

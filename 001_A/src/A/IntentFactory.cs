@@ -169,7 +169,7 @@ namespace A
             var Intent_ = new Intent(OJK.N(24912));
             // A to value holding '?' is treated as a mailto-style address with parameters after
             // the mark.
-            var Int32_ = GSL.Q(to, string.Empty).IndexOf('?');
+            var Int32_ = Pelvedor.BasicExtensions.OrWhenNullOrEmpty(to, string.Empty).IndexOf('?');
 
             var String_Parameter_Names = new string[]
             {
@@ -331,8 +331,8 @@ namespace A
         }
         internal static Intent CreateShareFileIntent(string text, string chooserTitle, string path, string fallbackPath = null)
         {
-            PEL.Q(OJK.N(54468), text);
-            PEL.N(OJK.N(30010), path);
+            Pelvedor.Guard.NotNull(OJK.N(54468), text);
+            Pelvedor.Guard.NotNullOrEmpty(OJK.N(30010), path);
 
             var Intent_ = new Intent(OJK.N(24912));
 

@@ -61,13 +61,13 @@ namespace A
 
 			ListView.TranscriptMode = TranscriptMode.Normal;
 
-			base.Template = GSL.Q (this [OJK.N (17417)], RIL.anf (OJK.N (235058)));
+			base.Template = BasicExtensions.OrWhenNullOrEmpty (this [OJK.N (17417)], FileManager.ReadResourceAsString (OJK.N (235058)));
 
 			EmptyText = AK.J [OJK.N (235161)];
 
 			AllowAlternatingColors = false;
 
-			if (BN.W (this [OJK.N (235232)]))
+			if (global::MitaDex.Global.DBBool (this [OJK.N (235232)]))
 			{
 				if (ActiveCMSListContentItem != null)
 				{
@@ -93,7 +93,7 @@ namespace A
 
 			// A missing setting defaults to "True", so the send button is shown unless explicitly
 			// turned off.
-			_showSendButton = BN.W (GSL.Q (this [OJK.N (235329)], true.ToString ()));
+			_showSendButton = global::MitaDex.Global.DBBool (BasicExtensions.OrWhenNullOrEmpty (this [OJK.N (235329)], true.ToString ()));
 
 			_sendButton = this.FindView<Button> (Resource.Id.sendButton_7f0c00fe);
 			if (_showSendButton)
@@ -233,7 +233,7 @@ namespace A
 		protected override void HandleResult (IList<CMSListContent> items)
 		{
 			// Logs the items before any filtering.
-			PEL.Q (OJK.N (42820), items);
+			Guard.NotNull (OJK.N (42820), items);
 
 			// Don't do this to the items being sent...
 			if (_isSending)
@@ -247,7 +247,7 @@ namespace A
 					// Defaults to false first, so the item has a value even if the user id cannot
 					// be read.
 					item [OJK.N (235399)] = false;
-					WSL.Q (BN.aeo (item.GetValue (OJK.N (235416))), userId => item [OJK.N (235399)] = string.Equals (userId, this [OJK.N (234596)], StringComparison.OrdinalIgnoreCase));
+					GlobalExtensions.IfNotNullEmpty (global::MitaDex.Global.DBString (item.GetValue (OJK.N (235416))), userId => item [OJK.N (235399)] = string.Equals (userId, this [OJK.N (234596)], StringComparison.OrdinalIgnoreCase));
 				}
 			}
 
@@ -292,7 +292,7 @@ namespace A
 			// message is in flight; SendMessageAsync clears it when the server call ends.
 			_isSending = true;
 
-			BX.IL (RefreshItems);
+			UIManager.Execute (RefreshItems);
 
 			// The text was already captured, so clearing the field here cannot alter what is sent.
 			_messageEditText.Text = string.Empty;
@@ -304,7 +304,7 @@ namespace A
 
 		private void ApplySorting ()
 		{
-			AddSortExpression (new SortExpression<CMSListContent> (Pelvedor.SortDirection.Ascending, item => BN.aes (item.GetValue (OJK.N (235367)))));
+			AddSortExpression (new SortExpression<CMSListContent> (Pelvedor.SortDirection.Ascending, item => global::MitaDex.Global.DBDateTimeOffset (item.GetValue (OJK.N (235367)))));
 		}
 
 		private Task SendMessageAsync (string message)

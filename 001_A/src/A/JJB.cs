@@ -39,15 +39,5 @@ namespace A
 		{
 			get { return SystemInfo.Model; }
 		}
-
-		internal static string QC(string name, string defaultValue)
-		{
-			return SystemInfo.LoadSetting(name, defaultValue);
-		}
-
-		internal static void EC(string name, string value)
-		{
-			SystemInfo.SaveSetting(name, value);
-		}
 	}
 }

@@ -13,11 +13,6 @@ namespace A
 	/// </summary>
 	internal static class JO
 	{
-		internal static void WC(Action action)
-		{
-			UIManager.Execute(action);
-		}
-
 		internal static bool e_
 		{
 			get { return UIManager.AllowRotation; }

@@ -305,7 +305,7 @@ namespace A
 		{
 			if (this.Arguments.ContainsKey(key))
 			{
-				return ALL.C (this.Arguments [key]);
+				return global::MitaDex.Global.DBBool (this.Arguments [key]);
 			}
 			return defaultValue;
 		}

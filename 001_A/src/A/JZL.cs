@@ -26,27 +26,27 @@ namespace A
 
 					if (!asTime)
 					{
-						return NDL.O(combined);
+						return DataExtensions.FormatDatumNormaalWithoutTime(combined);
 					}
-					return NDL.Z(combined);
+					return DataExtensions.FormatDateNormal(combined);
 				}
 				else
 				{
 					// An unparsable time string is ignored and the date is formatted unchanged.
 					if (!asTime)
 					{
-						return NDL.O(date);
+						return DataExtensions.FormatDatumNormaalWithoutTime(date);
 					}
-					return NDL.Z(date);
+					return DataExtensions.FormatDateNormal(date);
 				}
 			}
 			else
 			{
 				if (!asTime)
 				{
-					return NDL.O(date);
+					return DataExtensions.FormatDatumNormaalWithoutTime(date);
 				}
-				return NDL.Z(date);
+				return DataExtensions.FormatDateNormal(date);
 			}
 		}
 

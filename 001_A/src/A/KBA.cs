@@ -48,12 +48,12 @@ namespace A
 		public KBA (string xml)
 		{
 			this.actions = new List<HVA> ();
-			XElement xElement = LSA.J (xml);
+			XElement xElement = XmlParser.Parse (xml);
 			
 			if (xElement != null && xElement.HasElements) {
 				// The version attribute is read from the root only when it has child elements;
 				// otherwise it stays 0.
-				this.version = WWA.amt (WSA.N (xElement, BIN.N(245627), BIN.N(84296)));
+				this.version = WWA.amt (XmlHelper.GetAttributeValues (xElement, BIN.N(245627), BIN.N(84296)));
 				
 				foreach (XElement element in xElement.Elements()) {
 					RFA projectOnControl = KBA.R (element);
@@ -219,7 +219,7 @@ namespace A
 					action.PA (this.scope, callback);
 				}
 			} catch (Exception ex) {
-				KBA.PJ (BIN.N(480114), KMA.J (name, BIN.N(480181)), KMA.J (type, BIN.N(480196)), ex.Message);
+				KBA.PJ (BIN.N(480114), BasicExtensions.OrWhenNullOrEmpty (name, BIN.N(480181)), BasicExtensions.OrWhenNullOrEmpty (type, BIN.N(480196)), ex.Message);
 			}
 		}
 		

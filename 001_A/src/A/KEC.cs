@@ -36,7 +36,7 @@ namespace A
         }
         internal static byte[] atd(byte[] data)
         {
-            IAC.Z(MGB.Q(495651), data);
+            Pelvedor.Guard.NotNull(MGB.Q(495651), data);
             using (var output = new MemoryStream())
             {
                 using (var input = new MemoryStream(data))
@@ -97,7 +97,7 @@ namespace A
                             continue;
                         }
                         fileCount++;
-                        if (67108864L < entry.Size) throw new ApplicationException(string.Format(MGB.Q(495735), entry.Name, IPQ.W(entry.Size)));
+                        if (67108864L < entry.Size) throw new ApplicationException(string.Format(MGB.Q(495735), entry.Name, Pelvedor.Util.BytesSize(entry.Size)));
                         if (0 <= entry.Size) totalBytes += entry.Size;
                         if (4294967296L < totalBytes) throw new ApplicationException(MGB.Q(495674));
                         var filePath = Path.Combine(targetDir, entry.Name);
@@ -136,12 +136,12 @@ namespace A
                         }
                         catch (System.Exception exception)
                         {
-                            ERC.D(exception);
+                            Log.Error(exception);
                         }
                     }
                 }
             }
-            finally { ERC.CQ(MGB.Q(495790), new object[] { IPQ.W(totalBytes), MEC.Z(started), fileCount, directoryCount }); }
+            finally { ERC.CQ(MGB.Q(495790), new object[] { Pelvedor.Util.BytesSize(totalBytes), Pelvedor.SharedUtil.DurationSince(started), fileCount, directoryCount }); }
         }
         private static bool IsWithinDirectory(string baseDir, string path)
         {

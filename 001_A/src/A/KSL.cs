@@ -205,7 +205,7 @@ namespace A
                 this.X(this.Data);
             }
             KSL result = this.C(this.C());
-            SN.U(Data, output, true);
+            global::MitaDex.DataStreamConverter.DataTableToStream(Data, output, true);
             return result;
         }
 
@@ -217,7 +217,7 @@ namespace A
             DataSet dataSet = new DataSet();
             try
             {
-                SN.U(input, dataSet);
+                global::MitaDex.DataStreamConverter.StreamToDataTable(input, dataSet);
             }
             catch (Exception ex)
             {

@@ -7,11 +7,6 @@ namespace A
 	/// </summary>
 	internal static class KTL
 	{
-		internal static void D(string parameterName, object value)
-		{
-			Pelvedor.Guard.NotNull(parameterName, value);
-		}
-
 		internal static void D(params object[] values)
 		{
 			Pelvedor.Guard.NotNull(nameof(values), values);
@@ -19,11 +14,6 @@ namespace A
 			{
 				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
 			}
-		}
-
-		internal static void C(string parameterName, string value)
-		{
-			Pelvedor.Guard.NotNullOrEmpty(parameterName, value);
 		}
 	}
 }

@@ -72,7 +72,7 @@ internal sealed class KUN : XO<LinearLayout>
     }
 
     void OnUrlHandled() {
-      BX.IL(() => CloseWithSuccess());
+      UIManager.Execute(() => CloseWithSuccess());
     }
 
     void CloseWithSuccess() {

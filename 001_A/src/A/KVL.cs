@@ -70,10 +70,10 @@ namespace A
 			string text;
 			string text2;
 			string text3 = string.Empty;
-			NDL.J(sender.Title, sender.ItunesAuthor, sender.Copyright, out text, out text2, out text3);
-			this.TextOne = NDL.J(NDL.I(text));
-			this.TextTwo = NDL.J(NDL.I(text2));
-			this.TextThree = NDL.J(NDL.I(text3));
+			DataExtensions.ParseAlbumTitle(sender.Title, sender.ItunesAuthor, sender.Copyright, out text, out text2, out text3);
+			this.TextOne = DataExtensions.RemoveHtmlTags(DataExtensions.HtmlDecode(text));
+			this.TextTwo = DataExtensions.RemoveHtmlTags(DataExtensions.HtmlDecode(text2));
+			this.TextThree = DataExtensions.RemoveHtmlTags(DataExtensions.HtmlDecode(text3));
 		}
 	}
 

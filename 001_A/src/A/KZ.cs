@@ -18,10 +18,5 @@ namespace A
 		{
 			get { return HasAccessToken; }
 		}
-
-		internal static string aiw(object ex)
-		{
-			return GetErrorDescription(ex);
-		}
 	}
 }

@@ -462,7 +462,7 @@ namespace A
         {
             // The expression is checked at construction, so every instance has a key selector. A
             // null comparer uses the default comparison.
-            THD.V("expression", expression);
+            Pelvedor.Guard.NotNull("expression", expression);
             Direction = direction;
             Expression = expression;
             Comparer = comparer;
@@ -479,7 +479,7 @@ namespace A
         /// </summary>
         internal IOrderedEnumerable<T0> U(IEnumerable<T0> items)
         {
-            THD.V("items", items);
+            Pelvedor.Guard.NotNull("items", items);
             switch (Direction)
             {
                 case Pelvedor.Core.SortDirection.Descending:
@@ -496,7 +496,7 @@ namespace A
         /// </summary>
         internal IOrderedEnumerable<T0> U(IOrderedEnumerable<T0> items, bool authoritative = true)
         {
-            THD.V("items", items);
+            Pelvedor.Guard.NotNull("items", items);
             if (authoritative)
             {
                 switch (Direction)

@@ -243,7 +243,7 @@ namespace A
             {
                 try
                 {
-                    result = BN.R(text ?? string.Empty, false);
+                    result = global::MitaDex.Global.StringToBool(text ?? string.Empty, false);
                     return true;
                 }
                 catch
@@ -256,7 +256,7 @@ namespace A
 
         internal static bool T(string text, bool fallback)
         {
-            return BN.R(text, fallback);
+            return global::MitaDex.Global.StringToBool(text, fallback);
         }
 
         internal static double J(string text, double fallback = 0d)
@@ -298,7 +298,7 @@ namespace A
             }
             else
             {
-                success = LSL.N(BN.aeo(value), out result);
+                success = LSL.N(global::MitaDex.Global.DBString(value), out result);
             }
             return success;
         }

@@ -10,11 +10,6 @@ namespace A
 	/// </summary>
 	internal static class LST
 	{
-		internal static void G(string parameterName, object value)
-		{
-			Pelvedor.Guard.NotNull(parameterName, value);
-		}
-
 		internal static void G(params object[] values)
 		{
 			Pelvedor.Guard.NotNull(nameof(values), values);
@@ -22,16 +17,6 @@ namespace A
 			{
 				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
 			}
-		}
-
-		internal static void J(string parameterName, string value)
-		{
-			Pelvedor.Guard.NotNullOrEmpty(parameterName, value);
-		}
-
-		internal static void T(string parameterName, int value, int forbidden)
-		{
-			Pelvedor.Guard.NotEqual(parameterName, value, forbidden);
 		}
 
 		internal static void D(string parameterName, int value, int minimum)

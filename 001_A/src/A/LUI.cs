@@ -56,9 +56,9 @@ namespace A
                     var builder = new StringBuilder();
 
                     if (hasStartTime)
-                        builder.Append(EWI.Y(start));
+                        builder.Append(DataExtensions.FormatDateNormal(start));
                     else
-                        builder.Append(EWI.T(start));
+                        builder.Append(DataExtensions.FormatDatumNormaalWithoutTime(start));
 
 
                     // The end is appended only when it has a real date; on the same day as the
@@ -68,15 +68,15 @@ namespace A
                         if(start.Date==end.Date)
                         {
                             if (hasEndTime)
-                                builder.Append(MBZ.I(111059) + EWI.X(end));
+                                builder.Append(MBZ.I(111059) + DataExtensions.FormatTijd(end));
                         }
                         else if(hasEndTime)
                         {
-                            builder.Append(MBZ.I(111059) + EWI.Y(end));
+                            builder.Append(MBZ.I(111059) + DataExtensions.FormatDateNormal(end));
                         }
                         else
                         {
-                            builder.Append(MBZ.I(111059) + EWI.T(end));
+                            builder.Append(MBZ.I(111059) + DataExtensions.FormatDatumNormaalWithoutTime(end));
                         }
                     }
 

@@ -13,7 +13,7 @@ namespace A
 			{
 				return string.Empty;
 			}
-			return BN.aeo(gpl[OJK.N(60293)]).Trim();
+			return global::MitaDex.Global.DBString(gpl[OJK.N(60293)]).Trim();
 		}
 
 		internal static string N(Pelvedor.ApplicationItem gpl)
@@ -22,7 +22,7 @@ namespace A
 			{
 				return string.Empty;
 			}
-			return BN.aeo(gpl[OJK.N(177603)]).Trim();
+			return global::MitaDex.Global.DBString(gpl[OJK.N(177603)]).Trim();
 		}
 
 		internal static string T(Pelvedor.ApplicationItem gpl)
@@ -31,7 +31,7 @@ namespace A
 			{
 				return string.Empty;
 			}
-			return BN.aeo(gpl[OJK.N(60322)]).Trim();
+			return global::MitaDex.Global.DBString(gpl[OJK.N(60322)]).Trim();
 		}
 	}
 }

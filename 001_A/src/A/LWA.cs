@@ -19,8 +19,8 @@ namespace A
 
 		public LWA(XElement element)
 		{
-			Version = WWA.amt(WSA.N(element, "mode", "version"));
-			MaxWidth = WWA.amt(WSA.N(element, "dipregularscreenwidth", "grootteregulierescreenbreedte"));
+			Version = WWA.amt(Pelvedor.XmlHelper.GetAttributeValues(element, "mode", "version"));
+			MaxWidth = WWA.amt(Pelvedor.XmlHelper.GetAttributeValues(element, "dipregularscreenwidth", "grootteregulierescreenbreedte"));
 		}
 		
 		public int Version

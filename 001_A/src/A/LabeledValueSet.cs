@@ -46,7 +46,7 @@ namespace A
 
 		internal LabeledValueSet SetValue(string key, double value)
 		{
-			OQI.I(UXG.I(85645), key);
+			Pelvedor.Guard.NotNullOrEmpty(UXG.I(85645), key);
 			bool acquired = false;
 			try
 			{
@@ -74,7 +74,7 @@ namespace A
 
 		internal int GetInt(string key)
 		{
-			OQI.I(UXG.I(85645), key);
+			Pelvedor.Guard.NotNullOrEmpty(UXG.I(85645), key);
 			int result;
 			bool acquired = false;
 			try
@@ -108,7 +108,7 @@ namespace A
 
 		internal double GetDouble(string key)
 		{
-			OQI.I(UXG.I(85645), key);
+			Pelvedor.Guard.NotNullOrEmpty(UXG.I(85645), key);
 			double result;
 			bool acquired = false;
 			try

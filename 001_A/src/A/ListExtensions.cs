@@ -47,7 +47,7 @@ namespace A
         /// </summary>
         internal static List<T> AddIf<T>(this List<T> list, bool condition, T value)
         {
-            PEL.Q("Item", list);
+            Pelvedor.Guard.NotNull("Item", list);
             if (condition)
             {
                 list.Add(value);

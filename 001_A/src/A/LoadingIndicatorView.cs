@@ -76,13 +76,13 @@ namespace A
 
 		private void Initialize()
 		{
-			global::Pelvedor.AndroidExtensions.SetRoundedBackground(this, UG.Q(Color.White, 0.1f), 12f);
+			global::Pelvedor.AndroidExtensions.SetRoundedBackground(this, ColorUtil.FromAlpha(Color.White, 0.1f), 12f);
 			this.spinner = new ProgressBar(base.Context)
 			{
 				Indeterminate = true,
 				Visibility = ViewStates.Visible
 			};
-			Color color = UG.Q((Pelvedor.Style)null);
+			Color color = ColorUtil.GetPrimaryColor((Pelvedor.Style)null);
 			// The theme colour is applied only when it is not transparent, white or black;
 			// otherwise the spinner keeps its default tint.
 			if (!WG.Q<Color>(color, new Color[]

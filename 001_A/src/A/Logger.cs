@@ -407,7 +407,7 @@ namespace A
 				entryname = string.Format(logtxt, DateTime.Now.ToString(KOZ.Z(489732)));
 				using (MemoryStream logStream = new MemoryStream())
 				{
-					BZB.I(xmlLogTableSet, logStream, true);
+					global::MitaDex.DataStreamConverter.DataTableToStream(xmlLogTableSet, logStream, true);
 
 					// Post-Flush het geheel
 					logStream.Position = 0;

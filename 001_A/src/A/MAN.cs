@@ -10,7 +10,7 @@ namespace A
         public MAN(int layoutId)
         {
             // Layout ids are checked through PEL.T against 0 before they are stored.
-            PEL.T(OJK.N(202384), layoutId, 0);
+            Pelvedor.Guard.NotEqual(OJK.N(202384), layoutId, 0);
             this.layoutId = layoutId;
         }
 

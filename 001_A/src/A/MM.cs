@@ -14,15 +14,5 @@ namespace A
 		{
 			get { return RuntimeBase.Base; }
 		}
-
-		internal static void ND(Action action)
-		{
-			UIManager.Post(action);
-		}
-
-		internal static global::Android.Support.V4.App.Fragment agy(ApplicationItem item)
-		{
-			return UIManager.CreateForm(item);
-		}
 	}
 }

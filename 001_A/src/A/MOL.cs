@@ -324,7 +324,7 @@ namespace A
 				DeviceDisplayName = simDeviceName ?? OJK.N(122170);
 				DeviceID = simDeviceID;
 				Platform = OJK.N(122170);
-				RIL.ani(Path.Combine(DataFolder, OJK.N(122189)));
+				Pelvedor.FileManager.DeleteWhenExists(Path.Combine(DataFolder, OJK.N(122189)));
             }
 		}
 
@@ -516,7 +516,7 @@ namespace A
 
 		internal static bool GetBoolean(String key, bool defaultValue)
         {
-			return BN.W(GetValue(key, defaultValue.ToString()));
+			return global::MitaDex.Global.DBBool(GetValue(key, defaultValue.ToString()));
         }
 
 		internal static String GetValue(String key)

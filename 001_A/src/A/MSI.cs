@@ -160,7 +160,7 @@ namespace A {
         }
 
         internal object CreateObject(Type type, bool shouldConstructorBeConsidered) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             object instance;
             if(shouldConstructorBeConsidered) {
                 // Only public instance constructors with at least one parameter are tried, longest
@@ -214,13 +214,13 @@ namespace A {
             }
         }
         internal PropertyInfo GetPropertyWithName(Type type, BindingFlags flags, string name) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             BHI.U(WEB.U(223927), name);
             var properties = GetPropertiesForType(type, flags);
             return properties != null ? properties.FirstOrDefault(member => member.Name.Equals(name, StringComparison.OrdinalIgnoreCase)) : null;
         }
         internal ReadOnlyCollection<PropertyInfo> GetPropertiesForType(Type type, BindingFlags flags) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Properties, flags);
             // Entries are keyed by type, member kind and flags; no attribute filter is part of
             // this key, so it differs from the filtered lookups below.
@@ -228,7 +228,7 @@ namespace A {
             return _PrepareProperties(type, flags);
         }
         private ReadOnlyCollection<PropertyInfo> _PrepareProperties(Type type, BindingFlags flags) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Properties, flags);
             var propertyInfos = new ReadOnlyCollection<PropertyInfo>(type.GetProperties(flags).ToList());
             // Add throws if the key is already present, so this must only run after the caller has
@@ -240,7 +240,7 @@ namespace A {
             return properties;
         }
         internal ReadOnlyCollection<PropertyInfo> GetPropertiesForType(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Properties, flags).V(withCustomAttributes);
             if(_allProps.ContainsKey(key)) { return _allProps[key]; }
@@ -251,7 +251,7 @@ namespace A {
             return properties;
         }
         private ReadOnlyCollection<PropertyInfo> _GetProperties(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Properties, flags).V(withCustomAttributes);
             if(_allProps.ContainsKey(key)) { return _allProps[key]; }
@@ -271,7 +271,7 @@ namespace A {
             return fields;
         }
         internal ReadOnlyCollection<FieldInfo> GetFields(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Fields, flags).V(withCustomAttributes);
             if(_allFields.ContainsKey(key)) { return _allFields[key]; }
@@ -282,7 +282,7 @@ namespace A {
             return fields;
         }
         private ReadOnlyCollection<FieldInfo> _GetFields(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Fields, flags).V(withCustomAttributes);
             if(_allFields.ContainsKey(key)) { return _allFields[key]; }
@@ -302,7 +302,7 @@ namespace A {
         internal ReadOnlyCollection<MethodInfo> GetMethodsWithCustomAttributeForType<TAttribute>(Type type, BindingFlags flags, Func<TAttribute, bool> predicate) where TAttribute : Attribute {
             // The predicate is checked before the cache lookup, so a null predicate fails even for
             // a type with no matching methods.
-            BHI.N(WEB.U(492190), predicate);
+            Pelvedor.Guard.NotNull(WEB.U(492190), predicate);
             var methods = GetMethodsForType(type, flags, typeof(TAttribute));
             if (methods.Count == 0) { return methods; }
             // The cached list is shared, so the predicate result is built as a new collection and
@@ -311,14 +311,14 @@ namespace A {
             return new ReadOnlyCollection<MethodInfo>(filtered.ToList());
         }
         internal ReadOnlyCollection<MethodInfo> GetMethodsForType(Type type, BindingFlags flags, params Type[] withCustomAttributes) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Methods, flags).V(withCustomAttributes);
             if(_allMethods.ContainsKey(key)) { return _allMethods[key]; }
             return _GetMethodsForType(type, flags, withCustomAttributes);
         }
         private ReadOnlyCollection<MethodInfo> _GetMethodsForType(Type type, BindingFlags flags, Type[] withCustomAttributes) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             BHI.N(withCustomAttributes);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Methods, flags).V(withCustomAttributes);
             if(_allMethods.ContainsKey(key)) { return _allMethods[key]; }
@@ -332,13 +332,13 @@ namespace A {
             return methodInfos;
         }
         internal ReadOnlyCollection<ConstructorInfo> GetConstructors(Type type, BindingFlags flags) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Constructors, flags);
             if(_allConstructors.ContainsKey(key)) { return _allConstructors[key]; }
             return _GetConstructors(type, flags);
         }
         internal ConstructorInfo GetConstructor(Type type, BindingFlags flags, params Type[] types) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             BHI.N(types);
             // The key includes the exact parameter types via G, so it never collides with the
             // all-constructors key used by GetConstructors.
@@ -353,7 +353,7 @@ namespace A {
             return _GetConstructor(type, flags, types);
         }
         private ConstructorInfo _GetConstructor(Type type, BindingFlags flags, params Type[] types) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             BHI.N(types);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Constructors, flags).G(types);
             if (_allConstructors.ContainsKey(key)) {return _allConstructors[key].FirstOrDefault();}
@@ -380,7 +380,7 @@ namespace A {
             return null;
         }
         private ReadOnlyCollection<ConstructorInfo> _GetConstructors(Type type, BindingFlags flags) {
-            BHI.N(WEB.U(82667), type);
+            Pelvedor.Guard.NotNull(WEB.U(82667), type);
             var key = new Pelvedor.TypeSignature(type, Pelvedor.SignatureType.Constructors, flags);
             if(_allConstructors.ContainsKey(key)) { return _allConstructors[key]; }
             var constructors = new ReadOnlyCollection<ConstructorInfo>(type.GetConstructors(flags).ToList());

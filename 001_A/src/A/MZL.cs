@@ -16,7 +16,7 @@ namespace A
 		/// </summary>
 		internal object V(string key, out bool found)
 		{
-			PEL.N(OJK.N(117457), key);
+			Pelvedor.Guard.NotNullOrEmpty(OJK.N(117457), key);
 
 			try
 			{

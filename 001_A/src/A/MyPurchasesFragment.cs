@@ -56,7 +56,7 @@ namespace A
 				// Close goes two levels up. Nothing happens if either ancestor is null.
 				if (ApplicationItem.Parent.Parent != null)
 					{
-					BX.ahc(ApplicationItem.Parent.Parent.Id.ToString());
+					UIManager.NavigateTo(ApplicationItem.Parent.Parent.Id.ToString());
 					}
 				}
 			}
@@ -118,7 +118,7 @@ namespace A
 				return;
 				}
 
-			int currentAmount = BN.aen(CurrentItem[OJK.N(235673)]);
+			int currentAmount = global::MitaDex.Global.DBInt(CurrentItem[OJK.N(235673)]);
 
 			// The cart holds one list entry per unit, so the count of entries with this Id is the
 			// quantity. Raising it from 2 to 5 appends the same item 3 more times.
@@ -146,7 +146,7 @@ namespace A
 			CurrentItem[OJK.N(235673)] = amount;
 			// The subtotal is the new amount times the item's price, for example 3 × 4.50 = 13.50.
 			// It is recomputed from the cart entry, not from the stored subtotal.
-			CurrentItem[OJK.N(235686)] = amount * BN.aev(item.GetValue(OJK.N(236009)));
+			CurrentItem[OJK.N(235686)] = amount * global::MitaDex.Global.DBDouble(item.GetValue(OJK.N(236009)));
 			// The content view is redrawn from CurrentItem, so it only shows the quantity and
 			// subtotal once both fields have been written.
 			this.contentView.DataBind(CurrentItem, false);
@@ -167,7 +167,7 @@ namespace A
 			// After removal this navigates to the parent, while closing goes to the grandparent.
 			if (ApplicationItem.Parent != null)
 				{
-				BX.ahc(ApplicationItem.Parent.Id.ToString());
+				UIManager.NavigateTo(ApplicationItem.Parent.Id.ToString());
 				}
 			}
 
@@ -178,13 +178,13 @@ namespace A
 			container = new Pelvedor.DWLinearLayout(this.Context);
 			container.YIN(Android.Widget.Orientation.Vertical);
 
-			this.contentView	= Pelvedor.LayoutManager.BuildView(Pelvedor.LayoutTemplate.LoadDefinition(GSL.Q(ApplicationItem[OJK.N(238488)], OJK.N(238525))), this.Context, this.container, ApplicationItem.OT, this);
+			this.contentView	= Pelvedor.LayoutManager.BuildView(Pelvedor.LayoutTemplate.LoadDefinition(BasicExtensions.OrWhenNullOrEmpty(ApplicationItem[OJK.N(238488)], OJK.N(238525))), this.Context, this.container, ApplicationItem.OT, this);
 			this.contentView.DataBind(CurrentItem, false);
 
 			// The change handler is attached before G is set, so the handler may run during setup.
 			this.amountInput	= new Pelvedor.Widgets.DWSpinner(this.Context, ApplicationItem.OT);
 			this.amountInput.R               += AmountInput_Changed;
-			this.amountInput.G               = BN.aen(CurrentItem[OJK.N(235673)]);
+			this.amountInput.G               = global::MitaDex.Global.DBInt(CurrentItem[OJK.N(235673)]);
 			// The picker limits the value to 1–1000. UpdateAmount still accepts other values when
 			// called directly.
 			this.amountInput.MinValue		 = 1;

@@ -1038,7 +1038,7 @@ namespace A {
 
         internal static Pelvedor.ApplicationItem        arx(Pelvedor.ApplicationItem node)
         {
-            BHI.N(WEB.U(122887), node);
+            Pelvedor.Guard.NotNull(WEB.U(122887), node);
             Pelvedor.ApplicationItem                     owner   =
                 (T(node, WEB.U(24313), false)
                  ?? T(node, WEB.U(25189), false)) ??
@@ -1117,7 +1117,7 @@ namespace A {
 
         internal static Pelvedor.ApplicationItem       T(Pelvedor.ApplicationItem node, string widgetId, bool skipClientOnly = false)
         {
-            BHI.N(WEB.U(122887), node);
+            Pelvedor.Guard.NotNull(WEB.U(122887), node);
             BHI.U(WEB.U(93390), widgetId);
             
             if (node.Parent == null)
@@ -1136,8 +1136,8 @@ namespace A {
 
         internal static Pelvedor.ApplicationItem       T(Pelvedor.ApplicationItem node, Type controllerType, bool resolveReferences = false)
         {
-            BHI.N(WEB.U(122887), node);
-            BHI.N(WEB.U(487013), controllerType);
+            Pelvedor.Guard.NotNull(WEB.U(122887), node);
+            Pelvedor.Guard.NotNull(WEB.U(487013), controllerType);
 
             Pelvedor.ApplicationItem                     parent = node.Parent;
             if (parent == null)     return null;
@@ -1166,7 +1166,7 @@ namespace A {
 
         internal static Pelvedor.ApplicationItem       O(Pelvedor.ApplicationItem node, string widgetId)
         {
-            BHI.N(WEB.U(122887), node);
+            Pelvedor.Guard.NotNull(WEB.U(122887), node);
             BHI.U(WEB.U(93390), widgetId);
             if (!string.IsNullOrEmpty(node.WidgetId))
             {
@@ -1183,9 +1183,9 @@ namespace A {
 
         internal static Pelvedor.ApplicationItem    T(Pelvedor.ApplicationItem node, Pelvedor.CMSList list, Pelvedor.CMSListContent item)
         {
-            BHI.N(WEB.U(165898), node);
-            BHI.N(WEB.U(487042), list);
-            BHI.N(WEB.U(487063), item);
+            Pelvedor.Guard.NotNull(WEB.U(165898), node);
+            Pelvedor.Guard.NotNull(WEB.U(487042), list);
+            Pelvedor.Guard.NotNull(WEB.U(487063), item);
             Pelvedor.ApplicationItem                         layout = O(node, WEB.U(24313));
             if (layout == null) return null;
             
@@ -1197,9 +1197,9 @@ namespace A {
 
         internal static Pelvedor.ApplicationItem         T(Pelvedor.ApplicationItem node, Pelvedor.CMSList list, Pelvedor.CMSListContent item, Type controllerType)
         {
-            BHI.N(WEB.U(165898), node);
-            BHI.N(WEB.U(487042), list);
-            BHI.N(WEB.U(487063), item);
+            Pelvedor.Guard.NotNull(WEB.U(165898), node);
+            Pelvedor.Guard.NotNull(WEB.U(487042), list);
+            Pelvedor.Guard.NotNull(WEB.U(487063), item);
 
             node.Children.RemoveAll(IsClientOnlyNode);
             return                  BuildDetailNode(node, list, item, controllerType);
@@ -1207,9 +1207,9 @@ namespace A {
         
         internal static Pelvedor.ApplicationItem       O(Pelvedor.ApplicationItem node, Pelvedor.CMSList list, Pelvedor.CMSListContent item, Type controllerType)
         {
-            BHI.N(WEB.U(165898), node);
-            BHI.N(WEB.U(487042), list);
-            BHI.N(WEB.U(487063), item);
+            Pelvedor.Guard.NotNull(WEB.U(165898), node);
+            Pelvedor.Guard.NotNull(WEB.U(487042), list);
+            Pelvedor.Guard.NotNull(WEB.U(487063), item);
 
             Pelvedor.ApplicationItem                     detail                  = BuildDetailNode(node, list, item, controllerType);
             detail[WEB.U(136033)]                           = true.ToString();

@@ -58,7 +58,7 @@ namespace A {
 				int? indexValue = SK.aeo(item[MBZ.I(66027)]);
 				if (indexValue.HasValue) {
 					// A null lookup result keeps the controller type that was passed in.
-					controllerType = AUI.U(MBZ.I(79206), indexValue.Value) ?? controllerType;
+					controllerType = Pelvedor.Widget.FindView(MBZ.I(79206), indexValue.Value) ?? controllerType;
 				}
 
 				// Checked last, so the playlist flag overrides any index-based choice.

@@ -49,7 +49,7 @@ namespace A
 		/// </summary>
 		public NJQ(Pelvedor.DataModel.ContentLock lockValue) : this()
 		{
-			IAC.Z(MGB.Q(122721), lockValue);
+			Pelvedor.Guard.NotNull(MGB.Q(122721), lockValue);
 			ContentLock = lockValue;
 		}
 	}

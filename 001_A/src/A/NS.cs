@@ -11,16 +11,6 @@ namespace A
 	/// </summary>
 	internal static class NS
 	{
-		internal static void Q(string title, string message)
-		{
-			DWAlertView.Show(title, message);
-		}
-
-		internal static void Q(string title, string message, Action onClick)
-		{
-			DWAlertView.Show(title, message, onClick);
-		}
-
 		internal static void N(Context context, string title, string message, string positiveButton, EventHandler<DialogClickEventArgs> positiveButtonPressed)
 		{
 			DWAlertView.Show(context, title, message, positiveButton, positiveButtonPressed);

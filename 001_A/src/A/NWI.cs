@@ -18,13 +18,13 @@ namespace A
 
         internal NWI(Cache<D, Z> cache, ICacheRequest<D> request)
         {
-            BHI.N(WEB.U(484446), cache); BHI.N(WEB.U(488665), request);
+            Guard.NotNull(WEB.U(484446), cache); Guard.NotNull(WEB.U(488665), request);
             this.cache = cache;
             VZI = request;
         }
         internal NWI(Cache<D, Z> cache)
         {
-            BHI.N(WEB.U(484446), cache);
+            Guard.NotNull(WEB.U(484446), cache);
             this.cache = cache;
         }
 
@@ -199,7 +199,7 @@ namespace A
 
         bool IsExpired(ICacheRequest<D> request)
         {
-            BHI.N(WEB.U(218284), request);
+            Guard.NotNull(WEB.U(218284), request);
             // Data counts as expired once its age reaches cache.Timeout; any error reading the
             // timestamp also counts as expired.
             try { return DateTime.Now - cache.GetDataAge(request) >= cache.Timeout; }

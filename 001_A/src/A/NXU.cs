@@ -43,7 +43,7 @@ namespace A
         public override void OnStart()
         {
             base.OnStart();
-            this.survey = NVB.T();
+            this.survey = Pelvedor.VTHelper.GetCurrentSurvey();
             this.backgroundImage.ImageUrl = this.survey.ThankYouBackgroundImageUrl;
         }
 
@@ -81,12 +81,12 @@ namespace A
             {
                 if (item.Parent != null)
                 {
-                    WE.vt(item.Parent.ServerId.Value.ToString());
+                    Pelvedor.UIManager.NavigateTo(item.Parent.ServerId.Value.ToString());
                     return;
                 }
             }
 
-            WE.vt(AJI.MitaDex.BI.MainMenu.ServerId.ToString());
+            Pelvedor.UIManager.NavigateTo(AJI.MitaDex.BI.MainMenu.ServerId.ToString());
 
         }
 

@@ -251,7 +251,7 @@ namespace A
         /// </summary>
         internal object GetInstanceOfType(Type type, bool checkAlternatives)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
 
             if (checkAlternatives)
             {
@@ -332,8 +332,8 @@ namespace A
 
         internal PropertyInfo GetPropertyWithName(Type type, BindingFlags propertyReadFlags, string propertyName)
         {
-            PEL.Q(OJK.N(15063), type);
-            PEL.N(OJK.N(12316), propertyName);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
+            Pelvedor.Guard.NotNullOrEmpty(OJK.N(12316), propertyName);
 
             var properties = GetPropertiesForType(type, propertyReadFlags);
             if (properties != null)
@@ -350,7 +350,7 @@ namespace A
 
         internal ReadOnlyCollection<PropertyInfo> GetPropertiesForType(Type type, BindingFlags flags)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
 
             // The property cache key has no attribute filter, so it is separate from the filtered
             // entries built with X(typeArguments).
@@ -365,7 +365,7 @@ namespace A
 
         private ReadOnlyCollection<PropertyInfo> LoadPropertiesForType(Type type, BindingFlags flags)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
 
             var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Properties, flags);
             var result = new ReadOnlyCollection<PropertyInfo>(type.GetProperties(flags).ToList());
@@ -382,7 +382,7 @@ namespace A
 
         internal ReadOnlyCollection<PropertyInfo> GetPropertiesForType(Type type, BindingFlags flags, params Type[] typeArguments)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
             var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Properties, flags).X(typeArguments);
@@ -402,7 +402,7 @@ namespace A
         private ReadOnlyCollection<PropertyInfo> LoadPropertiesForType(Type type, BindingFlags flags,
                                                                        params Type[] typeArguments)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
             // The cache is checked again here because this method is also reachable without the
@@ -433,7 +433,7 @@ namespace A
 
         internal ReadOnlyCollection<System.Reflection.FieldInfo> GetFieldsForType(Type type, BindingFlags flags, params Type[] typeArguments)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
             var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Fields, flags).X(typeArguments);
@@ -453,7 +453,7 @@ namespace A
         private ReadOnlyCollection<System.Reflection.FieldInfo> LoadFieldsForType(Type type, BindingFlags flags,
                                                                        params Type[] typeArguments)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
             // Same filtering rule as properties: a field must carry every listed attribute; an
@@ -483,7 +483,7 @@ namespace A
         internal ReadOnlyCollection<MethodInfo> GetMethodsForType<T>(Type type, BindingFlags flags, 
             Func<T, bool> predicate) where T : Attribute
         {
-            PEL.Q(OJK.N(122411), predicate);
+            Pelvedor.Guard.NotNull(OJK.N(122411), predicate);
 
             var methodInfos = GetMethodsForType(type, flags, typeof(T));
 
@@ -512,7 +512,7 @@ namespace A
 
         internal ReadOnlyCollection<MethodInfo> GetMethodsForType(Type type, BindingFlags flags, params Type[] typeArguments)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
             // Only methods that carry the attribute directly are kept, the same as for properties.
@@ -527,7 +527,7 @@ namespace A
 
         private ReadOnlyCollection<MethodInfo> LoadMethodsForType(Type type, BindingFlags methodReadFlags, Type[] typeArguments)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
             var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Methods, methodReadFlags).X(typeArguments);
@@ -549,7 +549,7 @@ namespace A
 
         internal ReadOnlyCollection<ConstructorInfo> GetConstructors(Type type, BindingFlags flags)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
 
             var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Constructors, flags);
             if (ctorCache.ContainsKey(tupleCacheKey))
@@ -562,7 +562,7 @@ namespace A
 
         internal ConstructorInfo GetConstructorInfo(Type type, BindingFlags flags, params Type[] typeArguments)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
             // Y builds a signature key that differs from the X attribute-filter keys, so an
@@ -582,7 +582,7 @@ namespace A
 
         ConstructorInfo LoadConstructorInfo(Type type, BindingFlags flags, params Type[] typeArguments)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
             PEL.Q(typeArguments);
 
             var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Constructors, flags).Y(typeArguments);
@@ -624,7 +624,7 @@ namespace A
 
         private ReadOnlyCollection<ConstructorInfo> LoadConstructors(Type type, BindingFlags ctorReadFlags)
         {
-            PEL.Q(OJK.N(15063), type);
+            Pelvedor.Guard.NotNull(OJK.N(15063), type);
 
             var tupleCacheKey = new FZL(type, Pelvedor.SignatureType.Constructors, ctorReadFlags);
             if (ctorCache.ContainsKey(tupleCacheKey))

@@ -14,20 +14,5 @@ namespace A
 		{
 			get { return Widget.Application; }
 		}
-
-		internal static Type Z(string name)
-		{
-			return Widget.FindView(name);
-		}
-
-		internal static Type Z(string name, int weergave)
-		{
-			return Widget.FindView(name, weergave);
-		}
-
-		internal static Type H(string name, int dataSourceId)
-		{
-			return Widget.FindDataconnector(name, dataSourceId);
-		}
 	}
 }

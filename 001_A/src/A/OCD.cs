@@ -17,9 +17,9 @@ namespace A
 
         public OCD(Func<Pelvedor.NetworkRequest> request, YYD<TKey, TCacheValue> cache, LCD createKeyDelegate)
         {
-            THD.V(KNU.D(117585), request);
-            THD.V(KNU.D(117628), cache);
-            THD.V(KNU.D(117655), createKeyDelegate);
+            Pelvedor.Guard.NotNull(KNU.D(117585), request);
+            Pelvedor.Guard.NotNull(KNU.D(117628), cache);
+            Pelvedor.Guard.NotNull(KNU.D(117655), createKeyDelegate);
             // The factory is invoked once here so Request is set before the first load.
             this.Request = request.Invoke();
             this.requestFactory = request;

@@ -30,69 +30,9 @@ namespace A
 			set { UIManager.NavigationGesturesEnabled = value; }
 		}
 
-		internal static void C(Action action)
-		{
-			UIManager.Execute(action);
-		}
-
-		internal static void C(Action action, object context)
-		{
-			UIManager.Execute(action, context);
-		}
-
-		internal static void C(ApplicationItem child)
-		{
-			UIManager.Pop(child);
-		}
-
-		internal static void C(bool allow)
-		{
-			UIManager.CheckRunningOnUI(allow);
-		}
-
-		internal static void D(Action action)
-		{
-			UIManager.Post(action);
-		}
-
-		internal static void D(global::Android.Content.Intent intent, global::Android.Content.Context context)
-		{
-			UIManager.StartActivity(intent, context);
-		}
-
 		internal static T D<T>(string id) where T : new()
 		{
 			return UIManager.GetReference<T>(id);
-		}
-
-		internal static void D(ApplicationItem item, global::Android.App.Activity activity, bool forceNavigation)
-		{
-			UIManager.Back(item, activity, forceNavigation);
-		}
-
-		internal static void R()
-		{
-			UIManager.HideKeyboard();
-		}
-
-		internal static void Z(ApplicationItem item, bool animated, bool force)
-		{
-			UIManager.Display(item, animated, force);
-		}
-
-		internal static void jfg(string destination)
-		{
-			UIManager.NavigateTo(destination);
-		}
-
-		internal static global::Android.Support.V4.App.Fragment jfd(ApplicationItem item)
-		{
-			return UIManager.CreateForm(item);
-		}
-
-		internal static object jfm(WidgetBase controller)
-		{
-			return UIManager.UnparkWebView(controller);
 		}
 	}
 }

@@ -12,29 +12,9 @@ namespace A
 	/// </summary>
 	internal static class OG
 	{
-		internal static void XQ(Action action)
-		{
-			UIManager.Execute(action);
-		}
-
-		internal static void AQ(Action action)
-		{
-			UIManager.Post(action);
-		}
-
 		internal static bool AQ(string url, global::Android.Content.Context context, bool internalBrowser, bool prevNextButtons, bool allowOpenExternal, bool transparent, bool wideViewPort, bool enableSharing, string title)
 		{
 			return UIManager.OpenUrl(url, context, internalBrowser, prevNextButtons, allowOpenExternal, transparent, wideViewPort, enableSharing, title);
-		}
-
-		internal static void AQ(global::Android.Content.Intent intent, global::Android.Content.Context context)
-		{
-			UIManager.StartActivity(intent, context);
-		}
-
-		internal static global::Android.Support.V4.App.Fragment vq(ApplicationItem Z)
-		{
-			return UIManager.CreateForm(Z);
 		}
 	}
 }

@@ -7,11 +7,6 @@ namespace A
 	/// </summary>
 	internal static class OQI
 	{
-		internal static void J(string parameterName, object value)
-		{
-			Pelvedor.Guard.NotNull(parameterName, value);
-		}
-
 		internal static void J(params object[] values)
 		{
 			Pelvedor.Guard.NotNull(nameof(values), values);
@@ -19,21 +14,6 @@ namespace A
 			{
 				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
 			}
-		}
-
-		internal static void I(string parameterName, string value)
-		{
-			Pelvedor.Guard.NotNullOrEmpty(parameterName, value);
-		}
-
-		internal static void I(string parameterName, double value, double maximum)
-		{
-			Pelvedor.Guard.AtMost(parameterName, value, maximum);
-		}
-
-		internal static void W(string parameterName, double value, double minimum)
-		{
-			Pelvedor.Guard.AtLeast(parameterName, value, minimum);
 		}
 	}
 }

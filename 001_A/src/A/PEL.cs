@@ -8,11 +8,6 @@ namespace A
 	/// </summary>
 	internal static class PEL
 	{
-		internal static void Q(string parameterName, object value)
-		{
-			Pelvedor.Guard.NotNull(parameterName, value);
-		}
-
 		internal static void Q(params object[] values)
 		{
 			Pelvedor.Guard.NotNull(nameof(values), values);
@@ -20,26 +15,6 @@ namespace A
 			{
 				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
 			}
-		}
-
-		internal static void N(string parameterName, string value)
-		{
-			Pelvedor.Guard.NotNullOrEmpty(parameterName, value);
-		}
-
-		internal static void T(string parameterName, int value, int forbidden)
-		{
-			Pelvedor.Guard.NotEqual(parameterName, value, forbidden);
-		}
-
-		internal static void X(string parameterName, double value, double minimum)
-		{
-			Pelvedor.Guard.AtLeast(parameterName, value, minimum);
-		}
-
-		internal static void C(string parameterName, System.Type type, System.Type parentType)
-		{
-			Pelvedor.Arg.IsSubclassOfType(parameterName, type, parentType);
 		}
 	}
 }

@@ -33,8 +33,8 @@ namespace A
             {
                 TrackNr = position++,
                 TrackType = FEL.KEL.Q,
-                IsLikable = BN.W(configuration["IsLikable"]),
-                IsSharable = BN.W(configuration["IsSharable"])
+                IsLikable = global::MitaDex.Global.DBBool(configuration["IsLikable"]),
+                IsSharable = global::MitaDex.Global.DBBool(configuration["IsSharable"])
             }));
         }
 
@@ -53,7 +53,7 @@ namespace A
                 PublicationDateString = item.CreatedAt,
                 StreamUrl = item.StreamUrl,
                 IsLikable = false,
-                IsSharable = BN.W(configuration["IsSharable"])
+                IsSharable = global::MitaDex.Global.DBBool(configuration["IsSharable"])
             });
             return new List<FEL>(items);
         }
@@ -87,8 +87,8 @@ namespace A
 
         internal static IOL<FEL> ListComparer(Pelvedor.ApplicationItem configuration)
         {
-            PEL.Q("UI_ListconfigurationCOParser", configuration);
-            var dmLsortField = BN.aen(configuration["MSSortField"]);
+            Guard.NotNull("UI_ListconfigurationCOParser", configuration);
+            var dmLsortField = global::MitaDex.Global.DBInt(configuration["MSSortField"]);
             // Only sort fields 1 to 3 are accepted; any value outside that range, and any value
             // with no case below, means no sorting.
             if (dmLsortField < 1 || dmLsortField > 3)

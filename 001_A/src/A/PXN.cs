@@ -69,7 +69,7 @@ namespace A
 
         public PXN(Pelvedor.IPelvedorUsageService webClient)
         {
-            PEL.Q(OJK.N(224462), webClient);
+            Pelvedor.Guard.NotNull(OJK.N(224462), webClient);
             this._QueueLock = new object();
             this._Queue = new Queue<ZMN>();
             this._WebClient = new MZL(OJK.N(224405), typeof(Pelvedor.Addins.CommandMethodAttribute));
@@ -85,7 +85,7 @@ namespace A
         /// <param name="item"></param>
         public void W(ZMN item)
         {
-            PEL.Q(OJK.N(223282), item);
+            Pelvedor.Guard.NotNull(OJK.N(223282), item);
             lock (this._QueueLock)
             {
                 // Contains uses ZMN.Equals, so a second item with the same tag hash is ignored
@@ -147,7 +147,7 @@ namespace A
 
         public bool O(ZMN item)
         {
-            PEL.Q(OJK.N(223282), item);
+            Pelvedor.Guard.NotNull(OJK.N(223282), item);
             lock (this._QueueLock)
             {
                 return this._Queue.Contains(item);
@@ -161,7 +161,7 @@ namespace A
         /// <returns></returns>
         public bool O(object tag)
         {
-            PEL.Q(OJK.N(88527), tag);
+            Pelvedor.Guard.NotNull(OJK.N(88527), tag);
             lock (this._QueueLock)
             {
                 // Compares by Tag with object.Equals, unlike the other overload which goes through
@@ -295,7 +295,7 @@ namespace A
             lock (this._QueueLock)
             {
                 // No stored table yet means nothing to restore.
-                if (!RIL.ang(null, OJK.N(224020)))
+                if (!Pelvedor.FileManager.BlobExists(null, OJK.N(224020)))
                     return;
                 using (var queueDataTable = Pelvedor.AppData.MitaDex.ReadEncryptedDataTable(OJK.N(224020), this.JanitorDb, null))
                 {
@@ -314,7 +314,7 @@ namespace A
         /// <param name="task"></param>
         public void R(ZMN task)
         {
-            PEL.Q(OJK.N(223282), task);
+            Pelvedor.Guard.NotNull(OJK.N(223282), task);
             lock (this._QueueLock)
             {
                 // check if task is stored in queue

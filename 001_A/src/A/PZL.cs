@@ -16,7 +16,7 @@ namespace A
 		/// </summary>
 		internal static void Q(this CMSListContent content)
 		{
-			PEL.Q(OJK.N(38217), content);
+			Guard.NotNull(OJK.N(38217), content);
 			System.Text.StringBuilder builder = new System.Text.StringBuilder();
 
 			builder.AppendLine("");
@@ -168,7 +168,7 @@ namespace A
                 var frames = new StackTrace(skipFrames + 1, true).GetFrames();
                 if (exception != null) {
 					WSL.Q(builder, OJK.N(123622), new object[]{
-						exception.GetType().Name, GSL.Q(exception.StackTrace, OJK.N(123669))
+						exception.GetType().Name, BasicExtensions.OrWhenNullOrEmpty(exception.StackTrace, OJK.N(123669))
 					});
                 }
                 int index = 0;
@@ -234,7 +234,7 @@ namespace A
                             }))) : string.Empty, string.Join(OJK.N(7348), 
                             Enumerable.Select<ParameterInfo, string>(parameters, 
                             delegate(ParameterInfo parameter) {
-                                return (parameter.IsOut ? OJK.N(567084) : string.Empty) + PZL.GetTypeName(parameter.ParameterType) + OJK.N(3159) + GSL.Q(parameter.Name, OJK.N(10653));
+                                return (parameter.IsOut ? OJK.N(567084) : string.Empty) + PZL.GetTypeName(parameter.ParameterType) + OJK.N(3159) + BasicExtensions.OrWhenNullOrEmpty(parameter.Name, OJK.N(10653));
                             })) 
                         });
                 }
@@ -315,7 +315,7 @@ namespace A
                         System.Linq.Enumerable.Select<ParameterInfo, string>(parameters,
                         delegate (ParameterInfo parameter)
                         {
-                            return (parameter.IsOut ? OJK.N(567084) : string.Empty) + PZL.GetTypeName(parameter.ParameterType) + OJK.N(3159) + GSL.Q(parameter.Name, OJK.N(10653));
+                            return (parameter.IsOut ? OJK.N(567084) : string.Empty) + PZL.GetTypeName(parameter.ParameterType) + OJK.N(3159) + BasicExtensions.OrWhenNullOrEmpty(parameter.Name, OJK.N(10653));
                         })));
 
                     result.Add(new Java.Lang.StackTraceElement(PZL.GetTypeName(method.DeclaringType), methodText, fileName, frames[i].GetFileLineNumber()));

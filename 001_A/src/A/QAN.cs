@@ -20,8 +20,8 @@ namespace A
             : this()
         {
             // Both arguments are checked through PEL.N before they are stored.
-            PEL.N(OJK.N(198100), prefix);
-            PEL.N(OJK.N(30017), uri);
+            Pelvedor.Guard.NotNullOrEmpty(OJK.N(198100), prefix);
+            Pelvedor.Guard.NotNullOrEmpty(OJK.N(30017), uri);
             Prefix = prefix;
             Uri = uri;
         }

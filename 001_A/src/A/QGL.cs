@@ -32,7 +32,7 @@ namespace A {
 		/// Decompresses a whole GZip buffer into a new array.
 		/// </summary>
 		internal static Byte[] aqn(Byte[] data) {
-			PEL.Q(OJK.N(126731), data);
+			Pelvedor.Guard.NotNull(OJK.N(126731), data);
 			using (MemoryStream memoryStream1 = new MemoryStream()) {
 				using (MemoryStream memoryStream2 = new MemoryStream(data)) {
 					ZipStrings.CodePage = 0;

@@ -15,25 +15,5 @@ namespace A
 		{
 			get { return DataManager.AllFields; }
 		}
-
-		internal static CMSList Y(ApplicationItem appItem, bool recursive, Guid? dataTableId)
-		{
-			return DataManager.GetCMSList(appItem, recursive, dataTableId);
-		}
-
-		internal static CMSList D(ApplicationItem appItem, Guid? cmsListTypeId, bool recursive)
-		{
-			return DataManager.GetCMSList(appItem, cmsListTypeId, recursive);
-		}
-
-		internal static ApplicationItem Y(CMSList activeList, CMSListContent activeItem, ApplicationItem original, ApplicationItem parentToAdd, bool rawCopy)
-		{
-			return DataManager.MakeTemplatedItems(activeList, activeItem, original, parentToAdd, rawCopy);
-		}
-
-		internal static CMSList C(CMSList instance, ApplicationItem filter)
-		{
-			return DataManager.Order(instance, filter);
-		}
 	}
 }

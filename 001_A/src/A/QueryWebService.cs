@@ -28,7 +28,7 @@ namespace A
 
 		internal Uri BuildRequestUri(Pelvedor.DataModel.AMWebservice request)
 		{
-			YEA.J(BIN.N(233969), request);
+			Guard.NotNull(BIN.N(233969), request);
 			// Throws UriFormatException for a relative or malformed address.
 			var uri = new Uri(request.Url);
 			var query = new Dictionary<string, string>();
@@ -49,7 +49,7 @@ namespace A
 		}
 		internal override WebHeaderCollection GetWebHeaderCollection(Pelvedor.DataModel.AMWebservice request)
 		{
-			YEA.J(BIN.N(233969), request);
+			Guard.NotNull(BIN.N(233969), request);
 			var uri = new Uri(request.Url);
 			var query = new Dictionary<string, string>();
 

@@ -223,16 +223,16 @@ namespace A
             this.ImageUrl = content.ImageId;
             // Missing or unparsable dates become whatever BN.aes returns; nothing here checks that
             // the from date is before the till date.
-            this.VotingEnabledFrom = BN.aes(content[OJK.N(188169)]);
-            this.VotingEnabledTill = BN.aes(content[OJK.N(188204)]);
-            this.VisibleFrom = BN.aes(content[OJK.N(188239)]);
-            this.VisibleTill = BN.aes(content[OJK.N(188262)]);
+            this.VotingEnabledFrom = global::MitaDex.Global.DBDateTimeOffset(content[OJK.N(188169)]);
+            this.VotingEnabledTill = global::MitaDex.Global.DBDateTimeOffset(content[OJK.N(188204)]);
+            this.VisibleFrom = global::MitaDex.Global.DBDateTimeOffset(content[OJK.N(188239)]);
+            this.VisibleTill = global::MitaDex.Global.DBDateTimeOffset(content[OJK.N(188262)]);
             // Missing or unparsable text becomes whatever BN.W returns for it.
-            this.AllowMultipleSubmissions = BN.W(content[OJK.N(188285)]);
-            this.IntroductionMessage = BN.aeo(content[OJK.N(188334)]);
-            this.ThankYouMessage = BN.aeo(content[OJK.N(61287)]);
-            this.ThankYouBackgroundImageUrl = BN.aeo(content[OJK.N(188363)]);
-            this.SendResultTo = BN.aeo(content[OJK.N(188414)]);
+            this.AllowMultipleSubmissions = global::MitaDex.Global.DBBool(content[OJK.N(188285)]);
+            this.IntroductionMessage = global::MitaDex.Global.DBString(content[OJK.N(188334)]);
+            this.ThankYouMessage = global::MitaDex.Global.DBString(content[OJK.N(61287)]);
+            this.ThankYouBackgroundImageUrl = global::MitaDex.Global.DBString(content[OJK.N(188363)]);
+            this.SendResultTo = global::MitaDex.Global.DBString(content[OJK.N(188414)]);
         }
     }
 }

@@ -145,13 +145,13 @@ namespace A
             // ImageId is stored as the URL without change.
             this.ImageUrl = content.ImageId;
             this.Description = content.Description;
-            ListenUrl = BN.aeo(content[OJK.N(187982)]);
-            PurcahseUrl = BN.aeo(content[OJK.N(188001)]);
-            VideoUrl = BN.aeo(content[OJK.N(188014)]);
-            LongDescription = BN.aeo(content[OJK.N(188031)]);
+            ListenUrl = global::MitaDex.Global.DBString(content[OJK.N(187982)]);
+            PurcahseUrl = global::MitaDex.Global.DBString(content[OJK.N(188001)]);
+            VideoUrl = global::MitaDex.Global.DBString(content[OJK.N(188014)]);
+            LongDescription = global::MitaDex.Global.DBString(content[OJK.N(188031)]);
             // The owning question is linked only by this id; the option is not added to the
             // question's AnswerOptions here.
-            QuestionId = BN.ael(content[OJK.N(188062)]);
+            QuestionId = global::MitaDex.Global.DBGuid(content[OJK.N(188062)]);
             Order = content.Order;
         }
     }

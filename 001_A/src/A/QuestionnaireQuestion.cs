@@ -197,12 +197,12 @@ namespace A
             this.ImageUrl = content.ImageId;
             this.Name = content.Name;
             this.Description = content.Description;
-            Question = BN.aeo(content[OJK.N(188103)]);
-            ListenUrl = BN.aeo(content[OJK.N(187982)]);
-            PurcahseUrl = BN.aeo(content[OJK.N(188001)]);
-            VideoUrl = BN.aeo(content[OJK.N(188014)]);
+            Question = global::MitaDex.Global.DBString(content[OJK.N(188103)]);
+            ListenUrl = global::MitaDex.Global.DBString(content[OJK.N(187982)]);
+            PurcahseUrl = global::MitaDex.Global.DBString(content[OJK.N(188001)]);
+            VideoUrl = global::MitaDex.Global.DBString(content[OJK.N(188014)]);
             // Only the type id is loaded; QuestionType is not resolved here and stays null.
-            QuestionTypeID = BN.ael(content[OJK.N(188120)]);
+            QuestionTypeID = global::MitaDex.Global.DBGuid(content[OJK.N(188120)]);
         }
     }
 }

@@ -6,19 +6,9 @@ namespace A
 	/// </summary>
 	internal static class RCE
 	{
-		internal static void I(string argumentName, object arg)
-		{
-			Pelvedor.Arg.NotNull(argumentName, arg);
-		}
-
 		internal static void I(params object[] args)
 		{
 			Pelvedor.Arg.NotNull(args);
-		}
-
-		internal static void W(string argumentName, string arg)
-		{
-			Pelvedor.Arg.NotNullOrEmpty(argumentName, arg);
 		}
 	}
 }

@@ -81,7 +81,7 @@ namespace A
         internal static Pelvedor.ApplicationItem SetProperty(this Pelvedor.ApplicationItem dPI, string key, object value)
         {
             BHI.Q(MBZ.I(38096), dPI);
-            BHI.I(MBZ.I(50360), key);
+            Guard.NotNullOrEmpty(MBZ.I(50360), key);
 
             dPI[key] = SK.aen(value);
 
@@ -91,7 +91,7 @@ namespace A
         internal static Pelvedor.ApplicationItem SetDefaultProperty(this Pelvedor.ApplicationItem dPI, string key, object value, bool overrideWhenEmpty = false)
         {
             BHI.Q(MBZ.I(38096), dPI);
-            BHI.I(MBZ.I(50360), key);
+            Guard.NotNullOrEmpty(MBZ.I(50360), key);
 
             // Existence is checked ignoring case; an existing value is replaced only when it is
             // empty and overrideWhenEmpty is true.

@@ -30,7 +30,7 @@ namespace A
                         text = UXG.I(465421);
                         break;
                     case 405:
-                        text = string.Format(UXG.I(465452), RCI.J(response.Method, UXG.I(87982)).ToUpperInvariant());
+                        text = string.Format(UXG.I(465452), Pelvedor.BasicExtensions.OrWhenNullOrEmpty(response.Method, UXG.I(87982)).ToUpperInvariant());
                         break;
                     case 406:
                         text = UXG.I(465513);

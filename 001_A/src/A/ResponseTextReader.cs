@@ -16,7 +16,7 @@ namespace A
         {
             // The caller gets back the same array it passed in, not a copy.
             rawData = data;
-            LST.G(BWU.J(121150), data);
+            Pelvedor.Guard.NotNull(BWU.J(121150), data);
             using (StreamReader reader = new StreamReader(new MemoryStream(data)))
             {
                 return reader.ReadToEnd();
@@ -25,7 +25,7 @@ namespace A
 
         internal static string Read(MemoryStream stream)
         {
-            LST.G(BWU.J(121150), stream);
+            Pelvedor.Guard.NotNull(BWU.J(121150), stream);
             // Disposing the reader also closes the caller's stream, so it cannot be read again
             // afterwards.
             using (StreamReader reader = new StreamReader(stream))

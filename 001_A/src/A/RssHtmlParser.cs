@@ -17,7 +17,7 @@ namespace A
 
 		private static string ResizeImageTag(string tag)
 		{
-			ILB.C (KOZ.Z (232226), tag);
+			Pelvedor.Guard.NotNull (KOZ.Z (232226), tag);
 			var widthPattern = KOZ.Z (568457);
 			var heightPattern = KOZ.Z (568520);
 			var maxWidth = 310;
@@ -158,9 +158,9 @@ namespace A
 
 		public static void BuildContent(Pelvedor.CMSListContent item, bool processMedia, ImageResolver resolveImage, Action<string> onContent, bool replaceImageTags = true)
 		{
-			ILB.C (KOZ.Z(569025), item);
-			ILB.C (KOZ.Z(569048), resolveImage);
-			ILB.C (KOZ.Z(569077), onContent);
+			Pelvedor.Guard.NotNull (KOZ.Z(569025), item);
+			Pelvedor.Guard.NotNull (KOZ.Z(569048), resolveImage);
+			Pelvedor.Guard.NotNull (KOZ.Z(569077), onContent);
 
 			var handled = false;
 
@@ -291,7 +291,7 @@ namespace A
 													// Drops the reference thumbnail when it already
 													// appears in the description, so it is not prepended
 													// a second time.
-													if (thumb == referenceThumb || thumb == NDL.J(NDL.I(referenceThumb.Replace(KOZ.Z(264252), KOZ.Z(140559))))) {
+													if (thumb == referenceThumb || thumb == Pelvedor.DataExtensions.RemoveHtmlTags(Pelvedor.DataExtensions.HtmlDecode(referenceThumb.Replace(KOZ.Z(264252), KOZ.Z(140559))))) {
 														// remove reference
 														referenceThumb = String.Empty;
 													}

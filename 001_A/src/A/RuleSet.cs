@@ -21,12 +21,12 @@ namespace A
 		public RuleSet(String xml)
 		{
 		   rules = new List<HPZ>();
-		   var root = VNZ.H(xml);
+		   var root = XmlParser.Parse(xml);
 
 		   // A null or childless root leaves the set empty with version 0.
 		   if ((null != root) && (root.HasElements))
 		   {
-				version = ED.aem(YNZ.Z(root, YWC.H(243870), YWC.H(87454)));
+				version = ED.aem(XmlHelper.GetAttributeValues(root, YWC.H(243870), YWC.H(87454)));
 
 				foreach (var element in root.Elements())
 				{
@@ -74,7 +74,7 @@ namespace A
 		   // Goto rather than navigated to again.
 		   if (!AppData.IsTablet)
 		   {
-				var isOpen = VQZ.H(target, false).Any(item => item.ServerIdWithoutParent.Equals(currentId));
+				var isOpen = GlobalExtensions.GetChildren(target, false).Any(item => item.ServerIdWithoutParent.Equals(currentId));
 
 				if (isOpen)
 				{
@@ -109,7 +109,7 @@ namespace A
 
 		   // The string array names the element arguments, and its order is the index order of
 		   // args in the action.
-		   factories.Add(YWC.H(86600), element => new OPZ(element, args => application.Email(ED.aen(args[0]), ED.aen(args[1]), AGZ.Z(ED.aen(args[2]) ?? String.Empty), ED.aen(args[3])), new String[] { YWC.H(86600), YWC.H(144371), YWC.H(85166), YWC.H(144395) }));
+		   factories.Add(YWC.H(86600), element => new OPZ(element, args => application.Email(ED.aen(args[0]), ED.aen(args[1]), DataExtensions.HtmlDecode(ED.aen(args[2]) ?? String.Empty), ED.aen(args[3])), new String[] { YWC.H(86600), YWC.H(144371), YWC.H(85166), YWC.H(144395) }));
 		   factories.Add(YWC.H(477691), CreateOpenAction);
 		   factories.Add(YWC.H(268662), element => new OPZ(element, args => application.Call(ED.aen(args[0])), new String[] { YWC.H(592727) }));
 		   factories.Add(YWC.H(477708), element => new OPZ(element, args => application.AddContact(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3])), new String[] { YWC.H(592736), YWC.H(592755), YWC.H(86600), YWC.H(86708) }));
@@ -212,7 +212,7 @@ namespace A
 		   }
 		   catch (Exception ex)
 		   {
-				ReportWarning(YWC.H(477942), KQZ.H(name, YWC.H(478009)), KQZ.H(type, YWC.H(478024)), ex.Message);
+				ReportWarning(YWC.H(477942), BasicExtensions.OrWhenNullOrEmpty(name, YWC.H(478009)), BasicExtensions.OrWhenNullOrEmpty(type, YWC.H(478024)), ex.Message);
 		   }
 		}
 

@@ -138,7 +138,7 @@ namespace A
 		{
 			base.DataObject = null;
 			if (this.Request != null) {
-				NDL.J (this.Request, OJK.N (116881));
+				Pelvedor.AndroidExtensions.UnwireEvents (this.Request, OJK.N (116881));
 			}
 			this.Request = nextRequest;
 		}

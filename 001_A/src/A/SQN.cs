@@ -54,7 +54,7 @@ namespace A
                     {
                         // OnChanged is read when the switch changes, so a handler assigned after
                         // binding still gets the value; with no handler, the change is only kept.
-                        this.initialValue = BN.W(control.GetValue());
+                        this.initialValue = global::MitaDex.Global.DBBool(control.GetValue());
                         this.OnChanged?.Invoke(this.initialValue);
                     }
                 };

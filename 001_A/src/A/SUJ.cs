@@ -14,11 +14,6 @@ namespace A
 	/// </summary>
 	internal static class SUJ
 	{
-		internal static void G(Action action)
-		{
-			SystemExtensions.Dispatch(action);
-		}
-
 		internal static TResult G<TResult>(Func<TResult> function)
 		{
 			return SystemExtensions.Dispatch(function);
@@ -42,16 +37,6 @@ namespace A
 		internal static void G<T>(object self, Action<T> action)
 		{
 			Pelvedor.AndroidExtensions.Is<T>(self, action);
-		}
-
-		internal static int J(int value, int defaultValue)
-		{
-			return SystemExtensions.DefaultIfNegative(value, defaultValue);
-		}
-
-		internal static bool T(string value)
-		{
-			return Pelvedor.StringExtensions.IsNullOrEmpty(value);
 		}
 	}
 }

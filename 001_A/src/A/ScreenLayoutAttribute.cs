@@ -22,7 +22,7 @@ namespace A
         public ScreenLayoutAttribute(int id)
         {
             // The id is checked against 0 before it is stored.
-            BHI.I(WEB.U(154530), id, 0);
+            Pelvedor.Guard.NotEqual(WEB.U(154530), id, 0);
 
             layoutId = id;
         }

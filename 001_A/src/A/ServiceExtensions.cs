@@ -13,8 +13,8 @@ namespace A
 		/// </summary>
 		internal static Pelvedor.DataModel.AMWebservice SetInputParameter(this Pelvedor.DataModel.AMWebservice service, string name, object value)
 		{
-			PEL.Q("Item", service);
-			PEL.N("InputParameter", name);
+			Guard.NotNull("Item", service);
+			Guard.NotNullOrEmpty("InputParameter", name);
 			WSInputParameter inputParameter = service.InputParameters.FirstOrDefault((WSInputParameter x) => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
 			if (inputParameter != null)
 			{

@@ -28,7 +28,7 @@ namespace A
         public ServiceInfo(Type type, object tag)
             : this()
         {
-            GIZ.H("494b0d4f-80fa-4204-95fd-afad3ef199cb", type);
+            Pelvedor.Arg.NotNull("494b0d4f-80fa-4204-95fd-afad3ef199cb", type);
             this.Type = type;
             this.Tag = tag;
             // This must run after Type and Tag are assigned, because ComputeHashCode reads both

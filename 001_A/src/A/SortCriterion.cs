@@ -51,7 +51,7 @@ namespace A // Pelvedor
         {
             // Checks the expression argument before anything is stored, so no criterion is built
             // with an invalid expression.
-            LST.G(BWU.J(121301), expression);
+            Pelvedor.Guard.NotNull(BWU.J(121301), expression);
             Direction = direction;
             Expression = expression;
             Comparer = comparer;
@@ -110,7 +110,7 @@ namespace A // Pelvedor
         internal IOrderedEnumerable<T0> Apply(IEnumerable<T0> source)
         {
             // Checks source before the lazy ordering is built.
-            LST.G(BWU.J(121150), source) ;
+            Pelvedor.Guard.NotNull(BWU.J(121150), source) ;
 
 
             // Only Pelvedor.SortDirection.Descending sorts descending. Any other value, including unnamed enum values, sorts
@@ -130,7 +130,7 @@ namespace A // Pelvedor
         internal IOrderedEnumerable<T0> Apply(IOrderedEnumerable<T0> source, bool thenBy = true)
         {
             // Checks source before the lazy ordering is built.
-            LST.G(BWU.J(121150), source) ;
+            Pelvedor.Guard.NotNull(BWU.J(121150), source) ;
 
             // With thenBy, this criterion becomes a secondary key under the existing order. A Pelvedor.SortDirection
             // value other than J or G falls through to the full re-sort below.

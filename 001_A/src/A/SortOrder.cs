@@ -26,7 +26,7 @@ namespace A
 
     public SortOrder(JWL direction, Func<T0, object> expression, IComparer<object> comparer) : this()
     {
-      PEL.Q(OJK.N(42833), expression);
+      Pelvedor.Guard.NotNull(OJK.N(42833), expression);
       this.Direction = direction;
       this.Expression = expression;
       this.Comparer = comparer;
@@ -70,7 +70,7 @@ namespace A
 
     internal IOrderedEnumerable<T0> Apply(IEnumerable<T0> source)
     {
-      PEL.Q(OJK.N(42661), source);
+      Pelvedor.Guard.NotNull(OJK.N(42661), source);
       // Only direction N sorts descending; every other value sorts ascending.
       if (this.Direction == JWL.N)
         return Enumerable.OrderByDescending<T0, object>(source, Expression, Comparer);
@@ -79,7 +79,7 @@ namespace A
 
     internal IOrderedEnumerable<T0> Apply(IOrderedEnumerable<T0> source, bool thenBy = true)
     {
-      PEL.Q(OJK.N(42661), source);
+      Pelvedor.Guard.NotNull(OJK.N(42661), source);
       // thenBy adds a secondary key to the existing ordering; with false, or a direction other
       // than Q or N, the source is re-sorted by this key alone.
       if (thenBy)

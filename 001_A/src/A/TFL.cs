@@ -20,11 +20,6 @@ namespace A
 			get { return AppData.InLiveviewSession; }
 		}
 
-		internal static string VE(string guid, int size, Guid? appid, bool isAppIcon)
-		{
-			return AppData.GetImageUrl(guid, size, appid, isAppIcon);
-		}
-
 		/// <summary>
 		/// AppData.MitaDex under the copies' names: OL is the running application (DreamApp, as the AppInfo screen reads
 		/// its name, description, icon and deployment, where ZVE reads OL's); ApiUrl keeps its name.

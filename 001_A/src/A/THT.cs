@@ -20,7 +20,7 @@ namespace A
         internal static Pelvedor.ApplicationItem G(this Pelvedor.ApplicationItem controller, string name, object val)
         {
             // The controller is checked before Arguments is touched.
-            LST.G(BWU.J(123166), controller);
+            Guard.NotNull(BWU.J(123166), controller);
             controller.Arguments[name] = val;
             return controller;
         }
@@ -70,8 +70,8 @@ namespace A
         /// <returns></returns>
         internal static bool G(this Pelvedor.ApplicationItem child, Func<Pelvedor.ApplicationItem, bool> predicate)
         {
-            LST.G(BWU.J(123166), child);
-            LST.G(BWU.J(465784), predicate);
+            Guard.NotNull(BWU.J(123166), child);
+            Guard.NotNull(BWU.J(465784), predicate);
             // The child itself is never tested, only its ancestors up to the root.
             if (child.Parent == null)
             {
@@ -123,8 +123,8 @@ namespace A
         /// <returns></returns>
         internal static Pelvedor.ApplicationItem J(this Pelvedor.ApplicationItem controller, string name, object val)
         {
-            LST.G(BWU.J(123166), controller);
-            LST.J(BWU.J(138735), name);
+            Guard.NotNull(BWU.J(123166), controller);
+            Guard.NotNullOrEmpty(BWU.J(138735), name);
             // The value is stored as text through Global.DBString.
             controller[name] = Global.DBString(val);
             return controller;
@@ -139,8 +139,8 @@ namespace A
         /// <returns></returns>
         internal static Pelvedor.ApplicationItem G(this Pelvedor.ApplicationItem controller, string name, object val, bool overwrite = false)
         {
-            LST.G(BWU.J(123166), controller);
-            LST.J(BWU.J(138735), name);
+            Guard.NotNull(BWU.J(123166), controller);
+            Guard.NotNullOrEmpty(BWU.J(138735), name);
 
             // A missing property is always set. An existing one is replaced only when it is empty
             // and overwrite is true, so a non-empty value is never overwritten.
@@ -171,8 +171,8 @@ namespace A
         /// <returns></returns>
         internal static bool G(this Pelvedor.ApplicationItem child, Pelvedor.ApplicationItem parent)
         {
-            LST.G(BWU.J(465793), child);
-            LST.G(BWU.J(165803), parent);
+            Guard.NotNull(BWU.J(465793), child);
+            Guard.NotNull(BWU.J(165803), parent);
             if (child.Parent == null)
             {
                 return false;
@@ -247,7 +247,7 @@ namespace A
         /// <returns></returns>
         internal static Guid aps(this Pelvedor.ApplicationItem controller)
         {
-            LST.G(BWU.J(123166), controller);
+            Guard.NotNull(BWU.J(123166), controller);
             // The ServerId takes precedence, so items that carry one map to the same canonical Id.
             if (controller.ServerId != null)
             {

@@ -48,7 +48,7 @@ namespace A
     internal byte[] G(string url)
     {
       byte[] data = null;
-      ILB.Z("URI", url);
+      Pelvedor.Guard.NotNullOrEmpty("URI", url);
       PJB.BC("Download_Start_Debug", new object[]
       {
         url

@@ -211,7 +211,7 @@ namespace A {
 			// passed as the default, presumably for when the flag is absent.
 			if (Validation.TryParseBoolDefault(Theme.GetValueAsString(OJK.N(122561), widget), true))
 			{
-				return NDL.J(NDL.I(widget.Caption)) ?? string.Empty;
+				return DataExtensions.RemoveHtmlTags(DataExtensions.HtmlDecode(widget.Caption)) ?? string.Empty;
 			}
 			return string.Empty;
 		} 
@@ -220,8 +220,8 @@ namespace A {
 		/// </summary>
 		internal static bool Q(Pelvedor.ApplicationItem widget, Guid widgetId, bool includeClientOnly)
 		{
-			PEL.Q(OJK.N(38217), widget);
-			PEL.Q(OJK.N(20834), widgetId);
+			Guard.NotNull(OJK.N(38217), widget);
+			Guard.NotNull(OJK.N(20834), widgetId);
 			Pelvedor.ApplicationItem parent = widget.Parent;
 			// exclude start widget list
 			if (parent == null || string.IsNullOrWhiteSpace(parent.WidgetId))

@@ -276,7 +276,7 @@ namespace A
 			{
 				try
 				{
-					result = ALL.D(text ?? string.Empty, false);
+					result = global::MitaDex.Global.StringToBool(text ?? string.Empty, false);
 					return true;
 				} catch
 				{
@@ -294,7 +294,7 @@ namespace A
 		/// <returns></returns>
 		internal static bool ToBool(string text, bool defaultValue)
 		{
-			return ALL.D(text, defaultValue);
+			return global::MitaDex.Global.StringToBool(text, defaultValue);
 		}
 
 		#endregion ConvertToBool
@@ -347,7 +347,7 @@ namespace A
 				return false;
 			}
 
-			var text = ALL.jvq(value);
+			var text = global::MitaDex.Global.DBString(value);
 
 			return TextConvert.TryToDouble(text, out result);
 		}

@@ -133,7 +133,7 @@ namespace A
 
 		internal static Encoding DetectEncoding(this MemoryStream stream)
 		{
-			PEL.Q("Stream", stream);
+			Guard.NotNull("Stream", stream);
 			return stream.ToArray().DetectEncoding();
 		}
 

@@ -70,7 +70,7 @@ namespace A
 		{
 			TimeoutWebClient.DownloadState state = new TimeoutWebClient.DownloadState();
 			state.Client = this;
-			GIZ.Z(YWC.H(105626), url);
+			Pelvedor.Arg.NotNullOrEmpty(YWC.H(105626), url);
 			// Reset before starting, so a Set left over from an earlier download does not release
 			// this wait at once.
 			downloadCompleted.Reset();
@@ -119,7 +119,7 @@ namespace A
 				Client.DownloadDataCompleted -= Handler;
 				if (e.Error != null)
 				{
-					YYZ.Z(e.Error);
+					Logger.Error(e.Error);
 				}
 				else if (!e.Cancelled)
 				{

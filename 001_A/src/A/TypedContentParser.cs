@@ -14,7 +14,7 @@ namespace A
         /// </summary>
         internal object Parse(string content, out bool success) 
         { 
-            BHI.I(@"content", content); 
+            Pelvedor.Guard.NotNullOrEmpty(@"content", content); 
             try 
             { 
                 Pelvedor.CommandHandler.Command 

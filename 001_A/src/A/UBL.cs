@@ -73,11 +73,6 @@ namespace A
 			set { AppData.IsStoreUpdateRequired = value; }
 		}
 
-		internal static void apc()
-		{
-			AppData.ClearInstance();
-		}
-
 		/// <summary>
 		/// AppData.MitaDex under the copy's names: QN (and CurrentApplication) is the running application
 		/// (DreamApp); the web addresses keep their names.

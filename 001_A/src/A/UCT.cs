@@ -668,7 +668,7 @@ namespace A
 
         internal static void amv(string path)
         {
-            LST.J(BWU.J(228420), path);
+            Guard.NotNullOrEmpty(BWU.J(228420), path);
 
             lock (SyncRoot)
                 if (File.Exists(path))
@@ -677,7 +677,7 @@ namespace A
 
         internal static void Q(Action action)
         {
-            LST.G(BWU.J(245159), action);
+            Guard.NotNull(BWU.J(245159), action);
 
             lock (SyncRoot)
                 action();

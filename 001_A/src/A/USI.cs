@@ -75,21 +75,6 @@ namespace A
 			get { return SystemInfo.PlatformVersion; }
 		}
 
-		internal static string YU(string name, string defaultValue)
-		{
-			return SystemInfo.LoadSetting(name, defaultValue);
-		}
-
-		internal static string KU(string name)
-		{
-			return SystemInfo.LoadSetting(name);
-		}
-
-		internal static void KU(string name, string value)
-		{
-			SystemInfo.SaveSetting(name, value);
-		}
-
 		internal static void KU(string[] names)
 		{
 			SystemInfo.ClearSetting(names);

@@ -12,21 +12,6 @@ namespace A
 	/// </summary>
 	internal static class UUA
 	{
-		internal static CMSList arm(Guid id)
-		{
-			return DataManager.GetLocalCmsList(id);
-		}
-
-		internal static void Z(CMSList list)
-		{
-			DataManager.SaveCmsList(list);
-		}
-
-		internal static PropertyInfo Z(Type type, string propertyName)
-		{
-			return DataManager.GetProperty(type, propertyName);
-		}
-
 		internal static object Z<TCMSContent>(TCMSContent instance, Pelvedor.DataModel.AMDataField field) where TCMSContent : CMSListContent
 		{
 			return DataManager.GetValue(instance, field);

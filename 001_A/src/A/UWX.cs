@@ -13,10 +13,5 @@ namespace A
 		{
 			return Pelvedor.XmlHelper.Deserialze<T>(input);
 		}
-
-		internal static string D(XElement input, string attributeName, string defaultValue = "")
-		{
-			return Pelvedor.XmlHelper.GetAttributeValues(input, attributeName, defaultValue);
-		}
 	}
 }

@@ -193,7 +193,7 @@ namespace A
             } 
             if(Validation.TryParseBoolDefault(Theme.GetValueAsString(@"caption", widget), true)) 
             { 
-                return EWI.O(EWI.N(widget.Caption)) ?? string.Empty; 
+                return DataExtensions.HtmlDecode(DataExtensions.RemoveHtmlTags(widget.Caption)) ?? string.Empty; 
             } 
             return string.Empty; 
         }

@@ -34,7 +34,7 @@ namespace A {
 			}
 		}
 		internal VBK O(string key, object value) {
-			BHI.I(MBZ.I(50360), key);
+			Pelvedor.Guard.NotNullOrEmpty(MBZ.I(50360), key);
 			Arguments.Add(key, value);
 			return this;
 		}

@@ -27,7 +27,7 @@ namespace A {
     // Text binding to convert something to a string.
     sealed class CNN : DNN {
         public object PL ( object evaluationContext ) {
-            return BN.aev( evaluationContext ).ToString();
+            return global::MitaDex.Global.DBDouble( evaluationContext ).ToString();
         }
     }
 

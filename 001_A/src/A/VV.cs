@@ -14,15 +14,5 @@ namespace A
 		{
 			get { return RuntimeBase.Base; }
 		}
-
-		internal static void PB()
-		{
-			RuntimeBase.ClearInstance();
-		}
-
-		internal static void PB(ApplicationInfo application, bool force = false, bool autoRestart = false)
-		{
-			RuntimeBase.StartApplication(application, force, autoRestart);
-		}
 	}
 }

@@ -74,30 +74,30 @@ namespace A
 			succeededHandler = delegate (object sender, Pelvedor.DataModel.AMWebserviceOnSuccessEventArgs e)
 				   {
 					   UnwireEvents(message);
-					   if (screen != null) YI.XJ(delegate
+					   if (screen != null) UIManager.Execute(delegate
 							{
 								screen.HideActivityIndicator();
 								// The screen is reset only when the message type is not KA and KL
 								// is set. KA messages never showed the indicator.
 								if (message.WL != Pelvedor.Environment.DataProviderMethod.GET && message.KL) screen.Reset();
 							});
-					   YI.XJ(delegate { OnSuccess(scope, callback); });
+					   UIManager.Execute(delegate { OnSuccess(scope, callback); });
 				   };
 			failedHandler = delegate (object sender, Pelvedor.DataModel.AMWebserviceOnFailedEventArgs e)
 				   {
 					   UnwireEvents(message);
-					   if (screen != null) YI.XJ(delegate { screen.HideActivityIndicator(); });
-					   YI.XJ(delegate { OnFailure(scope, callback); });
+					   if (screen != null) UIManager.Execute(delegate { screen.HideActivityIndicator(); });
+					   UIManager.Execute(delegate { OnFailure(scope, callback); });
 					   WDA.R("Message '{0}' has failed.", e.Exception);
 				   };
 			// A cancelled run skips both success and failure steps, so callback is never invoked.
-			cancelledHandler = delegate (object sender, EventArgs e) { UnwireEvents(message); YI.XJ(delegate { if (screen != null) screen.HideActivityIndicator(); }); };
+			cancelledHandler = delegate (object sender, EventArgs e) { UnwireEvents(message); UIManager.Execute(delegate { if (screen != null) screen.HideActivityIndicator(); }); };
 			alertHandler = delegate (object sender, EventArgs e)
 				   {
 					   UnwireEvents(message);
 					   var   dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IMessageService>();
 					   dialogs.ShowMessage(GTA.MitaDex.NA.Name, TCA.O["OK"]);
-					   YI.XJ(delegate { if (screen != null) screen.HideActivityIndicator(); });
+					   UIManager.Execute(delegate { if (screen != null) screen.HideActivityIndicator(); });
 				   };
 
 			message.GA += succeededHandler;
@@ -105,7 +105,7 @@ namespace A
 			message.ZA += cancelledHandler;
 			message.UA += alertHandler;
 
-			if (screen != null && message.WL != Pelvedor.Environment.DataProviderMethod.GET) YI.XJ(delegate { screen.ShowActivityIndicator();	});
+			if (screen != null && message.WL != Pelvedor.Environment.DataProviderMethod.GET) UIManager.Execute(delegate { screen.ShowActivityIndicator();	});
 
 			// Handlers are attached before execution so no outcome event is missed. With begin
 			// steps, the message executes only once those steps call back.

@@ -38,7 +38,7 @@ namespace A {
 				if (element == null || string.IsNullOrEmpty(element["ApiKey"]))
 					isException = true;
 				else
-					this.DevKey = BN.aeo(element["ApiKey"]).Trim();
+					this.DevKey = global::MitaDex.Global.DBString(element["ApiKey"]).Trim();
 			}
 			catch { isException = true; }
 			// The placeholder key is used only when no key was read and the lookup failed.

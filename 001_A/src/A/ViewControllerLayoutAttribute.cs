@@ -20,7 +20,7 @@ namespace A
             : base()
         {
             // The layout id is checked against 0 through LST.T before it is stored.
-            LST.T(BWU.J(154809), layoutId, 0);
+            Pelvedor.Guard.NotEqual(BWU.J(154809), layoutId, 0);
             this.layoutId = layoutId;
         }
         

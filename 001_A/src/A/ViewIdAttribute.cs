@@ -16,7 +16,7 @@ namespace A
             : base()
         {
             // The resource id is checked against 0 through LST.T before it is stored.
-            LST.T(BWU.J(154826), resourceId, 0);
+            Pelvedor.Guard.NotEqual(BWU.J(154826), resourceId, 0);
             this.resourceId = resourceId;
         }
         

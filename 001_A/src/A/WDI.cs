@@ -11,16 +11,6 @@ namespace A
 	/// </summary>
 	internal static class WDI
 	{
-		internal static global::Java.Util.Date apq(DateTime value)
-		{
-			return DataExtensions.ToJavaDate(value);
-		}
-
-		internal static long W(DateTime value)
-		{
-			return DataExtensions.ToMilisecondTime(value);
-		}
-
 		internal static T Z<T>(IList<T> list, int index, T defaultValue = default(T))
 		{
 			return DataExtensions.GetOrDefault(list, index, defaultValue);

@@ -10,11 +10,6 @@ namespace A
 	/// </summary>
 	internal static class WG
 	{
-		internal static void Q(Action action)
-		{
-			SystemExtensions.Dispatch(action);
-		}
-
 		internal static void N<T>(Action<T> action, T argument)
 		{
 			SystemExtensions.Dispatch(action, argument);
@@ -30,11 +25,6 @@ namespace A
 			return SystemExtensions.Dispatch(function, argument1, argument2);
 		}
 
-		internal static void Q(EventHandler handler, object sender, EventArgs e)
-		{
-			SystemExtensions.Dispatch(handler, sender, e);
-		}
-
 		internal static void Q<TEventArgs>(EventHandler handler, object sender, Func<TEventArgs> createEventArgs) where TEventArgs : EventArgs
 		{
 			SystemExtensions.Dispatch(handler, sender, createEventArgs);
@@ -48,11 +38,6 @@ namespace A
 		internal static bool Q<T>(T value, params T[] values)
 		{
 			return SystemExtensions.In(value, values);
-		}
-
-		internal static bool T(string value)
-		{
-			return string.IsNullOrEmpty(value);
 		}
 
 		// T with a weak reference: SetTargetOrCreate (the reference, made when missing, now points at the target).

@@ -87,7 +87,7 @@ namespace A
             }
 
             imageView.SetScaleType(ImageView.ScaleType.CenterInside);
-            imageView.SetBackgroundDrawable(Pelvedor.QE.I(itemBackground));
+            imageView.SetBackgroundDrawable(Pelvedor.ImageHandler.GetResourceDrawable(itemBackground));
 
             return imageView;
         }

@@ -12,10 +12,5 @@ namespace A
 		{
 			get { return RuntimeBase.Base; }
 		}
-
-		internal static void FU(ApplicationInfo application, bool force, bool autoRestart)
-		{
-			RuntimeBase.StartApplication(application, force, autoRestart);
-		}
 	}
 }

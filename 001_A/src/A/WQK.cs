@@ -26,7 +26,7 @@ namespace A
 		/// </summary>
 		public void ApplyVisibility(object value)
 		{
-			base.Q.Visible = JKK.G(gbs.T(value));
+			base.Q.Visible = global::MitaDex.Global.DBBool(gbs.T(value));
 			return;
 		}
 	}

@@ -60,7 +60,7 @@ namespace A {
         public WSC(Pelvedor.SortDirection direction, Func<T0, object> expression, System.Collections.Generic.IComparer<object> comparer):this() {
             // Only the key expression is required. A null comparer makes Enumerable use
             // Comparer<object>.Default.
-            IAC.Z(MGB.Q(120856), expression);
+            Guard.NotNull(MGB.Q(120856), expression);
             Direction = direction;
             Expression = expression;
             Comparer = comparer;
@@ -70,7 +70,7 @@ namespace A {
         /// Sorts the list in the configured direction.
         /// </summary>
         internal System.Linq.IOrderedEnumerable<T0> N(System.Collections.Generic.IEnumerable<T0> source) {
-            IAC.Z(MGB.Q(120705), source);
+            Guard.NotNull(MGB.Q(120705), source);
             switch (Direction) {
                 // Any value other than Pelvedor.SortDirection.Descending sorts ascending.
                 default:
@@ -84,7 +84,7 @@ namespace A {
         /// Method for ThenBy.
         /// </summary>
         internal System.Linq.IOrderedEnumerable<T0> N(System.Linq.IOrderedEnumerable<T0> source, bool thenBy = true) {
-            IAC.Z(MGB.Q(120705), source);
+            Guard.NotNull(MGB.Q(120705), source);
             // A thenBy of false, or a direction that is neither Q nor Z, discards the existing
             // ordering and starts a new primary sort.
             if (thenBy)

@@ -13,16 +13,6 @@ namespace A
 	/// </summary>
 	internal static class WSL
 	{
-		internal static List<ApplicationItem> Q(ApplicationItem instance, bool excludeRoot)
-		{
-			return GlobalExtensions.GetChildren(instance, excludeRoot);
-		}
-
-		internal static int Q(object instance)
-		{
-			return GlobalExtensions.GetHashCodeSafe(instance);
-		}
-
 		internal static int Q(string instance)
 		{
 			return GlobalExtensions.GetHashCodeSafe(instance);
@@ -36,16 +26,6 @@ namespace A
 		internal static IEnumerable<T> Q<T>(IEnumerable<T> target)
 		{
 			return GlobalExtensions.Randomize(target);
-		}
-
-		internal static void Q(string input, Action<string> action)
-		{
-			GlobalExtensions.IfNotNullEmpty(input, action);
-		}
-
-		internal static Newtonsoft.Json.Linq.JToken Q(Newtonsoft.Json.Linq.JToken token, string path)
-		{
-			return GlobalExtensions.SelectTokenEx(token, path);
 		}
 	}
 }

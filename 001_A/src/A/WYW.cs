@@ -78,7 +78,7 @@ namespace A
 		{
 			// Rejects a null or empty item before the mutex is taken, so no wait is spent on input
 			// that cannot be stored.
-			RCE.W("Can't add null or empty food item.", foodItem);
+			Arg.NotNullOrEmpty("Can't add null or empty food item.", foodItem);
 #pragma warning disable CA1303
 			bool acquired = false;
 			try
@@ -113,7 +113,7 @@ namespace A
 		/// <returns>score of the item</returns>
         internal int GetScore(string foodItem)
 		{
-			RCE.W("Can't remove null or empty food item.", foodItem);
+			Arg.NotNullOrEmpty("Can't remove null or empty food item.", foodItem);
 #pragma warning disable CA1303
 			bool acquired = false;
 			try
@@ -129,7 +129,7 @@ namespace A
 				{
 					// The stored double goes through HW.aen to produce the int result;
 					// GetScoreAsDouble returns the raw value.
-					return HW.aen(_internalCustomList[foodItem]);
+					return global::MitaDex.Global.DBInt(_internalCustomList[foodItem]);
 				}
 				// A missing item throws instead of returning zero, so callers cannot confuse
 				// "absent" with a zero score.
@@ -152,7 +152,7 @@ namespace A
         /// <returns>score of the item</returns>
 		internal double GetScoreAsDouble(string foodItem)
 		{
-            RCE.W("Can't remove null or empty food item.", foodItem);
+            Arg.NotNullOrEmpty("Can't remove null or empty food item.", foodItem);
 #pragma warning disable CA1303
 			bool acquired = false;
 			try

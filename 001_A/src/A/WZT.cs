@@ -261,7 +261,7 @@ namespace A
             // two of them.
             var added = this.H(this.CreateFunctionTable());
 
-            JUT.Y(this.Data, stream, true);
+            global::MitaDex.DataStreamConverter.DataTableToStream(this.Data, stream, true);
             return this;
         }
         /// <summary>
@@ -275,7 +275,7 @@ namespace A
             {
                 // On failure the partly filled set is disposed and null is returned, so callers
                 // must check for null.
-                JUT.Y(stream, dataSet);
+                global::MitaDex.DataStreamConverter.StreamToDataTable(stream, dataSet);
             }
             catch (Exception ex)
             {

@@ -296,15 +296,15 @@ namespace A {
             ImageUrl=content.ImageId;
             // Each key is assembled from concatenated pieces. The resulting string must match the
             // server field name exactly, so any edit to the pieces changes which field is read.
-            VotingEnabledFrom=BN.aes(content['V'+"V"+'E'+"D"+'a'+"t"+'e'+"F"+'r'+"o"+'m']);
-            VotingEnabledTill=BN.aes(content['V'+"V"+'E'+'D'+"a"+"t"+"e"+'T'+"i"+'l'+"l"]);
-            VisibleFrom=BN.aes(content['V'+"a"+"l"+"i"+"d"+'l'+"y"+'D'+"a"+"t"+"e"+'F'+'r'+"o"+'m']);
-            VisibleTill=BN.aes(content['V'+"a"+"l"+"i"+"d"+'l'+"y"+'D'+"a"+"t"+"e"+'T'+'i'+"l"+'l']);
-            AllowMultipleSubmissions=BN.W(content['A'+"l"+"l"+"o"+"w"+'M'+"u"+"l"+"t"+"i"+"p"+'l'+"e"+'S'+"u"+"b"+"m"+"i"+"s"+'s'+"i"+"o"+'n']);
-            IntroductionMessage=BN.aeo(content['I'+"n"+"t"+"r"+"o"+"d"+"u"+"c"+"t"+"i"+'o'+"n"+'M'+'e'+"s"+"s"+"a"+"g"+'e']);
-            ThankYouMessage=BN.aeo(content['T'+"h"+"a"+"n"+"k"+'Y'+"o"+"u"+"M"+'e'+"s"+"s"+"a"+"g"+'e']);
-            ThankYouBackgroundImageUrl=BN.aeo(content["T"+"h"+"a"+"n"+"k"+"Y"+"o"+"u"+"B"+"a"+"c"+"k"+"g"+"r"+"o"+"u"+"n"+"d"+"I"+"m"+"a"+"g"+"e"+"T"+"B"+"S"+"o"+"u"+"r"+"c"+"e"]);
-            SendResultTo=BN.aeo(content['S'+"e"+"n"+"d"+"R"+"e"+"s"+"u"+"l"+"t"+'T'+"o"]);
+            VotingEnabledFrom=global::MitaDex.Global.DBDateTimeOffset(content['V'+"V"+'E'+"D"+'a'+"t"+'e'+"F"+'r'+"o"+'m']);
+            VotingEnabledTill=global::MitaDex.Global.DBDateTimeOffset(content['V'+"V"+'E'+'D'+"a"+"t"+"e"+'T'+"i"+'l'+"l"]);
+            VisibleFrom=global::MitaDex.Global.DBDateTimeOffset(content['V'+"a"+"l"+"i"+"d"+'l'+"y"+'D'+"a"+"t"+"e"+'F'+'r'+"o"+'m']);
+            VisibleTill=global::MitaDex.Global.DBDateTimeOffset(content['V'+"a"+"l"+"i"+"d"+'l'+"y"+'D'+"a"+"t"+"e"+'T'+'i'+"l"+'l']);
+            AllowMultipleSubmissions=global::MitaDex.Global.DBBool(content['A'+"l"+"l"+"o"+"w"+'M'+"u"+"l"+"t"+"i"+"p"+'l'+"e"+'S'+"u"+"b"+"m"+"i"+"s"+'s'+"i"+"o"+'n']);
+            IntroductionMessage=global::MitaDex.Global.DBString(content['I'+"n"+"t"+"r"+"o"+"d"+"u"+"c"+"t"+"i"+'o'+"n"+'M'+'e'+"s"+"s"+"a"+"g"+'e']);
+            ThankYouMessage=global::MitaDex.Global.DBString(content['T'+"h"+"a"+"n"+"k"+'Y'+"o"+"u"+"M"+'e'+"s"+"s"+"a"+"g"+'e']);
+            ThankYouBackgroundImageUrl=global::MitaDex.Global.DBString(content["T"+"h"+"a"+"n"+"k"+"Y"+"o"+"u"+"B"+"a"+"c"+"k"+"g"+"r"+"o"+"u"+"n"+"d"+"I"+"m"+"a"+"g"+"e"+"T"+"B"+"S"+"o"+"u"+"r"+"c"+"e"]);
+            SendResultTo=global::MitaDex.Global.DBString(content['S'+"e"+"n"+"d"+"R"+"e"+"s"+"u"+"l"+"t"+'T'+"o"]);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace A
 
 		public RootLayoutAttribute(int rootId)
 		{
-			LST.T(BWU.J(154847), rootId, 0);
+			Guard.NotEqual(BWU.J(154847), rootId, 0);
 			this.rootId = rootId;
 		}
 

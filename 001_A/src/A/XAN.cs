@@ -16,7 +16,7 @@ namespace A
             : base()
         {
             // The id is checked through PEL.T against 0 first.
-            PEL.T(OJK.N(202401), resourceId, 0);
+            Pelvedor.Guard.NotEqual(OJK.N(202401), resourceId, 0);
             this.resourceId = resourceId;
         }
 

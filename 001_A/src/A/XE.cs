@@ -18,10 +18,5 @@ namespace A
 		{
 			return DrawableCache.LoadDrawableAsync(view, imageUrl, cacheMode);
 		}
-
-		internal static DWImageProxy G(View view, string imageUrl, Action<Drawable> onComplete, Action<string> onError, global::Pelvedor.CacheMode cacheMode, Size dimensions)
-		{
-			return DrawableCache.LoadDrawable(view, imageUrl, onComplete, onError, cacheMode, dimensions);
-		}
 	}
 }

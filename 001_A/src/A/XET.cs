@@ -595,7 +595,7 @@ namespace A
 
 			: this()
 		{
-			KQT.T(PIF.C(42782), expression);
+			Pelvedor.Guard.NotNull(PIF.C(42782), expression);
 			this.Direction = direction;
 			this.Expression = expression;
 			this.Comparer = comparer;
@@ -603,7 +603,7 @@ namespace A
 
 		internal IOrderedEnumerable<TSource> G(IEnumerable<TSource> source)
 		{
-			KQT.T(PIF.C(42610), source);
+			Pelvedor.Guard.NotNull(PIF.C(42610), source);
 			KPT direction = Direction;
 			// Only C sorts descending; any other direction sorts ascending.
 			if (direction == KPT.C)
@@ -619,7 +619,7 @@ namespace A
 		/// </summary>
 		internal IOrderedEnumerable<TSource> G(IOrderedEnumerable<TSource> source, bool thenBy = true)
 		{
-			KQT.T(PIF.C(42610), source);
+			Pelvedor.Guard.NotNull(PIF.C(42610), source);
 			if (thenBy)
 			{
 				KPT direction = Direction;

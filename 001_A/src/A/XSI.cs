@@ -16,7 +16,7 @@ namespace A
         /// </summary>
         internal static void Z(this Pelvedor.CMSListContent content)
         {
-            BHI.N(WEB.U(122887), content);
+            Pelvedor.Guard.NotNull(WEB.U(122887), content);
             StringBuilder outSB = new StringBuilder(); outSB.AppendLine("");
             outSB.AppendLine(WEB.U(492899));
             var service = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.ICMSDataService>();
@@ -147,7 +147,7 @@ namespace A
 
                 if (null != exception)
                 {
-                    EnumerableExtensions.AppendFormatLine(outSB, WEB.U(493373), new object[] { exception.GetType().Name, YDI.N(exception.StackTrace, WEB.U(493420)) });
+                    EnumerableExtensions.AppendFormatLine(outSB, WEB.U(493373), new object[] { exception.GetType().Name, Pelvedor.BasicExtensions.OrWhenNullOrEmpty(exception.StackTrace, WEB.U(493420)) });
                 }
 
                 int index = 0;
@@ -346,7 +346,7 @@ namespace A
         /// </summary>
         /// <param name="pI"></param>
         /// <returns></returns>
-        private static string FullParameterName(ParameterInfo pI) => (pI.IsOut ? WEB.U(494002) : string.Empty) + TypeName(pI.ParameterType) + WEB.U(140559) + YDI.N(pI.Name, WEB.U(236111));
+        private static string FullParameterName(ParameterInfo pI) => (pI.IsOut ? WEB.U(494002) : string.Empty) + TypeName(pI.ParameterType) + WEB.U(140559) + Pelvedor.BasicExtensions.OrWhenNullOrEmpty(pI.Name, WEB.U(236111));
 
         #endregion
     }

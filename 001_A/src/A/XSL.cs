@@ -19,13 +19,5 @@ namespace A
 				xhandler.DynamicInvoke(sender, args);
 			}
 		}
-
-		/// <summary>
-		/// Runs the action when it is set.
-		/// </summary>
-		internal static void Q(Action action)
-		{
-			Pelvedor.EventHandlerExtensions.SafeInvoke(action);
-		}
 	}
 }

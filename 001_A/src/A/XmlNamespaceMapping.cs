@@ -23,8 +23,8 @@ namespace A
         public XmlNamespaceMapping(string prefix, string uri):
             this()
         {
-            GIY.Y(SWQ.Y(227871), prefix);
-            GIY.Y(SWQ.Y(111739), uri);
+            Pelvedor.Arg.NotNullOrEmpty(SWQ.Y(227871), prefix);
+            Pelvedor.Arg.NotNullOrEmpty(SWQ.Y(111739), uri);
             Prefix = prefix;
             Uri = uri;
         }

@@ -13,7 +13,7 @@ namespace A
         public YAN(int rootId)
         {
             // The id is checked through PEL.T against 0 first.
-            PEL.T(OJK.N(202422), rootId, 0);
+            Pelvedor.Guard.NotEqual(OJK.N(202422), rootId, 0);
             this.rootId = rootId;
         }
 

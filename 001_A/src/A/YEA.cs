@@ -7,11 +7,6 @@ namespace A
 	/// </summary>
 	internal static class YEA
 	{
-		internal static void J(string parameterName, object value)
-		{
-			Pelvedor.Guard.NotNull(parameterName, value);
-		}
-
 		internal static void J(params object[] values)
 		{
 			Pelvedor.Guard.NotNull(nameof(values), values);
@@ -19,11 +14,6 @@ namespace A
 			{
 				Pelvedor.Guard.NotNull(string.Format("values[{0}]", i), values[i]);
 			}
-		}
-
-		internal static void V(string parameterName, System.Type type, System.Type parentType)
-		{
-			Pelvedor.Arg.IsSubclassOfType(parameterName, type, parentType);
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace A
             if (widget == null) return string.Empty;
             string v;
             if (LSL.T(
-                BN.aeo(widget[/*source*/OJK.N(137123)]), out v))
+                global::MitaDex.Global.DBString(widget[/*source*/OJK.N(137123)]), out v))
             {
                 return v.Trim();
             }

@@ -12,10 +12,5 @@ namespace A
 		{
 			return Logger.Error(format, args);
 		}
-
-		internal static Logger Z(Exception exception)
-		{
-			return Logger.Error(exception);
-		}
 	}
 }

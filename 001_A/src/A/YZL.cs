@@ -56,11 +56,11 @@ namespace A
 		{
 			get
 			{
-				if (RIL.ang(this.appSettings.G, this.FileName))
+				if (FileManager.BlobExists(this.appSettings.G, this.FileName))
 				{
 					var lastWriteTime = DateTime.MinValue;
 
-					RIL.J(() => lastWriteTime = File.GetLastWriteTime(Path.Combine(this.appSettings.G.CacheFolder, this.FileName)));
+					FileManager.PerformOperation(() => lastWriteTime = File.GetLastWriteTime(Path.Combine(this.appSettings.G.CacheFolder, this.FileName)));
 					return lastWriteTime;
 				}
 
@@ -194,7 +194,7 @@ namespace A
 
 		public YZL(Func<string> getCommand, string tableName, string fileName, bool skipMerge) : this()
 		{
-			PEL.Q(OJK.N(124759), getCommand);
+			Guard.NotNull(OJK.N(124759), getCommand);
 			GetCommand = getCommand;
 			TableName = tableName;
 			FileName = fileName;
@@ -308,7 +308,7 @@ namespace A
 						{
 							if (existingDataTable.Columns.Contains(OJK.N(10694)) && (dataTable.Columns.Contains(OJK.N(10694))))
 							{
-								num = AN.C(existingDataTable, dataTable);
+								num = global::MitaDex.DBHelper.MergeTable(existingDataTable, dataTable);
 							}
 							else
 							{
@@ -377,7 +377,7 @@ namespace A
 
 		private DataTable LoadCachedTable()
 		{
-			if (RIL.ang(this.appSettings.G, this.FileName))
+			if (FileManager.BlobExists(this.appSettings.G, this.FileName))
 			{
 				return AppData.MitaDex.ReadEncryptedDataTable(this.FileName, YXL.D.R, this.appSettings.G);
 			}

@@ -16,7 +16,7 @@ namespace A {
 			this.UserName = ((content.Name == null) ? string.Empty : content.Name);
 			this.ThumbUri = content.ImageId;
 			this.Title = (content[MBZ.I(98787)] as string) ?? string.Empty;
-			this.Description = EWI.N(content.Description);
+			this.Description = Pelvedor.DataExtensions.RemoveHtmlTags(content.Description);
 			this.Order = content.Order;
 			this.Duration = TimeSpan.FromSeconds(SK.aeu(content[MBZ.I(114565)]));
 			this.ApplicationItemId = content.ApplicationItemId;
@@ -25,7 +25,7 @@ namespace A {
 			// getter still prefers PublishedAt when that is set.
 			DateTime publishedOn = SK.aep(content[MBZ.I(187640)]);
 			if ((publishedOn != DateTime.MinValue)) {
-				this.UploadDate = EWI.Y(publishedOn);
+				this.UploadDate = Pelvedor.DataExtensions.FormatDateNormal(publishedOn);
 			}
 
 			this.Likes = SK.aem(content[MBZ.I(10770)]);
@@ -126,7 +126,7 @@ namespace A {
 				if ((this.PublishedAt == null || this.PublishedAt == DateTime.MinValue)) {
 					return this.uploadDate;
 				} else {
-					return EWI.Y(this.PublishedAt.Value);
+					return Pelvedor.DataExtensions.FormatDateNormal(this.PublishedAt.Value);
 				}
 			}
 

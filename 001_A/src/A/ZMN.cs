@@ -76,9 +76,9 @@ namespace A
             : this()
         {
             // name, command and tag can't be null
-            PEL.N(OJK.N(18023), name);
-            PEL.N(OJK.N(117457), command);
-            PEL.Q(OJK.N(88527), tag);
+            Pelvedor.Guard.NotNullOrEmpty(OJK.N(18023), name);
+            Pelvedor.Guard.NotNullOrEmpty(OJK.N(117457), command);
+            Pelvedor.Guard.NotNull(OJK.N(88527), tag);
 
             // setup the fields
             this.Tag = tag;

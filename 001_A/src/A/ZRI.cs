@@ -73,16 +73,6 @@ namespace A
 			return value.DBDateTimeNull();
 		}
 
-		internal static DataRow Y(DataSet data, string table)
-		{
-			return Global.FirstRow(data, table);
-		}
-
-		internal static DataRow Y(DataTable table)
-		{
-			return Global.FirstRow(table);
-		}
-
 		internal static object Y(DataRow row, params string[] fields)
 		{
 			return Global.FirstField(row, fields);

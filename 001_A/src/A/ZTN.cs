@@ -77,13 +77,13 @@ namespace A
         /// </summary>
         private double GetValue(object o)
         {
-            var d = BN.aeu(o);
+            var d = global::MitaDex.Global.DBDoubleNull(o);
             if (d != null)
             {
                 return d.Value;
             }
 
-            string s = BN.aeo(o);
+            string s = global::MitaDex.Global.DBString(o);
             if (string.IsNullOrEmpty(s))
             {
                 return 0;
@@ -96,7 +96,7 @@ namespace A
         {
             // Ranges are sorted by their upper bound, so the lookup below can stop at the first
             // range that contains the value.
-            var ranges = values.Select(v => new ValueRange { From = GetValue(v[OJK.N(569892)]), To = GetValue(v[OJK.N(569901)]), Value = BN.aeo(v[OJK.N(84679)]) }).OrderBy(r => r.To).ToList();
+            var ranges = values.Select(v => new ValueRange { From = GetValue(v[OJK.N(569892)]), To = GetValue(v[OJK.N(569901)]), Value = global::MitaDex.Global.DBString(v[OJK.N(84679)]) }).OrderBy(r => r.To).ToList();
             Func<object, string> func = delegate (object v)
             {
                 var i = 0;
@@ -114,7 +114,7 @@ namespace A
                 {
                     return ranges[i].Value;
                 }
-                return BN.aeo(v);
+                return global::MitaDex.Global.DBString(v);
             };
             return new PFN(func);
         }

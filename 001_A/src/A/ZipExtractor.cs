@@ -93,7 +93,7 @@ namespace A
         )
         {
             // Logs the input before decompressing it.
-            LST.G(
+            Pelvedor.Guard.NotNull(
                 BWU.J(
                     496847
                 ),

@@ -21,7 +21,7 @@ namespace A
 			{
 				// The caption is read first; each URL is set only when its whole element and
 				// attribute path exists, so any of them can stay null.
-				Caption = NDL.J(element, OJK.N (16336), "", true);
+				Caption = XmlHelper.GetAttributeValue(element, OJK.N (16336), "", true);
 				
 				if (element.Element(OJK.N (130444)) != null)
 				{

@@ -32,22 +32,22 @@ namespace Pelvedor
 
         public void OnAnimationCancel(Animator animation)
         {
-            WG.Q(Cancel);
+            SystemExtensions.Dispatch(Cancel);
         }
 
         public void OnAnimationEnd(Animator animation)
         {
-            WG.Q(End);
+            SystemExtensions.Dispatch(End);
         }
 
         public void OnAnimationRepeat(Animator animation)
         {
-            WG.Q(Repeat);
+            SystemExtensions.Dispatch(Repeat);
         }
 
         public void OnAnimationStart(Animator animation)
         {
-            WG.Q(Start);
+            SystemExtensions.Dispatch(Start);
         }
 
         /// <summary>

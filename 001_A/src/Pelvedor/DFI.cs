@@ -148,9 +148,9 @@ namespace Pelvedor
 
         public DFI(Func<NetworkRequest> requestFactory, UrlCache<TKey, TRaw> cache, EFI createKey)
         {
-            BHI.N(WEB.U(484403), requestFactory);
-            BHI.N(WEB.U(484446), cache);
-            BHI.N(WEB.U(484473), createKey);
+            Guard.NotNull(WEB.U(484403), requestFactory);
+            Guard.NotNull(WEB.U(484446), cache);
+            Guard.NotNull(WEB.U(484473), createKey);
 
             Request = requestFactory();
             this.requestFactory = requestFactory;

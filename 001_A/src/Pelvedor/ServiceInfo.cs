@@ -29,7 +29,7 @@ namespace Pelvedor
         public ServiceInfo(Type type, object tag)
             : this()
         {
-            VQG.Z(QRM.X(490367), type);
+            Arg.NotNull(QRM.X(490367), type);
             this.Type = type;
             this.Tag = tag;
             CalculateHashCode();

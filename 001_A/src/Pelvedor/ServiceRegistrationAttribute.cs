@@ -30,7 +30,7 @@ namespace Pelvedor
         public ServiceRegistrationAttribute(Type ServiceType, Pelvedor.IoC.RegistrationType RegistrationType, object Tag)
             : base(ServiceType, RegistrationType, Tag)
         {
-            VQG.Z(QRM.X(489841), ServiceType);
+            Arg.NotNull(QRM.X(489841), ServiceType);
         }
     }
 }

@@ -5,11 +5,6 @@ namespace Pelvedor
 	/// </summary>
 	internal static class VQG
 	{
-		internal static void Z(string argumentName, object arg)
-		{
-			Arg.NotNull(argumentName, arg);
-		}
-
 		internal static void Z(params object[] args)
 		{
 			Arg.NotNull(args);

@@ -48,7 +48,7 @@ namespace Pelvedor
         /// </summary>
         internal static byte[] GZipDecompress(byte[] zippedContent)
         {
-            A.CJL.H("zippedContent", zippedContent);
+            Guard.NotNull("zippedContent", zippedContent);
             using (MemoryStream decompressedStream = new MemoryStream())
             {
                 using (MemoryStream ms = new MemoryStream(zippedContent))

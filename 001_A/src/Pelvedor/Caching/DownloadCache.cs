@@ -423,7 +423,7 @@ namespace Pelvedor.Caching
 
 		public virtual bool IsCachedOnDisk(CJE<TKey> request)
 		{
-			CJL.H(GPO.O(218134), request);
+			Guard.NotNull(GPO.O(218134), request);
 			if (string.IsNullOrEmpty(request.OutputPath))
 			{
 				return false;
@@ -1152,13 +1152,13 @@ namespace Pelvedor.Caching
 
 		public string GetFilePath(CJE<TKey> request)
 		{
-			CJL.H(GPO.O(218134), request);
+			Guard.NotNull(GPO.O(218134), request);
 			return Path.Combine(BaseDirectory, request.OutputPath);
 		}
 
 		public DateTime GetCreationTime(CJE<TKey> request)
 		{
-			CJL.H(GPO.O(218134), request);
+			Guard.NotNull(GPO.O(218134), request);
 			lock (fileLock)
 			{
 				try
@@ -1188,8 +1188,8 @@ namespace Pelvedor.Caching
 		/// </summary>
 		internal void PurgeOldFiles(TimeSpan maxAge, string searchPattern = "*.*")
 		{
-			CJL.H(GPO.O(219989), maxAge);
-			CJL.O(GPO.O(220010), searchPattern);
+			Guard.NotNull(GPO.O(219989), maxAge);
+			Guard.NotNullOrEmpty(GPO.O(220010), searchPattern);
 			string[] files = new string[0];
 			// The file list is a snapshot. Each file is locked separately, so saves can interleave
 			// between deletions.

@@ -19,7 +19,7 @@ namespace Pelvedor.Core
 
 		public NSI(Pelvedor.SortDirection direction, System.Func<T, object> myExpression, System.Collections.Generic.IComparer<object> comparer) : this()
 		{
-			BHI.N( ( "myExpression" ), myExpression );
+			Guard.NotNull( ( "myExpression" ), myExpression );
 
 			Direction = direction;
 			Expression = myExpression;
@@ -64,7 +64,7 @@ namespace Pelvedor.Core
 
 		internal System.Linq.IOrderedEnumerable<T> R(System.Collections.Generic.IEnumerable<T> rootNode)
 		{
-			BHI.N( ( "rootNode" ), rootNode );
+			Guard.NotNull( ( "rootNode" ), rootNode );
 
 			switch( Direction )
 			{
@@ -78,7 +78,7 @@ namespace Pelvedor.Core
 
 		internal System.Linq.IOrderedEnumerable<T> R(System.Linq.IOrderedEnumerable<T> rootNode, bool useComparerDirection = true)
 		{
-			BHI.N( ( "rootNode" ), rootNode );
+			Guard.NotNull( ( "rootNode" ), rootNode );
 
 			// With useComparerDirection false, or a Direction other than Descending or Ascending, the earlier
 			// ordering is discarded and the sequence is sorted again from scratch.

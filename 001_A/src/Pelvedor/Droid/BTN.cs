@@ -13,7 +13,7 @@ namespace Pelvedor.Droid
 		public BTN(Pelvedor.ApplicationItem dyn)
 		{
 			allowedGroups = new List<Guid>();
-			var tmp = BN.aeo(dyn[OJK.N(199429)]);
+			var tmp = MitaDex.Global.DBString(dyn[OJK.N(199429)]);
 			if (tmp == null)
 			{
 				tmp = string.Empty;
@@ -21,7 +21,7 @@ namespace Pelvedor.Droid
 			var groupsString = tmp;
 			// Empty pieces are dropped, so a missing or empty setting leaves the list empty.
 			allowedGroups = groupsString.Split(new[] { OJK.N(88275) }, StringSplitOptions.RemoveEmptyEntries)
-			                .Select(group => BN.ael(group)).ToList();
+			                .Select(group => MitaDex.Global.DBGuid(group)).ToList();
 		}
 
 		internal override bool PerformInitialSetup(Pelvedor.ArgumentStore Q)

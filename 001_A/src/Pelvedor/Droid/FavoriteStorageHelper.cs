@@ -72,7 +72,7 @@ namespace Pelvedor.Droid
 					return propVal;
 				}
 
-				PropertyInfo pi = UUA.Z(cmsListDictObj.GetType(), firstFiled);
+				PropertyInfo pi = DataManager.GetProperty(cmsListDictObj.GetType(), firstFiled);
 				if (null != pi)
 				{
 					return pi.GetValue(cmsListDictObj, null);
@@ -86,7 +86,7 @@ namespace Pelvedor.Droid
 		{
 			get
 			{
-				return UUA.arm(FavoriteGuid);
+				return DataManager.GetLocalCmsList(FavoriteGuid);
 			}
 		}
 
@@ -166,7 +166,7 @@ namespace Pelvedor.Droid
 			Dirty = true;
 
 			// Every change sets Dirty before saving, so observers polling IsDirty notice it.
-			UUA.Z(FavoriteDataType);
+			DataManager.SaveCmsList(FavoriteDataType);
 		}
 
 		internal static void SetFavourite (AMObject item, bool isFavourite, string url)
@@ -187,7 +187,7 @@ namespace Pelvedor.Droid
 					};
 					FavoriteDataType.Add(cms);
 					Dirty = true;
-					UUA.Z(FavoriteDataType);
+					DataManager.SaveCmsList(FavoriteDataType);
 				}
 			}
 			else
@@ -196,21 +196,21 @@ namespace Pelvedor.Droid
 				{
 					var removed = FavoriteDataType.Remove(cms);
 					Dirty = true;
-					UUA.Z(FavoriteDataType);
+					DataManager.SaveCmsList(FavoriteDataType);
 				}
 			}
 		}
 
 		internal static void AddFavourite(Pelvedor.DataModel.AMObject item, string url)
 		{
-			YEA.J(BIN.N(122887), item);
+			Guard.NotNull(BIN.N(122887), item);
 
 			SetFavourite(item, true, url);
 		}
 
 		internal static void RemoveFavourite(AMObject item, string url)
 		{
-			YEA.J(BIN.N(122887), item);
+			Guard.NotNull(BIN.N(122887), item);
 
 			SetFavourite(item, false, url);
 		}

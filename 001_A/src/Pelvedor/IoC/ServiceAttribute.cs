@@ -36,7 +36,7 @@ namespace Pelvedor.IoC
         {
             // ServiceType must not be null. The shorter constructors pass it through unchanged,
             // register as Singleton and use a null Tag when none is given.
-            PEL.Q("ServiceType", ServiceType);
+            Guard.NotNull("ServiceType", ServiceType);
             this.ServiceType = ServiceType;
             this.RegistrationType = RegistrationType;
             this.Tag = Tag;

@@ -35,7 +35,7 @@ namespace Pelvedor.Components.Animation.Transition
             }
             if (info.Left != null)
             {
-                GAK.T(info.Left, true);
+                TransitionUtils.ManageLayer(info.Left, true);
                 // The left page turns from 0 to 30 degrees as the offset goes from 0 to 1. The
                 // right page turns from -30 to 0. At offset 0.5 they are at 15 and -15.
                 this.rotation = 30f * info.PositionOffset;
@@ -47,7 +47,7 @@ namespace Pelvedor.Components.Animation.Transition
             }
             if (info.Right != null)
             {
-                GAK.T(info.Right, true);
+                TransitionUtils.ManageLayer(info.Right, true);
                 this.rotation = -30f * (1f - info.PositionOffset);
                 this.translation = GetTranslationOffset(this.rotation, info.Right.MeasuredWidth, info.Right.MeasuredHeight);
                 Com.NineOldAndroids.Views.ViewHelper.SetPivotX(info.Right, info.Right.MeasuredWidth * 0.5f);

@@ -39,7 +39,7 @@ namespace Pelvedor.Components.Animation.Transition
             }
             if (info.Left != null)
             {
-                GAK.T(info.Left, true);
+                TransitionUtils.ManageLayer(info.Left, true);
                 // With JPK.Q the left page shrinks from 1.0 to 0.5 as the offset goes from 0 to 1.
                 // With any other type it grows from 1.0 to 1.5.
                 this.scale = ((Type == JPK.Q) ? (0.5f + 0.5f * (1f - info.PositionOffset)) : (1.5f - 0.5f * (1f - info.PositionOffset)));
@@ -54,7 +54,7 @@ namespace Pelvedor.Components.Animation.Transition
             }
             if (info.Right != null)
             {
-                GAK.T(info.Right, true);
+                TransitionUtils.ManageLayer(info.Right, true);
                 // The right page mirrors this. With JPK.Q it goes from 0.5 up to 1.0, otherwise
                 // from 1.5 down to 1.0. At offset 0.5 both pages are at 0.75 or 1.25.
                 this.scale = ((Type == JPK.Q) ? (0.5f + 0.5f * info.PositionOffset) : (1.5f - 0.5f * info.PositionOffset));
