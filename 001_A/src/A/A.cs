@@ -40,7 +40,7 @@ namespace A
 							return false;
 						return !string.IsNullOrEmpty ( root.paging.next );
 					},
-					GetNextPage = ( root, request ) => request.Z ( root.paging.next ),
+					GetNextPage = ( root, request ) => request.MakeNextRequest ( root.paging.next ),
 					ParseDataAsListHandler = ( type, root ) => {
 						// A response without data is turned into an empty list, so consumers never
 						// receive null.
@@ -131,7 +131,7 @@ namespace A
 				},
 				GetNextPage = ( root, request ) => {
 					if ( root != null && root.paging != null )
-						return request.Z ( root.paging.next );
+						return request.MakeNextRequest ( root.paging.next );
 					return null;
 				}
 			};

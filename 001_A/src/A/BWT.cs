@@ -12,10 +12,5 @@ namespace A
 		internal BWT(string template = null) : base(template)
 		{
 		}
-
-		internal string ZJ(object instance = null)
-		{
-			return BuildText(instance);
-		}
 	}
 }

@@ -13,10 +13,5 @@ namespace A
 			: base(template)
 		{
 		}
-
-		internal string PI(object instance = null)
-		{
-			return BuildText(instance);
-		}
 	}
 }

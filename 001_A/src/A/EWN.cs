@@ -158,7 +158,7 @@ namespace A
             {
                 // Refreshes the user's data before closing, so later screens see the confirmed
                 // state.
-                await session.G.ApplicationUserInstance.OT();
+                await session.G.ApplicationUserInstance.Update();
 
                 HideActivityIndicator();
 

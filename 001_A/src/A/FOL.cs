@@ -29,10 +29,5 @@ namespace A
 		{
 			return new FOL(From(value, lineSeparators, cellSeparators));
 		}
-
-		internal string T(string lineSeparator, string columnSeparator)
-		{
-			return ToCsv(lineSeparator, columnSeparator);
-		}
 	}
 }

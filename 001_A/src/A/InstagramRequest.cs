@@ -29,7 +29,7 @@ namespace A
 		/// </summary>
 		public override void AY (bool userInitiatedRequest = false)
 		{
-			if (DataProvider.Y ()) {
+			if (DataProvider.HasAccessToken ()) {
 				RefreshData ();
 				base.AY (userInitiatedRequest);
 				return;
@@ -43,7 +43,7 @@ namespace A
 			}
 			
 			// When the token callback reports failure, no download happens.
-			DataProvider.Z (delegate (bool success) {
+			DataProvider.GetAccessTokenAsync (delegate (bool success) {
 				if (success) {
 					RefreshData ();
 					DownloadData (userInitiatedRequest);

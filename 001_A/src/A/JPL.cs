@@ -9,12 +9,6 @@ namespace A
 	/// </summary>
 	internal class JPL : BootLoader
 	{
-		internal bool O(WorkActionDelegate work, object userState = null) => Start(work, userState);
-
-		internal bool O(string drawing) => Update(drawing);
-
-		internal void O() => Cancel();
-
 		internal event EventHandler<ProgressEventArgs> R { add { Progress += value; } remove { Progress -= value; } }
 
 		internal event EventHandler<CompletedEventArgs> W { add { Completed += value; } remove { Completed -= value; } }

@@ -25,10 +25,5 @@ namespace A
 		{
 			return new KBE(From(value, lineseperators, cellseperators));
 		}
-
-		internal string V(string lineseperator, string columnseperator)
-		{
-			return ToCsv(lineseperator, columnseperator);
-		}
 	}
 }

@@ -8,20 +8,5 @@ namespace A
 	/// </summary>
 	internal sealed class KNN : Pelvedor.Dataconnectors.Instagram.InstagramAccess
 	{
-		/// <summary>
-		/// True when a token is at hand (HasAccessToken).
-		/// </summary>
-		public bool C()
-		{
-			return HasAccessToken();
-		}
-
-		/// <summary>
-		/// Gets the token and tells onDone whether it succeeded (GetAccessTokenAsync).
-		/// </summary>
-		public void D(Action<bool> onDone)
-		{
-			GetAccessTokenAsync(onDone);
-		}
 	}
 }

@@ -558,7 +558,7 @@ namespace A {
             {
                 list                = new Pelvedor.CMSList { Id = id };
                 AJI.MitaDex.BI.AddCmsList(list);
-                store.RU(list);
+                store.LoadCMSListFromFile(list);
             }
 
             return                      list;
@@ -573,7 +573,7 @@ namespace A {
 
         internal static void           T(Pelvedor.CMSList list)
         {
-            store.VU(list);
+            store.SaveCMSListToFile(list);
         }
 
         internal static Pelvedor.CMSList T(this Pelvedor.CMSList list, string columnName)
@@ -940,7 +940,7 @@ namespace A {
                 if (!string.IsNullOrEmpty(node.Caption))
                 {
                     if (node.Caption.Contains(WEB.U(228658)))
-                        node.Caption    = new XEI(node.Caption).GU(item);
+                        node.Caption    = new XEI(node.Caption).BuildText(item);
                 }
             }
 
@@ -973,7 +973,7 @@ namespace A {
                         if (!string.IsNullOrEmpty(value))
                         {
                             if (value.Contains(WEB.U(228658)))
-                                node[key]   = new XEI(value).GU(item);
+                                node[key]   = new XEI(value).BuildText(item);
                         }
                     }
                 }
@@ -1023,7 +1023,7 @@ namespace A {
                                     if (!string.IsNullOrEmpty(value))
                                     {
                                         if (value.Contains(WEB.U(228658)))
-                                            copy[key]    = new XEI(value).GU(item);
+                                            copy[key]    = new XEI(value).BuildText(item);
                                     }
                                 }
                             }
@@ -1087,7 +1087,7 @@ namespace A {
                     if (!string.IsNullOrEmpty(value))
                     {
                         if (value.Contains(WEB.U(228658)))
-                            node[key]   = new XEI(node[key]).GU(item);
+                            node[key]   = new XEI(node[key]).BuildText(item);
                     }
                 }
             }
@@ -1101,7 +1101,7 @@ namespace A {
                 T(list, item, child, node, false);
             }
             node.UpdateFrom(owner, true, false, false);
-            node.Caption              = new XEI(WEB.U(160033)).GU(item);
+            node.Caption              = new XEI(WEB.U(160033)).BuildText(item);
             // A single child is moved under the owner and returned in place of the wrapper node.
             if (node.Children.Count == 1)
             {

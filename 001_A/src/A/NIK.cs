@@ -153,7 +153,7 @@ namespace A {
 			BHI.Q(MBZ.I(45860), item);
 			BHI.Q(MBZ.I(70457), plfi);
 			BHI.Q(MBZ.I(188420), playlist);
-			item.ME(null);
+			item.UpdateFrom(null);
 			item[MBZ.I(188077)] = false.ToString();
 			item[MBZ.I(66027)] = plfi[MBZ.I(66027)];
 			item[MBZ.I(29993)] = playlist.PlayListUrl;

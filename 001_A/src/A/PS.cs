@@ -84,14 +84,6 @@ namespace A
 			return base.CreateScriptScope();
 		}
 
-		/// <summary>
-		/// Closes the widget (OnResult).
-		/// </summary>
-		protected void OF()
-		{
-			OnResult();
-		}
-
 		protected override void OnCreateWidget()
 		{
 			base.OnCreateWidget();

@@ -22,7 +22,7 @@ namespace A
 			builder.AppendLine("");
 			builder.AppendLine(OJK.N(123139));
 			Pelvedor.Services.ICMSDataService lists = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.ICMSDataService>();
-			Pelvedor.CMSList list = lists.NU(content.CMSListId);
+			Pelvedor.CMSList list = lists.GetCMSListById(content.CMSListId);
 			if (list == null)
 			{
 				builder.AppendLine(OJK.N(123228));
@@ -36,7 +36,7 @@ namespace A
 				CMSListContent related = NAI.T(content, relation, null);
 				if (related != null)
 				{
-					builder.AppendLine(string.Format(OJK.N(123364), related.Id, lists.NU(related.CMSListId).Name));
+					builder.AppendLine(string.Format(OJK.N(123364), related.Id, lists.GetCMSListById(related.CMSListId).Name));
 				}
 			}
 			foreach (Pelvedor.DataModel.AMForeignKey relation in list.ExternalRelatedCmsLists)
@@ -49,7 +49,7 @@ namespace A
 
 				if (related != null)
 				{
-					builder.AppendLine(string.Format(OJK.N(123443), related.Id, lists.NU(related.CMSListId).Name));
+					builder.AppendLine(string.Format(OJK.N(123443), related.Id, lists.GetCMSListById(related.CMSListId).Name));
 				}
 			}
 			builder.AppendLine(OJK.N(123139));

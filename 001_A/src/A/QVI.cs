@@ -30,20 +30,5 @@ namespace A
 		{
 			return service.ResolveExternalRelatedCmsLists(instance);
 		}
-
-		internal static CMSList NU(this ICMSDataService service, Guid cmsListId)
-		{
-			return service.GetCMSListById(cmsListId);
-		}
-
-		internal static bool RU(this ICMSDataService service, object cmsList)
-		{
-			return service.LoadCMSListFromFile(cmsList);
-		}
-
-		internal static void VU(this ICMSDataService service, CMSList cmsList)
-		{
-			service.SaveCMSListToFile(cmsList);
-		}
 	}
 }

@@ -83,14 +83,6 @@ namespace A
 			get { return base.IsSharingEnabled; }
 		}
 
-		/// <summary>
-		/// Closes the widget once it has handed its result on (OnResult).
-		/// </summary>
-		protected void AGI()
-		{
-			OnResult();
-		}
-
 		protected override void OnCreateWidget()
 		{
 			base.OnCreateWidget();

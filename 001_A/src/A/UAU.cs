@@ -215,7 +215,7 @@ namespace A
         private NetworkRequest NextPageRequest(VimeoRootObject foundData, NetworkRequest dataObj)
         {
             return
-              dataObj.R(
+              dataObj.MakeNextRequest(
                 string.Format(BWU.J(110357),
                               baseUri,
                               foundData.paging.next));

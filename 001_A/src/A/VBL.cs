@@ -6,15 +6,6 @@ namespace Pelvedor
 	/// </summary>
 	internal partial class ArgumentStore
 	{
-		internal bool J(string key)
-		{
-			return Exists(key);
-		}
-
-		internal ArgumentStore J(string key, object value)
-		{
-			return Add(key, value);
-		}
 	}
 }
 

@@ -11,10 +11,5 @@ namespace A
 		internal XEI(string template = null) : base(template)
 		{
 		}
-
-		internal string GU(object instance = null)
-		{
-			return BuildText(instance);
-		}
 	}
 }

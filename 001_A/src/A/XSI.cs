@@ -20,7 +20,7 @@ namespace A
             StringBuilder outSB = new StringBuilder(); outSB.AppendLine("");
             outSB.AppendLine(WEB.U(492899));
             var service = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.ICMSDataService>();
-            var cmsList = service.NU(content.CMSListId);
+            var cmsList = service.GetCMSListById(content.CMSListId);
             // If the item's list cannot be found, the partial text is still logged before the
             // early return, so the missing lookup shows up in the log.
             if (null == cmsList)
@@ -39,7 +39,7 @@ namespace A
                 var cl = NAI.T(content, item, null);
                 if (null != cl)
                 {
-                    outSB.AppendLine(string.Format(WEB.U(493124), cl.Id, service.NU(cl.CMSListId).Name));
+                    outSB.AppendLine(string.Format(WEB.U(493124), cl.Id, service.GetCMSListById(cl.CMSListId).Name));
                 }
             }
 
@@ -49,7 +49,7 @@ namespace A
                 var cl = NAI.T(content, item, null);
                 if (null != cl)
                 {
-                    outSB.AppendLine(string.Format(WEB.U(493203), cl.Id, service.NU(cl.CMSListId).Name));
+                    outSB.AppendLine(string.Format(WEB.U(493203), cl.Id, service.GetCMSListById(cl.CMSListId).Name));
                 }
             }
 

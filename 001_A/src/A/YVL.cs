@@ -32,7 +32,7 @@ namespace A
         /// </summary>
         public override void QP(bool forceRefresh = false)
         {
-            if (Authenticator.C())
+            if (Authenticator.HasAccessToken())
             {
                 OnAuthenticated();
                 base.QP(forceRefresh);
@@ -47,7 +47,7 @@ namespace A
             }
             // After a successful login the load runs again, so a cached result may be delivered
             // twice; a failed login loads nothing further.
-            Authenticator.D(delegate(bool su)
+            Authenticator.GetAccessTokenAsync(delegate(bool su)
             {
                 if (su)
                 {

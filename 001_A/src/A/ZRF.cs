@@ -52,7 +52,7 @@ namespace A
 		{
 			// Always returns true so the action-bar handler can report the close as consumed.
 			CloseBroadcastReceiver.Send(Context);
-			OF();
+			OnResult();
 			return true;
 		}
 

@@ -10,38 +10,6 @@ namespace Pelvedor
 	/// </summary>
 	public partial class ApplicationInfo
 	{
-		internal List<CMSList> amn(Guid applicationItemId)
-		{
-			return GetCmsLists(applicationItemId);
-		}
-
-		internal List<CMSList> amm(Guid applicationItemId)
-		{
-			return GetCmsLists(applicationItemId);
-		}
-		/// <summary>FindById under the copies' name OT (MitaDex/Remote/WidgetCatalog, VisitPublication, OVL) and BV (WidgetCatalog.2, ReferenceController).</summary>
-		internal ApplicationItem OT(Guid id)
-		{
-			return FindById(id);
-		}
-
-		internal ApplicationItem BV(Guid id)
-		{
-			return FindById(id);
-		}
-
-		/// <summary>GetWebserviceByName under the copies' name OT (A/Pelvedor.cs; twin Logic/LogicContainer) and BV (WRIo, gazzo_, Scripting/FOI).
-		/// The other OT forms (a list, none) are not written.</summary>
-		internal AMWebservice OT(string name, StringComparison comparison)
-		{
-			return GetWebserviceByName(name, comparison);
-		}
-
-		internal AMWebservice BV(string name, StringComparison comparison)
-		{
-			return GetWebserviceByName(name, comparison);
-		}
-
 		/// <summary>GetWebserviceByName and FindByVariableName under the names of the script scopes (WsScope, RootScope).</summary>
 		internal AMWebservice TryGetWebservice(string name, StringComparison comparison)
 		{

@@ -27,12 +27,6 @@ namespace Pelvedor
             return CreateChild(caption, controllerType, appendToApp, dataObject, customProperties);
         }
 
-        /// <summary>UpdateFrom under the copies' name.</summary>
-        internal ApplicationItem ME(ApplicationItem other, bool excludeIsClientOnly = false, bool includeArguments = false, bool includeCustomProperties = true)
-        {
-            return UpdateFrom(other, excludeIsClientOnly, includeArguments, includeCustomProperties);
-        }
-
         /// <summary>Style under the copies' names (OT in the copies that call their screen base OO, DP in those that call it PN).</summary>
         internal Style OT
         {

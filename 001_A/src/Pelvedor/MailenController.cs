@@ -34,7 +34,7 @@ namespace Pelvedor
             if (intent != null)
             {
                 StartActivity(intent);
-                YBI();
+                OnResult();
             }
         }
     }

@@ -7,19 +7,5 @@ namespace Pelvedor
     /// </summary>
     internal partial class NetworkRequest
     {
-        public NetworkRequest R(string url)
-        {
-            return MakeNextRequest(url);
-        }
-
-        public NetworkRequest Z(string url)
-        {
-            return MakeNextRequest(url);
-        }
-
-        public NetworkRequest J(string url)
-        {
-            return MakeNextRequest(url);
-        }
     }
 }

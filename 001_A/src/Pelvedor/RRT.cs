@@ -5,9 +5,5 @@ namespace Pelvedor
 	/// </summary>
 	internal partial class ArgumentStore
 	{
-		internal ArgumentStore U(string key, object value)
-		{
-			return Add(key, value);
-		}
 	}
 }

@@ -8,11 +8,5 @@ namespace Pelvedor
 		{
 			get { return IsHosted; }
 		}
-
-		/// <summary>Shows the progress of an update in the status bar (ShowStatusBarProgressMessage).</summary>
-		internal void RU(int percentage, string message)
-		{
-			ShowStatusBarProgressMessage(percentage, message);
-		}
 	}
 }

@@ -165,11 +165,6 @@ namespace Pelvedor
 			return HasColor(key, inherit);
 		}
 
-		internal bool T(string key, bool inherit = true)
-		{
-			return HasColor(key, inherit);
-		}
-
 		internal Color ColorWithFallback(string key, Color fallback)
 		{
 			if (HasColor(key))

@@ -7,17 +7,5 @@ namespace Pelvedor.DataModel
 		{
 			return IsInRole(level);
 		}
-
-		/// <summary>IsInRole under the name of A/XUJ.</summary>
-		internal bool WL(Environment.AuthorizationLevel level)
-		{
-			return IsInRole(level);
-		}
-
-		/// <summary>Update under the name of A/EWN.</summary>
-		internal System.Threading.Tasks.Task OT()
-		{
-			return Update();
-		}
 	}
 }

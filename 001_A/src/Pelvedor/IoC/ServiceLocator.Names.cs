@@ -19,12 +19,5 @@ namespace Pelvedor.IoC
 		{
 			return Resolve<TService>(tag);
 		}
-
-		/// <summary>RemoveInstance under the name of KWB (a copy of Services/ApplicationSettingsService, which removes its
-		/// instance of the old application this way when the application changes).</summary>
-		internal void W(System.Type serviceType, object tag)
-		{
-			RemoveInstance(serviceType, tag);
-		}
 	}
 }
