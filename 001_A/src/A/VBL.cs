@@ -1,8 +1,8 @@
 namespace Pelvedor
 {
 	/// <summary>
-	/// Exists and Add of <see cref="ArgumentStore"/> under the name J that the copies give them; Get is
-	/// <see cref="A.VBLExtensions.J{T}"/>, an extension so that J(key, value) stays Add.
+	/// An empty piece of <see cref="ArgumentStore"/>; Get under the name J that the copies give it is
+	/// <see cref="A.VBLExtensions.J{T}"/>, an extension.
 	/// </summary>
 	internal partial class ArgumentStore
 	{

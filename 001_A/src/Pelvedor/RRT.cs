@@ -1,7 +1,7 @@
 namespace Pelvedor
 {
 	/// <summary>
-	/// Add of <see cref="ArgumentStore"/> under the name U that the copies give it.
+	/// An empty piece of <see cref="ArgumentStore"/>: the copies' name U for its Add is now written Add.
 	/// </summary>
 	internal partial class ArgumentStore
 	{

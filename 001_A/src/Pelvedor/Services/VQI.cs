@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Pelvedor.Services
 {
 	/// <summary>
-	/// The members of <see cref="IApplicationService"/> under the names that VQI's callers give them: XU the current
+	/// The members of <see cref="IApplicationService"/> under the names that the copies give them: XU the current
 	/// application, PU the installed applications, KI sets the current application, QI loads the list, D is the
 	/// current application's change event.
 	/// </summary>
