@@ -6,9 +6,9 @@ namespace A
 {
 	/// <summary>
 	/// MitaDex.DBHelper under the names that a copy of the framework in this folder gives its members: D turns
-	/// a table into objects (ConvertTo), C turns objects or a CMS list into a table (ConvertToDataTable) and,
-	/// given two tables, merges the changes into the first (MergeTable, the count of changed rows), R merges
-	/// on the given key columns, ads describes a data set for the log (Describe).
+	/// a table into objects (ConvertTo), C turns objects into a table (ConvertToDataTable), R merges the changes
+	/// of one table into another on the given key columns (MergeTable, the count of changed rows), ads describes
+	/// a data set for the log (Describe).
 	/// </summary>
 	internal static class AN
 	{

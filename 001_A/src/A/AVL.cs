@@ -4,8 +4,7 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members: D with
-	/// an image id, a size, an application and the icon flag is the address of the image (GetImageUrl);
+	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members:
 	/// MitaDex and IsTablet keep their names.
 	/// </summary>
 	internal static class AVL

@@ -4,9 +4,8 @@ namespace A
 {
 	/// <summary>
 	/// The argument checks under the name that a copy of the framework in this folder gives <see
-	/// cref="Pelvedor.Guard"/>: N is NotNull (with only values it checks each of them, as the callers
-	/// hand it a whole array), Q is ArgumentNotNull, I is NotNullOrEmpty for a text and NotEqual for a
-	/// number, U is ArgumentNotNullOrEmpty and G checks that a type derives from the given base type.
+	/// cref="Pelvedor.Guard"/>: N is NotNull for each of the values (the callers hand it a whole array),
+	/// Q is ArgumentNotNull, U is ArgumentNotNullOrEmpty and G checks that a type derives from the given base type.
 	/// </summary>
 	internal static class BHI
 	{

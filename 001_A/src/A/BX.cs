@@ -5,12 +5,9 @@ namespace A
 {
 	/// <summary>
 	/// Pelvedor.UIManager under the names that copies of the framework in this folder give its members:
-	/// IL with an action runs it on the main thread (Execute: inline when on it, as the framework's own copies
-	/// of these screens call it), agy creates the screen fragment of an item
-	/// (CreateForm), H is the event raised when navigation gestures are switched on or off
-	/// (OnNavigationGesturesChanged). f_ is AllowRotation, e_ FullScreen, g_ NavigationGesturesEnabled, N the
-	/// back-pressed handlers (OnBackPressedAction), C the keyboard event (OnKeyboardChanged) and ahc NavigateTo
-	/// with a destination string.
+	/// H is the event raised when navigation gestures are switched on or off (OnNavigationGesturesChanged).
+	/// f_ is AllowRotation, e_ FullScreen, g_ NavigationGesturesEnabled, N the back-pressed handlers
+	/// (OnBackPressedAction) and C the keyboard event (OnKeyboardChanged).
 	/// </summary>
 	internal static class BX
 	{

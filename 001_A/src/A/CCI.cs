@@ -3,9 +3,8 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// Pelvedor.TextTemplate under the names that copies of the framework in this folder give it: a template
-	/// text whose placeholders PI fills from the given object (BuildText), as the framework's DataManager
-	/// does for a caption with new TextTemplate(caption).BuildText(item).
+	/// Pelvedor.TextTemplate under the name that copies of the framework in this folder give it: a template
+	/// text whose placeholders BuildText fills from the given object.
 	/// </summary>
 	internal class CCI : TextTemplate
 	{

@@ -5,8 +5,7 @@ namespace A
 {
 	/// <summary>
 	/// <see cref="PelvedorAndroidExtensions"/> under the names that copies of the framework in this folder call it by
-	/// (the files whose hidden strings are BWU's): G is SetSibling, SetSelectedObject, DisplayAt and IsResource; abl
-	/// GetSelectedObject, abo GetTopImageUrl, abp SetSimpleBackgroundStyling.
+	/// (the files whose hidden strings are BWU's): G with a fragment is DisplayAt.
 	/// </summary>
 	internal static class CUJ
 	{

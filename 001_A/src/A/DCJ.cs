@@ -7,8 +7,7 @@ namespace A
 {
 	/// <summary>
 	/// <see cref="ColorUtil"/> under the names that copies of the framework in this folder call it by (the files whose
-	/// hidden strings are BWU's): T is FromAlpha (a fraction), FromHex and CreateColorStateList; U is ToHex and
-	/// ColorWithAlpha (a fraction).
+	/// hidden strings are BWU's): T with colour states is CreateColorStateList.
 	/// </summary>
 	internal static class DCJ
 	{

@@ -4,9 +4,7 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// <see cref="DataExtensions"/> under the names that other copies of the framework in this folder (ZIK,
-	/// LUI, DateTimeHelper, Utilities) give its members, as NDL does for others: N strips
-	/// HTML tags, O decodes HTML entities, Y writes a date with its time, T the date alone, X the time alone.
+	/// DataExtensions.FromIndex under the name O that copies of the framework in this folder give it.
 	/// </summary>
 	internal static class EWI
 	{

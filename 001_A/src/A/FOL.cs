@@ -3,8 +3,7 @@ namespace A
 	/// <summary>
 	/// Pelvedor.PropertyBag (a text dictionary that ignores the case of its keys) under the names that copies
 	/// of the framework in this folder give its members: N adds a value and returns the bag (Add), or, given a
-	/// text with line and cell separators, reads one (From); T writes it back with the same separators
-	/// (ToCsv); hqi is the empty bag.
+	/// text with line and cell separators, reads one (From); hqi is the empty bag.
 	/// </summary>
 	internal class FOL : Pelvedor.PropertyBag
 	{

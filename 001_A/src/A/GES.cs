@@ -5,9 +5,8 @@ using MitaDex;
 namespace A
 {
 	/// <summary>
-	/// The database-value conversions of MitaDex.Global under the names that a copy of the framework in
-	/// this folder gives them, in ZRI's numbering (ams DBGuid, amu DBInt, amv DBString). Q reads the
-	/// first field of a table.
+	/// MitaDex.Global.FirstField for a table under the name Q that a copy of the framework in this folder
+	/// gives it.
 	/// </summary>
 	internal static class GES
 	{

@@ -2,7 +2,7 @@ namespace A
 {
 	/// <summary>
 	/// The argument checks under the name that copies of the framework in this folder (XmlNamespaceMapping, ContentView, PRO, YTY) give
-	/// <see cref="Pelvedor.Arg"/>: O is NotNull (with only values it checks each of them), Y is NotNullOrEmpty for a text.
+	/// <see cref="Pelvedor.Arg"/>: O is NotNull for each of the values.
 	/// </summary>
 	internal static class GIY
 	{

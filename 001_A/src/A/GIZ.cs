@@ -2,7 +2,7 @@ namespace A
 {
 	/// <summary>
 	/// The argument checks under the name that copies of the framework in this folder (ServiceInfo, TimeoutWebClient) give
-	/// <see cref="Pelvedor.Arg"/>: H is NotNull (with only values it checks each of them), Z is NotNullOrEmpty for a text.
+	/// <see cref="Pelvedor.Arg"/>: H is NotNull for each of the values.
 	/// </summary>
 	internal static class GIZ
 	{

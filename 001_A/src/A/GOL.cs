@@ -5,9 +5,8 @@ using MitaDex;
 namespace A
 {
 	/// <summary>
-	/// The database-value conversions of MitaDex.Global under the names that a copy of the framework in
-	/// this folder gives them, in the numbering that ZRI uses too (ams DBGuid, amu DBInt, amv DBString,
-	/// anc DBDouble). U reads a flag and Y the first field of a table.
+	/// MitaDex.Global.FirstField for a table under the name Y that a copy of the framework in this folder
+	/// gives it.
 	/// </summary>
 	internal static class GOL
 	{

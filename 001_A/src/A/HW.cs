@@ -5,9 +5,8 @@ using MitaDex;
 namespace A
 {
 	/// <summary>
-	/// The database-value conversions of MitaDex.Global under the names that a copy of the framework in
-	/// this folder gives them (aeo is DBString, aen DBInt, ael DBGuid, ...: Global's methods in one
-	/// sequence, as the callers show by the types they take: a date, a Guid, a count, a flag).
+	/// MitaDex.Global.FirstField (of a row, a table or a table of a data set) under the name T that a copy of
+	/// the framework in this folder gives it.
 	/// </summary>
 	internal static class HW
 	{

@@ -4,9 +4,8 @@ namespace A
 {
 	/// <summary>
 	/// The argument checks under the name that a copy of the framework in this folder gives <see
-	/// cref="Pelvedor.Guard"/>: Z is NotNull (with only values it checks each of them), Q is
-	/// NotNullOrEmpty and C is NotEqual (the view-id attributes check their id against 0, by the
-	/// parameter names O, Q and N).
+	/// cref="Pelvedor.Guard"/>: Z is NotNull for each of the values and C is NotEqual (the view-id attributes
+	/// check their id against 0, by the parameter names O, Q and N).
 	/// </summary>
 	internal static class IAC
 	{

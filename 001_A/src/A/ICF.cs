@@ -5,9 +5,8 @@ namespace A
 {
 	/// <summary>
 	/// Helpers under the names that other copies in this folder (ColorUtils, oHF, BRF, NNF, Int_MoreD2) call them by. The
-	/// twins say which: Z is the empty-text test (oHF against Widgets/LCQRCodeScannerControl, which skips an empty scan the
-	/// same way), D with a dictionary and a key its value or the default (Int_MoreD2 against Widgets/DataList/DLControl,
-	/// which restores a saved data container so).
+	/// twin says which: D with a dictionary and a key is its value or the default (Int_MoreD2 against
+	/// Widgets/DataList/DLControl, which restores a saved data container so).
 	/// </summary>
 	internal static class ICF
 	{

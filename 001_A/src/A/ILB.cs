@@ -4,8 +4,7 @@ namespace A
 {
 	/// <summary>
 	/// The argument checks under the name that a copy of the framework in this folder gives <see
-	/// cref="Pelvedor.Guard"/>: C is NotNull (with only values it checks each of them) and Z is
-	/// NotNullOrEmpty.
+	/// cref="Pelvedor.Guard"/>: C is NotNull for each of the values.
 	/// </summary>
 	internal static class ILB
 	{

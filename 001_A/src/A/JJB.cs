@@ -4,9 +4,8 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// The device facts and stored settings of <see cref="SystemInfo"/> under the names that a copy of the
-	/// framework in A/ gives them (the copies of Log, of the settings and of the user's login): QC loads a
-	/// setting with its default, EC saves one, the rest are SystemInfo's own properties.
+	/// The device facts of <see cref="SystemInfo"/> under the names that a copy of the framework in A/ gives them
+	/// (the copies of Log, of the settings and of the user's login): SystemInfo's own properties.
 	/// </summary>
 	internal static class JJB
 	{

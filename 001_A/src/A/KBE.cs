@@ -2,8 +2,7 @@ namespace A
 {
 	/// <summary>
 	/// The property bag under the names that A/EQW (the live chat copy) gives it: a <see cref="Pelvedor.PropertyBag"/>
-	/// whose Add is named W, whose From (text split into lines and cells) is the static W, and whose ToCsv is V,
-	/// so that a bag written with V is read back with W and the same separators.
+	/// whose Add is named W and whose From (text split into lines and cells) is the static W.
 	/// </summary>
 	internal class KBE : Pelvedor.PropertyBag
 	{

@@ -4,7 +4,7 @@ namespace A
 {
 	/// <summary>
 	/// The Instagram access token under the name of A's Instagram copies (YVL, a copy of Pelvedor.InstagramDataSource;
-	/// WVL): Pelvedor's InstagramAccess, with C and D the two calls that Pelvedor.InstagramDataSource makes on it.
+	/// WVL): Pelvedor's InstagramAccess.
 	/// </summary>
 	internal sealed class KNN : Pelvedor.Dataconnectors.Instagram.InstagramAccess
 	{

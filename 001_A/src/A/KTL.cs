@@ -2,8 +2,7 @@ namespace A
 {
 	/// <summary>
 	/// The argument checks under the names that a copy of the framework in this folder gives
-	/// <see cref="Pelvedor.Guard"/>: D is NotNull (with only values it checks each of them), C is
-	/// NotNullOrEmpty for a text.
+	/// <see cref="Pelvedor.Guard"/>: D is NotNull for each of the values.
 	/// </summary>
 	internal static class KTL
 	{

@@ -4,8 +4,7 @@ namespace A
 {
 	/// <summary>
 	/// Pelvedor.FacebookAccess under the names that A/A.cs's Facebook providers give their session (handed to
-	/// FacebookRequest as its authentication): R the access token, D whether there is one, aiw the text of a failed
-	/// request's error.
+	/// FacebookRequest as its authentication): R the access token, D whether there is one.
 	/// </summary>
 	internal sealed class KZ : FacebookAccess
 	{

@@ -4,9 +4,7 @@ namespace A
 {
 	/// <summary>
 	/// The argument checks under the name that a copy of the framework in this folder gives <see
-	/// cref="Pelvedor.Guard"/>: G is NotNull (with only values it checks each of them), J is
-	/// NotNullOrEmpty, T is NotEqual (as the plain copies check a resource id against 0) and D is
-	/// AtLeast (an index from 0 on).
+	/// cref="Pelvedor.Guard"/>: G is NotNull for each of the values and D is AtLeast (an index from 0 on).
 	/// </summary>
 	internal static class LST
 	{

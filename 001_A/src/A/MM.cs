@@ -4,9 +4,8 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// The runtime and the UI thread under the names that copies of the framework in this folder give them:
-	/// AZ is the running runtime (RuntimeBase.Base, null before one starts), ND posts an action to the main
-	/// thread (UIManager.Post), agy creates the screen fragment of an item (UIManager.CreateForm).
+	/// The running runtime under the name that copies of the framework in this folder give it: AZ is
+	/// RuntimeBase.Base (null before one starts).
 	/// </summary>
 	internal static class MM
 	{

@@ -5,8 +5,7 @@ namespace A
 {
 	/// <summary>
 	/// <see cref="Widget"/> under the names that a copy of the framework in this folder gives its members:
-	/// U is the Application widget name (the root child holding the app-wide settings), Z finds a view by
-	/// name, H a data connector by name and data source id.
+	/// U is the Application widget name (the root child holding the app-wide settings).
 	/// </summary>
 	internal static class NZT
 	{

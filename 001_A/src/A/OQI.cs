@@ -2,8 +2,7 @@ namespace A
 {
 	/// <summary>
 	/// The argument checks under the name that copies of the framework in this folder (EnumerableExtensions,
-	/// LabeledValueSet, WBI) give <see cref="Pelvedor.Guard"/>: J is NotNull (with only values it checks each
-	/// of them), I is NotNullOrEmpty for a text and AtMost for a number, W is AtLeast.
+	/// LabeledValueSet, WBI) give <see cref="Pelvedor.Guard"/>: J is NotNull for each of the values.
 	/// </summary>
 	internal static class OQI
 	{

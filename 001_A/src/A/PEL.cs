@@ -2,9 +2,7 @@ namespace A
 {
 	/// <summary>
 	/// The argument checks under the name that copies of the framework in this folder give <see
-	/// cref="Pelvedor.Guard"/>: Q is NotNull (with only values it checks each of them), N is NotNullOrEmpty
-	/// for a text, T is NotEqual for a number and X is AtLeast;
-	/// C checks that a type derives from another (Arg.IsSubclassOfType, as TypeSignature checks an attribute type).
+	/// cref="Pelvedor.Guard"/>: Q is NotNull for each of the values.
 	/// </summary>
 	internal static class PEL
 	{

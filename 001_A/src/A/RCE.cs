@@ -2,7 +2,7 @@ namespace A
 {
 	/// <summary>
 	/// The argument checks under the name that copies of the framework in this folder (WYW, RQW, EGW) give
-	/// <see cref="Pelvedor.Arg"/>: I is NotNull (with only values it checks each of them), W is NotNullOrEmpty for a text.
+	/// <see cref="Pelvedor.Arg"/>: I is NotNull for each of the values.
 	/// </summary>
 	internal static class RCE
 	{

@@ -7,8 +7,7 @@ namespace A
 {
 	/// <summary>
 	/// <see cref="DataManager"/> under the names that a copy of the framework in this folder gives its members
-	/// (the favourites store and DAN): arm reads a local CMS list by its id, Z saves a list, finds a property of
-	/// a type by name, or reads a field of a content item.
+	/// (the favourites store and DAN): Z reads a field of a content item.
 	/// </summary>
 	internal static class UUA
 	{

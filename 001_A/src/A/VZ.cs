@@ -5,8 +5,7 @@ namespace A
 {
 	/// <summary>
 	/// <see cref="PelvedorAndroidExtensions"/> under the names that copies of the framework in this folder call it by
-	/// (the files whose hidden strings are OJK's): Q is AppendToApp, SetSibling, SetSelectedObject and DisplayAt; ajl
-	/// GetSelectedObject, ajo GetTopImageUrl, ajp SetSimpleBackgroundStyling; N Invalidate and CanColor; T IsInvalid.
+	/// (the files whose hidden strings are OJK's): Q with a fragment is DisplayAt.
 	/// </summary>
 	internal static class VZ
 	{

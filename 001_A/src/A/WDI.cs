@@ -6,8 +6,7 @@ namespace A
 {
 	/// <summary>
 	/// <see cref="DataExtensions"/> under the names that copies of the framework in this folder call it by (the files
-	/// whose hidden strings are WEB's): apq is ToJavaDate and W ToMilisecondTime (CalendarService and RLU, as the
-	/// framework's CalendarService and ImageUtils), Z reads a list or a dictionary with a default (GetOrDefault).
+	/// whose hidden strings are WEB's): Z reads a list or a dictionary with a default (GetOrDefault).
 	/// </summary>
 	internal static class WDI
 	{

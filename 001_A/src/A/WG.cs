@@ -5,8 +5,8 @@ namespace A
 {
 	/// <summary>
 	/// <see cref="SystemExtensions"/> under the names that copies of the framework in this folder give its
-	/// members: Q and N call an action, function or event when it is set (Dispatch), Q with a list of values
-	/// tells whether a value is one of them (In), T tells whether a text is missing or empty.
+	/// members: Q and N call a function, action or event when it is set (Dispatch), Q with a list of values
+	/// tells whether a value is one of them (In).
 	/// </summary>
 	internal static class WG
 	{

@@ -4,7 +4,7 @@ namespace A
 {
 	/// <summary>
 	/// The name that copies (AppEnvironment, AppState.2, EAT) give the runtime: IU is the running
-	/// RuntimeBase.Base, FU starts an application (RuntimeBase.StartApplication).
+	/// RuntimeBase.Base.
 	/// </summary>
 	internal static class WP
 	{

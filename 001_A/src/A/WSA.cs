@@ -4,8 +4,7 @@ namespace A
 {
 	/// <summary>
 	/// The xml helpers under the name that copies of the framework in this folder (LWA, KBA, QTA, Pelvedor's DAN) give
-	/// <see cref="Pelvedor.XmlHelper"/>: J is Deserialze (xml text to an object), N is GetAttributeValues (an attribute of an
-	/// element, or the default when it is missing).
+	/// <see cref="Pelvedor.XmlHelper"/>: J is Deserialze (xml text to an object).
 	/// </summary>
 	internal static class WSA
 	{

@@ -2,8 +2,7 @@ namespace A
 {
 	/// <summary>
 	/// The argument check under the name that a copy of the framework in this folder gives <see
-	/// cref="Pelvedor.Guard"/>: J is NotNull, for one named value, and for each of a whole array of values; V checks that a type
-	/// derives from another (Arg.IsSubclassOfType, as TypeSignature checks an attribute type).
+	/// cref="Pelvedor.Guard"/>: J is NotNull for each of a whole array of values.
 	/// </summary>
 	internal static class YEA
 	{
