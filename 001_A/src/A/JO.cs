@@ -6,8 +6,7 @@ namespace A
 {
 	/// <summary>
 	/// <see cref="UIManager"/> under the names that other copies (JVC, GVC, _ExtensionRegex's CommentProvider,
-	/// MediaDownloader) call it by, as <see cref="OG"/> and <see cref="BX"/> do for theirs. The twins say which: WC runs an
-	/// action on the main thread (Execute, as Widgets/CommentsController re-enables its send button and ONL's BX.IL binds),
+	/// MediaDownloader) call it by, as <see cref="OG"/> and <see cref="BX"/> do for theirs. The twins say which:
 	/// e_ and d_ are AllowRotation and FullScreen (JVC against Photo2Slider: rotation allowed while shown, full screen in
 	/// landscape, both restored on hide), LC with a function reads a value on the main thread (RunOnUiThreadAsync).
 	/// </summary>

@@ -6,8 +6,7 @@ namespace A
 {
 	/// <summary>
 	/// The name that copies (the content locks FZN, JZN, TZN; YUN, WebPageView, ZKL, QRHistoryPage, MessagesPage)
-	/// give the alert dialogs, Pelvedor.DWAlertView: Q is Show with a title and message (and what to do on OK),
-	/// N is Show on a context with one button and its handler.
+	/// give the alert dialogs, Pelvedor.DWAlertView: N is Show on a context with one button and its handler.
 	/// </summary>
 	internal static class NS
 	{

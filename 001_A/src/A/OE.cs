@@ -5,9 +5,7 @@ namespace A
 {
 	/// <summary>
 	/// <see cref="UIManager"/> under the names that copies of the framework in this folder call it by (the files whose
-	/// hidden strings are IPC's): C runs an action on the UI thread (Execute), pops an item (Pop) or checks the
-	/// thread (CheckRunningOnUI); D posts (Post), starts an intent, finds a screen (GetReference) or goes back (Back);
-	/// R HideKeyboard, Z Display, jfg NavigateTo, jfd CreateForm, jfm UnparkWebView; b_, c_, d_ the FullScreen,
+	/// hidden strings are IPC's): D finds a screen (GetReference); b_, c_, d_ the FullScreen,
 	/// AllowRotation and NavigationGesturesEnabled flags.
 	/// </summary>
 	internal static class OE

@@ -6,9 +6,8 @@ namespace A
 	/// <summary>
 	/// <see cref="UIManager"/> under the names that other copies (FYQ, XIQ, DeviceService, the framework's ContentActivity
 	/// and Scripting/DWScriptModule, the contact scan of 5a5a976b-...-fixed) call it by, as <see cref="BX"/>, <see cref="HM"/>
-	/// and <see cref="SF"/> do for theirs. The twins say which: FYQ against InternalChatConversationController (XQ runs an
-	/// action on the main thread, as BX.IL; AQ with an action posts it), DeviceService against Services/UIService (vq makes
-	/// the screen of an item to show as a modal view), DWScriptModule's open (AQ with a url is OpenUrl, its flags in order).
+	/// and <see cref="SF"/> do for theirs. The twins say which: DWScriptModule's open (AQ with a url is OpenUrl, its flags
+	/// in order).
 	/// </summary>
 	internal static class OG
 	{

@@ -6,11 +6,8 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// The application's file store, <see cref="FileManager"/>, under the names that a copy of the
-	/// framework in A/ gives it. A/UCT, another copy of FileManager, shows the grouping: one name (J
-	/// here, Q there) covers loading, saving and collecting blobs, I loads an encrypted blob, and the
-	/// numbered names follow FileManager's order (ang the existence check, anh the delete, ani the
-	/// delete of a single path, anf the bundled resource text).
+	/// The application's file store, <see cref="FileManager"/>, under the name that a copy of the
+	/// framework in A/ gives it: J deletes the blobs that match a wildcard, except the files named (DeleteBlob).
 	/// </summary>
 	internal static class RIL
 	{

@@ -6,11 +6,10 @@ namespace A
 {
 	/// <summary>
 	/// Extensions of the framework under the names that copies in this folder call them by (the files whose hidden
-	/// strings are BWU's; the arguments tell which): G calls an action, function or event when it is set
-	/// (<see cref="SystemExtensions.Dispatch(Action)"/>), reads a dictionary with a default
+	/// strings are BWU's; the arguments tell which): G calls a function or event when it is set
+	/// (<see cref="SystemExtensions.Dispatch{TResult}(Func{TResult})"/>), reads a dictionary with a default
 	/// (<see cref="DataExtensions.GetOrDefault"/>) or hands an object of the given type to an action
-	/// (<see cref="Pelvedor.AndroidExtensions.Is{T}(object, Action{T})"/>); J keeps the old value for a negative one
-	/// (DefaultIfNegative); T tells whether a text is missing or empty.
+	/// (<see cref="Pelvedor.AndroidExtensions.Is{T}(object, Action{T})"/>).
 	/// </summary>
 	internal static class SUJ
 	{

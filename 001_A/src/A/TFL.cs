@@ -5,8 +5,8 @@ namespace A
 {
 	/// <summary>
 	/// Pelvedor.AppData under the names that other copies (the framework's Widgets/Views/DataListView and CmsPhotoSource,
-	/// LocationMapViewHandler) give its members, as <see cref="MRT"/> and <see cref="UBL"/> do for theirs: VE is the image
-	/// address of an image id (GetImageUrl), MitaDex the app manager and InLiveviewSession keeps its name.
+	/// LocationMapViewHandler) give its members, as <see cref="MRT"/> and <see cref="UBL"/> do for theirs: MitaDex the
+	/// app manager and InLiveviewSession keeps its name.
 	/// </summary>
 	internal static class TFL
 	{

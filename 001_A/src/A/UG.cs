@@ -6,9 +6,8 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// <see cref="ColorUtil"/> under the names that copies of the framework give its members: Q reads a colour
-	/// from hex, takes a colour at a fraction of full alpha, mixes two colours, builds a colour state list or
-	/// finds a style's primary colour; N writes a colour as hex.
+	/// <see cref="ColorUtil"/> under the name that copies of the framework give one of its members: Q builds a
+	/// colour state list.
 	/// </summary>
 	internal static class UG
 	{

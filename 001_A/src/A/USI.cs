@@ -5,8 +5,8 @@ namespace A
 {
 	/// <summary>
 	/// The device facts and stored settings of <see cref="SystemInfo"/> under the names that a copy of the
-	/// framework in A/ gives them: YU loads a setting with its default, KU saves one (and with only the
-	/// key loads it, with a list of keys clears them), the rest are SystemInfo's own properties.
+	/// framework in A/ gives them: KU with a list of keys clears those settings, the rest are SystemInfo's own
+	/// properties.
 	/// </summary>
 	internal static class USI
 	{

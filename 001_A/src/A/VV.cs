@@ -3,10 +3,9 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// <see cref="RuntimeBase"/> under the names that copies of the framework in this folder give its static
-	/// members: SB is the running runtime (Base, whose SingleAppMode and SimulatorConfiguration the log and the
-	/// paths read), PB() clears it when the environment switches (as MitaDexManager.SwitchEnvironment calls
-	/// ClearInstance), PB(application, ...) starts an installed application.
+	/// <see cref="RuntimeBase"/> under the name that copies of the framework in this folder give its static
+	/// member: SB is the running runtime (Base, whose SingleAppMode and SimulatorConfiguration the log and the
+	/// paths read).
 	/// </summary>
 	internal static class VV
 	{

@@ -7,8 +7,8 @@ namespace A
 {
 	/// <summary>
 	/// <see cref="GlobalExtensions"/> under the name that copies of the framework in this folder give all its members
-	/// (the files whose hidden strings are OJK's; the arguments tell which): Q is GetChildren, GetHashCodeSafe,
-	/// AppendLine, Randomize, IfNotNullEmpty and SelectTokenEx. A text passed alone is hashed, as the copies do
+	/// (the files whose hidden strings are OJK's; the arguments tell which): Q is GetHashCodeSafe,
+	/// AppendLine and Randomize. A text passed alone is hashed, as the copies do
 	/// (Q(OJK.N(...)) goes into HashHelper.CombineHash), not shuffled as a sequence of characters.
 	/// </summary>
 	internal static class WSL

@@ -10,7 +10,7 @@ namespace A
 	/// <summary>
 	/// <see cref="DrawableCache"/> under the name that other copies in this folder (CKK, WUN, ZHN, THN, HLL, HybridBrowserHost)
 	/// call it by: G loads the drawable of an image address, awaited (LoadDrawableAsync, as Widgets/DataList/DLMapsControl
-	/// loads its marker icons where ZHN calls G) or handed to a callback (LoadDrawable, its arguments in the same order).
+	/// loads its marker icons where ZHN calls G).
 	/// </summary>
 	internal static class XE
 	{

@@ -9,7 +9,7 @@ namespace A
 	/// A/ gives them. The copies number Global's methods in one sequence (ams, amt, amu, ...); the
 	/// callers show which is which (a date, a Guid, a count, a price), and the copies that use the other
 	/// numbering of the sequence (PHB, WWA, VVI) name each of them one step lower. T reads a flag and
-	/// Y the first row or field of a result.
+	/// Y the first field of a result.
 	/// </summary>
 	internal static class ZRI
 	{

@@ -5,8 +5,7 @@ using Pelvedor.DataModel;
 namespace Pelvedor
 {
 	/// <summary>
-	/// GetCmsLists under the names of the copies: amn (ComponentModel, HybridBrowserHost, WidgetFoto2Control) and
-	/// amm (IMI, CMSPagerFragment; IMI's lookup is the twin of ComponentModel's).
+	/// ApplicationInfo's members under the names of the script scopes.
 	/// </summary>
 	public partial class ApplicationInfo
 	{

@@ -1,6 +1,6 @@
 namespace Pelvedor
 {
-	/// <summary>RuntimeBase's members under the names the copies in A/ call them (WP.IU).</summary>
+	/// <summary>RuntimeBase's IsHosted under the name the copies in A/ call it (WP.IU).</summary>
 	internal partial class RuntimeBase
 	{
 		/// <summary>Whether the app runs hosted in the previewer (IsHosted).</summary>
