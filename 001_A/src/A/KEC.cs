@@ -141,7 +141,7 @@ namespace A
                     }
                 }
             }
-            finally { ERC.CQ(MGB.Q(495790), new object[] { Pelvedor.Util.BytesSize(totalBytes), Pelvedor.SharedUtil.DurationSince(started), fileCount, directoryCount }); }
+            finally { Log.Info(MGB.Q(495790), new object[] { Pelvedor.Util.BytesSize(totalBytes), Pelvedor.SharedUtil.DurationSince(started), fileCount, directoryCount }); }
         }
         private static bool IsWithinDirectory(string baseDir, string path)
         {

@@ -167,7 +167,7 @@ namespace A
             try {
                 var frames = new StackTrace(skipFrames + 1, true).GetFrames();
                 if (exception != null) {
-					WSL.Q(builder, OJK.N(123622), new object[]{
+					GlobalExtensions.AppendLine(builder, OJK.N(123622), new object[]{
 						exception.GetType().Name, BasicExtensions.OrWhenNullOrEmpty(exception.StackTrace, OJK.N(123669))
 					});
                 }
@@ -222,7 +222,7 @@ namespace A
                               orderby parameter.Position
                               select parameter;
 
-                    WSL.Q(builder, withFileInfo ? OJK.N(123795) : OJK.N(123756), 
+                    GlobalExtensions.AppendLine(builder, withFileInfo ? OJK.N(123795) : OJK.N(123756), 
                         new object[] { 
                             fileInfo, modifiers, PZL.GetTypeName(method.DeclaringType), 
                             method.Name.Equals(OJK.N(123844), StringComparison.OrdinalIgnoreCase) ? 
@@ -240,7 +240,7 @@ namespace A
                 }
             }
             catch (System.Exception error) {
-				WSL.Q(builder, OJK.N(123866), new object[]{
+				GlobalExtensions.AppendLine(builder, OJK.N(123866), new object[]{
 					error.ToString()
 				});
 			}

@@ -159,12 +159,12 @@ namespace A
 
 		public static void ReportError(String format, params Object[] args)
 		{
-		   var message = YYZ.Z(format, args);
+		   var message = Logger.Error(format, args);
 		}
 
 		public static void ReportWarning(String format, params Object[] args)
 		{
-		   var message = YYZ.Z(format, args);
+		   var message = Logger.Error(format, args);
 		}
 
 		public Scope scope { get { return currentScope; } set { currentScope = value; } }

@@ -61,15 +61,5 @@ namespace A
 		{
 			return value.DBDateTimeNull();
 		}
-
-		internal static object X(DataRow row, params string[] fields)
-		{
-			return Global.FirstField(row, fields);
-		}
-
-		internal static object X(DataSet data, string table, params string[] fields)
-		{
-			return Global.FirstField(data, table, fields);
-		}
 	}
 }

@@ -84,12 +84,12 @@ namespace A
             // A null Tag contributes 0 in its slot, so a tagless key always hashes from the pair
             // (Type hash, 0).
             if (this.Tag != null)
-                this.HashCode = PIZ.H(new int[] {
+                this.HashCode = Pelvedor.HashHelper.CombineHash(new int[] {
                     this.Type.GetHashCode(),
                     this.Tag.GetHashCode()
                 });
             else
-                this.HashCode = PIZ.H(new int[] {
+                this.HashCode = Pelvedor.HashHelper.CombineHash(new int[] {
                     this.Type.GetHashCode(),
                     0
                 });

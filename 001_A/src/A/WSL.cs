@@ -18,11 +18,6 @@ namespace A
 			return GlobalExtensions.GetHashCodeSafe(instance);
 		}
 
-		internal static StringBuilder Q(StringBuilder sb, string frmt, params object[] args)
-		{
-			return GlobalExtensions.AppendLine(sb, frmt, args);
-		}
-
 		internal static IEnumerable<T> Q<T>(IEnumerable<T> target)
 		{
 			return GlobalExtensions.Randomize(target);

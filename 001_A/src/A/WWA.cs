@@ -66,15 +66,5 @@ namespace A
 		{
 			return value.DBDateTimeNull();
 		}
-
-		internal static object T(DataTable table, params string[] fields)
-		{
-			return Global.FirstField(table, fields);
-		}
-
-		internal static object T(DataSet data, string table, params string[] fields)
-		{
-			return Global.FirstField(data, table, fields);
-		}
 	}
 }

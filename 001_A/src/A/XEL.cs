@@ -13,10 +13,5 @@ namespace A
 		{
 			return ApplicationItemExtensions.GetArgument(item, key, defaultValue);
 		}
-
-		internal static int Q(params int[] hashCodes)
-		{
-			return HashHelper.CombineHash(hashCodes);
-		}
 	}
 }

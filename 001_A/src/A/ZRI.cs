@@ -72,20 +72,5 @@ namespace A
 		{
 			return value.DBDateTimeNull();
 		}
-
-		internal static object Y(DataRow row, params string[] fields)
-		{
-			return Global.FirstField(row, fields);
-		}
-
-		internal static object Y(DataTable table, params string[] fields)
-		{
-			return Global.FirstField(table, fields);
-		}
-
-		internal static object Y(DataSet data, string table, params string[] fields)
-		{
-			return Global.FirstField(data, table, fields);
-		}
 	}
 }
