@@ -7,8 +7,7 @@ namespace A
 	/// <summary>
 	/// MitaDex.DBHelper under the names that a copy of the framework in this folder gives its members: D turns
 	/// a table into objects (ConvertTo), C turns objects into a table (ConvertToDataTable), R merges the changes
-	/// of one table into another on the given key columns (MergeTable, the count of changed rows), ads describes
-	/// a data set for the log (Describe).
+	/// of one table into another on the given key columns (MergeTable, the count of changed rows).
 	/// </summary>
 	internal static class AN
 	{
@@ -25,11 +24,6 @@ namespace A
 		internal static int R(DataTable source, DataTable changes, string[] primaryKey)
 		{
 			return DBHelper.MergeTable(source, changes, primaryKey);
-		}
-
-		internal static string ads(DataSet dataSet)
-		{
-			return dataSet.Describe();
 		}
 	}
 }

@@ -398,7 +398,7 @@ namespace A{
 
 					// Rows that are flagged deleted and are not in the target are skipped, not
 					// added and not counted.
-					if (deletedIndex < 0 || !ZRI.T( sourceRow[ deletedIndex])) {
+					if (deletedIndex < 0 || !global::MitaDex.Global.DBBool( sourceRow[ deletedIndex])) {
 
 						targetRow = target.NewRow();
 
@@ -417,7 +417,7 @@ namespace A{
 				}else{
 
 					if (deletedIndex >= 0){
-						if (ZRI.T( sourceRow[deletedIndex])) {
+						if (global::MitaDex.Global.DBBool( sourceRow[deletedIndex])) {
 							target.Rows.Remove(targetRow);
 							counts[2]++;
 							continue;
@@ -493,7 +493,7 @@ namespace A{
 				if (deletedIndex >= 0) {
 					rows.Clear();
 					foreach( DataRow row in table.Rows) {
-						if (ZRI.T( row[deletedIndex])) {
+						if (global::MitaDex.Global.DBBool( row[deletedIndex])) {
 							rows.Add( row);
 						}
 					}

@@ -27,7 +27,7 @@ namespace A
 			object   value;
 			if (results.TryGetValue("Success", out value))
 			{
-				if (WWA.Z(value)) { if (successAction != null) successAction.PA(scope, callback); }
+				if (global::MitaDex.Global.DBBool(value)) { if (successAction != null) successAction.PA(scope, callback); }
 				else if (failureAction != null) failureAction.PA(scope, callback);
 			}
 		}
@@ -108,7 +108,7 @@ namespace A
 			object   result = null;
 
 			if (results.TryGetValue("Success", out success))
-				if (WWA.Z(success))
+				if (global::MitaDex.Global.DBBool(success))
 				{
 					// Each step starts when the one before calls back, and PA runs again after the last.
 					Action runSuccess = () => { if (successAction != null) successAction.PA(scope, delegate(object value) { if (value != null) result = value; PA(scope, callback); }); else PA(scope, callback); };

@@ -53,7 +53,7 @@ namespace A
 			if (xElement != null && xElement.HasElements) {
 				// The version attribute is read from the root only when it has child elements;
 				// otherwise it stays 0.
-				this.version = WWA.amt (XmlHelper.GetAttributeValues (xElement, BIN.N(245627), BIN.N(84296)));
+				this.version = global::MitaDex.Global.DBInt (XmlHelper.GetAttributeValues (xElement, BIN.N(245627), BIN.N(84296)));
 				
 				foreach (XElement element in xElement.Elements()) {
 					RFA projectOnControl = KBA.R (element);
@@ -117,30 +117,30 @@ namespace A
 			// here.
 			Pelvedor.Scripting.Application application2 = new Pelvedor.Scripting.Application ();
 			KBA.factories.Add (BIN.N(83445), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => {
-				string recipient = WWA.amu (args [0]);
-				string subject = WWA.amu (args [1]);
-				string body = WWA.amu (args [2]);
+				string recipient = global::MitaDex.Global.DBString (args [0]);
+				string subject = global::MitaDex.Global.DBString (args [1]);
+				string body = global::MitaDex.Global.DBString (args [2]);
 				// A null body becomes empty before the HMA.T conversion; recipient, subject and
 				// the fourth argument are passed as converted.
 				if (body == null) {
 					body = string.Empty;
 				}
-				application2.Email (recipient, subject, body.HtmlDecode (), WWA.amu (args [3]));
+				application2.Email (recipient, subject, body.HtmlDecode (), global::MitaDex.Global.DBString (args [3]));
 			}), new string[] { BIN.N(83445), BIN.N(141019), BIN.N(91059), BIN.N(141043) })));
 			KBA.factories.Add (BIN.N(479863), new Func<XElement, RFA> (KBA.CreateNavigateAction));
-			KBA.factories.Add (BIN.N(270742), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.Call (WWA.amu (args [0]))), new string[] { BIN.N(595673) })));
-			KBA.factories.Add (BIN.N(479880), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.AddContact (WWA.amu (args [0]), WWA.amu (args [1]), WWA.amu (args [2]), WWA.amu (args [3]))), new string[] { BIN.N(595682), BIN.N(595701), BIN.N(83445), BIN.N(83553) })));
-			KBA.factories.Add (BIN.N(479901), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.AddEvent (WWA.amu (args [0]), WWA.amu (args [1]), WWA.amu (args [2]), WWA.amu (args [3]), WWA.amu (args [4]))), new string[] { BIN.N(595718), BIN.N(595737), BIN.N(595756), BIN.N(501885), BIN.N(102010) })));
-			KBA.factories.Add (BIN.N(479918), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.FacebookShare (WWA.amu (args [0]), null, null)), new string[] { BIN.N(91059) })));
-			KBA.factories.Add (BIN.N(479945), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.FindRoute (WWA.amu (args [0]), WWA.amu (args [1]))), new string[] { BIN.N(84149), BIN.N(84175) })));
-			KBA.factories.Add (BIN.N(479964), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.OpenWebSite (WWA.amu (args [0]), WWA.amu (args [1]), WWA.Z (args [2]))), new string[] { BIN.N(83940), BIN.N(111606), BIN.N(595771) })));
-			KBA.factories.Add (BIN.N(479987), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.Tweet (WWA.amu (args [0]))), new string[] { BIN.N(479987) })));
+			KBA.factories.Add (BIN.N(270742), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.Call (global::MitaDex.Global.DBString (args [0]))), new string[] { BIN.N(595673) })));
+			KBA.factories.Add (BIN.N(479880), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.AddContact (global::MitaDex.Global.DBString (args [0]), global::MitaDex.Global.DBString (args [1]), global::MitaDex.Global.DBString (args [2]), global::MitaDex.Global.DBString (args [3]))), new string[] { BIN.N(595682), BIN.N(595701), BIN.N(83445), BIN.N(83553) })));
+			KBA.factories.Add (BIN.N(479901), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.AddEvent (global::MitaDex.Global.DBString (args [0]), global::MitaDex.Global.DBString (args [1]), global::MitaDex.Global.DBString (args [2]), global::MitaDex.Global.DBString (args [3]), global::MitaDex.Global.DBString (args [4]))), new string[] { BIN.N(595718), BIN.N(595737), BIN.N(595756), BIN.N(501885), BIN.N(102010) })));
+			KBA.factories.Add (BIN.N(479918), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.FacebookShare (global::MitaDex.Global.DBString (args [0]), null, null)), new string[] { BIN.N(91059) })));
+			KBA.factories.Add (BIN.N(479945), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.FindRoute (global::MitaDex.Global.DBString (args [0]), global::MitaDex.Global.DBString (args [1]))), new string[] { BIN.N(84149), BIN.N(84175) })));
+			KBA.factories.Add (BIN.N(479964), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.OpenWebSite (global::MitaDex.Global.DBString (args [0]), global::MitaDex.Global.DBString (args [1]), global::MitaDex.Global.DBBool (args [2]))), new string[] { BIN.N(83940), BIN.N(111606), BIN.N(595771) })));
+			KBA.factories.Add (BIN.N(479987), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.Tweet (global::MitaDex.Global.DBString (args [0]))), new string[] { BIN.N(479987) })));
 			KBA.factories.Add (BIN.N(104414), new Func<XElement, RFA> (KBA.CreateShareAction));
-			KBA.factories.Add (BIN.N(479998), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.Flush (WWA.amu (args [0]))), new string[] { BIN.N(233969) })));
-			KBA.factories.Add (BIN.N(480009), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.PlayMusic (WWA.amu (args [0]), WWA.amu (args [1]), WWA.amu (args [2]), WWA.amu (args [3]), WWA.amu (args [4]))), new string[] { BIN.N(83940), BIN.N(102010), BIN.N(595796), BIN.N(86026), BIN.N(540723) })));
+			KBA.factories.Add (BIN.N(479998), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.Flush (global::MitaDex.Global.DBString (args [0]))), new string[] { BIN.N(233969) })));
+			KBA.factories.Add (BIN.N(480009), new Func<XElement, RFA> (element => new YVA (element, new Action<object[]> (args => application2.PlayMusic (global::MitaDex.Global.DBString (args [0]), global::MitaDex.Global.DBString (args [1]), global::MitaDex.Global.DBString (args [2]), global::MitaDex.Global.DBString (args [3]), global::MitaDex.Global.DBString (args [4]))), new string[] { BIN.N(83940), BIN.N(102010), BIN.N(595796), BIN.N(86026), BIN.N(540723) })));
 			// Nine arguments: the first is taken as WJA and the last as CMSListContent; a wrong
 			// type yields null rather than an exception.
-			KBA.factories.Add (BIN.N(480028), new Func<XElement, RFA> (element => new XVA (element, new Action<object[]> (args => application2.PlayAlbum (args [0] as Pelvedor.CMSList, WWA.amu (args [1]), WWA.amu (args [2]), WWA.amu (args [3]), WWA.amu (args [4]), WWA.amu (args [5]), WWA.amu (args [6]), WWA.amu (args [7]), args [8] as Pelvedor.CMSListContent)), new string[] { BIN.N(595603), BIN.N(595811), BIN.N(595828), BIN.N(595849), BIN.N(595882), BIN.N(595903), BIN.N(595928), BIN.N(595961), BIN.N(595634) })));
+			KBA.factories.Add (BIN.N(480028), new Func<XElement, RFA> (element => new XVA (element, new Action<object[]> (args => application2.PlayAlbum (args [0] as Pelvedor.CMSList, global::MitaDex.Global.DBString (args [1]), global::MitaDex.Global.DBString (args [2]), global::MitaDex.Global.DBString (args [3]), global::MitaDex.Global.DBString (args [4]), global::MitaDex.Global.DBString (args [5]), global::MitaDex.Global.DBString (args [6]), global::MitaDex.Global.DBString (args [7]), args [8] as Pelvedor.CMSListContent)), new string[] { BIN.N(595603), BIN.N(595811), BIN.N(595828), BIN.N(595849), BIN.N(595882), BIN.N(595903), BIN.N(595928), BIN.N(595961), BIN.N(595634) })));
 		}
 		
 		
@@ -282,7 +282,7 @@ namespace A
 		
 		private static void Share (object[] args)
 		{
-			Pelvedor.AppData.Services.IShareService.Share (WWA.amu (args [0]), WWA.amu (args [1]), WWA.amu (args [2]));
+			Pelvedor.AppData.Services.IShareService.Share (global::MitaDex.Global.DBString (args [0]), global::MitaDex.Global.DBString (args [1]), global::MitaDex.Global.DBString (args [2]));
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace A
                 start = content.PublishDateTime.Value;
                 if (content.ExtraFields.Keys.Contains(MBZ.I(2770)))
                 {
-                    var chDateTime = SK.aew(content[MBZ.I(2770)]);
+                    var chDateTime = global::MitaDex.Global.DBDateTimeNull(content[MBZ.I(2770)]);
                     if (chDateTime.HasValue)
                     {
                         if (chDateTime.Value.Date != DateTime.MinValue.Date)

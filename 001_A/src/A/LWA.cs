@@ -19,8 +19,8 @@ namespace A
 
 		public LWA(XElement element)
 		{
-			Version = WWA.amt(Pelvedor.XmlHelper.GetAttributeValues(element, "mode", "version"));
-			MaxWidth = WWA.amt(Pelvedor.XmlHelper.GetAttributeValues(element, "dipregularscreenwidth", "grootteregulierescreenbreedte"));
+			Version = global::MitaDex.Global.DBInt(Pelvedor.XmlHelper.GetAttributeValues(element, "mode", "version"));
+			MaxWidth = global::MitaDex.Global.DBInt(Pelvedor.XmlHelper.GetAttributeValues(element, "dipregularscreenwidth", "grootteregulierescreenbreedte"));
 		}
 		
 		public int Version

@@ -427,7 +427,7 @@ namespace A {
             Pelvedor.ApplicationItem                     source = node;
             // A reference node with the flag set reads its data settings from the node it points
             // to, found as the item whose Id equals its own ServerId.
-            if (node.Id != node.ServerId && ZRI.T(node[WEB.U(159344)]))
+            if (node.Id != node.ServerId && global::MitaDex.Global.DBBool(node[WEB.U(159344)]))
             {
                 Pelvedor.ApplicationItem                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.ServerId && l.Id == node.ServerId);
                 if (original != null)
@@ -437,9 +437,9 @@ namespace A {
             // A table id passed in wins over the one stored on the node, and it is handed on
             // unchanged when walking up to parents.
             if (!tableId.HasValue)
-                tableId             = ZRI.amt(source[WEB.U(159321)]);
+                tableId             = global::MitaDex.Global.DBGuidNull(source[WEB.U(159321)]);
 
-            string                  appTableId = ZRI.amv(source[WEB.U(486424)]);
+            string                  appTableId = global::MitaDex.Global.DBString(source[WEB.U(486424)]);
             if (!string.IsNullOrEmpty(appTableId))
             {
                 IEnumerable<Pelvedor.CMSList>    lists;
@@ -498,7 +498,7 @@ namespace A {
                 return                  null;
 
             Pelvedor.ApplicationItem                     source = node;
-            if (node.Id != node.ServerId && ZRI.T(node[WEB.U(159344)]))
+            if (node.Id != node.ServerId && global::MitaDex.Global.DBBool(node[WEB.U(159344)]))
             {
                 Pelvedor.ApplicationItem                 original = AJI.MitaDex.BI.Items.FirstOrDefault(l => l.Id == l.ServerId && l.Id == node.ServerId);
                 if (original != null)
@@ -1074,7 +1074,7 @@ namespace A {
             Pelvedor.CMSListContent         item = null;
             if (list != null)
             {
-                var itemId = ZRI.amt(node.Arguments[WEB.U(166067)]);
+                var itemId = global::MitaDex.Global.DBGuidNull(node.Arguments[WEB.U(166067)]);
                 item =  list[itemId];
             }
             if (item == null)      return node;
@@ -1189,7 +1189,7 @@ namespace A {
             Pelvedor.ApplicationItem                         layout = O(node, WEB.U(24313));
             if (layout == null) return null;
             
-            Guid?                       typeId                  = ZRI.amt(node[WEB.U(158144)]);
+            Guid?                       typeId                  = global::MitaDex.Global.DBGuidNull(node[WEB.U(158144)]);
             if (typeId.HasValue && typeId.Value != Guid.Empty)
                                     return T(node, list, item, T(typeId.Value));
             return                  null;
@@ -1263,14 +1263,14 @@ namespace A {
                 node[WEB.U(120219)];
             if (!string.IsNullOrEmpty(value))
             
-                return                  ZRI.T(value);
+                return                  global::MitaDex.Global.DBBool(value);
 
             // The first two tests are joined by && and then by ||, so the widget id test and the
             // controller type test are each enough alone.
             if (!string.IsNullOrEmpty(node.WidgetId) &&
                 node.WidgetId.Equals(WEB.U(24313), StringComparison.OrdinalIgnoreCase) ||
                 node.ControllerType != null && typeof(Pelvedor.Widgets.DLController).IsAssignableFrom(node.ControllerType))
-                return ZRI.T(node[WEB.U(120219)]);
+                return global::MitaDex.Global.DBBool(node[WEB.U(120219)]);
             
             if (node.Parent != null)
             {

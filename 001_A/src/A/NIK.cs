@@ -55,14 +55,14 @@ namespace A {
 					}
 				}
 
-				int? indexValue = SK.aeo(item[MBZ.I(66027)]);
+				int? indexValue = global::MitaDex.Global.DBIntNull(item[MBZ.I(66027)]);
 				if (indexValue.HasValue) {
 					// A null lookup result keeps the controller type that was passed in.
 					controllerType = Pelvedor.Widget.FindView(MBZ.I(79206), indexValue.Value) ?? controllerType;
 				}
 
 				// Checked last, so the playlist flag overrides any index-based choice.
-				item.ControllerType = SK.R(item[MBZ.I(188077)]) ? playlistControllerType : controllerType;
+				item.ControllerType = global::MitaDex.Global.DBBool(item[MBZ.I(188077)]) ? playlistControllerType : controllerType;
 			}
 		}
 
@@ -188,7 +188,7 @@ namespace A {
 
 		private static List<Pelvedor.IVideo> ToVideoList(Pelvedor.CMSList l, Pelvedor.ApplicationItem ds) {
 			IEnumerable<Pelvedor.CMSListContent> cll = l;
-			Guid applicationItemId = SK.aek(ds[MBZ.I(79306)]);
+			Guid applicationItemId = global::MitaDex.Global.DBGuid(ds[MBZ.I(79306)]);
 			// An empty Guid means no filtering by application item.
 			if ((!Object.Equals(applicationItemId, Guid.Empty))) {
 				cll = Enumerable.Where(cll, cl => Object.Equals(cl.ApplicationItemId, applicationItemId));

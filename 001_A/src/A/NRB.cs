@@ -11,7 +11,7 @@ namespace A
 
             // A missing or null NAME value yields an empty string after trimming, like a null
             // item.
-            return ZRI.amv(item["NAME"]).Trim();
+            return global::MitaDex.Global.DBString(item["NAME"]).Trim();
         }
 
         internal static string U(Pelvedor.ApplicationItem item)
@@ -21,7 +21,7 @@ namespace A
                 return string.Empty;
             }
 
-            return ZRI.amv(item["LogoutResponseAction"]).Trim();
+            return global::MitaDex.Global.DBString(item["LogoutResponseAction"]).Trim();
         }
 
         internal static string I(Pelvedor.ApplicationItem item)
@@ -31,7 +31,7 @@ namespace A
                 return string.Empty;
             }
 
-            return ZRI.amv(item["IMAGE"]).Trim();
+            return global::MitaDex.Global.DBString(item["IMAGE"]).Trim();
         }
     }
 }

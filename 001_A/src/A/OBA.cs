@@ -15,10 +15,10 @@ namespace A
 		
 		public override string Value
 		{
-			get { return WWA.amu(J.Rating); }
+			get { return global::MitaDex.Global.DBString(J.Rating); }
 			// The setter narrows to float through double, so precision beyond float is lost on a
 			// round trip.
-			set { J.Rating = (float)(double)WWA.anb(value); }
+			set { J.Rating = (float)(double)global::MitaDex.Global.DBDouble(value); }
 		}
 	}
 }

@@ -18,8 +18,8 @@ namespace A
 		/// </summary>
 		public ORI(XElement element)
 		{
-			this.Version = ZRI.amu(Pelvedor.XmlHelper.GetAttributeValues(element, WEB.U(246001), WEB.U(84296)));
-			this.MaxWidth = ZRI.amu(Pelvedor.XmlHelper.GetAttributeValues(element, WEB.U(138022), WEB.U(246016)));
+			this.Version = global::MitaDex.Global.DBInt(Pelvedor.XmlHelper.GetAttributeValues(element, WEB.U(246001), WEB.U(84296)));
+			this.MaxWidth = global::MitaDex.Global.DBInt(Pelvedor.XmlHelper.GetAttributeValues(element, WEB.U(138022), WEB.U(246016)));
 		}
 
 		public int Version { get; private set; }

@@ -83,7 +83,7 @@ namespace A
             BHI.Q(MBZ.I(38096), dPI);
             Guard.NotNullOrEmpty(MBZ.I(50360), key);
 
-            dPI[key] = SK.aen(value);
+            dPI[key] = global::MitaDex.Global.DBString(value);
 
             return dPI;
         }
@@ -99,12 +99,12 @@ namespace A
             {
                 if(string.IsNullOrEmpty(dPI[key]) && overrideWhenEmpty)
                 {
-                    dPI[key] = SK.aen(value);
+                    dPI[key] = global::MitaDex.Global.DBString(value);
                 }
             }
             else
             {
-                dPI[key] = SK.aen(value);
+                dPI[key] = global::MitaDex.Global.DBString(value);
             }
 
             return dPI;
@@ -167,7 +167,7 @@ namespace A
                 // Booleans go through SK.R instead of a direct cast.
                 if (typeof(T) == typeof(bool))
                 {
-                    return (T)(object)SK.R(dPI.Arguments[key]);
+                    return (T)(object)global::MitaDex.Global.DBBool(dPI.Arguments[key]);
                 }
 
                 try

@@ -172,7 +172,7 @@ namespace A
 			description = RssHtmlParser.CleanHtml(description);
 
 			if (processMedia) {
-				var mediaType = PHB.amu(item.GetValue(KOZ.Z(82667)));
+				var mediaType = global::MitaDex.Global.DBString(item.GetValue(KOZ.Z(82667)));
 				if (mediaType == KOZ.Z(568350)) {
 					onContent (String.Format (KOZ.Z(569202), description));
 				} else if (mediaType == KOZ.Z(501817)) {

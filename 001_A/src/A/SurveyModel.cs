@@ -202,13 +202,13 @@ namespace A
             ImageUrl = content.ImageId;
             Name = content.Name;
             Description = content.Description;
-            Question = WWA.amu(content[BIN.N(581227)]);
-            ListenUrl = WWA.amu(content[BIN.N(581106)]);
-            PurcahseUrl = WWA.amu(content[BIN.N(581125)]);
-            VideoUrl = WWA.amu(content[BIN.N(581138)]);
+            Question = global::MitaDex.Global.DBString(content[BIN.N(581227)]);
+            ListenUrl = global::MitaDex.Global.DBString(content[BIN.N(581106)]);
+            PurcahseUrl = global::MitaDex.Global.DBString(content[BIN.N(581125)]);
+            VideoUrl = global::MitaDex.Global.DBString(content[BIN.N(581138)]);
             // Only the type id is filled in here. QuestionType is left null, and AnswerOptions
             // keeps whatever list it already had.
-            QuestionTypeID = WWA.amr(content[BIN.N(581244)]);
+            QuestionTypeID = global::MitaDex.Global.DBGuid(content[BIN.N(581244)]);
         }
     }
 

@@ -38,7 +38,7 @@ namespace A
 				// than once per change.
 				proxy.ValueChanged += (object sender, EventArgs e) => {
 					if (switchControl != null) {
-						Boolean newValue = PHB.U (switchControl.GetValue ());
+						Boolean newValue = global::MitaDex.Global.DBBool (switchControl.GetValue ());
 						isChecked = newValue;
 						// Reads the handler at event time, so setting OnChanged after binding
 						// still takes effect.

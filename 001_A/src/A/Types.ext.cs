@@ -28,7 +28,7 @@ namespace A
 					dateTime = content.PublishDateTime.Value;
 					if (content.ExtraFields.Keys.Contains(UXG.I(464548)))
 					{
-						DateTime? dateTime3 = VVI.ane(content[UXG.I(464548)]);
+						DateTime? dateTime3 = global::MitaDex.Global.DBDateTimeNull(content[UXG.I(464548)]);
 						if (dateTime3 != null && dateTime3.Value.Date != DateTime.MinValue)
 						{
 							hasOpeningTime = true;

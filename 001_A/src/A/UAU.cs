@@ -80,13 +80,13 @@ namespace A
             }
             if (
               !string.IsNullOrEmpty(
-                PHT.G(applicationItem[BWU.J(135929)], applicationItem[BWU.J(203747)])))
+                BasicExtensions.OrWhenNullOrEmpty(applicationItem[BWU.J(135929)], applicationItem[BWU.J(203747)])))
             {
-                return PHT.G(applicationItem[BWU.J(135929)],
+                return BasicExtensions.OrWhenNullOrEmpty(applicationItem[BWU.J(135929)],
                              applicationItem[BWU.J(203747)]);
             }
 
-            return PHT.G(
+            return BasicExtensions.OrWhenNullOrEmpty(
               applicationItem[BWU.J(192467)],
               vimeoId);
         }
@@ -94,7 +94,7 @@ namespace A
         protected override Pelvedor.IDataSource MakeDataSource(Pelvedor.ApplicationItem applicationItem)
         {
             string playerUrl = applicationItem[BWU.J(102289)];
-            string nid = PHT.G(applicationItem[BWU.J(135929)], applicationItem[BWU.J(203747)]);
+            string nid = BasicExtensions.OrWhenNullOrEmpty(applicationItem[BWU.J(135929)], applicationItem[BWU.J(203747)]);
             string primaryVideoId = applicationItem[BWU.J(576820)];
             // The album test runs on the full URL, before it is cut down to its last segment
             // below.
@@ -112,7 +112,7 @@ namespace A
             // When a primary video id is set, no list source is made and the caller gets null.
             if (!string.IsNullOrEmpty(primaryVideoId))
                 return null;
-            return CreateDataSource(VideosUrl(PHT.G(nid, playerUrl)),
+            return CreateDataSource(VideosUrl(BasicExtensions.OrWhenNullOrEmpty(nid, playerUrl)),
                          NewPagingDataParamEnum.APPEND);
         }
 

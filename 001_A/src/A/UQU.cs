@@ -43,7 +43,7 @@ namespace A
 		{
 			if (U != null)
 			{
-				HBU.N(U, this, null);
+				SystemExtensions.Dispatch(U, this, null);
 			}
 			else if (activity != null)
 			{

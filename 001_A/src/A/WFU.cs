@@ -93,7 +93,7 @@ namespace A
 
             // If the configured zoom can't be parsed, it falls back to 15. SetUpMap still moves
             // the camera with a fixed 15, so this value doesn't reach the camera.
-            zoom = (float)(ZRI.anb(EDI.N(ApplicationItem, WEB.U(114542), WEB.U(198255))) ?? 15);
+            zoom = (float)(global::MitaDex.Global.DBDoubleNull(EDI.N(ApplicationItem, WEB.U(114542), WEB.U(198255))) ?? 15);
 
             LoadMap();
         }

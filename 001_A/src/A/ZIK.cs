@@ -18,25 +18,25 @@ namespace A {
 			this.Title = (content[MBZ.I(98787)] as string) ?? string.Empty;
 			this.Description = Pelvedor.DataExtensions.RemoveHtmlTags(content.Description);
 			this.Order = content.Order;
-			this.Duration = TimeSpan.FromSeconds(SK.aeu(content[MBZ.I(114565)]));
+			this.Duration = TimeSpan.FromSeconds(global::MitaDex.Global.DBDouble(content[MBZ.I(114565)]));
 			this.ApplicationItemId = content.ApplicationItemId;
 			this.PublishedAt = content.PublishDateTime;
 			// UploadDate is set only when the date parses to something other than MinValue. The
 			// getter still prefers PublishedAt when that is set.
-			DateTime publishedOn = SK.aep(content[MBZ.I(187640)]);
+			DateTime publishedOn = global::MitaDex.Global.DBDateTime(content[MBZ.I(187640)]);
 			if ((publishedOn != DateTime.MinValue)) {
 				this.UploadDate = Pelvedor.DataExtensions.FormatDateNormal(publishedOn);
 			}
 
-			this.Likes = SK.aem(content[MBZ.I(10770)]);
-			double rating = SK.aeu(content[MBZ.I(187661)]);
+			this.Likes = global::MitaDex.Global.DBInt(content[MBZ.I(10770)]);
+			double rating = global::MitaDex.Global.DBDouble(content[MBZ.I(187661)]);
 			// Converts a 0–5 rating to a rounded percentage: 4.33 / 5 × 100 = 86.6, plus 0.5 gives
 			// 87.1, truncated to 87. A rating of zero or less leaves 0.
 			if ((rating > 0d)) {
 				this.RatingPercentage = (int) (rating / 5d * 100d + 0.5);
 			}
 
-			this.Views = SK.aem(content[MBZ.I(187694)]);
+			this.Views = global::MitaDex.Global.DBInt(content[MBZ.I(187694)]);
 		}
 
 		public System.Guid InternalGuid {

@@ -100,7 +100,7 @@ namespace Pelvedor.Droid
 
 		static CMSListContent GetItem(AMObject item, string url)
 		{
-			var itemValue = WWA.amu(getDataValue(item));
+			var itemValue = MitaDex.Global.DBString(getDataValue(item));
 
 			var cmsItem = FavoriteDataType.FirstOrDefault<CMSListContent>(cms => (cms.Url ?? string.Empty).Equals(url, StringComparison.OrdinalIgnoreCase)
 																  && string.Equals(cms.Name, itemValue));
@@ -157,7 +157,7 @@ namespace Pelvedor.Droid
 				cms = new CMSListContent
 				{
 					CMSListId = FavoriteDataType.Id,
-					Name = WWA.amu(getDataValue(item)),
+					Name = MitaDex.Global.DBString(getDataValue(item)),
 					Url = url
 				};
 				FavoriteDataType.Add(cms);
@@ -182,7 +182,7 @@ namespace Pelvedor.Droid
 					cms = new CMSListContent
 					{
 						CMSListId = FavoriteDataType.Id,
-						Name = WWA.amu(getDataValue(item)),
+						Name = MitaDex.Global.DBString(getDataValue(item)),
 						Url = url
 					};
 					FavoriteDataType.Add(cms);
