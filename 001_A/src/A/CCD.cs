@@ -15,7 +15,7 @@ namespace A
 			var root = Pelvedor.XmlParser.Parse(xml);
 			if ((root != null) && root.HasElements)
 			{
-				this.level = ED.aem(Pelvedor.XmlHelper.GetAttributeValues(root, HNB.D(97937), HNB.D(3026)));
+				this.level = global::MitaDex.Global.DBInt(Pelvedor.XmlHelper.GetAttributeValues(root, HNB.D(97937), HNB.D(3026)));
 				foreach (var item in root.Elements())
 				{
 					var created = G(item);
@@ -83,7 +83,7 @@ namespace A
 			// reads, so args[0] matches the first name; reordering one without the other swaps
 			// arguments.
 			factories.Add(HNB.D(15839), element => new WBD(element,
-				args => application.Email(ED.aen(args[0]), ED.aen(args[1]), Pelvedor.DataExtensions.HtmlDecode(ED.aen(args[2]) ?? string.Empty), ED.aen(args[3])),
+				args => application.Email(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), Pelvedor.DataExtensions.HtmlDecode(global::MitaDex.Global.DBString(args[2]) ?? string.Empty), global::MitaDex.Global.DBString(args[3])),
 				new string[] { HNB.D(15839), HNB.D(156499), HNB.D(54552), HNB.D(226861) }));
 
 			factories.Add(HNB.D(194294), element => new WBD(element,
@@ -91,49 +91,49 @@ namespace A
 				new string[] { HNB.D(46450) }));
 
 			factories.Add(HNB.D(194311), element => new WBD(element,
-				args => application.Call(ED.aen(args[0])),
+				args => application.Call(global::MitaDex.Global.DBString(args[0])),
 				new string[] { HNB.D(570639) }));
 
 			factories.Add(HNB.D(194320), element => new WBD(element,
-				args => application.AddContact(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3])),
+				args => application.AddContact(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBString(args[2]), global::MitaDex.Global.DBString(args[3])),
 				new string[] { HNB.D(570648), HNB.D(570667), HNB.D(15839), HNB.D(15947) }));
 
 			factories.Add(HNB.D(194341), element => new WBD(element,
-				args => application.AddEvent(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3]), ED.aen(args[4])),
+				args => application.AddEvent(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBString(args[2]), global::MitaDex.Global.DBString(args[3]), global::MitaDex.Global.DBString(args[4])),
 				new string[] { HNB.D(570684), HNB.D(570703), HNB.D(570722), HNB.D(190745), HNB.D(30080) }));
 
 			factories.Add(HNB.D(194358), element => new WBD(element,
-				args => application.FacebookShare(ED.aen(args[0]), null, null),
+				args => application.FacebookShare(global::MitaDex.Global.DBString(args[0]), null, null),
 				new string[] { HNB.D(54552) }));
 
 			factories.Add(HNB.D(194385), element => new WBD(element,
-				args => application.FindRoute(ED.aen(args[0]), ED.aen(args[1])),
+				args => application.FindRoute(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1])),
 				new string[] { HNB.D(16543), HNB.D(16569) }));
 
 			factories.Add(HNB.D(194404), element => new WBD(element,
-				args => application.OpenWebSite(ED.aen(args[0]), ED.aen(args[1]), ED.Z(args[2])),
+				args => application.OpenWebSite(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBBool(args[2])),
 				new string[] { HNB.D(16334), HNB.D(30094), HNB.D(570737) }));
 
 			factories.Add(HNB.D(194427), element => new WBD(element,
-				args => application.Tweet(ED.aen(args[0])),
+				args => application.Tweet(global::MitaDex.Global.DBString(args[0])),
 				new string[] { HNB.D(194427) }));
 
 			factories.Add(HNB.D(25130), element => new WBD(element,
-				args => Pelvedor.AppData.Services.IShareService.Share(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2])),
+				args => Pelvedor.AppData.Services.IShareService.Share(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBString(args[2])),
 				new string[] { HNB.D(15971), HNB.D(18359), HNB.D(30080) }));
 
 			factories.Add(HNB.D(194438), element => new WBD(element,
-				args => application.Flush(ED.aen(args[0])),
+				args => application.Flush(global::MitaDex.Global.DBString(args[0])),
 				new string[] { HNB.D(107078) }));
 
 			factories.Add(HNB.D(194449), element => new WBD(element,
-				args => application.PlayMusic(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3]), ED.aen(args[4])),
+				args => application.PlayMusic(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBString(args[2]), global::MitaDex.Global.DBString(args[3]), global::MitaDex.Global.DBString(args[4])),
 				new string[] { HNB.D(16334), HNB.D(30080), HNB.D(570762), HNB.D(18359), HNB.D(156380) }));
 
 			// This handler takes nine inputs; args[0] and args[8] are passed as objects (CNX and
 			// CMSListContent) rather than converted with ED.aen.
 			factories.Add(HNB.D(194468), element => new UBD(element,
-				args => application.PlayAlbum(args[0] as Pelvedor.CMSList, ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3]), ED.aen(args[4]), ED.aen(args[5]), ED.aen(args[6]), ED.aen(args[7]), args[8] as Pelvedor.CMSListContent),
+				args => application.PlayAlbum(args[0] as Pelvedor.CMSList, global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBString(args[2]), global::MitaDex.Global.DBString(args[3]), global::MitaDex.Global.DBString(args[4]), global::MitaDex.Global.DBString(args[5]), global::MitaDex.Global.DBString(args[6]), global::MitaDex.Global.DBString(args[7]), args[8] as Pelvedor.CMSListContent),
 				new string[] { HNB.D(570569), HNB.D(570777), HNB.D(570794), HNB.D(570815), HNB.D(570848), HNB.D(570869), HNB.D(570894), HNB.D(570927), HNB.D(570600) }));
 		}
 

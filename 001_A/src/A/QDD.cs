@@ -13,7 +13,7 @@ namespace A
 		/// </summary>
 		public object GX(Object value)
 		{ 
-			return ED.aeu(value).ToString();
+			return global::MitaDex.Global.DBDouble(value).ToString();
 		}
 	}
 }

@@ -26,7 +26,7 @@ namespace A
 		   // A null or childless root leaves the set empty with version 0.
 		   if ((null != root) && (root.HasElements))
 		   {
-				version = ED.aem(XmlHelper.GetAttributeValues(root, YWC.H(243870), YWC.H(87454)));
+				version = global::MitaDex.Global.DBInt(XmlHelper.GetAttributeValues(root, YWC.H(243870), YWC.H(87454)));
 
 				foreach (var element in root.Elements())
 				{
@@ -109,21 +109,21 @@ namespace A
 
 		   // The string array names the element arguments, and its order is the index order of
 		   // args in the action.
-		   factories.Add(YWC.H(86600), element => new OPZ(element, args => application.Email(ED.aen(args[0]), ED.aen(args[1]), DataExtensions.HtmlDecode(ED.aen(args[2]) ?? String.Empty), ED.aen(args[3])), new String[] { YWC.H(86600), YWC.H(144371), YWC.H(85166), YWC.H(144395) }));
+		   factories.Add(YWC.H(86600), element => new OPZ(element, args => application.Email(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), DataExtensions.HtmlDecode(global::MitaDex.Global.DBString(args[2]) ?? String.Empty), global::MitaDex.Global.DBString(args[3])), new String[] { YWC.H(86600), YWC.H(144371), YWC.H(85166), YWC.H(144395) }));
 		   factories.Add(YWC.H(477691), CreateOpenAction);
-		   factories.Add(YWC.H(268662), element => new OPZ(element, args => application.Call(ED.aen(args[0])), new String[] { YWC.H(592727) }));
-		   factories.Add(YWC.H(477708), element => new OPZ(element, args => application.AddContact(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3])), new String[] { YWC.H(592736), YWC.H(592755), YWC.H(86600), YWC.H(86708) }));
-		   factories.Add(YWC.H(477729), element => new OPZ(element, args => application.AddEvent(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3]), ED.aen(args[4])), new String[] { YWC.H(592772), YWC.H(592791), YWC.H(592810), YWC.H(499954), YWC.H(105626) }));
-		   factories.Add(YWC.H(477746), element => new OPZ(element, args => application.FacebookShare(ED.aen(args[0]), null, null), new String[] { YWC.H(85166) }));
-		   factories.Add(YWC.H(477773), element => new OPZ(element, args => application.FindRoute(ED.aen(args[0]), ED.aen(args[1])), new String[] { YWC.H(87304), YWC.H(87330) }));
-		   factories.Add(YWC.H(477792), element => new OPZ(element, args => application.OpenWebSite(ED.aen(args[0]), ED.aen(args[1]), ED.Z(args[2])), new String[] { YWC.H(87095), YWC.H(115373), YWC.H(592825) }));
-		   factories.Add(YWC.H(477815), element => new OPZ(element, args => application.Tweet(ED.aen(args[0])), new String[] { YWC.H(477815) }));
+		   factories.Add(YWC.H(268662), element => new OPZ(element, args => application.Call(global::MitaDex.Global.DBString(args[0])), new String[] { YWC.H(592727) }));
+		   factories.Add(YWC.H(477708), element => new OPZ(element, args => application.AddContact(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBString(args[2]), global::MitaDex.Global.DBString(args[3])), new String[] { YWC.H(592736), YWC.H(592755), YWC.H(86600), YWC.H(86708) }));
+		   factories.Add(YWC.H(477729), element => new OPZ(element, args => application.AddEvent(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBString(args[2]), global::MitaDex.Global.DBString(args[3]), global::MitaDex.Global.DBString(args[4])), new String[] { YWC.H(592772), YWC.H(592791), YWC.H(592810), YWC.H(499954), YWC.H(105626) }));
+		   factories.Add(YWC.H(477746), element => new OPZ(element, args => application.FacebookShare(global::MitaDex.Global.DBString(args[0]), null, null), new String[] { YWC.H(85166) }));
+		   factories.Add(YWC.H(477773), element => new OPZ(element, args => application.FindRoute(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1])), new String[] { YWC.H(87304), YWC.H(87330) }));
+		   factories.Add(YWC.H(477792), element => new OPZ(element, args => application.OpenWebSite(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBBool(args[2])), new String[] { YWC.H(87095), YWC.H(115373), YWC.H(592825) }));
+		   factories.Add(YWC.H(477815), element => new OPZ(element, args => application.Tweet(global::MitaDex.Global.DBString(args[0])), new String[] { YWC.H(477815) }));
 		   factories.Add(YWC.H(108030), CreateShareAction);
-		   factories.Add(YWC.H(477826), element => new OPZ(element, args => application.Flush(ED.aen(args[0])), new String[] { YWC.H(232095) }));
-		   factories.Add(YWC.H(477837), element => new OPZ(element, args => application.PlayMusic(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3]), ED.aen(args[4])), new String[] { YWC.H(87095), YWC.H(105626), YWC.H(592850), YWC.H(89152), YWC.H(539021) }));
+		   factories.Add(YWC.H(477826), element => new OPZ(element, args => application.Flush(global::MitaDex.Global.DBString(args[0])), new String[] { YWC.H(232095) }));
+		   factories.Add(YWC.H(477837), element => new OPZ(element, args => application.PlayMusic(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBString(args[2]), global::MitaDex.Global.DBString(args[3]), global::MitaDex.Global.DBString(args[4])), new String[] { YWC.H(87095), YWC.H(105626), YWC.H(592850), YWC.H(89152), YWC.H(539021) }));
 		   // The first and last arguments pass through as objects. A value of another type becomes
 		   // null through the as cast.
-		   factories.Add(YWC.H(477856), element => new TPZ(element, args => application.PlayAlbum(args[0] as CMSList, ED.aen(args[1]), ED.aen(args[2]), ED.aen(args[3]), ED.aen(args[4]), ED.aen(args[5]), ED.aen(args[6]), ED.aen(args[7]), args[8] as CMSListContent), new String[] { YWC.H(592657), YWC.H(592865), YWC.H(592882), YWC.H(592903), YWC.H(592936), YWC.H(592957), YWC.H(592982), YWC.H(593015), YWC.H(592688) }));
+		   factories.Add(YWC.H(477856), element => new TPZ(element, args => application.PlayAlbum(args[0] as CMSList, global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBString(args[2]), global::MitaDex.Global.DBString(args[3]), global::MitaDex.Global.DBString(args[4]), global::MitaDex.Global.DBString(args[5]), global::MitaDex.Global.DBString(args[6]), global::MitaDex.Global.DBString(args[7]), args[8] as CMSListContent), new String[] { YWC.H(592657), YWC.H(592865), YWC.H(592882), YWC.H(592903), YWC.H(592936), YWC.H(592957), YWC.H(592982), YWC.H(593015), YWC.H(592688) }));
 		}
 
 		public static STZ CreateNode(XElement element)
@@ -276,7 +276,7 @@ namespace A
 
 		private static void ShareAction(Object[] args)
 		{
-		   AppData.Services.IShareService.Share(ED.aen(args[0]), ED.aen(args[1]), ED.aen(args[2]));
+		   AppData.Services.IShareService.Share(global::MitaDex.Global.DBString(args[0]), global::MitaDex.Global.DBString(args[1]), global::MitaDex.Global.DBString(args[2]));
 		}
 	}
 }

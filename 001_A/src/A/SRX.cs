@@ -44,8 +44,8 @@ namespace A
 
 		public SRX(XElement element)
 		{
-			Version = ED.aem(Pelvedor.XmlHelper.GetAttributeValues(element, HNB.D(97937), HNB.D(3026)));
-			MaxWidth = ED.aem(Pelvedor.XmlHelper.GetAttributeValues(element, HNB.D(49965), HNB.D(97952)));
+			Version = global::MitaDex.Global.DBInt(Pelvedor.XmlHelper.GetAttributeValues(element, HNB.D(97937), HNB.D(3026)));
+			MaxWidth = global::MitaDex.Global.DBInt(Pelvedor.XmlHelper.GetAttributeValues(element, HNB.D(49965), HNB.D(97952)));
 		}
 	}
 }

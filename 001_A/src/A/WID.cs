@@ -123,12 +123,12 @@ namespace A
         {
             // Values that cannot be read as numbers map to 0 when their text is empty. Otherwise
             // they map to their string hash code, which can vary between runtimes.
-            double? number = ED.aet(value);
+            double? number = global::MitaDex.Global.DBDoubleNull(value);
             if (number.HasValue)
                 return number.Value;
             else
             {
-                string text = ED.aen(value);
+                string text = global::MitaDex.Global.DBString(value);
                 if (string.IsNullOrEmpty(text))
                     return 0;
                 else
@@ -149,7 +149,7 @@ namespace A
             {
                 From = ToNumber(v[HNB.D(571228)]),
                 To = ToNumber(v[HNB.D(571237)]),
-                Value = ED.aen(v[HNB.D(85412)])
+                Value = global::MitaDex.Global.DBString(v[HNB.D(85412)])
             }).OrderBy(c => c.To).ToList();
 
             System.Func<object, string> compute = (object v) =>
@@ -169,7 +169,7 @@ namespace A
                     return ranges[index].Value;
                 }
                 else
-                    return ED.aen(v);
+                    return global::MitaDex.Global.DBString(v);
             };
 
             return new Pelvedor.DataModel.FieldDisplayFuncDelegate(compute);
