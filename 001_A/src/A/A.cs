@@ -171,7 +171,7 @@ namespace A
 			// An empty id is reported through the callback right away, before any request is made,
 			// and no request object is returned.
 			if ( string.IsNullOrEmpty ( userId ) ) {
-				callback ( null, AK.J [ OJK.N ( 128062 ) ] );
+				callback ( null, L.S [ OJK.N ( 128062 ) ] );
 				return null;
 			} else {
 				FacebookRequest<FacebookModel.User> request = new FacebookRequest<FacebookModel.User> ( new NetworkRequest( url, url.GetHashCode ().ToString (), OJK.N ( 128103 ), null, null ), this.ResponseCache, this.session );

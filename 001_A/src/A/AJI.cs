@@ -16,11 +16,6 @@ namespace A
 			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
 		}
 
-		internal static bool WU
-		{
-			get { return AppData.IsHosted; }
-		}
-
 		internal static AMEnvironment EU
 		{
 			get { return AppData.Environment; }

@@ -9,7 +9,7 @@ namespace A {
             MatchCollection matches = Regex.Matches(text, "([a-z]{2}-[A-Z]{2})#\\((.*?)\\)");
             for (int i = 0; i < matches.Count; i++) {
                 string culture = matches[i].Groups[1].Value.ToLower();
-                String currentCulture = ZPA.N;
+                String currentCulture = L.Language;
                 if (!String.IsNullOrEmpty(currentCulture)) {
                     currentCulture = currentCulture.ToLower();
                     if (currentCulture == culture) {

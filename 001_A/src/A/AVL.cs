@@ -14,11 +14,6 @@ namespace A
 			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
 		}
 
-		internal static bool IsTablet
-		{
-			get { return AppData.IsTablet; }
-		}
-
 		/// <summary>
 		/// AppData.MitaDex under the copy's names: D is the running application (DreamApp).
 		/// </summary>

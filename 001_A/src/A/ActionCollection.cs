@@ -60,7 +60,7 @@ namespace A
                                     var mainMenu = UBL.MitaDex.QN.Items.FirstOrDefault((Pelvedor.ApplicationItem item) => item.Widget == "AccountPageSettingsMenu");
                                 },
                                 ActionIcon = ActionIcon.Info,
-                                DisplayName = AK.J["InfomationsActionText"],
+                                DisplayName = L.S["InfomationsActionText"],
                                 Priority = ActionPriority.Normal
                             }
                         }
@@ -140,7 +140,7 @@ namespace A
         {
             Pelvedor.AMAction newAction = new Pelvedor.AMAction
             {
-                DisplayName = (displayName ?? AK.J[name]),
+                DisplayName = (displayName ?? L.S[name]),
                 Name = name,
                 ActionIcon = icon,
                 Action = action,

@@ -60,8 +60,8 @@ namespace A
         {
             try
             {
-                string target = global::System.IO.Path.Combine(USI.CacheFolder, WEB.U(88217));
-                string marker = global::System.IO.Path.Combine(USI.CacheFolder, WEB.U(145723));
+                string target = global::System.IO.Path.Combine(Pelvedor.SystemInfo.CacheFolder, WEB.U(88217));
+                string marker = global::System.IO.Path.Combine(Pelvedor.SystemInfo.CacheFolder, WEB.U(145723));
                 if (global::System.IO.File.Exists(marker))
                 {
                     if (global::System.IO.File.Exists(target))
@@ -106,7 +106,7 @@ namespace A
                 {
                     Pelvedor.Runtime.ApplicationInstance.RunOnUIThread(delegate
                     {
-                        Pelvedor.DWAlertView.Show(Pelvedor.Application.MainContext, HGI.R[WEB.U(146153)], HGI.R[WEB.U(146200)]);
+                        Pelvedor.DWAlertView.Show(Pelvedor.Application.MainContext, L.S[WEB.U(146153)], L.S[WEB.U(146200)]);
                     });
                 }
             }

@@ -38,7 +38,7 @@ namespace A
 		static void NavigateTo(Pelvedor.ApplicationItem target)
 		{
 			// A target whose ControllerType is RZX.C is ignored here, with no navigation at all.
-			if ((target != null) && (target.ControllerType == RZX.C))
+			if ((target != null) && (target.ControllerType == Pelvedor.Widget.MissingWidget))
 				return;
 
 			var application = new Pelvedor.Scripting.Application();

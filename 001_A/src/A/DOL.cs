@@ -64,11 +64,11 @@ namespace A
 					// A key containing a dot is read from the session object and any other key
 					// from source, so source property names must not contain a dot. The converted
 					// value is passed through AK.J before replacing.
-					result = result.Replace(match.Value, AK.J[Convert.ToString(values[replaceKey].GetValue(replaceKey.Contains('.') ? UBL.MitaDex.QN : source, null))]);
+					result = result.Replace(match.Value, L.S[Convert.ToString(values[replaceKey].GetValue(replaceKey.Contains('.') ? UBL.MitaDex.QN : source, null))]);
 				}
                 else if (collections.AllKeys.Contains(replaceKey))
                 {
-                    result = result.Replace(match.Value, AK.J[Convert.ToString(collections[replaceKey])]);
+                    result = result.Replace(match.Value, L.S[Convert.ToString(collections[replaceKey])]);
                 }
 			}
 			return result;

@@ -61,9 +61,9 @@ namespace A
             wvContent.LoadHtml(ContentHtml, false);
 
             editConfirmationCode.SetBorder(Color.Black, 1);
-            editConfirmationCode.Hint = AK.J[N.N(246693)];
+            editConfirmationCode.Hint = L.S[N.N(246693)];
 
-            btnNext.ajh(AK.J[N.N(246762)], false);
+            btnNext.ajh(L.S[N.N(246762)], false);
             btnNext.KHL += OnNextClick;
         }
 
@@ -111,12 +111,12 @@ namespace A
 
         protected string DefaultContent
         {
-            get { return AK.J[N.N(246887)]; }
+            get { return L.S[N.N(246887)]; }
         }
 
         protected string ConfirmationCodeHint
         {
-            get { return AK.J[N.N(246693)]; }
+            get { return L.S[N.N(246693)]; }
         }
 
         internal Action DPN
@@ -146,7 +146,7 @@ namespace A
             // A blank or whitespace-only code is rejected locally and never sent to the server.
             if (string.IsNullOrWhiteSpace(code))
             {
-                ShowMessage(AK.J[N.N(0)], AK.J[N.N(577183)]);
+                ShowMessage(L.S[N.N(0)], L.S[N.N(577183)]);
                 return;
             }
 
@@ -168,7 +168,7 @@ namespace A
             {
                 HideActivityIndicator();
 
-                ShowMessage(AK.J[N.N(218745)], AK.J[N.N(577256)]);
+                ShowMessage(L.S[N.N(218745)], L.S[N.N(577256)]);
             }
         }
 

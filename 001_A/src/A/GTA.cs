@@ -15,30 +15,6 @@ namespace A
 			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
 		}
 
-		internal static long I
-		{
-			get { return AppData.BootTime; }
-		}
-
-		/// <summary>
-		/// IsHosted: the copy of the HTML host forces a fresh package with DJ || InLiveviewSession where the
-		/// framework's Customjshost tests IsHosted || InLiveviewSession.
-		/// </summary>
-		internal static bool DJ
-		{
-			get { return AppData.IsHosted; }
-		}
-
-		internal static bool IsTablet
-		{
-			get { return AppData.IsTablet; }
-		}
-
-		internal static bool InLiveviewSession
-		{
-			get { return AppData.InLiveviewSession; }
-		}
-
 		/// <summary>
 		/// AppData.MitaDex under the copy's names: NA is the running application (DreamApp); the web
 		/// addresses keep their names.

@@ -15,11 +15,6 @@ namespace A
 			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
 		}
 
-		internal static long I
-		{
-			get { return AppData.BootTime; }
-		}
-
 		/// <summary>
 		/// AppData.MitaDex under the copy's names: YE is the running application (DreamApp); the web
 		/// addresses keep their names.

@@ -105,7 +105,7 @@ namespace A
 			{
 				// Shows a short notice instead of crashing when no installed activity can handle
 				// the intent.
-				Toast.MakeText(context, AK.J[OJK.N(293694)], ToastLength.Short).Show();
+				Toast.MakeText(context, L.S[OJK.N(293694)], ToastLength.Short).Show();
 			}
 		}
 	}

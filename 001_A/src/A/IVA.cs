@@ -260,7 +260,7 @@ namespace A
 
 		private static string Localized(string key)
 		{
-			return TCA.O[key];
+			return L.S[key];
 		}
 	}
 

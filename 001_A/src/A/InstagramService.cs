@@ -141,7 +141,7 @@ namespace A
 		}
 		static bool IsInstagramWidget (ApplicationItem config)
 		{
-			return config.Widget == FGI.R;
+			return config.Widget == Widget.Application;
 		}
 	}
 }

@@ -140,7 +140,7 @@ namespace A
             var Intent_Result_One = Intent_.PutExtra(OJK.N(24965), Pelvedor.StringExtensions.OrEmpty(text));
             var Intent_Text_Plain = Intent_.SetType(OJK.N(25016));
 
-            chooserTitle = string.IsNullOrEmpty(chooserTitle) ? AK.J[OJK.N(59392)] : chooserTitle;
+            chooserTitle = string.IsNullOrEmpty(chooserTitle) ? L.S[OJK.N(59392)] : chooserTitle;
 
             // The chooser is used only when more than one app can handle the intent; with one or
             // none the plain intent is returned.
@@ -252,7 +252,7 @@ namespace A
             }
             var Intent_Image_Star = Intent_.SetType(OJK.N(30681));
 
-            chooserTitle = string.IsNullOrEmpty(chooserTitle) ? AK.J[OJK.N(60087)] : chooserTitle;
+            chooserTitle = string.IsNullOrEmpty(chooserTitle) ? L.S[OJK.N(60087)] : chooserTitle;
 
             int Count = Application.Context.PackageManager.QueryIntentActivities(Intent_, 0).Count;
 
@@ -278,7 +278,7 @@ namespace A
             var Intent_Result_Two = Intent_.PutExtra(OJK.N(24965), body);
             var Intent_Image_Star = Intent_.SetType(OJK.N(30681));
 
-            chooserTitle = string.IsNullOrEmpty(chooserTitle) ? AK.J[OJK.N(60087)] : chooserTitle;
+            chooserTitle = string.IsNullOrEmpty(chooserTitle) ? L.S[OJK.N(60087)] : chooserTitle;
 
             int Count = Application.Context.PackageManager.QueryIntentActivities(Intent_, 0).Count;
 

@@ -63,7 +63,7 @@ namespace A
 
 			base.Template = BasicExtensions.OrWhenNullOrEmpty (this [OJK.N (17417)], FileManager.ReadResourceAsString (OJK.N (235058)));
 
-			EmptyText = AK.J [OJK.N (235161)];
+			EmptyText = L.S [OJK.N (235161)];
 
 			AllowAlternatingColors = false;
 
@@ -71,7 +71,7 @@ namespace A
 			{
 				if (ActiveCMSListContentItem != null)
 				{
-					messageHint = string.Format (AK.J [OJK.N (235271)], ActiveCMSListContentItem.GetValue (OJK.N (235308)));
+					messageHint = string.Format (L.S [OJK.N (235271)], ActiveCMSListContentItem.GetValue (OJK.N (235308)));
 				}
 				else if (ApplicationItem.Arguments.ContainsKey (OJK.N (186006)))
 				{
@@ -80,7 +80,7 @@ namespace A
 					CMSListContent dataSource = ApplicationItem.Arguments [OJK.N (186006)] as CMSListContent;
 					if (dataSource != null)
 					{
-						messageHint = string.Format (AK.J [OJK.N (235271)], dataSource.GetValue (OJK.N (234637)));
+						messageHint = string.Format (L.S [OJK.N (235271)], dataSource.GetValue (OJK.N (234637)));
 					}
 				}
 			}
@@ -105,7 +105,7 @@ namespace A
 				_sendButton.Visibility = ViewStates.Gone;
 			}
 
-			_sendButton.Text = AK.J [OJK.N (235358)];
+			_sendButton.Text = L.S [OJK.N (235358)];
 
 			// Set text style.
 			AndroidExtensions.T (_sendButton, ApplicationItem.OT, "");
@@ -368,7 +368,7 @@ namespace A
 					if (dsChatReturned == null)
 					{
 						// Notify about the failure.
-						ShowMessage (string.Empty, AK.J [OJK.N (598271)], null, null);
+						ShowMessage (string.Empty, L.S [OJK.N (598271)], null, null);
 						return;
 					}
 

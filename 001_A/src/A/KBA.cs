@@ -74,7 +74,7 @@ namespace A
             if (target != null)
             {
                 // Targets of controller type CCA.W are ignored and never navigated to.
-                if ((target.ControllerType == CCA.W))
+                if ((target.ControllerType == Widget.MissingWidget))
                 {
                     return;
                 }
@@ -90,7 +90,7 @@ namespace A
             Guid currentControllerId = Pelvedor.AppData.CurrentItem.ServerIdWithoutParent;
             // On phones, a target whose AMA.J list already contains the current controller goes
             // through TJ instead of a plain navigation.
-            if (!GTA.IsTablet && target.GetChildren(false).Any(controller => Equals(controller.ServerIdWithoutParent, currentControllerId)))
+            if (!AppData.IsTablet && target.GetChildren(false).Any(controller => Equals(controller.ServerIdWithoutParent, currentControllerId)))
             {
                 application.Goto(target);
                 return;

@@ -58,7 +58,7 @@ namespace A
 
 			// _prefix must be set before the first Write: every message is built from it, and
 			// WriteItemToConsole strips its length plus one character again.
-			_prefix = string.Format(KOZ.Z(489897), JJB.AppVersion ?? new Version());
+			_prefix = string.Format(KOZ.Z(489897), Pelvedor.SystemInfo.AppVersion ?? new Version());
 			Guid g = Guid.NewGuid();
 			_session = g.ToString();
 			// This first entry is logged with the session id and UTC start time, so every later
@@ -328,7 +328,7 @@ namespace A
 		{
 			// Nothing is recorded while MM.AZ is null; in single-app mode only Error and Critical
 			// pass.
-			if ((MM.AZ == null) || ((MM.AZ.SingleAppMode) && (level < Logger.Level.Error))) return this;
+			if ((Pelvedor.RuntimeBase.Base == null) || ((Pelvedor.RuntimeBase.Base.SingleAppMode) && (level < Logger.Level.Error))) return this;
 
 			// Standard tickcount
 			Int64 tix = System.Environment.TickCount;
@@ -530,7 +530,7 @@ namespace A
 			{
 				// Files are read only from the top of the data folder; any I/O failure ends the
 				// loop and appends one error line, keeping what was read so far.
-				var binFiles = Directory.GetFiles(JJB.DataFolder, KOZ.Z(489761), SearchOption.TopDirectoryOnly);
+				var binFiles = Directory.GetFiles(Pelvedor.SystemInfo.DataFolder, KOZ.Z(489761), SearchOption.TopDirectoryOnly);
 				foreach (var binFile in binFiles)
 				{
 					sb.AppendLine(string.Format(KOZ.Z(489772), Path.GetFileNameWithoutExtension(binFile)));

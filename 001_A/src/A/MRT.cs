@@ -16,26 +16,6 @@ namespace A
 			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
 		}
 
-		internal static bool EJ
-		{
-			get { return AppData.IsHosted; }
-		}
-
-		internal static bool ZJ
-		{
-			get { return AppData.CanStretchIcons; }
-		}
-
-		internal static bool IsTablet
-		{
-			get { return AppData.IsTablet; }
-		}
-
-		internal static bool InLiveviewSession
-		{
-			get { return AppData.InLiveviewSession; }
-		}
-
 		/// <summary>
 		/// AppData.MitaDex under the copy's names: UT is the running application (DreamApp); the web
 		/// addresses keep their names.

@@ -192,13 +192,13 @@ namespace A
 
 			removeButton					 = new DWButton(this.Context, ApplicationItem.OT);
 			this.removeButton.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent){ Gravity = GravityFlags.CenterVertical, BottomMargin = 15, TopMargin = 15, LeftMargin = 15, RightMargin = 15};
-			this.removeButton.Text           = AK.J[OJK.N(241731)];
+			this.removeButton.Text           = L.S[OJK.N(241731)];
 			this.removeButton.SetPadding(15, 15, 15, 15); 
 			this.removeButton.KHL            += RemoveButton_Click;
 
 			closeButton						 = new DWButton(this.Context, ApplicationItem.OT);
 			this.closeButton.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent){ Gravity = GravityFlags.CenterVertical, BottomMargin = 15, TopMargin = 15, LeftMargin = 15, RightMargin = 15};
-			this.closeButton.Text            = AK.J[OJK.N(241764)];
+			this.closeButton.Text            = L.S[OJK.N(241764)];
             this.closeButton.SetPadding(15, 15, 15, 15);
 			this.closeButton.KHL             += CloseButton_Click;
 

@@ -54,13 +54,13 @@ namespace A
         public override void OnPause()
         {
             base.OnPause();
-            int removed = AMActionBar.RemoveButton(HGI.R[WEB.U(173415)]);
+            int removed = AMActionBar.RemoveButton(System.L.S[WEB.U(173415)]);
         }
 
         public override void OnResume()
         {
             base.OnResume();
-            Android.Views.View button = AMActionBar.AddButton(HGI.R[WEB.U(173415)], this.NavigateToParent);
+            Android.Views.View button = AMActionBar.AddButton(System.L.S[WEB.U(173415)], this.NavigateToParent);
         }
 
         public override void ApplyTheme()

@@ -150,7 +150,7 @@ namespace A
                     return null;
                 }
 
-                props = type.GetProperties(QWL.X).ToList();
+                props = type.GetProperties(Pelvedor.DataManager.AllFields).ToList();
                 propertiesList.Add(new KeyValuePair<Guid, List<PropertyInfo>>(guid, props));
                 return props.FirstOrDefault(x => x.Name.Equals(propertyName, StringComparison.CurrentCultureIgnoreCase));
             }
@@ -166,7 +166,7 @@ namespace A
                     return preloadedPropertiesList;
                 }
 
-                var list = GetPropertiesForType(type, QWL.X);
+                var list = GetPropertiesForType(type, Pelvedor.DataManager.AllFields);
                 if (list != null)
                 {
                     return list.ToList();
@@ -181,7 +181,7 @@ namespace A
         {
             get
             {
-                return GetPropertyWithName(type, QWL.X, propertyName);
+                return GetPropertyWithName(type, Pelvedor.DataManager.AllFields, propertyName);
             }
         }
 

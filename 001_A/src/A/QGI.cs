@@ -18,11 +18,6 @@ namespace A
 			}
 		}
 
-		internal static bool IsTablet
-		{
-			get { return AppData.IsTablet; }
-		}
-
 		/// <summary>
 		/// The manager's members under that copy's names.
 		/// </summary>

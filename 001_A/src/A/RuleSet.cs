@@ -61,7 +61,7 @@ namespace A
 				return;
 		   }
 		   // Targets of this controller type are never opened.
-		   if (ZQZ.gos == target.ControllerType)
+		   if (Widget.MissingWidget == target.ControllerType)
 		   {
 				return;
 		   }

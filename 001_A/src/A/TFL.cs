@@ -15,11 +15,6 @@ namespace A
 			get { return AppData.MitaDex == null ? null : new Manager(AppData.MitaDex); }
 		}
 
-		internal static bool InLiveviewSession
-		{
-			get { return AppData.InLiveviewSession; }
-		}
-
 		/// <summary>
 		/// AppData.MitaDex under the copies' names: OL is the running application (DreamApp, as the AppInfo screen reads
 		/// its name, description, icon and deployment, where ZVE reads OL's); ApiUrl keeps its name.

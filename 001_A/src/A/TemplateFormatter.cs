@@ -83,13 +83,13 @@ namespace A
                     var propertyValue = properties[key].GetValue(key.Contains('.') ? AJI.MitaDex.BI : source, null);
                     // Replace swaps every copy of the placeholder, so a repeated placeholder is
                     // filled on its first match and later matches find nothing left.
-                    target = target.Replace(match.Value, HGI.R[Convert.ToString(propertyValue)]);
+                    target = target.Replace(match.Value, L.S[Convert.ToString(propertyValue)]);
                 }
                 else if (providers.AllKeys.Contains(key))
                 {
                     // A placeholder with no matching property or collection key is left in the
                     // text as it stands.
-                    target = target.Replace(match.Value, HGI.R[Convert.ToString(providers[key])]);
+                    target = target.Replace(match.Value, L.S[Convert.ToString(providers[key])]);
                 }
             }
 

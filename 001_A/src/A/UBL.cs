@@ -35,21 +35,6 @@ namespace A
 			set { AppData.OAuthUrl = value; }
 		}
 
-		internal static bool GL
-		{
-			get { return AppData.IsHosted; }
-		}
-
-		internal static long Q
-		{
-			get { return AppData.BootTime; }
-		}
-
-		internal static bool IsTablet
-		{
-			get { return AppData.IsTablet; }
-		}
-
 		internal static double? Latitude
 		{
 			get { return AppData.Latitude; }
@@ -60,11 +45,6 @@ namespace A
 		{
 			get { return AppData.Longitude; }
 			set { AppData.Longitude = value; }
-		}
-
-		internal static bool InLiveviewSession
-		{
-			get { return AppData.InLiveviewSession; }
 		}
 
 		internal static bool IsStoreUpdateRequired

@@ -28,7 +28,7 @@ namespace A
 
         private static bool IsSimulatorFile(string fileName)
         {
-            if (MRT.EJ)
+            if (AppData.IsHosted)
                 return SimulatorFiles.Contains(fileName, StringComparer.OrdinalIgnoreCase);
 
             return false;
@@ -161,7 +161,7 @@ namespace A
                     }
                     catch
                     {
-                        if (MRT.EJ)
+                        if (AppData.IsHosted)
                             PET.O(BWU.J(244837), path);
                     }
                 }
@@ -279,7 +279,7 @@ namespace A
             if (exception == null)
                 return true;
 
-            if (!MRT.EJ)
+            if (!AppData.IsHosted)
                 return false;
 
             var application = MRT.MitaDex == null ? ApplicationInfo.Empty : MRT.MitaDex.UT == null ? ApplicationInfo.Empty : MRT.MitaDex.UT;

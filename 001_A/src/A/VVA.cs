@@ -96,7 +96,7 @@ namespace A
 				   {
 					   UnwireEvents(message);
 					   var   dialogs = Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.IMessageService>();
-					   dialogs.ShowMessage(GTA.MitaDex.NA.Name, TCA.O["OK"]);
+					   dialogs.ShowMessage(GTA.MitaDex.NA.Name, L.S["OK"]);
 					   UIManager.Execute(delegate { if (screen != null) screen.HideActivityIndicator(); });
 				   };
 

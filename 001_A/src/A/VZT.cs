@@ -63,7 +63,7 @@ namespace A
                                         select item).FirstOrDefault();
                                     },
                                     ActionIcon = Pelvedor.ActionIcon.Info,
-                                    DisplayName = IZT.U[BWU.J(302470)],
+                                    DisplayName = L.S[BWU.J(302470)],
                                     Priority = Pelvedor.ActionPriority.Normal
                                 }
                             },
@@ -172,7 +172,7 @@ namespace A
             // Adding under an existing name replaces that action.
             this.actions[name] = result = new AMAction
             {
-                DisplayName = displayName == null ? IZT.U[name] : displayName,
+                DisplayName = displayName == null ? L.S[name] : displayName,
                 Name = name,
                 ActionIcon = icon,
                 Action = action,

@@ -53,10 +53,10 @@ namespace A
 		public WidgetContact()
 			: base(2130903071, Resource.Id.RootContainer)
 		{
-			this.message = IZT.U[BWU.J(156440)];
-			this.shareSubject = IZT.U[BWU.J(156578)];
-			this.shareText = IZT.U[BWU.J(156647)];
-			this.linkUrl = IZT.U[BWU.J(156801)];
+			this.message = L.S[BWU.J(156440)];
+			this.shareSubject = L.S[BWU.J(156578)];
+			this.shareText = L.S[BWU.J(156647)];
+			this.linkUrl = L.S[BWU.J(156801)];
 		}
 	}
 }

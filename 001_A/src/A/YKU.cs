@@ -62,7 +62,7 @@ namespace A
       // Without an action bar, the content is shown but no button is added.
       if (amActionBar == null)
         return;
-      amActionBar.AddButton(HGI.R[WEB.U(173415)], new Action(this.YBI));
+      amActionBar.AddButton(L.S[WEB.U(173415)], new Action(this.YBI));
     }
 
     internal string Caption

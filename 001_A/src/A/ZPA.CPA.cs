@@ -3,14 +3,6 @@ namespace A
 	internal static partial class ZPA
 	{
 		/// <summary>
-		/// The current language, as <see cref="System.L.Language"/> keeps it.
-		/// </summary>
-		internal static string N
-		{
-			get { return System.L.Language; }
-		}
-
-		/// <summary>
 		/// A text table of one language: a copy of <see cref="System.L.Translations"/>, which it
 		/// extends; <see cref="C"/> passes each pair of the chosen language to <see cref="Z"/>.
 		/// </summary>

@@ -83,7 +83,7 @@ namespace A
 		void SetupActionBar(AMActionBar actionBar)
 		{
 			actionBar.RemoveBackButton();
-			actionBar.AddButton(BEL.D[IPC.D(170308)], this.OnCloseClicked);
+			actionBar.AddButton(L.S[IPC.D(170308)], this.OnCloseClicked);
 		}
 
 		void OnCloseClicked()
