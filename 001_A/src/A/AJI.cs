@@ -6,8 +6,7 @@ namespace A
 	/// <summary>
 	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members: the
 	/// copies of MitaDexManager.SwitchEnvironment (SBI.EnvironmentChanged) and of Log (DebugLog) show EU for
-	/// Environment, G and D for Url and OAuthUrl and WU for IsHosted (the flag the framework's Log and
-	/// LoginAsHost test at the same places).
+	/// Environment, G and D for Url and OAuthUrl.
 	/// </summary>
 	internal static class AJI
 	{

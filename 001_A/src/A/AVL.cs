@@ -5,7 +5,7 @@ namespace A
 {
 	/// <summary>
 	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members:
-	/// MitaDex and IsTablet keep their names.
+	/// MitaDex keeps its name.
 	/// </summary>
 	internal static class AVL
 	{

@@ -5,8 +5,7 @@ namespace A
 {
 	/// <summary>
 	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members (the
-	/// copies of the favourites store and of the HTML host): I is the boot time in ticks (BootTime), DJ is
-	/// IsHosted; MitaDex, IsTablet and InLiveviewSession keep their names.
+	/// copies of the favourites store and of the HTML host): MitaDex keeps its name.
 	/// </summary>
 	internal static class GTA
 	{

@@ -4,9 +4,8 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members: I is
-	/// the boot time in ticks (BootTime; the copy of the updater waits while it is less than three seconds
-	/// old); MitaDex keeps its name.
+	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members:
+	/// MitaDex keeps its name.
 	/// </summary>
 	internal static class ILE
 	{

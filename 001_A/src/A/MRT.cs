@@ -4,10 +4,8 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members: EJ is
-	/// IsHosted (the copy forces a cache refresh with EJ || InLiveviewSession where the framework's
-	/// Customjshost tests IsHosted || InLiveviewSession, and keeps cached replies shorter under it); ZJ is CanStretchIcons (QAJ);
-	/// MitaDex, IsTablet and InLiveviewSession keep their names.
+	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members:
+	/// MitaDex keeps its name.
 	/// </summary>
 	internal static class MRT
 	{

@@ -5,7 +5,7 @@ namespace A
 	/// <summary>
 	/// <see cref="AppData"/> under the names that a copy of the framework in this folder gives its members
 	/// (IMI is a copy of DataManager, RUI of the content lock checks): MitaDex is the manager, whose running
-	/// application that copy calls VI (DreamApp), IsTablet the tablet mode.
+	/// application that copy calls VI (DreamApp).
 	/// </summary>
 	internal static class QGI
 	{

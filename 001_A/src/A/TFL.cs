@@ -6,7 +6,7 @@ namespace A
 	/// <summary>
 	/// Pelvedor.AppData under the names that other copies (the framework's Widgets/Views/DataListView and CmsPhotoSource,
 	/// LocationMapViewHandler) give its members, as <see cref="MRT"/> and <see cref="UBL"/> do for theirs: MitaDex the
-	/// app manager and InLiveviewSession keeps its name.
+	/// app manager.
 	/// </summary>
 	internal static class TFL
 	{

@@ -6,9 +6,7 @@ namespace A
 	/// <summary>
 	/// Pelvedor.AppData under the names that a copy of the framework in this folder gives its members: the
 	/// copy of MitaDexManager.SwitchEnvironment (AppEngine) shows IL for Environment, J and I for Url and
-	/// OAuthUrl; GL is IsHosted (the copy of the HTML host forces a fresh package with
-	/// GL || InLiveviewSession where the framework tests IsHosted || InLiveviewSession), Q the boot time in ticks
-	/// (BootTime). IsTablet, Latitude, Longitude, InLiveviewSession and IsStoreUpdateRequired keep their names.
+	/// OAuthUrl. Latitude, Longitude and IsStoreUpdateRequired keep their names.
 	/// </summary>
 	internal static class UBL
 	{

@@ -4,9 +4,8 @@ using Pelvedor;
 namespace A
 {
 	/// <summary>
-	/// The device facts and stored settings of <see cref="SystemInfo"/> under the names that a copy of the
-	/// framework in A/ gives them: KU with a list of keys clears those settings, the rest are SystemInfo's own
-	/// properties.
+	/// The stored settings of <see cref="SystemInfo"/> under the name that a copy of the
+	/// framework in A/ gives them: KU with a list of keys clears those settings.
 	/// </summary>
 	internal static class USI
 	{
