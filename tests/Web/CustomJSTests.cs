@@ -45,5 +45,34 @@ namespace Tests.Web
 			Tree.Shows(output, "TextView #tvDuration \"00:05\"");
 			Assert.Matches("(?m)DWButton #btnBuy \"Buy\"$", output);
 		}
+
+		// A track whose name holds a double quote (12" Mix, sent by the page's playTrack) shows that name in the player.
+		[Fact]
+		public void APageTrackNamedWithAQuoteShowsItsNameInThePlayer()
+		{
+			var zip = new MemoryStream();
+			using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+			using (var page = new StreamWriter(archive.CreateEntry("index.html").Open(), Encoding.UTF8))
+				page.Write("<html><body><h1>Hello from the custom app</h1></body></html>");
+			using var listener = new Listener(head => head.StartsWith("GET /documents/?id=5d1b4c1e-0000-4000-8000-000000000001 ") ? zip.ToArray()
+				: head.StartsWith("GET /track.mp3 ") ? Tests.Media.MediaScreenTests.SilentMp3(5) : null);
+			var app = new AppDefinition();
+			var item = app.Add(AppDefinition.Menu, "Custom", "CustomJS", "src=5d1b4c1e-0000-4000-8000-000000000001");
+			using var device = new Device(app, "url=" + listener.Address + "/mobilewebservice.asmx");
+			var play = "http://localhost:" + (30001 + item.ToByteArray().Sum(b => b) % 5000) + "/app/audio/playTrack?name=" + System.Uri.EscapeDataString("12\" Mix")
+				+ "&url=" + System.Uri.EscapeDataString(listener.Address + "/track.mp3");
+			var script = Task.Run(async () =>
+			{
+				using var http = new HttpClient();
+				for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 60000; await Task.Delay(200))
+					try { if ((await http.GetAsync(play)).IsSuccessStatusCode) return true; } catch (HttpRequestException) { }
+				return false;
+			});
+
+			var output = device.Run("click Custom", "show Hello from the custom app", "show #tvDuration \"00:05\"");
+
+			Assert.True(script.Result);
+			Tree.Shows(output, "TextView #tvTrackTitle \"12\" Mix\"");
+		}
 	}
 }

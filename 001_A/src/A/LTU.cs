@@ -855,7 +855,7 @@ namespace A
 			var query = HttpUtility.ParseQueryString(queryString);
 			if (query != null)
 			{
-				RunScript(string.Format(BWU.J(541324), query[BWU.J(102289)]));
+				RunScript(string.Format(BWU.J(541324), ScriptText(query[BWU.J(102289)])));
 			}
 
 			return NoContent;
@@ -1034,6 +1034,11 @@ namespace A
 				}
 			}
 			return NoContent;
+		}
+
+		private static string ScriptText(string value)
+		{
+			return value == null ? null : value.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("'", "\\'");
 		}
 
 		private void RunScript(string script, Action done = null)

@@ -53,7 +53,7 @@ namespace Pelvedor
         {
             if (value == null)
                 return null;
-            return new string(value.Where(c => c != '"' && c != '\\' && !char.IsControl(c)).ToArray());
+            return value.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("'", "\\'");
         }
 
         #endregion
