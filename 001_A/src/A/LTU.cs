@@ -866,9 +866,9 @@ namespace A
 			var query = HttpUtility.ParseQueryString(queryString);
 			if (query != null)
 			{
-				var script = string.Format(BWU.J(541381), query[BWU.J(86083)], query[BWU.J(102289)],
-					query[BWU.J(541480)],
-					query[BWU.J(541493)], query[BWU.J(541508)]);
+				var script = string.Format(BWU.J(541381), ScriptText(query[BWU.J(86083)]), ScriptText(query[BWU.J(102289)]),
+					ScriptText(query[BWU.J(541480)]),
+					ScriptText(query[BWU.J(541493)]), ScriptText(query[BWU.J(541508)]));
 				RunScript(script);
 			}
 			return NoContent;
