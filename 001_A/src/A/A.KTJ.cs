@@ -57,15 +57,14 @@ namespace A
 		{
 			base.VGI();
 			currentPage = 0;
-			// A null ApplicationItem falls back to an empty item, but the columns lookup below
-			// still reads ApplicationItem.
+			// A null ApplicationItem falls back to an empty item, giving no pages and 3 columns.
 			List<ApplicationItem> source = (ApplicationItem ?? new ApplicationItem()).Children;
 			if (orderSelector == null)
 			{
 				orderSelector = (ApplicationItem child) => child.Order;
 			}
 			List<ApplicationItem> value = source.OrderBy(orderSelector).ToList();
-			string columnsSetting = ApplicationItem[UXG.I(145532)];
+			string columnsSetting = ApplicationItem?[UXG.I(145532)];
 			// Unrecognised or missing column settings fall back to 3 columns.
 			if (columnsSetting == UXG.I(198774))
 			{
