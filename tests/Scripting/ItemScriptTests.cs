@@ -22,5 +22,17 @@ namespace Tests.Scripting
 
 			Assert.Contains("TextView \"Thanks\"", output.Substring(output.LastIndexOf("clicked", StringComparison.Ordinal)));
 		}
+
+		// A name that the screen's class has only as an instance property (SkipScreenOnBackNavigation) is kept on the
+		// item as its own value, instead of calling the screen's setter with no screen.
+		[Fact]
+		public void SettingAScreensScriptPropertyOnItsItemKeepsTheValue()
+		{
+			var item = new Pelvedor.ApplicationItem { ControllerType = typeof(Pelvedor.Contact) };
+
+			item.SetProperty("SkipScreenOnBackNavigation", "True");
+
+			Assert.Equal("True", item.GetProperty("SkipScreenOnBackNavigation"));
+		}
 	}
 }

@@ -721,7 +721,7 @@ namespace A
     public object GetProperty(string name)
     {
 			MethodInfo method = this.FindAccessor(name, false);
-			if (method != null)
+			if (method != null && method.IsStatic)
 				return method.Invoke((object) null, new object[1]
 				{
 					(object) this
@@ -742,7 +742,7 @@ namespace A
     public void SetProperty(string name, object value)
     {
 			MethodInfo method = this.FindAccessor(name, true);
-			if (method != null)
+			if (method != null && method.IsStatic)
 			{
 				method.Invoke((object) null, new object[2]
 				{

@@ -811,7 +811,7 @@ namespace A
         public void SetProperty(string name, object value)
         {
 	        MethodInfo methodInfo = this.FindAccessor(name, true);
-	        if (methodInfo != null)
+	        if (methodInfo != null && methodInfo.IsStatic)
 	        {
 		        methodInfo.Invoke(null, new object[]
 		        {

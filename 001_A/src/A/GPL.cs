@@ -566,7 +566,7 @@ namespace A
         public void SetProperty(string name, object value)
         {
             MethodInfo method = FindAccessor(name, true);
-            if (method != null)
+            if (method != null && method.IsStatic)
             {
                 object result = method.Invoke(null, new object[] { this, value });
                 return;

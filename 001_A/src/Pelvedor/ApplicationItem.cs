@@ -523,7 +523,7 @@ namespace Pelvedor
         public void SetProperty(string name, object value)
         {
             var results = FindWidgetPropertyMethod(name, true);
-            if (results != null)
+            if (results != null && results.IsStatic)
             {
                 results.Invoke(null, new object[] { this, value });
                 return;
