@@ -84,12 +84,12 @@ namespace A
         /// <param name="entry">User entry from response.</param>
         protected override void onEntryCreation(CMSListContent entry)
         {
-            // The user's guid becomes the entry's name and the display label takes its name, so
+            // The display label takes the entry's name before the user's guid becomes its name, so
             // list rendering shows the user name.
-            entry[KnownIdentities.StockName] = entry.GetValue(Constants.AvailableUserGuidKey);
+            entry[KnownIdentities.StockLabel] = entry.Name;
 
             // Post proccesing of the users
-            entry[KnownIdentities.StockLabel] = entry.Name;
+            entry[KnownIdentities.StockName] = entry.GetValue(Constants.AvailableUserGuidKey);
 
             var c = this.Callback;
             if (c != null)
