@@ -468,7 +468,7 @@ namespace A
 					new JProperty(BWU.J(150480), new JValue(Global.DBString(commentInput.GetValue()))),
 					new JProperty(BWU.J(517353), new JValue((long)(int)fulfillmentMethod)),
 					new JProperty(BWU.J(222815), new JValue(Pelvedor.AppData.Services.IApplicationService.CurrentApplication.ApplicationUserInstance.AccountId)),
-					new JProperty(BWU.J(243489), new JValue(IZT.U)),
+					new JProperty(BWU.J(243489), new JValue(System.L.Language)),
 					new JProperty(BWU.J(520715), new JValue(new DateTime(DateTime.Now.Ticks, DateTimeKind.Utc))));
 
 				DateTime? fulfillmentDateTime = Global.DBDateTimeNull(deliveryTimeSelector.w_);
