@@ -118,8 +118,6 @@ namespace A
 
         public void LoadNextPage()
         {
-            // Saves the combined list so the next page is appended to it rather than replacing it.
-            _mainList = _listObject;
             if (GetNextPage != null)
                 if (HasMorePages)
                 {
@@ -131,6 +129,9 @@ namespace A
                         return;
                     }
 
+                    // Saves the combined list so the next page is appended to it rather than
+                    // replacing it.
+                    _mainList = _listObject;
                     SetNextPage(GetNextPage(Data, Request));
                     base.LoadData(_forceReload);
                 }
