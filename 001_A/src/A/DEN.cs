@@ -90,9 +90,9 @@ namespace A
             phoneField = QL<SD>(OJK.N(258718));
             phoneField.Value = CurrentUser.PhoneNumber;
             editButton = QL<Pelvedor.DWButton>(OJK.N(275302));
-            editButton.KHL += OnEditClicked;
             if (editButton != null)
             {
+                editButton.KHL += OnEditClicked;
                 // The edit button is always hidden when it exists.
                 editButton.Visibility = ViewStates.Gone;
             }
