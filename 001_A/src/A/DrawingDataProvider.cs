@@ -233,7 +233,7 @@ namespace A
                             if (contentSaved)
                             {
                                 DataSet stored = ESB.MitaDex.ama(KZB.ch_, XMB.N.T, info);
-                                if (info.ContentModified > PHB.amp(PHB.T(stored, KOZ.Z(91074), KOZ.Z(255861))))
+                                if (null != mainDataset && info.ContentModified > PHB.amp(PHB.T(stored, KOZ.Z(91074), KOZ.Z(255861))))
                                 {
                                     // This writes into mainDataset, which the calling thread may
                                     // have replaced with the structure dataset or may still be
