@@ -13,7 +13,6 @@ namespace A
         internal static int IndexOf(this IEnumerable<string> source, string value, StringComparison comparison = StringComparison.OrdinalIgnoreCase)
         {
             var enumerator = source.GetEnumerator();
-            enumerator.Reset();
             if (!enumerator.MoveNext())
             {
                 return -1;
