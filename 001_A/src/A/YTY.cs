@@ -13,9 +13,6 @@ namespace A
 		internal static int IndexOf(this IEnumerable<string> source, string value, StringComparison comparison = StringComparison.OrdinalIgnoreCase)
 		{
 			IEnumerator<string> enumerator = source.GetEnumerator();
-			// Reset throws NotSupportedException on iterator-block enumerators, so source must be
-			// a collection whose enumerator supports Reset.
-			enumerator.Reset();
 			if (enumerator.MoveNext())
 			{
 				int num = 0;

@@ -9,11 +9,9 @@ namespace Pelvedor.CLI
 	{
 		internal static int IndexOfMatch(this IEnumerable<string>source,string value,System.StringComparison comparison=System.StringComparison.OrdinalIgnoreCase)
 		{
-			// Reset is called on the enumerator of the sequence, and on some enumerators it throws
-			// NotSupportedException. The result is the zero-based index of the first element equal
+			// The result is the zero-based index of the first element equal
 			// to value under the given comparison, or -1 when there is none.
 			var enumerator=source.GetEnumerator();
-			(enumerator as System.Collections.IEnumerator).Reset();
 			if((enumerator as System.Collections.IEnumerator).MoveNext())
 			{
 				int index=0;
