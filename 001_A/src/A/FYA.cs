@@ -345,8 +345,8 @@ namespace A
 
 
         /// <summary>
-        /// On a match, out match receives group 1, which is "s" for https and empty for http. So
-        /// http URLs that match still return false.
+        /// On a match, out match receives the whole matched URL, so http and https URLs that match
+        /// return true.
         /// </summary>
         internal static bool J(string url, out string match)
         {
@@ -357,7 +357,7 @@ namespace A
                 if (Regex.IsMatch(url, validationPattern))
                 {
                     // The pattern is matched a second time here to extract the groups.
-                    result = Regex.Match(url, validationPattern).Groups[1].Value;
+                    result = Regex.Match(url, validationPattern).Groups[0].Value;
                 }               
             }
             catch (Exception ex)
@@ -386,7 +386,7 @@ namespace A
                 var validationPattern = @"^(http(s?)://)?(0*(1?[0-9]{1,2}|2([0-4][0-9]|5[0-5]))\.)(0*(1?[0-9]{1,2}|2([0-4][0-9]|5[0-5]))\.){2}0*(1?[0-9]{1,2}|2([0-4][0-9]|5[0-5]))(\:[0-9]{1,5})?(/*)?$";
                 if (Regex.IsMatch(address, validationPattern))
                 {
-                    result = Regex.Match(address, validationPattern).Groups[1].Value;
+                    result = Regex.Match(address, validationPattern).Groups[0].Value;
                 }
             }
             catch (Exception ex)
