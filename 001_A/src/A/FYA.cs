@@ -353,7 +353,7 @@ namespace A
             string result = string.Empty;
             try
             {
-                var validationPattern = @"^http(s?)\:\/\/[0-9a-zA-Z]([-.\w]*[0-9a-zA-Z])*(:(0-9)*)*(\/?)([a-zA-Z0-9\-\.\?\,\'\/\\\+&amp;%\$#_]*)?$";
+                var validationPattern = @"^http(s?)\:\/\/[0-9a-zA-Z]([-.\w]*[0-9a-zA-Z])?(:(0-9)*)*(\/?)([a-zA-Z0-9\-\.\?\,\'\/\\\+&amp;%\$#_]*)?$";
                 if (Regex.IsMatch(url, validationPattern))
                 {
                     // The pattern is matched a second time here to extract the groups.
