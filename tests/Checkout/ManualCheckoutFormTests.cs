@@ -60,5 +60,24 @@ namespace Tests.Checkout
 			Assert.Contains("Tea", (string)server.Server.Store.Saved.Single(s => s.Key == "Order").Value.Rows[0]["Order"]);
 			Assert.Contains($"POST checkout/manual/{AppDefinition.ApplicationId}/{cart} 200", server.Log);
 		}
+
+		// Job 100: a product's line in the cart opens the cart item screen (CHODetailsController), with the amount
+		// stepper and the button that removes it from the cart.
+		[Fact]
+		public void ACartLineOpensItsItemScreen()
+		{
+			var app = new AppDefinition();
+			var shop = app.Add(AppDefinition.Menu, "Shop", "DataList");
+			app.AddFields(app.AddList(shop, "Name=Tea;Price=2.50"), "Name", "Price");
+			app.Item(app.Add(shop, "Detail", "LijstDetail", "template=<container direction=\"vertical\" />"))["WidgetId"] = Guid.NewGuid();
+			var cart = app.Add(AppDefinition.Menu, "Cart", "Checkout", "PaymentProvider=3");
+			app.Item(cart)["WidgetId"] = new Guid("EC674817-F772-4FFA-A8FC-53FD49703E17");
+			using var server = new ServerHost(app);
+			using var device = server.Device(app);
+
+			var output = device.Run("click Shop", "click Add to cart", "show Checkout >", "click Tea", "show Remove from cart", "tree");
+
+			Assert.Contains("DWButton \"Continue shopping\"", output);
+		}
 	}
 }
