@@ -77,6 +77,18 @@ namespace Pelvedor.Widgets.Music
 
             base.HandleResult(result);
         }
+
+        /// <summary>
+        /// The base sets a found container's sorting from SortFields, which drops the SortField
+        /// sort; it is set again here, before the data task loads the container.
+        /// </summary>
+        protected override TDataSource FindDataSource<TDataSource>()
+        {
+            var dataSource = base.FindDataSource<TDataSource>();
+            if (dataSource is DataList.DLDataContainer)
+                SetupSorting();
+            return dataSource;
+        }
         #endregion
     }
 }
