@@ -855,7 +855,7 @@ namespace A
 			var query = HttpUtility.ParseQueryString(queryString);
 			if (query != null)
 			{
-				RunScript(string.Format(BWU.J(541324), ScriptText(query[BWU.J(102289)])));
+				RunScript(string.Format(BWU.J(541324), Pelvedor.CustomJSHost.ScriptText(query[BWU.J(102289)])));
 			}
 
 			return NoContent;
@@ -866,9 +866,9 @@ namespace A
 			var query = HttpUtility.ParseQueryString(queryString);
 			if (query != null)
 			{
-				var script = string.Format(BWU.J(541381), ScriptText(query[BWU.J(86083)]), ScriptText(query[BWU.J(102289)]),
-					ScriptText(query[BWU.J(541480)]),
-					ScriptText(query[BWU.J(541493)]), ScriptText(query[BWU.J(541508)]));
+				var script = string.Format(BWU.J(541381), Pelvedor.CustomJSHost.ScriptText(query[BWU.J(86083)]), Pelvedor.CustomJSHost.ScriptText(query[BWU.J(102289)]),
+					Pelvedor.CustomJSHost.ScriptText(query[BWU.J(541480)]),
+					Pelvedor.CustomJSHost.ScriptText(query[BWU.J(541493)]), Pelvedor.CustomJSHost.ScriptText(query[BWU.J(541508)]));
 				RunScript(script);
 			}
 			return NoContent;
@@ -1034,11 +1034,6 @@ namespace A
 				}
 			}
 			return NoContent;
-		}
-
-		private static string ScriptText(string value)
-		{
-			return value == null ? null : value.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("'", "\\'");
 		}
 
 		private void RunScript(string script, Action done = null)

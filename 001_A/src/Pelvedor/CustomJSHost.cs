@@ -49,7 +49,7 @@ namespace Pelvedor
             return JsonConvert.ToString(value, '\'');
         }
 
-        private static string ScriptText(string value)
+        internal static string ScriptText(string value)
         {
             if (value == null)
                 return null;

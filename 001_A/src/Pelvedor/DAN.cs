@@ -852,7 +852,7 @@ namespace Pelvedor
 			var query = HttpUtility.ParseQueryString(queryString);
 			if (query != null)
 			{
-				this.RunScript(string.Format(BIN.N(540539), ScriptText(query[BIN.N(102010)])), null);
+				this.RunScript(string.Format(BIN.N(540539), CustomJSHost.ScriptText(query[BIN.N(102010)])), null);
 			}
 			return NoContent;
 		}
@@ -861,7 +861,7 @@ namespace Pelvedor
 			var query = HttpUtility.ParseQueryString(queryString);
 			if (query != null)
 			{
-				var script = string.Format(BIN.N(540596), ScriptText(query[BIN.N(85645)]), ScriptText(query[BIN.N(102010)]), ScriptText(query[BIN.N(540695)]), ScriptText(query[BIN.N(540708)]), ScriptText(query[BIN.N(540723)]));
+				var script = string.Format(BIN.N(540596), CustomJSHost.ScriptText(query[BIN.N(85645)]), CustomJSHost.ScriptText(query[BIN.N(102010)]), CustomJSHost.ScriptText(query[BIN.N(540695)]), CustomJSHost.ScriptText(query[BIN.N(540708)]), CustomJSHost.ScriptText(query[BIN.N(540723)]));
 				this.RunScript(script, null);
 			}
 			return NoContent;
@@ -1000,10 +1000,6 @@ namespace Pelvedor
 				}
 			}
 			return NoContent;
-		}
-		private static string ScriptText(string value)
-		{
-			return value == null ? null : value.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("'", "\\'");
 		}
 		private void RunScript(string script, Action completed = null)
 		{ 
