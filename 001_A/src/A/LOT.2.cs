@@ -463,22 +463,22 @@ namespace A
                             {
                                 XJT field = fields[i];
 
-                                // A duplicate field name is logged and skipped, so its index has
-                                // no entry in tableFields.
+                                // A duplicate field name is logged and skipped; tableFields is
+                                // keyed by column index, so the keys have no gap.
                                 if (dataTable.Columns.Contains(field.Name))
                                 {
                                     PET.O(BWU.J(511402), new object[] { field.Name, i });
                                     continue;
                                 }
-                                tableFields.Add(i, field);
+                                tableFields.Add(dataTable.Columns.Count, field);
                                 dataTable.Columns.Add(new DataColumn(field.Name));
 
                                 // The indices of the id and fallback fields are remembered for the
                                 // fix-up after each row is filled.
                                 if (string.Equals(field.Name, BWU.J(225071), StringComparison.OrdinalIgnoreCase))
-                                    id_value_index = i;
+                                    id_value_index = dataTable.Columns.Count - 1;
                                 else if (string.Equals(field.Name, BWU.J(185176), StringComparison.OrdinalIgnoreCase))
-                                    fallBackValue_value_index = i;
+                                    fallBackValue_value_index = dataTable.Columns.Count - 1;
                             }
 
                             dictionary.Add(cmsTableName, tableFields);
@@ -512,7 +512,7 @@ namespace A
                                         var lretur = pathsToIndex[i];
 
                                         if (string.IsNullOrEmpty(lretur))
-                                            row[i] = fields[i].IsMultilingual ? IZT.U(element.Value) : element.Value;
+                                            row[i] = tableFields[i].IsMultilingual ? IZT.U(element.Value) : element.Value;
                                         else if (_functionRegex.IsMatch(lretur))
                                         {
                                             var function = _functionRegex.Match(lretur);
@@ -524,7 +524,7 @@ namespace A
                                             if (!string.IsNullOrEmpty(function.Groups[BWU.J(511608)].Value))
                                                 path = string.Concat(BWU.J(229173), function.Groups[BWU.J(511608)].Value, BWU.J(229176), path);
 
-                                            row[i] = fields[i].IsMultilingual ? IZT.U(Pelvedor.XmlHelper.GetAttributeValue(element, path, "", true)) : Pelvedor.XmlHelper.GetAttributeValue(element, path, "", true);
+                                            row[i] = tableFields[i].IsMultilingual ? IZT.U(Pelvedor.XmlHelper.GetAttributeValue(element, path, "", true)) : Pelvedor.XmlHelper.GetAttributeValue(element, path, "", true);
                                         }
                                         else
                                         {
@@ -537,7 +537,7 @@ namespace A
                                                 attribute = element.Elements().FirstOrDefault(e => string.Equals(e.Name.LocalName, pathsToIndex[i]));
 
                                             if (attribute != null)
-                                                row[i] = fields[i].IsMultilingual ? IZT.U(attribute.Value) : attribute.Value;
+                                                row[i] = tableFields[i].IsMultilingual ? IZT.U(attribute.Value) : attribute.Value;
                                         }
                                     }
                                     //fix AM ID fields
