@@ -332,22 +332,22 @@ namespace A
                     for (int index = 0; index < columns.Count; ++index)
                     {
                         ZTN column = columns[index];
-                        // A duplicate column name is logged and skipped, so it gets no entry in
-                        // the column map.
+                        // A duplicate column name is logged and skipped; the column map is keyed
+                        // by column index, so its keys have no gap.
                         if (dataTable.Columns.Contains(column.Name))
                         {
                             YK.U(OJK.N(220884), new object[] { column.Name, (object)index });
                         }
                         else
                         {
-                            tableColumns.Add(index, column);
+                            tableColumns.Add(dataTable.Columns.Count, column);
                             // Columns are typed object, so JSON values keep their own types such
                             // as number, bool or string.
                             dataTable.Columns.Add(new DataColumn(column.Name) { DataType = typeof(object) });
                             if (column.Name == OJK.N(194323))
-                                idIndex = index;
+                                idIndex = dataTable.Columns.Count - 1;
                             if (column.Name == OJK.N(64027))
-                                parentIdIndex = index;
+                                parentIdIndex = dataTable.Columns.Count - 1;
                         }
                     }
                     columnsByTable.Add(tableName, tableColumns);
@@ -378,7 +378,7 @@ namespace A
                         foreach (JToken item in array)
                         {
                             DataRow row = dataTable.NewRow();
-                            this.FillJsonRow(row, item, columnPaths, columns);
+                            this.FillJsonRow(row, item, columnPaths, tableColumns);
                             // An id is generated only when the id column exists and the row has no
                             // usable Guid there. Non-object items get no id.
                             if (idIndex >= 0 && !BN.aem(row[idIndex]).HasValue)
@@ -410,7 +410,7 @@ namespace A
                     if (jsonObject != null)
                     {
                         DataRow row = dataTable.NewRow();
-                        this.FillJsonRow(row, (JToken)jsonObject, columnPaths, columns);
+                        this.FillJsonRow(row, (JToken)jsonObject, columnPaths, tableColumns);
                         if (idIndex >= 0 && !BN.aem(row[idIndex]).HasValue)
                         {
                             row[idIndex] = (object)Guid.NewGuid();
@@ -431,7 +431,7 @@ namespace A
             return dataSet;
         }
 
-        private void FillJsonRow(DataRow row, JToken item, Dictionary<int, string> columnPaths, List<ZTN> columns)
+        private void FillJsonRow(DataRow row, JToken item, Dictionary<int, string> columnPaths, Dictionary<int, ZTN> columns)
         {
             for (int index = 0; index < columnPaths.Count; ++index)
             {
@@ -525,12 +525,12 @@ namespace A
                             }
                             else
                             {
-                                tableColumns.Add(index, column);
+                                tableColumns.Add(dataTable.Columns.Count, column);
                                 dataTable.Columns.Add(new DataColumn(column.Name));
                                 if (string.Equals(column.Name, OJK.N(194323), StringComparison.OrdinalIgnoreCase))
-                                    idIndex = index;
+                                    idIndex = dataTable.Columns.Count - 1;
                                 else if (string.Equals(column.Name, OJK.N(64027), StringComparison.OrdinalIgnoreCase))
-                                    parentIdIndex = index;
+                                    parentIdIndex = dataTable.Columns.Count - 1;
                             }
                         }
                         columnsByTable.Add(tableName, tableColumns);
@@ -563,7 +563,7 @@ namespace A
                             // own text.
                             if (string.IsNullOrEmpty(path))
                             {
-                                row[index] = columns[index].IsMultilingual ? (object)AK.J(element.Value) : (object)element.Value;
+                                row[index] = tableColumns[index].IsMultilingual ? (object)AK.J(element.Value) : (object)element.Value;
                             }
                             else if (FormatExpression.IsMatch(path))
                             {
@@ -573,7 +573,7 @@ namespace A
                                 // given prefix and suffix text.
                                 if (!string.IsNullOrEmpty(match.Groups[OJK.N(221090)].Value))
                                     format = string.Concat(OJK.N(10540), match.Groups[OJK.N(221090)].Value, OJK.N(7559), format);
-                                row[index] = columns[index].IsMultilingual ? (object)AK.J(NDL.I(element, format, "", true)) : (object)NDL.I(element, format, "", true);
+                                row[index] = tableColumns[index].IsMultilingual ? (object)AK.J(NDL.I(element, format, "", true)) : (object)NDL.I(element, format, "", true);
                             }
                             else
                             {
@@ -587,7 +587,7 @@ namespace A
                                 if (node == null)
                                     node = Enumerable.FirstOrDefault<XElement>(element.Elements(), child => string.Equals(child.Name.LocalName, columnPath));
                                 if (node != null)
-                                    row[index] = columns[index].IsMultilingual ? (object)AK.J(node.Value) : (object)node.Value;
+                                    row[index] = tableColumns[index].IsMultilingual ? (object)AK.J(node.Value) : (object)node.Value;
                             }
                         }
                         if (idIndex >= 0 && !BN.aem(row[idIndex]).HasValue)
