@@ -150,5 +150,27 @@ namespace Tests.Photos
 			Tree.Shows(output, "CustomViewPager #photo_slider_prm (page 2 of 2)", "TextView #pinfo_txt \"Blue hour\"");
 			Tree.Shows(output, "CustomViewPager #photo_slider_prm (page 2 of 2)", "TextView #pinfo_txt \"Red sky tonight\"");
 		}
+
+		// Job 42: a paged source of the A copies (SCL, as their Instagram source YVL) asked for more on its last page, whose page then
+		// comes again from the cache (a reload, or fresh data after a stale copy), lists that page's items once.
+		[Fact]
+		public void APagedSourceAskedForMoreOnItsLastPageListsAReloadedPageOnce()
+		{
+			var cache = new A.NPL<string, string>(10, "Paging", null, stream => new System.IO.StreamReader(stream).ReadToEnd(), System.TimeSpan.FromHours(1));
+			// No request: the pages come from the cache alone, as the cache hands them on once loaded.
+			var source = new A.SCL<string, string>(null, cache, (page, request) => false, (page, request) => null);
+			source.ParseHandler = (raw, onError) => raw;
+			source.ParseDataAsListHandler = (type, page) => new System.Collections.Generic.List<string>(page.Split(','));
+			cache.AddToCache("page1", "a,b");
+			source.WFN("page1");
+			source.ZFN<string>(out _);
+
+			source.NTN();
+			cache.AddToCache("page1", "a,b,c");
+			source.WFN("page1");
+
+			Assert.True(source.ZFN<string>(out var items));
+			Assert.Equal(new[] { "a", "b", "c" }, items);
+		}
 	}
 }

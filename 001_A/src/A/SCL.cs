@@ -145,17 +145,18 @@ namespace A
 
 		/// <summary>
 		/// Loads the next page only when a next page exists and the current page's items are
-		/// already joined; previousItems is captured first so the joining step in ZFN can add the
-		/// new page to it.
+		/// already joined; previousItems is captured just before the request changes, so the
+		/// joining step in ZFN adds the new page to it, and a reload of the current page is
+		/// never joined onto itself.
 		/// </summary>
 		public void NTN ()
 		{
-			this.previousItems = this.mergedItems;
 			if (this.GetNextPage != null && this.LTN) {
 				if (!this.YKL) {
 					YK.V (OJK.N (116912), System.Array.Empty<object> ());
 					return;
 				}
+				this.previousItems = this.mergedItems;
 				this.YIN (this.GetNextPage (base.FTN, this.Request));
 				// base.QP is called directly so the paging reset in this class's QP does not
 				// discard the joined items.
