@@ -172,5 +172,27 @@ namespace Tests.Photos
 			Assert.True(source.ZFN<string>(out var items));
 			Assert.Equal(new[] { "a", "b", "c" }, items);
 		}
+
+		// Job 42: the Instagram source, whose current page is parsed again (fresh data after a stale copy) while the list,
+		// at its last cell, asks for more before that page is merged, lists that page's photos once.
+		[Fact]
+		public void AnInstagramPageParsedAgainBeforeMoreIsAskedIsListedOnce()
+		{
+			var cache = new Pelvedor.UrlCache<string, string>(10, "Paging", null, stream => new System.IO.StreamReader(stream).ReadToEnd());
+			// No request: the pages come from the cache alone, as the cache hands them on once loaded.
+			var source = new Pelvedor.InstagramDataSource<string>(null, cache, null) { HasNextPage = (page, request) => true, GetNextPage = (page, request) => null };
+			source.ParseHandler = (raw, onError) => raw;
+			source.ParseDataAsListHandler = (type, page) => new System.Collections.Generic.List<string>(page.Split(','));
+			cache.AddToCache("page1", "a,b");
+			source.UrlDataUpdated("page1");
+			source.TryParseDataAsList<string>(out _);
+
+			cache.AddToCache("page1", "a,b,c");
+			source.UrlDataUpdated("page1");
+			source.LoadMoreData();
+
+			Assert.True(source.TryParseDataAsList<string>(out var items));
+			Assert.Equal(new[] { "a", "b", "c" }, items);
+		}
 	}
 }

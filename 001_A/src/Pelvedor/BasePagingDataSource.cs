@@ -18,7 +18,7 @@ namespace Pelvedor
 		object DataList;
 		/// <summary>
 		/// Holds the merged list up to and including the current page; DataList holds the pages
-		/// before it and is only updated when LoadMoreData is called.
+		/// before it and is only updated when LoadMoreData requests the next page.
 		/// </summary>
 		object NewDataList; //same as DataList, but a new list
 
@@ -149,14 +149,12 @@ namespace Pelvedor
 		}
 
 		/// <summary>
-		/// Calling this twice without a parse in between copies the same NewDataList into DataList
-		/// twice, so the merged list never counts a page more than once.
+		/// DataList takes NewDataList only when the next page is requested, so a call on the last
+		/// page, or before the current page is merged, never counts that page twice when it is
+		/// parsed again.
 		/// </summary>
 		public void LoadMoreData()
 		{
-			//save datalist
-			DataList = NewDataList;
-
 			//load more original request
 			if (GetNextPage != null && HasMoreData)
 			{
@@ -167,6 +165,9 @@ namespace Pelvedor
 					Log.Trace("Basedatasource: Blok met data over geslagen, niet het volgende blok inladen.");
 					return;
 				}
+
+				//save datalist
+				DataList = NewDataList;
 
 				SetNewRequest(GetNextPage(TypedObject, Request));
 

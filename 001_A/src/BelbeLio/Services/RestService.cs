@@ -664,12 +664,12 @@ namespace BelbeLio.Services
         }
 
         /// <summary>
-        /// previousList is captured before the request changes, so the page now shown becomes the
-        /// prefix of the next combined list.
+        /// previousList is captured just before the request changes, so the page now shown becomes
+        /// the prefix of the next combined list, and a reparse of the current page is never joined
+        /// onto itself.
         /// </summary>
         public void GoToNextPage()
         {
-            previousList = currentList;
             if (GetNextPage != null)
             {
                 if (CanLoadNextPage)
@@ -682,6 +682,7 @@ namespace BelbeLio.Services
                         Log.Info(StringTable.Get(118054));
                         return;
                     }
+                    previousList = currentList;
                     RequestData(GetNextPage(Data, Request));
                     // This calls the base Execute so the page list is not reset the way the
                     // overridden Execute resets it.
