@@ -457,7 +457,7 @@ namespace A
 			{
 				return ParseNumber(value.Remove(value.Length - 2, 2));
 			}
-			if (value.EndsWith("mm", StringComparison.InvariantCultureIgnoreCase) || value.EndsWith("mm", StringComparison.InvariantCultureIgnoreCase))
+			if (value.EndsWith("dip", StringComparison.InvariantCultureIgnoreCase) || value.EndsWith("dip", StringComparison.InvariantCultureIgnoreCase))
 			{
 				return ParseNumber(value.Remove(value.Length - 3, 3));
 			}
