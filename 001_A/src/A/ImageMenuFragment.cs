@@ -214,7 +214,7 @@ namespace A
         private Android.Support.V4.App.Fragment CreatePage(int pagerIndex, IList<DPI> children)
         {
             // Page size is columns times rows. At 3 by 2, page 1 gets items 6 to 11.
-            var pageSize = (int)layoutSettings.FI * layoutSettings.FI;
+            var pageSize = (int)layoutSettings.FI * layoutSettings.Rows;
 
             return new OX(children.Skip(pageSize * pagerIndex).Take(pageSize).ToList(), layoutSettings, GetPageCount(children));
         }

@@ -146,7 +146,7 @@ namespace A
             }
 
             int columns = (int)settings.FI;
-            int rows = settings.FI;
+            int rows = settings.Rows;
             if (rows <= 0)
             {
                 // The row count is derived when not configured: 7 items in 3 columns gives 6/3 + 1
