@@ -561,8 +561,8 @@ namespace A
                 return null;
 
             var itemsPerLine = (int)template.Columns;
-            // A positive count sets the lines; the other branch divides by itemsPerLine, which is
-            // zero or negative there, so it cannot compute lines.
+            // A positive row count sets the lines; otherwise they are derived from the items,
+            // rounded up, e.g. 7 items in 3 columns give 3 lines.
             var lines = template.Rows > 0 ? template.Rows : (items.Count - 1) / itemsPerLine + 1;
             var vt = template.CellHeight;
 
