@@ -1,3 +1,8 @@
+using System.Linq;
+using Android.App;
+using Android.Support.V4.App;
+using Android.Views;
+using Android.Widget;
 using Xunit;
 
 namespace Tests.DataList
@@ -90,6 +95,47 @@ namespace Tests.DataList
 			var output = device.Run("click Things", "show Save event", "click Save event", "click Save event");
 
 			Assert.Contains("host: intent android.intent.action.EDIT type=vnd.android.cursor.item/event title=\"Concert\" beginTime=", output.Substring(output.LastIndexOf("clicked")));
+		}
+
+		// Job 23: a page of the list's pager (DLPagerControl's ItemTemplateFragment) shows its template again when its view
+		// is made anew while it stays attached, as when it comes back from the back stack.
+		[Fact]
+		public void APagerPageShowsItsTemplateAgainWhenItComesBackFromTheBackStack()
+		{
+			ActivityThread.RunOnMain(() =>
+			{
+				var activity = new PageHost();
+				activity.Show();
+				var page = new Pelvedor.Controls.Fragments.ItemTemplateFragment(new Pelvedor.Style(null), "<container direction=\"vertical\"><label value=\"Alpha\" /></container>");
+				var manager = activity.SupportFragmentManager;
+				manager.BeginTransaction().Add(PageHost.ContainerId, page).Commit();
+				manager.BeginTransaction().Replace(PageHost.ContainerId, new Fragment()).AddToBackStack(null).Commit();
+				manager.ExecutePendingTransactions();
+
+				activity.OnBackPressed();
+
+				Assert.Contains("Alpha", Texts(page.View));
+			});
+		}
+
+		sealed class PageHost : FragmentActivity
+		{
+			internal const int ContainerId = 0x7f0a0001;
+
+			internal void Show()
+			{
+				OnCreate(null);
+				SetContentView(new FrameLayout(this) { Id = ContainerId });
+				OnStart();
+				OnResume();
+			}
+		}
+
+		static string[] Texts(View view)
+		{
+			var group = view as ViewGroup;
+			var texts = group == null ? new string[0] : Enumerable.Range(0, group.ChildCount).SelectMany(i => Texts(group.GetChildAt(i)));
+			return (view is TextView text ? texts.Append(text.Text) : texts).ToArray();
 		}
 	}
 }

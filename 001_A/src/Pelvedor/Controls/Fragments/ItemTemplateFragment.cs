@@ -86,6 +86,11 @@ internal class ItemTemplateFragment<T> : BaseFragment
 
 	public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 	{
+		if (Layout == null)
+		{ //the view comes back (back stack, attach) without a new OnAttach
+			Layout = LayoutManager.BuildView(LayoutTemplate.LoadDefinition(Template), Activity, null, style: this.Style, parentFragment: this);
+			Layout.DataBind(Data);
+		}
 		// Detached from any old parent first, since a view can have only one parent.
 		return this.Layout.VisualRoot.RemoveFromParent();
 	}
@@ -94,11 +99,16 @@ internal class ItemTemplateFragment<T> : BaseFragment
 	{
 		Layout.Dispose();
 		Layout = null;
-		// Style and Template are cleared, so a later OnAttach has no template to build a layout
-		// from.
+		base.OnDestroyView();
+	}
+
+	public override void OnDestroy()
+	{
+		// Style and Template are kept until the fragment is destroyed, since OnCreateView builds
+		// the layout from them again when the view comes back.
 		this.Style = null;
 		this.Template = null;
-		base.OnDestroyView();
+		base.OnDestroy();
 	}
 
 }
