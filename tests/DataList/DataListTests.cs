@@ -118,6 +118,26 @@ namespace Tests.DataList
 			});
 		}
 
+		// The same for the list content fragment of the other version (A.CMSListContentFragment, a LayoutFragment).
+		[Fact]
+		public void AListContentFragmentShowsItsTemplateAgainWhenItComesBackFromTheBackStack()
+		{
+			ActivityThread.RunOnMain(() =>
+			{
+				var activity = new PageHost();
+				activity.Show();
+				var page = new A.CMSListContentFragment(new Pelvedor.Style(null), "<container direction=\"vertical\"><label value=\"Alpha\" /></container>");
+				var manager = activity.SupportFragmentManager;
+				manager.BeginTransaction().Add(PageHost.ContainerId, page).Commit();
+				manager.BeginTransaction().Replace(PageHost.ContainerId, new Fragment()).AddToBackStack(null).Commit();
+				manager.ExecutePendingTransactions();
+
+				activity.OnBackPressed();
+
+				Assert.Contains("Alpha", Texts(page.View));
+			});
+		}
+
 		sealed class PageHost : FragmentActivity
 		{
 			internal const int ContainerId = 0x7f0a0001;

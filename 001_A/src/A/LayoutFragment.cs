@@ -92,8 +92,13 @@ namespace A
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            // Relies on OnAttach having built Layout, since Android calls OnAttach before
-            // OnCreateView.
+            // OnAttach builds Layout before the first view; a view made again after OnDestroyView
+            // (back stack, attach) has no new OnAttach, so the layout is built again here.
+            if (this.Layout == null)
+            {
+                this.Layout = Pelvedor.LayoutManager.BuildView(Pelvedor.LayoutTemplate.LoadDefinition(this.Template), base.Activity, null, this.Style, this);
+                this.Layout.DataBind(this.Content, false);
+            }
             var view = this.Layout.VisualRoot;
             // The root is detached from any earlier parent so the new container can take it.
             return global::Pelvedor.AndroidExtensions.RemoveFromParent<View>(view);
@@ -101,13 +106,18 @@ namespace A
 
         public override void OnDestroyView()
         {
-            // The layout lives only as long as the view, while Content is kept for the next
-            // attach.
+            // The layout lives only as long as the view, while Content, Style and Template are
+            // kept for the next view.
             this.Layout.Dispose();
             this.Layout = null;
+            base.OnDestroyView();
+        }
+
+        public override void OnDestroy()
+        {
             this.Style = null;
             this.Template = null;
-            base.OnDestroyView();
+            base.OnDestroy();
         }
     }
 }
