@@ -339,7 +339,9 @@ namespace A
         {
             this.termsWebView = this.YIN< DWWebView> ( OJK.N(260666));
 
-			WSL.Q( AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[OJK.N(274672)], new Action< String> ( this.LoadTerms));
+			// A layout without the web view gets no terms.
+			if( this.termsWebView != null)
+				WSL.Q( AppData.Services.IApplicationService.CurrentApplication.ApplicationWidget[OJK.N(274672)], new Action< String> ( this.LoadTerms));
 		}
 
 		/// <summary>
@@ -1055,8 +1057,8 @@ namespace A
 		/// <param name="content">The terms to load.</param>
         void LoadTerms(String content)
         {
-            // Assumes the web view was found. Content can arrive asynchronously after
-            // initialization.
+            // Registered only when the web view was found. Content can arrive asynchronously
+            // after initialization.
             this.termsWebView.LoadHtml( content, false);
         }
 
