@@ -457,8 +457,12 @@ namespace Pelvedor
 					this._surfaceView.Holder.SetFormat(global::Android.Graphics.Format.Transparent);
 
 					_surfaceView.SetOnClickListener(new ClickListener(OnSurfaceViewClicked));
-					_googleMap.UiSettings.MyLocationButtonEnabled = false;
-					_googleMap.UiSettings.ZoomControlsEnabled = false;
+					// The map comes later through GetMapAsync, and the map-ready handler runs this again.
+					if (_googleMap != null)
+					{
+						_googleMap.UiSettings.MyLocationButtonEnabled = false;
+						_googleMap.UiSettings.ZoomControlsEnabled = false;
+					}
 
 				}
 
@@ -553,6 +557,7 @@ namespace Pelvedor
 				if (!this._googleMap.IsDisposed())
 				{
 					this._googleMap.SetOnMapLoadedCallback(this);
+					SetUpMapIfNeeded();
 				}
 
 				MapLoadedEvent?.Invoke(MapView);
