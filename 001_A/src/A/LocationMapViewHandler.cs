@@ -206,7 +206,7 @@ namespace A
          GHE = CanDeleteComment;
          JHE = DeleteComment;
 
-         QXL logEntry = QXL.EE( CommentsApplication.ServerId.ToString( ) );
+         QXL logEntry = QXL.EE( CommentsApplication?.ServerId.ToString( ) ?? string.Empty );
 
          base.WSL = DCL.D[GPO.O(270087)];
 
@@ -358,8 +358,8 @@ namespace A
       private void ApplyProviderParameters( LHL provider )
       {
          // The locale comes from the comments application, not from ApplicationItem;
-         // CommentsApplication may be null when no app matches.
-         provider.SetParameterValue( "applicationLanguage", (OM.R)GOL.amu( CommentsApplication[ "ApplicationLocaleCode"] ) );
+         // when no app matches, CommentsApplication is null and the locale is read as empty.
+         provider.SetParameterValue( "applicationLanguage", (OM.R)GOL.amu( CommentsApplication?[ "ApplicationLocaleCode"] ) );
          provider.SetParameterValue( "apiKey", ApplicationItem.ServerId.ToString() );
          var parentGroupCaption = ApplicationItem[ "ParentGroupCaption" ];
          // parentAppKey falls back to "0" when there is no WSL or no ParentGroupCaption, and that
