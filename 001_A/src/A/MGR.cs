@@ -152,7 +152,7 @@ namespace A
             string language = CurrentLanguage;
             // The language code is upper-cased to build the tag. The IndexOf searches below ignore
             // case anyway.
-            string marker = string.Format("[-{0}=", language.ToUpper()); // Should be explicitly in UPPER
+            string marker = string.Format("{0}", language.ToUpper()); // Should be explicitly in UPPER
             string startTag = string.Format("[.{0}=", marker);
             string endTag = string.Format("]", marker);
 
@@ -186,9 +186,8 @@ namespace A
             if (defaultStart >= 0)
             {
                 int defaultValueStart;
-                // The value starts just after the first ']' that follows the EN tag. If no ']'
-                // follows, IndexOf returns -1, so the search restarts from index 0.
-                defaultValueStart = text.IndexOf(']', defaultStart) + 1;
+                // The value starts just after the EN tag, as a language part does above.
+                defaultValueStart = defaultStart + startTag.Length;
 
                 // A missing closing ']' gives -1 here, which makes the length negative, and
                 // Substring then throws.
