@@ -40,5 +40,12 @@ namespace Tests.DataModel
 			Assert.Equal(3, "3".DBInt());
 			Assert.Equal(string.Empty, System.DBNull.Value.DBString());
 		}
+
+		[Fact]
+		public void An_ip_address_text_is_told_from_a_name()
+		{
+			Assert.True(A.TextConvert.IsIpAddress("192.168.1.10"));
+			Assert.False(A.TextConvert.IsIpAddress("example.org"));
+		}
 	}
 }
