@@ -197,6 +197,22 @@ namespace Tests.Media
 			Assert.Contains("Media Player Error: Unknown", output);
 		}
 
+		// Job 52: a track over an hour long shows its length with the hours counted in the minutes (1:00:05 as 60:05).
+		[Fact]
+		public void ATrackOverAnHourShowsItsWholeLength()
+		{
+			var app = new AppDefinition();
+			app.AddList(app.Add(AppDefinition.Menu, "Tracks", "Muziek", "Weergave=3", "datasource=1"), "Name=Long one;Url=http://tracks.example.org/long.mp3");
+			using var listener = new Listener(head => SilentMp3(3605));
+			using var device = new Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			var output = device.Run("click Tracks", "click Long one", "show #tvDuration \"60:05\"");
+
+			Tree.Shows(output, "TextView #tvTrackTitle \"Long one\"", "TextView #tvDuration \"60:05\"");
+		}
+
 		// Job 52: the player's close button slides the player out; the button that shows it again is left.
 		[Fact]
 		public void ClosingThePlayerLeavesItsShowButton()

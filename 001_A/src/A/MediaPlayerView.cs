@@ -216,14 +216,13 @@ namespace A
 
         public TimeSpan CurrentPosition
         {
-            // Minutes and Seconds are the components, not totals: 75 seconds shows as "1:15", 65
-            // seconds as "1:5" with no zero padding, and the hours of a span of an hour or more
-            // are dropped, so 1:02:03 shows as "2:3".
-            set { AndroidExtensions.NotDestroyed(tvCurrentPosition, it => AndroidExtensions.ajh(it, $"{value.Minutes}:{value.Seconds}", false)); }
+            // The hours count in the minutes and the seconds have two digits: 65 seconds shows as
+            // "1:05", and 1:02:03 as "62:03".
+            set { AndroidExtensions.NotDestroyed(tvCurrentPosition, it => AndroidExtensions.ajh(it, $"{(int)value.TotalMinutes}:{value.Seconds:D2}", false)); }
         }
         public TimeSpan Duration
         {
-            set { AndroidExtensions.NotDestroyed(tvDuration, it => AndroidExtensions.ajh(it, $"{value.Minutes}:{value.Seconds}", false)); }
+            set { AndroidExtensions.NotDestroyed(tvDuration, it => AndroidExtensions.ajh(it, $"{(int)value.TotalMinutes}:{value.Seconds:D2}", false)); }
         }
 
         public string TrackCount { set { AndroidExtensions.NotDestroyed(tvTrackCount, it =>

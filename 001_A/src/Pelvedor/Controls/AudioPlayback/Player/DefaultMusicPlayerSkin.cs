@@ -228,9 +228,8 @@ namespace Pelvedor.Controls.AudioPlayback
         {
             set
             {
-                // Only minutes and seconds are shown; 1:05:07 shows as "05:07" because
-                // TimeSpan.Minutes excludes whole hours.
-                this.tvCurrentPosition.NotDestroyed(t => t.SetNormalText(string.Format("{0:D2}:{1:D2}", value.Minutes, value.Seconds)));
+                // The hours count in the minutes, so 1:05:07 shows as "65:07".
+                this.tvCurrentPosition.NotDestroyed(t => t.SetNormalText(string.Format("{0:D2}:{1:D2}", (int)value.TotalMinutes, value.Seconds)));
             }
         }
 
@@ -238,7 +237,7 @@ namespace Pelvedor.Controls.AudioPlayback
         {
             set
             {
-                this.tvDuration.NotDestroyed(t => t.SetNormalText(string.Format("{0:D2}:{1:D2}", value.Minutes, value.Seconds)));
+                this.tvDuration.NotDestroyed(t => t.SetNormalText(string.Format("{0:D2}:{1:D2}", (int)value.TotalMinutes, value.Seconds)));
             }
         }
 
