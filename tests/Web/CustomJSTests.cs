@@ -46,6 +46,35 @@ namespace Tests.Web
 			Assert.Matches("(?m)DWButton #btnBuy \"Buy\"$", output);
 		}
 
+		// The page's theme style sheet (pelvedor/theme.css, from the app's theme) gives a translucent colour its alpha from 0 to 1,
+		// as CSS reads it: the background #80FF0000 as rgba(255,0,0,0.502).
+		[Fact]
+		public void APageThemeGivesATranslucentColourItsCssAlpha()
+		{
+			var zip = new MemoryStream();
+			using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+			using (var page = new StreamWriter(archive.CreateEntry("index.html").Open(), Encoding.UTF8))
+				page.Write("<html><body><h1>Hello from the custom app</h1></body></html>");
+			using var listener = new Listener(head => head.StartsWith("GET /documents/?id=5d1b4c1e-0000-4000-8000-000000000001 ") ? zip.ToArray() : null);
+			var app = new AppDefinition();
+			app.Data.Tables["ApplicationItems"].Columns.Add("Theme");
+			app.Item(AppDefinition.ApplicationItem)["Theme"] = "<Theme><Color Name=\"BackgroundColor\" Value=\"#80FF0000\" /></Theme>";
+			var item = app.Add(AppDefinition.Menu, "Custom", "CustomJS", "src=5d1b4c1e-0000-4000-8000-000000000001");
+			using var device = new Device(app, "url=" + listener.Address + "/mobilewebservice.asmx");
+			var css = string.Empty;
+			device.Log = () => css;
+			var theme = Task.Run(async () =>
+			{
+				using var http = new HttpClient();
+				for (var clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 60000; await Task.Delay(200))
+					try { css = await http.GetStringAsync("http://localhost:" + (30001 + item.ToByteArray().Sum(b => b) % 5000) + "/pelvedor/theme.css"); return; } catch (HttpRequestException) { }
+			});
+
+			device.Run("click Custom", "show Hello from the custom app", "waitfor background-color:");
+
+			Assert.Contains("background-color: rgba(255,0,0,0.502);", css);
+		}
+
 		// A track whose name holds a double quote (12" Mix, sent by the page's playTrack) shows that name in the player.
 		[Fact]
 		public void APageTrackNamedWithAQuoteShowsItsNameInThePlayer()

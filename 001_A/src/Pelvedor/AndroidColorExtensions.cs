@@ -72,8 +72,8 @@ namespace Pelvedor
         {
             if (returnARGB)
             {
-                // In this form the alpha is written as 0-255, not as a 0-1 fraction.
-                var newHex = string.Format("rgba({0}, {1}, {2}, {3})", c.R, c.G, c.B, c.A);
+                // In this form the alpha is written as a 0-1 fraction, as CSS reads it.
+                var newHex = string.Format(System.Globalization.CultureInfo.InvariantCulture, "rgba({0}, {1}, {2}, {3:0.###})", c.R, c.G, c.B, c.A / 255f);
                 return newHex;
             }
             else

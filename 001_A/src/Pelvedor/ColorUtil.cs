@@ -56,12 +56,12 @@ namespace Pelvedor
         }
 
         /// <summary>
-        /// The CSS form prints alpha as 0-255, not the 0-1 range CSS rgba normally expects.
+        /// The CSS form prints alpha in the 0-1 range that CSS rgba expects, e.g. 128 as 0.502.
         /// </summary>
         internal static string ToHex(this Color input, bool includeAlpha = true, bool forCss = false)
         {
             if (forCss)
-                return string.Format("rgba({0},{1},{2},{3})", input.R, input.G, input.B, input.A);
+                return string.Format(System.Globalization.CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3:0.###})", input.R, input.G, input.B, input.A / 255f);
             // The packed int is ARGB, so "X8" gives AARRGGBB; dropping the first two digits
             // removes alpha, e.g. 0x80FF0000 becomes "#FF0000".
             var hex = ((int)input).ToString("X8");
