@@ -1096,6 +1096,7 @@ namespace Pelvedor
 				OffWifiLock();
 				CurrentAudioSource.Release();
 				_currentAudioSource = null;
+				_audioQuality = default(AudioQuality);
 			}
 			catch (Exception ex)
 			{

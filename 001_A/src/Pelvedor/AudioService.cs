@@ -1564,6 +1564,7 @@ namespace Pelvedor
 				{
 					_source.Release();
 					_source = null;
+					_audioSource = AudioSource.None;
 				}
 			}
 			catch (System.Exception ex)
