@@ -64,7 +64,7 @@ namespace A
 			chartColors = new string[] { "#FF9395", "#67D0F0", "#F8C462", "#8CC055", "#FF40FF", "#AB90BC", "#015559", "#ECFFA0" };
 			// Indexed by the integer value of the chart type, so this order must match the enum
 			// order; cycling reads it with the value after the increment and modulo.
-			chartTypeNames = new string[] { "bar", "pie", "column", "radar" };
+			chartTypeNames = new string[] { "pie", "bar", "column", "scatter" };
 
 			chartItems = new List<ZDJ>();
 		}
@@ -74,7 +74,7 @@ namespace A
 			chartPageUrl = "file:///" + KJD.U(EU.W["unreadable_path_key"], false, false) + "Chart.html";
 
 			chartColors = new string[] { "#FF9395", "#67D0F0", "#F8C462", "#8CC055", "#FF40FF", "#AB90BC", "#015559", "#ECFFA0" };
-			chartTypeNames = new string[] { "bar", "pie", "column", "radar" };
+			chartTypeNames = new string[] { "pie", "bar", "column", "scatter" };
 
 			chartItems = new List<ZDJ>();
 		}
@@ -84,7 +84,7 @@ namespace A
 			chartPageUrl = "file:///" + KJD.U(EU.W["unreadable_path_key"], false, false) + "Chart.html";
 
 			chartColors = new string[] { "#FF9395", "#67D0F0", "#F8C462", "#8CC055", "#FF40FF", "#AB90BC", "#015559", "#ECFFA0" };
-			chartTypeNames = new string[] { "bar", "pie", "column", "radar" };
+			chartTypeNames = new string[] { "pie", "bar", "column", "scatter" };
 		}
 
 		public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -122,8 +122,7 @@ namespace A
 				case JP.ChartType.Scatter:
 					return MFD.V(HHM, 2130837637, iconColor.ToArgb());
 			}
-			// Types with no icon case, such as Radar here, give no drawable, which clears the
-			// button image.
+			// Types with no icon case give no drawable, which clears the button image.
 			return null;
 		}
 
