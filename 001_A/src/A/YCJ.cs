@@ -256,7 +256,7 @@ namespace A
 		#endregion
 
 		#region GetRequest
-		// Starts the request of the drawable, returns null on failure
+		// Starts the request of the drawable, returns null on failure, which is reported to onError
 		private static UB RequestDrawable(View view, string url, Action<Drawable> onLoaded, Action<string> onError = null, CacheMode mode = CacheMode.Lru, System.Drawing.Size size = default(System.Drawing.Size), ImageRequestSize requestSize = ImageRequestSize.Mobile, bool flag = false)
 		{
 			UB request = null;
@@ -289,6 +289,7 @@ namespace A
 			catch (Exception ex)
 			{
 				PET.V(BWU.J(138467), ex.ToString());
+				SystemExtensions.Dispatch(onError, BWU.J(588192));
 				return null;
 			}
 		}
