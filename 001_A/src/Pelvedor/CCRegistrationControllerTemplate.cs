@@ -270,7 +270,7 @@ namespace Pelvedor
 
 		private void ShowRegistrationFailed(int statusCode, string title, string message)
 		{
-			// Only status 2 offers a resend; the second button (index 1) triggers it in
+			// Only status 2 offers a resend; the first button (index 0) triggers it in
 			// ResendRegistration. Status -100 shows a plain alert, and any other status shows
 			// nothing.
 			if (statusCode == 2)
@@ -350,9 +350,9 @@ namespace Pelvedor
 
 		private async void ResendRegistration(int buttonIndex)
 		{
-			// Index 1 is the first label passed in ShowRegistrationFailed's button array; any
+			// Index 0 is the first label passed in ShowRegistrationFailed's button array; any
 			// other index, including cancel, does nothing.
-			if (buttonIndex != 1)
+			if (buttonIndex != 0)
 			{
 				return;
 			}
