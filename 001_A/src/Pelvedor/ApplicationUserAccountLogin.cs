@@ -1005,10 +1005,10 @@ namespace Pelvedor
 					applicationUser.IsCMSUser = false;
 					applicationUser.Provider = provider;
 					applicationUser.VerifySubscriptionStatus();
+					// The user is saved before the view is dismissed, so state is stored by the time
+					// the result is reported.
+					await applicationUser.PersistAsync();
 				}
-				// The user is saved before the view is dismissed, so state is stored by the time
-				// the result is reported.
-				await applicationUser.PersistAsync();
 
 				IocContainer.Current.Resolve<IModalViewPresenter>().Dismiss(sender, () =>
 				{

@@ -867,9 +867,9 @@ namespace Pelvedor.Services
                     applicationUser.Provider = provider;
 
                     AppData.Services.IApplicationSettingsService.SaveApplicationUser (applicationUser);
-                }
 
-                await applicationUser.Update();
+                    await applicationUser.Update();
+                }
 
                 // Decided before the modal closes, so that its OnClose (raised by this dismissal, on the main thread)
                 // does not take the sign-in for a cancel.
