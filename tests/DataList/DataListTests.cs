@@ -1,5 +1,6 @@
 using System.Linq;
 using Android.App;
+using Android.Content;
 using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
@@ -136,6 +137,23 @@ namespace Tests.DataList
 
 				Assert.Contains("Alpha", Texts(page.View));
 			});
+		}
+
+		// Job 23: the featured items' slider (ItemSlider's ViewAdapter) shows the pages of a longer list given to it
+		// while it is shown.
+		[Fact]
+		public void TheSliderShowsThePagesOfANewLongerList()
+		{
+			var pager = new Android.Support.V4.View.ViewPager(new ContextWrapper(null));
+			ActivityThread.RunOnMain(() =>
+			{
+				var adapter = new Pelvedor.Controls.ViewAdapter<string>((i, text) => new TextView(pager.Context) { Text = text }, new[] { "Alpha" });
+				pager.Adapter = adapter;
+				pager.Measure(0, 0);
+				adapter.SetData(new[] { "Alpha", "Beta" });
+			});
+
+			ActivityThread.RunOnMain(() => Assert.Contains("Beta", Texts(pager)));
 		}
 
 		sealed class PageHost : FragmentActivity

@@ -83,9 +83,9 @@ namespace Pelvedor.Controls
 		{
 			if (this.isDisposed)
 				return;
-			// The list is swapped inside UI.Build, not directly, so the pager does not see it
-			// change mid-layout.
-			UIManager.Post(delegate { this.Data = elements; });
+			// The swap and the change notification are posted to the UI thread together, so the pager
+			// never sees the new list before it is told about the change.
+			UIManager.Post(delegate { this.Data = elements; this.NotifyDataSetChanged(); });
 		}
 
 		public override void SetPrimaryItem(View container, int position, Java.Lang.Object @object)
