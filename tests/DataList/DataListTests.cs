@@ -156,6 +156,24 @@ namespace Tests.DataList
 			ActivityThread.RunOnMain(() => Assert.Contains("Beta", Texts(pager)));
 		}
 
+		// Job 23: a row's link label (type="phone") that the list binds to another row, as a search does, dials that row's
+		// number alone when tapped.
+		[Fact]
+		public void ARowsPhoneLinkDialsOnlyItsOwnNumberAfterASearch()
+		{
+			var app = new AppDefinition();
+			var things = app.Add(AppDefinition.Menu, "Things", "DataList", "IsSearchable=true", "SearchFields=Name",
+				"ItemTemplate=<container direction=\"vertical\"><label type=\"phone\" data-field=\"Phone\" height=\"80\" /></container>");
+			app.AddFields(app.AddList(things, Enumerable.Range(10, 30).Select(i => "Name=N" + i + ";Phone=01234567" + i).ToArray()), "Name", "Phone");
+			using var device = new Device(app);
+
+			var output = device.Run("click Things", "type DWTextField[0] N39", "enter DWTextField[0]", "show 0123456739", "click 0123456739");
+
+			var tapped = output.Substring(output.LastIndexOf("clicked"));
+			Assert.Contains("host: intent android.intent.action.DIAL tel:0123456739", tapped);
+			Assert.DoesNotContain("tel:0123456710", tapped);
+		}
+
 		sealed class PageHost : FragmentActivity
 		{
 			internal const int ContainerId = 0x7f0a0001;

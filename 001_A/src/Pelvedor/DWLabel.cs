@@ -34,6 +34,7 @@ namespace Pelvedor
             }
         }
         internal bool Linkify { get; set; }
+        internal EventHandler LinkClick { get; set; }
         internal Pelvedor.Style Style { get; set; }
         ViewStates _visibility;
         /// <summary>

@@ -728,12 +728,12 @@ namespace Pelvedor
         spannableString.SetSpan(underline, 0, spannableString.Length(), default(SpanTypes));
         ctl.TextFormatted = spannableString;
       }
-      // This removal uses a new lambda instance, so it never matches an existing handler. Each
-      // call adds another click handler.
-      ctl.Click -= (s, e) => { click(); };
+      // The handler added last is kept on the label, so each call replaces it instead of adding
+      // another click handler.
+      ctl.Click -= ctl.LinkClick;
       if (click != null)
       {
-        ctl.Click += (s, e) => { click(); };
+        ctl.Click += ctl.LinkClick = (s, e) => { click(); };
       }
     }
 
