@@ -35,5 +35,14 @@ namespace Tests.UI
 			Assert.Same(title, screen.Title);
 			Assert.Same(send, screen.Send);
 		}
+
+		// A rounded corner layout made as an inflater makes it, from a context and an attribute set, wraps no control.
+		[Fact]
+		public void ARoundedCornerLayoutMadeFromAttributesIsAnEmptyFrame()
+		{
+			var layout = new RoundedCornerLayout(new ContextWrapper(null), (Android.Util.IAttributeSet)null, 8f);
+
+			Assert.Equal(0, layout.ChildCount);
+		}
 	}
 }

@@ -56,8 +56,10 @@ namespace Pelvedor
             this.borderWidth = borderWidth;
             (control as global::Android.Views.View).AddTo (this);
             
-            // Forwards disposal of the wrapped control to subscribers of this layout.
-            control.OnDispose += () => OnDispose.Dispatch();
+            // Forwards disposal of the wrapped control to subscribers of this layout. A layout made
+            // from an attribute set wraps no control.
+            if (control != null)
+                control.OnDispose += () => OnDispose.Dispatch();
 
             // Create a paint to draw the alpha mask
             this.paint = new Paint(PaintFlags.AntiAlias);
