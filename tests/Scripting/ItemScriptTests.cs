@@ -23,6 +23,24 @@ namespace Tests.Scripting
 			Assert.Contains("TextView \"Thanks\"", output.Substring(output.LastIndexOf("clicked", StringComparison.Ordinal)));
 		}
 
+		// A script goes on after app.email opens the mail app, here to open a page, instead of waiting for ever on the
+		// mail's completion.
+		[Fact]
+		public void AScriptGoesOnAfterItOpensAMail()
+		{
+			var app = new AppDefinition();
+			var form = app.Add(AppDefinition.Menu, "Form", "Form",
+				"Formbuilder=<layout version=\"1\"><container direction=\"V\"><button name=\"btnSubmit\" value=\"Send\" /></container></layout>");
+			app.Data.Tables["ApplicationItems"].Columns.Add("Script");
+			app.Item(form)["Script"] = "btnSubmit.click => { app.email(\"ann@example.org\", \"Hello\", \"Hi\"); app.openwebsite(\"Thanks\", \"http://127.0.0.1:9/thanks\"); }";
+			using var device = new Device(app);
+
+			var output = device.Run("click Form", "click Send", "tree");
+
+			Assert.Contains("host: intent android.intent.action.SEND type=text/html android.intent.extra.EMAIL=\"ann@example.org\"", output);
+			Assert.Contains("TextView \"Thanks\"", output.Substring(output.LastIndexOf("clicked", StringComparison.Ordinal)));
+		}
+
 		// A name that the screen's class has only as an instance property (SkipScreenOnBackNavigation) is kept on the
 		// item as its own value, instead of calling the screen's setter with no screen.
 		[Fact]

@@ -170,6 +170,7 @@ using global::Android.Graphics.Drawables;
 	public void Email (string address, string subject, string message)
 	{
 	    SendMail(address, subject, message);
+	    MailSendCompleted?.Invoke(this, new Pelvedor.Scripting.Internals.ResultEventArgs(null));
     }
 
 	[Pelvedor.Scripting.CompletedEvent("MailSendCompleted")]
@@ -177,6 +178,7 @@ using global::Android.Graphics.Drawables;
 	public void Email (string address, string subject, string message, string bcc)
 	{
 	    SendMail(address, subject, message, bcc);
+	    MailSendCompleted?.Invoke(this, new Pelvedor.Scripting.Internals.ResultEventArgs(null));
     }
 
 	[Api]

@@ -151,6 +151,7 @@ namespace Pelvedor.Scripting
         public void Email(string address, string subject, string message)
         {
             this.InternalEmail(address, subject, message);
+            MailSendCompleted?.Invoke(this, new ResultEventArgs(null));
         }
 
         /// <summary>Opens an intent to send a mail </summary>
@@ -162,6 +163,7 @@ namespace Pelvedor.Scripting
         public void Email(string address, string subject, string message, string bcc)
         {
             this.InternalEmail(address, subject, message, bcc);
+            MailSendCompleted?.Invoke(this, new ResultEventArgs(null));
         }
 
         /// <summary>Navigate to an item in the app</summary>

@@ -158,6 +158,7 @@ namespace Pelvedor.Scripting
         public void Email(string address, string subject, string message)
         {
             email(address, subject, message);
+            MailSendCompleted?.Invoke(this, new ResultEventArgs(null));
         }
 
         [CompletedEvent("MailSendCompleted")]
@@ -165,6 +166,7 @@ namespace Pelvedor.Scripting
         public void Email(string address, string subject, string message, string bcc)
         {
             email(address, subject, message, bcc);
+            MailSendCompleted?.Invoke(this, new ResultEventArgs(null));
         }
 
         [DWPublic]
