@@ -30,5 +30,15 @@ namespace Tests.Registration
 			Assert.Equal(typeof(RssDataConnector), Widget.FindDataconnector("RSS", 1));
 			Assert.IsType<Pelvedor.Services.CalendarService>(Pelvedor.IoC.ServiceLocator.Default.Resolve<Pelvedor.Services.ICalendarService>());
 		}
+
+		// The type repository looks a type's properties up once and gives the same list again, instead of reflecting and
+		// storing them anew on every call.
+		[Fact]
+		public void TheTypeRepositoryKeepsATypesPropertiesOnce()
+		{
+			var flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
+
+			Assert.Same(DataManager.TypeFactory.GetPropertiesForType(typeof(ApplicationItem), flags), DataManager.TypeFactory.GetPropertiesForType(typeof(ApplicationItem), flags));
+		}
 	}
 }

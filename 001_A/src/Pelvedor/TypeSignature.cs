@@ -137,6 +137,15 @@ namespace Pelvedor
         }
 
         /// <summary>
+        /// Serves as a hash function for a particular type; signatures that are equal give the same hash.
+        /// </summary>
+        /// <returns>A hash code for the current <see cref="TypeSignature"/>.</returns>
+        public override int GetHashCode()
+        {
+            return this.type.GetHashCode() ^ this.signatureType.GetHashCode() ^ this.bindingFlags.GetHashCode() ^ this.GetAttributesHashCode();
+        }
+
+        /// <summary>
         /// Determines whether the specified <see cref="T:System.Object"/> is equal to the current <see cref="T:System.Object"/>.
         /// </summary>
         /// <returns>
