@@ -80,5 +80,35 @@ namespace Tests.Calendar
 			Assert.Equal(new DateTimeOffset(new DateTime(2026, 12, 20, 20, 0, 0)).ToUnixTimeMilliseconds(), edit.Extras.GetLong("beginTime"));
 			Assert.True(edit.GetBooleanExtra("allDay", false));
 		}
+
+		// Job 56: a Last.fm events reply gives each event the URLs of its images by size.
+		[Fact]
+		public void ALastFmEventsImagesHaveTheirUrls()
+		{
+			var result = XmlHelper.Deserialze<Pelvedor.DataModels.LastFMResult>("<lfm status=\"ok\"><events artist=\"The Band\"><event><title>Tour</title>" +
+				"<image size=\"small\">http://example.org/s.jpg</image><image size=\"large\">http://example.org/l.jpg</image></event></events></lfm>");
+
+			var images = result.ResultWrapper.Events.Single().Images;
+			Assert.Equal(new[] { "small http://example.org/s.jpg", "large http://example.org/l.jpg" }, images.Select(i => i.Size + " " + i.Url));
+		}
+
+		// Job 56: "Events" with a Last.fm artist lists the artist's concerts of Last.fm's events reply (asked through the listener).
+		[Fact]
+		public void ALastFmSourceListsTheArtistsConcerts()
+		{
+			var app = new Tests.AppDefinition();
+			app.Add(Tests.AppDefinition.Menu, "Concerts", "Events", "datasource=3", "SearchPhrase=The Band");
+			using var listener = new Tests.Listener(head => head.StartsWith("GET http://ws.audioscrobbler.com/2.0/?method=artist.getevents&artist=The%20Band&") ?
+				"<lfm status=\"ok\"><events artist=\"The Band\"><event><title>Tour</title><artists><artist>The Band</artist><headliner>The Band</headliner></artists>" +
+				"<venue><name>Paradiso</name><location><geo:point xmlns:geo=\"http://www.w3.org/2003/01/geo/wgs84_pos#\"><geo:lat>52.36</geo:lat><geo:long>4.88</geo:long></geo:point>" +
+				"<city>Amsterdam</city><country>Netherlands</country></location></venue><startDate>" + DateTime.Today.AddDays(20).ToString("yyyy-MM-dd") + " 20:00:00</startDate></event></events></lfm>" : null);
+			using var device = new Tests.Device(app);
+			device.Environment["http_proxy"] = listener.Address;
+			device.Environment["no_proxy"] = "127.0.0.1,localhost";
+
+			var output = device.Run("click Concerts", "show Paradiso");
+
+			Tests.Tree.Shows(output, "TextView #textview_subtitle \"Paradiso\"", "TextView #textview_title \"Amsterdam, Netherlands\"");
+		}
 	}
 }

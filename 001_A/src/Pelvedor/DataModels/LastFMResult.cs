@@ -59,12 +59,11 @@ namespace Pelvedor.DataModels
         public string StartDate { get; set; }
 		
 		/// <summary>
-		/// Both artist and headliner elements go into one list, so the headliner is not told apart
-		/// after deserializing.
+		/// Only the artist elements go into the list; the headliner, whom the reply names among the
+		/// artists as well, is not told apart after deserializing.
 		/// </summary>
 		[XmlArray(ElementName = "artists")]
         [XmlArrayItem(ElementName = "artist")]
-        [XmlArrayItem(ElementName = "headliner")]
         public List<string> Artists { get; set; }
 
         [XmlElement(ElementName = "venue")]
@@ -74,10 +73,10 @@ namespace Pelvedor.DataModels
 		public string Description { get; set; }
 		
 		/// <summary>
-		/// Image is read as an array element, so each entry holds a size attribute with its URL
+		/// Image is read as a repeated element, so each entry holds a size attribute with its URL
 		/// text.
 		/// </summary>
-		[XmlArray(ElementName = "image")]
+		[XmlElement(ElementName = "image")]
 		public List<LastFMImages> Images { get; set; }
 		
 		[XmlElement(ElementName = "tag")]
@@ -164,7 +163,7 @@ namespace Pelvedor.DataModels
 	[Preserve(AllMembers = true)]
 	public class LastFMImages
 	{
-		[XmlElement(ElementName = "image")]
+		[XmlText]
 		public string Url { get; set; }
 		[XmlAttribute(AttributeName = "size")]
 		public string Size { get; set; }
