@@ -194,5 +194,16 @@ namespace Tests.Photos
 			Assert.True(source.TryParseDataAsList<string>(out var items));
 			Assert.Equal(new[] { "a", "b", "c" }, items);
 		}
+
+		// Job 46: a photo of a feed entry (Media RSS) takes its thumbnail from media:group and its image from the link.
+		[Fact]
+		public void AFeedPhotoTakesItsThumbnailAndImageFromTheEntry()
+		{
+			var photo = new Pelvedor.FeedPhoto(System.Xml.Linq.XElement.Parse("<entry title=\"Beach\" xmlns:media=\"http://search.yahoo.com/mrss/\">" +
+				"<media:group><media:thumbnail url=\"http://example.org/t.jpg\" /></media:group><link href=\"http://example.org/p.jpg\" /></entry>"));
+
+			Assert.Equal("http://example.org/t.jpg", photo.ThumbUrl);
+			Assert.Equal("http://example.org/p.jpg", photo.ImageUrl);
+		}
 	}
 }

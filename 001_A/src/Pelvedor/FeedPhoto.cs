@@ -6,8 +6,8 @@ namespace Pelvedor
     internal sealed class FeedPhoto : IPhoto
     {
         /// <summary>
-        /// Each instance gets a new GUID. Elements are looked up by the literal name "media:group",
-        /// not a namespaced name. Missing elements leave the properties null. Any exception is
+        /// Each instance gets a new GUID. media:group and media:thumbnail are looked up in the
+        /// Media RSS namespace. Missing elements leave the properties null. Any exception is
         /// logged, and the values set so far are kept.
         /// </summary>
         public FeedPhoto(XElement entry)
@@ -18,9 +18,10 @@ namespace Pelvedor
             {
                 Caption = XmlHelper.GetAttributeValue(entry, "title", "", true);
 
-                if (entry.Element("media:group") != null && entry.Element("media:group").Element("media:thumbnail") != null && entry.Element("media:group").Element("media:thumbnail").Attribute("url") != null)
+                XNamespace media = "http://search.yahoo.com/mrss/";
+                if (entry.Element(media + "group") != null && entry.Element(media + "group").Element(media + "thumbnail") != null && entry.Element(media + "group").Element(media + "thumbnail").Attribute("url") != null)
                 {
-                    ThumbUrl = entry.Element("media:group").Element("media:thumbnail").Attribute("url").Value;
+                    ThumbUrl = entry.Element(media + "group").Element(media + "thumbnail").Attribute("url").Value;
                 }
 
                 if (entry.Element("link") != null && entry.Element("link").Attribute("href") != null)
