@@ -601,6 +601,8 @@ namespace PelveDor {
 					} catch(HttpRequestException ex) {
 						options.GJ(string.Format(BWU.J(592332), NSJ.ajs(ex)));
 						OnDownloadFailed(options, ex);
+					} catch(Exception ex) {
+						OnDownloadFailed(options, ex);
 					}
 				} finally {
 					options.GJ(BWU.J(480592));
