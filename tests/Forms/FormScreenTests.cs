@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Android.App;
 using Xunit;
 
 namespace Tests.Forms
@@ -112,6 +114,24 @@ namespace Tests.Forms
 			device.Run("click Guestbook", "type DWTextField[0] \"Ann Lee\"", "click Send", "show Thanks for signing");
 
 			Assert.Contains(listener.Requests, head => head.StartsWith("POST http://guests.example.org/add?name=Ann+Lee "));
+		}
+
+		// Job 72: the Clear option of a form's image picker empties the web service parameter that the picker binds to.
+		[Fact]
+		public void TheImagePickersClearEmptiesItsBoundParameter()
+		{
+			ActivityThread.RunOnMain(() =>
+			{
+				var parameter = new Pelvedor.DataModel.WSInputParameter();
+				var picker = new Pelvedor.DWImagePicker(Application.Context, new Pelvedor.Style(null)) { ParameterBinding = parameter, Value = "data:image/png;base64, AAAA" };
+				picker.Bind();
+				picker.PerformClick();
+				var popup = ActivityThread.Dialogs.OfType<AlertDialog>().Last(dialog => dialog.Items != null && dialog.Items.Contains("Clear"));
+
+				popup.PerformItemClick(popup.Items.IndexOf("Clear"));
+
+				Assert.Null(parameter.GetValue());
+			});
 		}
 	}
 }

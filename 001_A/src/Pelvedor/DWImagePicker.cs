@@ -227,6 +227,8 @@ namespace Pelvedor
 				}
 				else if (e.Which == deleteIndex)
 				{
+					// The bound parameter is emptied first, else Bind shows the photo it holds again.
+					ParameterBinding?.SetValue(null, true);
 					Clear();
 				}
 			}
