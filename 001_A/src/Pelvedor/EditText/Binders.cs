@@ -44,9 +44,9 @@ namespace Pelvedor.EditText
 				// Both bounds must convert to a number; if either is missing the old limits stay
 				// as they were, so one bound is never applied alone.
 				var num = provider.GetValue(obj).AsDouble();
-				// The two-argument constructor leaves valueProvider2 unset, so evaluating a binder
-				// built that way dereferences null here.
-				var num2 = valueProvider2.GetValue(obj).AsDouble();
+				// The two-argument constructor leaves valueProvider2 unset, so a binder built that
+				// way has no second bound and keeps the old limits.
+				var num2 = valueProvider2?.GetValue(obj).AsDouble();
 				if (num.HasValue && num2.HasValue)
 				{
 					edit.SetMinMax(num.Value, num2.Value);
