@@ -315,14 +315,14 @@ namespace A
                 result = Global.DBInt(value);
                 return result;
             }
-            else if (type == typeof(double))
+            else if (type == typeof(double) || type == typeof(double?))
             {
                 double result;
                 result = Global.DBDouble(value);
                 return result;
             }
 
-            // Types with no branch here, such as the nullable double, pass through unchanged.
+            // Types with no branch here pass through unchanged.
             return value;
         }
 

@@ -186,7 +186,7 @@ namespace A
                             : CompareStrings(x, y)));
                 });
             }
-            if (t == typeof(double))
+            if (t == typeof(double) || t == typeof(double?))
                 return CompareDoubles;
             if (t == typeof(Guid))
                 return CompareGuids;
@@ -236,7 +236,7 @@ namespace A
                 return ALL.jvn(value);
             if (t == typeof(Int32))
                 return ALL.jvp(value);
-            if (t == typeof(double))
+            if (t == typeof(double) || t == typeof(double?))
                 return ALL.jvx(value);
             #endregion
 

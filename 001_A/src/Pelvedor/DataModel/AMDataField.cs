@@ -152,8 +152,8 @@ namespace Pelvedor.DataModel
 			// Map Sql database types into .NET types
 			Dictionary<Guid, Type> types = new Dictionary<Guid, Type>();
 			types.Add(Environment.DataTypes.Guid, typeof(Guid));
-			// Float maps to double?, which the compare function below handles as a double; the
-			// typeof(double) conversion check does not match it.
+			// Float maps to double?, which the compare and conversion functions below handle as a
+			// double.
 			types.Add(Environment.DataTypes.Float, typeof(double?));
 
 			types.Add(Environment.DataTypes.Bool, typeof(bool));
@@ -344,12 +344,12 @@ namespace Pelvedor.DataModel
 			{
 				return Global.DBInt(value);
 			}
-			else if (type == typeof(double))
+			else if (type == typeof(double) || type == typeof(double?))
 			{
 				return Global.DBDouble(value);
 			}
 
-			// Types with no branch here, such as Float, are returned unchanged.
+			// Types with no branch here are returned unchanged.
 			return value;
 		}
 
