@@ -28,8 +28,8 @@ namespace Pelvedor
 				AppId = moduleid.Id.ToString ();
 			} else {
 				//Need valid facebook toking to get next page! Sample token.
-				Token = GetToken () ?? "YOUR_FACEBOOK_ACCESS_TOKEN";
 				AppId = "YOUR_FACEBOOK_APP_ID";
+				Token = GetToken () ?? "YOUR_FACEBOOK_ACCESS_TOKEN";
 			}
 		}
 
