@@ -111,6 +111,22 @@ namespace Tests.Lists
 			Tree.Shows(output, "DWScrollView #ScrollView", "LinearLayout #ContentView", "DWLinearLayout", "DWLabel \"Closing\"");
 		}
 
+		// Job 36: a news feed whose reply its parser cannot read (null) ends the data source's update as failed.
+		[Fact]
+		public void NewsFeedThatCannotBeParsedFailsTheUpdate()
+		{
+			var cache = new Pelvedor.Cache<string, string>(string.Empty, (byte[] input, Pelvedor.ICacheRequest<string> r, out byte[] output) => { output = input; return null; }, null, System.IO.Path.GetTempPath());
+			var request = new Pelvedor.InternalDataRequest("feed", "http://feeds.example.com/rss.xml", "feed.dat");
+			var source = new Pelvedor.GenericDataSource<string, string, string>(cache, request) { ParseHandler = data => null };
+			var failed = false;
+			source.UpdateFailed += error => failed = true;
+			cache["feed"] = "<html>Not a feed</html>";
+
+			request.FireCompleted();
+
+			Assert.True(failed);
+		}
+
 		// Job 100: the checkout shows its (empty) cart between its header and its footer with the total.
 		[Fact]
 		public void CheckoutShowsTheCartWithItsTotal()

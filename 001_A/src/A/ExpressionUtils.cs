@@ -963,6 +963,10 @@ namespace A
 				{
 					RaiseDataChanged();
 				}
+				else
+				{
+					RaiseError(new NotSupportedException(GPO.O(489514)), ISL);
+				}
 			}
 			else
 			{

@@ -229,6 +229,10 @@ namespace A {
 				{
 					this.OnFetchedComplete();
 				}
+				else
+				{
+					OnException (new NotSupportedException ("Could not convert cached object into url source."), CS);
+				}
 				return;
 			}
 

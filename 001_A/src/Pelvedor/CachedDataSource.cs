@@ -120,11 +120,13 @@ namespace Pelvedor
             // An external parse delegate trumps all others.
             if (ParseHandler != null)
             {
-                // A null result from the handler still replaces DataObject and raises neither
-                // completion nor failure.
+                // A null result from the handler still replaces DataObject and raises the
+                // failure.
                 DataObject = ParseHandler(data);
                 if(DataObject != null)
                     ListDataObjectCreated();
+                else
+                    RefreshError(new NotSupportedException(QRM.X(489514)), CachedURL);
                 return;
             }
 

@@ -155,14 +155,17 @@ namespace Pelvedor
 		}
 		void ParseData(H G)
 		{
-			// A custom handler takes priority. If it returns null, neither the loaded nor the
-			// error event is raised.
+			// A custom handler takes priority. If it returns null, the error event is raised.
 			if (this.ParseHandler != null)
 			{
 				this.DataObject = this.ParseHandler(G);
 				if (this.DataObject != null)
 				{
 					this.RaiseLoaded();
+				}
+				else
+				{
+					this.RaiseError(new NotSupportedException(BWU.J(488933)), this.QKT);
 				}
 				return;
 			}

@@ -155,8 +155,7 @@ namespace Pelvedor
 					FireUpdateComplete ();
 					return;
 				}
-				// With a custom handler a null result returns without raising UpdateFailed.
-				return;
+				// With a custom handler a null result falls through to UpdateFailed below.
 			} else {
 				if (DidStartParsing != null)
 					DidStartParsing.Invoke ();

@@ -420,6 +420,10 @@ namespace Pelvedor
 				{
 					RaiseDataLoaded();
 				}
+				else
+				{
+					RaiseError(new NotSupportedException(Strings.Get(120707)), CurrentRequest);
+				}
 				return;
 			}
 			ParsingStarted?.Invoke();
