@@ -74,24 +74,22 @@ namespace A
         }
 
         /// <summary>
-        /// Only the first instance registers itself as the singleton and runs the setup below. A
-        /// later construction returns here, so that object keeps null configuration, worker and
-        /// load lock.
+        /// Only the first instance registers itself as the singleton and resolves the services.
+        /// Later instances still run the setup below, so none keeps null configuration, worker
+        /// or load lock.
         /// </summary>
         internal KXL(Type startType, bool verbose)
         {
             lock (KXL.syncRoot)
             {
-                if (KXL.instance != null)
+                if (KXL.instance == null)
                 {
-                    return;
+                    KXL.instance = this;
+
+                    Pelvedor.IoC.ServiceLocator.Default.RegisterByServiceRegistrationAttribute(NZL.AllTypes);
+                    appManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
+                    dataService = Pelvedor.IoC.ServiceLocator.Default.Resolve<HJN>();
                 }
-
-                KXL.instance = this;
-
-                Pelvedor.IoC.ServiceLocator.Default.RegisterByServiceRegistrationAttribute(NZL.AllTypes);
-                appManager = Pelvedor.IoC.ServiceLocator.Default.Resolve<QIN>();
-                dataService = Pelvedor.IoC.ServiceLocator.Default.Resolve<HJN>();
             }
 
             Configuration = new FOL();

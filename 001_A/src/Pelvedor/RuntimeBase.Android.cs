@@ -290,19 +290,17 @@ namespace Pelvedor
 			// instances still run the setup below.
 			lock (RuntimeBase.syncRoot)
 			{
-				if (RuntimeBase.instance != null)
+				if (RuntimeBase.instance == null)
 				{
-					return;
+					RuntimeBase.instance = this;
+
+					//Fill ServiceLocator for regular operation
+					ServiceLocator.Default.RegisterByServiceRegistrationAttribute(Pelvedor.TypeRepository.AssemblyTypes);
+
+					//Resolve common services that will be used during runtime
+					RuntimeBase.applicationService = ServiceLocator.Default.Resolve<Services.IApplicationService>();
+					RuntimeBase.applicationDeploymentService = ServiceLocator.Default.Resolve<Services.IApplicationDeploymentService>();
 				}
-				
-				RuntimeBase.instance = this;
-
-				//Fill ServiceLocator for regular operation
-				ServiceLocator.Default.RegisterByServiceRegistrationAttribute(Pelvedor.TypeRepository.AssemblyTypes);
-
-				//Resolve common services that will be used during runtime
-				RuntimeBase.applicationService = ServiceLocator.Default.Resolve<Services.IApplicationService>();
-				RuntimeBase.applicationDeploymentService = ServiceLocator.Default.Resolve<Services.IApplicationDeploymentService>();
 			}
 			
 			this.Configuration = new PropertyBag();
