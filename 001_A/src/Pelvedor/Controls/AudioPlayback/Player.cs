@@ -292,6 +292,7 @@ namespace Pelvedor.Controls.AudioPlayback
 
 					if (cancel.IsCancellationRequested)
 					{
+						Cleanup(extractor, null, null);
 						return;
 					}
 
@@ -324,6 +325,7 @@ namespace Pelvedor.Controls.AudioPlayback
 
 				if (cancel.IsCancellationRequested)
 				{
+					Cleanup(extractor, null, null);
 					return;
 				}
 
@@ -367,6 +369,7 @@ namespace Pelvedor.Controls.AudioPlayback
 
 				if (cancel.IsCancellationRequested)
 				{
+					Cleanup(extractor, codec, null);
 					return;
 				}
 				SystemExtensions.Dispatch(Started, this);
@@ -385,6 +388,7 @@ namespace Pelvedor.Controls.AudioPlayback
 
 				if (cancel.IsCancellationRequested)
 				{
+					Cleanup(extractor, codec, audioTrack);
 					return;
 				}
 				audioTrack.Play();

@@ -254,7 +254,10 @@ namespace Pelvedor.Controls.AudioPlayback
 
 
                     if (token.IsCancellationRequested)
+                    {
+                        Release(me, null, null);
                         return;
+                    }
 
                     // A content type containing "aacp" is rejected before the extractor is opened.
                     if (contentType.OrEmpty().IndexOf("aacp", StringComparison.OrdinalIgnoreCase) >= 0)
@@ -296,7 +299,10 @@ namespace Pelvedor.Controls.AudioPlayback
                 }
 
                 if (token.IsCancellationRequested)
+                {
+                    Release(me, null, null);
                     return;
+                }
 
                 try
                 {
@@ -346,7 +352,10 @@ namespace Pelvedor.Controls.AudioPlayback
                 }
 
                 if (token.IsCancellationRequested)
+                {
+                    Release(me, codec, null);
                     return;
+                }
 
                 OnPlay.Dispatch(this);
 
@@ -364,7 +373,10 @@ namespace Pelvedor.Controls.AudioPlayback
 
 
                 if (token.IsCancellationRequested)
+                {
+                    Release(me, codec, track);
                     return;
+                }
 
                 track.Play();
 
