@@ -103,40 +103,31 @@ namespace Tests.DataList
 		[Fact]
 		public void APagerPageShowsItsTemplateAgainWhenItComesBackFromTheBackStack()
 		{
-			ActivityThread.RunOnMain(() =>
-			{
-				var activity = new PageHost();
-				activity.Show();
-				var page = new Pelvedor.Controls.Fragments.ItemTemplateFragment(new Pelvedor.Style(null), "<container direction=\"vertical\"><label value=\"Alpha\" /></container>");
-				var manager = activity.SupportFragmentManager;
-				manager.BeginTransaction().Add(PageHost.ContainerId, page).Commit();
-				manager.BeginTransaction().Replace(PageHost.ContainerId, new Fragment()).AddToBackStack(null).Commit();
-				manager.ExecutePendingTransactions();
-
-				activity.OnBackPressed();
-
-				Assert.Contains("Alpha", Texts(page.View));
-			});
+			ActivityThread.RunOnMain(() => Assert.Contains("Alpha", TextsAfterTheBackStack(
+				new Pelvedor.Controls.Fragments.ItemTemplateFragment(new Pelvedor.Style(null), "<container direction=\"vertical\"><label value=\"Alpha\" /></container>"))));
 		}
 
 		// The same for the list content fragment of the other version (A.CMSListContentFragment, a LayoutFragment).
 		[Fact]
 		public void AListContentFragmentShowsItsTemplateAgainWhenItComesBackFromTheBackStack()
 		{
-			ActivityThread.RunOnMain(() =>
-			{
-				var activity = new PageHost();
-				activity.Show();
-				var page = new A.CMSListContentFragment(new Pelvedor.Style(null), "<container direction=\"vertical\"><label value=\"Alpha\" /></container>");
-				var manager = activity.SupportFragmentManager;
-				manager.BeginTransaction().Add(PageHost.ContainerId, page).Commit();
-				manager.BeginTransaction().Replace(PageHost.ContainerId, new Fragment()).AddToBackStack(null).Commit();
-				manager.ExecutePendingTransactions();
+			ActivityThread.RunOnMain(() => Assert.Contains("Alpha", TextsAfterTheBackStack(
+				new A.CMSListContentFragment(new Pelvedor.Style(null), "<container direction=\"vertical\"><label value=\"Alpha\" /></container>"))));
+		}
 
-				activity.OnBackPressed();
+		// The texts of a page added to a host, replaced onto the back stack and brought back.
+		static string[] TextsAfterTheBackStack(Fragment page)
+		{
+			var activity = new PageHost();
+			activity.Show();
+			var manager = activity.SupportFragmentManager;
+			manager.BeginTransaction().Add(PageHost.ContainerId, page).Commit();
+			manager.BeginTransaction().Replace(PageHost.ContainerId, new Fragment()).AddToBackStack(null).Commit();
+			manager.ExecutePendingTransactions();
 
-				Assert.Contains("Alpha", Texts(page.View));
-			});
+			activity.OnBackPressed();
+
+			return Texts(page.View);
 		}
 
 		// Job 23: the featured items' slider (ItemSlider's ViewAdapter) shows the pages of a longer list given to it
