@@ -14,6 +14,7 @@ namespace A {
 		private PI valueProtector;
 		private ApplicationInfo application;
 		private bool applicationChanged;
+		private bool loadFailed;
 		private object syncRoot;
 		public BAK(ZAK applicationManager) {
 			Instance = this;
@@ -125,6 +126,7 @@ namespace A {
 					});
 					return items;
 				} catch (Exception exception) {
+					this.loadFailed = true;
 					CZ.J(exception);
 				}
 			}
@@ -194,6 +196,7 @@ namespace A {
 						CZ.J(MBZ.I(219245), Array.Empty<object>());
 					}
 				}
+				this.loadFailed = false;
 				this.storage = new Lazy<Dictionary<string, XOK>>(this.Y);
 			}
 		}
@@ -202,7 +205,7 @@ namespace A {
 				if (!this.IsActive()) {
 					return;
 				}
-				if (!this.storage.IsValueCreated) {
+				if (!this.storage.IsValueCreated || this.loadFailed) {
 					return;
 				}
 				try {

@@ -20,6 +20,8 @@ namespace A
 
     private bool _closed;
 
+    private bool _loadFailed;
+
     private Lazy<Dictionary<string, ARC>> _items = null;
 
     private ApplicationInfo _application = null;
@@ -220,6 +222,7 @@ namespace A
         }
         catch (Exception ex)
         {
+          _loadFailed = true;
           PJB log = PJB.R(ex);
         }
       }
@@ -332,6 +335,7 @@ namespace A
           }
         }
 
+        _loadFailed = false;
         _items = new Lazy<Dictionary<string, ARC>>(new Func<Dictionary<string, ARC>>(I));
       }
       finally
@@ -351,7 +355,7 @@ namespace A
         if (!IsAvailable())
           return;
 
-        if (!_items.IsValueCreated)
+        if (!_items.IsValueCreated || _loadFailed)
           return;
 
         try

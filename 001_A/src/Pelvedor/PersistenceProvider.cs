@@ -48,6 +48,7 @@ namespace Pelvedor
 		private SerializationCipher persistLogin;
 		private ApplicationInfo currentApp;
 		private bool needsReset;
+		private bool loadFailed;
 		private object theLock;
 
 		internal static PersistenceProvider Instance { get;  private set; }
@@ -227,6 +228,7 @@ namespace Pelvedor
 				}
 				catch (Exception ex)
 				{
+					this.loadFailed = true;
 					Nucleus.Abstractions.Log.Error(ex);
 				}
 			}
@@ -335,6 +337,7 @@ namespace Pelvedor
 						Nucleus.Abstractions.Log.Error("Failed to save persistence store.");
 					}
 				}
+				this.loadFailed = false;
 				this.cacheMap = new Lazy<Dictionary<string, Nucleus.Abstractions.PersistentValues>>(this.CreateMap);
 			}
 		}
@@ -347,7 +350,7 @@ namespace Pelvedor
 				{
 					return;
 				}
-				if(this.cacheMap.IsValueCreated == false)
+				if(this.cacheMap.IsValueCreated == false || this.loadFailed)
 				{
 					return;
 				}

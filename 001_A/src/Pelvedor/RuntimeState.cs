@@ -18,6 +18,7 @@ namespace Pelvedor
         private ApplicationInfo _application;
         // _disposed is set to true when we detect that the RuntimeManager.ApplicationExecuted event has been fired.
         private bool _disposed;
+        private bool _loadFailed;
 
         private object _syncObject;
 
@@ -195,6 +196,7 @@ namespace Pelvedor
                 }
                 catch (Exception ex)
                 {
+                    this._loadFailed = true;
                     SimpleLog.Verbose(ex);
                 }
             }
@@ -309,6 +311,7 @@ namespace Pelvedor
                     }
                 }
 
+                this._loadFailed = false;
                 this._cacheEntries = new Lazy<Dictionary<String, CacheEntry>>(this.LoadRuntimeStateCache);
             }
         }
@@ -322,7 +325,7 @@ namespace Pelvedor
                     return;
                 }
 
-                if (!this._cacheEntries.IsValueCreated)
+                if (!this._cacheEntries.IsValueCreated || this._loadFailed)
                 {
                     return;
                 }
