@@ -411,7 +411,7 @@ namespace A
         /// </summary>
         internal static string AddEnvironmentPrefix(string description)
         {
-            if (AJI.EU.HasValue && AJI.EU.Value == AJI.EU)
+            if (Pelvedor.AppData.BuildServerEnvironment.HasValue && Pelvedor.AppData.BuildServerEnvironment.Value == AJI.EU)
                 return description;
 
             var parts = description.Split('.');
