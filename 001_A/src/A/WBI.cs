@@ -286,7 +286,7 @@ internal sealed class WBI : IDisposable, IScriptableProperties
         }
         set
         {
-            this[UXG.I(225387)] = value.ToString();
+            this[UXG.I(225340)] = value.ToString();
         }
     }
 
