@@ -99,13 +99,14 @@ namespace A
         }
         public override bool Equals(Object obj) 
         { 
-            if(null == obj) 
+            MemberLookupKey other = obj as MemberLookupKey; 
+            if(null == other) 
             { 
                 return false; 
             } 
-            int 
-            hash = this.GetHashCode(); 
-            return hash.Equals(obj.GetHashCode()); 
+            return this.targetType == other.targetType && object.Equals(this.options, other.options) && this.bindingFlags == other.bindingFlags && 
+                this.attributeTypes.Count == other.attributeTypes.Count && this.attributeTypes.All(other.attributeTypes.Contains) && 
+                this.additionalTypes.SequenceEqual(other.additionalTypes); 
         }
     }
 }
