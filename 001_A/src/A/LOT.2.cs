@@ -529,7 +529,7 @@ namespace A
                                         else
                                         {
                                             lretur = _cmsIdAttributeRegex.Replace(lretur, match => string.Format(BWU.J(215117), match.Groups[BWU.J(511581)].Value));
-                                            var attribute = manager != null ? element.XPathSelectElement(pathsToIndex[i], manager) : element.XPathSelectElement(pathsToIndex[i]);
+                                            var attribute = manager != null ? element.XPathSelectElement(lretur, manager) : element.XPathSelectElement(lretur);
                                             // If the XPath finds nothing, the value falls back to
                                             // a direct child element whose local name equals the
                                             // relative path.

@@ -848,7 +848,7 @@ namespace Pelvedor.Core.Repositories
                                     // The relative XPath is tried first. If nothing matches, a
                                     // direct child whose local name equals the path is used, which
                                     // finds elements whose namespace the XPath did not resolve.
-                                    var data = resolver != null ? node.XPathSelectElement(carefulRegexMatchDictionary[index], resolver) : node.XPathSelectElement(carefulRegexMatchDictionary[index]);
+                                    var data = resolver != null ? node.XPathSelectElement(plainXPathQuery, resolver) : node.XPathSelectElement(plainXPathQuery);
                                     if (data == null)
                                     {
                                         data = node.Elements().FirstOrDefault(element => string.Equals(element.Name.LocalName, carefulRegexMatchDictionary[index]));
