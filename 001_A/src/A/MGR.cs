@@ -189,17 +189,19 @@ namespace A
                 // The value starts just after the EN tag, as a language part does above.
                 defaultValueStart = defaultStart + startTag.Length;
 
-                // A missing closing ']' gives -1 here, which makes the length negative, and
-                // Substring then throws.
+                // A missing closing ']' gives -1 here, and the whole text is then returned
+                // unchanged, as when there is no EN part.
                 int defaultEnd = text.IndexOf(endTag, defaultValueStart, StringComparison.OrdinalIgnoreCase);
+                if (defaultEnd >= 0)
+                {
+                    int defaultLength;
+                    defaultLength = defaultEnd - defaultValueStart;
 
-                int defaultLength;
-                defaultLength = defaultEnd - defaultValueStart;
+                    string defaultValue;
+                    defaultValue = text.Substring(defaultValueStart, defaultLength); // it is our full result
 
-                string defaultValue;
-                defaultValue = text.Substring(defaultValueStart, defaultLength); // it is our full result
-
-                return defaultValue;
+                    return defaultValue;
+                }
             }
 
 
