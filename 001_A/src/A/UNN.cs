@@ -179,7 +179,7 @@ namespace A {
             var t = TimeSpan.FromSeconds( BN.aev( value ) );
             if ( t.TotalSeconds > 0 ) {
                 if ( t.TotalHours >= 1 ) {
-                    return string.Format( "{0}h {1}m {2}s", t.Hours, t.Minutes, t.Seconds );
+                    return string.Format( "{0}h {1}m {2}s", (int)t.TotalHours, t.Minutes, t.Seconds );
                 } else {
                     return string.Format( "{0}m {1}s", t.Minutes, t.Seconds );
                 }
@@ -193,7 +193,7 @@ namespace A {
             var t = TimeSpan.FromMilliseconds( BN.aev( value ) );
             if ( t.TotalSeconds > 0 ) {
                 if ( t.TotalHours >= 1 ) {
-                    return string.Format( "{0}h {1}m {2}s", t.Hours, t.Minutes, t.Seconds );
+                    return string.Format( "{0}h {1}m {2}s", (int)t.TotalHours, t.Minutes, t.Seconds );
                 } else {
                     return string.Format( "{0}m {1}s", t.Minutes, t.Seconds );
                 }
