@@ -47,5 +47,13 @@ namespace Tests.DataModel
 			Assert.True(A.TextConvert.IsIpAddress("192.168.1.10"));
 			Assert.False(A.TextConvert.IsIpAddress("example.org"));
 		}
+
+		// Data model job: a web address that already has its scheme keeps it when normalized.
+		[Fact]
+		public void A_web_address_with_its_scheme_is_not_given_a_second_one()
+		{
+			Assert.True(A.TextConvert.TryGetUri("http://www.example.org", out string result));
+			Assert.Equal("http://www.example.org/", result);
+		}
 	}
 }

@@ -188,8 +188,8 @@ namespace A
 				return null;
 			}
 
-			// Example: for "xwww.a.com", start is 1 and end is 1, so no prefix is added.
-			int start = text.IndexOf("www.", StringComparison.InvariantCultureIgnoreCase);
+			// Example: for "http://a.com", start is 4 and end is 5, so no prefix is added.
+			int start = text.IndexOf("://", StringComparison.InvariantCultureIgnoreCase);
 			int end = text.IndexOfAny(new char[] { '.', '/', '?' });
 
 			if (start < 1 || start > end || end < 1)
