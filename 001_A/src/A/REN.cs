@@ -143,9 +143,9 @@ namespace A
                 // the opening quote.
                 string maxWidth = tag.Substring(index + maxWidthAttribute.Length + 2);
                 maxWidth = maxWidth.Substring(0, maxWidth.IndexOf("\""));
-                return string.Format("<img width=\"100%\" height=\"auto\" {0}", maxWidth, tag);
+                return string.Format("<img width=\"100%\" height=\"auto\" style=\"max-width:{0}\"{1}", maxWidth, tag.Substring(4));
             }
-            return string.Format("<img width=\"100%\" height=\"auto\" {0}", match.Groups[1].Value, tag);
+            return string.Format("<img width=\"100%\" height=\"auto\"{0}", tag.Substring(4));
         }
 
         private static string FormatEmbedTag(Match match)
