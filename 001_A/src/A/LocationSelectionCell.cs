@@ -21,6 +21,7 @@ namespace A
 		private LocationService _locationService;
 		private string _selectedId;
 		private string _pendingId;
+		private ItemHolder<CMSListContent> _selectedHolder;
 		private DWButton _selectButton;
 		private DWButton _closeButton;
 		private DelayHandle _refreshDelay;
@@ -153,8 +154,13 @@ namespace A
 			{
 				_selectedId = id;
 			}
-			// Position 0 is passed whatever the real row is. BindItem here uses only the holder's
-			// data.
+			// The previously selected row and the tapped row are bound again, so their checkmarks
+			// follow the selection. Position 0 is passed whatever the real row is. BindItem here
+			// uses only the holder's data.
+			if( _selectedHolder != null && _selectedHolder != holder )
+			{
+				BindItem( 0, _selectedHolder, _selectedHolder.DataObject );
+			}
 			BindItem( 0, holder, holder.DataObject );
 			// With no select button, a tap confirms at once.
 			if( _selectButton == null )
@@ -173,6 +179,10 @@ namespace A
 			{
 				// The checkmark is set or cleared on every bind, so reused rows do not keep a
 				// stale mark.
+				if( _selectedId == id )
+				{
+					_selectedHolder = holder;
+				}
 				Drawable drawable = _selectedId == id ? DrawableHelper.GetTinted( ApplicationItem.Style, 2130837605, (int)ApplicationItem.Style.SubscriptColor ) : null;
 				checkmark.SetImageDrawable( drawable );
 			}
