@@ -201,12 +201,9 @@ namespace A
 
 		private void RemoveCheckoutButton ()
 		{
-			// The button is only added when there are items, so removal is guarded by the same
-			// condition.
-			if (FilteredItems.Count > 0)
-			{
-				AMActionBar.RemoveButton (GSL.Q (this [OJK.N (235537)], AK.J [OJK.N (235574)]));
-			}
+			// Removed whatever the item count: the order may have been cleared since the button
+			// was added.
+			AMActionBar.RemoveButton (GSL.Q (this [OJK.N (235537)], AK.J [OJK.N (235574)]));
 		}
 
 		/// <summary>
@@ -372,6 +369,10 @@ namespace A
 				AMActionBar.RemoveButton (title);
 
 				AMActionBar.AddButton (title, StartCheckout);
+			}
+			else if (IsShown)
+			{
+				RemoveCheckoutButton ();
 			}
 		}
 

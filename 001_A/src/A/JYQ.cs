@@ -69,6 +69,8 @@ namespace A
 					// updates do not stack duplicates.
 					int i = AMActionBar.RemoveButton (title);
 					Android.Views.View view = AMActionBar.AddButton (title, StartCheckout);
+				} else {
+					RemoveCheckoutButton ();
 				}
 			}
 			return;
@@ -110,10 +112,8 @@ namespace A
 
 		private void RemoveCheckoutButton()
 		{
-			if (this.CartItems.Count > 0) {
-				string text = KWC.Z (this [MGB.Q (166501)], L.S [MGB.Q (166538)]);
-				int i = AMActionBar.RemoveButton (text);
-			}
+			string text = KWC.Z (this [MGB.Q (166501)], L.S [MGB.Q (166538)]);
+			int i = AMActionBar.RemoveButton (text);
 			return;
 		}
 

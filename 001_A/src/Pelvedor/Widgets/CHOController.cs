@@ -121,10 +121,7 @@ namespace Pelvedor.Widgets
 
         void RemoveCheckoutButton()
         {
-            if (CartContent.Count > 0)
-            {
-                this.AMActionBar.RemoveButton(this["CheckoutButtonText"].OrWhenNullOrEmpty(L.S["Checkout >"]));
-            }
+            this.AMActionBar.RemoveButton(this["CheckoutButtonText"].OrWhenNullOrEmpty(L.S["Checkout >"]));
         }
 
         protected virtual Environment.PaymentProvider PaymentProvider
@@ -341,6 +338,10 @@ namespace Pelvedor.Widgets
                 var checkoutButtonText = this["CheckoutButtonText"].OrWhenNullOrEmpty(L.S["Checkout >"]);
                 AMActionBar.RemoveButton(checkoutButtonText);
                 AMActionBar.AddButton(checkoutButtonText, Checkout);
+            }
+            else if (IsShown)
+            {
+                RemoveCheckoutButton();
             }
         }
 
