@@ -215,9 +215,8 @@ namespace A
 				}
 			}
 
-			// A caption is returned only when hideCaption parses as true, the default when the
-			// value is absent.
-			if (NBL.C(MB.jeu("hideCaption", widget), true))
+			// A caption is returned unless hideCaption parses as true; an absent value shows it.
+			if (!NBL.C(MB.jeu("hideCaption", widget), false))
 				return CKL.D(CKL.C(widget.Caption)) ?? string.Empty;
 			
 			return string.Empty;
