@@ -223,6 +223,7 @@ namespace A
             string text = gridSettings.RU;
             if (!string.IsNullOrEmpty(text))
             {
+                hasHeaderText = true;
                 DWWebView webView = new DWWebView(Context);
                 LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
                 webView.LayoutParameters = layoutParams;
@@ -230,6 +231,7 @@ namespace A
                 layoutParams.SetMargins(margin, margin, margin, margin);
                 webView.MimeType = WEB.U(82856);
                 ((ViewGroup)FindView<LinearLayout>(Resource.Id.Content)).AddView(webView, 0);
+                webView.OZI += OnHeaderTextLoaded;
                 webView.LoadHtml(text, true);
                 // The web view isn't laid out yet at this point, so this height may still be 0.
                 headerTextHeight = webView.Height;

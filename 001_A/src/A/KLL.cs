@@ -199,6 +199,7 @@ namespace A
 
             if (!string.IsNullOrEmpty(html))
             {
+                hasHeaderHtml = true;
                 var webView = new DWWebView(((OO)this).Context);
                 var layoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
                 webView.LayoutParameters = layoutParams;
@@ -206,6 +207,7 @@ namespace A
                 layoutParams.SetMargins(margin, margin, margin, margin);
                 webView.ContentStyle = "site-content dynamic";
                 this.FindViewById<LinearLayout>(2131493001).AddView(webView, 0);
+                webView.SIN += OnHeaderHtmlLoaded;
                 webView.LoadHtml(html);
                 // Height is read straight after loading and may still be 0 here.
                 headerHtmlHeight = webView.Height;
