@@ -69,9 +69,6 @@ namespace A
 			}
 
 			ActionItemHelper.RemoveDomainFromRelativeAddress(_currentItem, item.DataObject, ApplicationItem);
-            // The relative address is set to the clicked item's Id right after the domain removal
-            // call.
-            _currentItem[ApplicationItem.PropertyRelativeAddress] = item.DataObject.Id.ToString();
             ItemProperties.Set(_currentItem, ApplicationItem.PropertyWidgetData, this.WidgetData);
 		    this.Invalidate (_currentItem);
 		}
