@@ -29,7 +29,11 @@ namespace A
             object definition = PHB.T(table, new[] { KOZ.Z(258082) });
             if (PHB.U(definition))
             {
-                results.Add(KOZ.Z(258101));
+                // The content task may add to results at the same time.
+                lock (results)
+                {
+                    results.Add(KOZ.Z(258101));
+                }
             }
         }
 
@@ -214,14 +218,19 @@ namespace A
                             // merge, or an unchanged version, leaves the stored info as it is.
                             if (contentCount >= 0 && version != info.ContentModifiedNew)
                             {
-                                results.Add(string.Format(KOZ.Z(594068), contentCount, contentCount == 1 ? string.Empty : KOZ.Z(259715)));
-                                // The local content version moves to the server content version
-                                // captured before any merge, so later changes to nfo do not affect
-                                // what is written.
-                                info.ContentModified = nfo.ContentModified = versions[1];
-                                contentSaved = true;
-                                _cp.IC[drawing] = info;
-                                _cp.DB();
+                                // results, contentSaved and the provider info are shared with the
+                                // calling thread, so they are changed under a lock on results.
+                                lock (results)
+                                {
+                                    results.Add(string.Format(KOZ.Z(594068), contentCount, contentCount == 1 ? string.Empty : KOZ.Z(259715)));
+                                    // The local content version moves to the server content version
+                                    // captured before any merge, so later changes to nfo do not affect
+                                    // what is written.
+                                    info.ContentModified = nfo.ContentModified = versions[1];
+                                    contentSaved = true;
+                                    _cp.IC[drawing] = info;
+                                    _cp.DB();
+                                }
                             }
                         }
                         finally
@@ -230,16 +239,19 @@ namespace A
                             // The task re-reads the stored main dataset and raises its content
                             // version column only when the saved one is lower. This stops an older
                             // write from winding the version back.
-                            if (contentSaved)
+                            lock (results)
                             {
-                                DataSet stored = ESB.MitaDex.ama(KZB.ch_, XMB.N.T, info);
-                                if (null != mainDataset && info.ContentModified > PHB.amp(PHB.T(stored, KOZ.Z(91074), KOZ.Z(255861))))
+                                if (contentSaved)
                                 {
-                                    // This writes into mainDataset, which the calling thread may
-                                    // have replaced with the structure dataset or may still be
-                                    // merging, so the task and the caller share it.
-                                    mainDataset.Tables[KOZ.Z(91074)].Rows[0][KOZ.Z(255861)] = info.ContentModified;
-                                    ESB.MitaDex.ZB(mainDataset, KZB.ch_, XMB.N.T, nfo);
+                                    DataSet stored = ESB.MitaDex.ama(KZB.ch_, XMB.N.T, info);
+                                    if (null != mainDataset && info.ContentModified > PHB.amp(PHB.T(stored, KOZ.Z(91074), KOZ.Z(255861))))
+                                    {
+                                        // This writes into mainDataset, which the calling thread may
+                                        // have replaced with the structure dataset or may still be
+                                        // merging, so the task and the caller share it.
+                                        mainDataset.Tables[KOZ.Z(91074)].Rows[0][KOZ.Z(255861)] = info.ContentModified;
+                                        ESB.MitaDex.ZB(mainDataset, KZB.ch_, XMB.N.T, nfo);
+                                    }
                                 }
                             }
                         }
@@ -271,7 +283,10 @@ namespace A
                         PJB.BC(KOZ.Z(259209));
                         if (0 == nfo.StructureModified)
                         {
-                            results.Add(KOZ.Z(86977));
+                            lock (results)
+                            {
+                                results.Add(KOZ.Z(86977));
+                            }
                             throw new System.ApplicationException(KOZ.Z(259296));
                         }
 
@@ -336,53 +351,58 @@ namespace A
                 if (loadersToSave > 0 || contentSaved)
                 {
                     stepStarted = DateTime.UtcNow;
-                    string strSave = string.Format(KOZ.Z(259656), loadersToSave, (loadersToSave == 1 ? string.Empty : KOZ.Z(259715)), (contentSaved ? KOZ.Z(259718) : string.Empty));
-                    results.Add(strSave);
-                    if (contentSaved)
+                    // The content task adds to results, sets contentSaved and saves the main
+                    // dataset on its own thread, so this step holds the same lock.
+                    lock (results)
                     {
-                        nfo.ContentModified = nfo.ContentModifiedNew = versions[1];
-                        if (nfo.ContentModified > PHB.amp(PHB.T(mainDataset, KOZ.Z(91074), KOZ.Z(255861))))
+                        string strSave = string.Format(KOZ.Z(259656), loadersToSave, (loadersToSave == 1 ? string.Empty : KOZ.Z(259715)), (contentSaved ? KOZ.Z(259718) : string.Empty));
+                        results.Add(strSave);
+                        if (contentSaved)
                         {
-                            mainDataset.Tables[KOZ.Z(91074)].Rows[0][KOZ.Z(255861)] = nfo.ContentModified;
-                        }
-                        contentSaved = false;
-                    }
-
-                    // List tables are stored separately from the main dataset. When a stored copy
-                    // exists, only the merged rows are saved, and the table is then removed so it
-                    // is not written again inside the main dataset.
-                    if (mainDataset.Tables.Contains(KOZ.Z(235016)))
-                    {
-                        PJB.FC(KOZ.Z(249956), KOZ.Z(259751));
-                        FileManager.PerformOperation(() =>
-                        {
-                            using (DataTable lists = mainDataset.Tables[KOZ.Z(235016)])
+                            nfo.ContentModified = nfo.ContentModifiedNew = versions[1];
+                            if (nfo.ContentModified > PHB.amp(PHB.T(mainDataset, KOZ.Z(91074), KOZ.Z(255861))))
                             {
-                                int count = lists.Rows.Count;
-                                if (!FileManager.BlobExists(nfo, KZB.O))
+                                mainDataset.Tables[KOZ.Z(91074)].Rows[0][KOZ.Z(255861)] = nfo.ContentModified;
+                            }
+                            contentSaved = false;
+                        }
+
+                        // List tables are stored separately from the main dataset. When a stored copy
+                        // exists, only the merged rows are saved, and the table is then removed so it
+                        // is not written again inside the main dataset.
+                        if (mainDataset.Tables.Contains(KOZ.Z(235016)))
+                        {
+                            PJB.FC(KOZ.Z(249956), KOZ.Z(259751));
+                            FileManager.PerformOperation(() =>
+                            {
+                                using (DataTable lists = mainDataset.Tables[KOZ.Z(235016)])
                                 {
-                                    ESB.MitaDex.ZB(lists, KZB.O, XMB.N.T, nfo);
-                                }
-                                else
-                                {
-                                    using (MemoryStream stream = new MemoryStream())
-                                    using (DataTable stored = new DataTable(KOZ.Z(235016)))
+                                    int count = lists.Rows.Count;
+                                    if (!FileManager.BlobExists(nfo, KZB.O))
                                     {
-                                        FileManager.LoadEncryptedBlob(nfo, KZB.O, XMB.N.T, stream);
-                                        BZB.I(stream, stored);
-                                        count = global::MitaDex.DBHelper.MergeTable(stored, lists);
-                                        if (count > 0)
+                                        ESB.MitaDex.ZB(lists, KZB.O, XMB.N.T, nfo);
+                                    }
+                                    else
+                                    {
+                                        using (MemoryStream stream = new MemoryStream())
+                                        using (DataTable stored = new DataTable(KOZ.Z(235016)))
                                         {
-                                            ESB.MitaDex.ZB(stored, KZB.O, XMB.N.T, nfo);
+                                            FileManager.LoadEncryptedBlob(nfo, KZB.O, XMB.N.T, stream);
+                                            BZB.I(stream, stored);
+                                            count = global::MitaDex.DBHelper.MergeTable(stored, lists);
+                                            if (count > 0)
+                                            {
+                                                ESB.MitaDex.ZB(stored, KZB.O, XMB.N.T, nfo);
+                                            }
                                         }
                                     }
+                                    mainDataset.Tables.Remove(lists);
+                                    PDB.C(details, KOZ.Z(594253), new object[] { count });
                                 }
-                                mainDataset.Tables.Remove(lists);
-                                PDB.C(details, KOZ.Z(594253), new object[] { count });
-                            }
-                        });
+                            });
+                        }
+                        ESB.MitaDex.ZB(mainDataset, KZB.ch_, XMB.N.T, nfo);
                     }
-                    ESB.MitaDex.ZB(mainDataset, KZB.ch_, XMB.N.T, nfo);
 
                     if (loadersToSave > 0)
                     {
@@ -420,8 +440,11 @@ namespace A
                 // merged, so the new versions are kept.
                 if (loadersToSave > 0 || structureLoaded)
                 {
-                    _cp.IC[drawing] = nfo;
-                    _cp.DB();
+                    lock (results)
+                    {
+                        _cp.IC[drawing] = nfo;
+                        _cp.DB();
+                    }
                 }
 
                 progressCallback?.Invoke(96, "");

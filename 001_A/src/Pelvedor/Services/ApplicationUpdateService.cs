@@ -223,7 +223,8 @@ namespace Pelvedor.Services
 
 					// Runs content on a separate task while structure is fetched below; it writes
 					// updateLog, contentChanges and app concurrently with this method, so the main
-					// flow must not rely on them until the task is awaited.
+					// flow must not rely on them until the task is awaited. Its updateLog entries
+					// and saves are made under a lock on updateLog.
 					contentTask = Task.Factory.StartNew((object startparams) =>
 					{
 						DateTime start2 = DateTime.UtcNow;
@@ -270,31 +271,36 @@ namespace Pelvedor.Services
 							}
 
 							//Verify if we need to save the changes
-							if (clientTimestampContent == 0 || clientTimestampContent != application.ContentModifiedNew)
+							// updateLog, justContent and the app list are shared with the calling thread, so
+							// they are used under a lock on updateLog.
+							lock (updateLog)
 							{
-								updateLog.Add(string.Format("{0:D} changed in content", contentChanges));
-
-								application.ContentModified = app.ContentModified = serverTimestamps[1];
-								application.ContentModifiedNew = app.ContentModifiedNew = serverTimestamps[1];
-
-								Log.TraceWithCategory("Data", $"App[{application.DrawingNo}] updated content from {clientTimestampContent} to {application.ContentModified} with {contentChanges} changes");
-								
-								if (justContent)
+								if (clientTimestampContent == 0 || clientTimestampContent != application.ContentModifiedNew)
 								{
-									applicationService.InstalledApplications[drawingNumber] = application;
-									applicationService.SaveApplications();
-									Log.TraceWithCategory("LiveView,Data", "appinfo saved in applist by content.");
+									updateLog.Add(string.Format("{0:D} changed in content", contentChanges));
 
-									DataSet app_data = AppData.MitaDex.ReadEncryptedDataSet(MitaDexManager.APP_DATA, Session.Current.CurrentCrypto, application);
-									if (app_data != null && application.ContentModified > Global.DBULong(Global.FirstField(app_data, "Application", "TimestampContent")))
+									application.ContentModified = app.ContentModified = serverTimestamps[1];
+									application.ContentModifiedNew = app.ContentModifiedNew = serverTimestamps[1];
+
+									Log.TraceWithCategory("Data", $"App[{application.DrawingNo}] updated content from {clientTimestampContent} to {application.ContentModified} with {contentChanges} changes");
+								
+									if (justContent)
 									{
-										app_data.Tables["Application"].Rows[0]["TimestampContent"] = application.ContentModified;
-										AppData.MitaDex.SaveEncryptedDataSet(app_data, MitaDexManager.APP_DATA, Session.Current.CurrentCrypto, app);
-										app_data.Dispose();
-										Log.TraceWithCategory("LiveView,Data", "app timestamps updated in appdata by content.");
-									}
-								}
+										applicationService.InstalledApplications[drawingNumber] = application;
+										applicationService.SaveApplications();
+										Log.TraceWithCategory("LiveView,Data", "appinfo saved in applist by content.");
 
+										DataSet app_data = AppData.MitaDex.ReadEncryptedDataSet(MitaDexManager.APP_DATA, Session.Current.CurrentCrypto, application);
+										if (app_data != null && application.ContentModified > Global.DBULong(Global.FirstField(app_data, "Application", "TimestampContent")))
+										{
+											app_data.Tables["Application"].Rows[0]["TimestampContent"] = application.ContentModified;
+											AppData.MitaDex.SaveEncryptedDataSet(app_data, MitaDexManager.APP_DATA, Session.Current.CurrentCrypto, app);
+											app_data.Dispose();
+											Log.TraceWithCategory("LiveView,Data", "app timestamps updated in appdata by content.");
+										}
+									}
+
+								}
 							}
 						}
 						catch (Exception e)
@@ -337,7 +343,10 @@ namespace Pelvedor.Services
 						// and is thrown; an installed app keeps its old structure and returns.
 						if (app.StructureModified == 0)
 						{
-							updateLog.Add("---> Er is een onverwachte fout opgetreden.");
+							lock (updateLog)
+							{
+								updateLog.Add("---> Er is een onverwachte fout opgetreden.");
+							}
 							throw new ApplicationException("Error while obtaining the structure updates, we will abort the update process");
 						}
 
@@ -361,7 +370,10 @@ namespace Pelvedor.Services
 					}
 
 					// Do a basic data integrity check
-					ValidateApplicationState(updateLog, dtFromServer);
+					lock (updateLog)
+					{
+						ValidateApplicationState(updateLog, dtFromServer);
+					}
 
 					// Variables for storing structureupdate state
 					ulong timestamps = Global.DBULong(Global.FirstField(dtFromServer, "TimestampStructure", "Timestamp"));
@@ -415,70 +427,75 @@ namespace Pelvedor.Services
 
 				if (structureChanges > 0 | justContent)
 				{
-					// Cleared here so a content task still running does not also save the app list
-					// and app data; this path saves them itself below.
-					justContent = false;
-					timer = DateTime.UtcNow;
-					updateLog.Add(string.Format("{0:D} structure update.", structureChanges));
-
-					//Update the content timestamp in the structure to ensure server is not spammed with required updates.
-					app.ContentModifiedNew = app.ContentModified = serverTimestamps[1];
-					if (app.ContentModified > Global.DBULong(Global.FirstField(dsCurrentStructure, "Application", "TimestampContent")))
+					// The content task adds to updateLog, reads justContent and saves the app list
+					// and app data on its own thread, so this step holds the same lock.
+					lock (updateLog)
 					{
-						dsCurrentStructure.Tables["Application"].Rows[0]["TimestampContent"] = app.ContentModified;
-					}
+						// Cleared here so a content task still running does not also save the app list
+						// and app data; this path saves them itself below.
+						justContent = false;
+						timer = DateTime.UtcNow;
+						updateLog.Add(string.Format("{0:D} structure update.", structureChanges));
 
-					//Import translations
-					if (dsCurrentStructure.Tables.Contains("Translations"))
-					{
-						Log.InfoWithCategory("Locale, data", "Importing translations from structureupdate");
-						FileManager.PerformOperation(() =>
-						   {
-							   // Disposing the table and removing it from the set keeps
-							   // translations out of the saved app data; they live in their own
-							   // encrypted file.
-							   using (var dtTranslations = dsCurrentStructure.Tables["Translations"])
+						//Update the content timestamp in the structure to ensure server is not spammed with required updates.
+						app.ContentModifiedNew = app.ContentModified = serverTimestamps[1];
+						if (app.ContentModified > Global.DBULong(Global.FirstField(dsCurrentStructure, "Application", "TimestampContent")))
+						{
+							dsCurrentStructure.Tables["Application"].Rows[0]["TimestampContent"] = app.ContentModified;
+						}
+
+						//Import translations
+						if (dsCurrentStructure.Tables.Contains("Translations"))
+						{
+							Log.InfoWithCategory("Locale, data", "Importing translations from structureupdate");
+							FileManager.PerformOperation(() =>
 							   {
-								   int changes = dtTranslations.Rows.Count;
+								   // Disposing the table and removing it from the set keeps
+								   // translations out of the saved app data; they live in their own
+								   // encrypted file.
+								   using (var dtTranslations = dsCurrentStructure.Tables["Translations"])
+								   {
+									   int changes = dtTranslations.Rows.Count;
 
-								   //if we dont have current translation, just insert the new data.
-								   var fileTranslation = MitaDexManager.TRANSLATION_DATA;
-								   if (!FileManager.BlobExists(app, fileTranslation))
-								   {
-									   AppData.MitaDex.SaveEncryptedDataTable(dtTranslations, fileTranslation, Session.Current.CurrentCrypto, app);
-								   }
-								   else  //otherwise merege translation!
-								   {
-									   using (var ms = new System.IO.MemoryStream())
+									   //if we dont have current translation, just insert the new data.
+									   var fileTranslation = MitaDexManager.TRANSLATION_DATA;
+									   if (!FileManager.BlobExists(app, fileTranslation))
 									   {
-										   using (var dt = new DataTable("Translations"))
+										   AppData.MitaDex.SaveEncryptedDataTable(dtTranslations, fileTranslation, Session.Current.CurrentCrypto, app);
+									   }
+									   else  //otherwise merege translation!
+									   {
+										   using (var ms = new System.IO.MemoryStream())
 										   {
-											   FileManager.LoadEncryptedBlob(app, fileTranslation, Session.Current.CurrentCrypto, ms);
-											   DataStreamConverter.StreamToDataTable(ms, dt);
-
-											   // The existing file is rewritten only when the merge
-											   // changed rows.
-											   changes = dt.MergeTable(dtTranslations);
-											   if (changes > 0)
+											   using (var dt = new DataTable("Translations"))
 											   {
-												   AppData.MitaDex.SaveEncryptedDataTable(dt, fileTranslation, Session.Current.CurrentCrypto, app);
+												   FileManager.LoadEncryptedBlob(app, fileTranslation, Session.Current.CurrentCrypto, ms);
+												   DataStreamConverter.StreamToDataTable(ms, dt);
+
+												   // The existing file is rewritten only when the merge
+												   // changed rows.
+												   changes = dt.MergeTable(dtTranslations);
+												   if (changes > 0)
+												   {
+													   AppData.MitaDex.SaveEncryptedDataTable(dt, fileTranslation, Session.Current.CurrentCrypto, app);
+												   }
 											   }
 										   }
 									   }
+
+									   dsCurrentStructure.Tables.Remove(dtTranslations);
+									   ListExtenstions.Add(stats, "trans({0})", changes);
 								   }
+							   });
+						}
 
-								   dsCurrentStructure.Tables.Remove(dtTranslations);
-								   ListExtenstions.Add(stats, "trans({0})", changes);
-							   }
-						   });
+						AppData.MitaDex.SaveEncryptedDataSet(dsCurrentStructure, MitaDexManager.APP_DATA, Session.Current.CurrentCrypto, app);
+
+						//Save to local cache
+						applicationService.InstalledApplications[drawingNumber] = app;
+						applicationService.SaveApplications();
+			            Log.TraceWithCategory("LiveView,Data", "appinfo saved in applist by structure.");
 					}
-
-					AppData.MitaDex.SaveEncryptedDataSet(dsCurrentStructure, MitaDexManager.APP_DATA, Session.Current.CurrentCrypto, app);
-
-					//Save to local cache
-					applicationService.InstalledApplications[drawingNumber] = app;
-					applicationService.SaveApplications();
-		            Log.TraceWithCategory("LiveView,Data", "appinfo saved in applist by structure.");
 
 					//Load the application from the datastream
 					if (structureChanges > 0)
