@@ -288,7 +288,7 @@ namespace Pelvedor
 			var key = new TypeSignature(type, SignatureType.Properties, bindingFlags);
 
 			var output = new ReadOnlyCollection<PropertyInfo>(type.GetProperties(bindingFlags).ToList());
-			propertyMapping.Add(key, output);
+			propertyMapping[key] = output;
 			return output;
 		}
 
@@ -345,7 +345,7 @@ namespace Pelvedor
 			}
 
 			var output = new ReadOnlyCollection<PropertyInfo>(properties);
-			propertyMapping.Add(key, output);
+			propertyMapping[key] = output;
 			return output;
 		}
 
@@ -392,7 +392,7 @@ namespace Pelvedor
 			}
 
 			var output = new ReadOnlyCollection<FieldInfo>(fields);
-			fieldMapping.Add(key, output);
+			fieldMapping[key] = output;
 			return output;
 		}
 
@@ -454,7 +454,7 @@ namespace Pelvedor
 			}
 
 			var output = new ReadOnlyCollection<MethodInfo>(methods);
-			methodMapping.Add(key, output);
+			methodMapping[key] = output;
 			return output;
 		}
 
